@@ -1,0 +1,19 @@
+using PureMVC.Patterns;
+using UnityEngine;
+using SimpleJson;
+using com.beldavex.aldefen.logic;
+using Protocol;
+using PrivetorUtilities;
+
+/// <summary>
+/// Reply to abandoning a wild tile. It carries the city state that results.
+/// </summary>
+public class AbandonWildVO : BaseVO
+{
+	public AbandonResult result;
+
+	public class AbandonResult
+	{
+		public CityDetail city;
+	}
+}

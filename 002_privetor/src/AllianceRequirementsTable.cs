@@ -1,0 +1,11 @@
+using UnityEngine;
+using DarkTonic.MasterAudio;
+using PrivetorUtilities;
+/// <summary>
+/// Adds a row template and grid that the warehouse screen fills directly.
+/// </summary>
+public class AllianceRequirementsTable : RequirementsTable 
+{
+    public RequirementsTableItem resourceListItem;
+    public UIGrid templateGrid;
+}

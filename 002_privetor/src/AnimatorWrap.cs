@@ -1,0 +1,25 @@
+using UnityEngine;
+using DORSALIO;
+
+public class AnimatorWrap 
+{
+	Animator mAnim;
+
+	public AnimatorWrap(Animator anim)
+	{
+		mAnim=anim;
+	}
+
+	public void Update()
+	{
+	}
+
+	/// <summary>
+	/// Forwards the trigger straight to the wrapped Animator, so the animator passed in must not be
+	/// null.
+	/// </summary>
+	public void SetTrigger(string name)
+	{
+		mAnim.SetTrigger(name);
+	}
+}

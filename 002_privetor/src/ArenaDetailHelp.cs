@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component whose GameObject is shown or hidden as the arena help panel.
+/// </summary>
+public class ArenaDetailHelp : MonoBehaviour {}

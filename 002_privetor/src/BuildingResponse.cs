@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+using com.privetor.dragons.server;
+using bbproto;
+
+	public class BuildingResponse : BaseVO
+	{
+		public BuildingResult result;
+
+		public class BuildingResult
+		{
+			/// <summary>
+			/// Every part of the result can be absent, depending on the action taken.
+			/// </summary>
+			public JobVO job;
+			public Dictionary<string, long> resources;
+			public Dictionary<string, int> items;
+			public BuildingVO city_building;
+			public PlayerVO player;
+		}
+	}

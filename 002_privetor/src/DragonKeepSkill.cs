@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Skills tab page; all behaviour is inherited.
+/// </summary>
+public class DragonKeepSkill : DragonSkills {
+
+}

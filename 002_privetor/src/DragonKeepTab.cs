@@ -1,0 +1,6 @@
+/// <summary>
+/// Tab type with no behaviour beyond TabPanel.
+/// </summary>
+public class DragonKeepTab : TabPanel
+{
+}

@@ -1,0 +1,10 @@
+	public class DragonkeepVO : BuildingVO
+	{
+		/// <summary>
+		/// Adds the dragon type on top of the plain building fields.
+		/// </summary>
+		public string dragonType;
+
+		public DragonkeepVO()
+		{}
+	}

@@ -1,0 +1,1411 @@
+using System.Collections.Generic;
+using System;
+using UnityEngine;
+using Privetor.Platform;
+
+using PrivetorUtilities;
+
+public class PlayerVO : BaseVO
+{
+	public Dictionary<string, int> research; // 研究
+
+	public Dictionary<string, int> items;   // items
+
+	public int id;							// player id
+
+	public int alliance_battle_player_id;
+
+    public int alliance_battle_player_alliance_id;
+	/// <summary>
+	/// 玩家国王 id
+	/// </summary>
+	public int realm_id;
+
+	/// <summary>
+	/// 玩家 名称
+	/// </summary>
+	public string name;
+
+	/// <summary>
+	/// 国王 名称
+	/// </summary>
+	public string realm_name;
+
+	/// <summary>
+	/// 玩家的城市列表
+	/// </summary>
+	public List<int> city_ids;
+
+	/// <summary>
+	/// 玩家类型 player or npc
+	/// </summary>
+	public string type;
+
+	/// <summary>
+	/// 玩家等级
+	/// </summary>
+	public int level;
+
+	/// <summary>
+	/// 总经验
+	/// </summary>
+	public long exp;
+
+	/// <summary>
+	/// 战力
+	/// </summary>
+	public long might;
+
+    /// <summary>
+    /// 周战力
+    /// </summary>
+    public long might_week;
+
+	/// <summary>
+	/// 荣耀
+	/// </summary>
+	public long glory;
+
+	/// <summary>
+	/// 玩家的 等级提示
+	/// </summary>
+	public LevelupMessage[] levelup_message;   
+
+    /// <summary>
+    /// 玩家所拥有的td技能buff
+    /// </summary>
+    public Dictionary<string, long> boosts;
+
+    public string arena_title = "rank0";
+
+	/// <summary>
+	/// 玩家属性
+	/// </summary>
+	public string alliance_role;
+
+    /// <summary>
+    /// Bank
+    /// </summary>
+    public int alliance_tokens;
+    public int normal_resources_tokens_limit;
+    public int dragon_resources_tokens_limit;
+    public int items_tokens_limit;
+
+
+
+    /// <summary>
+    /// 已经点击领取的Quests列表
+    /// </summary>
+    public List<string> completed_quests;
+
+    /// <summary>
+    /// 已经点击领取的Quests列表
+    /// </summary>
+    public List<string> claimed_quests;
+
+	/// <summary>
+	/// 玩家 所拥有的 世界地图
+	/// </summary>
+	public List<MapTerrainVO> player_wildernesses;
+
+	/// <summary>
+	/// 安装游戏时间
+	/// </summary>
+	public string installed_at;
+
+	public int cents_spent;
+
+    /// <summary>
+    /// 安装时间 时间戳
+    /// </summary>
+    public int installed_timestamp;
+
+    public int user_id;
+
+	/// <summary>
+	/// FTE 剧情
+	/// </summary>
+	public bool general_fte_complete;
+
+	public int[] assigned_generals;
+
+	public Dictionary<string, object> message_ids;
+
+	public int rubies;
+
+	public bool beginner_protection_extension; 
+
+	public bool be_attacked_after_beginner_protection;
+
+    public bool ChatMuted;
+
+    /// <summary>
+    /// chest_completed_at
+    /// </summary>
+    public bool has_completed_chest;
+
+    public bool claimed_all_chest;
+
+    public bool name_unchanged;
+
+	/// <summary>
+	/// NPC instance 
+	/// </summary>
+	public int current_npc_instance_id;
+
+    /// <summary>
+    /// 战报
+    /// </summary>
+    public Dictionary<string, string> npc_instance_reports;
+
+    /// <summary>
+    /// last_login_at
+    /// </summary>
+    public int last_login_at;
+
+    public DateTime LastLogin;
+
+    public BookmarksVO bookmarks;
+    
+    public List<DailyActivityProxy.DailyTaskVO> daily_activity_status;
+    
+	public AllianceVO alliance
+	{
+		get{return _alliance;}
+		// Every assignment, null included, calls PlayerProxy.Instance.UpdateFreeSpeedUpTime.
+		// PlayerProxy.Instance must therefore exist whenever this is set, including inside
+		// CreateFromJSONFXDic.
+		set {
+			_alliance = value;
+            PlayerProxy.Instance.UpdateFreeSpeedUpTime();
+		}
+	}
+
+    private AllianceVO _alliance;
+
+	public long Might
+	{
+		get {return might;}
+		set {might = value;}
+	}
+
+    public bool IsHaveBuff(string buff)
+	{
+		if(boosts == null)
+			return false;
+		else
+		{
+			return boosts.ContainsKey("safety");
+		}
+	}
+
+	/// <summary>
+	/// Keeps the caller's dictionary by reference, so later changes made by the caller show here.
+	/// </summary>
+	public void UpdateItems(Dictionary<string, int> items)
+	{
+		this.items = items;
+	}
+
+	/// <summary>
+	/// Sets an absolute quantity, not a delta, and adds the name if it is new. items must be
+	/// non-null.
+	/// </summary>
+	public void UpdateItem(string name, int quantity)
+	{
+		items[name] = quantity;
+	}
+
+    public string PlayerTitle
+    {
+        get {
+            // Level is padded to three digits: level 7 reads "levels.level-007.title", and 1234
+            // stays four digits.
+            return PrivetorUtilities.DI18n.T(string.Format("levels.level-{0}.title", level.ToString("000")));
+        }
+    }
+
+    /// <summary>
+    /// research must be non-null. An unknown type counts as level 0.
+    /// </summary>
+    public int GetResearchLevel(string research_type)
+	{
+		int level = 0;
+		if(research.ContainsKey(research_type))
+		{
+			level = research[research_type];
+		}
+		
+		return level;
+	}
+
+	public int GetAllianceResearchLevel(string research_type)
+	{
+		int level = 0;
+		if(research.ContainsKey(research_type))
+			level = research[research_type];
+		return level;
+	}
+
+	/// <summary>
+	/// The first upgrade of a type stores 1; later ones add 1.
+	/// </summary>
+	public void UpdateResearchLevel(string research_type)
+	{
+		if(research.ContainsKey(research_type))
+		{
+			research[research_type]++;
+		}
+		else 
+		{
+			research.Add(research_type, 1);
+		}
+	}
+
+	/// <summary>
+	/// An unknown name counts as 0. items must be non-null.
+	/// </summary>
+	public int GetItemQuantity(string item_name)
+	{
+		int quantity = 0;
+		if(items.ContainsKey(item_name))
+		{
+			quantity = items[item_name];
+		}
+		return quantity;
+	}
+
+    public void RemovePlayerWilderness(int id)
+	{
+		for (int i = 0; i < player_wildernesses.Count; i++)
+		{
+			if(player_wildernesses[i].id == id)
+			{
+				player_wildernesses.RemoveAt(i);
+			}
+		}
+	}
+	/// <summary>
+	/// Readers of either list must expect null after this.
+	/// </summary>
+	public void ClearPlayerQuestList()
+	{
+		claimed_quests = null;
+		completed_quests = null;
+	}
+
+
+	public override string ToString()
+	{
+		return string.Format ("[PlayerVO] ({0})", name);
+    }
+
+    /// <summary>
+    /// id, name, level, might, alliance_role and alliance are required keys; a missing one throws
+    /// KeyNotFoundException. user_id and arena_title are optional, and arena_title keeps "rank0"
+    /// when absent.
+    /// </summary>
+    public static PlayerVO CreateFromJSONFXDic(IDictionary<string, object> dic)
+    {
+        PlayerVO playerVO = new PlayerVO();
+
+
+        playerVO.id = Convert.ToInt32(dic["id"]);
+        playerVO.name = (string) dic["name"];
+        playerVO.level = Convert.ToInt32(dic["level"]);
+        playerVO.might = Convert.ToInt64(dic["might"]);
+        if (dic.ContainsKey("user_id")) {
+            playerVO.user_id = Convert.ToInt32(dic["user_id"]);
+        }
+        if (dic.ContainsKey("arena_title"))
+        {
+            playerVO.arena_title = (string)dic["arena_title"];
+        }
+
+        playerVO.alliance_role = (string)dic["alliance_role"];
+
+        if (dic.ContainsKey("alliance_tokens"))
+        {
+            // Parsing the text form accepts boxed integers of any type and numeric strings. A
+            // fractional value such as "1.5", or one beyond int range, throws. Missing token keys
+            // give 0.
+            playerVO.alliance_tokens = int.Parse(dic["alliance_tokens"].ToString());
+        }
+        else 
+        {
+            playerVO.alliance_tokens = 0;
+        }
+
+        if (dic.ContainsKey("normal_resources_tokens_limit"))
+        {
+            playerVO.normal_resources_tokens_limit = int.Parse(dic["normal_resources_tokens_limit"].ToString());
+        }
+        else
+        {
+            playerVO.normal_resources_tokens_limit = 0;
+        }
+
+        if (dic.ContainsKey("dragon_resources_tokens_limit"))
+        {
+            playerVO.dragon_resources_tokens_limit = int.Parse(dic["dragon_resources_tokens_limit"].ToString());
+        }
+        else
+        {
+            playerVO.dragon_resources_tokens_limit = 0;
+        }
+
+        if (dic.ContainsKey("items_tokens_limit"))
+        {
+            playerVO.items_tokens_limit = int.Parse(dic["items_tokens_limit"].ToString());
+        }
+        else
+        {
+            playerVO.items_tokens_limit = 0;
+        }
+
+        // A null or non-dictionary alliance leaves alliance unset, so the setter and its speed-up
+        // update do not run.
+        IDictionary<string, object> allianceDic = dic["alliance"] as IDictionary<string, object>;
+        
+		if (allianceDic != null)
+        {
+            playerVO.alliance = AllianceVO.CreateFromJSONFXDic(allianceDic);
+        }
+
+        return playerVO;
+    }
+}
+
+public class Retention
+{
+    public int claim_before;
+    public int claim_after;
+    public Dictionary<string, int> items;
+    public string name;
+}
+
+public class PostLoginData : BaseVO
+{
+    public PostResponseResult result;
+
+    /// <summary>
+    /// Keeps the id in at most one of the two lists: it is added to friends if absent and removed
+    /// from foes. Checking Contains before Add keeps duplicates out.
+    /// </summary>
+    public void AddFriendAlliance(int allianceId)
+    {
+        if (result == null)
+        {
+            return;
+        }
+        PostResponseResult current = ApplicationVO.postLoginData.result;
+        if (!current.alliance_friend_ids.Contains(allianceId))
+        {
+            current.alliance_friend_ids.Add(allianceId);
+        }
+        if (current.alliance_foe_ids.Contains(allianceId))
+        {
+            current.alliance_foe_ids.Remove(allianceId);
+        }
+    }
+
+    public void AddEnemyAlliance(int allianceId)
+    {
+        if (result == null)
+        {
+            return;
+        }
+        PostResponseResult current = ApplicationVO.postLoginData.result;
+        if (!current.alliance_foe_ids.Contains(allianceId))
+        {
+            current.alliance_foe_ids.Add(allianceId);
+        }
+        if (current.alliance_friend_ids.Contains(allianceId))
+        {
+            current.alliance_friend_ids.Remove(allianceId);
+        }
+    }
+
+    /// <summary>
+    /// Neutral means the id is in neither list.
+    /// </summary>
+    public void AddNeutralAlliance(int allianceId)
+    {
+        if (result == null)
+        {
+            return;
+        }
+        PostResponseResult current = ApplicationVO.postLoginData.result;
+        if (current.alliance_foe_ids.Contains(allianceId))
+        {
+            current.alliance_foe_ids.Remove(allianceId);
+        }
+        if (current.alliance_friend_ids.Contains(allianceId))
+        {
+            current.alliance_friend_ids.Remove(allianceId);
+        }
+    }
+
+    public class PostResponseResult
+    {
+        public bool has_gift;
+        public Dictionary<string, Retention> nday_retention;
+        public bool rebuild_retention_noti;
+        public Dictionary<string, string>[][] nday_retention_push_notification;
+        public bool flappy_dragon;
+        public int remain_count;
+        public long try_again_at = -1;
+        public AllianceVO top_recommended_alliance; // 联盟推荐
+        /// <summary>
+        /// Both lists start empty so Contains and Add work before any list is assigned.
+        /// </summary>
+        public List<int> alliance_friend_ids = new List<int>();
+        public List<int> alliance_foe_ids = new List<int>();
+        public List<FestivalProxy.FestivalResponse.FestivalItem> festival_sales;
+        public int free_speedup_base = -1;
+        public int ava_cb = -1;
+        public MinigameProxy.CurrentEventServerData mini_game;
+
+        public WheelGameProxy.WheelGameCurrentEventServerData wheel_game;
+        public LinkGameEventVO link_game;
+        public DragonQuestInfoVO dragon_training;
+        public Dictionary<string, object> alliance_gifts;// 数字类型需要转换
+        
+        /// <summary>
+        /// 被佔領礦場 時間(posix time)
+        /// </summary>
+        public List<RubymineStatus> ruby_mine_status;
+        
+        public GeneralProxy.GachaResponse.Result general_gacha_list; 
+        
+        //Arena lastAt
+        public int arena_end_at = 0;
+        public int cache_break_arena_store;
+        //Arena player info
+        public ArenaProxy.ArenaBaseInfoVO player_arena_info;
+        public DailyLoginProxy.CurrentStatusServerData login_reward;
+        
+        /// <summary> 已經購買屬性堆疊通知 (天為單位) </summary>
+        public Dictionary<int, int> dragon_feed_bought_time;
+        /// <summary>  龙的技能经验  key：podragonid | value: experience </summary>
+        public Dictionary<int, int> dragon_exp;
+        /// <summary> 龙的技能等级  key：podragonid | value:  level</summary>
+        public Dictionary<int, int> dragon_level;
+        /// <summary> 龙的能量  key：podragonid | value: 能量 </summary>
+        public Dictionary<int, int> dragon_feed;
+        /// <summary> 龙的技能  key：podragonId | value:dragonSkill1、2、3，每个值为skillcode  </summary>
+        public Dictionary<int, int[]> dragon_skills;
+        /// <summary> 龙的技能经验 key：podragonId | value: exp1,exp2,exp3  （skill_code顺序  ） </summary>
+        public Dictionary<int, int[]> skill_exp;
+		
+		/// <summary> 暗龙试炼入口 </summary>
+		public bool has_dragon_arena;
+		
+        public int free_speedup_alliance;
+        public int free_speedup_pay;
+        /// <summary> 能不能领加速 | 付费后为false</summary> 
+        public bool is_pay;
+    }
+}
+
+public class PromotionResponse
+{
+    public Result result;
+    
+    public class Result
+    {
+        public List<PromotionVO> offers;
+    }
+}
+
+/// <summary>
+/// Promotion value object.
+/// </summary>
+public class PromotionVO
+{
+    public class TypeValue {
+        public const string BEGINNER_OFFER = "beginnerOffer";
+        public const string OFFER_TOOL = "offerTool";
+    }
+    
+    public class OfferTypeValue{
+        public const string BEGINNER_OFFER = "beginner";
+        public const string PERSISTENT_OFFER = "persistent";
+        public const string LAPSE_OFFER = "lapse";
+        public const string LIVE_OPS_OFFER = "live_ops";
+        public const string PAYMENT_OFFER = "payment";
+    }
+    
+    public class PositionValue {
+        public const string CHROME = "0";
+        public const string CITY_VIEW = "1";
+    }
+    
+    public class ThemeValue {
+        public const string COMMON_OFFER_THEME = "0";
+        public const string BEGINNER_OFFER_THEME = "1";
+        public const string PERSISTENT_OFFER_THEME = "2";
+    }
+    
+    public class DisplayType{
+        public const string BIG_TYPE        = "big";
+        public const string NORMAL_TYPE     = "normal";
+        public const string PAYMENT_TYPE    = "payment";
+    }
+    
+	public string id;
+	public string offer_type;
+    public string title;
+    public string description;
+    public string show_icon = "BeginnersOffer_1";
+    public int ruby_package;
+
+    public int end_at;
+
+	public List<ItemDataVO> bonus_items;
+    
+    /// <summary>
+    /// Each get builds a new list of all non-ruby entries, so editing it does not touch
+    /// bonus_items. The setter replaces bonus_items whole, ruby entries included. Null bonus_items
+    /// gives an empty list.
+    /// </summary>
+    public List<ItemDataVO> attr_bonus_items
+    {
+        get{
+            if (bonus_items == null) {
+                return new List<ItemDataVO>();
+            }
+            return bonus_items.FindAll(delegate (ItemDataVO vo) {
+                return vo.type != "ruby";
+            });
+        }
+        set{
+            bonus_items = value;
+        }
+    }
+    
+    /// <summary>
+    /// Returns the first ruby entry, or null when there is none or bonus_items is null.
+    /// </summary>
+    public ItemDataVO bonus_ruby
+    {
+        get{
+            if (bonus_items == null) {
+                return null;
+            }
+            return bonus_items.Find(delegate (ItemDataVO vo) {
+                return vo.type == "ruby";
+            });
+        }
+    }
+
+	public string theme;
+
+	public string tip;
+
+	public bool show_chrome;
+
+	public bool show_city;
+
+	public string detail_icon;
+    
+    public string display_type;
+	//use to call 1220.jpg or 1333.jpg
+    public string lapse_type;
+    
+    public int priority;
+    
+    public string title_font_color;
+    
+    public string title_border_color;
+    
+    public string subtitle_font_color;
+    
+    public string subtitle_border_color;
+    
+    public string background;
+    
+    public string decoration_head;
+    
+    public string decoration_title;
+    
+    public string decoration_left;
+    
+    public string decoration_right;
+    
+    public bool havePay;
+    
+    /// <summary>
+    /// TraackingData 需要
+    /// </summary>
+    public PayoutVo.Payout payout;
+    
+    /// <summary>
+    /// 富文本框 需要
+    /// </summary>
+    public string formattedPrice;
+    
+    public bool havaGift;
+    
+    public int giftLevel;
+
+    public AllianceGiftProxy.AllianceGiftManifestVO.GiftVO giftVO;
+    
+    public bool haveRubyMine;
+    
+    public string rubyMineDesc;
+    
+    public int rubyMineNum = -1;    // 访问RESTAPI的结果，如果仍为-1，表示访问失败
+
+    public int itemSummaryCount;
+    
+    public bool haveSentNoti;
+    
+    public int RemainingTime;
+
+    /// <summary>
+    /// Sums the non-ruby rewards at shop price, so every entry needs a manifest. With the sample
+    /// payload on PromotionSocketVO, 6 Ore1 at 5 plus 1 Summon1 at 399 gives 30 + 399 = 429; the
+    /// 10-ruby entry is not counted.
+    /// </summary>
+    public int BeginnerRubies
+    {
+        get {
+                int tempRubies = 0;
+                foreach (ItemDataVO vo in attr_bonus_items) {
+                    if (vo.type == "ruby") {
+                        tempRubies += vo.amount;
+                    }
+                    else {
+                        tempRubies += vo.amount * vo.manifest.price;
+                    }
+                }
+            
+                return tempRubies;
+            }
+    }
+
+    //宣传DialogView 就有两类Dialog 1 男主Dialog 2 普通Dialog 传入背景图名字
+    public string bg;
+    //播放男主背景的Npcid
+    public string npc;
+    
+    /// <summary>
+    /// The values do not follow declaration order: persistent 0, live ops 1, lapse 2, beginner 3.
+    /// </summary>
+    private enum TypeInt{
+        LIVE_OPS_OFFER = 1,
+        PERSISTENT_OFFER = 0, 
+        LAPSE_OFFER = 2,
+        BEGINNER_OFFER = 3,
+    }
+
+    /// <summary>
+    /// NEW offerTypes regarding either beginner or public type
+    /// In future to support different mix-match
+    /// </summary>
+    public int OfferTypeInt
+    {
+        // Any offer_type not matched, including "live_ops", "payment" and null, yields live ops
+        // (1).
+        get {
+            TypeInt typeInt = TypeInt.LIVE_OPS_OFFER;
+            if (offer_type == OfferTypeValue.BEGINNER_OFFER) {
+                typeInt = TypeInt.BEGINNER_OFFER;
+            }else if(offer_type == OfferTypeValue.PERSISTENT_OFFER) {
+                typeInt = TypeInt.PERSISTENT_OFFER;
+            }else if(offer_type == OfferTypeValue.LAPSE_OFFER) {
+                typeInt = TypeInt.LAPSE_OFFER;
+            }
+            
+            return (int)typeInt;
+        }
+    }
+    
+    //10-13版本 tool 與 beginner 區分，要轉計算結果為 type 值
+    public string Type
+    {
+        get {
+                // Only "beginner" maps to beginnerOffer. Every other offer_type, null included,
+                // gives offerTool.
+                return offer_type == OfferTypeValue.BEGINNER_OFFER ?  TypeValue.BEGINNER_OFFER : TypeValue.OFFER_TOOL;
+            }
+    }
+
+    //To view dialog
+    public string DialogID
+    {
+        get {
+                // Only "beginner" opens beginner_offer_dialog; all other offer types open
+                // offer_tool.
+                return offer_type == OfferTypeValue.BEGINNER_OFFER ? "beginner_offer_dialog" : "offer_tool";
+            }
+    }
+
+	public class ItemDataVO
+	{
+		public string type;
+		public int amount;
+		public string item_name;
+        
+        public ItemManifestVO manifest;
+	}
+}
+
+/// <summary>
+/// Promotion socket V.
+/// </summary>
+/// Time to begin displaying the offer - 1480619944
+/// Time to stop displaying the offer - 1480706344
+/// It is being hidden from display at 1480651314
+/// It will be reinstated at 1480751314
+/// {"world":{"101":{"player":{"offer":{"end_at":1480706344,"bonus_items":[{"type":"ruby","amount":10},{"type":"item","amount":6,"item_name":"Items::Ore1","manifest":{"name":"Items::Ore1","icon":"Items::Ore1","type":"Items::Types::Resource","price":5,"buyable":true,"usable":false,"visible":true,"unique":false,"player_level":1,"ext_args":{"target":"ore","value":1000,"value_type":"absolute"},"timer":28800}},{"type":"item","amount":1,"item_name":"Items::Summon1","manifest":{"name":"Items::Summon1","icon":"Items::Summon1","type":"Items::Types::Summon","price":399,"buyable":true,"usable":true,"visible":true,"unique":true,"player_level":1,"ext_args":{"points":40}}}],"display_type":"big","lapse_type":2,"theme":2,"id":"000-000-000","tip":"","show_chrome":false,"title":"",
+/// "description":"",
+/// "show_city":false,
+/// "offer_type":"persistent",
+/// "detail_icon":"BeginnersOffer_0"}}}}}
+public class PromotionSocketVO
+{
+    public PromotionVO offer;
+}
+
+/// <summary>
+/// 這個可以去讀 item_manifest.json ， 程式可對齊服務器。
+/// </summary>
+/// 
+/// "item_order": {
+/// "resource": [ "Icons::Items::Food1", "Icons::Items::Wood1", "Icons::Items::Stone1", "Icons::Items::Iron1"],
+/// "production": [ "Icons::Items::Food2", "Icons::Items::Wood2", "Icons::Items::Stone2",
+/// "Icons::Items::Iron2", "Icons::Items::Dsp2", "Icons::Items::Dv", "Icons::Items::Magic"],
+/// "consumable_health": [ "Icons::Items::Cph2", "Icons::Icons::Items::Ihs2",
+/// "Icons::Items::Ihs3", "Icons::Items::Ihc", "Icons::Items::Ahc", "Icons::Items::Chc", "Icons::Items::Cr"],
+/// "rally": [ "Icons::Items::Rpl2", "Icons::Items::Rpl3", "Icons::Items::Rpx",
+/// "Icons::Items::Rc", "Icons::Items::Rac", "Icons::Items::Cre"],
+
+/// "item_sale_events": {
+/// "850001": [{ "id": 440, "begin_at": 0, "end_at": 1792000000, "price": 200,
+/// "featured": false, "max_count": 0, "show_timer": false}],
+/// "850017": [{ "id": 445, "begin_at": 0, "end_at": 1792000000, "price": 20,
+/// "featured": true, "max_count": 1, "show_timer": false}],
+/// "Items::EnhanceBonus6": [{ "id": 399, "begin_at": 1428940800, "end_at": 1429027200,
+/// "price": 88, "featured": false, "max_count": 1, "show_timer": true },
+/// { "id": 400, "begin_at": 1429027200, "end_at": 1429113600, "price": 188,
+/// "featured": false, "max_count": 1, "show_timer": true },
+/// { "id": 401, "begin_at": 1429113600, "end_at": 1429200000, "price": 388,
+/// "featured": false, "max_count": 2, "show_timer": true },
+/// { "id": 402, "begin_at": 1429200000, "end_at": 1429286400, "price": 688,
+/// "featured": false, "max_count": 5, "show_timer": true }
+/// ]}
+
+/// 
+public class ProtoItemsManifestVO
+{
+    private Dictionary<string, List<ItemManifestVO>> item_orders = null;
+	public Dictionary<string, ItemManifestVO> protoItemsByName = null;  // Returns ITEM Manifest By Name
+    private Dictionary<string, List<ItemManifestVO>> applicableSpeedUps = null;
+    private Dictionary<string, float> speedupItemsEffects = null;
+    public List<ItemManifestVO> speedupItemsByValue = null;
+    
+	public List<ItemManifestVO> sanctuarySpeedItemList = null;
+    
+    /// <summary>
+    /// 加速道具上的时间点
+    /// </summary>
+    public List<int> speedupItemsTimePoints;
+
+    ItemManifestVO defaultItem;
+
+	public Dictionary<string,List<ItemSalesVO>> itemsWithSaleEvent = new Dictionary<string, List<ItemSalesVO>>();
+
+	//每个sale event的 limit_count  道具ID作为key，值作为数量
+	public Dictionary<string,int> itemsLeftCount = new Dictionary<string, int>();
+
+	/// <summary>
+	/// Keys are sale event ids as strings, matched elsewhere through string.Empty + id. The map is
+	/// replaced wholesale. A non-numeric value makes Convert.ToInt32 throw partway, leaving the map
+	/// partly filled.
+	/// </summary>
+	private void CompleteSalesLeftCountCallBack(Dictionary<string,object> dic)
+	{
+		itemsLeftCount.Clear();
+		foreach (KeyValuePair<string, object> kvp in dic)
+		{
+			string key = kvp.Key;
+			int value = Convert.ToInt32(dic[key]);
+			itemsLeftCount[key] = value;
+		}
+		ApplicationFacade.Instance.SendNotification("ITEM_UPDATED");
+		
+		this.updateItemSaleDisplayOnChromeFooter();
+
+	}
+
+	public void getSaleEventLeftCountFromServer()
+	{
+		DServerConnection.instance.Get<Dictionary<string, object>>(
+			"v8.3/item_sale_events/sale_count/" + ApplicationVO.realmId + ".json",
+			CompleteSalesLeftCountCallBack, null, false, true, true);
+	}
+
+	/// <summary>
+	/// Reads the bundled manifest synchronously: the empty loop spins the calling thread until WWW
+	/// finishes. Every container is recreated first, so a reload starts from scratch and the steps
+	/// that append below do not stack.
+	/// </summary>
+	public void LoadProtoItems(privetor.ProtoItemsManifest diffItems = null)
+	{
+		//init container
+		protoItemsByName = new Dictionary<string, ItemManifestVO>();
+		item_orders = new Dictionary<string, List<ItemManifestVO>>();
+		speedupItemsEffects = new Dictionary<string, float>();
+		applicableSpeedUps = new Dictionary<string, List<ItemManifestVO>>();
+		speedupItemsByValue = new List<ItemManifestVO>();
+		sanctuarySpeedItemList = new List<ItemManifestVO>();
+		//deserialize proto file (include formal file, diff file)
+		string path = ItemsManifestProxy.ProtoFilePath();
+		WWW www = new WWW(path);
+		while (!www.isDone)
+		{}
+		System.IO.MemoryStream ms = new System.IO.MemoryStream(www.bytes);
+		privetor.ProtoItemsManifest items = ProtoBuf.Serializer.Deserialize<privetor.ProtoItemsManifest>(ms);
+        //insert from diff file into protoItemsByName
+		if(diffItems!=null&&diffItems.store!=null)
+			foreach(var itemData in diffItems.store)
+				protoItemsByName[itemData.name] = new ItemManifestVO(itemData);
+        //insert items from formal file(items which diff file doesn't have)
+		foreach(var itemData in items.store)
+		{
+			// Diff entries were inserted first, so skipping names already present lets a diff
+			// entry win over the formal file's entry of the same name.
+			if(protoItemsByName.ContainsKey(itemData.name))
+				continue;
+			protoItemsByName[itemData.name] = new ItemManifestVO(itemData);
+		}
+        //insert from diff file into item_orders
+		if(diffItems!=null&&diffItems.sorted_items!=null)
+			foreach(var item in diffItems.sorted_items)
+			{
+				// A diff order list replaces the formal list of that order_type whole; it is not
+				// merged. Names missing from protoItemsByName are dropped silently.
+				item_orders[item.order_type] = new List<ItemManifestVO>();
+				foreach(string key in item.order_list)
+					if(protoItemsByName.ContainsKey(key))
+					{
+						ItemManifestVO temp = protoItemsByName[key];
+						// The list holds the same objects as protoItemsByName, so this flag also
+						// shows when the item is fetched by name.
+						if(item.order_type==ItemType.featured)
+							temp.featured = true;
+						item_orders[item.order_type].Add(temp);
+					}
+			}
+		//insert items from formal file(items which diff file doesn't have)
+		foreach(var item in items.sorted_items)
+		{
+			// Formal lists fill only the order types the diff did not supply.
+			if(item_orders.ContainsKey(item.order_type))
+				continue;
+			item_orders[item.order_type] = new List<ItemManifestVO>();
+			foreach(string key in item.order_list)
+				if(protoItemsByName.ContainsKey(key))
+				{
+					ItemManifestVO temp = protoItemsByName[key];
+					if(item.order_type==ItemType.featured)
+					  temp.featured = true;    
+					item_orders[item.order_type].Add(temp);
+				}
+		}
+
+		// Order matters here. AdjustItems needs the finished item_orders, and the speed-up and
+		// sanctuary lists read the merged protoItemsByName.
+		AdjustItems();
+		UpdateSpeedupItems();
+		GetSanctuarySpeedupItemList();//get the list which sanctuary needs
+	}
+
+	/// <summary>
+	/// Order: drop old sale data from every manifest, load the new events, refresh the footer with
+	/// the old left counts, then ask the server. Its reply replaces the counts and refreshes the
+	/// footer again.
+	/// </summary>
+	public void seed_sales_event(Dictionary<string, object> dic)
+	{
+		this.clearItemsSalesEvent();
+		this.initItemsSalesEvent(dic);
+		this.updateItemSaleDisplayOnChromeFooter();
+		this.getSaleEventLeftCountFromServer();
+		
+	}
+
+	private void clearItemsSalesEvent()
+	{
+		foreach (KeyValuePair<string, ItemManifestVO> kvp in protoItemsByName)
+		{
+			kvp.Value.clearItemSales();
+		}
+	}
+
+	private void initItemsSalesEvent(Dictionary<string, object> dic)
+	{
+		itemsWithSaleEvent.Clear();
+		foreach (KeyValuePair<string, object> kvp  in dic)
+		{
+			ItemManifestVO itemManifest = GetItemManifestByName(kvp.Key);
+			if (itemManifest != null)
+			{
+				// Only a Dictionary<string, object>[] passes this cast; any other shape, or null,
+				// is logged and skipped.
+				Dictionary<string, object>[] itemsSales = kvp.Value as Dictionary<string, object>[];
+				if (itemsSales == null) {
+                    Debuger.Log(kvp.Key + " is empty!!!!!!!!!!!!!!!!!!!!");
+                    continue;
+                }
+                
+				// LoadSalesEvent gets the whole array, while the list below keeps only entries
+				// that carry all eight keys.
+				itemManifest.LoadSalesEvent(itemsSales);
+
+				this.AddFeaturedItem(itemManifest);
+
+				List<ItemSalesVO> list = new List<ItemSalesVO>();
+				foreach (Dictionary<string, object> d in itemsSales)
+				{
+                    if (d == null)
+                    {
+                        Debuger.Log("d is null in initItemsSalesEvent()");
+                        continue;
+                    }
+                    if (!d.ContainsKey("begin_at"))
+                    {
+                        Debuger.Log("dic_begin_at is null in initItemsSalesEvent()");
+                        continue;
+                    }
+                    if (!d.ContainsKey("end_at"))
+                    {
+                        Debuger.Log("dic_end_at is null in initItemsSalesEvent()");
+                        continue;
+                    }
+                    if (!d.ContainsKey("price"))
+                    {
+                        Debuger.Log("dic_price is null in initItemsSalesEvent()");
+                        continue;
+                    }
+                    if (!d.ContainsKey("featured"))
+                    {
+                        Debuger.Log("dic_featured is null in initItemsSalesEvent()");
+                        continue;
+                    }
+                    if (!d.ContainsKey("max_count"))
+                    {
+                        Debuger.Log("dic_max_count is null in initItemsSalesEvent()");
+                        continue;
+                    }
+                    if (!d.ContainsKey("id"))
+                    {
+                        Debuger.Log("dic_id is null in initItemsSalesEvent()");
+                        continue;
+                    }
+                    if (!d.ContainsKey("show_timer")) {
+                        Debuger.Log("dic_show_timer is null in LoadSalesEvent()");
+                        continue;
+                    }
+                    ItemSalesVO vo = new ItemSalesVO();
+                    vo.begin_at = Convert.ToInt32(d["begin_at"]);
+                    vo.end_at = Convert.ToInt32(d["end_at"]);
+                    vo.price = Convert.ToInt32(d["price"]);
+                    vo.featured = Convert.ToBoolean(d["featured"]);
+                    vo.max_count = Convert.ToInt32(d["max_count"]);
+                    vo.id = Convert.ToInt32(d["id"]);
+                    vo.show_timer = Convert.ToBoolean(d["show_timer"]);
+                    
+                    list.Add(vo);
+				}
+
+				if (!itemsWithSaleEvent.ContainsKey(kvp.Key))
+				{
+					itemsWithSaleEvent[kvp.Key] = list;
+				}
+
+			}
+		}
+	}
+
+	/// <summary>
+	/// Needs a featured entry in item_orders, else KeyNotFoundException. Names are compared, so an
+	/// item appears in that list at most once.
+	/// </summary>
+	public void AddFeaturedItem(ItemManifestVO vo)
+	{
+		if (vo != null)
+		{
+			List<ItemManifestVO> list = item_orders[ItemType.featured];
+			ItemManifestVO item = list.Find(delegate(ItemManifestVO o) {
+				return o.name == vo.name;
+			});
+			if (item == null) {
+				list.Add(vo);
+			}
+		}
+    }
+
+    /// <summary>
+    /// 根据ITEM名称返回 Item管理
+    /// </summary>
+    /// <returns>Itemmanifest by name.</returns>
+    /// <param name="name">Name.</param>
+    public ItemManifestVO GetItemManifestByName(string name)
+	{
+		// Never returns null. A miss returns one shared placeholder, created on the first miss,
+		// with empty name, icon and type, price 0, and not buyable, usable or visible. Changes
+		// made to it show on every later miss.
+		if(protoItemsByName.ContainsKey(name))
+			return protoItemsByName[name];
+		else {
+			if (defaultItem == null) {
+                privetor.ProtoItemsManifest.ItemManifestVO vo = new privetor.ProtoItemsManifest.ItemManifestVO();
+				vo.name=string.Empty;
+				vo.icon=string.Empty;
+				vo.type=string.Empty;
+				vo.price=0;
+				vo.buyable=false;
+				vo.usable=false;
+				vo.visible=false;
+				vo.unique=false;
+				vo.player_level=1;
+                
+                defaultItem = new ItemManifestVO(vo);
+			}
+			
+			return defaultItem;
+		}
+	}
+
+    /// <summary>
+    /// 根据类型返回数据
+    /// </summary>
+    /// <returns>The items by type.</returns>
+    /// <param name="type">Type.</param>
+    public Dictionary<string, ItemManifestVO> GetItemsByType(string type, bool check = true)
+	{
+		var items = new Dictionary<string, ItemManifestVO>();
+		foreach(var kvp in protoItemsByName)
+		{
+			string key = kvp.Key;
+			ItemManifestVO value = kvp.Value;
+			if(value.type==type)
+			{
+				if(!check||CheckVisible(value))
+				{
+					items[key]=value;
+				}
+			}
+		}
+		return items; 
+	}
+
+	public Dictionary<string, ItemManifestVO> GetItemsByTypeAndTarget(string type, string target)
+	{
+		var items = new Dictionary<string, ItemManifestVO>();
+		foreach(var kvp in protoItemsByName)
+		{
+			string key = kvp.Key;
+			ItemManifestVO value = kvp.Value;
+			if(value.type==type && target == value.ext_args.target.ToString() && this.CheckVisible(value))
+			{
+				items[key]=value;
+			}
+		}
+		return items;
+    }
+
+    public Dictionary<string, ItemManifestVO> GetItemsByTypeTargetSkin(string type, string target, string skin)
+    {
+        var items = new Dictionary<string, ItemManifestVO>();
+        foreach (var kvp in protoItemsByName)
+        {
+            string key = kvp.Key;
+            ItemManifestVO value = kvp.Value;
+            if (value.type == type && target == value.ext_args.target.ToString() && skin == value.ext_args.skin && this.CheckVisible(value))
+            {
+                items[key] = value;
+            }
+        }
+        return items;
+    }
+
+    /// <summary>
+    /// 根据KEY 返回item列表 eg:"rally"
+    /// </summary>
+    /// <returns>The by shop tab key.</returns>
+    /// <param name="key">Key.</param>
+    public List<ItemManifestVO> GetItemByShopTabKey(string key)
+	{
+		// Throws KeyNotFoundException for an unknown key. Returns the stored list, not a copy.
+		return item_orders[key];
+	}
+
+	/// <summary>
+	/// 来自于ShopView
+	/// </summary>
+	/// <returns><c>true</c>, if visible was checked, <c>false</c> otherwise.</returns>
+	/// <param name="vo">Vo.</param>
+	public bool CheckVisible(ItemManifestVO vo)
+	{
+		// An item shows only when it is visible and either buyable or already owned by the player.
+		// Null gives false.
+		if(vo==null)
+			return false;        if (!vo.visible)
+			return false;
+        
+        return vo.buyable || PlayerProxy.Instance.PlayerVO.GetItemQuantity (vo.name) > 0;
+    }
+
+    /// <summary>
+    /// 筛选出在Item Sale Event中最高价格的那一级
+    /// </summary>
+    /// <returns><c>true</c>, if visible was checked, <c>false</c> otherwise.</returns>
+    /// <param name="vo">Vo.</param>
+    public bool CheckSaleEventVisible(ItemManifestVO vo)
+    {
+        // Owned items always show, and so do items with no sale event. Only the first sale in
+        // period counts, because of the break. A limited sale (max_count nonzero) hides the item
+        // when its id has no left-count entry, as before the server count arrives, or when the
+        // count is 0.
+        if (PlayerProxy.Instance.PlayerVO.GetItemQuantity(vo.name) > 0) return true;
+        if (!itemsWithSaleEvent.ContainsKey(vo.name)) return true;
+        
+        List<ItemSalesVO> salesEvent = itemsWithSaleEvent[vo.name];
+        for (int i = 0; i < salesEvent.Count; i++) {
+            if (salesEvent[i].InPeriod(ApplicationVO.CurrentServerTime)) {
+                if (salesEvent[i].max_count != 0) {
+                    if (
+                        !itemsLeftCount.ContainsKey(string.Empty + salesEvent[i].id) ||
+                        itemsLeftCount[string.Empty + salesEvent[i].id] == 0
+                    ) {
+                        return false;
+                    }
+                }
+                break;
+            }
+        }
+        return true;
+    }
+
+	/// <summary>
+	/// Returns the seconds left on the soonest-ending timed sale that is in period and either
+	/// unlimited or still in stock, or 0 when there is none. Remaining times of 3600 and 600 give
+	/// 600. 0 also means "not found yet", so a sale with 0 seconds left does not pin the result.
+	/// </summary>
+	public int GetItemSaleDisplayOnChromeFooterTime()
+	{
+		if (itemsWithSaleEvent == null) {
+            return 0;
+        }
+        int countdown = 0;
+        foreach (KeyValuePair<string, List<ItemSalesVO>> kvp in itemsWithSaleEvent) 
+        {
+            List<ItemSalesVO> salesEvent = kvp.Value;
+            for (int i = 0; i < salesEvent.Count; i++) {
+                if (salesEvent[i].show_timer && salesEvent[i].InPeriod(ApplicationVO.CurrentServerTime)) {
+                    if (salesEvent[i].max_count == 0 ||
+                        (
+                            itemsLeftCount.ContainsKey(string.Empty + salesEvent[i].id) &&
+                            itemsLeftCount[string.Empty + salesEvent[i].id] != 0
+                    )) {
+                        int remain = salesEvent[i].end_at - ApplicationVO.CurrentServerTime;
+                        if (countdown == 0 || remain < countdown) {
+                             countdown = remain;
+                        }
+                    }
+                }
+            }
+        }
+        return countdown;
+	}
+
+	private void updateItemSaleDisplayOnChromeFooter()
+	{
+        if (MainContainer.Instance == null)
+        {
+            return;
+        }
+        Mainchrome mainchrome = MainContainer.Instance.mainchrome;
+        if (mainchrome == null) {
+            return;
+        }
+        int countdown = this.GetItemSaleDisplayOnChromeFooterTime();
+        mainchrome.SetItemSaleDiscountCountdown(countdown);
+        
+	}
+
+    /// <summary>
+    /// 用在shopview
+    /// </summary>
+    /// <returns>The items.</returns>
+    /// <param name="type">Type.</param>
+    public List<ItemManifestVO> Items(string type)
+	{
+		// For the featured tab this returns a new list of the entries whose featured flag is set.
+		// Sale-featured entries come first and each group keeps its stored order: [A, B*, C, D*]
+		// gives [B*, D*, A, C]. Other tabs return the stored list itself, so a caller's changes
+		// alter the catalogue.
+		if(type == ItemType.featured)
+		{
+			List<ItemManifestVO> temp = new List<ItemManifestVO>();
+			foreach(ItemManifestVO value in item_orders[type])
+			{
+				if(value.featured)
+				{
+					temp.Add(value);
+				}
+			}
+            //将featured的数据内部 根据salesID 分为两部分 然后组合
+		    List<ItemManifestVO> front = new List<ItemManifestVO>();
+            List<ItemManifestVO> back = new List<ItemManifestVO>();
+            foreach (ItemManifestVO value in temp) {
+                if (value.sales_featured) {
+                    front.Add(value);
+                }
+                else {
+                    back.Add(value);
+                }
+            }
+			back.InsertRange(0, front);
+			return back;
+		}
+        return item_orders[type];
+	}
+
+    public Dictionary<string, List<ItemManifestVO>> ApplicableSpeedUps
+    {
+        get { return applicableSpeedUps; }
+    }
+
+    public Dictionary<string, float> SpeedUpEffects
+    {
+        get { return speedupItemsEffects; }
+	}
+
+	/// <summary>
+	/// In Region - UnitDetail - UpgradeViewMediator - SpeedUps will be used
+	/// In Sanctuary - TempleView - JoinRitualUpdateMediator - SpeedUps will be used
+	/// </summary>
+	private void GetSanctuarySpeedupItemList()
+	{
+		// Appends to sanctuarySpeedItemList, which only LoadProtoItems resets.
+		foreach(var item in protoItemsByName)
+		{
+			ItemManifestVO itemVO = item.Value;
+			if (itemVO.type == "Items::Types::AltarSpeedUp")
+			{
+				sanctuarySpeedItemList.Add(itemVO);
+			}
+		}
+		sanctuarySpeedItemList.Sort( new SpeedupItemsCompareByTime());
+	}
+    /// <summary>
+    /// 加速道具 编数组
+    /// </summary>
+    public void UpdateSpeedupItems()
+	{//SpeedupView PropertyToolTab
+
+        // SpeedUp items are sorted by ext_args.target into "all", "units" (target "unit") and
+        // "march". Other targets get an effect entry but no list. Every AvaSpeedUp goes to
+        // "avamarch" whatever its target. These four lists are replaced on each call, while
+        // speedupItemsByValue is reset only by LoadProtoItems.
+        applicableSpeedUps["all"] = new List<ItemManifestVO>();
+        applicableSpeedUps["units"] = new List<ItemManifestVO>();
+        applicableSpeedUps["march"] = new List<ItemManifestVO>();
+        applicableSpeedUps["avamarch"] = new List<ItemManifestVO>();
+        
+        foreach (var item in protoItemsByName)
+        {
+            ItemManifestVO value = item.Value;
+            if (value.type == "Items::Types::SpeedUp" || value.type == "Items::Types::AvaSpeedUp")
+            {
+                if (value.type == "Items::Types::SpeedUp")
+                {
+                    switch (value.ext_args.target.ToString())
+                    {
+						case "all":
+							applicableSpeedUps["all"].Add(value);//cityspeedupitem
+							break;
+						case "unit":
+							applicableSpeedUps["units"].Add(value);
+							break;
+						case "march":
+							applicableSpeedUps["march"].Add(value);
+							break;
+
+                    }
+                }
+                else 
+                {
+                    applicableSpeedUps["avamarch"].Add(value);
+                }
+
+				float speedupValue = value.ext_args.value;
+				// Percent items store a multiplier: value 20 becomes 1 - 20 * 0.01 = 0.8. Other
+				// value types keep the raw value and also join speedupItemsByValue, which feeds
+				// the time points.
+				if (value.ext_args.value_type.ToString() == "by_percent")
+				{
+					speedupValue = 1 - speedupValue * 0.01f;
+				}
+				else {
+					speedupItemsByValue.Add(value);
+				}
+				speedupItemsEffects[value.name] = speedupValue;
+			}
+		}
+		speedupItemsByValue.Sort(new SpeedupItemsCompareByTime());
+		AdjustSpeedUpTimePoints();
+
+
+	}
+
+	/// <summary>
+	/// Builds size + 1 thresholds: 0 first, then one per adjacent pair for the time cheaper items
+	/// buy at the next item's price, then 600000000 last. With prices 10 and 50 and a first value
+	/// of 60, the list is 0, 300, 600000000. The list is rebuilt on each call.
+	/// </summary>
+	private void AdjustSpeedUpTimePoints()
+	{
+		speedupItemsTimePoints = new List<int>();
+        int size = speedupItemsByValue.Count; 
+		speedupItemsTimePoints.Add(0);
+        for (int i = 0; i < size - 1; i++) {
+            speedupItemsTimePoints.Add( 
+                Pick(i, speedupItemsByValue[i + 1].price, speedupItemsByValue[i].price)
+            );
+        }
+		speedupItemsTimePoints.Add(600000000);
+	}
+
+	/// <summary>
+	/// Recursively turns a price into time bought with cheaper absolute speed-ups: whole copies of
+	/// item index at price min, plus the remainder passed to index-1 at that item's price. Example
+	/// with prices 10, 50, 120 and values 60, 300, 900: Pick(1, 120, 50) = 120/50*300 + Pick(0, 20,
+	/// 10) = 600 + 20/10*60 = 720. The division is integer division, so min must never be zero. At
+	/// index -1 it still reads element 0 but returns 0.
+	/// </summary>
+	private int Pick(int index, int max, int min)
+	{
+		int value = System.Convert.ToInt32(speedupItemsByValue[index<0?0:index].ext_args.value);
+		int rep = speedupItemsByValue[index-1<0?0:index-1].price;
+        return index<0?0:(max/min*value)+Pick(index-1,max%min,rep);
+	}
+
+    /// <summary>
+    /// 将打包好的item 合并到 item_order 中
+    /// </summary>
+    private void AdjustItems()
+	{
+		// Appends the production list to the resource list. The indexer throws
+		// KeyNotFoundException if either key is absent; the null check only covers a stored null.
+		if (item_orders[ItemType.resource] != null)
+		{
+			item_orders[ItemType.resource].AddRange(item_orders["production"]);
+		}
+	}
+}

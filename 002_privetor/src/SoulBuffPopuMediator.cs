@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using Privetor.Rotmg.Dialogs.Control;
+using Privetor.Rotmg.Dialogs.Model;
+using PureMVC.Interfaces;
+public class SoulBuffPopuMediator : DialogMediator<SoulBuffPopuPanel>
+{
+    public new const string NAME = "soulbuffpopumediator";
+
+    /// <summary>
+    /// Bound to the single dialog ID "soul_buff_popu".
+    /// </summary>
+    public SoulBuffPopuMediator() : base("soulbuffpopumediator", "soul_buff_popu")
+	{
+	}
+
+    protected override void OnDialogCreated(DialogOpeningRequestVO request)
+    {
+        base.OnDialogCreated(request);
+        // Data must be a boxed int (the lowest essence level); anything else throws on unboxing.
+        var tdata = (int)request.Data;
+
+        DialogContentComponent.onClickOkBtn = OnClickOk;
+        DialogContentComponent.SetData(tdata);
+    }
+
+    public override IList<string> ListNotificationInterests()
+    {
+        IList<string> ret = base.ListNotificationInterests();
+        return ret;
+    }
+
+    public override void HandleNotification(INotification notification)
+    {
+        base.HandleNotification(notification);
+    }
+
+    void OnClickOk()
+    {
+        DialogsProxy.CloseDialogByID("soul_buff_popu");
+    }
+
+
+}

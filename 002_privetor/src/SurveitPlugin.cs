@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members.
+/// </summary>
+public class SurveitPlugin : MonoBehaviour {
+	public SurveitPlugin()
+	{
+	}
+
+}

@@ -1,0 +1,12 @@
+using com.privetor.dragons.server;
+
+public class WhiteChatListVO
+{
+    public string color;
+    /// <summary>
+    /// Holds user ids that share the colour given above.
+    /// </summary>
+    public int[] userid_list;
+
+   
+}
