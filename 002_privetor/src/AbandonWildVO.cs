@@ -1,8 +1,5 @@
 using PureMVC.Patterns;
 using UnityEngine;
-using SimpleJson;
-using com.beldavex.aldefen.logic;
-using Protocol;
 using PrivetorUtilities;
 
 /// <summary>

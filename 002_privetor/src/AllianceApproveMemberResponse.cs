@@ -1,9 +1,5 @@
-using SimpleJson;
 using UnityEngine;
 using PrivetorUtilities;
-using Protocol;
-using DarkHorse;
-using com.beldavex.aldefen.logic;
 
 /// <summary>
 /// Reply to approving a member, with the membership and the count of members still pending.

@@ -5,7 +5,6 @@ using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using KBN;
 using PrivetorUtilities;
-using SimpleJSON;
 using Newtonsoft.Json;
 public class AllianceBaseProxy : Proxy
 {

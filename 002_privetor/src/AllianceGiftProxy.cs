@@ -1,4 +1,3 @@
-using Privetor.R1.Framework;
 using PureMVC.Patterns;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using SP;
-using SPCommon;
 using PrivetorUtilities;
 
 public class AllianceInfoEditorDialog : MonoBehaviour {

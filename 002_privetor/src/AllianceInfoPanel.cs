@@ -1,4 +1,3 @@
-using Privetor.Rotmg.Dialogs.Control;
 using PureMVC.Patterns;
 using UnityEngine;
 using DI18n = PrivetorUtilities.DI18n;

@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
-using Talnevel;
-using Talnevel.Prj;
 using UnityEngine;
 
 using PrivetorUtilities;
 
-using TD.Debug;
 
 /// <summary>
 /// PureMVC proxy for the local player's alliance. Requests go through DServerConnection, and

@@ -1,6 +1,5 @@
 using System;
 using PrivetorUtilities;
-using bbproto;
 
 public class AllianceRequestChatMessageVO : PlayerChatMessageVO
 {

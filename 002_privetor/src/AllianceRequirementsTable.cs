@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using PrivetorUtilities;
 /// <summary>
 /// Adds a row template and grid that the warehouse screen fills directly.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Privetor.Rotmg.Dialogs.Control;
 using UnityEngine;
 using DI18n = PrivetorUtilities.DI18n;
 

@@ -1,5 +1,4 @@
 using System;
-using Privetor.Rotmg.Dialogs.Control;
 using UnityEngine;
 using DI18n = PrivetorUtilities.DI18n;
 

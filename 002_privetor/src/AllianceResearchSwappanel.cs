@@ -1,6 +1,4 @@
 using System;
-using Privetor.Rotmg.Arena.Model;
-using Privetor.Rotmg.Dialogs.Control;
 using PureMVC.Patterns;
 using UnityEngine;
 

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
-using Privetor.Rotmg.Arena.Model;
-using Privetor.Rotmg.Dialogs.Control;
-using Privetor.Rotmg.Messaging.Impl.GameData;
 using PureMVC.Interfaces;
-using StrangeIoC.scripts.strange.extensions.mediation.impl;
 using UnityEngine;
 using DI18n = PrivetorUtilities.DI18n;
 

@@ -1,4 +1,3 @@
-using Privetor.Rotmg.Dialogs.Control;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using PureMVC.Patterns;
-using DarkTonic.MasterAudio;
 using PrivetorUtilities;
 
 public class AllianceShopListItem : DListItem

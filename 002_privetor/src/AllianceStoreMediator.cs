@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using PrivetorUtilities;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PureMVC.Patterns;
-using MiniJSON;
 using UnityEngine;
 
 public class AllianceStoreProxy : Proxy

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Holoville.HOTween;
 using PrivetorUtilities;
 
 /// <summary>

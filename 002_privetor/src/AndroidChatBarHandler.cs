@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PrivetorLab.Core;
 using PrivetorUtilities;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using PrivetorUtilities;
-using PrivetorUtilities.ApplicationView;
 using PureMVC.Interfaces;
 using UnityEngine;
 

@@ -1,13 +1,5 @@
 using System.Collections.Generic;
 using PureMVC.Interfaces;
-using SRFB;
-using Privetor.Libraries.Core.Signal;
-using Prime31;
-using com.privetor.fb.model;
-using com.privetor.libraries.core.commands.impl;
-using Privetor.Libraries.Core.View.Mediator;
-using com.privetor.libraries.core.api;
-using com.privetor.libraries.core.mvcs;
 using PrivetorUtilities;
 
 /// <summary>

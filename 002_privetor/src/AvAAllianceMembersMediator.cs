@@ -4,7 +4,6 @@ using System.Linq;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using PrivetorUtilities;
-using SRFB;
 
 /// <summary>
 /// Drives the members tab: loads who joined, keeps the list sorted by the chosen field, and wires

@@ -1,7 +1,6 @@
 using System;
 using PrivetorUtilities;
 using UnityEngine;
-using ArenaUtilties;
 
 public class AvAAllianceReportItem : ListItem
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using PrivetorUtilities;
-using SRFB;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using bbproto;
 
 	/// <summary>
 	/// Added for Alliance Reports and Notifications

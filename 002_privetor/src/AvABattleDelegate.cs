@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SimpleJson;
 using UnityEngine;
 using System;
 using PrivetorUtilities;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Privetor.Libraries.Core.View.Mediator;
 using PureMVC.Interfaces;
 
 /// <summary>

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Privetor.Libraries.Core.View.Mediator;
 using PureMVC.Interfaces;
-using SRFB;
 using UnityEngine;
-using com.privetor.libraries.core.api;
 
 /// <summary>
 /// Lists the rewards for each round of one gate, sizing each row from the height of its laid-out

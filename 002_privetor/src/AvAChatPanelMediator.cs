@@ -4,7 +4,6 @@ using System.Linq;
 using PureMVC.Interfaces;
 using UnityEngine;
 using PrivetorUtilities;
-using PrivetorNet.Negotiator;
  
 /// <summary>
 /// Mediator for the alliance-versus-alliance chat dialog. It relays chat proxy notifications into

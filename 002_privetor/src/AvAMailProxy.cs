@@ -3,7 +3,7 @@ using System.Collections;
 using PrivetorUtilities;
 using UnityEngine;
 using System.Collections.Generic;
-using Mono.Data.Sqlite;
+using Microsoft.Data.Sqlite;
 using System.Reflection;
 using PureMVC.Patterns;
 

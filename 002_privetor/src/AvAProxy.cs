@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using System;
-using DG.Tweening;
 using DORSALIO.DataTable;
 
 public class AvAProxy : MapProxy

@@ -1,4 +1,3 @@
-using Privetor.AssetManagement;
 using System.Collections.Generic;
 using PrivetorUtilities;
 using PureMVC.Interfaces;

@@ -1,4 +1,3 @@
-using com.privetor.dragons.server;
 
 public class BaseResponseVO : BaseVO
 {

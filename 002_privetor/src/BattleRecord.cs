@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValdezaEngine.Core;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using PureMVC.Patterns;
-using PayoutVo;
 
 public class BeginnerProtectionProxy : Proxy
 {

@@ -5,8 +5,6 @@ using PrivetorUtilities;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using System.Linq;
-using TorneVia;
-using com.catalyst.hc2.message;
 
 /// <summary>
 /// Dialog for the player's block list. Each tab index selects one inner list from the

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PureMVC.Patterns;
-using Privetor.Debug;
 using System;
 using System.Linq;
-using SimpleJSON;
 using PrivetorUtilities;
 
 public class BlockResponseVO : BaseVO

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PureMVC.Patterns;
 using PureMVC.Interfaces;
 using Facebook.MiniJSON;
-using Privetor.Debug;
 using System;
 
 public class BlueLightResposne

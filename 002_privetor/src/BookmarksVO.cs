@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using com.privetor.dragons.server;
 
 public class BookmarksVO
 {

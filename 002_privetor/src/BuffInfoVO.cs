@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using bbproto;
 
 public class BuffInfoVO
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using bbproto;
 
 	public class BuffVO
 	{

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using PrivetorUtilities;
-using PrivetorLab.Core;
 
 /// <summary>
 /// Detail panel for one building. It fills labels from its properties and raises one event per

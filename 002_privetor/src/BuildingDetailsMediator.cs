@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
-using strange.extensions.mediation.impl;
 using PrivetorUtilities;
 using System.Collections.Generic;
 using PureMVC.Interfaces;
-using Accolades;
 
 public class BuildingDetailsMediator : DialogMediator<BuildingDetails>
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Cassette.Utilities;
 using UnityEngine;
 
 /// <summary>

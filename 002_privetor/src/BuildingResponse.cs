@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using com.privetor.dragons.server;
-using bbproto;
 
 	public class BuildingResponse : BaseVO
 	{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PrivetorLab.Core;
 
 public class BuildingsList : DScrollList
 {

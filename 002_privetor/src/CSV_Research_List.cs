@@ -1,6 +1,5 @@
 using System;
 using KBN.DataTable;
-using KBN.DataTable.Reader;
 
 public class CSV_Research_List : IDataItem {
     public string name; // 科技name

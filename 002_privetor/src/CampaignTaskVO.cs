@@ -1,4 +1,3 @@
-using bbproto;
 
 	public class CampaignTaskVO
 	{

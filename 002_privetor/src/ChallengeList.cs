@@ -1,14 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Json;
-using Game.Comm;
-using Game.Events;
-using Game.Managers;
-using Game.Utilities;
-using Game.Logging;
-using Game.Loading;
-using Game.UI;
 using PrivetorUtilities;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using PrivetorUtilities;
-using PrivetorLab.Core;
 
 /// <summary>
 /// Chat input bar. It uses the NGUI field in the editor and switches to the native chat bar on

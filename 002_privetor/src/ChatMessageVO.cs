@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PrivetorUtilities;
-using bbproto;
 using Newtonsoft.Json;
 
 public class ChatMessageVO

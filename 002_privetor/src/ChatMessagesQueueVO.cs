@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Newtonsoft.Json;
-using bbproto;
 
 /// <summary>
 /// A FIFO queue built on List, so all List operations stay available alongside it.

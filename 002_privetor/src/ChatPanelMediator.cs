@@ -7,7 +7,6 @@ using System.Xml.Schema;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using PureMVC.Core;
-using Com.Scaleform.Diagnostics;
 using UnityEngine;
 using PrivetorUtilities;
 using System.Security.AccessControl;

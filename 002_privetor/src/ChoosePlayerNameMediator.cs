@@ -1,6 +1,5 @@
 using System;
 using PureMVC.Interfaces;
-using GemUtilities;
 
 public class ChoosePlayerNameMediator : DialogMediator<ChoosePlayerName>
 {

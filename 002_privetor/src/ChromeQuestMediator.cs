@@ -6,7 +6,6 @@ using Hashtable = System.Collections.Hashtable;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using PureMVC.Core;
-using Com.Scaleform.Diagnostics;
 using UnityEngine;
 using PrivetorUtilities;
 

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CyviLix.Manifest;
 using System.Collections;
-using PaymentAdapter;
 using System.Linq;
-using PaymentAdapter.StoreKit;
-using IFacebook;
 
 public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 
-using SimpleJSON;
 
 public class CountdownGiftProxy : Proxy 
 {

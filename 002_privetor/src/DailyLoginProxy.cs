@@ -2,7 +2,6 @@ using PureMVC.Patterns;
 using System;
 using System.Collections.Generic;
 using PrivetorUtilities;
-using SimpleJSON;
 
 public class DailyLoginProxy : Proxy
 {

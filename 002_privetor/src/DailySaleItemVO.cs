@@ -1,4 +1,3 @@
-using SimpleJSON;
 using KBN;
 using System.Collections.Generic;
 using Newtonsoft.Json;

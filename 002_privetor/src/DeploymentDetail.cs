@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using robotwin.EventSystem;
-using SimpleModule;
 
 /// <summary>
 /// Detail page for one march: shows its commander and troops and raises recall, reinforce or

@@ -1,6 +1,4 @@
 using UnityEngine;
-using robotwin.EventSystem;
-using SimpleModule;
 
 
 /// <summary>

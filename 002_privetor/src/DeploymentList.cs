@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using robotwin.EventSystem;
-using SimpleModule;
 
 /// <summary>
 /// Scroll list of marches. It works in two modes: the city's own and hosted marches, or the marches

@@ -1,8 +1,6 @@
 using UnityEngine;
 
 using System;
-using robotwin.EventSystem;
-using SimpleModule;
 
 
 /// <summary>

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using robotwin.EventSystem;
-using SimpleModule;
 
 /// <summary>
 /// Two-page slider: page 0 is the march list and page 1 is the selected march's details.

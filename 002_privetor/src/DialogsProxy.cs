@@ -2,10 +2,7 @@ using System;
 using PureMVC.Patterns;
 using System.Collections.Generic;
 using System.Linq;
-using JALVEDOR.Core.Utils;
 using System.Collections;
-using JALVEDOR.UI;
-using IFacebook;
 using UnityEngine;
 
 	/**

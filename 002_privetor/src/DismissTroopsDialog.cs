@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using StrangeIoC.scripts.strange.extensions.mediation.impl;
-using RCData;
 
 public class DismissTroopsDialog : MonoBehaviour
 {

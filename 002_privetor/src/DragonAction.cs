@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PureMVC.Interfaces;
-using Com.Norlevel.Util;
 using PrivetorUtilities;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Cassette.Utilities;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PureMVC.Patterns;
 using UnityEngine;
 using PrivetorUtilities;
-using Test;
 using System.Linq;
 
 public class DragonArenaProxy : Proxy

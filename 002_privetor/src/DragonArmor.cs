@@ -1,4 +1,3 @@
-using Privetor.Config.Dragon;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

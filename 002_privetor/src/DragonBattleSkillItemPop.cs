@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Kampai.Game;
 using UnityEngine;
 
 public class DragonBattleSkillItemPop : UIPageMediator

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Kampai.Game;
 using PureMVC.Interfaces;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System;
-using KSocial;
 using UnityEngine;
 using PrivetorUtilities;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using PureMVC.Interfaces;
-using Com.Norlevel.Util;
 using PrivetorUtilities;
 
 /// <summary>

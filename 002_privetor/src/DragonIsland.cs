@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using PrivetorUtilities;
-using PrivetorUtilities.PoolModule;
 
 /// <summary>
 /// 龙岛

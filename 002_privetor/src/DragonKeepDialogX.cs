@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using Privetor.Wod.Dungeon.View;
 using PrivetorUtilities;
 
 /// <summary>

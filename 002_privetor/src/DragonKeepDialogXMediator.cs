@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
-using SharedUI.CoverFlow;
 using PrivetorUtilities;
 using GameAsset;
-using Unstable.AssetsService;
-using Unstable.CampaignsService;
 
 public class DragonKeepDialogXMediator : DialogMediator<DragonKeepDialogX> 
 {

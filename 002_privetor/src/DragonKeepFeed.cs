@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Privetor.Wod.Dungeon.View;
 
 /// <summary>
 /// Feed tab: a table of owned or buyable food followed by shop entries.

@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
-using SimpleJSON;
 
 public class DragonMediator : Mediator
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using com.privetor.dragonfoodbattle.proxy;
-using com.privetor.dragonfoodbattle.vo;
 using System.Collections.Generic;
 using PrivetorUtilities;
 

@@ -3,9 +3,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using PureMVC.Patterns;
 using DORSALIO.DataTable;
-using DORSALIO.DataTable.Query;
 using PrivetorUtilities;
-using Mono.Data.Sqlite;
+using Microsoft.Data.Sqlite;
 using Newtonsoft.Json;
 
 /// <summary>

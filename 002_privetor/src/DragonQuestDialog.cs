@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PrivetorUtilities;
-using SimpleJSON;
-using SmartLocalization;
-using ValterenCommon;
-using Privetor.Rmt.Framework.VersionedData;
 
 /// <summary>
 /// Dialog view for training dragons in caves; it only shows state and raises events, and the

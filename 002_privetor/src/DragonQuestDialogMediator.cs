@@ -1,11 +1,9 @@
-using Debug.Util;
 using PureMVC.Interfaces;
 using PrivetorUtilities;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
 
 /**
  * 

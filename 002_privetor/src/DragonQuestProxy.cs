@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PureMVC.Patterns;
 using UnityEngine;
 using DORSALIO.DataTable;
-using DORSALIO.DataTable.Query;
 
 /// <summary>
 /// Dragon training state. Cave ids are 1-based and stored at list index id - 1. Exp and level are

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ValterenCommon;
 
 /// <summary>
 /// Shows the reward of a finished quest and raises ClameHandler when the player claims it.

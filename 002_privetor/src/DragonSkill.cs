@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using PureMVC.Interfaces;
-using Com.Norlevel.Common;
 using System.Timers;
-using Com.Norlevel.Util;
 using PrivetorUtilities;
 	
 [RequireComponent(typeof(UIPanel))]

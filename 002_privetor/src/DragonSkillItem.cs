@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ValterenCommon;
-using Service;
-using SimpleJSON;
-using Valteren.Timer;
 
 /// <summary>
 /// Shop row for one dragon skill, locked until the player's dragon meets the skill's level

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using SyveNia;
 using PrivetorUtilities;
-using ValdezaEngine.Core;
 
 /// <summary>
 /// View for one battle dragon: it binds its animator controller, plays and removes effects on dummy

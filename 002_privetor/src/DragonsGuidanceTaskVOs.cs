@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.Game.Tutorial;
 
 public class DragonsGuidanceTaskVOs
 {

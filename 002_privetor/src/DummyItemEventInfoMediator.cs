@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Keeps the event-info page's job list in step with the "dummy_items" job queue. The page is held

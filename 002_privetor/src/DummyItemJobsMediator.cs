@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Drives the dialog's queued-jobs list. Trade-in, completion, city and event-list changes rebuild

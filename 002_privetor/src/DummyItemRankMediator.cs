@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Fills the leaderboard: the table of ranks, the player's own rank row and five prize slots.

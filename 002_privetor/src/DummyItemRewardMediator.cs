@@ -1,7 +1,6 @@
 #region
 
 using System.Collections.Generic;
-using PureMVC.Base;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using UnityEngine;

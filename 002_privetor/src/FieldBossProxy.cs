@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AS3;
 using PureMVC.Patterns;
 using UnityEngine;
 using PrivetorUtilities;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using PrivetorUtilities;
-using Common;
 
 /// <summary>
 /// Content of the donate dialog: up to three item rows, the points they would yield, and the donate

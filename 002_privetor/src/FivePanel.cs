@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using PrivetorUtilities;
 using System.Linq;
-using Privetor.AssetsPrefetch.Display;
 
 /// <summary>
 /// Content of the main event dialog: cake picture, scores, countdowns and the personal and realm

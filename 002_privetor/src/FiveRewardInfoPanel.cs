@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Privetor.AssetsPrefetch.Display;
 using PrivetorUtilities;
 
 /// <summary>

@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using PureMVC.Base;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PureMVC.Common;
-using PureMVC.Entity;
 using PureMVC.Interfaces;
 
 using UnityEngine;

@@ -1,4 +1,3 @@
-using MaraudersFavor;
 using PrivetorUtilities;
 using UnityEngine;
 

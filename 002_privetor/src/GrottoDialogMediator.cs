@@ -1,7 +1,6 @@
 using UnityEngine;
 using PureMVC.Interfaces;
 using System.Collections.Generic;
-using SRF;
 
 /// <summary>
 /// Mediator for the relic dialog: wires the explore, help and exchange panels' callbacks to

@@ -1,7 +1,6 @@
 using UnityEngine;
 using PureMVC.Interfaces;
 using System.Collections.Generic;
-using SRF;
 
 /// <summary>
 /// Mediator for the exchange panel alone. It adds no notifications or behaviour beyond its base.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PMacro;
 /// <summary>
 /// One row of the exchange list, showing a soul type, the pieces owned and how many pieces one soul
 /// costs.

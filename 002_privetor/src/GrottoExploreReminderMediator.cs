@@ -1,4 +1,3 @@
-using PMacro;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

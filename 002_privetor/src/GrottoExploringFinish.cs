@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Privetor.BatmanUnity.Scripts.Component.AniT;
 using PrivetorUtilities;
 using PureMVC.Patterns;
 using UnityEngine;

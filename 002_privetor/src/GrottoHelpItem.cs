@@ -1,5 +1,4 @@
 using System;
-using Privetor.BatmanUnity.Scripts.Component.AniT;
 using PrivetorUtilities;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using MethodExt;
 
 public class GuidanceAvatar : UIPanel
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using puremvc.patterns.mediator;
 
 /// <summary>
 /// Full-screen tutorial overlay: a mask dims everything but the current step's highlight, an avatar

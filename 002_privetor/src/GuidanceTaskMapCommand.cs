@@ -1,7 +1,6 @@
 using PureMVC.Patterns;
 using PureMVC.Interfaces;
 using PrivetorUtilities;
-using CustomerAccount;
 using PureMVC.Core;
 
 /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 using PrivetorUtilities;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
-using RotaryHeart.Lib.SerializableDictionary;
 
 
 /// <summary>

@@ -1,20 +1,10 @@
-using Common.Gameplay;
-using Common.ServerAPI;
-using Common.Structs;
-using Common.Structs.ProtoBuf;
-using Debuger;
-using IFacebook;
 using PrivetorUtilities;
-using KICI;
 using PureMVC.Patterns;
-using Resource;
-using SampleClassLibrary;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
-using TrainingCampStar;
 
 /// <summary>
 /// Singleton that turns a quest or a missing requirement into navigation: a scene switch, a dialog,

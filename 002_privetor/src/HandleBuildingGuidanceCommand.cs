@@ -1,4 +1,3 @@
-using Debuger;
 using PrivetorUtilities;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;

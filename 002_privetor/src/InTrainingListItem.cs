@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using com.privetor.dragonage;
-using com.privetor.dragonage.openqueue;
-using DragonAge;
 using PrivetorUtilities;
 using UnityEngine;
-using PrivetorCommon;
 
 /// <summary>
 /// List row for one JobVO: a troop batch in training or waiting, an event item in production, or a

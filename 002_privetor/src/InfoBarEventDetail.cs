@@ -1,6 +1,5 @@
 using UnityEngine;
 using PrivetorUtilities;
-using DeltaDNAfied;
 using System;
 
 public class InfoBarEventDetail : DialogContent

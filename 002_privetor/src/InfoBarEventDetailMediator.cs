@@ -1,8 +1,6 @@
 using System;
 using PureMVC.Patterns;
 using PureMVC.Interfaces;
-using Pomelo.DotNetClient;
-using GumpUIExtension;
 
 /// <summary>
 /// Dialog mediator for the detail view of one timed event. The request data is read as an

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using PrivetorUtilities;
-using DeltaDNAfied;
 
 public class InfoBarEventItem : ListItem
 {

@@ -1,8 +1,6 @@
 using System;
 using PureMVC.Patterns;
 using PureMVC.Interfaces;
-using Pomelo.DotNetClient;
-using GumpUIExtension;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleJSON;
 using PureMVC.Patterns;
-using Hotfix_Ab82d69b4e3640dba025a90b95f373d9;
 
 /// <summary>
 /// Options for an item dialog; by default it asks for one item, offers buy-and-use and uses the

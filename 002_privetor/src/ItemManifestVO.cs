@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using privetor;
-using privetor.ProtoItemsManifest;
 using PrivetorUtilities;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PrivetorUtilities;
 using PureMVC.Patterns;
 using PureMVC.Interfaces;
-using SampleClassLibrary;
 using UnityEngine;
 
 public class ItemRewardView : AGenericPopPanel

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using slotMachine.game.model.vo;
 
 public class JumpToMediator : DialogMediator<JumpToDialog>{
 	public const string NAME = "jumptodialog";

@@ -1,4 +1,3 @@
-using privetor.ProtoItemsManifest;
 
 public class LevelClaimResponse : BaseVO
 {

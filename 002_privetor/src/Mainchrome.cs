@@ -1,6 +1,5 @@
 using System;
 using PrivetorUtilities;
-using Mediation;
 using UnityEngine;
 
 public class Mainchrome : MonoBehaviour

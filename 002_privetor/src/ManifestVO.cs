@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using System.Linq;
-using StrangeIoC.scripts.strange.extensions.mediation.api;
 using UnityEngine;
 using privetor;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DataLookup;
 using UnityEngine;
 
 public class MapTile : MonoBehaviour

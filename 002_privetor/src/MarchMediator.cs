@@ -1,11 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DarkCarnival;
-using Privetor.DragonTrail;
-using Privetor.Flowcharts;
-using Privetor.Platforms;
-using Privetor.Platforms.Lib;
-using Privetor.Shopping;
 using PrivetorUtilities;
 using Newtonsoft.Json;
 using PureMVC.Interfaces;

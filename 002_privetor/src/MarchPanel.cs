@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using LibSWF;
 using PrivetorUtilities;
 
 internal class marchTime

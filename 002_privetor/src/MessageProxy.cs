@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using PrivetorUtilities;
-using Mono.Data.Sqlite;
+using Microsoft.Data.Sqlite;
 using Newtonsoft.Json;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;

@@ -1,6 +1,5 @@
 using PureMVC.Patterns;
 using PrivetorUtilities;
-using PrivetorUtilities.Extensions;
 using System;
 using System.Collections.Generic;
 

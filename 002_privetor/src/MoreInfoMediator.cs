@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PureMVC.Interfaces;
-using Haven.Utility;
-using Haven.Dialog;
 using UnityEngine;
 using System.Collections;
 

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using adv;
-using Assets.Scripts.Const.UI;
-using Assets.Scripts.Const.UI.Sfs;
-using Assets.Scripts.Const.UI.TroopReserve;
-using Assets.Scripts.Proxies;
-using Debuger;
 
 /// <summary>
 /// Mediator for the troop evolution dialog; it wires panel callbacks to TroopUpgradeProxy requests

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Haven;
 using PureMVC.Interfaces;
 using UnityEngine;
-using Privetor.Rta.Anonymous;
 using System.Collections;
-using Haven.Dialog;
 
 /// <summary>
 /// Dialog for players without an alliance, used by two dialog ids. It also opens itself for new

@@ -6,7 +6,6 @@ using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using PureMVC;
 using UnityEngine;
-using KampaiProtocol.Utils;
 using System.Runtime.InteropServices;
 
 public class NotificationProxy : Proxy{

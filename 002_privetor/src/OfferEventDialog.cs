@@ -1,4 +1,3 @@
-using Data;
 using System;
 using System.Linq;
 using System.Collections;

@@ -1,5 +1,3 @@
-using PrivetorUtilities.Extensions;
-using PrivetorUtilities.Listeners;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 

@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using Debuger;
-using Assets.Scripts.UI.CommonItem;
-using Assets.Scripts.Proxies;
 
 /// <summary>
 /// Mediator for the premium mine info dialog; any click on its content closes it.

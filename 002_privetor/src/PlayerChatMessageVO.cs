@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PrivetorUtilities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using bbproto;
 
 public class PlayerChatMessageVO : ChatMessageVO
 {

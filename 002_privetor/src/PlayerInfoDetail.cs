@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using PrivetorUtilities;
-using SuperMap.Wrapper;
 
 public class PlayerInfoDetail : MonoBehaviour
 {

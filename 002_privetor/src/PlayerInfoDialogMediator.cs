@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Haven.Dialog;
 using PureMVC.Interfaces;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using PrivetorUtilities;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Mod.GlobalMessage;
 using System;
 
 public class PromotionsProxy : Proxy

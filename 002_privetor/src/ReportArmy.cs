@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using PrivetorUtilities;
-using PrivetorUtilities.UI.ListPopulation;
-using PrivetorUtilities.UI;
-using DiskCacheAsync;
 
 /// <summary>
 /// Battle report section for one side's army, stacked top to bottom by the ReportTable base:

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using PrivetorUtilities;
-using PrivetorUtilities.UI;
 
 /// <summary>
 /// Battle report header: time, report id, and layout of the position text and link.

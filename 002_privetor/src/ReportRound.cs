@@ -5,7 +5,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boomlagoon.JSON;
 using PrivetorUtilities;
 
 /// <summary>

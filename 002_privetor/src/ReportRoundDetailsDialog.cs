@@ -1,6 +1,5 @@
 using System;
 using PrivetorUtilities;
-using Boomlagoon.JSON;
 using UnityEngine;
 
 public class ReportRoundDetailsDialog : MonoBehaviour {

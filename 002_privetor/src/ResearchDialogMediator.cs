@@ -1,6 +1,3 @@
-using com.example.mediatormobile.model.building;
-using com.example.proxymobile.cookbook;
-using Privetor.Mod.PureMVCStuff.Proxy;
 using PureMVC.Interfaces;
 using UnityEngine;
 using System;

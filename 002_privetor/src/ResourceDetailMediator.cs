@@ -3,11 +3,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using PureMVC.Interfaces;
-using Game.Events;
 using UnityEngine;
-using Game.Managers;
-using Game.Comm;
-using Json;
 using PrivetorUtilities;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using privetor.rr.utility;
 using march;
 using UnityEngine;
 

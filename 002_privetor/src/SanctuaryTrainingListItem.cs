@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PrivetorUtilities;
 using PureMVC.Patterns;
-using SmartLocalization;
 using UnityEngine;
 
 public class SanctuaryTrainingListItem : DListItem 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PureMVC.Interfaces;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// 场景之间的切换

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;
 

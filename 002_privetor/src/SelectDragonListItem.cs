@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Net.RichardLord.Ash.Core;
 using PrivetorUtilities;
 
 public class SelectDragonListItem : MonoBehaviour

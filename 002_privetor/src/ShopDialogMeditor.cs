@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using PrivetorUtilities;
 using UnityEngine;
-using UnityEngine.UI;
 
     /// <summary>
     /// Mediator for the shop dialog. It feeds the table view from one ArrayList per tab in contents

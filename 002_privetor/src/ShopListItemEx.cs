@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SimpleJSON;
 using PureMVC.Patterns;
-using Hotfix_Ab82d69b4e3640dba025a90b95f373d9;
 
 /// <summary>
 /// Shop row that adds quantity popups for buying and using, a fold animation that shows or hides

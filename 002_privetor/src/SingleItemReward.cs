@@ -1,5 +1,4 @@
 using System;
-using SimpleJSON;
 using UnityEngine;
 
 public class SingleItemReward : MonoBehaviour

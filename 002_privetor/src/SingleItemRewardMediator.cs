@@ -1,15 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Privetor.Rotmg.Dialogs.Control;
-using Privetor.Rotmg.Dialogs.Model;
-using Privetor.Rotmg.UI.Model;
-using Privetor.Rotmg.UI.View;
-using Privetor.Rotmg.PopupHandler;
-using Privetor.Rotmg.RewardHandler.Signals;
-using Privetor.Rotmg.RewardHandler.View;
 using PureMVC.Interfaces;
-using Com.Rotmg.Common;
-using Assets.Scripts.Data.GameRelation;
 
 /// <summary>
 /// Payload passed as request.Data when opening either single-item reward dialog; OnDialogCreated

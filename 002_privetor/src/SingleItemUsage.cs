@@ -3,8 +3,6 @@ using PureMVC.Interfaces;
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Privetor.Rotmgpets.Dialogs.Controller;
-using Privetor.Rotmgpets.Data.Controller;
 using PrivetorUtilities;
 
 public class SingleItemUsage: UIPageMediator

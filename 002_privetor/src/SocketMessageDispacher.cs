@@ -1,32 +1,11 @@
-using fm;
-using hero;
 using System;
 using System.IO;
 using System.Collections.Generic;
 using city;
-using holder;
 using PrivetorUtilities;
-using bag;
 using soul;
 using login;
-using seven_check;
-using alliance_sign;
-using alliance_base_grotto;
-using payment;
-using panel;
-using chain;
-using mine;
-using activity;
-using day_event;
-using pve;
-using shooter;
-using song_bless;
-using report;
-using labyrinth;
-using hall;
 using world_boss;
-using game;
-using rust;
 
 /// <summary>
 /// Routes replies by feature code to feature handlers and keeps pending requests keyed by messageId

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Privetor.Rotmg.Dialogs.Control;
-using Privetor.Rotmg.Dialogs.Model;
 using PureMVC.Interfaces;
 public class SoulBuffPopuMediator : DialogMediator<SoulBuffPopuPanel>
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Data.GameRelation;
 public class SoulBuffPopuPanel : MonoBehaviour {
     public UILabel currentBuffDesc;
     public UILabel nextBuffDesc;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DarkConfig;
-using Assets.Scripts.Data.GameRelation;
 
 /// <summary>
 /// Tab page holding building details, inlaid essence slots and essence storage as three

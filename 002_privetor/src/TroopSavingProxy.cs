@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using UnityEngine;
-using Mono.Data.Sqlite;
+using Microsoft.Data.Sqlite;
 
 public class TroopSavingProxy : Proxy
 {

@@ -1,6 +1,4 @@
-using com.privetor.marvel.mot.data.troop;
 using UnityEngine;
-using ExitGames.Client.Photon;
 using PureMVC.Patterns;
 using System;
 using System.Collections.Generic;

@@ -1,14 +1,10 @@
 using UnityEngine;
 using System;
 using System.IO;
-using com.beldavex.aldefen.logic;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
 using PureMVC.Patterns;
-using DarkHorse;
-using SimpleJson;
-using CyberioSecurity;
 using System.Linq;
 using PrivetorUtilities;
 

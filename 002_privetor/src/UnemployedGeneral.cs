@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using PrivetorData;
 using PrivetorUtilities;
 
 /// <summary>

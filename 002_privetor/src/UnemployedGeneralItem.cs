@@ -1,5 +1,4 @@
 using System;
-using PrivetorData;
 using PrivetorUtilities;
 using UnityEngine;
 

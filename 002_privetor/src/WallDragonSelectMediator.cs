@@ -1,11 +1,9 @@
-using DialogUI;
 using PrivetorUtilities;
 using PureMVC.Interfaces;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using job;
-using WallDragon;
 
 /// <summary>
 /// Dialog where the player drags creatures between wall slots; each completed drop swaps two slots

@@ -1,7 +1,6 @@
 using UnityEngine;
 using comm;
 using march;
-using dragon;
 using System.Collections;
 using job;
 using System.Collections.Generic;

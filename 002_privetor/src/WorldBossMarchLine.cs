@@ -2,10 +2,7 @@ using UnityEngine;
 using System.Collections;
 using job;
 using PrivetorUtilities;
-using DB;
-using helper;
 using comm;
-using dragon;
 using march;
 using System;
 

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using PureMVC.Interfaces;
 using UnityEngine;
 using System.Collections;
-using helper;
-using March;
-using DarkMI.CGU;
 using comm;
-using dragon;
 using PrivetorUtilities;
 
 /// <summary>

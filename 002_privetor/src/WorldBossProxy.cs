@@ -10,8 +10,6 @@ using city;
 using job;
 using march;
 using world_boss;
-using general;
-using Building;
 
 /// <summary>
 /// Proxy holding the world boss event state: the activity snapshot, the player's active boss

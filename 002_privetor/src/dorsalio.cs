@@ -1,10 +1,7 @@
 using System;
-using DB;
 using DORSALIO.DataTable;
 using DORSALIO;
 using UnityEngine;
-using led;
-using pet;
 
 //////////////////////////////////////////////////////////////
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using VexReflections;
 
 namespace GIGDragonKeep
 {

@@ -1,4 +1,3 @@
-using DCloud.SimpleCache;
 
 namespace SyveNia
 {

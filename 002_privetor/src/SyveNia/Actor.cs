@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using DCloud.SimpleCache;
 
 namespace SyveNia
 {

@@ -2,7 +2,6 @@ using PureMVC.Interfaces;
 using PureMVC.Patterns;
 
 using SyveNia;
-using GIGGlobal;
 using GIGLoading;
 using GIGDragonKeep;
 using JalroVo;
