@@ -3,13 +3,11 @@ namespace PureMVC.Interfaces
 {
 	public interface IObserver
 	{
-		/// <summary>
-		/// The object the callback belongs to; observers are removed by it.
-		/// </summary>
-		object NotifyContext { get; }
-
 		void NotifyObserver(INotification notification);
 
+		/// <summary>
+		/// Whether the callback belongs to <paramref name="context"/>; observers are removed by it.
+		/// </summary>
 		bool CompareNotifyContext(object context);
 	}
 }

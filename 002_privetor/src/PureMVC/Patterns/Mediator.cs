@@ -7,12 +7,10 @@ namespace PureMVC.Patterns
 {
 	public class Mediator : Notifier, IMediator
 	{
-		public const string NAME = "Mediator";
-
 		protected string m_mediatorName;
 		protected object m_viewComponent;
 
-		public Mediator() : this(NAME, null)
+		public Mediator() : this("Mediator", null)
 		{
 		}
 
@@ -22,7 +20,7 @@ namespace PureMVC.Patterns
 
 		public Mediator(string mediatorName, object viewComponent)
 		{
-			m_mediatorName = mediatorName ?? NAME;
+			m_mediatorName = mediatorName ?? "Mediator";
 			m_viewComponent = viewComponent;
 		}
 

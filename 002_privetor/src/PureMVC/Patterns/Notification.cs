@@ -39,10 +39,5 @@ namespace PureMVC.Patterns
 		{
 			get { return m_type; }
 		}
-
-		public override string ToString()
-		{
-			return "Notification " + m_name + " (body: " + (m_body == null ? "null" : m_body.ToString()) + ", type: " + (m_type ?? "null") + ")";
-		}
 	}
 }

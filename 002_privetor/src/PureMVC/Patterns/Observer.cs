@@ -18,11 +18,6 @@ namespace PureMVC.Patterns
 			m_notifyContext = notifyContext;
 		}
 
-		public object NotifyContext
-		{
-			get { return m_notifyContext; }
-		}
-
 		public void NotifyObserver(INotification notification)
 		{
 			m_notifyMethod(notification);

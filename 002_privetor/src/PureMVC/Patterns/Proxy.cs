@@ -5,12 +5,10 @@ namespace PureMVC.Patterns
 {
 	public class Proxy : Notifier, IProxy
 	{
-		public const string NAME = "Proxy";
-
 		protected string m_proxyName;
 		protected object m_data;
 
-		public Proxy() : this(NAME, null)
+		public Proxy() : this("Proxy", null)
 		{
 		}
 
@@ -20,7 +18,7 @@ namespace PureMVC.Patterns
 
 		public Proxy(string proxyName, object data)
 		{
-			m_proxyName = proxyName ?? NAME;
+			m_proxyName = proxyName ?? "Proxy";
 			m_data = data;
 		}
 
