@@ -1,0 +1,120 @@
+// Stand-in for the Unity engine (UnityEngine.dll): Resources (assets read from a folder set by the
+// host), TextAsset, AssetBundle and ResourceRequest. Prefabs are not written: a GameObject asked
+// for that has no file comes back as a blank placeholder prefab named after the path.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine {
+	public class TextAsset : Object {
+		byte[] m_Bytes;
+		public TextAsset() { m_Bytes = new byte[0]; }
+		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
+		public string text {
+			get {
+				int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
+			}
+		}
+		public byte[] bytes { get { return m_Bytes; } }
+		public override string ToString() { return text; }
+	}
+
+	public class ResourceRequest : AsyncOperation {
+		internal Object m_Asset;
+		public Object asset { get { return m_Asset; } }
+	}
+
+	public static class Resources {
+		static readonly string[] s_TextExt = { ".txt", ".json", ".bytes", ".xml", ".csv" };
+		static readonly string[] s_ImageExt = { ".png", ".jpg", ".jpeg" };
+		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path, Type systemTypeInstance) {
+			if (path == null) return null;
+			string key = systemTypeInstance.FullName + ":" + path;
+			Object o;
+			if (s_Cache.TryGetValue(key, out o) && o) return o;
+			o = LoadUncached(path, systemTypeInstance);
+			if (o != null) s_Cache[key] = o;
+			return o;
+		}
+
+		static Object LoadUncached(string path, Type type) {
+			string file = Path.Combine(Host.ResourcesFolder, path.Replace('\\', '/'));
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (type.IsAssignableFrom(typeof(TextAsset)))
+				foreach (string ext in s_TextExt)
+					if (File.Exists(file + ext)) return new TextAsset(File.ReadAllBytes(file + ext)) { name = name };
+			if (type.IsAssignableFrom(typeof(Texture2D)))
+				foreach (string ext in s_ImageExt)
+					if (File.Exists(file + ext)) {
+						Texture2D tex = new Texture2D(0, 0) { name = name };
+						tex.LoadImage(File.ReadAllBytes(file + ext));
+						return tex;
+					}
+			if (type.IsAssignableFrom(typeof(GameObject))) return PlaceholderPrefab(name);
+			return null;
+		}
+
+		internal static GameObject PlaceholderPrefab(string name) {
+			GameObject go = new GameObject(name, true);
+			go.m_Placeholder = true;
+			return go;
+		}
+
+		public static T[] LoadAll<T>(string path) where T : Object {
+			List<T> list = new List<T>();
+			string dir = Path.Combine(Host.ResourcesFolder, path);
+			if (Directory.Exists(dir))
+				foreach (string f in Directory.GetFiles(dir)) {
+					T o = Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'));
+					if (o != null && !list.Contains(o)) list.Add(o);
+				}
+			return list.ToArray();
+		}
+		public static Object[] LoadAll(string path) { return LoadAll<Object>(path); }
+
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+		public static ResourceRequest LoadAsync(string path, Type type) {
+			ResourceRequest r = new ResourceRequest();
+			r.m_Asset = Load(path, type);
+			r.m_Done = true;
+			return r;
+		}
+
+		public static void UnloadAsset(Object assetToUnload) {
+			List<string> keys = new List<string>();
+			foreach (KeyValuePair<string, Object> kv in s_Cache) if (ReferenceEquals(kv.Value, assetToUnload)) keys.Add(kv.Key);
+			foreach (string k in keys) s_Cache.Remove(k);
+		}
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true }; }
+
+		internal static void ClearCache() { s_Cache.Clear(); }
+	}
+
+	// Asset bundles are not rebuilt: a bundle holds no files, and GameObject requests give blank
+	// placeholder prefabs.
+	public class AssetBundle : Object {
+		readonly Dictionary<string, Object> m_Loaded = new Dictionary<string, Object>();
+		public Object mainAsset { get { return Load(name, typeof(GameObject)); } }
+		public Object Load(string name) { return Load(name, typeof(Object)); }
+		public Object Load(string name, Type type) {
+			if (!type.IsAssignableFrom(typeof(GameObject))) return null;
+			Object o;
+			if (!m_Loaded.TryGetValue(name, out o)) m_Loaded[name] = o = Resources.PlaceholderPrefab(name.Substring(name.LastIndexOf('/') + 1));
+			return o;
+		}
+		public Object[] LoadAll() { return new List<Object>(m_Loaded.Values).ToArray(); }
+		public Object[] LoadAll(Type type) { return new Object[0]; }
+		public bool Contains(string name) { return false; }
+		public void Unload(bool unloadAllLoadedObjects) {
+			if (unloadAllLoadedObjects) foreach (Object o in m_Loaded.Values) Object.DestroyImmediate(o);
+			m_Loaded.Clear();
+		}
+	}
+}

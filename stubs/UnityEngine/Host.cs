@@ -1,0 +1,129 @@
+// The stand-in player's host hook (not Unity API): the start program and the tests use it to
+// register scenes, load them, run frames and set the player's folders and time step.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine {
+	public static class Host {
+		internal static bool s_Playing = true;
+		internal static bool s_QuitRequested;
+		static string s_DataFolder;
+
+		// Game time added per frame (seconds, before Time.timeScale).
+		public static float FrameStep { get; set; } = 1f / 30f;
+		// Folder Resources.Load reads from: <ResourcesFolder>/<path>.txt|.json|.bytes|.xml|.csv|.png|.jpg
+		public static string ResourcesFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+		// Root of Application.persistentDataPath, temporaryCachePath, streamingAssetsPath and dataPath.
+		public static string DataFolder {
+			get { return s_DataFolder ?? (s_DataFolder = Path.Combine(Path.GetTempPath(), "unity-standin-data")); }
+			set { s_DataFolder = value; }
+		}
+		// Assemblies whose component classes are libraries: their fields are not filled on placeholders.
+		public static readonly HashSet<string> LibraryAssemblies = new HashSet<string> { "UnityEngine", "NGUI", "iTween", "tk2d" };
+		// True once the game called Application.Quit.
+		public static bool QuitRequested { get { return s_QuitRequested; } }
+		// What Application.isPlaying answers (true while the host runs).
+		public static bool IsPlaying { get { return s_Playing; } set { s_Playing = value; } }
+		public static int FrameCount { get { return Loop.s_Frame; } }
+
+		internal static string Folder(string name) {
+			string path = Path.Combine(DataFolder, name);
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		// Which behaviour the root object of a scene carries.
+		public static void RegisterScene(string sceneName, Type rootBehaviour) {
+			if (rootBehaviour != null && !typeof(MonoBehaviour).IsAssignableFrom(rootBehaviour))
+				throw new ArgumentException(rootBehaviour + " is not a MonoBehaviour");
+			SceneLoader.s_Scenes[sceneName] = rootBehaviour;
+		}
+
+		// Loads a scene now: a placeholder root named after it, with its registered behaviour.
+		// A non-additive load first destroys every object not marked DontDestroyOnLoad.
+		public static GameObject LoadScene(string sceneName, bool additive) { return SceneLoader.Load(sceneName, additive); }
+
+		// Runs one frame: time step, pending Awake/Start, Update, Invokes, coroutines, LateUpdate,
+		// end-of-frame coroutines, deferred destroys and scene loads.
+		public static void Frame() { Loop.Frame(FrameStep); }
+		public static void Run(int frames) { for (int i = 0; i < frames; i++) Frame(); }
+		// Runs frames until done() is true (checked before each frame); false if maxFrames ran out.
+		public static bool RunUntil(Func<bool> done, int maxFrames) {
+			for (int i = 0; i < maxFrames; i++) {
+				if (done()) return true;
+				Frame();
+			}
+			return done();
+		}
+
+		// Back to a clean player: destroys all objects, clears PlayerPrefs, time, loaded assets and
+		// pending work. The scene registry stays unless clearScenes.
+		public static void Reset() { Reset(false); }
+		public static void Reset(bool clearScenes) {
+			Loop.Reset();
+			PlayerPrefs.DeleteAll();
+			Time.Reset();
+			Resources.ClearCache();
+			SceneLoader.Reset(clearScenes);
+			s_QuitRequested = false;
+		}
+	}
+
+	// Scene loading for Application.LoadLevel* and Host.LoadScene.
+	static class SceneLoader {
+		internal static readonly Dictionary<string, Type> s_Scenes = new Dictionary<string, Type>();
+		internal static string s_LoadedLevel = "";
+		static readonly List<KeyValuePair<string, bool>> s_Pending = new List<KeyValuePair<string, bool>>();
+		static readonly List<AsyncOperation> s_PendingOps = new List<AsyncOperation>();
+
+		internal static void Queue(string name, bool additive, AsyncOperation op) {
+			s_Pending.Add(new KeyValuePair<string, bool>(name, additive));
+			s_PendingOps.Add(op);
+		}
+
+		// At the end of a frame: loads what was asked (an async load waits for allowSceneActivation).
+		internal static void ProcessPending() {
+			int i = 0;
+			while (i < s_Pending.Count) {
+				AsyncOperation op = s_PendingOps[i];
+				if (op != null && !op.allowSceneActivation) { op.m_Progress = 0.9f; i++; continue; }
+				KeyValuePair<string, bool> p = s_Pending[i];
+				s_Pending.RemoveAt(i);
+				s_PendingOps.RemoveAt(i);
+				Load(p.Key, p.Value);
+				if (op != null) { op.m_Progress = 1f; op.m_Done = true; }
+			}
+		}
+
+		internal static GameObject Load(string name, bool additive) {
+			if (!additive) {
+				Loop.DestroyRoots(true);
+				Time.s_LevelLoadTime = Time.s_Time;
+				s_LoadedLevel = name;
+			}
+			GameObject root = new GameObject(name);
+			root.m_Placeholder = true;
+			Type t;
+			if (s_Scenes.TryGetValue(name, out t) && t != null) root.AddComponent(t);
+			else Debug.Log("Scene '" + name + "' has no registered root behaviour: loaded an empty placeholder root");
+			return root;
+		}
+
+		internal static void Reset(bool clearScenes) {
+			s_Pending.Clear();
+			s_PendingOps.Clear();
+			s_LoadedLevel = "";
+			if (clearScenes) s_Scenes.Clear();
+		}
+	}
+
+	public class AsyncOperation : YieldInstruction {
+		internal volatile bool m_Done;
+		internal float m_Progress;
+		public bool isDone { get { return m_Done; } }
+		public float progress { get { return m_Done ? 1f : m_Progress; } }
+		public bool allowSceneActivation { get; set; } = true;
+		public int priority { get; set; }
+	}
+}

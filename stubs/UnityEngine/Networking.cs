@@ -1,0 +1,128 @@
+// Stand-in for the Unity engine (UnityEngine.dll): WWW (real HTTP through HttpClient, run in the
+// background; isDone flips when it completes), Caching and Network.player.
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+
+namespace UnityEngine {
+	public class WWW : IDisposable {
+		static readonly HttpClient s_Http = new HttpClient();
+		readonly string m_Url;
+		volatile bool m_Done;
+		byte[] m_Bytes = new byte[0];
+		string m_Error;
+		long m_Received, m_Length;
+		AssetBundle m_Bundle;
+
+		public WWW(string url) : this(url, null, null) { }
+		public WWW(string url, byte[] postData) : this(url, postData, null) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
+			m_Url = url;
+			HttpRequestMessage req;
+			try {
+				req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, ToUri(url));
+			} catch (Exception e) {
+				m_Error = e.Message;
+				m_Done = true;
+				return;
+			}
+			if (postData != null) {
+				req.Content = new ByteArrayContent(postData);
+				req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+			}
+			if (headers != null)
+				foreach (KeyValuePair<string, string> h in headers)
+					if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null) {
+						req.Content.Headers.Remove(h.Key);
+						req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+					}
+			Task.Run(() => Run(req));
+		}
+
+		static Uri ToUri(string url) {
+			Uri u;
+			if (Uri.TryCreate(url, UriKind.Absolute, out u)) return u;
+			throw new ArgumentException("Invalid URL: " + url);
+		}
+
+		async Task Run(HttpRequestMessage req) {
+			try {
+				if (req.RequestUri.IsFile) {
+					m_Bytes = await System.IO.File.ReadAllBytesAsync(req.RequestUri.LocalPath);
+				} else {
+					using (HttpResponseMessage resp = await s_Http.SendAsync(req, HttpCompletionOption.ResponseHeadersRead)) {
+						m_Length = resp.Content.Headers.ContentLength ?? 0;
+						using (System.IO.Stream s = await resp.Content.ReadAsStreamAsync()) {
+							System.IO.MemoryStream ms = new System.IO.MemoryStream();
+							byte[] buf = new byte[16384];
+							int n;
+							while ((n = await s.ReadAsync(buf, 0, buf.Length)) > 0) {
+								ms.Write(buf, 0, n);
+								m_Received += n;
+							}
+							m_Bytes = ms.ToArray();
+						}
+						if (!resp.IsSuccessStatusCode) m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
+					}
+				}
+			} catch (Exception e) {
+				m_Error = e.InnerException != null ? e.InnerException.Message : e.Message;
+			} finally {
+				m_Received = m_Bytes.Length;
+				m_Done = true;
+			}
+		}
+
+		// A download meant to give an asset bundle: bundles are not rebuilt, so it holds none.
+		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+
+		public string url { get { return m_Url; } }
+		public bool isDone { get { return m_Done; } }
+		public float progress { get { return m_Done ? 1f : m_Length > 0 ? (float)m_Received / m_Length : 0f; } }
+		public int bytesDownloaded { get { return (int)m_Received; } }
+		public string error { get { return m_Done ? m_Error : null; } }
+		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
+		public string text {
+			get {
+				byte[] b = bytes;
+				int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
+				return System.Text.Encoding.UTF8.GetString(b, skip, b.Length - skip);
+			}
+		}
+		public AssetBundle assetBundle { get { return m_Bundle; } }
+		public Texture2D texture {
+			get {
+				Texture2D t = new Texture2D(2, 2);
+				t.LoadImage(bytes);
+				return t;
+			}
+		}
+		public void Dispose() { }
+	}
+
+	// Nothing is cached: bundles are never kept.
+	public static class Caching {
+		public static bool ready { get { return true; } }
+		public static bool IsVersionCached(string url, int version) { return false; }
+		public static bool CleanCache() { return true; }
+	}
+
+	public struct NetworkPlayer {
+		public string ipAddress {
+			get {
+				try {
+					foreach (IPAddress a in Dns.GetHostAddresses(Dns.GetHostName()))
+						if (a.AddressFamily == AddressFamily.InterNetwork) return a.ToString();
+				} catch (SocketException) { }
+				return "127.0.0.1";
+			}
+		}
+	}
+
+	public class Network {
+		public static NetworkPlayer player { get { return new NetworkPlayer(); } }
+	}
+}

@@ -1,0 +1,90 @@
+// Stand-in for the Unity engine (UnityEngine.dll): blank placeholder objects. Scenes and prefabs
+// are not rebuilt, so a scene root or a prefab the code loads is a placeholder GameObject. Under a
+// placeholder, a missing component is made on demand (GetComponent), a missing child is made on
+// demand (Transform.Find), and a component added gets its null serialized fields of component or
+// GameObject type filled with blank children (to a limited depth); arrays and lists become empty.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine {
+	static class Placeholders {
+		internal const int MaxFillDepth = 4;
+		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+
+		// A component class that can be made blank.
+		internal static bool CanMake(Type t) {
+			return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters
+				&& t != typeof(Transform) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour);
+		}
+
+		// A component class by simple or full name, from the loaded assemblies.
+		internal static Type FindType(string name) {
+			lock (s_Types) {
+				Type found;
+				if (s_Types.TryGetValue(name, out found)) return found;
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
+					Type[] types;
+					try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+					foreach (Type t in types)
+						if (t != null && (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) { found = t; break; }
+					if (found != null) break;
+				}
+				s_Types[name] = found;
+				return found;
+			}
+		}
+
+		internal static GameObject NewChild(Transform parent, string name, int fillDepth) {
+			GameObject child = new GameObject(name, parent.root.m_GameObject.m_IsAsset);
+			child.m_FillDepth = fillDepth;
+			child.layer = parent.m_GameObject.layer;
+			child.transform.AttachTo(parent);
+			return child;
+		}
+
+		// Makes the missing children of a path under a placeholder.
+		internal static Transform MakeChildPath(Transform from, string path) {
+			Transform t = from;
+			foreach (string part in path.Split('/')) {
+				if (part.Length == 0) continue;
+				Transform next = t.FindExisting(part);
+				t = next ?? NewChild(t, part, t.m_GameObject.m_FillDepth).transform;
+			}
+			return t;
+		}
+
+		static bool IsLibrary(Type t) { return Host.LibraryAssemblies.Contains(t.Assembly.GetName().Name); }
+
+		internal static void FillFields(Component c) {
+			GameObject go = c.m_GameObject;
+			for (Type t = c.GetType(); t != null && !IsLibrary(t); t = t.BaseType) {
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (f.GetCustomAttribute<HideInInspector>() != null) continue;
+					if (f.GetValue(c) != null) continue;
+					object value = Blank(f.FieldType, f.Name, go);
+					if (value != null) f.SetValue(c, value);
+				}
+			}
+		}
+
+		static object Blank(Type ft, string name, GameObject owner) {
+			if (ft.IsArray) {
+				Type e = ft.GetElementType();
+				return typeof(Object).IsAssignableFrom(e) ? Array.CreateInstance(e, 0) : null;
+			}
+			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) {
+				return typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]) ? Activator.CreateInstance(ft) : null;
+			}
+			if (owner.m_FillDepth >= MaxFillDepth) return null;
+			if (ft != typeof(GameObject) && ft != typeof(Transform) && !CanMake(ft)) return null;
+			GameObject child = NewChild(owner.transform, name, owner.m_FillDepth + 1);
+			if (ft == typeof(GameObject)) return child;
+			if (ft == typeof(Transform)) return child.transform;
+			return child.AddComponent(ft);
+		}
+	}
+}
