@@ -26,6 +26,10 @@ namespace UnityEngine {
 		// What Application.isPlaying answers (true while the host runs).
 		public static bool IsPlaying { get { return s_Playing; } set { s_Playing = value; } }
 		public static int FrameCount { get { return Loop.s_Frame; } }
+		// When true, Frame() waits so that each frame lasts at least FrameStep of real time (for a
+		// player that talks to servers); when false (default) frames run back to back.
+		public static bool RealTime { get; set; }
+		static readonly System.Diagnostics.Stopwatch s_FrameClock = System.Diagnostics.Stopwatch.StartNew();
 
 		internal static string Folder(string name) {
 			string path = Path.Combine(DataFolder, name);
@@ -46,7 +50,14 @@ namespace UnityEngine {
 
 		// Runs one frame: time step, pending Awake/Start, Update, Invokes, coroutines, LateUpdate,
 		// end-of-frame coroutines, deferred destroys and scene loads.
-		public static void Frame() { Loop.Frame(FrameStep); }
+		public static void Frame() {
+			if (RealTime) {
+				double wait = FrameStep - s_FrameClock.Elapsed.TotalSeconds;
+				if (wait > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(wait));
+				s_FrameClock.Restart();
+			}
+			Loop.Frame(FrameStep);
+		}
 		public static void Run(int frames) { for (int i = 0; i < frames; i++) Frame(); }
 		// Runs frames until done() is true (checked before each frame); false if maxFrames ran out.
 		public static bool RunUntil(Func<bool> done, int maxFrames) {

@@ -146,28 +146,33 @@ namespace UnityEngine {
 		}
 		// Unity's order: rotate about z, then x, then y.
 		public static Quaternion Euler(float x, float y, float z) {
-			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+			double hx = x * Math.PI / 360.0, hy = y * Math.PI / 360.0, hz = z * Math.PI / 360.0;
+			double cx = Math.Cos(hx), sx = Math.Sin(hx), cy = Math.Cos(hy), sy = Math.Sin(hy), cz = Math.Cos(hz), sz = Math.Sin(hz);
+			// qy * qx * qz
+			return new Quaternion((float)(cy * sx * cz + sy * cx * sz), (float)(sy * cx * cz - cy * sx * sz),
+				(float)(cy * cx * sz - sy * sx * cz), (float)(cy * cx * cz + sy * sx * sz));
 		}
 		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
 		public Vector3 eulerAngles {
 			get {
-				float sx = 2f * (w * x - y * z);
-				float ex = Math.Abs(sx) >= 1f ? 90f * Math.Sign(sx) : (float)Math.Asin(sx) * Mathf.Rad2Deg;
-				float ey, ez;
-				if (Math.Abs(sx) > 0.9999f) {
-					// gimbal lock: put everything in y
-					ey = (float)Math.Atan2(2f * (w * y - x * z), 1f - 2f * (y * y + z * z)) * Mathf.Rad2Deg;
+				double qx = x, qy = y, qz = z, qw = w;
+				double sx = 2.0 * (qw * qx - qy * qz), ex, ey, ez;
+				if (Math.Abs(sx) > 0.99999) {
+					// gimbal lock: the z turn is folded into y
+					ex = 90.0 * Math.Sign(sx);
+					ey = Math.Atan2(2.0 * (qw * qy - qx * qz), 1.0 - 2.0 * (qy * qy + qz * qz)) * (180.0 / Math.PI);
 					ez = 0;
 				} else {
-					ey = (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y)) * Mathf.Rad2Deg;
-					ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z)) * Mathf.Rad2Deg;
+					ex = Math.Asin(sx) * (180.0 / Math.PI);
+					ey = Math.Atan2(2.0 * (qw * qy + qx * qz), 1.0 - 2.0 * (qx * qx + qy * qy)) * (180.0 / Math.PI);
+					ez = Math.Atan2(2.0 * (qw * qz + qx * qy), 1.0 - 2.0 * (qx * qx + qz * qz)) * (180.0 / Math.PI);
 				}
 				return new Vector3(Norm(ex), Norm(ey), Norm(ez));
 			}
 			set { this = Euler(value); }
 		}
-		static float Norm(float a) { a %= 360f; if (a < 0) a += 360f; return a; }
+		static float Norm(double a) { a %= 360.0; if (a < 0) a += 360.0; return a >= 359.99999 ? 0f : (float)a; }
 
 		public static Quaternion Inverse(Quaternion q) {
 			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
@@ -177,7 +182,7 @@ namespace UnityEngine {
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 		public static float Angle(Quaternion a, Quaternion b) {
 			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
+			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
 		}
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up) {

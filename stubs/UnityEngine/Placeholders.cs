@@ -61,7 +61,7 @@ namespace UnityEngine {
 			GameObject go = c.m_GameObject;
 			for (Type t = c.GetType(); t != null && !IsLibrary(t); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					if (f.GetCustomAttribute<HideInInspector>() != null) continue;
 					if (f.GetValue(c) != null) continue;
