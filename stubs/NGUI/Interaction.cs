@@ -24,7 +24,9 @@ public class UICamera : MonoBehaviour
 	public static Camera currentCamera;
 	public static RaycastHit lastHit;
 	public static int currentTouchID = -1;
-	public static MouseOrTouch currentTouch;
+	// The touch being handled (a blank one at first, so handlers can read it outside a dispatch).
+	public static MouseOrTouch currentTouch = new MouseOrTouch();
+	// The UI camera enabled last.
 	public static UICamera current;
 	public static Vector2 lastTouchPosition = Vector2.zero;
 
@@ -53,6 +55,15 @@ public class UICamera : MonoBehaviour
 
 	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
 
+	void OnEnable() {
+		current = this;
+		if (cachedCamera != null) currentCamera = cachedCamera;
+	}
+
+	void OnDisable() {
+		if (current == this) current = null;
+	}
+
 	// Casts a ray from the screen position through every active UI camera (one that carries a
 	// UICamera) and keeps the nearest hit in lastHit.
 	public static bool Raycast(Vector3 inPos, out RaycastHit hit) {
@@ -76,7 +87,7 @@ public class UICamera : MonoBehaviour
 // Colours the button's target on hover and press (tweenTarget defaults to the button's own object).
 public class UIButtonColor : MonoBehaviour
 {
-	GameObject mTweenTarget;
+	[SerializeField] GameObject mTweenTarget;
 
 	public GameObject tweenTarget {
 		get { if (mTweenTarget == null) mTweenTarget = gameObject; return mTweenTarget; }
@@ -86,7 +97,7 @@ public class UIButtonColor : MonoBehaviour
 
 public class UIButton : UIButtonColor
 {
-	bool mEnabled = true;
+	[SerializeField] bool mEnabled = true;
 
 	// A disabled button has its collider turned off, so it no longer receives clicks.
 	public bool isEnabled {
@@ -108,8 +119,8 @@ public class UIImageButton : MonoBehaviour
 	public string pressedSprite;
 	public string disabledSprite;
 
-	UILabel mLabel;
-	bool mEnabled = true;
+	[SerializeField] UILabel mLabel;
+	[SerializeField] bool mEnabled = true;
 
 	// The button's caption: the first label under the button unless set.
 	public UILabel label {
@@ -188,9 +199,9 @@ public class UIEventListener : MonoBehaviour
 	public delegate void VoidDelegate(GameObject go);
 	public delegate void BoolDelegate(GameObject go, bool state);
 
-	public VoidDelegate onSubmit;
-	public VoidDelegate onClick;
-	public BoolDelegate onSelect;
+	[NonSerialized] public VoidDelegate onSubmit;
+	[NonSerialized] public VoidDelegate onClick;
+	[NonSerialized] public BoolDelegate onSelect;
 
 	void OnSubmit() { if (onSubmit != null) onSubmit(gameObject); }
 	void OnClick() { if (onClick != null) onClick(gameObject); }
@@ -228,7 +239,7 @@ public class UICheckbox : MonoBehaviour
 	public bool optionCanBeNone;
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
-	public OnStateChange onStateChange;
+	[NonSerialized] public OnStateChange onStateChange;
 
 	bool mChecked = true;
 	bool mStarted;
@@ -286,7 +297,7 @@ public class UISlider : MonoBehaviour
 	public int numberOfSteps;
 	public Vector2 fullSize = Vector2.zero;
 
-	float mValue = 1f;
+	[SerializeField] float mValue = 1f;
 
 	public float sliderValue {
 		get { return mValue; }
@@ -332,8 +343,8 @@ public class UIScrollBar : MonoBehaviour
 	public UISprite foreground;
 	public Direction direction = Direction.Horizontal;
 
-	float mValue;
-	float mSize = 1f;
+	[SerializeField] float mValue;
+	[SerializeField] float mSize = 1f;
 
 	public float scrollValue {
 		get { return mValue; }
@@ -387,7 +398,7 @@ public class UIInput : MonoBehaviour
 	public bool passwordNotWhenEmptyTextDefault = true;
 	// Take the label's text at start as the input's text (instead of as the default text).
 	public bool useLabelTextAtStart;
-	public Action<UIInput, string, string> OnChanged;
+	[NonSerialized] public Action<UIInput, string, string> OnChanged;
 
 	string mText = "";
 	bool mInitialized;
@@ -475,12 +486,12 @@ public class UIPopupList : MonoBehaviour
 	public UILabel textLabel;
 	public GameObject eventReceiver;
 	public string functionName = "OnSelectionChange";
-	public OnSelectionChange onSelectionChange;
+	[NonSerialized] public OnSelectionChange onSelectionChange;
 	// Called with the drop-down object right after it is made.
-	public Action<GameObject> onCreateDropList;
+	[NonSerialized] public Action<GameObject> onCreateDropList;
 	public float itemHeight = 24f;
 
-	string mSelection;
+	[SerializeField] string mSelection;
 	GameObject mChild;
 	readonly List<GameObject> mItemObjects = new List<GameObject>();
 

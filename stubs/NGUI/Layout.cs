@@ -14,7 +14,7 @@ public class UIDrawCall : MonoBehaviour
 
 public class UIPanel : MonoBehaviour
 {
-	float mAlpha = 1f;
+	[SerializeField] float mAlpha = 1f;
 
 	public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
 	// Clip area in the panel's local space: centre (x, y) and size (z, w).
@@ -63,7 +63,7 @@ public class UIDraggablePanel : IgnoreTimeScale
 	UIPanel mPanel;
 	Bounds mBounds;
 	bool mCalculated;
-	bool mCustomBounds;
+	[SerializeField] bool mCustomBounds;
 	bool mPressed;
 
 	public UIPanel panel {
@@ -115,8 +115,8 @@ public class UIDraggablePanel : IgnoreTimeScale
 		if (movingHandler != null) movingHandler(this, EventArgs.Empty);
 	}
 
-	// Offset that brings the content back to cover the clip area (content smaller than the view is
-	// aligned to its top-left corner).
+	// How far the content has to move to cover the clip area again (content smaller than the view
+	// is aligned to its top-left corner).
 	Vector3 ConstrainOffset() {
 		UIPanel p = panel;
 		if (p == null || p.clipping == UIDrawCall.Clipping.None) return Vector3.zero;
@@ -131,8 +131,7 @@ public class UIDraggablePanel : IgnoreTimeScale
 		else if (b.min.y > viewMinY) offset.y = viewMinY - b.min.y;
 		if (scale.x == 0f) offset.x = 0f;
 		if (scale.y == 0f) offset.y = 0f;
-		// The content moves opposite to the clip area.
-		return -offset;
+		return offset;
 	}
 
 	// Brings the content back within the clip area, at once or with a spring; true if it had to move.

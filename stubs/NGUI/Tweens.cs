@@ -37,7 +37,7 @@ public abstract class UITweener : IgnoreTimeScale
 	// Receives callWhenFinished (with this tweener as argument) when the tween ends.
 	public GameObject eventReceiver;
 	public string callWhenFinished;
-	public OnFinished onFinished;
+	[System.NonSerialized] public OnFinished onFinished;
 
 	float mFactor;
 	float mDirection = 1f;	// +1 playing forward, -1 playing backward
@@ -72,7 +72,7 @@ public abstract class UITweener : IgnoreTimeScale
 			if (mFactor > 1f) { mFactor = 2f - mFactor; mDirection = -1f; }
 			else if (mFactor < 0f) { mFactor = -mFactor; mDirection = 1f; }
 			mFactor = Mathf.Clamp01(mFactor);
-		} else if (mFactor >= 1f || mFactor <= 0f) {
+		} else if (mDirection > 0f ? mFactor >= 1f : mFactor <= 0f) {
 			mFactor = Mathf.Clamp01(mFactor);
 			finished = true;
 		}
@@ -232,7 +232,7 @@ public class SpringPanel : IgnoreTimeScale
 
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
-	public OnFinished onFinished;
+	[System.NonSerialized] public OnFinished onFinished;
 
 	void Update() {
 		float delta = UpdateRealTimeDelta();

@@ -9,9 +9,9 @@ public class UIWidget : MonoBehaviour
 {
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
-	Color mColor = Color.white;
-	Pivot mPivot = Pivot.Center;
-	Material mMaterial;
+	[SerializeField] Color mColor = Color.white;
+	[SerializeField] Pivot mPivot = Pivot.Center;
+	[SerializeField] Material mMaterial;
 	UIPanel mPanel;
 	public int depth;
 
@@ -20,7 +20,7 @@ public class UIWidget : MonoBehaviour
 
 	public Color color {
 		get { return mColor; }
-		set { if (mColor != value) { mColor = value; MarkAsChanged(); } }
+		set { if (!mColor.Equals(value)) { mColor = value; MarkAsChanged(); } }
 	}
 
 	public float alpha {
@@ -90,10 +90,10 @@ public class UILabel : UIWidget
 {
 	public enum Effect { None, Shadow, Outline }
 
-	string mText = "";
-	bool mPassword;
-	int mLineWidth;
-	int mMaxLineCount;
+	[SerializeField] string mText = "";
+	[SerializeField] bool mPassword;
+	[SerializeField] int mLineWidth;
+	[SerializeField] int mMaxLineCount;
 	string mProcessed;
 	Vector2 mSize;
 	Vector3 mMeasuredScale;
@@ -231,9 +231,9 @@ public class UIAtlas : MonoBehaviour
 
 public class UISprite : UIWidget
 {
-	UIAtlas mAtlas;
-	string mSpriteName;
-	float mFillAmount = 1f;
+	[SerializeField] UIAtlas mAtlas;
+	[SerializeField] string mSpriteName;
+	[SerializeField] float mFillAmount = 1f;
 
 	public UIAtlas atlas {
 		get { return mAtlas; }
@@ -275,9 +275,9 @@ public class UITiledSprite : UISprite { }
 
 public class UITexture : UIWidget
 {
-	Texture mTexture;
-	Shader mShader;
-	Rect mRect = new Rect(0f, 0f, 1f, 1f);
+	[SerializeField] Texture mTexture;
+	[SerializeField] Shader mShader;
+	[SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
 
 	public override Texture mainTexture {
 		get { return mTexture != null ? mTexture : base.mainTexture; }
