@@ -686,7 +686,7 @@ public class AllianceBaseProxy : Proxy
         {
             case "create_alliance_job":
                 {
-                    AllianceBaseBuildUpgrageResponseVO response = JsonReader.CoerceType<AllianceBaseBuildUpgrageResponseVO>(data.data);
+                    AllianceBaseBuildUpgrageResponseVO response = JsonFx.Json.JsonReader.CoerceType<AllianceBaseBuildUpgrageResponseVO>(data.data);
                     // Events without details change nothing and send no notifications.
                     if(response.details!=null)
                     {
@@ -706,7 +706,7 @@ public class AllianceBaseProxy : Proxy
                 }
             case "finish_alliance_job":
                 {
-                    AllianceBaseBuildUpgrageResponseVO response = JsonReader.CoerceType<AllianceBaseBuildUpgrageResponseVO>(data.data);
+                    AllianceBaseBuildUpgrageResponseVO response = JsonFx.Json.JsonReader.CoerceType<AllianceBaseBuildUpgrageResponseVO>(data.data);
                     if (response.details != null)
                     {
 

@@ -31,13 +31,13 @@ public class ChatMessageVO
     {
         // Type, Text, Room and Time are required keys; a missing one throws KeyNotFoundException.
         // HasBeenRead is optional and defaults to false.
-        Type = JsonReader.CoerceType<ChatMessageType>(dic["Type"]);
+        Type = JsonFx.Json.JsonReader.CoerceType<ChatMessageType>(dic["Type"]);
         Text = (string)dic["Text"];
-        Room = JsonReader.CoerceType<ChatRoomType.RoomType>(dic["Room"]);
+        Room = JsonFx.Json.JsonReader.CoerceType<ChatRoomType.RoomType>(dic["Room"]);
         // Time is normalised to UTC when read.
-        Time = JsonReader.CoerceType<DateTime>(dic["Time"]).ToUniversalTime();
+        Time = JsonFx.Json.JsonReader.CoerceType<DateTime>(dic["Time"]).ToUniversalTime();
         if (dic.ContainsKey("HasBeenRead"))
-            HasBeenRead = JsonReader.CoerceType<bool>(dic["HasBeenRead"]);
+            HasBeenRead = JsonFx.Json.JsonReader.CoerceType<bool>(dic["HasBeenRead"]);
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ public class ChatMessagesQueueVO : List<ChatMessageVO>
         {
             // Only PLAYER entries are converted. Any other type adds a null entry, so consumers
             // may see null messages.
-            ChatMessageType type = JsonReader.CoerceType<ChatMessageType>(jsonChat["Type"]);
+            ChatMessageType type = JsonFx.Json.JsonReader.CoerceType<ChatMessageType>(jsonChat["Type"]);
             ChatMessageVO add = null;
             
             switch (type)

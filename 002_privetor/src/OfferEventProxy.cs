@@ -63,7 +63,7 @@ public class OfferEventProxy : Proxy
 		switch(data.type)
 		{
 			case EVENT_START:
-				offerEventVO = JsonReader.CoerceType<OfferEventVO>(data.data);
+				offerEventVO = JsonFx.Json.JsonReader.CoerceType<OfferEventVO>(data.data);
 				if(IsActive)
 				{
 					SendNotification("offer_event_start");
@@ -74,7 +74,7 @@ public class OfferEventProxy : Proxy
 				SendNotification("offer_event_end");
 				break;
 			case EVENT_SYNC_CLAIM:
-				OfferEventSyncClaimData o = JsonReader.CoerceType<OfferEventSyncClaimData>(data.data);
+				OfferEventSyncClaimData o = JsonFx.Json.JsonReader.CoerceType<OfferEventSyncClaimData>(data.data);
 				// A sync message needs an event already loaded, because offerEventVO is
 				// dereferenced without a check.
 				offerEventVO.claim_state = o.claim_state;

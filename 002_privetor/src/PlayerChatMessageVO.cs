@@ -47,7 +47,7 @@ public class PlayerChatMessageVO : ChatMessageVO
         IsOwnMessage = (bool)dic["IsOwnMessage"];
         // type and extraParam are not read from the dictionary, so they are lost in this round
         // trip.
-        SendStatus   = JsonReader.CoerceType<SendStatusValues>(dic["SendStatus"]);
+        SendStatus   = JsonFx.Json.JsonReader.CoerceType<SendStatusValues>(dic["SendStatus"]);
         Signature = (string)dic["Signature"];
     }
 

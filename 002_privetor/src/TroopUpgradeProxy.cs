@@ -389,7 +389,7 @@ public class TroopUpgradeProxy : Proxy
             case TroopUpgradeEventBegin:
                 // A begin message replaces any held event outright. Message types other than these
                 // two are ignored.
-                troopUpgradeEvent = JsonReader.CoerceType<TroopUpgradeEvent>(data.data);
+                troopUpgradeEvent = JsonFx.Json.JsonReader.CoerceType<TroopUpgradeEvent>(data.data);
                 SendNotification("updateTroopSaleEventBegin");
                 break;
             case TroopUpgradeEventEnd:
