@@ -1,40 +1,34 @@
-// Stand-in for the Unity engine (UnityEngine.dll): animation, particles and audio components. They
-// hold their state (what plays, clips, parameters); nothing is animated or heard.
+// Stand-in for the Unity engine (UnityEngine.dll): animation, particles and audio components.
+// Legacy Animation plays its clips in game time: transform curves are applied, animation events
+// are sent to the object, and a clip stops at its end. The others hold their state only.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine {
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-
 	public struct Keyframe {
-		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
+		public float time, value;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	public class AnimationCurve {
 		readonly List<Keyframe> m_Keys = new List<Keyframe>();
-		public AnimationCurve() { }
-		public AnimationCurve(params Keyframe[] keys) { foreach (Keyframe k in keys) AddKey(k); }
-		public Keyframe[] keys { get { return m_Keys.ToArray(); } }
-		public int length { get { return m_Keys.Count; } }
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
 		public int AddKey(Keyframe key) {
 			int i = 0;
 			while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
 			m_Keys.Insert(i, key);
 			return i;
 		}
+		internal float Length { get { return m_Keys.Count > 0 ? m_Keys[m_Keys.Count - 1].time : 0f; } }
 		// Linear between keys.
-		public float Evaluate(float time) {
+		internal float Evaluate(float time) {
 			if (m_Keys.Count == 0) return 0;
 			if (time <= m_Keys[0].time) return m_Keys[0].value;
 			for (int i = 1; i < m_Keys.Count; i++)
 				if (time <= m_Keys[i].time) {
 					Keyframe a = m_Keys[i - 1], b = m_Keys[i];
-					return b.time == a.time ? b.value : Mathf.Lerp(a.value, b.value, (time - a.time) / (b.time - a.time));
+					return b.time == a.time ? b.value : a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
 				}
 			return m_Keys[m_Keys.Count - 1].value;
 		}
@@ -43,81 +37,120 @@ namespace UnityEngine {
 	public sealed class AnimationEvent {
 		public string functionName { get; set; }
 		public float time { get; set; }
-		public string stringParameter { get; set; }
-		public int intParameter { get; set; }
-		public float floatParameter { get; set; }
 	}
 
 	public class AnimationClip : Object {
-		readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
-		public float length { get; set; }
-		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
-		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); if (evt.time > length) length = evt.time; }
+		internal struct Curve {
+			public string path, property;
+			public Type type;
+			public AnimationCurve curve;
+		}
+		internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+		internal readonly List<Curve> m_Curves = new List<Curve>();
+		internal float m_Length;
+		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); m_Length = Math.Max(m_Length, evt.time); }
 		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) {
-			Keyframe[] keys = curve.keys;
-			if (keys.Length > 0 && keys[keys.Length - 1].time > length) length = keys[keys.Length - 1].time;
+			m_Curves.RemoveAll(c => c.path == relativePath && c.type == type && c.property == propertyName);
+			if (curve != null) m_Curves.Add(new Curve { path = relativePath, type = type, property = propertyName, curve = curve });
+			m_Length = 0;
+			foreach (AnimationEvent e in m_Events) m_Length = Math.Max(m_Length, e.time);
+			foreach (Curve c in m_Curves) m_Length = Math.Max(m_Length, c.curve.Length);
 		}
 	}
 
 	public class AnimationState {
-		internal bool m_Playing;
-		public string name { get; internal set; }
-		public AnimationClip clip { get; internal set; }
+		internal bool m_Playing, m_Fresh;
+		internal string m_Name;
+		internal AnimationClip m_Clip;
 		public float speed { get; set; } = 1f;
 		public float time { get; set; }
-		public float normalizedTime { get; set; }
-		public float weight { get; set; }
-		public bool enabled { get; set; }
-		public WrapMode wrapMode { get; set; }
-		public float length { get { return clip != null ? clip.length : 0f; } }
+		public float length { get { return m_Clip != null ? m_Clip.m_Length : 0f; } }
 	}
 
-	// Legacy animation: plays nothing, but knows its clips and what was asked to play.
 	public class Animation : Behaviour, IEnumerable {
 		readonly List<AnimationState> m_States = new List<AnimationState>();
+		readonly Queue<string> m_Queued = new Queue<string>();
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
-		public WrapMode wrapMode { get; set; }
 		public bool isPlaying { get { foreach (AnimationState s in m_States) if (s.m_Playing) return true; return false; } }
 		public AnimationState this[string name] { get { return State(name, false); } }
+		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 
 		AnimationState State(string name, bool make) {
-			foreach (AnimationState s in m_States) if (s.name == name) return s;
+			foreach (AnimationState s in m_States) if (s.m_Name == name) return s;
 			if (!make) return null;
-			AnimationState n = new AnimationState { name = name };
+			AnimationState n = new AnimationState { m_Name = name };
 			m_States.Add(n);
 			return n;
 		}
-		public void AddClip(AnimationClip clip, string newName) { State(newName, true).clip = clip; }
-		public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
-		public int GetClipCount() { return m_States.Count; }
-		public bool IsPlaying(string name) { AnimationState s = State(name, false); return s != null && s.m_Playing; }
-		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-		public bool Play(string animation, PlayMode mode) {
+		public void AddClip(AnimationClip clip, string newName) { State(newName, true).m_Clip = clip; }
+		public bool Play() {
+			if (clip == null) return false;
+			AnimationState s = State(clip.name, true);
+			if (s.m_Clip == null) s.m_Clip = clip;
+			return Play(clip.name);
+		}
+		public bool Play(string animation) {
 			AnimationState s = State(animation, false);
-			if (s == null) return false;
+			if (s == null || s.m_Clip == null) return false;
 			foreach (AnimationState o in m_States) o.m_Playing = false;
 			s.m_Playing = true;
-			s.time = 0;
+			s.m_Fresh = true;
+			Loop.PlayAnimation(this);
 			return true;
 		}
-		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) {
+		public AnimationState PlayQueued(string animation) {
 			AnimationState s = State(animation, false);
-			if (s != null && (queue == QueueMode.PlayNow || !isPlaying)) Play(animation);
+			if (s == null) return null;
+			if (isPlaying) m_Queued.Enqueue(animation);
+			else Play(animation);
 			return s;
 		}
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void Stop() { foreach (AnimationState s in m_States) s.m_Playing = false; }
-		public void Stop(string name) { AnimationState s = State(name, false); if (s != null) s.m_Playing = false; }
+		public void Stop() { foreach (AnimationState s in m_States) s.m_Playing = false; m_Queued.Clear(); }
 		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0; }
-		public void Rewind(string name) { AnimationState s = State(name, false); if (s != null) s.time = 0; }
-		public void Sample() { }
-		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+
+		// Advances the playing clip by dt (backwards for a negative speed); false when nothing
+		// plays any more. A clip plays once, then rewinds and stops.
+		internal bool Tick(float dt) {
+			AnimationState s = m_States.Find(x => x.m_Playing);
+			if (s == null) return false;
+			float length = s.m_Clip.m_Length;
+			float before = s.time;
+			s.time = Mathf.Clamp(s.time + dt * s.speed, 0f, length);
+			bool done = s.speed >= 0 ? s.time >= length : s.time <= 0f;
+			Sample(s, before, s.time);
+			s.m_Fresh = false;
+			if (!done) return true;
+			s.m_Playing = false;
+			s.time = 0;
+			if (m_Queued.Count > 0) return Play(m_Queued.Dequeue());
+			return false;
+		}
+
+		// Applies the clip's transform curves at time t and sends the events passed between from
+		// and t (the start point too on the first step).
+		void Sample(AnimationState s, float from, float t) {
+			foreach (AnimationClip.Curve c in s.m_Clip.m_Curves) {
+				Transform target = string.IsNullOrEmpty(c.path) ? transform : transform.FindExisting(c.path);
+				if (target == null || c.type != typeof(Transform)) continue;
+				float v = c.curve.Evaluate(t);
+				int dot = c.property.IndexOf('.');
+				if (dot < 0) continue;
+				string prop = c.property.Substring(0, dot), axis = c.property.Substring(dot + 1);
+				int i = axis == "x" ? 0 : axis == "y" ? 1 : axis == "z" ? 2 : -1;
+				if (i < 0) continue;
+				if (prop == "localPosition" || prop == "m_LocalPosition") target.localPosition = Set(target.localPosition, i, v);
+				else if (prop == "localScale" || prop == "m_LocalScale") target.localScale = Set(target.localScale, i, v);
+			}
+			float lo = Math.Min(from, t), hi = Math.Max(from, t);
+			foreach (AnimationEvent e in s.m_Clip.m_Events.ToArray())
+				if ((e.time > lo || s.m_Fresh && e.time == lo) && e.time <= hi && !m_Destroyed && !string.IsNullOrEmpty(e.functionName))
+					if (!Messages.Send(gameObject, e.functionName, null))
+						Debug.LogError("AnimationEvent '" + e.functionName + "' on '" + name + "' has no receiver!");
+		}
+		static Vector3 Set(Vector3 v, int i, float value) {
+			if (i == 0) v.x = value; else if (i == 1) v.y = value; else v.z = value;
+			return v;
+		}
 	}
 
 	public class RuntimeAnimatorController : Object { }
@@ -125,16 +158,13 @@ namespace UnityEngine {
 	public struct AnimatorStateInfo {
 		internal int m_Name;
 		public int nameHash { get { return m_Name; } }
-		public float normalizedTime { get; internal set; }
-		public bool IsName(string name) { return Animator.StringToHash(name) == m_Name; }
 	}
 
-	// Mecanim animator: keeps parameters and the state asked for.
+	// Mecanim animator: keeps its parameters and the state asked for.
 	public class Animator : Behaviour {
 		readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
 		int m_State;
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public float speed { get; set; } = 1f;
 
 		// Stable hash of a name (FNV-1a).
 		public static int StringToHash(string name) {
@@ -144,63 +174,34 @@ namespace UnityEngine {
 				return (int)h;
 			}
 		}
-		T Get<T>(int id) { object v; return m_Params.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
 		public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { m_Params[id] = value; }
-		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
-		public int GetInteger(int id) { return Get<int>(id); }
+		public int GetInteger(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is int ? (int)v : 0; }
 		public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
-		public void SetBool(int id, bool value) { m_Params[id] = value; }
-		public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
-		public void SetFloat(string name, float value) { m_Params[StringToHash(name)] = value; }
-		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
 		public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; }
-		public void SetTrigger(int id) { m_Params[id] = true; }
 		public void ResetTrigger(string name) { m_Params[StringToHash(name)] = false; }
-		public void ResetTrigger(int id) { m_Params[id] = false; }
 		public void Play(string stateName) { m_State = StringToHash(stateName); }
-		public void Play(string stateName, int layer) { m_State = StringToHash(stateName); }
-		public void Play(string stateName, int layer, float normalizedTime) { m_State = StringToHash(stateName); }
-		public void Play(int stateNameHash) { m_State = stateNameHash; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_Name = m_State }; }
 	}
 
-	// Shuriken particle system: keeps whether it plays and its time.
+	// Shuriken particle system: keeps whether it plays (with its children) and its time.
 	public class ParticleSystem : Component {
 		bool m_Playing;
 		public float time { get; set; }
 		public Color startColor { get; set; } = Color.white;
-		public float startSize { get; set; } = 1f;
-		public float startSpeed { get; set; } = 5f;
-		public float startLifetime { get; set; } = 5f;
-		public float duration { get; set; } = 5f;
-		public bool loop { get; set; } = true;
-		public bool playOnAwake { get; set; } = true;
-		public float playbackSpeed { get; set; } = 1f;
-		public float emissionRate { get; set; } = 10f;
-		public bool enableEmission { get; set; } = true;
-		public int particleCount { get { return 0; } }
-		public bool isPlaying { get { return m_Playing; } }
 		public bool isStopped { get { return !m_Playing; } }
-		public bool isPaused { get { return false; } }
 		public void Play() { Play(true); }
-		public void Play(bool withChildren) { m_Playing = true; ForChildren(withChildren, p => p.m_Playing = true); }
+		public void Play(bool withChildren) { ForAll(withChildren, p => p.m_Playing = true); }
 		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { m_Playing = false; ForChildren(withChildren, p => p.m_Playing = false); }
-		public void Pause() { m_Playing = false; }
+		public void Stop(bool withChildren) { ForAll(withChildren, p => p.m_Playing = false); }
 		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { time = 0; ForChildren(withChildren, p => p.time = 0); }
-		public void Simulate(float t) { time += t; }
-		public void Emit(int count) { }
-		public bool IsAlive() { return IsAlive(true); }
-		public bool IsAlive(bool withChildren) {
-			if (m_Playing) return true;
-			if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p.m_Playing) return true;
-			return false;
+		public void Clear(bool withChildren) { ForAll(withChildren, p => p.time = 0); }
+		public bool IsAlive() {
+			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p.m_Playing) return true;
+			return m_Playing;
 		}
-		void ForChildren(bool withChildren, Action<ParticleSystem> a) {
-			if (!withChildren) return;
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) a(p);
+		void ForAll(bool withChildren, Action<ParticleSystem> a) {
+			a(this);
+			if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) a(p);
 		}
 	}
 
@@ -209,49 +210,22 @@ namespace UnityEngine {
 		public Vector3 position { get; set; }
 		public Vector3 velocity { get; set; }
 		public float energy { get; set; }
-		public float startEnergy { get; set; }
 		public float size { get; set; }
 		public float rotation { get; set; }
-		public float angularVelocity { get; set; }
-		public Color color { get; set; }
 	}
 
 	// Legacy particle emitter: holds its settings and the particles it was given.
 	public class ParticleEmitter : Component {
 		Particle[] m_Particles = new Particle[0];
 		public bool emit { get; set; } = true;
-		public bool enabled { get; set; } = true;
-		public float minEnergy { get; set; } = 3f;
 		public float maxEnergy { get; set; } = 3f;
-		public float minSize { get; set; } = 0.1f;
-		public float maxSize { get; set; } = 0.1f;
-		public float minEmission { get; set; } = 50f;
-		public float maxEmission { get; set; } = 50f;
 		public bool useWorldSpace { get; set; } = true;
 		public Particle[] particles { get { return (Particle[])m_Particles.Clone(); } set { m_Particles = value ?? new Particle[0]; } }
-		public int particleCount { get { return m_Particles.Length; } }
-		public void Emit() { }
-		public void Emit(int count) { }
-		public void ClearParticles() { m_Particles = new Particle[0]; }
 	}
 
-	public class AudioClip : Object {
-		public float length { get; set; }
-	}
+	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour {
-		bool m_Playing;
-		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
-		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
-		public bool isPlaying { get { return m_Playing; } }
-		public void Play() { m_Playing = clip != null; }
-		public void Stop() { m_Playing = false; }
-		public void Pause() { m_Playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 }

@@ -10,7 +10,7 @@ namespace UnityEngine {
 		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
 	}
 
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
 	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
@@ -25,12 +25,9 @@ namespace UnityEngine {
 			}
 		}
 		public static string persistentDataPath { get { return Host.Folder("persistent"); } }
-		public static string temporaryCachePath { get { return Host.Folder("cache"); } }
 		public static string streamingAssetsPath { get { return Host.Folder("StreamingAssets"); } }
-		public static string dataPath { get { return Host.Folder("Data"); } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-		public static string loadedLevelName { get { return SceneLoader.s_LoadedLevel; } }
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void Quit() {
@@ -45,60 +42,41 @@ namespace UnityEngine {
 			SceneLoader.Queue(name, false, op);
 			return op;
 		}
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) {
-			AsyncOperation op = new AsyncOperation();
-			SceneLoader.Queue(name, true, op);
-			return op;
-		}
 	}
 
 	// Game time advances by a fixed step per frame (Host.FrameStep); realtimeSinceStartup is the clock.
 	public static class Time {
-		internal static float s_Time, s_DeltaTime, s_LevelLoadTime, s_UnscaledTime;
+		internal static float s_Time, s_DeltaTime, s_LevelLoadTime;
 		static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 
 		public static float time { get { return s_Time; } }
 		public static float deltaTime { get { return s_DeltaTime; } }
-		public static float unscaledTime { get { return s_UnscaledTime; } }
-		public static float unscaledDeltaTime { get { return Host.FrameStep; } }
+		// No time scale here: the same as time.
+		public static float unscaledTime { get { return s_Time; } }
 		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 		public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
-		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get { return Loop.s_Frame; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		internal static void Advance(float step) {
-			s_DeltaTime = step * timeScale;
-			s_Time += s_DeltaTime;
-			s_UnscaledTime += step;
+			s_DeltaTime = step;
+			s_Time += step;
 		}
-		internal static void Reset() {
-			s_Time = s_DeltaTime = s_LevelLoadTime = s_UnscaledTime = 0f;
-			timeScale = 1f;
-		}
+		internal static void Reset() { s_Time = s_DeltaTime = s_LevelLoadTime = 0f; }
 	}
 
 	// Writes to the console, one line per message, with a level prefix.
 	public static class Debug {
 		static readonly object s_Lock = new object();
-		public static bool isDebugBuild { get { return true; } }
+		// A release player unless the host says otherwise (Host.DebugBuild).
+		public static bool isDebugBuild { get { return Host.DebugBuild; } }
 
 		static void Write(string level, object message) {
 			string text = message == null ? "Null" : message.ToString();
 			lock (s_Lock) Console.Out.WriteLine("[" + level + "] " + text.Replace("\r", "").Replace("\n", "\\n"));
 		}
 		public static void Log(object message) { Write("Log", message); }
-		public static void Log(object message, Object context) { Write("Log", message); }
 		public static void LogWarning(object message) { Write("Warning", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning", message); }
 		public static void LogError(object message) { Write("Error", message); }
-		public static void LogError(object message, Object context) { Write("Error", message); }
-		public static void LogException(Exception exception) { Write("Exception", exception); }
-		public static void LogException(Exception exception, Object context) { Write("Exception", exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void Break() { }
+		internal static void LogException(Exception exception) { Write("Exception", exception); }
 	}
 
 	// Values kept in memory for the run.
@@ -119,57 +97,40 @@ namespace UnityEngine {
 		static void Set(string key, object value) { lock (s_Values) s_Values[key] = value; }
 
 		public static int GetInt(string key) { return Get(key, 0); }
-		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static float GetFloat(string key) { return Get(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static string GetString(string key) { return Get(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 	}
 
+	// 960x640 unless the host sets another size (Host.SetScreenSize).
 	public static class Screen {
-		public static int width { get; set; } = 960;
-		public static int height { get; set; } = 640;
-		public static float dpi { get { return 0f; } }
-		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
+		public static int width { get; internal set; } = 960;
+		public static int height { get; internal set; } = 640;
 	}
 
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3 }
 
 	public struct Touch {
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
-		public TouchPhase phase { get; set; }
+		public Vector2 position { get; internal set; }
+		public Vector2 deltaPosition { get; internal set; }
+		public TouchPhase phase { get; internal set; }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	// No input device: nothing is touched or pressed.
 	public static class Input {
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index", "no touch"); }
-		public static bool multiTouchEnabled { get; set; }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool anyKey { get { return false; } }
-		public static bool anyKeyDown { get { return false; } }
 		public static string inputString { get { return ""; } }
-		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetKey(string name) { return false; }
-		public static bool GetKeyDown(string name) { return false; }
-		public static bool GetKeyUp(string name) { return false; }
 		public static float GetAxis(string axisName) { return 0f; }
-		public static bool GetButtonDown(string buttonName) { return false; }
 	}
 
 	public class TouchScreenKeyboard {
@@ -178,8 +139,6 @@ namespace UnityEngine {
 
 	public static class SystemInfo {
 		public static string deviceModel { get { return Environment.MachineName; } }
-		public static string deviceName { get { return Environment.MachineName; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
 	}
 }

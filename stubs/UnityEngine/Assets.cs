@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll): Resources (assets read from a folder set by the
-// host), TextAsset, AssetBundle and ResourceRequest. Prefabs are not written: a GameObject asked
-// for that has no file comes back as a blank placeholder prefab named after the path.
+// host), TextAsset, AssetBundle and ResourceRequest. Prefabs are not written: a GameObject (or a
+// component of one) asked for comes back from a blank placeholder prefab named after the path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,8 +8,7 @@ using System.Text;
 
 namespace UnityEngine {
 	public class TextAsset : Object {
-		byte[] m_Bytes;
-		public TextAsset() { m_Bytes = new byte[0]; }
+		readonly byte[] m_Bytes;
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 		public string text {
 			get {
@@ -18,7 +17,6 @@ namespace UnityEngine {
 			}
 		}
 		public byte[] bytes { get { return m_Bytes; } }
-		public override string ToString() { return text; }
 	}
 
 	public class ResourceRequest : AsyncOperation {
@@ -26,6 +24,8 @@ namespace UnityEngine {
 		public Object asset { get { return m_Asset; } }
 	}
 
+	// Reads <Host.ResourcesFolder>/<path> + .txt|.json|.bytes|.xml|.csv as a TextAsset and
+	// + .png|.jpg|.jpeg as a Texture2D; a loaded asset is kept until unloaded.
 	public static class Resources {
 		static readonly string[] s_TextExt = { ".txt", ".json", ".bytes", ".xml", ".csv" };
 		static readonly string[] s_ImageExt = { ".png", ".jpg", ".jpeg" };
@@ -35,31 +35,34 @@ namespace UnityEngine {
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance) {
 			if (path == null) return null;
-			string key = systemTypeInstance.FullName + ":" + path;
-			Object o;
-			if (s_Cache.TryGetValue(key, out o) && o) return o;
-			o = LoadUncached(path, systemTypeInstance);
-			if (o != null) s_Cache[key] = o;
-			return o;
-		}
-
-		static Object LoadUncached(string path, Type type) {
-			string file = Path.Combine(Host.ResourcesFolder, path.Replace('\\', '/'));
+			path = path.Replace('\\', '/');
+			string file = Path.Combine(Host.ResourcesFolder, path);
 			string name = path.Substring(path.LastIndexOf('/') + 1);
+			Type type = systemTypeInstance;
 			if (type.IsAssignableFrom(typeof(TextAsset)))
 				foreach (string ext in s_TextExt)
-					if (File.Exists(file + ext)) return new TextAsset(File.ReadAllBytes(file + ext)) { name = name };
+					if (File.Exists(file + ext)) return Cached("text:" + path, () => new TextAsset(File.ReadAllBytes(file + ext)) { name = name });
 			if (type.IsAssignableFrom(typeof(Texture2D)))
 				foreach (string ext in s_ImageExt)
-					if (File.Exists(file + ext)) {
-						Texture2D tex = new Texture2D(0, 0) { name = name };
-						tex.LoadImage(File.ReadAllBytes(file + ext));
-						return tex;
-					}
-			if (type.IsAssignableFrom(typeof(GameObject))) return PlaceholderPrefab(name);
+					if (File.Exists(file + ext))
+						return Cached("image:" + path, () => {
+							Texture2D tex = new Texture2D(0, 0) { name = name };
+							tex.LoadImage(File.ReadAllBytes(file + ext));
+							return tex;
+						});
+			if (type.IsAssignableFrom(typeof(GameObject))) return Cached("prefab:" + path, () => PlaceholderPrefab(name));
+			if (typeof(Component).IsAssignableFrom(type))
+				return ((GameObject)Cached("prefab:" + path, () => PlaceholderPrefab(name))).GetComponent(type);
 			return null;
 		}
 
+		static Object Cached(string key, Func<Object> make) {
+			Object o;
+			if (!s_Cache.TryGetValue(key, out o) || !o) s_Cache[key] = o = make();
+			return o;
+		}
+
+		// A blank prefab: not in the scene (no Awake, no Update) until instantiated.
 		internal static GameObject PlaceholderPrefab(string name) {
 			GameObject go = new GameObject(name, true);
 			go.m_Placeholder = true;
@@ -71,18 +74,15 @@ namespace UnityEngine {
 			string dir = Path.Combine(Host.ResourcesFolder, path);
 			if (Directory.Exists(dir))
 				foreach (string f in Directory.GetFiles(dir)) {
-					T o = Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'));
+					T o = Load<T>(path.TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(f));
 					if (o != null && !list.Contains(o)) list.Add(o);
 				}
 			return list.ToArray();
 		}
-		public static Object[] LoadAll(string path) { return LoadAll<Object>(path); }
 
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync(string path, Type type) {
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object {
 			ResourceRequest r = new ResourceRequest();
-			r.m_Asset = Load(path, type);
+			r.m_Asset = Load(path, typeof(T));
 			r.m_Done = true;
 			return r;
 		}
@@ -97,12 +97,11 @@ namespace UnityEngine {
 		internal static void ClearCache() { s_Cache.Clear(); }
 	}
 
-	// Asset bundles are not rebuilt: a bundle holds no files, and GameObject requests give blank
-	// placeholder prefabs.
+	// Asset bundles are not rebuilt (WWW.assetBundle is null). A bundle would hold no files:
+	// GameObject requests give blank placeholder prefabs.
 	public class AssetBundle : Object {
 		readonly Dictionary<string, Object> m_Loaded = new Dictionary<string, Object>();
 		public Object mainAsset { get { return Load(name, typeof(GameObject)); } }
-		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type) {
 			if (!type.IsAssignableFrom(typeof(GameObject))) return null;
 			Object o;
@@ -110,8 +109,6 @@ namespace UnityEngine {
 			return o;
 		}
 		public Object[] LoadAll() { return new List<Object>(m_Loaded.Values).ToArray(); }
-		public Object[] LoadAll(Type type) { return new Object[0]; }
-		public bool Contains(string name) { return false; }
 		public void Unload(bool unloadAllLoadedObjects) {
 			if (unloadAllLoadedObjects) foreach (Object o in m_Loaded.Values) Object.DestroyImmediate(o);
 			m_Loaded.Clear();

@@ -35,8 +35,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string t) { return tag == t; }
-		public bool isStatic { get; set; }
 
 		// ---- activity ----
 		public bool activeSelf { get { return m_ActiveSelf; } }
@@ -52,10 +50,6 @@ namespace UnityEngine {
 		public void SetActive(bool value) {
 			if (m_ActiveSelf == value) return;
 			m_ActiveSelf = value;
-			Loop.RefreshTree(this);
-		}
-		public void SetActiveRecursively(bool state) {
-			foreach (Transform t in m_Transform.AllInTree()) t.m_GameObject.m_ActiveSelf = state;
 			Loop.RefreshTree(this);
 		}
 
@@ -91,13 +85,8 @@ namespace UnityEngine {
 			foreach (Component c in m_Components) if (c is T) list.Add((T)c);
 			return list.ToArray();
 		}
-		public Component[] GetComponents(Type type) {
-			List<Component> list = new List<Component>();
-			foreach (Component c in m_Components) if (type.IsInstanceOfType(c)) list.Add(c);
-			return list.ToArray();
-		}
 		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
-		public Component GetComponentInChildren(Type type) {
+		internal Component GetComponentInChildren(Type type) {
 			foreach (Transform t in m_Transform.AllInTree()) {
 				if (t != m_Transform && !t.m_GameObject.activeInHierarchy) continue;
 				Component c = t.m_GameObject.FindComponent(type);
@@ -115,28 +104,8 @@ namespace UnityEngine {
 			}
 			return list.ToArray();
 		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) {
-			List<Component> list = new List<Component>();
-			foreach (Transform t in m_Transform.AllInTree()) {
-				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-				foreach (Component c in t.m_GameObject.m_Components) if (type.IsInstanceOfType(c)) list.Add(c);
-			}
-			return list.ToArray();
-		}
-		public T GetComponentInParent<T>() where T : Component {
-			for (Transform t = m_Transform; t != null; t = t.m_Parent) {
-				T c = (T)t.m_GameObject.FindComponent(typeof(T));
-				if (c != null) return c;
-			}
-			return null;
-		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className) {
-			Type t = Placeholders.FindType(className);
-			if (t == null) { Debug.LogError("AddComponent: no component class named " + className); return null; }
-			return AddComponent(t);
-		}
 		public Component AddComponent(Type type) {
 			if (m_Destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
 			if (type == typeof(Transform)) return m_Transform;
@@ -172,27 +141,19 @@ namespace UnityEngine {
 		public Light light { get { return GetComponent<Light>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		// ---- messages ----
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) {
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
 			if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) {
+		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
 			bool any = false;
 			for (Transform t = m_Transform; t != null; t = t.m_Parent) any |= Messages.Send(t.m_GameObject, methodName, value);
 			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) {
 			bool any = false;
 			foreach (Transform t in m_Transform.AllInTree())
@@ -216,16 +177,6 @@ namespace UnityEngine {
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) {
-			foreach (GameObject go in Loop.AllObjects()) if (go.activeInHierarchy && go.tag == tag) return go;
-			return null;
-		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) {
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Loop.AllObjects()) if (go.activeInHierarchy && go.tag == tag) list.Add(go);
-			return list.ToArray();
-		}
 	}
 
 	public class Component : Object {
@@ -236,7 +187,6 @@ namespace UnityEngine {
 		internal override string GetName() { return m_GameObject != null ? m_GameObject.name : base.GetName(); }
 		internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
 		public string tag { get { return Go.tag; } set { Go.tag = value; } }
-		public bool CompareTag(string t) { return Go.tag == t; }
 
 		GameObject Go {
 			get {
@@ -249,13 +199,9 @@ namespace UnityEngine {
 		public Component GetComponent(Type type) { return Go.GetComponent(type); }
 		public Component GetComponent(string type) { return Go.GetComponent(type); }
 		public T[] GetComponents<T>() where T : Component { return Go.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return Go.GetComponents(type); }
 		public T GetComponentInChildren<T>() where T : Component { return Go.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return Go.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return Go.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return Go.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Go.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() where T : Component { return Go.GetComponentInParent<T>(); }
 
 		public Renderer renderer { get { return Go.renderer; } }
 		public Collider collider { get { return Go.collider; } }
@@ -264,19 +210,11 @@ namespace UnityEngine {
 		public Light light { get { return Go.light; } }
 		public ParticleEmitter particleEmitter { get { return Go.particleEmitter; } }
 		public ParticleSystem particleSystem { get { return Go.particleSystem; } }
-		public AudioSource audio { get { return Go.audio; } }
 
-		public void SendMessage(string methodName) { Go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { Go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { Go.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName) { Go.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { Go.SendMessageUpwards(methodName, value); }
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Go.SendMessage(methodName, value, options); }
 		public void SendMessageUpwards(string methodName, SendMessageOptions options) { Go.SendMessageUpwards(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Go.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { Go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { Go.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { Go.BroadcastMessage(methodName, options); }
+		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Go.SendMessageUpwards(methodName, value, options); }
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { Go.BroadcastMessage(methodName, value, options); }
 	}
 

@@ -10,7 +10,7 @@ namespace UnityEngine {
 		internal static bool s_QuitRequested;
 		static string s_DataFolder;
 
-		// Game time added per frame (seconds, before Time.timeScale).
+		// Game time added per frame (seconds).
 		public static float FrameStep { get; set; } = 1f / 30f;
 		// Folder Resources.Load reads from: <ResourcesFolder>/<path>.txt|.json|.bytes|.xml|.csv|.png|.jpg
 		public static string ResourcesFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -26,6 +26,8 @@ namespace UnityEngine {
 		// What Application.isPlaying answers (true while the host runs).
 		public static bool IsPlaying { get { return s_Playing; } set { s_Playing = value; } }
 		public static int FrameCount { get { return Loop.s_Frame; } }
+		// What Debug.isDebugBuild answers (false: a release player).
+		public static bool DebugBuild { get; set; }
 		// When true, Frame() waits so that each frame lasts at least FrameStep of real time (for a
 		// player that talks to servers); when false (default) frames run back to back.
 		public static bool RealTime { get; set; }
@@ -36,6 +38,9 @@ namespace UnityEngine {
 			Directory.CreateDirectory(path);
 			return path;
 		}
+
+		// What Screen.width/height answer (960x640 by default).
+		public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
 
 		// Which behaviour the root object of a scene carries.
 		public static void RegisterScene(string sceneName, Type rootBehaviour) {

@@ -20,6 +20,7 @@ namespace UnityEngine {
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
+		static readonly List<Animation> s_Animations = new List<Animation>();
 		static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
 		static int s_Suspend;
 		internal static int s_Frame;
@@ -135,13 +136,13 @@ namespace UnityEngine {
 		}
 
 		// ---- coroutines ----
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {
 			if (routine == null) return null;
 			if (owner.m_Destroyed || owner.m_GameObject == null || !owner.m_GameObject.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+			Coroutine c = new Coroutine { m_Owner = owner, m_Root = routine };
 			c.m_Stack.Push(routine);
 			s_Coroutines.Add(c);
 			Step(c);
@@ -194,7 +195,7 @@ namespace UnityEngine {
 
 		static bool Ready(Coroutine c) {
 			object w = c.m_Wait;
-			if (w == null || w is WaitForFixedUpdate) return c.m_WaitFrame < s_Frame;
+			if (w == null) return c.m_WaitFrame < s_Frame;
 			if (w is Coroutine) return ((Coroutine)w).m_Done;
 			if (w is WaitForSeconds) return Time.s_Time >= c.m_WaitUntil;
 			if (w is WWW) return ((WWW)w).isDone;
@@ -209,6 +210,17 @@ namespace UnityEngine {
 					c.m_Done = true;
 					s_Coroutines.RemoveAt(i);
 				}
+			}
+		}
+
+		// ---- legacy animations ----
+		internal static void PlayAnimation(Animation a) { if (!s_Animations.Contains(a)) s_Animations.Add(a); }
+
+		static void TickAnimations() {
+			foreach (Animation a in s_Animations.ToArray()) {
+				if (a.m_Destroyed || a.gameObject == null) { s_Animations.Remove(a); continue; }
+				if (!a.enabled || !a.gameObject.activeInHierarchy) continue;
+				if (!a.Tick(Time.s_DeltaTime)) s_Animations.Remove(a);
 			}
 		}
 
@@ -242,11 +254,12 @@ namespace UnityEngine {
 				MethodInfo start = Messages.FindNoArgs(mb.GetType(), "Start");
 				if (start == null) continue;
 				IEnumerator routine = Messages.Call(mb, start) as IEnumerator;
-				if (routine != null && !mb.m_Destroyed) StartCoroutine(mb, routine, "Start");
+				if (routine != null && !mb.m_Destroyed) StartCoroutine(mb, routine);
 			}
 
 			CallAll("FixedUpdate");
 			CallAll("Update");
+			TickAnimations();
 
 			foreach (InvokeEntry e in s_Invokes.ToArray()) {
 				if (e.cancelled || e.due > Time.s_Time) continue;
@@ -295,6 +308,7 @@ namespace UnityEngine {
 			s_Behaviours.Clear();
 			s_Coroutines.Clear();
 			s_Invokes.Clear();
+			s_Animations.Clear();
 			s_Destroys.Clear();
 			s_Suspend = 0;
 			s_Frame = 0;

@@ -16,43 +16,20 @@ namespace UnityEngine {
 				if (mb != null && m_GameObject != null) Loop.Refresh(mb);
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour {
 		internal bool m_Awoken, m_EnableCalled, m_Started;
 
-		public bool useGUILayout { get; set; } = true;
 		public static void print(object message) { Debug.Log(message); }
 
 		// ---- coroutines ----
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			if (routine == null) throw new NullReferenceException("routine is null");
-			return Loop.StartCoroutine(this, routine, null);
+			return Loop.StartCoroutine(this, routine);
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value) {
-			MethodInfo pick = null;
-			foreach (MethodInfo m in Messages.Find(GetType(), methodName))
-				if (typeof(IEnumerator).IsAssignableFrom(m.ReturnType) && (m.GetParameters().Length == 0) == (value == null)) { pick = m; break; }
-			if (pick == null)
-				foreach (MethodInfo m in Messages.Find(GetType(), methodName))
-					if (typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) { pick = m; break; }
-			if (pick == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			IEnumerator routine;
-			try {
-				routine = (IEnumerator)pick.Invoke(this, pick.GetParameters().Length == 0 ? null : new[] { value });
-			} catch (TargetInvocationException e) {
-				Debug.LogException(e.InnerException ?? e);
-				return null;
-			}
-			return Loop.StartCoroutine(this, routine, methodName);
-		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-		public void StopCoroutine(string methodName) { Loop.StopCoroutines(this, c => c.m_MethodName == methodName); }
+		// Unity matches the enumerator object: a new one from the same method stops nothing.
 		public void StopCoroutine(IEnumerator routine) { Loop.StopCoroutines(this, c => c.m_Root == routine); }
-		public void StopCoroutine(Coroutine routine) { Loop.StopCoroutines(this, c => c == routine); }
-		public void StopAllCoroutines() { Loop.StopCoroutines(this, c => true); }
 
 		// ---- Invoke ----
 		public void Invoke(string methodName, float time) { Loop.AddInvoke(this, methodName, time, -1f); }
@@ -72,13 +49,10 @@ namespace UnityEngine {
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
 	// A running coroutine: a stack of enumerators (nested IEnumerators run inside it).
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Root;
-		internal string m_MethodName;
 		internal readonly System.Collections.Generic.Stack<IEnumerator> m_Stack = new System.Collections.Generic.Stack<IEnumerator>();
 		internal bool m_Done;
 		// what it waits for: null = next frame; a Coroutine, WWW, AsyncOperation, WaitForEndOfFrame
@@ -100,8 +74,7 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute {
-		public AddComponentMenu(string menuName) { componentMenu = menuName; }
-		public string componentMenu { get; }
+		public AddComponentMenu(string menuName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -114,7 +87,6 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Method)]
 	public sealed class ContextMenu : Attribute {
-		public ContextMenu(string name) { menuItem = name; }
-		public string menuItem { get; }
+		public ContextMenu(string name) { }
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll): WWW (real HTTP through HttpClient, run in the
 // background; isDone flips when it completes), Caching and Network.player.
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -15,30 +14,18 @@ namespace UnityEngine {
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
 		long m_Received, m_Length;
-		AssetBundle m_Bundle;
 
-		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
+		// A GET of url, run in the background.
+		public WWW(string url) {
 			m_Url = url;
 			HttpRequestMessage req;
 			try {
-				req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, ToUri(url));
+				req = new HttpRequestMessage(HttpMethod.Get, ToUri(url));
 			} catch (Exception e) {
 				m_Error = e.Message;
 				m_Done = true;
 				return;
 			}
-			if (postData != null) {
-				req.Content = new ByteArrayContent(postData);
-				req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-			}
-			if (headers != null)
-				foreach (KeyValuePair<string, string> h in headers)
-					if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null) {
-						req.Content.Headers.Remove(h.Key);
-						req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-					}
 			Task.Run(() => Run(req));
 		}
 
@@ -85,21 +72,7 @@ namespace UnityEngine {
 		public int bytesDownloaded { get { return (int)m_Received; } }
 		public string error { get { return m_Done ? m_Error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-		public string text {
-			get {
-				byte[] b = bytes;
-				int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
-				return System.Text.Encoding.UTF8.GetString(b, skip, b.Length - skip);
-			}
-		}
-		public AssetBundle assetBundle { get { return m_Bundle; } }
-		public Texture2D texture {
-			get {
-				Texture2D t = new Texture2D(2, 2);
-				t.LoadImage(bytes);
-				return t;
-			}
-		}
+		public AssetBundle assetBundle { get { return null; } }
 		public void Dispose() { }
 	}
 
@@ -107,7 +80,6 @@ namespace UnityEngine {
 	public static class Caching {
 		public static bool ready { get { return true; } }
 		public static bool IsVersionCached(string url, int version) { return false; }
-		public static bool CleanCache() { return true; }
 	}
 
 	public struct NetworkPlayer {

@@ -13,69 +13,48 @@ namespace UnityEngine {
 	public class Material : Object {
 		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
-		public Material(Material source) {
-			shader = source.shader;
-			name = source.name;
-			renderQueue = source.renderQueue;
-			foreach (KeyValuePair<string, object> kv in source.m_Props) m_Props[kv.Key] = kv.Value;
+		internal Material Copy() {
+			Material m = new Material(shader) { name = name, renderQueue = renderQueue };
+			foreach (KeyValuePair<string, object> kv in m_Props) m.m_Props[kv.Key] = kv.Value;
+			return m;
 		}
-		public Material(string contents) { name = contents; }
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = 2000;
 
 		T Get<T>(string p, T def) { object v; return m_Props.TryGetValue(p, out v) && v is T ? (T)v : def; }
 		public bool HasProperty(string p) { return m_Props.ContainsKey(p); }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Color GetColor(string p) { return Get(p, Color.white); }
+		public Color color { get { return Get("_Color", Color.white); } set { SetColor("_Color", value); } }
 		public void SetColor(string p, Color c) { m_Props[p] = c; }
 		public float GetFloat(string p) { return Get(p, 0f); }
 		public void SetFloat(string p, float v) { m_Props[p] = v; }
-		public int GetInt(string p) { return (int)Get(p, 0f); }
-		public void SetInt(string p, int v) { m_Props[p] = (float)v; }
-		public Vector4 GetVector(string p) { return Get(p, Vector4.zero); }
 		public void SetVector(string p, Vector4 v) { m_Props[p] = v; }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Texture GetTexture(string p) { return Get<Texture>(p, null); }
 		public void SetTexture(string p, Texture t) { m_Props[p] = t; }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public Vector2 GetTextureOffset(string p) { return Get(p + "_ST_offset", Vector2.zero); }
+		public Vector2 mainTextureOffset { get { return Get("_MainTex_ST_offset", Vector2.zero); } set { SetTextureOffset("_MainTex", value); } }
+		public Vector2 mainTextureScale { get { return Get("_MainTex_ST_scale", Vector2.one); } set { SetTextureScale("_MainTex", value); } }
 		public void SetTextureOffset(string p, Vector2 v) { m_Props[p + "_ST_offset"] = v; }
-		public Vector2 GetTextureScale(string p) { return Get(p + "_ST_scale", Vector2.one); }
 		public void SetTextureScale(string p, Vector2 v) { m_Props[p + "_ST_scale"] = v; }
 	}
 
 	public class Texture : Object {
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
 	public class Texture2D : Texture {
-		byte[] m_Data;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-		// Reads the size from a PNG or JPEG header; keeps the bytes.
+		// Reads the size from a PNG or JPEG header.
 		public bool LoadImage(byte[] data) {
 			int w, h;
 			if (data == null || !ImageSize.Read(data, out w, out h)) return false;
-			m_Data = data;
 			width = w;
 			height = h;
 			return true;
 		}
-		public byte[] EncodeToPNG() { return m_Data; }
-		public void Apply() { }
 	}
 
-	public class RenderTexture : Texture {
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-	}
+	public class RenderTexture : Texture { }
 
 	public class Sprite : Object { }
 
@@ -86,7 +65,6 @@ namespace UnityEngine {
 		public bool castShadows { get; set; }
 		public bool receiveShadows { get; set; }
 		public bool useLightProbes { get; set; }
-		public int sortingOrder { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Material sharedMaterial {
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
@@ -97,12 +75,11 @@ namespace UnityEngine {
 		public Material material {
 			get {
 				if (m_Materials.Length == 0) m_Materials = new[] { new Material((Shader)null) };
-				if (!m_Instanced && m_Materials[0] != null) { m_Materials[0] = new Material(m_Materials[0]); m_Instanced = true; }
+				if (!m_Instanced && m_Materials[0] != null) { m_Materials[0] = m_Materials[0].Copy(); m_Instanced = true; }
 				return m_Materials[0];
 			}
 			set { m_Materials = new[] { value }; m_Instanced = true; }
 		}
-		public Material[] materials { get { return m_Materials; } set { m_Materials = value ?? new Material[0]; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -110,29 +87,23 @@ namespace UnityEngine {
 	public class SkinnedMeshRenderer : Renderer {
 		public Transform rootBone { get; set; }
 		public Transform[] bones { get; set; } = new Transform[0];
-		public Mesh sharedMesh { get; set; }
 	}
 
 	public class SpriteRenderer : Renderer {
 		public Color color { get; set; } = Color.white;
-		public Sprite sprite { get; set; }
 	}
 
 	public class LineRenderer : Renderer {
 		Vector3[] m_Positions = new Vector3[0];
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
-		public Color endColor { get; set; } = Color.white;
+		internal float m_StartWidth = 1f, m_EndWidth = 1f;
+		internal Color m_StartColor = Color.white, m_EndColor = Color.white;
 		public void SetVertexCount(int count) { Array.Resize(ref m_Positions, Math.Max(0, count)); }
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+		public void SetWidth(float start, float end) { m_StartWidth = start; m_EndWidth = end; }
+		public void SetColors(Color start, Color end) { m_StartColor = start; m_EndColor = end; }
 	}
 
-	public class TrailRenderer : Renderer {
-		public float time { get; set; } = 5f;
-	}
+	public class TrailRenderer : Renderer { }
 
 	public class Mesh : Object {
 		public Vector3[] vertices { get; set; } = new Vector3[0];
@@ -146,16 +117,14 @@ namespace UnityEngine {
 			foreach (Vector3 v in vertices) b.Encapsulate(v);
 			bounds = b;
 		}
-		public void Clear() { vertices = new Vector3[0]; colors = new Color[0]; uv = new Vector2[0]; triangles = new int[0]; }
 	}
 
 	public class MeshFilter : Component {
 		Mesh m_Mesh;
 		public Mesh mesh { get { return m_Mesh ?? (m_Mesh = new Mesh()); } set { m_Mesh = value; } }
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Color = 2 }
 
 	// A simple camera model: orthographic size or field of view maps the world around the camera's
 	// position onto the screen; the camera looks down +z without rotation.
@@ -173,32 +142,27 @@ namespace UnityEngine {
 				return go.AddComponent<Camera>();
 			}
 		}
-		public static Camera current { get { return main; } }
-		public static Camera[] allCameras {
-			get { return Array.ConvertAll(Loop.FindLive(typeof(Camera), false).ToArray(), o => (Camera)o); }
-		}
-		public bool orthographic { get; set; }
-		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+		public bool isOrthoGraphic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
+		const float nearClipPlane = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public Color backgroundColor { get; set; } = Color.black;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-		public float aspect { get { return pixelHeight > 0 ? pixelWidth / pixelHeight : 1f; } }
-		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
-		public float pixelWidth { get { return rect.width * Screen.width; } }
-		public float pixelHeight { get { return rect.height * Screen.height; } }
+		float aspect { get { return pixelHeight > 0 ? pixelWidth / pixelHeight : 1f; } }
+		Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
+		float pixelWidth { get { return rect.width * Screen.width; } }
+		float pixelHeight { get { return rect.height * Screen.height; } }
 
 		// Half the height of the visible area at a distance in front of the camera.
 		float HalfHeight(float distance) {
-			return orthographic ? orthographicSize : Math.Abs(distance) * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return isOrthoGraphic ? orthographicSize : Math.Abs(distance) * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 		}
 
-		public Vector3 WorldToViewportPoint(Vector3 p) {
+		Vector3 WorldToViewportPoint(Vector3 p) {
 			Vector3 local = p - transform.position;
 			float hh = HalfHeight(local.z), hw = hh * aspect;
 			return new Vector3(hw == 0 ? 0.5f : 0.5f + local.x / (2f * hw), hh == 0 ? 0.5f : 0.5f + local.y / (2f * hh), local.z);
@@ -207,7 +171,7 @@ namespace UnityEngine {
 			float hh = HalfHeight(v.z), hw = hh * aspect;
 			return transform.position + new Vector3((v.x - 0.5f) * 2f * hw, (v.y - 0.5f) * 2f * hh, v.z);
 		}
-		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
+		Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) {
 			Rect r = pixelRect;
 			return new Vector3(r.width == 0 ? 0 : (s.x - r.x) / r.width, r.height == 0 ? 0 : (s.y - r.y) / r.height, s.z);
@@ -215,26 +179,19 @@ namespace UnityEngine {
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
 		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
-		public Ray ViewportPointToRay(Vector3 v) {
-			if (orthographic) return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), Vector3.forward);
+		Ray ViewportPointToRay(Vector3 v) {
+			if (isOrthoGraphic) return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), Vector3.forward);
 			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f));
 			return new Ray(transform.position, far - transform.position);
 		}
-		public void Render() { }
 	}
-
-	public enum LightType { Spot = 0, Directional = 1, Point = 2 }
 
 	public class Light : Behaviour {
 		public float intensity { get; set; } = 1f;
-		public Color color { get; set; } = Color.white;
-		public float range { get; set; } = 10f;
-		public LightType type { get; set; } = LightType.Point;
 	}
 
 	public class Collider : Component {
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		// No physics scene: rays hit nothing.
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
@@ -254,34 +211,19 @@ namespace UnityEngine {
 		}
 	}
 
-	public class SphereCollider : Collider {
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-	}
 
-	public class MeshCollider : Collider {
-		public Mesh sharedMesh { get; set; }
-	}
+	public class MeshCollider : Collider { }
 
 	public class TerrainCollider : Collider { }
 
 	public static class Physics {
-		public const int DefaultRaycastLayers = -5;
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return new RaycastHit[0]; }
 	}
 
+	// The layers a project has by default; others are unknown (-1).
 	public struct LayerMask {
-		int m_Mask;
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-		public static implicit operator int(LayerMask m) { return m.m_Mask; }
-		public static implicit operator LayerMask(int i) { return new LayerMask { m_Mask = i }; }
 		static readonly string[] s_Builtin = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 		public static int NameToLayer(string layerName) { return Array.IndexOf(s_Builtin, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_Builtin.Length ? s_Builtin[layer] : ""; }
 	}
 
 	// Reads width/height from PNG and JPEG headers.

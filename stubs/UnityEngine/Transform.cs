@@ -5,8 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum Space { World = 0, Self = 1 }
-
 	public class Transform : Component, IEnumerable {
 		internal Transform m_Parent;
 		internal readonly List<Transform> m_Children = new List<Transform>();
@@ -32,51 +30,31 @@ namespace UnityEngine {
 			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale {
+		internal Vector3 lossyScale {
 			get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
 		}
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformPoint(Vector3 p) {
 			Vector3 v = m_LocalRotation * Vector3.Scale(m_LocalScale, p) + m_LocalPosition;
 			return m_Parent == null ? v : m_Parent.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p) {
 			if (m_Parent != null) p = m_Parent.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-		public void Translate(Vector3 t) { Translate(t, Space.Self); }
-		public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.World ? t : TransformDirection(t); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(Vector3 eulers, Space relativeTo) {
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo) {
-			if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
+		public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
+		public void Rotate(Vector3 axis, float angle) { m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis); }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
 			Vector3 d = worldPosition - position;
@@ -84,21 +62,22 @@ namespace UnityEngine {
 		}
 
 		// ---- hierarchy ----
-		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
-		public void SetParent(Transform p, bool worldPositionStays) {
+		// Re-parenting keeps the world position, rotation and scale.
+		public Transform parent {
+			get { return m_Parent; }
+			set { SetParent(value); }
+		}
+		void SetParent(Transform p) {
 			if (p == m_Parent) return;
 			for (Transform t = p; t != null; t = t.m_Parent)
 				if (t == this) { Debug.LogError("Cannot make a transform a child of itself or of its own children"); return; }
 			Vector3 wp = position, ws = lossyScale;
 			Quaternion wr = rotation;
 			AttachTo(p);
-			if (worldPositionStays) {
-				position = wp;
-				rotation = wr;
-				Vector3 ps = p != null ? p.lossyScale : Vector3.one;
-				m_LocalScale = new Vector3(ps.x == 0 ? ws.x : ws.x / ps.x, ps.y == 0 ? ws.y : ws.y / ps.y, ps.z == 0 ? ws.z : ws.z / ps.z);
-			}
+			position = wp;
+			rotation = wr;
+			Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+			m_LocalScale = new Vector3(ps.x == 0 ? ws.x : ws.x / ps.x, ps.y == 0 ? ws.y : ws.y / ps.y, ps.z == 0 ? ws.z : ws.z / ps.z);
 			if (m_GameObject != null) Loop.RefreshTree(m_GameObject);
 		}
 		// Plain re-link in the tree, no world-value keeping and no lifecycle.
@@ -111,19 +90,6 @@ namespace UnityEngine {
 		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public bool IsChildOf(Transform p) {
-			for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
-			return false;
-		}
-		public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : 0; }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { if (m_Parent != null) SetSiblingIndex(m_Parent.m_Children.Count - 1); }
-		public void SetSiblingIndex(int index) {
-			if (m_Parent == null) return;
-			List<Transform> l = m_Parent.m_Children;
-			l.Remove(this);
-			l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
-		}
 		public void DetachChildren() {
 			foreach (Transform c in m_Children.ToArray()) c.parent = null;
 		}
