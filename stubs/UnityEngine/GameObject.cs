@@ -126,7 +126,13 @@ namespace UnityEngine {
 				Debug.LogError("AddComponent: " + type + " is not a component class that can be added");
 				return null;
 			}
-			Component c = (Component)Activator.CreateInstance(type, true);
+			Component c;
+			try {
+				c = (Component)Activator.CreateInstance(type, true);
+			} catch (Exception e) {
+				Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+				return null;
+			}
 			c.m_GameObject = this;
 			m_Components.Add(c);
 			if (c is MonoBehaviour) Loop.AddBehaviour((MonoBehaviour)c);

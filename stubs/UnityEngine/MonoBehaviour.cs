@@ -21,7 +21,6 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal bool m_Awoken, m_EnableCalled, m_Started;
 
-		public static void print(object message) { Debug.Log(message); }
 
 		// ---- coroutines ----
 		public Coroutine StartCoroutine(IEnumerator routine) {

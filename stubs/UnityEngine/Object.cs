@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine {
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
+	public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
 
 	public class Object {
 		static int s_NextId;
@@ -51,9 +51,7 @@ namespace UnityEngine {
 			Loop.ScheduleDestroy(obj, t);
 		}
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) {
+		public static void DestroyImmediate(Object obj) {
 			if (IsNull(obj)) return;
 			Loop.DestroyNow(obj);
 		}
