@@ -30,6 +30,7 @@ namespace UnityEngine {
 		static readonly string[] s_TextExt = { ".txt", ".json", ".bytes", ".xml", ".csv" };
 		static readonly string[] s_ImageExt = { ".png", ".jpg", ".jpeg" };
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+		internal static readonly Dictionary<string, Type[]> s_Prefabs = new Dictionary<string, Type[]>();
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
@@ -50,9 +51,9 @@ namespace UnityEngine {
 							tex.LoadImage(File.ReadAllBytes(file + ext));
 							return tex;
 						});
-			if (type.IsAssignableFrom(typeof(GameObject))) return Cached("prefab:" + path, () => PlaceholderPrefab(name));
+			if (type.IsAssignableFrom(typeof(GameObject))) return Cached("prefab:" + path, () => PlaceholderPrefab(path));
 			if (typeof(Component).IsAssignableFrom(type))
-				return ((GameObject)Cached("prefab:" + path, () => PlaceholderPrefab(name))).GetComponent(type);
+				return ((GameObject)Cached("prefab:" + path, () => PlaceholderPrefab(path))).GetComponent(type);
 			return null;
 		}
 
@@ -62,10 +63,14 @@ namespace UnityEngine {
 			return o;
 		}
 
-		// A blank prefab: not in the scene (no Awake, no Update) until instantiated.
-		internal static GameObject PlaceholderPrefab(string name) {
-			GameObject go = new GameObject(name, true);
+		// A blank prefab named after the last segment of its path, with the components the host
+		// registered for that path: not in the scene (no Awake, no Update) until instantiated.
+		internal static GameObject PlaceholderPrefab(string path) {
+			GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1), true);
 			go.m_Placeholder = true;
+			Type[] components;
+			if (s_Prefabs.TryGetValue(path, out components))
+				foreach (Type t in components) go.AddComponent(t);
 			return go;
 		}
 
@@ -105,7 +110,7 @@ namespace UnityEngine {
 		public Object Load(string name, Type type) {
 			if (!type.IsAssignableFrom(typeof(GameObject))) return null;
 			Object o;
-			if (!m_Loaded.TryGetValue(name, out o)) m_Loaded[name] = o = Resources.PlaceholderPrefab(name.Substring(name.LastIndexOf('/') + 1));
+			if (!m_Loaded.TryGetValue(name, out o)) m_Loaded[name] = o = Resources.PlaceholderPrefab(name);
 			return o;
 		}
 		public Object[] LoadAll() { return new List<Object>(m_Loaded.Values).ToArray(); }

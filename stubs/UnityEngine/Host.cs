@@ -49,6 +49,14 @@ namespace UnityEngine {
 			SceneLoader.s_Scenes[sceneName] = rootBehaviour;
 		}
 
+		// Which components the blank prefab at a Resources path (or asset bundle name) carries on its
+		// root, e.g. RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer)).
+		public static void RegisterPrefab(string path, params Type[] rootComponents) {
+			foreach (Type t in rootComponents)
+				if (!typeof(Component).IsAssignableFrom(t)) throw new ArgumentException(t + " is not a component");
+			Resources.s_Prefabs[path] = rootComponents;
+		}
+
 		// Loads a scene now: a placeholder root named after it, with its registered behaviour.
 		// A non-additive load first destroys every object not marked DontDestroyOnLoad.
 		public static GameObject LoadScene(string sceneName, bool additive) { return SceneLoader.Load(sceneName, additive); }
@@ -74,7 +82,7 @@ namespace UnityEngine {
 		}
 
 		// Back to a clean player: destroys all objects, clears PlayerPrefs, time, loaded assets and
-		// pending work. The scene registry stays unless clearScenes.
+		// pending work. The scene and prefab registries stay unless clearScenes.
 		public static void Reset() { Reset(false); }
 		public static void Reset(bool clearScenes) {
 			Loop.Reset();
@@ -82,6 +90,7 @@ namespace UnityEngine {
 			Time.Reset();
 			Resources.ClearCache();
 			SceneLoader.Reset(clearScenes);
+			if (clearScenes) Resources.s_Prefabs.Clear();
 			s_QuitRequested = false;
 		}
 	}
