@@ -14,7 +14,8 @@ namespace UnityEngine {
 		public static float FrameStep { get; set; } = 1f / 30f;
 		// Folder Resources.Load reads from: <ResourcesFolder>/<path>.txt|.json|.bytes|.xml|.csv|.png|.jpg
 		public static string ResourcesFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
-		// Root of Application.persistentDataPath, temporaryCachePath, streamingAssetsPath and dataPath.
+		// Holds the folders of Application.persistentDataPath (persistent/) and streamingAssetsPath
+		// (StreamingAssets/), made on demand.
 		public static string DataFolder {
 			get { return s_DataFolder ?? (s_DataFolder = Path.Combine(Path.GetTempPath(), "unity-standin-data")); }
 			set { s_DataFolder = value; }
@@ -61,8 +62,8 @@ namespace UnityEngine {
 		// A non-additive load first destroys every object not marked DontDestroyOnLoad.
 		public static GameObject LoadScene(string sceneName, bool additive) { return SceneLoader.Load(sceneName, additive); }
 
-		// Runs one frame: time step, pending Awake/Start, Update, Invokes, coroutines, LateUpdate,
-		// end-of-frame coroutines, deferred destroys and scene loads.
+		// Runs one frame: time step, pending Start, FixedUpdate, Update, legacy animations, Invokes,
+		// coroutines, LateUpdate, end-of-frame coroutines, deferred destroys and scene loads.
 		public static void Frame() {
 			if (RealTime) {
 				double wait = FrameStep - s_FrameClock.Elapsed.TotalSeconds;
@@ -98,7 +99,6 @@ namespace UnityEngine {
 	// Scene loading for Application.LoadLevel* and Host.LoadScene.
 	static class SceneLoader {
 		internal static readonly Dictionary<string, Type> s_Scenes = new Dictionary<string, Type>();
-		internal static string s_LoadedLevel = "";
 		static readonly List<KeyValuePair<string, bool>> s_Pending = new List<KeyValuePair<string, bool>>();
 		static readonly List<AsyncOperation> s_PendingOps = new List<AsyncOperation>();
 
@@ -125,7 +125,6 @@ namespace UnityEngine {
 			if (!additive) {
 				Loop.DestroyRoots(true);
 				Time.s_LevelLoadTime = Time.s_Time;
-				s_LoadedLevel = name;
 			}
 			GameObject root = new GameObject(name);
 			root.m_Placeholder = true;
@@ -138,7 +137,6 @@ namespace UnityEngine {
 		internal static void Reset(bool clearScenes) {
 			s_Pending.Clear();
 			s_PendingOps.Clear();
-			s_LoadedLevel = "";
 			if (clearScenes) s_Scenes.Clear();
 		}
 	}
@@ -149,6 +147,5 @@ namespace UnityEngine {
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : m_Progress; } }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 }

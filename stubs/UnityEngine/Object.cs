@@ -83,7 +83,8 @@ namespace UnityEngine {
 			GameObject srcGo = original as GameObject;
 			if (srcGo == null && original is Component) srcGo = ((Component)original).gameObject;
 			if (srcGo == null) {
-				Object copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
+				Object copy = original is Material ? ((Material)original).Copy()
+					: (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
 				copy.m_Destroyed = false;
 				copy.name = original.name + "(Clone)";
 				return copy;
