@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.dll): rendering components and assets (renderers,
-// materials, shaders, textures, meshes, cameras, lights, colliders, particles). They hold their
+// materials, shaders, textures, meshes, cameras, lights, colliders, physics rays). They hold their
 // state; nothing is drawn.
 using System;
 using System.Collections.Generic;
