@@ -154,13 +154,13 @@ namespace UnityEngine {
 			Object o = value as Object;
 			if (!ReferenceEquals(o, null)) { Object m; return map.TryGetValue(o, out m) ? m : o; }
 			Array arr = value as Array;
-			if (arr != null && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType())) {
+			if (arr != null) {
 				Array copy = (Array)arr.Clone();
 				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
 				return copy;
 			}
 			Type vt = value.GetType();
-			if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(vt.GetGenericArguments()[0])) {
+			if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>)) {
 				IList list = (IList)Activator.CreateInstance(vt);
 				foreach (object e in (IList)value) list.Add(Remap(e, map));
 				return list;
