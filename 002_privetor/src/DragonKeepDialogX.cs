@@ -46,7 +46,7 @@ public class DragonKeepDialogX : UIPageMediator
 
     public LoadTexture shadowImg;
     public LoadTexture eggImg;
-    public CoverTable2 dragonCoverTable;
+    public CoverTable dragonCoverTable;
     public Transform dragonSelectionMask;
     public Transform btm_bg;
  

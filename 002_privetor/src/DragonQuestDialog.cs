@@ -47,7 +47,7 @@ public class DragonQuestDialog : BasicDialog
     public UIImageButton btnCavePrev;
     public UIImageButton btnCaveNext;
 
-    public CoverTable2 coverTable;
+    public CoverTable coverTable;
     public UIImageButton btnStart;
     public UILabel lblFreePlayRemainning;
 
@@ -354,7 +354,7 @@ public class DragonQuestDialog : BasicDialog
 
     public void InitDragonIcons()
     {
-        coverTable.LoadData(dragons);
+        coverTable.LoadData(dragons, 0);
         // Swiping is turned off when there is only one dragon to choose.
         coverTable.collider.enabled = dragons.Count > 1;
         coverTable.gameObject.SetActive(true);

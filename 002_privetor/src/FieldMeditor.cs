@@ -173,12 +173,12 @@ public class FieldMeditor : GuidanceDependantSlotsViewMediator, ISceneMediator
     #region utilities
     public virtual void FocuseOnSlot(int slotId, float scale, float duration)
     {
-        GetFieldView().FocuseOn(GetFieldView().GetSlot(slotId).GetComponent<BuildingSlot>(), scale, duration, 0.5f, null);
+        GetFieldView().FocusOn(GetFieldView().GetSlot(slotId).GetComponent<BuildingSlot>(), scale, duration, 0.5f, null);
     }
 
     public virtual void FocuseOnCurrentSlot(float scale, float duration)
     {
-        GetFieldView().FocuseOn(GetFieldView().GetSlot(CurrentSlotId).GetComponent<BuildingSlot>(), scale, duration, 0.5f, null);
+        GetFieldView().FocusOn(GetFieldView().GetSlot(CurrentSlotId).GetComponent<BuildingSlot>(), scale, duration, 0.5f, null);
     }
     #endregion
     

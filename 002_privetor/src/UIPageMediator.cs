@@ -10,7 +10,7 @@ using UnityEngine;
 /// MonoBehaviour that also acts as a PureMVC mediator, registering itself on Awake and removing
 /// itself on OnDestroy.
 /// </summary>
-public class UIPageMediator : MonoBehaviour, IUIPage
+public class UIPageMediator : MonoBehaviour, IUIPage, IMediator
 {
 	protected object data;
 	protected string m_mediatorName;
