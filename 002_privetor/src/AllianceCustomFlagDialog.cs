@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using DORSALIO.DataTable;
+using KBN.DataTable;
 
 public class AllianceCustomFlagDialog : MonoBehaviour
 {

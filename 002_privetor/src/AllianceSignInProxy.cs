@@ -9,7 +9,7 @@ using ProtoBuf;
 
 using item = poison_item.Item;
 using alliance_sign_in;
-using DORSALIO;
+using KBN;
 
 public class AllianceSignInProxy : Proxy
 {

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using System;
-using DORSALIO.DataTable;
+using KBN.DataTable;
 
 public class AvAProxy : MapProxy
 {

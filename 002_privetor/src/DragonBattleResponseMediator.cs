@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Debuger = FeatherFramework.Debuger;
+using Debuger = global::Debuger;
 using PureMVC.Interfaces;
 
 /// <summary>

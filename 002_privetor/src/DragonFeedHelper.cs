@@ -1,4 +1,4 @@
-using DORSALIO;
+using KBN;
 using System;
 
 public class DragonFeedHelper

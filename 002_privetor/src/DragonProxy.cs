@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using PureMVC.Patterns;
-using DORSALIO.DataTable;
+using KBN.DataTable;
 using PrivetorUtilities;
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json;

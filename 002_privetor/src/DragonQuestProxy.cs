@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using PureMVC.Patterns;
 using UnityEngine;
-using DORSALIO.DataTable;
+using KBN.DataTable;
 
 /// <summary>
 /// Dragon training state. Cave ids are 1-based and stored at list index id - 1. Exp and level are

@@ -122,15 +122,15 @@ public class ManifestVO : BaseVO
 	public Dictionary<string, Dictionary<string, string>> resourcebuild;
 	// Common Table
 	
-	public DORSALIO.DataTable.DataTable dragonFoodTable;
+	public KBN.DataTable.DataTable dragonFoodTable;
 	
-	public DORSALIO.DataTable.DataTable dragonLevelTable;
-	public DORSALIO.DataTable.DataTable dragonHighLevelTable;
+	public KBN.DataTable.DataTable dragonLevelTable;
+	public KBN.DataTable.DataTable dragonHighLevelTable;
 	
-	public DORSALIO.DataTable.DataTable dragonSkillLevelTable;
-	public DORSALIO.DataTable.DataTable dragonSkillMapTable;
+	public KBN.DataTable.DataTable dragonSkillLevelTable;
+	public KBN.DataTable.DataTable dragonSkillMapTable;
 	
-	public DORSALIO.DataTable.DataTable dragonSkillEffectsTable;
+	public KBN.DataTable.DataTable dragonSkillEffectsTable;
 
         /// <summary>
         /// The level is a zero-based index into the list for that PVE type. A level past the end
@@ -671,7 +671,7 @@ public class ManifestVO : BaseVO
 		
 		private void InitDragonFood(string dragon_feeds)
 		{
-			this.dragonFoodTable = new DORSALIO.DataTable.DataTable();
+			this.dragonFoodTable = new KBN.DataTable.DataTable();
 			// The object counter is reset before each load; column 0 is the key column.
 			DragonFoodTemplateVO.ObjCount = 0;
 			this.dragonFoodTable.UpdateItemsFromString<DragonFoodTemplateVO>(dragon_feeds, new int[] { 0 });
@@ -679,14 +679,14 @@ public class ManifestVO : BaseVO
 		
 		private void InitDragonLevels(string dragon_levels)
 		{
-			this.dragonLevelTable = new DORSALIO.DataTable.DataTable();
+			this.dragonLevelTable = new KBN.DataTable.DataTable();
 			DragonLevelTemplateVO.ObjCount = 0;
 			this.dragonLevelTable.UpdateItemsFromString<DragonLevelTemplateVO>(dragon_levels, new int[] { 0 });
 
 			InitDragonHighLevels(CSVReader.dragonAdvTable);
 		}
 
-		public void InitDragonHighLevels(DORSALIO.DataTable.DataTable table){
+		public void InitDragonHighLevels(KBN.DataTable.DataTable table){
 			if (table == null || this.dragonLevelTable == null)return;
 			this.dragonHighLevelTable = table;
 			this.dragonLevelTable.Each((item) =>{
@@ -706,7 +706,7 @@ public class ManifestVO : BaseVO
 		
 		private void InitDragonSkillLevel(string dragonLevels)
 		{
-			this.dragonSkillLevelTable = new DORSALIO.DataTable.DataTable();
+			this.dragonSkillLevelTable = new KBN.DataTable.DataTable();
 			DragonSkillLevelsVO.ObjCount = 0;
 			this.dragonSkillLevelTable.UpdateItemsFromString<DragonSkillLevelsVO>(dragonLevels, new int[] { 0 });
 			// Listeners are told to refresh dragon battle skills after the table is reloaded.
@@ -715,7 +715,7 @@ public class ManifestVO : BaseVO
 		
 		private void InitDragonSkillMap(string dragonSkillMap)
 		{
-			this.dragonSkillMapTable = new DORSALIO.DataTable.DataTable();
+			this.dragonSkillMapTable = new KBN.DataTable.DataTable();
 			DragonSkillMapVO.ObjCount = 0;
 			this.dragonSkillMapTable.UpdateItemsFromString<DragonSkillMapVO>(dragonSkillMap, new int[] { 0 });
 		}

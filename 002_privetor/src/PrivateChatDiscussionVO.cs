@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Linq;
-using Debuger = IxnelixGame.Debuger;
+using Debuger = global::Debuger;
 
 	public class PrivateChatDiscussionVO
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PureMVC.Patterns;
-using Debuger = MiteTo.Debuger;
+using Debuger = global::Debuger;
 using JsonFx.Json;
 using ErrorType = MiteTo.ErrorType;
 

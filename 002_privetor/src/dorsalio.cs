@@ -1,6 +1,6 @@
 using System;
-using DORSALIO.DataTable;
-using DORSALIO;
+using KBN.DataTable;
+using KBN;
 using UnityEngine;
 
 //////////////////////////////////////////////////////////////
@@ -98,12 +98,12 @@ public class CSV_SANCTUARY_BUY_STONE : IDataItem
 
 public class SanctuaryTables
 {
-    public static DORSALIO.DataTable.DataTable DT_AltarReviveData;
-    public static DORSALIO.DataTable.DataTable DT_HospitalForAltar;   
-    public static DORSALIO.DataTable.DataTable DT_AltarUnitReqData;
-    public static DORSALIO.DataTable.DataTable DT_AltarBuyStone;
-    public static DORSALIO.DataTable.DataTable DT_AltarExchange;
-    public static DORSALIO.DataTable.DataTable DT_AllianceHospital;
+    public static KBN.DataTable.DataTable DT_AltarReviveData;
+    public static KBN.DataTable.DataTable DT_HospitalForAltar;   
+    public static KBN.DataTable.DataTable DT_AltarUnitReqData;
+    public static KBN.DataTable.DataTable DT_AltarBuyStone;
+    public static KBN.DataTable.DataTable DT_AltarExchange;
+    public static KBN.DataTable.DataTable DT_AllianceHospital;
 
     public SanctuaryTables()
     {
@@ -144,7 +144,7 @@ public class SanctuaryTables
             // Raised before any read starts, so success cannot fire after just the five sanctuary
             // tables finish.
             totalTables++;
-            CSVReader.ReadCSV<CSV_AllianceBase_HospitalBonus> ("alliance_hospital_bonus", ApplicationVO.gds_group, (DORSALIO.DataTable.DataTable table) => {
+            CSVReader.ReadCSV<CSV_AllianceBase_HospitalBonus> ("alliance_hospital_bonus", ApplicationVO.gds_group, (KBN.DataTable.DataTable table) => {
                 DT_AllianceHospital = table;
                 loadedIndex++;
                 loadCompleted ();
@@ -154,14 +154,14 @@ public class SanctuaryTables
         else
             DT_AllianceHospital = AllianceBaseCSV.DT_ALLIANCEBASE_HOSPITAL_BONUS;
 
-        CSVReader.ReadCSV<CSV_SANCTUARY_REVIVEDATA> ("altar", string.Empty, (DORSALIO.DataTable.DataTable table) => {
+        CSVReader.ReadCSV<CSV_SANCTUARY_REVIVEDATA> ("altar", string.Empty, (KBN.DataTable.DataTable table) => {
             DT_AltarReviveData = table;
             loadedIndex++;
             loadCompleted ();
         },
         failCallBack, true, new int[] { 0 });
 
-        CSVReader.ReadCSV<CSV_HOSPITAL_FOR_SANCTUARY> ("hospital_for_altar", string.Empty, (DORSALIO.DataTable.DataTable table) => {
+        CSVReader.ReadCSV<CSV_HOSPITAL_FOR_SANCTUARY> ("hospital_for_altar", string.Empty, (KBN.DataTable.DataTable table) => {
             DT_HospitalForAltar = table;
             loadedIndex++;
             loadCompleted ();
@@ -169,7 +169,7 @@ public class SanctuaryTables
         failCallBack, true, new int[] { 0 });
         
         //unit.csv
-        CSVReader.ReadCSV<CSV_UNIT_SANCTUARY> ("unit", string.Empty, (DORSALIO.DataTable.DataTable table) => {
+        CSVReader.ReadCSV<CSV_UNIT_SANCTUARY> ("unit", string.Empty, (KBN.DataTable.DataTable table) => {
             DT_AltarUnitReqData = table;
             loadedIndex++;
             loadCompleted ();
@@ -177,7 +177,7 @@ public class SanctuaryTables
         failCallBack, true, new int[] { 1 });
 
         //altar_buy_stone.csv
-        CSVReader.ReadCSV<CSV_SANCTUARY_BUY_STONE> ("altar_buy_stone", string.Empty, (DORSALIO.DataTable.DataTable table) => {
+        CSVReader.ReadCSV<CSV_SANCTUARY_BUY_STONE> ("altar_buy_stone", string.Empty, (KBN.DataTable.DataTable table) => {
             DT_AltarBuyStone = table;
             loadedIndex++;
             loadCompleted ();
@@ -185,7 +185,7 @@ public class SanctuaryTables
         failCallBack, true, new int[] { 0 });
 
         //altar_exchange_stone.csv
-        CSVReader.ReadCSV<CSV_SANCTUARY_EXCHANGE_STONE> ("altar_exchange_stone", string.Empty, (DORSALIO.DataTable.DataTable table) => {
+        CSVReader.ReadCSV<CSV_SANCTUARY_EXCHANGE_STONE> ("altar_exchange_stone", string.Empty, (KBN.DataTable.DataTable table) => {
             DT_AltarExchange = table;
             loadedIndex++;
             loadCompleted ();

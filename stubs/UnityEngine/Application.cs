@@ -181,5 +181,7 @@ namespace UnityEngine {
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
+		// The memory this machine offers, in megabytes.
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
 	}
 }

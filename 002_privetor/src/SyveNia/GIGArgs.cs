@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using DORSALIO;
+using KBN;
 
 namespace SyveNia
 {

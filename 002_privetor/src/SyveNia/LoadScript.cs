@@ -1,5 +1,5 @@
 using UnityEngine;
-using DORSALIO;
+using KBN;
 
 namespace SyveNia
 {
