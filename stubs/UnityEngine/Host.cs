@@ -10,11 +10,12 @@ namespace UnityEngine {
 		internal static bool s_QuitRequested;
 		static string s_DataFolder;
 
-		// Game time added per frame (seconds, before Time.timeScale).
+		// Game time added per frame (seconds).
 		public static float FrameStep { get; set; } = 1f / 30f;
 		// Folder Resources.Load reads from: <ResourcesFolder>/<path>.txt|.json|.bytes|.xml|.csv|.png|.jpg
 		public static string ResourcesFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
-		// Root of Application.persistentDataPath, temporaryCachePath, streamingAssetsPath and dataPath.
+		// Holds the folders of Application.persistentDataPath (persistent/) and streamingAssetsPath
+		// (StreamingAssets/), made on demand.
 		public static string DataFolder {
 			get { return s_DataFolder ?? (s_DataFolder = Path.Combine(Path.GetTempPath(), "unity-standin-data")); }
 			set { s_DataFolder = value; }
@@ -26,6 +27,8 @@ namespace UnityEngine {
 		// What Application.isPlaying answers (true while the host runs).
 		public static bool IsPlaying { get { return s_Playing; } set { s_Playing = value; } }
 		public static int FrameCount { get { return Loop.s_Frame; } }
+		// What Debug.isDebugBuild answers (false: a release player).
+		public static bool DebugBuild { get; set; }
 		// When true, Frame() waits so that each frame lasts at least FrameStep of real time (for a
 		// player that talks to servers); when false (default) frames run back to back.
 		public static bool RealTime { get; set; }
@@ -37,6 +40,9 @@ namespace UnityEngine {
 			return path;
 		}
 
+		// What Screen.width/height answer (960x640 by default).
+		public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
+
 		// Which behaviour the root object of a scene carries.
 		public static void RegisterScene(string sceneName, Type rootBehaviour) {
 			if (rootBehaviour != null && !typeof(MonoBehaviour).IsAssignableFrom(rootBehaviour))
@@ -44,12 +50,20 @@ namespace UnityEngine {
 			SceneLoader.s_Scenes[sceneName] = rootBehaviour;
 		}
 
+		// Which components the blank prefab at a Resources path (or asset bundle name) carries on its
+		// root, e.g. RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer)).
+		public static void RegisterPrefab(string path, params Type[] rootComponents) {
+			foreach (Type t in rootComponents)
+				if (!typeof(Component).IsAssignableFrom(t)) throw new ArgumentException(t + " is not a component");
+			Resources.s_Prefabs[path] = rootComponents;
+		}
+
 		// Loads a scene now: a placeholder root named after it, with its registered behaviour.
 		// A non-additive load first destroys every object not marked DontDestroyOnLoad.
 		public static GameObject LoadScene(string sceneName, bool additive) { return SceneLoader.Load(sceneName, additive); }
 
-		// Runs one frame: time step, pending Awake/Start, Update, Invokes, coroutines, LateUpdate,
-		// end-of-frame coroutines, deferred destroys and scene loads.
+		// Runs one frame: time step, pending Start, FixedUpdate, Update, legacy animations, Invokes,
+		// coroutines, LateUpdate, end-of-frame coroutines, deferred destroys and scene loads.
 		public static void Frame() {
 			if (RealTime) {
 				double wait = FrameStep - s_FrameClock.Elapsed.TotalSeconds;
@@ -69,7 +83,7 @@ namespace UnityEngine {
 		}
 
 		// Back to a clean player: destroys all objects, clears PlayerPrefs, time, loaded assets and
-		// pending work. The scene registry stays unless clearScenes.
+		// pending work. The scene and prefab registries stay unless clearScenes.
 		public static void Reset() { Reset(false); }
 		public static void Reset(bool clearScenes) {
 			Loop.Reset();
@@ -77,6 +91,7 @@ namespace UnityEngine {
 			Time.Reset();
 			Resources.ClearCache();
 			SceneLoader.Reset(clearScenes);
+			if (clearScenes) Resources.s_Prefabs.Clear();
 			s_QuitRequested = false;
 		}
 	}
@@ -84,7 +99,6 @@ namespace UnityEngine {
 	// Scene loading for Application.LoadLevel* and Host.LoadScene.
 	static class SceneLoader {
 		internal static readonly Dictionary<string, Type> s_Scenes = new Dictionary<string, Type>();
-		internal static string s_LoadedLevel = "";
 		static readonly List<KeyValuePair<string, bool>> s_Pending = new List<KeyValuePair<string, bool>>();
 		static readonly List<AsyncOperation> s_PendingOps = new List<AsyncOperation>();
 
@@ -111,7 +125,6 @@ namespace UnityEngine {
 			if (!additive) {
 				Loop.DestroyRoots(true);
 				Time.s_LevelLoadTime = Time.s_Time;
-				s_LoadedLevel = name;
 			}
 			GameObject root = new GameObject(name);
 			root.m_Placeholder = true;
@@ -124,7 +137,6 @@ namespace UnityEngine {
 		internal static void Reset(bool clearScenes) {
 			s_Pending.Clear();
 			s_PendingOps.Clear();
-			s_LoadedLevel = "";
 			if (clearScenes) s_Scenes.Clear();
 		}
 	}
@@ -135,6 +147,5 @@ namespace UnityEngine {
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : m_Progress; } }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 }
