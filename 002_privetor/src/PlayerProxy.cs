@@ -1408,3 +1408,660 @@ public class ProtoItemsManifestVO
 		}
 	}
 }
+
+/// <summary>
+/// The signed-in player (PlayerVO) and the server calls that change it: items used, bought or
+/// bought and used, free speed-ups, quests, level-up and retention rewards, renaming, alliance
+/// creation and the tutorial's end. The requirement checks (what a building, research or troop
+/// asks of the player's city, items and research) live here too. Requests:
+///   player.json (GET load, PUT rename), player_items/{item}.json (DELETE: use),
+///   player_items.json (POST: buy), player_items/buy_and_use.json, player_items/free_speedup,
+///   player_quests/claim.json?quest_name=, player/claim_levelup, player/claim_retention,
+///   player/fte_complete, alliances.json, chat_abuse_reports.json, log.
+/// </summary>
+public class PlayerProxy : PureMVC.Patterns.Proxy
+{
+    public new const string NAME = "PlayerProxy";
+
+    /// <summary>
+    /// Set when the daily login reward should pop once the post-login data is in.
+    /// </summary>
+    public static bool shouldPopDailyLogin;
+
+    private static PlayerProxy _instance;
+    private PlayerVO playerVO = new PlayerVO();
+
+    /// <summary>
+    /// Becomes the current player proxy (InitializeModelCommand registers it at each start).
+    /// </summary>
+    public PlayerProxy() : base(NAME)
+    {
+        _instance = this;
+    }
+
+    public static PlayerProxy Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                new PlayerProxy();
+            }
+            return _instance;
+        }
+    }
+
+    public PlayerVO PlayerVO
+    {
+        get { return playerVO; }
+    }
+
+    /// <summary>
+    /// Seconds left in the running tournament (0 or less when none runs).
+    /// </summary>
+    public int CurrentTournamentTime
+    {
+        get { return playerVO.current_tournament_end < 0 ? 0 : playerVO.current_tournament_end - ApplicationVO.CurrentServerTime; }
+    }
+
+    public bool HasDummyEvent
+    {
+        get { return playerVO.has_dummyitem_event == true; }
+    }
+
+    #region player data
+
+    /// <summary>
+    /// Takes the player of a response: the quest lists (sent apart, as player_quests) carry over
+    /// when it has none; listeners hear PLAYER_UPDATED and updateRuby.
+    /// </summary>
+    public void Seed(PlayerVO vo)
+    {
+        if (vo == null)
+        {
+            return;
+        }
+        if (vo.completed_quests == null)
+        {
+            vo.completed_quests = playerVO.completed_quests;
+        }
+        if (vo.claimed_quests == null)
+        {
+            vo.claimed_quests = playerVO.claimed_quests;
+        }
+        playerVO = vo;
+        if (vo.player_quests != null)
+        {
+            SeedPlayerQuests(vo.player_quests);
+        }
+        UpdateFreeSpeedUpTime();
+        SendNotification("PLAYER_UPDATED", playerVO);
+        SendNotification("updateRuby");
+    }
+
+    /// <summary>
+    /// Reads the completed and claimed quests from their bit strings (PlayerQuestsVO: one bit per
+    /// recommended quest of the manifest, slot 0 the lowest bit of the last hex digit).
+    /// </summary>
+    public void SeedPlayerQuests(PlayerQuestsVO quests)
+    {
+        playerVO.completed_quests = QuestsFromBitStr(quests == null ? null : quests.completed);
+        playerVO.claimed_quests = QuestsFromBitStr(quests == null ? null : quests.claimed);
+    }
+
+    private static List<string> QuestsFromBitStr(string bits)
+    {
+        List<string> quests = new List<string>();
+        if (string.IsNullOrEmpty(bits))
+        {
+            return quests;
+        }
+        string[] slots = ManifestProxy.manifestVO.recommended_quests;
+        for (int digit = 0; digit < bits.Length; digit++)
+        {
+            int value = Convert.ToInt32(bits[bits.Length - 1 - digit].ToString(), 16);
+            for (int bit = 0; bit < 4; bit++)
+            {
+                int slot = digit * 4 + bit;
+                if ((value & (1 << bit)) != 0 && slot < slots.Length)
+                {
+                    quests.Add(slots[slot]);
+                }
+            }
+        }
+        return quests;
+    }
+
+    /// <summary>
+    /// Fetches the player; the three flags are the request's loading screen, retry and automatic
+    /// retry.
+    /// </summary>
+    public void load(Action onComplete = null, bool showLoading = true, bool retry = true, bool autoRetry = true)
+    {
+        DServerConnection.instance.Get<PlayerVO>("player.json", delegate(PlayerVO vo)
+        {
+            Seed(vo);
+            if (onComplete != null)
+            {
+                onComplete();
+            }
+        }, null, showLoading, retry, autoRetry);
+    }
+
+    public void Rename(string name, Action onRenamed, ErrorCallBack onRefused)
+    {
+        Dictionary<string, string> body = new Dictionary<string, string> { { "player[name]", name } };
+        DServerConnection.instance.Put<PlayerVO>("player.json", body, delegate(PlayerVO vo)
+        {
+            Seed(vo);
+            if (onRenamed != null)
+            {
+                onRenamed();
+            }
+        }, onRefused);
+    }
+
+    /// <summary>
+    /// The free speed-up seconds: the base, plus the alliance's share while in an alliance, plus
+    /// the paying player's share.
+    /// </summary>
+    public void UpdateFreeSpeedUpTime()
+    {
+        int seconds = Math.Max(0, ApplicationVO.free_speedup_base);
+        if (playerVO != null && playerVO.alliance != null)
+        {
+            seconds += ApplicationVO.free_speedup_alliance;
+        }
+        if (ApplicationVO.is_pay)
+        {
+            seconds += ApplicationVO.free_speedup_pay;
+        }
+        ApplicationVO.free_speedup = seconds;
+    }
+
+    public void ClearBeginnerProtectionExtension()
+    {
+        playerVO.beginner_protection_extension = false;
+        playerVO.be_attacked_after_beginner_protection = false;
+        SendNotification("PLAYER_UPDATED", playerVO);
+    }
+
+    #endregion
+
+    #region items
+
+    /// <summary>
+    /// Uses quantity of the item; onComplete runs after the player and city are updated.
+    /// </summary>
+    public void UseItem(string name, Action onComplete = null, int quantity = 1)
+    {
+        Dictionary<string, string> args = new Dictionary<string, string> { { "quantity", quantity.ToString() } };
+        UseItem(name, args, delegate(ItemResponse vo)
+        {
+            if (onComplete != null)
+            {
+                onComplete();
+            }
+        });
+    }
+
+    /// <summary>
+    /// Uses the item with the arguments its use takes (target, quantity...); the reply updates the
+    /// player, the cities and the item count, then onComplete gets it.
+    /// </summary>
+    public void UseItem(string name, Dictionary<string, string> args, Action<ItemResponse> onComplete, ErrorCallBack onError = null, bool showLoading = true)
+    {
+        SendUseItem(name, args, delegate(ItemResponse vo)
+        {
+            ApplyItemResponse(vo, name, Quantity(args));
+            if (onComplete != null)
+            {
+                onComplete(vo);
+            }
+        }, onError, showLoading);
+    }
+
+    /// <summary>
+    /// Opens a chest dropped in a battle report or a campaign.
+    /// </summary>
+    public void UseDropChest(string chestName, Action<ItemResponse> onComplete)
+    {
+        UseItem(chestName, new Dictionary<string, string> { { "quantity", "1" } }, onComplete);
+    }
+
+    /// <summary>
+    /// Uses a troop upgrade item: only the item count changes here, TroopUpgradeProxy reads the
+    /// upgrade from the reply.
+    /// </summary>
+    public void UseItemForTroopUpgrade(string name, Dictionary<string, string> args, Action<ItemResponse> onComplete)
+    {
+        SendUseItem(name, args, delegate(ItemResponse vo)
+        {
+            TakeItems(name, Quantity(args));
+            SendNotification("ITEM_UPDATED");
+            onComplete(vo);
+        }, null, true);
+    }
+
+    private void SendUseItem(string name, Dictionary<string, string> args, Action<ItemResponse> onReply, ErrorCallBack onError, bool showLoading)
+    {
+        DServerConnection.instance.Delete<ItemResponse>("player_items/" + name + ".json", args ?? new Dictionary<string, string>(), onReply, onError, showLoading);
+    }
+
+    private static int Quantity(Dictionary<string, string> args)
+    {
+        string quantity;
+        return args != null && args.TryGetValue("quantity", out quantity) ? int.Parse(quantity) : 1;
+    }
+
+    private void TakeItems(string name, int quantity)
+    {
+        if (playerVO.items != null)
+        {
+            playerVO.UpdateItem(name, Math.Max(0, playerVO.GetItemQuantity(name) - quantity));
+        }
+    }
+
+    /// <summary>
+    /// The player of the reply when it sends one, else the used items are taken off; its cities
+    /// go to the city proxy.
+    /// </summary>
+    private void ApplyItemResponse(ItemResponse vo, string usedItem, int usedQuantity)
+    {
+        PlayerVO player = vo.result == null ? null : (vo.result.player ?? (vo.result.item_response == null ? null : vo.result.item_response.player));
+        if (player != null)
+        {
+            Seed(player);
+        }
+        else if (usedItem != null)
+        {
+            TakeItems(usedItem, usedQuantity);
+        }
+        if (vo.result != null && vo.result.item_response != null && vo.result.item_response.cities != null)
+        {
+            CityProxy.GetInstance().Seed(vo.result.item_response.cities);
+        }
+        SendNotification("ITEM_UPDATED");
+    }
+
+    /// <summary>
+    /// Whether the player's rubies pay for quantity of the item (at its sale price when on sale).
+    /// </summary>
+    public bool VerifyRuby(string itemName, int quantity)
+    {
+        return playerVO.rubies >= ItemProxy.getInstance().GetSalePriceByItemName(itemName) * quantity;
+    }
+
+    /// <summary>
+    /// Buys quantity of the item from the shop tab; without the rubies the payment list opens
+    /// for the source instead.
+    /// </summary>
+    public void BuyItem(string name, string tabType, string source, Action onComplete = null, int quantity = 1, Dictionary<string, string> args = null)
+    {
+        if (!VerifyRuby(name, quantity))
+        {
+            SendNotification("requestPaymentList", source);
+            return;
+        }
+        Dictionary<string, string> body = args == null ? new Dictionary<string, string>() : new Dictionary<string, string>(args);
+        body["item_name"] = name;
+        body["quantity"] = quantity.ToString();
+        body["tab_type"] = tabType;
+        DServerConnection.instance.Post<ItemResponse>("player_items.json", body, delegate(ItemResponse vo)
+        {
+            ApplyItemResponse(vo, null, 0);
+            if (onComplete != null)
+            {
+                onComplete();
+            }
+        });
+    }
+
+    /// <summary>
+    /// Buys buyQuantity of the item and uses useQuantity of it at once; without the rubies the
+    /// payment list opens for the source instead.
+    /// </summary>
+    public void BuyAndUse(string name, string tabType, string source = "", Action onComplete = null, int buyQuantity = 1, int useQuantity = 1, Dictionary<string, string> args = null)
+    {
+        if (!VerifyRuby(name, buyQuantity))
+        {
+            SendNotification("requestPaymentList", source);
+            return;
+        }
+        Dictionary<string, string> body = args == null ? new Dictionary<string, string>() : new Dictionary<string, string>(args);
+        body["item_name"] = name;
+        body["quantity"] = buyQuantity.ToString();
+        body["use_quantity"] = useQuantity.ToString();
+        body["tab_type"] = tabType;
+        DServerConnection.instance.Post<ItemResponse>("player_items/buy_and_use.json", body, delegate(ItemResponse vo)
+        {
+            ApplyItemResponse(vo, null, 0);
+            if (onComplete != null)
+            {
+                onComplete();
+            }
+        });
+    }
+
+    /// <summary>
+    /// Buys one of the item and uses it with the arguments its use takes.
+    /// </summary>
+    public void BuyAndUse(string name, Dictionary<string, string> args, string tabType, string source, Action onComplete)
+    {
+        BuyAndUse(name, tabType, source, onComplete, 1, 1, args);
+    }
+
+    /// <summary>
+    /// Finishes the job with the free speed-up time; the reply's city and player are taken.
+    /// </summary>
+    public void FreeSpeedUp(JobVO job, Action onComplete = null)
+    {
+        Dictionary<string, string> body = new Dictionary<string, string> { { "job_id", job.id.ToString() } };
+        DServerConnection.instance.Post<InstantResponse>("player_items/free_speedup", body, delegate(InstantResponse vo)
+        {
+            CityProxy.GetInstance().Seed(vo.result.city);
+            Seed(vo.result.player);
+            if (onComplete != null)
+            {
+                onComplete();
+            }
+        });
+    }
+
+    /// <summary>
+    /// The store's ruby packages (through the store listener), for the payment dialog.
+    /// </summary>
+    public void Pay(Action<List<PayoutVo.Payout>> onList)
+    {
+        StoreKitListener.RequestPayout(onList, true);
+    }
+
+    #endregion
+
+    #region requirements
+
+    private CityDetail City
+    {
+        get { return CityProxy.GetInstance().City; }
+    }
+
+    /// <summary>
+    /// Everything the requirement asks: resources, idle population, items, buildings, research and
+    /// dragon levels.
+    /// </summary>
+    public bool checkRequirement(RequirementsVO requirements)
+    {
+        return CheckRequirementWithResources(requirements) && CheckRequirementWithItems(requirements)
+            && CheckRequirementWithBuildings(requirements) && CheckRequirementWithResearch(requirements)
+            && CheckRequirementWithDragons(requirements);
+    }
+
+    /// <summary>
+    /// An instant (ruby) training pays the resources and items: the buildings, research and dragon
+    /// levels remain.
+    /// </summary>
+    public bool CheckInstantTrainRequirement(RequirementsVO requirements)
+    {
+        return CheckRequirementWithBuildings(requirements) && CheckRequirementWithResearch(requirements)
+            && CheckRequirementWithDragons(requirements);
+    }
+
+    /// <summary>
+    /// An instant (ruby) research pays the resources and items: the buildings and research remain.
+    /// </summary>
+    public bool CheckInstantResearchRequirement(RequirementsVO requirements)
+    {
+        return CheckRequirementWithBuildings(requirements) && CheckRequirementWithResearch(requirements);
+    }
+
+    /// <summary>
+    /// The city holds each resource asked and the idle population.
+    /// </summary>
+    public bool CheckRequirementWithResources(RequirementsVO requirements)
+    {
+        foreach (KeyValuePair<string, int> resource in requirements.resources)
+        {
+            long held;
+            if (!City.resources.TryGetValue(resource.Key, out held) || held < resource.Value)
+            {
+                return false;
+            }
+        }
+        return City.idlePopulation >= requirements.population;
+    }
+
+    public bool CheckRequirementWithItems(RequirementsVO requirements)
+    {
+        foreach (KeyValuePair<string, int> item in requirements.items)
+        {
+            if (playerVO.GetItemQuantity(item.Key) < item.Value)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// The city has a building of each type asked at the level asked or higher.
+    /// </summary>
+    public bool CheckRequirementWithBuildings(RequirementsVO requirements)
+    {
+        foreach (KeyValuePair<string, int> building in requirements.buildings)
+        {
+            if (City.GetMaxBuildingLevel(building.Key) < building.Value)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    private bool CheckRequirementWithResearch(RequirementsVO requirements)
+    {
+        foreach (KeyValuePair<string, int> research in requirements.research)
+        {
+            if (playerVO.GetResearchLevel(research.Key) < research.Value)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    private bool CheckRequirementWithDragons(RequirementsVO requirements)
+    {
+        foreach (KeyValuePair<string, int> dragon in requirements.dragon_levels)
+        {
+            GreatDragon cityDragon = City.GetDragonByType(dragon.Key);
+            if (cityDragon == null || cityDragon.level < dragon.Value)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    #endregion
+
+    #region rewards and quests
+
+    /// <summary>
+    /// Opens the level-up dialog while a level-up message waits to be claimed.
+    /// </summary>
+    public void CheckLevelUp()
+    {
+        if (playerVO.levelup_message != null && playerVO.levelup_message.Length > 0)
+        {
+            (Facade.RetrieveProxy(DialogsProxy.NAME) as DialogsProxy).OpenDialog("levelup");
+        }
+    }
+
+    /// <summary>
+    /// Claims the rewards of the level; the dialog closes and the next waiting level-up opens.
+    /// </summary>
+    public void LevelClaim(int level)
+    {
+        Dictionary<string, string> body = new Dictionary<string, string> { { "level", level.ToString() } };
+        DServerConnection.instance.Post<LevelClaimResponse>("player/claim_levelup", body, delegate(LevelClaimResponse vo)
+        {
+            CityProxy.GetInstance().Seed(vo.result.city);
+            playerVO.levelup_message = vo.result.levelup_message;
+            (Facade.RetrieveProxy(DialogsProxy.NAME) as DialogsProxy).CloseDialogByID("levelup");
+            CheckLevelUp();
+        });
+    }
+
+    public void ClaimQuest(QuestVO quest)
+    {
+        DServerConnection.instance.Put<ClaimQuestResponse>("player_quests/claim.json?quest_name=" + quest.name, delegate(ClaimQuestResponse vo)
+        {
+            if (vo.result.cities != null)
+            {
+                CityProxy.GetInstance().Seed(vo.result.cities);
+            }
+            Seed(vo.result.player);
+            if (vo.player_quests != null)
+            {
+                SeedPlayerQuests(vo.player_quests);
+            }
+            if (vo.result.items != null)
+            {
+                playerVO.UpdateItems(vo.result.items);
+            }
+            SendNotification("questClaimed", quest);
+        });
+    }
+
+    /// <summary>
+    /// Claims the retention reward; it leaves the post-login list, so the next one comes up.
+    /// </summary>
+    public void ClaimRetention(string name, Action onComplete)
+    {
+        Dictionary<string, string> body = new Dictionary<string, string> { { "name", name } };
+        DServerConnection.instance.Post<ItemResponse>("player/claim_retention", body, delegate(ItemResponse vo)
+        {
+            ApplyItemResponse(vo, null, 0);
+            if (ApplicationVO.postLoginData != null && ApplicationVO.postLoginData.result != null && ApplicationVO.postLoginData.result.nday_retention != null)
+            {
+                foreach (KeyValuePair<string, Retention> retention in new List<KeyValuePair<string, Retention>>(ApplicationVO.postLoginData.result.nday_retention))
+                {
+                    if (retention.Value.name == name)
+                    {
+                        ApplicationVO.postLoginData.result.nday_retention.Remove(retention.Key);
+                    }
+                }
+            }
+            if (onComplete != null)
+            {
+                onComplete();
+            }
+        });
+    }
+
+    /// <summary>
+    /// A quest claim's reply: the player, the cities and items after the reward.
+    /// </summary>
+    public class ClaimQuestResponse : BaseVO
+    {
+        public Result result;
+
+        public class Result
+        {
+            public bool success;
+            public PlayerVO player;
+            public List<CityDetail> cities;
+            public Dictionary<string, int> items;
+        }
+    }
+
+    #endregion
+
+    #region tutorial, alliance, chat, logs
+
+    /// <summary>
+    /// Tells the server the first-time tutorial is done; its answer is a new sign-in, handed on.
+    /// </summary>
+    public void FteComplete(Action<SignInVO> onSignedIn)
+    {
+        DServerConnection.instance.Post<SignInVO>("player/fte_complete", new Dictionary<string, string>(), delegate(SignInVO vo)
+        {
+            onSignedIn(vo);
+        });
+    }
+
+    /// <summary>
+    /// Records the tutorial step reached (a BI id), so the server knows the tutorial's progress.
+    /// </summary>
+    public void SaveGuidanceSteps(string biID)
+    {
+        SaveLog(new Dictionary<string, string> { { "type", "fte-bi" }, { "step-id", biID } });
+    }
+
+    /// <summary>
+    /// Records the answer to the rate-the-app question asked from source.
+    /// </summary>
+    public void SaveLogs(string source, string answer)
+    {
+        SaveLog(new Dictionary<string, string> { { "type", "app_rater" }, { "source", source }, { "answer", answer ?? string.Empty } });
+    }
+
+    private void SaveLog(IDictionary<string, string> payload)
+    {
+        IDictionary<string, IDictionary<string, string>> body = new Dictionary<string, IDictionary<string, string>>();
+        body.Add("log", payload);
+        DServerConnection.instance.Post<BaseVO>("log", body);
+    }
+
+    public void CreateAlliance(string name, string description, Action onCreated)
+    {
+        Dictionary<string, string> body = new Dictionary<string, string>
+        {
+            { "alliance[name]", name },
+            { "alliance[description]", description },
+        };
+        DServerConnection.instance.Post<CreateAllianceResponse>("alliances.json", body, delegate(CreateAllianceResponse vo)
+        {
+            playerVO.alliance = vo.result.alliance;
+            if (vo.result.completed_quests != null)
+            {
+                playerVO.completed_quests = vo.result.completed_quests;
+            }
+            SendNotification("PLAYER_UPDATED", playerVO);
+            SendNotification("createAllianceSucess", vo.result.alliance);
+            if (onCreated != null)
+            {
+                onCreated();
+            }
+        });
+    }
+
+    /// <summary>
+    /// Reports the message's sender for abuse, with the room's messages around it as context.
+    /// </summary>
+    public void ReportChatAbuse(ChatMessageVO[] context, PlayerChatMessageVO message, Action onReported)
+    {
+        List<string> lines = new List<string>();
+        foreach (ChatMessageVO line in context)
+        {
+            PlayerChatMessageVO playerLine = line as PlayerChatMessageVO;
+            lines.Add((playerLine != null && playerLine.Sender != null ? playerLine.Sender.name + ": " : string.Empty) + line.Text);
+        }
+        Dictionary<string, string> body = new Dictionary<string, string>
+        {
+            { "reported_player_id", message.Sender.id.ToString() },
+            { "message", message.Text },
+            { "room", message.Room.ToString() },
+            { "context", Newtonsoft.Json.JsonConvert.SerializeObject(lines) },
+        };
+        DServerConnection.instance.Post<BaseVO>("chat_abuse_reports.json", body, delegate(BaseVO vo)
+        {
+            if (onReported != null)
+            {
+                onReported();
+            }
+        });
+    }
+
+    #endregion
+}

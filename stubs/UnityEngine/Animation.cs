@@ -225,7 +225,17 @@ namespace UnityEngine {
 
 	public class AudioClip : Object { }
 
+	// Plays nothing: it holds its clip and settings, and is "playing" from Play to Stop/Pause while
+	// it has a clip.
 	public class AudioSource : Behaviour {
+		bool m_Playing;
 		public float volume { get; set; } = 1f;
+		public AudioClip clip { get; set; }
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool isPlaying { get { return m_Playing && clip != null; } }
+		public void Play() { m_Playing = true; }
+		public void Pause() { m_Playing = false; }
+		public void Stop() { m_Playing = false; }
 	}
 }

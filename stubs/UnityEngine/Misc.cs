@@ -26,13 +26,22 @@ namespace UnityEngine {
 		public static void DrawSphere(Vector3 center, float radius) { }
 	}
 
-	// No social platform: the local user has no id.
+	// No social platform: the local user has no id and never signs in; reports fail and the
+	// platform's screens only log.
 	public static class Social {
 		static readonly LocalUser s_User = new LocalUser();
 		public static ILocalUser localUser { get { return s_User; } }
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) {
+			if (callback != null) callback(false);
+		}
+		public static void ShowAchievementsUI() { Debug.Log("Social.ShowAchievementsUI: no social platform"); }
+		public static void ShowLeaderboardUI() { Debug.Log("Social.ShowLeaderboardUI: no social platform"); }
 
 		sealed class LocalUser : ILocalUser {
 			public string id { get { return ""; } }
+			public string userName { get { return ""; } }
+			public bool authenticated { get { return false; } }
+			public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
 		}
 	}
 
@@ -50,5 +59,8 @@ namespace UnityEngine {
 namespace UnityEngine.SocialPlatforms {
 	public interface ILocalUser {
 		string id { get; }
+		string userName { get; }
+		bool authenticated { get; }
+		void Authenticate(System.Action<bool> callback);
 	}
 }
