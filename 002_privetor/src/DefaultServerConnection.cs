@@ -198,7 +198,7 @@ public class DefaultServerConnection : MonoBehaviour
 			{
 				showScreenLoading(false, false);
 			}
-			ErrorVO error = ReadError(request.timedOut ? "timeout" : www.error, request.timedOut ? string.Empty : www.text);
+			ErrorVO error = ReadError(request.timedOut ? "timeout" : www.error, request.timedOut ? string.Empty : Encoding.UTF8.GetString(www.bytes));
 			Debuger.LogWarning("request failed : " + url + " : " + error.result.title);
 			OnRequestFailed(request, error, errorCallBack);
 			yield break;
@@ -216,7 +216,7 @@ public class DefaultServerConnection : MonoBehaviour
 			}
 			yield break;
 		}
-		ProcessReceivedBody<T>(www.text, request.screenLoadingFlag, completeCallBack, errorCallBack);
+		ProcessReceivedBody<T>(Encoding.UTF8.GetString(www.bytes), request.screenLoadingFlag, completeCallBack, errorCallBack);
 	}
 
 	/// <summary>

@@ -20,7 +20,9 @@ public class SocketConnection : DefaultSocketConnection
 	public static bool OfflineMode = false;
 
 	private bool logined;
-	private long lastMessageId;
+	// Message ids rise for the life of the program, like the maxima SocketMessageDispacher.Filter
+	// keeps, so a new socket's replies are not taken for old ones.
+	private static long lastMessageId;
 	// Requests sent before the login was answered, waiting for it.
 	private List<Action> waitingForLogin = new List<Action>();
 

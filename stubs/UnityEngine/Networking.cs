@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.dll): WWW (real HTTP through HttpClient, run in the
-// background; isDone flips when it completes), Caching and Network.player.
+// Stand-in for the Unity engine (UnityEngine.dll): WWW (real HTTP GET and form POST through
+// HttpClient, run in the background; isDone flips when it completes), Caching and Network.player.
 using System;
 using System.Net;
 using System.Net.Http;
@@ -16,15 +16,22 @@ namespace UnityEngine {
 		long m_Received, m_Length;
 
 		// A GET of url, run in the background.
-		public WWW(string url) {
+		public WWW(string url) : this(url, null) { }
+
+		// A POST of postData (a url-encoded form) when it is not null, run in the background.
+		public WWW(string url, byte[] postData) {
 			m_Url = url;
 			HttpRequestMessage req;
 			try {
-				req = new HttpRequestMessage(HttpMethod.Get, ToUri(url));
+				req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, ToUri(url));
 			} catch (Exception e) {
 				m_Error = e.Message;
 				m_Done = true;
 				return;
+			}
+			if (postData != null) {
+				req.Content = new ByteArrayContent(postData);
+				req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 			}
 			Task.Run(() => Run(req));
 		}

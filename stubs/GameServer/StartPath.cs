@@ -1,0 +1,231 @@
+// Stand-in for the game server (not the real server): the answers to the start of the game, from
+// the server lookup through sign-in and data loading to the socket login. One returning player
+// (first-time experience done) with one capital city. Each payload holds what the client reads.
+using System.Collections.Generic;
+using System.IO;
+using ProtoBuf;
+
+namespace StandInServer
+{
+	public partial class GameServer
+	{
+		// Feature and function codes of the socket, the same numbers as the client's fc and
+		// login_fun_code.
+		public const int FC_LOGIN = 2;
+		public const int LOGIN2 = 2;
+		public const int HEART_BEAT = 4;
+
+		// The returning player.
+		public const long NAID = 1001;
+		public const int PLAYER_ID = 1;
+		public const int CAPITAL_ID = 1;
+		public const int REALM_ID = 1;
+		public const string SESSION_ID = "stand-in-session";
+		public const string LOGIN_TOKEN = "stand-in-login-token";
+		public const string ACCESS_TOKEN = "stand-in-access-token";
+
+		void AddStartPathRoutes()
+		{
+			Routes["get_server"] = GetServer;
+			Routes["api/login"] = Login;
+			Routes["api/v8.3/items_manifest/*"] = ItemsManifest;
+			Routes["api/v8.3/item_sale_events/*"] = ItemSaleEvents;
+			Routes["api/v8.3/general_manifest/*"] = GeneralManifest;
+			Routes["bundles/ota/v8.3/android/version/versionpreload.json"] = VersionPreload;
+			Routes["api/player/post_login"] = PostLogin;
+			Routes["api/feature_flags.json"] = FeatureFlags;
+
+			ProtobufRoutes[Key(FC_LOGIN, LOGIN2)] = SocketLogin;
+			ProtobufRoutes[Key(FC_LOGIN, HEART_BEAT)] = HeartBeat;
+		}
+
+		// Asked twice: the first answer names a server other than the main one, so the client asks
+		// that server again and takes its answer.
+		Reply GetServer(Request request)
+		{
+			return Reply.Json(new Dictionary<string, object> { { "server", Url } });
+		}
+
+		Reply Login(Request request)
+		{
+			return Reply.Json(new Dictionary<string, object> {
+				{ "_session_id", SESSION_ID },
+				{ "player_id", PLAYER_ID.ToString() },
+				{ "capital_id", CAPITAL_ID.ToString() },
+				{ "realm_id", REALM_ID },
+				{ "naid", NAID },
+				{ "access_token", ACCESS_TOKEN },
+				{ "login_token", LOGIN_TOKEN },
+				{ "socket_server", "127.0.0.1" },
+				{ "socket_port", SocketPort },
+				{ "fte_complete", true },
+				{ "client_cachebreaker", "1" },
+				{ "locale_cachebreaker", "1" },
+				{ "manifest_cachebreaker", "1" },
+				{ "m_db_cb", "1" },
+				// The item database is one version behind, so the client asks for the items diff.
+				{ "im_db_cb", "1" },
+				{ "items_manifest_cachebreaker", "2" },
+				{ "item_sale_events_cachebreaker", "1" },
+				{ "general_manifest_cachebreaker", "1" },
+				{ "player", new Dictionary<string, object> {
+					{ "id", PLAYER_ID },
+					{ "name", "Player" },
+					{ "realm_id", REALM_ID },
+					{ "realm_name", "Realm 1" },
+					{ "city_ids", new[] { CAPITAL_ID } },
+					{ "level", 5 },
+					{ "rubies", 100 },
+					{ "items", new Dictionary<string, int>() },
+					{ "research", new Dictionary<string, int>() },
+					{ "boosts", new Dictionary<string, long>() },
+				} },
+				{ "capital", new Dictionary<string, object> {
+					{ "id", CAPITAL_ID },
+					{ "type", "Capital" },
+					{ "name", "Capital" },
+					{ "realm_id", REALM_ID },
+					{ "x", 100 },
+					{ "y", 100 },
+					{ "buildings", new object[0] },
+					{ "jobs", new object[0] },
+					{ "marches", new object[0] },
+					{ "stationed_marches", new object[0] },
+					{ "generals", new object[0] },
+					{ "general_slot", new object[0] },
+					{ "units", new Dictionary<string, int>() },
+					{ "boosts", new Dictionary<string, long>() },
+				} },
+			});
+		}
+
+		// The items diff, read by the client as a protobuf ProtoItemsManifest.
+		Reply ItemsManifest(Request request)
+		{
+			ItemsManifestDiff diff = new ItemsManifestDiff();
+			diff.store.Add(new ManifestItem { name = "BeginnerChestOne", icon = "BeginnerChestOne", type = "chest", price = 0, sale_price = 0, player_level = 1, buyable = false, usable = true, visible = true });
+			return Reply.Bytes(Serialize(diff));
+		}
+
+		// No sale events and no sale counts (both read as item name -> value).
+		Reply ItemSaleEvents(Request request)
+		{
+			return Reply.Json(new Dictionary<string, object>());
+		}
+
+		Reply GeneralManifest(Request request)
+		{
+			return Reply.Json(new Dictionary<string, object> {
+				{ "general_template", string.Empty },
+				{ "skill_template", string.Empty },
+				{ "general_xp_for_levelup", new object[0] },
+				{ "general_skill_levelup_rate", new object[0] },
+				{ "officer_quarter_capacity", new int[0] },
+				{ "free_gacha_times", new int[0] },
+				{ "skill_initial_max_level", new int[0] },
+			});
+		}
+
+		// No asset bundles are served.
+		Reply VersionPreload(Request request)
+		{
+			return Reply.Json(new Dictionary<string, object> { { "bundles", new object[0] }, { "config", new object[0] } });
+		}
+
+		// The dictionaries the client walks must be there, even empty.
+		Reply PostLogin(Request request)
+		{
+			return Reply.Json(new Dictionary<string, object> {
+				{ "result", new Dictionary<string, object> {
+					{ "dragon_skills", new Dictionary<string, int[]>() },
+					{ "skill_exp", new Dictionary<string, int[]>() },
+					{ "dragon_exp", new Dictionary<string, int>() },
+					{ "dragon_level", new Dictionary<string, int>() },
+					{ "dragon_feed", new Dictionary<string, int>() },
+					{ "dragon_feed_bought_time", new Dictionary<string, int>() },
+				} },
+			});
+		}
+
+		Reply FeatureFlags(Request request)
+		{
+			return Reply.Json(new Dictionary<string, object> { { "gift_code", false } });
+		}
+
+		// The socket login: the player's running jobs (none) and the troops in their city.
+		void SocketLogin(SocketSession session, ProtobufFrame frame)
+		{
+			LoginRequest login = Serializer.Deserialize<LoginRequest>(new MemoryStream(frame.Payload));
+			if (login.login_token != LOGIN_TOKEN) {
+				session.Close();
+				return;
+			}
+			session.Logined = true;
+			session.PlayerId = login.player_id;
+			LoginReply reply = new LoginReply();
+			reply.city_troops.Add(new TroopCount { troop = "Porter", qty = 10 });
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
+		}
+
+		// A heart beat is answered with an empty message.
+		void HeartBeat(SocketSession session, ProtobufFrame frame)
+		{
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, new byte[0]);
+		}
+
+		public static byte[] Serialize<T>(T message)
+		{
+			using (MemoryStream ms = new MemoryStream()) {
+				Serializer.Serialize(ms, message);
+				return ms.ToArray();
+			}
+		}
+	}
+
+	// The server's own contracts, with the field numbers of the client's messages.
+
+	[ProtoContract]
+	public class LoginRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public long realm_id;
+		[ProtoMember(2, IsRequired = true)] public long player_id;
+		[ProtoMember(3, IsRequired = true)] public string login_token;
+		[ProtoMember(4, IsRequired = true)] public string mobile_id;
+		[ProtoMember(5, IsRequired = true)] public string client_version;
+	}
+
+	[ProtoContract]
+	public class LoginReply
+	{
+		[ProtoMember(2)] public List<TroopCount> city_troops = new List<TroopCount>();
+	}
+
+	[ProtoContract]
+	public class TroopCount
+	{
+		[ProtoMember(1, IsRequired = true)] public string troop;
+		[ProtoMember(2, IsRequired = true)] public long qty;
+	}
+
+	[ProtoContract]
+	public class ItemsManifestDiff
+	{
+		[ProtoMember(1)] public List<ManifestItem> store = new List<ManifestItem>();
+	}
+
+	[ProtoContract]
+	public class ManifestItem
+	{
+		[ProtoMember(1, IsRequired = true)] public string name;
+		[ProtoMember(2, IsRequired = true)] public string icon;
+		[ProtoMember(3, IsRequired = true)] public string type;
+		[ProtoMember(4, IsRequired = true)] public int price;
+		[ProtoMember(5, IsRequired = true)] public int sale_price;
+		[ProtoMember(6, IsRequired = true)] public int player_level;
+		[ProtoMember(7, IsRequired = true)] public bool on_sale;
+		[ProtoMember(8, IsRequired = true)] public bool buyable;
+		[ProtoMember(9, IsRequired = true)] public bool usable;
+		[ProtoMember(10, IsRequired = true)] public bool visible;
+		[ProtoMember(11, IsRequired = true)] public bool unique;
+	}
+}
