@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using PureMVC.Patterns;
+using static PayoutVo;
 
 public class BeginnerProtectionProxy : Proxy
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using PureMVC.Patterns;
-using CityDetail = CityProxy.CityDetail;
 
 public class ChatRotatorProxy : Proxy
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static DummyItemProxy;
 
 public class DummyItemEventsPage : MonoBehaviour, IUIPage
 {

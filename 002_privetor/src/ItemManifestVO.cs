@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using privetor;
+using static privetor.ProtoItemsManifest;
 using PrivetorUtilities;
 
 /// <summary>

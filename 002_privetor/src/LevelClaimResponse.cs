@@ -1,3 +1,4 @@
+using static privetor.ProtoItemsManifest;
 
 public class LevelClaimResponse : BaseVO
 {

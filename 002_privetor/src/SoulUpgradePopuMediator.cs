@@ -18,7 +18,7 @@ public class SoulUpgradePopuMediator : DialogMediator<SoulUpgradePopu>
     /// <summary>
     /// slot -1 selects composite mode; any other value is the equipped slot for auto upgrade.
     /// </summary>
-    protected override void OnDialogCreated(DialogsProxy.DialogOpeningRequestVO request)
+    protected override void OnDialogCreated(DialogOpeningRequestVO request)
     {
         base.OnDialogCreated(request);
         var vo = request.Data as SoulProxy.RequestVO;

@@ -16,7 +16,7 @@ public class SoulWareMediator : DialogMediator<SoulWareDialog>
     /// <summary>
     /// Callbacks are set before SetData so items built by it already call through.
     /// </summary>
-    protected override void OnDialogCreated(DialogsProxy.DialogOpeningRequestVO request)
+    protected override void OnDialogCreated(DialogOpeningRequestVO request)
     {
         base.OnDialogCreated(request);
         DialogContentComponent.onClickSoulItem = OnClickSoulItem;

@@ -4,6 +4,7 @@ using PureMVC.Interfaces;
 using UnityEngine;
 using System.Collections;
 using comm;
+using static March;
 using PrivetorUtilities;
 
 /// <summary>

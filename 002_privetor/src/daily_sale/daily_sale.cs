@@ -75,11 +75,11 @@ namespace daily_sale
   [Serializable, ProtoContract(Name=@"MyReq")]
   public class MyReq : IExtensible
   {
-    private comm.EventType _event_type;
+    private daily_sale.EventType _event_type;
     private IExtension extensionObject;
     
     [ProtoMember(1, IsRequired = true, Name=@"event_type", DataFormat = DataFormat.TwosComplement)]
-    public comm.EventType event_type
+    public daily_sale.EventType event_type
     {
       get { return _event_type; }
       set { _event_type = value; }
@@ -93,7 +93,7 @@ namespace daily_sale
   {
     public MyRes() {}
     
-    private comm.EventType _event_type;
+    private daily_sale.EventType _event_type;
     private long _req_at;
     /// <summary>
     /// Field 3 is optional. A null value is left off the wire, and the property stays null after
@@ -108,7 +108,7 @@ namespace daily_sale
     private IExtension extensionObject;
     
     [ProtoMember(1, IsRequired = true, Name=@"event_type", DataFormat = DataFormat.TwosComplement)]
-    public comm.EventType event_type
+    public daily_sale.EventType event_type
     {
       get { return _event_type; }
       set { _event_type = value; }
