@@ -124,7 +124,7 @@ public class SoulProxy : PureMVC.Patterns.Proxy
         //清空槽位插槽
         this.slotSoulList.Clear();
         //设置插槽
-        List<SlotSoul> slotsList = soulInfoRes.slot_soul_list;
+        List<soul.SlotSoul> slotsList = soulInfoRes.slot_soul_list;
         // The slot map is cleared first, so any slot missing from the response counts as empty
         // afterwards.
         for (int i = 0, count = slotsList.Count; i < count; i++)

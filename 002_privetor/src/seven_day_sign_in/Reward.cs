@@ -73,4 +73,36 @@ namespace seven_day_sign_in
         global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
         { return global::ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
     }
+
+	/// <summary>
+	/// Reply to a claim: the new sign-in state, the items given and the player's counts of them.
+	/// </summary>
+	[Serializable, ProtoContract(Name = @"ClaimRewardRes")]
+    public class ClaimRewardRes : global::ProtoBuf.IExtensible
+    {
+        #region ProtoBuf
+        private SignInInfoRes _sign_in_info;
+        [global::ProtoBuf.ProtoMember(1, IsRequired = true, Name = @"sign_in_info", DataFormat = global::ProtoBuf.DataFormat.Default)]
+        public SignInInfoRes sign_in_info
+        {
+            get { return _sign_in_info; }
+            set { _sign_in_info = value; }
+        }
+        private global::System.Collections.Generic.List<item.ItemPair> _reward = new global::System.Collections.Generic.List<item.ItemPair>();
+        [global::ProtoBuf.ProtoMember(2, Name = @"reward", DataFormat = global::ProtoBuf.DataFormat.Default)]
+        public global::System.Collections.Generic.List<item.ItemPair> reward
+        {
+            get { return _reward; }
+        }
+        private global::System.Collections.Generic.List<item.ItemPair> _player_items = new global::System.Collections.Generic.List<item.ItemPair>();
+        [global::ProtoBuf.ProtoMember(3, Name = @"player_items", DataFormat = global::ProtoBuf.DataFormat.Default)]
+        public global::System.Collections.Generic.List<item.ItemPair> player_items
+        {
+            get { return _player_items; }
+        }
+        #endregion
+        private global::ProtoBuf.IExtension extensionObject;
+        global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        { return global::ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+    }
 }

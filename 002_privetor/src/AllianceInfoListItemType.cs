@@ -1,0 +1,13 @@
+/// <summary>
+/// The rows of the alliance info page.
+/// </summary>
+public enum AllianceInfoListItemType
+{
+	OFFICER,
+	GIFT,
+	REQUEST,
+	RECRUIMENT,
+	REINFORCEMENT,
+	RESOURCES,
+	ALLIANCEBASE,
+}
