@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
 
 	public class Object {
 		static int s_NextId;
@@ -21,7 +21,6 @@ namespace UnityEngine {
 		internal virtual string GetName() { return m_Name; }
 		internal virtual void SetName(string value) { m_Name = value ?? ""; }
 		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return m_Id; }
 		public override int GetHashCode() { return m_Id; }
 		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && m_Destroyed); }
 		public override string ToString() { return m_Destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
@@ -52,9 +51,7 @@ namespace UnityEngine {
 			Loop.ScheduleDestroy(obj, t);
 		}
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) {
+		public static void DestroyImmediate(Object obj) {
 			if (IsNull(obj)) return;
 			Loop.DestroyNow(obj);
 		}
@@ -86,7 +83,8 @@ namespace UnityEngine {
 			GameObject srcGo = original as GameObject;
 			if (srcGo == null && original is Component) srcGo = ((Component)original).gameObject;
 			if (srcGo == null) {
-				Object copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
+				Object copy = original is Material ? ((Material)original).Copy()
+					: (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
 				copy.m_Destroyed = false;
 				copy.name = original.name + "(Clone)";
 				return copy;
