@@ -9,8 +9,8 @@ namespace proto_df
 	[ProtoContract(Name = "PARENT_TYPE")]
 	public enum PARENT_TYPE
 	{
-		[ProtoEnum(Name = "GAME_SOUL", Value = 3)]
-		GAME_SOUL = 3,
+		[ProtoEnum(Name = "GAME_SOUL", Value = 4)]
+		GAME_SOUL = 4,
 	}
 
 	/// <summary>
