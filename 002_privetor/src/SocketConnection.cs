@@ -4,11 +4,10 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The game socket (MainContainer.socket): connects to ApplicationVO.socketServer:socketPort, logs
-/// in with login.Login2Req and then carries the protobuf requests of the features, whose replies
-/// SocketMessageDispacher routes, as well as the JSON messages of the chat. Connected is raised once
-/// the login is answered. A heart beat goes out every HEART_BEAT_INTERVAL seconds; pending requests
-/// are timed out once a second.
+/// A socket that logs in with login.Login2Req once open and then carries the protobuf requests of
+/// the features, whose replies SocketMessageDispacher routes, as well as JSON messages. Connected is
+/// raised once the login is answered. A heart beat goes out every HEART_BEAT_INTERVAL seconds;
+/// pending requests are timed out once a second.
 /// </summary>
 public class SocketConnection : DefaultSocketConnection
 {
@@ -39,19 +38,12 @@ public class SocketConnection : DefaultSocketConnection
 		InvokeRepeating("HeartBeat", HEART_BEAT_INTERVAL, HEART_BEAT_INTERVAL);
 	}
 
-	protected void Start()
-	{
-		Connect();
-	}
-
 	public override void Connect()
 	{
 		if (OfflineMode)
 		{
 			return;
 		}
-		host = ApplicationVO.socketServer;
-		port = ApplicationVO.socketPort;
 		base.Connect();
 	}
 
