@@ -221,7 +221,8 @@ public class DefaultServerConnection : MonoBehaviour
 
 	/// <summary>
 	/// Reads a reply body as T and hands it on; screenLoadingFlag hides the loading screen the
-	/// request showed. A body that does not read as T goes to the error callback.
+	/// request showed. A body that does not read as T goes to the error callback. The timestamp of
+	/// a reply sets the server clock (ApplicationVO.CurrentServerTime).
 	/// </summary>
 	protected void ProcessReceivedBody<T>(string body, bool screenLoadingFlag, Action<T> completeCallBack, ErrorCallBack errorCallBack)
 	{
@@ -242,6 +243,12 @@ public class DefaultServerConnection : MonoBehaviour
 				errorCallBack(new ErrorVO(e.Message));
 			}
 			return;
+		}
+		// Replies carry the server's clock.
+		BaseVO baseVO = vo as BaseVO;
+		if (baseVO != null && baseVO.timestamp > 0)
+		{
+			ApplicationVO.CurrentServerTime = baseVO.timestamp;
 		}
 		if (completeCallBack != null)
 		{

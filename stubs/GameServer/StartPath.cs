@@ -49,6 +49,7 @@ namespace StandInServer
 		Reply Login(Request request)
 		{
 			return Reply.Json(new Dictionary<string, object> {
+				{ "timestamp", System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
 				{ "_session_id", SESSION_ID },
 				{ "player_id", PLAYER_ID.ToString() },
 				{ "capital_id", CAPITAL_ID.ToString() },
