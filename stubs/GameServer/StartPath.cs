@@ -34,6 +34,7 @@ namespace StandInServer
 			Routes["bundles/ota/v8.3/android/version/versionpreload.json"] = VersionPreload;
 			Routes["api/player/post_login"] = PostLogin;
 			Routes["api/feature_flags.json"] = FeatureFlags;
+			Routes["api/activities"] = Activities;
 
 			ProtobufRoutes[Key(FC_LOGIN, LOGIN2)] = SocketLogin;
 			ProtobufRoutes[Key(FC_LOGIN, HEART_BEAT)] = HeartBeat;
@@ -151,6 +152,12 @@ namespace StandInServer
 		Reply FeatureFlags(Request request)
 		{
 			return Reply.Json(new Dictionary<string, object> { { "gift_code", false } });
+		}
+
+		// No point, realm or purchase event runs.
+		Reply Activities(Request request)
+		{
+			return Reply.Json(new Dictionary<string, object> { { "status", true }, { "result", new Dictionary<string, object>() } });
 		}
 
 		// The socket login: the player's running jobs (none) and the troops in their city.
