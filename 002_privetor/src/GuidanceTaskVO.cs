@@ -39,12 +39,12 @@ public class GuidanceTaskVO
 	/***
 	  *Method for adding steps with the given variable requirements
 	  ***/
-    public GuidanceStepVO AddStep(string text, GuidanceHighlightedObjectVO highlightedObject = null, 
+    public GuidanceStepVO AddStep(string text = null, GuidanceHighlightedObjectVO highlightedObject = null, 
     string readyNotificationName = null, string completeNotificationName = null, string initNotificationName = null, 
-        GuidanceAvatarSettingsVO avatarSettings = null, string biID = null, string finishNotificatioName = null)
+        GuidanceAvatarSettingsVO avatarSettings = null, string biID = null, string finishNotificationName = null)
     {
         GuidanceStepVO step = new GuidanceStepVO (text, highlightedObject, readyNotificationName, completeNotificationName, 
-            initNotificationName, avatarSettings, biID, finishNotificatioName, -1);
+            initNotificationName, avatarSettings, biID, finishNotificationName, -1);
         // The returned step is the pre-copy one with index -1, and it is not the instance stored
         // in the list.
         AddStep (step);
