@@ -140,5 +140,7 @@ namespace UnityEngine {
 	public static class SystemInfo {
 		public static string deviceModel { get { return Environment.MachineName; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+		// The memory this machine offers, in megabytes.
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
 	}
 }
