@@ -69,7 +69,6 @@ public class ListItem : MonoBehaviour, IListItem
 	protected object info;
 	protected object mData;
 	protected int itemIndex;
-	protected bool editing;
 	protected bool isChecked;
 
 	private TableView tableView;
@@ -154,7 +153,6 @@ public class ListItem : MonoBehaviour, IListItem
 	/// </summary>
 	public virtual void EnterEditMod(bool needAnimation = true)
 	{
-		editing = true;
 		if (checkBox != null)
 		{
 			checkBox.gameObject.SetActive(true);
@@ -166,7 +164,6 @@ public class ListItem : MonoBehaviour, IListItem
 	/// </summary>
 	public virtual void QuitEditMod(bool needAnimation = true)
 	{
-		editing = false;
 		isChecked = false;
 		if (checkBox != null)
 		{
