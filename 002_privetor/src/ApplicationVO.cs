@@ -30,6 +30,10 @@ public static class ApplicationVO
     }
 
     private const string ServerLookupPath = "get_server";
+    /// <summary>
+    /// The tag of retention notifications; a body ending with it marks one (NotificationProxy).
+    /// </summary>
+    private const string RetentionFlag = "retention";
     private const int EsServerType = 3;
     private const string NewServerGdsGroup = "f";
     private const string HcServerGdsGroup = "h";
@@ -295,12 +299,12 @@ public static class ApplicationVO
         foreach (Retention retention in postLoginData.result.nday_retention.Values)
         {
             id++;
-            NotificationProxy.CancelNofity(NotificationProxy.RETENTION_FLAG, id);
+            NativeCaller.CancelNotification(RetentionFlag, id);
             int seconds = retention.claim_after + installed - now;
             if (seconds > 0)
             {
-                string message = DI18n.T("dialogs.title." + retention.name) + " " + NotificationProxy.RETENTION_FLAG;
-                NotificationProxy.Notify(NotificationProxy.RETENTION_FLAG, id, message, seconds);
+                string message = DI18n.T("dialogs.title." + retention.name) + " " + RetentionFlag;
+                NativeCaller.Notify(RetentionFlag, id, message, seconds);
             }
         }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using PureMVC.Patterns;
 using PrivetorUtilities;
-using Debuger = global::Debuger;
 
 public class CampaignProxy : Proxy {
 	public new const string NAME = "CampaignProxy";

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Debuger = global::Debuger;
 using PureMVC.Interfaces;
 
 /// <summary>

@@ -58,7 +58,7 @@ public class GameSocial
 
     public bool IsAchievementCompleted(string achievementId)
     {
-        return PlayerPrefs.GetInt(CompletedKeyPrefix + achievementId, 0) == 1;
+        return PlayerPrefs.GetInt(CompletedKeyPrefix + achievementId) == 1;
     }
 
     /// <summary>

@@ -1472,8 +1472,8 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
     #region player data
 
     /// <summary>
-    /// Takes the player of a response: the quest lists (sent apart, as player_quests) carry over
-    /// when it has none; listeners hear PLAYER_UPDATED and updateRuby.
+    /// Takes the player of a response: the quest lists (seeded apart, from player_quests) carry
+    /// over when it has none; listeners hear PLAYER_UPDATED and updateRuby.
     /// </summary>
     public void Seed(PlayerVO vo)
     {
@@ -1490,10 +1490,6 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
             vo.claimed_quests = playerVO.claimed_quests;
         }
         playerVO = vo;
-        if (vo.player_quests != null)
-        {
-            SeedPlayerQuests(vo.player_quests);
-        }
         UpdateFreeSpeedUpTime();
         SendNotification("PLAYER_UPDATED", playerVO);
         SendNotification("updateRuby");

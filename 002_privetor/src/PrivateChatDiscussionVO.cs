@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Linq;
-using Debuger = global::Debuger;
 
 	public class PrivateChatDiscussionVO
 	{

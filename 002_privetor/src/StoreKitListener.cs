@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PureMVC.Patterns;
-using Debuger = global::Debuger;
 using JsonFx.Json;
 using ErrorType = MiteTo.ErrorType;
 

@@ -8,7 +8,7 @@ using System.Globalization;
 ///   FormatTime(3725)      "1h 2m 5s"      the units that are not zero ("0s" for none)
 ///   FormatTime2(3725)     "1h"            the largest unit only
 ///   FormatTime3(3725, b)  "01:02" / "01:02:05" (b) hours and minutes, with seconds when b
-///   FormatTime4(90125, 2) "1d 1h"         the first n units from the largest that is not zero
+///   FormatTime4(90125, 2) "1d 1h"         the first n units (3 unless given) from the largest that is not zero
 ///   FormatTime5(3725, b)  "02:05" / "01:02:05" minutes and seconds, with hours when b or any
 ///   FormatTime5D(90125)   "1d 01:02:05"   days before the clock, when there are any
 ///   FormatTime6, FormatTime8 as FormatTime4; FormatTime7 as FormatTime3; FormatTime9 as FormatTime5D.
@@ -17,11 +17,12 @@ public static class StringFormatter
 {
     private static readonly int[] UnitSeconds = { 86400, 3600, 60, 1 };
     private static readonly string[] UnitNames = { "d", "h", "m", "s" };
+    private const uint DefaultUnits = 3;
 
-    private static int[] Split(int seconds)
+    private static long[] Split(long seconds)
     {
         seconds = Math.Max(0, seconds);
-        int[] parts = new int[UnitSeconds.Length];
+        long[] parts = new long[UnitSeconds.Length];
         for (int i = 0; i < UnitSeconds.Length; i++)
         {
             parts[i] = seconds / UnitSeconds[i];
@@ -30,9 +31,9 @@ public static class StringFormatter
         return parts;
     }
 
-    public static string FormatTime(int seconds)
+    public static string FormatTime(long seconds)
     {
-        int[] parts = Split(seconds);
+        long[] parts = Split(seconds);
         List<string> shown = new List<string>();
         for (int i = 0; i < parts.Length; i++)
         {
@@ -44,68 +45,68 @@ public static class StringFormatter
         return shown.Count == 0 ? "0s" : string.Join(" ", shown.ToArray());
     }
 
-    public static string FormatTime2(int seconds)
+    public static string FormatTime2(long seconds)
     {
         return FormatTime4(seconds, 1);
     }
 
-    public static string FormatTime3(int seconds, bool showSeconds)
+    public static string FormatTime3(long seconds, bool showSeconds)
     {
         seconds = Math.Max(0, seconds);
-        int hours = seconds / 3600;
-        int minutes = seconds % 3600 / 60;
+        long hours = seconds / 3600;
+        long minutes = seconds % 3600 / 60;
         string clock = hours.ToString("00") + ":" + minutes.ToString("00");
         return showSeconds ? clock + ":" + (seconds % 60).ToString("00") : clock;
     }
 
-    public static string FormatTime4(int seconds, int count)
+    public static string FormatTime4(long seconds, uint count = DefaultUnits)
     {
-        int[] parts = Split(seconds);
+        long[] parts = Split(seconds);
         int first = 0;
         while (first < parts.Length - 1 && parts[first] == 0)
         {
             first++;
         }
         List<string> shown = new List<string>();
-        for (int i = first; i < parts.Length && shown.Count < Math.Max(1, count); i++)
+        for (int i = first; i < parts.Length && shown.Count < Math.Max(1u, count); i++)
         {
             shown.Add(parts[i] + UnitNames[i]);
         }
         return string.Join(" ", shown.ToArray());
     }
 
-    public static string FormatTime5(int seconds, bool showHours)
+    public static string FormatTime5(long seconds, bool showHours)
     {
         seconds = Math.Max(0, seconds);
-        int hours = seconds / 3600;
+        long hours = seconds / 3600;
         string clock = (seconds % 3600 / 60).ToString("00") + ":" + (seconds % 60).ToString("00");
         return showHours || hours > 0 ? hours.ToString("00") + ":" + clock : clock;
     }
 
-    public static string FormatTime5D(int seconds)
+    public static string FormatTime5D(long seconds)
     {
         seconds = Math.Max(0, seconds);
-        int days = seconds / 86400;
+        long days = seconds / 86400;
         string clock = FormatTime5(seconds % 86400, true);
         return days > 0 ? days + "d " + clock : clock;
     }
 
-    public static string FormatTime6(int seconds, int count)
+    public static string FormatTime6(long seconds, uint count = DefaultUnits)
     {
         return FormatTime4(seconds, count);
     }
 
-    public static string FormatTime7(int seconds, bool showSeconds)
+    public static string FormatTime7(long seconds, bool showSeconds)
     {
         return FormatTime3(seconds, showSeconds);
     }
 
-    public static string FormatTime8(int seconds, int count)
+    public static string FormatTime8(long seconds, uint count = DefaultUnits)
     {
         return FormatTime4(seconds, count);
     }
 
-    public static string FormatTime9(int seconds)
+    public static string FormatTime9(long seconds)
     {
         return FormatTime5D(seconds);
     }

@@ -5,7 +5,7 @@ namespace PrivetorUtilities
 {
     /// <summary>
     /// The game's download cache: one folder per kind of file (e.g. "items_manifest") under
-    /// Application.temporaryCachePath, one file per cache id in it. A new cache id (cachebreaker)
+    /// Application.persistentDataPath/game_cache, one file per cache id in it. A new cache id (cachebreaker)
     /// means a new file; WriteToCacheFile can clear the older files of the kind first.
     /// </summary>
     public static class FileSystem
@@ -14,7 +14,7 @@ namespace PrivetorUtilities
 
         public static string CacheFileDir(string kind)
         {
-            return Path.Combine(Path.Combine(Application.temporaryCachePath, CacheRoot), kind);
+            return Path.Combine(Path.Combine(Application.persistentDataPath, CacheRoot), kind);
         }
 
         public static string CacheFilePath(string kind, string cacheId)
@@ -61,7 +61,7 @@ namespace PrivetorUtilities
 
         public static void CleanAllCache()
         {
-            string root = Path.Combine(Application.temporaryCachePath, CacheRoot);
+            string root = Path.Combine(Application.persistentDataPath, CacheRoot);
             if (Directory.Exists(root))
             {
                 Directory.Delete(root, true);

@@ -27,6 +27,8 @@ namespace PrivetorUtilities
 
         private static long totalReceiveBytes;
 
+        private static readonly int LaunchTime = ToUnixTime(DateTime.Now);
+
         #region numbers
 
         /// <summary>
@@ -135,12 +137,12 @@ namespace PrivetorUtilities
         }
 
         /// <summary>
-        /// A Unix time as seconds since the app was launched: small enough for a float to keep
-        /// whole seconds (march lines and job bars move in that unit).
+        /// A Unix time as seconds since the game started: small enough for a float to keep whole
+        /// seconds (march lines and job bars move in that unit).
         /// </summary>
         public static float ToShortSeconds(int unixTime)
         {
-            return (float)(unixTime - ApplicationVO.appLaunchTime);
+            return (float)(unixTime - LaunchTime);
         }
 
         #endregion
@@ -370,7 +372,7 @@ namespace PrivetorUtilities
         /// </summary>
         public static bool IsSkipFight
         {
-            get { return PlayerPrefs.GetInt(SkipFightKey, 0) == 1; }
+            get { return PlayerPrefs.HasKey(SkipFightKey) && PlayerPrefs.GetInt(SkipFightKey) == 1; }
         }
 
         public static void IsSetSkipFight(bool skip)
@@ -384,7 +386,7 @@ namespace PrivetorUtilities
         /// </summary>
         public static bool IsFirstPlay
         {
-            get { return PlayerPrefs.GetInt(FirstPlayLinkKey, 1) == 1; }
+            get { return !PlayerPrefs.HasKey(FirstPlayLinkKey) || PlayerPrefs.GetInt(FirstPlayLinkKey) == 1; }
         }
 
         public static void IsFirstPlayLink(bool firstPlay)
