@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using StandInServer;
+using UnityEngine;
+using Xunit;
+
+// The transport against the stand-in game server on a free loopback port: the sign-in of the start
+// path, an HTTP error, a socket frame that arrives in two reads, the socket login and an empty reply.
+[Collection("Game")]
+public class NetworkTests : IDisposable
+{
+	readonly GameServer server = new GameServer();
+
+	public NetworkTests()
+	{
+		Host.Reset();
+		Host.RealTime = true;
+		ApplicationFacade.Instance = null;
+		ApplicationVO.Clear();
+		RustProxy.Clear();
+		server.Start(0);
+		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
+	}
+
+	public void Dispose()
+	{
+		Host.RealTime = false;
+		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
+		server.Stop();
+		Host.Reset();
+		ApplicationFacade.Instance = null;
+	}
+
+	static void RunUntil(Func<bool> done)
+	{
+		Assert.True(Host.RunUntil(done, 300), "no answer in time");
+	}
+
+	[Fact]
+	public void SignInAsksForTheServerTwiceAndFillsApplicationVOAndThePlayer()
+	{
+		int serverLookups = 0;
+		HttpHandler getServer = server.Routes["get_server"];
+		server.Routes["get_server"] = request => { serverLookups++; return getServer(request); };
+
+		// The Loading scene, and the facade started on it as the start does.
+		Host.RegisterScene("Loading", typeof(LoadingContainer));
+		LoadingContainer loading = Host.LoadScene("Loading", false).GetComponent<LoadingContainer>();
+		ApplicationFacade facade = ApplicationFacade.Instance;
+		facade.LoadingContainer = loading;
+		facade.RegisterCommand("startupLoadingScene", typeof(LoadingSceneStartupCommand));
+		facade.SendNotification("startupLoadingScene", loading);
+
+		RunUntil(() => ApplicationVO.sessionId != null);
+		Assert.Equal(2, serverLookups);
+		Assert.Equal(server.Url + "api/", ApplicationVO.apiServer);
+		Assert.Equal(GameServer.SESSION_ID, ApplicationVO.sessionId);
+		Assert.Equal(GameServer.PLAYER_ID, ApplicationVO.playerId);
+		Assert.Equal(GameServer.REALM_ID.ToString(), ApplicationVO.realmId);
+		Assert.Equal(GameServer.LOGIN_TOKEN, ApplicationVO.loginToken);
+		Assert.Equal("127.0.0.1", ApplicationVO.socketServer);
+		Assert.Equal(server.SocketPort, ApplicationVO.socketPort);
+		Assert.True(ApplicationVO.fte_complete);
+		Assert.Equal(GameServer.PLAYER_ID, PlayerProxy.Instance.PlayerVO.id);
+		Assert.Equal("Player", PlayerProxy.Instance.PlayerVO.name);
+		// The reply's timestamp set the server clock.
+		Assert.InRange(ApplicationVO.CurrentServerTime - (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -5, 5);
+	}
+
+	[Fact]
+	public void HttpErrorReachesTheCallersErrorCallBack()
+	{
+		ApplicationVO.apiServer = server.Url + "api/";
+		ErrorVO error = null;
+		bool completed = false;
+		DServerConnection.instance.Get<Dictionary<string, object>>("no_such_route", vo => completed = true, vo => error = vo, false, true, true);
+		RunUntil(() => error != null || completed);
+		Assert.False(completed);
+		Assert.Equal("no route for api/no_such_route", error.result.title);
+	}
+
+	[Fact]
+	public void SocketFrameSplitAcrossReadsIsReassembled()
+	{
+		TcpListener peer = new TcpListener(IPAddress.Loopback, 0);
+		peer.Start();
+		DefaultSocketConnection socket = new GameObject("socket").AddComponent<DefaultSocketConnection>();
+		socket.host = "127.0.0.1";
+		socket.port = ((IPEndPoint)peer.LocalEndpoint).Port;
+		List<string> received = new List<string>();
+		socket.OnSocketData += (sender, e) => received.Add(e.Data);
+		socket.Connect();
+		string message = "{\"type\":\"chat_message\",\"data\":{\"message\":\"hello\"}}";
+		using (TcpClient client = peer.AcceptTcpClient()) {
+			NetworkStream stream = client.GetStream();
+			// 4-byte length, kind 0 (JSON), the text.
+			byte[] text = Encoding.UTF8.GetBytes(message);
+			byte[] frame = new byte[5 + text.Length];
+			frame[3] = (byte)(1 + text.Length);
+			Buffer.BlockCopy(text, 0, frame, 5, text.Length);
+			stream.Write(frame, 0, 10);
+			stream.Flush();
+			Host.Run(5);
+			Assert.Empty(received);
+			stream.Write(frame, 10, frame.Length - 10);
+			RunUntil(() => received.Count > 0);
+		}
+		peer.Stop();
+		Assert.Equal(new[] { message }, received);
+	}
+
+	GameSocket LoggedInSocket()
+	{
+		ApplicationFacade.Instance.RegisterProxy(new RustProxy());
+		ApplicationVO.socketServer = "127.0.0.1";
+		ApplicationVO.socketPort = server.SocketPort;
+		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
+		ApplicationVO.playerId = GameServer.PLAYER_ID;
+		ApplicationVO.loginToken = GameServer.LOGIN_TOKEN;
+		ApplicationVO.mobileID = "device";
+		GameSocket socket = new GameObject("socket").AddComponent<GameSocket>();
+		bool connected = false;
+		socket.Connected += (sender, e) => connected = true;
+		RunUntil(() => connected);
+		return socket;
+	}
+
+	[Fact]
+	public void SocketLoginReplyIsRoutedToTheLoginThenConnectedIsRaised()
+	{
+		GameSocket socket = LoggedInSocket();
+		Assert.True(socket.Logined);
+		Assert.True(server.Sessions[0].Logined);
+		Assert.Equal(GameServer.PLAYER_ID, server.Sessions[0].PlayerId);
+	}
+
+	[Fact]
+	public void EmptyReplyWhereABodyIsExpectedRunsTheFailCallBack()
+	{
+		server.ProtobufRoutes[GameServer.Key((int)fc.ALTAR, 2)] = (session, frame) => session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, new byte[0]);
+		GameSocket socket = LoggedInSocket();
+		bool failed = false, succeeded = false;
+		socket.SendProtobufNotCommonRequest((int)fc.ALTAR, 2, reply => succeeded = true, () => failed = true, false, false);
+		RunUntil(() => failed || succeeded);
+		Assert.True(failed);
+	}
+}
