@@ -290,7 +290,7 @@ public class DefaultServerConnection : MonoBehaviour
 		// The loading scene has its own retry dialog; the main scene uses the confirmation dialog.
 		if (MainContainer.Instance == null)
 		{
-			ApplicationFacade.Instance.SendNotification("openRetryDialog", confirmationVO);
+			ApplicationFacade.Instance.SendNotification(Constants.OpenRetryDialog, confirmationVO);
 		}
 		else
 		{
