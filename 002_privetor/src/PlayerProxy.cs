@@ -2002,11 +2002,17 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
         SaveLog(new Dictionary<string, string> { { "type", "app_rater" }, { "source", source }, { "answer", answer ?? string.Empty } });
     }
 
+    /// <summary>
+    /// Posts a "log" record (its fields as log[name] form fields); the answer is not used.
+    /// </summary>
     private void SaveLog(IDictionary<string, string> payload)
     {
-        IDictionary<string, IDictionary<string, string>> body = new Dictionary<string, IDictionary<string, string>>();
-        body.Add("log", payload);
-        DServerConnection.instance.Post<BaseVO>("log", body);
+        Dictionary<string, string> body = new Dictionary<string, string>();
+        foreach (KeyValuePair<string, string> field in payload)
+        {
+            body["log[" + field.Key + "]"] = field.Value;
+        }
+        DServerConnection.instance.Post<BaseVO>("log", body, null, null, false, false);
     }
 
     public void CreateAlliance(string name, string description, Action onCreated)
