@@ -1472,8 +1472,8 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
     #region player data
 
     /// <summary>
-    /// Takes the player of a response: the quest lists (sent apart, as player_quests) carry over
-    /// when it has none; listeners hear PLAYER_UPDATED and updateRuby.
+    /// Takes the player of a response: the quest lists (seeded apart, from player_quests) carry
+    /// over when it has none; listeners hear PLAYER_UPDATED and updateRuby.
     /// </summary>
     public void Seed(PlayerVO vo)
     {
@@ -1490,10 +1490,6 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
             vo.claimed_quests = playerVO.claimed_quests;
         }
         playerVO = vo;
-        if (vo.player_quests != null)
-        {
-            SeedPlayerQuests(vo.player_quests);
-        }
         UpdateFreeSpeedUpTime();
         SendNotification("PLAYER_UPDATED", playerVO);
         SendNotification("updateRuby");
@@ -2006,11 +2002,17 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
         SaveLog(new Dictionary<string, string> { { "type", "app_rater" }, { "source", source }, { "answer", answer ?? string.Empty } });
     }
 
+    /// <summary>
+    /// Posts a "log" record (its fields as log[name] form fields); the answer is not used.
+    /// </summary>
     private void SaveLog(IDictionary<string, string> payload)
     {
-        IDictionary<string, IDictionary<string, string>> body = new Dictionary<string, IDictionary<string, string>>();
-        body.Add("log", payload);
-        DServerConnection.instance.Post<BaseVO>("log", body);
+        Dictionary<string, string> body = new Dictionary<string, string>();
+        foreach (KeyValuePair<string, string> field in payload)
+        {
+            body["log[" + field.Key + "]"] = field.Value;
+        }
+        DServerConnection.instance.Post<BaseVO>("log", body, null, null, false, false);
     }
 
     public void CreateAlliance(string name, string description, Action onCreated)
