@@ -92,7 +92,23 @@ namespace StandInServer
 		public GameServer()
 		{
 			AddStartPathRoutes();
+			// The answers of each part's jobs, one file a part (CityRoutes.cs, DragonRoutes.cs, ...).
+			AddCoreRoutes();
+			AddCityRoutes();
+			AddDragonRoutes();
+			AddAllianceRoutes();
+			AddWorldRoutes();
+			AddCommerceRoutes();
+			AddPlayerRoutes();
 		}
+
+		partial void AddCoreRoutes();
+		partial void AddCityRoutes();
+		partial void AddDragonRoutes();
+		partial void AddAllianceRoutes();
+		partial void AddWorldRoutes();
+		partial void AddCommerceRoutes();
+		partial void AddPlayerRoutes();
 
 		public static string Key(int featureCode, int functionCode)
 		{

@@ -1,0 +1,33 @@
+using PureMVC.Interfaces;
+using PureMVC.Patterns;
+
+/// <summary>
+/// Registers the dialog types and every dialog id with its mediators and content (the ids of
+/// shared/dialog_ids.tsv), so that DialogsProxy.OpenDialog can open them. StartupCommand runs it.
+/// Each part of the game registers its own dialogs in a file of its own beside this one
+/// (InitializeDialogsCommand.City.cs, ...).
+/// </summary>
+public partial class InitializeDialogsCommand : SimpleCommand
+{
+	public override void Execute(INotification notification)
+	{
+		DialogsProxy dialogs = Facade.RetrieveProxy(DialogsProxy.NAME) as DialogsProxy;
+		RegisterDialogTypes(dialogs);
+		RegisterCoreDialogs(dialogs);
+		RegisterCityDialogs(dialogs);
+		RegisterDragonDialogs(dialogs);
+		RegisterAllianceDialogs(dialogs);
+		RegisterWorldDialogs(dialogs);
+		RegisterCommerceDialogs(dialogs);
+		RegisterPlayerDialogs(dialogs);
+	}
+
+	partial void RegisterDialogTypes(DialogsProxy dialogs);
+	partial void RegisterCoreDialogs(DialogsProxy dialogs);
+	partial void RegisterCityDialogs(DialogsProxy dialogs);
+	partial void RegisterDragonDialogs(DialogsProxy dialogs);
+	partial void RegisterAllianceDialogs(DialogsProxy dialogs);
+	partial void RegisterWorldDialogs(DialogsProxy dialogs);
+	partial void RegisterCommerceDialogs(DialogsProxy dialogs);
+	partial void RegisterPlayerDialogs(DialogsProxy dialogs);
+}
