@@ -6,6 +6,15 @@ using UnityEngine;
 [AttributeUsage(AttributeTargets.Field, Inherited = true)]
 public class AutoBind : Attribute
 {
+    public AutoBind()
+    {
+    }
+
+    // Some fields also give their path and kind; Bind matches fields by name and type.
+    public AutoBind(string path, AutoBindAttribute.eBindType bindType = AutoBindAttribute.eBindType.GAME_OBJECT)
+    {
+    }
+
     public class AutoBindField
     {
         public string fieldName;

@@ -8,7 +8,7 @@ using UnityEngine;
 	/**
 	 * A Proxy keeping the registered and opened dialogs.
 	 */
-	public class DialogsProxy : Proxy
+	public partial class DialogsProxy : Proxy
 	{
 		/// <summary>
 		/// Name under which this proxy is registered with the PureMVC facade.

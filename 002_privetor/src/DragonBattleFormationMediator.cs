@@ -102,7 +102,7 @@ public class DragonBattleFormationMediator : DialogMediator<DragonBattleFormatio
 		{
 			// The great dragon type is checked even when not unlocked. It shows as locked only
 			// while below level 8, the same threshold as the filter above.
-			if(DragonProxy.Instance.IsDragonUnlocked(type) || type == GenericDragonConstants.GREAT_DRAGON_TYPE)
+			if(DragonProxy.Instance.IsDragonUnlocked(type) || type == DragonConstants.GREAT_DRAGON)
 			{
 				if(DragonProxy.Instance.GetDragonLevel(type) < 8)
 				{

@@ -22,8 +22,8 @@ public class DragonBattleSkilItem : DragonSkillItemBase {
         }
         set {
             this.data = value;
-            this.position = (data as SkillMapAndLevel).position;
-            this.dragonSkillLevelsVo = (data as SkillMapAndLevel).levelVo;
+            this.position = ((SkillMapAndLevel)data).position;
+            this.dragonSkillLevelsVo = ((SkillMapAndLevel)data).levelVo;
             this.RefreshUIData();
             this.SendDeatailUpdateBattleUpgradeUI();
         }

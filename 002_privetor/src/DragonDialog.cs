@@ -29,7 +29,7 @@ public class DragonDialog : BasicDialog
     private bool hasBackHomeButton;
 
     public event EventHandler<EventArgs> OnClose;
-    public event EventHandler BackCustomizeListHandler;
+    public event System.EventHandler BackCustomizeListHandler;
 
     public DragonDialog()
         : base()
@@ -92,7 +92,7 @@ public class DragonDialog : BasicDialog
         if (this.MenuB != null)
         {
 	        MainContainer.Instance.UnLoadDragonKeepChrome();
-            GIGRoot.Instance.Fsm.ChangeState(Fsms.States.MAIN, new object[] { 0, new MainSceneViewVO
+            GIGRoot.Instance.Fsm.ChangeState(GIGRoot.LoadingState, new object[] { 0, new MainSceneViewVO
             {
                 MainAsset = "Main",
                 from = MainSceneViewVO.MainSceneFromState.DragonKeep

@@ -52,7 +52,7 @@ public class DragonFeedHelper
         }
 
         // The callback always runs before the state change to loading.
-        SyveNia.GIGRoot.Instance.Fsm.ChangeState(SyveNia.AppStateType.GIGLoading, new object[] { 1, vo });
+        SyveNia.GIGRoot.Instance.Fsm.ChangeState(SyveNia.GIGRoot.LoadingState, new object[] { 1, vo });
 
     }
 

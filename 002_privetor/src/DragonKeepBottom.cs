@@ -423,7 +423,7 @@ public class DragonKeepBottom : UIPageMediator
                             Facade.SendNotification("openDragonQuest");
                         }
                     };
-                    SyveNia.GIGRoot.Instance.Fsm.ChangeState<MainScene>(mainAssetArgs);
+                    SyveNia.GIGRoot.Instance.Fsm.ChangeState(SyveNia.GIGRoot.LoadingState, 0, mainAssetArgs);
                     MainContainer.Instance.UnLoadDragonKeepChrome();
                 }
                 else {
@@ -447,7 +447,7 @@ public class DragonKeepBottom : UIPageMediator
                         DragonArenaDialog.Show(DragonArenaDialog.ENTRY_DRAGON_KEEP, DragonArenaDialog.Status.ArenaList);
                     }
                 };
-                SyveNia.GIGRoot.Instance.Fsm.ChangeState<MainScene>(mainAssetArgs);
+                SyveNia.GIGRoot.Instance.Fsm.ChangeState(SyveNia.GIGRoot.LoadingState, 0, mainAssetArgs);
 
                 MainContainer.Instance.UnLoadDragonKeepChrome();
             }

@@ -125,7 +125,7 @@ public class DragonKeepFeedMediator : Mediator
 
     private void OpenPayMent(string source)
     {
-        SendNotification(MenuHUDMediator.REQUEST_PAYMENT_LIST, source);
+        SendNotification(NotificationConstants.REQUEST_PAYMENT_LIST, source);
     }
 
 
@@ -482,7 +482,7 @@ public class DragonKeepStatsMediator : Mediator
                 Dictionary<string, object> param = new Dictionary<string, object>();
                 param["item_name"] = PrivetorUtilities.DI18n.T("items." + itemName + ".name");
                 ConfirmationVO confirmationVO = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.dragonprofile.notenoughitem", param),
-                    PrivetorUtilities.DI18n.T("common.warning"), true, ConfirmationVO.DISPLAY_CONFIRM, string.Empty, null);
+                    PrivetorUtilities.DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null);
 
                 SendNotification(ApplicationFacade.SHOW_CONFIRMATION, confirmationVO);
 
@@ -497,7 +497,7 @@ public class DragonKeepStatsMediator : Mediator
 				PrivetorUtilities.DI18n.T("cannot-enhanced-dragon-for-hurt-dragon"),
 				PrivetorUtilities.DI18n.T("common.warning"),
 				true,
-				ConfirmationVO.DISPLAY_CONFIRM,
+				ConfirmationVO.CONFIRM_BIT,
 				string.Empty, null);
 
 			ApplicationFacade.Instance.SendNotification(ApplicationFacade.SHOW_CONFIRMATION, confirmationVO);

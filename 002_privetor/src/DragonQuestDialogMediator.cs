@@ -783,7 +783,7 @@ public class DragonQuestDialogMediator : DialogMediator<DragonQuestDialog> {
 		DialogsProxy dp = ApplicationFacade.Instance.RetrieveProxy(DialogsProxy.NAME) as DialogsProxy;
 		// The quest dialog closes before the payment list is requested. The request is tagged
 		// "dragonquest".
-		dp.CloseDialogByID(PrivetorUtilities.DialogsProxy.DRAGON_QUEST_DIALOG);
+		dp.CloseDialogByID(DialogsProxy.DRAGON_QUEST_DIALOG);
 		SendNotification(Constants.Notification_requestPaymentList,"dragonquest");
 	}
 

@@ -64,7 +64,7 @@ namespace JalroVo
             var root = Singleton<GIGRoot>.Instance;
             // The arena list opens only from the ChangeState callback, so it is shown after the
             // Main state is entered rather than before.
-            root.Fsm.ChangeState(GIGRoot.State.Main, 0, vo, (System.Action)OnRewardNextComplete);
+            root.Fsm.ChangeState(GIGRoot.LoadingState, 0, vo, (System.Action)OnRewardNextComplete);
         }
 
         private void OnNext()
@@ -77,13 +77,13 @@ namespace JalroVo
             var root = Singleton<GIGRoot>.Instance;
             // Same transition as OnRewardNext, but the callback reopens the battle list instead of
             // the arena list.
-            root.Fsm.ChangeState(GIGRoot.State.Main, 0, vo, (System.Action)OnNextComplete);
+            root.Fsm.ChangeState(GIGRoot.LoadingState, 0, vo, (System.Action)OnNextComplete);
         }
 
         private void OnReplay(DragonArenaProxy.DragonArenaBattleResponseVO battleResponse)
         {
             var root = Singleton<GIGRoot>.Instance;
-            root.Fsm.ChangeState(GIGRoot.State.DragonArenaReplay, new DragonPvPSceneVO(battleResponse));
+            root.Fsm.ChangeState(GIGRoot.DragonPvpState, new DragonPvPSceneVO(battleResponse));
         }
 
         private void OnNextComplete()
