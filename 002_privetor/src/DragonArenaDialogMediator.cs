@@ -64,7 +64,7 @@ public class DragonArenaDialogMediator : DialogMediator<DragonArenaDialog>
         SendNotification("dragonArenaDialogOpened", DialogContentComponent);
         // request.Data must be a DragonArenaOpenPara. With any other type the cast yields null and
         // this line throws.
-        if ((request.Data as DragonArenaDialog.DragonArenaOpenPara).targetStat == DragonArenaDialog.Status.Main)
+        if ((request.Data as DragonArenaDialog.DragonArenaOpenPara).targetStat == DragonArenaDialog.Status.ArenaList)
         {
             DialogContentComponent.LeaveArena();
         }

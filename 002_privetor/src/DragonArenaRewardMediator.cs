@@ -22,7 +22,7 @@ public class DragonArenaRewardMediator : Mediator
 	
 	DragonArenaRewardPage RewardPage
 	{
-		get{ return viewComponent as DragonArenaRewardPage; }
+		get{ return ViewComponent as DragonArenaRewardPage; }
 	}
 	
 	DragonArenaProxy DragonArenaProxy
@@ -77,7 +77,7 @@ public class DragonArenaRewardMediator : Mediator
 	
 	void InitPage(DragonArenaRewardPage page)
 	{
-		viewComponent = page;
+		ViewComponent = page;
 
 		// Every page open asks the proxy for rewards. The answer comes back as
 		// DRAGON_ARENA_REWARD_RESPONSE, which fills the page.

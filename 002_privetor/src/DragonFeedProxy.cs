@@ -597,7 +597,7 @@ public class DragonFeedProxy : Proxy
         List<DragonFoodVO> shopItemList = new List<DragonFoodVO>();
 		
 		ItemProxy itemProxy = Facade.RetrieveProxy("itemsProxy") as ItemProxy;
-		List<ShopItemVO> tmpList = itemProxy.GetShopItems(true);		
+		System.Collections.ArrayList tmpList = itemProxy.GetShopItems(true);		
 		foreach (ShopItemVO item in tmpList)
 		{			
 			// Includes owned feed bundles, plus any item whose show_shops lists "dragon shop".

@@ -85,7 +85,7 @@ public class DragonKeepRight : UIPageMediator
     {
         var skill = (args as ListItem.ItemEventArgs).body as ShopItemVO;
 		ItemDialogArgs dialogArgs = new ItemDialogArgs();
-		dialogArgs.title = DI18n.T("dialogs.title.dragonactions");
+		dialogArgs.title = PrivetorUtilities.DI18n.T("dialogs.title.dragonactions");
 
 		// The dialog gets both handlers: use for owned items, and buy-and-use otherwise.
 		dialogArgs.useHandler = UseSkill;

@@ -481,7 +481,7 @@ public class DragonProfile : UIPageMediator
 
                 contextData["item_name"] = PrivetorUtilities.DI18n.T("items." + name + ".name");
                 ConfirmationVO confirmationVo = new ConfirmationVO(
-                    (PrivetorUtilities.DI18n.T("dialogs.dragonprofile.notenoughitem", (IDictionary<string, object>)contextData)), 
+                    (PrivetorUtilities.DI18n.T("dialogs.dragonprofile.notenoughitem", contextData)), 
                     PrivetorUtilities.DI18n.T("common.warning"),true , 2u, string.Empty);
                 SendNotification("showConfirmation", confirmationVo);
                 return;

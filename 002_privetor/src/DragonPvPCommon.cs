@@ -69,7 +69,7 @@ public static class DragonPvPCommon
     {
         if (dragonAge == 0)
         {
-            dragonAge = (int)Dragon.TransformType.Baby;
+            dragonAge = (int)DragonTransformat.BABY;
         }
         return dragonAge;
     }

@@ -87,8 +87,8 @@ public class DragonQuestDialogMediator : DialogMediator<DragonQuestDialog> {
 		{
 			GuidanceProxy proxy = Facade.RetrieveProxy(GuidanceProxy.NAME) as GuidanceProxy;
 			
-			proxy.RegisterDisplayObject(DialogContentComponent.btnStart.gameObject, GuidanceProxy.DRAGON_QUESTS_START_BUTTON);
-			proxy.RegisterDisplayObject(DialogContentComponent.btnTrain.gameObject, GuidanceProxy.DRAGON_QUESTS_TRAIN_BUTTON);
+			proxy.RegisterDisplayObject(DialogContentComponent.btnStart.gameObject, GuidanceDisplayObjectID.DRAGON_QUESTS_START_BUTTON);
+			proxy.RegisterDisplayObject(DialogContentComponent.btnTrain.gameObject, GuidanceDisplayObjectID.DRAGON_QUESTS_TRAIN_BUTTON);
 			proxy.RegisterDisplayObject(DialogContentComponent.goFTEHighlight, "dragonQuests_tableview");
 			
 			proxy.StartTask("misc_startDragonQuestsGuidance", false);

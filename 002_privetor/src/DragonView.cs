@@ -321,7 +321,7 @@ public class DragonView : AbstractActorView
     /// Every transform under the dummy whose name differs from dummyNode is removed or hidden, not
     /// only the effect named. The effect argument is only checked for being empty.
     /// </summary>
-    public void RemoveEffect(string dummyNode, string effect, bool delete)
+    public void RemoveEffect(string dummyNode, string effect, bool delete = false)
     {
         if (string.IsNullOrEmpty(dummyNode))
         {
@@ -357,7 +357,7 @@ public class DragonView : AbstractActorView
         }
     }
 
-    public void RemoveEffect(Vector3 localPosition,  string effect, bool delete)
+    public void RemoveEffect(Vector3 localPosition,  string effect, bool delete = false)
     {
         if (string.IsNullOrEmpty(effect))
         {

@@ -118,7 +118,7 @@ public class FeedShopDialogMediator : DialogMediator<FeedShopDialog>
         {
             if (PlayerProxy.Instance.PlayerVO.rubies >= vo.Price)
             {
-                dragonFeedProxy.BuyDragonFood(vo.template.id);
+                dragonFeedProxy.BuyDragonFood(vo.template.id, 1);
             }
             else
             {

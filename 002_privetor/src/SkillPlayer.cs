@@ -336,7 +336,7 @@ public class SkillPlayer : Singleton<SkillPlayer>
                 DragonBehaviorVO dragonBehavior = null;
                 // GetDragonByID yields null for a dragon ID missing from the dragon table, and the
                 // next lines read that result.
-                GetDragonByID(target.mDragonID, out dragonBehavior);
+                GetDragonByID((int)target.mDragonID, out dragonBehavior);
                 // These writes change the shared table row, so the dead or hurt animation and
                 // sound stay on that behaviour for every later use.
                 behavior.anikey = dragonBehavior.deadani;
@@ -374,7 +374,7 @@ public class SkillPlayer : Singleton<SkillPlayer>
             if (target.mDragonID != 0)
             {
                 DragonBehaviorVO dragonBehavior = null;
-                GetDragonByID(target.mDragonID, out dragonBehavior);
+                GetDragonByID((int)target.mDragonID, out dragonBehavior);
                 behavior.anikey = dragonBehavior.hurtani;
                 behavior.aniplaytimes = 1;
                 behavior.sdkey = dragonBehavior.hurtsd;

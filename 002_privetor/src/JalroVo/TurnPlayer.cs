@@ -212,7 +212,8 @@ namespace JalroVo
                     target.NotifyDead(false);
                     EventManager.Get().SendEvent(this, SyveNia.EventType.DragonPvP_DragonDie, target.Data.tileId);
                 }
-                if (_data.type != BattleRecord.BattleStatusReportType.HurtByFatigue)
+                // The turn types (BattleRecord.TurnInfo, 0..4) hold no fatigue hurt, so every hit
+                // pops its damage number.
                 {
                     Singleton<HudPlayer>.Instance.PopupDamageInfo(DamageInfoPara.GetDamage(_data.type), damage, target.View.localHudScreenPos);
                 }
