@@ -1,0 +1,700 @@
+// Stand-in for the game server (not the real server): the answers to the dragon jobs. It keeps the
+// one player's dragon state (experience, levels, food, skills, training caves, the arena and the
+// Basilica's souls) and answers the dragon keep (food, feeding, level-up, skills, formation,
+// armour), the training caves, the dragon arena and the soul socket module with the little data
+// the client reads. Refusals come back the way the client reads them: "success": false where the
+// reply has it, an HTTP error elsewhere, an empty socket reply for the souls.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ProtoBuf;
+
+namespace StandInServer
+{
+	public partial class GameServer
+	{
+		// The socket module of the souls and its function codes (the client's proto_df).
+		public const int FC_SOUL = 4;
+		public const int SOUL_INFO = 0;
+		public const int SOUL_UPGRADE = 2;
+		public const int SOUL_AUTO_UPGRADE = 4;
+		public const int SOUL_SWAP_SLOT = 6;
+		public const int SOUL_REMOVE_SLOT = 8;
+
+		// Dragon ids 1..10, as the client's DragonConstants.DRAGON_IDS.
+		public static readonly string[] DragonTypes = { null, "GreatDragon", "WaterDragon", "NightshadeDragon", "EarthDragon", "FireDragon", "ToxicDragon", "FrostDragon", "DarkDragon", "SilverDragon", "VoidDragon" };
+
+		public const int DRAGON_MAX_LEVEL = 10;
+		public const int SKILL_MAX_LEVEL = 10;
+		public const int CAVE_FREE_PLAYS = 5;
+		public const int CAVE_TRAIN_SECONDS = 60;
+		public const string ARENA_PRIZE = "BeginnerChestOne";
+
+		// One lock for the whole dragon state; the routes run on the thread pool.
+		readonly object m_Dragons = new object();
+
+		// dragon id -> experience / level; food id -> held / last bought (unix time); dragon id ->
+		// skill levels by position (0: locked).
+		public readonly Dictionary<int, int> DragonExp = new Dictionary<int, int> { { 1, 0 } };
+		public readonly Dictionary<int, int> DragonLevel = new Dictionary<int, int> { { 1, 2 } };
+		public readonly Dictionary<int, int> DragonFeed = new Dictionary<int, int>();
+		public readonly Dictionary<int, int> DragonFeedBoughtTime = new Dictionary<int, int>();
+		public readonly Dictionary<int, int[]> DragonSkills = new Dictionary<int, int[]> { { 1, new[] { 1, 0, 0, 0 } } };
+		public readonly Dictionary<int, int[]> DragonSkillExp = new Dictionary<int, int[]> { { 1, new int[4] } };
+		public int DragonRubies = 100;
+		public int DragonPlayerLevel = 5;
+		public int DragonPlayerExp;
+		public string DragonFormation = "1,,,,,";
+
+		// The five training caves (the first open, the others locked behind a level or rubies) and the
+		// arena with its opponents.
+		public readonly List<Dictionary<string, object>> DragonCaves = new List<Dictionary<string, object>>();
+		public readonly Dictionary<string, object> DragonArena = new Dictionary<string, object>();
+		public readonly List<Dictionary<string, object>> DragonArenaEnemies = new List<Dictionary<string, object>>();
+		long m_JobId = 100;
+
+		// The souls: slot -> soul, soul -> held, and the pieces. A soul is its type << 16 | level.
+		public readonly Dictionary<uint, uint> SoulSlots = new Dictionary<uint, uint> { { 0, 1 } };
+		public readonly Dictionary<uint, long> SoulWare = new Dictionary<uint, long> { { 1, 2 }, { 1 << 16 | 1, 1 } };
+		public uint SoulPieces = 10;
+
+		partial void AddDragonRoutes()
+		{
+			object[] unlocks = { null, "ruby", 50, "ruby", 100, "level", 10, "level", 20 };
+			for (int id = 1; id <= 5; id++)
+				DragonCaves.Add(new Dictionary<string, object> {
+					{ "cave_id", id }, { "cave_status", id == 1 ? 1 : 0 }, { "play_count", 0 }, { "dragon", string.Empty },
+					{ "gain_exp", 0 }, { "transform", 0 }, { "gain_res", new Dictionary<string, object> { { "name", "food" }, { "count", 1000 * id } } },
+					{ "completed_quest_rewards", new List<object>() },
+					{ "unlock_category", id == 1 ? string.Empty : (string)unlocks[2 * id - 3] }, { "unlock_number", id == 1 ? 0 : (int)unlocks[2 * id - 2] },
+				});
+			int now = Now();
+			DragonArena["id"] = 1;
+			DragonArena["end_at"] = now + 7 * 24 * 3600;
+			DragonArena["title"] = "Dragon Arena";
+			DragonArena["desc"] = "Three fights a day";
+			DragonArena["best_rewards"] = new Dictionary<string, int> { { ARENA_PRIZE, 1 } };
+			DragonArena["times"] = 3;
+			DragonArena["fight_info"] = new Dictionary<string, int> { { "win", 0 }, { "lose", 0 } };
+			DragonArena["rank"] = 0;
+			DragonArena["point"] = 0;
+			DragonArena["chain"] = 0;
+			DragonArena["win_streak"] = 0;
+			DragonArena["rubies_needed"] = 0;
+			string[] names = { "Ilsa", "Borin", "Maro" };
+			for (int i = 0; i < names.Length; i++)
+				DragonArenaEnemies.Add(new Dictionary<string, object> {
+					{ "name", names[i] }, { "alliance_name", string.Empty }, { "rank", i + 1 },
+					{ "dragon_arrange", new[] { 1, i + 2, 0, 0, 0, 0 } },
+					{ "dragon_level", new Dictionary<string, int> { { "1", 2 + 2 * i }, { (i + 2).ToString(), 1 + 2 * i } } },
+				});
+
+			Routes["api/dragon/buy_feed/*"] = BuyFeed;
+			Routes["api/dragon/feed/*"] = Feed;
+			Routes["api/dragon/upgrade/*"] = UpgradeDragon;
+			Routes["api/dragon/dragon_skill_unlock/*"] = UnlockSkill;
+			Routes["api/dragon_arenas/dragon_skill_upgrade"] = UpgradeSkill;
+			Routes["api/dragon_arenas/add_dragon_skill_exp.json"] = AddSkillExp;
+			Routes["api/dragon_formation.json"] = Formation;
+			// Armour requests share the cities/ prefix with the city's own routes, which keep the rest.
+			HttpHandler cities;
+			Routes.TryGetValue("api/cities/*", out cities);
+			Routes["api/cities/*"] = request => request.Path.Contains("/armors") ? Armors(request)
+				: cities != null ? cities(request) : Reply.Error(404, "no route for " + request.Path);
+			Routes["api/manifest/set_armors.json"] = request => Reply.Json(new object[0]);
+			Routes["api/dragon_train/info"] = request => { lock (m_Dragons) return Reply.Json(QuestInfo()); };
+			Routes["api/dragon_train/play"] = PlayCave;
+			Routes["api/dragon_train/unlock_cave"] = UnlockCave;
+			Routes["api/dragon_train/claim"] = ClaimCave;
+			Routes["api/dragon_arenas.json"] = request => { lock (m_Dragons) return Result(new Dictionary<string, object> { { "arena_list", ArenaList() }, { "dragon_disabled", new int[0] } }); };
+			Routes["api/dragon_arenas/change_formation.json"] = ChangeArenaFormation;
+			Routes["api/dragon_arenas/battle.json"] = ArenaBattle;
+			Routes["api/dragon_arenas/*"] = ArenaById;
+			// The client's statistics records: taken and dropped.
+			if (!Routes.ContainsKey("api/log"))
+				Routes["api/log"] = request => Reply.Json(new Dictionary<string, object> { { "status", true } });
+
+			ProtobufRoutes[Key(FC_SOUL, SOUL_INFO)] = (session, frame) => { lock (m_Dragons) session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(SoulInfo())); };
+			ProtobufRoutes[Key(FC_SOUL, SOUL_UPGRADE)] = UpgradeSoul;
+			ProtobufRoutes[Key(FC_SOUL, SOUL_AUTO_UPGRADE)] = AutoUpgradeSoul;
+			ProtobufRoutes[Key(FC_SOUL, SOUL_SWAP_SLOT)] = SwapSlotSoul;
+			ProtobufRoutes[Key(FC_SOUL, SOUL_REMOVE_SLOT)] = RemoveSlotSoul;
+		}
+
+		static int Now()
+		{
+			return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+
+		static Reply Result(Dictionary<string, object> result, bool success = true)
+		{
+			result["success"] = success;
+			return Reply.Json(new Dictionary<string, object> { { "result", result } });
+		}
+
+		static string[] Segments(Request request)
+		{
+			return request.Path.Split('/');
+		}
+
+		static int DragonId(string type)
+		{
+			return Array.IndexOf(DragonTypes, type);
+		}
+
+		// Total experience a dragon needs for a level; every fifth level also needs an upgrade.
+		public static int LevelExp(int level)
+		{
+			return 100 * (level - 1) * level / 2;
+		}
+
+		// ---- dragon keep: food, feeding, level-up, skills, formation, armour ----
+
+		Reply BuyFeed(Request request)
+		{
+			int food = int.Parse(Segments(request).Last());
+			int price = 5 * food;
+			lock (m_Dragons) {
+				if (DragonRubies < price) return Reply.Error(422, "not enough rubies");
+				DragonRubies -= price;
+				DragonFeed[food] = (DragonFeed.ContainsKey(food) ? DragonFeed[food] : 0) + 1;
+				DragonFeedBoughtTime[food] = Now();
+				return Result(new Dictionary<string, object> {
+					{ "dragon_feed", DragonFeed }, { "dragon_feed_bought_time", DragonFeedBoughtTime },
+					{ "dragon_feed_price_change", DragonFeed.Keys.ToDictionary(k => k, k => false) },
+				});
+			}
+		}
+
+		// dragon/feed/{dragon}/{food}/{quantity}: each food gives 10 experience per food id (and the
+		// player one), and the level follows the experience up to the next level that needs an
+		// upgrade.
+		Reply Feed(Request request)
+		{
+			string[] s = Segments(request);
+			int dragon = int.Parse(s[s.Length - 3]), food = int.Parse(s[s.Length - 2]), quantity = int.Parse(s[s.Length - 1]);
+			lock (m_Dragons) {
+				if (!DragonLevel.ContainsKey(dragon)) return Reply.Error(404, "no such dragon");
+				int held = DragonFeed.ContainsKey(food) ? DragonFeed[food] : 0;
+				if (quantity < 1 || held < quantity) return Reply.Error(422, "not enough food");
+				DragonFeed[food] = held - quantity;
+				DragonExp[dragon] += 10 * food * quantity;
+				DragonPlayerExp += quantity;
+				while (DragonLevel[dragon] < DRAGON_MAX_LEVEL && (DragonLevel[dragon] + 1) % 5 != 0 && DragonExp[dragon] >= LevelExp(DragonLevel[dragon] + 1))
+					DragonLevel[dragon]++;
+				return Result(DragonReply(new Dictionary<string, object> { { "dragon_feed", DragonFeed }, { "exp", DragonPlayerExp } }));
+			}
+		}
+
+		Reply UpgradeDragon(Request request)
+		{
+			int dragon = int.Parse(Segments(request).Last());
+			lock (m_Dragons) {
+				if (!DragonLevel.ContainsKey(dragon)) return Reply.Error(404, "no such dragon");
+				int level = DragonLevel[dragon];
+				if (level >= DRAGON_MAX_LEVEL || DragonExp[dragon] < LevelExp(level + 1)) return Reply.Error(422, "not enough experience");
+				DragonLevel[dragon] = level + 1;
+				return Result(DragonReply(new Dictionary<string, object> { { "items", new Dictionary<string, int>() } }));
+			}
+		}
+
+		Dictionary<string, object> DragonReply(Dictionary<string, object> result)
+		{
+			result["dragon_exp"] = DragonExp;
+			result["dragon_level"] = DragonLevel;
+			result["dragon_skills"] = DragonSkills;
+			result["levelup_message"] = new object[0];
+			return result;
+		}
+
+		int[] Skills(int dragon)
+		{
+			if (!DragonSkills.ContainsKey(dragon)) DragonSkills[dragon] = new[] { 1, 0, 0, 0 };
+			if (!DragonSkillExp.ContainsKey(dragon)) DragonSkillExp[dragon] = new int[4];
+			return DragonSkills[dragon];
+		}
+
+		// A locked skill (level 0) opens at level 1.
+		Reply UnlockSkill(Request request)
+		{
+			int dragon = int.Parse(Segments(request).Last());
+			int position;
+			lock (m_Dragons) {
+				if (dragon < 1 || dragon >= DragonTypes.Length || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4)
+					return Reply.Error(422, "no such skill");
+				int[] skills = Skills(dragon);
+				if (skills[position - 1] == 0) skills[position - 1] = 1;
+				return Result(new Dictionary<string, object> { { "items", new Dictionary<string, int>() }, { "dragon_skill", new Dictionary<int, int[]> { { dragon, skills } } } });
+			}
+		}
+
+		// An unlocked skill below the top level goes up one level.
+		Reply UpgradeSkill(Request request)
+		{
+			int dragon = DragonId(request.Param("dragon_id"));
+			int position;
+			lock (m_Dragons) {
+				if (dragon < 1 || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4)
+					return Result(new Dictionary<string, object>(), false);
+				int[] skills = Skills(dragon);
+				int level = skills[position - 1];
+				if (level < 1 || level >= SKILL_MAX_LEVEL) return Result(new Dictionary<string, object>(), false);
+				skills[position - 1] = level + 1;
+				return Result(new Dictionary<string, object> { { "position", position.ToString() }, { "skill_level", level + 1 }, { "items", new Dictionary<string, int>() } });
+			}
+		}
+
+		// Arena skill experience: 10 a book, 100 a level.
+		Reply AddSkillExp(Request request)
+		{
+			int dragon = DragonId(request.Param("dragon_id"));
+			int quantity, position;
+			lock (m_Dragons) {
+				if (dragon < 1 || !int.TryParse(request.Param("quantity"), out quantity) || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4 || quantity < 1)
+					return Result(new Dictionary<string, object>(), false);
+				int[] skills = Skills(dragon), exps = DragonSkillExp[dragon];
+				exps[position - 1] += 10 * quantity;
+				while (exps[position - 1] >= 100 && skills[position - 1] < SKILL_MAX_LEVEL) {
+					exps[position - 1] -= 100;
+					skills[position - 1]++;
+				}
+				return Result(new Dictionary<string, object> { { "position", position }, { "skill_level", skills[position - 1] }, { "skill_exp", exps[position - 1] }, { "items", new Dictionary<string, int>() } });
+			}
+		}
+
+		// The dragons' order in the keep: read, or saved as one comma-joined string.
+		Reply Formation(Request request)
+		{
+			lock (m_Dragons) {
+				if (request.Method == "POST" && request.Param("formation") != null) DragonFormation = request.Param("formation");
+				return Result(new Dictionary<string, object> { { "vo", new Dictionary<string, object> { { "formation", DragonFormation.Split(',') } } } });
+			}
+		}
+
+		// cities/{id}/armors.json: the player holds no armour, so each kind's list is empty and
+		// equipping or selling one finds nothing.
+		Reply Armors(Request request)
+		{
+			if (request.Method != "GET" || !request.Path.EndsWith("/armors.json")) return Reply.Error(404, "no such armor");
+			string dragon = request.Param("dragon_type") ?? DragonTypes[1];
+			var packs = new Dictionary<string, object>();
+			foreach (string kind in new[] { request.Param("armor_type") ?? "helmet", "helmet", "body", "claw", "tail" })
+				packs[kind] = new Dictionary<string, object> { { "total_page", 0 }, { "list", new object[0] } };
+			return Reply.Json(new Dictionary<string, object> { { "success", true }, { "armor_packs", new Dictionary<string, object> { { dragon, packs } } } });
+		}
+
+		// ---- training caves ----
+
+		Dictionary<string, object> QuestInfo()
+		{
+			foreach (var cave in DragonCaves) CaveState(cave);
+			return new Dictionary<string, object> {
+				{ "server_fte_completed", true }, { "dragon_training", DragonCaves },
+				{ "dragon_exp", DragonExp }, { "dragon_level", DragonLevel },
+			};
+		}
+
+		// A training cave whose job has run out is done (3).
+		static Dictionary<string, object> CaveState(Dictionary<string, object> cave)
+		{
+			if ((int)cave["cave_status"] == 2 && cave.ContainsKey("run_at") && Now() >= (int)cave["run_at"]) cave["cave_status"] = 3;
+			return cave;
+		}
+
+		Dictionary<string, object> Cave(Request request)
+		{
+			int id;
+			if (!int.TryParse(request.Param("cave_id"), out id) || id < 1 || id > DragonCaves.Count) return null;
+			return CaveState(DragonCaves[id - 1]);
+		}
+
+		// A dragon trains in an open cave (1) it is not already training in elsewhere, up to
+		// CAVE_FREE_PLAYS times a cave.
+		Reply PlayCave(Request request)
+		{
+			lock (m_Dragons) {
+				var cave = Cave(request);
+				string dragon = request.Param("dragon");
+				int id = DragonId(dragon);
+				if (cave == null || (int)cave["cave_status"] != 1 || id < 1 || !DragonLevel.ContainsKey(id) || (int)cave["play_count"] >= CAVE_FREE_PLAYS
+					|| DragonCaves.Any(c => (string)c["dragon"] == dragon))
+					return Result(new Dictionary<string, object>(), false);
+				bool advanced = request.Param("play_mode") == "1";
+				int runAt = Now() + CAVE_TRAIN_SECONDS;
+				cave["cave_status"] = 2;
+				cave["dragon"] = dragon;
+				cave["gain_exp"] = (advanced ? 200 : 100) * (int)cave["cave_id"];
+				cave["play_count"] = (int)cave["play_count"] + 1;
+				cave["run_at"] = runAt;
+				var job = new Dictionary<string, object> {
+					{ "id", ++m_JobId }, { "queue", "dragon_train" }, { "cave_id", cave["cave_id"] }, { "dragon_type", dragon },
+					{ "run_at", runAt }, { "duration", CAVE_TRAIN_SECONDS },
+				};
+				return Result(new Dictionary<string, object> { { "dragon_cave", cave }, { "job", job } });
+			}
+		}
+
+		// A locked cave opens for its rubies ("ruby"/"ruby_purchase") or once the player has its
+		// level ("level").
+		Reply UnlockCave(Request request)
+		{
+			lock (m_Dragons) {
+				var cave = Cave(request);
+				if (cave == null || (int)cave["cave_status"] != 0) return Result(new Dictionary<string, object>(), false);
+				int number = (int)cave["unlock_number"];
+				if ((string)cave["unlock_category"] == "level") {
+					if (DragonPlayerLevel < number) return Result(new Dictionary<string, object>(), false);
+				} else {
+					if (DragonRubies < number) return Result(new Dictionary<string, object>(), false);
+					DragonRubies -= number;
+				}
+				cave["cave_status"] = 1;
+				return Result(new Dictionary<string, object> { { "dragon_cave", cave } });
+			}
+		}
+
+		// A done cave (3) gives its dragon the experience and opens again.
+		Reply ClaimCave(Request request)
+		{
+			lock (m_Dragons) {
+				var cave = Cave(request);
+				int id = cave == null ? -1 : DragonId((string)cave["dragon"]);
+				if (cave == null || (int)cave["cave_status"] != 3 || id < 1 || (string)cave["dragon"] != request.Param("dragon"))
+					return Result(new Dictionary<string, object>(), false);
+				DragonExp[id] += (int)cave["gain_exp"];
+				while (DragonLevel[id] < DRAGON_MAX_LEVEL && (DragonLevel[id] + 1) % 5 != 0 && DragonExp[id] >= LevelExp(DragonLevel[id] + 1))
+					DragonLevel[id]++;
+				cave["cave_status"] = 1;
+				cave["dragon"] = string.Empty;
+				cave["gain_exp"] = 0;
+				cave.Remove("run_at");
+				return Result(new Dictionary<string, object> {
+					{ "dragon_cave", cave }, { "dragon_exp", DragonExp }, { "dragon_level", DragonLevel },
+					{ "levelup_message", new object[0] }, { "resources", new Dictionary<string, long> { { "food", 1000L * (int)cave["cave_id"] } } },
+				});
+			}
+		}
+
+		// ---- arena ----
+
+		List<object> ArenaList()
+		{
+			return (int)DragonArena["times"] > 0 ? new List<object> { DragonArena } : new List<object>();
+		}
+
+		static int[] Arrange(string formation)
+		{
+			int[] slots = new int[6];
+			string[] parts = formation.Split(',');
+			for (int i = 0; i < parts.Length && i < 6; i++) int.TryParse(parts[i], out slots[i]);
+			return slots;
+		}
+
+		// A side's power: 100 a dragon level.
+		int Power(int[] arrange, Func<int, int> level)
+		{
+			return arrange.Where(d => d > 0).Sum(d => 100 * level(d));
+		}
+
+		int OwnLevel(int dragon)
+		{
+			return DragonLevel.ContainsKey(dragon) ? DragonLevel[dragon] : 1;
+		}
+
+		static int EnemyLevel(Dictionary<string, object> enemy, int dragon)
+		{
+			var levels = (Dictionary<string, int>)enemy["dragon_level"];
+			return levels.ContainsKey(dragon.ToString()) ? levels[dragon.ToString()] : 1;
+		}
+
+		Dictionary<string, object> ArenaInfo()
+		{
+			int[] own = Arrange(DragonFormation);
+			var enemies = DragonArenaEnemies.Select(e => new Dictionary<string, object>(e) { { "power", Power((int[])e["dragon_arrange"], d => EnemyLevel(e, d)) } }).ToList();
+			return new Dictionary<string, object> {
+				{ "rank", DragonArena["rank"] }, { "point", DragonArena["point"] }, { "power", Power(own, OwnLevel) },
+				{ "fight_info", DragonArena["fight_info"] }, { "win_streak", DragonArena["win_streak"] }, { "arrange", own },
+				{ "enemies", enemies }, { "enemy_fighted", new object[0] }, { "chain", DragonArena["chain"] }, { "times", DragonArena["times"] },
+			};
+		}
+
+		// dragon_arenas/{id}/rewards.json, /rank_list.json and /enter_arena.json.
+		Reply ArenaById(Request request)
+		{
+			string[] s = Segments(request);
+			int id;
+			lock (m_Dragons) {
+				if (s.Length < 4 || !int.TryParse(s[2], out id) || id != (int)DragonArena["id"]) return Reply.Error(404, "no such arena");
+				int point = (int)DragonArena["point"];
+				switch (s[3]) {
+				case "rewards.json":
+					return Result(new Dictionary<string, object> { { "reward", new Dictionary<string, object> {
+						{ "point", new[] { new Dictionary<string, object> { { "target_point", 30 }, { "items", new Dictionary<string, int> { { ARENA_PRIZE, 1 } } }, { "status", point >= 30 ? 1 : 0 } } } },
+						{ "rank", new[] { new Dictionary<string, object> { { "min_rank", 1 }, { "max_rank", 3 }, { "items", new Dictionary<string, int> { { ARENA_PRIZE, 2 } } } } } },
+					} } });
+				case "rank_list.json":
+					var ranks = DragonArenaEnemies.Select(e => new Dictionary<string, object> { { "id", 0 }, { "name", e["name"] }, { "point", 10 * (4 - (int)e["rank"]) }, { "alliance_name", e["alliance_name"] } }).ToList();
+					ranks.Add(new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "point", point }, { "alliance_name", string.Empty } });
+					ranks = ranks.OrderByDescending(r => (int)r["point"]).ToList();
+					for (int i = 0; i < ranks.Count; i++) ranks[i]["rank"] = i + 1;
+					return Result(new Dictionary<string, object> { { "rank_list", ranks } });
+				case "enter_arena.json":
+					if ((int)DragonArena["times"] <= 0 || (int)DragonArena["end_at"] <= Now()) return Result(new Dictionary<string, object>(), false);
+					return Result(new Dictionary<string, object> { { "arena_info", ArenaInfo() }, { "items", new Dictionary<string, int>() } });
+				}
+				return Reply.Error(404, "no route for " + request.Path);
+			}
+		}
+
+		// The new order of the player's dragons in the six slots, by dragon id ("3,,5,,,1").
+		Reply ChangeArenaFormation(Request request)
+		{
+			string formation = request.Param("new_formation");
+			lock (m_Dragons) {
+				int[] slots = formation == null ? null : Arrange(formation);
+				if (slots == null || slots.All(d => d == 0) || slots.Any(d => d > 0 && !DragonLevel.ContainsKey(d)))
+					return Result(new Dictionary<string, object>(), false);
+				DragonFormation = formation;
+				return Result(new Dictionary<string, object> { { "dragon_formation", formation }, { "power", Power(slots, OwnLevel) } });
+			}
+		}
+
+		// A fight against one opponent, played out in rounds: each living dragon in turn (the
+		// player's first) hits the first living dragon of the other side for 30 a level; a dragon
+		// has 100 life a level. The side with dragons left wins (the defender after ten rounds).
+		Reply ArenaBattle(Request request)
+		{
+			int enemyIndex, arenaId;
+			lock (m_Dragons) {
+				if (!int.TryParse(request.Param("enemy_id"), out enemyIndex) || !int.TryParse(request.Param("arena_id"), out arenaId)
+					|| arenaId != (int)DragonArena["id"] || enemyIndex < 0 || enemyIndex >= DragonArenaEnemies.Count || (int)DragonArena["times"] <= 0)
+					return Result(new Dictionary<string, object>(), false);
+				var enemy = DragonArenaEnemies[enemyIndex];
+				int[] own = Arrange(DragonFormation), theirs = (int[])enemy["dragon_arrange"];
+				var dragons = new List<Dictionary<string, object>>();
+				var life = new Dictionary<int, int>();
+				var attack = new Dictionary<int, int>();
+				for (int slot = 0; slot < 12; slot++) {
+					int dragon = slot < 6 ? own[slot] : theirs[slot - 6];
+					if (dragon == 0) continue;
+					int level = slot < 6 ? OwnLevel(dragon) : EnemyLevel(enemy, dragon);
+					life[slot] = 100 * level;
+					attack[slot] = 30 * level;
+					dragons.Add(new Dictionary<string, object> {
+						{ "dragon_name", DragonTypes[dragon] }, { "type", dragon }, { "dragon_transform", 0 }, { "skill_id", 0 },
+						{ "life", life[slot] }, { "slot", slot }, { "level", level }, { "armors", new object[0] },
+					});
+				}
+				var rounds = new List<object>();
+				Func<bool, bool> alive = player => life.Any(kv => (kv.Key < 6) == player && kv.Value > 0);
+				for (int round = 1; round <= 10 && alive(true) && alive(false); round++) {
+					var turns = new List<object>();
+					foreach (int source in life.Keys.OrderBy(k => k).ToList()) {
+						if (life[source] <= 0) continue;
+						var target = life.Where(kv => (kv.Key < 6) != (source < 6) && kv.Value > 0).Select(kv => kv.Key).DefaultIfEmpty(-1).First();
+						if (target < 0) break;
+						int damage = Math.Min(attack[source], life[target]);
+						life[target] -= damage;
+						turns.Add(new Dictionary<string, object> { { "type", 0 }, { "skill_id", 0 }, { "source", source },
+							{ "defend_list", new[] { new Dictionary<string, object> { { "target", target }, { "numerica", damage } } } } });
+					}
+					rounds.Add(new Dictionary<string, object> { { "round", round }, { "turn_list", turns },
+						{ "force_status_list", life.Select(kv => new Dictionary<string, object> { { "slot", kv.Key }, { "life", kv.Value }, { "max_life", ((Dictionary<string, object>)dragons.First(d => (int)d["slot"] == kv.Key))["life"] }, { "power", 0 } }).ToList() } });
+				}
+				bool win = alive(true) && !alive(false);
+				var fights = (Dictionary<string, int>)DragonArena["fight_info"];
+				fights[win ? "win" : "lose"]++;
+				DragonArena["win_streak"] = win ? (int)DragonArena["win_streak"] + 1 : 0;
+				DragonArena["point"] = (int)DragonArena["point"] + (win ? 10 : 1);
+				DragonArena["times"] = (int)DragonArena["times"] - 1;
+				var result = new Dictionary<string, object> {
+					{ "is_robot", false }, { "win", win }, { "w", fights["win"] }, { "l", fights["lose"] }, { "match_left", DragonArena["times"] },
+					{ "winning_streak", DragonArena["win_streak"] }, { "max_winning_streak", DragonArena["win_streak"] },
+					{ "replay_log", new Dictionary<string, object> { { "scene_name", "arena" }, { "winner", win ? 0 : 1 }, { "dragon_list", dragons }, { "round_list", rounds } } },
+					{ "skill_level", DragonSkills }, { "old_skill_level", DragonSkills }, { "skill_exp", DragonSkillExp }, { "skill_exp_add", new Dictionary<int, int[]>() },
+					{ "battle_result_pts", win ? 10 : 1 }, { "win_streak_pts", 0 }, { "domination_reward_pts", 0 }, { "chain", 0 }, { "total_pts", win ? 10 : 1 }, { "dragon_bonus", 0 },
+				};
+				return Result(new Dictionary<string, object> { { "battle_result", result }, { "arena_list", ArenaList() }, { "arena_info", ArenaInfo() } });
+			}
+		}
+
+		// ---- souls (socket) ----
+
+		SoulInfoReply SoulInfo()
+		{
+			var info = new SoulInfoReply { soul_piece_qty = SoulPieces };
+			foreach (var slot in SoulSlots.OrderBy(kv => kv.Key)) info.slot_soul_list.Add(new SoulSlotEntry { slot = slot.Key, soul = slot.Value });
+			info.soul_list.AddRange(SoulList());
+			return info;
+		}
+
+		List<SoulCount> SoulList()
+		{
+			return SoulWare.Where(kv => kv.Value > 0).OrderBy(kv => kv.Key).Select(kv => new SoulCount { soul = kv.Key, quantity = (ulong)kv.Value }).ToList();
+		}
+
+		// Takes n souls of a type and level from the store, making missing ones from three of the
+		// level below; works on the given copy.
+		static bool TakeSouls(Dictionary<uint, long> ware, uint type, uint level, long n)
+		{
+			uint soul = type << 16 | level;
+			long have = ware.ContainsKey(soul) ? ware[soul] : 0;
+			if (have >= n) {
+				ware[soul] = have - n;
+				return true;
+			}
+			if (level <= 1) return false;
+			ware[soul] = 0;
+			return TakeSouls(ware, type, level - 1, (n - have) * 3);
+		}
+
+		void CommitWare(Dictionary<uint, long> ware)
+		{
+			SoulWare.Clear();
+			foreach (var kv in ware) if (kv.Value > 0) SoulWare[kv.Key] = kv.Value;
+		}
+
+		static void Refuse(SocketSession session, ProtobufFrame frame)
+		{
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, new byte[0]);
+		}
+
+		// Makes quantity souls of the target from three each of the level below.
+		void UpgradeSoul(SocketSession session, ProtobufFrame frame)
+		{
+			var req = Serializer.Deserialize<SoulUpgradeRequest>(new MemoryStream(frame.Payload));
+			lock (m_Dragons) {
+				uint type = req.target_soul >> 16, level = req.target_soul & 0xFFFF;
+				var ware = new Dictionary<uint, long>(SoulWare);
+				if (level < 2 || req.quantity < 1 || !TakeSouls(ware, type, level - 1, 3 * (long)req.quantity)) {
+					Refuse(session, frame);
+					return;
+				}
+				ware[req.target_soul] = (ware.ContainsKey(req.target_soul) ? ware[req.target_soul] : 0) + (long)req.quantity;
+				CommitWare(ware);
+				var reply = new SoulUpgradeReply { target_soul = req.target_soul };
+				reply.soul_list.AddRange(SoulList());
+				session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
+			}
+		}
+
+		// The slot's soul goes up a level with two more of its level from the store.
+		void AutoUpgradeSoul(SocketSession session, ProtobufFrame frame)
+		{
+			var req = Serializer.Deserialize<SoulSlotRequest>(new MemoryStream(frame.Payload));
+			lock (m_Dragons) {
+				uint soul;
+				var ware = new Dictionary<uint, long>(SoulWare);
+				if (!SoulSlots.TryGetValue(req.target_slot, out soul) || (soul & 0xFFFF) >= 10 || !TakeSouls(ware, soul >> 16, soul & 0xFFFF, 2)) {
+					Refuse(session, frame);
+					return;
+				}
+				CommitWare(ware);
+				SoulSlots[req.target_slot] = soul + 1;
+				var reply = new SoulAutoUpgradeReply { upgrade_soul_res = new SoulUpgradeReply { target_soul = soul + 1 } };
+				reply.upgrade_soul_res.soul_list.AddRange(SoulList());
+				session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
+			}
+		}
+
+		// A soul from the store goes into the slot; the slot's soul goes back to the store.
+		void SwapSlotSoul(SocketSession session, ProtobufFrame frame)
+		{
+			var req = Serializer.Deserialize<SoulSwapRequest>(new MemoryStream(frame.Payload));
+			lock (m_Dragons) {
+				long held;
+				if (!SoulWare.TryGetValue(req.selected_soul, out held) || held < 1 || req.target_slot >= 24) {
+					Refuse(session, frame);
+					return;
+				}
+				SoulWare[req.selected_soul] = held - 1;
+				uint old;
+				if (SoulSlots.TryGetValue(req.target_slot, out old)) SoulWare[old] = (SoulWare.ContainsKey(old) ? SoulWare[old] : 0) + 1;
+				SoulSlots[req.target_slot] = req.selected_soul;
+				session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(new SoulInfoWrap { soul_info = SoulInfo() }));
+			}
+		}
+
+		void RemoveSlotSoul(SocketSession session, ProtobufFrame frame)
+		{
+			var req = Serializer.Deserialize<SoulSlotRequest>(new MemoryStream(frame.Payload));
+			lock (m_Dragons) {
+				uint old;
+				if (!SoulSlots.TryGetValue(req.target_slot, out old)) {
+					Refuse(session, frame);
+					return;
+				}
+				SoulSlots.Remove(req.target_slot);
+				SoulWare[old] = (SoulWare.ContainsKey(old) ? SoulWare[old] : 0) + 1;
+				session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(new SoulInfoWrap { soul_info = SoulInfo() }));
+			}
+		}
+	}
+
+	// The server's own contracts of the soul module, with the field numbers of the client's
+	// messages.
+
+	[ProtoContract]
+	public class SoulCount
+	{
+		[ProtoMember(1, IsRequired = true)] public uint soul;
+		[ProtoMember(2, IsRequired = true)] public ulong quantity;
+	}
+
+	[ProtoContract]
+	public class SoulSlotEntry
+	{
+		[ProtoMember(1, IsRequired = true)] public uint slot;
+		[ProtoMember(2, IsRequired = true)] public uint soul;
+	}
+
+	[ProtoContract]
+	public class SoulInfoReply
+	{
+		[ProtoMember(1, IsRequired = true)] public uint soul_piece_qty;
+		[ProtoMember(2)] public List<SoulSlotEntry> slot_soul_list = new List<SoulSlotEntry>();
+		[ProtoMember(3)] public List<SoulCount> soul_list = new List<SoulCount>();
+	}
+
+	[ProtoContract]
+	public class SoulUpgradeRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public uint target_soul;
+		[ProtoMember(2, IsRequired = true)] public ulong quantity;
+	}
+
+	[ProtoContract]
+	public class SoulUpgradeReply
+	{
+		[ProtoMember(1, IsRequired = true)] public uint target_soul;
+		[ProtoMember(2)] public List<SoulCount> soul_list = new List<SoulCount>();
+	}
+
+	// The request of the auto upgrade and of the removal: the slot.
+	[ProtoContract]
+	public class SoulSlotRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public uint target_slot;
+	}
+
+	[ProtoContract]
+	public class SoulAutoUpgradeReply
+	{
+		[ProtoMember(1, IsRequired = true)] public SoulUpgradeReply upgrade_soul_res;
+	}
+
+	[ProtoContract]
+	public class SoulSwapRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public uint target_slot;
+		[ProtoMember(2, IsRequired = true)] public uint selected_soul;
+	}
+
+	// The reply of the swap and of the removal: the whole soul info.
+	[ProtoContract]
+	public class SoulInfoWrap
+	{
+		[ProtoMember(1, IsRequired = true)] public SoulInfoReply soul_info;
+	}
+}
