@@ -28,7 +28,6 @@ namespace StandInServer
 		public const int DRAGON_MAX_LEVEL = 10;
 		public const int SKILL_MAX_LEVEL = 10;
 		public const int CAVE_FREE_PLAYS = 5;
-		public const int CAVE_TRAIN_SECONDS = 60;
 		public const string ARENA_PRIZE = "BeginnerChestOne";
 
 		// One lock for the whole dragon state; the routes run on the thread pool.
@@ -45,6 +44,7 @@ namespace StandInServer
 		public int DragonRubies = 100;
 		public int DragonPlayerLevel = 5;
 		public int DragonPlayerExp;
+		public int CaveTrainSeconds = 60;
 		public string DragonFormation = "1,,,,,";
 
 		// The five training caves (the first open, the others locked behind a level or rubies) and the
@@ -321,7 +321,7 @@ namespace StandInServer
 					|| DragonCaves.Any(c => (string)c["dragon"] == dragon))
 					return Result(new Dictionary<string, object>(), false);
 				bool advanced = request.Param("play_mode") == "1";
-				int runAt = Now() + CAVE_TRAIN_SECONDS;
+				int runAt = Now() + CaveTrainSeconds;
 				cave["cave_status"] = 2;
 				cave["dragon"] = dragon;
 				cave["gain_exp"] = (advanced ? 200 : 100) * (int)cave["cave_id"];
@@ -329,7 +329,7 @@ namespace StandInServer
 				cave["run_at"] = runAt;
 				var job = new Dictionary<string, object> {
 					{ "id", ++m_JobId }, { "queue", "dragon_train" }, { "cave_id", cave["cave_id"] }, { "dragon_type", dragon },
-					{ "run_at", runAt }, { "duration", CAVE_TRAIN_SECONDS },
+					{ "run_at", runAt }, { "duration", CaveTrainSeconds },
 				};
 				return Result(new Dictionary<string, object> { { "dragon_cave", cave }, { "job", job } });
 			}
