@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using PureMVC.Interfaces;
+using PureMVC.Patterns;
 using StandInServer;
 using UnityEngine;
 using Xunit;
 
 // The transport against the stand-in game server on a free loopback port: the sign-in of the start
-// path, an HTTP error, a socket frame that arrives in two reads, the socket login and an empty reply.
+// path, an HTTP error, a failing request retried, a socket frame that arrives in two reads, the socket login and an empty reply.
 [Collection("Game")]
 public class NetworkTests : IDisposable
 {
@@ -80,6 +82,43 @@ public class NetworkTests : IDisposable
 		RunUntil(() => error != null || completed);
 		Assert.False(completed);
 		Assert.Equal("no route for api/no_such_route", error.result.title);
+	}
+
+	// Hears what the loading scene's mediators hear.
+	class Listener : Mediator
+	{
+		public readonly List<INotification> Heard = new List<INotification>();
+
+		public Listener() : base("networkTestsListener") { }
+
+		public override IList<string> ListNotificationInterests()
+		{
+			return new List<string> { "autoRetryEnd", Constants.OpenRetryDialog };
+		}
+
+		public override void HandleNotification(INotification notification)
+		{
+			Heard.Add(notification);
+		}
+	}
+
+	[Fact]
+	public void FailedRequestWithoutErrorCallBackIsRetriedThenTheRetryDialogSendsItAgain()
+	{
+		int asked = 0;
+		server.Routes["api/flaky"] = request => { asked++; return Reply.Error(500, "down"); };
+		ApplicationVO.apiServer = server.Url + "api/";
+		Listener listener = new Listener();
+		ApplicationFacade.Instance.RegisterMediator(listener);
+		DServerConnection.instance.Get<Dictionary<string, object>>("flaky", vo => { }, null, false, true, true);
+		RunUntil(() => listener.Heard.Exists(n => n.Name == Constants.OpenRetryDialog));
+		// Three automatic retries, then the loading panel hears that they ended.
+		Assert.Equal(4, asked);
+		Assert.Equal("autoRetryEnd", listener.Heard[0].Name);
+		ConfirmationVO dialog = (ConfirmationVO)listener.Heard[1].Body;
+		Assert.Equal("down", dialog.description);
+		dialog.confirmCallBack();
+		RunUntil(() => asked == 5);
 	}
 
 	[Fact]
