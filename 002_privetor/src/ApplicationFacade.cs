@@ -48,9 +48,10 @@ public class ApplicationFacade : Facade
     protected override void InitializeController()
     {
         base.InitializeController();
-        // Start commands: the start (issue 7) registers here what the two scenes send first:
-        //   "startupLoadingScene" -> LoadingSceneStartupCommand (sent by the Loading scene's LoadingContainer)
-        //   "startup"             -> StartupCommand (sent by the Main scene's MainContainer)
+        // What the two scenes send first: the Loading scene's LoadingContainer and the Main
+        // scene's MainContainer.
+        RegisterCommand("startupLoadingScene", typeof(LoadingSceneStartupCommand));
+        RegisterCommand("startup", typeof(StartupCommand));
     }
 
     /// <summary>

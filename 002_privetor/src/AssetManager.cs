@@ -231,13 +231,13 @@ public class AssetManager
         }
         //周年庆
         if ("Fortress" == buildType
-            && ModelConstants.CITY_MAIN == cType
+            && CityType.city == cType
             && NewFestivalProxy.Instance.IsEnjoyingFortress())
         {
             name = name + "_anniversary5th";
         }//保护罩
         else if ("Fortress" == buildType
-            && ModelConstants.CITY_MAIN == cType
+            && CityType.city == cType
             && PlayerProxy.Instance.PlayerVO.IsHaveBuff("safety"))
         {
             name = name + "_protected";//保护罩皮肤

@@ -15,6 +15,7 @@ public class CommonGameplayInitCommand : SimpleCommand
         // The preload runs on MainContainer's coroutine runner, because a SimpleCommand is not a
         // MonoBehaviour and cannot start coroutines itself.
         MainContainer.Instance.StartCoroutine(InitBGMPreload());
+        (Facade.RetrieveProxy(ApplicationProxy.NAME) as ApplicationProxy).PostLogin();
     }
 
     private IEnumerator InitBGMPreload()

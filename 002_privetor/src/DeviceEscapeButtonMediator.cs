@@ -1,4 +1,5 @@
 using PureMVC.Patterns;
+using PrivetorUtilities;
 
 /// <summary>
 /// This mediator can be used to guarantee the device back button does not interfers with penques.

@@ -6,7 +6,7 @@ using UnityEngine;
 /// What the generic pop-up dialog shows: a copy of Template, whose ComponentType component (an
 /// AGenericPopPanel) gets Data and Handlers, under the title Title.
 /// </summary>
-public class GenericPopData
+public class GenericPopData : IGenericPopData
 {
 	private GameObject template;
 	private object data;

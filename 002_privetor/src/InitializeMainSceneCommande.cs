@@ -22,5 +22,7 @@ public class InitializeMainSceneCommande : SimpleCommand
         // state.
         SendNotification("preloadingCompleted");   
         SendNotification("haveLevelUpChest");
+        // The main scene is up: the Loading scene goes.
+        SendNotification("removeLoadingScene");
     }    
 }

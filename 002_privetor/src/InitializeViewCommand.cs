@@ -28,6 +28,7 @@ public class InitializeViewCommand : SimpleCommand
 
 		RegisterMediator(new ToasterMediator(mainContainer.Toaster));
 		RegisterMediator(new ItemPopuMediator(mainContainer.itemPopuFrame));
+		RegisterMediator(new MainchromeMediator(mainContainer.mainchrome));
 
 		// Each mask is created before its mediator is built, because the mediator is given the
 		// frame read from mainContainer at that moment.

@@ -61,7 +61,7 @@ public class JobMediator : Mediator
     private void RegisterGuidanceObjects()
     {
         GuidanceProxy gp = (GuidanceProxy)Facade.RetrieveProxy(GuidanceProxy.NAME);
-        gp.RegisterDisplayObject(JobView.buildTab, GuidanceObjKeys.GUIDANCE_KEY_JOB);
+        gp.RegisterDisplayObject(JobView.buildTab, GuidanceDisplayObjectID.JOB_PROGRESS);
     }
 
     public JobView JobView
@@ -261,7 +261,7 @@ public class JobMediator : Mediator
     private void HandleAlliancebaseResearchSpeedupButtonClicked(object sender, System.EventArgs e)
     {
         BuildingVO buildingVO = AllianceBaseProxy.Instance.GetBuildingVO("ScienceCenter");
-        dialogProxy.OpenDialog(AllianceResearchDialogMediator.NAME, buildingVO);
+        dialogProxy.OpenDialog(AllianceResearchmediator.NAME, buildingVO);
     }
 
     private void HandleTrainJobSpeedupButtonClicked(object sender, System.EventArgs e)
@@ -322,7 +322,7 @@ public class JobMediator : Mediator
             // shown. For example, a cost of 50 with 40 rubies goes to payment.
             if (cost > PlayerProxy.Instance.PlayerVO.rubies)
             {
-                ApplicationFacade.Instance.SendNotification(CmdConstUtil.REQUEST_PAYMENT_LIST);
+                ApplicationFacade.Instance.SendNotification(NotificationConstants.REQUEST_PAYMENT_LIST);
                 return;
             }
             Dictionary<string, object> dict = new Dictionary<string, object>();
@@ -347,7 +347,7 @@ public class JobMediator : Mediator
         // Null jobs are ignored.
         if (jobVO != null && jobVO != null)
         {
-            dialogProxy.OpenDialog(SanctuarySpeedupDialogMediator.NAME, jobVO);
+            dialogProxy.OpenDialog("sanctuary_speedup_dialog", jobVO);
         }
     }
     #endregion

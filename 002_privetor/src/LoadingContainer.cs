@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The root behaviour of the "Loading" scene: it holds the scene's parts that the start reads
 /// (the sign-in, loading and emergency panels, the login panel, the confirmation dialog prefab,
-/// the anchor dialogs hang under and the UI root). RemoveLoadingSceneCommand destroys it once the
-/// main scene is up.
+/// the anchor dialogs hang under and the UI root), and starts the game. RemoveLoadingSceneCommand
+/// destroys it once the main scene is up.
 /// </summary>
 public class LoadingContainer : MonoBehaviour
 {
@@ -21,4 +21,15 @@ public class LoadingContainer : MonoBehaviour
     /// <summary>The parent of the loading scene's dialogs.</summary>
     public GameObject anchor;
     public UIRoot UIRoot;
+
+    /// <summary>
+    /// Starts the game: the facade (a fresh one after RefreshGameCommand dropped the old) learns
+    /// this container and runs LoadingSceneStartupCommand with it.
+    /// </summary>
+    void Start()
+    {
+        ApplicationFacade facade = ApplicationFacade.Instance;
+        facade.LoadingContainer = this;
+        facade.SendNotification("startupLoadingScene", this);
+    }
 }

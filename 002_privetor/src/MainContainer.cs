@@ -4,8 +4,9 @@ using UnityEngine;
 /// <summary>
 /// The root behaviour of the main scene's resource (Prefabs/MainScene/MainResource, kept across
 /// scene loads): it holds the parts of the main screen that the commands and mediators reach
-/// (the game socket, the loading screens, the scene switch, the chrome, the dialog manager, the
-/// guidance masks, the dragon backgrounds and the UI camera), beats the game's heart once a second
+/// (the game socket, the loading screens, the scene switch, the chrome, the toaster, the dialog
+/// manager, the guidance masks, the dragon backgrounds and the UI camera), starts the main scene
+/// ("startup" with itself, which runs StartupCommand), beats the game's heart once a second
 /// ("heartBeatCmd", and "nextDayComeCmd" when the server's day changes) and reports the socket's
 /// connection changes ("socket_observe_cmd").
 /// </summary>
@@ -35,6 +36,7 @@ public class MainContainer : MonoBehaviour
     public OtaScreenLoading otaScreenLoading;
     public SceneSwitch sceneSwitch;
     public Mainchrome mainchrome;
+    public Toaster Toaster;
     public DialogsManager DialogsManager;
     public ItemPopuFrame itemPopuFrame;
     public Camera cam;
@@ -93,6 +95,7 @@ public class MainContainer : MonoBehaviour
 
     void Start()
     {
+        ApplicationFacade.Instance.SendNotification("startup", this);
         serverDay = ServerDay();
         RegisterSocketObserve();
         InvokeRepeating("HeartBeat", HeartBeatInterval, HeartBeatInterval);

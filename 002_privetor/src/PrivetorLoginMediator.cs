@@ -12,7 +12,7 @@ public class PrivetorLoginMediator : DialogMediator<PrivetorLoginPanel>
     private BuffInfoProxy buffInfoProxy;
 
     public PrivetorLoginMediator()
-        : base(NAME, PRIVETOR_LOGIN_PANEL)
+        : base(NAME, "privetor_login_panpel")
     {
     }
 

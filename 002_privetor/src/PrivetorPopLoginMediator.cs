@@ -15,7 +15,7 @@ public class PrivetorPopLoginMediator : DialogMediator<PrivetorPopLoginDialog>
     private ApplicationProxy applicationProxy;
 
     public PrivetorPopLoginMediator()
-        : base(NAME, PRIVETOR_POP_LOGIN_PANEL)
+        : base(NAME, "privetor_pop_login_panel")
     {
     }
 
@@ -159,11 +159,11 @@ public class PrivetorPopLoginMediator : DialogMediator<PrivetorPopLoginDialog>
     {
         // Opens the same page as the create handler below; only the second argument differs, 1
         // here and 0 there.
-        this.DialogContentComponent.OpenPage(PrivetorPopLoginDialog.PrivetorAccountLoginPanel, 1);
+        this.DialogContentComponent.OpenPage(PrivetorPopLoginDialog.PageID.PRIVETOR_ACCOUNT_LOGIN_PANEL, 1);
     }
 
     void HandleDialogContentComponentPrivetorAccountPanelOnCreateHandler(System.Object sender, EventArgs e)
     {
-        this.DialogContentComponent.OpenPage(PrivetorPopLoginDialog.PrivetorAccountLoginPanel, 0);
+        this.DialogContentComponent.OpenPage(PrivetorPopLoginDialog.PageID.PRIVETOR_ACCOUNT_LOGIN_PANEL, 0);
     }
 }

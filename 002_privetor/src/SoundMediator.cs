@@ -25,7 +25,7 @@ public class SoundMediator : PureMVC.Patterns.Mediator {
     base.OnRegister ();
     Manager.SoundComplete += delegate(object sender, SoundManager.SoundCompleteEventArgs e) {
       if (e.Sound.ChannelName == ChannelEnumToString(SoundChannel.BGM)) {
-        SoundProxy.PlayMainBGM(null);
+        SoundProxy.PlayMainBGM();
       }
     };
     InitDeviceSoundCheckTimer();

@@ -97,6 +97,7 @@ namespace UnityEngine {
 		static void Set(string key, object value) { lock (s_Values) s_Values[key] = value; }
 
 		public static int GetInt(string key) { return Get(key, 0); }
+		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static string GetString(string key) { return Get(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }

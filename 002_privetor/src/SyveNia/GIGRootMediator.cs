@@ -44,7 +44,7 @@ namespace SyveNia
 	                    DragonArenaProxy.DragonArenaBattleResponseVO response = notification.Body as DragonArenaProxy.DragonArenaBattleResponseVO;
 
 	                    var sceneVO = new JalroVo.DragonPvPSceneVO(response);
-	                    GIGRoot.Instance.Fsm.ChangeState(GIGRoot.States.JalroVo, JalroVoMode.REPLAY, sceneVO);
+	                    GIGRoot.Instance.Fsm.ChangeState(AppStateType.GIGLoading, GIGRoot.DragonPvpState, sceneVO);
                     };
 
                     // While the scene bundle is still pending, entry waits for the load callback;

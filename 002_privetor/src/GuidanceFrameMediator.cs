@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using PureMVC.Interfaces;
+using PureMVC.Patterns;
+
+/// <summary>
+/// Drives the guidance overlay (GuidanceFrame) through the steps of the running guidance task
+/// (GuidanceProxy). Each step ("triggerGuidanceStep") shows once its ready notification has come,
+/// or at once when it names none. It ends with the player's tap on the frame or on the highlighted
+/// trigger, or, when it names one, with its complete notification; the step is then told as
+/// "completeGuidanceStep" and the task goes on. When the task stops the frame hides and
+/// "guidanceTaskStopped" follows.
+/// </summary>
+public class GuidanceFrameMediator : Mediator
+{
+	public new const string NAME = "guidanceFrame";
+
+	private NotificationWaiter waiter;
+
+	public GuidanceFrameMediator(GuidanceFrame frame) : base(NAME, frame)
+	{
+	}
+
+	protected GuidanceFrame Frame
+	{
+		get { return m_viewComponent as GuidanceFrame; }
+	}
+
+	protected GuidanceProxy GuidanceProxy
+	{
+		get { return Facade.RetrieveProxy(GuidanceProxy.NAME) as GuidanceProxy; }
+	}
+
+	public override void OnRegister()
+	{
+		base.OnRegister();
+		Frame.NextButtonClicked += OnStepDone;
+		Frame.HighlightedTriggerClicked += OnStepDone;
+		Frame.gameObject.SetActive(false);
+	}
+
+	public override void OnRemove()
+	{
+		base.OnRemove();
+		StopWaiting();
+		Frame.NextButtonClicked -= OnStepDone;
+		Frame.HighlightedTriggerClicked -= OnStepDone;
+	}
+
+	public override IList<string> ListNotificationInterests()
+	{
+		IList<string> list = base.ListNotificationInterests();
+		list.Add("triggerGuidanceStep");
+		list.Add("stopCurrentGuidanceTask");
+		list.Add("forceStopCurrentGuidanceTask");
+		return list;
+	}
+
+	public override void HandleNotification(INotification notification)
+	{
+		base.HandleNotification(notification);
+		switch (notification.Name)
+		{
+			case "triggerGuidanceStep":
+				GuidanceStepVO step = notification.Body as GuidanceStepVO;
+				StopWaiting();
+				if (step.ReadyNotificationName != null)
+				{
+					WaitFor(step.ReadyNotificationName, delegate { ShowStep(step); });
+				}
+				else
+				{
+					ShowStep(step);
+				}
+				break;
+			case "stopCurrentGuidanceTask":
+				StopWaiting();
+				Frame.Clear();
+				Frame.gameObject.SetActive(false);
+				SendNotification("guidanceTaskStopped", notification.Body);
+				break;
+			case "forceStopCurrentGuidanceTask":
+				GuidanceProxy.StopCurrentTask();
+				break;
+		}
+	}
+
+	private void ShowStep(GuidanceStepVO step)
+	{
+		StopWaiting();
+		Frame.gameObject.SetActive(true);
+		Frame.TriggerStep(step);
+		if (step.CompleteNotificationName != null)
+		{
+			WaitFor(step.CompleteNotificationName, delegate { CompleteStep(step); });
+		}
+	}
+
+	private void OnStepDone(object sender, EventArgs e)
+	{
+		GuidanceStepVO step = Frame.CurrentStep;
+		if (step != null)
+		{
+			CompleteStep(step);
+		}
+	}
+
+	private void CompleteStep(GuidanceStepVO step)
+	{
+		StopWaiting();
+		if (GuidanceProxy.CurrentStep != step)
+		{
+			return;
+		}
+		SendNotification("completeGuidanceStep", step);
+		GuidanceProxy.CompleteCurrentStep();
+	}
+
+	private void WaitFor(string notificationName, Action then)
+	{
+		waiter = new NotificationWaiter(notificationName, then);
+		Facade.RegisterMediator(waiter);
+	}
+
+	private void StopWaiting()
+	{
+		if (waiter != null)
+		{
+			Facade.RemoveMediator(waiter.MediatorName);
+			waiter = null;
+		}
+	}
+
+	/// <summary>
+	/// Listens for one notification (a step's ready or complete one) while a step waits for it.
+	/// </summary>
+	private class NotificationWaiter : Mediator
+	{
+		private readonly string notificationName;
+		private readonly Action then;
+
+		public NotificationWaiter(string notificationName, Action then) : base(NAME + "_waiter")
+		{
+			this.notificationName = notificationName;
+			this.then = then;
+		}
+
+		public override IList<string> ListNotificationInterests()
+		{
+			return new List<string> { notificationName };
+		}
+
+		public override void HandleNotification(INotification notification)
+		{
+			then();
+		}
+	}
+}
