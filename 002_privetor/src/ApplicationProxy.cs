@@ -635,8 +635,8 @@ public class ApplicationProxy : Proxy
 
         if (PlayerProxy.Instance.PlayerVO.alliance != null && 
             PlayerProxy.Instance.PlayerVO.alliance.has_alliance_base) {
-            AllianceBaseProxy.Instance.GetAllianceBaseDetailInfo(PlayerProxy.Instance.PlayerVO.alliance.id, null);
-            GrottoProxy.Instance.RequireMyExplore(null);
+            AllianceBaseProxy.Instance.GetAllianceBaseDetailInfo(PlayerProxy.Instance.PlayerVO.alliance.id);
+            GrottoProxy.Instance.RequireMyExplore();
         }
 
 

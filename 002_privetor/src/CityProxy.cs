@@ -19,17 +19,6 @@ using privetor;
 public class CityProxy : Proxy
 {
     public new const string NAME = "cityProxy"; //代理名
-    // The job queues (JobVO.queue), where the job bar looks for each kind of job.
-    public const string WHERE_BUILDINGS = "building";
-    public const string WHERE_RESEARCH = "research";
-    public const string WHERE_TRAIN_UNITS = "units";
-    public const string WHERE_RECOVER_TRAIN_UNITS = "recover_units";
-    public const string WHERE_MARCH = "march";
-    public const string WHERE_AVA_MARCH = "avamarch";
-    public const string WHERE_DRAGON = "dragon";
-    public const string WHERE_DRAGON_TRAIN = "dragon_train";
-    public const string WHERE_ALLIANCE_BUILDINGS = "alliance_upgrade_building";
-    public const string WHERE_ALLIANCE_RESEARCH = "alliance_upgrade_research";
     /// <summary>
     /// Per-level fraction of max life a dragon may lose and still deploy; see Dragon_deployable.
     /// </summary>

@@ -394,23 +394,3 @@ public class DefaultServerConnection : MonoBehaviour
 		return builder.ToString();
 	}
 }
-
-/// <summary>
-/// Posts of records (e.g. {"log": {"naid": ...}}), sent as outer[inner] form fields. An extension,
-/// so that a post with a null body still finds the plain Post.
-/// </summary>
-public static class ServerConnectionRecords
-{
-	public static void Post<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> records, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true, bool retryPopupHasCloseButton = true)
-	{
-		Dictionary<string, string> dic = new Dictionary<string, string>();
-		foreach (KeyValuePair<string, IDictionary<string, string>> record in records)
-		{
-			foreach (KeyValuePair<string, string> field in record.Value)
-			{
-				dic[record.Key + "[" + field.Key + "]"] = field.Value;
-			}
-		}
-		connection.Post<T>(url, dic, completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry, retryPopupHasCloseButton);
-	}
-}

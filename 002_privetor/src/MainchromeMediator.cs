@@ -1283,7 +1283,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 		ExpBackActivityProxy.Instance.GetExpBackSts();
 
 		if(PlayerProxy.Instance.PlayerVO.alliance != null && PlayerProxy.Instance.PlayerVO.alliance.has_alliance_base) {
-			AllianceBaseProxy.Instance.GetAllianceBaseDetailInfo(PlayerProxy.Instance.PlayerVO.alliance.id, null);
+			AllianceBaseProxy.Instance.GetAllianceBaseDetailInfo(PlayerProxy.Instance.PlayerVO.alliance.id);
 		}
 		AvALeaderTopProxy.Instance.GetAllianceFlag();
 
