@@ -182,7 +182,7 @@ public class AllianceBaseProxy : Proxy
     }
     
     public void GetAllianceBaseDetailInfo(int alliance_id, 
-        Action<AllianceBaseDetailResponseVO> onSuccessCallBack, 
+        Action<AllianceBaseDetailResponseVO> onSuccessCallBack = null, 
         bool bscreenloadflag = false,
         ErrorCallBack onFailCallBack = null,
         bool needCsvData=false)

@@ -356,7 +356,7 @@ public class AllianceInfoMediator : Mediator
 		case AllianceInfoListItemType.REQUEST:
 			infoSwapPanel.pendingRequest.DisplayContent();
 			// The applicant list restarts at page 1, 10 per page, sorted by "level", as a refresh.
-			allianceProxy.LoadAllianceApplicantsData(PlayerProxy.Instance.PlayerVO.alliance.id, 10, 1, "level", string.Empty, isRefresh: true);
+			allianceProxy.LoadAllianceApplicantsData(PlayerProxy.Instance.PlayerVO.alliance.id, 10, 1, "level", string.Empty, screenLoading: true);
 			break;
 		case AllianceInfoListItemType.RECRUIMENT:
 			allianceDialog.infoSwapPanel.recruitment.UpdateContent(PlayerProxy.Instance.PlayerVO.alliance);
@@ -523,7 +523,7 @@ public class AllianceInfoMediator : Mediator
 	{
 		// Requests the page after the last one received, with the same page size 10 and "level"
 		// sort as the first load. isRefresh is false here, unlike the page-1 load.
-		allianceProxy.LoadAllianceApplicantsData(PlayerProxy.Instance.PlayerVO.alliance.id, 10, allianceProxy.latestPendRequest.page + 1, "level", string.Empty, isRefresh: false);
+		allianceProxy.LoadAllianceApplicantsData(PlayerProxy.Instance.PlayerVO.alliance.id, 10, allianceProxy.latestPendRequest.page + 1, "level", string.Empty, screenLoading: false);
 	}
 
 	private void RemoveOfficersMemberHandler(object sender, ListItem.ItemEventArgs e)

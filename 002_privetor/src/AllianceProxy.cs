@@ -111,7 +111,7 @@ public class AllianceProxy : Proxy
 				{
 					
 					// The base detail is fetched only when the joined alliance has a base.
-					AllianceBaseProxy.Instance.GetAllianceBaseDetailInfo(response.result.player.id);
+					AllianceBaseProxy.Instance.GetAllianceBaseDetailInfo(response.result.player.alliance.id);
 				}
 			}
 

@@ -7,7 +7,6 @@ using PureMVC.Patterns;
 
 using ProtoBuf;
 
-using item = poison_item.Item;
 using alliance_sign_in;
 using KBN;
 
@@ -42,7 +41,7 @@ public class AllianceSignInProxy : Proxy
 	public void RequireState(Action callback = null)
 	{
 		LoadAllianceSigninConfig();
-		GameSocket.SendProtobufNotCommonRequest((int)ActionCode.AllianceSignIn, (int)FeatureFunCode.AllianceSignInInfo, 
+		MainContainer.Instance.socket.SendProtobufNotCommonRequest((int)ActionCode.AllianceSignIn, (int)FeatureFunCode.AllianceSignInInfo, 
 		                                        (mode) => 
 		 {
 
@@ -72,7 +71,7 @@ public class AllianceSignInProxy : Proxy
 	public void SignIn(Action callback = null)
 	{
 
-		GameSocket.SendProtobufNotCommonRequest((int)ActionCode.AllianceSignIn, (int)FeatureFunCode.AllianceSignIn,
+		MainContainer.Instance.socket.SendProtobufNotCommonRequest((int)ActionCode.AllianceSignIn, (int)FeatureFunCode.AllianceSignIn,
 		                                        (mode) => 
 		{
 			alliance_sign_in.SignInRes res = mode as alliance_sign_in.SignInRes;
@@ -99,7 +98,7 @@ public class AllianceSignInProxy : Proxy
 		// rewardListLevel is sent as the milestone being claimed. The default of 0 is sent as it
 		// is.
 		body.claim_for = (uint)rewardListLevel;
-		GameSocket.SendProtobufRequest<alliance_sign_in.ClaimRewardReq>((int)ActionCode.AllianceSignIn, 
+		MainContainer.Instance.socket.SendProtobufRequest<alliance_sign_in.ClaimRewardReq>((int)ActionCode.AllianceSignIn, 
 		                                                (int)FeatureFunCode.AllianceSignInClaimReward,
 		                                                body,
 		                                        (mode) =>

@@ -130,7 +130,7 @@ public class ChatBarMediator : Mediator
 		}
 		
 		var playerMessage = message as PlayerChatMessageVO;
-		if (playerMessage.SendStatus != ChatProxy.SendStatus.SENT) {
+		if (playerMessage.SendStatus != PlayerChatMessageVO.SendStatusValues.Sent) {
 			return false;
 		}
 		

@@ -302,7 +302,7 @@ public class ChatPanelMediator : DialogMediator<ChatPanel> {
 				if (message.type == "relic")
 				{
 					dialogsProxy.CloseCurrentDialog();
-					GrottoProxy.JumpToAllianceGrotto();
+					GrottoProxy.JumpToAllianceGrotto(2);
 				}
 			}
 		};

@@ -19,6 +19,14 @@ public class ChatProxy : Proxy
 	/// </summary>
 	public const string NAME                       = "chat";
 	/// <summary>
+	/// Notifications about the selected chat view, sent here and by the AvA map and chat panels
+	/// </summary>
+	public const string SELECT_VIEW                = "chatSelectView";
+	public const string SHOW_AVA_VIEW              = "show_ava_view";
+	public const string HIDE_AVA_VIEW              = "hide_ava_view";
+	public const string PRIVATE_DISCUSSIONLIST_EMPTY = "private_discussionlist_empty";
+	public const string PRIVATE_CHAT_DISCUSSION_IN_CHATBAR_TO_UPDATE = "private_chat_discussion_in_chatbar_toupdate";
+	/// <summary>
 	/// OwnerMsg
 	/// </summary>
 	private List<string> ownMessageSignaturesBuffer = new List<string>();

@@ -13,6 +13,7 @@ public class CreateAllianceVO
     public int playerLevel;
     public long playerMight;
     public static string CREATE_ALLIANCE = "createalliance";
+    public enum JoinAction { JOIN_REVIEW = 2 }
 
     public bool isViewAllAlliance = false;
     public CreateAllianceVO() { }
