@@ -216,7 +216,7 @@ public class AlliaceDonateListItem : ListItem
 	{
 		int num = 0;
 		int num2 = 0;
-		using (List<string>.Enumerator enumerator = ResourceType.RESOURCE_BASE_LIST.GetEnumerator())
+		using (List<string>.Enumerator enumerator = new List<string>(ResourceType.RESOURCE_BASE_LIST).GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
@@ -229,7 +229,7 @@ public class AlliaceDonateListItem : ListItem
 				}
 			}
 		}
-		using (List<string>.Enumerator enumerator2 = ResourceType.RESOURCE_DRAGON.GetEnumerator())
+		using (List<string>.Enumerator enumerator2 = new List<string>(ResourceType.RESOURCE_DRAGON).GetEnumerator())
 		{
 			while (enumerator2.MoveNext())
 			{

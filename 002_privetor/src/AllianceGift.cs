@@ -1,6 +1,5 @@
 using UnityEngine;
 using PrivetorUtilities;
-using ItemMore = ProxyConfig.INFO.ItemMore;
 
 
 /// <summary>

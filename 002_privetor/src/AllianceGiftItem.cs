@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using PrivetorUtilities;
 
-using ItemMore = ProxyConfig.INFO.ItemMore;
 
 /// <summary>
 /// List row for one timed gift. Expired gifts show Clear; active ones show Open and a per-second

@@ -280,7 +280,7 @@ public class AllianceInfoContent : BasicUIPage
         if (coolDownTime > 0)
         {
             string timeText = StringFormatter.FormatTime5(coolDownTime, false);
-            IDictionary<string,object> conds = new Dictionary<string, object>();
+            Dictionary<string,object> conds = new Dictionary<string, object>();
             // The time is red, then the colour switches back to the label's own text colour for
             // the rest of the line.
             conds["time"] = "[ff0000]" + timeText + "[503018]";

@@ -377,7 +377,7 @@ public class AllianceInfoMediator : Mediator
 			{
 				content2 = "activerecord.errors.messages.alliancebase-absent-f";
 			}
-			ConfirmationVO body = new ConfirmationVO(PrivetorUtilities.DI18n.T(content2), string.Empty, isMaskOn: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, PrivetorUtilities.DI18n.T("common.confirm"), delegate
+			ConfirmationVO body = new ConfirmationVO(PrivetorUtilities.DI18n.T(content2), string.Empty, hasCloseButton: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, PrivetorUtilities.DI18n.T("common.confirm"), delegate
 			{
 				dialogProxy.CloseCurrentDialog();
 				Mainchrome obj = MainContainer.Instance.mainchrome;
@@ -414,12 +414,12 @@ public class AllianceInfoMediator : Mediator
 		if (PlayerProxy.Instance.PlayerVO.id == PlayerProxy.Instance.PlayerVO.alliance.overlord.id && PlayerProxy.Instance.PlayerVO.alliance.alliance_memberships != null && PlayerProxy.Instance.PlayerVO.alliance.alliance_memberships.Count > 1)
 		{
 			string textString2 = PrivetorUtilities.DI18n.T("common.assign");
-			ConfirmationVO confirmationVO = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance-tip2"), PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance"), isMaskOn: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, textString2, AssignAllianceLeader);
+			ConfirmationVO confirmationVO = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance-tip2"), PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance"), hasCloseButton: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, textString2, AssignAllianceLeader);
 			SendNotification("showConfirmation", confirmationVO);
 		}
 		else
 		{
-			ConfirmationVO confirmationVO2 = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance-tip"), PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance"), isMaskOn: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, PrivetorUtilities.DI18n.T("common.leave"), ConfirmLeaveAlliance);
+			ConfirmationVO confirmationVO2 = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance-tip"), PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance"), hasCloseButton: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, PrivetorUtilities.DI18n.T("common.leave"), ConfirmLeaveAlliance);
 			SendNotification("showConfirmation", confirmationVO2);
 		}
 	}

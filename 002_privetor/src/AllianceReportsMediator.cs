@@ -348,12 +348,12 @@ public class AllianceReportsMediator : Mediator
             bool useSmallSize = true; //小的提示框
             uint closeInSeconds = 2; //2秒自动关闭
             string okLabel = string.Empty;
-            EventDelegate okHandler = null;
-            EventDelegate cancelHandler = null;
+            ConfirmationVO.ConfirmCallback okHandler = null;
+            ConfirmationVO.CancelCallback cancelHandler = null;
             bool okCloseable = false;
             bool cancelCloseable = false;
             string okPrefabPath = string.Empty;
-            EventDelegate clickHandler = null;
+            ConfirmationVO.CheckCallback clickHandler = null;
             string details = string.Empty;
             ConfirmationVO vo = new ConfirmationVO(message, title, useSmallSize, closeInSeconds, okLabel, okHandler, cancelHandler, okCloseable, cancelCloseable, okPrefabPath, clickHandler, details);
             this.SendNotification("showConfirmation", vo);

@@ -10,7 +10,7 @@ using PrivetorUtilities;
 /// the panel and panel events into proxy calls, and keeps the selected room tab so the panel
 /// reopens on it.
 /// </summary>
-public class AvAChatPanelMediator : DialogMediator<AvAChatPanel>
+public class AvAChatPanelMediator : DialogMediator<ChatPanel>
 {
 	public new const string NAME = "AvA_chatPanel";
  	
@@ -94,7 +94,7 @@ public class AvAChatPanelMediator : DialogMediator<AvAChatPanel>
 		}
 	}
 
-	private AvAChatPanelMessagesFeeds MessagsFeeds
+	private ChatPanelMessagesFeeds MessagsFeeds
 	{
 		get { return DialogContentComponent.MessagesFeeds; }
 	}
@@ -329,7 +329,7 @@ public class AvAChatPanelMediator : DialogMediator<AvAChatPanel>
 			}
 		};
 		
-		DialogContentComponent.PlayerMessageItemClicked += delegate(object target, AvAChatPanel.PlayerMessageClickedEventArgs args)
+		DialogContentComponent.PlayerMessageItemClicked += delegate(object target, ChatPanel.PlayerMessageClickedEventArgs args)
 		{
 			var message = args.Message;
 			
@@ -354,7 +354,7 @@ public class AvAChatPanelMediator : DialogMediator<AvAChatPanel>
 			}
 		};
 		
-		DialogContentComponent.PlayerTextLabelItemClicked+= delegate(object target, AvAChatPanel.PlayerMessageClickedEventArgs args)
+		DialogContentComponent.PlayerTextLabelItemClicked+= delegate(object target, ChatPanel.PlayerMessageClickedEventArgs args)
 		{
 			var message = args.Message;
 			
@@ -404,7 +404,7 @@ public class AvAChatPanelMediator : DialogMediator<AvAChatPanel>
 		    OpenDialog("blockListDialog", contentParams);
 		};
 
-		DialogContentComponent.OnViewSelected += delegate(object sender, AvAChatPanel.ViewSelectedEventArgs e) 
+		DialogContentComponent.OnViewSelected += delegate(object sender, ChatPanel.ViewSelectedEventArgs e) 
 		{
 			SelectedViewSettings = e.FeedSettings;
 			
@@ -416,11 +416,11 @@ public class AvAChatPanelMediator : DialogMediator<AvAChatPanel>
             OpenDialog(previousPageID, null, true);
 		};
 
-		DialogContentComponent.OnAllianceRequestDonate += delegate(object sender, AvAChatPanel.AllianceRequestEventArgs e) {
+		DialogContentComponent.OnAllianceRequestDonate += delegate(object sender, ChatPanel.AllianceRequestEventArgs e) {
 			allianceRequestProxy.DonateRequest(e.AllianceRequest);
 		};
 
-		DialogContentComponent.OnAllianceRequestReinforce += delegate(object sender, AvAChatPanel.AllianceRequestEventArgs e) {
+		DialogContentComponent.OnAllianceRequestReinforce += delegate(object sender, ChatPanel.AllianceRequestEventArgs e) {
 			allianceRequestProxy.ReinforceRequest(e.AllianceRequest);
 		};
 

@@ -91,8 +91,8 @@ public class BlockListDialog : DialogContent {
 		base.Close();
 		var mDlg = Dialog as MainDialog;
 
-		mDlg.MenuB.RemoveButton(EditButton.gameObject, regenGameObject: true);
-		mDlg.MenuB.RemoveButton(QuitEditButton.gameObject, regenGameObject: true);
+		mDlg.MenuB.RemoveButton(EditButton.gameObject, destroy: true);
+		mDlg.MenuB.RemoveButton(QuitEditButton.gameObject, destroy: true);
 	}
 
 	public override void Open()

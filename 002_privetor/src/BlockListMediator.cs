@@ -216,7 +216,7 @@ public class BlockListMediator : DialogMediator<BlockListDialog>{
 			}
 		}
 
-		var blockType = currentIndex == 0 ? BlockListProxy.BlockType.friends : BlockListProxy.BlockType.guild;
+		var blockType = currentIndex == 0 ? BlockListProxy.BlockType.CHAT : BlockListProxy.BlockType.MAIL;
 		blockProxy.UnBlockPlayer (blockType, uids, true);
 		
 		// The selection is now empty, so the label shows "(0)" and the button is disabled.

@@ -181,6 +181,7 @@ public class ChatPanel : DialogContent
 	{
 		mainPage = Instantiate(MainPageTemplate) as ChatMainPage;
 		MainSwapPanel.AddPage(MAIN_PAGE_ID, mainPage.gameObject);
+		MainSwapPanel.OpenPage(MAIN_PAGE_ID);
 
 
 		MessagesFeeds.NoAllianceNoticeClicked += (sender, e) =>

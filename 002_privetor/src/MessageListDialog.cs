@@ -281,7 +281,7 @@ public class MessageListDialog : MonoBehaviour
 	{
 		index = index < 0 ? 0 : index;
 		Navigation.OpenPageAt(index, data);
-		GenerateContents(index, page);
+		contents = (ArrayList)GenerateContents(index, page)["contentList"];
 		if(noApped || currentIndex != index)
 		{
 			objectList.Clear();			

@@ -1,0 +1,259 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using PureMVC.Interfaces;
+using PrivetorUtilities;
+
+/// <summary>
+/// The mail dialog ("messageDialog"): the mailbox tabs (mails, reports, sent) with their lists,
+/// a mail's details and a battle report, over the mails MessageProxy keeps on the device. Opening
+/// asks the server for new mails; the lists follow the proxy's changes. The dialog's data may
+/// name the tab to open (0 mails, 1 reports, 2 sent).
+/// </summary>
+public class MessageDialogMediator : DialogMediator<MessageDialog>
+{
+	public new const string NAME = "messageDialogMediator";
+	public const string DIALOG_ID = "messageDialog";
+
+	private MessageVO shownMessage;
+
+	public MessageDialogMediator() : base(NAME, DIALOG_ID)
+	{
+	}
+
+	private MessageProxy MessageProxy
+	{
+		get { return MessageProxy.GetInstance(); }
+	}
+
+	private MessageListDialog Messages
+	{
+		get { return DialogContentComponent.Messages; }
+	}
+
+	private DefaultMessageDetails Details
+	{
+		get { return DialogContentComponent.MessageDetails; }
+	}
+
+	private MessageSwapPanel SwapPanel
+	{
+		get { return DialogContentComponent.swapPanel; }
+	}
+
+	public override IList<string> ListNotificationInterests()
+	{
+		IList<string> notifications = base.ListNotificationInterests();
+		notifications.Add("MESSAGE_DOWNLOAD");
+		notifications.Add("MESSAGE_DELETE");
+		notifications.Add("MESSAGE_READ");
+		notifications.Add("MESSAGE_UPDATED");
+		return notifications;
+	}
+
+	public override void HandleNotification(INotification notification)
+	{
+		base.HandleNotification(notification);
+		if (!DialogOpened)
+			return;
+		switch (notification.Name)
+		{
+		case "MESSAGE_DOWNLOAD":
+		case "MESSAGE_DELETE":
+		case "MESSAGE_READ":
+		case "MESSAGE_UPDATED":
+			// The shown tab is read again from its first page.
+			Messages.SetContent(Messages.currentIndex);
+			break;
+		}
+	}
+
+	protected override void OnDialogCreated(DialogOpeningRequestVO request)
+	{
+		base.OnDialogCreated(request);
+
+		MainDialog mainDialog = Dialog as MainDialog;
+		mainDialog.MenuB.AddButton(DialogContentComponent.blockListButton);
+		mainDialog.MenuB.AddButton(Messages.EditButton.gameObject);
+		mainDialog.MenuB.AddButton(Messages.QuitEditButton.gameObject);
+		mainDialog.MenuB.AddButton(Details.nextMessageButton.gameObject);
+		mainDialog.MenuB.AddButton(Details.prevMessageButton.gameObject);
+		ShowMessageNavigation(false);
+
+		DialogContentComponent.BlockListButtonClicked += delegate
+		{
+			BlockListDialog.DialogContentParams contentParams = new BlockListDialog.DialogContentParams();
+			contentParams.GoBackCallback = () => DialogsProxy.OpenDialog(DIALOG_ID, Messages.currentIndex, true);
+			DialogsProxy.OpenDialog("blockListDialog", contentParams);
+		};
+		InitList();
+		InitDetails();
+		SwapPanel.BackHomeHandler += delegate { OpenList(); };
+
+		MessageProxy.DownloadMessages();
+		int tab = request.Data is int ? (int)request.Data : 0;
+		SwapPanel.OpenPageAt((int)MessageSwapPanel.Type.Open_List);
+		Messages.SetContent(tab);
+	}
+
+	private void OpenList()
+	{
+		ShowMessageNavigation(false);
+		SwapPanel.OpenPageAt((int)MessageSwapPanel.Type.Open_List);
+	}
+
+	private void ShowMessageNavigation(bool show)
+	{
+		Details.nextMessageButton.gameObject.SetActive(show);
+		Details.prevMessageButton.gameObject.SetActive(show);
+		Messages.EditButton.gameObject.SetActive(!show && !MessageListItem.IsEditStatus);
+		Messages.QuitEditButton.gameObject.SetActive(!show && MessageListItem.IsEditStatus);
+	}
+
+	#region list
+
+	private void InitList()
+	{
+		Dictionary<string, EventHandler<ListItem.ItemEventArgs>> handlers = new Dictionary<string, EventHandler<ListItem.ItemEventArgs>>();
+		handlers["OpenMessageDetail"] = (sender, e) => OpenMessage(MessageProxy.SelectMessageById(e.body.ToString()));
+		handlers["CheckStateChange"] = (sender, e) => { };
+		handlers["UpdateData"] = (sender, e) => { };
+		Messages.SetHandlers(handlers);
+
+		Messages.ComposeButtonPressed += delegate { DialogsProxy.OpenDialog("composeMessageDialog"); };
+		Messages.EditButtonPressed += delegate { SetEditStatus(true); };
+		Messages.QuitEditButtonPressed += delegate { SetEditStatus(false); };
+		Messages.DeleteSelectButtonPressed += delegate
+		{
+			MessageProxy.BulkDeleteMessages(SelectedMessages().ToArray(), true);
+			Messages.ClearSelectIds();
+			SetEditStatus(false);
+		};
+		Messages.MarkAsReadButtonPressed += delegate
+		{
+			MessageProxy.ReadMessage(SelectedMessages().ToArray());
+			Messages.ClearSelectIds();
+			SetEditStatus(false);
+		};
+		Messages.DeleteAllPressed += delegate
+		{
+			ConfirmationVO.ConfirmCallback deleteAll = () => MessageProxy.DeleteAllMessage(CurrentCategory);
+			SendNotification("showConfirmation", new ConfirmationVO(DI18n.T("confirm.message.delete-all"), DI18n.T("common.warning"), true,
+				ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, DI18n.T("common.delete"), deleteAll, null));
+		};
+	}
+
+	/// <summary>
+	/// The category the shown tab lists (the mails tab lists the players' and the system's).
+	/// </summary>
+	private int CurrentCategory
+	{
+		get
+		{
+			switch (Messages.currentIndex)
+			{
+			case 1: return MessageProxy.CATEGOY_REPORT_TYPE;
+			case 2: return MessageProxy.CATEGORY_SENT_MESSAGE_TYPE;
+			default: return MessageProxy.CATEGORY_MESSAGE_TYPE;
+			}
+		}
+	}
+
+	private List<MessageVO> SelectedMessages()
+	{
+		List<MessageVO> selected = new List<MessageVO>();
+		foreach (object item in Messages.objectList)
+		{
+			MessageVO message = item as MessageVO;
+			if (message != null && Messages.selectIds.Contains(message.id))
+				selected.Add(message);
+		}
+		return selected;
+	}
+
+	private void SetEditStatus(bool editing)
+	{
+		MessageListItem.IsEditStatus = editing;
+		if (editing)
+			Messages.tableView.EnterEditMod();
+		else
+			Messages.tableView.QuitEditMod();
+		Messages.DeleteButton.gameObject.SetActive(editing);
+		Messages.MarkButton.gameObject.SetActive(editing);
+		Messages.DeleteAllButton.gameObject.SetActive(!editing);
+		ShowMessageNavigation(false);
+	}
+
+	#endregion
+
+	#region details
+
+	private void InitDetails()
+	{
+		Details.DeleteButtonPressed += (sender, e) =>
+		{
+			MessageProxy.DeleteMessage(MessageOf(e));
+			Messages.UpdateMessageCountAndPageWhenDelete(Messages.currentIndex);
+			OpenList();
+		};
+		Details.ReplyButtonPressed += (sender, e) =>
+		{
+			MessageVO message = MessageOf(e);
+			SendMessageVO reply = new SendMessageVO();
+			reply.to = message.FromPlayerName;
+			reply.subject = "Re: " + message.message_subject;
+			DialogsProxy.OpenDialog("composeMessageDialog", reply);
+		};
+		Details.ForwardButtonPressed += (sender, e) =>
+		{
+			MessageVO message = MessageOf(e);
+			SendMessageVO forward = new SendMessageVO();
+			forward.subject = "Fw: " + message.message_subject;
+			forward.body = message.GetForWardMessageBody();
+			DialogsProxy.OpenDialog("composeMessageDialog", forward);
+		};
+		Details.BlockButtonPressed += (sender, e) =>
+		{
+			MessageVO message = MessageOf(e);
+			MessageProxy.BlockMessage(message);
+			ToasterProxy toaster = Facade.RetrieveProxy("toaster") as ToasterProxy;
+			toaster.ShowMessage(string.Format(DI18n.T("toaster.chat.player-muted"), message.FromPlayerName), "toaster_i", false);
+		};
+		Details.OpenNextMessageButtonClicked += delegate { OpenNeighbour(1); };
+		Details.OpenPrevMessageButtonClicked += delegate { OpenNeighbour(-1); };
+	}
+
+	private static MessageVO MessageOf(ListItem.ItemEventArgs e)
+	{
+		return (e.body as Hashtable)["messageVo"] as MessageVO;
+	}
+
+	/// <summary>
+	/// Shows a mail, or a battle report, and marks it read.
+	/// </summary>
+	private void OpenMessage(MessageVO message)
+	{
+		if (message == null)
+			return;
+		shownMessage = message;
+		if (!message.IsRead())
+			MessageProxy.ReadMessage(message);
+		Hashtable data = new Hashtable();
+		data["currentMessageVo"] = message;
+		MessageSwapPanel.Type page = message.message_category == MessageProxy.CATEGOY_REPORT_TYPE ? MessageSwapPanel.Type.Open_Report : MessageSwapPanel.Type.Open_Detail;
+		SwapPanel.OpenPageAt((int)page, data);
+		ShowMessageNavigation(true);
+	}
+
+	/// <summary>
+	/// The mail before (-1) or after (+1) the shown one in the list.
+	/// </summary>
+	private void OpenNeighbour(int step)
+	{
+		int index = shownMessage == null ? -1 : Messages.objectList.FindIndex(item => (item as MessageVO).id == shownMessage.id) + step;
+		if (index >= 0 && index < Messages.objectList.Count)
+			OpenMessage(Messages.objectList[index] as MessageVO);
+	}
+
+	#endregion
+}
