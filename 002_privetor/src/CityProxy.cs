@@ -20,6 +20,19 @@ public class CityProxy : Proxy
 {
     public new const string NAME = "cityProxy"; //代理名
     /// <summary>
+    /// The queues of the city's jobs (JobVO.queue).
+    /// </summary>
+    public const string WHERE_BUILDINGS = "building";
+    public const string WHERE_RESEARCH = "research";
+    public const string WHERE_TRAIN_UNITS = "units";
+    public const string WHERE_RECOVER_TRAIN_UNITS = "recover_units";
+    public const string WHERE_MARCH = "march";
+    public const string WHERE_AVA_MARCH = "avamarch";
+    public const string WHERE_DRAGON = "dragon";
+    public const string WHERE_DRAGON_TRAIN = "dragon_train";
+    public const string WHERE_ALLIANCE_BUILDINGS = "alliance_upgrade_building";
+    public const string WHERE_ALLIANCE_RESEARCH = "alliance_upgrade_research";
+    /// <summary>
     /// Per-level fraction of max life a dragon may lose and still deploy; see Dragon_deployable.
     /// </summary>
     public const float dragonDelloyable_factor = 0.01f;
@@ -99,7 +112,7 @@ public class CityProxy : Proxy
     /// </summary>
     private void LoadOfflineData(int cityId, long job_id, Action<CityVO> callback = null, bool screenLoadingFlag = true, bool retryFlag = true, bool first = false)
     {
-        string filePath = FileSystem.CacheFilePath("cities", ApplicationProxy.JsonCacheFileName("cities", ApplicationVO.realmId.ToString(), ApplicationVO.capitalId.ToString()));
+        string filePath = FileSystem.CacheFilePath("cities", ApplicationProxy.JsonCacheFileName(new string[] { "cities", ApplicationVO.realmId.ToString(), ApplicationVO.capitalId.ToString() }));
         if (FileSystem.CacheFileExists(filePath))
         {
             string jsonText = FileSystem.ReadAllText(filePath);
@@ -270,7 +283,7 @@ public class CityProxy : Proxy
                 var dragonMediator = Facade.RetrieveMediator(dst[i].type) as DragonMediator;
                 if (dragonMediator==null)
                 {
-                    Facade.RegisterMediator(DragonMediator.CreateInstance(dst[i].type));
+                    Facade.RegisterMediator(DragonMediator.CreateInstance(dst[i].type, null, "city", 1));
                 }
             }
         }
@@ -332,7 +345,7 @@ public class CityProxy : Proxy
              }, null);
     }
 
-    public void CreateBuilding(string cityId, string building_type, int slot, string location, Action<string, string, int> callback)
+    public void CreateBuilding(string cityId, string building_type, int slot, string location, Action<string, string, int> callback = null)
     {
         ((DefaultServerConnection)DServerConnection.instance).Post<BuildingResponse>("cities/" + cityId + "/buildings.json",
              new Dictionary<string, IDictionary<string, string>>
@@ -385,7 +398,7 @@ public class CityProxy : Proxy
         SendNotification("BUILDING_REMOVED", building);
     }
 
-    public void UpgradeBuilding(string cityId, int slot, string location, Action<string, int> callback)
+    public void UpgradeBuilding(string cityId, int slot, string location, Action<string, int> callback = null)
     {
         DServerConnection.instance.Put<BuildingResponse>("cities/" + cityId + "/buildings/" + slot + ".json",
             new Dictionary<string, string> 
@@ -416,7 +429,7 @@ public class CityProxy : Proxy
             }, null);
     }
 
-    public void InstantUpgradeBuilding(string cityId, int slot, string location, string buildingType, Action<string, int> callback)
+    public void InstantUpgradeBuilding(string cityId, int slot, string location, string buildingType, Action<string, int> callback = null)
     {
         DServerConnection.instance.Put<InstantUpgradeResponse>("cities/" + cityId + "/buildings/" + slot + "/update_by_ruby.json",
             new Dictionary<string, string> 

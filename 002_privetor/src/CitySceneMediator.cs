@@ -326,7 +326,7 @@ public class CitySceneMediator : GuidanceDependantSlotsViewMediator, ISceneMedia
 				}
 		}
 
-	public void ShowDragonTraning(int entry_point)
+	public void ShowDragonTraning(int entry_point = 0)
 	{
 		DialogsProxy dialogs = Facade.RetrieveProxy("dialogs") as DialogsProxy;
 		DragonQuestProxy dragon_quest = Facade.RetrieveProxy("DragonQuestProxy") as DragonQuestProxy;
@@ -554,10 +554,10 @@ public class CitySceneMediator : GuidanceDependantSlotsViewMediator, ISceneMedia
 				// hidden on any outcome.
 				MainContainer.Instance.screenLoading.Visible = true;
 				SanctuaryTables.ReadCSVS(()=>{
-					SanctuaryProxy.Instance.RequireBaseInfo(requestHorcruxOwnershipInfo:false, request_base_info_from_db:true, sucDel:(obj) => {
+					SanctuaryProxy.Instance.RequireBaseInfo(false, true, (obj) => {
 						MainContainer.Instance.screenLoading.Visible = false;
 						dialogsProxy.OpenDialog("sanctuary_dialog", building);
-					}, failDel: ()=> {
+					}, ()=> {
 						MainContainer.Instance.screenLoading.Visible = false;
 					});
 				}, ()=> {

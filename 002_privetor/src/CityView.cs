@@ -392,6 +392,17 @@ public class CityView : SlotBuildComponent
             NGUITools.SetLayer(go, layer);
     }
 
+    /// <summary>
+    /// Lifts a building (or a point the walkers pass) toward the camera by how low on the screen
+    /// it stands (smaller z), so that it is drawn over what stands behind it.
+    /// </summary>
+    private void SortBuildingY(Transform building)
+    {
+        Vector3 pos = building.localPosition;
+        pos.y = -pos.z * 0.001f;
+        building.localPosition = pos;
+    }
+
     private void AddChild(GameObject go)
     {
         int layer = go.layer;

@@ -394,3 +394,38 @@ public class DefaultServerConnection : MonoBehaviour
 		return builder.ToString();
 	}
 }
+
+/// <summary>
+/// Requests whose parameters come in groups, a record's fields under its name: each field goes as
+/// "group[field]". (Extensions, so a request given a null dictionary still takes the plain form.)
+/// </summary>
+public static class DefaultServerConnectionGroups
+{
+	public static void Get<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> groups, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
+	{
+		connection.Get<T>(url, Fields(groups), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
+	}
+
+	public static void Post<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> groups, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true, bool retryPopupHasCloseButton = true)
+	{
+		connection.Post<T>(url, Fields(groups), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry, retryPopupHasCloseButton);
+	}
+
+	public static void Delete<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> groups, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
+	{
+		connection.Delete<T>(url, Fields(groups), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
+	}
+
+	private static IDictionary<string, string> Fields(IDictionary<string, IDictionary<string, string>> groups)
+	{
+		Dictionary<string, string> fields = new Dictionary<string, string>();
+		foreach (KeyValuePair<string, IDictionary<string, string>> group in groups)
+		{
+			foreach (KeyValuePair<string, string> field in group.Value)
+			{
+				fields[group.Key + "[" + field.Key + "]"] = field.Value;
+			}
+		}
+		return fields;
+	}
+}

@@ -4,6 +4,7 @@ using UnityEngine;
 /// Hospital dialog with two tabs: building details and troop recovery.
 /// </summary>
 public class HospitalDialog : BasicUIPage {
+	public const string TROOPS_PAGE = "troopsPage";
 	public TabPanel TabPanel;
 	public BuildingDetails BuildingDetailsTemplate;
 	public HospitalTroopsPage TroopsPageTemplate;	

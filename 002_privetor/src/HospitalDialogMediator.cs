@@ -11,6 +11,7 @@ public class HospitalDialogMediator : DialogMediator<HospitalDialog>
     #region Member Variables
 
     public const string NAME = "hospitalDialog";
+    public const string HOSPITAL_DIALOG = "hospitalDialog";
 
     #endregion // Member Variables
 

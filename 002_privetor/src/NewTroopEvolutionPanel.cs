@@ -440,18 +440,16 @@ public class NewTroopEvolutionPanel : MonoBehaviour
             ConfirmationVO confirm;
             uint mask = ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT;
             confirm = new ConfirmationVO(
-            Message: m,
-                                      Caption: title,
-                                       Modal: true,
-                                       Mask: mask,
-                                       ConfirmDisplay: DI18n.T("common.save"),
-                                       OnConfirmHandler: delegate()
+            description: m,
+                                      title: title,
+                                       hasCloseButton: true,
+                                       flags: mask,
+                                       confirmLabel: DI18n.T("common.save"),
+                                       callBack: delegate()
             {
                 this.onSave(troopAdv.troopType);
             },
-                                       OnCancelHandler: null,
-                                       UseTokens: false,
-                                       UseGoldTokens: false
+                                       cancelBack: null
                                        ); 
             ApplicationFacade.Instance.SendNotification("showConfirmation", confirm);  
         }
@@ -509,15 +507,13 @@ public class NewTroopEvolutionPanel : MonoBehaviour
             string title = DI18n.T("common.attention");
             ConfirmationVO confirm;
             confirm = new ConfirmationVO(
-                Message: m,
-                Caption: title,
-                Modal: true,
-                Mask: 2u,
-                ConfirmDisplay: "",
-                OnConfirmHandler: null,
-                OnCancelHandler: null,
-                UseTokens: false,
-                UseGoldTokens: false
+                description: m,
+                title: title,
+                hasCloseButton: true,
+                flags: 2u,
+                confirmLabel: "",
+                callBack: null,
+                cancelBack: null
             );
             ApplicationFacade.Instance.SendNotification("showConfirmation", confirm);  
             return;
@@ -535,18 +531,16 @@ public class NewTroopEvolutionPanel : MonoBehaviour
             ConfirmationVO confirm;
             uint mask = ConfirmationVO.OPEN_QUEUE_BIT | ConfirmationVO.CANCEL_BIT;
             confirm = new ConfirmationVO(
-            Message: m,
-                                      Caption: title,
-                                       Modal: true,
-                                       Mask: mask,
-                                       ConfirmDisplay: DI18n.T("common.refresh"),
-                                       OnConfirmHandler: delegate()
+            description: m,
+                                      title: title,
+                                       hasCloseButton: true,
+                                       flags: mask,
+                                       confirmLabel: DI18n.T("common.refresh"),
+                                       callBack: delegate()
                                        {
                 OnFresh();
                                        },
-                                       OnCancelHandler: null,
-                                       UseTokens: false,
-                                       UseGoldTokens: false
+                                       cancelBack: null
                                        ); 
             ApplicationFacade.Instance.SendNotification("showConfirmation", confirm);  
         }
@@ -648,15 +642,13 @@ public class NewTroopEvolutionPanel : MonoBehaviour
         var quantity = PlayerProxy.Instance.PlayerVO.GetItemQuantity (itemName);
 
         var confirm = new ConfirmationVO(
-                  Message: itemManifest.title + "\n" + itemManifest.desc,
-                  Caption: String.Empty,
-                   Modal: true,
-                   Mask: 2u,
-                   ConfirmDisplay: String.Empty,
-                   OnConfirmHandler: null,
-                   OnCancelHandler: null,
-                   UseTokens: false,
-                   UseGoldTokens: false
+                  description: itemManifest.title + "\n" + itemManifest.desc,
+                  title: String.Empty,
+                   hasCloseButton: true,
+                   flags: 2u,
+                   confirmLabel: String.Empty,
+                   callBack: null,
+                   cancelBack: null
         );
 
         confirm.spriteName = itemManifest.icon;

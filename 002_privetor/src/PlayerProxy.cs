@@ -1629,14 +1629,14 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
     /// Uses a troop upgrade item: only the item count changes here, TroopUpgradeProxy reads the
     /// upgrade from the reply.
     /// </summary>
-    public void UseItemForTroopUpgrade(string name, Dictionary<string, string> args, Action<ItemResponse> onComplete)
+    public void UseItemForTroopUpgrade(string name, Dictionary<string, string> args, Action<ItemResponse> onComplete, Action onError = null)
     {
         SendUseItem(name, args, delegate(ItemResponse vo)
         {
             TakeItems(name, Quantity(args));
             SendNotification("ITEM_UPDATED");
             onComplete(vo);
-        }, null, true);
+        }, onError == null ? null : (ErrorCallBack)delegate(ErrorVO error) { onError(); }, true);
     }
 
     private void SendUseItem(string name, Dictionary<string, string> args, Action<ItemResponse> onReply, ErrorCallBack onError, bool showLoading)

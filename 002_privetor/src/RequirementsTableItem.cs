@@ -1,5 +1,6 @@
 using UnityEngine;
 using PureMVC.Patterns;
+using PureMVC.Interfaces;
 
 /// <summary>
 /// Data passed to the guidance mediator telling it which unmet requirement to guide toward.

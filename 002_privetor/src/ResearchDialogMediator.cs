@@ -260,7 +260,7 @@ public class ResearchDialogMediator : DialogMediator<ResearchDialog>
         // through the RubyWarn callback, which is given the cost as an int.
         if (requirementsVO.ruby > PlayerProxy.Instance.PlayerVO.rubies)
         {
-            SendNotification("requestPaymentList",StoreKitTwo.StoreKitManager.TYPE_QUICK_SHOP);
+            SendNotification("requestPaymentList",StoreKitManager.TYPE_QUICK_SHOP);
         }
         else
         {

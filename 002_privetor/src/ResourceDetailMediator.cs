@@ -77,7 +77,7 @@ public class ResourceDetailMediator : DialogMediator<ResourceDetail>
 	{
 		List<object> troopsData = new List<object>();
 		ResourceItem.ResourceInfo infoFood = new ResourceItem.ResourceInfo();
-		infoFood.rate = CityDetail.resource_rates.food;
+		infoFood.rate = CityDetail.resource_rates["food"];
 		infoFood.owned = CityDetail.resources["food"];
 		infoFood.type = "food";
 		infoFood.name = "food";
@@ -86,7 +86,7 @@ public class ResourceDetailMediator : DialogMediator<ResourceDetail>
 		ResetInfo(infoFood);
 		
 		ResourceItem.ResourceInfo infoWood = new ResourceItem.ResourceInfo();
-		infoWood.rate = CityDetail.resource_rates.wood;
+		infoWood.rate = CityDetail.resource_rates["wood"];
 		infoWood.owned = CityDetail.resources["wood"];
 		infoWood.type = "wood";
 		infoWood.name = "wood";
@@ -95,7 +95,7 @@ public class ResourceDetailMediator : DialogMediator<ResourceDetail>
 		ResetInfo(infoWood);
 		
 		ResourceItem.ResourceInfo infoStone = new ResourceItem.ResourceInfo();
-		infoStone.rate = CityDetail.resource_rates.stone;
+		infoStone.rate = CityDetail.resource_rates["stone"];
 		infoStone.owned = CityDetail.resources["stone"];
 		infoStone.type = "stone";
 		infoStone.name = "stone";
@@ -104,7 +104,7 @@ public class ResourceDetailMediator : DialogMediator<ResourceDetail>
 		ResetInfo(infoStone);
 		
 		ResourceItem.ResourceInfo infoOre = new ResourceItem.ResourceInfo();
-		infoOre.rate = CityDetail.resource_rates.ore;
+		infoOre.rate = CityDetail.resource_rates["ore"];
 		infoOre.owned = CityDetail.resources["ore"];
 		infoOre.type = "ore";
 		infoOre.name = "ore";
@@ -113,7 +113,7 @@ public class ResourceDetailMediator : DialogMediator<ResourceDetail>
 		ResetInfo(infoOre);
 		
 		ResourceItem.ResourceInfo infoGold = new ResourceItem.ResourceInfo();
-		infoGold.rate = CityDetail.resource_rates.gold;
+		infoGold.rate = CityDetail.resource_rates["gold"];
 		// The gold rate dictionary is edited in place, so this key is removed from the city's own
 		// data as well; UpdateSummary never reads it for gold.
 		if (infoGold.rate.ContainsKey("unit_consumption"))
@@ -216,9 +216,8 @@ public class ResourceDetailMediator : DialogMediator<ResourceDetail>
 	{
 		List<ItemManifestVO> items = ItemsManifestProxy.itemsManifestVO.GetItemByShopTabKey(ItemType.resource);
 		
-		// Keeps resource bundles whose ext_args target matches this resource; a missing "target"
-		// key throws.
-		items = items.FindAll(delegate(ItemManifestVO item) { return item.type == "Items::Types::ResourceBundle" && item.ext_args["target"].ToString() == info.type ? true : false; });
+		// Keeps resource bundles whose ext_args target matches this resource.
+		items = items.FindAll(delegate(ItemManifestVO item) { return item.type == "Items::Types::ResourceBundle" && item.ext_args.target == info.type ? true : false; });
 		
 		List<BuffInfoVO> buffList = BuffInfoProxy.Instance.GetBoosts();
 		for (int i = 0; i < buffList.Count; i++)

@@ -48,7 +48,7 @@ public class SanctuaryProxy : Proxy {
     /// </summary>
     public static bool UnLocked()
 	{
-		Building altarBuilding = CityProxy.instance.City.GetBuildingByType("Altar");
+		BuildingVO altarBuilding = CityProxy.instance.City.GetBuildingByType("Altar");
 		
 		if(altarBuilding == null)return false;
 
@@ -59,7 +59,7 @@ public class SanctuaryProxy : Proxy {
 
     public static bool Enabled()
     {
-		Building altarBuilding = CityProxy.instance.City.GetBuildingByType("Altar");
+		BuildingVO altarBuilding = CityProxy.instance.City.GetBuildingByType("Altar");
 		
 		if(altarBuilding == null)return false;
 		return true;
@@ -88,7 +88,7 @@ public class SanctuaryProxy : Proxy {
     /// </summary>
     public void RequireBaseInfo(bool screenLoading, bool popupDisconnect, SocketRequestVO.OnSucCallBack callBack, SocketRequestVO.OnFailCallBack failCallBack)
     {                 		
-        MainContainer.Instance.socket.SendProtobufNotCommonRequest(11, 0, callBack, null);	
+        MainContainer.Instance.socket.SendProtobufNotCommonRequest(11, 0, callBack, failCallBack);	
     }
  
 	public void ReviveTroop(string troop, long num, SocketRequestVO.OnSucCallBack callBack)

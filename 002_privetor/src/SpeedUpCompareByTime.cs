@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Orders flat speed-ups by ext_args["value"], which must hold a boxed int or the cast throws.
+/// Orders flat speed-ups by ext_args.value, taken as whole numbers.
 /// </summary>
 public class SpeedUpCompareByTime : IComparer<ItemManifestVO>
 {
@@ -11,10 +11,10 @@ public class SpeedUpCompareByTime : IComparer<ItemManifestVO>
 
 	public int Compare(ItemManifestVO itemA, ItemManifestVO itemB)
 	{
-		if((int)itemA.ext_args["value"] > (int)itemB.ext_args["value"]) {
+		if((int)itemA.ext_args.value > (int)itemB.ext_args.value) {
 			return 1;
 		}
-		else if((int)itemA.ext_args["value"] == (int)itemB.ext_args["value"]) {
+		else if((int)itemA.ext_args.value == (int)itemB.ext_args.value) {
 			return 0;
 		}
 		else {

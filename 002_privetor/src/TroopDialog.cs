@@ -3,6 +3,8 @@ using PrivetorUtilities;
 
 public class TroopDialog : MonoBehaviour, IUIPage
 {
+	public const string NAME = "troopDialog";
+
 	public TabPanel tabPanel;
 
 	public BuildingDetails buildingDetailPrefab;

@@ -78,7 +78,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 		
 		inTrainingList.cancelHandler += CancelTrain;
 		inTrainingList.speedUpHandler += SpeedUpTrain;
-		inTrainingList.CreateContent(cityProxy.City.GetJobs(GameConstants.QUEUE_UNITS));
+		inTrainingList.CreateContent(cityProxy.City.GetJobs(CityProxy.WHERE_TRAIN_UNITS));
 			
 		BuildingVO buildingRequestVO = (BuildingVO)request.Data;
 		if (buildingRequestVO.jumpTab) 
@@ -128,7 +128,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 				// leaves the display unchanged.
 				if(dialogProxy.CurrentOpenedDialogID != null && dialogProxy.CurrentOpenedDialogID == TroopDialog.NAME)
 				{
-					IList<JobVO> runningTroopJobs = cityProxy.City.GetJobs(GameConstants.QUEUE_UNITS);
+					IList<JobVO> runningTroopJobs = cityProxy.City.GetJobs(CityProxy.WHERE_TRAIN_UNITS);
 					if(runningTroopJobs.Count > 0)
 					{
 						inTrainingList.UpdateProgress(runningTroopJobs);
@@ -140,12 +140,12 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 				JobVO jobVo = notification.Body as JobVO;
 				// The sound plays only for unit-queue jobs, but the list is rebuilt for every
 				// completed job.
-				if(jobVo != null && jobVo.queue == GameConstants.QUEUE_UNITS)
+				if(jobVo != null && jobVo.queue == CityProxy.WHERE_TRAIN_UNITS)
 				{
 					SoundManager.Instance.PlaySound("FEMALE/training_complete");
 				}
 				
-				IList<JobVO> jobs = cityProxy.City.GetJobs(GameConstants.QUEUE_UNITS);
+				IList<JobVO> jobs = cityProxy.City.GetJobs(CityProxy.WHERE_TRAIN_UNITS);
 				if(DialogContentComponent != null && DialogContentComponent is TroopDialog)
 				{
 					inTrainingList.CreateContent(jobs);
@@ -169,7 +169,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 					troopDetail.UpdateContent(null,null);
 
 					
-					DialogContentComponent.inTrainingList.CreateContent(cityProxy.City.GetJobs(GameConstants.QUEUE_UNITS));
+					DialogContentComponent.inTrainingList.CreateContent(cityProxy.City.GetJobs(CityProxy.WHERE_TRAIN_UNITS));
 				}
 			break;
 		
@@ -196,11 +196,11 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 		}
 		else
 		{
-			bool isBoostTrain = PlayerProxy.Instance.PlayerVO.boosts.ContainsKey(BoostConstants.TROOP_TRAIN);
+			bool isBoostTrain = PlayerProxy.Instance.PlayerVO.boosts.ContainsKey(BuffConstants.TROOP_TRAINING);
 			
-			IList<JobVO> trainingTroopJobs = cityProxy.City.GetJobs(GameConstants.QUEUE_UNITS);
+			IList<JobVO> trainingTroopJobs = cityProxy.City.GetJobs(CityProxy.WHERE_TRAIN_UNITS);
 	
-			int isrun = cityProxy.City.GetIsRunningJobs(GameConstants.QUEUE_UNITS).Count;
+			int isrun = cityProxy.City.GetIsRunningJobs(CityProxy.WHERE_TRAIN_UNITS).Count;
 			// With an active TROOP_TRAIN boost and fewer than two running unit jobs, training is
 			// requested directly, skipping the queue-length check in NoTroopTrainBuff.
 			if (isBoostTrain&&isrun<2)
@@ -209,7 +209,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 			}
 			else 
 			{
-				Dictionary<string,ItemManifestVO> buffs = ItemsManifestProxy.itemsManifestVO.GetItemsByType(ItemTypeConstants.ITEM_TYPE_TROOP_TRAIN);
+				Dictionary<string,ItemManifestVO> buffs = ItemsManifestProxy.itemsManifestVO.GetItemsByType(ItemConstants.TYPE_TROOP_TRAIN);
 
 				// Created on demand so the Count read below works.
 				if(this.rubymineProxy.CurrentRubyMine == null)
@@ -270,7 +270,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 	{
 		// Example: with a queue length of 2 and two unit jobs, the queue is full and a warning is
 		// shown instead of a request.
-		if(trainingTroopJobs.Count < cityProxy.City.queue_lengths[GameConstants.QUEUE_UNITS]) 
+		if(trainingTroopJobs.Count < cityProxy.City.queue_lengths[CityProxy.WHERE_TRAIN_UNITS]) 
 		{
 			RequestTrainJob(e);
 		}
@@ -289,7 +289,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 			if(DialogContentComponent == null)
 				return;
 			
-			DialogContentComponent.inTrainingList.CreateContent(cityProxy.City.GetJobs(GameConstants.QUEUE_UNITS));
+			DialogContentComponent.inTrainingList.CreateContent(cityProxy.City.GetJobs(CityProxy.WHERE_TRAIN_UNITS));
 			DialogContentComponent.tabPanel.OpenPage("InTraining");
 			
 			// The job may hold fewer troops than requested. For example, asking for 100 and

@@ -439,7 +439,7 @@ public class TroopUpgradeDialogMediator : DialogMediator<TroopUpgradeDialog>
 			return;
 		}
 
-		BatchTroopUpgradeResponse response = result.response;
+		TroopUpgradeProxy.TroopUpgradeResult.Result response = result.response;
 		vo.isSuccess = response.success;
 		
 		if(this.DialogContentComponent == null)

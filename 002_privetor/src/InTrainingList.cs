@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The "in training" tab of the troop dialog: one InTrainingListItem row a training job, with the
+/// rows' cancel and speed-up buttons handed on through cancelHandler and speedUpHandler.
+/// </summary>
+public class InTrainingList : MonoBehaviour
+{
+	public TableView tableView;
+	public InTrainingListItem itemTemplate;
+
+	public event EventHandler<ListItem.ItemEventArgs> cancelHandler;
+	public event EventHandler<ListItem.ItemEventArgs> speedUpHandler;
+
+	private List<JobVO> jobs = new List<JobVO>();
+
+	void Awake()
+	{
+		tableView.itemForRowAtIndexPath = CellOfList;
+		tableView.numOfRows = delegate { return jobs.Count; };
+	}
+
+	/// <summary>
+	/// Rebuilds the rows from the jobs given.
+	/// </summary>
+	public void CreateContent(IList<JobVO> jobs)
+	{
+		this.jobs = new List<JobVO>(jobs);
+		tableView.ReloadData();
+	}
+
+	/// <summary>
+	/// Moves on the progress of the rows whose jobs run.
+	/// </summary>
+	public void UpdateProgress(IList<JobVO> runningJobs)
+	{
+		foreach (IListItem visible in tableView.VisibleItems)
+		{
+			InTrainingListItem item = visible as InTrainingListItem;
+			if (item == null || item.vo == null)
+			{
+				continue;
+			}
+			foreach (JobVO job in runningJobs)
+			{
+				if (job.id == item.vo.id && job.IsRunning())
+				{
+					item.SetProgress(job);
+				}
+			}
+		}
+	}
+
+	private ListItem CellOfList(TableView tableView, int index)
+	{
+		InTrainingListItem item = tableView.DequeueReusableItem(InTrainingListItem.TypeName) as InTrainingListItem;
+		if (item == null)
+		{
+			item = tableView.CreatNewItem(itemTemplate) as InTrainingListItem;
+			item.cancelHandler += (sender, e) => { if (cancelHandler != null) cancelHandler(sender, e); };
+			item.speedUpHandler += (sender, e) => { if (speedUpHandler != null) speedUpHandler(sender, e); };
+		}
+		item.Data = jobs[index];
+		item.UpdateContent();
+		return item;
+	}
+}
