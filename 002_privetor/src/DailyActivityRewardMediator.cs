@@ -63,7 +63,7 @@ public class DailyActivityRewardMediator : DialogMediator<DailyActiveReward>
 					if (dialogsProxy.IsDialogOpened("dailyactivityreward"))
 					{
 						dialogsProxy.CloseCurrentDialog();
-						ConfirmationVO data = new ConfirmationVO(DI18n.T("dailyquest.popup.updatenotice"), title: DI18n.T("common.warning"), type: 2u);
+						ConfirmationVO data = new ConfirmationVO(DI18n.T("dailyquest.popup.updatenotice"), title: DI18n.T("common.warning"), flags: 2u);
 						SendNotification("showConfirmation", data);
 					}
 				}

@@ -72,7 +72,7 @@ public class DailySaleProxy : Proxy {
     /// counts and the special purchase counts. The first failure calls failCallBack and hides the
     /// loading screen, and a later success can still reach the count.
     /// </summary>
-    public void GetAllSaleInfo(SocketRequestVO.OnSucCallBack callBack, SocketRequestVO.OnFailCallBack failCallBack) {
+    public void GetAllSaleInfo(SocketRequestVO.OnSucCallBack callBack, SocketRequestVO.OnFailCallBack failCallBack = null) {
         int index = 0;
         SocketRequestVO.OnSucCallBack mySucCallBack = (System.Object obj) => {
             index++;
@@ -132,7 +132,7 @@ public class DailySaleProxy : Proxy {
         MainContainer.Instance.socket.SendProtobufRequest(10, 0, req, sucCallBack, failCallBack, popuDisconnected, showLoading, false);
     }
 
-    public void BuyDefault(daily_sale.EventType type, string item, uint salePrice, SocketRequestVO.OnSucCallBack sucCallBack, bool popuDisconnected, bool showLoading) {
+    public void BuyDefault(daily_sale.EventType type, string item, uint salePrice, SocketRequestVO.OnSucCallBack sucCallBack, bool popuDisconnected = true, bool showLoading = true) {
         daily_sale.BuyReq req = new daily_sale.BuyReq();
         req.event_type = type;
         req.item = item;
@@ -142,7 +142,7 @@ public class DailySaleProxy : Proxy {
         MainContainer.Instance.socket.SendProtobufRequest(10, 2, req, sucCallBack, null, popuDisconnected, showLoading, false);
     }
 
-    public void BuySpecial(daily_sale.EventType type, string item, uint salePrice, SocketRequestVO.OnSucCallBack sucCallBack, bool popuDisconnected, bool showLoading) {
+    public void BuySpecial(daily_sale.EventType type, string item, uint salePrice, SocketRequestVO.OnSucCallBack sucCallBack, bool popuDisconnected = true, bool showLoading = true) {
         daily_sale.BuyReq req = new daily_sale.BuyReq();
         req.event_type = type;
         req.item = item;

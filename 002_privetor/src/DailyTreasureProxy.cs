@@ -5,6 +5,15 @@ using Newtonsoft.Json;
 public class DailyTreasureProxy : Proxy
 {
 	public const string NAME = "dailyTreasureProxy";
+
+	/// <summary>
+	/// The bits of Status: the first and the second claim of the day.
+	/// </summary>
+	public enum DailyTreasureStatus
+	{
+		FirstClaim = 1,
+		SecondClaim = 2,
+	}
 	
 	private int status;
 	

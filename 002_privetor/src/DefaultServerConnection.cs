@@ -394,3 +394,23 @@ public class DefaultServerConnection : MonoBehaviour
 		return builder.ToString();
 	}
 }
+
+/// <summary>
+/// Posts of nested parameters (a record of fields under a name), sent as "name[field]" form
+/// fields. An extension, so a post with null parameters still picks the plain Post.
+/// </summary>
+public static class DefaultServerConnectionNestedPost
+{
+	public static void Post<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> dic, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true, bool retryPopupHasCloseButton = true)
+	{
+		Dictionary<string, string> flat = new Dictionary<string, string>();
+		foreach (KeyValuePair<string, IDictionary<string, string>> record in dic)
+		{
+			foreach (KeyValuePair<string, string> field in record.Value)
+			{
+				flat[record.Key + "[" + field.Key + "]"] = field.Value;
+			}
+		}
+		connection.Post<T>(url, flat, completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry, retryPopupHasCloseButton);
+	}
+}

@@ -10,6 +10,7 @@ public class PlayerInfoDialog : MonoBehaviour
     
     public GameObject goPlayerInfoDetail;
     public GameObject goRealmSwitcherList;
+    public GameObject goChallengeSwapPanel;
 
     public PlayerInfoDetail playerInfoDetail;
     

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The rewards of the running tournament: its description, a reward band for each rank range,
+/// the score milestones (when the tournament has them) and, for an alliance tournament, the
+/// alliance's power.
+/// </summary>
+public class TournamentRewardDetail : MonoBehaviour
+{
+	public UILabel titleLabel;
+	public UILabel descriptionLabel;
+	public UIGrid grid;
+	public TournamentRewardGroup rewardGroupTemplate;
+	public TournamentRewardScoreGroup scoreGroup;
+	public TournamentAlliancePower tournamentAlliancePower;
+
+	private readonly List<GameObject> groups = new List<GameObject>();
+
+	/// <summary>
+	/// index picks one reward band; -1 shows them all.
+	/// </summary>
+	public void UpdateContent(TournamentResponse vo, int index)
+	{
+		foreach (GameObject group in groups)
+		{
+			Destroy(group);
+		}
+		groups.Clear();
+		if (vo == null || vo.tournament == null)
+		{
+			return;
+		}
+		TournamentResponseVO tournament = vo.tournament;
+		titleLabel.text = tournament.title;
+		descriptionLabel.text = tournament.description;
+
+		if (tournament.rewards != null)
+		{
+			for (int i = 0; i < tournament.rewards.Count; i++)
+			{
+				if (index >= 0 && i != index)
+				{
+					continue;
+				}
+				TournamentRewardGroup group = Instantiate(rewardGroupTemplate) as TournamentRewardGroup;
+				group.transform.parent = grid.transform;
+				group.transform.localScale = Vector3.one;
+				group.UpdateContent(tournament.rewards[i]);
+				groups.Add(group.gameObject);
+			}
+		}
+		grid.Reposition();
+
+		bool hasScore = tournament.progress_enable && tournament.self != null && tournament.progress_prize != null && tournament.progress_prize.Count > 0;
+		scoreGroup.gameObject.SetActive(hasScore);
+		if (hasScore)
+		{
+			scoreGroup.UpdateData(vo);
+		}
+
+		tournamentAlliancePower.gameObject.SetActive(tournament.tournament_type == TournamentResponseVO.TOURNAMENT_TYPE_ALLIANCE_MIGHT_GROWTH
+			|| tournament.tournament_type == TournamentResponseVO.TOURNAMENT_TYPE_ALLIANCE_TROOP_TRAINING);
+	}
+}
