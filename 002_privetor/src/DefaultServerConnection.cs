@@ -396,36 +396,37 @@ public class DefaultServerConnection : MonoBehaviour
 }
 
 /// <summary>
-/// Requests whose parameters come in groups, a record's fields under its name: each field goes as
-/// "group[field]". (Extensions, so a request given a null dictionary still takes the plain form.)
+/// <summary>
+/// Posts of nested parameters (a record of fields under a name), sent as "name[field]" form
+/// fields. Extensions, so a request with null parameters still picks the plain form.
 /// </summary>
-public static class DefaultServerConnectionGroups
+public static class DefaultServerConnectionNestedPost
 {
-	public static void Get<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> groups, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
+	public static void Post<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> dic, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true, bool retryPopupHasCloseButton = true)
 	{
-		connection.Get<T>(url, Fields(groups), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
+		connection.Post<T>(url, Flat(dic), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry, retryPopupHasCloseButton);
 	}
 
-	public static void Post<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> groups, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true, bool retryPopupHasCloseButton = true)
+	public static void Get<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> dic, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
 	{
-		connection.Post<T>(url, Fields(groups), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry, retryPopupHasCloseButton);
+		connection.Get<T>(url, Flat(dic), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
 	}
 
-	public static void Delete<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> groups, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
+	public static void Delete<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> dic, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
 	{
-		connection.Delete<T>(url, Fields(groups), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
+		connection.Delete<T>(url, Flat(dic), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
 	}
 
-	private static IDictionary<string, string> Fields(IDictionary<string, IDictionary<string, string>> groups)
+	private static IDictionary<string, string> Flat(IDictionary<string, IDictionary<string, string>> dic)
 	{
-		Dictionary<string, string> fields = new Dictionary<string, string>();
-		foreach (KeyValuePair<string, IDictionary<string, string>> group in groups)
+		Dictionary<string, string> flat = new Dictionary<string, string>();
+		foreach (KeyValuePair<string, IDictionary<string, string>> record in dic)
 		{
-			foreach (KeyValuePair<string, string> field in group.Value)
+			foreach (KeyValuePair<string, string> field in record.Value)
 			{
-				fields[group.Key + "[" + field.Key + "]"] = field.Value;
+				flat[record.Key + "[" + field.Key + "]"] = field.Value;
 			}
 		}
-		return fields;
+		return flat;
 	}
 }
