@@ -396,7 +396,6 @@ public class DefaultServerConnection : MonoBehaviour
 }
 
 /// <summary>
-/// <summary>
 /// Posts of nested parameters (a record of fields under a name), sent as "name[field]" form
 /// fields. Extensions, so a request with null parameters still picks the plain form.
 /// </summary>
