@@ -126,7 +126,7 @@ public class WorldBossMarchLine : MonoBehaviour
 
             if (isShowDragon)
             {
-                CityDragon cityDragon = CityProxy.instance.City.GetDragonByType(DragonConstants.RustDRAGON[rustMarch.dragon_type]);
+                GreatDragon cityDragon = CityProxy.instance.City.GetDragonByType(DragonConstants.RustDRAGON[rustMarch.dragon_type]);
                 int skinId = cityDragon.transform;
                 Transform bodyTrans = dragon.transform.FindChild("body");
                 myRenderer = bodyTrans.GetComponent<Renderer>();
