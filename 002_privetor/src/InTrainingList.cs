@@ -23,11 +23,15 @@ public class InTrainingList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Rebuilds the rows from the jobs given.
+	/// Rebuilds the rows from the jobs given; resetPosition scrolls back to the first row.
 	/// </summary>
-	public void CreateContent(IList<JobVO> jobs)
+	public void CreateContent(IList<JobVO> jobs, bool resetPosition = false)
 	{
 		this.jobs = new List<JobVO>(jobs);
+		if (resetPosition)
+		{
+			tableView.ResetPosition();
+		}
 		tableView.ReloadData();
 	}
 
