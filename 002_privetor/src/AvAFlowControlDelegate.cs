@@ -19,6 +19,14 @@ public class AvAFlowControlDelegate
         public bool eventCompleted;
     }
 
+    public enum Phase
+    {
+        BeforeSignUp = 1,
+        SignUp = 2,
+        Preparing = 3,
+        Battle = 4,
+    }
+
     /// <summary>
     /// After this many reconnects within one session, until CleanUp, only the chat room is
     /// rejoined.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using PureMVC.Interfaces;
+using PrivetorUtilities;
 using UnityEngine;
 
 /// <summary>

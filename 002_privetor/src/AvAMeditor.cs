@@ -383,8 +383,8 @@ public class AvAMeditor : MapMeditor
 				{
 					proxy.FlowControlDelegate.RoundChangedForClearMarchlines = false;
 					IList<JobVO> jobList = new List<JobVO>();
-					((mapview as AvAMapView).RemoveMarchWhenApplicationActive(jobList));
-					((mapview as AvAMapView).RemoveMarchWhenApplicationActive2(jobList));
+					(mapview as AvAMapView).RemoveMarchWhenApplicationActive(jobList);
+					(mapview as AvAMapView).RemoveMarchWhenApplicationActive2(jobList);
 				}
 				break;
 			case "hide_ava_view":

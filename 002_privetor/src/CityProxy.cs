@@ -1329,7 +1329,7 @@ public class CityProxy : Proxy
     /// Total carrying load, floored. The per-type bonus is the march general's first load skill for
     /// that type plus the slot 0 general's. The army-wide bonus comes only from slot 0.
     /// </summary>
-    public long TroopsLoad(Dictionary<string, int> Troops, GeneralVO General)
+    public long TroopsLoad(Dictionary<string, int> Troops, GeneralVO General = null)
     {
         Dictionary<string, float> TroopSpeedReduceRadio = new Dictionary<string, float>();
         //计算士兵相应移动速度时间的的加成
@@ -1389,7 +1389,7 @@ public class CityProxy : Proxy
     /// + troop_limit ratios). Example: 10000 + 2000 + one quality-4 assistant with 1000 leadership
     /// (500), with ratios 0.1 + 0.1 + 0.05, gives 12500 × 1.25 = 15625.
     /// </summary>
-    public int Get_MarchMaxTroops(GeneralVO vo)
+    public int Get_MarchMaxTroops(GeneralVO vo = null)
     {
         float troopLimitRatio = 0;
         float generalSkillRation = 0;

@@ -15,6 +15,7 @@ public class MapConstants
 	public static int AVA_ROWS = 60;
 	public static int AVA_COLS = AVA_ROWS;
 	public static int AVA_TILES = AVA_ROWS * AVA_COLS;
+	public enum AVA_TYPE { GREAT_WONDER, WONDER, ATTACK, DEFENSE, LIFE, SPEED, CAMP, PLAIN }
 	/// <summary>
 	/// Might per wild level, indexed by level minus one, so level 1 maps to 70 and level 10 maps to
 	/// 5000. Ten entries cover levels 1 to 10.

@@ -918,8 +918,7 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 		                    postData, (ItemResponse vo) => {
                                 
            					callback();
-						}, null,
-		                    autoBuyJump: true);
+						}, null);
 	}
 
 	/// <summary>

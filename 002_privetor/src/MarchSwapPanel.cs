@@ -241,13 +241,7 @@ public class MarchSwapPanel : SliderSwapPanel
             // Without a general the step does not advance. A warning is shown instead.
             if (selectGeneralList.General == null)
             {
-                ConfirmationVO vo = new ConfirmationVO
-                {
-                    description = DI18n.T("confirm.no-selected-general.description"),
-                    title = DI18n.T("common.warning"),
-                    needCheckBox = true,
-                    style = ConfirmationVO.Style.Cancel,
-                };
+                ConfirmationVO vo = new ConfirmationVO(DI18n.T("confirm.no-selected-general.description"), DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT);
                 popupWarning(this, new MarchEventArgs(vo));
                 return;
             }
@@ -299,13 +293,7 @@ public class MarchSwapPanel : SliderSwapPanel
         {
             if (selectTroopsList.TroopsMight > ArenaProxy.Instance.GetPowerLimit())
             {
-                ConfirmationVO vo = new ConfirmationVO
-                {
-                    description = DI18n.T("confirm.attack-cannot-exceed-maxmight.description"),
-                    title = DI18n.T("common.warning"),
-                    needCheckBox = true,
-                    style = ConfirmationVO.Style.Cancel,
-                };
+                ConfirmationVO vo = new ConfirmationVO(DI18n.T("confirm.attack-cannot-exceed-maxmight.description"), DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT);
                 popupWarning(this, new MarchEventArgs(vo));
             }
             else
@@ -319,24 +307,12 @@ public class MarchSwapPanel : SliderSwapPanel
         }
         else if (selectTroopsList.TroopsTotal == 0)
         {
-            ConfirmationVO vo = new ConfirmationVO
-            {
-                description = DI18n.T("confirm.no-selected-troops.description"),
-                title = DI18n.T("common.warning"),
-                needCheckBox = true,
-                style = ConfirmationVO.Style.Cancel,
-            };
+            ConfirmationVO vo = new ConfirmationVO(DI18n.T("confirm.no-selected-troops.description"), DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT);
             popupWarning(this, new MarchEventArgs(vo));
         }
         else if (selectTroopsList.TroopsTotal > CityProxy.instance.Get_MarchMaxTroops(selectTroopsList.General))
         {
-            ConfirmationVO vo = new ConfirmationVO
-            {
-                description = DI18n.T("confirm.attack-cannot-exceed-maximum.description"),
-                title = DI18n.T("common.warning"),
-                needCheckBox = true,
-                style = ConfirmationVO.Style.Cancel,
-            };
+            ConfirmationVO vo = new ConfirmationVO(DI18n.T("confirm.attack-cannot-exceed-maximum.description"), DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT);
             popupWarning(this, new MarchEventArgs(vo));
         }
         else if (SelectMarchTypeContent.selected == MarchType.WALL_DEFENSE)
@@ -376,13 +352,7 @@ public class MarchSwapPanel : SliderSwapPanel
                     if (items.is_marched || IsGeneralBusyInAvA(items.id))
                     {
                         contentsDic["notice"] = DI18n.T("dialogs.general.assistant.button");
-                        ConfirmationVO vo = new ConfirmationVO
-                        {
-                            description = DI18n.T("dialogs.notmeettheconditions.popupnotic", contentsDic),
-                            title = DI18n.T("common.warning"),
-                            needCheckBox = true,
-                            style = ConfirmationVO.Style.Cancel,
-                        };
+                        ConfirmationVO vo = new ConfirmationVO(DI18n.T("dialogs.notmeettheconditions.popupnotic", contentsDic), DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT);
                         popupWarning(this, new MarchEventArgs(vo));
                         return;
                     }

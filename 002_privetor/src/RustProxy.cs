@@ -166,7 +166,7 @@ public class RustProxy : Proxy
 
                             if (jobVO != null)
                             {
-                                CityProxy.instance.CompleteJob(jobVO);
+                                CityProxy.instance.CompleteJob(jobVO, null);
                             }
                         }
                         break;

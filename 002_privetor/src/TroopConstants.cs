@@ -54,7 +54,7 @@ public class TroopConstants
 	/// position, and moves each next one right by the previous label's scaled width. For example, a
 	/// width of 0.5 at scale 100 moves it 50.
 	/// </summary>
-	public static void AlignText (IList<UILabel> lists,int type,float start,float end)
+	public static void AlignText (IList<UILabel> lists,int type = 1,float start = 0,float end = 0)
 	{
 		if (type == 1 && lists.Count > 0)
 		{

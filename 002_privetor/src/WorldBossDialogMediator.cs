@@ -137,7 +137,7 @@ public class WorldBossDialogMediator : Mediator
             //行军队列查询
             if (WorldBossProxy.Instance.rustJobs.Count > 0)
             {
-                ConfirmationVO confirmationVO = new ConfirmationVO(DI18n.T("wordlboss.error_march_limit"), string.Empty, false, (uint)ConfirmationVO.TYPE.CONFIRM,
+                ConfirmationVO confirmationVO = new ConfirmationVO(DI18n.T("wordlboss.error_march_limit"), string.Empty, false, ConfirmationVO.CONFIRM_BIT,
                 string.Empty, null, null, false, false, "", null, string.Empty);
                 ApplicationFacade.Instance.SendNotification("showConfirmation", confirmationVO);
             }
@@ -154,7 +154,7 @@ public class WorldBossDialogMediator : Mediator
             {
                 Dictionary<string, object> param = new Dictionary<string, object>();
                 param.Add("time", WorldBossProxy.Instance.Config.max_speedup_time);
-                ConfirmationVO confirmationVO = new ConfirmationVO(DI18n.T("worldboss.boss_speedup_limit", param), string.Empty, true, (uint)ConfirmationVO.TYPE.CONFIRM,
+                ConfirmationVO confirmationVO = new ConfirmationVO(DI18n.T("worldboss.boss_speedup_limit", param), string.Empty, true, ConfirmationVO.CONFIRM_BIT,
                 string.Empty, null, null, false, false, "", null, string.Empty);
                 ApplicationFacade.Instance.SendNotification("showConfirmation", confirmationVO);
             }

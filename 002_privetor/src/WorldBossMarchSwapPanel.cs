@@ -33,12 +33,12 @@ public class WorldBossMarchSwapPanel : MarchSwapPanel
         }
         else if (selectTroopsList.TroopsTotal == 0)
         {
-            ConfirmationVO confirmKillVo = new ConfirmationVO(PrivetorUtilities.DI18n.T("confirm.no-selected-troops.description"), PrivetorUtilities.DI18n.T("common.warning"), true, ConfirmationVO.ConfirmationType.CONFIRM_ONLY, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
+            ConfirmationVO confirmKillVo = new ConfirmationVO(PrivetorUtilities.DI18n.T("confirm.no-selected-troops.description"), PrivetorUtilities.DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
             popupWarningWrapper(confirmKillVo);
         }
         else if (selectTroopsList.TroopsTotal > CityProxy.instance.Get_MarchMaxTroops(selectTroopsList.General))
         {
-            ConfirmationVO confirmKillVo2 = new ConfirmationVO(PrivetorUtilities.DI18n.T("confirm.attack-cannot-exceed-maximum.description"), PrivetorUtilities.DI18n.T("common.warning"), true, ConfirmationVO.ConfirmationType.CONFIRM_ONLY, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
+            ConfirmationVO confirmKillVo2 = new ConfirmationVO(PrivetorUtilities.DI18n.T("confirm.attack-cannot-exceed-maximum.description"), PrivetorUtilities.DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
             popupWarningWrapper(confirmKillVo2);
         }
         else if (SelectMarchTypeContent.selected == MarchType.TROOP_SAVING || SelectMarchTypeContent.selected == MarchType.TROOP_UPDATING)
@@ -63,7 +63,7 @@ public class WorldBossMarchSwapPanel : MarchSwapPanel
                     if (generalById.is_marched || IsGeneralBusyInAvA(generalById.id))
                     {
                         dictionary["notice"] = PrivetorUtilities.DI18n.T("dialogs.general.assistant.button");
-                        ConfirmationVO confirmKillVo3 = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.notmeettheconditions.popupnotic", dictionary), PrivetorUtilities.DI18n.T("common.warning"), true, ConfirmationVO.ConfirmationType.CONFIRM_ONLY, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
+                        ConfirmationVO confirmKillVo3 = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.notmeettheconditions.popupnotic", dictionary), PrivetorUtilities.DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
                         popupWarningWrapper(confirmKillVo3);
                         return;
                     }
