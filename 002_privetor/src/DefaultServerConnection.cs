@@ -411,6 +411,11 @@ public static class DefaultServerConnectionNestedPost
 		connection.Get<T>(url, Flat(dic), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
 	}
 
+	public static void Put<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> dic, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
+	{
+		connection.Put<T>(url, Flat(dic), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
+	}
+
 	public static void Delete<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> dic, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
 	{
 		connection.Delete<T>(url, Flat(dic), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);

@@ -223,7 +223,7 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
 	/// Each request's code matches its case in HandleAlliancebaseGrottoResponse; the reply to code
 	/// 0 sets status.
 	/// </summary>
-	public void RequireMyExplore(SocketRequestVO.OnSucCallBack sucCallBack, SocketRequestVO.OnFailCallBack failCallBack = null, bool popuDisconnected = true, bool showLoading = true, bool waitInQueue = false)
+	public void RequireMyExplore(SocketRequestVO.OnSucCallBack sucCallBack = null, SocketRequestVO.OnFailCallBack failCallBack = null, bool popuDisconnected = true, bool showLoading = true, bool waitInQueue = false)
 	{
 		MainContainer.Instance.socket.SendProtobufNotCommonRequest(9, 0, sucCallBack, failCallBack, popuDisconnected, showLoading, waitInQueue);
 	}
