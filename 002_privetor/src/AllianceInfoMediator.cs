@@ -356,7 +356,7 @@ public class AllianceInfoMediator : Mediator
 		case AllianceInfoListItemType.REQUEST:
 			infoSwapPanel.pendingRequest.DisplayContent();
 			// The applicant list restarts at page 1, 10 per page, sorted by "level", as a refresh.
-			allianceProxy.LoadAllianceApplicantsData(PlayerProxy.Instance.PlayerVO.alliance.id, 10, 1, "level", string.Empty, isRefresh: true);
+			allianceProxy.LoadAllianceApplicantsData(PlayerProxy.Instance.PlayerVO.alliance.id, 10, 1, "level", string.Empty, screenLoading: true);
 			break;
 		case AllianceInfoListItemType.RECRUIMENT:
 			allianceDialog.infoSwapPanel.recruitment.UpdateContent(PlayerProxy.Instance.PlayerVO.alliance);
@@ -377,7 +377,7 @@ public class AllianceInfoMediator : Mediator
 			{
 				content2 = "activerecord.errors.messages.alliancebase-absent-f";
 			}
-			ConfirmationVO body = new ConfirmationVO(PrivetorUtilities.DI18n.T(content2), string.Empty, isMaskOn: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, PrivetorUtilities.DI18n.T("common.confirm"), delegate
+			ConfirmationVO body = new ConfirmationVO(PrivetorUtilities.DI18n.T(content2), string.Empty, hasCloseButton: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, PrivetorUtilities.DI18n.T("common.confirm"), delegate
 			{
 				dialogProxy.CloseCurrentDialog();
 				Mainchrome obj = MainContainer.Instance.mainchrome;
@@ -414,12 +414,12 @@ public class AllianceInfoMediator : Mediator
 		if (PlayerProxy.Instance.PlayerVO.id == PlayerProxy.Instance.PlayerVO.alliance.overlord.id && PlayerProxy.Instance.PlayerVO.alliance.alliance_memberships != null && PlayerProxy.Instance.PlayerVO.alliance.alliance_memberships.Count > 1)
 		{
 			string textString2 = PrivetorUtilities.DI18n.T("common.assign");
-			ConfirmationVO confirmationVO = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance-tip2"), PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance"), isMaskOn: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, textString2, AssignAllianceLeader);
+			ConfirmationVO confirmationVO = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance-tip2"), PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance"), hasCloseButton: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, textString2, AssignAllianceLeader);
 			SendNotification("showConfirmation", confirmationVO);
 		}
 		else
 		{
-			ConfirmationVO confirmationVO2 = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance-tip"), PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance"), isMaskOn: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, PrivetorUtilities.DI18n.T("common.leave"), ConfirmLeaveAlliance);
+			ConfirmationVO confirmationVO2 = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance-tip"), PrivetorUtilities.DI18n.T("dialogs.alliance.leave-alliance"), hasCloseButton: true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, PrivetorUtilities.DI18n.T("common.leave"), ConfirmLeaveAlliance);
 			SendNotification("showConfirmation", confirmationVO2);
 		}
 	}
@@ -523,7 +523,7 @@ public class AllianceInfoMediator : Mediator
 	{
 		// Requests the page after the last one received, with the same page size 10 and "level"
 		// sort as the first load. isRefresh is false here, unlike the page-1 load.
-		allianceProxy.LoadAllianceApplicantsData(PlayerProxy.Instance.PlayerVO.alliance.id, 10, allianceProxy.latestPendRequest.page + 1, "level", string.Empty, isRefresh: false);
+		allianceProxy.LoadAllianceApplicantsData(PlayerProxy.Instance.PlayerVO.alliance.id, 10, allianceProxy.latestPendRequest.page + 1, "level", string.Empty, screenLoading: false);
 	}
 
 	private void RemoveOfficersMemberHandler(object sender, ListItem.ItemEventArgs e)
