@@ -112,7 +112,7 @@ public class AssignGeneralMediator : Mediator
     private void HandleGeneralDialogPageOpened(object sender, UIPageDataContainer.PageOpenedEventArgs e)
     {
         // Only the assign page triggers this, and every time it opens all slots are rebuilt.
-        if (e.PageID == GeneralConsts.GENERAL_PAGE_FOR_ASSIGN_ID)
+        if (e.PageID == GeneralDialog.ASSIGN_GENERAL_ID)
         {
             this.Init();
             assignGeneralPage.UpdateBoader();
@@ -123,9 +123,9 @@ public class AssignGeneralMediator : Mediator
     {
         assignGeneralPage.InitAssignGeneralPage();
 
-        // assignItem and generalProxy.slots share the index 0 to ASSIGN_GENERAL_SLOT_NUM - 1.
+        // assignItem and generalProxy.slots share the index 0 to slots.Length - 1.
         // Every slot gets its handlers, but only occupied slots are drawn here.
-        for (int i = 0; i < GeneralConsts.ASSIGN_GENERAL_SLOT_NUM; i++)
+        for (int i = 0; i < this.generalProxy.slots.Length; i++)
         {
             this.assignGeneralPage.assignItem[i].ClickGeneralIconHandler = this.SelectGeneralHandler;
             this.assignGeneralPage.assignItem[i].ClickDismissBtnHandler = this.DismissGeneralHandler;
@@ -143,11 +143,11 @@ public class AssignGeneralMediator : Mediator
         // SLOT_ID. It is null when the slot is empty.
         generals.Add(clickItem.GVO);
         this.generalDialog.generalList.SetSource(
-            GeneralConsts.GENERAL_PAGE_FOR_ASSIGN_ID,
+            GeneralDialog.ASSIGN_GENERAL_ID,
             multi,
             selectResultHandler, null,generals,clickItem.SLOT_ID);
-        this.generalDialog.poolList.Add(GeneralConsts.GENERAL_PAGE_FOR_ASSIGN_ID);
-        this.generalDialog.OpenPage(GeneralConsts.GENERAL_PAGE_FOR_LIST_ID);
+        this.generalDialog.poolList.Add(GeneralDialog.ASSIGN_GENERAL_ID);
+        this.generalDialog.OpenPage(GeneralDialog.GENERAL_LIST_ID);
     }
 
     public void DismissGeneralHandler(System.Object sender, EventArgs e)

@@ -74,7 +74,7 @@ public class CampaignMap : MonoBehaviour
 				{
 					tile.UpdateUI(CampaignMapTile.kCampaignTileStatus.REPORTREADY);
 				}
-				else if (current_npc_status == CampaignProxy.kCampaignStatus.PROCESSING)
+				else if (current_npc_status != CampaignProxy.kCampaignStatus.NONE)
 				{
 					tile.UpdateUI(CampaignMapTile.kCampaignTileStatus.PROCESSING);
 				}

@@ -111,9 +111,9 @@ public class CampaignMapMediator : DialogMediator<CampaignMap>
         }
 		else if (campaignid == campaignProxy.CurCampaignID || (campaignid == 10 && 10 <= campaignProxy.CurCampaignID))
 		{
-            // The stage starts only while the current campaign status is Open. Stage 10 stays
+            // The stage starts only while no attack or spy is under way (NONE). Stage 10 stays
             // playable once CurCampaignID reaches 10 or more.
-            if(CampaignStatus.Open == campaignProxy.CurCampaignStatus)
+            if(CampaignProxy.kCampaignStatus.NONE == campaignProxy.CurCampaignStatus)
             {
                 campaignProxy.TargetCampaignID = campaignid;
                 var dialogsProxy = Facade.RetrieveProxy("dialogs") as DialogsProxy;

@@ -71,9 +71,9 @@ public class GachaButton : MonoBehaviour {
     {
         var itemName = "GeneralGachaItem";
         int free = 0;
-        // The JackPot check below is a separate if, not an else-if, so Regular keeps this item
+        // The JackPot check below is a separate if, not an else-if, so LiveOps keeps this item
         // name only because no later branch matches it.
-        if (vo.event_type == GachaVO.GachaEventType.Regular)
+        if (vo.event_type == GachaVO.GachaEventType.LiveOps)
         {
             itemName = "GeneralGachaOps";
         }
@@ -179,7 +179,7 @@ public class GachaButton : MonoBehaviour {
             count.transform.parent.gameObject.SetActive(false);
         }
 
-        if (vo.event_type == GachaVO.GachaEventType.Regular)
+        if (vo.event_type == GachaVO.GachaEventType.LiveOps)
         {
             if (vo.draw_times == 1)
             {

@@ -15,6 +15,8 @@ public class GeneralConsts
     public const string GACHA_TIME_1_DEFAULT_EVENT = "time_1_default_event";
     public const string GACHA_TIME_10_DEFAULT_EVENT = "time_10_default_event";
 
+    public enum GeneralDialogButtonStatus { RECRUITGENERAL, GENERALLIST, UPGRADEANDMERGE, ASSIGNGENERAL, BUILDINGDETAIL }
+
     public enum SkillType
     {
         amazon,

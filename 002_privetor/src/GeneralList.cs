@@ -107,7 +107,7 @@ public class GeneralList : MonoBehaviour, IUIPage
         this.tableView.ReloadData();
     }
 
-    public void SetSource(string source, bool subGeneral, SelectResultHandler handler, GeneralVO mainGeneralvo = null, List<GeneralVO> init_selected_lists = null, int skill_type = 0)
+    public void SetSource(string source, bool subGeneral = false, SelectResultHandler handler = null, GeneralVO mainGeneralvo = null, List<GeneralVO> init_selected_lists = null, int skill_type = 0)
     {
         //restore before selected vos
         if (this.option.source != null && this.option.source == "upgradeGeneralId" && this.option.subGeneral)

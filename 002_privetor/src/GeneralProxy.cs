@@ -920,7 +920,7 @@ public class GeneralProxy : Proxy
 	/// list, so a server entry with the same id merges into them. All other entries are dropped,
 	/// and their status flags go with them.
 	/// </summary>
-	private void RefreshGenerals(List<GeneralVO> generallist)
+	public void RefreshGenerals(List<GeneralVO> generallist)
 	{
 		List<GeneralVO> pregenralist = new List<GeneralVO>();
 		foreach(KeyValuePair<int, GeneralVO> gvo in generals)
@@ -952,7 +952,7 @@ public class GeneralProxy : Proxy
         this.SendNotification("GENERAL_UPDATED");
     }
 
-	private void AddGenerals( List<GeneralVO> generallist)
+	public void AddGenerals( List<GeneralVO> generallist)
 	{
 		foreach(GeneralVO gvo in generallist)
 		{

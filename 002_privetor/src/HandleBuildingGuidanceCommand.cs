@@ -41,7 +41,7 @@ public class HandleBuildingGuidanceCommand : SimpleCommand
         }
         var data = (notification.Body as DialogOpeningRequestVO).Data;
         // Data is either a BuildingVO or a BuildingsList.Parameters whose Slot holds the building.
-        var building = (data is BuildingVO) ? data as BuildingVO : (data as BuildingsList.Parameters).Slot;
+        var building = (data is BuildingVO) ? data as BuildingVO : ((BuildingsList.Parameters)data).Slot;
         // The argument is ignored. The result is "waterdragon" whenever the WaterDragon_island
         // mediator exists, otherwise "city".
         var location = FixLocation(building.location);

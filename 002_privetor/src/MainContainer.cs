@@ -44,6 +44,7 @@ public class MainContainer : MonoBehaviour
     public DragonDialog dragonKeepChrome;
     public GameObject dialogMask;
     public GameObject dragonStoryBoard;
+    public Storyboard Storyboard;
     public GameObject backgroundButton;
     public ChatBarMessagesContainer messagesContainer;
     public GameObject guidanceFramePrefab;
@@ -270,6 +271,18 @@ public class MainContainer : MonoBehaviour
         {
             Destroy(dragonStoryBoard);
             dragonStoryBoard = null;
+        }
+    }
+
+    /// <summary>
+    /// The tutorial's storyboard is no longer needed (the tutorial is done): it goes.
+    /// </summary>
+    public void DestroyStoryBoard()
+    {
+        if (Storyboard != null)
+        {
+            Destroy(Storyboard.gameObject);
+            Storyboard = null;
         }
     }
 

@@ -71,7 +71,7 @@ public class OfficeQuarterProxy : Proxy
                                                                 {
                                                                     // This appends rather than reloading, so each
                                                                     // successful reply grows the local list by one.
-                                                                    CityProxy.GetInstance().City.generals.Add(response.result.general);
+                                                                    GeneralProxy.Instance.AddGenerals(new List<GeneralVO> { response.result.general });
                                                                     CityProxy.GetInstance().City.resources = response.result.capital_resources;
                                                                     _slots = response.result.office_quarter_slots;
                                                                     // All local state is updated before any notification
@@ -95,7 +95,7 @@ public class OfficeQuarterProxy : Proxy
         DServerConnection.instance.Delete<DeleteGenerealResponse>("cities/" + CityId + "/generals/" + id + ".json",
                                                                     delegate(DeleteGenerealResponse response)
                                                                     {
-                                                                        CityProxy.GetInstance().City.generals = response.result.generals;
+                                                                        GeneralProxy.Instance.RefreshGenerals(response.result.generals);
                                                                         // Slots stay null if they were never loaded, so only
                                                                         // the two counts are patched, and only when slots
                                                                         // exist.

@@ -145,7 +145,7 @@ public class RealmSelection : MonoBehaviour, IUIPage
 		
 		if (type == RealmVO.eServerType.pvp)
 			return PrivetorUtilities.DI18n.T("common.pvp");
-		else if (type == RealmVO.eServerType.common)
+		else if (type == RealmVO.eServerType.pve)
 			return PrivetorUtilities.DI18n.T("dialogs.tab.common");
 		else if (type == RealmVO.eServerType.exclusive)
 			return PrivetorUtilities.DI18n.T("common.exclusive");

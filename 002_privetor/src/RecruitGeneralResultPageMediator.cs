@@ -71,7 +71,7 @@ public class RecruitGeneralResultPageMediator : Mediator
 	{
 		string tokenType = "GeneralGachaItem";
 		int   drawTimes = 0;
-		if(vo.event_type == GachaVO.GachaEventType.Ops)
+		if(vo.event_type == GachaVO.GachaEventType.LiveOps)
 		{
 			tokenType = "GeneralGachaOps";
 		}

@@ -109,7 +109,7 @@ namespace UnityEngine {
 		public static int height { get; internal set; } = 640;
 	}
 
-	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3 }
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
 
 	public struct Touch {
 		public Vector2 position { get; internal set; }
