@@ -1,0 +1,338 @@
+// Stand-in for the game server (not the real server): the answers of the player's part. The
+// player's generals (each in the compact form the client reads: [[id, template, max level, times
+// merged, xp, level, created at, power], [skill id, level, max level]...]), the four assigned
+// generals and the assistants, the gacha (a free draw, a single draw and a ten draw paid in
+// rubies), the quests (one bit a quest of QUESTS, the recommended quests of the stand-in's
+// manifest), level-up claims, renaming the player, the end of the first-time tutorial and the
+// BI log. A refused request answers with an error status and a title.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace StandInServer
+{
+	public partial class GameServer
+	{
+		// The recommended quests, in their bit order (the quest table shipped in Resources).
+		public static readonly string[] QUESTS = { "home_build_2", "home_upgrade_1", "mine_build_1", "quarry_build_1", "lumbermill_build_1" };
+		// The gacha events: their ids, their cost in rubies and how many generals a draw gives.
+		public const int GACHA_FREE = 1;
+		public const int GACHA_TIME_1 = 2;
+		public const int GACHA_TIME_10 = 3;
+		public const int GACHA_TIME_1_RUBIES = 20;
+		public const int GACHA_TIME_10_RUBIES = 180;
+		public const int GENERAL_TEMPLATE = 101;
+		public const int GENERAL_SKILL = 201;
+		// The player's first general.
+		public const int FIRST_GENERAL = 1;
+
+		readonly object m_PlayerLock = new object();
+		readonly SortedDictionary<int, List<List<int>>> m_Generals = new SortedDictionary<int, List<List<int>>>();
+		readonly Dictionary<int, List<int>> m_Assistants = new Dictionary<int, List<int>>();
+		readonly int[] m_Assigned = new int[4];
+		int m_NextGeneral = FIRST_GENERAL;
+		int m_FreeDraws = 1;
+		string m_PlayerName = "Player";
+		int m_Rubies = 100;
+		// The player's quests: completed ones wait for their claim.
+		public readonly List<string> CompletedQuests = new List<string> { "home_build_2" };
+		public readonly List<string> ClaimedQuests = new List<string>();
+		// The levels reached and not claimed yet (each with its resource rewards).
+		public readonly List<int> LevelsToClaim = new List<int>();
+
+		partial void AddPlayerRoutes()
+		{
+			NewGeneral(1);
+			HttpHandler login = Routes["api/login"];
+			Routes["api/login"] = request => Reply.Json(SignIn(login, request));
+			string generals = "api/cities/" + CAPITAL_ID + "/generals";
+			Routes[generals] = Generals;
+			Routes[generals + "/gacha_list"] = GachaList;
+			Routes[generals + "/gacha"] = Gacha;
+			Routes[generals + "/enhance"] = EnhanceGeneral;
+			Routes[generals + "/evolve"] = EvolveGeneral;
+			Routes[generals + "/*"] = AssistantSlots;
+			Routes["api/player/assign_general"] = AssignGeneral;
+			Routes["api/player/unassign_general"] = AssignGeneral;
+			Routes["api/player_quests/claim.json"] = ClaimQuest;
+			Routes["api/player/claim_levelup"] = ClaimLevelUp;
+			Routes["api/player.json"] = PlayerJson;
+			Routes["api/player/fte_complete"] = FteComplete;
+			Routes["api/log"] = request => Reply.Json(new Dictionary<string, object>());
+		}
+
+		// ---- generals ----
+
+		List<List<int>> NewGeneral(int level)
+		{
+			int id = m_NextGeneral++;
+			List<List<int>> general = new List<List<int>> {
+				new List<int> { id, GENERAL_TEMPLATE, 20, 0, 0, level, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 10 * level },
+				new List<int> { GENERAL_SKILL, 1, 8 },
+			};
+			m_Generals[id] = general;
+			return general;
+		}
+
+		List<Dictionary<string, object>> AssistantList()
+		{
+			return m_Assistants.Select(a => new Dictionary<string, object> { { "id", a.Key }, { "slot", a.Value } }).ToList();
+		}
+
+		static int IntParam(Request request, string name)
+		{
+			int value;
+			return int.TryParse(request.Param(name), out value) ? value : 0;
+		}
+
+		Reply Generals(Request request)
+		{
+			lock (m_PlayerLock) {
+				return Reply.Json(new Dictionary<string, object> { { "generals", m_Generals.Values.ToList() } });
+			}
+		}
+
+		Dictionary<string, object> GachaEvent(int id, int rubies, int drawTimes)
+		{
+			return new Dictionary<string, object> {
+				{ "id", id }, { "count", 0 }, { "name", "gacha_" + id }, { "icon", "gacha" },
+				{ "rubies", rubies }, { "discount_rubies", rubies }, { "tokens", 0 },
+				{ "min_quality", 0 }, { "max_quality", 4 }, { "generals", new[] { GENERAL_TEMPLATE } },
+				{ "draw_times", drawTimes },
+			};
+		}
+
+		Dictionary<string, object> GachaListData()
+		{
+			return new Dictionary<string, object> {
+				{ "live_opts_events", new object[0] },
+				{ "jackpot_events", new object[0] },
+				{ "free_event", GachaEvent(GACHA_FREE, 0, 1) },
+				{ "time_1_event", GachaEvent(GACHA_TIME_1, GACHA_TIME_1_RUBIES, 1) },
+				{ "time_10_event", GachaEvent(GACHA_TIME_10, GACHA_TIME_10_RUBIES, 10) },
+				{ "free_times", m_FreeDraws },
+			};
+		}
+
+		Reply GachaList(Request request)
+		{
+			lock (m_PlayerLock) {
+				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "success", true }, { "gacha_list", GachaListData() }, { "free_times", m_FreeDraws },
+				} } });
+			}
+		}
+
+		// A draw: the free one while free draws are left, else paid in rubies; refused when neither.
+		Reply Gacha(Request request)
+		{
+			lock (m_PlayerLock) {
+				int id = IntParam(request, "gacha_id");
+				int draws;
+				if (id == GACHA_FREE) {
+					if (m_FreeDraws <= 0) return Reply.Error(422, "no free draw left");
+					m_FreeDraws--;
+					draws = 1;
+				} else if (id == GACHA_TIME_1 || id == GACHA_TIME_10) {
+					int cost = id == GACHA_TIME_1 ? GACHA_TIME_1_RUBIES : GACHA_TIME_10_RUBIES;
+					if (m_Rubies < cost) return Reply.Error(422, "not enough rubies");
+					m_Rubies -= cost;
+					draws = id == GACHA_TIME_1 ? 1 : 10;
+				} else {
+					return Reply.Error(404, "no such gacha");
+				}
+				List<List<List<int>>> drawn = new List<List<List<int>>>();
+				for (int i = 0; i < draws; i++) drawn.Add(NewGeneral(1));
+				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "success", true }, { "free_times", m_FreeDraws }, { "general_list", drawn },
+					{ "gacha_list", GachaListData() }, { "player", PlayerData() }, { "general_slot", AssistantList() },
+				} } });
+			}
+		}
+
+		// The feeders go into the target: each adds its level as xp (enhance) or a merge (evolve).
+		Reply UpdateGeneral(Request request, bool evolve)
+		{
+			lock (m_PlayerLock) {
+				List<List<int>> target;
+				if (!m_Generals.TryGetValue(IntParam(request, "target"), out target)) return Reply.Error(404, "no such general");
+				List<int> feeders = new List<int>();
+				foreach (string f in (request.Param("feeders") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) {
+					int id = int.Parse(f);
+					if (id == target[0][0] || !m_Generals.ContainsKey(id) || m_Assigned.Contains(id)) return Reply.Error(422, "general " + id + " cannot be fed");
+					feeders.Add(id);
+				}
+				if (feeders.Count == 0) return Reply.Error(422, "no feeder");
+				foreach (int id in feeders) {
+					if (evolve) target[0][3]++;
+					else target[0][4] += 100 * m_Generals[id][0][5];
+					m_Generals.Remove(id);
+					m_Assistants.Remove(id);
+				}
+				if (!evolve) target[0][5] = 1 + target[0][4] / 100;
+				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "success", true }, { "done", true }, { "target", target }, { "feeder_removed", feeders },
+					{ "general_slot", AssistantList() },
+				} } });
+			}
+		}
+
+		Reply EnhanceGeneral(Request request) { return UpdateGeneral(request, false); }
+		Reply EvolveGeneral(Request request) { return UpdateGeneral(request, true); }
+
+		// Assign puts the general in the slot (0 to 3), unassign empties it.
+		Reply AssignGeneral(Request request)
+		{
+			lock (m_PlayerLock) {
+				int slot = IntParam(request, "slot");
+				int general = IntParam(request, "general_id");
+				if (slot < 0 || slot >= m_Assigned.Length || !m_Generals.ContainsKey(general)) return Reply.Error(422, "cannot assign");
+				bool assign = request.Path.EndsWith("/assign_general", StringComparison.Ordinal);
+				if (assign) {
+					for (int i = 0; i < m_Assigned.Length; i++) if (m_Assigned[i] == general) m_Assigned[i] = 0;
+					m_Assigned[slot] = general;
+				} else {
+					if (m_Assigned[slot] != general) return Reply.Error(422, "not assigned there");
+					m_Assigned[slot] = 0;
+				}
+				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "success", true }, { "player", PlayerData() }, { "general_slot", AssistantList() },
+					{ "march_speed_multiplier", 1.0 },
+				} } });
+			}
+		}
+
+		// cities/{id}/generals/{general}/slot_swap, save_slot and slot_remove: the assistants of a
+		// general.
+		Reply AssistantSlots(Request request)
+		{
+			lock (m_PlayerLock) {
+				string[] parts = request.Path.Split('/');
+				int general;
+				if (parts.Length != 6 || !int.TryParse(parts[4], out general) || !m_Generals.ContainsKey(general)) return Reply.Error(404, "no such general");
+				List<int> slot;
+				if (!m_Assistants.TryGetValue(general, out slot)) m_Assistants[general] = slot = new List<int>();
+				int index = IntParam(request, "index");
+				switch (parts[5]) {
+				case "save_slot":
+					slot.Clear();
+					foreach (string id in (request.Param("assistant_general_ids") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) slot.Add(int.Parse(id));
+					return Reply.Json(new Dictionary<string, object> { { "slot", slot } });
+				case "slot_remove":
+					if (index < 0 || index >= slot.Count) return Reply.Error(422, "no assistant there");
+					slot.RemoveAt(index);
+					return Reply.Json(new Dictionary<string, object> { { "slot", slot } });
+				case "slot_swap":
+					int assistant = IntParam(request, "general_id");
+					if (!m_Generals.ContainsKey(assistant) || index < 0 || index > slot.Count) return Reply.Error(422, "cannot swap");
+					if (index == slot.Count) slot.Add(assistant); else slot[index] = assistant;
+					return Reply.Json(new Dictionary<string, object> { { "general_slot", AssistantList() } });
+				}
+				return Reply.Error(404, "no route for " + request.Path);
+			}
+		}
+
+		// ---- the player ----
+
+		Dictionary<string, object> PlayerData()
+		{
+			return new Dictionary<string, object> {
+				{ "id", PLAYER_ID },
+				{ "name", m_PlayerName },
+				{ "realm_id", REALM_ID },
+				{ "realm_name", "Realm 1" },
+				{ "city_ids", new[] { CAPITAL_ID } },
+				{ "level", 5 },
+				{ "rubies", m_Rubies },
+				{ "items", new Dictionary<string, int>() },
+				{ "research", new Dictionary<string, int>() },
+				{ "boosts", new Dictionary<string, long>() },
+				{ "assigned_generals", m_Assigned },
+				{ "levelup_message", LevelUpMessages() },
+			};
+		}
+
+		static string QuestBits(List<string> quests)
+		{
+			int value = 0;
+			for (int i = 0; i < QUESTS.Length; i++) if (quests.Contains(QUESTS[i])) value |= 1 << i;
+			return value.ToString("x" + ((QUESTS.Length + 3) / 4));
+		}
+
+		Dictionary<string, object> PlayerQuests()
+		{
+			return new Dictionary<string, object> { { "completed", QuestBits(CompletedQuests) }, { "claimed", QuestBits(ClaimedQuests) } };
+		}
+
+		// A completed quest is claimed once; its reward is some gold.
+		Reply ClaimQuest(Request request)
+		{
+			lock (m_PlayerLock) {
+				string quest = request.Param("quest_name");
+				if (!CompletedQuests.Contains(quest) || ClaimedQuests.Contains(quest)) return Reply.Error(422, "quest " + quest + " cannot be claimed");
+				ClaimedQuests.Add(quest);
+				return Reply.Json(new Dictionary<string, object> {
+					{ "result", new Dictionary<string, object> { { "success", true }, { "player", PlayerData() }, { "items", new Dictionary<string, int>() } } },
+					{ "player_quests", PlayerQuests() },
+				});
+			}
+		}
+
+		List<Dictionary<string, object>> LevelUpMessages()
+		{
+			return LevelsToClaim.Select(level => new Dictionary<string, object> {
+				{ "title", "level " + level },
+				{ "level", level },
+				{ "current", new Dictionary<string, object> { { "rewards", new Dictionary<string, object> { { "resources", new Dictionary<string, int> {
+					{ "food", 1000 * level }, { "wood", 1000 * level }, { "stone", 1000 * level }, { "ore", 1000 * level }, { "gold", 100 * level },
+				} } } } } },
+			}).ToList();
+		}
+
+		// The rewards of a reached level: the level leaves the list; the answer carries the city.
+		Reply ClaimLevelUp(Request request)
+		{
+			JToken city = SignIn(Routes["api/login"], request)["capital"];
+			lock (m_PlayerLock) {
+				if (!LevelsToClaim.Remove(IntParam(request, "level"))) return Reply.Error(422, "level not reached or claimed");
+				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "levelup_message", LevelUpMessages() }, { "city", city } } } });
+			}
+		}
+
+		// The sign-in of the start path with this part's state: the player's name, rubies, assigned
+		// generals and level-ups, the quests, and the generals in the capital.
+		JObject SignIn(HttpHandler login, Request request)
+		{
+			JObject signIn = JObject.Parse(Encoding.UTF8.GetString(login(request).Body));
+			lock (m_PlayerLock) {
+				JObject player = (JObject)signIn["player"];
+				foreach (KeyValuePair<string, object> field in PlayerData()) player[field.Key] = JToken.FromObject(field.Value);
+				signIn["player_quests_on_login"] = JToken.FromObject(PlayerQuests());
+				signIn["capital"]["generals"] = JToken.FromObject(m_Generals.Values.ToList());
+				signIn["capital"]["general_slot"] = JToken.FromObject(AssistantList());
+			}
+			return signIn;
+		}
+
+		// GET the player; PUT renames it (a name of 2 to 10 characters).
+		Reply PlayerJson(Request request)
+		{
+			lock (m_PlayerLock) {
+				if (request.Method == "PUT") {
+					string name = (request.Param("player[name]") ?? string.Empty).Trim();
+					if (name.Length < 2 || name.Length > 10) return Reply.Error(422, "name must be 2 to 10 characters");
+					m_PlayerName = name;
+				}
+				return Reply.Json(PlayerData());
+			}
+		}
+
+		// The tutorial is over: the answer is a new sign-in.
+		Reply FteComplete(Request request)
+		{
+			return Routes["api/login"](request);
+		}
+	}
+}
