@@ -87,8 +87,8 @@ public class DragonQuestDialogMediator : DialogMediator<DragonQuestDialog> {
 		{
 			GuidanceProxy proxy = Facade.RetrieveProxy(GuidanceProxy.NAME) as GuidanceProxy;
 			
-			proxy.RegisterDisplayObject(DialogContentComponent.btnStart.gameObject, GuidanceProxy.DRAGON_QUESTS_START_BUTTON);
-			proxy.RegisterDisplayObject(DialogContentComponent.btnTrain.gameObject, GuidanceProxy.DRAGON_QUESTS_TRAIN_BUTTON);
+			proxy.RegisterDisplayObject(DialogContentComponent.btnStart.gameObject, GuidanceDisplayObjectID.DRAGON_QUESTS_START_BUTTON);
+			proxy.RegisterDisplayObject(DialogContentComponent.btnTrain.gameObject, GuidanceDisplayObjectID.DRAGON_QUESTS_TRAIN_BUTTON);
 			proxy.RegisterDisplayObject(DialogContentComponent.goFTEHighlight, "dragonQuests_tableview");
 			
 			proxy.StartTask("misc_startDragonQuestsGuidance", false);
@@ -783,7 +783,7 @@ public class DragonQuestDialogMediator : DialogMediator<DragonQuestDialog> {
 		DialogsProxy dp = ApplicationFacade.Instance.RetrieveProxy(DialogsProxy.NAME) as DialogsProxy;
 		// The quest dialog closes before the payment list is requested. The request is tagged
 		// "dragonquest".
-		dp.CloseDialogByID(PrivetorUtilities.DialogsProxy.DRAGON_QUEST_DIALOG);
+		dp.CloseDialogByID(DialogsProxy.DRAGON_QUEST_DIALOG);
 		SendNotification(Constants.Notification_requestPaymentList,"dragonquest");
 	}
 
