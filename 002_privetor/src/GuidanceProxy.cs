@@ -166,11 +166,13 @@ public class GuidanceProxy : Proxy {
 	}
 	
 	private void SaveBiID(string taskID, string biID) {
-		// The record goes as log[name] form fields.
-		IDictionary<string, string> body = new Dictionary<string, string> {
-			{"log[type]", "guidance-bi_" + taskID},
-			{"log[step-id]", biID}
+		IDictionary<string, IDictionary<string, string>> body =
+			new Dictionary<string, IDictionary<string, string>>();
+		IDictionary<string, string> payload = new Dictionary<string, string> {
+			{"type", "guidance-bi_" + taskID},
+			{"step-id", biID}
 		};
+		body.Add("log", payload);
 		DServerConnection.instance.Post<BaseVO>("log", body);
 	}
 	
