@@ -302,7 +302,7 @@ namespace StandInServer
 		}
 
 		// The sign-in of the start path with this part's state: the player's name, rubies, assigned
-		// generals and level-ups, the quests, and the generals in the capital.
+		// generals and level-ups, the quests, and the generals (and the Great Dragon) in the capital.
 		JObject SignIn(HttpHandler login, Request request)
 		{
 			JObject signIn = JObject.Parse(Encoding.UTF8.GetString(login(request).Body));
@@ -312,6 +312,12 @@ namespace StandInServer
 				signIn["player_quests_on_login"] = JToken.FromObject(PlayerQuests());
 				signIn["capital"]["generals"] = JToken.FromObject(m_Generals.Values.ToList());
 				signIn["capital"]["general_slot"] = JToken.FromObject(AssistantList());
+				// The tutorial's offline answers read the Great Dragon of the city.
+				if (signIn["capital"]["all_dragons"] == null) {
+					signIn["capital"]["all_dragons"] = JToken.FromObject(new[] { new Dictionary<string, object> {
+						{ "type", "GreatDragon" }, { "level", 1 }, { "life", 0 }, { "maximum_life", 0 }, { "is_in_city", true }, { "name", "Great Dragon" },
+					} });
+				}
 			}
 			return signIn;
 		}
