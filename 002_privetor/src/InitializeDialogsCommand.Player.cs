@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using PrivetorUtilities;
 
 /// <summary>
 /// The dialogs of the player's part: generals and gacha, quests and the PvE campaign, the player's
@@ -10,8 +11,8 @@ using System.Collections.Generic;
 public partial class InitializeDialogsCommand
 {
 	private const string PLAYER_CONTENT_ROOT = "Prefabs/Dialogs/DialogContents/";
-	private const string PLAYER_MAIN_DIALOG = "MainDialog";
-	private const string PLAYER_POPUP_DIALOG = "PopupDialog";
+	private const string PLAYER_MAIN_DIALOG = DialogsTypes.MAIN_DEFAULT;
+	private const string PLAYER_POPUP_DIALOG = "popup";
 
 	partial void RegisterPlayerDialogs(DialogsProxy dialogs)
 	{

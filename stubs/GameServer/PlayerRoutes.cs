@@ -1,7 +1,7 @@
 // Stand-in for the game server (not the real server): the answers of the player's part. The
 // player's generals (each in the compact form the client reads: [[id, template, max level, times
 // merged, xp, level, created at, power], [skill id, level, max level]...]), the four assigned
-// generals and the assistants, the gacha (a free draw, a single draw and a ten draw paid in
+// generals and the assistants, the realms (game servers) and the move to another one, the gacha (a free draw, a single draw and a ten draw paid in
 // rubies), the quests (one bit a quest of QUESTS, the recommended quests of the stand-in's
 // manifest), level-up claims, renaming the player, the end of the first-time tutorial and the
 // BI log. A refused request answers with an error status and a title.
@@ -36,6 +36,7 @@ namespace StandInServer
 		int m_FreeDraws = 1;
 		string m_PlayerName = "Player";
 		int m_Rubies = 100;
+		string m_RealmId = REALM_ID.ToString();
 		// The player's quests: completed ones wait for their claim.
 		public readonly List<string> CompletedQuests = new List<string> { "home_build_2" };
 		public readonly List<string> ClaimedQuests = new List<string>();
@@ -60,6 +61,8 @@ namespace StandInServer
 			Routes["api/player/claim_levelup"] = ClaimLevelUp;
 			Routes["api/player.json"] = PlayerJson;
 			Routes["api/player/fte_complete"] = FteComplete;
+			Routes["api/realms"] = Realms;
+			Routes["api/player/realm"] = ChangeRealm;
 			Routes["api/log"] = request => Reply.Json(new Dictionary<string, object>());
 		}
 
@@ -231,6 +234,37 @@ namespace StandInServer
 					return Reply.Json(new Dictionary<string, object> { { "general_slot", AssistantList() } });
 				}
 				return Reply.Error(404, "no route for " + request.Path);
+			}
+		}
+
+		// ---- realms ----
+
+		// The realms: the player's (a PvE realm), a PvP realm and an exclusive one from level 10.
+		static readonly string[][] REALMS = {
+			new[] { REALM_ID.ToString(), "Realm 1", "en", "0", "0" },
+			new[] { "2", "Realm 2", "en", "1", "1" },
+			new[] { "3", "Realm 3", "en", "1", "3" },
+		};
+
+		Reply Realms(Request request)
+		{
+			lock (m_PlayerLock) {
+				return Reply.Json(new Dictionary<string, object> { { "result", REALMS.Select(r => new Dictionary<string, object> {
+					{ "id", r[0] }, { "name", r[1] }, { "language", r[2] }, { "fullness", "low" }, { "current", r[0] == m_RealmId },
+					{ "player", r[0] == REALM_ID.ToString() ? PlayerData() : null }, { "pvp", int.Parse(r[3]) }, { "server_type", int.Parse(r[4]) },
+					{ "min_player_level", r[4] == "3" ? "10" : "1" },
+				}).ToList() } });
+			}
+		}
+
+		// The move to another realm (not the one the player is on).
+		Reply ChangeRealm(Request request)
+		{
+			lock (m_PlayerLock) {
+				string realm = request.Param("realm_id");
+				if (realm == m_RealmId || !REALMS.Any(r => r[0] == realm)) return Reply.Error(422, "cannot move to realm " + realm);
+				m_RealmId = realm;
+				return Reply.Json(new Dictionary<string, object> { { "status", true } });
 			}
 		}
 
