@@ -394,3 +394,43 @@ public class DefaultServerConnection : MonoBehaviour
 		return builder.ToString();
 	}
 }
+
+/// <summary>
+/// Posts of nested parameters (a record of fields under a name), sent as "name[field]" form
+/// fields. Extensions, so a request with null parameters still picks the plain form.
+/// </summary>
+public static class DefaultServerConnectionNestedPost
+{
+	public static void Post<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> dic, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true, bool retryPopupHasCloseButton = true)
+	{
+		connection.Post<T>(url, Flat(dic), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry, retryPopupHasCloseButton);
+	}
+
+	public static void Get<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> dic, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
+	{
+		connection.Get<T>(url, Flat(dic), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
+	}
+
+	public static void Put<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> dic, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
+	{
+		connection.Put<T>(url, Flat(dic), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
+	}
+
+	public static void Delete<T>(this DefaultServerConnection connection, string url, IDictionary<string, IDictionary<string, string>> dic, Action<T> completeCallBack = null, ErrorCallBack errorCallBack = null, bool showLoading = true, bool retryFlag = true, bool autoRetry = true)
+	{
+		connection.Delete<T>(url, Flat(dic), completeCallBack, errorCallBack, showLoading, retryFlag, autoRetry);
+	}
+
+	private static IDictionary<string, string> Flat(IDictionary<string, IDictionary<string, string>> dic)
+	{
+		Dictionary<string, string> flat = new Dictionary<string, string>();
+		foreach (KeyValuePair<string, IDictionary<string, string>> record in dic)
+		{
+			foreach (KeyValuePair<string, string> field in record.Value)
+			{
+				flat[record.Key + "[" + field.Key + "]"] = field.Value;
+			}
+		}
+		return flat;
+	}
+}
