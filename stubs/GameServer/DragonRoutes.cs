@@ -3,11 +3,15 @@
 // Basilica's souls) and answers the dragon keep (food, feeding, level-up, skills, formation,
 // armour), the training caves, the dragon arena and the soul socket module with the little data
 // the client reads. Refusals come back the way the client reads them: "success": false where the
-// reply has it, an HTTP error elsewhere, an empty socket reply for the souls.
+// reply has it, an HTTP error elsewhere, an empty socket reply for the souls. Rubies, the
+// player's experience and the city's resources are the city's (CityRoutes.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using ProtoBuf;
 
 namespace StandInServer
@@ -41,9 +45,7 @@ namespace StandInServer
 		public readonly Dictionary<int, int> DragonFeedBoughtTime = new Dictionary<int, int>();
 		public readonly Dictionary<int, int[]> DragonSkills = new Dictionary<int, int[]> { { 1, new[] { 1, 0, 0, 0 } } };
 		public readonly Dictionary<int, int[]> DragonSkillExp = new Dictionary<int, int[]> { { 1, new int[4] } };
-		public int DragonRubies = 100;
 		public int DragonPlayerLevel = 5;
-		public int DragonPlayerExp;
 		public int CaveTrainSeconds = 60;
 		public string DragonFormation = "1,,,,,";
 
@@ -69,7 +71,7 @@ namespace StandInServer
 					{ "completed_quest_rewards", new List<object>() },
 					{ "unlock_category", id == 1 ? string.Empty : (string)unlocks[2 * id - 3] }, { "unlock_number", id == 1 ? 0 : (int)unlocks[2 * id - 2] },
 				});
-			int now = Now();
+			int now = DragonNow();
 			DragonArena["id"] = 1;
 			DragonArena["end_at"] = now + 7 * 24 * 3600;
 			DragonArena["title"] = "Dragon Arena";
@@ -90,30 +92,33 @@ namespace StandInServer
 					{ "dragon_level", new Dictionary<string, int> { { "1", 2 + 2 * i }, { (i + 2).ToString(), 1 + 2 * i } } },
 				});
 
+			// The capital's dragons and the player's dragon data are this part's: the sign-in, the
+			// city and the data after sign-in carry them.
+			foreach (string path in new[] { "api/login", "api/cities/" + CAPITAL_ID + ".json", "api/player/post_login" }) {
+				HttpHandler inner;
+				if (Routes.TryGetValue(path, out inner)) Routes[path] = request => WithDragons(inner(request));
+			}
 			Routes["api/dragon/buy_feed/*"] = BuyFeed;
 			Routes["api/dragon/feed/*"] = Feed;
 			Routes["api/dragon/upgrade/*"] = UpgradeDragon;
 			Routes["api/dragon/dragon_skill_unlock/*"] = UnlockSkill;
 			Routes["api/dragon_arenas/dragon_skill_upgrade"] = UpgradeSkill;
 			Routes["api/dragon_arenas/add_dragon_skill_exp.json"] = AddSkillExp;
-			Routes["api/dragon_formation.json"] = Formation;
+			Routes["api/dragon_formation.json"] = KeepFormation;
 			// Armour requests share the cities/ prefix with the city's own routes, which keep the rest.
 			HttpHandler cities;
 			Routes.TryGetValue("api/cities/*", out cities);
-			Routes["api/cities/*"] = request => request.Path.Contains("/armors") ? Armors(request)
+			Routes["api/cities/*"] = request => request.Path.Contains("/armors") ? DragonArmors(request)
 				: cities != null ? cities(request) : Reply.Error(404, "no route for " + request.Path);
 			Routes["api/manifest/set_armors.json"] = request => Reply.Json(new object[0]);
 			Routes["api/dragon_train/info"] = request => { lock (m_Dragons) return Reply.Json(QuestInfo()); };
 			Routes["api/dragon_train/play"] = PlayCave;
 			Routes["api/dragon_train/unlock_cave"] = UnlockCave;
 			Routes["api/dragon_train/claim"] = ClaimCave;
-			Routes["api/dragon_arenas.json"] = request => { lock (m_Dragons) return Result(new Dictionary<string, object> { { "arena_list", ArenaList() }, { "dragon_disabled", new int[0] } }); };
+			Routes["api/dragon_arenas.json"] = request => { lock (m_Dragons) return DragonResult(new Dictionary<string, object> { { "arena_list", ArenaList() }, { "dragon_disabled", new int[0] } }); };
 			Routes["api/dragon_arenas/change_formation.json"] = ChangeArenaFormation;
 			Routes["api/dragon_arenas/battle.json"] = ArenaBattle;
 			Routes["api/dragon_arenas/*"] = ArenaById;
-			// The client's statistics records: taken and dropped.
-			if (!Routes.ContainsKey("api/log"))
-				Routes["api/log"] = request => Reply.Json(new Dictionary<string, object> { { "status", true } });
 
 			ProtobufRoutes[Key(FC_SOUL, SOUL_INFO)] = (session, frame) => { lock (m_Dragons) session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(SoulInfo())); };
 			ProtobufRoutes[Key(FC_SOUL, SOUL_UPGRADE)] = UpgradeSoul;
@@ -122,18 +127,48 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_SOUL, SOUL_REMOVE_SLOT)] = RemoveSlotSoul;
 		}
 
-		static int Now()
+		Reply WithDragons(Reply reply)
+		{
+			if (reply.Status != 200) return reply;
+			JObject body = JObject.Parse(Encoding.UTF8.GetString(reply.Body));
+			JObject result = body["result"] as JObject;
+			JObject city = (body["capital"] ?? body["city"] ?? (result != null ? result["city"] : null)) as JObject;
+			lock (m_Dragons) {
+				if (city != null) city["all_dragons"] = JToken.FromObject(CityDragons());
+				if (result != null && result["dragon_exp"] != null) {
+					result["dragon_exp"] = JToken.FromObject(DragonExp);
+					result["dragon_level"] = JToken.FromObject(DragonLevel);
+					result["dragon_feed"] = JToken.FromObject(DragonFeed);
+					result["dragon_feed_bought_time"] = JToken.FromObject(DragonFeedBoughtTime);
+					result["dragon_skills"] = JToken.FromObject(DragonSkills);
+					result["skill_exp"] = JToken.FromObject(DragonSkillExp);
+				}
+			}
+			return new Reply { Status = reply.Status, ContentType = reply.ContentType, Body = Encoding.UTF8.GetBytes(body.ToString(Formatting.None)) };
+		}
+
+		// The player's dragons as the city lists them, each at home with full life.
+		List<Dictionary<string, object>> CityDragons()
+		{
+			return DragonLevel.OrderBy(kv => kv.Key).Select(kv => new Dictionary<string, object> {
+				{ "type", DragonTypes[kv.Key] }, { "level", kv.Value }, { "life", 100 * kv.Value }, { "maximum_life", 100 * kv.Value },
+				{ "recovery_rate", 3600 }, { "is_in_city", true }, { "is_in_defense", false }, { "transform", 0 }, { "name", DragonTypes[kv.Key] },
+				{ "armors", new Dictionary<string, object> { { "helmet", null }, { "body", null }, { "claw", null }, { "tail", null } } },
+			}).ToList();
+		}
+
+		static int DragonNow()
 		{
 			return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
 
-		static Reply Result(Dictionary<string, object> result, bool success = true)
+		static Reply DragonResult(Dictionary<string, object> result, bool success = true)
 		{
 			result["success"] = success;
 			return Reply.Json(new Dictionary<string, object> { { "result", result } });
 		}
 
-		static string[] Segments(Request request)
+		static string[] DragonSegments(Request request)
 		{
 			return request.Path.Split('/');
 		}
@@ -144,7 +179,7 @@ namespace StandInServer
 		}
 
 		// Total experience a dragon needs for a level; every fifth level also needs an upgrade.
-		public static int LevelExp(int level)
+		public static int DragonLevelExp(int level)
 		{
 			return 100 * (level - 1) * level / 2;
 		}
@@ -153,14 +188,16 @@ namespace StandInServer
 
 		Reply BuyFeed(Request request)
 		{
-			int food = int.Parse(Segments(request).Last());
+			int food = int.Parse(DragonSegments(request).Last());
 			int price = 5 * food;
 			lock (m_Dragons) {
-				if (DragonRubies < price) return Reply.Error(422, "not enough rubies");
-				DragonRubies -= price;
+				lock (City.Lock) {
+					if (City.Rubies < price) return Reply.Error(422, "not enough rubies");
+					City.Rubies -= price;
+				}
 				DragonFeed[food] = (DragonFeed.ContainsKey(food) ? DragonFeed[food] : 0) + 1;
-				DragonFeedBoughtTime[food] = Now();
-				return Result(new Dictionary<string, object> {
+				DragonFeedBoughtTime[food] = DragonNow();
+				return DragonResult(new Dictionary<string, object> {
 					{ "dragon_feed", DragonFeed }, { "dragon_feed_bought_time", DragonFeedBoughtTime },
 					{ "dragon_feed_price_change", DragonFeed.Keys.ToDictionary(k => k, k => false) },
 				});
@@ -172,7 +209,7 @@ namespace StandInServer
 		// upgrade.
 		Reply Feed(Request request)
 		{
-			string[] s = Segments(request);
+			string[] s = DragonSegments(request);
 			int dragon = int.Parse(s[s.Length - 3]), food = int.Parse(s[s.Length - 2]), quantity = int.Parse(s[s.Length - 1]);
 			lock (m_Dragons) {
 				if (!DragonLevel.ContainsKey(dragon)) return Reply.Error(404, "no such dragon");
@@ -180,22 +217,23 @@ namespace StandInServer
 				if (quantity < 1 || held < quantity) return Reply.Error(422, "not enough food");
 				DragonFeed[food] = held - quantity;
 				DragonExp[dragon] += 10 * food * quantity;
-				DragonPlayerExp += quantity;
-				while (DragonLevel[dragon] < DRAGON_MAX_LEVEL && (DragonLevel[dragon] + 1) % 5 != 0 && DragonExp[dragon] >= LevelExp(DragonLevel[dragon] + 1))
+				long playerExp;
+				lock (City.Lock) playerExp = City.Exp += quantity;
+				while (DragonLevel[dragon] < DRAGON_MAX_LEVEL && (DragonLevel[dragon] + 1) % 5 != 0 && DragonExp[dragon] >= DragonLevelExp(DragonLevel[dragon] + 1))
 					DragonLevel[dragon]++;
-				return Result(DragonReply(new Dictionary<string, object> { { "dragon_feed", DragonFeed }, { "exp", DragonPlayerExp } }));
+				return DragonResult(DragonReply(new Dictionary<string, object> { { "dragon_feed", DragonFeed }, { "exp", playerExp } }));
 			}
 		}
 
 		Reply UpgradeDragon(Request request)
 		{
-			int dragon = int.Parse(Segments(request).Last());
+			int dragon = int.Parse(DragonSegments(request).Last());
 			lock (m_Dragons) {
 				if (!DragonLevel.ContainsKey(dragon)) return Reply.Error(404, "no such dragon");
 				int level = DragonLevel[dragon];
-				if (level >= DRAGON_MAX_LEVEL || DragonExp[dragon] < LevelExp(level + 1)) return Reply.Error(422, "not enough experience");
+				if (level >= DRAGON_MAX_LEVEL || DragonExp[dragon] < DragonLevelExp(level + 1)) return Reply.Error(422, "not enough experience");
 				DragonLevel[dragon] = level + 1;
-				return Result(DragonReply(new Dictionary<string, object> { { "items", new Dictionary<string, int>() } }));
+				return DragonResult(DragonReply(new Dictionary<string, object> { { "items", new Dictionary<string, int>() } }));
 			}
 		}
 
@@ -208,7 +246,7 @@ namespace StandInServer
 			return result;
 		}
 
-		int[] Skills(int dragon)
+		int[] SkillsOf(int dragon)
 		{
 			if (!DragonSkills.ContainsKey(dragon)) DragonSkills[dragon] = new[] { 1, 0, 0, 0 };
 			if (!DragonSkillExp.ContainsKey(dragon)) DragonSkillExp[dragon] = new int[4];
@@ -218,14 +256,14 @@ namespace StandInServer
 		// A locked skill (level 0) opens at level 1.
 		Reply UnlockSkill(Request request)
 		{
-			int dragon = int.Parse(Segments(request).Last());
+			int dragon = int.Parse(DragonSegments(request).Last());
 			int position;
 			lock (m_Dragons) {
 				if (dragon < 1 || dragon >= DragonTypes.Length || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4)
 					return Reply.Error(422, "no such skill");
-				int[] skills = Skills(dragon);
+				int[] skills = SkillsOf(dragon);
 				if (skills[position - 1] == 0) skills[position - 1] = 1;
-				return Result(new Dictionary<string, object> { { "items", new Dictionary<string, int>() }, { "dragon_skill", new Dictionary<int, int[]> { { dragon, skills } } } });
+				return DragonResult(new Dictionary<string, object> { { "items", new Dictionary<string, int>() }, { "dragon_skill", new Dictionary<int, int[]> { { dragon, skills } } } });
 			}
 		}
 
@@ -236,12 +274,12 @@ namespace StandInServer
 			int position;
 			lock (m_Dragons) {
 				if (dragon < 1 || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4)
-					return Result(new Dictionary<string, object>(), false);
-				int[] skills = Skills(dragon);
+					return DragonResult(new Dictionary<string, object>(), false);
+				int[] skills = SkillsOf(dragon);
 				int level = skills[position - 1];
-				if (level < 1 || level >= SKILL_MAX_LEVEL) return Result(new Dictionary<string, object>(), false);
+				if (level < 1 || level >= SKILL_MAX_LEVEL) return DragonResult(new Dictionary<string, object>(), false);
 				skills[position - 1] = level + 1;
-				return Result(new Dictionary<string, object> { { "position", position.ToString() }, { "skill_level", level + 1 }, { "items", new Dictionary<string, int>() } });
+				return DragonResult(new Dictionary<string, object> { { "position", position.ToString() }, { "skill_level", level + 1 }, { "items", new Dictionary<string, int>() } });
 			}
 		}
 
@@ -252,29 +290,29 @@ namespace StandInServer
 			int quantity, position;
 			lock (m_Dragons) {
 				if (dragon < 1 || !int.TryParse(request.Param("quantity"), out quantity) || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4 || quantity < 1)
-					return Result(new Dictionary<string, object>(), false);
-				int[] skills = Skills(dragon), exps = DragonSkillExp[dragon];
+					return DragonResult(new Dictionary<string, object>(), false);
+				int[] skills = SkillsOf(dragon), exps = DragonSkillExp[dragon];
 				exps[position - 1] += 10 * quantity;
 				while (exps[position - 1] >= 100 && skills[position - 1] < SKILL_MAX_LEVEL) {
 					exps[position - 1] -= 100;
 					skills[position - 1]++;
 				}
-				return Result(new Dictionary<string, object> { { "position", position }, { "skill_level", skills[position - 1] }, { "skill_exp", exps[position - 1] }, { "items", new Dictionary<string, int>() } });
+				return DragonResult(new Dictionary<string, object> { { "position", position }, { "skill_level", skills[position - 1] }, { "skill_exp", exps[position - 1] }, { "items", new Dictionary<string, int>() } });
 			}
 		}
 
 		// The dragons' order in the keep: read, or saved as one comma-joined string.
-		Reply Formation(Request request)
+		Reply KeepFormation(Request request)
 		{
 			lock (m_Dragons) {
 				if (request.Method == "POST" && request.Param("formation") != null) DragonFormation = request.Param("formation");
-				return Result(new Dictionary<string, object> { { "vo", new Dictionary<string, object> { { "formation", DragonFormation.Split(',') } } } });
+				return DragonResult(new Dictionary<string, object> { { "vo", new Dictionary<string, object> { { "formation", DragonFormation.Split(',') } } } });
 			}
 		}
 
 		// cities/{id}/armors.json: the player holds no armour, so each kind's list is empty and
 		// equipping or selling one finds nothing.
-		Reply Armors(Request request)
+		Reply DragonArmors(Request request)
 		{
 			if (request.Method != "GET" || !request.Path.EndsWith("/armors.json")) return Reply.Error(404, "no such armor");
 			string dragon = request.Param("dragon_type") ?? DragonTypes[1];
@@ -298,11 +336,11 @@ namespace StandInServer
 		// A training cave whose job has run out is done (3).
 		static Dictionary<string, object> CaveState(Dictionary<string, object> cave)
 		{
-			if ((int)cave["cave_status"] == 2 && cave.ContainsKey("run_at") && Now() >= (int)cave["run_at"]) cave["cave_status"] = 3;
+			if ((int)cave["cave_status"] == 2 && cave.ContainsKey("run_at") && DragonNow() >= (int)cave["run_at"]) cave["cave_status"] = 3;
 			return cave;
 		}
 
-		Dictionary<string, object> Cave(Request request)
+		Dictionary<string, object> CaveOf(Request request)
 		{
 			int id;
 			if (!int.TryParse(request.Param("cave_id"), out id) || id < 1 || id > DragonCaves.Count) return null;
@@ -314,14 +352,14 @@ namespace StandInServer
 		Reply PlayCave(Request request)
 		{
 			lock (m_Dragons) {
-				var cave = Cave(request);
+				var cave = CaveOf(request);
 				string dragon = request.Param("dragon");
 				int id = DragonId(dragon);
 				if (cave == null || (int)cave["cave_status"] != 1 || id < 1 || !DragonLevel.ContainsKey(id) || (int)cave["play_count"] >= CAVE_FREE_PLAYS
 					|| DragonCaves.Any(c => (string)c["dragon"] == dragon))
-					return Result(new Dictionary<string, object>(), false);
+					return DragonResult(new Dictionary<string, object>(), false);
 				bool advanced = request.Param("play_mode") == "1";
-				int runAt = Now() + CaveTrainSeconds;
+				int runAt = DragonNow() + CaveTrainSeconds;
 				cave["cave_status"] = 2;
 				cave["dragon"] = dragon;
 				cave["gain_exp"] = (advanced ? 200 : 100) * (int)cave["cave_id"];
@@ -331,7 +369,7 @@ namespace StandInServer
 					{ "id", ++m_JobId }, { "queue", "dragon_train" }, { "cave_id", cave["cave_id"] }, { "dragon_type", dragon },
 					{ "run_at", runAt }, { "duration", CaveTrainSeconds },
 				};
-				return Result(new Dictionary<string, object> { { "dragon_cave", cave }, { "job", job } });
+				return DragonResult(new Dictionary<string, object> { { "dragon_cave", cave }, { "job", job } });
 			}
 		}
 
@@ -340,38 +378,45 @@ namespace StandInServer
 		Reply UnlockCave(Request request)
 		{
 			lock (m_Dragons) {
-				var cave = Cave(request);
-				if (cave == null || (int)cave["cave_status"] != 0) return Result(new Dictionary<string, object>(), false);
+				var cave = CaveOf(request);
+				if (cave == null || (int)cave["cave_status"] != 0) return DragonResult(new Dictionary<string, object>(), false);
 				int number = (int)cave["unlock_number"];
 				if ((string)cave["unlock_category"] == "level") {
-					if (DragonPlayerLevel < number) return Result(new Dictionary<string, object>(), false);
+					if (DragonPlayerLevel < number) return DragonResult(new Dictionary<string, object>(), false);
 				} else {
-					if (DragonRubies < number) return Result(new Dictionary<string, object>(), false);
-					DragonRubies -= number;
+					lock (City.Lock) {
+						if (City.Rubies < number) return DragonResult(new Dictionary<string, object>(), false);
+						City.Rubies -= number;
+					}
 				}
 				cave["cave_status"] = 1;
-				return Result(new Dictionary<string, object> { { "dragon_cave", cave } });
+				return DragonResult(new Dictionary<string, object> { { "dragon_cave", cave } });
 			}
 		}
 
-		// A done cave (3) gives its dragon the experience and opens again.
+		// A done cave (3) gives its dragon the experience, the city its food, and opens again.
 		Reply ClaimCave(Request request)
 		{
 			lock (m_Dragons) {
-				var cave = Cave(request);
+				var cave = CaveOf(request);
 				int id = cave == null ? -1 : DragonId((string)cave["dragon"]);
 				if (cave == null || (int)cave["cave_status"] != 3 || id < 1 || (string)cave["dragon"] != request.Param("dragon"))
-					return Result(new Dictionary<string, object>(), false);
+					return DragonResult(new Dictionary<string, object>(), false);
 				DragonExp[id] += (int)cave["gain_exp"];
-				while (DragonLevel[id] < DRAGON_MAX_LEVEL && (DragonLevel[id] + 1) % 5 != 0 && DragonExp[id] >= LevelExp(DragonLevel[id] + 1))
+				while (DragonLevel[id] < DRAGON_MAX_LEVEL && (DragonLevel[id] + 1) % 5 != 0 && DragonExp[id] >= DragonLevelExp(DragonLevel[id] + 1))
 					DragonLevel[id]++;
 				cave["cave_status"] = 1;
 				cave["dragon"] = string.Empty;
 				cave["gain_exp"] = 0;
 				cave.Remove("run_at");
-				return Result(new Dictionary<string, object> {
+				Dictionary<string, long> resources;
+				lock (City.Lock) {
+					City.Resources["food"] += 1000L * (int)cave["cave_id"];
+					resources = new Dictionary<string, long>(City.Resources);
+				}
+				return DragonResult(new Dictionary<string, object> {
 					{ "dragon_cave", cave }, { "dragon_exp", DragonExp }, { "dragon_level", DragonLevel },
-					{ "levelup_message", new object[0] }, { "resources", new Dictionary<string, long> { { "food", 1000L * (int)cave["cave_id"] } } },
+					{ "levelup_message", new object[0] }, { "resources", resources },
 				});
 			}
 		}
@@ -383,7 +428,7 @@ namespace StandInServer
 			return (int)DragonArena["times"] > 0 ? new List<object> { DragonArena } : new List<object>();
 		}
 
-		static int[] Arrange(string formation)
+		static int[] ArenaArrange(string formation)
 		{
 			int[] slots = new int[6];
 			string[] parts = formation.Split(',');
@@ -392,7 +437,7 @@ namespace StandInServer
 		}
 
 		// A side's power: 100 a dragon level.
-		int Power(int[] arrange, Func<int, int> level)
+		int ArenaPower(int[] arrange, Func<int, int> level)
 		{
 			return arrange.Where(d => d > 0).Sum(d => 100 * level(d));
 		}
@@ -410,10 +455,10 @@ namespace StandInServer
 
 		Dictionary<string, object> ArenaInfo()
 		{
-			int[] own = Arrange(DragonFormation);
-			var enemies = DragonArenaEnemies.Select(e => new Dictionary<string, object>(e) { { "power", Power((int[])e["dragon_arrange"], d => EnemyLevel(e, d)) } }).ToList();
+			int[] own = ArenaArrange(DragonFormation);
+			var enemies = DragonArenaEnemies.Select(e => new Dictionary<string, object>(e) { { "power", ArenaPower((int[])e["dragon_arrange"], d => EnemyLevel(e, d)) } }).ToList();
 			return new Dictionary<string, object> {
-				{ "rank", DragonArena["rank"] }, { "point", DragonArena["point"] }, { "power", Power(own, OwnLevel) },
+				{ "rank", DragonArena["rank"] }, { "point", DragonArena["point"] }, { "power", ArenaPower(own, OwnLevel) },
 				{ "fight_info", DragonArena["fight_info"] }, { "win_streak", DragonArena["win_streak"] }, { "arrange", own },
 				{ "enemies", enemies }, { "enemy_fighted", new object[0] }, { "chain", DragonArena["chain"] }, { "times", DragonArena["times"] },
 			};
@@ -422,14 +467,14 @@ namespace StandInServer
 		// dragon_arenas/{id}/rewards.json, /rank_list.json and /enter_arena.json.
 		Reply ArenaById(Request request)
 		{
-			string[] s = Segments(request);
+			string[] s = DragonSegments(request);
 			int id;
 			lock (m_Dragons) {
 				if (s.Length < 4 || !int.TryParse(s[2], out id) || id != (int)DragonArena["id"]) return Reply.Error(404, "no such arena");
 				int point = (int)DragonArena["point"];
 				switch (s[3]) {
 				case "rewards.json":
-					return Result(new Dictionary<string, object> { { "reward", new Dictionary<string, object> {
+					return DragonResult(new Dictionary<string, object> { { "reward", new Dictionary<string, object> {
 						{ "point", new[] { new Dictionary<string, object> { { "target_point", 30 }, { "items", new Dictionary<string, int> { { ARENA_PRIZE, 1 } } }, { "status", point >= 30 ? 1 : 0 } } } },
 						{ "rank", new[] { new Dictionary<string, object> { { "min_rank", 1 }, { "max_rank", 3 }, { "items", new Dictionary<string, int> { { ARENA_PRIZE, 2 } } } } } },
 					} } });
@@ -438,10 +483,10 @@ namespace StandInServer
 					ranks.Add(new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "point", point }, { "alliance_name", string.Empty } });
 					ranks = ranks.OrderByDescending(r => (int)r["point"]).ToList();
 					for (int i = 0; i < ranks.Count; i++) ranks[i]["rank"] = i + 1;
-					return Result(new Dictionary<string, object> { { "rank_list", ranks } });
+					return DragonResult(new Dictionary<string, object> { { "rank_list", ranks } });
 				case "enter_arena.json":
-					if ((int)DragonArena["times"] <= 0 || (int)DragonArena["end_at"] <= Now()) return Result(new Dictionary<string, object>(), false);
-					return Result(new Dictionary<string, object> { { "arena_info", ArenaInfo() }, { "items", new Dictionary<string, int>() } });
+					if ((int)DragonArena["times"] <= 0 || (int)DragonArena["end_at"] <= DragonNow()) return DragonResult(new Dictionary<string, object>(), false);
+					return DragonResult(new Dictionary<string, object> { { "arena_info", ArenaInfo() }, { "items", new Dictionary<string, int>() } });
 				}
 				return Reply.Error(404, "no route for " + request.Path);
 			}
@@ -452,11 +497,11 @@ namespace StandInServer
 		{
 			string formation = request.Param("new_formation");
 			lock (m_Dragons) {
-				int[] slots = formation == null ? null : Arrange(formation);
+				int[] slots = formation == null ? null : ArenaArrange(formation);
 				if (slots == null || slots.All(d => d == 0) || slots.Any(d => d > 0 && !DragonLevel.ContainsKey(d)))
-					return Result(new Dictionary<string, object>(), false);
+					return DragonResult(new Dictionary<string, object>(), false);
 				DragonFormation = formation;
-				return Result(new Dictionary<string, object> { { "dragon_formation", formation }, { "power", Power(slots, OwnLevel) } });
+				return DragonResult(new Dictionary<string, object> { { "dragon_formation", formation }, { "power", ArenaPower(slots, OwnLevel) } });
 			}
 		}
 
@@ -469,9 +514,9 @@ namespace StandInServer
 			lock (m_Dragons) {
 				if (!int.TryParse(request.Param("enemy_id"), out enemyIndex) || !int.TryParse(request.Param("arena_id"), out arenaId)
 					|| arenaId != (int)DragonArena["id"] || enemyIndex < 0 || enemyIndex >= DragonArenaEnemies.Count || (int)DragonArena["times"] <= 0)
-					return Result(new Dictionary<string, object>(), false);
+					return DragonResult(new Dictionary<string, object>(), false);
 				var enemy = DragonArenaEnemies[enemyIndex];
-				int[] own = Arrange(DragonFormation), theirs = (int[])enemy["dragon_arrange"];
+				int[] own = ArenaArrange(DragonFormation), theirs = (int[])enemy["dragon_arrange"];
 				var dragons = new List<Dictionary<string, object>>();
 				var life = new Dictionary<int, int>();
 				var attack = new Dictionary<int, int>();
@@ -515,7 +560,7 @@ namespace StandInServer
 					{ "skill_level", DragonSkills }, { "old_skill_level", DragonSkills }, { "skill_exp", DragonSkillExp }, { "skill_exp_add", new Dictionary<int, int[]>() },
 					{ "battle_result_pts", win ? 10 : 1 }, { "win_streak_pts", 0 }, { "domination_reward_pts", 0 }, { "chain", 0 }, { "total_pts", win ? 10 : 1 }, { "dragon_bonus", 0 },
 				};
-				return Result(new Dictionary<string, object> { { "battle_result", result }, { "arena_list", ArenaList() }, { "arena_info", ArenaInfo() } });
+				return DragonResult(new Dictionary<string, object> { { "battle_result", result }, { "arena_list", ArenaList() }, { "arena_info", ArenaInfo() } });
 			}
 		}
 
@@ -555,7 +600,7 @@ namespace StandInServer
 			foreach (var kv in ware) if (kv.Value > 0) SoulWare[kv.Key] = kv.Value;
 		}
 
-		static void Refuse(SocketSession session, ProtobufFrame frame)
+		static void RefuseSoul(SocketSession session, ProtobufFrame frame)
 		{
 			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, new byte[0]);
 		}
@@ -568,7 +613,7 @@ namespace StandInServer
 				uint type = req.target_soul >> 16, level = req.target_soul & 0xFFFF;
 				var ware = new Dictionary<uint, long>(SoulWare);
 				if (level < 2 || req.quantity < 1 || !TakeSouls(ware, type, level - 1, 3 * (long)req.quantity)) {
-					Refuse(session, frame);
+					RefuseSoul(session, frame);
 					return;
 				}
 				ware[req.target_soul] = (ware.ContainsKey(req.target_soul) ? ware[req.target_soul] : 0) + (long)req.quantity;
@@ -587,7 +632,7 @@ namespace StandInServer
 				uint soul;
 				var ware = new Dictionary<uint, long>(SoulWare);
 				if (!SoulSlots.TryGetValue(req.target_slot, out soul) || (soul & 0xFFFF) >= 10 || !TakeSouls(ware, soul >> 16, soul & 0xFFFF, 2)) {
-					Refuse(session, frame);
+					RefuseSoul(session, frame);
 					return;
 				}
 				CommitWare(ware);
@@ -605,7 +650,7 @@ namespace StandInServer
 			lock (m_Dragons) {
 				long held;
 				if (!SoulWare.TryGetValue(req.selected_soul, out held) || held < 1 || req.target_slot >= 24) {
-					Refuse(session, frame);
+					RefuseSoul(session, frame);
 					return;
 				}
 				SoulWare[req.selected_soul] = held - 1;
@@ -622,7 +667,7 @@ namespace StandInServer
 			lock (m_Dragons) {
 				uint old;
 				if (!SoulSlots.TryGetValue(req.target_slot, out old)) {
-					Refuse(session, frame);
+					RefuseSoul(session, frame);
 					return;
 				}
 				SoulSlots.Remove(req.target_slot);

@@ -198,7 +198,7 @@ public class DragonTests : IDisposable
 		Assert.True(quest.IsCaveLocked(4));
 		Assert.True(rubyCave.Value);
 		Assert.False(quest.IsCaveLocked(2));
-		Assert.Equal(50, server.DragonRubies);
+		Assert.Equal(50, server.City.Rubies);
 	}
 
 	// ---- arena (#25) ----
