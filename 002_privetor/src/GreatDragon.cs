@@ -53,6 +53,11 @@ public class GreatDragon
 		}
 	}
 
+	/// <summary>
+	/// The armour pieces, as DragonGear places their slots.
+	/// </summary>
+	public enum DragonArmorType { Body, Helmet, Tail, Claw }
+
 	public DragonArmor GetArmor(string armorType) {
 		switch(armorType) {
 			case "helmet" : return Helmet;
