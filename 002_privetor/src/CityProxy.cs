@@ -957,7 +957,7 @@ public class CityProxy : Proxy
         // March jobs stay in the list here; CompleteJob removes them.
         if (City.jobs.Count > 0)
         {
-            City.jobs.ForEach((job) =>
+            new List<JobVO>(City.jobs).ForEach((job) =>
                 {
                     if (job.IsComplete(time))
                     {

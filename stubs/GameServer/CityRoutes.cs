@@ -1,10 +1,11 @@
 // Stand-in for the game server (not the real server): the answers to the city's jobs. The capital
 // is kept here as plain data (buildings, jobs, troops, the wounded, resources, researches, the
 // wall's mode, marches out and wilds held) and every answer carries it in the shape the client
-// reads (CityDetail). Costs and times are flat and small: a building level or a research level
-// costs 100 of each resource a level and takes a minute a level, a troop costs 10 food and takes
-// a second, a ruby finish costs 10 rubies a level (1 a troop). A job whose time is up is done the
-// next time the city is asked for.
+// reads (CityDetail). Each resource is made at 3600 an hour (the server does not add it up: the
+// client does, each second). Costs and times are flat and small: a building level or a research
+// level costs 100 of each resource a level and takes a minute a level, a troop costs 10 food and
+// takes a second, a ruby finish costs 10 rubies a level (1 a troop). A job whose time is up is done
+// the next time the city is asked for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +31,8 @@ namespace StandInServer
 		public const int LEVEL_SECONDS = 60;
 		public const int TROOP_FOOD = 10;
 		public const int RUBIES_A_LEVEL = 10;
+		// A job with this many seconds or fewer left may be finished for free.
+		public const int FREE_SPEEDUP_SECONDS = 300;
 
 		// The capital as the server holds it.
 		public readonly StandInCity City = new StandInCity();
@@ -60,12 +63,12 @@ namespace StandInServer
 
 			public StandInCity()
 			{
-				AddBuilding("Castle", 1, 1, "city");
+				AddBuilding("Fortress", 1, 1, "city");
+				AddBuilding("Home", 1, 10, "city");
 				AddBuilding("Garrison", 2, 3, "city");
 				AddBuilding("ScienceCenter", 1, 4, "city");
 				AddBuilding("Hospital", 1, 5, "city");
 				AddBuilding("Wall", 1, 6, "city");
-				AddBuilding("Fortress", 1, 7, "city");
 				AddBuilding("MusterPoint", 1, 8, "city");
 				AddBuilding("Altar", 1, 9, "city");
 				AddBuilding("Farm", 1, 0, "field");
@@ -158,7 +161,7 @@ namespace StandInServer
 				Dictionary<string, object> rates = new Dictionary<string, object>();
 				foreach (string resource in Resources.Keys) {
 					rates[resource] = new Dictionary<string, long> {
-						{ "base_rate", 100 }, { "production", 100 }, { "rate", 100 }, { "capacity", 50000 },
+						{ "base_rate", 3600 }, { "production", 3600 }, { "rate", 3600 }, { "capacity", 50000 },
 						{ "unit_consumption", 0 }, { "stationed_consumption", 0 }, { "research", 0 }, { "wilderness", 0 }, { "boosts", 0 },
 					};
 				}
@@ -252,6 +255,8 @@ namespace StandInServer
 			Routes[CityPath("/buildings.json")] = CreateBuilding;
 			Routes[CityPath("/buildings/*")] = UpgradeBuilding;
 			Routes["api/jobs/*"] = CancelJob;
+			Routes["api/player_items/instant_speedup"] = InstantSpeedUp;
+			Routes["api/player_items/free_speedup"] = FreeSpeedUp;
 			Routes[CityPath("/researches.json")] = BeginResearch;
 			Routes[CityPath("/researches/update_by_ruby.json")] = InstantResearch;
 			Routes[CityPath("/units.json")] = TrainTroops;
@@ -368,6 +373,40 @@ namespace StandInServer
 				}
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() } } } });
 			}
+		}
+
+		// Finishes a job now for the rubies the client offers.
+		Reply InstantSpeedUp(Request request)
+		{
+			lock (City.Lock) {
+				City.Settle();
+				Dictionary<string, object> job = SpedUpJob(request);
+				if (job == null) return Refused("no such job");
+				int rubies = IntParam(request, "rubies");
+				if (City.Rubies < rubies) return Refused("not enough rubies");
+				City.Rubies -= rubies;
+				City.Finish(job);
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
+			}
+		}
+
+		Reply FreeSpeedUp(Request request)
+		{
+			lock (City.Lock) {
+				City.Settle();
+				Dictionary<string, object> job = SpedUpJob(request);
+				if (job == null) return Refused("no such job");
+				if ((int)job["run_at"] - Now() > FREE_SPEEDUP_SECONDS) return Refused("too long to finish for free");
+				City.Finish(job);
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
+			}
+		}
+
+		Dictionary<string, object> SpedUpJob(Request request)
+		{
+			long id;
+			long.TryParse(request.Param("job_id"), out id);
+			return City.Jobs.Find(j => (long)j["id"] == id);
 		}
 
 		Reply BeginResearch(Request request)
