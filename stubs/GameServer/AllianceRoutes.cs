@@ -48,6 +48,7 @@ namespace StandInServer
 		readonly List<Dictionary<string, object>> m_Walls = new List<Dictionary<string, object>>();
 		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>>();
 		int? m_RequestEndAt;
+		bool m_HasAllianceBase;
 		readonly Dictionary<int, List<int>> m_Blocked = new Dictionary<int, List<int>> { { 1, new List<int>() }, { 2, new List<int>() } };
 		int m_SignInCounter;
 		long m_SignedInAt;
@@ -56,6 +57,12 @@ namespace StandInServer
 		public bool PlayerInAlliance {
 			get { lock (m_AllianceLock) return m_PlayerInAlliance; }
 			set { lock (m_AllianceLock) m_PlayerInAlliance = value; }
+		}
+
+		// The player's role in the alliance ("member" when they join).
+		public string PlayerAllianceRole {
+			get { lock (m_AllianceLock) return m_PlayerRole; }
+			set { lock (m_AllianceLock) m_PlayerRole = value; }
 		}
 
 		partial void AddAllianceRoutes()
@@ -75,6 +82,12 @@ namespace StandInServer
 			Routes["api/messages.json"] = SendMail;
 			Routes["api/alliance_gifts.json"] = request => Reply.Json(new Dictionary<string, object> {
 				{ "alliance_gifts", new object[0] }, { "page", 1 }, { "gift_num", 0 }, { "alliance", AllianceJson() } });
+			Routes["api/alliance_gifts/configuration"] = request => Reply.Json(new Dictionary<string, object> { { "alliance_gifts", new Dictionary<string, object> {
+				{ "gift_expire_duration", 86400 },
+				{ "gifts", new Dictionary<string, object> { { "1", new Dictionary<string, object> { { "points", 10 }, { "rubies", 0 }, { "desc", "alliance_gift.small" } } } } },
+				{ "gift_level", new Dictionary<string, object> { { "1", 100 }, { "2", 200 } } } } } });
+			Routes["api/alliance_bases/details"] = AllianceBaseDetails;
+			Routes["api/alliance_bases/build_alliance_base"] = BuildAllianceBase;
 			Routes["api/v8.3/chat_rotators/*"] = request => Reply.Json(new Dictionary<string, object> { { "chat_rotators", new[] {
 				new Dictionary<string, object> { { "title", "Welcome" }, { "img_file", "welcome" }, { "detail", "Welcome to the realm." },
 					{ "destination", "none" }, { "roll_seconds", 10 }, { "sort", 1 }, { "active", 1 }, { "urgent", 0 } } } } });
@@ -124,7 +137,7 @@ namespace StandInServer
 					{ "member_count", members.Count }, { "unapproved_members_size", m_ApplicantWaiting ? 1 : 0 },
 					{ "min_level", 1 }, { "max_level", 100 }, { "open_enrollment", true }, { "open_application", true },
 					{ "period_list", new int[0] }, { "tag_list", new int[0] }, { "gift_level", 1 }, { "gift_points", 0 },
-					{ "distance_level", 1 }, { "has_alliance_base", false }, { "flag", new Dictionary<string, string>(m_Flag) },
+					{ "distance_level", 1 }, { "has_alliance_base", m_HasAllianceBase }, { "flag", new Dictionary<string, string>(m_Flag) },
 					{ "overlord", members[0] }, { "alliance_memberships", members }, { "signed_memberships", new int[0] },
 				};
 			}
@@ -292,6 +305,42 @@ namespace StandInServer
 				open.AddRange(m_Requests.Where(r => (int)r["end_at"] > now));
 				return Reply.Json(new Dictionary<string, object> { { "timestamp", now }, { "alliance_requests", open }, { "alliance_request_end_at", m_RequestEndAt } });
 			}
+		}
+
+		// ---- the alliance base ----
+
+		Dictionary<string, object> AllianceBaseJson()
+		{
+			return new Dictionary<string, object> {
+				{ "resources", new Dictionary<string, long> { { "food", 1000 }, { "wood", 1000 }, { "stone", 1000 }, { "ore", 1000 }, { "gold", 1000 } } },
+				{ "items", new Dictionary<string, int>() },
+				{ "buildings", new[] {
+					new Dictionary<string, object> { { "id", 1 }, { "slot", 1 }, { "type", "ScienceCenter" }, { "level", 1 }, { "location", "alliancebase" } },
+					new Dictionary<string, object> { { "id", 2 }, { "slot", 2 }, { "type", "Grotto" }, { "level", 1 }, { "location", "alliancebase" } } } },
+				{ "researches", new Dictionary<string, int>() }, { "jobs", new object[0] },
+			};
+		}
+
+		Reply AllianceBaseDetails(Request request)
+		{
+			lock (m_AllianceLock) {
+				if (!m_HasAllianceBase)
+					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance has no base." } });
+			}
+			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "status", true }, { "result", AllianceBaseJson() } });
+		}
+
+		// Only the alliance's overlord founds its base, once.
+		Reply BuildAllianceBase(Request request)
+		{
+			lock (m_AllianceLock) {
+				if (!m_PlayerInAlliance || m_PlayerRole != "overlord")
+					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "Only the overlord can found the alliance base." } });
+				if (m_HasAllianceBase)
+					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance already has a base." } });
+				m_HasAllianceBase = true;
+			}
+			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "status", true }, { "result", AllianceBaseJson() } });
 		}
 
 		// ---- block list ----
