@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using PrivetorUtilities;
 using UnityEngine;
 
@@ -68,12 +69,13 @@ public class FieldView : SlotBuildComponent
         // The number of field slots comes from the city data; onCastleLevelChanged may raise it
         // later.
         groundCnt = city.city.slots[CityType.field.ToString()];
-        curBuild = city.city.GetCurrentBuilding();
+        List<BuildingVO> currentBuildings = city.city.GetCurrentBuilding();
         for (int i = 0; i < groundCnt; i++)
         {
-            // The slot under construction shows the build animation instead of its finished
+            // A slot under construction shows the build animation instead of its finished
             // building.
-            if (curBuild != null && curBuild.location == CityType.field.ToString() && curBuild.slot == i)
+            curBuild = currentBuildings == null ? null : currentBuildings.Find(b => b.location == CityType.field.ToString() && b.slot == i);
+            if (curBuild != null)
             {
                 AddBuildingAnimation(curBuild.slot, curBuild.type);
             }
