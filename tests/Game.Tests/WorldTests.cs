@@ -1,0 +1,346 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using JsonFx.Json;
+using PureMVC.Interfaces;
+using PureMVC.Patterns;
+using StandInServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 11 (the world part) against the stand-in game server: the world map's terrain and names,
+/// bookmarks, a march from the capital, the world boss, the field boss, the AvA event (its status,
+/// sign-up, leaderboard) and the AvA mailbox, with the rules they rest on.
+/// </summary>
+[Collection("Game")]
+public class WorldTests : IDisposable
+{
+	readonly GameServer server = new GameServer();
+	readonly Listener listener = new Listener();
+	// The mailbox database goes to a folder of the test's own.
+	readonly string dataFolder = Path.Combine(Path.GetTempPath(), "world-tests-" + Guid.NewGuid().ToString("N"));
+
+	public WorldTests()
+	{
+		Host.Reset();
+		Host.RealTime = true;
+		Host.ResourcesFolder = Path.Combine(RepoRoot(), "Resources");
+		Host.DataFolder = dataFolder;
+		ApplicationFacade.Instance = null;
+		ApplicationVO.Clear();
+		MapProxy.Instance = null;
+		AvAProxy.Instance = null;
+		AvAMailProxy.Reset();
+		WorldBossProxy.Clear();
+		CityProxy.ClearInstance();
+		server.Start(0);
+		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
+		ApplicationVO.apiServer = server.Url + "api/";
+		ApplicationVO.playerId = GameServer.PLAYER_ID;
+		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
+		ApplicationFacade.Instance.RegisterMediator(listener);
+		ApplicationFacade.Instance.RegisterProxy(new ToasterProxy());
+		ApplicationFacade.Instance.RegisterProxy(new PlayerProxy());
+	}
+
+	public void Dispose()
+	{
+		Host.RealTime = false;
+		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
+		server.Stop();
+		Host.Reset();
+		ApplicationFacade.Instance = null;
+		CityProxy.ClearInstance();
+		Host.DataFolder = null;
+		try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+	}
+
+	static string RepoRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.csproj")))
+			dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+
+	static void RunUntil(Func<bool> done)
+	{
+		Assert.True(Host.RunUntil(done, 300), "no answer in time");
+	}
+
+	readonly Dictionary<string, int[]> countedRoutes = new Dictionary<string, int[]>();
+
+	// Counts the requests a route gets from now on.
+	void Count(string route)
+	{
+		int[] asked = new int[1];
+		HttpHandler handler = server.Routes[route];
+		server.Routes[route] = request => { asked[0]++; return handler(request); };
+		countedRoutes[route] = asked;
+	}
+
+	int Asked(string route)
+	{
+		return countedRoutes[route][0];
+	}
+
+	static void SeedPlayer(long might, bool inAlliance)
+	{
+		string alliance = inAlliance ? ",\"alliance\":{\"id\":1,\"name\":\"Allies\"}" : string.Empty;
+		PlayerVO player = JsonReader.Deserialize<PlayerVO>("{\"id\":1,\"name\":\"Player\",\"might\":" + might + ",\"boosts\":{},\"items\":{}" + alliance + "}");
+		PlayerProxy.Instance.Seed(player);
+	}
+
+	class Listener : Mediator
+	{
+		public readonly List<INotification> Heard = new List<INotification>();
+
+		public Listener() : base("worldTestsListener") { }
+
+		public override IList<string> ListNotificationInterests()
+		{
+			return new List<string> { "map_socket_data", "load_map_end", "BOOKMARKS_UPDATED", "JOB_ADDED", ApplicationFacade.SHOW_CONFIRMATION, "AVA_MSG_DOWNLOAD" };
+		}
+
+		public override void HandleNotification(INotification notification)
+		{
+			Heard.Add(notification);
+		}
+
+		public bool HeardOf(string name)
+		{
+			return Heard.Exists(n => n.Name == name);
+		}
+	}
+
+	// #40: the map view asks for the 3x3 chunks around the city (MapMeditor.GetWholeTile).
+	[Fact]
+	public void WorldMapLoadsTheTerrainAndTheNamesAroundTheCapital()
+	{
+		MapProxy map = MapProxy.Instance;
+		ApplicationFacade.Instance.RegisterProxy(map);
+		map.LoadMapJson(new Vector4(90, 90, 120, 120));
+		map.LoadNewTerrain(new Vector2(90, 90), new Vector2(120, 120));
+		RunUntil(() => listener.Heard.FindAll(n => n.Name == "map_socket_data").Count == 2);
+
+		MapTerrainVO capital = map.GetTerrainVO(GameServer.CAPITAL_X, GameServer.CAPITAL_Y);
+		Assert.Equal("City", capital.type);
+		Assert.True(capital.IsOccupied);
+		Assert.Equal("Player", capital.playerInfo.player_name);
+		MapTerrainVO neighbour = map.GetTerrainVO(GameServer.CAPITAL_X + 2, GameServer.CAPITAL_Y + 1);
+		Assert.Equal(3, neighbour.level);
+		Assert.True(neighbour.HasAlliance);
+		Assert.Equal("Allies", neighbour.allianceInfo.name);
+		Assert.Equal("Riverside", neighbour.playerInfo.city_name);
+		MapTerrainVO wild = map.GetTerrainVO(95, 97);
+		Assert.False(wild.HasPlayer);
+		Assert.InRange(wild.level, 1, 10);
+		Assert.Contains(wild.type, new[] { "Grassland", "Lake", "Forest", "Mountain", "Hill", "Bog", "Plain" });
+		Assert.True(listener.HeardOf("load_map_end"));
+		// Tiles outside the loaded chunks are not there (MapView hides them and asks again).
+		Assert.Null(map.GetTerrainVO(130, 130));
+	}
+
+	// #40: chunks left of or above the origin wrap to the far edge of the map.
+	[Fact]
+	public void MapAreaAcrossTheOriginWrapsToTheFarEdge()
+	{
+		MapProxy map = MapProxy.Instance;
+		ApplicationFacade.Instance.RegisterProxy(map);
+		map.LoadNewTerrain(new Vector2(-10, -10), new Vector2(20, 20));
+		RunUntil(() => listener.HeardOf("map_socket_data"));
+
+		MapTerrainVO corner = map.GetTerrainVO(-1, -1);
+		Assert.Equal(GameServer.MAP_SIZE - 1, corner.x);
+		Assert.Equal(GameServer.MAP_SIZE - 1, corner.y);
+		Assert.Same(corner, map.GetTerrainVO(GameServer.MAP_SIZE - 1, GameServer.MAP_SIZE - 1));
+		Assert.Equal((GameServer.MAP_SIZE - 1 + GameServer.MAP_SIZE - 1) % 10 + 1, corner.level);
+	}
+
+	// #40: the bookmark dialog's add and remove (BookmarkProxy), and the client's own refusal of a
+	// second bookmark on one tile.
+	[Fact]
+	public void BookmarkIsAddedAndRemovedAndASecondOneOnTheSameTileIsRefused()
+	{
+		BookmarkProxy bookmarks = new BookmarkProxy();
+		ApplicationFacade.Instance.RegisterProxy(bookmarks);
+		Count("api/bookmarks.json");
+		bool loaded = false;
+		bookmarks.Load(vo => loaded = true);
+		RunUntil(() => loaded);
+		Assert.Equal(GameServer.CAPITAL_X, bookmarks.Bookmarks.presets.cities[0].x);
+		Assert.Empty(bookmarks.Bookmarks.customs);
+
+		var target = new BookmarksVO.CustomBookmarkVO { x = 300, y = 301, name = "Target", comment = "wood" };
+		BookmarksVO added = null;
+		bookmarks.AddCustomBookmark(target, vo => added = vo);
+		RunUntil(() => added != null);
+		BookmarksVO.CustomBookmarkVO saved = bookmarks.GetCustomizeBookmark(300, 301);
+		Assert.Equal("Target", saved.name);
+		Assert.Equal("wood", saved.comment);
+
+		BookmarksVO again = null;
+		bookmarks.AddCustomBookmark(new BookmarksVO.CustomBookmarkVO { x = 300, y = 301, name = "Twice", comment = string.Empty }, vo => again = vo);
+		Assert.NotNull(again);
+		Assert.Equal(2, Asked("api/bookmarks.json"));
+		Assert.Single(bookmarks.Bookmarks.customs);
+
+		BookmarksVO removed = null;
+		bookmarks.RemoveCustomBookmark(saved, vo => removed = vo);
+		RunUntil(() => removed != null);
+		Assert.Null(bookmarks.GetCustomizeBookmark(300, 301));
+	}
+
+	// #41: the march dialog's march (CityProxy.RequestMarch) adds the march job to the capital and
+	// takes the troops that left.
+	[Fact]
+	public void AttackMarchFromTheCapitalAddsItsJobAndTakesItsTroops()
+	{
+		SeedPlayer(1000, false);
+		ApplicationFacade.Instance.RegisterProxy(new GeneralProxy());
+		ApplicationFacade.Instance.RegisterProxy(new SoundProxy());
+		ApplicationFacade.Instance.RegisterProxy(new FieldBossProxy());
+		CityProxy city = CityProxy.GetInstance();
+		ApplicationFacade.Instance.RegisterProxy(city);
+		ApplicationVO.capitalId = GameServer.CAPITAL_ID;
+		city.Seed(JsonReader.Deserialize<CityDetail>("{\"id\":1,\"type\":\"Capital\",\"name\":\"Capital\",\"x\":100,\"y\":100,"
+			+ "\"units\":{\"Conscript\":500,\"Spy\":20},\"jobs\":[],\"marches\":[],\"generals\":[],\"general_slot\":[],\"buildings\":[],\"boosts\":{},\"resources\":{}}"));
+
+		March march = new March { march_type = MarchType.ATTACK_MARCH, x = 102, y = 101, units = new Dictionary<string, int> { { "Conscript", 100 } } };
+		city.RequestMarch(march);
+		RunUntil(() => listener.HeardOf("JOB_ADDED"));
+
+		JobVO job = (JobVO)listener.Heard.Find(n => n.Name == "JOB_ADDED").Body;
+		Assert.Equal("march", job.queue);
+		Assert.Contains(job, city.City.GetJobs("march"));
+		Assert.Equal(MarchType.ATTACK_MARCH, city.City.GetMarchById(job.march_id).march_type);
+		Assert.Equal(400, city.City.units["Conscript"]);
+		Assert.Equal(20, city.City.units["Spy"]);
+	}
+
+	// #42: the world boss icon asks for the event (WorldBossProxy.RequireBaseInfo).
+	[Fact]
+	public void WorldBossInfoFillsTheActivity()
+	{
+		WorldBossProxy boss = new WorldBossProxy();
+		ApplicationFacade.Instance.RegisterProxy(boss);
+		WorldBossActivityVO activity = null;
+		boss.RequireBaseInfo(false, vo => activity = vo);
+		RunUntil(() => activity != null);
+
+		Assert.True(activity.status);
+		Assert.Equal("fighting", activity.state);
+		Assert.Equal(3, activity.bossLevel);
+		Assert.False(activity.bossDead);
+		Assert.True(activity.endTimeStamp > ApplicationVO.CurrentServerTime);
+	}
+
+	// #43: the field boss event puts its boss on a tile of the map; the attacks left are asked for
+	// only while an event runs.
+	[Fact]
+	public void FieldBossEventPutsTheBossOnItsTileAndCountsTheAttacksOnlyWhileItRuns()
+	{
+		FieldBossProxy fieldBoss = new FieldBossProxy();
+		ApplicationFacade.Instance.RegisterProxy(fieldBoss);
+		Count("api/wild_bosses/player_availabe_time");
+		fieldBoss.ReqWildBossAvailableTimes();
+		Host.Run(5);
+		Assert.Equal(0, Asked("api/wild_bosses/player_availabe_time"));
+
+		fieldBoss.GetAllFieldBossInfo();
+		RunUntil(() => fieldBoss.fieldBossVO != null);
+		Assert.True(fieldBoss.WhetherFieldBossRunning());
+		Assert.True(fieldBoss.JudgeFieldBossForCurrentMap(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y));
+		Assert.False(fieldBoss.JudgeFieldBossForCurrentMap(GameServer.FIELD_BOSS_X + 1, GameServer.FIELD_BOSS_Y));
+
+		fieldBoss.ReqWildBossAvailableTimes();
+		RunUntil(() => fieldBoss.fieldBossAvailableTimes != null);
+		Assert.Equal(3, fieldBoss.fieldBossVO.result.times);
+	}
+
+	AvAProxy StartAvA(long might)
+	{
+		SeedPlayer(might, true);
+		AvAProxy ava = AvAProxy.Instance;
+		ApplicationFacade.Instance.RegisterProxy(ava);
+		ava.RequestCurrentStatus(1);
+		RunUntil(() => ava.HasAvAActivity);
+		return ava;
+	}
+
+	// #44: the AvA entry reads the event, whose sign-up is open; entering signs the player up.
+	[Fact]
+	public void AvAEventOpensItsSignUpAndEnteringSignsThePlayerUp()
+	{
+		AvAProxy ava = StartAvA(1000);
+		Assert.Equal("desert", AvAProxy.MAPTYPE);
+		Assert.Equal(60, ava.mapWidth);
+		Assert.Equal((int)AvAFlowControlDelegate.Phase.SignUp, ava.FlowControlDelegate.State.phase);
+		Assert.False(ava.CanGotoAvAMap());
+
+		ava.RequestGoIntoScene();
+		RunUntil(() => ava.BattleDelegate.LastSignUpResult != null);
+		Assert.True(ava.BattleDelegate.LastSignUpResult.sign_up);
+		Assert.Equal(2, ava.MyTier);
+	}
+
+	// #44: a player below the event's power limit is told so, and nothing is sent.
+	[Fact]
+	public void AvASignUpBelowThePowerLimitIsRefusedWithoutARequest()
+	{
+		Count("api/ava/me/sign_up");
+		AvAProxy ava = StartAvA(100);
+		ava.RequestGoIntoScene();
+		Host.Run(5);
+		Assert.Equal(0, Asked("api/ava/me/sign_up"));
+		Assert.True(listener.HeardOf(ApplicationFacade.SHOW_CONFIRMATION));
+		Assert.Null(ava.BattleDelegate.LastSignUpResult);
+	}
+
+	// #44: without an alliance the event is closed at once, without asking the server.
+	[Fact]
+	public void AvAWithoutAnAllianceIsClosedWithoutAsking()
+	{
+		SeedPlayer(1000, false);
+		AvAProxy ava = AvAProxy.Instance;
+		ApplicationFacade.Instance.RegisterProxy(ava);
+		Count("api/ava/events/*");
+		ava.RequestCurrentStatus(1);
+		Host.Run(5);
+		Assert.Equal(0, Asked("api/ava/events/*"));
+		Assert.False(ava.HasAvAActivity);
+	}
+
+	// #45: the leaderboard dialog's first page (AvAProxy.RequestLeaderboardData).
+	[Fact]
+	public void AvALeaderboardComesFromTheServer()
+	{
+		AvAProxy ava = AvAProxy.Instance;
+		ApplicationFacade.Instance.RegisterProxy(ava);
+		AvAProxy.LeaderboardInfo board = null;
+		ava.RequestLeaderboardData(2, info => board = info, false);
+		RunUntil(() => board != null);
+		Assert.Same(board, ava.LeaderboardData);
+		Assert.Equal("Allies", board.list[0].name);
+		Assert.Equal(1, ava.LastLeaderboardItemsDownloaded);
+	}
+
+	// #46: an attack report of the AvA battle arrives in the mailbox, unread.
+	[Fact]
+	public void AvAAttackReportArrivesInTheMailboxUnread()
+	{
+		server.AvANotifications.Add(new Dictionary<string, object> {
+			{ "id", 1 }, { "report_id", 11 }, { "report_type", "Ava::Report::Attack" }, { "report_category", 0 },
+			{ "detail", "{}" }, { "created_at", (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() }, { "read_at", 0 },
+		});
+		AvAMailProxy mail = AvAMailProxy.GetInstance();
+		mail.CreateDBTable(1);
+		mail.DownloadMails(true);
+		RunUntil(() => listener.HeardOf("AVA_MSG_DOWNLOAD"));
+
+		Assert.Equal(1, mail.GetUnreadMailsCount());
+		Assert.Equal(1, (int)mail.QueryMailsByType("Report")["totalCount"]);
+		Assert.Equal(0, (int)mail.QueryMailsByType("Mail")["totalCount"]);
+	}
+}
