@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class AvAChatMainPage : BasicUIPage
 {
-	public AvAChatPanelMessagesFeeds MessagesFeeds;
+	public ChatPanelMessagesFeeds MessagesFeeds;
 	
 	/// <summary>
 	/// Opens the base page first, then the message feed inside it.
