@@ -77,12 +77,12 @@ namespace StandInServer
 			Routes["api/ava/notifications/send_mail"] = request => Reply.Json(new { success = true });
 		}
 
-		static long Now()
+		static long UnixNow()
 		{
 			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
 
-		static int IntParam(Request request, string name, int defaultValue = 0)
+		static int WorldParam(Request request, string name, int defaultValue = 0)
 		{
 			int value;
 			return int.TryParse(request.Param(name), out value) ? value : defaultValue;
@@ -114,8 +114,8 @@ namespace StandInServer
 		// The terrain of the area [min_x, max_x) x [min_y, max_y), 9 bytes a tile, x by x.
 		Reply MapSimple(Request request)
 		{
-			int minX = IntParam(request, "min_x"), minY = IntParam(request, "min_y");
-			int maxX = IntParam(request, "max_x"), maxY = IntParam(request, "max_y");
+			int minX = WorldParam(request, "min_x"), minY = WorldParam(request, "min_y");
+			int maxX = WorldParam(request, "max_x"), maxY = WorldParam(request, "max_y");
 			if (maxX <= minX || maxY <= minY || (long)(maxX - minX) * (maxY - minY) > 10000)
 				return Reply.Error(400, "bad area");
 			List<byte> bytes = new List<byte>();
@@ -144,8 +144,8 @@ namespace StandInServer
 		{
 			return Reply.Json(new {
 				result = new {
-					min_x = IntParam(request, "min_x"), min_y = IntParam(request, "min_y"),
-					max_x = IntParam(request, "max_x"), max_y = IntParam(request, "max_y"),
+					min_x = WorldParam(request, "min_x"), min_y = WorldParam(request, "min_y"),
+					max_x = WorldParam(request, "max_x"), max_y = WorldParam(request, "max_y"),
 					player_infos = new Dictionary<string, object> {
 						{ PLAYER_ID.ToString(), new { city_name = "Capital", player_name = "Player", might = 1000, arena_title = "" } },
 						{ NEIGHBOUR_ID.ToString(), new { city_name = "Riverside", player_name = "Neighbour", might = 5000, arena_title = "" } },
@@ -161,7 +161,7 @@ namespace StandInServer
 		{
 			return new {
 				result = new {
-					last_updated = Now(),
+					last_updated = UnixNow(),
 					presets = new {
 						cities = new[] { new { id = 1, name = "Capital", x = CAPITAL_X, y = CAPITAL_Y, type = "City", level = 1 } },
 						defenders = new object[0],
@@ -206,8 +206,8 @@ namespace StandInServer
 
 		static void FillBookmark(Dictionary<string, object> bookmark, Request request)
 		{
-			bookmark["x"] = IntParam(request, "bookmark[x]");
-			bookmark["y"] = IntParam(request, "bookmark[y]");
+			bookmark["x"] = WorldParam(request, "bookmark[x]");
+			bookmark["y"] = WorldParam(request, "bookmark[y]");
 			bookmark["name"] = request.Param("bookmark[name]") ?? string.Empty;
 			bookmark["comment"] = request.Param("bookmark[comment]") ?? string.Empty;
 			bookmark["tag_pigeon"] = request.Param("bookmark[tag_pigeon]") == "True";
@@ -218,7 +218,7 @@ namespace StandInServer
 		// A wild's drops come back ten minutes after it was last beaten.
 		Reply WildCooldown(Request request)
 		{
-			return Reply.Json(new { expired = Now() + 600 });
+			return Reply.Json(new { expired = UnixNow() + 600 });
 		}
 
 		// A march from the capital: its job, and the city's troops without the ones that left.
@@ -229,7 +229,7 @@ namespace StandInServer
 				return Reply.Error(422, "no troops");
 			long marchId;
 			lock (m_WorldLock) marchId = m_NextMarchId++;
-			int x = IntParam(request, "march[x]"), y = IntParam(request, "march[y]");
+			int x = WorldParam(request, "march[x]"), y = WorldParam(request, "march[y]");
 			int duration = MarchSeconds(x, y);
 			var march = new Dictionary<string, object> {
 				{ "id", marchId }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID },
@@ -238,7 +238,7 @@ namespace StandInServer
 			};
 			var job = new Dictionary<string, object> {
 				{ "id", 1000 + marchId }, { "queue", "march" }, { "march_id", marchId },
-				{ "run_at", Now() }, { "duration", duration },
+				{ "run_at", UnixNow() }, { "duration", duration },
 			};
 			Dictionary<string, int> left = new Dictionary<string, int>();
 			foreach (KeyValuePair<string, int> unit in CityUnits)
@@ -267,7 +267,7 @@ namespace StandInServer
 		{
 			List<string> durations = new List<string>();
 			for (int n = 1; request.Param("marches" + n + "[x]") != null; n++)
-				durations.Add(MarchSeconds(IntParam(request, "marches" + n + "[x]"), IntParam(request, "marches" + n + "[y]")).ToString());
+				durations.Add(MarchSeconds(WorldParam(request, "marches" + n + "[x]"), WorldParam(request, "marches" + n + "[y]")).ToString());
 			return Reply.Json(new { status = true, result = new { durations = durations } });
 		}
 
@@ -280,14 +280,14 @@ namespace StandInServer
 					name = "snowman", picture = "WildBossSnowman", times = 3, max_times = 3,
 					roundtime = "00:00", lasttime = 3600, colddowntime = 0,
 					map = new Dictionary<string, int[]> { { FIELD_BOSS_X.ToString(), new[] { FIELD_BOSS_Y } } },
-					items = new string[0], begin_at = Now() - 60, end_at = Now() + 3600, in_round = true,
+					items = new string[0], begin_at = UnixNow() - 60, end_at = UnixNow() + 3600, in_round = true,
 				}
 			});
 		}
 
 		Reply FieldBoss(Request request)
 		{
-			if (IntParam(request, "x") != FIELD_BOSS_X || IntParam(request, "y") != FIELD_BOSS_Y)
+			if (WorldParam(request, "x") != FIELD_BOSS_X || WorldParam(request, "y") != FIELD_BOSS_Y)
 				return Reply.Json(new { status = false });
 			return Reply.Json(new { status = true, result = new { cd = 0, troops = new Dictionary<string, int> { { "Conscript", 300 } } } });
 		}
@@ -299,7 +299,7 @@ namespace StandInServer
 				status = true, error_msg = "",
 				result = new {
 					state = "fighting", level = 3, attack_buff = 0, rank_list = new object[0],
-					end_at = Now() + 3600, is_dead = false, tpl_id = 1, world_boss_realm_id = REALM_ID,
+					end_at = UnixNow() + 3600, is_dead = false, tpl_id = 1, world_boss_realm_id = REALM_ID,
 				}
 			});
 		}
@@ -307,7 +307,7 @@ namespace StandInServer
 		// The AvA event of the realm, its map and its rounds.
 		Reply AvAEvent(Request request)
 		{
-			long now = Now();
+			long now = UnixNow();
 			return Reply.Json(new {
 				name = "ava_event", ava_map = "desert", gds_group = "", score_rate = 1,
 				begin_at = now + AvARound[0], end_at = now + AvARound[3],
@@ -361,13 +361,13 @@ namespace StandInServer
 		{
 			string api = request.Path.Substring("api/ava/march/".Length);
 			int id;
-			lock (m_WorldLock) id = request.Method == "PUT" ? IntParam(request, "ava_march_id") : m_NextAvAMarchId++;
+			lock (m_WorldLock) id = request.Method == "PUT" ? WorldParam(request, "ava_march_id") : m_NextAvAMarchId++;
 			Dictionary<string, int> units = JsonConvert.DeserializeObject<Dictionary<string, int>>(request.Param("units") ?? "{}");
 			return Reply.Json(new {
 				march = new {
-					id = id, type = api, from_x = 3, from_y = 5, to_x = IntParam(request, "to_x"), to_y = IntParam(request, "to_y"),
-					general_id = IntParam(request, "general_id"), dragon_id = IntParam(request, "dragon_id"),
-					run_at = Now(), duration = 60, status = request.Method == "PUT" ? 2 : 1, units = units, job_id = id,
+					id = id, type = api, from_x = 3, from_y = 5, to_x = WorldParam(request, "to_x"), to_y = WorldParam(request, "to_y"),
+					general_id = WorldParam(request, "general_id"), dragon_id = WorldParam(request, "dragon_id"),
+					run_at = UnixNow(), duration = 60, status = request.Method == "PUT" ? 2 : 1, units = units, job_id = id,
 					ava_alliance_id = 1, ava_player_id = PLAYER_ID,
 				}
 			});
@@ -379,13 +379,13 @@ namespace StandInServer
 			object record = request.Param("type") == "king"
 				? (object)new { id = 1, rank = 1, alliance_name = "Allies", alliance_flag = (object)null, times = 2, realm = "Realm 1" }
 				: new { id = 1, time = 3600, alliance_name = "Allies", alliance_flag = (object)null, realm = "Realm 1" };
-			return Reply.Json(new { result = new { page = IntParam(request, "page"), records = new[] { record } } });
+			return Reply.Json(new { result = new { page = WorldParam(request, "page"), records = new[] { record } } });
 		}
 
 		// The AvA notifications above from_id.
 		Reply AvAMail(Request request)
 		{
-			int fromId = IntParam(request, "from_id");
+			int fromId = WorldParam(request, "from_id");
 			List<Dictionary<string, object>> notifications;
 			lock (m_WorldLock) notifications = AvANotifications.FindAll(n => Convert.ToInt32(n["id"]) > fromId);
 			int maxId = 0;
