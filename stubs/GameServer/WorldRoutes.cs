@@ -271,13 +271,13 @@ namespace StandInServer
 			return Reply.Json(new { status = true, result = new { durations = durations } });
 		}
 
-		// The field boss event: in its round, one boss on the map.
+		// The field boss event: in its round, one boss on the map (the attacks left come apart).
 		Reply FieldBossInfo(Request request)
 		{
 			return Reply.Json(new {
 				status = true,
 				result = new {
-					name = "snowman", picture = "WildBossSnowman", times = 3, max_times = 3,
+					name = "snowman", picture = "WildBossSnowman", times = 0, max_times = 3,
 					roundtime = "00:00", lasttime = 3600, colddowntime = 0,
 					map = new Dictionary<string, int[]> { { FIELD_BOSS_X.ToString(), new[] { FIELD_BOSS_Y } } },
 					items = new string[0], begin_at = UnixNow() - 60, end_at = UnixNow() + 3600, in_round = true,

@@ -40,6 +40,7 @@ public class WorldTests : IDisposable
 		ApplicationVO.playerId = GameServer.PLAYER_ID;
 		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
 		ApplicationFacade.Instance.RegisterMediator(listener);
+		ApplicationFacade.Instance.RegisterProxy(new DialogsProxy());
 		ApplicationFacade.Instance.RegisterProxy(new ToasterProxy());
 		ApplicationFacade.Instance.RegisterProxy(new PlayerProxy());
 	}
@@ -213,7 +214,7 @@ public class WorldTests : IDisposable
 
 		JobVO job = (JobVO)listener.Heard.Find(n => n.Name == "JOB_ADDED").Body;
 		Assert.Equal("march", job.queue);
-		Assert.Contains(job, city.City.GetJobs("march"));
+		Assert.Contains(city.City.GetJobs("march"), j => j.id == job.id);
 		Assert.Equal(MarchType.ATTACK_MARCH, city.City.GetMarchById(job.march_id).march_type);
 		Assert.Equal(400, city.City.units["Conscript"]);
 		Assert.Equal(20, city.City.units["Spy"]);
