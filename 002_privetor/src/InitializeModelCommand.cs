@@ -87,6 +87,11 @@ public class InitializeModelCommand : SimpleCommand
 		RegisterProxy(new RustProxy());
 		RegisterProxy(new FivePointEventProxy());
 		RegisterProxy(new OfferEventProxy());
+		RegisterProxy(new ChallengeProxy());
+		RegisterProxy(new ChallengeFriendsProxy());
+		RegisterProxy(new ChallengeNotifyProxy());
+		RegisterProxy(new ChallengeCompleteProxy());
+		RegisterProxy(new ChallengeRemoteCompleteProxy());
 	}
 	
 

@@ -42,33 +42,33 @@ public class LinkGameProxy : Proxy
 		}
 	}
 
-	public void RequestCurrentState(Action<CurrentLinkGameStateOut> onComplete)
+	public void RequestCurrentState(Action<CurrentLinkGameStateOut> onComplete, ErrorCallBack onError = null)
 	{
-		DServerConnection.instance.Get<CurrentLinkGameStateOut>("link_games/" + currentEvent.id + "/state.json", onComplete);
+		DServerConnection.instance.Get<CurrentLinkGameStateOut>("link_games/" + currentEvent.id + "/state.json", onComplete, onError);
 	}
 
 	/// <summary>
 	/// Opens the slot at index, paid with tokens (or rubies when the tokens don't reach).
 	/// </summary>
-	public void RequestOpenChest(int index, Action<OpenLinkGameChestOut> onComplete)
+	public void RequestOpenChest(int index, Action<OpenLinkGameChestOut> onComplete, ErrorCallBack onError = null)
 	{
 		Dictionary<string, string> args = new Dictionary<string, string>();
 		args["index"] = index.ToString();
-		DServerConnection.instance.Post<OpenLinkGameChestOut>("link_games/" + currentEvent.id + "/open.json", args, onComplete);
+		DServerConnection.instance.Post<OpenLinkGameChestOut>("link_games/" + currentEvent.id + "/open.json", args, onComplete, onError);
 	}
 
-	public void RequestOpenAllChests(Action<OpenAllLinkGameChestOut> onComplete)
+	public void RequestOpenAllChests(Action<OpenAllLinkGameChestOut> onComplete, ErrorCallBack onError = null)
 	{
-		DServerConnection.instance.Post<OpenAllLinkGameChestOut>("link_games/" + currentEvent.id + "/open_all.json", new Dictionary<string, string>(), onComplete);
+		DServerConnection.instance.Post<OpenAllLinkGameChestOut>("link_games/" + currentEvent.id + "/open_all.json", new Dictionary<string, string>(), onComplete, onError);
 	}
 
 	/// <summary>
 	/// A new board, "free" once the free refresh is due, else for "rubies".
 	/// </summary>
-	public void RequestRefresh(string payType, Action<RefreshLinkGameInfoOut> onComplete)
+	public void RequestRefresh(string payType, Action<RefreshLinkGameInfoOut> onComplete, ErrorCallBack onError = null)
 	{
 		Dictionary<string, string> args = new Dictionary<string, string>();
 		args["pay_type"] = payType;
-		DServerConnection.instance.Post<RefreshLinkGameInfoOut>("link_games/" + currentEvent.id + "/refresh.json", args, onComplete);
+		DServerConnection.instance.Post<RefreshLinkGameInfoOut>("link_games/" + currentEvent.id + "/refresh.json", args, onComplete, onError);
 	}
 }
