@@ -34,6 +34,11 @@ public class CommerceTests : IDisposable
 		ApplicationVO.apiServer = server.Url + "api/";
 		ApplicationVO.sessionId = GameServer.SESSION_ID;
 		ApplicationVO.capitalId = GameServer.CAPITAL_ID;
+		// The loading scene's container, which the application proxy reads; inactive, so it doesn't
+		// start the game.
+		GameObject loading = new GameObject("Loading");
+		loading.SetActive(false);
+		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
 		new InitializeModelCommand().Execute(new Notification("initializeModel"));
 		ApplicationFacade.Instance.RegisterMediator(listener);
 		ItemsManifestProxy.itemsManifestVO.protoItemsByName = new Dictionary<string, ItemManifestVO> {
