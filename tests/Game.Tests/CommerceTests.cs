@@ -125,6 +125,22 @@ public class CommerceTests : IDisposable
 		}
 	}
 
+	// The commerce dialogs open with the mediators that claim them (the chrome's shop button and
+	// the city's link game island open these ids).
+	[Fact]
+	public void CommerceDialogsOpenWithTheirMediators()
+	{
+		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
+		DialogsProxy dialogs = Proxy<DialogsProxy>(DialogsProxy.NAME);
+		dialogs.OpenDialog("shopDialog");
+		Assert.Equal("shopDialog", dialogs.CurrentOpenedDialogID);
+		Assert.True(ApplicationFacade.Instance.HasMediator(ShopDialogMeditor.NAME));
+
+		dialogs.OpenDialog(LinkGameMediator.DIALOG_ID);
+		Assert.Equal(LinkGameMediator.DIALOG_ID, dialogs.CurrentOpenedDialogID);
+		Assert.True(ApplicationFacade.Instance.HasMediator(LinkGameMediator.NAME));
+	}
+
 	// Job 47: an item bought in the shop, then used.
 	[Fact]
 	public void ShopItemIsBoughtForItsPriceThenUsed()
@@ -348,6 +364,23 @@ public class CommerceTests : IDisposable
 		RunUntil(() => bought);
 		Assert.Equal(2, Player.GetItemQuantity(GameServer.FOOD_ITEM));
 		Assert.Equal(100 - GameServer.DAILY_SALE_PRICE, Player.rubies);
+	}
+
+	// Job 60: the festival sale the login brings, its items from the shop; no sale clears it.
+	[Fact]
+	public void FestivalSaleShowsItsItemsAndNoSaleClearsIt()
+	{
+		FestivalProxy festival = Proxy<FestivalProxy>(FestivalProxy.NAME);
+		festival.SeedFestivals(new List<FestivalProxy.FestivalResponse.FestivalItem> { new FestivalProxy.FestivalResponse.FestivalItem {
+			id = 1, title = "festival.title", desc = "festival.desc", skin_type = "xmas", end_time = ApplicationVO.CurrentServerTime + 3600,
+			items = new List<string> { GameServer.FOOD_ITEM, "SpeedUp5m" },
+		} });
+		Assert.Equal("xmas_headerskin", festival.Festival.headerSkin);
+		Assert.Equal(new[] { GameServer.FOOD_ITEM, "SpeedUp5m" }, festival.GetItems().ConvertAll(item => item.name));
+		Assert.True(festival.FestivalRemainingTime > 0);
+
+		festival.SeedFestivals(new List<FestivalProxy.FestivalResponse.FestivalItem>());
+		Assert.Null(festival.Festival);
 	}
 
 	// Job 57: the running growth event.
