@@ -105,7 +105,7 @@ namespace StandInServer
 				job["id"] = NextId++;
 				job["queue"] = queue;
 				job["duration"] = duration;
-				job["run_at"] = Now() + duration;
+				job["run_at"] = CityNow() + duration;
 				Jobs.Add(job);
 				return job;
 			}
@@ -128,7 +128,7 @@ namespace StandInServer
 			// Does the jobs whose time is up.
 			public void Settle()
 			{
-				int now = Now();
+				int now = CityNow();
 				foreach (Dictionary<string, object> job in Jobs.FindAll(j => (int)j["run_at"] <= now)) {
 					Finish(job);
 				}
@@ -208,7 +208,7 @@ namespace StandInServer
 			}
 		}
 
-		static int Now()
+		static int CityNow()
 		{
 			return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
@@ -226,7 +226,7 @@ namespace StandInServer
 			counts[type] = had + quantity;
 		}
 
-		static int IntParam(Request request, string name)
+		static int CityIntParam(Request request, string name)
 		{
 			int value;
 			return int.TryParse(request.Param(name), out value) ? value : 0;
@@ -235,7 +235,7 @@ namespace StandInServer
 		// A reply stamped with the server's clock, as every answer of the game server is.
 		static Reply Stamped(Dictionary<string, object> body)
 		{
-			body["timestamp"] = Now();
+			body["timestamp"] = CityNow();
 			return Reply.Json(body);
 		}
 
@@ -296,7 +296,7 @@ namespace StandInServer
 				City.Settle();
 				string type = request.Param("city_building[building_type]");
 				string location = request.Param("city_building[location]");
-				int slot = IntParam(request, "city_building[slot]");
+				int slot = CityIntParam(request, "city_building[slot]");
 				if (City.Building(slot, location) != null) return Refused("slot taken");
 				if (City.Job("building") != null) return Refused("building queue is full");
 				string shortOf = City.Pay(LevelCost(1));
@@ -382,7 +382,7 @@ namespace StandInServer
 				City.Settle();
 				Dictionary<string, object> job = SpedUpJob(request);
 				if (job == null) return Refused("no such job");
-				int rubies = IntParam(request, "rubies");
+				int rubies = CityIntParam(request, "rubies");
 				if (City.Rubies < rubies) return Refused("not enough rubies");
 				City.Rubies -= rubies;
 				City.Finish(job);
@@ -396,7 +396,7 @@ namespace StandInServer
 				City.Settle();
 				Dictionary<string, object> job = SpedUpJob(request);
 				if (job == null) return Refused("no such job");
-				if ((int)job["run_at"] - Now() > FREE_SPEEDUP_SECONDS) return Refused("too long to finish for free");
+				if ((int)job["run_at"] - CityNow() > FREE_SPEEDUP_SECONDS) return Refused("too long to finish for free");
 				City.Finish(job);
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
 			}
@@ -448,7 +448,7 @@ namespace StandInServer
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
-				int quantity = IntParam(request, "units[quantity]");
+				int quantity = CityIntParam(request, "units[quantity]");
 				if (quantity < 1) return Refused("nothing to train");
 				if (City.Job("units") != null) return Refused("training queue is full");
 				string shortOf = City.Pay(new Dictionary<string, long> { { "food", TROOP_FOOD * quantity } });
@@ -468,7 +468,7 @@ namespace StandInServer
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
-				int quantity = IntParam(request, "units[quantity]");
+				int quantity = CityIntParam(request, "units[quantity]");
 				if (City.Rubies < quantity) return Refused("not enough rubies");
 				City.Rubies -= quantity;
 				Add(City.Units, type, quantity);
@@ -482,7 +482,7 @@ namespace StandInServer
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
-				int quantity = IntParam(request, "units[quantity]");
+				int quantity = CityIntParam(request, "units[quantity]");
 				int had;
 				City.Units.TryGetValue(type, out had);
 				if (quantity < 1 || quantity > had) return Refused("not so many troops");
@@ -497,7 +497,7 @@ namespace StandInServer
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("unit_type");
-				int quantity = IntParam(request, "quantity");
+				int quantity = CityIntParam(request, "quantity");
 				int wounded;
 				City.HospitalUnits.TryGetValue(type, out wounded);
 				if (quantity < 1 || quantity > wounded) return Refused("not so many wounded");
@@ -515,7 +515,7 @@ namespace StandInServer
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("unit_type");
-				int quantity = IntParam(request, "quantity");
+				int quantity = CityIntParam(request, "quantity");
 				int wounded;
 				City.HospitalUnits.TryGetValue(type, out wounded);
 				if (quantity < 1 || quantity > wounded) return Refused("not so many wounded");
@@ -531,7 +531,7 @@ namespace StandInServer
 		{
 			lock (City.Lock) {
 				string type = request.Param("unit_type");
-				int quantity = IntParam(request, "quantity");
+				int quantity = CityIntParam(request, "quantity");
 				int wounded;
 				City.HospitalUnits.TryGetValue(type, out wounded);
 				if (quantity < 1 || quantity > wounded) return Refused("not so many wounded");
@@ -593,7 +593,7 @@ namespace StandInServer
 					num += count;
 				}
 				City.DefenseTroop = new Dictionary<string, object> {
-					{ "units", units }, { "num", num }, { "general", IntParam(request, "general") }, { "dragon", request.Param("dragon") ?? string.Empty },
+					{ "units", units }, { "num", num }, { "general", CityIntParam(request, "general") }, { "dragon", request.Param("dragon") ?? string.Empty },
 				};
 				return DefenseTroopReply();
 			}
@@ -624,7 +624,7 @@ namespace StandInServer
 		Reply AbandonWild(Request request)
 		{
 			lock (City.Lock) {
-				int x = IntParam(request, "x"), y = IntParam(request, "y");
+				int x = CityIntParam(request, "x"), y = CityIntParam(request, "y");
 				if (City.Wilds.RemoveAll(w => w[0] == x && w[1] == y) == 0) return Refused("no wild of yours there");
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() } } } });
 			}
