@@ -1,10 +1,11 @@
 // Stand-in for the game server (not the real server): the answers to the city's jobs. The capital
 // is kept here as plain data (buildings, jobs, troops, the wounded, resources, researches, the
 // wall's mode, marches out and wilds held) and every answer carries it in the shape the client
-// reads (CityDetail). Costs and times are flat and small: a building level or a research level
-// costs 100 of each resource a level and takes a minute a level, a troop costs 10 food and takes
-// a second, a ruby finish costs 10 rubies a level (1 a troop). A job whose time is up is done the
-// next time the city is asked for.
+// reads (CityDetail). Each resource is made at 3600 an hour (the server does not add it up: the
+// client does, each second). Costs and times are flat and small: a building level or a research
+// level costs 100 of each resource a level and takes a minute a level, a troop costs 10 food and
+// takes a second, a ruby finish costs 10 rubies a level (1 a troop). A job whose time is up is done
+// the next time the city is asked for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +31,8 @@ namespace StandInServer
 		public const int LEVEL_SECONDS = 60;
 		public const int TROOP_FOOD = 10;
 		public const int RUBIES_A_LEVEL = 10;
+		// A job with this many seconds or fewer left may be finished for free.
+		public const int FREE_SPEEDUP_SECONDS = 300;
 
 		// The capital as the server holds it.
 		public readonly StandInCity City = new StandInCity();
@@ -60,12 +63,12 @@ namespace StandInServer
 
 			public StandInCity()
 			{
-				AddBuilding("Castle", 1, 1, "city");
+				AddBuilding("Fortress", 1, 1, "city");
+				AddBuilding("Home", 1, 10, "city");
 				AddBuilding("Garrison", 2, 3, "city");
 				AddBuilding("ScienceCenter", 1, 4, "city");
 				AddBuilding("Hospital", 1, 5, "city");
 				AddBuilding("Wall", 1, 6, "city");
-				AddBuilding("Fortress", 1, 7, "city");
 				AddBuilding("MusterPoint", 1, 8, "city");
 				AddBuilding("Altar", 1, 9, "city");
 				AddBuilding("Farm", 1, 0, "field");
@@ -102,7 +105,7 @@ namespace StandInServer
 				job["id"] = NextId++;
 				job["queue"] = queue;
 				job["duration"] = duration;
-				job["run_at"] = Now() + duration;
+				job["run_at"] = CityNow() + duration;
 				Jobs.Add(job);
 				return job;
 			}
@@ -125,7 +128,7 @@ namespace StandInServer
 			// Does the jobs whose time is up.
 			public void Settle()
 			{
-				int now = Now();
+				int now = CityNow();
 				foreach (Dictionary<string, object> job in Jobs.FindAll(j => (int)j["run_at"] <= now)) {
 					Finish(job);
 				}
@@ -158,7 +161,7 @@ namespace StandInServer
 				Dictionary<string, object> rates = new Dictionary<string, object>();
 				foreach (string resource in Resources.Keys) {
 					rates[resource] = new Dictionary<string, long> {
-						{ "base_rate", 100 }, { "production", 100 }, { "rate", 100 }, { "capacity", 50000 },
+						{ "base_rate", 3600 }, { "production", 3600 }, { "rate", 3600 }, { "capacity", 50000 },
 						{ "unit_consumption", 0 }, { "stationed_consumption", 0 }, { "research", 0 }, { "wilderness", 0 }, { "boosts", 0 },
 					};
 				}
@@ -205,7 +208,7 @@ namespace StandInServer
 			}
 		}
 
-		static int Now()
+		static int CityNow()
 		{
 			return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
@@ -223,7 +226,7 @@ namespace StandInServer
 			counts[type] = had + quantity;
 		}
 
-		static int IntParam(Request request, string name)
+		static int CityIntParam(Request request, string name)
 		{
 			int value;
 			return int.TryParse(request.Param(name), out value) ? value : 0;
@@ -232,7 +235,7 @@ namespace StandInServer
 		// A reply stamped with the server's clock, as every answer of the game server is.
 		static Reply Stamped(Dictionary<string, object> body)
 		{
-			body["timestamp"] = Now();
+			body["timestamp"] = CityNow();
 			return Reply.Json(body);
 		}
 
@@ -252,6 +255,8 @@ namespace StandInServer
 			Routes[CityPath("/buildings.json")] = CreateBuilding;
 			Routes[CityPath("/buildings/*")] = UpgradeBuilding;
 			Routes["api/jobs/*"] = CancelJob;
+			Routes["api/player_items/instant_speedup"] = InstantSpeedUp;
+			Routes["api/player_items/free_speedup"] = FreeSpeedUp;
 			Routes[CityPath("/researches.json")] = BeginResearch;
 			Routes[CityPath("/researches/update_by_ruby.json")] = InstantResearch;
 			Routes[CityPath("/units.json")] = TrainTroops;
@@ -291,7 +296,7 @@ namespace StandInServer
 				City.Settle();
 				string type = request.Param("city_building[building_type]");
 				string location = request.Param("city_building[location]");
-				int slot = IntParam(request, "city_building[slot]");
+				int slot = CityIntParam(request, "city_building[slot]");
 				if (City.Building(slot, location) != null) return Refused("slot taken");
 				if (City.Job("building") != null) return Refused("building queue is full");
 				string shortOf = City.Pay(LevelCost(1));
@@ -370,6 +375,40 @@ namespace StandInServer
 			}
 		}
 
+		// Finishes a job now for the rubies the client offers.
+		Reply InstantSpeedUp(Request request)
+		{
+			lock (City.Lock) {
+				City.Settle();
+				Dictionary<string, object> job = SpedUpJob(request);
+				if (job == null) return Refused("no such job");
+				int rubies = CityIntParam(request, "rubies");
+				if (City.Rubies < rubies) return Refused("not enough rubies");
+				City.Rubies -= rubies;
+				City.Finish(job);
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
+			}
+		}
+
+		Reply FreeSpeedUp(Request request)
+		{
+			lock (City.Lock) {
+				City.Settle();
+				Dictionary<string, object> job = SpedUpJob(request);
+				if (job == null) return Refused("no such job");
+				if ((int)job["run_at"] - CityNow() > FREE_SPEEDUP_SECONDS) return Refused("too long to finish for free");
+				City.Finish(job);
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
+			}
+		}
+
+		Dictionary<string, object> SpedUpJob(Request request)
+		{
+			long id;
+			long.TryParse(request.Param("job_id"), out id);
+			return City.Jobs.Find(j => (long)j["id"] == id);
+		}
+
 		Reply BeginResearch(Request request)
 		{
 			lock (City.Lock) {
@@ -409,7 +448,7 @@ namespace StandInServer
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
-				int quantity = IntParam(request, "units[quantity]");
+				int quantity = CityIntParam(request, "units[quantity]");
 				if (quantity < 1) return Refused("nothing to train");
 				if (City.Job("units") != null) return Refused("training queue is full");
 				string shortOf = City.Pay(new Dictionary<string, long> { { "food", TROOP_FOOD * quantity } });
@@ -429,7 +468,7 @@ namespace StandInServer
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
-				int quantity = IntParam(request, "units[quantity]");
+				int quantity = CityIntParam(request, "units[quantity]");
 				if (City.Rubies < quantity) return Refused("not enough rubies");
 				City.Rubies -= quantity;
 				Add(City.Units, type, quantity);
@@ -443,7 +482,7 @@ namespace StandInServer
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
-				int quantity = IntParam(request, "units[quantity]");
+				int quantity = CityIntParam(request, "units[quantity]");
 				int had;
 				City.Units.TryGetValue(type, out had);
 				if (quantity < 1 || quantity > had) return Refused("not so many troops");
@@ -458,7 +497,7 @@ namespace StandInServer
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("unit_type");
-				int quantity = IntParam(request, "quantity");
+				int quantity = CityIntParam(request, "quantity");
 				int wounded;
 				City.HospitalUnits.TryGetValue(type, out wounded);
 				if (quantity < 1 || quantity > wounded) return Refused("not so many wounded");
@@ -476,7 +515,7 @@ namespace StandInServer
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("unit_type");
-				int quantity = IntParam(request, "quantity");
+				int quantity = CityIntParam(request, "quantity");
 				int wounded;
 				City.HospitalUnits.TryGetValue(type, out wounded);
 				if (quantity < 1 || quantity > wounded) return Refused("not so many wounded");
@@ -492,7 +531,7 @@ namespace StandInServer
 		{
 			lock (City.Lock) {
 				string type = request.Param("unit_type");
-				int quantity = IntParam(request, "quantity");
+				int quantity = CityIntParam(request, "quantity");
 				int wounded;
 				City.HospitalUnits.TryGetValue(type, out wounded);
 				if (quantity < 1 || quantity > wounded) return Refused("not so many wounded");
@@ -554,7 +593,7 @@ namespace StandInServer
 					num += count;
 				}
 				City.DefenseTroop = new Dictionary<string, object> {
-					{ "units", units }, { "num", num }, { "general", IntParam(request, "general") }, { "dragon", request.Param("dragon") ?? string.Empty },
+					{ "units", units }, { "num", num }, { "general", CityIntParam(request, "general") }, { "dragon", request.Param("dragon") ?? string.Empty },
 				};
 				return DefenseTroopReply();
 			}
@@ -585,7 +624,7 @@ namespace StandInServer
 		Reply AbandonWild(Request request)
 		{
 			lock (City.Lock) {
-				int x = IntParam(request, "x"), y = IntParam(request, "y");
+				int x = CityIntParam(request, "x"), y = CityIntParam(request, "y");
 				if (City.Wilds.RemoveAll(w => w[0] == x && w[1] == y) == 0) return Refused("no wild of yours there");
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() } } } });
 			}
