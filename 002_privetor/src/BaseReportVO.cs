@@ -149,6 +149,45 @@ public abstract class BaseReportVO : BaseVO
 			get { return (float)units[BOSS_NAME][1] / (float)units[BOSS_NAME][0]; }
 		}
 
+		/// <summary>
+		/// One row per unit type for the casualty view: name, count fought, count survived (fought
+		/// minus dead).
+		/// </summary>
+		public List<IList<string>> Casualties
+		{
+			get
+			{
+				List<IList<string>> rows = new List<IList<string>>();
+				if (units != null)
+				{
+					foreach (KeyValuePair<string, int[]> unit in units)
+					{
+						rows.Add(new List<string> { unit.Key, unit.Value[0].ToString(), (unit.Value[0] - unit.Value[1]).ToString() });
+					}
+				}
+				return rows;
+			}
+		}
+
+		/// <summary>
+		/// Troops of every type left alive after the battle.
+		/// </summary>
+		public int Survived
+		{
+			get
+			{
+				int survived = 0;
+				if (units != null)
+				{
+					foreach (int[] counts in units.Values)
+					{
+						survived += counts[0] - counts[1];
+					}
+				}
+				return survived;
+			}
+		}
+
 		public bool HasUnitDefending()
 		{
 			// Stationed march entries count even when the army has no units of its own.

@@ -14,6 +14,15 @@ public class CreateAllianceVO
     public long playerMight;
     public static string CREATE_ALLIANCE = "createalliance";
 
+    /// <summary>
+    /// Where a join request started, sent as AllianceProxy.CurrentJoinAllianceBI; 2 is a player's
+    /// alliance opened from the chat.
+    /// </summary>
+    public enum JoinAction
+    {
+        JOIN_REVIEW = 2
+    }
+
     public bool isViewAllAlliance = false;
     public CreateAllianceVO() { }
 

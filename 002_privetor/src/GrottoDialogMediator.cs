@@ -179,7 +179,7 @@ public class GrottoDialogMediator : DialogMediator<GrottoDialog> {
                 // The body is boxed as an int, so it is unboxed to int before the cast to the
                 // enum.
                 GrottoVO.Status state = (GrottoVO.Status)(int)notification.Body;
-                if (state == GrottoVO.Status.NOTHING)
+                if (state == GrottoVO.Status.READY)
                 {
                     ExplorePanel.SetReadyUI(GrottoProxy.Instance.RelicList, GrottoProxy.Instance.SoulPieceQuantity, false);
                 }

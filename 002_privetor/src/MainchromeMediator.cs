@@ -1585,7 +1585,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 			this.Mainchrome.HasAllianceGrottoIcon = !ApplicationVO.IsNewServer() && (PlayerProxy.Instance.PlayerVO.alliance != null && PlayerProxy.Instance.PlayerVO.alliance.has_alliance_base);
 			break;
 		case "dailyLoginUpdated":
-			this.Mainchrome.HasDailyLogin = (notification.Body as DailyLoginVO).HasDailyLogin;
+			this.Mainchrome.HasDailyLogin = ((DailyLoginVO)notification.Body).HasDailyLogin;
 			break;
 		case "avaactivityupdated":
 				var currentProxy = notification.Body as AvAProxy;

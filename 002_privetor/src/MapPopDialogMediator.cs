@@ -48,10 +48,10 @@ public class MapPopDialogMediator : DialogMediator<MapPop>
 	{
 		ManifestProxy manifestProxy = Facade.RetrieveProxy("ManifestProxy") as ManifestProxy;
 		// Only unowned tiles of a combat type get PVE suggestions; an AnthropusCamp uses the
-		// ANTHROPUS table and every other type uses MONSTER.
+		// ANTHROPUS_CAMP table and every other type uses WILD.
 		if (!vo.HasPlayer && vo.type != "Bog" && vo.type != "Fog" && vo.type != "Plain" && vo.type != "Reserved")
 		{
-			ManifestVO.PVEType type = ((vo.type == "AnthropusCamp") ? ManifestVO.PVEType.ANTHROPUS : ManifestVO.PVEType.MONSTER);
+			ManifestVO.PVEType type = ((vo.type == "AnthropusCamp") ? ManifestVO.PVEType.ANTHROPUS_CAMP : ManifestVO.PVEType.WILD);
 			int level = vo.level;
 			// A field boss on the tile overrides both the table and the level, always asking for
 			// WILDBOSS at level 0.

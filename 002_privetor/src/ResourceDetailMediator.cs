@@ -216,9 +216,9 @@ public class ResourceDetailMediator : DialogMediator<ResourceDetail>
 	{
 		List<ItemManifestVO> items = ItemsManifestProxy.itemsManifestVO.GetItemByShopTabKey(ItemType.resource);
 		
-		// Keeps resource bundles whose ext_args target matches this resource; a missing "target"
-		// key throws.
-		items = items.FindAll(delegate(ItemManifestVO item) { return item.type == "Items::Types::ResourceBundle" && item.ext_args["target"].ToString() == info.type ? true : false; });
+		// Keeps resource bundles whose ext_args target matches this resource; a bundle without
+		// ext_args throws.
+		items = items.FindAll(delegate(ItemManifestVO item) { return item.type == "Items::Types::ResourceBundle" && item.ext_args.target == info.type ? true : false; });
 		
 		List<BuffInfoVO> buffList = BuffInfoProxy.Instance.GetBoosts();
 		for (int i = 0; i < buffList.Count; i++)

@@ -131,7 +131,7 @@ public class WorldBossMarchContainer : MonoBehaviour
             marchLineDic[vo.id].Create(vo, march, start, end);
             marchLineDic[vo.id].gameObject.SetActive(true);
 
-            if (march.march_type == MarchType.WORLD_BOSS_MARCH &&
+            if (march.march_type == global::march.MarchType.WORLD_BOSS_MARCH &&
                 march.march_status == MarchStatus.MARCH_STATUS_RETREATING)
             {
 
@@ -164,7 +164,7 @@ public class WorldBossMarchContainer : MonoBehaviour
         {
             WorldBossMarchLine ml = marchLineDic[jobId];
             marchLineDic.Remove(jobId);
-            if (ml.gameObject.activeSelf && ml.rustMarch.march_type == MarchType.WORLD_BOSS_MARCH && ml.rustMarch.march_status != MarchStatus.MARCH_STATUS_RETREATING)
+            if (ml.gameObject.activeSelf && ml.rustMarch.march_type == march.MarchType.WORLD_BOSS_MARCH && ml.rustMarch.march_status != MarchStatus.MARCH_STATUS_RETREATING)
             {
                 // The march position is recorded so a retreat starting there is hidden until the
                 // animation ends.

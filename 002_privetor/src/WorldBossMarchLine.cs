@@ -67,7 +67,7 @@ public class WorldBossMarchLine : MonoBehaviour
         line.SetVertexCount(2);
     }
 
-    public void Create(job.Job vo, March rustMarch, Vector3 startPos, Vector3 endPos)
+    public void Create(job.Job vo, march.March rustMarch, Vector3 startPos, Vector3 endPos)
     {
         Debuger.LogWarning("Create");
         rustJob = vo;
@@ -206,7 +206,7 @@ public class WorldBossMarchLine : MonoBehaviour
         imageGroup.transform.localPosition = new Vector3(curPos.x, 0, curPos.z);
         imageGroup.transform.localRotation = Quaternion.Euler(-30, 0, 0);
 
-        if (rustMarch.march_type == MarchType.WORLD_BOSS_MARCH)
+        if (rustMarch.march_type == march.MarchType.WORLD_BOSS_MARCH)
         {
             Vector3 dis = end1 - start1;
             Quaternion rotationX = Quaternion.LookRotation(dis);

@@ -100,6 +100,7 @@ namespace StandInServer
 			AddWorldRoutes();
 			AddCommerceRoutes();
 			AddPlayerRoutes();
+			AddDataRoutes();
 		}
 
 		partial void AddCoreRoutes();
@@ -109,6 +110,7 @@ namespace StandInServer
 		partial void AddWorldRoutes();
 		partial void AddCommerceRoutes();
 		partial void AddPlayerRoutes();
+		partial void AddDataRoutes();
 
 		public static string Key(int featureCode, int functionCode)
 		{

@@ -16,6 +16,39 @@ namespace Game.Tests
 				return ProtoBuf.Serializer.Deserialize<T>(stream);
 		}
 
+		// A shipped data table read the way CSVReader reads a bundled one: its Resources text into
+		// a DataTable of row objects, keyed on the given columns.
+		static KBN.DataTable.DataTable Table<T>(string path, params int[] keyIndices) where T : KBN.DataTable.IDataItem, new()
+		{
+			string dir = System.AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "Game.csproj")))
+				dir = Path.GetDirectoryName(dir);
+			KBN.DataTable.DataTable table = new KBN.DataTable.DataTable();
+			table.UpdateItemsFromString<T>(File.ReadAllText(Path.Combine(dir, "Resources", path + ".csv")), keyIndices);
+			return table;
+		}
+
+		[Fact]
+		public void ShippedSoulTablesAnswerEveryLevelTheSoulScreensLookUp()
+		{
+			// Keyed as SoulDataTables keys them: buffs by type and level, sets and slots by level.
+			KBN.DataTable.DataTable buffs = Table<CSV_Soul_Buf>("Data/Soul/soul_buff", 1, 2);
+			KBN.DataTable.DataTable sets = Table<CSV_Soul_Set>("Data/Soul/soul_set", 1);
+			KBN.DataTable.DataTable slots = Table<CSV_Soul_Slot>("Data/Soul/soul_slot", 1);
+
+			CSV_Soul_Slot slot = slots.GetItem<CSV_Soul_Slot>("4");
+			Assert.Equal(1, slot.slots);
+			Assert.Equal(2, slots.GetItem<CSV_Soul_Slot>("5").slots);
+			// Every soul level a slot allows has a buff of each type and a set bonus.
+			int maxLevel = slots.GetItem<CSV_Soul_Slot>("10").max_level;
+			Assert.Equal(maxLevel, sets.Count());
+			foreach (string type in new[] { "melee_attack", "speed", "life", "defense", "range", "ranged_attack" })
+				for (int level = 1; level <= maxLevel; level++)
+					Assert.NotNull(buffs.GetItem<CSV_Soul_Buf>(type, level.ToString()));
+			Assert.Equal(0.03f, buffs.GetItem<CSV_Soul_Buf>("ranged_attack", "3").value);
+			Assert.Equal(0.05f, sets.GetItem<CSV_Soul_Set>("5").value);
+		}
+
 		[Fact]
 		public void SoulInfoReplyFillsSlotsAndWareAndKeepsPieceCountUnsent()
 		{

@@ -44,7 +44,7 @@ namespace JalroVo
             skillId = dragonInfo.skill_id;
 
             SkillVO skill = null;
-            Singleton<SkillPlayer>.Instance.GetSkillByID(skillId, ref skill);
+            Singleton<SkillPlayer>.Instance.GetSkillByID(skillId, out skill);
 			if(skill != null)
 			{
 				skillIcon = skill.iconName;

@@ -167,6 +167,8 @@ namespace march
 		MARCH_STATUS_MARCHING = 1,
 		[ProtoEnum(Name = "MARCH_STATUS_RETREATING", Value = 2)]
 		MARCH_STATUS_RETREATING = 2,
+		[ProtoEnum(Name = "MARCH_STATUS_REINFORCE", Value = 3)]
+		MARCH_STATUS_REINFORCE = 3,
 	}
 
 	[ProtoContract(Name = "MarchType")]

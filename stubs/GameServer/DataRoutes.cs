@@ -1,0 +1,93 @@
+// Stand-in for the game server (not the real server): the answers to the data requests, here the
+// game manifest that the client loads at the start (ManifestProxy) and reads as a protobuf
+// ProtoManifest. It holds the one troop the player owns, the troop recovery settings and the
+// dragon food and level tables (CSV text, header line first) that the client parses.
+using System.Collections.Generic;
+using ProtoBuf;
+
+namespace StandInServer
+{
+	public partial class GameServer
+	{
+		partial void AddDataRoutes()
+		{
+			Routes["api/v8.3/manifest/*"] = Manifest;
+		}
+
+		Reply Manifest(Request request)
+		{
+			ManifestReply manifest = new ManifestReply();
+			ManifestUnit porter = new ManifestUnit { type = "Porter", time = 10, upkeep = 1, tier = 1, training_able = true };
+			porter.stats = new ManifestUnitStats { life = 45, melee = 5, defense = 10, speed = 100, load = 200, might = 1 };
+			porter.requirements = new ManifestRequirements { time = 10, population = 1 };
+			porter.requirements.resources.Add(new ManifestPair { key = "food", value = 50 });
+			manifest.units.Add(porter);
+			manifest.troop_recovery = new ManifestTroopRecovery { recovery_rate = 50 };
+			manifest.dragon_feeds = "id,min_level,max_level,exp,times_price,name,buyable\n1,1,10,100,1-10:5-40,Meat,true\n";
+			manifest.dragon_levels = "id,level,item,total_exp,life,melee,ranged,defense,range,speed,load,might,dragon_id,transform,upkeep\n1,1,,0,100,10,10,10,1,10,10,100,1,0,0\n";
+			manifest.dragon_skill_value = new ManifestEmpty();
+			return Reply.Bytes(Serialize(manifest));
+		}
+	}
+
+	// The server's own contracts, with the field numbers of the client's privetor.ProtoManifest.
+
+	[ProtoContract]
+	public class ManifestReply
+	{
+		[ProtoMember(15)] public List<ManifestUnit> units = new List<ManifestUnit>();
+		[ProtoMember(20)] public ManifestTroopRecovery troop_recovery;
+		[ProtoMember(33, IsRequired = true)] public string dragon_feeds;
+		[ProtoMember(34, IsRequired = true)] public string dragon_levels;
+		[ProtoMember(35, IsRequired = true)] public ManifestEmpty dragon_skill_value;
+	}
+
+	[ProtoContract]
+	public class ManifestUnit
+	{
+		[ProtoMember(1)] public string type;
+		[ProtoMember(2)] public int time;
+		[ProtoMember(3)] public ManifestUnitStats stats;
+		[ProtoMember(4)] public int upkeep;
+		[ProtoMember(5)] public ManifestRequirements requirements;
+		[ProtoMember(10)] public int tier;
+		[ProtoMember(13)] public bool training_able;
+	}
+
+	[ProtoContract]
+	public class ManifestUnitStats
+	{
+		[ProtoMember(2)] public int melee;
+		[ProtoMember(3)] public int defense;
+		[ProtoMember(4)] public int life;
+		[ProtoMember(5)] public int speed;
+		[ProtoMember(7)] public int load;
+		[ProtoMember(9)] public int might;
+	}
+
+	[ProtoContract]
+	public class ManifestRequirements
+	{
+		[ProtoMember(2)] public int time;
+		[ProtoMember(4)] public int population;
+		[ProtoMember(5)] public List<ManifestPair> resources = new List<ManifestPair>();
+	}
+
+	[ProtoContract]
+	public class ManifestPair
+	{
+		[ProtoMember(1, IsRequired = true)] public string key;
+		[ProtoMember(2, IsRequired = true)] public int value;
+	}
+
+	[ProtoContract]
+	public class ManifestTroopRecovery
+	{
+		[ProtoMember(2, IsRequired = true)] public int recovery_rate;
+	}
+
+	[ProtoContract]
+	public class ManifestEmpty
+	{
+	}
+}
