@@ -13,6 +13,7 @@ public class CreateAllianceVO
     public int playerLevel;
     public long playerMight;
     public static string CREATE_ALLIANCE = "createalliance";
+    public enum JoinAction { JOIN_REVIEW = 2 }
 
     /// <summary>
     /// Where a join request started, sent as AllianceProxy.CurrentJoinAllianceBI; 2 is a player's
