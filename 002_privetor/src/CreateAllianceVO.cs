@@ -15,15 +15,6 @@ public class CreateAllianceVO
     public static string CREATE_ALLIANCE = "createalliance";
     public enum JoinAction { JOIN_REVIEW = 2 }
 
-    /// <summary>
-    /// Where a join request started, sent as AllianceProxy.CurrentJoinAllianceBI; 2 is a player's
-    /// alliance opened from the chat.
-    /// </summary>
-    public enum JoinAction
-    {
-        JOIN_REVIEW = 2
-    }
-
     public bool isViewAllAlliance = false;
     public CreateAllianceVO() { }
 

@@ -113,15 +113,6 @@ public class MapConstants
 	/// string.
 	/// </summary>
 	public const string AVA_PLAIN = "Plain";
-	/// <summary>
-	/// AvA tile types by their index in AvAProxy's tile type list (GreatWonder, Wonder, AttackTile,
-	/// DefenseTile, LifeTile, SpeedTile, Camp, Plain), the number packed into its map cells.
-	/// </summary>
-	public enum AVA_TYPE
-	{
-		CAMP = 6,
-		PLAIN = 7
-	}
 	public const string BOOSTS_EMPTY = "";
 	public const string BOOSTS_SAFETY = "safety";
 	public const string BOOSTS_CHRIST = "christ";
