@@ -1,7 +1,7 @@
 // Stand-in for the game server (not the real server): the answers to the data requests, here the
 // game manifest that the client loads at the start (ManifestProxy) and reads as a protobuf
-// ProtoManifest. It holds the one troop the player owns, the troop recovery settings and the
-// dragon food and level tables (CSV text, header line first) that the client parses.
+// ProtoManifest. It holds the troops of the stand-in player's city, the troop recovery settings
+// and the dragon food and level tables (CSV text, header line first) that the client parses.
 using System.Collections.Generic;
 using ProtoBuf;
 
@@ -17,16 +17,22 @@ namespace StandInServer
 		Reply Manifest(Request request)
 		{
 			ManifestReply manifest = new ManifestReply();
-			ManifestUnit porter = new ManifestUnit { type = "Porter", time = 10, upkeep = 1, tier = 1, training_able = true };
-			porter.stats = new ManifestUnitStats { life = 45, melee = 5, defense = 10, speed = 100, load = 200, might = 1 };
-			porter.requirements = new ManifestRequirements { time = 10, population = 1 };
-			porter.requirements.resources.Add(new ManifestPair { key = "food", value = 50 });
-			manifest.units.Add(porter);
-			manifest.troop_recovery = new ManifestTroopRecovery { recovery_rate = 50 };
+			manifest.units.Add(Unit("Porter", 10, 50, new ManifestUnitStats { life = 45, melee = 5, defense = 10, speed = 100, load = 200, might = 1 }));
+			manifest.units.Add(Unit("Conscript", 20, 80, new ManifestUnitStats { life = 75, melee = 10, defense = 10, speed = 200, load = 20, might = 2 }));
+			manifest.troop_recovery = new ManifestTroopRecovery { recovery_rate = 0.5 };
 			manifest.dragon_feeds = "id,min_level,max_level,exp,times_price,name,buyable\n1,1,10,100,1-10:5-40,Meat,true\n";
 			manifest.dragon_levels = "id,level,item,total_exp,life,melee,ranged,defense,range,speed,load,might,dragon_id,transform,upkeep\n1,1,,0,100,10,10,10,1,10,10,100,1,0,0\n";
 			manifest.dragon_skill_value = new ManifestEmpty();
 			return Reply.Bytes(Serialize(manifest));
+		}
+
+		// A troop trained with food and one population each.
+		static ManifestUnit Unit(string type, int time, int food, ManifestUnitStats stats)
+		{
+			ManifestUnit unit = new ManifestUnit { type = type, time = time, upkeep = 1, tier = 1, training_able = true, stats = stats };
+			unit.requirements = new ManifestRequirements { time = time, population = 1 };
+			unit.requirements.resources.Add(new ManifestPair { key = "food", value = food });
+			return unit;
 		}
 	}
 
@@ -83,7 +89,7 @@ namespace StandInServer
 	[ProtoContract]
 	public class ManifestTroopRecovery
 	{
-		[ProtoMember(2, IsRequired = true)] public int recovery_rate;
+		[ProtoMember(2, IsRequired = true)] public double recovery_rate;
 	}
 
 	[ProtoContract]

@@ -1,52 +1,97 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using StandInServer;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// Part P2-data: protobuf replies read the way the proxies read them (ProtoBuf.Serializer on the
-	/// reply's bytes), and the requirement rules the troop manifest builds on.
+	/// Part P2-data: the game manifest loaded from the stand-in server through ManifestProxy, the
+	/// shipped soul tables read into their rows, protobuf replies read the way the proxies read them
+	/// (ProtoBuf.Serializer on the reply's bytes), and the requirement rules the troop manifest
+	/// builds on.
 	/// </summary>
+	[Collection("Game")]
 	public class DataTests
 	{
+		[Fact]
+		public void ManifestLoadsFromTheServerIntoTroopsRecoveryAndDragonTables()
+		{
+			GameServer server = new GameServer();
+			server.Start(0);
+			try
+			{
+				Host.Reset();
+				Host.RealTime = true;
+				ApplicationFacade.Instance = null;
+				ApplicationVO.Clear();
+				ManifestProxy.manifestVO = null;
+				ApplicationVO.apiServer = server.Url + "api/";
+				ApplicationVO.fte_complete = true;
+				bool loaded = false;
+				ManifestProxy.loadManifest(() => loaded = true, false);
+				Assert.True(Host.RunUntil(() => loaded, 300), "no manifest in time");
+
+				ManifestVO manifest = ManifestProxy.manifestVO;
+				TroopManifestVO conscript = manifest.GetTroopManifestVO("Conscript");
+				Assert.Equal(80, conscript.requirementVO.resources["food"]);
+				Assert.Equal(20, conscript.load);
+				Assert.Same(conscript, manifest.city_troops_list["capital"][1]);
+				Assert.Equal(0.5, manifest.troop_recovery_settings.recovery_rate);
+				Assert.Equal(1, manifest.dragonLevelTable.Count());
+				Assert.Equal(40, manifest.dragonFoodTable.GetItem<DragonFoodTemplateVO>("1").times_price[5]);
+			}
+			finally
+			{
+				Host.RealTime = false;
+				server.Stop();
+				Host.Reset();
+				ApplicationFacade.Instance = null;
+				ManifestProxy.manifestVO = null;
+				ApplicationVO.Clear();
+			}
+		}
+
 		static T Read<T>(params byte[] payload)
 		{
 			using (MemoryStream stream = new MemoryStream(payload))
 				return ProtoBuf.Serializer.Deserialize<T>(stream);
 		}
 
-		// A shipped data table read the way CSVReader reads a bundled one: its Resources text into
-		// a DataTable of row objects, keyed on the given columns.
-		static KBN.DataTable.DataTable Table<T>(string path, params int[] keyIndices) where T : KBN.DataTable.IDataItem, new()
-		{
-			string dir = System.AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(dir, "Game.csproj")))
-				dir = Path.GetDirectoryName(dir);
-			KBN.DataTable.DataTable table = new KBN.DataTable.DataTable();
-			table.UpdateItemsFromString<T>(File.ReadAllText(Path.Combine(dir, "Resources", path + ".csv")), keyIndices);
-			return table;
-		}
-
 		[Fact]
 		public void ShippedSoulTablesAnswerEveryLevelTheSoulScreensLookUp()
 		{
-			// Keyed as SoulDataTables keys them: buffs by type and level, sets and slots by level.
-			KBN.DataTable.DataTable buffs = Table<CSV_Soul_Buf>("Data/Soul/soul_buff", 1, 2);
-			KBN.DataTable.DataTable sets = Table<CSV_Soul_Set>("Data/Soul/soul_set", 1);
-			KBN.DataTable.DataTable slots = Table<CSV_Soul_Slot>("Data/Soul/soul_slot", 1);
+			string dir = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "Game.csproj")))
+				dir = Path.GetDirectoryName(dir);
+			Host.Reset();
+			Host.ResourcesFolder = Path.Combine(dir, "Resources");
+			SoulDataTables.Clear();
+			try
+			{
+				// No downloaded copy, so each table falls back to its bundled Resources file.
+				bool read = false;
+				SoulDataTables.ReadSoulDataTables(string.Empty, () => read = true, () => Assert.Fail("a soul table is missing"));
+				Assert.True(Host.RunUntil(() => read, 300), "soul tables not read in time");
 
-			CSV_Soul_Slot slot = slots.GetItem<CSV_Soul_Slot>("4");
-			Assert.Equal(1, slot.slots);
-			Assert.Equal(2, slots.GetItem<CSV_Soul_Slot>("5").slots);
-			// Every soul level a slot allows has a buff of each type and a set bonus.
-			int maxLevel = slots.GetItem<CSV_Soul_Slot>("10").max_level;
-			Assert.Equal(maxLevel, sets.Count());
-			foreach (string type in new[] { "melee_attack", "speed", "life", "defense", "range", "ranged_attack" })
-				for (int level = 1; level <= maxLevel; level++)
-					Assert.NotNull(buffs.GetItem<CSV_Soul_Buf>(type, level.ToString()));
-			Assert.Equal(0.03f, buffs.GetItem<CSV_Soul_Buf>("ranged_attack", "3").value);
-			Assert.Equal(0.05f, sets.GetItem<CSV_Soul_Set>("5").value);
+				Assert.Equal(1, SoulProxy.GetSoulSlotItem(4).slots);
+				Assert.Equal(2, SoulProxy.GetSoulSlotItem(5).slots);
+				// Every soul level a slot allows has a buff of each type and a set bonus.
+				int maxLevel = SoulProxy.GetSoulSlotItem(10).max_level;
+				Assert.Equal(maxLevel, SoulDataTables.TSoulSet.Count());
+				foreach (string type in SoulProxy.SoulType.Values)
+					for (int level = 1; level <= maxLevel; level++)
+						Assert.NotNull(SoulProxy.GetSoulBuffItem(type, level));
+				Assert.Equal(0.03f, SoulProxy.GetSoulBuffItem(SoulProxy.SoulType[(int)soul.SoulType.RANGED_ATTACK], 3).value);
+				Assert.Equal(0.05f, SoulProxy.GetSoulSetItem(5).value);
+			}
+			finally
+			{
+				SoulDataTables.Clear();
+				Host.Reset();
+			}
 		}
 
 		[Fact]
