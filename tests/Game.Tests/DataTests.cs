@@ -1,19 +1,97 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using StandInServer;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// Part P2-data: protobuf replies read the way the proxies read them (ProtoBuf.Serializer on the
-	/// reply's bytes), and the requirement rules the troop manifest builds on.
+	/// Part P2-data: the game manifest loaded from the stand-in server through ManifestProxy, the
+	/// shipped soul tables read into their rows, protobuf replies read the way the proxies read them
+	/// (ProtoBuf.Serializer on the reply's bytes), and the requirement rules the troop manifest
+	/// builds on.
 	/// </summary>
+	[Collection("Game")]
 	public class DataTests
 	{
+		[Fact]
+		public void ManifestLoadsFromTheServerIntoTroopsRecoveryAndDragonTables()
+		{
+			GameServer server = new GameServer();
+			server.Start(0);
+			try
+			{
+				Host.Reset();
+				Host.RealTime = true;
+				ApplicationFacade.Instance = null;
+				ApplicationVO.Clear();
+				ManifestProxy.manifestVO = null;
+				ApplicationVO.apiServer = server.Url + "api/";
+				ApplicationVO.fte_complete = true;
+				bool loaded = false;
+				ManifestProxy.loadManifest(() => loaded = true, false);
+				Assert.True(Host.RunUntil(() => loaded, 300), "no manifest in time");
+
+				ManifestVO manifest = ManifestProxy.manifestVO;
+				TroopManifestVO conscript = manifest.GetTroopManifestVO("Conscript");
+				Assert.Equal(80, conscript.requirementVO.resources["food"]);
+				Assert.Equal(20, conscript.load);
+				Assert.Same(conscript, manifest.city_troops_list["capital"][1]);
+				Assert.Equal(0.5, manifest.troop_recovery_settings.recovery_rate);
+				Assert.Equal(1, manifest.dragonLevelTable.Count());
+				Assert.Equal(40, manifest.dragonFoodTable.GetItem<DragonFoodTemplateVO>("1").times_price[5]);
+			}
+			finally
+			{
+				Host.RealTime = false;
+				server.Stop();
+				Host.Reset();
+				ApplicationFacade.Instance = null;
+				ManifestProxy.manifestVO = null;
+				ApplicationVO.Clear();
+			}
+		}
+
 		static T Read<T>(params byte[] payload)
 		{
 			using (MemoryStream stream = new MemoryStream(payload))
 				return ProtoBuf.Serializer.Deserialize<T>(stream);
+		}
+
+		[Fact]
+		public void ShippedSoulTablesAnswerEveryLevelTheSoulScreensLookUp()
+		{
+			string dir = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "Game.csproj")))
+				dir = Path.GetDirectoryName(dir);
+			Host.Reset();
+			Host.ResourcesFolder = Path.Combine(dir, "Resources");
+			SoulDataTables.Clear();
+			try
+			{
+				// No downloaded copy, so each table falls back to its bundled Resources file.
+				bool read = false;
+				SoulDataTables.ReadSoulDataTables(string.Empty, () => read = true, () => Assert.Fail("a soul table is missing"));
+				Assert.True(Host.RunUntil(() => read, 300), "soul tables not read in time");
+
+				Assert.Equal(1, SoulProxy.GetSoulSlotItem(4).slots);
+				Assert.Equal(2, SoulProxy.GetSoulSlotItem(5).slots);
+				// Every soul level a slot allows has a buff of each type and a set bonus.
+				int maxLevel = SoulProxy.GetSoulSlotItem(10).max_level;
+				Assert.Equal(maxLevel, SoulDataTables.TSoulSet.Count());
+				foreach (string type in SoulProxy.SoulType.Values)
+					for (int level = 1; level <= maxLevel; level++)
+						Assert.NotNull(SoulProxy.GetSoulBuffItem(type, level));
+				Assert.Equal(0.03f, SoulProxy.GetSoulBuffItem(SoulProxy.SoulType[(int)soul.SoulType.RANGED_ATTACK], 3).value);
+				Assert.Equal(0.05f, SoulProxy.GetSoulSetItem(5).value);
+			}
+			finally
+			{
+				SoulDataTables.Clear();
+				Host.Reset();
+			}
 		}
 
 		[Fact]
