@@ -70,6 +70,19 @@ public class DragonTests : IDisposable
 
 	// ---- dragon keep (#21) ----
 
+	[Fact]
+	public void KeepOpensTheDragonKeepDialogWithItsMediator()
+	{
+		facade.RegisterProxy(new GuidanceProxy());
+		facade.RegisterProxy(new DialogsProxy());
+		facade.RegisterProxy(new DragonKeepProxy());
+		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
+		DragonKeepProxy.Instance.OpenDragonKeepDialog("GreatDragon", 1);
+		DialogsProxy dialogs = facade.RetrieveProxy(DialogsProxy.NAME) as DialogsProxy;
+		Assert.Equal("dragon_keep_dialogx", dialogs.CurrentOpenedDialogID);
+		Assert.True(facade.HasMediator(DragonKeepDialogXMediator.NAME));
+	}
+
 	DragonSkillProxy SkillProxy()
 	{
 		facade.RegisterProxy(new PlayerProxy());
@@ -122,6 +135,7 @@ public class DragonTests : IDisposable
 		CityDetail city = JsonFx.Json.JsonReader.Deserialize<CityDetail>(
 			"{\"id\":1,\"type\":\"Capital\",\"name\":\"Capital\",\"buildings\":[],\"jobs\":[],\"marches\":[],\"stationed_marches\":[],\"generals\":[],\"general_slot\":[],"
 			+ "\"all_dragons\":[{\"type\":\"GreatDragon\",\"level\":2,\"is_in_city\":true,\"name\":\"Great Dragon\"},{\"type\":\"WaterDragon\",\"level\":1,\"is_in_city\":true,\"name\":\"Water Dragon\"}]}");
+		facade.RegisterProxy(new GeneralProxy());
 		facade.RegisterProxy(CityProxy.GetInstance());
 		CityProxy.GetInstance().Seed(city);
 		Dictionary<string, Dragon> dragons = new Dictionary<string, Dragon>();
@@ -219,7 +233,7 @@ public class DragonTests : IDisposable
 		((Dictionary<string, int>)server.DragonArenaEnemies[2]["dragon_level"])["1"] = 9;
 		arena.RequestArenaList("building");
 		RunUntil(() => recorder.HasHeard(ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE));
-		Assert.Equal(1, arena.ArenaBaseInfos.Count);
+		Assert.Single(arena.ArenaBaseInfos);
 		Assert.True(arena.NeedDragonArenaFTE());
 
 		arena.RequestEnterArena(1);
@@ -262,7 +276,8 @@ public class DragonTests : IDisposable
 		ApplicationVO.playerId = GameServer.PLAYER_ID;
 		ApplicationVO.loginToken = GameServer.LOGIN_TOKEN;
 		ApplicationVO.mobileID = "device";
-		MainContainer main = new GameObject("main").AddComponent<MainContainer>();
+		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
+		MainContainer main = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
 		main.socket = new GameObject("socket").AddComponent<GameSocket>();
 		bool connected = false;
 		main.socket.Connected += (sender, e) => connected = true;
