@@ -11,5 +11,5 @@ public partial class DialogsProxy
 	public const string DIALOG_SPEEDUP_JOB = "jobSpeedupDialog";
 	public const string HELP_CONTENT_DIALOG = "helpContentDialog";
 	public const string SINGLE_ITEM_USAGE_IDENTIFIER = "singleItemUsage";
-	public const string CONFIRMATION_DIALOG_IDENTIFIER = "confirmationDialog";
+	public const string CONFIRMATION_DIALOG_IDENTIFIER = ConfirmationMediator.DIALOG_ID;
 }
