@@ -48,13 +48,9 @@ public class NetworkTests : IDisposable
 		HttpHandler getServer = server.Routes["get_server"];
 		server.Routes["get_server"] = request => { serverLookups++; return getServer(request); };
 
-		// The Loading scene, and the facade started on it as the start does.
+		// The Loading scene, whose LoadingContainer starts the facade as the start does.
 		Host.RegisterScene("Loading", typeof(LoadingContainer));
-		LoadingContainer loading = Host.LoadScene("Loading", false).GetComponent<LoadingContainer>();
-		ApplicationFacade facade = ApplicationFacade.Instance;
-		facade.LoadingContainer = loading;
-		facade.RegisterCommand("startupLoadingScene", typeof(LoadingSceneStartupCommand));
-		facade.SendNotification("startupLoadingScene", loading);
+		Host.LoadScene("Loading", false);
 
 		RunUntil(() => ApplicationVO.sessionId != null);
 		Assert.Equal(2, serverLookups);

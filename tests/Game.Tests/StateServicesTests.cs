@@ -256,6 +256,9 @@ public class StateServicesTests : IDisposable
 	[Fact]
 	public void MainContainerBeatsOncePerSecond()
 	{
+		// The container's own clock only: the main scene's start ("startup" -> StartupCommand) is
+		// the start path's and needs the whole model and scene.
+		ApplicationFacade.Instance.RemoveCommand("startup");
 		var listener = new Listener();
 		ApplicationFacade.Instance.RegisterMediator(listener);
 		new GameObject("MainResource").AddComponent<MainContainer>();
