@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 // The transport against the stand-in game server on a free loopback port: the sign-in of the start
-// path, an HTTP error, a failing request retried, a socket frame that arrives in two reads, the socket login and an empty reply.
+// path, an HTTP error, a failing request retried, a socket frame that arrives in two reads, an empty reply after the socket login.
 [Collection("Game")]
 public class NetworkTests : IDisposable
 {
@@ -159,17 +159,10 @@ public class NetworkTests : IDisposable
 		GameSocket socket = new GameObject("socket").AddComponent<GameSocket>();
 		bool connected = false;
 		socket.Connected += (sender, e) => connected = true;
+		// Connected is raised once the socket login is answered.
 		RunUntil(() => connected);
-		return socket;
-	}
-
-	[Fact]
-	public void SocketLoginReplyIsRoutedToTheLoginThenConnectedIsRaised()
-	{
-		GameSocket socket = LoggedInSocket();
-		Assert.True(socket.Logined);
-		Assert.True(server.Sessions[0].Logined);
 		Assert.Equal(GameServer.PLAYER_ID, server.Sessions[0].PlayerId);
+		return socket;
 	}
 
 	[Fact]

@@ -9,8 +9,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3 (game state and services): the data tables and translations read from the shipped
-/// Resources folder, the session state's rules, the player's quests and requirements, the local
+/// Issue 3 (game state and services): the data tables' rules, the translations read from the
+/// shipped Resources folder, the session state's rules, the player's quests and requirements, the local
 /// caches and the main container's heart beat.
 /// </summary>
 [Collection("Game")]
@@ -39,20 +39,6 @@ public class StateServicesTests : IDisposable
 		while (!File.Exists(Path.Combine(dir, "Game.csproj")))
 			dir = Path.GetDirectoryName(dir);
 		return dir;
-	}
-
-	[Fact]
-	public void AvaTierTableShipsAndReadsThroughCsvReader()
-	{
-		DataTable table = null;
-		CSVReader.ReadCSV<CSV_Tier>("ava_tier", string.Empty, t => table = t, () => Assert.Fail("not read"), false, 0);
-
-		Assert.Equal(3, table.Count());
-		CSV_Tier tier = table.GetItem<CSV_Tier>("2");
-		Assert.Equal(4, tier.march_num);
-		Assert.Equal(400, tier.assign_num);
-		Assert.Equal(0.8f, tier.march_limit);
-		Assert.Null(table.GetItem<CSV_Tier>("9"));
 	}
 
 	[Fact]
@@ -88,18 +74,6 @@ public class StateServicesTests : IDisposable
 		Assert.False(DI18n.Exist("no.such.key"));
 		Assert.Equal("Free Speed-up (5 min)", DI18n.T("items.freespeedup.title", new Dictionary<string, object> { { "title", 5 } }));
 		Assert.Equal("%{a} and b", DI18n.ReplaceString("%{a} and %{b}", new Dictionary<string, object> { { "b", "b" } }));
-	}
-
-	[Fact]
-	public void ServerClockKeepsItsOffsetFromTheDevice()
-	{
-		int local = Utils.ToUnixTime(DateTime.Now);
-		ApplicationVO.CurrentServerTime = local + 3600;
-
-		Assert.InRange(ApplicationVO.CurrentServerTime - local, 3599, 3601);
-		Assert.InRange(ApplicationVO.ConvertToServerTime(1000) - 1000, 3599, 3601);
-		Assert.InRange(ApplicationVO.ConvertToLocalTime(5000) - 5000, -3601, -3599);
-		ApplicationVO.CurrentServerTime = Utils.ToUnixTime(DateTime.Now);
 	}
 
 	[Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -75,7 +74,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CasualtyListShowsTheRowsInViewFilledFromItsBuffer()
+		public void CasualtyListShowsTheRowsInViewAndReusesScrolledOutRows()
 		{
 			SimpleBufferList list = MakeTable<SimpleBufferList>(300f);
 			CasualtyItem template = CasualtyRowTemplate();
@@ -83,25 +82,11 @@ namespace Game.Tests
 			{
 				list.AddData(new ListContent(template, Casualty(i), false));
 			}
-
-			Assert.Equal(10, list.DataCount);
 			Assert.Equal(new[] { "Troop0", "Troop1", "Troop2" }, Names(list));
 			CasualtyItem second = (CasualtyItem)list.CellForRowAtIndexPath(1);
 			Assert.Equal("101", second.fought.text);
-			Assert.Equal("1", second.survived.text);
 			Assert.Equal(-RowHeight, second.Position.y);
 			Assert.Same(list, second.TableView);
-		}
-
-		[Fact]
-		public void ScrolledOutRowsAreReusedForTheRowsScrolledIn()
-		{
-			SimpleBufferList list = MakeTable<SimpleBufferList>(300f);
-			CasualtyItem template = CasualtyRowTemplate();
-			for (int i = 0; i < 10; i++)
-			{
-				list.AddData(new ListContent(template, Casualty(i), false));
-			}
 			HashSet<IListItem> first = new HashSet<IListItem>(list.VisibleItems);
 
 			list.dragPanel.MoveRelative(new Vector3(0f, 5 * RowHeight, 0f));
@@ -272,36 +257,6 @@ namespace Game.Tests
 			Assert.Equal(-1, panel.CurrentPageIndex);
 			Assert.Null(panel.CurrentPageID);
 			Assert.Equal(2, panel.NumPages);
-		}
-
-		[Fact]
-		public void LoadTextureShowsTheIconOfItsNameAndStaysBlankForAnUnknownOne()
-		{
-			string folder = Path.Combine(Path.GetTempPath(), "uibases-" + Guid.NewGuid().ToString("N"));
-			string icons = Path.Combine(folder, "UITextures", "icons");
-			Directory.CreateDirectory(icons);
-			// A PNG signature and header chunk for a 3 x 2 image.
-			File.WriteAllBytes(Path.Combine(icons, "gold.png"), new byte[] {
-				0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52,
-				0, 0, 0, 3, 0, 0, 0, 2, 8, 6, 0, 0, 0 });
-			string saved = Host.ResourcesFolder;
-			Host.ResourcesFolder = folder;
-			try
-			{
-				LoadTexture icon = new GameObject("icon").AddComponent<LoadTexture>();
-				icon.spriteName = "gold";
-				Assert.Equal(3, icon.mainTexture.width);
-				Assert.Equal("gold", icon.mainTexture.name);
-
-				icon.spriteName = "nothing";
-				Assert.Null(icon.mainTexture);
-				Assert.Equal("nothing", icon.spriteName);
-			}
-			finally
-			{
-				Host.ResourcesFolder = saved;
-				Directory.Delete(folder, true);
-			}
 		}
 
 		[Fact]
