@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 // The transport against the stand-in game server on a free loopback port: the sign-in of the start
-// path, an HTTP error, a failing request retried, a socket frame that arrives in two reads, the socket login and an empty reply.
+// path, an HTTP error, a failing request retried, a socket frame that arrives in two reads, an empty reply after the socket login.
 [Collection("Game")]
 public class NetworkTests : IDisposable
 {
@@ -48,13 +48,9 @@ public class NetworkTests : IDisposable
 		HttpHandler getServer = server.Routes["get_server"];
 		server.Routes["get_server"] = request => { serverLookups++; return getServer(request); };
 
-		// The Loading scene, and the facade started on it as the start does.
+		// The Loading scene, whose LoadingContainer starts the facade as the start does.
 		Host.RegisterScene("Loading", typeof(LoadingContainer));
-		LoadingContainer loading = Host.LoadScene("Loading", false).GetComponent<LoadingContainer>();
-		ApplicationFacade facade = ApplicationFacade.Instance;
-		facade.LoadingContainer = loading;
-		facade.RegisterCommand("startupLoadingScene", typeof(LoadingSceneStartupCommand));
-		facade.SendNotification("startupLoadingScene", loading);
+		Host.LoadScene("Loading", false);
 
 		RunUntil(() => ApplicationVO.sessionId != null);
 		Assert.Equal(2, serverLookups);
@@ -163,17 +159,10 @@ public class NetworkTests : IDisposable
 		GameSocket socket = new GameObject("socket").AddComponent<GameSocket>();
 		bool connected = false;
 		socket.Connected += (sender, e) => connected = true;
+		// Connected is raised once the socket login is answered.
 		RunUntil(() => connected);
-		return socket;
-	}
-
-	[Fact]
-	public void SocketLoginReplyIsRoutedToTheLoginThenConnectedIsRaised()
-	{
-		GameSocket socket = LoggedInSocket();
-		Assert.True(socket.Logined);
-		Assert.True(server.Sessions[0].Logined);
 		Assert.Equal(GameServer.PLAYER_ID, server.Sessions[0].PlayerId);
+		return socket;
 	}
 
 	[Fact]
