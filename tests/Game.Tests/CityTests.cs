@@ -34,6 +34,9 @@ public class CityTests : IDisposable
 		ApplicationVO.apiServer = server.Url + "api/";
 		ApplicationVO.sessionId = GameServer.SESSION_ID;
 		ApplicationVO.capitalId = GameServer.CAPITAL_ID;
+		GameObject loading = new GameObject("Loading");
+		loading.SetActive(false);
+		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
 		new InitializeModelCommand().Execute(new Notification("initializeModel"));
 		ApplicationFacade.Instance.RegisterMediator(listener);
 		ManifestProxy.manifestVO = Manifest();
@@ -118,7 +121,7 @@ public class CityTests : IDisposable
 		RunUntil(() => listener.HasHeard("CITY_UPDATED"));
 	}
 
-	// The game socket, logged in, on the main container where the proxies look for it.
+	// The game socket, logged in, on the main scene's container (from its prefab) where the proxies look for it.
 	void UseSocket()
 	{
 		ApplicationVO.socketServer = "127.0.0.1";
@@ -127,11 +130,12 @@ public class CityTests : IDisposable
 		ApplicationVO.playerId = GameServer.PLAYER_ID;
 		ApplicationVO.loginToken = GameServer.LOGIN_TOKEN;
 		ApplicationVO.mobileID = "device";
-		GameSocket socket = new GameObject("socket").AddComponent<GameSocket>();
+		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
+		MainContainer main = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
+		main.socket = new GameObject("socket").AddComponent<GameSocket>();
 		bool connected = false;
-		socket.Connected += (sender, e) => connected = true;
+		main.socket.Connected += (sender, e) => connected = true;
 		RunUntil(() => connected);
-		new GameObject("main").AddComponent<MainContainer>().socket = socket;
 	}
 
 	// Jobs 5, 10, 11 and 13 open from a tap on their building.
