@@ -138,14 +138,19 @@ public class CityTests : IDisposable
 		RunUntil(() => connected);
 	}
 
-	// Jobs 5, 10, 11 and 13 open from a tap on their building.
+	// Jobs 5, 10, 11, 13, 15, 16 and 17 open from a tap on their building (the wall once the
+	// post-login data is in, as it always is in the city).
 	[Theory]
 	[InlineData("Home", "buildingDetails", BuildingDetailsMediator.NAME)]
 	[InlineData("ScienceCenter", "researchDialog", ResearchDialogMediator.NAME)]
 	[InlineData("Garrison", "troopDialog", TroopDialogMediator.NAME)]
 	[InlineData("Hospital", "hospitalDialog", HospitalDialogMediator.NAME)]
+	[InlineData("Wall", "wallDialog", WallDialogMediator.NAME)]
+	[InlineData("Fortress", "fortressDlg", FortressDialogMediator.NAME)]
+	[InlineData("MusterPoint", "musterPointDialog", MusterPointMediator.NAME)]
 	public void TappingABuildingOpensItsDialogWithItsMediators(string type, string dialogId, string mediatorName)
 	{
+		ApplicationVO.postLoginData = new PostLoginData();
 		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
 		BuildingVO building = City.GetBuildingByType(type);
 		new CityMeditor(null).OnClickBuilding(building);
@@ -153,6 +158,33 @@ public class CityTests : IDisposable
 		Assert.Equal(dialogId, dialogs.CurrentOpenedDialogID);
 		Assert.Same(building, dialogs.OpenedDialogsRequests.Find(r => r.DialogSettings.ID == dialogId).Data);
 		Assert.True(ApplicationFacade.Instance.HasMediator(mediatorName));
+	}
+
+	// Jobs 6 and 7: an empty slot in the city, or in the fields (view slots from 100), lists the
+	// buildings to put there.
+	[Theory]
+	[InlineData(EMPTY_SLOT, EMPTY_SLOT, "city")]
+	[InlineData(103, 3, "field")]
+	public void TappingAnEmptySlotListsTheBuildingsForIt(int viewSlot, int slot, string location)
+	{
+		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
+		new CityMeditor(null).OnClickEmptySlot(viewSlot);
+		DialogsProxy dialogs = Proxy<DialogsProxy>(DialogsProxy.NAME);
+		Assert.Equal("buildingsList", dialogs.CurrentOpenedDialogID);
+		BuildingVO building = ((BuildingsList.Parameters)dialogs.OpenedDialogsRequests[0].Data).Slot;
+		Assert.Equal(slot, building.slot);
+		Assert.Equal(location, building.location);
+		Assert.True(ApplicationFacade.Instance.HasMediator(BuildingsListMediator.NAME));
+	}
+
+	// Job 8: the resource bar on the chrome opens the city's status.
+	[Fact]
+	public void TheResourceBarOpensTheCityStatus()
+	{
+		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
+		new MainchromeMediator(null).OpenResourceDetail(null, EventArgs.Empty);
+		Assert.Equal("cityStatusDialog", Proxy<DialogsProxy>(DialogsProxy.NAME).CurrentOpenedDialogID);
+		Assert.True(ApplicationFacade.Instance.HasMediator(CityStatusDialogMediator.NAME));
 	}
 
 	// Job 5: a building goes up a level over time, for its cost.
