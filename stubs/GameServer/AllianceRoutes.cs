@@ -3,7 +3,8 @@
 // returning player joins it (or starts outside it), and from then on its members, wall, reports,
 // help requests, gifts and flag answer from the little state kept here. Chat echoes each message
 // to the players on the socket; mail holds one player's mail and one report; the block list is
-// kept per kind; the daily sign-in counts the player's sign-ins.
+// kept per kind; the daily sign-in counts the player's sign-ins; the grotto offers three relics
+// and explores one at a time.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +32,12 @@ namespace StandInServer
 		public const int SIGN_IN_INFO = 0;
 		public const int SIGN_IN = 2;
 		public const int SIGN_IN_CLAIM = 4;
+		// Feature code of the alliance base's grotto, its function codes, and an exploration's
+		// length in seconds.
+		public const int FC_GROTTO = 9;
+		public const int GROTTO_MY_EXPLORE = 0;
+		public const int GROTTO_START = 4;
+		public const int EXPLORE_DURATION = 3600;
 		// Seconds a help request stays open, and before the player may ask again.
 		public const int REQUEST_DURATION = 3600;
 		public const int REQUEST_COOL_DOWN = 900;
@@ -52,6 +59,9 @@ namespace StandInServer
 		readonly Dictionary<int, List<int>> m_Blocked = new Dictionary<int, List<int>> { { 1, new List<int>() }, { 2, new List<int>() } };
 		int m_SignInCounter;
 		long m_SignedInAt;
+		readonly List<uint> m_Relics = new List<uint> { 1, 2, 3 };
+		GrottoExplore m_Explore;
+		uint m_ExploredTimes;
 
 		// Whether the returning player starts in the alliance (they start outside it).
 		public bool PlayerInAlliance {
@@ -100,6 +110,8 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_ALLIANCE_SIGN, SIGN_IN_INFO)] = SignInInfo;
 			ProtobufRoutes[Key(FC_ALLIANCE_SIGN, SIGN_IN)] = SignIn;
 			ProtobufRoutes[Key(FC_ALLIANCE_SIGN, SIGN_IN_CLAIM)] = SignInClaim;
+			ProtobufRoutes[Key(FC_GROTTO, GROTTO_MY_EXPLORE)] = MyExplore;
+			ProtobufRoutes[Key(FC_GROTTO, GROTTO_START)] = StartExplore;
 		}
 
 		static int Now()
@@ -465,6 +477,78 @@ namespace StandInServer
 			reply.reward.Add(new ItemCount { item = "AllianceGiftChest", quantity = claim.claim_for });
 			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 		}
+
+		// ---- the grotto ----
+
+		// Ready with the relics on offer, or running the player's exploration.
+		void MyExplore(SocketSession session, ProtobufFrame frame)
+		{
+			GrottoState state = new GrottoState();
+			lock (m_AllianceLock) {
+				state.status = m_Explore == null ? 0 : 1;
+				state.relics = new GrottoRelics { relic_list = new List<uint>(m_Relics), free_times = 1 };
+				state.explore = m_Explore;
+				state.explored_times = m_ExploredTimes;
+			}
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(state));
+		}
+
+		// One relic on offer explored at a time; anything else gets the empty (failed) reply.
+		void StartExplore(SocketSession session, ProtobufFrame frame)
+		{
+			uint relic = Serializer.Deserialize<GrottoStartRequest>(new MemoryStream(frame.Payload)).relic;
+			GrottoStarted started = new GrottoStarted();
+			lock (m_AllianceLock) {
+				if (m_Explore != null || !m_Relics.Remove(relic)) {
+					session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, new byte[0]);
+					return;
+				}
+				m_Explore = new GrottoExplore { relic = relic, run_at = Now() + EXPLORE_DURATION };
+				started.explore = m_Explore;
+				started.explored_times = ++m_ExploredTimes;
+			}
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(started));
+		}
+	}
+
+	// The server's own contracts of the grotto, with the field numbers of the client's messages.
+
+	[ProtoContract]
+	public class GrottoExplore
+	{
+		[ProtoMember(1, IsRequired = true)] public uint relic;
+		[ProtoMember(2, IsRequired = true)] public long run_at;
+		[ProtoMember(3, IsRequired = true)] public bool shared;
+	}
+
+	[ProtoContract]
+	public class GrottoRelics
+	{
+		[ProtoMember(1)] public List<uint> relic_list = new List<uint>();
+		[ProtoMember(3, IsRequired = true)] public uint free_times;
+	}
+
+	[ProtoContract]
+	public class GrottoState
+	{
+		[ProtoMember(1, IsRequired = true)] public int status;
+		[ProtoMember(2)] public GrottoRelics relics;
+		[ProtoMember(3)] public GrottoExplore explore;
+		[ProtoMember(4, IsRequired = true)] public uint soul_piece_qty;
+		[ProtoMember(5, IsRequired = true)] public uint explored_times;
+	}
+
+	[ProtoContract]
+	public class GrottoStartRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public uint relic;
+	}
+
+	[ProtoContract]
+	public class GrottoStarted
+	{
+		[ProtoMember(1)] public GrottoExplore explore;
+		[ProtoMember(2, IsRequired = true)] public uint explored_times;
 	}
 
 	// The server's own contracts of the sign-in, with the field numbers of the client's messages.

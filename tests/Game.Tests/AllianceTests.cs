@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using StandInServer;
@@ -16,16 +17,20 @@ public class AllianceTests : IDisposable
 {
 	readonly GameServer server = new GameServer();
 	readonly Listener listener = new Listener();
+	// The mailbox database goes to a folder of the test's own.
+	readonly string dataFolder = Path.Combine(Path.GetTempPath(), "alliance-tests-" + Guid.NewGuid().ToString("N"));
 
 	public AllianceTests()
 	{
 		Host.Reset();
 		Host.RealTime = true;
+		Host.DataFolder = dataFolder;
 		ApplicationFacade.Instance = null;
 		ApplicationVO.Clear();
 		RustProxy.Clear();
 		MessageProxy.Clear();
 		AllianceSignInProxy.Clear();
+		GrottoProxy.Clear();
 		server.Start(0);
 		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
 		ApplicationVO.apiServer = server.Url + "api/";
@@ -34,6 +39,11 @@ public class AllianceTests : IDisposable
 		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
 		ApplicationVO.playerId = GameServer.PLAYER_ID;
 		ApplicationVO.loginToken = GameServer.LOGIN_TOKEN;
+		// The loading scene's container, which the application proxy reads; inactive, so it doesn't
+		// start the game.
+		GameObject loading = new GameObject("Loading");
+		loading.SetActive(false);
+		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
 		new InitializeModelCommand().Execute(new Notification("initializeModel"));
 		ApplicationFacade.Instance.RegisterMediator(listener);
 		PlayerVO player = PlayerProxy.Instance.PlayerVO;
@@ -58,6 +68,8 @@ public class AllianceTests : IDisposable
 		ApplicationFacade.Instance = null;
 		ManifestProxy.manifestVO = null;
 		MessageProxy.Clear();
+		Host.DataFolder = null;
+		try { Directory.Delete(dataFolder, true); } catch (IOException) { }
 	}
 
 	static void RunUntil(Func<bool> done)
@@ -85,7 +97,7 @@ public class AllianceTests : IDisposable
 		public override IList<string> ListNotificationInterests()
 		{
 			return new List<string> { "search_all_alliance_result", "updateAlliancePendingRequest", "update_alliance_reports_request_data",
-				"playersBlocked", "update_block_list", "update_alliacne_gift_list", "MESSAGE_DOWNLOAD", "showConfirmation", Constants.OpenRetryDialog };
+				"playersBlocked", "update_block_list", "update_alliacne_gift_list", "MESSAGE_DOWNLOAD", "showConfirmation" };
 		}
 
 		public override void HandleNotification(INotification notification)
@@ -114,12 +126,13 @@ public class AllianceTests : IDisposable
 		ApplicationVO.socketServer = "127.0.0.1";
 		ApplicationVO.socketPort = server.SocketPort;
 		ApplicationVO.mobileID = "device";
-		GameSocket socket = new GameObject("socket").AddComponent<GameSocket>();
+		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
+		MainContainer main = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
+		main.socket = new GameObject("socket").AddComponent<GameSocket>();
 		bool connected = false;
-		socket.Connected += (sender, e) => connected = true;
+		main.socket.Connected += (sender, e) => connected = true;
 		RunUntil(() => connected);
-		new GameObject("main").AddComponent<MainContainer>().socket = socket;
-		return socket;
+		return main.socket;
 	}
 
 	// Chat on the game socket, as the main scene registers it.
@@ -182,8 +195,8 @@ public class AllianceTests : IDisposable
 		Assert.False(open.Find(r => r.player_id == GameServer.LEADER_ID).isOwnRequest);
 
 		requests.SendAllianceRequest(GameServer.ALLIANCE_ID, 0, "Conscript", 10, string.Empty, null);
-		RunUntil(() => listener.Last(Constants.OpenRetryDialog) != null);
-		Assert.Equal("wait before asking again", ((ConfirmationVO)listener.Last(Constants.OpenRetryDialog).Body).description);
+		RunUntil(() => listener.Last("showConfirmation") != null);
+		Assert.Equal("wait before asking again", ((ConfirmationVO)listener.Last("showConfirmation").Body).description);
 	}
 
 	// Job 29: the search lists the alliances whose name holds the text; none hold "nothing".
@@ -247,6 +260,24 @@ public class AllianceTests : IDisposable
 			Assert.Equal("Only the overlord can found the alliance base.", ((ConfirmationVO)listener.Last("showConfirmation").Body).description);
 	}
 
+	// Job 33: the grotto offers its relics; exploring one runs it.
+	[Fact]
+	public void ExploringARelicRunsIt()
+	{
+		JoinedAlliance();
+		UseSocket();
+		bool answered = false;
+		GrottoProxy.Instance.RequireMyExplore(reply => answered = true);
+		RunUntil(() => answered);
+		Assert.Equal(GrottoVO.Status.READY, GrottoProxy.Instance.Status);
+		Assert.Equal(new uint[] { 1, 2, 3 }, GrottoProxy.Instance.RelicList.unExporedlist);
+		answered = false;
+		GrottoProxy.Instance.StartExplor(2, reply => answered = true);
+		RunUntil(() => answered);
+		Assert.Equal(GrottoVO.Status.RUNNING, GrottoProxy.Instance.Status);
+		Assert.Equal(2u, GrottoProxy.Instance.CurExplore.relic);
+	}
+
 	// Job 34: a message to the realm shows at once as pending, then as sent when the server echoes
 	// it; the alliance's room is joined with the alliance.
 	[Fact]
@@ -256,7 +287,6 @@ public class AllianceTests : IDisposable
 		ChatProxy chat = UseChat();
 		RunUntil(() => chat.GetJoinedStatus(ChatRoomType.RoomType.ALLIANCE));
 		chat.SendMessage("hello", ChatRoomType.RoomType.REALM);
-		Host.Run(1);
 		PlayerChatMessageVO mine = (PlayerChatMessageVO)chat.GetRoomMessagesQueue(ChatRoomType.RoomType.REALM).FindLast(m => m.Text == "hello");
 		Assert.Equal(PlayerChatMessageVO.SendStatusValues.Pending, mine.SendStatus);
 		RunUntil(() => ((PlayerChatMessageVO)chat.GetRoomMessagesQueue(ChatRoomType.RoomType.REALM).FindLast(m => m.Text == "hello")).SendStatus == PlayerChatMessageVO.SendStatusValues.Sent);
@@ -293,11 +323,16 @@ public class AllianceTests : IDisposable
 		Assert.Empty(((List<List<BlockResponseVO.Block>>)listener.Last("update_block_list").Body)[0]);
 	}
 
-	// Job 37: downloaded mail is kept on the device, a mail in the mails tab and a report in the
-	// reports tab; a sent mail goes to the sent tab.
+	// Job 37: the chrome's mail button opens the mail dialog; downloaded mail is kept on the device,
+	// a mail in the mails tab and a report in the reports tab; a sent mail goes to the sent tab.
 	[Fact]
 	public void DownloadedMailIsListedByTabAndASentMailInTheSentTab()
 	{
+		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
+		DialogsProxy dialogs = Proxy<DialogsProxy>(DialogsProxy.NAME);
+		dialogs.OpenDialog("messageDialog");
+		RunUntil(() => dialogs.CurrentOpenedDialogID == "messageDialog");
+		Assert.True(ApplicationFacade.Instance.HasMediator(MessageDialogMediator.NAME));
 		MessageProxy mail = MessageProxy.GetInstance();
 		mail.DownloadMessages(true);
 		RunUntil(() => listener.Last("MESSAGE_DOWNLOAD") != null);
