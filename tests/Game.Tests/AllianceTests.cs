@@ -96,7 +96,7 @@ public class AllianceTests : IDisposable
 
 		public override IList<string> ListNotificationInterests()
 		{
-			return new List<string> { "search_all_alliance_result", "updateAlliancePendingRequest", "update_alliance_reports_request_data",
+			return new List<string> { "search_all_alliance_result", "updateAlliancePendingRequest",
 				"playersBlocked", "update_block_list", "update_alliacne_gift_list", "MESSAGE_DOWNLOAD", "showConfirmation" };
 		}
 
@@ -179,7 +179,7 @@ public class AllianceTests : IDisposable
 	public void AHelpRequestStartsTheCoolDownAndASecondIsRefused()
 	{
 		JoinedAlliance();
-		ChatProxy chat = UseChat();
+		UseChat();
 		AllianceRequestProxy requests = Proxy<AllianceRequestProxy>(AllianceRequestProxy.NAME);
 		Assert.Equal(5000, requests.GetLimitByRequestType(1));
 		bool sent = false;
@@ -287,10 +287,10 @@ public class AllianceTests : IDisposable
 		ChatProxy chat = UseChat();
 		RunUntil(() => chat.GetJoinedStatus(ChatRoomType.RoomType.ALLIANCE));
 		chat.SendMessage("hello", ChatRoomType.RoomType.REALM);
-		PlayerChatMessageVO mine = (PlayerChatMessageVO)chat.GetRoomMessagesQueue(ChatRoomType.RoomType.REALM).FindLast(m => m.Text == "hello");
-		Assert.Equal(PlayerChatMessageVO.SendStatusValues.Pending, mine.SendStatus);
-		RunUntil(() => ((PlayerChatMessageVO)chat.GetRoomMessagesQueue(ChatRoomType.RoomType.REALM).FindLast(m => m.Text == "hello")).SendStatus == PlayerChatMessageVO.SendStatusValues.Sent);
-		Assert.True(((PlayerChatMessageVO)chat.GetRoomMessagesQueue(ChatRoomType.RoomType.REALM).FindLast(m => m.Text == "hello")).IsOwnMessage);
+		Func<PlayerChatMessageVO> mine = () => (PlayerChatMessageVO)chat.GetRoomMessagesQueue(ChatRoomType.RoomType.REALM).FindLast(m => m.Text == "hello");
+		Assert.Equal(PlayerChatMessageVO.SendStatusValues.Pending, mine().SendStatus);
+		RunUntil(() => mine().SendStatus == PlayerChatMessageVO.SendStatusValues.Sent);
+		Assert.True(mine().IsOwnMessage);
 	}
 
 	// Job 35: the chat rotator's banners load for the realm.
