@@ -346,7 +346,10 @@ namespace StandInServer
 				signIn["player_quests_on_login"] = JToken.FromObject(PlayerQuests());
 				signIn["capital"]["generals"] = JToken.FromObject(m_Generals.Values.ToList());
 				signIn["capital"]["general_slot"] = JToken.FromObject(AssistantList());
-				// The tutorial's offline answers read the Great Dragon of the city.
+				// The tutorial's offline answers read the city's resources and its Great Dragon.
+				if (signIn["capital"]["resources"] == null) {
+					signIn["capital"]["resources"] = JToken.FromObject(new Dictionary<string, long> { { "gold", 1000 }, { "food", 1000 }, { "wood", 1000 }, { "stone", 1000 }, { "ore", 1000 } });
+				}
 				if (signIn["capital"]["all_dragons"] == null) {
 					signIn["capital"]["all_dragons"] = JToken.FromObject(new[] { new Dictionary<string, object> {
 						{ "type", "GreatDragon" }, { "level", 1 }, { "life", 0 }, { "maximum_life", 0 }, { "is_in_city", true }, { "name", "Great Dragon" },

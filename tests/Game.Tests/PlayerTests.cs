@@ -55,10 +55,16 @@ public class PlayerTests : IDisposable
 		server.Start(0);
 		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
 		ApplicationVO.apiServer = server.Url + "api/";
+		// The loading scene's container, which the model reads; inactive, so it doesn't start the game.
+		GameObject loading = new GameObject("Loading");
+		loading.SetActive(false);
+		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
 	}
 
 	public void Dispose()
 	{
+		// Off again, as at the tutorial's end.
+		DServerConnection.instance.OfflineMode = SocketConnection.OfflineMode = false;
 		Host.RealTime = false;
 		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
 		server.Stop();
@@ -96,7 +102,7 @@ public class PlayerTests : IDisposable
 		return facade;
 	}
 
-	// The recommended quests of the stand-in's manifest, each rewarding some gold.
+	// The recommended quests of the stand-in's manifest, each rewarding some gold (and no items).
 	static void QuestManifest()
 	{
 		List<QuestVO> quests = new List<QuestVO>();
@@ -109,6 +115,7 @@ public class PlayerTests : IDisposable
 			quests = new Dictionary<string, IList<QuestVO>> { { "building", quests } },
 			recommended_quests = GameServer.QUESTS,
 		};
+		ItemsManifestProxy.itemsManifestVO.protoItemsByName = new Dictionary<string, ItemManifestVO>();
 	}
 
 	static QuestVO Quest(string name)
@@ -295,7 +302,7 @@ public class PlayerTests : IDisposable
 		facade.RegisterCommand("storyboardNextButtonClicked", typeof(FTEFlowCommand));
 		StoryboardProxy storyboards = facade.RetrieveProxy("storyboard") as StoryboardProxy;
 
-		facade.SendNotification("startup");
+		Host.Frame(); // MainContainer.Start sends "startup"
 		Assert.True(main.Storyboard.gameObject.activeSelf);
 		Assert.Equal(storyboards.GetStoryboardByID(StoryboardID.A).Text, main.Storyboard.TextLabel.text);
 
@@ -314,12 +321,31 @@ public class PlayerTests : IDisposable
 		facade.RegisterCommand("initializeModel", typeof(InitializeModelCommand));
 		facade.SendNotification("initializeModel");
 		ApplicationVO.fte_complete = true;
-		facade.RegisterCommand("startup", typeof(FTEFlowCommand));
+		facade.RegisterCommand("storyboardNextButtonClicked", typeof(FTEFlowCommand));
 
-		facade.SendNotification("startup");
+		facade.SendNotification("storyboardNextButtonClicked");
 
 		Assert.Equal(-1, FTEFlowCommand.currentStateIndex);
 		Assert.Null((facade.RetrieveProxy("storyboard") as StoryboardProxy).CurrentStoryboardID);
+	}
+
+	[Fact]
+	public void TheRealmListMarksThePlayersRealmAndAMoveTakesThePlayerThere()
+	{
+		SignIn();
+		RealmsProxy realms = ApplicationFacade.Instance.RetrieveProxy(RealmsProxy.NAME) as RealmsProxy;
+		IList<RealmVO> list = null;
+		realms.GetRealmsList(l => list = l);
+		RunUntil(() => list != null);
+		Assert.Equal(new[] { true, false, false }, list.Select(r => r.IsCurrent));
+
+		BaseVO moved = null;
+		realms.ChangeRealm(list[1].ID, vo => moved = vo);
+		RunUntil(() => moved != null);
+		list = null;
+		realms.GetRealmsList(l => list = l);
+		RunUntil(() => list != null);
+		Assert.Equal(new[] { false, true, false }, list.Select(r => r.IsCurrent));
 	}
 
 	[Fact]
