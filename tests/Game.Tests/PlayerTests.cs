@@ -12,7 +12,7 @@ using Xunit;
 /// Issue 13 (the player's part) against the stand-in game server: the generals that come with the
 /// city and their slots, the gacha, quest claims (online and, during the first-time tutorial,
 /// offline), the PvE campaign's attack state, level-up claims, the tutorial's storyboards and BI
-/// steps, and the beginner protection offer.
+/// steps, the beginner protection offer, and the realm list and the move to another realm.
 /// </summary>
 [Collection("Game")]
 public class PlayerTests : IDisposable
