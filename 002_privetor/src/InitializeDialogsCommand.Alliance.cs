@@ -24,7 +24,7 @@ public partial class InitializeDialogsCommand
 		RegisterAllianceDialog(dialogs, "allianceRequestMemberInfo", "AllianceRequestMemberInfo", ALLIANCE_POPUP_DIALOG, typeof(AllianceRequestMemberInfoMediator));
 		RegisterAllianceDialog(dialogs, "allianceMessageOfDay", "AllianceMessageOfDay", ALLIANCE_POPUP_DIALOG, typeof(AllianceMessageOfDayMediator));
 		RegisterAllianceDialog(dialogs, "setDiplymaticdialog", "SetDiplomaticPanel", ALLIANCE_POPUP_DIALOG, typeof(SetAllianceDiplymaticMediator));
-		RegisterAllianceDialog(dialogs, "allianceDetailsInfo", "AllianceDetailsInfo", ALLIANCE_MAIN_DIALOG);
+		RegisterAllianceDialog(dialogs, "allianceDetailsInfo", "AllianceDetailsInfo", ALLIANCE_MAIN_DIALOG, typeof(AllianceDetailsInfoMediator));
 		RegisterAllianceDialog(dialogs, "alliance_info_DIY_flag_dialog", "AllianceCustomFlagDialog", ALLIANCE_POPUP_DIALOG);
 		RegisterAllianceDialog(dialogs, "alliance_info_editor_dialog", "AllianceInfoEditorDialog", ALLIANCE_POPUP_DIALOG);
 		RegisterAllianceDialog(dialogs, "allianceAssignLeader", "AllianceAssignLeaderList", ALLIANCE_POPUP_DIALOG);

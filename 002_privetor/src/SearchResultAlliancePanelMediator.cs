@@ -26,11 +26,11 @@ public class SearchResultAlliancePanelMediator: DialogMediator<SearchResultAllia
 		DialogContentComponent.InitUI();
 		DialogContentComponent.ViewFilterHandler += HandleDialogContentComponentViewFilterHandler;
 		DialogContentComponent.ViewAllAllianceHandler += HandleDialogContentComponentViewAllAllianceHandler;
+		DialogContentComponent.tableView.itemForRowAtIndexPath = CellOfList;	
+        DialogContentComponent.tableView.numOfRows = GetTotalNum;
 		// Data that is null or not a dictionary makes UpdateData do nothing.
 		UpdateData(request.Data as Dictionary<string,object>);
 			
-		DialogContentComponent.tableView.itemForRowAtIndexPath = CellOfList;	
-        DialogContentComponent.tableView.numOfRows = GetTotalNum;
 		
 	}
 	

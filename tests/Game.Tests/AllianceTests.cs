@@ -97,7 +97,7 @@ public class AllianceTests : IDisposable
 		public override IList<string> ListNotificationInterests()
 		{
 			return new List<string> { "search_all_alliance_result", "updateAlliancePendingRequest",
-				"playersBlocked", "update_block_list", "update_alliacne_gift_list", "MESSAGE_DOWNLOAD", "showConfirmation" };
+				"playersBlocked", "update_block_list", "update_alliacne_gift_list", "MESSAGE_DOWNLOAD", "showConfirmation", "showToasterMessage" };
 		}
 
 		public override void HandleNotification(INotification notification)
@@ -120,14 +120,20 @@ public class AllianceTests : IDisposable
 		RunUntil(() => PlayerProxy.Instance.PlayerVO.alliance != null);
 	}
 
+	// The main scene's container, as MainEnter loads it.
+	static MainContainer UseMain()
+	{
+		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
+		return (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
+	}
+
 	// The game socket, logged in, on the main container where the proxies look for it.
 	GameSocket UseSocket()
 	{
 		ApplicationVO.socketServer = "127.0.0.1";
 		ApplicationVO.socketPort = server.SocketPort;
 		ApplicationVO.mobileID = "device";
-		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
-		MainContainer main = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
+		MainContainer main = UseMain();
 		main.socket = new GameObject("socket").AddComponent<GameSocket>();
 		bool connected = false;
 		main.socket.Connected += (sender, e) => connected = true;
@@ -209,6 +215,37 @@ public class AllianceTests : IDisposable
 		RunUntil(() => listener.Last("search_all_alliance_result") != null);
 		CreateAllianceResponse response = (CreateAllianceResponse)listener.Last("search_all_alliance_result").Body;
 		Assert.Equal(found, response.alliances.Count);
+	}
+
+	// Job 29: a recommended alliance picked from the search results shows its details; applying
+	// from them opens the application form, which sends the application to the alliance.
+	[Fact]
+	public void ApplyingFromAnAlliancesDetailsSendsTheApplication()
+	{
+		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
+		// The dialogs' manager and the search results' mediator, as InitializeViewCommand registers
+		// them, and the three dialogs' contents.
+		ApplicationFacade.Instance.RegisterMediator(new DialogsManagerMediator(UseMain().DialogsManager));
+		ApplicationFacade.Instance.RegisterMediator(new SearchResultAlliancePanelMediator());
+		foreach (Type content in new[] { typeof(SearchResultAlliancePanel), typeof(AllianceDetailsInfo), typeof(ApplyAlliance) })
+			Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/" + content.Name, content);
+		DialogsProxy dialogs = Proxy<DialogsProxy>(DialogsProxy.NAME);
+		AllianceProxy.RecommendedAlliances(new int[0], new int[0]);
+		RunUntil(() => dialogs.CurrentOpenedDialogID == "searchAllianceResultPanel");
+		SearchResultAlliancePanel results = UnityEngine.Object.FindObjectOfType<SearchResultAlliancePanel>();
+		((SearchAllianceResultItem)results.tableView.CellForRowAtIndexPath(0)).gameObject.SendMessage("OnItemClicked");
+		RunUntil(() => dialogs.CurrentOpenedDialogID == "allianceDetailsInfo");
+		Assert.True(ApplicationFacade.Instance.HasMediator(AllianceDetailsInfoMediator.NAME));
+		AllianceDetailsInfo details = UnityEngine.Object.FindObjectOfType<AllianceDetailsInfo>();
+		Assert.Equal(GameServer.ALLIANCE_NAME, details.allianceVO.name);
+		Assert.Equal(GameServer.LEADER_NAME, details.txtChancellor.text);
+		Assert.True(details.btnApply.isEnabled);
+
+		details.ApplyForJoin();
+		RunUntil(() => dialogs.CurrentOpenedDialogID == "applyjoinalliancepanel");
+		UnityEngine.Object.FindObjectOfType<ApplyAlliance>().ApplyJoin();
+		RunUntil(() => listener.Last("showToasterMessage") != null);
+		Assert.Equal(PrivetorUtilities.DI18n.T("toaster.alliance.join"), ((ToasterMessageVO)listener.Last("showToasterMessage").Body).Text);
 	}
 
 	// Job 30: with the gifts' configuration the level's point cap is known; no gift waits.
