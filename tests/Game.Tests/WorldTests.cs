@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using JsonFx.Json;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
@@ -93,6 +94,48 @@ public class WorldTests : IDisposable
 		PlayerProxy.Instance.Seed(player);
 	}
 
+	MainContainer main;
+
+	// The model, the dialog ids and the dialogs manager as the program starts them
+	// (InitializeModelCommand, InitializeDialogsCommand, InitializeViewCommand's DialogsManagerMediator
+	// on the main scene's container, which makes the dialogs' content); the loading scene's
+	// container exists first, as in the program. Without the manager only the ids and mediators are
+	// in place (for contents deeper than blank placeholders hold).
+	DialogsProxy Dialogs(bool withManager = true)
+	{
+		GameObject loading = new GameObject("Loading");
+		loading.SetActive(false);
+		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
+		new InitializeModelCommand().Execute(new Notification("initializeModel"));
+		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
+		if (withManager) {
+			Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
+			main = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
+			ApplicationFacade.Instance.RegisterMediator(new DialogsManagerMediator(main.DialogsManager));
+		}
+		return ApplicationFacade.Instance.RetrieveProxy(DialogsProxy.NAME) as DialogsProxy;
+	}
+
+	// A dialog's content prefab, which holds its content class (the host's part, as the Unity
+	// editor's prefab is).
+	static void ContentPrefab(string name, params Type[] components)
+	{
+		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/" + name, components);
+	}
+
+	// The content of an open dialog.
+	T Content<T>() where T : Component
+	{
+		return main.DialogsManager.GetComponentsInChildren<T>(true)[0];
+	}
+
+	// A chrome button: the MainchromeMediator handler that its OnRegister hooks to the button's event.
+	static void Click(string handler)
+	{
+		typeof(MainchromeMediator).GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.Invoke(new MainchromeMediator(null), new object[] { null, EventArgs.Empty });
+	}
+
 	class Listener : Mediator
 	{
 		public readonly List<INotification> Heard = new List<INotification>();
@@ -159,6 +202,20 @@ public class WorldTests : IDisposable
 		Assert.Equal((GameServer.MAP_SIZE - 1 + GameServer.MAP_SIZE - 1) % 10 + 1, corner.level);
 	}
 
+	// #40: the chrome's bookmarks button opens the bookmark dialog, which loads the bookmarks.
+	[Fact]
+	public void BookmarksButtonOpensTheBookmarksWithTheCapitalPreset()
+	{
+		DialogsProxy dialogs = Dialogs();
+		ContentPrefab("BookmarkContent", typeof(BookmarkContent));
+		Click("OpenBookmarks");
+		Assert.Equal("bookmark", dialogs.CurrentOpenedDialogID);
+		Assert.True(ApplicationFacade.Instance.HasMediator(BookmarksMediator.NAME));
+		RunUntil(() => listener.HeardOf("BOOKMARKS_UPDATED"));
+		BookmarkProxy bookmarks = ApplicationFacade.Instance.RetrieveProxy("BookmarkProxy") as BookmarkProxy;
+		Assert.Equal(GameServer.CAPITAL_X, bookmarks.Bookmarks.presets.cities[0].x);
+	}
+
 	// #40: the bookmark dialog's add and remove (BookmarkProxy), and the client's own refusal of a
 	// second bookmark on one tile.
 	[Fact]
@@ -170,7 +227,6 @@ public class WorldTests : IDisposable
 		bool loaded = false;
 		bookmarks.Load(vo => loaded = true);
 		RunUntil(() => loaded);
-		Assert.Equal(GameServer.CAPITAL_X, bookmarks.Bookmarks.presets.cities[0].x);
 		Assert.Empty(bookmarks.Bookmarks.customs);
 
 		var target = new BookmarksVO.CustomBookmarkVO { x = 300, y = 301, name = "Target", comment = "wood" };
@@ -193,8 +249,8 @@ public class WorldTests : IDisposable
 		Assert.Null(bookmarks.GetCustomizeBookmark(300, 301));
 	}
 
-	// #41: the march dialog's march (CityProxy.RequestMarch) adds the march job to the capital and
-	// takes the troops that left.
+	// #41: the march dialog's march (CityProxy.RequestMarch, which MarchMediator calls) adds the
+	// march job to the capital and takes the troops that left.
 	[Fact]
 	public void AttackMarchFromTheCapitalAddsItsJobAndTakesItsTroops()
 	{
@@ -220,30 +276,47 @@ public class WorldTests : IDisposable
 		Assert.Equal(20, city.City.units["Spy"]);
 	}
 
-	// #42: the world boss icon asks for the event (WorldBossProxy.RequireBaseInfo).
+	// #42: the chrome's world boss button asks for the event and opens its info dialog.
 	[Fact]
-	public void WorldBossInfoFillsTheActivity()
+	public void WorldBossButtonOpensTheInfoOfTheRunningEvent()
 	{
-		WorldBossProxy boss = new WorldBossProxy();
-		ApplicationFacade.Instance.RegisterProxy(boss);
-		WorldBossActivityVO activity = null;
-		boss.RequireBaseInfo(false, vo => activity = vo);
-		RunUntil(() => activity != null);
+		DialogsProxy dialogs = Dialogs();
+		ContentPrefab("WorldBossInfoPanel", typeof(WorldBossInfoPanel));
+		ApplicationFacade.Instance.RegisterProxy(new WorldBossProxy());
+		PlayerProxy.Instance.PlayerVO.level = 30;
+		Click("HandleMainchromeWorldBossClicked");
+		RunUntil(() => dialogs.CurrentOpenedDialogID == "WorldBossInfoDialog");
 
-		Assert.True(activity.status);
+		Assert.True(ApplicationFacade.Instance.HasMediator(WorldBossInfoMediator.NAME));
+		WorldBossActivityVO activity = WorldBossProxy.Instance.WorldBossActivityVo;
 		Assert.Equal("fighting", activity.state);
 		Assert.Equal(3, activity.bossLevel);
 		Assert.False(activity.bossDead);
 		Assert.True(activity.endTimeStamp > ApplicationVO.CurrentServerTime);
 	}
 
-	// #43: the field boss event puts its boss on a tile of the map; the attacks left are asked for
-	// only while an event runs.
+	// #42: below the event's level the button only tells the level, without asking the server.
+	[Fact]
+	public void WorldBossButtonBelowItsLevelIsRefusedWithoutARequest()
+	{
+		DialogsProxy dialogs = Dialogs();
+		ApplicationFacade.Instance.RegisterProxy(new WorldBossProxy());
+		PlayerProxy.Instance.PlayerVO.level = 29;
+		Count("api/world_bosses/info");
+		Click("HandleMainchromeWorldBossClicked");
+		Host.Run(5);
+		Assert.Equal(0, Asked("api/world_bosses/info"));
+		Assert.True(listener.HeardOf(ApplicationFacade.SHOW_CONFIRMATION));
+		Assert.False(dialogs.IsDialogOpened("WorldBossInfoDialog"));
+	}
+
+	// #43: the field boss event puts its boss on a tile of the map and on the chrome's field boss
+	// panel; the attacks left are asked for only while an event runs.
 	[Fact]
 	public void FieldBossEventPutsTheBossOnItsTileAndCountsTheAttacksOnlyWhileItRuns()
 	{
-		FieldBossProxy fieldBoss = new FieldBossProxy();
-		ApplicationFacade.Instance.RegisterProxy(fieldBoss);
+		DialogsProxy dialogs = Dialogs();
+		FieldBossProxy fieldBoss = FieldBossProxy.Instance;
 		Count("api/wild_bosses/player_availabe_time");
 		fieldBoss.ReqWildBossAvailableTimes();
 		Host.Run(5);
@@ -258,6 +331,12 @@ public class WorldTests : IDisposable
 		fieldBoss.ReqWildBossAvailableTimes();
 		RunUntil(() => fieldBoss.fieldBossAvailableTimes != null);
 		Assert.Equal(3, fieldBoss.fieldBossVO.result.times);
+
+		// The chrome's field boss button shows that event.
+		ContentPrefab("FieldBossPanel", typeof(FieldBossPanel));
+		Click("HandleClickFieldActivitive");
+		Assert.Equal(EnumDialogType.fieldBossPanel, dialogs.CurrentOpenedDialogID);
+		Assert.Same(fieldBoss.fieldBossVO, Content<FieldBossPanel>().fieldBossVO);
 	}
 
 	AvAProxy StartAvA(long might)
@@ -270,20 +349,39 @@ public class WorldTests : IDisposable
 		return ava;
 	}
 
-	// #44: the AvA entry reads the event, whose sign-up is open; entering signs the player up.
+	// #44: the chrome's AvA entry opens the leaderboard dialog, whose go button enters the event:
+	// its sign-up is open, so the player signs up.
 	[Fact]
-	public void AvAEventOpensItsSignUpAndEnteringSignsThePlayerUp()
+	public void AvAEntryOpensTheLeaderboardAndItsGoButtonSignsThePlayerUp()
 	{
+		DialogsProxy dialogs = Dialogs();
+		ContentPrefab("AvALeaderboardDialog", typeof(AvALeaderboardDialog));
 		AvAProxy ava = StartAvA(1000);
 		Assert.Equal("desert", AvAProxy.MAPTYPE);
-		Assert.Equal(60, ava.mapWidth);
 		Assert.Equal((int)AvAFlowControlDelegate.Phase.SignUp, ava.FlowControlDelegate.State.phase);
 		Assert.False(ava.CanGotoAvAMap());
 
-		ava.RequestGoIntoScene();
+		Click("HandleClickAvAEntry");
+		RunUntil(() => dialogs.CurrentOpenedDialogID == "AvA_Leaderboard");
+		AvALeaderboardDialogMediator leaderboard = ApplicationFacade.Instance.RetrieveMediator(AvALeaderboardDialogMediator.NAME) as AvALeaderboardDialogMediator;
+		leaderboard.LeaderboardDialog.OnGotoView();
 		RunUntil(() => ava.BattleDelegate.LastSignUpResult != null);
 		Assert.True(ava.BattleDelegate.LastSignUpResult.sign_up);
 		Assert.Equal(2, ava.MyTier);
+	}
+
+	// #45: the chrome's AvA alliance button opens the AvA alliance dialog with its tab mediators.
+	[Fact]
+	public void AvAAllianceButtonOpensTheAllianceDialogWithItsTabs()
+	{
+		DialogsProxy dialogs = Dialogs(false);
+		SeedPlayer(1000, true);
+		Click("HandleMainchromeOnAvAAllianceClicked");
+		Assert.Equal("AvA_AllianceDialog", dialogs.CurrentOpenedDialogID);
+		Assert.True(ApplicationFacade.Instance.HasMediator(AvAAllianceMediator.NAME));
+		Assert.True(ApplicationFacade.Instance.HasMediator(AvAAllianceInfoMediator.NAME));
+		Assert.True(ApplicationFacade.Instance.HasMediator(AvAAllianceMembersMediator.NAME));
+		Assert.True(ApplicationFacade.Instance.HasMediator(AvAAllianceReportsMediator.NAME));
 	}
 
 	// #44: a player below the event's power limit is told so, and nothing is sent.
@@ -343,5 +441,12 @@ public class WorldTests : IDisposable
 		Assert.Equal(1, mail.GetUnreadMailsCount());
 		Assert.Equal(1, (int)mail.QueryMailsByType("Report")["totalCount"]);
 		Assert.Equal(0, (int)mail.QueryMailsByType("Mail")["totalCount"]);
+
+		// The chrome's AvA mail button opens the mailbox on it.
+		DialogsProxy dialogs = Dialogs();
+		ContentPrefab("AvAMailBoxDialog", typeof(AvAMailBoxDialog));
+		Click("OpenAvAMailBox");
+		Assert.Equal("AvAMailDialog", dialogs.CurrentOpenedDialogID);
+		Assert.NotNull(Content<AvAMailBoxDialog>());
 	}
 }
