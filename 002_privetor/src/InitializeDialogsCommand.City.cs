@@ -29,6 +29,7 @@ public partial class InitializeDialogsCommand
 		RegisterCityDialog(dialogs, "new_troop_dialog", "NewTroopDialog", CITY_MAIN_DIALOG, typeof(TroopUpgradeDialogMediator), typeof(NewTroopUpgradeMediator));
 		RegisterCityDialog(dialogs, "TROOP_UPGRADE_BUY_ITEM_DIALOG", "TroopupgradeBuyItemDialog", CITY_POPUP_DIALOG, typeof(TroopUpgradeBuyItemMediator));
 		RegisterCityDialog(dialogs, "troop_upgradebuilding_unlock_popup", "TroopUngradeBuildingUnLockPopup", CITY_POPUP_DIALOG, typeof(TroopUpgradeBuildingUnlockMediator));
+		RegisterCityDialog(dialogs, "troop_upgradebuilding_lock_popup", "TroopUngradeBuildingLockPopup", CITY_POPUP_DIALOG);
 		RegisterCityDialog(dialogs, "researchDialog", "ResearchDialog", CITY_MAIN_DIALOG, typeof(ResearchDialogMediator), typeof(BuildingDetailsMediator));
 		RegisterCityDialog(dialogs, HospitalDialogMediator.HOSPITAL_DIALOG, "HospitalDialog", CITY_MAIN_DIALOG, typeof(HospitalDialogMediator), typeof(BuildingDetailsMediator));
 		RegisterCityDialog(dialogs, "allianceHospitalDialog", "HospitalDialog", CITY_MAIN_DIALOG, typeof(HospitalDialogMediator));
