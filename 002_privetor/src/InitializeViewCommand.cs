@@ -28,6 +28,9 @@ public class InitializeViewCommand : SimpleCommand
 
 		RegisterMediator(new ToasterMediator(mainContainer.Toaster));
 		RegisterMediator(new ItemPopuMediator(mainContainer.itemPopuFrame));
+		// The chrome is laid out (its chat bar's expand tween made) before its mediator applies the
+		// saved expand states.
+		mainContainer.mainchrome.Layout();
 		RegisterMediator(new MainchromeMediator(mainContainer.mainchrome));
 
 		// Each mask is created before its mediator is built, because the mediator is given the

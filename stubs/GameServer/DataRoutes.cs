@@ -41,6 +41,8 @@ namespace StandInServer
 	[ProtoContract]
 	public class ManifestReply
 	{
+		// The split-test variant of the building guidance (1 to 3).
+		[ProtoMember(11, IsRequired = true)] public int multiplier = 1;
 		[ProtoMember(15)] public List<ManifestUnit> units = new List<ManifestUnit>();
 		[ProtoMember(20)] public ManifestTroopRecovery troop_recovery;
 		[ProtoMember(33, IsRequired = true)] public string dragon_feeds;

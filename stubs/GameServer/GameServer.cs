@@ -83,6 +83,9 @@ namespace StandInServer
 		readonly List<SocketSession> m_Sessions = new List<SocketSession>();
 		volatile bool m_Running;
 
+		// When set, each request served is written to it ("GET api/login 200"), as an access log.
+		public Action<string> Log;
+
 		public int Port { get; private set; }
 		public int SocketPort { get; private set; }
 
@@ -189,6 +192,7 @@ namespace StandInServer
 		void Serve(HttpListenerContext context)
 		{
 			Reply reply;
+			string line = context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath.TrimStart('/');
 			try {
 				Request request = ReadRequest(context.Request);
 				HttpHandler handler = Find(request.Path);
@@ -196,6 +200,8 @@ namespace StandInServer
 			} catch (Exception e) {
 				reply = Reply.Error(500, e.Message);
 			}
+			Action<string> log = Log;
+			if (log != null) log(line + " " + reply.Status);
 			try {
 				context.Response.StatusCode = reply.Status;
 				context.Response.ContentType = reply.ContentType;

@@ -49,6 +49,8 @@ namespace StandInServer
 
 		Reply Login(Request request)
 		{
+			Dictionary<string, object> capital;
+			lock (City.Lock) capital = City.Json();
 			return Reply.Json(new Dictionary<string, object> {
 				{ "timestamp", System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
 				{ "_session_id", SESSION_ID },
@@ -61,6 +63,7 @@ namespace StandInServer
 				{ "socket_server", "127.0.0.1" },
 				{ "socket_port", SocketPort },
 				{ "fte_complete", true },
+				{ "feature_turn_off", new string[0] },
 				{ "client_cachebreaker", "1" },
 				{ "locale_cachebreaker", "1" },
 				{ "manifest_cachebreaker", "1" },
@@ -82,22 +85,8 @@ namespace StandInServer
 					{ "research", new Dictionary<string, int>() },
 					{ "boosts", new Dictionary<string, long>() },
 				} },
-				{ "capital", new Dictionary<string, object> {
-					{ "id", CAPITAL_ID },
-					{ "type", "Capital" },
-					{ "name", "Capital" },
-					{ "realm_id", REALM_ID },
-					{ "x", 100 },
-					{ "y", 100 },
-					{ "buildings", new object[0] },
-					{ "jobs", new object[0] },
-					{ "marches", new object[0] },
-					{ "stationed_marches", new object[0] },
-					{ "generals", new object[0] },
-					{ "general_slot", new object[0] },
-					{ "units", new Dictionary<string, int>() },
-					{ "boosts", new Dictionary<string, long>() },
-				} },
+				// The capital as the city routes hold it.
+				{ "capital", capital },
 			});
 		}
 
@@ -106,6 +95,10 @@ namespace StandInServer
 		{
 			ItemsManifestDiff diff = new ItemsManifestDiff();
 			diff.store.Add(new ManifestItem { name = "BeginnerChestOne", icon = "BeginnerChestOne", type = "chest", price = 0, sale_price = 0, player_level = 1, buyable = false, usable = true, visible = true });
+			// The shop's order lists, one per tab (the client merges "production" into "resource").
+			foreach (string order in new[] { "featured", "resource", "production", "speedup", "general", "chest", "armor", "dragon_actions", "speedup_AvA", "general_AvA", "boost_AvA" })
+				diff.sorted_items.Add(new ItemOrder { order_type = order });
+			diff.sorted_items.Find(o => o.order_type == "chest").order_list.Add("BeginnerChestOne");
 			return Reply.Bytes(Serialize(diff));
 		}
 
@@ -219,6 +212,14 @@ namespace StandInServer
 	public class ItemsManifestDiff
 	{
 		[ProtoMember(1)] public List<ManifestItem> store = new List<ManifestItem>();
+		[ProtoMember(2)] public List<ItemOrder> sorted_items = new List<ItemOrder>();
+	}
+
+	[ProtoContract]
+	public class ItemOrder
+	{
+		[ProtoMember(1, IsRequired = true)] public string order_type;
+		[ProtoMember(2)] public List<string> order_list = new List<string>();
 	}
 
 	[ProtoContract]

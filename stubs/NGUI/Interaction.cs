@@ -113,7 +113,7 @@ public class UIButton : UIButtonColor
 // Button that swaps its target sprite for the normal, hover, pressed and disabled states.
 public class UIImageButton : MonoBehaviour
 {
-	public UISprite target;
+	[SerializeField] UISprite mTarget;
 	public string normalSprite;
 	public string hoverSprite;
 	public string pressedSprite;
@@ -136,6 +136,12 @@ public class UIImageButton : MonoBehaviour
 			if (c != null) c.enabled = value;
 			UpdateImage();
 		}
+	}
+
+	// The sprite it shows: the first sprite under the button unless set.
+	public UISprite target {
+		get { if (mTarget == null) mTarget = GetComponentInChildren<UISprite>(); return mTarget; }
+		set { mTarget = value; }
 	}
 
 	void OnEnable() { UpdateImage(); }
@@ -434,6 +440,9 @@ public class UIInput : MonoBehaviour
 		else if (string.IsNullOrEmpty(defaultText)) defaultText = label.text;
 		UpdateLabel();
 	}
+
+	// Without a label set, the input's label is the one among its children (as NGUI finds it).
+	void Awake() { if (label == null) label = GetComponentInChildren<UILabel>(); }
 
 	void Start() { Init(); }
 

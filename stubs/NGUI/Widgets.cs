@@ -256,12 +256,13 @@ public class UISprite : UIWidget
 		set { base.material = value; }
 	}
 
-	public UIAtlas.Sprite GetAtlasSprite() { return mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null; }
+	// Without an atlas (a blank sprite, whose atlas asset isn't there) the sprite is a blank one.
+	public UIAtlas.Sprite GetAtlasSprite() { return mAtlas != null ? mAtlas.GetSprite(mSpriteName) : new UIAtlas.Sprite { name = mSpriteName }; }
 
 	// A plain sprite takes the pixel size of its atlas sprite.
 	public override void MakePixelPerfect() {
 		base.MakePixelPerfect();
-		UIAtlas.Sprite sp = GetAtlasSprite();
+		UIAtlas.Sprite sp = mAtlas != null ? GetAtlasSprite() : null;
 		if (sp != null && GetType() == typeof(UISprite))
 			transform.localScale = new Vector3(Mathf.Round(sp.outer.width), Mathf.Round(sp.outer.height), 1f);
 	}

@@ -114,7 +114,8 @@ namespace UnityEngine {
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map) {
 			GameObject go = new GameObject(src.name);
 			go.m_ActiveSelf = src.m_ActiveSelf;
-			go.m_Placeholder = src.m_Placeholder;
+			// A copy of a part of a placeholder is a placeholder too.
+			go.m_Placeholder = parent == null ? src.IsPlaceholder : src.m_Placeholder;
 			go.m_FillDepth = src.m_FillDepth;
 			go.layer = src.layer;
 			go.tag = src.tag;

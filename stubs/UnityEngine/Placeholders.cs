@@ -71,6 +71,16 @@ namespace UnityEngine {
 			}
 		}
 
+		// For a field of an abstract component class (e.g. a UITweener): the first concrete
+		// subclass by name from the same assembly, or the class itself when there is none.
+		static Type ConcreteOf(Type t) {
+			Type found = null;
+			if (typeof(Component).IsAssignableFrom(t))
+				foreach (Type s in t.Assembly.GetTypes())
+					if (t.IsAssignableFrom(s) && CanMake(s) && (found == null || string.CompareOrdinal(s.FullName, found.FullName) < 0)) found = s;
+			return found ?? t;
+		}
+
 		static object Blank(Type ft, string name, GameObject owner) {
 			if (ft.IsArray) {
 				Type e = ft.GetElementType();
@@ -80,6 +90,7 @@ namespace UnityEngine {
 				return typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]) ? Activator.CreateInstance(ft) : null;
 			}
 			if (owner.m_FillDepth >= MaxFillDepth) return null;
+			if (ft.IsAbstract) ft = ConcreteOf(ft);
 			if (ft != typeof(GameObject) && ft != typeof(Transform) && !CanMake(ft)) return null;
 			GameObject child = NewChild(owner.transform, name, owner.m_FillDepth + 1);
 			if (ft == typeof(GameObject)) return child;
