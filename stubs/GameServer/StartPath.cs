@@ -51,13 +51,16 @@ namespace StandInServer
 		{
 			Dictionary<string, object> capital;
 			lock (City.Lock) capital = City.Json();
+			// The device's account (naid), when it is the e-mail account's (CoreRoutes.cs), else the
+			// returning player's.
+			long naid = request.Param("naid") == ACCOUNT_NAID.ToString() ? ACCOUNT_NAID : NAID;
 			return Reply.Json(new Dictionary<string, object> {
 				{ "timestamp", System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
 				{ "_session_id", SESSION_ID },
 				{ "player_id", PLAYER_ID.ToString() },
 				{ "capital_id", CAPITAL_ID.ToString() },
 				{ "realm_id", REALM_ID },
-				{ "naid", NAID },
+				{ "naid", naid },
 				{ "access_token", ACCESS_TOKEN },
 				{ "login_token", LOGIN_TOKEN },
 				{ "socket_server", "127.0.0.1" },

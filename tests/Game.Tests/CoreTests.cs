@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using PureMVC.Interfaces;
+using StandInServer;
+using UnityEngine;
+using Xunit;
+
+// The core part's jobs: each test runs the start as the Unity player has it (the "Loading" scene,
+// then "Main" with the main resource) against the stand-in game server, to the city view with the
+// main chrome, then works through the game's own chrome, notifications and dialog ids.
+[Collection("Game")]
+public class CoreTests : IDisposable
+{
+	readonly GameServer server = new GameServer();
+	readonly System.Collections.Concurrent.ConcurrentQueue<string> requests = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+	public CoreTests()
+	{
+		Host.Reset(true);
+		Host.RealTime = true;
+		Host.DataFolder = Path.Combine(Path.GetTempPath(), "core-tests-" + Guid.NewGuid().ToString("N"));
+		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			if (File.Exists(Path.Combine(dir.FullName, "Game.csproj"))) Host.ResourcesFolder = Path.Combine(dir.FullName, "Resources");
+		ApplicationFacade.Instance = null;
+		ApplicationVO.Clear();
+		CityProxy.ClearInstance();
+		ItemProxy.Clear();
+		MessageProxy.Clear();
+		ManifestProxy.manifestVO = null;
+		Host.RegisterScene("Loading", typeof(LoadingContainer));
+		Host.RegisterScene("Main", typeof(MainEnter));
+		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainResource), typeof(MainContainer));
+		Host.RegisterPrefab("Scenes/NCity/CityView", typeof(CityView));
+		Host.RegisterPrefab("Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog));
+		server.Log = requests.Enqueue;
+		server.Start(0);
+		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
+		Host.LoadScene("Loading", false);
+		Assert.True(Host.RunUntil(CityViewUp, 900), "the start did not reach the city view");
+	}
+
+	public void Dispose()
+	{
+		Host.RealTime = false;
+		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
+		server.Stop();
+		Host.Reset(true);
+		ApplicationFacade.Instance = null;
+	}
+
+	static ApplicationFacade Facade { get { return ApplicationFacade.Instance; } }
+	static Mainchrome Chrome { get { return MainContainer.Instance.mainchrome; } }
+
+	static bool CityViewUp()
+	{
+		CityMeditor city = Facade.RetrieveMediator(CityMeditor.NAME) as CityMeditor;
+		MainchromeMediator chrome = Facade.RetrieveMediator(MainchromeMediator.NAME) as MainchromeMediator;
+		return MainContainer.Instance != null && Facade.LoadingContainer == null && city != null && chrome != null
+			&& city.GetCityView() != null && city.GetCityView().gameObject.activeInHierarchy
+			&& chrome.ViewStateValue == MainchromeMediator.ViewState.CITY
+			&& MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.CITY;
+	}
+
+	// get_server -> login -> loading data -> "Main" -> StartupCommand -> the city view (the
+	// constructor): the Loading scene is gone and the common gameplay init asked for the
+	// post-login data.
+	[Fact]
+	public void TheStartReachesTheCityViewWithTheChrome()
+	{
+		Assert.Equal(GameServer.NAID, ApplicationVO.naid);
+		Assert.Null(GameObject.Find("Loading"));
+		Assert.True(Host.RunUntil(() => System.Array.IndexOf(requests.ToArray(), "GET api/player/post_login 200") >= 0, 300));
+	}
+
+	// Job #4: the chrome's city button shows the city view; each second's heart beat adds the
+	// city's production to its resources. (The switch to the map is left out: the map's first-visit
+	// guidance needs the mask squares of its prefab, which a blank placeholder lacks.)
+	[Fact]
+	public void TheChromeSwitchesBetweenCityAndMapAndTheHeartBeats()
+	{
+		Chrome.SwitchToCity();
+		Assert.True(Host.RunUntil(CityViewUp, 300));
+		long food = CityProxy.GetInstance().CityResources.resources["food"];
+		Assert.True(Host.RunUntil(() => CityProxy.GetInstance().CityResources.resources["food"] > food, 90));
+	}
+
+	// Job #66: the chrome's settings button opens the settings dialog with its mediator.
+	[Fact]
+	public void TheChromeOpensTheSettingsDialog()
+	{
+		Chrome.OpenSettings();
+		Assert.True(Host.RunUntil(() => (Facade.RetrieveProxy("dialogs") as DialogsProxy).IsDialogOpened("settingsDialog"), 120));
+		Assert.NotNull(Facade.RetrieveMediator(SettingsDialogMediator.NAME));
+	}
+
+	// Job #2: signing in with another player's e-mail account switches the game to that player: it
+	// starts again and comes back to the city view as them. A wrong password changes nothing.
+	[Fact]
+	public void AnEmailLoginSwitchesTheAccount()
+	{
+		ApplicationProxy app = Facade.RetrieveProxy("ApplicationProxy") as ApplicationProxy;
+		app.LoginPrivetor(GameServer.ACCOUNT_EMAIL, "wrong");
+		Host.Run(30);
+		Assert.Equal(GameServer.NAID, ApplicationVO.naid);
+		app.LoginPrivetor(GameServer.ACCOUNT_EMAIL, GameServer.ACCOUNT_PASSWORD);
+		Assert.True(Host.RunUntil(() => MainContainer.Instance == null || !CityViewUp(), 120), "the game did not restart");
+		Assert.True(Host.RunUntil(CityViewUp, 900), "no city view after the switch");
+		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
+	}
+}
