@@ -24,8 +24,32 @@ namespace StandInServer
 		public const int CHANGE_WALL_MODE = 0;
 		public const int FC_ALTAR = 11;
 		public const int ALTAR_INFO = 0;
+		public const int COMM_ERR = 1;
+		public const int ALTAR_REVIVE = 2;
+		public const int ALTAR_BUY_STONE = 6;
+		public const int ALTAR_EXCHANGE = 8;
+		public const int FC_RUST = 12;
+		public const int RUST_CANCEL = 2;
+		public const int RUST_SPEEDUP = 4;
+		public const int RUST_BUY_AND_SPEEDUP = 6;
 		public const int FC_TROOP_ADV = 16;
 		public const int TROOP_ADV_LIST = 0;
+		public const int TROOP_ADV_GET = 2;
+		public const int TROOP_ADV_REFRESH = 4;
+		public const int TROOP_ADV_SAVE = 6;
+		public const int TROOP_ADV_UPGRADE = 8;
+		// The altar's stones (the client's AltarStoneType) and its job (JobType and JobQueue).
+		public const int BLUE_STONE = 1;
+		public const int PURPLE_STONE = 2;
+		public const int REVIVE_JOB = 1;
+		// A troop brought back takes a blue stone and a second; a stone costs a ruby; 1000 of
+		// resources exchange for a blue stone.
+		public const int STONE_RUBIES = 1;
+		public const int RES_A_STONE = 1000;
+		// The speed-up items and the seconds each takes off a job.
+		public static readonly Dictionary<string, int> SPEEDUP_SECONDS = new Dictionary<string, int> { { "SpeedUp5m", 300 } };
+		// The resources by the client's ResType numbers.
+		static readonly string[] RES_TYPES = { null, "food", "wood", "stone", "ore", "gold" };
 
 		public const int LEVEL_COST = 100;
 		public const int LEVEL_SECONDS = 60;
@@ -45,6 +69,13 @@ namespace StandInServer
 			public int Rubies = 100;
 			public long Exp;
 			public int DefenseMode = 1;
+			public int TaxRate = 10;
+			// The altar's stones by type, the resources exchanged for them (by ResType), its jobs.
+			public readonly Dictionary<int, long> Stones = new Dictionary<int, long> { { BLUE_STONE, 50 }, { PURPLE_STONE, 0 } };
+			public readonly Dictionary<int, long> Exchanged = new Dictionary<int, long>();
+			public readonly List<RustJob> RustJobs = new List<RustJob>();
+			// The troops evolved: each one's level and attributes.
+			public readonly Dictionary<string, TroopAdvState> Advs = new Dictionary<string, TroopAdvState>();
 			public Dictionary<string, object> DefenseTroop = NoDefenseTroop();
 			public readonly List<Dictionary<string, object>> Buildings = new List<Dictionary<string, object>>();
 			public readonly List<Dictionary<string, object>> Jobs = new List<Dictionary<string, object>>();
@@ -132,6 +163,10 @@ namespace StandInServer
 				foreach (Dictionary<string, object> job in Jobs.FindAll(j => (int)j["run_at"] <= now)) {
 					Finish(job);
 				}
+				foreach (RustJob job in RustJobs.FindAll(j => j.RunAt <= now)) {
+					RustJobs.Remove(job);
+					Add(Units, job.Troop, (int)job.Qty);
+				}
 			}
 
 			public void Finish(Dictionary<string, object> job)
@@ -188,7 +223,7 @@ namespace StandInServer
 					{ "defense_troop", new Dictionary<string, object>(DefenseTroop) },
 					{ "max_wildernesses", 1 }, { "maximum_marches", 1 }, { "maximum_troops", 10000 },
 					{ "march_speed_multiplier", 1.0 }, { "building_speed_multiplier", 1.0 },
-					{ "tax_rate", 10 }, { "happiness", 90 }, { "recover_capacity", 1000 },
+					{ "tax_rate", TaxRate }, { "happiness", 90 }, { "recover_capacity", 1000 },
 				};
 			}
 
@@ -276,6 +311,16 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_CITY, CHANGE_WALL_MODE)] = ChangeWallMode;
 			ProtobufRoutes[Key(FC_ALTAR, ALTAR_INFO)] = AltarInfo;
 			ProtobufRoutes[Key(FC_TROOP_ADV, TROOP_ADV_LIST)] = TroopAdvList;
+			ProtobufRoutes[Key(FC_ALTAR, ALTAR_REVIVE)] = ReviveTroop;
+			ProtobufRoutes[Key(FC_ALTAR, ALTAR_BUY_STONE)] = BuyStone;
+			ProtobufRoutes[Key(FC_ALTAR, ALTAR_EXCHANGE)] = ExchangeStone;
+			ProtobufRoutes[Key(FC_RUST, RUST_CANCEL)] = CancelRustJob;
+			ProtobufRoutes[Key(FC_RUST, RUST_SPEEDUP)] = SpeedupRustJob;
+			ProtobufRoutes[Key(FC_RUST, RUST_BUY_AND_SPEEDUP)] = SpeedupRustJob;
+			ProtobufRoutes[Key(FC_TROOP_ADV, TROOP_ADV_GET)] = TroopAdvGet;
+			ProtobufRoutes[Key(FC_TROOP_ADV, TROOP_ADV_REFRESH)] = TroopAdvRefresh;
+			ProtobufRoutes[Key(FC_TROOP_ADV, TROOP_ADV_SAVE)] = TroopAdvSave;
+			ProtobufRoutes[Key(FC_TROOP_ADV, TROOP_ADV_UPGRADE)] = TroopAdvUpgrade;
 		}
 
 		// GET the capital; PUT renames it.
@@ -283,6 +328,11 @@ namespace StandInServer
 		{
 			lock (City.Lock) {
 				if (request.Method == "PUT" && !string.IsNullOrEmpty(request.Param("name"))) City.Name = request.Param("name");
+				int tax;
+				if (request.Method == "PUT" && int.TryParse(request.Param("tax_rate"), out tax)) {
+					if (tax < 0 || tax > 100) return Refused("tax rate out of range");
+					City.TaxRate = tax;
+				}
 				Dictionary<string, object> body = new Dictionary<string, object> { { "city", City.Json() } };
 				if (request.Method == "PUT") body["player"] = City.PlayerJson();
 				return Stamped(body);
@@ -655,20 +705,292 @@ namespace StandInServer
 			session.SendProtobuf(FC_COMM, COMM_OK, frame.MessageId, Serialize(ok));
 		}
 
-		// The troops the altar can bring back, and no stones.
+		static T Read<T>(ProtobufFrame frame)
+		{
+			return Serializer.Deserialize<T>(new MemoryStream(frame.Payload));
+		}
+
+		static void Answer<T>(SocketSession session, ProtobufFrame frame, T reply)
+		{
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
+		}
+
+		// A refused socket request: the generic error naming it, with the reason for the player.
+		static void SocketRefused(SocketSession session, ProtobufFrame frame, string why)
+		{
+			OkReply error = new OkReply { req_fc = (uint)frame.FeatureCode, req_fpc = (uint)frame.FunctionCode, req_mid = (ulong)frame.MessageId, msg = why };
+			session.SendProtobuf(FC_COMM, COMM_ERR, frame.MessageId, Serialize(error));
+		}
+
+		List<StoneCount> StoneList()
+		{
+			return City.Stones.Select(s => new StoneCount { altar_stone_type = s.Key, qty = s.Value }).ToList();
+		}
+
+		// The troops the altar can bring back, its stones and the resources exchanged so far.
 		void AltarInfo(SocketSession session, ProtobufFrame frame)
 		{
 			AltarInfoReply reply = new AltarInfoReply();
 			lock (City.Lock) {
+				City.Settle();
 				foreach (KeyValuePair<string, long> troop in City.AltarTroops) reply.altar_troops.Add(new TroopCount { troop = troop.Key, qty = troop.Value });
+				reply.altar_stones = StoneList();
+				reply.exchanged_resources = City.Exchanged.Select(r => new ResCount { res_type = r.Key, qty = r.Value }).ToList();
 			}
-			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
+			Answer(session, frame, reply);
 		}
 
-		// No troop has been evolved yet: an empty list.
+		// Troops come back for a blue stone each, in a revive job of a second a troop (one at a time).
+		void ReviveTroop(SocketSession session, ProtobufFrame frame)
+		{
+			TroopCount asked = Read<ReviveRequest>(frame).altar_troop;
+			lock (City.Lock) {
+				City.Settle();
+				long waiting;
+				City.AltarTroops.TryGetValue(asked.troop ?? string.Empty, out waiting);
+				string refusal = asked.qty < 1 || asked.qty > waiting ? "not so many troops at the altar"
+					: City.Stones[BLUE_STONE] < asked.qty ? "not enough stones"
+					: City.RustJobs.Count > 0 ? "revive queue is full" : null;
+				if (refusal != null) {
+					SocketRefused(session, frame, refusal);
+					return;
+				}
+				if (waiting == asked.qty) City.AltarTroops.Remove(asked.troop); else City.AltarTroops[asked.troop] = waiting - asked.qty;
+				City.Stones[BLUE_STONE] -= asked.qty;
+				RustJob job = new RustJob { Id = City.NextId++, Troop = asked.troop, Qty = asked.qty, Duration = (int)asked.qty, RunAt = CityNow() + (int)asked.qty };
+				City.RustJobs.Add(job);
+				Answer(session, frame, new ReviveReply {
+					altar_remain_troop = new TroopCount { troop = asked.troop, qty = waiting - asked.qty }, remain_stones = StoneList(), job = job.Message(),
+				});
+			}
+		}
+
+		// Stones for rubies: buy ids below 4 are blue stones, the others purple.
+		void BuyStone(SocketSession session, ProtobufFrame frame)
+		{
+			BuyStoneRequest request = Read<BuyStoneRequest>(frame);
+			int type = request.buy_id < 4 ? BLUE_STONE : PURPLE_STONE;
+			lock (City.Lock) {
+				if (request.qty < 1 || City.Rubies < STONE_RUBIES * request.qty) {
+					SocketRefused(session, frame, "not enough rubies");
+					return;
+				}
+				City.Rubies -= (int)(STONE_RUBIES * request.qty);
+				City.Stones[type] += request.qty;
+				Answer(session, frame, new BuyStoneReply { ruby = City.Rubies, remain_stone = new StoneCount { altar_stone_type = type, qty = City.Stones[type] } });
+			}
+		}
+
+		// The resources offered leave the city; each whole RES_A_STONE of them is a blue stone.
+		void ExchangeStone(SocketSession session, ProtobufFrame frame)
+		{
+			ExchangeRequest request = Read<ExchangeRequest>(frame);
+			lock (City.Lock) {
+				City.Settle();
+				Dictionary<string, long> cost = new Dictionary<string, long>();
+				long total = 0;
+				foreach (ResCount res in request.resources) {
+					if (res.res_type < 1 || res.res_type >= RES_TYPES.Length || res.qty < 0) {
+						SocketRefused(session, frame, "no such resource");
+						return;
+					}
+					long had;
+					cost.TryGetValue(RES_TYPES[res.res_type], out had);
+					cost[RES_TYPES[res.res_type]] = had + res.qty;
+					total += res.qty;
+				}
+				string refusal = total < RES_A_STONE ? "too little to exchange" : City.Pay(cost);
+				if (refusal != null) {
+					SocketRefused(session, frame, refusal);
+					return;
+				}
+				foreach (ResCount res in request.resources) {
+					long had;
+					City.Exchanged.TryGetValue(res.res_type, out had);
+					City.Exchanged[res.res_type] = had + res.qty;
+				}
+				City.Stones[BLUE_STONE] += total / RES_A_STONE;
+				ExchangeReply reply = new ExchangeReply { blue_stone = City.Stones[BLUE_STONE] };
+				for (int type = 1; type < RES_TYPES.Length; type++) reply.city_resources.Add(new ResCount { res_type = type, qty = City.Resources[RES_TYPES[type]] });
+				reply.exchanged_resources = City.Exchanged.Select(r => new ResCount { res_type = r.Key, qty = r.Value }).ToList();
+				Answer(session, frame, reply);
+			}
+		}
+
+		// A cancelled revive gives the altar its troops and stones back.
+		void CancelRustJob(SocketSession session, ProtobufFrame frame)
+		{
+			long id = Read<RustJobRequest>(frame).id;
+			lock (City.Lock) {
+				City.Settle();
+				RustJob job = City.RustJobs.Find(j => j.Id == id);
+				if (job == null) {
+					SocketRefused(session, frame, "no such job");
+					return;
+				}
+				City.RustJobs.Remove(job);
+				long waiting;
+				City.AltarTroops.TryGetValue(job.Troop, out waiting);
+				City.AltarTroops[job.Troop] = waiting + job.Qty;
+				City.Stones[BLUE_STONE] += job.Qty;
+				Answer(session, frame, new CancelRustJobReply { mini_job = job.Mini(), revive_job_cancel = new ReviveCancel {
+					altar_remain_troop = new TroopCount { troop = job.Troop, qty = waiting + job.Qty }, remain_stones = StoneList(),
+				} });
+			}
+		}
+
+		// A speed-up item the player holds (or buys, for the shop's price) takes its seconds off a job.
+		void SpeedupRustJob(SocketSession session, ProtobufFrame frame)
+		{
+			RustJobRequest request = Read<RustJobRequest>(frame);
+			bool buy = frame.FunctionCode == RUST_BUY_AND_SPEEDUP;
+			lock (m_CommerceLock) lock (City.Lock) {
+				City.Settle();
+				RustJob job = City.RustJobs.Find(j => j.Id == request.id);
+				int seconds, price = 0, held;
+				PlayerItems.TryGetValue(request.item_name ?? string.Empty, out held);
+				string refusal = null;
+				if (job == null) refusal = "no such job";
+				else if (!SPEEDUP_SECONDS.TryGetValue(request.item_name ?? string.Empty, out seconds)) refusal = "not a speed-up";
+				else if (buy && (!SHOP_ITEMS.TryGetValue(request.item_name, out price) || City.Rubies < price)) refusal = "not enough rubies";
+				else if (!buy && held < 1) refusal = "not enough items";
+				else {
+					if (buy) City.Rubies -= price; else PlayerItems[request.item_name] = --held;
+					job.RunAt -= seconds;
+					City.Settle();
+				}
+				if (refusal != null) {
+					SocketRefused(session, frame, refusal);
+					return;
+				}
+				RustSpeedupReply reply = new RustSpeedupReply { mini_job = job.Mini(), remain_item = new ItemQtyMessage { item = request.item_name, qty = held } };
+				if (buy) reply.ruby = City.Rubies;
+				Answer(session, frame, reply);
+			}
+		}
+
+		// ---- troop evolution: each level's attributes go up to 10 a level; a refresh draws new
+		// ones near the current (never below them with the guarantee), a save keeps the draw, and
+		// a troop whose attributes are all at their most goes up a level for the level's cost ----
+
+		static readonly Random AdvDraw = new Random();
+		static readonly long[] ADV_WEIGHTS = { 50, 500, 400, 400, 300, 300, 200, 200 };
+
+		static long[] AdvMax(int level)
+		{
+			return Enumerable.Repeat(10L * (level + 1), 8).ToArray();
+		}
+
+		static long AdvPower(long[] attrs)
+		{
+			return attrs.Select((a, i) => a * ADV_WEIGHTS[i]).Sum();
+		}
+
+		TroopAdvState Adv(string troop)
+		{
+			TroopAdvState adv;
+			if (!City.Advs.TryGetValue(troop, out adv)) City.Advs[troop] = adv = new TroopAdvState();
+			return adv;
+		}
+
 		void TroopAdvList(SocketSession session, ProtobufFrame frame)
 		{
-			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, new byte[0]);
+			AdvListReply reply = new AdvListReply();
+			lock (City.Lock) {
+				foreach (KeyValuePair<string, TroopAdvState> adv in City.Advs) reply.troop_advs.Add(adv.Value.Message(adv.Key));
+			}
+			Answer(session, frame, reply);
+		}
+
+		void TroopAdvGet(SocketSession session, ProtobufFrame frame)
+		{
+			lock (City.Lock) {
+				TroopAdvState adv = Adv(Read<AdvRequest>(frame).troop_type);
+				Answer(session, frame, new AdvInfoReply {
+					draft_adv_attrs = AdvAttrs.Of(adv.Draft), curr_adv_attrs = AdvAttrs.Of(adv.Curr), max_adv_attrs = AdvAttrs.Of(AdvMax(adv.Level)),
+					curr_adv_attr_power = AdvPower(adv.Curr), draft_adv_attr_power = AdvPower(adv.Draft),
+				});
+			}
+		}
+
+		void TroopAdvRefresh(SocketSession session, ProtobufFrame frame)
+		{
+			AdvRequest request = Read<AdvRequest>(frame);
+			lock (City.Lock) {
+				TroopAdvState adv = Adv(request.troop_type);
+				string shortOf = City.Pay(new Dictionary<string, long> { { "food", request.use_guarantee_item ? 2 * LEVEL_COST : LEVEL_COST } });
+				if (shortOf != null) {
+					SocketRefused(session, frame, shortOf);
+					return;
+				}
+				long[] max = AdvMax(adv.Level);
+				for (int i = 0; i < 8; i++) adv.Draft[i] = Math.Max(0, Math.Min(max[i], adv.Curr[i] + AdvDraw.Next(request.use_guarantee_item ? 0 : -2, 6)));
+				Answer(session, frame, new AdvRefreshReply { draft_adv_attrs = AdvAttrs.Of(adv.Draft), curr_adv_attrs = AdvAttrs.Of(adv.Curr), draft_adv_attr_power = AdvPower(adv.Draft) });
+			}
+		}
+
+		void TroopAdvSave(SocketSession session, ProtobufFrame frame)
+		{
+			lock (City.Lock) {
+				TroopAdvState adv = Adv(Read<AdvRequest>(frame).troop_type);
+				adv.Draft.CopyTo(adv.Curr, 0);
+				Answer(session, frame, new AdvSaveReply { curr_adv_attrs = AdvAttrs.Of(adv.Curr) });
+			}
+		}
+
+		void TroopAdvUpgrade(SocketSession session, ProtobufFrame frame)
+		{
+			string troop = Read<AdvRequest>(frame).troop_type;
+			lock (City.Lock) {
+				TroopAdvState adv = Adv(troop);
+				string refusal = !adv.Curr.SequenceEqual(AdvMax(adv.Level)) ? "attributes are not at their most" : City.Pay(LevelCost(adv.Level + 1));
+				if (refusal != null) {
+					SocketRefused(session, frame, refusal);
+					return;
+				}
+				adv.Level++;
+				for (int i = 0; i < 8; i++) {
+					adv.Total[i] += adv.Curr[i];
+					adv.Curr[i] = adv.Draft[i] = 0;
+				}
+				Answer(session, frame, new AdvUpgradeReply { troop_adv = adv.Message(troop), max_adv_attrs = AdvAttrs.Of(AdvMax(adv.Level)) });
+			}
+		}
+
+		public class RustJob
+		{
+			public long Id;
+			public string Troop;
+			public long Qty;
+			public int Duration;
+			public int RunAt;
+
+			public RustJobMessage Message()
+			{
+				return new RustJobMessage {
+					id = Id, job_type = REVIVE_JOB, run_at = RunAt, duration = Duration, job_queue = REVIVE_JOB,
+					revive_job = new ReviveJobMessage { job_troop = new TroopCount { troop = Troop, qty = Qty } },
+				};
+			}
+
+			public MiniJobMessage Mini()
+			{
+				return new MiniJobMessage { id = Id, job_type = REVIVE_JOB, run_at = RunAt };
+			}
+		}
+
+		public class TroopAdvState
+		{
+			public int Level;
+			// The attributes of the levels done, the current level's kept ones and the last draw.
+			public readonly long[] Total = new long[8];
+			public readonly long[] Curr = new long[8];
+			public readonly long[] Draft = new long[8];
+
+			public TroopAdvMessage Message(string troop)
+			{
+				return new TroopAdvMessage { troop_type = troop, adv_lv = Level, adv_attrs = AdvAttrs.Of(Total.Zip(Curr, (t, c) => t + c).ToArray()) };
+			}
 		}
 	}
 
@@ -678,6 +1000,7 @@ namespace StandInServer
 		[ProtoMember(1, IsRequired = true)] public int wall_mode;
 	}
 
+	// The generic OK (and, with the error's function code, the generic error) naming a request.
 	[ProtoContract]
 	public class OkReply
 	{
@@ -685,11 +1008,203 @@ namespace StandInServer
 		[ProtoMember(2, IsRequired = true)] public uint req_fc;
 		[ProtoMember(3, IsRequired = true)] public uint req_fpc;
 		[ProtoMember(4, IsRequired = true)] public ulong req_mid;
+		[ProtoMember(5)] public string msg;
+	}
+
+	[ProtoContract]
+	public class StoneCount
+	{
+		[ProtoMember(1, IsRequired = true)] public int altar_stone_type;
+		[ProtoMember(2, IsRequired = true)] public long qty;
+	}
+
+	[ProtoContract]
+	public class ResCount
+	{
+		[ProtoMember(1, IsRequired = true)] public int res_type;
+		[ProtoMember(2, IsRequired = true)] public long qty;
+	}
+
+	[ProtoContract]
+	public class ItemQtyMessage
+	{
+		[ProtoMember(1, IsRequired = true)] public string item;
+		[ProtoMember(2, IsRequired = true)] public long qty;
 	}
 
 	[ProtoContract]
 	public class AltarInfoReply
 	{
 		[ProtoMember(1)] public List<TroopCount> altar_troops = new List<TroopCount>();
+		[ProtoMember(2)] public List<StoneCount> altar_stones = new List<StoneCount>();
+		[ProtoMember(3)] public List<ResCount> exchanged_resources = new List<ResCount>();
+	}
+
+	[ProtoContract]
+	public class ReviveRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public TroopCount altar_troop;
+	}
+
+	[ProtoContract]
+	public class ReviveJobMessage
+	{
+		[ProtoMember(1, IsRequired = true)] public TroopCount job_troop;
+	}
+
+	[ProtoContract]
+	public class RustJobMessage
+	{
+		[ProtoMember(1, IsRequired = true)] public long id;
+		[ProtoMember(2, IsRequired = true)] public int job_type;
+		[ProtoMember(3, IsRequired = true)] public long run_at;
+		[ProtoMember(4, IsRequired = true)] public long duration;
+		[ProtoMember(5, IsRequired = true)] public int job_queue;
+		[ProtoMember(6)] public ReviveJobMessage revive_job;
+	}
+
+	[ProtoContract]
+	public class MiniJobMessage
+	{
+		[ProtoMember(1, IsRequired = true)] public long id;
+		[ProtoMember(2, IsRequired = true)] public int job_type;
+		[ProtoMember(3, IsRequired = true)] public long run_at;
+	}
+
+	[ProtoContract]
+	public class ReviveReply
+	{
+		[ProtoMember(1, IsRequired = true)] public TroopCount altar_remain_troop;
+		[ProtoMember(2)] public List<StoneCount> remain_stones = new List<StoneCount>();
+		[ProtoMember(3)] public RustJobMessage job;
+	}
+
+	[ProtoContract]
+	public class BuyStoneRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public long buy_id;
+		[ProtoMember(2, IsRequired = true)] public long qty;
+	}
+
+	[ProtoContract]
+	public class BuyStoneReply
+	{
+		[ProtoMember(1, IsRequired = true)] public long ruby;
+		[ProtoMember(2)] public StoneCount remain_stone;
+	}
+
+	[ProtoContract]
+	public class ExchangeRequest
+	{
+		[ProtoMember(1)] public List<ResCount> resources = new List<ResCount>();
+	}
+
+	[ProtoContract]
+	public class ExchangeReply
+	{
+		[ProtoMember(1)] public List<ResCount> city_resources = new List<ResCount>();
+		[ProtoMember(2, IsRequired = true)] public long blue_stone;
+		[ProtoMember(3)] public List<ResCount> exchanged_resources = new List<ResCount>();
+	}
+
+	// The cancel, speed-up and buy-and-speed-up requests of a socket job.
+	[ProtoContract]
+	public class RustJobRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public long id;
+		[ProtoMember(2)] public string item_name;
+		[ProtoMember(3)] public long ruby;
+	}
+
+	[ProtoContract]
+	public class ReviveCancel
+	{
+		[ProtoMember(1, IsRequired = true)] public TroopCount altar_remain_troop;
+		[ProtoMember(2)] public List<StoneCount> remain_stones = new List<StoneCount>();
+	}
+
+	[ProtoContract]
+	public class CancelRustJobReply
+	{
+		[ProtoMember(1)] public MiniJobMessage mini_job;
+		[ProtoMember(2)] public ReviveCancel revive_job_cancel;
+	}
+
+	[ProtoContract]
+	public class RustSpeedupReply
+	{
+		[ProtoMember(1)] public MiniJobMessage mini_job;
+		[ProtoMember(2, IsRequired = true)] public ItemQtyMessage remain_item;
+		[ProtoMember(3)] public long ruby;
+	}
+
+	[ProtoContract]
+	public class AdvRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public string troop_type;
+		[ProtoMember(2)] public bool use_guarantee_item;
+	}
+
+	[ProtoContract]
+	public class AdvAttrs
+	{
+		[ProtoMember(1, IsRequired = true)] public long life;
+		[ProtoMember(2, IsRequired = true)] public long attack;
+		[ProtoMember(3, IsRequired = true)] public long penetrate;
+		[ProtoMember(4, IsRequired = true)] public long defense;
+		[ProtoMember(5, IsRequired = true)] public long crit;
+		[ProtoMember(6, IsRequired = true)] public long offset;
+		[ProtoMember(7, IsRequired = true)] public long block;
+		[ProtoMember(8, IsRequired = true)] public long destruct;
+
+		public static AdvAttrs Of(long[] a)
+		{
+			return new AdvAttrs { life = a[0], attack = a[1], penetrate = a[2], defense = a[3], crit = a[4], offset = a[5], block = a[6], destruct = a[7] };
+		}
+	}
+
+	[ProtoContract]
+	public class TroopAdvMessage
+	{
+		[ProtoMember(1, IsRequired = true)] public string troop_type;
+		[ProtoMember(2, IsRequired = true)] public int adv_lv;
+		[ProtoMember(3, IsRequired = true)] public AdvAttrs adv_attrs;
+	}
+
+	[ProtoContract]
+	public class AdvListReply
+	{
+		[ProtoMember(1)] public List<TroopAdvMessage> troop_advs = new List<TroopAdvMessage>();
+	}
+
+	[ProtoContract]
+	public class AdvInfoReply
+	{
+		[ProtoMember(1, IsRequired = true)] public AdvAttrs draft_adv_attrs;
+		[ProtoMember(2, IsRequired = true)] public AdvAttrs curr_adv_attrs;
+		[ProtoMember(3, IsRequired = true)] public AdvAttrs max_adv_attrs;
+		[ProtoMember(4, IsRequired = true)] public long curr_adv_attr_power;
+		[ProtoMember(5, IsRequired = true)] public long draft_adv_attr_power;
+	}
+
+	[ProtoContract]
+	public class AdvRefreshReply
+	{
+		[ProtoMember(1, IsRequired = true)] public AdvAttrs draft_adv_attrs;
+		[ProtoMember(2, IsRequired = true)] public AdvAttrs curr_adv_attrs;
+		[ProtoMember(3, IsRequired = true)] public long draft_adv_attr_power;
+	}
+
+	[ProtoContract]
+	public class AdvSaveReply
+	{
+		[ProtoMember(1, IsRequired = true)] public AdvAttrs curr_adv_attrs;
+	}
+
+	[ProtoContract]
+	public class AdvUpgradeReply
+	{
+		[ProtoMember(1, IsRequired = true)] public TroopAdvMessage troop_adv;
+		[ProtoMember(3, IsRequired = true)] public AdvAttrs max_adv_attrs;
 	}
 }
