@@ -5,7 +5,11 @@
 // client does, each second). Costs and times are flat and small: a building level or a research
 // level costs 100 of each resource a level and takes a minute a level, a troop costs 10 food and
 // takes a second, a ruby finish costs 10 rubies a level (1 a troop). A job whose time is up is done
-// the next time the city is asked for.
+// the next time the city is asked for. Over the socket: the wall's mode, the altar (troops brought
+// back for blue stones in a revive job, stones bought for rubies or exchanged for resources), the
+// cancel and speed-up of those socket jobs, and troop evolution (attributes drawn, kept and levelled
+// up). The officer quarter offers generals to hire for gold. A refused socket request answers with
+// the socket's generic error and the reason.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,6 +106,7 @@ namespace StandInServer
 				AddBuilding("Wall", 1, 6, "city");
 				AddBuilding("MusterPoint", 1, 8, "city");
 				AddBuilding("Altar", 1, 9, "city");
+				AddBuilding("OfficerQuarter", 1, 7, "city");
 				AddBuilding("Farm", 1, 0, "field");
 				Wilds.Add(new[] { 101, 102 });
 				Marches.Add(new Dictionary<string, object> {
@@ -307,6 +312,8 @@ namespace StandInServer
 			Routes[CityPath("/dismiss_defense_troop")] = DismissDefenseTroop;
 			Routes[CityPath("/wildernesses/abandon.json")] = AbandonWild;
 			Routes[CityPath("/marches/*")] = RecallMarch;
+			Routes[CityPath("/generals/npc.json")] = NpcGenerals;
+			Routes[CityPath("/generals.json")] = AppointGeneral;
 
 			ProtobufRoutes[Key(FC_CITY, CHANGE_WALL_MODE)] = ChangeWallMode;
 			ProtobufRoutes[Key(FC_ALTAR, ALTAR_INFO)] = AltarInfo;
@@ -693,6 +700,82 @@ namespace StandInServer
 				march["status"] = "returning";
 				Dictionary<string, object> job = City.AddJob("march", 30, new Dictionary<string, object> { { "march_id", id } });
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "job", job }, { "city", City.Json() } } } });
+			}
+		}
+
+		// ---- the officer quarter: three places for generals to hire, opened at quarter levels 1, 3
+		// and 5, each offering an NPC general for its price in gold; the city keeps a general more
+		// than the quarter's level ----
+
+		readonly List<Dictionary<string, object>> m_Npcs = new List<Dictionary<string, object>>();
+		bool m_FreeNpcRefresh = true;
+
+		void DrawNpcs()
+		{
+			m_Npcs.Clear();
+			for (int i = 0; i < 3; i++) {
+				int level = 1 + i;
+				m_Npcs.Add(new Dictionary<string, object> {
+					{ "id", City.NextId++ }, { "name", "npc_" + i }, { "level", level }, { "price", 100 * level },
+					{ "attack", 1.0 * level }, { "defense", 1.0 * level }, { "pic_square", "npc_" + i },
+				});
+			}
+		}
+
+		Dictionary<string, object> NpcSlots()
+		{
+			Dictionary<string, object> quarter = City.Buildings.Find(b => (string)b["type"] == "OfficerQuarter");
+			int level = quarter == null ? 0 : (int)quarter["level"];
+			List<Dictionary<string, object>> slots = new List<Dictionary<string, object>>();
+			for (int i = 0; i < 3; i++) {
+				slots.Add(new Dictionary<string, object> { { "opened", level >= 1 + 2 * i }, { "need_office_level", 1 + 2 * i }, { "general", m_Npcs[i] } });
+			}
+			lock (m_PlayerLock) {
+				return new Dictionary<string, object> {
+					{ "slots", slots }, { "allowed_general_quantity", level + 1 }, { "owned_general_quanity", m_Generals.Count },
+					{ "free_play", m_FreeNpcRefresh }, { "completed_quests", new string[0] },
+				};
+			}
+		}
+
+		// GET generals/npc.json: refresh=True draws new generals to hire (the first time for free).
+		Reply NpcGenerals(Request request)
+		{
+			lock (City.Lock) {
+				if (m_Npcs.Count == 0 || request.Param("refresh") == "True") {
+					DrawNpcs();
+					if (request.Param("refresh") == "True") m_FreeNpcRefresh = false;
+				}
+				return Stamped(new Dictionary<string, object> { { "result", NpcSlots() } });
+			}
+		}
+
+		// POST generals.json: hires an offered general of an opened place, for its price in gold.
+		Reply AppointGeneral(Request request)
+		{
+			lock (City.Lock) {
+				City.Settle();
+				if (m_Npcs.Count == 0) DrawNpcs();
+				long id;
+				long.TryParse(request.Param("npc_id"), out id);
+				int index = m_Npcs.FindIndex(n => n != null && (long)n["id"] == id);
+				Dictionary<string, object> slots = NpcSlots();
+				if (index < 0 || !(bool)((List<Dictionary<string, object>>)slots["slots"])[index]["opened"]) return Refused("no such general to hire");
+				if ((int)slots["owned_general_quanity"] >= (int)slots["allowed_general_quantity"]) return Refused("the officer quarter is full");
+				string shortOf = City.Pay(new Dictionary<string, long> { { "gold", (int)m_Npcs[index]["price"] } });
+				if (shortOf != null) return Refused(shortOf);
+				List<List<int>> general;
+				lock (m_PlayerLock) general = NewGeneral((int)m_Npcs[index]["level"]);
+				m_Npcs[index] = null;
+				List<int> g = general[0];
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "general", new Dictionary<string, object> {
+						{ "id", g[0] }, { "general_template_id", g[1] }, { "max_level", g[2] }, { "merged_times", g[3] }, { "xp", g[4] },
+						{ "level", g[5] }, { "creat_at", g[6] }, { "power", g[7] },
+						{ "skills", general.Skip(1).Select(k => new Dictionary<string, int> { { "id", k[0] }, { "level", k[1] }, { "maxlevel", k[2] } }).ToList() },
+					} },
+					{ "office_quarter_slots", NpcSlots() }, { "capital_resources", new Dictionary<string, long>(City.Resources) }, { "completed_quests", new string[0] },
+				} } });
 			}
 		}
 

@@ -10,7 +10,7 @@ using Xunit;
 // program does (InitializeModelCommand), loads the capital through CityProxy and works through the
 // game's own proxies and mediators. The server's capital: Fortress, Home, Garrison (level 2),
 // ScienceCenter, Hospital (40 wounded Conscripts), Wall, MusterPoint (a march out), Altar (20
-// Conscripts to bring back) and a field Farm; 10000 of each resource, 100 Conscripts.
+// Conscripts to bring back, 50 blue stones), OfficerQuarter and a field Farm; 10000 of each resource, 100 Conscripts.
 [Collection("Game")]
 public class CityTests : IDisposable
 {
@@ -335,9 +335,10 @@ public class CityTests : IDisposable
 		Assert.False(hospital.HasAvailableTroops);
 	}
 
-	// Job 14: the altar's base info lists the troops it can bring back.
+	// Job 14: the altar's base info lists the troops it can bring back; reviving some takes them
+	// off the list into a revive job.
 	[Fact]
-	public void TheAltarListsTheTroopsItCanBringBack()
+	public void TheAltarListsTheTroopsItCanBringBackAndRevivesThem()
 	{
 		UseSocket();
 		bool answered = false;
@@ -346,6 +347,11 @@ public class CityTests : IDisposable
 		comm.TroopQty troop = Assert.Single(SanctuaryProxy.Instance.TestCurTroopsList);
 		Assert.Equal("Conscript", troop.troop);
 		Assert.Equal(20, troop.qty);
+		answered = false;
+		SanctuaryProxy.Instance.ReviveTroop("Conscript", 5, reply => answered = true);
+		RunUntil(() => answered);
+		Assert.Equal(15, SanctuaryProxy.Instance.GetTroopQty("Conscript"));
+		Assert.Equal(5, Assert.Single(RustProxy.Instance.GetRunningJobByType(job.JobType.JOB_TYPE_REVIVE)).revive_job.job_troop.qty);
 	}
 
 	// The altar opens only from the player level it asks: below it the tap shows why instead.
