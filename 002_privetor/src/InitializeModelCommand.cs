@@ -62,6 +62,7 @@ public class InitializeModelCommand : SimpleCommand
 		RegisterProxy(new TroopUpgradeProxy());
 		RegisterProxy(new GeneralManifestProxy());
 		RegisterProxy(new GeneralProxy());
+		RegisterProxy(new OfficeQuarterProxy());
 		RegisterProxy(new ArenaProxy());
 		RegisterProxy(new DragonArenaProxy());
 		RegisterProxy(new DailyLoginProxy());
