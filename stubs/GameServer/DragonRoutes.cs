@@ -153,7 +153,7 @@ namespace StandInServer
 			return DragonLevel.OrderBy(kv => kv.Key).Select(kv => new Dictionary<string, object> {
 				{ "type", DragonTypes[kv.Key] }, { "level", kv.Value }, { "life", 100 * kv.Value }, { "maximum_life", 100 * kv.Value },
 				{ "recovery_rate", 3600 }, { "is_in_city", true }, { "is_in_defense", false }, { "transform", 0 }, { "name", DragonTypes[kv.Key] },
-				{ "armors", new Dictionary<string, object> { { "helmet", null }, { "body", null }, { "claw", null }, { "tail", null } } },
+				{ "armors", ArmorKinds.ToDictionary(k => k, k => DragonArmorWorn.ContainsKey(WornKey(DragonTypes[kv.Key], k)) ? DragonArmorWorn[WornKey(DragonTypes[kv.Key], k)] : null) },
 			}).ToList();
 		}
 
@@ -310,16 +310,72 @@ namespace StandInServer
 			}
 		}
 
-		// cities/{id}/armors.json: the player holds no armour, so each kind's list is empty and
-		// equipping or selling one finds nothing.
+		static readonly string[] ArmorKinds = { "helmet", "body", "claw", "tail" };
+
+		// A piece of armour for one dragon type and kind, every stat filled as the client reads them.
+		static Dictionary<string, object> NewArmor(int id, string dragon, string kind, int sellPrice, int life)
+		{
+			var armor = new Dictionary<string, object> {
+				{ "id", id.ToString() }, { "city_id", CAPITAL_ID }, { "player_id", PLAYER_ID }, { "dragon_type", dragon }, { "dragon_type_id", DragonId(dragon) },
+				{ "armor_type", kind }, { "armor_type_id", 1000 + Array.IndexOf(ArmorKinds, kind) + 1 }, { "art_pkg", 1 }, { "sell_price", sellPrice }, { "rarity", 1 }, { "set_armor_id", 0 },
+			};
+			foreach (string stat in new[] { "melee_attack", "ranged_attack", "range", "defense", "speed", "load" })
+				armor[stat] = new Dictionary<string, object> { { "a", 0 }, { "p", 0 } };
+			armor["life"] = new Dictionary<string, object> { { "a", life }, { "p", 0.05 } };
+			return armor;
+		}
+
+		// The player's armour: two pieces for the great dragon, at first worn by none. Worn pieces
+		// are named by dragon type and kind.
+		public readonly List<Dictionary<string, object>> DragonArmorList = new List<Dictionary<string, object>> {
+			NewArmor(1, "GreatDragon", "helmet", 500, 50), NewArmor(2, "GreatDragon", "claw", 800, 80),
+		};
+		public readonly Dictionary<string, Dictionary<string, object>> DragonArmorWorn = new Dictionary<string, Dictionary<string, object>>();
+
+		static string WornKey(string dragon, string kind)
+		{
+			return dragon + "/" + kind;
+		}
+
+		// The pieces of a dragon type and kind that no dragon wears, ten a page.
+		Dictionary<string, object> ArmorPage(string dragon, string kind, int page)
+		{
+			var free = DragonArmorList.Where(a => (string)a["dragon_type"] == dragon && (string)a["armor_type"] == kind && !DragonArmorWorn.ContainsValue(a)).ToList();
+			return new Dictionary<string, object> { { "total_page", (free.Count + 9) / 10 }, { "list", free.Skip(10 * (Math.Max(page, 1) - 1)).Take(10).ToList() } };
+		}
+
+		// cities/{id}/armors.json lists a page of the free pieces; cities/{id}/armors/{armor}.json
+		// puts one on its dragon ("armor_action" 1, the piece it replaces goes back), takes it off
+		// (0), or sells a free one for its price in gold (DELETE). The changes answer with the city
+		// and the dragon's packs.
 		Reply DragonArmors(Request request)
 		{
-			if (request.Method != "GET" || !request.Path.EndsWith("/armors.json")) return Reply.Error(404, "no such armor");
 			string dragon = request.Param("dragon_type") ?? DragonTypes[1];
-			var packs = new Dictionary<string, object>();
-			foreach (string kind in new[] { request.Param("armor_type") ?? "helmet", "helmet", "body", "claw", "tail" })
-				packs[kind] = new Dictionary<string, object> { { "total_page", 0 }, { "list", new object[0] } };
-			return Reply.Json(new Dictionary<string, object> { { "success", true }, { "armor_packs", new Dictionary<string, object> { { dragon, packs } } } });
+			int page;
+			lock (m_Dragons) {
+				if (request.Method == "GET" && request.Path.EndsWith("/armors.json")) {
+					string kind = request.Param("armor_type") ?? "helmet";
+					int.TryParse(request.Param("page"), out page);
+					return Reply.Json(new Dictionary<string, object> { { "success", true }, { "armor_packs", new Dictionary<string, object> { { dragon, new Dictionary<string, object> { { kind, ArmorPage(dragon, kind, page) } } } } } });
+				}
+				string id = DragonSegments(request).Last().Replace(".json", string.Empty);
+				var armor = DragonArmorList.FirstOrDefault(a => (string)a["id"] == id && (string)a["dragon_type"] == dragon);
+				if (armor == null) return Reply.Error(404, "no such armor");
+				string slot = WornKey(dragon, (string)armor["armor_type"]);
+				bool worn = DragonArmorWorn.ContainsValue(armor);
+				if (request.Method == "PUT" && request.Param("armor_action") == "1" && !worn) DragonArmorWorn[slot] = armor;
+				else if (request.Method == "PUT" && request.Param("armor_action") == "0" && worn) DragonArmorWorn.Remove(slot);
+				else if (request.Method == "DELETE" && !worn) {
+					DragonArmorList.Remove(armor);
+					lock (City.Lock) City.Resources["gold"] += (int)armor["sell_price"];
+				} else return Reply.Error(422, "armor refused");
+				Dictionary<string, object> city;
+				lock (City.Lock) city = City.Json();
+				city["all_dragons"] = CityDragons();
+				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "city", city }, { "armor_packs", new Dictionary<string, object> { { dragon, ArmorKinds.ToDictionary(k => k, k => (object)ArmorPage(dragon, k, 1)) } } },
+				} } });
+			}
 		}
 
 		// ---- training caves ----
