@@ -2,9 +2,11 @@
 // One alliance ("Alliance One", id 1) led by another player, with one player asking to join; the
 // returning player joins it (or starts outside it), and from then on its members, wall, reports,
 // help requests, gifts and flag answer from the little state kept here. Chat echoes each message
-// to the players on the socket; mail holds one player's mail and one report; the block list is
-// kept per kind; the daily sign-in counts the player's sign-ins; the grotto offers three relics
-// and explores one at a time.
+// to the players on the socket; mail holds one player's mail and one battle report; the block list
+// is kept per kind; the daily sign-in counts the player's sign-ins; the grotto offers three relics
+// and explores one at a time. The alliance base keeps its resources, items, buildings, research,
+// jobs and log (donations give the player tokens; the shop sells the base's items for them); the
+// grotto's soul pieces and souls are the soul module's (DragonRoutes).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -90,12 +92,11 @@ namespace StandInServer
 			Routes["api/player/find_player"] = FindPlayer;
 			Routes["api/reports.json"] = Mails;
 			Routes["api/messages.json"] = SendMail;
-			Routes["api/alliance_gifts.json"] = request => Reply.Json(new Dictionary<string, object> {
-				{ "alliance_gifts", new object[0] }, { "page", 1 }, { "gift_num", 0 }, { "alliance", AllianceJson() } });
+			Routes["api/alliance_gifts.json"] = AllianceGifts;
 			Routes["api/alliance_gifts/configuration"] = request => Reply.Json(new Dictionary<string, object> { { "alliance_gifts", new Dictionary<string, object> {
 				{ "gift_expire_duration", 86400 },
-				{ "gifts", new Dictionary<string, object> { { "1", new Dictionary<string, object> { { "points", 10 }, { "rubies", 0 }, { "desc", "alliance_gift.small" } } } } },
-				{ "gift_level", new Dictionary<string, object> { { "1", 100 }, { "2", 200 } } } } } });
+				{ "gifts", new Dictionary<string, object> { { "1", new Dictionary<string, object> { { "points", GIFT_POINTS }, { "rubies", 0 }, { "desc", "alliance_gift.small" } } } } },
+				{ "gift_level", GIFT_LEVELS.ToDictionary(l => l.Key.ToString(), l => (object)l.Value) } } } });
 			Routes["api/alliance_bases/details"] = AllianceBaseDetails;
 			Routes["api/alliance_bases/build_alliance_base"] = BuildAllianceBase;
 			Routes["api/v8.3/chat_rotators/*"] = request => Reply.Json(new Dictionary<string, object> { { "chat_rotators", new[] {
@@ -112,6 +113,7 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_ALLIANCE_SIGN, SIGN_IN_CLAIM)] = SignInClaim;
 			ProtobufRoutes[Key(FC_GROTTO, GROTTO_MY_EXPLORE)] = MyExplore;
 			ProtobufRoutes[Key(FC_GROTTO, GROTTO_START)] = StartExplore;
+			AddAllianceBaseAndGrottoRoutes();
 		}
 
 		static int Now()
@@ -148,7 +150,7 @@ namespace StandInServer
 					{ "message", "Welcome." }, { "might", members.Sum(m => (long)m["might"]) }, { "rank", 1 },
 					{ "member_count", members.Count }, { "unapproved_members_size", m_ApplicantWaiting ? 1 : 0 },
 					{ "min_level", 1 }, { "max_level", 100 }, { "open_enrollment", true }, { "open_application", true },
-					{ "period_list", new int[0] }, { "tag_list", new int[0] }, { "gift_level", 1 }, { "gift_points", 0 },
+					{ "period_list", new int[0] }, { "tag_list", new int[0] }, { "gift_level", m_GiftLevel }, { "gift_points", m_GiftPoints },
 					{ "distance_level", 1 }, { "has_alliance_base", m_HasAllianceBase }, { "flag", new Dictionary<string, string>(m_Flag) },
 					{ "overlord", members[0] }, { "alliance_memberships", members }, { "signed_memberships", new int[0] },
 				};
@@ -215,11 +217,16 @@ namespace StandInServer
 			case "walls":
 				return Walls(request, parts);
 			case "reports":
+				// The list, or with reports/{id}.json one report and its battle.
+				Dictionary<string, object> report = new Dictionary<string, object> {
+						{ "id", 1 }, { "from_name", RAIDER_NAME }, { "to_name", "Player" }, { "message", "won a battle" },
+						{ "category", 1 }, { "created_at", "2020-01-03" }, { "type", "BattleReport" }, { "report_id", BATTLE_REPORT_ID } };
+				if (parts.Length > 2)
+					return parts[2] == "1.json"
+						? Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance_report", report }, { "details", BattleReport(false) } } } })
+						: Reply.Error(404, "no such report");
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "reports",
-					new Dictionary<string, object> { { "list", new[] { new Dictionary<string, object> {
-						{ "id", 1 }, { "from_name", LEADER_NAME }, { "to_name", "Raider" }, { "message", "won a battle" },
-						{ "category", 1 }, { "created_at", "2020-01-03" }, { "type", "BattleReport" }, { "report_id", 1 } } } },
-					{ "count", 1 }, { "current_page", 1 } } } } } });
+					new Dictionary<string, object> { { "list", new[] { report } }, { "count", 1 }, { "current_page", 1 } } } } } });
 			case "diplomacy":
 				return Reply.Json(new Dictionary<string, object> { { "success", true } });
 			case "alliance_requests":
@@ -321,16 +328,17 @@ namespace StandInServer
 
 		// ---- the alliance base ----
 
+		// The base as the client reads it; jobs whose time is up are done first.
 		Dictionary<string, object> AllianceBaseJson()
 		{
-			return new Dictionary<string, object> {
-				{ "resources", new Dictionary<string, long> { { "food", 1000 }, { "wood", 1000 }, { "stone", 1000 }, { "ore", 1000 }, { "gold", 1000 } } },
-				{ "items", new Dictionary<string, int>() },
-				{ "buildings", new[] {
-					new Dictionary<string, object> { { "id", 1 }, { "slot", 1 }, { "type", "ScienceCenter" }, { "level", 1 }, { "location", "alliancebase" } },
-					new Dictionary<string, object> { { "id", 2 }, { "slot", 2 }, { "type", "Grotto" }, { "level", 1 }, { "location", "alliancebase" } } } },
-				{ "researches", new Dictionary<string, int>() }, { "jobs", new object[0] },
-			};
+			lock (m_AllianceLock) {
+				FinishBaseJobs();
+				return new Dictionary<string, object> {
+					{ "resources", new Dictionary<string, long>(m_BaseResources) }, { "items", new Dictionary<string, int>(m_BaseItems) },
+					{ "buildings", m_BaseBuildings.Select(b => new Dictionary<string, object>(b)).ToList() },
+					{ "researches", new Dictionary<string, int>(m_BaseResearch) }, { "jobs", m_BaseJobs.Select(j => new Dictionary<string, object>(j)).ToList() },
+				};
+			}
 		}
 
 		Reply AllianceBaseDetails(Request request)
@@ -423,9 +431,10 @@ namespace StandInServer
 					{ "realm_id", REALM_ID }, { "read_at", 0 }, { "created_at", now - 120 }, { "troop_recovery_state", 0 } });
 			if (after < 2)
 				mails.Add(new Dictionary<string, object> {
-					{ "id", 2 }, { "to_player_id", PLAYER_ID }, { "to_player_name", "Player" }, { "message_type", "ReinforcementsReport" },
-					{ "message_category", 1 }, { "from_player_name", LEADER_NAME }, { "message_subject", "Reinforcements" },
-					{ "message_detail", "{}" }, { "realm_id", REALM_ID }, { "read_at", 0 }, { "created_at", now - 60 }, { "troop_recovery_state", 0 } });
+					{ "id", BATTLE_REPORT_ID }, { "to_player_id", PLAYER_ID }, { "to_player_name", "Player" }, { "message_type", "BattleReport" },
+					{ "message_category", 1 }, { "from_player_name", RAIDER_NAME }, { "message_subject", "Battle" },
+					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(BattleReport(false)) }, { "realm_id", REALM_ID }, { "read_at", 0 },
+					{ "created_at", now - 60 }, { "troop_recovery_state", RecoveryState() } });
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", now }, { "result", new Dictionary<string, object> {
 				{ "report_notifications", mails }, { "category", "all" }, { "message_ids", new Dictionary<string, object> { { "max_msg_id", 2 }, { "max_sys_msg_id", 0 } } } } } });
 		}
@@ -485,7 +494,7 @@ namespace StandInServer
 		{
 			GrottoState state = new GrottoState();
 			lock (m_AllianceLock) {
-				state.status = m_Explore == null ? 0 : 1;
+				state.status = m_Explore == null ? 0 : m_Explore.run_at > Now() ? 1 : 2;
 				state.relics = new GrottoRelics { relic_list = new List<uint>(m_Relics), free_times = 1 };
 				state.explore = m_Explore;
 				state.explored_times = m_ExploredTimes;
@@ -509,6 +518,506 @@ namespace StandInServer
 			}
 			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(started));
 		}
+
+		// ---- the alliance base's jobs, donations, shop and log; gifts; battle reports; more of the grotto ----
+
+		public const string RAIDER_NAME = "Raider";
+		public const int RAIDER_ID = 4;
+		// The mail holding the battle report, and the troops the player may bring back from it.
+		public const int BATTLE_REPORT_ID = 2;
+		public const int GIFT_POINTS = 10;
+		public const string GIFT_ITEM = "SpeedUp5m";
+		public static readonly Dictionary<int, int> GIFT_LEVELS = new Dictionary<int, int> { { 1, 100 }, { 2, 200 } };
+		// The base: each resource a level costs, seconds a level, resources a token, tokens an item
+		// donated, tokens a shop item, each resource an exchanged item costs, tokens a kind a player
+		// may earn.
+		public const int BASE_LEVEL_COST = 100;
+		public const int BASE_LEVEL_SECONDS = 60;
+		public const int RESOURCES_A_TOKEN = 100;
+		public const int ITEM_TOKENS = 10;
+		public const int SHOP_TOKENS = 10;
+		public const int EXCHANGE_COST = 100;
+		public const int TOKENS_LIMIT = 500;
+		public const string JOB_BASE_BUILDING = "alliance_upgrade_building";
+		public const string JOB_BASE_RESEARCH = "alliance_upgrade_research";
+		// The grotto's function codes, the rubies a refresh costs, helps a day, pieces an explore
+		// brings (by relic) and a help brings, and pieces a level-1 soul costs.
+		public const int GROTTO_REFRESH = 3, GROTTO_SHARE = 6, GROTTO_CLAIM = 8, GROTTO_ALLIES = 10, GROTTO_HELP_ONE = 12,
+			GROTTO_HELP_ALL = 14, GROTTO_SOULS = 16, GROTTO_EXCHANGE = 18;
+		public const int REFRESH_RUBIES = 10;
+		public const int GROTTO_HELPS = 5;
+		public const int RELIC_PIECES = 10;
+		public const int HELP_PIECES = 2;
+		public const int SOUL_PIECE_PRICE = 5;
+		static readonly string[] BASE_RESOURCES = { "food", "wood", "stone", "ore" };
+
+		readonly List<Dictionary<string, object>> m_Gifts = new List<Dictionary<string, object>> { new Dictionary<string, object> {
+			{ "id", 1 }, { "gift_id", 1 }, { "expired_at", Now() + 86400 }, { "desc", "alliance_gift.small" } } };
+		int m_GiftLevel = 1;
+		int m_GiftPoints;
+		readonly Dictionary<string, long> m_BaseResources = new Dictionary<string, long> { { "food", 1000 }, { "wood", 1000 }, { "stone", 1000 }, { "ore", 1000 }, { "gold", 1000 } };
+		readonly Dictionary<string, int> m_BaseItems = new Dictionary<string, int>();
+		readonly List<Dictionary<string, object>> m_BaseBuildings = new List<Dictionary<string, object>> {
+			new Dictionary<string, object> { { "id", 1 }, { "slot", 1 }, { "type", "ScienceCenter" }, { "level", 1 }, { "location", "alliancebase" } },
+			new Dictionary<string, object> { { "id", 2 }, { "slot", 2 }, { "type", "Grotto" }, { "level", 1 }, { "location", "alliancebase" } },
+			new Dictionary<string, object> { { "id", 3 }, { "slot", 3 }, { "type", "Shop" }, { "level", 1 }, { "location", "alliancebase" } } };
+		readonly Dictionary<string, int> m_BaseResearch = new Dictionary<string, int>();
+		readonly List<Dictionary<string, object>> m_BaseJobs = new List<Dictionary<string, object>>();
+		readonly List<Dictionary<string, object>> m_BaseLog = new List<Dictionary<string, object>>();
+		int m_NextBaseJob = 1;
+		int m_AllianceTokens;
+		readonly Dictionary<string, int> m_TokensLeft = new Dictionary<string, int> { { "normal", TOKENS_LIMIT }, { "dragon", TOKENS_LIMIT }, { "items", TOKENS_LIMIT } };
+		readonly Dictionary<string, int> m_Recoverable = new Dictionary<string, int> { { "Conscript", 20 } };
+		int m_RecoveryState;
+		readonly List<uint> m_ExploredRelics = new List<uint>();
+		uint m_FreeRefreshes = 1;
+		int m_HelpsLeft = GROTTO_HELPS;
+		readonly List<long> m_Helped = new List<long>();
+		readonly long m_LeaderExploreEnd = Now() + EXPLORE_DURATION;
+
+		void AddAllianceBaseAndGrottoRoutes()
+		{
+			Routes["api/alliance_gifts/*"] = AllianceGift;
+			Routes["api/alliance_bases/upgrade_building"] = request => StartBaseJob(request, JOB_BASE_BUILDING);
+			Routes["api/alliance_bases/upgrade_research"] = request => StartBaseJob(request, JOB_BASE_RESEARCH);
+			Routes["api/alliance_bases/donate"] = Donate;
+			Routes["api/alliance_bases/shop_buy"] = ShopBuy;
+			Routes["api/alliance_bases/shop_exchange"] = ShopExchange;
+			Routes["api/alliance_bases/logs.json"] = request => {
+				lock (m_AllianceLock) return Reply.Json(new Dictionary<string, object> { { "status", true }, { "result", m_BaseLog.ToList() } });
+			};
+			Routes["api/battle_detail_reports/*"] = BattleDetail;
+			Routes["api/reports/*"] = RecoverReportTroops;
+			Routes["api/block_player/toggle_by_player_id.json"] = ToggleBlock;
+
+			ProtobufRoutes[Key(FC_GROTTO, GROTTO_REFRESH)] = RefreshRelics;
+			ProtobufRoutes[Key(FC_GROTTO, GROTTO_SHARE)] = ShareExplore;
+			ProtobufRoutes[Key(FC_GROTTO, GROTTO_CLAIM)] = ClaimExplore;
+			ProtobufRoutes[Key(FC_GROTTO, GROTTO_ALLIES)] = (session, frame) => Answer(session, frame, AlliesExploring());
+			ProtobufRoutes[Key(FC_GROTTO, GROTTO_HELP_ONE)] = HelpOne;
+			ProtobufRoutes[Key(FC_GROTTO, GROTTO_HELP_ALL)] = HelpAll;
+			ProtobufRoutes[Key(FC_GROTTO, GROTTO_SOULS)] = (session, frame) => Answer(session, frame, Lv1Souls());
+			ProtobufRoutes[Key(FC_GROTTO, GROTTO_EXCHANGE)] = ExchangeSoul;
+		}
+
+		static void Answer<T>(SocketSession session, ProtobufFrame frame, T message)
+		{
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, message == null ? new byte[0] : Serialize(message));
+		}
+
+		static Reply BaseRefused(string why)
+		{
+			return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", why } });
+		}
+
+		void Log(string type, int value, string thing)
+		{
+			m_BaseLog.Insert(0, new Dictionary<string, object> { { "log_type", type }, { "player_name", "Player" }, { "value", value }, { "robject", thing }, { "time", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm") } });
+		}
+
+		// ---- gifts ----
+
+		Reply AllianceGifts(Request request)
+		{
+			lock (m_AllianceLock) {
+				m_Gifts.RemoveAll(g => (int)g["expired_at"] <= Now());
+				return Reply.Json(new Dictionary<string, object> { { "alliance_gifts", m_Gifts.ToList() }, { "page", 1 }, { "gift_num", m_Gifts.Count }, { "alliance", AllianceJson() } });
+			}
+		}
+
+		// alliance_gifts/{id}/open adds the gift's points to the alliance (a level up past the cap)
+		// and its item to the player; DELETE alliance_gifts/{id} throws it away.
+		Reply AllianceGift(Request request)
+		{
+			string[] parts = request.Path.Substring("api/alliance_gifts/".Length).Split('/');
+			int id;
+			int.TryParse(parts[0], out id);
+			lock (m_AllianceLock) {
+				Dictionary<string, object> gift = m_Gifts.Find(g => (int)g["id"] == id);
+				if (gift == null)
+					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", false } } } });
+				m_Gifts.Remove(gift);
+				if (request.Method == "DELETE")
+					return Reply.Json(new Dictionary<string, object> { { "success", true } });
+				m_GiftPoints += GIFT_POINTS;
+				if (m_GiftPoints >= GIFT_LEVELS[m_GiftLevel] && GIFT_LEVELS.ContainsKey(m_GiftLevel + 1)) {
+					m_GiftPoints -= GIFT_LEVELS[m_GiftLevel];
+					m_GiftLevel++;
+				}
+				Dictionary<string, int> items;
+				lock (m_CommerceLock) {
+					int held;
+					PlayerItems.TryGetValue(GIFT_ITEM, out held);
+					PlayerItems[GIFT_ITEM] = held + 1;
+					items = new Dictionary<string, int>(PlayerItems);
+				}
+				return Reply.Json(new Dictionary<string, object> { { "item", GIFT_ITEM }, { "point", GIFT_POINTS }, { "alliance", AllianceJson() }, { "items", items } });
+			}
+		}
+
+		// ---- the alliance base ----
+
+		void FinishBaseJobs()
+		{
+			foreach (Dictionary<string, object> job in m_BaseJobs.Where(j => (int)j["run_at"] <= Now()).ToList()) {
+				m_BaseJobs.Remove(job);
+				if ((string)job["queue"] == JOB_BASE_BUILDING)
+					m_BaseBuildings.Find(b => (string)b["type"] == (string)job["building_type"])["level"] = job["level"];
+				else
+					m_BaseResearch[(string)job["alliance_research_type"]] = (int)job["level"];
+			}
+		}
+
+		// A building or research goes up a level: one job of each queue at a time, the members of
+		// the alliance only, paid from the base's resources.
+		Reply StartBaseJob(Request request, string queue)
+		{
+			lock (m_AllianceLock) {
+				if (!m_PlayerInAlliance || !m_HasAllianceBase) return BaseRefused("The alliance has no base.");
+				FinishBaseJobs();
+				if (m_BaseJobs.Exists(j => (string)j["queue"] == queue)) return BaseRefused("Another upgrade is under way.");
+				bool building = queue == JOB_BASE_BUILDING;
+				string type = request.Param(building ? "building_type" : "research_name") ?? string.Empty;
+				Dictionary<string, object> target = m_BaseBuildings.Find(b => (string)b["type"] == type);
+				if (building && target == null) return BaseRefused("No such building.");
+				int researched;
+				m_BaseResearch.TryGetValue(type, out researched);
+				int level = (building ? (int)target["level"] : researched) + 1;
+				if (BASE_RESOURCES.Any(r => m_BaseResources[r] < BASE_LEVEL_COST * level)) return BaseRefused("The alliance lacks resources.");
+				foreach (string r in BASE_RESOURCES) m_BaseResources[r] -= BASE_LEVEL_COST * level;
+				Dictionary<string, object> job = new Dictionary<string, object> {
+					{ "id", m_NextBaseJob++ }, { "queue", queue }, { "level", level }, { "duration", BASE_LEVEL_SECONDS * level },
+					{ "run_at", Now() + BASE_LEVEL_SECONDS * level } };
+				if (building) {
+					job["building_type"] = type;
+					job["slot"] = target["slot"];
+				} else {
+					job["alliance_research_type"] = type;
+					job["research_type"] = type;
+				}
+				m_BaseJobs.Add(job);
+				Log(building ? "upgrade_building" : "upgrade_research", level, type);
+				return Reply.Json(new Dictionary<string, object> { { "status", true }, { "job_id", job["id"] }, { "details", AllianceBaseJson() }, { "result", AllianceBaseJson() } });
+			}
+		}
+
+		// The base and the player after a donation or a purchase.
+		Reply BaseAndPlayer()
+		{
+			Dictionary<string, object> player = new Dictionary<string, object> { { "alliance_tokens", m_AllianceTokens },
+				{ "normal_resources_tokens_limit", m_TokensLeft["normal"] }, { "dragon_resources_tokens_limit", m_TokensLeft["dragon"] }, { "items_tokens_limit", m_TokensLeft["items"] } };
+			lock (City.Lock) player["resources"] = new Dictionary<string, long>(City.Resources);
+			lock (m_CommerceLock) player["items"] = new Dictionary<string, int>(PlayerItems);
+			return Reply.Json(new Dictionary<string, object> { { "status", true }, { "result", new Dictionary<string, object> {
+				{ "player", player }, { "alliance", new Dictionary<string, object> { { "resources", new Dictionary<string, long>(m_BaseResources) }, { "items", new Dictionary<string, int>(m_BaseItems) } } } } } });
+		}
+
+		// Resources come from the capital, items from the player's; each earns tokens up to what is
+		// left of the player's limit for its kind.
+		Reply Donate(Request request)
+		{
+			string thing = request.Param("thing") ?? string.Empty;
+			int amount;
+			int.TryParse(request.Param("amount"), out amount);
+			lock (m_AllianceLock) {
+				if (!m_PlayerInAlliance || !m_HasAllianceBase) return BaseRefused("The alliance has no base.");
+				if (amount < 1) return BaseRefused("Nothing to donate.");
+				bool resource = m_BaseResources.ContainsKey(thing);
+				string kind = resource ? "normal" : "items";
+				int tokens = resource ? amount / RESOURCES_A_TOKEN : amount * ITEM_TOKENS;
+				if (tokens > m_TokensLeft[kind]) return BaseRefused("The donation limit is reached.");
+				if (resource) {
+					lock (City.Lock) {
+						if (City.Resources[thing] < amount) return BaseRefused("Not enough " + thing + ".");
+						City.Resources[thing] -= amount;
+					}
+					m_BaseResources[thing] += amount;
+				} else {
+					lock (m_CommerceLock) {
+						int held;
+						PlayerItems.TryGetValue(thing, out held);
+						if (held < amount) return BaseRefused("Not enough " + thing + ".");
+						PlayerItems[thing] = held - amount;
+					}
+					int stocked;
+					m_BaseItems.TryGetValue(thing, out stocked);
+					m_BaseItems[thing] = stocked + amount;
+				}
+				m_TokensLeft[kind] -= tokens;
+				m_AllianceTokens += tokens;
+				Log("donate", amount, thing);
+				return BaseAndPlayer();
+			}
+		}
+
+		// The shop sells the base's items to the player for tokens.
+		Reply ShopBuy(Request request)
+		{
+			string thing = request.Param("thing") ?? string.Empty;
+			lock (m_AllianceLock) {
+				int stocked;
+				m_BaseItems.TryGetValue(thing, out stocked);
+				if (stocked < 1) return BaseRefused("The shop has none left.");
+				if (m_AllianceTokens < SHOP_TOKENS) return BaseRefused("Not enough alliance tokens.");
+				m_AllianceTokens -= SHOP_TOKENS;
+				m_BaseItems[thing] = stocked - 1;
+				lock (m_CommerceLock) {
+					int held;
+					PlayerItems.TryGetValue(thing, out held);
+					PlayerItems[thing] = held + 1;
+				}
+				Log("shop_buy", 1, thing);
+				return BaseAndPlayer();
+			}
+		}
+
+		// The alliance turns its resources into an item for its shop; only the overlord, with a shop.
+		Reply ShopExchange(Request request)
+		{
+			string thing = request.Param("thing") ?? string.Empty;
+			lock (m_AllianceLock) {
+				if (!m_PlayerInAlliance || !m_HasAllianceBase || m_PlayerRole != "overlord") return BaseRefused("Only the overlord can stock the shop.");
+				if (BASE_RESOURCES.Any(r => m_BaseResources[r] < EXCHANGE_COST)) return BaseRefused("The alliance lacks resources.");
+				foreach (string r in BASE_RESOURCES) m_BaseResources[r] -= EXCHANGE_COST;
+				int stocked;
+				m_BaseItems.TryGetValue(thing, out stocked);
+				m_BaseItems[thing] = stocked + 1;
+				Log("shop_exchange", 1, thing);
+				return Reply.Json(new Dictionary<string, object> { { "status", true }, { "result", new Dictionary<string, object> {
+					{ "resources", new Dictionary<string, long>(m_BaseResources) }, { "items", new Dictionary<string, int>(m_BaseItems) } } } });
+			}
+		}
+
+		// ---- battle reports ----
+
+		// The raid on the player's city: the player defended and lost troops, with (once) the
+		// battle's rounds.
+		Dictionary<string, object> BattleReport(bool rounds)
+		{
+			Dictionary<string, object> report = new Dictionary<string, object> {
+				{ "id", BATTLE_REPORT_ID }, { "winner", "attacker" },
+				{ "attacker", new Dictionary<string, object> { { "player_id", RAIDER_ID }, { "name", RAIDER_NAME }, { "player_level", 5 }, { "x", 120 }, { "y", 100 },
+					{ "location", new Dictionary<string, object> { { "x", 120 }, { "y", 100 }, { "name", RAIDER_NAME } } },
+					{ "units", Units(rounds, 1, new[] { 60, 10, 0 }) } } },
+				{ "defender", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", "Player" }, { "player_level", 5 }, { "x", 100 }, { "y", 100 },
+					{ "location", new Dictionary<string, object> { { "x", 100 }, { "y", 100 }, { "name", "Capital" } } },
+					{ "units", Units(rounds, 2, new[] { 50, 30, 0 }) } } },
+			};
+			if (rounds) {
+				report["create_at"] = Now() - 60;
+				report["rounds"] = new[] { new Dictionary<string, object> { { "round", 1 }, { "actions", new object[0] } } };
+			}
+			return report;
+		}
+
+		// A side's conscripts: in the report, [count, survivors, wounded]; in the details, by unit id.
+		static Dictionary<string, object> Units(bool details, int uid, int[] counts)
+		{
+			if (details)
+				return new Dictionary<string, object> { { uid.ToString(), new Dictionary<string, object> { { "unit_type", "Conscript" }, { "level", 1 }, { "battle_type", "melee" } } } };
+			return new Dictionary<string, object> { { "Conscript", counts } };
+		}
+
+		Reply BattleDetail(Request request)
+		{
+			if (request.Path != "api/battle_detail_reports/" + BATTLE_REPORT_ID)
+				return Reply.Error(404, "no such report");
+			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "report", BattleReport(true) } } } });
+		}
+
+		int RecoveryState()
+		{
+			lock (m_AllianceLock) return m_RecoveryState;
+		}
+
+		// reports/{id}/recover_troops.json: the troops asked for, no more than were lost, go back to
+		// the capital for the rubies sent; once.
+		Reply RecoverReportTroops(Request request)
+		{
+			if (request.Path != "api/reports/" + BATTLE_REPORT_ID + "/recover_troops.json")
+				return Reply.Error(404, "no such report");
+			int rubies;
+			int.TryParse(request.Param("rubies"), out rubies);
+			lock (m_AllianceLock) {
+				if (m_RecoveryState != 0) return Reply.Error(422, "the troops are recovered");
+				Dictionary<string, int> asked = new Dictionary<string, int>();
+				foreach (KeyValuePair<string, string> p in request.Params)
+					if (p.Key.StartsWith("troops[")) asked[p.Key.Substring(7, p.Key.Length - 8)] = int.Parse(p.Value);
+				if (asked.Any(a => !m_Recoverable.ContainsKey(a.Key) || a.Value > m_Recoverable[a.Key] || a.Value < 0))
+					return Reply.Error(422, "more troops than were lost");
+				lock (City.Lock) {
+					if (City.Rubies < rubies) return Reply.Error(422, "not enough rubies");
+					City.Rubies -= rubies;
+					foreach (KeyValuePair<string, int> a in asked) {
+						int held;
+						City.Units.TryGetValue(a.Key, out held);
+						City.Units[a.Key] = held + a.Value;
+					}
+					m_RecoveryState = 1;
+					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+						{ "report_notification_id", BATTLE_REPORT_ID }, { "notification_id", BATTLE_REPORT_ID }, { "recovery_state", m_RecoveryState },
+						{ "rubies", City.Rubies }, { "troop_units", new Dictionary<string, int>(City.Units) } } } });
+				}
+			}
+		}
+
+		// A mail's sender is put on the mail block list, or taken off it.
+		Reply ToggleBlock(Request request)
+		{
+			int playerId;
+			if (!int.TryParse(request.Param("player_id"), out playerId)) return Reply.Error(422, "no player");
+			lock (m_AllianceLock) {
+				bool blocked = !m_Blocked[2].Remove(playerId);
+				if (blocked) m_Blocked[2].Add(playerId);
+				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "blocked", blocked } } } });
+			}
+		}
+
+		// ---- the grotto ----
+
+		// A new offer of three relics: free once, then for a relic ticket or rubies.
+		void RefreshRelics(SocketSession session, ProtobufFrame frame)
+		{
+			int method = Serializer.Deserialize<GrottoRefreshRequest>(new MemoryStream(frame.Payload)).method;
+			GrottoRefreshed reply = new GrottoRefreshed();
+			lock (m_AllianceLock) {
+				if (method == 0) {
+					if (m_FreeRefreshes == 0) { Answer<GrottoRefreshed>(session, frame, null); return; }
+					m_FreeRefreshes--;
+				} else if (method == 1) {
+					lock (m_CommerceLock) {
+						int tickets;
+						PlayerItems.TryGetValue("RelicTicket", out tickets);
+						if (tickets < 1) { Answer<GrottoRefreshed>(session, frame, null); return; }
+						PlayerItems["RelicTicket"] = tickets - 1;
+						reply.relics = new GrottoRelics { relic_ticket_qty = (uint)(tickets - 1) };
+					}
+				} else {
+					lock (City.Lock) {
+						if (City.Rubies < REFRESH_RUBIES) { Answer<GrottoRefreshed>(session, frame, null); return; }
+						City.Rubies -= REFRESH_RUBIES;
+						reply.rubies = (uint)City.Rubies;
+					}
+				}
+				uint first = m_Relics.Count > 0 ? m_Relics.Last() % 5 + 1 : 1;
+				m_Relics.Clear();
+				for (uint i = 0; i < 3; i++) m_Relics.Add((first + i - 1) % 5 + 1);
+				if (reply.relics == null) reply.relics = new GrottoRelics();
+				reply.relics.relic_list = new List<uint>(m_Relics);
+				reply.relics.explored = new List<uint>(m_ExploredRelics);
+				reply.relics.free_times = m_FreeRefreshes;
+			}
+			Answer(session, frame, reply);
+		}
+
+		void ShareExplore(SocketSession session, ProtobufFrame frame)
+		{
+			bool shared;
+			lock (m_AllianceLock) {
+				shared = m_Explore != null && !m_Explore.shared;
+				if (shared) m_Explore.shared = true;
+			}
+			Answer(session, frame, new GrottoSuccess { success = shared });
+		}
+
+		// A finished exploration brings soul pieces by its relic, and a relic ticket; otherwise the
+		// reply claims nothing (the client takes every claim reply, so it holds the player's items).
+		void ClaimExplore(SocketSession session, ProtobufFrame frame)
+		{
+			GrottoClaimed claimed = new GrottoClaimed();
+			lock (m_AllianceLock) {
+				bool finished = m_Explore != null && m_Explore.run_at <= Now();
+				if (finished) {
+					claimed.reward_soul_piece_qty = m_Explore.relic * RELIC_PIECES;
+					claimed.bonus_item = "RelicTicket";
+					m_ExploredRelics.Add(m_Explore.relic);
+					m_Explore = null;
+				}
+				lock (m_Dragons) claimed.soul_piece_qty = SoulPieces += claimed.reward_soul_piece_qty;
+				lock (m_CommerceLock) {
+					if (finished) {
+						int held;
+						PlayerItems.TryGetValue(claimed.bonus_item, out held);
+						PlayerItems[claimed.bonus_item] = held + 1;
+					}
+					claimed.player_items = PlayerItems.Select(i => new ItemCount { item = i.Key, quantity = (ulong)i.Value }).ToList();
+				}
+			}
+			Answer(session, frame, claimed);
+		}
+
+		// The leader explores too; a member helps each ally once, a few times a day.
+		GrottoAllies AlliesExploring()
+		{
+			lock (m_AllianceLock) {
+				GrottoAllies allies = new GrottoAllies { left_help_count = (uint)m_HelpsLeft };
+				if (m_PlayerInAlliance && m_LeaderExploreEnd > Now())
+					allies.allies.Add(new GrottoAlly { relic = 2, run_at = m_LeaderExploreEnd, ally_id = LEADER_ID, ally_name = LEADER_NAME, helper_count = (uint)m_Helped.Count });
+				return allies;
+			}
+		}
+
+		// Helps the allies named (all when null) not yet helped; returns how many.
+		uint Help(long? allyId, GrottoHelped reply)
+		{
+			uint helped = 0;
+			foreach (GrottoAlly ally in AlliesExploring().allies) {
+				if ((allyId != null && ally.ally_id != allyId) || m_Helped.Contains(ally.ally_id) || m_HelpsLeft == 0) continue;
+				m_Helped.Add(ally.ally_id);
+				m_HelpsLeft--;
+				helped++;
+			}
+			if (helped > 0) {
+				reply.reward_soul_piece_qty = helped * HELP_PIECES;
+				lock (m_Dragons) reply.soul_piece_qty = SoulPieces += helped * HELP_PIECES;
+			}
+			reply.left_help_count = (uint)m_HelpsLeft;
+			return helped;
+		}
+
+		void HelpOne(SocketSession session, ProtobufFrame frame)
+		{
+			long allyId = Serializer.Deserialize<GrottoHelpRequest>(new MemoryStream(frame.Payload)).ally_id;
+			GrottoHelped reply = new GrottoHelped();
+			lock (m_AllianceLock) reply.first = Help(allyId, reply) > 0 ? 1u : 0u;
+			Answer(session, frame, reply);
+		}
+
+		void HelpAll(SocketSession session, ProtobufFrame frame)
+		{
+			GrottoHelped reply = new GrottoHelped();
+			lock (m_AllianceLock) reply.first = Help(null, reply);
+			Answer(session, frame, reply);
+		}
+
+		// The level-1 souls held, by type (a soul is its type << 16 | level).
+		GrottoSouls Lv1Souls()
+		{
+			GrottoSouls souls = new GrottoSouls();
+			lock (m_Dragons)
+				foreach (KeyValuePair<uint, long> soul in SoulWare.Where(s => (s.Key & 0xffff) == 1 && s.Value > 0).OrderBy(s => s.Key))
+					souls.souls.Add(new SoulPair { soul_type = (int)(soul.Key >> 16), quantity = (ulong)soul.Value });
+			return souls;
+		}
+
+		// Soul pieces buy level-1 souls of a type.
+		void ExchangeSoul(SocketSession session, ProtobufFrame frame)
+		{
+			GrottoExchangeRequest ask = Serializer.Deserialize<GrottoExchangeRequest>(new MemoryStream(frame.Payload));
+			GrottoExchanged reply = null;
+			lock (m_Dragons) {
+				uint cost = ask.soul_qty * SOUL_PIECE_PRICE;
+				if (ask.soul_qty > 0 && SoulPieces >= cost) {
+					SoulPieces -= cost;
+					uint soul = (uint)ask.soul_type << 16 | 1;
+					long held;
+					SoulWare.TryGetValue(soul, out held);
+					SoulWare[soul] = held + ask.soul_qty;
+					reply = new GrottoExchanged { soul_piece_qty = SoulPieces, lv1 = new SoulPair { soul_type = ask.soul_type, quantity = (ulong)SoulWare[soul] } };
+				}
+			}
+			Answer(session, frame, reply);
+		}
 	}
 
 	// The server's own contracts of the grotto, with the field numbers of the client's messages.
@@ -519,13 +1028,16 @@ namespace StandInServer
 		[ProtoMember(1, IsRequired = true)] public uint relic;
 		[ProtoMember(2, IsRequired = true)] public long run_at;
 		[ProtoMember(3, IsRequired = true)] public bool shared;
+		[ProtoMember(4)] public List<string> ally_list = new List<string>();
 	}
 
 	[ProtoContract]
 	public class GrottoRelics
 	{
 		[ProtoMember(1)] public List<uint> relic_list = new List<uint>();
+		[ProtoMember(2)] public List<uint> explored = new List<uint>();
 		[ProtoMember(3, IsRequired = true)] public uint free_times;
+		[ProtoMember(4)] public uint? relic_ticket_qty;
 	}
 
 	[ProtoContract]
@@ -581,5 +1093,94 @@ namespace StandInServer
 	public class ClaimRequest
 	{
 		[ProtoMember(1, IsRequired = true)] public uint claim_for;
+	}
+
+	[ProtoContract]
+	public class GrottoRefreshRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public int method;
+	}
+
+	[ProtoContract]
+	public class GrottoRefreshed
+	{
+		[ProtoMember(1)] public GrottoRelics relics;
+		[ProtoMember(2)] public uint? rubies;
+	}
+
+	// The reply of a share (its success).
+	[ProtoContract]
+	public class GrottoSuccess
+	{
+		[ProtoMember(1, IsRequired = true)] public bool success;
+	}
+
+	[ProtoContract]
+	public class GrottoClaimed
+	{
+		[ProtoMember(1)] public uint reward_soul_piece_qty;
+		[ProtoMember(2)] public string bonus_item;
+		[ProtoMember(3, IsRequired = true)] public uint soul_piece_qty;
+		[ProtoMember(4)] public List<ItemCount> player_items = new List<ItemCount>();
+	}
+
+	[ProtoContract]
+	public class GrottoAlly
+	{
+		[ProtoMember(1, IsRequired = true)] public uint relic;
+		[ProtoMember(2, IsRequired = true)] public long run_at;
+		[ProtoMember(3, IsRequired = true)] public long ally_id;
+		[ProtoMember(4, IsRequired = true)] public string ally_name;
+		[ProtoMember(5, IsRequired = true)] public uint helper_count;
+	}
+
+	[ProtoContract]
+	public class GrottoAllies
+	{
+		[ProtoMember(1)] public List<GrottoAlly> allies = new List<GrottoAlly>();
+		[ProtoMember(2, IsRequired = true)] public uint left_help_count;
+	}
+
+	[ProtoContract]
+	public class GrottoHelpRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public long ally_id;
+	}
+
+	// A help's reply: first is success (1 or 0) for one ally, the count helped for all.
+	[ProtoContract]
+	public class GrottoHelped
+	{
+		[ProtoMember(1, IsRequired = true)] public uint first;
+		[ProtoMember(2)] public uint? reward_soul_piece_qty;
+		[ProtoMember(3)] public uint? soul_piece_qty;
+		[ProtoMember(4)] public uint? left_help_count;
+	}
+
+	[ProtoContract]
+	public class SoulPair
+	{
+		[ProtoMember(1, IsRequired = true)] public int soul_type;
+		[ProtoMember(2, IsRequired = true)] public ulong quantity;
+	}
+
+	[ProtoContract]
+	public class GrottoSouls
+	{
+		[ProtoMember(1)] public List<SoulPair> souls = new List<SoulPair>();
+	}
+
+	[ProtoContract]
+	public class GrottoExchangeRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public int soul_type;
+		[ProtoMember(2, IsRequired = true)] public uint soul_qty;
+	}
+
+	[ProtoContract]
+	public class GrottoExchanged
+	{
+		[ProtoMember(1, IsRequired = true)] public uint soul_piece_qty;
+		[ProtoMember(2, IsRequired = true)] public SoulPair lv1;
 	}
 }

@@ -248,11 +248,15 @@ public class AllianceTests : IDisposable
 		Assert.Equal(PrivetorUtilities.DI18n.T("toaster.alliance.join"), ((ToasterMessageVO)listener.Last("showToasterMessage").Body).Text);
 	}
 
-	// Job 30: with the gifts' configuration the level's point cap is known; no gift waits.
+	// Job 30: with the gifts' configuration the level's point cap is known; opening the waiting
+	// gift adds its points to the alliance and its item to the player, and takes it off the list.
 	[Fact]
-	public void TheAllianceGiftsShowTheLevelsPointCapAndNoGift()
+	public void OpeningTheAllianceGiftAddsItsPointsAndItem()
 	{
 		JoinedAlliance();
+		// The dialogs and the items manifest, as the start leaves them.
+		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
+		ItemsManifestProxy.itemsManifestVO.protoItemsByName = new Dictionary<string, ItemManifestVO>();
 		AllianceGiftProxy gifts = Proxy<AllianceGiftProxy>("AllianceGiftProxy");
 		bool configured = false;
 		gifts.RequestAllianceGiftConfiguration(() => configured = true);
@@ -260,8 +264,12 @@ public class AllianceTests : IDisposable
 		gifts.LoadAllianceGiftInfo(GameServer.ALLIANCE_ID, 1);
 		RunUntil(() => listener.Last("update_alliacne_gift_list") != null);
 		Assert.Equal(100, gifts.allianceGiftVO.totalLevelTotalGiftPoint);
+		listener.Heard.Clear();
+		gifts.Open(Assert.Single(gifts.allianceGiftVO.gifts));
+		RunUntil(() => listener.Last("update_alliacne_gift_list") != null);
+		Assert.Equal(GameServer.GIFT_POINTS, gifts.allianceGiftVO.currentLevelGiftPoint);
+		Assert.Equal(1, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.GIFT_ITEM));
 		Assert.Empty(gifts.allianceGiftVO.gifts);
-		Assert.False(gifts.Hasgift);
 	}
 
 	// Job 31: the daily sign-in counts once a day.
