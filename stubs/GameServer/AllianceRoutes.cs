@@ -50,6 +50,11 @@ namespace StandInServer
 		bool m_ApplicantWaiting = true;
 		string m_PlayerRole = "member";
 		string m_AllianceDescription = "The first alliance.";
+		string m_AllianceMessage = "Welcome.";
+		// Who may join: at once (open enrollment) or by asking (open application), between levels.
+		readonly Dictionary<string, object> m_Recruitment = new Dictionary<string, object> {
+			{ "min_level", 1 }, { "max_level", 100 }, { "open_enrollment", true }, { "open_application", true },
+			{ "period_list", new int[0] }, { "tag_list", new int[0] } };
 		readonly Dictionary<string, string> m_Flag = new Dictionary<string, string> {
 			{ "shape", "shape1" }, { "shape_color", "ff0000" }, { "pattern", "pattern1" },
 			{ "pattern_color", "00ff00" }, { "emblem", "emblem1" }, { "emblem_color", "0000ff" },
@@ -147,10 +152,10 @@ namespace StandInServer
 				List<Dictionary<string, object>> members = Members();
 				return new Dictionary<string, object> {
 					{ "id", ALLIANCE_ID }, { "realm_id", REALM_ID }, { "name", ALLIANCE_NAME }, { "description", m_AllianceDescription },
-					{ "message", "Welcome." }, { "might", members.Sum(m => (long)m["might"]) }, { "rank", 1 },
+					{ "message", m_AllianceMessage }, { "might", members.Sum(m => (long)m["might"]) }, { "rank", 1 },
 					{ "member_count", members.Count }, { "unapproved_members_size", m_ApplicantWaiting ? 1 : 0 },
-					{ "min_level", 1 }, { "max_level", 100 }, { "open_enrollment", true }, { "open_application", true },
-					{ "period_list", new int[0] }, { "tag_list", new int[0] }, { "gift_level", m_GiftLevel }, { "gift_points", m_GiftPoints },
+					{ "min_level", m_Recruitment["min_level"] }, { "max_level", m_Recruitment["max_level"] }, { "open_enrollment", m_Recruitment["open_enrollment"] },
+					{ "open_application", m_Recruitment["open_application"] }, { "period_list", m_Recruitment["period_list"] }, { "tag_list", m_Recruitment["tag_list"] }, { "gift_level", m_GiftLevel }, { "gift_points", m_GiftPoints },
 					{ "distance_level", 1 }, { "has_alliance_base", m_HasAllianceBase }, { "flag", new Dictionary<string, string>(m_Flag) },
 					{ "overlord", members[0] }, { "alliance_memberships", members }, { "signed_memberships", new int[0] },
 				};
@@ -203,8 +208,19 @@ namespace StandInServer
 			switch (what) {
 			case "":
 				if (request.Method == "PUT") {
-					string description = request.Param("alliance[description]");
-					if (description != null) lock (m_AllianceLock) m_AllianceDescription = description;
+					// The description, the message of the day, or the recruitment settings.
+					lock (m_AllianceLock) {
+						m_AllianceDescription = request.Param("alliance[description]") ?? m_AllianceDescription;
+						m_AllianceMessage = request.Param("alliance[message]") ?? m_AllianceMessage;
+						foreach (string setting in m_Recruitment.Keys.ToList()) {
+							string value = request.Param("alliance[" + setting + "]");
+							if (value == null) continue;
+							bool flag;
+							int number;
+							m_Recruitment[setting] = setting.EndsWith("_list") ? value.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray()
+								: bool.TryParse(value, out flag) ? flag : int.TryParse(value, out number) ? (object)number : value;
+						}
+					}
 					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance", AllianceJson() } } } });
 				}
 				lock (m_AllianceLock) {
@@ -244,6 +260,8 @@ namespace StandInServer
 			}
 			lock (m_AllianceLock) {
 				if (sub == "join") {
+					if (!(bool)m_Recruitment["open_enrollment"])
+						return Reply.Error(422, "the alliance takes applications only");
 					m_PlayerInAlliance = true;
 					m_PlayerRole = "member";
 				} else if (sub == string.Empty) {
@@ -394,13 +412,16 @@ namespace StandInServer
 				{ "to_player_id", id.ToString() }, { "to_player_alliance_name", id == LEADER_ID ? ALLIANCE_NAME : string.Empty } } } });
 		}
 
-		// A room is joined at once: the realm's, or the alliance's when the request names one.
+		// A room is joined at once: the realm's, or the alliance's or the AvA battle's when the
+		// request names one.
 		void ChatJoin(SocketSession session, JObject message)
 		{
 			JObject data = (JObject)message["data"];
 			string room = "realm_" + (string)data["realm_id"];
 			if (data["alliance_id"] != null)
 				room += ":alliance_" + (string)data["alliance_id"];
+			if (data["ava_copy_id"] != null)
+				room += ":ava_" + (string)data["ava_copy_id"] + "_" + (string)data["ava_copy_index"];
 			session.SendJson("chat_join", new Dictionary<string, object> { { "room", room } });
 		}
 
