@@ -631,7 +631,7 @@ namespace StandInServer
 			return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", why } });
 		}
 
-		void Log(string type, int value, string thing)
+		void LogBase(string type, int value, string thing)
 		{
 			m_BaseLog.Insert(0, new Dictionary<string, object> { { "log_type", type }, { "player_name", "Player" }, { "value", value }, { "robject", thing }, { "time", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm") } });
 		}
@@ -717,7 +717,7 @@ namespace StandInServer
 					job["research_type"] = type;
 				}
 				m_BaseJobs.Add(job);
-				Log(building ? "upgrade_building" : "upgrade_research", level, type);
+				LogBase(building ? "upgrade_building" : "upgrade_research", level, type);
 				return Reply.Json(new Dictionary<string, object> { { "status", true }, { "job_id", job["id"] }, { "details", AllianceBaseJson() }, { "result", AllianceBaseJson() } });
 			}
 		}
@@ -766,7 +766,7 @@ namespace StandInServer
 				}
 				m_TokensLeft[kind] -= tokens;
 				m_AllianceTokens += tokens;
-				Log("donate", amount, thing);
+				LogBase("donate", amount, thing);
 				return BaseAndPlayer();
 			}
 		}
@@ -787,7 +787,7 @@ namespace StandInServer
 					PlayerItems.TryGetValue(thing, out held);
 					PlayerItems[thing] = held + 1;
 				}
-				Log("shop_buy", 1, thing);
+				LogBase("shop_buy", 1, thing);
 				return BaseAndPlayer();
 			}
 		}
@@ -803,7 +803,7 @@ namespace StandInServer
 				int stocked;
 				m_BaseItems.TryGetValue(thing, out stocked);
 				m_BaseItems[thing] = stocked + 1;
-				Log("shop_exchange", 1, thing);
+				LogBase("shop_exchange", 1, thing);
 				return Reply.Json(new Dictionary<string, object> { { "status", true }, { "result", new Dictionary<string, object> {
 					{ "resources", new Dictionary<string, long>(m_BaseResources) }, { "items", new Dictionary<string, int>(m_BaseItems) } } } });
 			}

@@ -793,11 +793,6 @@ namespace StandInServer
 			return Serializer.Deserialize<T>(new MemoryStream(frame.Payload));
 		}
 
-		static void Answer<T>(SocketSession session, ProtobufFrame frame, T reply)
-		{
-			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
-		}
-
 		// A refused socket request: the generic error naming it, with the reason for the player.
 		static void SocketRefused(SocketSession session, ProtobufFrame frame, string why)
 		{
