@@ -42,7 +42,42 @@ namespace StandInServer
 		readonly List<string> m_LoginRewardsClaimed = new List<string>();
 		int m_SevenDayBits;
 		int m_LinkGameTokens = 5;
+		static readonly string[] LINK_GAME_BOARD = { FOOD_ITEM, "SpeedUp5m", FOOD_ITEM, "SpeedUp5m" };
+		public const int LINK_GAME_RUBIES = 5;
+		bool[] m_LinkOpened = new bool[LINK_GAME_BOARD.Length];
+		long m_LinkFreeRefresh = Now() - 86400;
 		readonly List<int> m_OfferEventClaims = new List<int> { 0, 0 };
+		public const int TOURNAMENT_ID = 4;
+		public const string SET_ARMOR_CHEST = "SetArmorChest";
+		static readonly int[] LEVELUP_CHEST_LEVELS = { 5, 10 };
+		public const int LEVELUP_CHEST_RUBIES = 10;
+		// The daily tasks, with their progress and goal.
+		static readonly Dictionary<string, int[]> DAILY_TASKS = new Dictionary<string, int[]> { { "login", new[] { 1, 1 } }, { "train", new[] { 2, 5 } } };
+		public const int DAILY_TASK_REWARD = 2;
+		public const int GROWTH_REWARD_MIN = 10, GROWTH_REWARD_MAX = 100, GROWTH_TIER_VALUE = 10;
+		public const string VERSION = "8.3.0";
+		public const int MERGE_REALM_ID = 2;
+		public const string MINIGAME_TICKET = "MiniGameTicket";
+		public const int WHEEL_KEYS = 3;
+		public const int ARENA_TROOPS = 3, ARENA_UNIT_POWER = 10, ARENA_RIVAL_POWER = 900, ARENA_POWER_LIMIT = 5000, ARENA_WIN_POINTS = 30;
+		public const int ARENA_STORE_BREAK = 1, ARENA_STORE_POINTS = 20, ARENA_STORE_TIMES = 2;
+		public const string ARENA_STORE_ITEM = "SpeedUp5m";
+		// The level-up chests' status: the player's level 5 has reached the first.
+		readonly List<int> m_LevelUpChests = new List<int> { 1, 0 };
+		readonly List<string> m_DailyTasksClaimed = new List<string>();
+		bool? m_MergeAgreed;
+		int m_DrawCount;
+		int m_WheelKeys;
+		// The troop arena: the player's rank on a ladder with one rival, three troop slots, points.
+		int m_ArenaRank = 2;
+		int m_ArenaIndex;
+		int m_ArenaFreeTimes = 5;
+		int m_ArenaPoints = 30;
+		readonly Dictionary<string, int>[] m_ArenaUnits = { new Dictionary<string, int>(), new Dictionary<string, int>(), new Dictionary<string, int>() };
+		readonly int[] m_ArenaGenerals = new int[ARENA_TROOPS];
+		readonly string[] m_ArenaDragons = { string.Empty, string.Empty, string.Empty };
+		readonly List<Dictionary<string, object>> m_ArenaReports = new List<Dictionary<string, object>>();
+		readonly Dictionary<string, int> m_ArenaBought = new Dictionary<string, int>();
 
 		partial void AddCommerceRoutes()
 		{
@@ -100,15 +135,65 @@ namespace StandInServer
 				{ "list", new[] { new Dictionary<string, object> { { "id", "4" }, { "title", "Past tournament" }, { "times", new Dictionary<string, object> { { "start_time", Now() - 864000 }, { "end_time", Now() - 432000 } } } } } },
 				{ "tournament_params", new Dictionary<string, object> { { "page", 1 }, { "total_page", 1 } } },
 			} } });
-			Routes["api/arena/rank_list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "rank_list", new[] {
-				new Dictionary<string, object> { { "player_id", 2 }, { "player_name", "Champion" }, { "alliance_name", "Allies" }, { "rank", 1 }, { "level", 9 }, { "arena_title", "rank3" }, { "power", 900 } },
-				new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "player_name", "Player" }, { "alliance_name", string.Empty }, { "rank", 2 }, { "level", 5 }, { "arena_title", "rank1" }, { "power", 500 } },
-			} } } } });
+			Routes["api/arena/rank_list.json"] = request => {
+				lock (m_CommerceLock) {
+					List<Dictionary<string, object>> ranks = new List<Dictionary<string, object>> { TroopArenaRival(), TroopArenaSelf() };
+					ranks.Sort((a, b) => ((int)a["rank"]).CompareTo((int)b["rank"]));
+					return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "rank_list", ranks } } } });
+				}
+			};
 
 			Routes["api/daily_sale_events/get_sale_event"] = request => Stamped(new Dictionary<string, object> {
 				{ "daily", new[] { new Dictionary<string, object> { { "item_name", FOOD_ITEM }, { "sale_price", DAILY_SALE_PRICE }, { "max_times", 2 } } } },
 				{ "special", new object[0] }, { "end_at", 0 },
 			});
+
+			Routes["api/tournaments/*"] = request => request.Path == "api/tournaments/" + TOURNAMENT_ID ? Stamped(new Dictionary<string, object> { { "tournament", Tournament() } }) : Refused("no such tournament");
+			Routes["api/chest/items"] = ChestItems;
+			Routes["api/levelup_chests.json"] = request => { lock (m_CommerceLock) return Stamped(LevelUpChests()); };
+			Routes["api/levelup_chests/claim_levelup"] = ClaimLevelUpChest;
+			Routes["api/v8.3/treasure_quest_manifest/*"] = request => Stamped(TreasureQuestManifest());
+			Routes["api/daily_activity.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "daily_activity_status", DailyTasks() } }); };
+			Routes["api/daily_activity/*"] = ClaimDailyTask;
+			Routes["api/growth_events/me.json"] = GrowthExp;
+			Routes["api/event_announcements/list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "list", EventAnnouncements() } } } });
+			Routes["api/version_infos/list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "list", new[] {
+				new Dictionary<string, object> { { "version", VERSION }, { "content", new[] { new Dictionary<string, object> { { "title", "version.title" }, { "icon", "version_icon" }, { "text", "version.text" } } } } },
+			} } } } });
+			Routes["api/merge_servers/rewards.json"] = MergeRewards;
+			Routes["api/merge_servers/agree.json"] = request => MergeAnswer(request, true);
+			Routes["api/merge_servers/disagree.json"] = request => MergeAnswer(request, false);
+			Routes["api/mini_games/new_game"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "mini_game", MiniGame() } } } });
+			Routes["api/mini_games/play_game"] = request => PlayMinigame(request, false);
+			Routes["api/wheel_games"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "mini_game", WheelGame() } } } });
+			Routes["api/wheel_games/new_game"] = Routes["api/wheel_games"];
+			Routes["api/wheel_games/play_game"] = request => PlayMinigame(request, true);
+			Routes["api/arena.json"] = request => { lock (m_CommerceLock) return Stamped(TroopArenaReply(null)); };
+			Routes["api/arena/fight"] = TroopArenaFight;
+			Routes["api/arena/set_active_troops"] = request => {
+				int index = IntParam(request, "index");
+				lock (m_CommerceLock) {
+					bool valid = index >= 0 && index < ARENA_TROOPS;
+					if (valid) m_ArenaIndex = index;
+					return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", valid } } } });
+				}
+			};
+			Routes["api/arena/set_troops"] = TroopArenaSetTroops;
+			Routes["api/arena/dismiss_troops"] = TroopArenaSetTroops;
+			Routes["api/arena/buy_item_with_point.json"] = TroopArenaBuy;
+			Routes["api/arena/store_change"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+				{ "success", true }, { "cache_break_arena_store", ARENA_STORE_BREAK }, { "end_time", Now() + 7 * 86400 },
+				{ "items", new[] { new Dictionary<string, object> { { "item_name", ARENA_STORE_ITEM }, { "points", ARENA_STORE_POINTS }, { "allow_times", ARENA_STORE_TIMES } } } },
+			} } });
+			Routes["api/arena/get_bought_list.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+				{ "success", true }, { "point", m_ArenaPoints }, { "item_used_times", new Dictionary<string, int>(m_ArenaBought) },
+			} } }); };
+			Routes["api/arena_reports"] = request => {
+				int after = IntParam(request, "max_arena_report_id");
+				lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "success", true }, { "report_notifications", m_ArenaReports.FindAll(r => (int)r["id"] > after) }, { "max_id", m_ArenaReports.Count },
+				} } });
+			};
 
 			ProtobufRoutes[Key(FC_DAILY_SALE, DAILY_SALE_MY)] = DailySaleMine;
 			ProtobufRoutes[Key(FC_DAILY_SALE, DAILY_SALE_BUY)] = DailySaleBuy;
@@ -347,30 +432,85 @@ namespace StandInServer
 			};
 		}
 
-		// The link game's board: two prizes (each twice on the board), nothing opened yet.
+		// The link game's board: two prizes, each twice on it, hidden until opened. A slot opens for
+		// a token (or LINK_GAME_RUBIES without one); the second of a pair gives its prize. Opening
+		// every closed slot costs LINK_GAME_RUBIES a slot; a new board is free once a day, else
+		// costs LINK_GAME_RUBIES.
+		Dictionary<string, object> LinkPrize(int slot)
+		{
+			return new Dictionary<string, object> { { "item_name", LINK_GAME_BOARD[slot] }, { "quantity", 1 } };
+		}
+
+		List<object> LinkBoard()
+		{
+			List<object> board = new List<object>();
+			for (int i = 0; i < LINK_GAME_BOARD.Length; i++)
+				board.Add(m_LinkOpened[i] ? LinkPrize(i) : new Dictionary<string, object> { { "item_name", null }, { "quantity", 0 } });
+			return board;
+		}
+
+		// Opens a slot; true when it completes its pair, whose prize the player gets.
+		bool LinkOpen(int slot)
+		{
+			m_LinkOpened[slot] = true;
+			for (int i = 0; i < LINK_GAME_BOARD.Length; i++)
+				if (i != slot && m_LinkOpened[i] && LINK_GAME_BOARD[i] == LINK_GAME_BOARD[slot]) {
+					Add(PlayerItems, LINK_GAME_BOARD[slot], 1);
+					return true;
+				}
+			return false;
+		}
+
+		bool LinkPay(int rubies)
+		{
+			lock (City.Lock) {
+				if (City.Rubies < rubies) return false;
+				City.Rubies -= rubies;
+				return true;
+			}
+		}
+
 		Reply LinkGame(Request request)
 		{
 			string root = "api/link_games/" + LINK_GAME_ID + "/";
-			List<object> board = new List<object>();
-			for (int i = 0; i < 4; i++) board.Add(new Dictionary<string, object> { { "item_name", null }, { "quantity", 0 } });
-			object prize = new Dictionary<string, object> { { "item_name", FOOD_ITEM }, { "quantity", 1 } };
 			lock (m_CommerceLock) {
-				if (request.Path == root + "state.json")
-					return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-						{ "common_group_items", new[] { prize } }, { "special_group_items", new object[0] }, { "display_items", new[] { prize } },
-						{ "game_state", board }, { "tokens", m_LinkGameTokens }, { "last_free_refresh_time", (Now() - 60).ToString() },
-					} } });
-				if (request.Path == root + "open.json") {
-					if (m_LinkGameTokens < 1) return Refused("not enough tokens");
-					m_LinkGameTokens--;
-					board[IntParam(request, "index")] = prize;
-					return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-						{ "is_pair", false }, { "open_item", prize }, { "game_state", board }, { "items", new Dictionary<string, int> { { "LinkGameTicket", m_LinkGameTokens } } },
-						{ "tokens", m_LinkGameTokens }, { "rubies", City.Rubies }, { "last_free_refresh_time", (Now() - 60).ToString() },
-					} } });
+				Dictionary<string, object> result = new Dictionary<string, object> { { "last_free_refresh_time", m_LinkFreeRefresh.ToString() } };
+				if (request.Path == root + "state.json") {
+					object[] prizes = { LinkPrize(0), LinkPrize(1) };
+					result["common_group_items"] = prizes;
+					result["special_group_items"] = new object[0];
+					result["display_items"] = prizes;
+					result["tokens"] = m_LinkGameTokens;
+				} else if (request.Path == root + "open.json") {
+					int index = IntParam(request, "index");
+					if (index < 0 || index >= LINK_GAME_BOARD.Length || m_LinkOpened[index]) return Refused("slot already open");
+					if (m_LinkGameTokens > 0) m_LinkGameTokens--;
+					else if (!LinkPay(LINK_GAME_RUBIES)) return Refused("not enough tokens");
+					result["is_pair"] = LinkOpen(index);
+					result["open_item"] = LinkPrize(index);
+					result["items"] = new Dictionary<string, int>(PlayerItems);
+					result["tokens"] = m_LinkGameTokens;
+				} else if (request.Path == root + "open_all.json") {
+					int closed = Array.FindAll(m_LinkOpened, open => !open).Length;
+					if (closed == 0 || !LinkPay(closed * LINK_GAME_RUBIES)) return Refused("nothing to open");
+					for (int i = 0; i < LINK_GAME_BOARD.Length; i++) if (!m_LinkOpened[i]) LinkOpen(i);
+					result["items"] = new Dictionary<string, int>(PlayerItems);
+				} else if (request.Path == root + "refresh.json") {
+					bool free = request.Param("pay_type") == "free";
+					if (free && Now() - m_LinkFreeRefresh < 86400) return Refused("free refresh not due");
+					if (!free && !LinkPay(LINK_GAME_RUBIES)) return Refused("not enough rubies");
+					if (free) m_LinkFreeRefresh = Now();
+					m_LinkOpened = new bool[LINK_GAME_BOARD.Length];
+					result["common_group_items"] = new object[] { LinkPrize(0), LinkPrize(1) };
+					result["special_group_items"] = new object[0];
+					result["last_free_refresh_time"] = m_LinkFreeRefresh.ToString();
+				} else {
+					return Refused("no such request");
 				}
+				result["game_state"] = LinkBoard();
+				lock (City.Lock) result["rubies"] = City.Rubies;
+				return Stamped(new Dictionary<string, object> { { "result", result } });
 			}
-			return Refused("no such request");
 		}
 
 		// ---- dummy-item event ----
@@ -458,6 +598,327 @@ namespace StandInServer
 				{ "tournament_params", new Dictionary<string, object> { { "page", 1 }, { "total_page", 1 }, { "times", Times() } } },
 				{ "progress_enable", false },
 			};
+		}
+
+		// ---- chests ----
+
+		// What a chest holds, for its details: set armor chests list their armor, others nothing.
+		Reply ChestItems(Request request)
+		{
+			string item = request.Param("item_name");
+			if (item == null) return Refused("no such item");
+			bool setArmor = item == SET_ARMOR_CHEST;
+			return Stamped(new Dictionary<string, object> {
+				{ "chest_type", setArmor ? "set_armor" : "normal" },
+				{ "chest_equipments", setArmor ? new[] { new Dictionary<string, object> { { "name", "SetArmorHelm" }, { "armor_type", "helm" }, { "armor_type_id", 1 } } } : new Dictionary<string, object>[0] },
+			});
+		}
+
+		// The level-up chests: status 0 not reached yet, 1 to claim, 2 claimed.
+		Dictionary<string, object> LevelUpChests()
+		{
+			List<object> chests = new List<object>();
+			for (int i = 0; i < LEVELUP_CHEST_LEVELS.Length; i++)
+				chests.Add(new Dictionary<string, object> {
+					{ "id", i + 1 }, { "title", "levelup_chest.title" }, { "summary", "levelup_chest.summary" }, { "level", LEVELUP_CHEST_LEVELS[i] },
+					{ "description", "levelup_chest.description" }, { "prize_ruby", LEVELUP_CHEST_RUBIES }, { "display_icon", "levelup_chest" }, { "status", m_LevelUpChests[i] },
+					{ "prize_datas", new Dictionary<string, object> { { "contained_items", new Dictionary<string, object> { { FOOD_ITEM, 1 } } }, { "contained_rubies", LEVELUP_CHEST_RUBIES } } },
+				});
+			return new Dictionary<string, object> {
+				{ "levelup_chests", chests }, { "has_completed_chest", m_LevelUpChests.Contains(1) }, { "claimed_all_chest", !m_LevelUpChests.Exists(s => s != 2) },
+			};
+		}
+
+		// A chest the player's level has reached gives its rubies and items once.
+		Reply ClaimLevelUpChest(Request request)
+		{
+			int index = IntParam(request, "id") - 1;
+			lock (m_CommerceLock) {
+				if (index < 0 || index >= m_LevelUpChests.Count || m_LevelUpChests[index] != 1) return Refused("chest not claimable");
+				m_LevelUpChests[index] = 2;
+				Add(PlayerItems, FOOD_ITEM, 1);
+				lock (City.Lock) City.Rubies += LEVELUP_CHEST_RUBIES;
+				Dictionary<string, object> result = LevelUpChests();
+				result["player"] = PlayerWithItems();
+				return Stamped(new Dictionary<string, object> { { "result", result } });
+			}
+		}
+
+		// ---- daily activity ----
+
+		Dictionary<string, object> TreasureQuestManifest()
+		{
+			Dictionary<string, object> tasks = new Dictionary<string, object>();
+			foreach (string id in DAILY_TASKS.Keys)
+				tasks[id] = new Dictionary<string, object> {
+					{ "name", id }, { "version", "1" }, { "mission_image", id }, { "mission_title", "dailyquest." + id + ".title" }, { "mission_description", "dailyquest." + id + ".desc" },
+					{ "time", "0" }, { "jump", "0" }, { "unlock_condition_type", "use_level" }, { "unlock_condition", 1 },
+					{ "reward_list", new[] { new Dictionary<string, object> { { "level", 1 }, { "item_list", new Dictionary<string, int> { { FOOD_ITEM, DAILY_TASK_REWARD } } } } } },
+				};
+			long day = Now() - Now() % 86400;
+			return new Dictionary<string, object> {
+				{ "daily_activity", new Dictionary<string, object> { { "enabled", true }, { "daily_activity", tasks } } },
+				{ "daily_treasure", new Dictionary<string, object> {
+					{ "is_active", 1 }, { "is_utc", 1 }, { "treasures", new[] { new Dictionary<string, object> { { "name", FOOD_ITEM }, { "amount", 1 } } } },
+					{ "first_begin_at", day + 12 * 3600 }, { "first_end_at", day + 14 * 3600 }, { "second_begin_at", day + 18 * 3600 }, { "second_end_at", day + 20 * 3600 },
+				} },
+				{ "countdown_treasure", new Dictionary<string, object> { { "is_active", true }, { "treasures", new[] { CountdownChest(1), CountdownChest(2) } } } },
+			};
+		}
+
+		static Dictionary<string, object> CountdownChest(int id)
+		{
+			return new Dictionary<string, object> { { "chestid", id }, { "countdown", 60 * id }, { "icon_name", "countdown_chest" }, { "value", id }, { "items", new[] { new Dictionary<string, object> { { "item", FOOD_ITEM }, { "num", 1 } } } } };
+		}
+
+		List<object> DailyTasks()
+		{
+			List<object> tasks = new List<object>();
+			foreach (KeyValuePair<string, int[]> task in DAILY_TASKS)
+				tasks.Add(new Dictionary<string, object> { { "id", task.Key }, { "claimed", m_DailyTasksClaimed.Contains(task.Key) ? 1 : 0 }, { "cur", task.Value[0] }, { "max", task.Value[1] }, { "reward_index", 0 } });
+			return tasks;
+		}
+
+		// PUT daily_activity/<id>/claim.json: a finished task not claimed yet gives its reward.
+		Reply ClaimDailyTask(Request request)
+		{
+			string[] parts = request.Path.Split('/');
+			if (request.Method != "PUT" || parts.Length != 4 || parts[3] != "claim.json") return Refused("no such request");
+			int[] progress;
+			lock (m_CommerceLock) {
+				bool done = DAILY_TASKS.TryGetValue(parts[2], out progress) && progress[0] >= progress[1] && !m_DailyTasksClaimed.Contains(parts[2]);
+				if (done) {
+					m_DailyTasksClaimed.Add(parts[2]);
+					Add(PlayerItems, FOOD_ITEM, DAILY_TASK_REWARD);
+				}
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "success", done }, { "items", done ? new Dictionary<string, int>(PlayerItems) : null }, { "daily_activity_status", DailyTasks() },
+				} } });
+			}
+		}
+
+		// The growth event's experience so far: the player's level over the first tier, within the
+		// event's bounds.
+		Reply GrowthExp(Request request)
+		{
+			int level;
+			lock (City.Lock) level = Convert.ToInt32(City.PlayerJson()["level"]);
+			int general;
+			int.TryParse(request.Param("name"), out general);
+			return Stamped(new Dictionary<string, object> { { "total", Math.Min(GROWTH_REWARD_MAX, Math.Max(GROWTH_REWARD_MIN, level * GROWTH_TIER_VALUE / 2)) }, { "general_template_id", general } });
+		}
+
+		// ---- info bar and server merge ----
+
+		static List<object> EventAnnouncements()
+		{
+			List<object> events = new List<object>();
+			string[] types = { "Tournament", "MiniGame", "WheelGame", "servermerge" };
+			for (int i = 0; i < types.Length; i++)
+				events.Add(new Dictionary<string, object> {
+					{ "id", i + 1 }, { "title", "event." + types[i].ToLowerInvariant() }, { "icon", types[i].ToLowerInvariant() },
+					{ "begin_at", Now() - 3600 }, { "end_at", Now() + 86400 }, { "event_details", "event." + types[i].ToLowerInvariant() + ".details" }, { "event_type", types[i] },
+				});
+			return events;
+		}
+
+		static Dictionary<string, object> MergeRewards()
+		{
+			return new Dictionary<string, object> { { "items", new[] { new Dictionary<string, object> { { "item", FOOD_ITEM }, { "count", 2 } } } } };
+		}
+
+		// The merge's rewards wait for the player's agreement.
+		Reply MergeRewards(Request request)
+		{
+			lock (m_CommerceLock)
+				return Stamped(new Dictionary<string, object> { { "result", m_MergeAgreed == true }, { "new_realm_name", "Realm 2" }, { "rewards", MergeRewards() } });
+		}
+
+		// The player answers the merge once; agreeing moves them to the new realm.
+		Reply MergeAnswer(Request request, bool agree)
+		{
+			lock (m_CommerceLock) {
+				if (m_MergeAgreed != null) return Refused("already answered");
+				m_MergeAgreed = agree;
+				if (agree) Add(PlayerItems, FOOD_ITEM, 2);
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "target_realm_id", agree ? MERGE_REALM_ID : REALM_ID } } } });
+			}
+		}
+
+		// ---- prize draw and wheel ----
+
+		Dictionary<string, object> WheelGame()
+		{
+			Dictionary<string, object> wheel = MiniGame();
+			((List<object>)wheel["items"]).Add(new Dictionary<string, object> { { "type", "key" }, { "item_name", "key" }, { "quantity", 1 }, { "position", 3 } });
+			lock (m_CommerceLock) wheel["keys"] = m_WheelKeys;
+			wheel["info"] = "wheelgame.info";
+			return wheel;
+		}
+
+		// A play takes the tickets (or, without them, the rubies) and gives the prizes in turn
+		// around the board; on the wheel, WHEEL_KEYS keys win the chase prize.
+		Reply PlayMinigame(Request request, bool wheel)
+		{
+			bool multiplay = request.Param("multiplay") == "true";
+			int plays = multiplay ? 10 : 1, tickets = multiplay ? 9 : 1, rubies = multiplay ? 90 : 10, prizes = wheel ? 4 : 3;
+			lock (m_CommerceLock) {
+				int held;
+				PlayerItems.TryGetValue(MINIGAME_TICKET, out held);
+				if (held >= tickets) {
+					PlayerItems[MINIGAME_TICKET] = held - tickets;
+				} else {
+					lock (City.Lock) {
+						if (City.Rubies < rubies) return Refused("not enough rubies");
+						City.Rubies -= rubies;
+					}
+				}
+				List<object> rewards = new List<object>();
+				string chase = null;
+				for (int i = 0; i < plays; i++) {
+					int position = m_DrawCount++ % prizes;
+					if (position == 3) {
+						rewards.Add(new Dictionary<string, object> { { "type", "key" }, { "item_name", "key" }, { "quantity", 1 }, { "position", position } });
+						if (++m_WheelKeys >= WHEEL_KEYS) {
+							m_WheelKeys = 0;
+							chase = "SpeedUp5m";
+							Add(PlayerItems, chase, 1);
+						}
+						continue;
+					}
+					Add(PlayerItems, FOOD_ITEM, position + 1);
+					rewards.Add(new Dictionary<string, object> { { "type", "item" }, { "item_name", FOOD_ITEM }, { "quantity", position + 1 }, { "position", position } });
+				}
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "mini_game", new Dictionary<string, object> {
+					{ "reward", rewards[0] }, { "multiplay_rewards", rewards }, { "items", new Dictionary<string, int>(PlayerItems) }, { "chase_prize", chase },
+				} } } } });
+			}
+		}
+
+		// ---- troop arena ----
+
+		int TroopArenaPower(int index)
+		{
+			int power = 0;
+			foreach (int count in m_ArenaUnits[index].Values) power += count * ARENA_UNIT_POWER;
+			return power;
+		}
+
+		static string TroopArenaTitle(int rank)
+		{
+			return "rank" + rank;
+		}
+
+		Dictionary<string, object> TroopArenaSelf()
+		{
+			return new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "player_name", "Player" }, { "alliance_name", string.Empty }, { "rank", m_ArenaRank }, { "level", 5 }, { "arena_title", TroopArenaTitle(m_ArenaRank) }, { "power", TroopArenaPower(m_ArenaIndex) } };
+		}
+
+		Dictionary<string, object> TroopArenaRival()
+		{
+			int rank = m_ArenaRank == 1 ? 2 : 1;
+			return new Dictionary<string, object> { { "player_id", 2 }, { "player_name", "Champion" }, { "alliance_name", "Allies" }, { "rank", rank }, { "level", 9 }, { "arena_title", TroopArenaTitle(rank) }, { "power", ARENA_RIVAL_POWER } };
+		}
+
+		Dictionary<string, object> TroopArenaInfo()
+		{
+			Dictionary<string, object> troops = new Dictionary<string, object>();
+			for (int i = 0; i < ARENA_TROOPS; i++)
+				troops[i.ToString()] = new Dictionary<string, object> { { "units", new Dictionary<string, int>(m_ArenaUnits[i]) }, { "general", m_ArenaGenerals[i] }, { "dragon", m_ArenaDragons[i] }, { "power", TroopArenaPower(i) } };
+			return new Dictionary<string, object> {
+				{ "free_times", m_ArenaFreeTimes }, { "bought_pvp_times", 0 }, { "arena_title", TroopArenaTitle(m_ArenaRank) }, { "rank", m_ArenaRank }, { "troop_index", m_ArenaIndex },
+				{ "max_arena_report_id", m_ArenaReports.Count }, { "pvp_times_price", 10 }, { "points", m_ArenaPoints }, { "power_limit", ARENA_POWER_LIMIT }, { "troops", troops },
+			};
+		}
+
+		Dictionary<string, object> TroopArenaReply(Dictionary<string, object> extra)
+		{
+			Dictionary<string, object> result = new Dictionary<string, object> {
+				{ "success", true }, { "cache_break_arena_store", ARENA_STORE_BREAK }, { "player_arena_info", TroopArenaInfo() }, { "competitor_list", new[] { TroopArenaRival() } },
+			};
+			if (extra != null) foreach (KeyValuePair<string, object> pair in extra) result[pair.Key] = pair.Value;
+			return new Dictionary<string, object> { { "result", result } };
+		}
+
+		// A fight against the rival with the active troop, while free fights last: the stronger
+		// troop wins, a win over a better rank takes it, and the fight's report is kept.
+		Reply TroopArenaFight(Request request)
+		{
+			int target = IntParam(request, "target_rank"), after = IntParam(request, "latest_report_id");
+			lock (m_CommerceLock) {
+				if (m_ArenaFreeTimes < 1) return Refused("no fights left");
+				if (target != (int)TroopArenaRival()["rank"]) return Refused("no such rival");
+				if (m_ArenaUnits[m_ArenaIndex].Count == 0) return Refused("no troops set");
+				m_ArenaFreeTimes--;
+				bool win = TroopArenaPower(m_ArenaIndex) > ARENA_RIVAL_POWER;
+				if (win && target < m_ArenaRank) m_ArenaRank = target;
+				m_ArenaPoints += win ? ARENA_WIN_POINTS : ARENA_WIN_POINTS / 3;
+				m_ArenaReports.Add(new Dictionary<string, object> {
+					{ "id", m_ArenaReports.Count + 1 }, { "arena_report_id", m_ArenaReports.Count + 1 }, { "be_challenged", false }, { "created_at", Now() },
+					{ "player_id", PLAYER_ID }, { "rank", m_ArenaRank }, { "win", win },
+					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, object> {
+						{ "attacker_id", PLAYER_ID }, { "attacker_name", "Player" }, { "defender_id", 2 }, { "defender_name", "Champion" }, { "defender_rank", target }, { "challenger_win", win },
+					}) },
+				});
+				return Stamped(TroopArenaReply(new Dictionary<string, object> {
+					{ "win", win }, { "report_notifications", m_ArenaReports.FindAll(r => (int)r["id"] > after) }, { "items", new Dictionary<string, int>(PlayerItems) },
+				}));
+			}
+		}
+
+		// Sets (set_troops) or dismisses (dismiss_troops) a troop slot: its units go back to the
+		// city, and the new ones are taken from it while the city holds them.
+		Reply TroopArenaSetTroops(Request request)
+		{
+			int index = IntParam(request, "index");
+			if (index < 0 || index >= ARENA_TROOPS) return Refused("no such troop");
+			Dictionary<string, int> units = new Dictionary<string, int>();
+			string[] fields = (request.Param("units") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+			for (int i = 0; i + 1 < fields.Length; i += 2) {
+				int count;
+				if (!int.TryParse(fields[i + 1], out count) || count < 0) return Refused("bad units");
+				Add(units, fields[i], count);
+			}
+			lock (m_CommerceLock) lock (City.Lock) {
+				foreach (KeyValuePair<string, int> unit in units) {
+					int held, inSlot;
+					City.Units.TryGetValue(unit.Key, out held);
+					m_ArenaUnits[index].TryGetValue(unit.Key, out inSlot);
+					if (held + inSlot < unit.Value) return Refused("not enough troops");
+				}
+				foreach (KeyValuePair<string, int> unit in m_ArenaUnits[index]) Add(City.Units, unit.Key, unit.Value);
+				foreach (KeyValuePair<string, int> unit in units) Add(City.Units, unit.Key, -unit.Value);
+				m_ArenaUnits[index] = units;
+				m_ArenaGenerals[index] = IntParam(request, "general");
+				m_ArenaDragons[index] = request.Param("dragon") ?? string.Empty;
+				if (TroopArenaPower(index) > ARENA_POWER_LIMIT) {
+					foreach (KeyValuePair<string, int> unit in units) Add(City.Units, unit.Key, unit.Value);
+					m_ArenaUnits[index] = new Dictionary<string, int>();
+					return Refused("power over the limit");
+				}
+				Dictionary<string, object> result = TroopArenaReply(null);
+				((Dictionary<string, object>)result["result"])["city_units"] = new Dictionary<string, int>(City.Units);
+				return Stamped(result);
+			}
+		}
+
+		// An arena store item bought with points, as often as the store allows it.
+		Reply TroopArenaBuy(Request request)
+		{
+			string item = request.Param("item_name");
+			lock (m_CommerceLock) {
+				int bought;
+				m_ArenaBought.TryGetValue(item ?? string.Empty, out bought);
+				if (item != ARENA_STORE_ITEM) return Refused("no such item");
+				if (bought >= ARENA_STORE_TIMES) return Refused("bought out");
+				if (m_ArenaPoints < ARENA_STORE_POINTS) return Refused("not enough points");
+				m_ArenaPoints -= ARENA_STORE_POINTS;
+				m_ArenaBought[item] = bought + 1;
+				Add(PlayerItems, item, 1);
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "success", true }, { "point", m_ArenaPoints }, { "item_used_times", new Dictionary<string, int>(m_ArenaBought) }, { "items", new Dictionary<string, int>(PlayerItems) },
+				} } });
+			}
 		}
 	}
 
