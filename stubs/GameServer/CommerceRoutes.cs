@@ -4,8 +4,11 @@
 // packages are listed, but a receipt is never verified ("false"). Each event runs with small data:
 // the first ruby mine bought for ever, a seven-day login calendar, the daily treasure's first claim
 // open, a countdown chest, a prize draw and a link game, a dummy-item event with one trade-in, a
-// leaderboard and a tournament, an offer, a server merge, a point event, a growth event, an offer
-// event and a troop arena ranking. A refused request answers with an error status and a title.
+// leaderboard and a tournament, an offer, a server merge the player answers once, a point event, a
+// growth event, an offer event, two level-up chests, two daily tasks, a prize draw and a wheel paid
+// with tickets or rubies, and a troop arena: a ladder with one rival, three troop slots taken from
+// the city's units, fights while free fights last (the stronger troop wins), their reports, and a
+// point store. A refused request answers with an error status and a title.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -492,7 +495,8 @@ namespace StandInServer
 					result["tokens"] = m_LinkGameTokens;
 				} else if (request.Path == root + "open_all.json") {
 					int closed = Array.FindAll(m_LinkOpened, open => !open).Length;
-					if (closed == 0 || !LinkPay(closed * LINK_GAME_RUBIES)) return Refused("nothing to open");
+					if (closed == 0) return Refused("nothing to open");
+					if (!LinkPay(closed * LINK_GAME_RUBIES)) return Refused("not enough rubies");
 					for (int i = 0; i < LINK_GAME_BOARD.Length; i++) if (!m_LinkOpened[i]) LinkOpen(i);
 					result["items"] = new Dictionary<string, int>(PlayerItems);
 				} else if (request.Path == root + "refresh.json") {
