@@ -5,7 +5,10 @@
 // map: the player's capital, one wild of his and a neighbour's city near it, wild land elsewhere.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
 using Newtonsoft.Json;
+using ProtoBuf;
 
 namespace StandInServer
 {
@@ -52,7 +55,13 @@ namespace StandInServer
 			Routes["api/wild_bosses/boss"] = FieldBoss;
 			Routes["api/wild_bosses/player_availabe_time"] = request => Reply.Json(new { times = 3 });
 			Routes["api/world_bosses/info"] = WorldBossInfo;
-			Routes["api/world_bosses/buy_attack_buff"] = request => Reply.Json(new { status = true, result = new { attack_buff = 1 } });
+			Routes["api/world_bosses/buy_attack_buff"] = BuyBossBuff;
+			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_ENTER)] = EnterBoss;
+			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_ATTACK)] = AttackBoss;
+			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_SPEED_UP)] = SpeedUpBossMarch;
+			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_INSTANT_FINISH)] = FinishBossMarch;
+			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_MY_REWARD)] = BossMyReward;
+			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_SYNC_REWARD)] = BossSyncReward;
 
 			Routes["api/ava/events/*"] = AvAEvent;
 			Routes["api/ava/me"] = request => Reply.Json(SignUpResult(m_AvASignedUp));
@@ -292,16 +301,262 @@ namespace StandInServer
 			return Reply.Json(new { status = true, result = new { cd = 0, troops = new Dictionary<string, int> { { "Conscript", 300 } } } });
 		}
 
-		// The world boss is up and can be fought for an hour.
+		// The world boss event: one boss of BossLevel with BossLife left, fought for an hour by the
+		// player and a rival with a fixed damage. The player sends one march at a time (socket
+		// feature 14); it hits when its job ends, ATTACK_TIME later, for TROOP_DAMAGE a troop raised
+		// by his bought buff, and its troops come home. A march may be sped up by SPEED_UP_SECONDS
+		// up to MAX_SPEED_UP_TIME in all, or finished for INSTANT_FINISH_COST rubies (the capital's).
+		public const int FC_WORLD_BOSS = 14;
+		public const int BOSS_ENTER = 0, BOSS_ATTACK = 2, BOSS_SPEED_UP = 4, BOSS_INSTANT_FINISH = 6;
+		public const int BOSS_MY_REWARD = 8, BOSS_SYNC_REWARD = 10, BOSS_FINISHED = 12, BOSS_UPDATED = 14;
+		public const int FC_RUST = 12, RUST_JOB_COMPLETED = 0;
+		const int ATTACK_OK = 0, ATTACK_TOO_MANY_TROOP = 1, ATTACK_TOO_MANY_MARCH = 2, ATTACK_COLD_DOWN = 5, ATTACK_BOSS_DIED = 6, ATTACK_BOSS_END = 7;
+		const int SPEED_UP_MAX = 1, SPEED_UP_NO_JOB = 3, INSTANT_FINISH_NOT_ENOUGH_RUBY = 1, INSTANT_FINISH_NO_JOB = 2;
+		public const int ATTACK_TIME = 120, ATTACK_COOL_DOWN = 60, SPEED_UP_SECONDS = 5, MAX_SPEED_UP_TIME = 30;
+		public const int INSTANT_FINISH_COST = 20, BUFF_COST = 50, BUFF_STEP = 5, MAX_BUFF = 20, TROOP_DAMAGE = 10;
+		// Damage that earns the damage chest; ranks 1 to 3 earn the rank chest.
+		public const long DAMAGE_REWARD_LIMIT = 1000;
+		const string RIVAL = "Champion";
+		const long RIVAL_DAMAGE = 5000;
+
+		public int BossLevel = 3;
+		public long BossLife = 60000;
+		long m_BossEndAt = UnixNow() + 3600;
+		int m_BossBuff;
+		long m_BossDamage;
+		long m_BossCoolUntil;
+		bool m_BossDead, m_BossLastHit;
+		long m_NextBossMarchId = 1;
+		WbMarch m_BossMarch;
+		SocketSession m_BossSession;
+		Timer m_BossTimer;
+		readonly List<WbLog> m_BossLogs = new List<WbLog>();
+
+		object BossConfig()
+		{
+			return new {
+				old_realm_display_level = 25, new_realm_display_level = 25, new_realm_enter_level = 30, old_realm_enter_level = 30,
+				attack_buff_cost = BUFF_COST, instant_finish_cost = INSTANT_FINISH_COST, attack_colddown_time = ATTACK_COOL_DOWN,
+				attack_time = ATTACK_TIME, max_speedup_time = MAX_SPEED_UP_TIME, begin_time = "20:00", max_attack_buff = MAX_BUFF,
+			};
+		}
+
+		// The player's rank: 0 before he has hit, else after the rival if he has done less.
+		long BossRank()
+		{
+			return m_BossDamage == 0 ? 0 : m_BossDamage > RIVAL_DAMAGE ? 1 : 2;
+		}
+
+		List<WbRank> BossBoard()
+		{
+			List<WbRank> board = new List<WbRank> { new WbRank { player_name = RIVAL, damage = RIVAL_DAMAGE } };
+			if (m_BossDamage > 0)
+				board.Insert(m_BossDamage > RIVAL_DAMAGE ? 0 : 1, new WbRank { player_name = "Player", damage = m_BossDamage });
+			for (int i = 0; i < board.Count; i++) board[i].rank = i + 1;
+			return board;
+		}
+
+		// The chests the player has earned at this level.
+		List<string> BossRewardNames()
+		{
+			List<string> names = new List<string>();
+			if (m_BossDamage > 0) names.Add("participate");
+			if (BossRank() >= 1 && BossRank() <= 3) names.Add("rank");
+			if (m_BossDamage >= DAMAGE_REWARD_LIMIT) names.Add("damage");
+			return names;
+		}
+
 		Reply WorldBossInfo(Request request)
 		{
-			return Reply.Json(new {
-				status = true, error_msg = "",
-				result = new {
-					state = "fighting", level = 3, attack_buff = 0, rank_list = new object[0],
-					end_at = UnixNow() + 3600, is_dead = false, tpl_id = 1, world_boss_realm_id = REALM_ID,
+			lock (m_WorldLock) {
+				Dictionary<string, int> chest = new Dictionary<string, int> { { "SpeedUp5m", 1 } };
+				return Reply.Json(new {
+					status = true, error_msg = "",
+					result = new {
+						state = m_BossDead || UnixNow() > m_BossEndAt ? "wait" : "attack", level = BossLevel, attack_buff = m_BossBuff,
+						rank_list = BossBoard().ConvertAll(r => new { rank = r.rank, name = r.player_name, damage = r.damage }),
+						self_rank_info = new { rank = BossRank(), name = "Player", damage = m_BossDamage },
+						self_reward_info = new { reward_names = BossRewardNames(), receive_rewards = false },
+						rewards = new {
+							last_hit = chest, rank = new[] { new { start = 1, end = 3, rewards = chest } },
+							damage = new { limit = DAMAGE_REWARD_LIMIT, rewards = chest }, participate = new { limit = 1, rewards = chest },
+						},
+						config = BossConfig(), end_at = m_BossEndAt, is_dead = m_BossDead, tpl_id = 1, world_boss_realm_id = REALM_ID,
+					}
+				});
+			}
+		}
+
+		// A bought buff raises the player's damage by BUFF_STEP percent, up to MAX_BUFF.
+		Reply BuyBossBuff(Request request)
+		{
+			lock (m_WorldLock) lock (City.Lock) {
+				string refusal = m_BossBuff >= MAX_BUFF ? "worldboss.buff_max" : City.Rubies < BUFF_COST ? "not enough rubies" : null;
+				if (refusal != null)
+					return Reply.Json(new { status = false, error_msg = refusal });
+				City.Rubies -= BUFF_COST;
+				m_BossBuff = Math.Min(MAX_BUFF, m_BossBuff + BUFF_STEP);
+				return Reply.Json(new { status = true, result = new { random_buff = BUFF_STEP, final_buff = m_BossBuff, rubies = City.Rubies } });
+			}
+		}
+
+		void EnterBoss(SocketSession session, ProtobufFrame frame)
+		{
+			WbEnterReply reply = new WbEnterReply();
+			lock (m_WorldLock) {
+				reply.max_world_boss_life = 20000L * BossLevel;
+				reply.cur_world_boss_life = BossLife;
+				reply.my_rank = new WbMyRank { rank = BossRank(), damage = m_BossDamage };
+				reply.march = m_BossMarch;
+				reply.leaderboard.AddRange(BossBoard());
+				reply.attack_logs.AddRange(m_BossLogs);
+			}
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
+		}
+
+		void AttackBoss(SocketSession session, ProtobufFrame frame)
+		{
+			WbAttackRequest attack = Serializer.Deserialize<WbAttackRequest>(new MemoryStream(frame.Payload));
+			WbAttackReply reply = new WbAttackReply();
+			long now = UnixNow();
+			lock (m_WorldLock) lock (City.Lock) {
+				if (now > m_BossEndAt) reply.res_code = ATTACK_BOSS_END;
+				else if (m_BossDead) reply.res_code = ATTACK_BOSS_DIED;
+				else if (m_BossMarch != null) reply.res_code = ATTACK_TOO_MANY_MARCH;
+				else if (now < m_BossCoolUntil) reply.res_code = ATTACK_COLD_DOWN;
+				else if (attack.troops.Exists(t => t.qty <= 0 || !City.Units.ContainsKey(t.troop) || City.Units[t.troop] < t.qty)) reply.res_code = ATTACK_TOO_MANY_TROOP;
+				if (reply.res_code == ATTACK_OK) {
+					foreach (TroopCount troop in attack.troops) {
+						City.Units[troop.troop] -= (int)troop.qty;
+						reply.city_troops.Add(new TroopCount { troop = troop.troop, qty = City.Units[troop.troop] });
+					}
+					long marchId = m_NextBossMarchId++;
+					m_BossMarch = new WbMarch {
+						id = marchId, player_id = PLAYER_ID, general_id = attack.general_id, start_x = CAPITAL_X, start_y = CAPITAL_Y,
+						dragon_type = attack.dragon_id, troops = attack.troops,
+						job = new WbJob { id = marchId, run_at = now + ATTACK_TIME, duration = ATTACK_TIME, world_boss_job = new WbBossJob { march_id = marchId } },
+					};
+					m_BossCoolUntil = now + ATTACK_COOL_DOWN;
+					m_BossSession = session;
+					reply.march = m_BossMarch;
+					ScheduleBossMarch();
 				}
-			});
+			}
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
+		}
+
+		// Wakes when the march's job is done (the client counts it done a second after run_at).
+		void ScheduleBossMarch()
+		{
+			if (m_BossTimer == null) m_BossTimer = new Timer(_ => BossMarchArrived());
+			m_BossTimer.Change(Math.Max(0, (m_BossMarch.job.run_at + 1 - UnixNow()) * 1000), Timeout.Infinite);
+		}
+
+		void SpeedUpBossMarch(SocketSession session, ProtobufFrame frame)
+		{
+			WbSpeedUpReply reply = new WbSpeedUpReply();
+			lock (m_WorldLock) {
+				if (m_BossMarch == null) reply.res_code = SPEED_UP_NO_JOB;
+				else if (m_BossMarch.job.world_boss_job.speed_up_times >= MAX_SPEED_UP_TIME / SPEED_UP_SECONDS) reply.res_code = SPEED_UP_MAX;
+				else {
+					WbJob job = m_BossMarch.job;
+					job.run_at -= SPEED_UP_SECONDS;
+					job.world_boss_job.speed_up_times++;
+					job.world_boss_job.last_speed_up_at = UnixNow();
+					reply.job = job;
+					ScheduleBossMarch();
+				}
+			}
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
+		}
+
+		void FinishBossMarch(SocketSession session, ProtobufFrame frame)
+		{
+			WbFinishReply reply = new WbFinishReply();
+			lock (m_WorldLock) lock (City.Lock) {
+				if (m_BossMarch == null) reply.res_code = INSTANT_FINISH_NO_JOB;
+				else if (City.Rubies < INSTANT_FINISH_COST) reply.res_code = INSTANT_FINISH_NOT_ENOUGH_RUBY;
+				else {
+					City.Rubies -= INSTANT_FINISH_COST;
+					m_BossMarch.job.run_at = UnixNow() - 1;
+					reply.job = m_BossMarch.job;
+				}
+				reply.ruby = City.Rubies;
+			}
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
+			if (reply.res_code == 0) BossMarchArrived();
+		}
+
+		// The march hits: the boss loses its damage, the troops come home, and the client is told
+		// the job is done (feature 12), the boss's life (14) and, when it dies, the end of the fight.
+		void BossMarchArrived()
+		{
+			WbJobCompleted completed;
+			WbUpdated updated;
+			WbFinished finished = null;
+			SocketSession session;
+			lock (m_WorldLock) lock (City.Lock) {
+				WbMarch march = m_BossMarch;
+				if (march == null || march.job.run_at + 1 > UnixNow()) return;
+				long troops = 0;
+				foreach (TroopCount troop in march.troops) troops += troop.qty;
+				long damage = Math.Min(BossLife, troops * TROOP_DAMAGE * (100 + m_BossBuff) / 100);
+				BossLife -= damage;
+				m_BossDamage += damage;
+				m_BossLogs.Add(new WbLog { created_at = UnixNow(), damage = damage, player_name = "Player" });
+				m_BossMarch = null;
+				completed = new WbJobCompleted { id = march.job.id, world_boss_job_complete = new WbJobComplete {
+					march_id = march.id, my_rank = new WbMyRank { rank = BossRank(), damage = m_BossDamage }, dragon_type = march.dragon_type } };
+				foreach (TroopCount troop in march.troops) {
+					City.Units[troop.troop] += (int)troop.qty;
+					completed.world_boss_job_complete.city_troop.Add(new TroopCount { troop = troop.troop, qty = City.Units[troop.troop] });
+				}
+				updated = new WbUpdated { world_boss_life = BossLife };
+				updated.leaderboard.AddRange(BossBoard());
+				updated.attack_logs.AddRange(m_BossLogs);
+				if (BossLife == 0 && !m_BossDead) {
+					m_BossDead = m_BossLastHit = true;
+					finished = new WbFinished { is_died = true, cur_lv = BossLevel, next_lv = BossLevel + 1, last_hit_player = "Player" };
+				}
+				session = m_BossSession;
+			}
+			try {
+				session.SendProtobuf(FC_RUST, RUST_JOB_COMPLETED, 0, Serialize(completed));
+				session.SendProtobuf(FC_WORLD_BOSS, BOSS_UPDATED, 0, Serialize(updated));
+				if (finished != null) session.SendProtobuf(FC_WORLD_BOSS, BOSS_FINISHED, 0, Serialize(finished));
+			} catch (Exception) {
+			}
+		}
+
+		// The rewards the player has earned at the boss level asked for.
+		void BossMyReward(SocketSession session, ProtobufFrame frame)
+		{
+			WbRewardRequest asked = Serializer.Deserialize<WbRewardRequest>(new MemoryStream(frame.Payload));
+			WbMyReward reply = new WbMyReward();
+			lock (m_WorldLock) {
+				if (asked.world_boss_lv == BossLevel) {
+					reply.my_rank = new WbMyRank { rank = BossRank(), damage = m_BossDamage };
+					List<string> names = BossRewardNames();
+					if (m_BossLastHit) reply.last_hit_reward.Add(new WbItem { item = "SpeedUp5m", qty = 1 });
+					if (names.Contains("damage")) reply.damage_reward.Add(new WbItem { item = "SpeedUp5m", qty = 1 });
+					if (names.Contains("participate")) reply.participate_reward.Add(new WbItem { item = "SpeedUp5m", qty = 1 });
+					if (names.Contains("rank")) reply.rank_reward.Add(new WbItem { item = "SpeedUp5m", qty = 1 });
+				}
+			}
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
+		}
+
+		// Which chests the player has earned, by the server's own record of his damage.
+		void BossSyncReward(SocketSession session, ProtobufFrame frame)
+		{
+			WbSyncReward reply = new WbSyncReward();
+			lock (m_WorldLock) {
+				List<string> names = BossRewardNames();
+				reply.participate_reward = names.Contains("participate");
+				reply.damage_reward = names.Contains("damage");
+				reply.rank_reward = names.Contains("rank");
+			}
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 		}
 
 		// The AvA event of the realm, its map and its rounds.
@@ -393,5 +648,159 @@ namespace StandInServer
 				maxId = Math.Max(maxId, Convert.ToInt32(n["id"]));
 			return Reply.Json(new { notifications = notifications, max_notification_id = maxId, player_max_notification_id = maxId });
 		}
+	}
+
+	// The world boss's messages (features 12 and 14), with the field numbers of the client's.
+	[ProtoContract] public class WbRank
+	{
+		[ProtoMember(1, IsRequired = true)] public long rank;
+		[ProtoMember(2, IsRequired = true)] public long damage;
+		[ProtoMember(3, IsRequired = true)] public string player_name;
+	}
+
+	[ProtoContract] public class WbLog
+	{
+		[ProtoMember(1, IsRequired = true)] public long created_at;
+		[ProtoMember(2, IsRequired = true)] public long damage;
+		[ProtoMember(3, IsRequired = true)] public string player_name;
+	}
+
+	[ProtoContract] public class WbMyRank
+	{
+		[ProtoMember(1, IsRequired = true)] public long rank;
+		[ProtoMember(2, IsRequired = true)] public long damage;
+	}
+
+	[ProtoContract] public class WbItem
+	{
+		[ProtoMember(1, IsRequired = true)] public string item;
+		[ProtoMember(2, IsRequired = true)] public long qty;
+	}
+
+	[ProtoContract] public class WbBossJob
+	{
+		[ProtoMember(1, IsRequired = true)] public long march_id;
+		[ProtoMember(2, IsRequired = true)] public long speed_up_times;
+		[ProtoMember(3)] public long last_speed_up_at;
+	}
+
+	// A job of the world boss queue (type and queue 2).
+	[ProtoContract] public class WbJob
+	{
+		[ProtoMember(1, IsRequired = true)] public long id;
+		[ProtoMember(2, IsRequired = true)] public int job_type = 2;
+		[ProtoMember(3, IsRequired = true)] public long run_at;
+		[ProtoMember(4, IsRequired = true)] public long duration;
+		[ProtoMember(5, IsRequired = true)] public int job_queue = 2;
+		[ProtoMember(7)] public WbBossJob world_boss_job;
+	}
+
+	// A world boss march (type 1), marching (status 1).
+	[ProtoContract] public class WbMarch
+	{
+		[ProtoMember(1, IsRequired = true)] public long id;
+		[ProtoMember(2, IsRequired = true)] public long player_id;
+		[ProtoMember(3)] public long general_id;
+		[ProtoMember(4, IsRequired = true)] public int start_x;
+		[ProtoMember(5, IsRequired = true)] public int start_y;
+		[ProtoMember(6, IsRequired = true)] public int x;
+		[ProtoMember(7, IsRequired = true)] public int y;
+		[ProtoMember(8, IsRequired = true)] public int march_type = 1;
+		[ProtoMember(9, IsRequired = true)] public int march_status = 1;
+		[ProtoMember(10)] public uint? dragon_type;
+		[ProtoMember(11)] public List<TroopCount> troops = new List<TroopCount>();
+		[ProtoMember(12)] public WbJob job;
+	}
+
+	[ProtoContract] public class WbEnterReply
+	{
+		[ProtoMember(1, IsRequired = true)] public long max_world_boss_life;
+		[ProtoMember(2, IsRequired = true)] public long cur_world_boss_life;
+		[ProtoMember(3)] public WbMyRank my_rank;
+		[ProtoMember(4)] public WbMarch march;
+		[ProtoMember(5)] public List<WbRank> leaderboard = new List<WbRank>();
+		[ProtoMember(6)] public List<WbLog> attack_logs = new List<WbLog>();
+	}
+
+	[ProtoContract] public class WbAttackRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public long general_id;
+		[ProtoMember(2)] public uint? dragon_id;
+		[ProtoMember(3)] public List<TroopCount> troops = new List<TroopCount>();
+	}
+
+	[ProtoContract] public class WbAttackReply
+	{
+		[ProtoMember(1, IsRequired = true)] public int res_code;
+		[ProtoMember(2)] public List<TroopCount> city_troops = new List<TroopCount>();
+		[ProtoMember(3)] public WbMarch march;
+	}
+
+	[ProtoContract] public class WbSpeedUpReply
+	{
+		[ProtoMember(1, IsRequired = true)] public int res_code;
+		[ProtoMember(2)] public WbJob job;
+	}
+
+	[ProtoContract] public class WbFinishReply
+	{
+		[ProtoMember(1, IsRequired = true)] public int res_code;
+		[ProtoMember(2, IsRequired = true)] public long ruby;
+		[ProtoMember(3)] public WbJob job;
+	}
+
+	[ProtoContract] public class WbJobComplete
+	{
+		[ProtoMember(1, IsRequired = true)] public long march_id;
+		[ProtoMember(2, IsRequired = true)] public WbMyRank my_rank;
+		[ProtoMember(3, IsRequired = true)] public long max_report_id;
+		[ProtoMember(4)] public List<TroopCount> city_troop = new List<TroopCount>();
+		[ProtoMember(5)] public uint? dragon_type;
+	}
+
+	// Feature 12's job completed message, for a world boss job.
+	[ProtoContract] public class WbJobCompleted
+	{
+		[ProtoMember(1, IsRequired = true)] public long id;
+		[ProtoMember(2, IsRequired = true)] public int job_type = 2;
+		[ProtoMember(4)] public WbJobComplete world_boss_job_complete;
+	}
+
+	[ProtoContract] public class WbUpdated
+	{
+		[ProtoMember(1, IsRequired = true)] public long world_boss_life;
+		[ProtoMember(2)] public List<WbRank> leaderboard = new List<WbRank>();
+		[ProtoMember(3)] public List<WbLog> attack_logs = new List<WbLog>();
+	}
+
+	[ProtoContract] public class WbFinished
+	{
+		[ProtoMember(1, IsRequired = true)] public bool is_died;
+		[ProtoMember(2, IsRequired = true)] public long cur_lv;
+		[ProtoMember(3, IsRequired = true)] public long next_lv;
+		[ProtoMember(4)] public string last_hit_player;
+	}
+
+	[ProtoContract] public class WbRewardRequest
+	{
+		[ProtoMember(1, IsRequired = true)] public long tpl_id;
+		[ProtoMember(2, IsRequired = true)] public long world_boss_lv;
+		[ProtoMember(3, IsRequired = true)] public long world_boss_realm_id;
+	}
+
+	[ProtoContract] public class WbMyReward
+	{
+		[ProtoMember(1)] public WbMyRank my_rank;
+		[ProtoMember(2)] public List<WbItem> last_hit_reward = new List<WbItem>();
+		[ProtoMember(3)] public List<WbItem> damage_reward = new List<WbItem>();
+		[ProtoMember(4)] public List<WbItem> participate_reward = new List<WbItem>();
+		[ProtoMember(5)] public List<WbItem> rank_reward = new List<WbItem>();
+	}
+
+	[ProtoContract] public class WbSyncReward
+	{
+		[ProtoMember(1, IsRequired = true)] public bool participate_reward;
+		[ProtoMember(2, IsRequired = true)] public bool damage_reward;
+		[ProtoMember(3, IsRequired = true)] public bool rank_reward;
 	}
 }

@@ -289,7 +289,7 @@ public class WorldTests : IDisposable
 
 		Assert.True(ApplicationFacade.Instance.HasMediator(WorldBossInfoMediator.NAME));
 		WorldBossActivityVO activity = WorldBossProxy.Instance.WorldBossActivityVo;
-		Assert.Equal("fighting", activity.state);
+		Assert.Equal("attack", activity.state);
 		Assert.Equal(3, activity.bossLevel);
 		Assert.False(activity.bossDead);
 		Assert.True(activity.endTimeStamp > ApplicationVO.CurrentServerTime);
