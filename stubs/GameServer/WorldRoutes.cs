@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Newtonsoft.Json;
 using ProtoBuf;
@@ -69,9 +70,9 @@ namespace StandInServer
 			Routes["api/ava/me/sign_in"] = AvASignIn;
 			Routes["api/ava/me/assign_troops"] = AvAAssignTroops;
 			Routes["api/ava/maps/player_and_wilds"] = request => Reply.Json(new { wilds = new object[0], players = new[] { AvAPlayer() } });
-			Routes["api/ava/maps/wild_marches"] = request => Reply.Json(new { marches = new object[0] });
-			Routes["api/ava/maps/abandon_wild"] = request => Reply.Json(new { marches = new object[0] });
-			Routes["api/ava/march/marching"] = request => Reply.Json(new { marches = new object[0] });
+			Routes["api/ava/maps/wild_marches"] = AvAWildMarches;
+			Routes["api/ava/maps/abandon_wild"] = AvAAbandonWild;
+			Routes["api/ava/march/marching"] = request => { lock (m_WorldLock) return Reply.Json(new { marches = AvAMarchesNow() }); };
 			Routes["api/ava/march/durations"] = MarchDurations;
 			Routes["api/ava/march/*"] = AvAMarch;
 			Routes["api/ava/alliances"] = request => Reply.Json(new { alliances = new[] { AvAAlliance() } });
@@ -592,40 +593,128 @@ namespace StandInServer
 			return new { id = 1, name = "Allies", might = 10000, flag = (object)null, boost = new { attack_at = 0, defense_at = 0, speed_at = 0, life_at = 0 }, init_score = 0 };
 		}
 
+		// The player's AvA troops: the pool his marches take from, and the city's troops he has
+		// given to it (frozen in the city). Marches go AVA_MARCH_SECONDS out and as long back (a
+		// recalled one back from where it was), then their troops rejoin the pool.
+		public const int AVA_MARCH_SECONDS = 60;
+		const int AVA_RETREATING = 3;
+		readonly Dictionary<string, int> m_AvAPool = new Dictionary<string, int>();
+		readonly Dictionary<string, int> m_AvAFrozen = new Dictionary<string, int>();
+		readonly List<Dictionary<string, object>> m_AvAMarches = new List<Dictionary<string, object>>();
+
+		// Under m_WorldLock: turns marches that have arrived back and puts the ones home into the pool.
+		List<Dictionary<string, object>> AvAMarchesNow()
+		{
+			long now = UnixNow();
+			foreach (Dictionary<string, object> march in m_AvAMarches.ToArray()) {
+				if ((long)march["run_at"] + (long)march["duration"] > now) continue;
+				if ((int)march["status"] == AVA_RETREATING) {
+					m_AvAMarches.Remove(march);
+					foreach (KeyValuePair<string, int> unit in (Dictionary<string, int>)march["units"]) AddTo(m_AvAPool, unit.Key, unit.Value);
+				} else {
+					march["status"] = AVA_RETREATING;
+					march["run_at"] = (long)march["run_at"] + (long)march["duration"];
+				}
+			}
+			return m_AvAMarches;
+		}
+
+		static void AddTo(Dictionary<string, int> units, string type, int count)
+		{
+			int had;
+			units.TryGetValue(type, out had);
+			units[type] = had + count;
+		}
+
 		Reply AvASignIn(Request request)
 		{
-			bool signedUp;
-			lock (m_WorldLock) signedUp = m_AvASignedUp;
-			if (!signedUp)
-				return Reply.Json(new { sign_in = false, err_msg = "ava.error.not_signed_up" });
-			return Reply.Json(new { sign_in = true, player = AvAPlayer(), units = new Dictionary<string, int> { { "Conscript", 100 } }, marches = new object[0], tier = 2 });
+			lock (m_WorldLock) {
+				if (!m_AvASignedUp)
+					return Reply.Json(new { sign_in = false, err_msg = "ava.error.not_signed_up" });
+				return Reply.Json(new { sign_in = true, player = AvAPlayer(), units = m_AvAPool, marches = AvAMarchesNow(), tier = 2 });
+			}
 		}
 
-		// Troops sent from the city to the AvA pool.
+		// Troops given from the city to the AvA pool; the city keeps them frozen.
 		Reply AvAAssignTroops(Request request)
 		{
-			Dictionary<string, int> units = new Dictionary<string, int>();
-			foreach (KeyValuePair<string, string> param in request.Params)
-				if (param.Key.StartsWith("units[", StringComparison.Ordinal))
-					units[param.Key.Substring(6, param.Key.Length - 7)] = int.Parse(param.Value);
-			return Reply.Json(new { ava_player = new { units = units, might = 1000 }, city = new { freeze_units = units } });
+			lock (m_WorldLock) lock (City.Lock) {
+				Dictionary<string, int> units = new Dictionary<string, int>();
+				foreach (KeyValuePair<string, string> param in request.Params) {
+					int count, had, frozen;
+					if (!param.Key.StartsWith("units[", StringComparison.Ordinal)) continue;
+					if (!int.TryParse(param.Value, out count) || count <= 0)
+						return Reply.Error(422, "ava.error.troops");
+					string type = param.Key.Substring(6, param.Key.Length - 7);
+					City.Units.TryGetValue(type, out had);
+					m_AvAFrozen.TryGetValue(type, out frozen);
+					if (had - frozen < count)
+						return Reply.Error(422, "ava.error.not_enough_troops");
+					units[type] = count;
+				}
+				foreach (KeyValuePair<string, int> unit in units) {
+					AddTo(m_AvAPool, unit.Key, unit.Value);
+					AddTo(m_AvAFrozen, unit.Key, unit.Value);
+				}
+				return Reply.Json(new { ava_player = new { units = m_AvAPool, might = 1000 }, city = new { freeze_units = m_AvAFrozen } });
+			}
 		}
 
-		// POST ava/march/{attack,spy,reinforce} and PUT ava/march/recall.
+		// POST ava/march/{attack,spy,reinforce}: troops from the pool; PUT ava/march/recall turns a
+		// march of the player's back.
 		Reply AvAMarch(Request request)
 		{
-			string api = request.Path.Substring("api/ava/march/".Length);
-			int id;
-			lock (m_WorldLock) id = request.Method == "PUT" ? WorldParam(request, "ava_march_id") : m_NextAvAMarchId++;
-			Dictionary<string, int> units = JsonConvert.DeserializeObject<Dictionary<string, int>>(request.Param("units") ?? "{}");
-			return Reply.Json(new {
-				march = new {
-					id = id, type = api, from_x = 3, from_y = 5, to_x = WorldParam(request, "to_x"), to_y = WorldParam(request, "to_y"),
-					general_id = WorldParam(request, "general_id"), dragon_id = WorldParam(request, "dragon_id"),
-					run_at = UnixNow(), duration = 60, status = request.Method == "PUT" ? 2 : 1, units = units, job_id = id,
-					ava_alliance_id = 1, ava_player_id = PLAYER_ID,
+			long now = UnixNow();
+			lock (m_WorldLock) {
+				List<Dictionary<string, object>> marches = AvAMarchesNow();
+				if (request.Method == "PUT") {
+					Dictionary<string, object> march = marches.Find(m => (int)m["id"] == WorldParam(request, "ava_march_id"));
+					if (march == null || (int)march["status"] == AVA_RETREATING)
+						return Reply.Error(422, "ava.error.no_march");
+					march["status"] = AVA_RETREATING;
+					march["duration"] = now - (long)march["run_at"];
+					march["run_at"] = now;
+					return Reply.Json(new { march = march });
 				}
-			});
+				Dictionary<string, int> units = JsonConvert.DeserializeObject<Dictionary<string, int>>(request.Param("units") ?? "{}");
+				if (units.Count == 0 || units.Any(u => u.Value <= 0 || !m_AvAPool.ContainsKey(u.Key) || m_AvAPool[u.Key] < u.Value))
+					return Reply.Error(422, "ava.error.not_enough_troops");
+				foreach (KeyValuePair<string, int> unit in units) m_AvAPool[unit.Key] -= unit.Value;
+				int id = m_NextAvAMarchId++;
+				Dictionary<string, object> sent = new Dictionary<string, object> {
+					{ "id", id }, { "type", request.Path.Substring("api/ava/march/".Length) }, { "from_x", 3 }, { "from_y", 5 },
+					{ "to_x", WorldParam(request, "to_x") }, { "to_y", WorldParam(request, "to_y") },
+					{ "general_id", WorldParam(request, "general_id") }, { "dragon_id", WorldParam(request, "dragon_id") },
+					{ "run_at", now }, { "duration", (long)AVA_MARCH_SECONDS }, { "status", 1 }, { "units", units }, { "job_id", id },
+					{ "ava_alliance_id", 1 }, { "ava_player_id", PLAYER_ID },
+				};
+				marches.Add(sent);
+				return Reply.Json(new { march = sent });
+			}
+		}
+
+		// The player's marches to the wild at (x, y).
+		Reply AvAWildMarches(Request request)
+		{
+			int x = WorldParam(request, "x"), y = WorldParam(request, "y");
+			lock (m_WorldLock)
+				return Reply.Json(new { marches = AvAMarchesNow().FindAll(m => (int)m["to_x"] == x && (int)m["to_y"] == y && (int)m["status"] != AVA_RETREATING) });
+		}
+
+		// Leaving the wild at (x, y) turns the marches there back.
+		Reply AvAAbandonWild(Request request)
+		{
+			int x = WorldParam(request, "x"), y = WorldParam(request, "y");
+			long now = UnixNow();
+			lock (m_WorldLock) {
+				List<Dictionary<string, object>> there = AvAMarchesNow().FindAll(m => (int)m["to_x"] == x && (int)m["to_y"] == y && (int)m["status"] != AVA_RETREATING);
+				foreach (Dictionary<string, object> march in there) {
+					march["status"] = AVA_RETREATING;
+					march["run_at"] = now;
+					march["duration"] = (long)AVA_MARCH_SECONDS;
+				}
+				return Reply.Json(new { marches = there });
+			}
 		}
 
 		// The glory towers' leaderboards: type "dominate" or "king".
