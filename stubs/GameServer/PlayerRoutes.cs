@@ -1,10 +1,12 @@
 // Stand-in for the game server (not the real server): the answers of the player's part. The
 // player's generals (each in the compact form the client reads: [[id, template, max level, times
 // merged, xp, level, created at, power], [skill id, level, max level]...]), the four assigned
-// generals and the assistants, the realms (game servers) and the move to another one, the gacha (a free draw, a single draw and a ten draw paid in
+// generals and the assistants, dismissing a general, the realms (game servers) and the move to
+// another one, the gacha (a free draw, a single draw and a ten draw paid in the capital's
 // rubies), the quests (one bit a quest of QUESTS, the recommended quests of the stand-in's
-// manifest), level-up claims, renaming the player, the end of the first-time tutorial and the
-// BI log. A refused request answers with an error status and a title.
+// manifest; a claim pays QUEST_GOLD into the capital), level-up claims (their resources go to the
+// capital), the level chests (LEVELUP_CHESTS), renaming the player, the end of the first-time
+// tutorial and the BI log. A refused request answers with an error status and a title.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,8 +27,12 @@ namespace StandInServer
 		public const int GACHA_TIME_10_RUBIES = 180;
 		public const int GENERAL_TEMPLATE = 101;
 		public const int GENERAL_SKILL = 201;
-		// The player's first general.
+		// The player's first general (it can't be dismissed).
 		public const int FIRST_GENERAL = 1;
+		// The gold a claimed quest pays into the capital.
+		public const int QUEST_GOLD = 100;
+		// The player levels whose chests open (the player is at level 5).
+		public static readonly int[] LEVELUP_CHESTS = { 5, 10 };
 
 		readonly object m_PlayerLock = new object();
 		readonly SortedDictionary<int, List<List<int>>> m_Generals = new SortedDictionary<int, List<List<int>>>();
@@ -35,13 +41,14 @@ namespace StandInServer
 		int m_NextGeneral = FIRST_GENERAL;
 		int m_FreeDraws = 1;
 		string m_PlayerName = "Player";
-		int m_Rubies = 100;
 		string m_RealmId = REALM_ID.ToString();
 		// The player's quests: completed ones wait for their claim.
 		public readonly List<string> CompletedQuests = new List<string> { "home_build_2" };
 		public readonly List<string> ClaimedQuests = new List<string>();
 		// The levels reached and not claimed yet (each with its resource rewards).
 		public readonly List<int> LevelsToClaim = new List<int>();
+		// The level chests claimed (by level).
+		public readonly List<int> ClaimedLevelUpChests = new List<int>();
 
 		partial void AddPlayerRoutes()
 		{
@@ -59,6 +66,7 @@ namespace StandInServer
 			Routes["api/player/unassign_general"] = AssignGeneral;
 			Routes["api/player_quests/claim.json"] = ClaimQuest;
 			Routes["api/player/claim_levelup"] = ClaimLevelUp;
+			Routes["api/levelup_chests.json"] = LevelUpChests;
 			Routes["api/player.json"] = PlayerJson;
 			Routes["api/player/fte_complete"] = FteComplete;
 			Routes["api/realms"] = Realms;
@@ -131,7 +139,7 @@ namespace StandInServer
 		// A draw: the free one while free draws are left, else paid in rubies; refused when neither.
 		Reply Gacha(Request request)
 		{
-			lock (m_PlayerLock) {
+			lock (City.Lock) lock (m_PlayerLock) {
 				int id = IntParam(request, "gacha_id");
 				int draws;
 				if (id == GACHA_FREE) {
@@ -140,8 +148,8 @@ namespace StandInServer
 					draws = 1;
 				} else if (id == GACHA_TIME_1 || id == GACHA_TIME_10) {
 					int cost = id == GACHA_TIME_1 ? GACHA_TIME_1_RUBIES : GACHA_TIME_10_RUBIES;
-					if (m_Rubies < cost) return Reply.Error(422, "not enough rubies");
-					m_Rubies -= cost;
+					if (City.Rubies < cost) return Reply.Error(422, "not enough rubies");
+					City.Rubies -= cost;
 					draws = id == GACHA_TIME_1 ? 1 : 10;
 				} else {
 					return Reply.Error(404, "no such gacha");
@@ -208,9 +216,10 @@ namespace StandInServer
 		}
 
 		// cities/{id}/generals/{general}/slot_swap, save_slot and slot_remove: the assistants of a
-		// general.
+		// general; DELETE cities/{id}/generals/{general}.json dismisses it.
 		Reply AssistantSlots(Request request)
 		{
+			if (request.Method == "DELETE") return DismissGeneral(request);
 			lock (m_PlayerLock) {
 				string[] parts = request.Path.Split('/');
 				int general;
@@ -234,6 +243,39 @@ namespace StandInServer
 					return Reply.Json(new Dictionary<string, object> { { "general_slot", AssistantList() } });
 				}
 				return Reply.Error(404, "no route for " + request.Path);
+			}
+		}
+
+		// A general in the form the officer quarter's answers carry.
+		static Dictionary<string, object> GeneralObject(List<List<int>> general)
+		{
+			List<int> g = general[0];
+			return new Dictionary<string, object> {
+				{ "id", g[0] }, { "general_template_id", g[1] }, { "max_level", g[2] }, { "merged_times", g[3] }, { "xp", g[4] },
+				{ "level", g[5] }, { "creat_at", g[6] }, { "power", g[7] },
+				{ "skills", general.Skip(1).Select(k => new Dictionary<string, int> { { "id", k[0] }, { "level", k[1] }, { "maxlevel", k[2] } }).ToList() },
+			};
+		}
+
+		// The first general and an assigned one stay; a dismissed one also leaves the assistant
+		// slots. The answer has the generals left and the officer quarter's counts (it keeps a
+		// general more than its level).
+		Reply DismissGeneral(Request request)
+		{
+			int id;
+			string name = request.Path.Split('/').Last();
+			if (!name.EndsWith(".json", StringComparison.Ordinal) || !int.TryParse(name.Substring(0, name.Length - ".json".Length), out id)) return Reply.Error(404, "no route for " + request.Path);
+			lock (City.Lock) lock (m_PlayerLock) {
+				if (!m_Generals.ContainsKey(id)) return Reply.Error(404, "no such general");
+				if (id == FIRST_GENERAL || m_Assigned.Contains(id)) return Reply.Error(422, "general " + id + " cannot be dismissed");
+				m_Generals.Remove(id);
+				m_Assistants.Remove(id);
+				foreach (List<int> slot in m_Assistants.Values) slot.Remove(id);
+				Dictionary<string, object> quarter = City.Buildings.Find(b => (string)b["type"] == "OfficerQuarter");
+				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "generals", m_Generals.Values.Select(GeneralObject).ToList() },
+					{ "allowed_general_quantity", (quarter == null ? 0 : (int)quarter["level"]) + 1 }, { "owned_general_quanity", m_Generals.Count },
+				} } });
 			}
 		}
 
@@ -279,7 +321,7 @@ namespace StandInServer
 				{ "realm_name", "Realm 1" },
 				{ "city_ids", new[] { CAPITAL_ID } },
 				{ "level", 5 },
-				{ "rubies", m_Rubies },
+				{ "rubies", City.Rubies },
 				{ "items", new Dictionary<string, int>() },
 				{ "research", new Dictionary<string, int>() },
 				{ "boosts", new Dictionary<string, long>() },
@@ -300,18 +342,25 @@ namespace StandInServer
 			return new Dictionary<string, object> { { "completed", QuestBits(CompletedQuests) }, { "claimed", QuestBits(ClaimedQuests) } };
 		}
 
-		// A completed quest is claimed once; its reward is some gold.
+		// A completed quest is claimed once; its reward is QUEST_GOLD in the capital.
 		Reply ClaimQuest(Request request)
 		{
-			lock (m_PlayerLock) {
+			lock (City.Lock) lock (m_PlayerLock) {
 				string quest = request.Param("quest_name");
 				if (!CompletedQuests.Contains(quest) || ClaimedQuests.Contains(quest)) return Reply.Error(422, "quest " + quest + " cannot be claimed");
 				ClaimedQuests.Add(quest);
+				City.Settle();
+				City.Refund(new Dictionary<string, long> { { "gold", QUEST_GOLD } });
 				return Reply.Json(new Dictionary<string, object> {
-					{ "result", new Dictionary<string, object> { { "success", true }, { "player", PlayerData() }, { "items", new Dictionary<string, int>() } } },
+					{ "result", new Dictionary<string, object> { { "success", true }, { "player", PlayerData() }, { "items", new Dictionary<string, int>() }, { "cities", new[] { City.Json() } } } },
 					{ "player_quests", PlayerQuests() },
 				});
 			}
+		}
+
+		static Dictionary<string, long> LevelRewards(int level)
+		{
+			return new Dictionary<string, long> { { "food", 1000 * level }, { "wood", 1000 * level }, { "stone", 1000 * level }, { "ore", 1000 * level }, { "gold", 100 * level } };
 		}
 
 		List<Dictionary<string, object>> LevelUpMessages()
@@ -319,19 +368,43 @@ namespace StandInServer
 			return LevelsToClaim.Select(level => new Dictionary<string, object> {
 				{ "title", "level " + level },
 				{ "level", level },
-				{ "current", new Dictionary<string, object> { { "rewards", new Dictionary<string, object> { { "resources", new Dictionary<string, int> {
-					{ "food", 1000 * level }, { "wood", 1000 * level }, { "stone", 1000 * level }, { "ore", 1000 * level }, { "gold", 100 * level },
-				} } } } } },
+				{ "current", new Dictionary<string, object> { { "rewards", new Dictionary<string, object> { { "resources", LevelRewards(level) } } } } },
 			}).ToList();
 		}
 
-		// The rewards of a reached level: the level leaves the list; the answer carries the city.
+		// The rewards of a reached level go to the capital and the level leaves the list; the
+		// answer carries the city.
 		Reply ClaimLevelUp(Request request)
 		{
+			int level = IntParam(request, "level");
+			lock (City.Lock) {
+				lock (m_PlayerLock) {
+					if (!LevelsToClaim.Remove(level)) return Reply.Error(422, "level not reached or claimed");
+				}
+				City.Settle();
+				City.Refund(LevelRewards(level));
+			}
 			JToken city = SignIn(Routes["api/login"], request)["capital"];
 			lock (m_PlayerLock) {
-				if (!LevelsToClaim.Remove(IntParam(request, "level"))) return Reply.Error(422, "level not reached or claimed");
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "levelup_message", LevelUpMessages() }, { "city", city } } } });
+			}
+		}
+
+		// The level chests: status 0 while the player's level is below the chest's, 1 to claim,
+		// 2 claimed; each holds rubies.
+		Reply LevelUpChests(Request request)
+		{
+			lock (m_PlayerLock) {
+				int level = (int)PlayerData()["level"];
+				List<int> status = LEVELUP_CHESTS.Select(l => ClaimedLevelUpChests.Contains(l) ? 2 : l <= level ? 1 : 0).ToList();
+				return Reply.Json(new Dictionary<string, object> {
+					{ "levelup_chests", LEVELUP_CHESTS.Select((l, i) => new Dictionary<string, object> {
+						{ "id", l }, { "title", "level " + l }, { "summary", "chest of level " + l }, { "level", l }, { "description", string.Empty },
+						{ "prize_ruby", 10 * l }, { "display_icon", "chest" }, { "status", status[i] },
+						{ "prize_datas", new Dictionary<string, object> { { "contained_items", new Dictionary<string, object>() }, { "contained_rubies", 10 * l } } },
+					}).ToList() },
+					{ "has_completed_chest", status.Contains(1) }, { "claimed_all_chest", status.All(s => s == 2) },
+				});
 			}
 		}
 
