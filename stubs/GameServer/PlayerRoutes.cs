@@ -5,8 +5,8 @@
 // another one, the gacha (a free draw, a single draw and a ten draw paid in the capital's
 // rubies), the quests (one bit a quest of QUESTS, the recommended quests of the stand-in's
 // manifest; a claim pays QUEST_GOLD into the capital), level-up claims (their resources go to the
-// capital), the level chests (LEVELUP_CHESTS), renaming the player, the end of the first-time
-// tutorial and the BI log. A refused request answers with an error status and a title.
+// capital), the level chests (LEVELUP_CHESTS), renaming the player (and, with a GeneralRename item
+// held, the player or the capital), the end of the first-time tutorial and the BI log. A refused request answers with an error status and a title.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,6 +27,7 @@ namespace StandInServer
 		public const int GACHA_TIME_10_RUBIES = 180;
 		public const int GENERAL_TEMPLATE = 101;
 		public const int GENERAL_SKILL = 201;
+		public const string RENAME_ITEM = "GeneralRename";
 		// The player's first general (it can't be dismissed).
 		public const int FIRST_GENERAL = 1;
 		// The gold a claimed quest pays into the capital.
@@ -68,6 +69,7 @@ namespace StandInServer
 			Routes["api/player/claim_levelup"] = ClaimLevelUp;
 			Routes["api/levelup_chests.json"] = LevelUpChests;
 			Routes["api/player.json"] = PlayerJson;
+			Routes["api/player_items/" + RENAME_ITEM + ".json"] = RenameByItem;
 			Routes["api/player/fte_complete"] = FteComplete;
 			Routes["api/realms"] = Realms;
 			Routes["api/player/realm"] = ChangeRealm;
@@ -442,6 +444,27 @@ namespace StandInServer
 					m_PlayerName = name;
 				}
 				return Reply.Json(PlayerData());
+			}
+		}
+
+		// DELETE player_items/GeneralRename.json uses a held rename item on the player or the capital
+		// (target "player" or "city"; a name of 2 to 10 characters).
+		Reply RenameByItem(Request request)
+		{
+			string name = (request.Param("name") ?? string.Empty).Trim();
+			string target = request.Param("target");
+			if (request.Method != "DELETE" || (target != "player" && target != "city")) return Reply.Error(422, "cannot rename " + target);
+			if (name.Length < 2 || name.Length > 10) return Reply.Error(422, "name must be 2 to 10 characters");
+			lock (m_CommerceLock) lock (City.Lock) lock (m_PlayerLock) {
+				int held;
+				if (!PlayerItems.TryGetValue(RENAME_ITEM, out held) || held < 1) return Reply.Error(422, "not enough items");
+				PlayerItems[RENAME_ITEM] = held - 1;
+				if (target == "player") m_PlayerName = name; else City.Name = name;
+				Dictionary<string, object> player = PlayerData();
+				player["items"] = new Dictionary<string, int>(PlayerItems);
+				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "player", player }, { "item_response", new Dictionary<string, object> { { "cities", new[] { City.Json() } } } },
+				} } });
 			}
 		}
 
