@@ -5,7 +5,7 @@
 // another one, the gacha (a free draw, a single draw and a ten draw paid in the capital's
 // rubies), the quests (one bit a quest of QUESTS, the recommended quests of the stand-in's
 // manifest; a claim pays QUEST_GOLD into the capital), level-up claims (their resources go to the
-// capital), the level chests (LEVELUP_CHESTS), renaming the player (and, with a GeneralRename item
+// capital), renaming the player (and, with a GeneralRename item
 // held, the player or the capital), the end of the first-time tutorial and the BI log. A refused request answers with an error status and a title.
 using System;
 using System.Collections.Generic;
@@ -32,8 +32,6 @@ namespace StandInServer
 		public const int FIRST_GENERAL = 1;
 		// The gold a claimed quest pays into the capital.
 		public const int QUEST_GOLD = 100;
-		// The player levels whose chests open (the player is at level 5).
-		public static readonly int[] LEVELUP_CHESTS = { 5, 10 };
 
 		readonly object m_PlayerLock = new object();
 		readonly SortedDictionary<int, List<List<int>>> m_Generals = new SortedDictionary<int, List<List<int>>>();
@@ -48,8 +46,6 @@ namespace StandInServer
 		public readonly List<string> ClaimedQuests = new List<string>();
 		// The levels reached and not claimed yet (each with its resource rewards).
 		public readonly List<int> LevelsToClaim = new List<int>();
-		// The level chests claimed (by level).
-		public readonly List<int> ClaimedLevelUpChests = new List<int>();
 
 		partial void AddPlayerRoutes()
 		{
@@ -67,7 +63,6 @@ namespace StandInServer
 			Routes["api/player/unassign_general"] = AssignGeneral;
 			Routes["api/player_quests/claim.json"] = ClaimQuest;
 			Routes["api/player/claim_levelup"] = ClaimLevelUp;
-			Routes["api/levelup_chests.json"] = LevelUpChests;
 			Routes["api/player.json"] = PlayerJson;
 			Routes["api/player_items/" + RENAME_ITEM + ".json"] = RenameByItem;
 			Routes["api/player/fte_complete"] = FteComplete;
@@ -389,24 +384,6 @@ namespace StandInServer
 			JToken city = SignIn(Routes["api/login"], request)["capital"];
 			lock (m_PlayerLock) {
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "levelup_message", LevelUpMessages() }, { "city", city } } } });
-			}
-		}
-
-		// The level chests: status 0 while the player's level is below the chest's, 1 to claim,
-		// 2 claimed; each holds rubies.
-		Reply LevelUpChests(Request request)
-		{
-			lock (m_PlayerLock) {
-				int level = (int)PlayerData()["level"];
-				List<int> status = LEVELUP_CHESTS.Select(l => ClaimedLevelUpChests.Contains(l) ? 2 : l <= level ? 1 : 0).ToList();
-				return Reply.Json(new Dictionary<string, object> {
-					{ "levelup_chests", LEVELUP_CHESTS.Select((l, i) => new Dictionary<string, object> {
-						{ "id", l }, { "title", "level " + l }, { "summary", "chest of level " + l }, { "level", l }, { "description", string.Empty },
-						{ "prize_ruby", 10 * l }, { "display_icon", "chest" }, { "status", status[i] },
-						{ "prize_datas", new Dictionary<string, object> { { "contained_items", new Dictionary<string, object>() }, { "contained_rubies", 10 * l } } },
-					}).ToList() },
-					{ "has_completed_chest", status.Contains(1) }, { "claimed_all_chest", status.All(s => s == 2) },
-				});
 			}
 		}
 
