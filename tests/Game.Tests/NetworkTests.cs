@@ -10,7 +10,8 @@ using UnityEngine;
 using Xunit;
 
 // The transport against the stand-in game server on a free loopback port: the sign-in of the start
-// path, an HTTP error, a failing request retried, a socket frame that arrives in two reads, an empty reply after the socket login.
+// path, an HTTP error, a failing request retried, a socket frame that arrives in two reads, an empty reply after the socket login,
+// a JSON push handed on to its proxy.
 [Collection("Game")]
 public class NetworkTests : IDisposable
 {
@@ -174,5 +175,16 @@ public class NetworkTests : IDisposable
 		socket.SendProtobufNotCommonRequest((int)fc.ALTAR, 2, reply => succeeded = true, () => failed = true, false, false);
 		RunUntil(() => failed || succeeded);
 		Assert.True(failed);
+	}
+
+	[Fact]
+	public void JsonPushOnTheGameSocketReachesItsProxy()
+	{
+		TroopUpgradeProxy proxy = new TroopUpgradeProxy();
+		ApplicationFacade.Instance.RegisterProxy(proxy);
+		LoggedInSocket();
+		server.Sessions[0].SendJson(TroopUpgradeProxy.TroopUpgradeEventBegin, new { id = 1, troops_config = new Dictionary<string, double> { { "Infantry1", 0.5 } } });
+		RunUntil(() => proxy.GetTroopUpgradeEventDisCount("Infantry1") != 1);
+		Assert.Equal(0.5, proxy.GetTroopUpgradeEventDisCount("Infantry1"));
 	}
 }
