@@ -25,7 +25,7 @@ public partial class InitializeDialogsCommand
 		RegisterPlayerDialog(dialogs, "quests", "QuestsDialog", PLAYER_MAIN_DIALOG, typeof(QuestsDialogMediator), typeof(QuestsPanelMediator));
 		RegisterPlayerDialog(dialogs, "campaign", "CampaignDialog", PLAYER_POPUP_DIALOG, typeof(CampaignDialogMediator));
 		RegisterPlayerDialog(dialogs, "campaignboss", "CampaignDialog", PLAYER_POPUP_DIALOG, typeof(CampaignDialogMediator));
-		RegisterPlayerDialog(dialogs, "playerInfo", "PlayerInfoDialog", PLAYER_MAIN_DIALOG, typeof(PlayerInfoDialogMediator), typeof(RealmSelectionMediator));
+		RegisterPlayerDialog(dialogs, "playerInfo", "PlayerInfoDialog", PLAYER_MAIN_DIALOG, typeof(PlayerInfoDialogMediator), typeof(RealmSelectionMediator), typeof(ChallengeMediator));
 		RegisterPlayerDialog(dialogs, "levelup", "LevelUp", PLAYER_POPUP_DIALOG, typeof(LevelUPMediator));
 		RegisterPlayerDialog(dialogs, "PVPInfoPanel", "PvPInfoPanel", PLAYER_POPUP_DIALOG, typeof(PvPInfoDialogMediator));
 	}
