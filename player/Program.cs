@@ -1,8 +1,8 @@
 // The stand-in Unity player (not Unity): it does the host's part and no more. It knows which root
-// behaviour each scene holds and which components the main resource prefab carries, starts the
-// stand-in game server on 127.0.0.1 (unless the setting GAME_SERVER names a server), loads the
-// "Loading" scene and runs frames until the city view is up with the main chrome. Debug.Log writes
-// what the game logs to the console.
+// behaviour each scene holds and which components the main resource prefab carries (and which of
+// its parts wait hidden), starts the stand-in game server on 127.0.0.1 (unless the setting
+// GAME_SERVER names a server), loads the "Loading" scene and runs frames until the city view is up
+// with the main chrome. Debug.Log writes what the game logs to the console.
 using System;
 using System.IO;
 using StandInServer;
@@ -19,6 +19,8 @@ static class Program
 		Host.RegisterScene("Loading", typeof(LoadingContainer));
 		Host.RegisterScene("Main", typeof(MainEnter));
 		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainResource), typeof(MainContainer));
+		// The dragon keep's chrome waits hidden until MainContainer.LoadDragonKeepChrome shows it.
+		Host.StartInactive(typeof(MainContainer), "dragonKeepChrome");
 		Host.RegisterPrefab("Scenes/NCity/CityView", typeof(CityView));
 
 		GameServer server = null;

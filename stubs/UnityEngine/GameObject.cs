@@ -13,7 +13,6 @@ namespace UnityEngine {
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal bool m_ActiveSelf = true;
 		internal bool m_Placeholder;
-		internal int m_FillDepth;
 		internal bool m_IsAsset;
 		internal bool m_DontDestroyOnLoad;
 

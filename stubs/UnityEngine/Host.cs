@@ -58,6 +58,13 @@ namespace UnityEngine {
 			Resources.s_Prefabs[path] = rootComponents;
 		}
 
+		// Which serialized fields of a component class hold objects that the prefab saves inactive
+		// (shown later by the code), e.g. StartInactive(typeof(MainContainer), "dragonKeepChrome"):
+		// on placeholders they are filled with inactive blank objects.
+		public static void StartInactive(Type component, params string[] fields) {
+			foreach (string f in fields) Placeholders.s_Inactive.Add(component.FullName + "." + f);
+		}
+
 		// Loads a scene now: a placeholder root named after it, with its registered behaviour.
 		// A non-additive load first destroys every object not marked DontDestroyOnLoad.
 		public static GameObject LoadScene(string sceneName, bool additive) { return SceneLoader.Load(sceneName, additive); }

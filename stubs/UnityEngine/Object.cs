@@ -116,7 +116,6 @@ namespace UnityEngine {
 			go.m_ActiveSelf = src.m_ActiveSelf;
 			// A copy of a part of a placeholder is a placeholder too.
 			go.m_Placeholder = parent == null ? src.IsPlaceholder : src.m_Placeholder;
-			go.m_FillDepth = src.m_FillDepth;
 			go.layer = src.layer;
 			go.tag = src.tag;
 			map[src] = go;

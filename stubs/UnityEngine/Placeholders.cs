@@ -2,7 +2,10 @@
 // are not rebuilt, so a scene root or a prefab the code loads is a placeholder GameObject. Under a
 // placeholder, a missing component is made on demand (GetComponent), a missing child is made on
 // demand (Transform.Find), and a component added gets its null serialized fields of component or
-// GameObject type filled with blank children (to a limited depth); arrays and lists become empty.
+// GameObject type filled with blank children (inactive where the host says the prefab saves them
+// so); a field of a game component class that an object above already carries refers to that one
+// (as a prefab's part refers back to its owner), which ends the filling. Arrays and lists become
+// empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,8 +13,9 @@ using System.Reflection;
 
 namespace UnityEngine {
 	static class Placeholders {
-		internal const int MaxFillDepth = 4;
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+		// "Class.field" of the serialized fields whose objects the host says start inactive.
+		internal static readonly HashSet<string> s_Inactive = new HashSet<string>();
 
 		// A component class that can be made blank.
 		internal static bool CanMake(Type t) {
@@ -36,9 +40,8 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static GameObject NewChild(Transform parent, string name, int fillDepth) {
+		internal static GameObject NewChild(Transform parent, string name) {
 			GameObject child = new GameObject(name, parent.root.m_GameObject.m_IsAsset);
-			child.m_FillDepth = fillDepth;
 			child.layer = parent.m_GameObject.layer;
 			child.transform.AttachTo(parent);
 			return child;
@@ -50,7 +53,7 @@ namespace UnityEngine {
 			foreach (string part in path.Split('/')) {
 				if (part.Length == 0) continue;
 				Transform next = t.FindExisting(part);
-				t = next ?? NewChild(t, part, t.m_GameObject.m_FillDepth).transform;
+				t = next ?? NewChild(t, part).transform;
 			}
 			return t;
 		}
@@ -65,7 +68,7 @@ namespace UnityEngine {
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					if (f.GetCustomAttribute<HideInInspector>() != null) continue;
 					if (f.GetValue(c) != null) continue;
-					object value = Blank(f.FieldType, f.Name, go);
+					object value = Blank(f.FieldType, f.Name, go, s_Inactive.Contains(t.FullName + "." + f.Name));
 					if (value != null) f.SetValue(c, value);
 				}
 			}
@@ -81,7 +84,7 @@ namespace UnityEngine {
 			return found ?? t;
 		}
 
-		static object Blank(Type ft, string name, GameObject owner) {
+		static object Blank(Type ft, string name, GameObject owner, bool inactive) {
 			if (ft.IsArray) {
 				Type e = ft.GetElementType();
 				return typeof(Object).IsAssignableFrom(e) ? Array.CreateInstance(e, 0) : null;
@@ -89,10 +92,15 @@ namespace UnityEngine {
 			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) {
 				return typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]) ? Activator.CreateInstance(ft) : null;
 			}
-			if (owner.m_FillDepth >= MaxFillDepth) return null;
 			if (ft.IsAbstract) ft = ConcreteOf(ft);
 			if (ft != typeof(GameObject) && ft != typeof(Transform) && !CanMake(ft)) return null;
-			GameObject child = NewChild(owner.transform, name, owner.m_FillDepth + 1);
+			if (ft != typeof(GameObject) && ft != typeof(Transform) && !IsLibrary(ft))
+				for (Transform t = owner.transform; t != null; t = t.m_Parent) {
+					Component up = t.m_GameObject.FindComponent(ft);
+					if (up != null) return up;
+				}
+			GameObject child = NewChild(owner.transform, name);
+			child.m_ActiveSelf = !inactive;
 			if (ft == typeof(GameObject)) return child;
 			if (ft == typeof(Transform)) return child.transform;
 			return child.AddComponent(ft);

@@ -30,6 +30,7 @@ public class CoreTests : IDisposable
 		Host.RegisterScene("Loading", typeof(LoadingContainer));
 		Host.RegisterScene("Main", typeof(MainEnter));
 		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainResource), typeof(MainContainer));
+		Host.StartInactive(typeof(MainContainer), "dragonKeepChrome");
 		Host.RegisterPrefab("Scenes/NCity/CityView", typeof(CityView));
 		Host.RegisterPrefab("Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog));
 		server.Log = requests.Enqueue;
