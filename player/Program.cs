@@ -16,12 +16,18 @@ static class Program
 	{
 		Host.ResourcesFolder = Path.Combine(RepoRoot(), "Resources");
 		Host.RealTime = true;
+		// The player's own saved data (PlayerPrefs, the message database), kept between runs.
+		Host.DataFolder = Path.Combine(AppContext.BaseDirectory, "data");
 		Host.RegisterScene("Loading", typeof(LoadingContainer));
 		Host.RegisterScene("Main", typeof(MainEnter));
 		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainResource), typeof(MainContainer));
 		// The dragon keep's chrome waits hidden until MainContainer.LoadDragonKeepChrome shows it.
 		Host.StartInactive(typeof(MainContainer), "dragonKeepChrome");
 		Host.RegisterPrefab("Scenes/NCity/CityView", typeof(CityView));
+		// The contents of the dialogs that open after the login (the seven-day sign-in reward and
+		// the blue light sale).
+		foreach (Type content in new[] { typeof(SevenLoginRewardDialog), typeof(BlueLightDialog) })
+			Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/" + content.Name, content);
 
 		GameServer server = null;
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING))) {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.dll): Application, Time, Debug (to the console),
-// PlayerPrefs (in memory), Screen, Input (no input device), SystemInfo and other player services.
+// PlayerPrefs (kept in the data folder), Screen, Input (no input device), SystemInfo and other player services.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -79,22 +79,49 @@ namespace UnityEngine {
 		internal static void LogException(Exception exception) { Write("Exception", exception); }
 	}
 
-	// Values kept in memory for the run.
+	// Kept, as Unity keeps them between runs, in <Host.DataFolder>/PlayerPrefs.json: read when first
+	// used (and again when the host points DataFolder elsewhere), written on each change.
 	public static class PlayerPrefs {
 		static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+		static string s_File;
 
-		public static bool HasKey(string key) { lock (s_Values) return s_Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { lock (s_Values) s_Values.Remove(key); }
-		public static void DeleteAll() { lock (s_Values) s_Values.Clear(); }
+		public static bool HasKey(string key) { lock (s_Values) return Values().ContainsKey(key); }
+		public static void DeleteKey(string key) { lock (s_Values) { Values().Remove(key); Write(); } }
+		public static void DeleteAll() { lock (s_Values) { Values().Clear(); Write(); } }
 		public static void Save() { }
+
+		// The values of the current data folder.
+		static Dictionary<string, object> Values() {
+			string file = Path.Combine(Host.DataFolder, "PlayerPrefs.json");
+			if (file == s_File) return s_Values;
+			s_File = file;
+			s_Values.Clear();
+			if (!File.Exists(file)) return s_Values;
+			try {
+				foreach (KeyValuePair<string, string[]> kv in System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(file)))
+					s_Values[kv.Key] = kv.Value[0] == "int" ? (object)int.Parse(kv.Value[1]) : kv.Value[1];
+			} catch (Exception e) when (e is IOException || e is System.Text.Json.JsonException) {
+				Debug.LogWarning("PlayerPrefs: unreadable " + file + ": " + e.Message);
+			}
+			return s_Values;
+		}
+		static void Write() {
+			Dictionary<string, string[]> saved = new Dictionary<string, string[]>();
+			foreach (KeyValuePair<string, object> kv in s_Values)
+				saved[kv.Key] = new[] { kv.Value is int ? "int" : "string", kv.Value.ToString() };
+			Directory.CreateDirectory(Path.GetDirectoryName(s_File));
+			string temp = s_File + "." + Environment.ProcessId + ".tmp";
+			File.WriteAllText(temp, System.Text.Json.JsonSerializer.Serialize(saved));
+			File.Move(temp, s_File, true);
+		}
 
 		static T Get<T>(string key, T defaultValue) {
 			lock (s_Values) {
 				object v;
-				return s_Values.TryGetValue(key, out v) && v is T ? (T)v : defaultValue;
+				return Values().TryGetValue(key, out v) && v is T ? (T)v : defaultValue;
 			}
 		}
-		static void Set(string key, object value) { lock (s_Values) s_Values[key] = value; }
+		static void Set(string key, object value) { lock (s_Values) { Values()[key] = value; Write(); } }
 
 		public static int GetInt(string key) { return Get(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }

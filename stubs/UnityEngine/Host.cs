@@ -129,6 +129,8 @@ namespace UnityEngine {
 		}
 
 		internal static GameObject Load(string name, bool additive) {
+			// The player's log line for each scene load.
+			Debug.Log("Loading scene '" + name + "'" + (additive ? " (additive)" : ""));
 			if (!additive) {
 				Loop.DestroyRoots(true);
 				Time.s_LevelLoadTime = Time.s_Time;
