@@ -60,6 +60,8 @@ public class ManifestProxy : Proxy
                 manifestVO = vo;
                 vo.InitProtoData(ProtoBuf.Serializer.Deserialize<privetor.ProtoManifest>(stream));
             }
+            // The city view and the chrome, where they stand, redraw from the new manifest.
+            ApplicationFacade.Instance.SendNotification("menifestLoadedComplete");
             if (onComplete != null)
             {
                 onComplete();

@@ -141,6 +141,8 @@ namespace StandInServer
 					{ "dragon_level", new Dictionary<string, int>() },
 					{ "dragon_feed", new Dictionary<string, int>() },
 					{ "dragon_feed_bought_time", new Dictionary<string, int>() },
+					// The free speed-up the city's free_speedup route allows.
+					{ "free_speedup_base", FREE_SPEEDUP_SECONDS },
 				} },
 			});
 		}

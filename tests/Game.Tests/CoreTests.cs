@@ -33,6 +33,8 @@ public class CoreTests : IDisposable
 		Host.StartInactive(typeof(MainContainer), "dragonKeepChrome");
 		Host.RegisterPrefab("Scenes/NCity/CityView", typeof(CityView));
 		Host.RegisterPrefab("Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog));
+		foreach (Type content in new[] { typeof(SevenLoginRewardDialog), typeof(BlueLightDialog) })
+			Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/" + content.Name, content);
 		server.Log = requests.Enqueue;
 		server.Start(0);
 		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
@@ -107,5 +109,19 @@ public class CoreTests : IDisposable
 		Assert.True(Host.RunUntil(() => MainContainer.Instance == null || !CityViewUp(), 120), "the game did not restart");
 		Assert.True(Host.RunUntil(CityViewUp, 900), "no city view after the switch");
 		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
+	}
+
+	// Job #9: a building job shows as a bar of the job bar on the chrome; its speed-up button
+	// (the button message the bar is given) finishes the short job with the free speed-up.
+	[Fact]
+	public void TheJobBarFinishesAShortBuildingJobForFree()
+	{
+		Assert.True(Host.RunUntil(() => ApplicationVO.free_speedup > 0, 300), "no free speed-up after the post-login");
+		CityProxy.GetInstance().UpgradeBuilding(GameServer.CAPITAL_ID.ToString(), 3, "city");
+		JobVO job = null;
+		Assert.True(Host.RunUntil(() => (job = CityProxy.GetInstance().City.GetJob("building", false)) != null && Chrome.jobView.buildTabs.ContainsKey(job), 120));
+		Chrome.jobView.buildTabs[job].transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		Assert.True(Host.RunUntil(() => CityProxy.GetInstance().City.GetJob("building", false) == null, 120));
+		Assert.Contains("POST api/player_items/free_speedup 200", requests);
 	}
 }
