@@ -76,6 +76,9 @@ namespace StandInServer
 				{ "items_manifest_cachebreaker", "2" },
 				{ "item_sale_events_cachebreaker", "1" },
 				{ "general_manifest_cachebreaker", "1" },
+				{ "treasure_quest_cachebreak", "1" },
+				{ "version_info_cachebreak", "1" },
+				{ "event_info_cachebreak", "1" },
 				{ "player", new Dictionary<string, object> {
 					{ "id", PLAYER_ID },
 					{ "name", "Player" },
