@@ -1,7 +1,11 @@
 // Stand-in for the game server (not the real server): the answers to the core part's jobs beyond
-// the start (StartPath.cs): the account login by e-mail. One e-mail account is known; it belongs to
-// another player than the start's, so signing in with it switches the game to that player.
+// the start (StartPath.cs): the e-mail accounts (sign up, sign in, password change and reset), the
+// gift codes, the Facebook profile save, the realm's wild land drops and the client's logs (slow
+// requests and loadings, errors). One e-mail account is known at first; it belongs to another
+// player than the start's, so signing in with it switches the game to that player. Passwords and
+// addresses that the client sends encrypted are read with the XXTea stand-in, as the client's.
 using System.Collections.Generic;
+using WooCode.Security;
 
 namespace StandInServer
 {
@@ -10,29 +14,168 @@ namespace StandInServer
 		public const string ACCOUNT_EMAIL = "other@example.com";
 		public const string ACCOUNT_PASSWORD = "secret";
 		public const long ACCOUNT_NAID = 2002;
-		// SignupVO.RETURN_CODE_GC_LOGIN: the account is signed in on this device.
+		// SignupVO.RETURN_CODE_GC_BIND_OK and RETURN_CODE_GC_LOGIN: an e-mail bound to the device's
+		// account, and an account signed in on this device.
+		const int RETURN_CODE_BIND_OK = 1;
 		const int RETURN_CODE_LOGIN = 2;
+		// The one gift code, and the item it gives once to the player.
+		public const string GIFT_CODE = "WELCOME";
+		public const string GIFT_CODE_ITEM = "BeginnerChestOne";
+
+		class Account
+		{
+			public string Password;
+			public long Naid;
+		}
+
+		readonly object m_CoreLock = new object();
+		// The e-mail accounts by address, and the one the device signed in with last (none: a guest).
+		readonly Dictionary<string, Account> m_Accounts = new Dictionary<string, Account> {
+			{ ACCOUNT_EMAIL, new Account { Password = ACCOUNT_PASSWORD, Naid = ACCOUNT_NAID } },
+		};
+		string m_SignedInEmail;
+		readonly List<string> m_GiftCodesClaimed = new List<string>();
+		public string FacebookId;
+		// What the server was told or sent: password reset mails (the address), slow requests and
+		// loadings ("path msecs", "tag msecs"), and the client's errors (their event type).
+		public readonly List<string> PasswordMails = new List<string>();
+		public readonly List<string> SlowLogs = new List<string>();
+		public readonly List<string> ClientErrors = new List<string>();
 
 		partial void AddCoreRoutes()
 		{
+			Routes["api/signup"] = Signup;
 			Routes["api/login_by_email"] = LoginByEmail;
+			Routes["api/users/change_password"] = ChangePassword;
+			Routes["api/users/forget_password"] = ForgetPassword;
+			Routes["api/gift_codes/claim.json"] = ClaimGiftCode;
+			Routes["api/player/save_facebook_info"] = SaveFacebookInfo;
+			Routes["api/wildness_drops/*"] = WildnessDrops;
+			// The switches and limits of the slow request and loading logs.
+			Routes["api/log/slow_log_config"] = request => Reply.Json(new Dictionary<string, object> {
+				{ "slow_net_log_switch", true }, { "slow_net_tolerant_msecs", 1000 },
+				{ "slow_loading_log_switch", true }, { "slow_loading_tolerant_msecs", 5000 },
+			});
+			Routes["api/log/slow_net_log"] = request => Logged(SlowLogs, request.Param("path"), request.Param("msecs"));
+			Routes["api/log/slow_loading_log"] = request => Logged(SlowLogs, request.Param("tag"), request.Param("msecs"));
+			Routes["api/errors"] = request => Logged(ClientErrors, request.Param("_eventType"), request.Param("_eventLog"));
+		}
+
+		Reply Logged(List<string> log, string what, string detail)
+		{
+			if (string.IsNullOrEmpty(what) || detail == null) return Reply.Error(400, "nothing to log");
+			lock (m_CoreLock) log.Add(what + " " + detail);
+			return Reply.Json(new Dictionary<string, object>());
+		}
+
+		// The sign-up binds a new e-mail to the device's account (naid); the player stays the same.
+		Reply Signup(Request request)
+		{
+			string email = request.Param("email"), password = request.Param("password");
+			long naid;
+			if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty(password) || !long.TryParse(request.Param("naid"), out naid))
+				return Reply.Error(422, "e-mail and password wanted");
+			lock (m_CoreLock) {
+				if (m_Accounts.ContainsKey(email)) return Reply.Error(422, "this e-mail has an account");
+				m_Accounts[email] = new Account { Password = password, Naid = naid };
+				m_SignedInEmail = email;
+			}
+			return Signed(RETURN_CODE_BIND_OK, naid, email, false);
 		}
 
 		// A known e-mail and password sign in that account; the game restarts when it is another
 		// player than the device's (naid).
 		Reply LoginByEmail(Request request)
 		{
-			if (request.Param("email") != ACCOUNT_EMAIL || request.Param("password") != ACCOUNT_PASSWORD)
-				return Reply.Error(422, "wrong e-mail or password");
-			return Reply.Json(new Dictionary<string, object> {
-				{ "return_code", RETURN_CODE_LOGIN },
-				{ "return_result", new Dictionary<string, object> {
-					{ "naid", ACCOUNT_NAID },
-					{ "email", ACCOUNT_EMAIL },
-					{ "access_token", ACCESS_TOKEN },
-					{ "restart", request.Param("naid") != ACCOUNT_NAID.ToString() },
-				} },
-			});
+			string email = request.Param("email");
+			Account account;
+			lock (m_CoreLock) {
+				if (email == null || !m_Accounts.TryGetValue(email, out account) || request.Param("password") != account.Password)
+					return Reply.Error(422, "wrong e-mail or password");
+				m_SignedInEmail = email;
+			}
+			return Signed(RETURN_CODE_LOGIN, account.Naid, email, request.Param("naid") != account.Naid.ToString());
+		}
+
+		// The account's answer, with the player's rubies and items that the client takes on when it
+		// doesn't restart.
+		Reply Signed(int code, long naid, string email, bool restart)
+		{
+			Dictionary<string, object> result = new Dictionary<string, object> {
+				{ "naid", naid }, { "email", email }, { "access_token", ACCESS_TOKEN }, { "restart", restart },
+			};
+			lock (City.Lock) result["rubies"] = City.Rubies;
+			lock (m_CommerceLock) result["items"] = new Dictionary<string, int>(PlayerItems);
+			return Reply.Json(new Dictionary<string, object> { { "return_code", code }, { "return_result", result } });
+		}
+
+		// The signed-in e-mail account's password changes when the old one is right.
+		Reply ChangePassword(Request request)
+		{
+			string old = XXTea.DecryptFromString(request.Param("password") ?? string.Empty);
+			string changed = XXTea.DecryptFromString(request.Param("new_password") ?? string.Empty);
+			lock (m_CoreLock) {
+				if (m_SignedInEmail == null) return Reply.Error(422, "not signed in with an e-mail");
+				Account account = m_Accounts[m_SignedInEmail];
+				if (old != account.Password) return Reply.Error(422, "wrong password");
+				if (string.IsNullOrEmpty(changed)) return Reply.Error(422, "new password wanted");
+				account.Password = changed;
+			}
+			return Reply.Json(new Dictionary<string, object> { { "status", true } });
+		}
+
+		// A reset mail goes to a known account's address.
+		Reply ForgetPassword(Request request)
+		{
+			string email = XXTea.DecryptFromString(request.Param("email_address") ?? string.Empty);
+			lock (m_CoreLock) {
+				if (email == null || !m_Accounts.ContainsKey(email)) return Reply.Error(422, "no account with this e-mail");
+				PasswordMails.Add(email);
+			}
+			return Reply.Json(new Dictionary<string, object> { { "status", true } });
+		}
+
+		// The gift code gives its item once; a used or unknown code is answered with the key of its
+		// message.
+		Reply ClaimGiftCode(Request request)
+		{
+			string code = (request.Param("gift_code") ?? string.Empty).Trim().ToUpperInvariant();
+			string error = null;
+			lock (m_CoreLock) {
+				if (code != GIFT_CODE) error = "dialogs.giftcode.wrong";
+				else if (m_GiftCodesClaimed.Contains(code)) error = "dialogs.giftcode.used";
+				else m_GiftCodesClaimed.Add(code);
+			}
+			if (error == null) {
+				lock (m_CommerceLock) {
+					int held;
+					PlayerItems.TryGetValue(GIFT_CODE_ITEM, out held);
+					PlayerItems[GIFT_CODE_ITEM] = held + 1;
+				}
+			}
+			return Reply.Json(new Dictionary<string, object> { { "success", error == null }, { "err_key", error } });
+		}
+
+		// The player's Facebook profile (info[...]) is kept; the answer carries the player's items.
+		Reply SaveFacebookInfo(Request request)
+		{
+			string id = request.Param("info[user_facebook_id]");
+			if (string.IsNullOrEmpty(id)) return Reply.Error(422, "no Facebook id");
+			lock (m_CoreLock) FacebookId = id;
+			Dictionary<string, int> items;
+			lock (m_CommerceLock) items = new Dictionary<string, int>(PlayerItems);
+			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "items", items } } } });
+		}
+
+		// wildness_drops/<realm>: the items the wild land of each type and level may drop, by type,
+		// then level, then "items". Only the player's realm is known.
+		Reply WildnessDrops(Request request)
+		{
+			if (request.Path != "api/wildness_drops/" + REALM_ID) return Reply.Error(404, "no such realm");
+			Dictionary<string, object> levels = new Dictionary<string, object>();
+			for (int level = 1; level <= 10; level++)
+				levels[level.ToString()] = new Dictionary<string, object> { { "items", level >= 5 ? new[] { GIFT_CODE_ITEM } : new string[0] } };
+			return Reply.Json(new Dictionary<string, object> { { "Grassland", levels } });
 		}
 	}
 }
