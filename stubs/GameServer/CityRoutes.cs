@@ -818,7 +818,7 @@ namespace StandInServer
 			Answer(session, frame, reply);
 		}
 
-		// Troops come back for a blue stone each, in a revive job of a second a troop (one at a time).
+		// Troops come back for a blue stone each, in a revive job of a minute a troop (one at a time).
 		void ReviveTroop(SocketSession session, ProtobufFrame frame)
 		{
 			TroopCount asked = Read<ReviveRequest>(frame).altar_troop;
@@ -835,7 +835,7 @@ namespace StandInServer
 				}
 				if (waiting == asked.qty) City.AltarTroops.Remove(asked.troop); else City.AltarTroops[asked.troop] = waiting - asked.qty;
 				City.Stones[BLUE_STONE] -= asked.qty;
-				RustJob job = new RustJob { Id = City.NextId++, Troop = asked.troop, Qty = asked.qty, Duration = (int)asked.qty, RunAt = CityNow() + (int)asked.qty };
+				RustJob job = new RustJob { Id = City.NextId++, Troop = asked.troop, Qty = asked.qty, Duration = 60 * (int)asked.qty, RunAt = CityNow() + 60 * (int)asked.qty };
 				City.RustJobs.Add(job);
 				Answer(session, frame, new ReviveReply {
 					altar_remain_troop = new TroopCount { troop = asked.troop, qty = waiting - asked.qty }, remain_stones = StoneList(), job = job.Message(),
