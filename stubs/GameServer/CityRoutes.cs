@@ -95,6 +95,9 @@ namespace StandInServer
 			public readonly Dictionary<string, int> Research = new Dictionary<string, int>();
 			// Troops the altar can bring back.
 			public readonly Dictionary<string, long> AltarTroops = new Dictionary<string, long> { { "Conscript", 20 } };
+			// The player's generals in the city and their assistant slots (the player routes' own).
+			public Func<object> Generals = () => new object[0];
+			public Func<object> GeneralSlots = () => new object[0];
 
 			public StandInCity()
 			{
@@ -211,8 +214,8 @@ namespace StandInServer
 					{ "jobs", Jobs.Select(j => new Dictionary<string, object>(j)).ToList() },
 					{ "marches", Marches.Select(m => new Dictionary<string, object>(m)).ToList() },
 					{ "stationed_marches", new object[0] },
-					{ "generals", new object[0] },
-					{ "general_slot", new object[0] },
+					{ "generals", Generals() },
+					{ "general_slot", GeneralSlots() },
 					{ "all_dragons", new object[0] },
 					{ "units", new Dictionary<string, int>(Units) },
 					{ "freeze_units", new Dictionary<string, int>() },

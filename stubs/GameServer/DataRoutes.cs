@@ -1,7 +1,8 @@
 // Stand-in for the game server (not the real server): the answers to the data requests, here the
 // game manifest that the client loads at the start (ManifestProxy) and reads as a protobuf
 // ProtoManifest. It holds the troops of the stand-in player's city, the troop recovery settings
-// and the dragon food and level tables (CSV text, header line first) that the client parses.
+// the troops recommended against the wilds, anthropus camps and the field boss (a row a level), and
+// the dragon food and level tables (CSV text, header line first) that the client parses.
 using System.Collections.Generic;
 using ProtoBuf;
 
@@ -23,6 +24,15 @@ namespace StandInServer
 			manifest.dragon_feeds = "id,min_level,max_level,exp,times_price,name,buyable\n1,1,10,100,1-10:5-40,Meat,true\n";
 			manifest.dragon_levels = "id,level,item,total_exp,life,melee,ranged,defense,range,speed,load,might,dragon_id,transform,upkeep\n1,1,,0,100,10,10,10,1,10,10,100,1,0,0\n";
 			manifest.dragon_skill_value = new ManifestEmpty();
+			foreach (string pve in new[] { "wild", "anthropus_camp", "wildboss" }) {
+				ManifestRecommendedTroops recommended = new ManifestRecommendedTroops { type = pve };
+				for (int level = 0; level <= 10; level++) {
+					ManifestTroopList troops = new ManifestTroopList();
+					troops.recommended_troop.Add(new ManifestPair { key = "Conscript", value = 50 * (level + 1) });
+					recommended.recommended_troops.Add(troops);
+				}
+				manifest.recommended_troops.Add(recommended);
+			}
 			return Reply.Bytes(Serialize(manifest));
 		}
 
@@ -45,6 +55,7 @@ namespace StandInServer
 		[ProtoMember(11, IsRequired = true)] public int multiplier = 1;
 		[ProtoMember(15)] public List<ManifestUnit> units = new List<ManifestUnit>();
 		[ProtoMember(20)] public ManifestTroopRecovery troop_recovery;
+		[ProtoMember(29)] public List<ManifestRecommendedTroops> recommended_troops = new List<ManifestRecommendedTroops>();
 		[ProtoMember(33, IsRequired = true)] public string dragon_feeds;
 		[ProtoMember(34, IsRequired = true)] public string dragon_levels;
 		[ProtoMember(35, IsRequired = true)] public ManifestEmpty dragon_skill_value;
@@ -86,6 +97,19 @@ namespace StandInServer
 	{
 		[ProtoMember(1, IsRequired = true)] public string key;
 		[ProtoMember(2, IsRequired = true)] public int value;
+	}
+
+	[ProtoContract]
+	public class ManifestRecommendedTroops
+	{
+		[ProtoMember(1, IsRequired = true)] public string type;
+		[ProtoMember(2)] public List<ManifestTroopList> recommended_troops = new List<ManifestTroopList>();
+	}
+
+	[ProtoContract]
+	public class ManifestTroopList
+	{
+		[ProtoMember(1)] public List<ManifestPair> recommended_troop = new List<ManifestPair>();
 	}
 
 	[ProtoContract]

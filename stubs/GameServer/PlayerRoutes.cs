@@ -50,6 +50,8 @@ namespace StandInServer
 		partial void AddPlayerRoutes()
 		{
 			NewGeneral(1);
+			City.Generals = () => { lock (m_PlayerLock) return m_Generals.Values.Select(g => g.Select(part => new List<int>(part)).ToList()).ToList(); };
+			City.GeneralSlots = () => { lock (m_PlayerLock) return AssistantList(); };
 			HttpHandler login = Routes["api/login"];
 			Routes["api/login"] = request => Reply.Json(SignIn(login, request));
 			string generals = "api/cities/" + CAPITAL_ID + "/generals";

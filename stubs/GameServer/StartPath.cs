@@ -1,7 +1,9 @@
 // Stand-in for the game server (not the real server): the answers to the start of the game, from
 // the server lookup through sign-in and data loading to the socket login. One returning player
-// (first-time experience done) with one capital city. Each payload holds what the client reads.
+// (first-time experience done) with one capital city, and the template of its general and of its
+// skill. Each payload holds what the client reads.
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using ProtoBuf;
 
@@ -117,9 +119,13 @@ namespace StandInServer
 		Reply GeneralManifest(Request request)
 		{
 			return Reply.Json(new Dictionary<string, object> {
-				{ "general_template", string.Empty },
-				{ "skill_template", string.Empty },
-				{ "general_xp_for_levelup", new object[0] },
+				{ "general_template", "id,name,icon,skill_type,quality,base_xp_for_absorb,max_level_increase_for_merge,base_life,life_growth,base_attack,attack_growth,"
+					+ "base_defense,defense_growth,base_leadership,leadership_growth,initial_level,initial_max_level,skills,initial_power\n"
+					+ GENERAL_TEMPLATE + ",knight,knight,1,1,10,5,100,10,10,1,10,1,100,10,1,20," + GENERAL_SKILL + ":1:1:1,10\n" },
+				{ "skill_template", "id,name,max_level_increase_for_merge,skill_type,category,target,boosts,rate_template\n"
+					+ GENERAL_SKILL + ",charge,1,1,attack,troop,5;10;15;20;25;30;35;40,0\n" },
+				// The xp of each level, a table a quality.
+				{ "general_xp_for_levelup", Enumerable.Range(0, 5).Select(q => Enumerable.Range(0, 21).Select(level => level < 2 ? 0 : (level - 1) * 100).ToArray()).ToList() },
 				{ "general_skill_levelup_rate", new object[0] },
 				{ "officer_quarter_capacity", new int[0] },
 				{ "free_gacha_times", new int[0] },

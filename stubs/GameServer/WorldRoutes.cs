@@ -32,7 +32,6 @@ namespace StandInServer
 		readonly object m_WorldLock = new object();
 		readonly List<Dictionary<string, object>> m_Bookmarks = new List<Dictionary<string, object>>();
 		long m_NextBookmarkId = 1;
-		long m_NextMarchId = 1;
 		bool m_AvASignedUp;
 		int m_NextAvAMarchId = 1;
 
@@ -231,39 +230,38 @@ namespace StandInServer
 			return Reply.Json(new { expired = UnixNow() + 600 });
 		}
 
-		// A march from the capital: its job, and the city's troops without the ones that left.
+		// A march from the capital: the troops leave the city's own, and the reply carries its job,
+		// marches, troops and resources.
 		Reply CreateMarch(Request request)
 		{
 			Dictionary<string, int> units = JsonConvert.DeserializeObject<Dictionary<string, int>>(request.Param("march[units]") ?? "{}");
 			if (units.Count == 0)
 				return Reply.Error(422, "no troops");
-			long marchId;
-			lock (m_WorldLock) marchId = m_NextMarchId++;
 			int x = WorldParam(request, "march[x]"), y = WorldParam(request, "march[y]");
-			int duration = MarchSeconds(x, y);
-			var march = new Dictionary<string, object> {
-				{ "id", marchId }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID },
-				{ "x", x }, { "y", y }, { "start_x", CAPITAL_X }, { "start_y", CAPITAL_Y },
-				{ "march_type", request.Param("march[type]") }, { "status", "marching" }, { "units", units },
-			};
-			var job = new Dictionary<string, object> {
-				{ "id", 1000 + marchId }, { "queue", "march" }, { "march_id", marchId },
-				{ "run_at", UnixNow() }, { "duration", duration },
-			};
-			Dictionary<string, int> left = new Dictionary<string, int>();
-			foreach (KeyValuePair<string, int> unit in CityUnits)
-				left[unit.Key] = Math.Max(0, unit.Value - (units.ContainsKey(unit.Key) ? units[unit.Key] : 0));
-			return Reply.Json(new {
-				result = new {
-					job = job, jobs = new[] { job }, marches = new[] { march }, units = left,
-					resources = new Dictionary<string, long> { { "gold", 1000 }, { "food", 1000 }, { "wood", 1000 }, { "stone", 1000 }, { "ore", 1000 } },
-					resource_rates = new Dictionary<string, object>(), boosts = new Dictionary<string, long>(),
+			lock (City.Lock) {
+				City.Settle();
+				foreach (KeyValuePair<string, int> unit in units) {
+					int had;
+					City.Units.TryGetValue(unit.Key, out had);
+					if (unit.Value < 1 || unit.Value > had) return Reply.Error(422, "not so many troops");
 				}
-			});
+				foreach (KeyValuePair<string, int> unit in units) City.Units[unit.Key] -= unit.Value;
+				long marchId = City.NextId++;
+				City.Marches.Add(new Dictionary<string, object> {
+					{ "id", marchId }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", WorldParam(request, "march[general_id]") },
+					{ "x", x }, { "y", y }, { "start_x", CAPITAL_X }, { "start_y", CAPITAL_Y },
+					{ "march_type", request.Param("march[type]") }, { "status", "marching" }, { "units", units },
+				});
+				Dictionary<string, object> job = City.AddJob("march", MarchSeconds(x, y), new Dictionary<string, object> { { "march_id", marchId } });
+				Dictionary<string, object> city = City.Json();
+				return Reply.Json(new {
+					result = new {
+						job = job, jobs = city["jobs"], marches = city["marches"], units = city["units"],
+						resources = city["resources"], resource_rates = city["resource_rates"], boosts = city["boosts"],
+					}
+				});
+			}
 		}
-
-		// The troops in the capital the marches take from.
-		public Dictionary<string, int> CityUnits = new Dictionary<string, int> { { "Conscript", 500 }, { "Spy", 20 } };
 
 		// A minute a tile of distance from the capital.
 		static int MarchSeconds(int x, int y)

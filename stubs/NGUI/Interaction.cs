@@ -393,7 +393,13 @@ public class UIInput : MonoBehaviour
 {
 	public static UIInput current;
 
-	public UILabel label;
+	UILabel mLabel;
+	// Without a label set, the input's label is the one among its children (as NGUI finds it); the
+	// owner's Awake may read it before the input's own Awake runs.
+	public UILabel label {
+		get { if (mLabel == null) mLabel = GetComponentInChildren<UILabel>(); return mLabel; }
+		set { mLabel = value; }
+	}
 	public int maxChars;
 	public string defaultText = "";
 	public bool isPassword;
@@ -440,9 +446,6 @@ public class UIInput : MonoBehaviour
 		else if (string.IsNullOrEmpty(defaultText)) defaultText = label.text;
 		UpdateLabel();
 	}
-
-	// Without a label set, the input's label is the one among its children (as NGUI finds it).
-	void Awake() { if (label == null) label = GetComponentInChildren<UILabel>(); }
 
 	void Start() { Init(); }
 

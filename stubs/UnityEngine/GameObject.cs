@@ -65,7 +65,7 @@ namespace UnityEngine {
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) {
 			Component c = FindComponent(type);
-			if (c == null && Placeholders.CanMake(type) && IsPlaceholder) c = AddComponent(type);
+			if (c == null && Placeholders.CanMake(type) && IsPlaceholder && !Placeholders.HoldsOtherGameBehaviour(this, type)) c = AddComponent(type);
 			return c;
 		}
 		public Component GetComponent(string type) {
@@ -140,7 +140,8 @@ namespace UnityEngine {
 
 		// ---- legacy shortcuts ----
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
+		// A placeholder's collider is a box collider, the kind NGUI's widgets carry.
+		public Collider collider { get { Collider c = (Collider)FindComponent(typeof(Collider)); return c == null && IsPlaceholder ? AddComponent<BoxCollider>() : c; } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Light light { get { return GetComponent<Light>(); } }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.dll): blank placeholder objects. Scenes and prefabs
 // are not rebuilt, so a scene root or a prefab the code loads is a placeholder GameObject. Under a
-// placeholder, a missing component is made on demand (GetComponent), a missing child is made on
-// demand (Transform.Find), and a component added gets its null serialized fields of component or
+// placeholder, a missing component is made on demand (GetComponent; a game class only where the
+// object carries no other game behaviour), a missing child is made on demand (Transform.Find), and a component added gets its null serialized fields of component or
 // GameObject type filled with blank children (inactive where the host says the prefab saves them
 // so); a field of a game component class that an object above already carries refers to that one
 // (as a prefab's part refers back to its owner), which ends the filling. Arrays and lists become
@@ -59,6 +59,15 @@ namespace UnityEngine {
 		}
 
 		static bool IsLibrary(Type t) { return Host.LibraryAssemblies.Contains(t.Assembly.GetName().Name); }
+
+		// A part made for one game behaviour class (a serialized field's blank) holds that class, not
+		// another game class asked of it; library components are still made on demand.
+		internal static bool HoldsOtherGameBehaviour(GameObject go, Type asked) {
+			if (IsLibrary(asked)) return false;
+			foreach (Component c in go.m_Components)
+				if (c is MonoBehaviour && !IsLibrary(c.GetType())) return true;
+			return false;
+		}
 
 		internal static void FillFields(Component c) {
 			GameObject go = c.m_GameObject;

@@ -249,31 +249,45 @@ public class WorldTests : IDisposable
 		Assert.Null(bookmarks.GetCustomizeBookmark(300, 301));
 	}
 
-	// #41: the march dialog's march (CityProxy.RequestMarch, which MarchMediator calls) adds the
-	// march job to the capital and takes the troops that left.
+	// #41: a wild tile's popup (as MapMeditor opens it) -> attack -> the march dialog
+	// (MarchMediator): the general, the capital's troops, march; the capital gets the march job and
+	// keeps the troops that stayed.
 	[Fact]
-	public void AttackMarchFromTheCapitalAddsItsJobAndTakesItsTroops()
+	public void AttackFromTheMapPopupMarchesTheChosenTroops()
 	{
+		DialogsProxy dialogs = Dialogs();
 		SeedPlayer(1000, false);
-		ApplicationFacade.Instance.RegisterProxy(new GeneralProxy());
-		ApplicationFacade.Instance.RegisterProxy(new SoundProxy());
-		ApplicationFacade.Instance.RegisterProxy(new FieldBossProxy());
+		ContentPrefab("MapPop", typeof(MapPop));
+		ContentPrefab("MarchSwapPanel", typeof(MarchSwapPanel));
+		ApplicationFacade.Instance.RegisterMediator(new MarchMediator());
+		// The data the loading step leaves: the manifests, the items manifest, the capital.
+		ApplicationVO.fte_complete = true;
+		ApplicationVO.general_manifest_cachebreaker = "1";
+		bool generals = false;
+		GeneralManifestProxy.Instance.RequestGeneralManifest(() => generals = true);
+		ManifestProxy.loadManifest(null, true);
+		ItemsManifestProxy.itemsManifestVO.protoItemsByName = new Dictionary<string, ItemManifestVO>();
+		RunUntil(() => generals && ManifestProxy.manifestVO != null);
 		CityProxy city = CityProxy.GetInstance();
-		ApplicationFacade.Instance.RegisterProxy(city);
 		ApplicationVO.capitalId = GameServer.CAPITAL_ID;
-		city.Seed(JsonReader.Deserialize<CityDetail>("{\"id\":1,\"type\":\"Capital\",\"name\":\"Capital\",\"x\":100,\"y\":100,"
-			+ "\"units\":{\"Conscript\":500,\"Spy\":20},\"jobs\":[],\"marches\":[],\"generals\":[],\"general_slot\":[],\"buildings\":[],\"boosts\":{},\"resources\":{}}"));
+		city.load();
+		RunUntil(() => city.City != null);
 
-		March march = new March { march_type = MarchType.ATTACK_MARCH, x = 102, y = 101, units = new Dictionary<string, int> { { "Conscript", 100 } } };
-		city.RequestMarch(march);
+		dialogs.OpenDialog("mapPopDialog", new MapTerrainVO(102, 101, "Grassland", 1), false, new PopupDialog.DialogParameters());
+		Content<MapPop>().Attack();
+		Assert.Equal("marchDialog", dialogs.CurrentOpenedDialogID);
+		MarchSwapPanel march = Content<MarchSwapPanel>();
+		foreach (string step in new[] { "Next", "Next", "Next" })
+			march.SendMessage(step);
+		march.selectTroopsList.InitTroops(new Dictionary<string, int> { { "Conscript", 60 } });
+		march.SendMessage("Next");
+		march.SendMessage("March");
 		RunUntil(() => listener.HeardOf("JOB_ADDED"));
 
 		JobVO job = (JobVO)listener.Heard.Find(n => n.Name == "JOB_ADDED").Body;
-		Assert.Equal("march", job.queue);
-		Assert.Contains(city.City.GetJobs("march"), j => j.id == job.id);
 		Assert.Equal(MarchType.ATTACK_MARCH, city.City.GetMarchById(job.march_id).march_type);
-		Assert.Equal(400, city.City.units["Conscript"]);
-		Assert.Equal(20, city.City.units["Spy"]);
+		Assert.Equal(40, city.City.units["Conscript"]);
+		Assert.Equal(10, city.City.units["Porter"]);
 	}
 
 	// #42: the chrome's world boss button asks for the event and opens its info dialog.
