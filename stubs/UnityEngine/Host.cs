@@ -65,6 +65,14 @@ namespace UnityEngine {
 			foreach (string f in fields) Placeholders.s_Inactive.Add(component.FullName + "." + f);
 		}
 
+		// What a component class's prefab part does not save: serialized fields it leaves empty and
+		// children it lacks (the code sets or makes them itself), e.g.
+		// NotSaved(typeof(GuidanceMaskFill), "Square"): on placeholders such fields stay null and
+		// Transform.Find does not make such children.
+		public static void NotSaved(Type component, params string[] names) {
+			foreach (string n in names) Placeholders.s_NotSaved.Add(component.FullName + "/" + n);
+		}
+
 		// Loads a scene now: a placeholder root named after it, with its registered behaviour.
 		// A non-additive load first destroys every object not marked DontDestroyOnLoad.
 		public static GameObject LoadScene(string sceneName, bool additive) { return SceneLoader.Load(sceneName, additive); }

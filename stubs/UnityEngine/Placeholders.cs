@@ -1,11 +1,12 @@
 // Stand-in for the Unity engine (UnityEngine.dll): blank placeholder objects. Scenes and prefabs
 // are not rebuilt, so a scene root or a prefab the code loads is a placeholder GameObject. Under a
 // placeholder, a missing component is made on demand (GetComponent; a game class only where the
-// object carries no other game behaviour), a missing child is made on demand (Transform.Find), and a component added gets its null serialized fields of component or
-// GameObject type filled with blank children (inactive where the host says the prefab saves them
-// so); a field of a game component class that an object above already carries refers to that one
-// (as a prefab's part refers back to its owner), which ends the filling. Arrays and lists become
-// empty.
+// object carries no other game behaviour), a missing child is made on demand (Transform.Find; not
+// one the host says the part does not save), and a component added gets its null serialized fields
+// of component or GameObject type filled with blank children (inactive where the host says the
+// prefab saves them so; none where it says the prefab leaves the field empty); a field of a game
+// component class that an object above already carries refers to that one (as a prefab's part
+// refers back to its owner), which ends the filling. Arrays and lists become empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,14 @@ namespace UnityEngine {
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 		// "Class.field" of the serialized fields whose objects the host says start inactive.
 		internal static readonly HashSet<string> s_Inactive = new HashSet<string>();
+		// "Class/name" of the fields and children the host says a class's prefab part does not save.
+		internal static readonly HashSet<string> s_NotSaved = new HashSet<string>();
+
+		internal static bool SavesNoChild(GameObject go, string name) {
+			foreach (Component c in go.m_Components)
+				if (s_NotSaved.Contains(c.GetType().FullName + "/" + name)) return true;
+			return false;
+		}
 
 		// A component class that can be made blank.
 		internal static bool CanMake(Type t) {
@@ -76,7 +85,7 @@ namespace UnityEngine {
 					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					if (f.GetCustomAttribute<HideInInspector>() != null) continue;
-					if (f.GetValue(c) != null) continue;
+					if (f.GetValue(c) != null || s_NotSaved.Contains(t.FullName + "/" + f.Name)) continue;
 					object value = Blank(f.FieldType, f.Name, go, s_Inactive.Contains(t.FullName + "." + f.Name));
 					if (value != null) f.SetValue(c, value);
 				}

@@ -94,10 +94,11 @@ namespace UnityEngine {
 			foreach (Transform c in m_Children.ToArray()) c.parent = null;
 		}
 
-		// Child by name or by path ("a/b/c"). On a placeholder, a missing child is made.
+		// Child by name or by path ("a/b/c"). On a placeholder, a missing child is made (unless the
+		// host says the part does not save it).
 		public Transform Find(string name) {
 			Transform t = FindExisting(name);
-			if (t == null && m_GameObject != null && m_GameObject.IsPlaceholder && !string.IsNullOrEmpty(name))
+			if (t == null && m_GameObject != null && m_GameObject.IsPlaceholder && !string.IsNullOrEmpty(name) && !Placeholders.SavesNoChild(m_GameObject, name))
 				t = Placeholders.MakeChildPath(this, name);
 			return t;
 		}

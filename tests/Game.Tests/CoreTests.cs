@@ -31,6 +31,8 @@ public class CoreTests : IDisposable
 		Host.RegisterScene("Main", typeof(MainEnter));
 		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainResource), typeof(MainContainer));
 		Host.StartInactive(typeof(MainContainer), "dragonKeepChrome");
+		Host.NotSaved(typeof(GuidanceMaskFill), "Square");
+		Host.NotSaved(typeof(MapTile), "effect");
 		Host.RegisterPrefab("Scenes/NCity/CityView", typeof(CityView));
 		Host.RegisterPrefab("Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog));
 		foreach (Type content in new[] { typeof(SevenLoginRewardDialog), typeof(BlueLightDialog) })
@@ -75,12 +77,17 @@ public class CoreTests : IDisposable
 		Assert.True(Host.RunUntil(() => System.Array.IndexOf(requests.ToArray(), "GET api/player/post_login 200") >= 0, 300));
 	}
 
-	// Job #4: the chrome's city button shows the city view; each second's heart beat adds the
-	// city's production to its resources. (The switch to the map is left out: the map's first-visit
-	// guidance needs the mask squares of its prefab, which a blank placeholder lacks.)
+	// Job #4: the chrome's map button shows the map (MapCommand -> MapMeditor) with the map's
+	// first-visit guidance; its city button shows the city view again; each second's heart beat
+	// adds the city's production to its resources.
 	[Fact]
 	public void TheChromeSwitchesBetweenCityAndMapAndTheHeartBeats()
 	{
+		Chrome.SwitchToMap();
+		Assert.True(Host.RunUntil(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP
+			&& (Facade.RetrieveMediator(MainchromeMediator.NAME) as MainchromeMediator).ViewStateValue == MainchromeMediator.ViewState.MAP, 300));
+		Assert.True(Facade.HasMediator(MapMeditor.NAME));
+		Assert.Equal("misc_showmapview", (Facade.RetrieveProxy("guidance") as GuidanceProxy).CurrentTaskID);
 		Chrome.SwitchToCity();
 		Assert.True(Host.RunUntil(CityViewUp, 300));
 		long food = CityProxy.GetInstance().CityResources.resources["food"];
