@@ -54,6 +54,7 @@ public class WorldTests : IDisposable
 		Host.Reset();
 		ApplicationFacade.Instance = null;
 		CityProxy.ClearInstance();
+		ManifestProxy.manifestVO = null;
 		Host.DataFolder = null;
 		try { Directory.Delete(dataFolder, true); } catch (IOException) { }
 	}
