@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
-using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using StandInServer;
 using UnityEngine;
@@ -13,39 +11,11 @@ using Xunit;
 // alliance "Alliance One" (led by another player, one player asking to join), and works through
 // the game's own proxies and mediators.
 [Collection("Game")]
-public class AllianceTests : IDisposable
+public class AllianceTests : GameTest
 {
-	readonly GameServer server = new GameServer();
-	readonly Listener listener = new Listener();
-	// The mailbox database goes to a folder of the test's own.
-	readonly string dataFolder = Path.Combine(Path.GetTempPath(), "alliance-tests-" + Guid.NewGuid().ToString("N"));
-
-	public AllianceTests()
+	public AllianceTests() : base(Start.Model, "search_all_alliance_result", "updateAlliancePendingRequest",
+		"playersBlocked", "update_block_list", "update_alliacne_gift_list", "MESSAGE_DOWNLOAD", "showConfirmation", "showToasterMessage")
 	{
-		Host.Reset();
-		Host.RealTime = true;
-		Host.DataFolder = dataFolder;
-		ApplicationFacade.Instance = null;
-		ApplicationVO.Clear();
-		RustProxy.Clear();
-		MessageProxy.Clear();
-		AllianceSignInProxy.Clear();
-		GrottoProxy.Clear();
-		server.Start(0);
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
-		ApplicationVO.apiServer = server.Url + "api/";
-		ApplicationVO.sessionId = GameServer.SESSION_ID;
-		ApplicationVO.capitalId = GameServer.CAPITAL_ID;
-		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
-		ApplicationVO.playerId = GameServer.PLAYER_ID;
-		ApplicationVO.loginToken = GameServer.LOGIN_TOKEN;
-		// The loading scene's container, which the application proxy reads; inactive, so it doesn't
-		// start the game.
-		GameObject loading = new GameObject("Loading");
-		loading.SetActive(false);
-		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
-		new InitializeModelCommand().Execute(new Notification("initializeModel"));
-		ApplicationFacade.Instance.RegisterMediator(listener);
 		PlayerVO player = PlayerProxy.Instance.PlayerVO;
 		player.id = GameServer.PLAYER_ID;
 		player.name = "Player";
@@ -59,56 +29,27 @@ public class AllianceTests : IDisposable
 		ManifestProxy.manifestVO = manifest;
 	}
 
-	public void Dispose()
+	protected override void Reset()
 	{
-		Host.RealTime = false;
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
-		server.Stop();
-		Host.Reset();
-		ApplicationFacade.Instance = null;
-		ManifestProxy.manifestVO = null;
+		// The mailbox database goes to a folder of the test's own.
+		OwnDataFolder();
+		RustProxy.Clear();
 		MessageProxy.Clear();
-		Host.DataFolder = null;
-		try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+		AllianceSignInProxy.Clear();
+		GrottoProxy.Clear();
+		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
+		ApplicationVO.playerId = GameServer.PLAYER_ID;
+		ApplicationVO.loginToken = GameServer.LOGIN_TOKEN;
 	}
 
-	static void RunUntil(Func<bool> done)
+	protected override void TearDown()
 	{
-		Assert.True(Host.RunUntil(done, 600), "no answer in time");
-	}
-
-	static T Proxy<T>(string name) where T : class
-	{
-		return ApplicationFacade.Instance.RetrieveProxy(name) as T;
+		MessageProxy.Clear();
 	}
 
 	static AllianceProxy AllianceProxy
 	{
 		get { return Proxy<AllianceProxy>("AllianceProxy"); }
-	}
-
-	// Hears what the alliance's screens hear.
-	class Listener : Mediator
-	{
-		public readonly List<INotification> Heard = new List<INotification>();
-
-		public Listener() : base("allianceTestsListener") { }
-
-		public override IList<string> ListNotificationInterests()
-		{
-			return new List<string> { "search_all_alliance_result", "updateAlliancePendingRequest",
-				"playersBlocked", "update_block_list", "update_alliacne_gift_list", "MESSAGE_DOWNLOAD", "showConfirmation", "showToasterMessage" };
-		}
-
-		public override void HandleNotification(INotification notification)
-		{
-			Heard.Add(notification);
-		}
-
-		public INotification Last(string name)
-		{
-			return Heard.FindLast(n => n.Name == name);
-		}
 	}
 
 	// The player in the alliance, loaded as the alliance dialog loads it.

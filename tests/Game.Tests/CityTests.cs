@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using StandInServer;
 using UnityEngine;
@@ -12,33 +11,14 @@ using Xunit;
 // ScienceCenter, Hospital (40 wounded Conscripts), Wall, MusterPoint (a march out), Altar (20
 // Conscripts to bring back, 50 blue stones), OfficerQuarter and a field Farm; 10000 of each resource, 100 Conscripts.
 [Collection("Game")]
-public class CityTests : IDisposable
+public class CityTests : GameTest
 {
 	const int GARRISON_SLOT = 3;
 	const int SCIENCE_CENTER_SLOT = 4;
 	const int EMPTY_SLOT = 20;
 
-	readonly GameServer server = new GameServer();
-	readonly Listener listener = new Listener();
-
-	public CityTests()
+	public CityTests() : base(Start.Model, "JOB_ADDED", "JOB_COMPLETED", "CITY_UPDATED", "showConfirmation", Constants.OpenRetryDialog)
 	{
-		Host.Reset();
-		Host.RealTime = true;
-		ApplicationFacade.Instance = null;
-		ApplicationVO.Clear();
-		CityProxy.ClearInstance();
-		RustProxy.Clear();
-		server.Start(0);
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
-		ApplicationVO.apiServer = server.Url + "api/";
-		ApplicationVO.sessionId = GameServer.SESSION_ID;
-		ApplicationVO.capitalId = GameServer.CAPITAL_ID;
-		GameObject loading = new GameObject("Loading");
-		loading.SetActive(false);
-		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
-		new InitializeModelCommand().Execute(new Notification("initializeModel"));
-		ApplicationFacade.Instance.RegisterMediator(listener);
 		ManifestProxy.manifestVO = Manifest();
 		bool loaded = false;
 		CityProxy.GetInstance().load(GameServer.CAPITAL_ID, city => loaded = true);
@@ -46,14 +26,10 @@ public class CityTests : IDisposable
 		listener.Heard.Clear();
 	}
 
-	public void Dispose()
+	protected override void Reset()
 	{
-		Host.RealTime = false;
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
-		server.Stop();
-		Host.Reset();
-		ApplicationFacade.Instance = null;
-		ManifestProxy.manifestVO = null;
+		CityProxy.ClearInstance();
+		RustProxy.Clear();
 	}
 
 	// The troops of the capital, all the manifest these jobs read.
@@ -66,42 +42,9 @@ public class CityTests : IDisposable
 		return manifest;
 	}
 
-	static void RunUntil(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, 600), "no answer in time");
-	}
-
 	static CityDetail City
 	{
 		get { return CityProxy.GetInstance().City; }
-	}
-
-	static T Proxy<T>(string name) where T : class
-	{
-		return ApplicationFacade.Instance.RetrieveProxy(name) as T;
-	}
-
-	// Hears what the city's screens hear.
-	class Listener : Mediator
-	{
-		public readonly List<INotification> Heard = new List<INotification>();
-
-		public Listener() : base("cityTestsListener") { }
-
-		public override IList<string> ListNotificationInterests()
-		{
-			return new List<string> { "JOB_ADDED", "JOB_COMPLETED", "CITY_UPDATED", "showConfirmation", Constants.OpenRetryDialog };
-		}
-
-		public override void HandleNotification(INotification notification)
-		{
-			Heard.Add(notification);
-		}
-
-		public bool HasHeard(string name)
-		{
-			return Heard.Exists(n => n.Name == name);
-		}
 	}
 
 	void Upgrade(int slot, string location)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using StandInServer;
 using UnityEngine;
@@ -12,35 +11,13 @@ using Xunit;
 // manifest, and works through the game's own proxies, mediators and views. The server's player
 // holds one ResourcePackFood and 100 rubies.
 [Collection("Game")]
-public class CommerceTests : IDisposable
+public class CommerceTests : GameTest
 {
-	readonly GameServer server = new GameServer();
-	readonly Listener listener = new Listener();
-
-	public CommerceTests()
+	public CommerceTests() : base(Start.Model,
+		"ITEM_UPDATED", "requestPaymentList", "paymentSucess", "update_rubymine_status", "promotionUpdated", "offer_event_update",
+		"dailytreaturests", "dailytreaturersl", "linkgameEventUpdated", "dummyitemeventlist", "dummyitemtradein", "updateLeaderBoard",
+		"arenarefreshranklist", "inforbarofferlist", "SERVER_MERGE_MESSAGE", "PointEventUpdated", "update_challenge")
 	{
-		Host.Reset();
-		Host.RealTime = true;
-		ApplicationFacade.Instance = null;
-		ApplicationVO.Clear();
-		CityProxy.ClearInstance();
-		ItemProxy.Clear();
-		LinkGameProxy.Clear();
-		FivePointEventProxy.Clear();
-		SevenLoginRewardProxy.Clear();
-		DailySaleProxy.Clear();
-		server.Start(0);
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
-		ApplicationVO.apiServer = server.Url + "api/";
-		ApplicationVO.sessionId = GameServer.SESSION_ID;
-		ApplicationVO.capitalId = GameServer.CAPITAL_ID;
-		// The loading scene's container, which the application proxy reads; inactive, so it doesn't
-		// start the game.
-		GameObject loading = new GameObject("Loading");
-		loading.SetActive(false);
-		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
-		new InitializeModelCommand().Execute(new Notification("initializeModel"));
-		ApplicationFacade.Instance.RegisterMediator(listener);
 		ItemsManifestProxy.itemsManifestVO.protoItemsByName = new Dictionary<string, ItemManifestVO> {
 			{ GameServer.FOOD_ITEM, Item(GameServer.FOOD_ITEM, "Items::Types::Resource") },
 			{ "SpeedUp5m", Item("SpeedUp5m", "Items::Types::SpeedUp") },
@@ -49,14 +26,18 @@ public class CommerceTests : IDisposable
 		PlayerProxy.Instance.PlayerVO.items = new Dictionary<string, int> { { GameServer.FOOD_ITEM, 1 } };
 	}
 
-	public void Dispose()
+	protected override void Reset()
 	{
-		Host.RealTime = false;
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
-		server.Stop();
-		Host.Reset();
-		ApplicationFacade.Instance = null;
-		ManifestProxy.manifestVO = null;
+		CityProxy.ClearInstance();
+		ItemProxy.Clear();
+		LinkGameProxy.Clear();
+		FivePointEventProxy.Clear();
+		SevenLoginRewardProxy.Clear();
+		DailySaleProxy.Clear();
+	}
+
+	protected override void TearDown()
+	{
 		ItemProxy.Clear();
 	}
 
@@ -65,16 +46,6 @@ public class CommerceTests : IDisposable
 		return new ItemManifestVO(new privetor.ProtoItemsManifest.ItemManifestVO {
 			name = name, icon = name, type = type, price = GameServer.SHOP_ITEMS[name], buyable = true, usable = true, visible = true,
 		});
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, 600), "no answer in time");
-	}
-
-	static T Proxy<T>(string name) where T : class
-	{
-		return ApplicationFacade.Instance.RetrieveProxy(name) as T;
 	}
 
 	static PlayerVO Player
@@ -96,33 +67,6 @@ public class CommerceTests : IDisposable
 		HttpHandler handler = server.Routes[route];
 		server.Routes[route] = request => { lock (asked) asked[0]++; return handler(request); };
 		return asked;
-	}
-
-	// Hears what the commerce screens hear.
-	class Listener : Mediator
-	{
-		public readonly List<INotification> Heard = new List<INotification>();
-
-		public Listener() : base("commerceTestsListener") { }
-
-		public override IList<string> ListNotificationInterests()
-		{
-			return new List<string> {
-				"ITEM_UPDATED", "requestPaymentList", "paymentSucess", "update_rubymine_status", "promotionUpdated", "offer_event_update",
-				"dailytreaturests", "dailytreaturersl", "linkgameEventUpdated", "dummyitemeventlist", "dummyitemtradein", "updateLeaderBoard",
-				"arenarefreshranklist", "inforbarofferlist", "SERVER_MERGE_MESSAGE", "PointEventUpdated", "update_challenge",
-			};
-		}
-
-		public override void HandleNotification(INotification notification)
-		{
-			Heard.Add(notification);
-		}
-
-		public INotification Last(string name)
-		{
-			return Heard.FindLast(n => n.Name == name);
-		}
 	}
 
 	// The commerce dialogs open with the mediators that claim them (the chrome's shop button and

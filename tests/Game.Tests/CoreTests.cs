@@ -19,8 +19,7 @@ public class CoreTests : IDisposable
 		Host.Reset(true);
 		Host.RealTime = true;
 		Host.DataFolder = Path.Combine(Path.GetTempPath(), "core-tests-" + Guid.NewGuid().ToString("N"));
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-			if (File.Exists(Path.Combine(dir.FullName, "Game.csproj"))) Host.ResourcesFolder = Path.Combine(dir.FullName, "Resources");
+		Host.ResourcesFolder = Path.Combine(GameTest.RepoRoot(), "Resources");
 		ApplicationFacade.Instance = null;
 		ApplicationVO.Clear();
 		CityProxy.ClearInstance();

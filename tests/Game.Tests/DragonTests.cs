@@ -10,62 +10,25 @@ using Xunit;
 // (the city's dragons shown and hidden), the training caves, the arena and the Basilica's souls,
 // each through the proxy or command the game joins it with, and the rules they rest on.
 [Collection("Game")]
-public class DragonTests : IDisposable
+public class DragonTests : GameTest
 {
-	readonly GameServer server = new GameServer();
 	readonly ApplicationFacade facade;
-	readonly Recorder recorder = new Recorder();
 
-	public DragonTests()
+	public DragonTests() : base(Start.Api, "dragonbattleskillchange", ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE, ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE)
 	{
-		Host.Reset();
-		Host.RealTime = true;
-		ApplicationFacade.Instance = null;
-		ApplicationVO.Clear();
-		CityProxy.instance = null;
-		SoulProxy.Clear();
-		server.Start(0);
-		ApplicationVO.apiServer = server.Url + "api/";
 		facade = ApplicationFacade.Instance;
-		facade.RegisterMediator(recorder);
 	}
 
-	public void Dispose()
+	protected override void Reset()
 	{
-		Host.RealTime = false;
-		server.Stop();
-		Host.Reset();
-		ApplicationFacade.Instance = null;
 		CityProxy.instance = null;
 		SoulProxy.Clear();
 	}
 
-	static void RunUntil(Func<bool> done)
+	protected override void TearDown()
 	{
-		Assert.True(Host.RunUntil(done, 300), "no answer in time");
-	}
-
-	// Notes the notifications the dragon screens listen to.
-	class Recorder : Mediator
-	{
-		public readonly List<INotification> Heard = new List<INotification>();
-
-		public Recorder() : base("dragonTestsRecorder") { }
-
-		public override IList<string> ListNotificationInterests()
-		{
-			return new List<string> { "dragonbattleskillchange", ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE, ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE };
-		}
-
-		public override void HandleNotification(INotification notification)
-		{
-			Heard.Add(notification);
-		}
-
-		public bool HasHeard(string name)
-		{
-			return Heard.Exists(n => n.Name == name);
-		}
+		CityProxy.instance = null;
+		SoulProxy.Clear();
 	}
 
 	// ---- dragon keep (#21) ----
@@ -96,13 +59,13 @@ public class DragonTests : IDisposable
 	public void KeepSkillUpgradeRaisesTheSkillAndTellsTheKeep()
 	{
 		DragonSkillProxy skills = SkillProxy();
-		recorder.Heard.Clear();
+		listener.Heard.Clear();
 		bool upgraded = false;
 		skills.SkillUpgrade("GreatDragon", "1", () => upgraded = true, null);
 		RunUntil(() => upgraded);
 		Assert.Equal(2, skills.SkillsLevel[1][0]);
 		Assert.Equal(2, server.DragonSkills[1][0]);
-		Assert.True(recorder.HasHeard("dragonbattleskillchange"));
+		Assert.True(listener.HasHeard("dragonbattleskillchange"));
 	}
 
 	[Fact]
@@ -232,18 +195,18 @@ public class DragonTests : IDisposable
 		DragonArenaProxy arena = ArenaProxy();
 		((Dictionary<string, int>)server.DragonArenaEnemies[2]["dragon_level"])["1"] = 9;
 		arena.RequestArenaList("building");
-		RunUntil(() => recorder.HasHeard(ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE));
+		RunUntil(() => listener.HasHeard(ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE));
 		Assert.Single(arena.ArenaBaseInfos);
 		Assert.True(arena.NeedDragonArenaFTE());
 
 		arena.RequestEnterArena(1);
-		RunUntil(() => recorder.HasHeard(ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE));
+		RunUntil(() => listener.HasHeard(ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE));
 		Assert.Equal(1, arena.CurrentArenaInfo.baseInfo.id);
 		Assert.Equal(200, arena.CurrentArenaInfo.power);
 		Assert.Equal(new[] { 1, 0, 0, 0, 0, 0 }, arena.CurrentArenaInfo.arrange);
 		// The opponents' dragons below level 8 are shown at level 8; higher levels stay.
 		DragonArenaProxy.DragonArenaEnterResponseVO.DragonArenaEnterInfo info = null;
-		foreach (INotification n in recorder.Heard)
+		foreach (INotification n in listener.Heard)
 			if (n.Name == ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE) info = n.Body as DragonArenaProxy.DragonArenaEnterResponseVO.DragonArenaEnterInfo;
 		Assert.Equal(3, info.enemies.Length);
 		Assert.Equal(8, info.enemies[0].dragon_level["1"]);
@@ -257,7 +220,7 @@ public class DragonTests : IDisposable
 		DragonArenaProxy arena = ArenaProxy();
 		server.DragonArena["end_at"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10;
 		arena.RequestArenaList("building");
-		RunUntil(() => recorder.HasHeard(ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE));
+		RunUntil(() => listener.HasHeard(ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE));
 		Assert.Empty(arena.ArenaBaseInfos);
 		Assert.Null(arena.GetArenaBaseInfo(1));
 	}

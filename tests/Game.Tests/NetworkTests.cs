@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using PureMVC.Interfaces;
-using PureMVC.Patterns;
 using StandInServer;
 using UnityEngine;
 using Xunit;
@@ -13,33 +11,15 @@ using Xunit;
 // path, an HTTP error, a failing request retried, a socket frame that arrives in two reads, an empty reply after the socket login,
 // a JSON push handed on to its proxy.
 [Collection("Game")]
-public class NetworkTests : IDisposable
+public class NetworkTests : GameTest
 {
-	readonly GameServer server = new GameServer();
-
-	public NetworkTests()
+	public NetworkTests() : base(Start.Server)
 	{
-		Host.Reset();
-		Host.RealTime = true;
-		ApplicationFacade.Instance = null;
-		ApplicationVO.Clear();
+	}
+
+	protected override void Reset()
+	{
 		RustProxy.Clear();
-		server.Start(0);
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
-	}
-
-	public void Dispose()
-	{
-		Host.RealTime = false;
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
-		server.Stop();
-		Host.Reset();
-		ApplicationFacade.Instance = null;
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, 300), "no answer in time");
 	}
 
 	[Fact]
@@ -81,34 +61,15 @@ public class NetworkTests : IDisposable
 		Assert.Equal("no route for api/no_such_route", error.result.title);
 	}
 
-	// Hears what the loading scene's mediators hear.
-	class Listener : Mediator
-	{
-		public readonly List<INotification> Heard = new List<INotification>();
-
-		public Listener() : base("networkTestsListener") { }
-
-		public override IList<string> ListNotificationInterests()
-		{
-			return new List<string> { "autoRetryEnd", Constants.OpenRetryDialog };
-		}
-
-		public override void HandleNotification(INotification notification)
-		{
-			Heard.Add(notification);
-		}
-	}
-
 	[Fact]
 	public void FailedRequestWithoutErrorCallBackIsRetriedThenTheRetryDialogSendsItAgain()
 	{
 		int asked = 0;
 		server.Routes["api/flaky"] = request => { asked++; return Reply.Error(500, "down"); };
 		ApplicationVO.apiServer = server.Url + "api/";
-		Listener listener = new Listener();
-		ApplicationFacade.Instance.RegisterMediator(listener);
+		Listen("autoRetryEnd", Constants.OpenRetryDialog);
 		DServerConnection.instance.Get<Dictionary<string, object>>("flaky", vo => { }, null, false, true, true);
-		RunUntil(() => listener.Heard.Exists(n => n.Name == Constants.OpenRetryDialog));
+		RunUntil(() => listener.HasHeard(Constants.OpenRetryDialog));
 		// Three automatic retries, then the loading panel hears that they ended.
 		Assert.Equal(4, asked);
 		Assert.Equal("autoRetryEnd", listener.Heard[0].Name);

@@ -1,9 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using PureMVC.Interfaces;
-using PureMVC.Patterns;
 using StandInServer;
 using UnityEngine;
 using Xunit;
@@ -15,76 +12,26 @@ using Xunit;
 /// steps, the beginner protection offer, and the realm list and the move to another realm.
 /// </summary>
 [Collection("Game")]
-public class PlayerTests : IDisposable
+public class PlayerTests : GameTest
 {
-	readonly GameServer server = new GameServer();
-	readonly List<string> heard = new List<string>();
-
-	// Hears the notifications a test waits for.
-	class Listener : Mediator
+	public PlayerTests() : base(Start.Api)
 	{
-		readonly string[] names;
-		readonly List<string> heard;
-
-		public Listener(List<string> heard, params string[] names) : base("playerTestsListener")
-		{
-			this.heard = heard;
-			this.names = names;
-		}
-
-		public override IList<string> ListNotificationInterests()
-		{
-			return new List<string>(names);
-		}
-
-		public override void HandleNotification(INotification notification)
-		{
-			heard.Add(notification.Name);
-		}
+		Loading();
 	}
 
-	public PlayerTests()
+	protected override void Reset()
 	{
-		Host.Reset();
-		Host.RealTime = true;
 		Host.ResourcesFolder = Path.Combine(RepoRoot(), "Resources");
-		ApplicationFacade.Instance = null;
-		ApplicationVO.Clear();
 		ManifestProxy.manifestVO = null;
 		FTEFlowCommand.currentStateIndex = -1;
-		server.Start(0);
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
-		ApplicationVO.apiServer = server.Url + "api/";
-		// The loading scene's container, which the model reads; inactive, so it doesn't start the game.
-		GameObject loading = new GameObject("Loading");
-		loading.SetActive(false);
-		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		// Off again, as at the tutorial's end.
 		DServerConnection.instance.OfflineMode = SocketConnection.OfflineMode = false;
-		Host.RealTime = false;
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
-		server.Stop();
-		Host.Reset();
-		ApplicationFacade.Instance = null;
-		ManifestProxy.manifestVO = null;
+		base.Dispose();
 		FTEFlowCommand.currentStateIndex = -1;
-	}
-
-	static string RepoRoot()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.csproj")))
-			dir = Path.GetDirectoryName(dir);
-		return dir;
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, 300), "no answer in time");
 	}
 
 	// The proxies as the start registers them, then the sign-in seeds the session, the player and
@@ -94,7 +41,7 @@ public class PlayerTests : IDisposable
 		ApplicationFacade facade = ApplicationFacade.Instance;
 		facade.RegisterCommand("initializeModel", typeof(InitializeModelCommand));
 		facade.SendNotification("initializeModel");
-		facade.RegisterMediator(new Listener(heard, listenFor));
+		Listen(listenFor);
 		SignInVO signIn = null;
 		DServerConnection.instance.Post<SignInVO>("login", new Dictionary<string, string>(), vo => signIn = vo);
 		RunUntil(() => signIn != null);
@@ -181,7 +128,7 @@ public class PlayerTests : IDisposable
 		Assert.True(generals.generals.ContainsKey(drawn.generals[0].id));
 		Assert.Equal(2, generals.generals.Count);
 		Assert.Equal(0, generals.free_times);
-		Assert.Contains("show_gacha_free_times", heard);
+		Assert.True(listener.HasHeard("show_gacha_free_times"));
 	}
 
 	[Fact]
@@ -212,7 +159,7 @@ public class PlayerTests : IDisposable
 		Assert.Equal(new[] { "home_build_2" }, player.PlayerVO.completed_quests);
 
 		player.ClaimQuest(Quest("home_build_2"));
-		RunUntil(() => heard.Contains("questClaimed"));
+		RunUntil(() => listener.HasHeard("questClaimed"));
 
 		Assert.Equal(new[] { "home_build_2" }, player.PlayerVO.claimed_quests);
 		Assert.Contains("home_build_2", server.ClaimedQuests);
@@ -229,7 +176,7 @@ public class PlayerTests : IDisposable
 		player.ClaimQuest(Quest("mine_build_1"));
 		Host.Run(30);
 
-		Assert.DoesNotContain("questClaimed", heard);
+		Assert.False(listener.HasHeard("questClaimed"));
 		Assert.Empty(player.PlayerVO.claimed_quests);
 		Assert.Empty(server.ClaimedQuests);
 	}
@@ -246,7 +193,7 @@ public class PlayerTests : IDisposable
 		facade.SendNotification("initializeFTEOffline");
 
 		player.ClaimQuest(Quest("home_build_2"));
-		RunUntil(() => heard.Contains("questClaimed"));
+		RunUntil(() => listener.HasHeard("questClaimed"));
 
 		Assert.Contains("home_build_2", player.PlayerVO.claimed_quests);
 		Assert.Empty(server.ClaimedQuests);

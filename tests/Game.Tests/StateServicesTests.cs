@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using KBN.DataTable;
 using PrivetorUtilities;
-using PureMVC.Interfaces;
-using PureMVC.Patterns;
 using UnityEngine;
 using Xunit;
 
@@ -19,7 +17,7 @@ public class StateServicesTests : IDisposable
 	public StateServicesTests()
 	{
 		Host.Reset();
-		Host.ResourcesFolder = Path.Combine(RepoRoot(), "Resources");
+		Host.ResourcesFolder = Path.Combine(GameTest.RepoRoot(), "Resources");
 		ApplicationFacade.Instance = null;
 		ManifestProxy.manifestVO = null;
 		DI18n.Clear();
@@ -31,14 +29,6 @@ public class StateServicesTests : IDisposable
 		ApplicationFacade.Instance = null;
 		ManifestProxy.manifestVO = null;
 		DI18n.Clear();
-	}
-
-	static string RepoRoot()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.csproj")))
-			dir = Path.GetDirectoryName(dir);
-		return dir;
 	}
 
 	[Fact]
@@ -210,35 +200,18 @@ public class StateServicesTests : IDisposable
 		}
 	}
 
-	class Listener : Mediator
-	{
-		public readonly List<string> Heard = new List<string>();
-
-		public Listener() : base("stateServicesListener") { }
-
-		public override IList<string> ListNotificationInterests()
-		{
-			return new List<string> { ApplicationFacade.heartBeatCmd, ApplicationFacade.nextDayComeCmd };
-		}
-
-		public override void HandleNotification(INotification notification)
-		{
-			Heard.Add(notification.Name);
-		}
-	}
-
 	[Fact]
 	public void MainContainerBeatsOncePerSecond()
 	{
 		// The container's own clock only: the main scene's start ("startup" -> StartupCommand) is
 		// the start path's and needs the whole model and scene.
 		ApplicationFacade.Instance.RemoveCommand("startup");
-		var listener = new Listener();
+		var listener = new Listener(ApplicationFacade.heartBeatCmd, ApplicationFacade.nextDayComeCmd);
 		ApplicationFacade.Instance.RegisterMediator(listener);
 		new GameObject("MainResource").AddComponent<MainContainer>();
 
 		Host.Run(95);
 
-		Assert.Equal(new[] { "heartBeatCmd", "heartBeatCmd", "heartBeatCmd" }, listener.Heard);
+		Assert.Equal(new[] { "heartBeatCmd", "heartBeatCmd", "heartBeatCmd" }, listener.Heard.ConvertAll(n => n.Name));
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using JsonFx.Json;
-using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using StandInServer;
 using UnityEngine;
@@ -15,61 +14,32 @@ using Xunit;
 /// sign-up, leaderboard) and the AvA mailbox, with the rules they rest on.
 /// </summary>
 [Collection("Game")]
-public class WorldTests : IDisposable
+public class WorldTests : GameTest
 {
-	readonly GameServer server = new GameServer();
-	readonly Listener listener = new Listener();
-	// The mailbox database goes to a folder of the test's own.
-	readonly string dataFolder = Path.Combine(Path.GetTempPath(), "world-tests-" + Guid.NewGuid().ToString("N"));
-
-	public WorldTests()
+	public WorldTests() : base(Start.Api, "map_socket_data", "load_map_end", "BOOKMARKS_UPDATED", "JOB_ADDED", ApplicationFacade.SHOW_CONFIRMATION, "AVA_MSG_DOWNLOAD")
 	{
-		Host.Reset();
-		Host.RealTime = true;
-		Host.ResourcesFolder = Path.Combine(RepoRoot(), "Resources");
-		Host.DataFolder = dataFolder;
-		ApplicationFacade.Instance = null;
-		ApplicationVO.Clear();
-		MapProxy.Instance = null;
-		AvAProxy.Instance = null;
-		AvAMailProxy.Reset();
-		WorldBossProxy.Clear();
-		CityProxy.ClearInstance();
-		server.Start(0);
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
-		ApplicationVO.apiServer = server.Url + "api/";
-		ApplicationVO.playerId = GameServer.PLAYER_ID;
-		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
-		ApplicationFacade.Instance.RegisterMediator(listener);
 		ApplicationFacade.Instance.RegisterProxy(new DialogsProxy());
 		ApplicationFacade.Instance.RegisterProxy(new ToasterProxy());
 		ApplicationFacade.Instance.RegisterProxy(new PlayerProxy());
 	}
 
-	public void Dispose()
+	protected override void Reset()
 	{
-		Host.RealTime = false;
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
-		server.Stop();
-		Host.Reset();
-		ApplicationFacade.Instance = null;
+		Host.ResourcesFolder = Path.Combine(RepoRoot(), "Resources");
+		// The mailbox database goes to a folder of the test's own.
+		OwnDataFolder();
+		MapProxy.Instance = null;
+		AvAProxy.Instance = null;
+		AvAMailProxy.Reset();
+		WorldBossProxy.Clear();
 		CityProxy.ClearInstance();
-		ManifestProxy.manifestVO = null;
-		Host.DataFolder = null;
-		try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+		ApplicationVO.playerId = GameServer.PLAYER_ID;
+		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
 	}
 
-	static string RepoRoot()
+	protected override void TearDown()
 	{
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.csproj")))
-			dir = Path.GetDirectoryName(dir);
-		return dir;
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, 300), "no answer in time");
+		CityProxy.ClearInstance();
 	}
 
 	readonly Dictionary<string, int[]> countedRoutes = new Dictionary<string, int[]>();
@@ -104,10 +74,7 @@ public class WorldTests : IDisposable
 	// in place (for contents deeper than blank placeholders hold).
 	DialogsProxy Dialogs(bool withManager = true)
 	{
-		GameObject loading = new GameObject("Loading");
-		loading.SetActive(false);
-		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
-		new InitializeModelCommand().Execute(new Notification("initializeModel"));
+		StartModel();
 		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
 		if (withManager) {
 			Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
@@ -137,27 +104,6 @@ public class WorldTests : IDisposable
 			.Invoke(new MainchromeMediator(null), new object[] { null, EventArgs.Empty });
 	}
 
-	class Listener : Mediator
-	{
-		public readonly List<INotification> Heard = new List<INotification>();
-
-		public Listener() : base("worldTestsListener") { }
-
-		public override IList<string> ListNotificationInterests()
-		{
-			return new List<string> { "map_socket_data", "load_map_end", "BOOKMARKS_UPDATED", "JOB_ADDED", ApplicationFacade.SHOW_CONFIRMATION, "AVA_MSG_DOWNLOAD" };
-		}
-
-		public override void HandleNotification(INotification notification)
-		{
-			Heard.Add(notification);
-		}
-
-		public bool HeardOf(string name)
-		{
-			return Heard.Exists(n => n.Name == name);
-		}
-	}
 
 	// #40: the map view asks for the 3x3 chunks around the city (MapMeditor.GetWholeTile).
 	[Fact]
@@ -182,7 +128,7 @@ public class WorldTests : IDisposable
 		Assert.False(wild.HasPlayer);
 		Assert.InRange(wild.level, 1, 10);
 		Assert.Contains(wild.type, new[] { "Grassland", "Lake", "Forest", "Mountain", "Hill", "Bog", "Plain" });
-		Assert.True(listener.HeardOf("load_map_end"));
+		Assert.True(listener.HasHeard("load_map_end"));
 		// Tiles outside the loaded chunks are not there (MapView hides them and asks again).
 		Assert.Null(map.GetTerrainVO(130, 130));
 	}
@@ -194,7 +140,7 @@ public class WorldTests : IDisposable
 		MapProxy map = MapProxy.Instance;
 		ApplicationFacade.Instance.RegisterProxy(map);
 		map.LoadNewTerrain(new Vector2(-10, -10), new Vector2(20, 20));
-		RunUntil(() => listener.HeardOf("map_socket_data"));
+		RunUntil(() => listener.HasHeard("map_socket_data"));
 
 		MapTerrainVO corner = map.GetTerrainVO(-1, -1);
 		Assert.Equal(GameServer.MAP_SIZE - 1, corner.x);
@@ -212,7 +158,7 @@ public class WorldTests : IDisposable
 		Click("OpenBookmarks");
 		Assert.Equal("bookmark", dialogs.CurrentOpenedDialogID);
 		Assert.True(ApplicationFacade.Instance.HasMediator(BookmarksMediator.NAME));
-		RunUntil(() => listener.HeardOf("BOOKMARKS_UPDATED"));
+		RunUntil(() => listener.HasHeard("BOOKMARKS_UPDATED"));
 		BookmarkProxy bookmarks = ApplicationFacade.Instance.RetrieveProxy("BookmarkProxy") as BookmarkProxy;
 		Assert.Equal(GameServer.CAPITAL_X, bookmarks.Bookmarks.presets.cities[0].x);
 	}
@@ -283,7 +229,7 @@ public class WorldTests : IDisposable
 		march.selectTroopsList.InitTroops(new Dictionary<string, int> { { "Conscript", 60 } });
 		march.SendMessage("Next");
 		march.SendMessage("March");
-		RunUntil(() => listener.HeardOf("JOB_ADDED"));
+		RunUntil(() => listener.HasHeard("JOB_ADDED"));
 
 		JobVO job = (JobVO)listener.Heard.Find(n => n.Name == "JOB_ADDED").Body;
 		Assert.Equal(MarchType.ATTACK_MARCH, city.City.GetMarchById(job.march_id).march_type);
@@ -321,7 +267,7 @@ public class WorldTests : IDisposable
 		Click("HandleMainchromeWorldBossClicked");
 		Host.Run(5);
 		Assert.Equal(0, Asked("api/world_bosses/info"));
-		Assert.True(listener.HeardOf(ApplicationFacade.SHOW_CONFIRMATION));
+		Assert.True(listener.HasHeard(ApplicationFacade.SHOW_CONFIRMATION));
 		Assert.False(dialogs.IsDialogOpened("WorldBossInfoDialog"));
 	}
 
@@ -408,7 +354,7 @@ public class WorldTests : IDisposable
 		ava.RequestGoIntoScene();
 		Host.Run(5);
 		Assert.Equal(0, Asked("api/ava/me/sign_up"));
-		Assert.True(listener.HeardOf(ApplicationFacade.SHOW_CONFIRMATION));
+		Assert.True(listener.HasHeard(ApplicationFacade.SHOW_CONFIRMATION));
 		Assert.Null(ava.BattleDelegate.LastSignUpResult);
 	}
 
@@ -451,7 +397,7 @@ public class WorldTests : IDisposable
 		AvAMailProxy mail = AvAMailProxy.GetInstance();
 		mail.CreateDBTable(1);
 		mail.DownloadMails(true);
-		RunUntil(() => listener.HeardOf("AVA_MSG_DOWNLOAD"));
+		RunUntil(() => listener.HasHeard("AVA_MSG_DOWNLOAD"));
 
 		Assert.Equal(1, mail.GetUnreadMailsCount());
 		Assert.Equal(1, (int)mail.QueryMailsByType("Report")["totalCount"]);

@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using PureMVC.Interfaces;
+using PureMVC.Patterns;
+using StandInServer;
+using UnityEngine;
+using Xunit;
+
+// The setup the part tests share: a fresh host, facade and session against the stand-in game server
+// (GAME_SERVER points at it), and, as far as the test class asks, the API address and the model
+// started as the program starts it; undone in Dispose.
+public abstract class GameTest : IDisposable
+{
+	// How far the constructor starts things.
+	protected enum Start { Server, Api, Model }
+
+	protected readonly GameServer server = new GameServer();
+	protected Listener listener;
+	protected string dataFolder;
+
+	// heard: the notifications the listener records (none: no listener).
+	protected GameTest(Start start, params string[] heard)
+	{
+		Host.Reset();
+		Host.RealTime = true;
+		ApplicationFacade.Instance = null;
+		ApplicationVO.Clear();
+		Reset();
+		server.Start(0);
+		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
+		if (start >= Start.Api)
+			ApplicationVO.apiServer = server.Url + "api/";
+		if (start == Start.Model)
+		{
+			ApplicationVO.sessionId = GameServer.SESSION_ID;
+			ApplicationVO.capitalId = GameServer.CAPITAL_ID;
+			StartModel();
+		}
+		if (heard.Length > 0)
+			Listen(heard);
+	}
+
+	// The test class's own state (its proxies' statics, the host's folders), reset before the server
+	// and the model start.
+	protected virtual void Reset() { }
+
+	public virtual void Dispose()
+	{
+		Host.RealTime = false;
+		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
+		server.Stop();
+		Host.Reset();
+		ApplicationFacade.Instance = null;
+		ManifestProxy.manifestVO = null;
+		TearDown();
+		if (dataFolder == null) return;
+		Host.DataFolder = null;
+		try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+	}
+
+	// The test class's own state, cleared once the facade is gone.
+	protected virtual void TearDown() { }
+
+	// The host's data folder (the mailbox database's) in a folder of the test's own.
+	protected void OwnDataFolder()
+	{
+		dataFolder = Path.Combine(Path.GetTempPath(), GetType().Name + "-" + Guid.NewGuid().ToString("N"));
+		Host.DataFolder = dataFolder;
+	}
+
+	// The loading scene's container, which the application proxy reads; inactive, so it doesn't
+	// start the game.
+	protected static void Loading()
+	{
+		GameObject loading = new GameObject("Loading");
+		loading.SetActive(false);
+		ApplicationFacade.Instance.LoadingContainer = loading.AddComponent<LoadingContainer>();
+	}
+
+	// The model as the program starts it, the loading scene's container there first.
+	protected static void StartModel()
+	{
+		Loading();
+		new InitializeModelCommand().Execute(new Notification("initializeModel"));
+	}
+
+	protected void Listen(params string[] names)
+	{
+		listener = new Listener(names);
+		ApplicationFacade.Instance.RegisterMediator(listener);
+	}
+
+	protected static void RunUntil(Func<bool> done)
+	{
+		Assert.True(Host.RunUntil(done, 600), "no answer in time");
+	}
+
+	protected static T Proxy<T>(string name) where T : class
+	{
+		return ApplicationFacade.Instance.RetrieveProxy(name) as T;
+	}
+
+	public static string RepoRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.csproj")))
+			dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+}
+
+// Hears the notifications a test waits for, as the game's screens hear them.
+public class Listener : Mediator
+{
+	readonly string[] names;
+	public readonly List<INotification> Heard = new List<INotification>();
+
+	public Listener(params string[] names) : base("testListener")
+	{
+		this.names = names;
+	}
+
+	public override IList<string> ListNotificationInterests()
+	{
+		return new List<string>(names);
+	}
+
+	public override void HandleNotification(INotification notification)
+	{
+		Heard.Add(notification);
+	}
+
+	public bool HasHeard(string name)
+	{
+		return Heard.Exists(n => n.Name == name);
+	}
+
+	public INotification Last(string name)
+	{
+		return Heard.FindLast(n => n.Name == name);
+	}
+}
