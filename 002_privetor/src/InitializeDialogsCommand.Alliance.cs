@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using PrivetorUtilities;
 
 /// <summary>
@@ -13,74 +12,58 @@ using PrivetorUtilities;
 /// </summary>
 public partial class InitializeDialogsCommand
 {
-	private const string ALLIANCE_CONTENT_ROOT = "Prefabs/Dialogs/DialogContents/";
-	private const string ALLIANCE_MAIN_DIALOG = DialogsTypes.MAIN_DEFAULT;
-	private const string ALLIANCE_POPUP_DIALOG = "popup";
-
 	partial void RegisterAllianceDialogs(DialogsProxy dialogs)
 	{
 		// The alliance dialog and what it opens.
-		RegisterAllianceDialog(dialogs, DialogsTypes.ALLIANCE, "AllianceDialog", ALLIANCE_MAIN_DIALOG, typeof(AllianceMediator));
-		RegisterAllianceDialog(dialogs, "allianceRequestMemberInfo", "AllianceRequestMemberInfo", ALLIANCE_POPUP_DIALOG, typeof(AllianceRequestMemberInfoMediator));
-		RegisterAllianceDialog(dialogs, "allianceMessageOfDay", "AllianceMessageOfDay", ALLIANCE_POPUP_DIALOG, typeof(AllianceMessageOfDayMediator));
-		RegisterAllianceDialog(dialogs, "setDiplymaticdialog", "SetDiplomaticPanel", ALLIANCE_POPUP_DIALOG, typeof(SetAllianceDiplymaticMediator));
-		RegisterAllianceDialog(dialogs, "allianceDetailsInfo", "AllianceDetailsInfo", ALLIANCE_MAIN_DIALOG, typeof(AllianceDetailsInfoMediator));
-		RegisterAllianceDialog(dialogs, "alliance_info_DIY_flag_dialog", "AllianceCustomFlagDialog", ALLIANCE_POPUP_DIALOG);
-		RegisterAllianceDialog(dialogs, "alliance_info_editor_dialog", "AllianceInfoEditorDialog", ALLIANCE_POPUP_DIALOG);
-		RegisterAllianceDialog(dialogs, "allianceAssignLeader", "AllianceAssignLeaderList", ALLIANCE_POPUP_DIALOG);
+		RegisterContent(dialogs, DialogsTypes.ALLIANCE, "AllianceDialog", MAIN_DIALOG, typeof(AllianceMediator));
+		RegisterContent(dialogs, "allianceRequestMemberInfo", "AllianceRequestMemberInfo", POPUP_DIALOG, typeof(AllianceRequestMemberInfoMediator));
+		RegisterContent(dialogs, "allianceMessageOfDay", "AllianceMessageOfDay", POPUP_DIALOG, typeof(AllianceMessageOfDayMediator));
+		RegisterContent(dialogs, "setDiplymaticdialog", "SetDiplomaticPanel", POPUP_DIALOG, typeof(SetAllianceDiplymaticMediator));
+		RegisterContent(dialogs, "allianceDetailsInfo", "AllianceDetailsInfo", MAIN_DIALOG, typeof(AllianceDetailsInfoMediator));
+		RegisterContent(dialogs, "alliance_info_DIY_flag_dialog", "AllianceCustomFlagDialog", POPUP_DIALOG);
+		RegisterContent(dialogs, "alliance_info_editor_dialog", "AllianceInfoEditorDialog", POPUP_DIALOG);
+		RegisterContent(dialogs, "allianceAssignLeader", "AllianceAssignLeaderList", POPUP_DIALOG);
 
 		// Without an alliance: create, browse, search, join.
-		RegisterAllianceDialog(dialogs, "noAlliancePanel", "NoallianceBase", ALLIANCE_POPUP_DIALOG, typeof(NoAllianceMediator));
-		RegisterAllianceDialog(dialogs, "noAllianceNocommendPanel", "NoallianceBase", ALLIANCE_POPUP_DIALOG, typeof(NoAllianceMediator));
-		RegisterAllianceDialog(dialogs, "createAlliancePanel", "CreateAlliancePanel", ALLIANCE_MAIN_DIALOG, typeof(CreateAllianceMediator));
-		RegisterAllianceDialog(dialogs, "browseAlliancePanel", "BrowseAlliance", ALLIANCE_MAIN_DIALOG, typeof(BrowseAlliancePanelMediator));
-		RegisterAllianceDialog(dialogs, "searchAllianceResultPanel", "SearchResultAlliancePanel", ALLIANCE_MAIN_DIALOG);
-		RegisterAllianceDialog(dialogs, DialogNames.JOIN_ALLIANCE_SELECT_PANEL, "SearchAlliancePanel", ALLIANCE_POPUP_DIALOG, typeof(JoinAllianceSelectPanelMediator));
-		RegisterAllianceDialog(dialogs, "applyjoinalliancepanel", "ApplyAlliance", ALLIANCE_POPUP_DIALOG, typeof(ApplyJoinAllianceMediator));
+		RegisterContent(dialogs, "noAlliancePanel", "NoallianceBase", POPUP_DIALOG, typeof(NoAllianceMediator));
+		RegisterContent(dialogs, "noAllianceNocommendPanel", "NoallianceBase", POPUP_DIALOG, typeof(NoAllianceMediator));
+		RegisterContent(dialogs, "createAlliancePanel", "CreateAlliancePanel", MAIN_DIALOG, typeof(CreateAllianceMediator));
+		RegisterContent(dialogs, "browseAlliancePanel", "BrowseAlliance", MAIN_DIALOG, typeof(BrowseAlliancePanelMediator));
+		RegisterContent(dialogs, "searchAllianceResultPanel", "SearchResultAlliancePanel", MAIN_DIALOG);
+		RegisterContent(dialogs, DialogNames.JOIN_ALLIANCE_SELECT_PANEL, "SearchAlliancePanel", POPUP_DIALOG, typeof(JoinAllianceSelectPanelMediator));
+		RegisterContent(dialogs, "applyjoinalliancepanel", "ApplyAlliance", POPUP_DIALOG, typeof(ApplyJoinAllianceMediator));
 
 		// Daily sign-in.
-		RegisterAllianceDialog(dialogs, "alliancesignindialog", "AllianceSignInDialog", ALLIANCE_POPUP_DIALOG, typeof(AllianceSignInDialogMediator));
-		RegisterAllianceDialog(dialogs, "alliancesigninrewarddialog", "AllianceSignInRewardDialog", ALLIANCE_POPUP_DIALOG, typeof(AllianceSignInRewardDialogMediator));
+		RegisterContent(dialogs, "alliancesignindialog", "AllianceSignInDialog", POPUP_DIALOG, typeof(AllianceSignInDialogMediator));
+		RegisterContent(dialogs, "alliancesigninrewarddialog", "AllianceSignInRewardDialog", POPUP_DIALOG, typeof(AllianceSignInRewardDialogMediator));
 
 		// The alliance base; its building dialogs also carry the building details mediator.
-		RegisterAllianceDialog(dialogs, "AllianceBaseCreateDialog", "AllianceBaseCreate", ALLIANCE_POPUP_DIALOG, typeof(AllianceBaseCreateDialogMediator));
-		RegisterAllianceDialog(dialogs, "AllianceBaseInfoPopuDialog", "AllianceBaseInfoPopu", ALLIANCE_POPUP_DIALOG, typeof(AllianceBaseInfoPopuMediator));
-		RegisterAllianceDialog(dialogs, "AllianceBaseBuildingDetailDialog", "BuildingDetails", ALLIANCE_MAIN_DIALOG, typeof(AllianceBaseBuildingDetailsMediator));
-		RegisterAllianceDialog(dialogs, "alliancebasemoreinfoDialog", "MoreInfoPanel", ALLIANCE_MAIN_DIALOG, typeof(AlliancebaseMoreInfoMediator));
-		RegisterAllianceDialog(dialogs, "allianceDonatePanel", "AllianceDonatePanel", ALLIANCE_MAIN_DIALOG, typeof(AllianceDonateMeditor));
-		RegisterAllianceDialog(dialogs, "five_donate_dialog", "FiveDonatePanel", ALLIANCE_POPUP_DIALOG, typeof(FiveDonateMediator));
-		RegisterAllianceDialog(dialogs, AllianceResearchmediator.NAME, "AllianceResearchPanel", ALLIANCE_MAIN_DIALOG, typeof(AllianceResearchmediator), typeof(AllianceBaseBuildingDetailsMediator));
-		RegisterAllianceDialog(dialogs, AllianceShopMediator.NAME, "AllianceShopDialog", ALLIANCE_MAIN_DIALOG, typeof(AllianceShopMediator), typeof(AllianceBaseBuildingDetailsMediator));
-		RegisterAllianceDialog(dialogs, AllianceShopInfoMediator.NAME, "AllianceInfoPanel", ALLIANCE_POPUP_DIALOG, typeof(AllianceShopInfoMediator));
-		RegisterAllianceDialog(dialogs, AllianceStoreMediator.NAME, "AllianceStoreDialog", ALLIANCE_MAIN_DIALOG, typeof(AllianceStoreMediator));
-		RegisterAllianceDialog(dialogs, "allianceGrotto", "GrottoDialog", ALLIANCE_MAIN_DIALOG, typeof(GrottoDialogMediator), typeof(GrottoExchangeMediator), typeof(GrottoHelpMediator), typeof(AllianceBaseBuildingDetailsMediator));
-		RegisterAllianceDialog(dialogs, "allianceGrottoReminderPanel", "GrottoExploreReminderPanel", ALLIANCE_POPUP_DIALOG, typeof(GrottoExploreReminderMediator));
-		RegisterAllianceDialog(dialogs, "allianceGrottoRewardPanel", "GrottoExploreRewardPanel", ALLIANCE_POPUP_DIALOG, typeof(GrottoExploreRewardMediator));
+		RegisterContent(dialogs, "AllianceBaseCreateDialog", "AllianceBaseCreate", POPUP_DIALOG, typeof(AllianceBaseCreateDialogMediator));
+		RegisterContent(dialogs, "AllianceBaseInfoPopuDialog", "AllianceBaseInfoPopu", POPUP_DIALOG, typeof(AllianceBaseInfoPopuMediator));
+		RegisterContent(dialogs, "AllianceBaseBuildingDetailDialog", "BuildingDetails", MAIN_DIALOG, typeof(AllianceBaseBuildingDetailsMediator));
+		RegisterContent(dialogs, "alliancebasemoreinfoDialog", "MoreInfoPanel", MAIN_DIALOG, typeof(AlliancebaseMoreInfoMediator));
+		RegisterContent(dialogs, "allianceDonatePanel", "AllianceDonatePanel", MAIN_DIALOG, typeof(AllianceDonateMeditor));
+		RegisterContent(dialogs, "five_donate_dialog", "FiveDonatePanel", POPUP_DIALOG, typeof(FiveDonateMediator));
+		RegisterContent(dialogs, AllianceResearchmediator.NAME, "AllianceResearchPanel", MAIN_DIALOG, typeof(AllianceResearchmediator), typeof(AllianceBaseBuildingDetailsMediator));
+		RegisterContent(dialogs, AllianceShopMediator.NAME, "AllianceShopDialog", MAIN_DIALOG, typeof(AllianceShopMediator), typeof(AllianceBaseBuildingDetailsMediator));
+		RegisterContent(dialogs, AllianceShopInfoMediator.NAME, "AllianceInfoPanel", POPUP_DIALOG, typeof(AllianceShopInfoMediator));
+		RegisterContent(dialogs, AllianceStoreMediator.NAME, "AllianceStoreDialog", MAIN_DIALOG, typeof(AllianceStoreMediator));
+		RegisterContent(dialogs, "allianceGrotto", "GrottoDialog", MAIN_DIALOG, typeof(GrottoDialogMediator), typeof(GrottoExchangeMediator), typeof(GrottoHelpMediator), typeof(AllianceBaseBuildingDetailsMediator));
+		RegisterContent(dialogs, "allianceGrottoReminderPanel", "GrottoExploreReminderPanel", POPUP_DIALOG, typeof(GrottoExploreReminderMediator));
+		RegisterContent(dialogs, "allianceGrottoRewardPanel", "GrottoExploreRewardPanel", POPUP_DIALOG, typeof(GrottoExploreRewardMediator));
 
 		// Chat.
-		RegisterAllianceDialog(dialogs, DialogsTypes.CHAT, "ChatPanel", ALLIANCE_MAIN_DIALOG);
-		RegisterAllianceDialog(dialogs, "chatPlayerDetails", "ChatPlayerDetails", ALLIANCE_POPUP_DIALOG);
-		RegisterAllianceDialog(dialogs, ChoosePlayerNameMediator.NAME, "ChoosePlayerName", ALLIANCE_POPUP_DIALOG, typeof(ChoosePlayerNameMediator));
-		RegisterAllianceDialog(dialogs, "chatrotators", "ChatRotatorDialog", ALLIANCE_MAIN_DIALOG, typeof(ChatRotatorDialogMediator));
-		RegisterAllianceDialog(dialogs, "blockListDialog", "BlockListDialog", ALLIANCE_MAIN_DIALOG, typeof(BlockListMediator));
+		RegisterContent(dialogs, DialogsTypes.CHAT, "ChatPanel", MAIN_DIALOG);
+		RegisterContent(dialogs, "chatPlayerDetails", "ChatPlayerDetails", POPUP_DIALOG);
+		RegisterContent(dialogs, ChoosePlayerNameMediator.NAME, "ChoosePlayerName", POPUP_DIALOG, typeof(ChoosePlayerNameMediator));
+		RegisterContent(dialogs, "chatrotators", "ChatRotatorDialog", MAIN_DIALOG, typeof(ChatRotatorDialogMediator));
+		RegisterContent(dialogs, "blockListDialog", "BlockListDialog", MAIN_DIALOG, typeof(BlockListMediator));
 
 		// Mail and reports.
-		RegisterAllianceDialog(dialogs, MessageDialogMediator.DIALOG_ID, "MessageDialog", ALLIANCE_MAIN_DIALOG, typeof(MessageDialogMediator));
-		RegisterAllianceDialog(dialogs, ComposeMessageDialogMediator.NAME, "ComposeMessageDialog", ALLIANCE_POPUP_DIALOG, typeof(ComposeMessageDialogMediator));
-		RegisterAllianceDialog(dialogs, "defaultDialog", "DefaultMessageDetails", ALLIANCE_MAIN_DIALOG, typeof(DefaultMessageDetailsMediator));
-		RegisterAllianceDialog(dialogs, "battlereportDialog", "ReportDialog", ALLIANCE_MAIN_DIALOG, typeof(ReportDialogMediator));
-		RegisterAllianceDialog(dialogs, "battlereportrounddetailsDialog", "ReportRoundDetailsDialog", ALLIANCE_MAIN_DIALOG, typeof(ReportRoundDetailsDialogMediator));
-	}
-
-	private static void RegisterAllianceDialog(DialogsProxy dialogs, string id, string content, string type, params System.Type[] mediators)
-	{
-		if (mediators.Length == 0)
-		{
-			dialogs.RegisterDialog(ALLIANCE_CONTENT_ROOT + content, id, type);
-		}
-		else
-		{
-			dialogs.RegisterDialog(new List<System.Type>(mediators), ALLIANCE_CONTENT_ROOT + content, id, type);
-		}
+		RegisterContent(dialogs, MessageDialogMediator.DIALOG_ID, "MessageDialog", MAIN_DIALOG, typeof(MessageDialogMediator));
+		RegisterContent(dialogs, ComposeMessageDialogMediator.NAME, "ComposeMessageDialog", POPUP_DIALOG, typeof(ComposeMessageDialogMediator));
+		RegisterContent(dialogs, "defaultDialog", "DefaultMessageDetails", MAIN_DIALOG, typeof(DefaultMessageDetailsMediator));
+		RegisterContent(dialogs, "battlereportDialog", "ReportDialog", MAIN_DIALOG, typeof(ReportDialogMediator));
+		RegisterContent(dialogs, "battlereportrounddetailsDialog", "ReportRoundDetailsDialog", MAIN_DIALOG, typeof(ReportRoundDetailsDialogMediator));
 	}
 }

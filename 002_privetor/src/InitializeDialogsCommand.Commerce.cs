@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using PrivetorUtilities;
 
 /// <summary>
@@ -11,88 +10,80 @@ using PrivetorUtilities;
 /// </summary>
 public partial class InitializeDialogsCommand
 {
-	private const string COMMERCE_CONTENT_ROOT = "Prefabs/Dialogs/DialogContents/";
-	private const string COMMERCE_MAIN_DIALOG = DialogsTypes.MAIN_DEFAULT;
-	private const string COMMERCE_POPUP_DIALOG = "popup";
 	private const string COMMERCE_CHEST_DIALOG = "chest";
 
 	partial void RegisterCommerceDialogs(DialogsProxy dialogs)
 	{
 		// shop and items
-		RegisterCommerceDialog(dialogs, "shopDialog", "ShopDialog", COMMERCE_MAIN_DIALOG, typeof(ShopDialogMeditor));
-		dialogs.RegisterDialog(COMMERCE_CONTENT_ROOT + "ShopItemDetails", "shopItemDetails", COMMERCE_POPUP_DIALOG);
-		dialogs.RegisterDialog(COMMERCE_CONTENT_ROOT + "ShopItemDetails", "shopItemDetailsBoxAnim", COMMERCE_CHEST_DIALOG);
-		RegisterCommerceDialog(dialogs, "singleItemUsage", "SingleItemUsage", COMMERCE_POPUP_DIALOG, typeof(SingleItemUsageMediator));
-		RegisterCommerceDialog(dialogs, "quick_shop_dialog", "QuickShopDialog", COMMERCE_POPUP_DIALOG, typeof(QuickShopDialogMediator));
-		RegisterCommerceDialog(dialogs, "action_shop_dialog", "QuickShopDialog", COMMERCE_POPUP_DIALOG, typeof(ActionShopMediator));
-		RegisterCommerceDialog(dialogs, "buyitems_dialog", "BuyItemsDialog", COMMERCE_POPUP_DIALOG, typeof(BuyItemsMediator));
-		RegisterCommerceDialog(dialogs, "itemJumpPop", "ItemJumpPop", COMMERCE_POPUP_DIALOG, typeof(ItemJumpPopMediator));
-		RegisterCommerceDialog(dialogs, "item_list_dialog", "ItemListDialog", COMMERCE_POPUP_DIALOG, typeof(ItemListMediator));
-		RegisterCommerceDialog(dialogs, "chestRewardsDialog", "ChestRewardsList", COMMERCE_MAIN_DIALOG, typeof(ChestRewardsListMediator));
-		RegisterCommerceDialog(dialogs, "buffinfo_dialog", "BuffInfoDialog", COMMERCE_MAIN_DIALOG, typeof(BuffInfoMediator));
+		RegisterContent(dialogs, "shopDialog", "ShopDialog", MAIN_DIALOG, typeof(ShopDialogMeditor));
+		dialogs.RegisterDialog(CONTENT_ROOT + "ShopItemDetails", "shopItemDetails", POPUP_DIALOG);
+		dialogs.RegisterDialog(CONTENT_ROOT + "ShopItemDetails", "shopItemDetailsBoxAnim", COMMERCE_CHEST_DIALOG);
+		RegisterContent(dialogs, "singleItemUsage", "SingleItemUsage", POPUP_DIALOG, typeof(SingleItemUsageMediator));
+		RegisterContent(dialogs, "quick_shop_dialog", "QuickShopDialog", POPUP_DIALOG, typeof(QuickShopDialogMediator));
+		RegisterContent(dialogs, "action_shop_dialog", "QuickShopDialog", POPUP_DIALOG, typeof(ActionShopMediator));
+		RegisterContent(dialogs, "buyitems_dialog", "BuyItemsDialog", POPUP_DIALOG, typeof(BuyItemsMediator));
+		RegisterContent(dialogs, "itemJumpPop", "ItemJumpPop", POPUP_DIALOG, typeof(ItemJumpPopMediator));
+		RegisterContent(dialogs, "item_list_dialog", "ItemListDialog", POPUP_DIALOG, typeof(ItemListMediator));
+		RegisterContent(dialogs, "chestRewardsDialog", "ChestRewardsList", MAIN_DIALOG, typeof(ChestRewardsListMediator));
+		RegisterContent(dialogs, "buffinfo_dialog", "BuffInfoDialog", MAIN_DIALOG, typeof(BuffInfoMediator));
 
 		// payment, ruby mine and offers
-		dialogs.RegisterDialog(COMMERCE_CONTENT_ROOT + "PaymentDialog", "paymentDialog", DialogsTypes.PAYMENT);
-		RegisterCommerceDialog(dialogs, "rubymine_dialog", "RubymineDialog", COMMERCE_POPUP_DIALOG, typeof(RubymineMediator));
-		RegisterCommerceDialog(dialogs, "rubymine_dialogpopup", "RubyminePopup", COMMERCE_POPUP_DIALOG, typeof(RubyminepopupMediator));
-		RegisterCommerceDialog(dialogs, "payment_ruby_mine_info_dialog", "PaymentRubyMineInfoDialog", COMMERCE_POPUP_DIALOG, typeof(PaymentRubyMineInfoDialogMediator));
-		dialogs.RegisterDialog(COMMERCE_CONTENT_ROOT + "OfferToolDialog", "offer_tool", COMMERCE_POPUP_DIALOG);
-		dialogs.RegisterDialog(COMMERCE_CONTENT_ROOT + "BeginnerOfferDialog", "beginner_offer_dialog", COMMERCE_POPUP_DIALOG);
-		RegisterCommerceDialog(dialogs, "beginnerOfferBonusDialog", "BeginnerOfferBonusDialog", COMMERCE_POPUP_DIALOG, typeof(BeginnerOfferBonusDialogMediator));
-		RegisterCommerceDialog(dialogs, "beginner_protection_dialog", "BeginnerProtectionDialog", COMMERCE_POPUP_DIALOG, typeof(BeginnerProtectionMediator));
-		RegisterCommerceDialog(dialogs, "upsell_modal_dialog", "UpsellModalDialog", COMMERCE_POPUP_DIALOG, typeof(UpsellModalDialogMediator));
-		RegisterCommerceDialog(dialogs, "blueLightDialog", "BlueLightDialog", COMMERCE_POPUP_DIALOG, typeof(BlueLightDialogMediator));
-		RegisterCommerceDialog(dialogs, "offer_event_dialog", "OfferEventDialog", COMMERCE_MAIN_DIALOG, typeof(OfferEventMediator));
-		RegisterCommerceDialog(dialogs, "daily_sale_dialog", "DailySaleDialog", COMMERCE_MAIN_DIALOG, typeof(DailySaleDialogMediator));
-		RegisterCommerceDialog(dialogs, "festival_dialog", "FestivalDialog", COMMERCE_POPUP_DIALOG, typeof(FestivalDialogMeditator));
+		dialogs.RegisterDialog(CONTENT_ROOT + "PaymentDialog", "paymentDialog", DialogsTypes.PAYMENT);
+		RegisterContent(dialogs, "rubymine_dialog", "RubymineDialog", POPUP_DIALOG, typeof(RubymineMediator));
+		RegisterContent(dialogs, "rubymine_dialogpopup", "RubyminePopup", POPUP_DIALOG, typeof(RubyminepopupMediator));
+		RegisterContent(dialogs, "payment_ruby_mine_info_dialog", "PaymentRubyMineInfoDialog", POPUP_DIALOG, typeof(PaymentRubyMineInfoDialogMediator));
+		dialogs.RegisterDialog(CONTENT_ROOT + "OfferToolDialog", "offer_tool", POPUP_DIALOG);
+		dialogs.RegisterDialog(CONTENT_ROOT + "BeginnerOfferDialog", "beginner_offer_dialog", POPUP_DIALOG);
+		RegisterContent(dialogs, "beginnerOfferBonusDialog", "BeginnerOfferBonusDialog", POPUP_DIALOG, typeof(BeginnerOfferBonusDialogMediator));
+		RegisterContent(dialogs, "beginner_protection_dialog", "BeginnerProtectionDialog", POPUP_DIALOG, typeof(BeginnerProtectionMediator));
+		RegisterContent(dialogs, "upsell_modal_dialog", "UpsellModalDialog", POPUP_DIALOG, typeof(UpsellModalDialogMediator));
+		RegisterContent(dialogs, "blueLightDialog", "BlueLightDialog", POPUP_DIALOG, typeof(BlueLightDialogMediator));
+		RegisterContent(dialogs, "offer_event_dialog", "OfferEventDialog", MAIN_DIALOG, typeof(OfferEventMediator));
+		RegisterContent(dialogs, "daily_sale_dialog", "DailySaleDialog", MAIN_DIALOG, typeof(DailySaleDialogMediator));
+		RegisterContent(dialogs, "festival_dialog", "FestivalDialog", POPUP_DIALOG, typeof(FestivalDialogMeditator));
 
 		// rewards
-		RegisterCommerceDialog(dialogs, "dailyLogin", "DailyLoginPanel", COMMERCE_POPUP_DIALOG, typeof(DailyLoginMediator));
-		RegisterCommerceDialog(dialogs, "sevenloginrewarddialog", "SevenLoginRewardDialog", COMMERCE_POPUP_DIALOG, typeof(SevenLoginRewardDialogMediator));
-		RegisterCommerceDialog(dialogs, "loginrewardgetdialog", "LoginRewardGetDialog", COMMERCE_POPUP_DIALOG, typeof(LoginRewardGetDialogMediator));
-		RegisterCommerceDialog(dialogs, "dailyactivityreward", "DailyActiveReward", COMMERCE_MAIN_DIALOG, typeof(DailyActivityRewardMediator));
-		RegisterCommerceDialog(dialogs, "dailyTreasure", "DailyTreasurePanel", COMMERCE_POPUP_DIALOG, typeof(DailyTreasureMediator));
-		RegisterCommerceDialog(dialogs, "COUNT_DOWN_GIFT_DIALOG", "CountdownGiftDialog", COMMERCE_MAIN_DIALOG, typeof(CountdownGiftMediator));
-		RegisterCommerceDialog(dialogs, EnumDialogType.expBackActivity, "ExpBackActivityPanel", COMMERCE_MAIN_DIALOG, typeof(ExpBackActivityMediator));
-		RegisterCommerceDialog(dialogs, "retention_dialog", "RetentionDialog", COMMERCE_POPUP_DIALOG, typeof(RetentionDialogMediator));
-		RegisterCommerceDialog(dialogs, "CLAIM_REWARD_DIALOG", "ClaimReward", COMMERCE_POPUP_DIALOG, typeof(ClaimRewardMediator));
-		RegisterCommerceDialog(dialogs, "single_item_reward_dialog", "SingleItemReward", COMMERCE_POPUP_DIALOG, typeof(SingleItemRewardMediator));
-		RegisterCommerceDialog(dialogs, "single_item_reward_dialog_with_chest_anim", "SingleItemReward", COMMERCE_CHEST_DIALOG, typeof(SingleItemRewardMediator));
-		RegisterCommerceDialog(dialogs, "jumpto_dialog", "JumpToDialog", COMMERCE_POPUP_DIALOG, typeof(JumpToMediator));
+		RegisterContent(dialogs, "dailyLogin", "DailyLoginPanel", POPUP_DIALOG, typeof(DailyLoginMediator));
+		RegisterContent(dialogs, "sevenloginrewarddialog", "SevenLoginRewardDialog", POPUP_DIALOG, typeof(SevenLoginRewardDialogMediator));
+		RegisterContent(dialogs, "loginrewardgetdialog", "LoginRewardGetDialog", POPUP_DIALOG, typeof(LoginRewardGetDialogMediator));
+		RegisterContent(dialogs, "dailyactivityreward", "DailyActiveReward", MAIN_DIALOG, typeof(DailyActivityRewardMediator));
+		RegisterContent(dialogs, "dailyTreasure", "DailyTreasurePanel", POPUP_DIALOG, typeof(DailyTreasureMediator));
+		RegisterContent(dialogs, "COUNT_DOWN_GIFT_DIALOG", "CountdownGiftDialog", MAIN_DIALOG, typeof(CountdownGiftMediator));
+		RegisterContent(dialogs, EnumDialogType.expBackActivity, "ExpBackActivityPanel", MAIN_DIALOG, typeof(ExpBackActivityMediator));
+		RegisterContent(dialogs, "retention_dialog", "RetentionDialog", POPUP_DIALOG, typeof(RetentionDialogMediator));
+		RegisterContent(dialogs, "CLAIM_REWARD_DIALOG", "ClaimReward", POPUP_DIALOG, typeof(ClaimRewardMediator));
+		RegisterContent(dialogs, "single_item_reward_dialog", "SingleItemReward", POPUP_DIALOG, typeof(SingleItemRewardMediator));
+		RegisterContent(dialogs, "single_item_reward_dialog_with_chest_anim", "SingleItemReward", COMMERCE_CHEST_DIALOG, typeof(SingleItemRewardMediator));
+		RegisterContent(dialogs, "jumpto_dialog", "JumpToDialog", POPUP_DIALOG, typeof(JumpToMediator));
 
 		// mini-games
-		RegisterCommerceDialog(dialogs, MinigameMediator.NAME, "MinigameDialog", COMMERCE_MAIN_DIALOG, typeof(MinigameMediator));
-		RegisterCommerceDialog(dialogs, "wheelGame", "WheelGame", COMMERCE_MAIN_DIALOG, typeof(WheelGameMediator));
-		RegisterCommerceDialog(dialogs, LinkGameMediator.DIALOG_ID, "LinkGameDialog", COMMERCE_MAIN_DIALOG, typeof(LinkGameMediator));
-		RegisterCommerceDialog(dialogs, "isfirstOnclickComfirm", "IsFirstOnclickDialog", COMMERCE_POPUP_DIALOG, typeof(IsFirstOnclickMediator));
-		dialogs.RegisterDialog(COMMERCE_CONTENT_ROOT + "LinkGameFirstPanel", "linkGameFirstPanel", COMMERCE_POPUP_DIALOG);
-		RegisterCommerceDialog(dialogs, "linkGameRewardInfoPanel", "LinkGameRewardPanel", COMMERCE_POPUP_DIALOG, typeof(LinkGameRewardMediator));
-		RegisterCommerceDialog(dialogs, "linkGameRewardPanel", "LinkGameRewardPanel", COMMERCE_POPUP_DIALOG, typeof(LinkGameRewardMediator));
+		RegisterContent(dialogs, MinigameMediator.NAME, "MinigameDialog", MAIN_DIALOG, typeof(MinigameMediator));
+		RegisterContent(dialogs, "wheelGame", "WheelGame", MAIN_DIALOG, typeof(WheelGameMediator));
+		RegisterContent(dialogs, LinkGameMediator.DIALOG_ID, "LinkGameDialog", MAIN_DIALOG, typeof(LinkGameMediator));
+		RegisterContent(dialogs, "isfirstOnclickComfirm", "IsFirstOnclickDialog", POPUP_DIALOG, typeof(IsFirstOnclickMediator));
+		dialogs.RegisterDialog(CONTENT_ROOT + "LinkGameFirstPanel", "linkGameFirstPanel", POPUP_DIALOG);
+		RegisterContent(dialogs, "linkGameRewardInfoPanel", "LinkGameRewardPanel", POPUP_DIALOG, typeof(LinkGameRewardMediator));
+		RegisterContent(dialogs, "linkGameRewardPanel", "LinkGameRewardPanel", POPUP_DIALOG, typeof(LinkGameRewardMediator));
 
 		// point event, dummy-item event, arena, leaderboards, info bar
-		RegisterCommerceDialog(dialogs, "five_dialog", "FivePanel", COMMERCE_MAIN_DIALOG, typeof(FiveMediator));
-		RegisterCommerceDialog(dialogs, "five_reward_dialog", "FiveRewardPanel", COMMERCE_POPUP_DIALOG, typeof(FiveRewardMediator));
-		RegisterCommerceDialog(dialogs, "five_reward_single", "FiveRewardInfoPanel", COMMERCE_POPUP_DIALOG, typeof(FiveRewardInfoMediator));
-		RegisterCommerceDialog(dialogs, "DUMMY_ITEM_DIALOG", "DummyItemDialog", COMMERCE_MAIN_DIALOG, typeof(DummyItemDialogMediator));
-		RegisterCommerceDialog(dialogs, EnumDialogType.DUMMY_REALMRANK_DIALOG, "DummyRealmRank", COMMERCE_MAIN_DIALOG, typeof(DummyRealmRankMediator));
-		RegisterCommerceDialog(dialogs, "arenaDlg", "ArenaDialog", COMMERCE_MAIN_DIALOG, typeof(ArenaDialogMediator));
-		RegisterCommerceDialog(dialogs, "leaderboard_dialog", "LeaderBoardDialog", COMMERCE_MAIN_DIALOG, typeof(LeaderBoardMediator));
-		RegisterCommerceDialog(dialogs, "glory_leaderboard_dialog", "GloryLeaderBoardDialog", COMMERCE_MAIN_DIALOG, typeof(GloryLeaderBoardMediator));
-		RegisterCommerceDialog(dialogs, "infoBarDlg", "InfoBarDialog", COMMERCE_MAIN_DIALOG, typeof(InfoBarDialogMediator));
-		RegisterCommerceDialog(dialogs, "INFOBAR_EVENT_DETAIL", "InfoBarEventDetail", COMMERCE_POPUP_DIALOG, typeof(InfoBarEventDetailMediator));
-		RegisterCommerceDialog(dialogs, "INFOBAR_VERSION_DETAIL", "InfoBarVersionDetail", COMMERCE_POPUP_DIALOG, typeof(InfoBarVersionDetailMediator));
+		RegisterContent(dialogs, "five_dialog", "FivePanel", MAIN_DIALOG, typeof(FiveMediator));
+		RegisterContent(dialogs, "five_reward_dialog", "FiveRewardPanel", POPUP_DIALOG, typeof(FiveRewardMediator));
+		RegisterContent(dialogs, "five_reward_single", "FiveRewardInfoPanel", POPUP_DIALOG, typeof(FiveRewardInfoMediator));
+		RegisterContent(dialogs, "DUMMY_ITEM_DIALOG", "DummyItemDialog", MAIN_DIALOG, typeof(DummyItemDialogMediator));
+		RegisterContent(dialogs, EnumDialogType.DUMMY_REALMRANK_DIALOG, "DummyRealmRank", MAIN_DIALOG, typeof(DummyRealmRankMediator));
+		RegisterContent(dialogs, "arenaDlg", "ArenaDialog", MAIN_DIALOG, typeof(ArenaDialogMediator));
+		RegisterContent(dialogs, "leaderboard_dialog", "LeaderBoardDialog", MAIN_DIALOG, typeof(LeaderBoardMediator));
+		RegisterContent(dialogs, "glory_leaderboard_dialog", "GloryLeaderBoardDialog", MAIN_DIALOG, typeof(GloryLeaderBoardMediator));
+		RegisterContent(dialogs, "infoBarDlg", "InfoBarDialog", MAIN_DIALOG, typeof(InfoBarDialogMediator));
+		RegisterContent(dialogs, "INFOBAR_EVENT_DETAIL", "InfoBarEventDetail", POPUP_DIALOG, typeof(InfoBarEventDetailMediator));
+		RegisterContent(dialogs, "INFOBAR_VERSION_DETAIL", "InfoBarVersionDetail", POPUP_DIALOG, typeof(InfoBarVersionDetailMediator));
 
 		// Game Center challenges, server merge
-		RegisterCommerceDialog(dialogs, "challenge_friends_dialog", "ChallengeFriendsDialog", COMMERCE_POPUP_DIALOG, typeof(ChallengeFriendsDialogMediator));
-		RegisterCommerceDialog(dialogs, "challenge_notify_dialog", "ChallengeNotifyDialog", COMMERCE_POPUP_DIALOG, typeof(ChallengeNotifyDialogMediator));
-		RegisterCommerceDialog(dialogs, "challenge_complete_dialog", "ChallengeCompleteDialog", COMMERCE_POPUP_DIALOG, typeof(ChallengeCompleteDialogMediator));
-		RegisterCommerceDialog(dialogs, "challenge_remote_complete_dialog", "ChallengeRemoteCompleteDialog", COMMERCE_POPUP_DIALOG, typeof(ChallengeRemoteCompleteDialogMediator));
-		RegisterCommerceDialog(dialogs, "ServerMerge_DLG", "ServerMergeDialog", COMMERCE_POPUP_DIALOG, typeof(ServerMergeDialogMediator));
-		RegisterCommerceDialog(dialogs, "ServerMerged_POPUP", "ServerMergedPopup", COMMERCE_POPUP_DIALOG, typeof(ServerMergedPopupMediator));
-	}
-
-	private static void RegisterCommerceDialog(DialogsProxy dialogs, string id, string content, string type, params System.Type[] mediators)
-	{
-		dialogs.RegisterDialog(new List<System.Type>(mediators), COMMERCE_CONTENT_ROOT + content, id, type);
+		RegisterContent(dialogs, "challenge_friends_dialog", "ChallengeFriendsDialog", POPUP_DIALOG, typeof(ChallengeFriendsDialogMediator));
+		RegisterContent(dialogs, "challenge_notify_dialog", "ChallengeNotifyDialog", POPUP_DIALOG, typeof(ChallengeNotifyDialogMediator));
+		RegisterContent(dialogs, "challenge_complete_dialog", "ChallengeCompleteDialog", POPUP_DIALOG, typeof(ChallengeCompleteDialogMediator));
+		RegisterContent(dialogs, "challenge_remote_complete_dialog", "ChallengeRemoteCompleteDialog", POPUP_DIALOG, typeof(ChallengeRemoteCompleteDialogMediator));
+		RegisterContent(dialogs, "ServerMerge_DLG", "ServerMergeDialog", POPUP_DIALOG, typeof(ServerMergeDialogMediator));
+		RegisterContent(dialogs, "ServerMerged_POPUP", "ServerMergedPopup", POPUP_DIALOG, typeof(ServerMergedPopupMediator));
 	}
 }

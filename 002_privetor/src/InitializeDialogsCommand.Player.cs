@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using PrivetorUtilities;
-
 /// <summary>
 /// The dialogs of the player's part: generals and gacha, quests and the PvE campaign, the player's
 /// profile (with the realm list), level-up and the PvP notice. Each id gets the mediators that
@@ -10,28 +7,19 @@ using PrivetorUtilities;
 /// </summary>
 public partial class InitializeDialogsCommand
 {
-	private const string PLAYER_CONTENT_ROOT = "Prefabs/Dialogs/DialogContents/";
-	private const string PLAYER_MAIN_DIALOG = DialogsTypes.MAIN_DEFAULT;
-	private const string PLAYER_POPUP_DIALOG = "popup";
-
 	partial void RegisterPlayerDialogs(DialogsProxy dialogs)
 	{
-		RegisterPlayerDialog(dialogs, "generalDlg", "GeneralDialog", PLAYER_MAIN_DIALOG, typeof(GeneralDialogMediator), typeof(BuildingDetailsMediator));
-		RegisterPlayerDialog(dialogs, DialogConstants.GENERAL_DETAIL, "GeneralDetail", PLAYER_POPUP_DIALOG, typeof(GeneralDetailMediator));
-		RegisterPlayerDialog(dialogs, "GENERAL_FILTER_DIALOG", "GeneralFilterDialog", PLAYER_POPUP_DIALOG, typeof(GeneralFilterMediator));
-		RegisterPlayerDialog(dialogs, EnumDialogType.GENERAL_ASSISTANT, "AssistantGeneralPanel", PLAYER_POPUP_DIALOG, typeof(AssistantGeneralPanelMediator));
-		RegisterPlayerDialog(dialogs, "generalRenameDialog", "GeneralRenameDialog", PLAYER_POPUP_DIALOG, typeof(GeneralRenameDialogMediator));
-		RegisterPlayerDialog(dialogs, "generalSaveDialog", "GeneralSaveDialog", PLAYER_POPUP_DIALOG, typeof(GeneralSaveDialogMediator));
-		RegisterPlayerDialog(dialogs, "quests", "QuestsDialog", PLAYER_MAIN_DIALOG, typeof(QuestsDialogMediator), typeof(QuestsPanelMediator));
-		RegisterPlayerDialog(dialogs, "campaign", "CampaignDialog", PLAYER_POPUP_DIALOG, typeof(CampaignDialogMediator));
-		RegisterPlayerDialog(dialogs, "campaignboss", "CampaignDialog", PLAYER_POPUP_DIALOG, typeof(CampaignDialogMediator));
-		RegisterPlayerDialog(dialogs, "playerInfo", "PlayerInfoDialog", PLAYER_MAIN_DIALOG, typeof(PlayerInfoDialogMediator), typeof(RealmSelectionMediator), typeof(ChallengeMediator));
-		RegisterPlayerDialog(dialogs, "levelup", "LevelUp", PLAYER_POPUP_DIALOG, typeof(LevelUPMediator));
-		RegisterPlayerDialog(dialogs, "PVPInfoPanel", "PvPInfoPanel", PLAYER_POPUP_DIALOG, typeof(PvPInfoDialogMediator));
-	}
-
-	private static void RegisterPlayerDialog(DialogsProxy dialogs, string id, string content, string type, params System.Type[] mediators)
-	{
-		dialogs.RegisterDialog(new List<System.Type>(mediators), PLAYER_CONTENT_ROOT + content, id, type);
+		RegisterContent(dialogs, "generalDlg", "GeneralDialog", MAIN_DIALOG, typeof(GeneralDialogMediator), typeof(BuildingDetailsMediator));
+		RegisterContent(dialogs, DialogConstants.GENERAL_DETAIL, "GeneralDetail", POPUP_DIALOG, typeof(GeneralDetailMediator));
+		RegisterContent(dialogs, "GENERAL_FILTER_DIALOG", "GeneralFilterDialog", POPUP_DIALOG, typeof(GeneralFilterMediator));
+		RegisterContent(dialogs, EnumDialogType.GENERAL_ASSISTANT, "AssistantGeneralPanel", POPUP_DIALOG, typeof(AssistantGeneralPanelMediator));
+		RegisterContent(dialogs, "generalRenameDialog", "GeneralRenameDialog", POPUP_DIALOG, typeof(GeneralRenameDialogMediator));
+		RegisterContent(dialogs, "generalSaveDialog", "GeneralSaveDialog", POPUP_DIALOG, typeof(GeneralSaveDialogMediator));
+		RegisterContent(dialogs, "quests", "QuestsDialog", MAIN_DIALOG, typeof(QuestsDialogMediator), typeof(QuestsPanelMediator));
+		RegisterContent(dialogs, "campaign", "CampaignDialog", POPUP_DIALOG, typeof(CampaignDialogMediator));
+		RegisterContent(dialogs, "campaignboss", "CampaignDialog", POPUP_DIALOG, typeof(CampaignDialogMediator));
+		RegisterContent(dialogs, "playerInfo", "PlayerInfoDialog", MAIN_DIALOG, typeof(PlayerInfoDialogMediator), typeof(RealmSelectionMediator), typeof(ChallengeMediator));
+		RegisterContent(dialogs, "levelup", "LevelUp", POPUP_DIALOG, typeof(LevelUPMediator));
+		RegisterContent(dialogs, "PVPInfoPanel", "PvPInfoPanel", POPUP_DIALOG, typeof(PvPInfoDialogMediator));
 	}
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using PrivetorUtilities;
 
 /// <summary>
@@ -14,49 +13,40 @@ using PrivetorUtilities;
 /// </summary>
 public partial class InitializeDialogsCommand
 {
-	private const string WORLD_CONTENT_ROOT = "Prefabs/Dialogs/DialogContents/";
-	private const string WORLD_MAIN_DIALOG = DialogsTypes.MAIN_DEFAULT;
-	private const string WORLD_POPUP_DIALOG = "popup";
-
 	partial void RegisterWorldDialogs(DialogsProxy dialogs)
 	{
 		// World map, bookmarks, marches.
-		RegisterWorldDialog(dialogs, "mapPopDialog", "MapPop", WORLD_POPUP_DIALOG, typeof(MapPopDialogMediator));
-		RegisterWorldDialog(dialogs, "bookmark", "BookmarkContent", WORLD_MAIN_DIALOG, typeof(BookmarksMediator));
-		RegisterWorldDialog(dialogs, "marchDialog", "MarchSwapPanel", WORLD_MAIN_DIALOG);
-		RegisterWorldDialog(dialogs, "sendResourcesDialog", "SendResourcesContent", WORLD_MAIN_DIALOG);
-		RegisterWorldDialog(dialogs, "fortressDlg", "FortressDialog", WORLD_MAIN_DIALOG, typeof(FortressDialogMediator));
-		RegisterWorldDialog(dialogs, "musterPointDialog", "MusterPointDialog", WORLD_MAIN_DIALOG, typeof(MusterPointMediator));
+		RegisterContent(dialogs, "mapPopDialog", "MapPop", POPUP_DIALOG, typeof(MapPopDialogMediator));
+		RegisterContent(dialogs, "bookmark", "BookmarkContent", MAIN_DIALOG, typeof(BookmarksMediator));
+		RegisterContent(dialogs, "marchDialog", "MarchSwapPanel", MAIN_DIALOG);
+		RegisterContent(dialogs, "sendResourcesDialog", "SendResourcesContent", MAIN_DIALOG);
+		RegisterContent(dialogs, "fortressDlg", "FortressDialog", MAIN_DIALOG, typeof(FortressDialogMediator));
+		RegisterContent(dialogs, "musterPointDialog", "MusterPointDialog", MAIN_DIALOG, typeof(MusterPointMediator));
 
 		// Field boss and world boss.
-		RegisterWorldDialog(dialogs, EnumDialogType.fieldBossPanel, "FieldBossPanel", WORLD_MAIN_DIALOG, typeof(FieldBossMediator));
-		RegisterWorldDialog(dialogs, "WorldBossInfoDialog", "WorldBossInfoPanel", WORLD_POPUP_DIALOG, typeof(WorldBossInfoMediator));
-		RegisterWorldDialog(dialogs, "worldbossMarchDialog", "WorldBossMarchSwapPanel", WORLD_MAIN_DIALOG);
-		RegisterWorldDialog(dialogs, "WorldBossReportPopu", "WorldBossBattleReportPanel", WORLD_POPUP_DIALOG, typeof(WorldBossBattleReportMediator));
-		RegisterWorldDialog(dialogs, "WordBossResultDialog", "WorldBossResultPanel", WORLD_POPUP_DIALOG, typeof(WorldBossResultMediator));
-		RegisterWorldDialog(dialogs, "WorldBossRewardDialog", "WorldBossRewardPanel", WORLD_POPUP_DIALOG, typeof(WorldBossRewardMediator));
+		RegisterContent(dialogs, EnumDialogType.fieldBossPanel, "FieldBossPanel", MAIN_DIALOG, typeof(FieldBossMediator));
+		RegisterContent(dialogs, "WorldBossInfoDialog", "WorldBossInfoPanel", POPUP_DIALOG, typeof(WorldBossInfoMediator));
+		RegisterContent(dialogs, "worldbossMarchDialog", "WorldBossMarchSwapPanel", MAIN_DIALOG);
+		RegisterContent(dialogs, "WorldBossReportPopu", "WorldBossBattleReportPanel", POPUP_DIALOG, typeof(WorldBossBattleReportMediator));
+		RegisterContent(dialogs, "WordBossResultDialog", "WorldBossResultPanel", POPUP_DIALOG, typeof(WorldBossResultMediator));
+		RegisterContent(dialogs, "WorldBossRewardDialog", "WorldBossRewardPanel", POPUP_DIALOG, typeof(WorldBossRewardMediator));
 
 		// AvA.
-		RegisterWorldDialog(dialogs, "AvA_Tile", "AvAMapPop", WORLD_POPUP_DIALOG, typeof(AvAMapPopDialogMediator));
-		RegisterWorldDialog(dialogs, "avaMarchDialog", "AvAMarchSwapPanel", WORLD_MAIN_DIALOG);
-		RegisterWorldDialog(dialogs, "AvA_troops", "AvATroopDialog", WORLD_MAIN_DIALOG, typeof(AvATroopDialogMediator));
-		RegisterWorldDialog(dialogs, "AvA_troop_assignment", "AvATroopReinforce", WORLD_POPUP_DIALOG, typeof(AvATroopReinforceMediator));
-		RegisterWorldDialog(dialogs, "AvA_ViewTroops", "AvAViewTroopsDialog", WORLD_POPUP_DIALOG, typeof(AvAViewTroopsDialogMediator));
-		RegisterWorldDialog(dialogs, "AvA_BattleResult", "AvABattleResultDialog", WORLD_POPUP_DIALOG, typeof(AvABattleResultDialogMediator));
-		RegisterWorldDialog(dialogs, DialogsTypes.AVA_ALLIANCE, "AvAAllianceDialog", WORLD_MAIN_DIALOG, typeof(AvAAllianceMediator));
-		RegisterWorldDialog(dialogs, "AvA_Overview", "AvAOverviewDialog", WORLD_MAIN_DIALOG, typeof(AvAOverviewDialogMediator));
-		RegisterWorldDialog(dialogs, "AvA_Leaderboard", "AvALeaderboardDialog", WORLD_MAIN_DIALOG, typeof(AvALeaderboardDialogMediator));
-		RegisterWorldDialog(dialogs, "AvA_LeaderboardTop", "AvALeaderTop", WORLD_MAIN_DIALOG, typeof(AvALeaderTopmediator));
-		RegisterWorldDialog(dialogs, "AvA_season_rewards", "AvASeasonRewardPanel", WORLD_POPUP_DIALOG, typeof(AvASeasonRewardMediator));
-		RegisterWorldDialog(dialogs, "AvA_battle_rewards", "AvABattleRewardDialog", WORLD_POPUP_DIALOG, typeof(AvABattleRewardMediator));
-		RegisterWorldDialog(dialogs, "AvA_shop", "AvAShopDialog", WORLD_MAIN_DIALOG, typeof(AvAShopDialogMediator));
-		RegisterWorldDialog(dialogs, "AvAMailDialog", "AvAMailBoxDialog", WORLD_MAIN_DIALOG);
-		RegisterWorldDialog(dialogs, DialogsTypes.AVA_CHAT, "AvAChatPanel", WORLD_MAIN_DIALOG);
-		RegisterWorldDialog(dialogs, "AVA_BattlereportDialog", "AvAReportDialog", WORLD_MAIN_DIALOG, typeof(AvAReportDialogMediator));
-	}
-
-	private static void RegisterWorldDialog(DialogsProxy dialogs, string id, string content, string type, params System.Type[] mediators)
-	{
-		dialogs.RegisterDialog(new List<System.Type>(mediators), WORLD_CONTENT_ROOT + content, id, type);
+		RegisterContent(dialogs, "AvA_Tile", "AvAMapPop", POPUP_DIALOG, typeof(AvAMapPopDialogMediator));
+		RegisterContent(dialogs, "avaMarchDialog", "AvAMarchSwapPanel", MAIN_DIALOG);
+		RegisterContent(dialogs, "AvA_troops", "AvATroopDialog", MAIN_DIALOG, typeof(AvATroopDialogMediator));
+		RegisterContent(dialogs, "AvA_troop_assignment", "AvATroopReinforce", POPUP_DIALOG, typeof(AvATroopReinforceMediator));
+		RegisterContent(dialogs, "AvA_ViewTroops", "AvAViewTroopsDialog", POPUP_DIALOG, typeof(AvAViewTroopsDialogMediator));
+		RegisterContent(dialogs, "AvA_BattleResult", "AvABattleResultDialog", POPUP_DIALOG, typeof(AvABattleResultDialogMediator));
+		RegisterContent(dialogs, DialogsTypes.AVA_ALLIANCE, "AvAAllianceDialog", MAIN_DIALOG, typeof(AvAAllianceMediator));
+		RegisterContent(dialogs, "AvA_Overview", "AvAOverviewDialog", MAIN_DIALOG, typeof(AvAOverviewDialogMediator));
+		RegisterContent(dialogs, "AvA_Leaderboard", "AvALeaderboardDialog", MAIN_DIALOG, typeof(AvALeaderboardDialogMediator));
+		RegisterContent(dialogs, "AvA_LeaderboardTop", "AvALeaderTop", MAIN_DIALOG, typeof(AvALeaderTopmediator));
+		RegisterContent(dialogs, "AvA_season_rewards", "AvASeasonRewardPanel", POPUP_DIALOG, typeof(AvASeasonRewardMediator));
+		RegisterContent(dialogs, "AvA_battle_rewards", "AvABattleRewardDialog", POPUP_DIALOG, typeof(AvABattleRewardMediator));
+		RegisterContent(dialogs, "AvA_shop", "AvAShopDialog", MAIN_DIALOG, typeof(AvAShopDialogMediator));
+		RegisterContent(dialogs, "AvAMailDialog", "AvAMailBoxDialog", MAIN_DIALOG);
+		RegisterContent(dialogs, DialogsTypes.AVA_CHAT, "AvAChatPanel", MAIN_DIALOG);
+		RegisterContent(dialogs, "AVA_BattlereportDialog", "AvAReportDialog", MAIN_DIALOG, typeof(AvAReportDialogMediator));
 	}
 }

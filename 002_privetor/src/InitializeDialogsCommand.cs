@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 
@@ -20,6 +21,16 @@ public partial class InitializeDialogsCommand : SimpleCommand
 		RegisterWorldDialogs(dialogs);
 		RegisterCommerceDialogs(dialogs);
 		RegisterPlayerDialogs(dialogs);
+	}
+
+	private const string CONTENT_ROOT = "Prefabs/Dialogs/DialogContents/";
+	private const string MAIN_DIALOG = PrivetorUtilities.DialogsTypes.MAIN_DEFAULT;
+	private const string POPUP_DIALOG = "popup";
+
+	/// <summary>A dialog id with its content under CONTENT_ROOT, its dialog type and its mediators.</summary>
+	private static void RegisterContent(DialogsProxy dialogs, string id, string content, string type, params System.Type[] mediators)
+	{
+		dialogs.RegisterDialog(new List<System.Type>(mediators), CONTENT_ROOT + content, id, type);
 	}
 
 	partial void RegisterDialogTypes(DialogsProxy dialogs);
