@@ -121,10 +121,6 @@ namespace StandInServer
 			AddAllianceBaseAndGrottoRoutes();
 		}
 
-		static int Now()
-		{
-			return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		}
 
 		// ---- the alliance ----
 

@@ -144,7 +144,7 @@ namespace StandInServer
 				job["id"] = NextId++;
 				job["queue"] = queue;
 				job["duration"] = duration;
-				job["run_at"] = CityNow() + duration;
+				job["run_at"] = Now() + duration;
 				Jobs.Add(job);
 				return job;
 			}
@@ -167,7 +167,7 @@ namespace StandInServer
 			// Does the jobs whose time is up.
 			public void Settle()
 			{
-				int now = CityNow();
+				int now = Now();
 				foreach (Dictionary<string, object> job in Jobs.FindAll(j => (int)j["run_at"] <= now)) {
 					Finish(job);
 				}
@@ -251,10 +251,6 @@ namespace StandInServer
 			}
 		}
 
-		static int CityNow()
-		{
-			return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		}
 
 		static Dictionary<string, long> LevelCost(int level)
 		{
@@ -278,7 +274,7 @@ namespace StandInServer
 		// A reply stamped with the server's clock, as every answer of the game server is.
 		static Reply Stamped(Dictionary<string, object> body)
 		{
-			body["timestamp"] = CityNow();
+			body["timestamp"] = Now();
 			return Reply.Json(body);
 		}
 
@@ -456,7 +452,7 @@ namespace StandInServer
 				City.Settle();
 				Dictionary<string, object> job = SpedUpJob(request);
 				if (job == null) return Refused("no such job");
-				if ((int)job["run_at"] - CityNow() > FREE_SPEEDUP_SECONDS) return Refused("too long to finish for free");
+				if ((int)job["run_at"] - Now() > FREE_SPEEDUP_SECONDS) return Refused("too long to finish for free");
 				City.Finish(job);
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
 			}
@@ -838,7 +834,7 @@ namespace StandInServer
 				}
 				if (waiting == asked.qty) City.AltarTroops.Remove(asked.troop); else City.AltarTroops[asked.troop] = waiting - asked.qty;
 				City.Stones[BLUE_STONE] -= asked.qty;
-				RustJob job = new RustJob { Id = City.NextId++, Troop = asked.troop, Qty = asked.qty, Duration = 60 * (int)asked.qty, RunAt = CityNow() + 60 * (int)asked.qty };
+				RustJob job = new RustJob { Id = City.NextId++, Troop = asked.troop, Qty = asked.qty, Duration = 60 * (int)asked.qty, RunAt = Now() + 60 * (int)asked.qty };
 				City.RustJobs.Add(job);
 				Answer(session, frame, new ReviveReply {
 					altar_remain_troop = new TroopCount { troop = asked.troop, qty = waiting - asked.qty }, remain_stones = StoneList(), job = job.Message(),

@@ -71,7 +71,7 @@ namespace StandInServer
 					{ "completed_quest_rewards", new List<object>() },
 					{ "unlock_category", id == 1 ? string.Empty : (string)unlocks[2 * id - 3] }, { "unlock_number", id == 1 ? 0 : (int)unlocks[2 * id - 2] },
 				});
-			int now = DragonNow();
+			int now = Now();
 			DragonArena["id"] = 1;
 			DragonArena["end_at"] = now + 7 * 24 * 3600;
 			DragonArena["title"] = "Dragon Arena";
@@ -157,10 +157,6 @@ namespace StandInServer
 			}).ToList();
 		}
 
-		static int DragonNow()
-		{
-			return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		}
 
 		static Reply DragonResult(Dictionary<string, object> result, bool success = true)
 		{
@@ -196,7 +192,7 @@ namespace StandInServer
 					City.Rubies -= price;
 				}
 				DragonFeed[food] = (DragonFeed.ContainsKey(food) ? DragonFeed[food] : 0) + 1;
-				DragonFeedBoughtTime[food] = DragonNow();
+				DragonFeedBoughtTime[food] = Now();
 				return DragonResult(new Dictionary<string, object> {
 					{ "dragon_feed", DragonFeed }, { "dragon_feed_bought_time", DragonFeedBoughtTime },
 					{ "dragon_feed_price_change", DragonFeed.Keys.ToDictionary(k => k, k => false) },
@@ -392,7 +388,7 @@ namespace StandInServer
 		// A training cave whose job has run out is done (3).
 		static Dictionary<string, object> CaveState(Dictionary<string, object> cave)
 		{
-			if ((int)cave["cave_status"] == 2 && cave.ContainsKey("run_at") && DragonNow() >= (int)cave["run_at"]) cave["cave_status"] = 3;
+			if ((int)cave["cave_status"] == 2 && cave.ContainsKey("run_at") && Now() >= (int)cave["run_at"]) cave["cave_status"] = 3;
 			return cave;
 		}
 
@@ -415,7 +411,7 @@ namespace StandInServer
 					|| DragonCaves.Any(c => (string)c["dragon"] == dragon))
 					return DragonResult(new Dictionary<string, object>(), false);
 				bool advanced = request.Param("play_mode") == "1";
-				int runAt = DragonNow() + CaveTrainSeconds;
+				int runAt = Now() + CaveTrainSeconds;
 				cave["cave_status"] = 2;
 				cave["dragon"] = dragon;
 				cave["gain_exp"] = (advanced ? 200 : 100) * (int)cave["cave_id"];
@@ -541,7 +537,7 @@ namespace StandInServer
 					for (int i = 0; i < ranks.Count; i++) ranks[i]["rank"] = i + 1;
 					return DragonResult(new Dictionary<string, object> { { "rank_list", ranks } });
 				case "enter_arena.json":
-					if ((int)DragonArena["times"] <= 0 || (int)DragonArena["end_at"] <= DragonNow()) return DragonResult(new Dictionary<string, object>(), false);
+					if ((int)DragonArena["times"] <= 0 || (int)DragonArena["end_at"] <= Now()) return DragonResult(new Dictionary<string, object>(), false);
 					return DragonResult(new Dictionary<string, object> { { "arena_info", ArenaInfo() }, { "items", new Dictionary<string, int>() } });
 				}
 				return Reply.Error(404, "no route for " + request.Path);

@@ -120,6 +120,12 @@ namespace StandInServer
 			return featureCode + "/" + functionCode;
 		}
 
+		// The server's clock, in Unix seconds.
+		static int Now()
+		{
+			return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+
 		// Starts listening on 127.0.0.1: HTTP on port (0 takes a free one), the socket on a free port.
 		// Returns the HTTP port.
 		public int Start(int port)

@@ -86,10 +86,6 @@ namespace StandInServer
 			Routes["api/ava/notifications/send_mail"] = request => Reply.Json(new { success = true });
 		}
 
-		static long UnixNow()
-		{
-			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		}
 
 		static int WorldParam(Request request, string name, int defaultValue = 0)
 		{
@@ -170,7 +166,7 @@ namespace StandInServer
 		{
 			return new {
 				result = new {
-					last_updated = UnixNow(),
+					last_updated = Now(),
 					presets = new {
 						cities = new[] { new { id = 1, name = "Capital", x = CAPITAL_X, y = CAPITAL_Y, type = "City", level = 1 } },
 						defenders = new object[0],
@@ -227,7 +223,7 @@ namespace StandInServer
 		// A wild's drops come back ten minutes after it was last beaten.
 		Reply WildCooldown(Request request)
 		{
-			return Reply.Json(new { expired = UnixNow() + 600 });
+			return Reply.Json(new { expired = Now() + 600 });
 		}
 
 		// A march from the capital: the troops leave the city's own, and the reply carries its job,
@@ -288,7 +284,7 @@ namespace StandInServer
 					name = "snowman", picture = "WildBossSnowman", times = 0, max_times = 3,
 					roundtime = "00:00", lasttime = 3600, colddowntime = 0,
 					map = new Dictionary<string, int[]> { { FIELD_BOSS_X.ToString(), new[] { FIELD_BOSS_Y } } },
-					items = new string[0], begin_at = UnixNow() - 60, end_at = UnixNow() + 3600, in_round = true,
+					items = new string[0], begin_at = Now() - 60, end_at = Now() + 3600, in_round = true,
 				}
 			});
 		}
@@ -320,7 +316,7 @@ namespace StandInServer
 
 		public int BossLevel = 3;
 		public long BossLife = 60000;
-		long m_BossEndAt = UnixNow() + 3600;
+		long m_BossEndAt = Now() + 3600;
 		int m_BossBuff;
 		long m_BossDamage;
 		long m_BossCoolUntil;
@@ -372,7 +368,7 @@ namespace StandInServer
 				return Reply.Json(new {
 					status = true, error_msg = "",
 					result = new {
-						state = m_BossDead || UnixNow() > m_BossEndAt ? "wait" : "attack", level = BossLevel, attack_buff = m_BossBuff,
+						state = m_BossDead || Now() > m_BossEndAt ? "wait" : "attack", level = BossLevel, attack_buff = m_BossBuff,
 						rank_list = BossBoard().ConvertAll(r => new { rank = r.rank, name = r.player_name, damage = r.damage }),
 						self_rank_info = new { rank = BossRank(), name = "Player", damage = m_BossDamage },
 						self_reward_info = new { reward_names = BossRewardNames(), receive_rewards = false },
@@ -417,7 +413,7 @@ namespace StandInServer
 		{
 			WbAttackRequest attack = Serializer.Deserialize<WbAttackRequest>(new MemoryStream(frame.Payload));
 			WbAttackReply reply = new WbAttackReply();
-			long now = UnixNow();
+			long now = Now();
 			lock (m_WorldLock) lock (City.Lock) {
 				if (now > m_BossEndAt) reply.res_code = ATTACK_BOSS_END;
 				else if (m_BossDead) reply.res_code = ATTACK_BOSS_DIED;
@@ -448,7 +444,7 @@ namespace StandInServer
 		void ScheduleBossMarch()
 		{
 			if (m_BossTimer == null) m_BossTimer = new Timer(_ => BossMarchArrived());
-			m_BossTimer.Change(Math.Max(0, (m_BossMarch.job.run_at + 1 - UnixNow()) * 1000), Timeout.Infinite);
+			m_BossTimer.Change(Math.Max(0, (m_BossMarch.job.run_at + 1 - Now()) * 1000), Timeout.Infinite);
 		}
 
 		void SpeedUpBossMarch(SocketSession session, ProtobufFrame frame)
@@ -461,7 +457,7 @@ namespace StandInServer
 					WbJob job = m_BossMarch.job;
 					job.run_at -= SPEED_UP_SECONDS;
 					job.world_boss_job.speed_up_times++;
-					job.world_boss_job.last_speed_up_at = UnixNow();
+					job.world_boss_job.last_speed_up_at = Now();
 					reply.job = job;
 					ScheduleBossMarch();
 				}
@@ -477,7 +473,7 @@ namespace StandInServer
 				else if (City.Rubies < INSTANT_FINISH_COST) reply.res_code = INSTANT_FINISH_NOT_ENOUGH_RUBY;
 				else {
 					City.Rubies -= INSTANT_FINISH_COST;
-					m_BossMarch.job.run_at = UnixNow() - 1;
+					m_BossMarch.job.run_at = Now() - 1;
 					reply.job = m_BossMarch.job;
 				}
 				reply.ruby = City.Rubies;
@@ -496,13 +492,13 @@ namespace StandInServer
 			SocketSession session;
 			lock (m_WorldLock) lock (City.Lock) {
 				WbMarch march = m_BossMarch;
-				if (march == null || march.job.run_at + 1 > UnixNow()) return;
+				if (march == null || march.job.run_at + 1 > Now()) return;
 				long troops = 0;
 				foreach (TroopCount troop in march.troops) troops += troop.qty;
 				long damage = Math.Min(BossLife, troops * TROOP_DAMAGE * (100 + m_BossBuff) / 100);
 				BossLife -= damage;
 				m_BossDamage += damage;
-				m_BossLogs.Add(new WbLog { created_at = UnixNow(), damage = damage, player_name = "Player" });
+				m_BossLogs.Add(new WbLog { created_at = Now(), damage = damage, player_name = "Player" });
 				m_BossMarch = null;
 				completed = new WbJobCompleted { id = march.job.id, world_boss_job_complete = new WbJobComplete {
 					march_id = march.id, my_rank = new WbMyRank { rank = BossRank(), damage = m_BossDamage }, dragon_type = march.dragon_type } };
@@ -561,7 +557,7 @@ namespace StandInServer
 		// The AvA event of the realm, its map and its rounds.
 		Reply AvAEvent(Request request)
 		{
-			long now = UnixNow();
+			long now = Now();
 			return Reply.Json(new {
 				name = "ava_event", ava_map = "desert", gds_group = "", score_rate = 1,
 				begin_at = now + AvARound[0], end_at = now + AvARound[3],
@@ -603,7 +599,7 @@ namespace StandInServer
 		// Under m_WorldLock: turns marches that have arrived back and puts the ones home into the pool.
 		List<Dictionary<string, object>> AvAMarchesNow()
 		{
-			long now = UnixNow();
+			long now = Now();
 			foreach (Dictionary<string, object> march in m_AvAMarches.ToArray()) {
 				if ((long)march["run_at"] + (long)march["duration"] > now) continue;
 				if ((int)march["status"] == AVA_RETREATING) {
@@ -662,7 +658,7 @@ namespace StandInServer
 		// march of the player's back.
 		Reply AvAMarch(Request request)
 		{
-			long now = UnixNow();
+			long now = Now();
 			lock (m_WorldLock) {
 				List<Dictionary<string, object>> marches = AvAMarchesNow();
 				if (request.Method == "PUT") {
@@ -703,7 +699,7 @@ namespace StandInServer
 		Reply AvAAbandonWild(Request request)
 		{
 			int x = WorldParam(request, "x"), y = WorldParam(request, "y");
-			long now = UnixNow();
+			long now = Now();
 			lock (m_WorldLock) {
 				List<Dictionary<string, object>> there = AvAMarchesNow().FindAll(m => (int)m["to_x"] == x && (int)m["to_y"] == y && (int)m["status"] != AVA_RETREATING);
 				foreach (Dictionary<string, object> march in there) {
