@@ -61,27 +61,6 @@ public class AllianceTests : GameTest
 		RunUntil(() => PlayerProxy.Instance.PlayerVO.alliance != null);
 	}
 
-	// The main scene's container, as MainEnter loads it.
-	static MainContainer UseMain()
-	{
-		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
-		return (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
-	}
-
-	// The game socket, logged in, on the main container where the proxies look for it.
-	GameSocket UseSocket()
-	{
-		ApplicationVO.socketServer = "127.0.0.1";
-		ApplicationVO.socketPort = server.SocketPort;
-		ApplicationVO.mobileID = "device";
-		MainContainer main = UseMain();
-		main.socket = new GameObject("socket").AddComponent<GameSocket>();
-		bool connected = false;
-		main.socket.Connected += (sender, e) => connected = true;
-		RunUntil(() => connected);
-		return main.socket;
-	}
-
 	// Chat on the game socket, as the main scene registers it.
 	ChatProxy UseChat()
 	{

@@ -64,23 +64,6 @@ public class CityTests : GameTest
 		RunUntil(() => listener.HasHeard("CITY_UPDATED"));
 	}
 
-	// The game socket, logged in, on the main scene's container (from its prefab) where the proxies look for it.
-	void UseSocket()
-	{
-		ApplicationVO.socketServer = "127.0.0.1";
-		ApplicationVO.socketPort = server.SocketPort;
-		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
-		ApplicationVO.playerId = GameServer.PLAYER_ID;
-		ApplicationVO.loginToken = GameServer.LOGIN_TOKEN;
-		ApplicationVO.mobileID = "device";
-		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
-		MainContainer main = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
-		main.socket = new GameObject("socket").AddComponent<GameSocket>();
-		bool connected = false;
-		main.socket.Connected += (sender, e) => connected = true;
-		RunUntil(() => connected);
-	}
-
 	// Jobs 5, 10, 11, 13, 15, 16 and 17 open from a tap on their building (the wall once the
 	// post-login data is in, as it always is in the city).
 	[Theory]

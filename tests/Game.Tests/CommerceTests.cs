@@ -53,13 +53,6 @@ public class CommerceTests : GameTest
 		get { return PlayerProxy.Instance.PlayerVO; }
 	}
 
-	// The main scene's container, its screens blank placeholders.
-	static MainContainer MainResource()
-	{
-		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
-		return (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
-	}
-
 	// Counts the requests of a route.
 	int[] Count(string route)
 	{
@@ -166,7 +159,7 @@ public class CommerceTests : GameTest
 	public void PurchaseTheServerDoesNotVerifyGivesNothing()
 	{
 		int[] asked = Count("api/pay");
-		MainResource();
+		UseMain();
 		StoreKitManager store = new GameObject("StoreKitManager").AddComponent<StoreKitManager>();
 		new GameObject("StoreKitListener").AddComponent<StoreKitListener>();
 		StoreKitListener.RequestPayout();
@@ -257,27 +250,11 @@ public class CommerceTests : GameTest
 		Assert.Null(listener.Last("dailytreaturersl"));
 	}
 
-	// The main container with the game socket, logged in.
-	void LoggedInSocket()
-	{
-		ApplicationVO.socketServer = "127.0.0.1";
-		ApplicationVO.socketPort = server.SocketPort;
-		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
-		ApplicationVO.playerId = GameServer.PLAYER_ID;
-		ApplicationVO.loginToken = GameServer.LOGIN_TOKEN;
-		ApplicationVO.mobileID = "device";
-		MainContainer main = MainResource();
-		main.socket = new GameObject("socket").AddComponent<GameSocket>();
-		bool connected = false;
-		main.socket.Connected += (sender, e) => connected = true;
-		RunUntil(() => connected);
-	}
-
 	// Job 54: the seven-day sign-in's state over the game socket, then a day claimed.
 	[Fact]
 	public void SevenDaySignInStateAndClaimComeOverTheSocket()
 	{
-		LoggedInSocket();
+		UseSocket();
 		SevenLoginRewardProxy seven = SevenLoginRewardProxy.Instance;
 		bool loaded = false;
 		seven.GetCurrentLoginRewardState(() => loaded = true);
@@ -295,7 +272,7 @@ public class CommerceTests : GameTest
 	[Fact]
 	public void DailySaleIsListedThenBought()
 	{
-		LoggedInSocket();
+		UseSocket();
 		DailySaleProxy sale = DailySaleProxy.Instance;
 		bool listed = false;
 		sale.GetAllSaleInfo(obj => listed = true);

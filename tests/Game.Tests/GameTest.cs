@@ -85,6 +85,36 @@ public abstract class GameTest : IDisposable
 		new InitializeModelCommand().Execute(new Notification("initializeModel"));
 	}
 
+	// The main scene's container, as MainEnter loads it.
+	protected static MainContainer UseMain()
+	{
+		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
+		return (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
+	}
+
+	// Where the sign-in points the game socket, and who logs in on it: the stand-in's player.
+	protected void SocketSignIn()
+	{
+		ApplicationVO.socketServer = "127.0.0.1";
+		ApplicationVO.socketPort = server.SocketPort;
+		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
+		ApplicationVO.playerId = GameServer.PLAYER_ID;
+		ApplicationVO.loginToken = GameServer.LOGIN_TOKEN;
+		ApplicationVO.mobileID = "device";
+	}
+
+	// The game socket, logged in, on the main container where the proxies look for it.
+	protected GameSocket UseSocket()
+	{
+		SocketSignIn();
+		MainContainer main = UseMain();
+		main.socket = new GameObject("socket").AddComponent<GameSocket>();
+		bool connected = false;
+		main.socket.Connected += (sender, e) => connected = true;
+		RunUntil(() => connected);
+		return main.socket;
+	}
+
 	protected void Listen(params string[] names)
 	{
 		listener = new Listener(names);

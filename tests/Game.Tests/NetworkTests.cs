@@ -112,12 +112,7 @@ public class NetworkTests : GameTest
 	GameSocket LoggedInSocket()
 	{
 		ApplicationFacade.Instance.RegisterProxy(new RustProxy());
-		ApplicationVO.socketServer = "127.0.0.1";
-		ApplicationVO.socketPort = server.SocketPort;
-		ApplicationVO.realmId = GameServer.REALM_ID.ToString();
-		ApplicationVO.playerId = GameServer.PLAYER_ID;
-		ApplicationVO.loginToken = GameServer.LOGIN_TOKEN;
-		ApplicationVO.mobileID = "device";
+		SocketSignIn();
 		GameSocket socket = new GameObject("socket").AddComponent<GameSocket>();
 		bool connected = false;
 		socket.Connected += (sender, e) => connected = true;

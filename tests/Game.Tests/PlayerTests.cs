@@ -240,8 +240,7 @@ public class PlayerTests : GameTest
 		ApplicationFacade facade = ApplicationFacade.Instance;
 		facade.RegisterCommand("initializeModel", typeof(InitializeModelCommand));
 		facade.SendNotification("initializeModel");
-		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
-		MainContainer main = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
+		MainContainer main = UseMain();
 		facade.RegisterCommand("initializeMainSceneModel", typeof(InitializeMainSceneModelCommand));
 		facade.SendNotification("initializeMainSceneModel", main);
 		facade.RegisterMediator(new StoryboardMediator(main.Storyboard));

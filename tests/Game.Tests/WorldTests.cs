@@ -77,8 +77,7 @@ public class WorldTests : GameTest
 		StartModel();
 		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
 		if (withManager) {
-			Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer));
-			main = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainScene/MainResource")) as GameObject).GetComponent<MainContainer>();
+			main = UseMain();
 			ApplicationFacade.Instance.RegisterMediator(new DialogsManagerMediator(main.DialogsManager));
 		}
 		return ApplicationFacade.Instance.RetrieveProxy(DialogsProxy.NAME) as DialogsProxy;
