@@ -3,6 +3,7 @@
 // ProtoManifest. It holds the troops of the stand-in player's city, the troop recovery settings
 // the troops recommended against the wilds, anthropus camps and the field boss (a row a level), and
 // the dragon food and level tables (CSV text, header line first) that the client parses.
+using System;
 using System.Collections.Generic;
 using ProtoBuf;
 
@@ -33,6 +34,7 @@ namespace StandInServer
 				}
 				manifest.recommended_troops.Add(recommended);
 			}
+			foreach (Action<ManifestReply> part in ManifestParts) part(manifest);
 			return Reply.Bytes(Serialize(manifest));
 		}
 
@@ -49,7 +51,7 @@ namespace StandInServer
 	// The server's own contracts, with the field numbers of the client's privetor.ProtoManifest.
 
 	[ProtoContract]
-	public class ManifestReply
+	public partial class ManifestReply
 	{
 		// The split-test variant of the building guidance (1 to 3).
 		[ProtoMember(11, IsRequired = true)] public int multiplier = 1;

@@ -78,6 +78,14 @@ namespace StandInServer
 		// Socket routes for JSON messages, by their "type".
 		public readonly Dictionary<string, JsonHandler> JsonRoutes = new Dictionary<string, JsonHandler>();
 
+		// What each part's routes add to the start's answers, filled by its AddXRoutes: the game
+		// manifest, the items manifest, the post-login result, the login's player and the activities.
+		readonly List<Action<ManifestReply>> ManifestParts = new List<Action<ManifestReply>>();
+		readonly List<Action<ItemsManifestDiff>> ItemsParts = new List<Action<ItemsManifestDiff>>();
+		readonly List<Action<Dictionary<string, object>>> PostLoginParts = new List<Action<Dictionary<string, object>>>();
+		readonly List<Action<Dictionary<string, object>>> PlayerParts = new List<Action<Dictionary<string, object>>>();
+		readonly List<Action<Dictionary<string, object>>> ActivitiesParts = new List<Action<Dictionary<string, object>>>();
+
 		HttpListener m_Http;
 		TcpListener m_Socket;
 		readonly List<SocketSession> m_Sessions = new List<SocketSession>();

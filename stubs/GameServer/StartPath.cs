@@ -53,6 +53,19 @@ namespace StandInServer
 		{
 			Dictionary<string, object> capital;
 			lock (City.Lock) capital = City.Json();
+			Dictionary<string, object> player = new Dictionary<string, object> {
+				{ "id", PLAYER_ID },
+				{ "name", "Player" },
+				{ "realm_id", REALM_ID },
+				{ "realm_name", "Realm 1" },
+				{ "city_ids", new[] { CAPITAL_ID } },
+				{ "level", 5 },
+				{ "rubies", 100 },
+				{ "items", new Dictionary<string, int>() },
+				{ "research", new Dictionary<string, int>() },
+				{ "boosts", new Dictionary<string, long>() },
+			};
+			foreach (System.Action<Dictionary<string, object>> part in PlayerParts) part(player);
 			// The device's account (naid), when it is the e-mail account's (CoreRoutes.cs), else the
 			// returning player's.
 			long naid = request.Param("naid") == ACCOUNT_NAID.ToString() ? ACCOUNT_NAID : NAID;
@@ -81,18 +94,7 @@ namespace StandInServer
 				{ "treasure_quest_cachebreak", "1" },
 				{ "version_info_cachebreak", "1" },
 				{ "event_info_cachebreak", "1" },
-				{ "player", new Dictionary<string, object> {
-					{ "id", PLAYER_ID },
-					{ "name", "Player" },
-					{ "realm_id", REALM_ID },
-					{ "realm_name", "Realm 1" },
-					{ "city_ids", new[] { CAPITAL_ID } },
-					{ "level", 5 },
-					{ "rubies", 100 },
-					{ "items", new Dictionary<string, int>() },
-					{ "research", new Dictionary<string, int>() },
-					{ "boosts", new Dictionary<string, long>() },
-				} },
+				{ "player", player },
 				// The capital as the city routes hold it.
 				{ "capital", capital },
 			});
@@ -107,6 +109,7 @@ namespace StandInServer
 			foreach (string order in new[] { "featured", "resource", "production", "speedup", "general", "chest", "armor", "dragon_actions", "speedup_AvA", "general_AvA", "boost_AvA" })
 				diff.sorted_items.Add(new ItemOrder { order_type = order });
 			diff.sorted_items.Find(o => o.order_type == "chest").order_list.Add("BeginnerChestOne");
+			foreach (System.Action<ItemsManifestDiff> part in ItemsParts) part(diff);
 			return Reply.Bytes(Serialize(diff));
 		}
 
@@ -142,18 +145,18 @@ namespace StandInServer
 		// The dictionaries the client walks must be there, even empty.
 		Reply PostLogin(Request request)
 		{
-			return Reply.Json(new Dictionary<string, object> {
-				{ "result", new Dictionary<string, object> {
-					{ "dragon_skills", new Dictionary<string, int[]>() },
-					{ "skill_exp", new Dictionary<string, int[]>() },
-					{ "dragon_exp", new Dictionary<string, int>() },
-					{ "dragon_level", new Dictionary<string, int>() },
-					{ "dragon_feed", new Dictionary<string, int>() },
-					{ "dragon_feed_bought_time", new Dictionary<string, int>() },
-					// The free speed-up the city's free_speedup route allows.
-					{ "free_speedup_base", FREE_SPEEDUP_SECONDS },
-				} },
-			});
+			Dictionary<string, object> result = new Dictionary<string, object> {
+				{ "dragon_skills", new Dictionary<string, int[]>() },
+				{ "skill_exp", new Dictionary<string, int[]>() },
+				{ "dragon_exp", new Dictionary<string, int>() },
+				{ "dragon_level", new Dictionary<string, int>() },
+				{ "dragon_feed", new Dictionary<string, int>() },
+				{ "dragon_feed_bought_time", new Dictionary<string, int>() },
+				// The free speed-up the city's free_speedup route allows.
+				{ "free_speedup_base", FREE_SPEEDUP_SECONDS },
+			};
+			foreach (System.Action<Dictionary<string, object>> part in PostLoginParts) part(result);
+			return Reply.Json(new Dictionary<string, object> { { "result", result } });
 		}
 
 		Reply FeatureFlags(Request request)
@@ -164,7 +167,9 @@ namespace StandInServer
 		// No point, realm or purchase event runs.
 		Reply Activities(Request request)
 		{
-			return Reply.Json(new Dictionary<string, object> { { "status", true }, { "result", new Dictionary<string, object>() } });
+			Dictionary<string, object> result = new Dictionary<string, object>();
+			foreach (System.Action<Dictionary<string, object>> part in ActivitiesParts) part(result);
+			return Reply.Json(new Dictionary<string, object> { { "status", true }, { "result", result } });
 		}
 
 		// The socket login: the player's running jobs (none) and the troops in their city.

@@ -77,8 +77,11 @@ namespace UnityEngine {
 
 		AnimationState State(string name, bool make) {
 			foreach (AnimationState s in m_States) if (s.m_Name == name) return s;
-			if (!make) return null;
+			// A placeholder's animation holds the clips asked of it, blank.
+			bool blank = !make && gameObject != null && gameObject.IsPlaceholder;
+			if (!make && !blank) return null;
 			AnimationState n = new AnimationState { m_Name = name };
+			if (blank) n.m_Clip = new AnimationClip { name = name };
 			m_States.Add(n);
 			return n;
 		}

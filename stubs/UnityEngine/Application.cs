@@ -76,7 +76,10 @@ namespace UnityEngine {
 		public static void Log(object message) { Write("Log", message); }
 		public static void LogWarning(object message) { Write("Warning", message); }
 		public static void LogError(object message) { Write("Error", message); }
-		internal static void LogException(Exception exception) { Write("Exception", exception); }
+		internal static void LogException(Exception exception) {
+			lock (s_Lock) Host.Exceptions.Add(exception);
+			Write("Exception", exception);
+		}
 	}
 
 	// Kept, as Unity keeps them between runs, in <Host.DataFolder>/PlayerPrefs.json: read when first
@@ -154,8 +157,9 @@ namespace UnityEngine {
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool anyKey { get { return false; } }
 		public static string inputString { get { return ""; } }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		// The player's tap (Host.Tap): down in one frame, up in the next.
+		public static bool GetMouseButtonDown(int button) { return button == 0 && Host.s_Tapped != null && Loop.s_Frame == Host.s_TapFrame; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && Host.s_Tapped != null && Loop.s_Frame == Host.s_TapFrame + 1; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static float GetAxis(string axisName) { return 0f; }

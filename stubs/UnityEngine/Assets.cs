@@ -71,6 +71,7 @@ namespace UnityEngine {
 			Type[] components;
 			if (s_Prefabs.TryGetValue(path, out components))
 				foreach (Type t in components) go.AddComponent(t);
+			else if (Placeholders.NamedRoot(path) != null) go.AddComponent(Placeholders.NamedRoot(path));
 			return go;
 		}
 

@@ -65,7 +65,9 @@ namespace UnityEngine {
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) {
 			Component c = FindComponent(type);
-			if (c == null && Placeholders.CanMake(type) && IsPlaceholder && !Placeholders.HoldsOtherGameBehaviour(this, type)) c = AddComponent(type);
+			// An abstract class asked of a placeholder (a UITweener) is made as a concrete one.
+			Type make = Placeholders.ConcreteOf(type);
+			if (c == null && Placeholders.CanMake(make) && IsPlaceholder && !Placeholders.HoldsOtherGameBehaviour(this, make)) c = AddComponent(make);
 			return c;
 		}
 		public Component GetComponent(string type) {
@@ -101,6 +103,11 @@ namespace UnityEngine {
 				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
 				foreach (Component c in t.m_GameObject.m_Components) if (c is T) list.Add((T)c);
 			}
+			// None under a placeholder: made on it, as GetComponent makes it.
+			if (list.Count == 0 && IsPlaceholder) {
+				T made = GetComponent(typeof(T)) as T;
+				if (made != null) list.Add(made);
+			}
 			return list.ToArray();
 		}
 
@@ -114,7 +121,10 @@ namespace UnityEngine {
 			}
 			Component c = AddComponentRaw(type);
 			if (c == null) return null;
-			if (IsPlaceholder) Placeholders.FillFields(c);
+			if (IsPlaceholder) {
+				Placeholders.FillFields(c);
+				Placeholders.RunHolds(c);
+			}
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null) Loop.Refresh(mb);
 			return c;

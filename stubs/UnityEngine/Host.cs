@@ -73,6 +73,47 @@ namespace UnityEngine {
 			foreach (string n in names) Placeholders.s_NotSaved.Add(component.FullName + "/" + n);
 		}
 
+		// Which serialized field of a component class holds a subclass of its declared class, e.g.
+		// Saves(typeof(ButtonsListNavigation), "ButtonTemplate1", typeof(NavigationListButton)).
+		public static void Saves(Type component, string field, Type held) {
+			Placeholders.s_SavedClass[component.FullName + "/" + field] = held;
+		}
+
+		// How many parts an array or list field of a component class holds (blank ones on
+		// placeholders), e.g. Saves(typeof(MinigameDialog), "ItemSlots", 9).
+		public static void Saves(Type component, string field, int count) {
+			Placeholders.s_SavedCount[component.FullName + "/" + field] = count;
+		}
+
+		// What the prefab part of a component class holds beyond its fields (a tween's receiver, an
+		// animation's clips, a field that is another's part): set on each one made on a placeholder,
+		// once its fields are filled and before its Awake.
+		public static void Holds<T>(Action<T> part) where T : Component {
+			Placeholders.s_Holds.Add(new KeyValuePair<Type, Action<Component>>(typeof(T), c => part((T)c)));
+		}
+
+		// The prefabs under a Resources folder hold on their root the game class they are named
+		// after (Prefabs/Dialogs/DialogContents/BuildingDetails holds a BuildingDetails), unless
+		// RegisterPrefab says what they hold.
+		public static void PrefabsNamedAfterTheirRoot(string folder) { Placeholders.s_NamedFolders.Add(folder); }
+
+		// The exceptions the game's code threw into the engine (logged, as Unity logs them), since
+		// the last Reset.
+		public static readonly List<Exception> Exceptions = new List<Exception>();
+
+		internal static Collider s_Tapped;
+		internal static int s_TapFrame;
+		// The player taps an object (the stand-in has no input device): the pointer goes down on its
+		// collider in the next frame and up in the frame after; rays cast meanwhile hit it.
+		public static void Tap(GameObject target) {
+			s_Tapped = target.GetComponent<Collider>() ?? target.AddComponent<BoxCollider>();
+			s_TapFrame = Loop.s_Frame + 1;
+		}
+		// The collider under the pointer while a tap lasts, else null.
+		public static Collider Pointed {
+			get { return s_Tapped != null && Loop.s_Frame >= s_TapFrame && Loop.s_Frame <= s_TapFrame + 1 ? s_Tapped : null; }
+		}
+
 		// Loads a scene now: a placeholder root named after it, with its registered behaviour.
 		// A non-additive load first destroys every object not marked DontDestroyOnLoad.
 		public static GameObject LoadScene(string sceneName, bool additive) { return SceneLoader.Load(sceneName, additive); }
@@ -98,7 +139,8 @@ namespace UnityEngine {
 		}
 
 		// Back to a clean player: destroys all objects, clears PlayerPrefs, time, loaded assets and
-		// pending work. The scene and prefab registries stay unless clearScenes.
+		// pending work. The scene and prefab registries and the prefab declarations stay unless
+		// clearScenes.
 		public static void Reset() { Reset(false); }
 		public static void Reset(bool clearScenes) {
 			Loop.Reset();
@@ -106,8 +148,13 @@ namespace UnityEngine {
 			Time.Reset();
 			Resources.ClearCache();
 			SceneLoader.Reset(clearScenes);
-			if (clearScenes) Resources.s_Prefabs.Clear();
+			if (clearScenes) {
+				Resources.s_Prefabs.Clear();
+				Placeholders.Clear();
+			}
 			s_QuitRequested = false;
+			s_Tapped = null;
+			Exceptions.Clear();
 		}
 	}
 

@@ -6,7 +6,10 @@
 // of component or GameObject type filled with blank children (inactive where the host says the
 // prefab saves them so; none where it says the prefab leaves the field empty); a field of a game
 // component class that an object above already carries refers to that one (as a prefab's part
-// refers back to its owner), which ends the filling. Arrays and lists become empty.
+// refers back to its owner), which ends the filling. Arrays and lists become empty. The host may say
+// more of what a prefab holds: a field's subclass, an array's count of parts, and what it sets on a
+// class's part (Host.Saves, Host.Holds). An abstract class asked of a placeholder is made as its
+// first concrete subclass; a placeholder's animation holds the clips asked of it, blank.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +22,38 @@ namespace UnityEngine {
 		internal static readonly HashSet<string> s_Inactive = new HashSet<string>();
 		// "Class/name" of the fields and children the host says a class's prefab part does not save.
 		internal static readonly HashSet<string> s_NotSaved = new HashSet<string>();
+		// "Class/field" of the serialized fields the host says hold a subclass of their declared class.
+		internal static readonly Dictionary<string, Type> s_SavedClass = new Dictionary<string, Type>();
+		// "Class/field" of the array and list fields the host says hold so many parts.
+		internal static readonly Dictionary<string, int> s_SavedCount = new Dictionary<string, int>();
+		// What the host says a class's prefab part holds beyond its fields, set on each one made.
+		internal static readonly List<KeyValuePair<Type, Action<Component>>> s_Holds = new List<KeyValuePair<Type, Action<Component>>>();
+		// The folders whose prefabs hold on their root the game class they are named after.
+		internal static readonly List<string> s_NamedFolders = new List<string>();
+
+		// The game class a prefab at this path holds on its root by its name, or null.
+		internal static Type NamedRoot(string path) {
+			foreach (string folder in s_NamedFolders)
+				if (path.StartsWith(folder, StringComparison.Ordinal)) {
+					Type t = FindType(path.Substring(path.LastIndexOf('/') + 1));
+					return t != null && CanMake(t) && !IsLibrary(t) ? t : null;
+				}
+			return null;
+		}
+
+		internal static void Clear() {
+			s_Inactive.Clear();
+			s_NotSaved.Clear();
+			s_SavedClass.Clear();
+			s_SavedCount.Clear();
+			s_Holds.Clear();
+			s_NamedFolders.Clear();
+		}
+
+		internal static void RunHolds(Component c) {
+			foreach (KeyValuePair<Type, Action<Component>> h in s_Holds)
+				if (h.Key.IsInstanceOfType(c)) h.Value(c);
+		}
 
 		internal static bool SavesNoChild(GameObject go, string name) {
 			foreach (Component c in go.m_Components)
@@ -67,7 +102,7 @@ namespace UnityEngine {
 			return t;
 		}
 
-		static bool IsLibrary(Type t) { return Host.LibraryAssemblies.Contains(t.Assembly.GetName().Name); }
+		internal static bool IsLibrary(Type t) { return Host.LibraryAssemblies.Contains(t.Assembly.GetName().Name); }
 
 		// A part made for one game behaviour class (a serialized field's blank) holds that class, not
 		// another game class asked of it; library components are still made on demand.
@@ -80,13 +115,20 @@ namespace UnityEngine {
 
 		internal static void FillFields(Component c) {
 			GameObject go = c.m_GameObject;
-			for (Type t = c.GetType(); t != null && !IsLibrary(t); t = t.BaseType) {
+			// A library class's fields are filled only where the host says what they hold.
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) {
+				bool library = IsLibrary(t);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-					if (f.GetCustomAttribute<HideInInspector>() != null) continue;
-					if (f.GetValue(c) != null || s_NotSaved.Contains(t.FullName + "/" + f.Name)) continue;
-					object value = Blank(f.FieldType, f.Name, go, s_Inactive.Contains(t.FullName + "." + f.Name));
+					string key = t.FullName + "/" + f.Name;
+					if (library && !s_SavedClass.ContainsKey(key) && !s_SavedCount.ContainsKey(key)) continue;
+					if (f.GetValue(c) != null || s_NotSaved.Contains(key)) continue;
+					bool inactive = s_Inactive.Contains(t.FullName + "." + f.Name);
+					Type saved;
+					int count;
+					object value = s_SavedCount.TryGetValue(key, out count) ? Parts(f.FieldType, f.Name, go, count, inactive)
+						: Blank(s_SavedClass.TryGetValue(key, out saved) ? saved : f.FieldType, f.Name, go, inactive);
 					if (value != null) f.SetValue(c, value);
 				}
 			}
@@ -94,12 +136,24 @@ namespace UnityEngine {
 
 		// For a field of an abstract component class (e.g. a UITweener): the first concrete
 		// subclass by name from the same assembly, or the class itself when there is none.
-		static Type ConcreteOf(Type t) {
+		internal static Type ConcreteOf(Type t) {
 			Type found = null;
-			if (typeof(Component).IsAssignableFrom(t))
+			if (t.IsAbstract && typeof(Component).IsAssignableFrom(t))
 				foreach (Type s in t.Assembly.GetTypes())
 					if (t.IsAssignableFrom(s) && CanMake(s) && (found == null || string.CompareOrdinal(s.FullName, found.FullName) < 0)) found = s;
 			return found ?? t;
+		}
+
+		// An array or list of count blank parts, named after the field and their index.
+		static object Parts(Type ft, string name, GameObject owner, int count, bool inactive) {
+			bool list = !ft.IsArray;
+			Type e = list ? ft.GetGenericArguments()[0] : ft.GetElementType();
+			IList parts = list ? (IList)Activator.CreateInstance(ft) : Array.CreateInstance(e, count);
+			for (int i = 0; i < count; i++) {
+				object part = Blank(e, name + i, owner, inactive);
+				if (list) parts.Add(part); else parts[i] = part;
+			}
+			return parts;
 		}
 
 		static object Blank(Type ft, string name, GameObject owner, bool inactive) {

@@ -217,7 +217,11 @@ namespace UnityEngine {
 	public class TerrainCollider : Collider { }
 
 	public static class Physics {
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+		// No physics scene: a ray hits the collider the player taps (Host.Tap) while the tap lasts, else nothing.
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) {
+			hitInfo = new RaycastHit { m_Collider = Host.Pointed };
+			return hitInfo.m_Collider != null;
+		}
 	}
 
 	// The layers a project has by default; others are unknown (-1).

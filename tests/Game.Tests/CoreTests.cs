@@ -9,60 +9,15 @@ using Xunit;
 // then "Main" with the main resource) against the stand-in game server, to the city view with the
 // main chrome, then works through the game's own chrome, notifications and dialog ids.
 [Collection("Game")]
-public class CoreTests : IDisposable
+public class CoreTests : GameTest
 {
-	readonly GameServer server = new GameServer();
-	readonly System.Collections.Concurrent.ConcurrentQueue<string> requests = new System.Collections.Concurrent.ConcurrentQueue<string>();
-
-	public CoreTests()
+	public CoreTests() : base(Start.Player)
 	{
-		Host.Reset(true);
-		Host.RealTime = true;
-		Host.DataFolder = Path.Combine(Path.GetTempPath(), "core-tests-" + Guid.NewGuid().ToString("N"));
-		Host.ResourcesFolder = Path.Combine(GameTest.RepoRoot(), "Resources");
-		ApplicationFacade.Instance = null;
-		ApplicationVO.Clear();
-		CityProxy.ClearInstance();
-		ItemProxy.Clear();
-		MessageProxy.Clear();
-		ManifestProxy.manifestVO = null;
-		Host.RegisterScene("Loading", typeof(LoadingContainer));
-		Host.RegisterScene("Main", typeof(MainEnter));
-		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainResource), typeof(MainContainer));
-		Host.StartInactive(typeof(MainContainer), "dragonKeepChrome");
-		Host.NotSaved(typeof(GuidanceMaskFill), "Square");
-		Host.NotSaved(typeof(MapTile), "effect");
-		Host.RegisterPrefab("Scenes/NCity/CityView", typeof(CityView));
-		Host.RegisterPrefab("Prefabs/Dialogs/SettingsDialog", typeof(SettingsDialog));
-		foreach (Type content in new[] { typeof(SevenLoginRewardDialog), typeof(BlueLightDialog) })
-			Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/" + content.Name, content);
-		server.Log = requests.Enqueue;
-		server.Start(0);
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
-		Host.LoadScene("Loading", false);
-		Assert.True(Host.RunUntil(CityViewUp, 900), "the start did not reach the city view");
 	}
-
-	public void Dispose()
-	{
-		Host.RealTime = false;
-		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
-		server.Stop();
-		Host.Reset(true);
-		ApplicationFacade.Instance = null;
-	}
-
-	static ApplicationFacade Facade { get { return ApplicationFacade.Instance; } }
-	static Mainchrome Chrome { get { return MainContainer.Instance.mainchrome; } }
 
 	static bool CityViewUp()
 	{
-		CityMeditor city = Facade.RetrieveMediator(CityMeditor.NAME) as CityMeditor;
-		MainchromeMediator chrome = Facade.RetrieveMediator(MainchromeMediator.NAME) as MainchromeMediator;
-		return MainContainer.Instance != null && Facade.LoadingContainer == null && city != null && chrome != null
-			&& city.GetCityView() != null && city.GetCityView().gameObject.activeInHierarchy
-			&& chrome.ViewStateValue == MainchromeMediator.ViewState.CITY
-			&& MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.CITY;
+		return PlayerHost.CityViewUp();
 	}
 
 	// get_server -> login -> loading data -> "Main" -> StartupCommand -> the city view (the

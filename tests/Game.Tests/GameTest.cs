@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using PureMVC.Interfaces;
@@ -12,21 +13,36 @@ using Xunit;
 // started as the program starts it; undone in Dispose.
 public abstract class GameTest : IDisposable
 {
-	// How far the constructor starts things.
-	protected enum Start { Server, Api, Model }
+	// How far the constructor starts things: Player starts the game as player/ does, with the
+	// player's declarations (PlayerHost), to the city view with the main chrome.
+	protected enum Start { Server, Api, Model, Player }
 
 	protected readonly GameServer server = new GameServer();
+	// The stand-in server's access log ("GET api/player/post_login 200").
+	protected readonly ConcurrentQueue<string> requests = new ConcurrentQueue<string>();
 	protected Listener listener;
 	protected string dataFolder;
+	readonly Start start;
 
 	// heard: the notifications the listener records (none: no listener).
 	protected GameTest(Start start, params string[] heard)
 	{
-		Host.Reset();
+		this.start = start;
+		Host.Reset(start == Start.Player);
 		Host.RealTime = true;
 		ApplicationFacade.Instance = null;
 		ApplicationVO.Clear();
 		Reset();
+		if (start == Start.Player)
+		{
+			CityProxy.ClearInstance();
+			ItemProxy.Clear();
+			MessageProxy.Clear();
+			ManifestProxy.manifestVO = null;
+			PlayerHost.Declare(Path.Combine(RepoRoot(), "Resources"));
+			OwnDataFolder();
+			server.Log = requests.Enqueue;
+		}
 		server.Start(0);
 		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
 		if (start >= Start.Api)
@@ -36,6 +52,12 @@ public abstract class GameTest : IDisposable
 			ApplicationVO.sessionId = GameServer.SESSION_ID;
 			ApplicationVO.capitalId = GameServer.CAPITAL_ID;
 			StartModel();
+		}
+		if (start == Start.Player)
+		{
+			Host.LoadScene("Loading", false);
+			Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the start did not reach the city view");
+			CloseStartDialogs();
 		}
 		if (heard.Length > 0)
 			Listen(heard);
@@ -50,7 +72,7 @@ public abstract class GameTest : IDisposable
 		Host.RealTime = false;
 		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
 		server.Stop();
-		Host.Reset();
+		Host.Reset(start == Start.Player);
 		ApplicationFacade.Instance = null;
 		ManifestProxy.manifestVO = null;
 		TearDown();
@@ -113,6 +135,50 @@ public abstract class GameTest : IDisposable
 		main.socket.Connected += (sender, e) => connected = true;
 		RunUntil(() => connected);
 		return main.socket;
+	}
+
+	protected static ApplicationFacade Facade { get { return ApplicationFacade.Instance; } }
+	protected static Mainchrome Chrome { get { return MainContainer.Instance.mainchrome; } }
+	protected static DialogsProxy Dialogs { get { return Proxy<DialogsProxy>(DialogsProxy.NAME); } }
+
+	// The dialog is open, its content made.
+	protected static bool IsOpen(string id)
+	{
+		return Dialogs.IsDialogOpened(id);
+	}
+
+	// The player presses the close button of the open dialog with this id.
+	protected static void PressClose(string id)
+	{
+		foreach (BasicDialog dialog in UnityEngine.Object.FindObjectsOfType<BasicDialog>())
+			if (dialog.ID == id && dialog.gameObject.activeInHierarchy)
+				dialog.CloseButton.SendMessage("OnClick");
+	}
+
+	// The player closes, each by its close button, the pop-ups the start opens (the day's
+	// rewards and sales), once they have all opened.
+	protected static void CloseStartDialogs()
+	{
+		Host.Run(60);
+		for (int i = 0; i < 10 && Dialogs.OpenedDialogIdentifiers.Count > 0; i++)
+		{
+			PressClose(Dialogs.OpenedDialogIdentifiers[0]);
+			Host.Run(30);
+		}
+		Assert.Empty(Dialogs.OpenedDialogIdentifiers);
+	}
+
+	// The player taps the building (or empty slot) at a slot of the city view.
+	protected static void TapSlot(int slot)
+	{
+		CityMeditor city = Facade.RetrieveMediator(CityMeditor.NAME) as CityMeditor;
+		Host.Tap(city.GetCityView().GetSlot(slot));
+	}
+
+	// The stand-in server has answered this request ("POST api/cities/1/buildings.json 200").
+	protected bool Requested(string line)
+	{
+		return Array.IndexOf(requests.ToArray(), line) >= 0;
 	}
 
 	protected void Listen(params string[] names)
