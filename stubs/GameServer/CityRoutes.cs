@@ -239,7 +239,7 @@ namespace StandInServer
 			{
 				return new Dictionary<string, object> {
 					{ "id", PLAYER_ID }, { "name", "Player" }, { "realm_id", REALM_ID }, { "realm_name", "Realm 1" },
-					{ "city_ids", new[] { CAPITAL_ID } }, { "level", 5 }, { "exp", Exp }, { "rubies", Rubies },
+					{ "city_ids", new[] { CAPITAL_ID } }, { "level", PLAYER_LEVEL }, { "exp", Exp }, { "rubies", Rubies },
 					{ "items", new Dictionary<string, int>() }, { "research", new Dictionary<string, int>(Research) },
 					{ "boosts", new Dictionary<string, long>() },
 				};

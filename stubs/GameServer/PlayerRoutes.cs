@@ -319,7 +319,7 @@ namespace StandInServer
 				{ "realm_id", REALM_ID },
 				{ "realm_name", "Realm 1" },
 				{ "city_ids", new[] { CAPITAL_ID } },
-				{ "level", 5 },
+				{ "level", PLAYER_LEVEL },
 				{ "rubies", City.Rubies },
 				{ "items", new Dictionary<string, int>() },
 				{ "research", new Dictionary<string, int>() },

@@ -25,6 +25,10 @@ namespace StandInServer
 		public const string SESSION_ID = "stand-in-session";
 		public const string LOGIN_TOKEN = "stand-in-login-token";
 		public const string ACCESS_TOKEN = "stand-in-access-token";
+		// The player's level: high enough for the features the client opens by level (the troop
+		// arena and point event at 10, the dragon arena at 15, the souls at 25, the altar and the
+		// world boss at 30).
+		public const int PLAYER_LEVEL = 30;
 
 		void AddStartPathRoutes()
 		{
@@ -59,7 +63,7 @@ namespace StandInServer
 				{ "realm_id", REALM_ID },
 				{ "realm_name", "Realm 1" },
 				{ "city_ids", new[] { CAPITAL_ID } },
-				{ "level", 5 },
+				{ "level", PLAYER_LEVEL },
 				{ "rubies", 100 },
 				{ "items", new Dictionary<string, int>() },
 				{ "research", new Dictionary<string, int>() },
