@@ -36,6 +36,34 @@ public static class PlayerHost
 		// A tabbed dialog's tab buttons are navigation buttons.
 		Host.Saves(typeof(ButtonsListNavigation), "ButtonTemplate1", typeof(NavigationListButton));
 		Host.Saves(typeof(UICheckbox), "checkSprite", typeof(UISprite));
+		// The confirmation's buttons send it Confirm, Cancel and Close; its tween tells it when done.
+		Host.Holds<LoadingSceneConfirmationDialog>(d => Sends(d.gameObject, "Confirm", d.confirmButton, "Cancel", d.cancelButton, "Close", d.closeButton));
+		Host.Holds<LoadingSceneConfirmationDialog>(d => d.GetComponent<UITweener>().eventReceiver = d.gameObject);
+		// The scene switch's curtain clips end by telling the curtain (its listener's OnSubmit).
+		Host.Holds<SceneSwitch>(s => Clips(s.curtain, 1f, "OnSubmit", "CloudGather", "CloudSpread"));
+	}
+
+	// Buttons that send a message to a target when clicked (a prefab's UIButtonMessage): pairs of
+	// the function and the button.
+	static void Sends(GameObject target, params object[] functionsAndButtons)
+	{
+		for (int i = 0; i < functionsAndButtons.Length; i += 2)
+		{
+			UIButtonMessage message = ((Component)functionsAndButtons[i + 1]).gameObject.AddComponent<UIButtonMessage>();
+			message.target = target;
+			message.functionName = (string)functionsAndButtons[i];
+		}
+	}
+
+	// An animation's clips of a length, each ending with an event.
+	static void Clips(Animation animation, float length, string endEvent, params string[] names)
+	{
+		foreach (string name in names)
+		{
+			AnimationClip clip = new AnimationClip { name = name };
+			clip.AddEvent(new AnimationEvent { time = length, functionName = endEvent });
+			animation.AddClip(clip, name);
+		}
 	}
 
 	static void City()
