@@ -68,6 +68,12 @@ public static class PlayerHost
 
 	static void City()
 	{
+		// The building details page scrolls: its root is a scroll view too.
+		Host.Holds<BuildingDetails>(d => d.gameObject.AddComponent<ScrollView>());
+		// The troop and research lists' row templates are their own rows.
+		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
+		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
+		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
 	}
 
 	static void Dragon()

@@ -2,9 +2,11 @@
 // is kept here as plain data (buildings, jobs, troops, the wounded, resources, researches, the
 // wall's mode, marches out and wilds held) and every answer carries it in the shape the client
 // reads (CityDetail). Each resource is made at 3600 an hour (the server does not add it up: the
-// client does, each second). Costs and times are flat and small: a building level or a research
-// level costs 100 of each resource a level and takes a minute a level, a troop costs 10 food and
-// takes a second, a ruby finish costs 10 rubies a level (1 a troop). A job whose time is up is done
+// client does, each second). Costs and times are small: a building level or a research level costs
+// 100 of each resource for level 1, twice the level before for each level after, and takes a minute
+// a level, up to level 10; a troop costs 10 food and takes a second, a ruby finish costs 10 rubies a
+// level (1 a troop). The game manifest's city part says the same: each building's and research's
+// levels, where each building stands, and the troop upgrade switches. A job whose time is up is done
 // the next time the city is asked for. Over the socket: the wall's mode, the altar (troops brought
 // back for blue stones in a revive job, stones bought for rubies or exchanged for resources), the
 // cancel and speed-up of those socket jobs, and troop evolution (attributes drawn, kept and levelled
@@ -46,16 +48,25 @@ namespace StandInServer
 		public const int BLUE_STONE = 1;
 		public const int PURPLE_STONE = 2;
 		public const int REVIVE_JOB = 1;
-		// A troop brought back takes a blue stone and a second; a stone costs a ruby; 1000 of
-		// resources exchange for a blue stone.
-		public const int STONE_RUBIES = 1;
+		// A troop brought back takes a blue stone and a minute. The stone packs for rubies by buy id
+		// (its stone, stones and rubies), and a day's exchange: each block of RES_A_STONE of a
+		// resource is a blue stone, up to EXCHANGE_A_DAY of each resource (the client's
+		// Data/Sanctuary tables say the same).
+		static readonly Dictionary<long, int[]> STONE_PACKS = new Dictionary<long, int[]> {
+			{ 1, new[] { BLUE_STONE, 1, 1 } }, { 2, new[] { BLUE_STONE, 10, 10 } }, { 3, new[] { BLUE_STONE, 100, 100 } },
+			{ 4, new[] { PURPLE_STONE, 1, 2 } }, { 5, new[] { PURPLE_STONE, 10, 20 } }, { 6, new[] { PURPLE_STONE, 100, 200 } },
+		};
 		public const int RES_A_STONE = 1000;
+		public const int EXCHANGE_A_DAY = 10000;
 		// The speed-up items and the seconds each takes off a job.
 		public static readonly Dictionary<string, int> SPEEDUP_SECONDS = new Dictionary<string, int> { { "SpeedUp5m", 300 } };
 		// The resources by the client's ResType numbers.
 		static readonly string[] RES_TYPES = { null, "food", "wood", "stone", "ore", "gold" };
 
 		public const int LEVEL_COST = 100;
+		public const int MAX_LEVEL = 10;
+		public const int CITY_SLOTS = 36;
+		public const int FIELD_SLOTS = 11;
 		public const int LEVEL_SECONDS = 60;
 		public const int TROOP_FOOD = 10;
 		public const int RUBIES_A_LEVEL = 10;
@@ -101,12 +112,14 @@ namespace StandInServer
 
 			public StandInCity()
 			{
-				AddBuilding("Fortress", 1, 1, "city");
+				// A field at the level where the next one costs more than the city holds.
+				AddBuilding("Lumbermill", 7, 1, "field");
+				AddBuilding("Fortress", 1, 0, "city");
 				AddBuilding("Home", 1, 10, "city");
 				AddBuilding("Garrison", 2, 3, "city");
 				AddBuilding("ScienceCenter", 1, 4, "city");
 				AddBuilding("Hospital", 1, 5, "city");
-				AddBuilding("Wall", 1, 6, "city");
+				AddBuilding("Wall", 1, 1, "city");
 				AddBuilding("MusterPoint", 1, 8, "city");
 				AddBuilding("Altar", 1, 9, "city");
 				AddBuilding("OfficerQuarter", 1, 7, "city");
@@ -206,6 +219,7 @@ namespace StandInServer
 					rates[resource] = new Dictionary<string, long> {
 						{ "base_rate", 3600 }, { "production", 3600 }, { "rate", 3600 }, { "capacity", 50000 },
 						{ "unit_consumption", 0 }, { "stationed_consumption", 0 }, { "research", 0 }, { "wilderness", 0 }, { "boosts", 0 },
+						{ "alliance_base_research", 0 },
 					};
 				}
 				return new Dictionary<string, object> {
@@ -224,7 +238,7 @@ namespace StandInServer
 					{ "resources", new Dictionary<string, long>(Resources) },
 					{ "resource_rates", rates },
 					{ "boosts", new Dictionary<string, long>() },
-					{ "slots", new Dictionary<string, int> { { "city", 32 }, { "field", 11 } } },
+					{ "slots", new Dictionary<string, int> { { "city", CITY_SLOTS }, { "field", FIELD_SLOTS } } },
 					{ "queue_lengths", new Dictionary<string, int> { { "building", 1 }, { "research", 1 }, { "units", 1 }, { "march", 1 } } },
 					{ "population", new Dictionary<string, int> { { "limit", 50 }, { "current", 45 }, { "laborers", 0 }, { "armed_forces", 0 }, { "rate", 0 } } },
 					{ "defense_mode", DefenseMode },
@@ -252,9 +266,10 @@ namespace StandInServer
 		}
 
 
+		// A level costs twice the one before.
 		static Dictionary<string, long> LevelCost(int level)
 		{
-			long each = LEVEL_COST * level;
+			long each = (long)LEVEL_COST << (level - 1);
 			return new Dictionary<string, long> { { "food", each }, { "wood", each }, { "stone", each }, { "ore", each } };
 		}
 
@@ -290,6 +305,7 @@ namespace StandInServer
 
 		partial void AddCityRoutes()
 		{
+			ManifestParts.Add(CityManifest);
 			Routes[CityPath(".json")] = CityRequest;
 			Routes[CityPath("/buildings.json")] = CreateBuilding;
 			Routes[CityPath("/buildings/*")] = UpgradeBuilding;
@@ -329,6 +345,53 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_TROOP_ADV, TROOP_ADV_UPGRADE)] = TroopAdvUpgrade;
 		}
 
+		// ---- the manifest's city part ----
+
+		// The buildings of the city (a building the player may put up, and how many a city holds;
+		// 0: any number) and of the fields.
+		static readonly Dictionary<string, int> CITY_BUILDINGS = new Dictionary<string, int> {
+			{ "Home", 10 }, { "Garrison", 1 }, { "ScienceCenter", 1 }, { "Metalsmith", 1 }, { "OfficerQuarter", 1 }, { "MusterPoint", 1 },
+			{ "Rookery", 1 }, { "StorageVault", 1 }, { "Theater", 1 }, { "Sentinel", 1 }, { "Factory", 1 }, { "Hospital", 1 }, { "Basilica", 1 }, { "Altar", 1 },
+		};
+		static readonly string[] FIELD_BUILDINGS = { "Farm", "Mine", "Quarry", "Lumbermill" };
+		// Each city has one and nobody builds it.
+		static readonly string[] FIXED_BUILDINGS = { "Fortress", "Wall" };
+		static readonly string[] RESEARCHES = { "Agriculture", "Woodcraft", "Masonry", "Mining", "Metallurgy", "Clairvoyance", "RapidDeployment", "Ballistics" };
+
+		void CityManifest(ManifestReply manifest)
+		{
+			foreach (KeyValuePair<string, int> building in CITY_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building.Key, "city", true, building.Value));
+			foreach (string building in FIELD_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building, "field", true, 0));
+			foreach (string building in FIXED_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building, "city", false, 1));
+			foreach (string research in RESEARCHES) {
+				ManifestResearch levels = new ManifestResearch { type = research };
+				for (int level = 1; level <= MAX_LEVEL; level++) {
+					ManifestLevel next = Level(level);
+					next.buildings.Add(new ManifestPair { key = "ScienceCenter", value = level });
+					levels.researchlevels.Add(next);
+				}
+				manifest.researchs.Add(levels);
+			}
+		}
+
+		static ManifestBuilding ManifestBuilding(string type, string location, bool buildable, int perCity)
+		{
+			ManifestBuilding building = new ManifestBuilding { type = type, location = location, buildable = buildable, per_city = perCity, resource = location == "field" };
+			building.city_type.Add("capital");
+			building.locations.Add(location);
+			building.buildinglevels.Add(new ManifestLevel());
+			for (int level = 1; level <= MAX_LEVEL; level++) building.buildinglevels.Add(Level(level));
+			return building;
+		}
+
+		// What a level of a building or a research takes, as the routes take it.
+		static ManifestLevel Level(int level)
+		{
+			ManifestLevel next = new ManifestLevel { level = level, time = LEVEL_SECONDS * level, ruby = RUBIES_A_LEVEL * level };
+			foreach (KeyValuePair<string, long> cost in LevelCost(level)) next.resources.Add(new ManifestPair { key = cost.Key, value = (int)cost.Value });
+			return next;
+		}
+
 		// GET the capital; PUT renames it.
 		Reply CityRequest(Request request)
 		{
@@ -353,7 +416,8 @@ namespace StandInServer
 				string type = request.Param("city_building[building_type]");
 				string location = request.Param("city_building[location]");
 				int slot = CityIntParam(request, "city_building[slot]");
-				if (City.Building(slot, location) != null) return Refused("slot taken");
+				string refusal = BuildRefusal(type, slot, location);
+				if (refusal != null) return Refused(refusal);
 				if (City.Job("building") != null) return Refused("building queue is full");
 				string shortOf = City.Pay(LevelCost(1));
 				if (shortOf != null) return Refused(shortOf);
@@ -365,6 +429,19 @@ namespace StandInServer
 					{ "job", job }, { "resources", new Dictionary<string, long>(City.Resources) }, { "city_building", building }, { "items", new Dictionary<string, int>() },
 				} } });
 			}
+		}
+
+		// Why a building of the type can't go up in the slot (null: it can).
+		string BuildRefusal(string type, int slot, string location)
+		{
+			int perCity = 0;
+			bool field = Array.IndexOf(FIELD_BUILDINGS, type) >= 0;
+			if (!field && !CITY_BUILDINGS.TryGetValue(type ?? string.Empty, out perCity)) return "not a building to build";
+			if (location != (field ? "field" : "city")) return "not built there";
+			if (slot < 0 || slot >= (field ? FIELD_SLOTS : CITY_SLOTS)) return "no such slot";
+			if (City.Building(slot, location) != null) return "slot taken";
+			if (!field && perCity > 0 && City.Buildings.Count(b => (string)b["type"] == type) >= perCity) return "the city has as many as it may";
+			return null;
 		}
 
 		// PUT buildings/{slot}.json upgrades a level over time; PUT buildings/{slot}/update_by_ruby.json
@@ -382,6 +459,7 @@ namespace StandInServer
 				if (building == null) return Refused("no building there");
 				if (City.Jobs.Exists(j => (string)j["queue"] == "building" && (int)j["slot"] == slot && (string)j["location"] == location)) return Refused("building is being built");
 				int level = (int)building["level"] + 1;
+				if (level > MAX_LEVEL) return Refused("the building is at its highest level");
 				if (byRuby) {
 					if (City.Rubies < RUBIES_A_LEVEL * level) return Refused("not enough rubies");
 					City.Rubies -= RUBIES_A_LEVEL * level;
@@ -472,7 +550,9 @@ namespace StandInServer
 				string type = request.Param("research[research_type]");
 				if (City.Job("research") != null) return Refused("research queue is full");
 				int level;
-				City.Research.TryGetValue(type, out level);
+				City.Research.TryGetValue(type ?? string.Empty, out level);
+				string refusal = ResearchRefusal(type, level + 1);
+				if (refusal != null) return Refused(refusal);
 				string shortOf = City.Pay(LevelCost(level + 1));
 				if (shortOf != null) return Refused(shortOf);
 				Dictionary<string, object> job = City.AddJob("research", LEVEL_SECONDS * (level + 1), new Dictionary<string, object> {
@@ -490,13 +570,26 @@ namespace StandInServer
 				City.Settle();
 				string type = request.Param("research[research_type]");
 				int level;
-				City.Research.TryGetValue(type, out level);
+				City.Research.TryGetValue(type ?? string.Empty, out level);
+				string refusal = ResearchRefusal(type, level + 1);
+				if (refusal != null) return Refused(refusal);
 				if (City.Rubies < RUBIES_A_LEVEL * (level + 1)) return Refused("not enough rubies");
 				City.Rubies -= RUBIES_A_LEVEL * (level + 1);
 				City.Research[type] = level + 1;
 				City.Exp += 10 * (level + 1);
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
 			}
+		}
+
+		// Why a research can't go to the level (null: it can): the science center must stand at
+		// that level.
+		string ResearchRefusal(string type, int level)
+		{
+			if (Array.IndexOf(RESEARCHES, type) < 0) return "no such research";
+			if (level > MAX_LEVEL) return "the research is at its highest level";
+			Dictionary<string, object> center = City.Buildings.Find(b => (string)b["type"] == "ScienceCenter");
+			if (center == null || (int)center["level"] < level) return "the science center's level is too low";
+			return null;
 		}
 
 		Reply TrainTroops(Request request)
@@ -842,41 +935,41 @@ namespace StandInServer
 			}
 		}
 
-		// Stones for rubies: buy ids below 4 are blue stones, the others purple.
+		// Packs of stones for their rubies.
 		void BuyStone(SocketSession session, ProtobufFrame frame)
 		{
 			BuyStoneRequest request = Read<BuyStoneRequest>(frame);
-			int type = request.buy_id < 4 ? BLUE_STONE : PURPLE_STONE;
+			int[] pack;
 			lock (City.Lock) {
-				if (request.qty < 1 || City.Rubies < STONE_RUBIES * request.qty) {
-					SocketRefused(session, frame, "not enough rubies");
+				if (!STONE_PACKS.TryGetValue(request.buy_id, out pack) || request.qty < 1 || City.Rubies < pack[2] * request.qty) {
+					SocketRefused(session, frame, pack == null ? "no such stones" : "not enough rubies");
 					return;
 				}
-				City.Rubies -= (int)(STONE_RUBIES * request.qty);
-				City.Stones[type] += request.qty;
-				Answer(session, frame, new BuyStoneReply { ruby = City.Rubies, remain_stone = new StoneCount { altar_stone_type = type, qty = City.Stones[type] } });
+				City.Rubies -= (int)(pack[2] * request.qty);
+				City.Stones[pack[0]] += pack[1] * request.qty;
+				Answer(session, frame, new BuyStoneReply { ruby = City.Rubies, remain_stone = new StoneCount { altar_stone_type = pack[0], qty = City.Stones[pack[0]] } });
 			}
 		}
 
-		// The resources offered leave the city; each whole RES_A_STONE of them is a blue stone.
+		// The blocks of resources offered leave the city, each a blue stone.
 		void ExchangeStone(SocketSession session, ProtobufFrame frame)
 		{
 			ExchangeRequest request = Read<ExchangeRequest>(frame);
 			lock (City.Lock) {
 				City.Settle();
 				Dictionary<string, long> cost = new Dictionary<string, long>();
-				long total = 0;
+				long blocks = 0;
 				foreach (ResCount res in request.resources) {
-					if (res.res_type < 1 || res.res_type >= RES_TYPES.Length || res.qty < 0) {
-						SocketRefused(session, frame, "no such resource");
+					long exchanged;
+					City.Exchanged.TryGetValue(res.res_type, out exchanged);
+					if (res.res_type < 1 || res.res_type >= RES_TYPES.Length || res.qty < 0 || exchanged + RES_A_STONE * res.qty > EXCHANGE_A_DAY) {
+						SocketRefused(session, frame, "more than may be exchanged");
 						return;
 					}
-					long had;
-					cost.TryGetValue(RES_TYPES[res.res_type], out had);
-					cost[RES_TYPES[res.res_type]] = had + res.qty;
-					total += res.qty;
+					cost[RES_TYPES[res.res_type]] = RES_A_STONE * res.qty;
+					blocks += res.qty;
 				}
-				string refusal = total < RES_A_STONE ? "too little to exchange" : City.Pay(cost);
+				string refusal = blocks < 1 ? "nothing to exchange" : City.Pay(cost);
 				if (refusal != null) {
 					SocketRefused(session, frame, refusal);
 					return;
@@ -884,9 +977,9 @@ namespace StandInServer
 				foreach (ResCount res in request.resources) {
 					long had;
 					City.Exchanged.TryGetValue(res.res_type, out had);
-					City.Exchanged[res.res_type] = had + res.qty;
+					City.Exchanged[res.res_type] = had + RES_A_STONE * res.qty;
 				}
-				City.Stones[BLUE_STONE] += total / RES_A_STONE;
+				City.Stones[BLUE_STONE] += blocks;
 				ExchangeReply reply = new ExchangeReply { blue_stone = City.Stones[BLUE_STONE] };
 				for (int type = 1; type < RES_TYPES.Length; type++) reply.city_resources.Add(new ResCount { res_type = type, qty = City.Resources[RES_TYPES[type]] });
 				reply.exchanged_resources = City.Exchanged.Select(r => new ResCount { res_type = r.Key, qty = r.Value }).ToList();
@@ -1069,6 +1162,45 @@ namespace StandInServer
 				return new TroopAdvMessage { troop_type = troop, adv_lv = Level, adv_attrs = AdvAttrs.Of(Total.Zip(Curr, (t, c) => t + c).ToArray()) };
 			}
 		}
+	}
+
+	public partial class ManifestReply
+	{
+		[ProtoMember(13)] public List<ManifestBuilding> buildings = new List<ManifestBuilding>();
+		[ProtoMember(14)] public List<ManifestResearch> researchs = new List<ManifestResearch>();
+	}
+
+	[ProtoContract]
+	public class ManifestBuilding
+	{
+		[ProtoMember(1)] public List<string> city_type = new List<string>();
+		[ProtoMember(2)] public string type;
+		[ProtoMember(3)] public string location;
+		[ProtoMember(4)] public List<string> locations = new List<string>();
+		[ProtoMember(5)] public bool resource;
+		[ProtoMember(6)] public bool buildable;
+		[ProtoMember(7)] public int per_city;
+		[ProtoMember(8)] public List<ManifestLevel> buildinglevels = new List<ManifestLevel>();
+	}
+
+	[ProtoContract]
+	public class ManifestResearch
+	{
+		[ProtoMember(1, IsRequired = true)] public string type;
+		[ProtoMember(2)] public List<ManifestLevel> researchlevels = new List<ManifestLevel>();
+	}
+
+	// A level's requirements (the client's ProtoRequirementsVO).
+	[ProtoContract]
+	public class ManifestLevel
+	{
+		[ProtoMember(1)] public int level;
+		[ProtoMember(2)] public int time;
+		[ProtoMember(3, DataFormat = DataFormat.FixedSize)] public float ruby;
+		[ProtoMember(4)] public int population;
+		[ProtoMember(5)] public List<ManifestPair> resources = new List<ManifestPair>();
+		[ProtoMember(7)] public List<ManifestPair> buildings = new List<ManifestPair>();
+		[ProtoMember(8)] public List<ManifestPair> research = new List<ManifestPair>();
 	}
 
 	[ProtoContract]
