@@ -68,12 +68,17 @@ public static class PlayerHost
 
 	static void City()
 	{
+		// A page's slide tween (a dialog's pages: the buildings list, then the details) stands still
+		// until the code plays it.
+		Host.Holds<TweenPosition>(t => t.enabled = false);
 		// The building details page scrolls: its root is a scroll view too.
 		Host.Holds<BuildingDetails>(d => d.gameObject.AddComponent<ScrollView>());
 		// The troop and research lists' row templates are their own rows.
 		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
 		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
+		// The city status's taxes tab: its button changes the tax rate.
+		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 	}
 
 	static void Dragon()

@@ -46,6 +46,8 @@ public class TableView : ScrollView
 	private readonly List<float> rowSizes = new List<float>();
 	private int dataCount;
 	private bool editing;
+	// A reload asked before the data source was given (numOfRows), done once it is.
+	private bool reloadPending;
 
 	private bool ownMove;
 	private bool dragging;
@@ -157,6 +159,7 @@ public class TableView : ScrollView
 		}
 		rows.Clear();
 
+		reloadPending = numOfRows == null;
 		dataCount = numOfRows != null ? numOfRows(this) : 0;
 		rowStarts.Clear();
 		rowSizes.Clear();
@@ -378,6 +381,10 @@ public class TableView : ScrollView
 	public override void Update()
 	{
 		base.Update();
+		if (reloadPending && numOfRows != null)
+		{
+			ReloadData();
+		}
 		if (focusing)
 		{
 			focusElapsed += Time.deltaTime;
