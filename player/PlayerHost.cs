@@ -77,6 +77,18 @@ public static class PlayerHost
 		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
 		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
+		// The research dialog's researches tab is a research swap panel (its list and research page);
+		// the research page scrolls, and its buttons research and research at once.
+		Host.Holds<ResearchDialog>(d => d.researchSwapPanel.AddComponent<ResearchSwapPanel>());
+		Host.Holds<ResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<ResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton, "InstantResearch", d.instantResearchButton));
+		// The troop page scrolls; its buttons train, train at once and dismiss; the dismissal's
+		// button dismisses.
+		Host.Holds<TroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<TroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton, "Dismiss", d.dismissButton));
+		Host.Holds<DismissTroopsDialog>(d => Sends(d.gameObject, "Dismiss", d.dismissButton));
+		// A slider (the troop count's) has its thumb.
+		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 	}

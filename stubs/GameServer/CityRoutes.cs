@@ -69,6 +69,8 @@ namespace StandInServer
 		public const int FIELD_SLOTS = 11;
 		public const int LEVEL_SECONDS = 60;
 		public const int TROOP_FOOD = 10;
+		// Two trainings may wait in the garrison's queue, one after the other.
+		public const int UNITS_QUEUE = 2;
 		public const int RUBIES_A_LEVEL = 10;
 		// A job with this many seconds or fewer left may be finished for free.
 		public const int FREE_SPEEDUP_SECONDS = 300;
@@ -157,7 +159,9 @@ namespace StandInServer
 				job["id"] = NextId++;
 				job["queue"] = queue;
 				job["duration"] = duration;
-				job["run_at"] = Now() + duration;
+				// A training starts when the one before it ends.
+				int start = queue != "units" ? Now() : Jobs.Where(j => (string)j["queue"] == queue).Select(j => (int)j["run_at"]).DefaultIfEmpty(Now()).Max();
+				job["run_at"] = Math.Max(start, Now()) + duration;
 				Jobs.Add(job);
 				return job;
 			}
@@ -239,7 +243,7 @@ namespace StandInServer
 					{ "resource_rates", rates },
 					{ "boosts", new Dictionary<string, long>() },
 					{ "slots", new Dictionary<string, int> { { "city", CITY_SLOTS }, { "field", FIELD_SLOTS } } },
-					{ "queue_lengths", new Dictionary<string, int> { { "building", 1 }, { "research", 1 }, { "units", 1 }, { "march", 1 } } },
+					{ "queue_lengths", new Dictionary<string, int> { { "building", 1 }, { "research", 1 }, { "units", UNITS_QUEUE }, { "march", 1 } } },
 					{ "population", new Dictionary<string, int> { { "limit", 50 }, { "current", 45 }, { "laborers", 0 }, { "armed_forces", 0 }, { "rate", 0 } } },
 					{ "defense_mode", DefenseMode },
 					{ "defense_troop", new Dictionary<string, object>(DefenseTroop) },
@@ -355,11 +359,13 @@ namespace StandInServer
 		};
 		static readonly string[] FIELD_BUILDINGS = { "Farm", "Mine", "Quarry", "Lumbermill" };
 		// Each city has one and nobody builds it.
-		static readonly string[] FIXED_BUILDINGS = { "Fortress", "Wall" };
+		static readonly string[] FIXED_BUILDINGS = { "Fortress", "Wall", "DragonKeep", "WaterDragonKeep", "NightshadeDragonKeep", "EarthDragonKeep", "FireDragonKeep" };
 		static readonly string[] RESEARCHES = { "Agriculture", "Woodcraft", "Masonry", "Mining", "Metallurgy", "Clairvoyance", "RapidDeployment", "Ballistics" };
 
 		void CityManifest(ManifestReply manifest)
 		{
+			// A troop trained at once costs a ruby.
+			foreach (ManifestUnit unit in manifest.units) unit.ruby = 1;
 			foreach (KeyValuePair<string, int> building in CITY_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building.Key, "city", true, building.Value));
 			foreach (string building in FIELD_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building, "field", true, 0));
 			foreach (string building in FIXED_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building, "city", false, 1));
@@ -599,7 +605,7 @@ namespace StandInServer
 				string type = request.Param("units[unit_type]");
 				int quantity = CityIntParam(request, "units[quantity]");
 				if (quantity < 1) return Refused("nothing to train");
-				if (City.Job("units") != null) return Refused("training queue is full");
+				if (City.Jobs.Count(j => (string)j["queue"] == "units") >= UNITS_QUEUE) return Refused("training queue is full");
 				string shortOf = City.Pay(new Dictionary<string, long> { { "food", TROOP_FOOD * quantity } });
 				if (shortOf != null) return Refused(shortOf);
 				Dictionary<string, object> job = City.AddJob("units", quantity, new Dictionary<string, object> {
@@ -1168,6 +1174,11 @@ namespace StandInServer
 	{
 		[ProtoMember(13)] public List<ManifestBuilding> buildings = new List<ManifestBuilding>();
 		[ProtoMember(14)] public List<ManifestResearch> researchs = new List<ManifestResearch>();
+	}
+
+	public partial class ManifestUnit
+	{
+		[ProtoMember(6, DataFormat = DataFormat.FixedSize)] public float ruby;
 	}
 
 	[ProtoContract]

@@ -64,7 +64,7 @@ namespace StandInServer
 	}
 
 	[ProtoContract]
-	public class ManifestUnit
+	public partial class ManifestUnit
 	{
 		[ProtoMember(1)] public string type;
 		[ProtoMember(2)] public int time;
