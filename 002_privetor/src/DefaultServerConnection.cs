@@ -28,6 +28,11 @@ public class DefaultServerConnection : MonoBehaviour
 	/// requests addressed to the placeholder host of the code go to it instead.
 	/// </summary>
 	public const string SERVER_SETTING = "GAME_SERVER";
+	/// <summary>
+	/// The confirmationType of the dialogs that tell of a network error; closing one stops the
+	/// current guidance task (HandleNetErrorConfirmationCloseButtonClickCommand).
+	/// </summary>
+	public const string NETWORK_ERROR = "networkError";
 	private const string PLACEHOLDER_HOST = "www.gameserver.example";
 
 	private const float REQUEST_TIMEOUT = 30f;
@@ -287,6 +292,7 @@ public class DefaultServerConnection : MonoBehaviour
 			delegate {
 				ApplicationFacade.Instance.SendNotification("SERVER_RETRY_DIALOG_CLOSED");
 			});
+		confirmationVO.confirmationType = NETWORK_ERROR;
 		// The loading scene has its own retry dialog; the main scene uses the confirmation dialog.
 		if (MainContainer.Instance == null)
 		{

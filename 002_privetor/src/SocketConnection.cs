@@ -131,7 +131,9 @@ public class SocketConnection : DefaultSocketConnection
 		Debuger.LogWarning("socket not logined, request dropped : " + fp + " : " + fpc);
 		if (popuDisconnected)
 		{
-			ApplicationFacade.Instance.PopupConfirmDialog(new ConfirmationVO("Not connected to the server. Please try again later."));
+			ConfirmationVO notConnected = new ConfirmationVO("Not connected to the server. Please try again later.");
+			notConnected.confirmationType = DefaultServerConnection.NETWORK_ERROR;
+			ApplicationFacade.Instance.PopupConfirmDialog(notConnected);
 		}
 		if (onFailCallBack != null)
 		{
