@@ -51,7 +51,7 @@ namespace StandInServer
 		public const int STONE_RUBIES = 1;
 		public const int RES_A_STONE = 1000;
 		// The speed-up items and the seconds each takes off a job.
-		public static readonly Dictionary<string, int> SPEEDUP_SECONDS = new Dictionary<string, int> { { "SpeedUp5m", 300 } };
+		public static readonly Dictionary<string, int> SPEEDUP_SECONDS = new Dictionary<string, int> { { "SpeedUp1m", 60 }, { "SpeedUp5m", 300 } };
 		// The resources by the client's ResType numbers.
 		static readonly string[] RES_TYPES = { null, "food", "wood", "stone", "ore", "gold" };
 
@@ -59,8 +59,9 @@ namespace StandInServer
 		public const int LEVEL_SECONDS = 60;
 		public const int TROOP_FOOD = 10;
 		public const int RUBIES_A_LEVEL = 10;
-		// A job with this many seconds or fewer left may be finished for free.
-		public const int FREE_SPEEDUP_SECONDS = 300;
+		// A job with this many seconds or fewer left may be finished for free (under the shortest
+		// upgrade of a built building, so a longer job opens the speed-up dialog).
+		public const int FREE_SPEEDUP_SECONDS = 60;
 
 		// The capital as the server holds it.
 		public readonly StandInCity City = new StandInCity();

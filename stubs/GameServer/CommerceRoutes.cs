@@ -254,6 +254,7 @@ namespace StandInServer
 				string item = request.Param("item_name");
 				string refusal;
 				if (!Buy(item, Math.Max(1, IntParam(request, "quantity")), out refusal)) return Refused(refusal);
+				if (request.Param("job_id") != null) return UseSpeedUp(request, item, Math.Max(1, IntParam(request, "use_quantity")));
 				Add(PlayerItems, item, -Math.Max(1, IntParam(request, "use_quantity")));
 				return ItemReply();
 			}
@@ -269,6 +270,7 @@ namespace StandInServer
 			lock (m_CommerceLock) {
 				int held;
 				if (!PlayerItems.TryGetValue(item, out held) || held < quantity) return Refused("not enough items");
+				if (request.Param("job_id") != null) return UseSpeedUp(request, item, quantity);
 				PlayerItems[item] = held - quantity;
 				return ItemReply();
 			}

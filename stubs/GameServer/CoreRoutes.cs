@@ -1,9 +1,11 @@
 // Stand-in for the game server (not the real server): the answers to the core part's jobs beyond
 // the start (StartPath.cs): the e-mail accounts (sign up, sign in, password change and reset), the
-// gift codes, the Facebook profile save, the realm's wild land drops and the client's logs (slow
-// requests and loadings, errors). One e-mail account is known at first; it belongs to another
-// player than the start's, so signing in with it switches the game to that player. Passwords and
-// addresses that the client sends encrypted are read with the XXTea stand-in, as the client's.
+// gift codes, the Facebook profile save, the realm's wild land drops, the client's logs (slow
+// requests and loadings, errors), the player's language and the speed-up items (in the items
+// manifest, two held at first, each used on a job taking its time off it). One e-mail account is
+// known at first; it belongs to another player than the start's, so signing in with it switches
+// the game to that player. Passwords and addresses that the client sends encrypted are read with
+// the XXTea stand-in, as the client's.
 using System.Collections.Generic;
 using WooCode.Security;
 
@@ -12,7 +14,7 @@ namespace StandInServer
 	public partial class GameServer
 	{
 		public const string ACCOUNT_EMAIL = "other@example.com";
-		public const string ACCOUNT_PASSWORD = "secret";
+		public const string ACCOUNT_PASSWORD = "secret-7";
 		public const long ACCOUNT_NAID = 2002;
 		// SignupVO.RETURN_CODE_GC_BIND_OK and RETURN_CODE_GC_LOGIN: an e-mail bound to the device's
 		// account, and an account signed in on this device.
@@ -36,6 +38,10 @@ namespace StandInServer
 		string m_SignedInEmail;
 		readonly List<string> m_GiftCodesClaimed = new List<string>();
 		public string FacebookId;
+		// The player's language, as the device's last login named it.
+		public string Language;
+		// The speed-up item the player holds two of at first.
+		public const string SPEEDUP_ITEM = "SpeedUp1m";
 		// What the server was told or sent: password reset mails (the address), slow requests and
 		// loadings ("path msecs", "tag msecs"), and the client's errors (their event type).
 		public readonly List<string> PasswordMails = new List<string>();
@@ -59,6 +65,40 @@ namespace StandInServer
 			Routes["api/log/slow_net_log"] = request => Logged(SlowLogs, request.Param("path"), request.Param("msecs"));
 			Routes["api/log/slow_loading_log"] = request => Logged(SlowLogs, request.Param("tag"), request.Param("msecs"));
 			Routes["api/errors"] = request => Logged(ClientErrors, request.Param("_eventType"), request.Param("_eventLog"));
+			// The speed-up items (SPEEDUP_SECONDS) in the items manifest and the shop's speed-up
+			// tab: each takes its seconds off any job; the shop's price when it sells it.
+			ItemsParts.Add(diff => {
+				foreach (KeyValuePair<string, int> speedUp in SPEEDUP_SECONDS) {
+					int price;
+					bool sold = SHOP_ITEMS.TryGetValue(speedUp.Key, out price);
+					diff.store.Add(new ManifestItem { name = speedUp.Key, icon = speedUp.Key, type = "Items::Types::SpeedUp", price = sold ? price : 1,
+						player_level = 1, buyable = sold, usable = true, visible = true,
+						ext_args = new ItemArgs { target = "all", value = speedUp.Value, value_type = "by_time" } });
+					diff.sorted_items.Find(o => o.order_type == "speedup").order_list.Add(speedUp.Key);
+				}
+			});
+			lock (m_CommerceLock) PlayerItems[SPEEDUP_ITEM] = 2;
+		}
+
+		// Speed-up items used on a city's job (job_id, from the speed-up dialog), the player holding
+		// them: each one's seconds come off the job, which ends when they reach it. The answer
+		// carries the player's items and the city. Called with the commerce routes' lock held.
+		Reply UseSpeedUp(Request request, string item, int quantity)
+		{
+			int seconds;
+			if (!SPEEDUP_SECONDS.TryGetValue(item, out seconds)) return Refused("not a speed-up");
+			Dictionary<string, object> city;
+			lock (City.Lock) {
+				City.Settle();
+				Dictionary<string, object> job = SpedUpJob(request);
+				if (job == null) return Refused("no such job");
+				job["run_at"] = (int)job["run_at"] - seconds * quantity;
+				city = City.Json();
+			}
+			Add(PlayerItems, item, -quantity);
+			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+				{ "player", PlayerWithItems() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
+			} } });
 		}
 
 		Reply Logged(List<string> log, string what, string detail)

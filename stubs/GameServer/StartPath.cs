@@ -57,6 +57,8 @@ namespace StandInServer
 		{
 			Dictionary<string, object> capital;
 			lock (City.Lock) capital = City.Json();
+			Dictionary<string, int> items;
+			lock (m_CommerceLock) items = new Dictionary<string, int>(PlayerItems);
 			Dictionary<string, object> player = new Dictionary<string, object> {
 				{ "id", PLAYER_ID },
 				{ "name", "Player" },
@@ -65,7 +67,7 @@ namespace StandInServer
 				{ "city_ids", new[] { CAPITAL_ID } },
 				{ "level", PLAYER_LEVEL },
 				{ "rubies", 100 },
-				{ "items", new Dictionary<string, int>() },
+				{ "items", items },
 				{ "research", new Dictionary<string, int>() },
 				{ "boosts", new Dictionary<string, long>() },
 			};
@@ -73,6 +75,7 @@ namespace StandInServer
 			// The device's account (naid), when it is the e-mail account's (CoreRoutes.cs), else the
 			// returning player's.
 			long naid = request.Param("naid") == ACCOUNT_NAID.ToString() ? ACCOUNT_NAID : NAID;
+			Language = request.Param("language");
 			return Reply.Json(new Dictionary<string, object> {
 				{ "timestamp", System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
 				{ "_session_id", SESSION_ID },
@@ -259,5 +262,15 @@ namespace StandInServer
 		[ProtoMember(9, IsRequired = true)] public bool usable;
 		[ProtoMember(10, IsRequired = true)] public bool visible;
 		[ProtoMember(11, IsRequired = true)] public bool unique;
+		[ProtoMember(15)] public ItemArgs ext_args;
+	}
+
+	// What an item does (the client's ExtendedArgsPair): a speed-up's target queue and its seconds.
+	[ProtoContract]
+	public class ItemArgs
+	{
+		[ProtoMember(3)] public string target;
+		[ProtoMember(6, DataFormat = DataFormat.FixedSize)] public float value;
+		[ProtoMember(7)] public string value_type;
 	}
 }
