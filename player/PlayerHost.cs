@@ -39,6 +39,15 @@ public static class PlayerHost
 		// The confirmation's buttons send it Confirm, Cancel and Close; its tween tells it when done.
 		Host.Holds<LoadingSceneConfirmationDialog>(d => Sends(d.gameObject, "Confirm", d.confirmButton, "Cancel", d.cancelButton, "Close", d.closeButton));
 		Host.Holds<LoadingSceneConfirmationDialog>(d => d.GetComponent<UITweener>().eventReceiver = d.gameObject);
+		// The loading panel's logo shows the English one until the language's own loads.
+		Host.Holds<LoadingPanel>(p => p.logo1.mainTexture = Resources.Load("UITextures/loading/en_1") as Texture);
+		// The speed-up dialog's instant finish button, the e-mail login page's login button.
+		Host.Holds<JobSpeedupDialog>(d => Sends(d.gameObject, "OnInstant", d.btnInstant));
+		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin));
+		// The gift code page reads the code from its input's own label.
+		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);
+		// A language row's checkbox tells the row when it is clicked.
+		Host.Holds<SettingLanguageItem>(i => Sends(i.gameObject, "OnCheck", i.cbxSettings));
 		// The scene switch's curtain clips end by telling the curtain (its listener's OnSubmit).
 		Host.Holds<SceneSwitch>(s => Clips(s.curtain, 1f, "OnSubmit", "CloudGather", "CloudSpread"));
 	}

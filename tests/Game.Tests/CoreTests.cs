@@ -1,88 +1,240 @@
-using System;
-using System.IO;
-using PureMVC.Interfaces;
+using System.Linq;
 using StandInServer;
 using UnityEngine;
 using Xunit;
 
-// The core part's jobs: each test runs the start as the Unity player has it (the "Loading" scene,
-// then "Main" with the main resource) against the stand-in game server, to the city view with the
-// main chrome, then works through the game's own chrome, notifications and dialog ids.
+// The core part's jobs, each started as the player starts the game (to the city view with the
+// main chrome, the start's pop-ups closed) and worked through the chrome, the settings dialog, the
+// job bar and the dialogs' buttons against the stand-in game server.
 [Collection("Game")]
 public class CoreTests : GameTest
 {
+	// What the game threw while it started; each job's test starts with none.
+	readonly System.Exception[] thrownAtStart;
+
 	public CoreTests() : base(Start.Player)
 	{
+		thrownAtStart = Host.Exceptions.ToArray();
+		Host.Exceptions.Clear();
 	}
 
-	static bool CityViewUp()
+	// The start of a process: no proxy of an earlier test's game.
+	protected override void Reset()
 	{
-		return PlayerHost.CityViewUp();
+		SevenLoginRewardProxy.Clear();
 	}
 
-	// get_server -> login -> loading data -> "Main" -> StartupCommand -> the city view (the
-	// constructor): the Loading scene is gone and the common gameplay init asked for the
-	// post-login data.
+	// #1: get_server -> login -> loading data -> "Main" -> the city view (the constructor): the
+	// Loading scene is gone and the common gameplay init asked for the post-login data.
 	[Fact]
 	public void TheStartReachesTheCityViewWithTheChrome()
 	{
 		Assert.Equal(GameServer.NAID, ApplicationVO.naid);
 		Assert.Null(GameObject.Find("Loading"));
-		Assert.True(Host.RunUntil(() => System.Array.IndexOf(requests.ToArray(), "GET api/player/post_login 200") >= 0, 300));
+		Assert.True(Requested("GET api/player/post_login 200"));
+		Assert.Empty(thrownAtStart);
 	}
 
-	// Job #4: the chrome's map button shows the map (MapCommand -> MapMeditor) with the map's
-	// first-visit guidance; its city button shows the city view again; each second's heart beat
-	// adds the city's production to its resources.
+	// #1: the player restarts the game (the settings' refresh) while the server refuses
+	// connections: after the automatic retries the loading scene's retry dialog tells why; once the
+	// server is back, its confirm button starts the requests again, to the city view.
 	[Fact]
-	public void TheChromeSwitchesBetweenCityAndMapAndTheHeartBeats()
+	public void TheLoadingRetryDialogStartsTheRequestsAgain()
+	{
+		int port = server.Port;
+		server.Stop();
+		OpenSettings().SettingsPanel.list.HelpSettings.SendMessage("OnRefresh");
+		LoadingSceneConfirmationDialog retry = null;
+		RunUntil(() => (retry = ShownConfirmation()) != null);
+		Assert.Contains("refused", retry.description.text);
+		server.Start(port);
+		retry.confirmButton.SendMessage("OnClick");
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after the retry");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #4: the chrome's map button shows the map (its tiles and the first visit's guidance), its
+	// city button the city again; each second's heart beat adds the city's production.
+	[Fact]
+	public void TheChromeSwitchesToTheMapAndBackAndTheHeartBeats()
 	{
 		Chrome.SwitchToMap();
-		Assert.True(Host.RunUntil(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP
-			&& (Facade.RetrieveMediator(MainchromeMediator.NAME) as MainchromeMediator).ViewStateValue == MainchromeMediator.ViewState.MAP, 300));
-		Assert.True(Facade.HasMediator(MapMeditor.NAME));
-		Assert.Equal("misc_showmapview", (Facade.RetrieveProxy("guidance") as GuidanceProxy).CurrentTaskID);
+		RunUntil(() => ViewIs(SceneSwitch.ViewType.MAP, MainchromeMediator.ViewState.MAP) && Object.FindObjectsOfType<MapTile>().Length > 0);
+		Assert.Equal("misc_showmapview", Guidance.CurrentTaskID);
 		Chrome.SwitchToCity();
-		Assert.True(Host.RunUntil(CityViewUp, 300));
+		RunUntil(PlayerHost.CityViewUp);
 		long food = CityProxy.GetInstance().CityResources.resources["food"];
-		Assert.True(Host.RunUntil(() => CityProxy.GetInstance().CityResources.resources["food"] > food, 90));
+		RunUntil(() => CityProxy.GetInstance().CityResources.resources["food"] > food);
+		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #66: the chrome's settings button opens the settings dialog with its mediator.
+	// A request of the main scene fails (the server gone while the map loads): the confirmation
+	// tells of a network error, and closing it stops the guidance task running.
 	[Fact]
-	public void TheChromeOpensTheSettingsDialog()
+	public void ClosingANetworkErrorStopsTheGuidanceTask()
 	{
-		Chrome.OpenSettings();
-		Assert.True(Host.RunUntil(() => (Facade.RetrieveProxy("dialogs") as DialogsProxy).IsDialogOpened("settingsDialog"), 120));
-		Assert.NotNull(Facade.RetrieveMediator(SettingsDialogMediator.NAME));
+		Chrome.SwitchToMap();
+		RunUntil(() => Guidance.CurrentTaskID != null);
+		server.Stop();
+		OpenSettings().SettingsPanel.list.ServicesSettings.SendMessage("OnGiftGodeArea");
+		SendGiftCode(Object.FindObjectOfType<SettingsDialog>().GiftGodePanel, GameServer.GIFT_CODE);
+		LoadingSceneConfirmationDialog error = null;
+		RunUntil(() => (error = ShownConfirmation()) != null);
+		Assert.True((Facade.RetrieveMediator(ConfirmationMediator.NAME) as ConfirmationMediator).HasConfirmationTypeOpened("networkError"));
+		error.closeButton.SendMessage("OnClick");
+		RunUntil(() => Guidance.CurrentTaskID == null);
+		Assert.False(IsOpen(ConfirmationMediator.DIALOG_ID));
+		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #2: signing in with another player's e-mail account switches the game to that player: it
-	// starts again and comes back to the city view as them. A wrong password changes nothing.
+	// #2: signing in with another player's e-mail account switches the game to that player: it
+	// starts again and comes back to the city view as them. A password too short is refused before
+	// anything is sent.
 	[Fact]
 	public void AnEmailLoginSwitchesTheAccount()
 	{
-		ApplicationProxy app = Facade.RetrieveProxy("ApplicationProxy") as ApplicationProxy;
-		app.LoginPrivetor(GameServer.ACCOUNT_EMAIL, "wrong");
-		Host.Run(30);
-		Assert.Equal(GameServer.NAID, ApplicationVO.naid);
-		app.LoginPrivetor(GameServer.ACCOUNT_EMAIL, GameServer.ACCOUNT_PASSWORD);
-		Assert.True(Host.RunUntil(() => MainContainer.Instance == null || !CityViewUp(), 120), "the game did not restart");
-		Assert.True(Host.RunUntil(CityViewUp, 900), "no city view after the switch");
+		SettingsDialog settings = OpenSettings();
+		settings.SettingsPanel.list.ServicesSettings.SendMessage("OnLoginAccount");
+		Host.Run(10);
+		settings.PrivetorAccountPanel.SendMessage("OnLogin");
+		Host.Run(10);
+		PrivetorLoginPanel login = settings.PrivetorLoginPanel;
+		Type(login.txtEmail, GameServer.ACCOUNT_EMAIL);
+		Type(login.txtPwd, "short");
+		login.btnLogin.SendMessage("OnClick");
+		RunUntil(() => IsOpen(ConfirmationMediator.DIALOG_ID));
+		Assert.False(Requested("POST api/login_by_email 200"));
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		Type(login.txtEmail, GameServer.ACCOUNT_EMAIL);
+		Type(login.txtPwd, GameServer.ACCOUNT_PASSWORD);
+		login.btnLogin.SendMessage("OnClick");
+		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after the switch");
 		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
+		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #9: a building job shows as a bar of the job bar on the chrome; its speed-up button
-	// (the button message the bar is given) finishes the short job with the free speed-up.
+	// #9: a building job longer than the free speed-up: the job bar's speed-up opens the speed-up
+	// dialog with the free speed-up and the speed-up items; a held one-minute item takes its minute
+	// off the job at the server, which leaves it short enough for the free speed-up to end it.
 	[Fact]
-	public void TheJobBarFinishesAShortBuildingJobForFree()
+	public void AnItemOfTheSpeedUpDialogShortensTheJobAndTheFreeSpeedUpEndsIt()
 	{
-		Assert.True(Host.RunUntil(() => ApplicationVO.free_speedup > 0, 300), "no free speed-up after the post-login");
-		CityProxy.GetInstance().UpgradeBuilding(GameServer.CAPITAL_ID.ToString(), 3, "city");
+		JobSpeedupDialog dialog = OpenSpeedUpDialogOfAnUpgrade("Home");
+		ShopListItem[] rows = dialog.tableView.VisibleItems.Cast<ShopListItem>().ToArray();
+		Assert.Equal(new[] { true, false, false }, rows.Select(r => (r.Data as ShopItemVO).isFreeItem));
+		Assert.Equal(new[] { "SpeedUp5m", GameServer.SPEEDUP_ITEM }, rows.Skip(1).Select(r => (r.Data as ShopItemVO).name));
+		JobVO job = CityProxy.GetInstance().City.GetJob("building", false);
+		int runAt = job.run_at;
+		rows[2].SendMessage("UseItem");
+		RunUntil(() => CityProxy.GetInstance().City.GetJob(job.id).run_at <= runAt - 60);
+		Assert.Equal(1, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.SPEEDUP_ITEM));
+		dialog.btnInstant.SendMessage("OnClick");
+		RunUntil(() => CityProxy.GetInstance().City.GetJob(job.id) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
+		Assert.True(Requested("POST api/player_items/free_speedup 200"));
+		Assert.Equal(2, CityProxy.GetInstance().City.GetBuildingByType("Home").level);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #9: the speed-up dialog's instant finish ends the job for the rubies it shows.
+	[Fact]
+	public void TheSpeedUpDialogsInstantFinishEndsTheJobForRubies()
+	{
+		JobSpeedupDialog dialog = OpenSpeedUpDialogOfAnUpgrade("Garrison");
+		int rubies = PlayerProxy.Instance.PlayerVO.rubies;
+		int price = int.Parse(dialog.lblInstantRuby.text);
+		dialog.btnInstant.SendMessage("OnClick");
+		RunUntil(() => CityProxy.GetInstance().City.GetJob("building", false) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
+		Assert.Equal(rubies - price, PlayerProxy.Instance.PlayerVO.rubies);
+		Assert.Equal(3, CityProxy.GetInstance().City.GetBuildingByType("Garrison").level);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #66: the settings' gift code page sends the typed code: WELCOME gives its item once, then
+	// and for a wrong code the page shows the server's refusal.
+	[Fact]
+	public void AGiftCodeIsClaimedOnceAndAWrongOneRefused()
+	{
+		OpenSettings().SettingsPanel.list.ServicesSettings.SendMessage("OnGiftGodeArea");
+		GiftGodePanel gift = Object.FindObjectOfType<SettingsDialog>().GiftGodePanel;
+		int held = PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.GIFT_CODE_ITEM);
+		foreach (string[] sent in new[] { new[] { "welcome", "dialogs.giftcode.correct" }, new[] { "WELCOME", "dialogs.giftcode.used" }, new[] { "WELCOME2", "dialogs.giftcode.wrong" } })
+		{
+			SendGiftCode(gift, sent[0]);
+			RunUntil(() => gift.giftCardResult.text == sent[1]);
+		}
+		Assert.Equal(held + 1, server.PlayerItems[GameServer.GIFT_CODE_ITEM]);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #66: a language chosen in the settings' language list and confirmed with Done is saved, and
+	// the game starts again in it.
+	[Fact]
+	public void ALanguageChosenInTheSettingsIsSavedAndTheGameStartsAgainInIt()
+	{
+		SettingsDialog settings = OpenSettings();
+		settings.SettingsPanel.list.GeneralSettings.SendMessage("OnSetLanguage");
+		Host.Run(10);
+		SettingLanguageItem french = settings.LanguagePanel.tableView.VisibleItems.Cast<SettingLanguageItem>().First(row => (string)row.Data == "fr");
+		french.cbxSettings.SendMessage("OnClick");
+		settings.LanguagePanel.SendMessage("OnSettings");
+		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after the language change");
+		Assert.Equal("fr", GameSettings.getGameLanguage());
+		Assert.Equal("fr", server.Language);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static GuidanceProxy Guidance { get { return Facade.RetrieveProxy("guidance") as GuidanceProxy; } }
+
+	static bool ViewIs(SceneSwitch.ViewType view, MainchromeMediator.ViewState chrome)
+	{
+		return MainContainer.Instance.sceneSwitch.CurrentViewType == view
+			&& (Facade.RetrieveMediator(MainchromeMediator.NAME) as MainchromeMediator).ViewStateValue == chrome;
+	}
+
+	// The chrome's settings button, its dialog open.
+	static SettingsDialog OpenSettings()
+	{
+		Chrome.OpenSettings();
+		RunUntil(() => IsOpen("settingsDialog"));
+		Host.Run(10);
+		return Object.FindObjectOfType<SettingsDialog>();
+	}
+
+	// The player types into an input field, which had what was typed before cleared.
+	static void Type(UIInput input, string text)
+	{
+		input.text = string.Empty;
+		input.SendMessage("OnSelect", true);
+		input.SendMessage("OnInput", text);
+	}
+
+	// The confirmation shown (the loading scene's or the main scene's).
+	static LoadingSceneConfirmationDialog ShownConfirmation()
+	{
+		return Object.FindObjectsOfType<LoadingSceneConfirmationDialog>().FirstOrDefault(d => d.vo != null && d.gameObject.activeInHierarchy);
+	}
+
+	static void SendGiftCode(GiftGodePanel gift, string code)
+	{
+		Type(gift.CurrentGiftGode, code);
+		gift.SendMessage("SendMessageGiftGodeBtn");
+	}
+
+	// The building tapped, its upgrade button pressed, then its job's speed-up button of the job
+	// bar: the speed-up dialog open.
+	static JobSpeedupDialog OpenSpeedUpDialogOfAnUpgrade(string building)
+	{
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType(building).slot);
+		RunUntil(() => IsOpen("buildingDetails"));
+		Host.Run(10);
+		Object.FindObjectOfType<BuildingDetails>().ConstructButton.SendMessage("OnClick");
 		JobVO job = null;
-		Assert.True(Host.RunUntil(() => (job = CityProxy.GetInstance().City.GetJob("building", false)) != null && Chrome.jobView.buildTabs.ContainsKey(job), 120));
+		RunUntil(() => (job = CityProxy.GetInstance().City.GetJob("building", false)) != null && Chrome.jobView.buildTabs.ContainsKey(job));
 		Chrome.jobView.buildTabs[job].transform.FindChild("SpeedupButton").SendMessage("OnClick");
-		Assert.True(Host.RunUntil(() => CityProxy.GetInstance().City.GetJob("building", false) == null, 120));
-		Assert.Contains("POST api/player_items/free_speedup 200", requests);
+		RunUntil(() => IsOpen(JobSpeedupDialogMediator.NAME));
+		Host.Run(10);
+		return Object.FindObjectOfType<JobSpeedupDialog>();
 	}
 }
