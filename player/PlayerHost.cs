@@ -72,6 +72,10 @@ public static class PlayerHost
 
 	static void Dragon()
 	{
+		// The keep's skill tab shows a dragon's four common skills.
+		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
+		// A slider (the keep's experience bar) holds its foreground.
+		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
 	}
 
 	static void Alliance()

@@ -88,6 +88,11 @@ public class CityMeditor : CitySceneMediator
 
 		(GetCityView() as CityView).LoadCityAnimation();
 
+		// The city's dragons, each with its mediator at its point (CityProxy.MergeDragons adds
+		// those a later city update brings).
+		foreach (GreatDragon dragon in CityProxy.GetInstance().City.Dragons)
+			if (!Facade.HasMediator(dragon.type)) Facade.RegisterMediator(DragonMediator.CreateInstance(dragon.type, GetDragonPoint(dragon.type), "city", 1));
+
 		UpdateWheelGameIcon();
 
 		RubymineProxy rubymineProxy = ApplicationFacade.Instance.RetrieveProxy("RubymineProxy") as RubymineProxy;

@@ -111,6 +111,10 @@ namespace StandInServer
 				AddBuilding("Altar", 1, 9, "city");
 				AddBuilding("OfficerQuarter", 1, 7, "city");
 				AddBuilding("Farm", 1, 0, "field");
+				// The dragons' keeps and the Basilica where the client looks for them (DragonRoutes.cs).
+				AddBuilding("DragonKeep", 1, 2, "city");
+				AddBuilding("WaterDragonKeep", 1, 31, "city");
+				AddBuilding("Basilica", 1, 35, "city");
 				Wilds.Add(new[] { 101, 102 });
 				Marches.Add(new Dictionary<string, object> {
 					{ "id", 7L }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", 0 },
@@ -224,7 +228,7 @@ namespace StandInServer
 					{ "resources", new Dictionary<string, long>(Resources) },
 					{ "resource_rates", rates },
 					{ "boosts", new Dictionary<string, long>() },
-					{ "slots", new Dictionary<string, int> { { "city", 32 }, { "field", 11 } } },
+					{ "slots", new Dictionary<string, int> { { "city", 36 }, { "field", 11 } } },
 					{ "queue_lengths", new Dictionary<string, int> { { "building", 1 }, { "research", 1 }, { "units", 1 }, { "march", 1 } } },
 					{ "population", new Dictionary<string, int> { { "limit", 50 }, { "current", 45 }, { "laborers", 0 }, { "armed_forces", 0 }, { "rate", 0 } } },
 					{ "defense_mode", DefenseMode },

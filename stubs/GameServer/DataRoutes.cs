@@ -24,7 +24,6 @@ namespace StandInServer
 			manifest.troop_recovery = new ManifestTroopRecovery { recovery_rate = 0.5 };
 			manifest.dragon_feeds = "id,min_level,max_level,exp,times_price,name,buyable\n1,1,10,100,1-10:5-40,Meat,true\n";
 			manifest.dragon_levels = "id,level,item,total_exp,life,melee,ranged,defense,range,speed,load,might,dragon_id,transform,upkeep\n1,1,,0,100,10,10,10,1,10,10,100,1,0,0\n";
-			manifest.dragon_skill_value = new ManifestEmpty();
 			foreach (string pve in new[] { "wild", "anthropus_camp", "wildboss" }) {
 				ManifestRecommendedTroops recommended = new ManifestRecommendedTroops { type = pve };
 				for (int level = 0; level <= 10; level++) {
@@ -60,7 +59,6 @@ namespace StandInServer
 		[ProtoMember(29)] public List<ManifestRecommendedTroops> recommended_troops = new List<ManifestRecommendedTroops>();
 		[ProtoMember(33, IsRequired = true)] public string dragon_feeds;
 		[ProtoMember(34, IsRequired = true)] public string dragon_levels;
-		[ProtoMember(35, IsRequired = true)] public ManifestEmpty dragon_skill_value;
 	}
 
 	[ProtoContract]

@@ -30,6 +30,11 @@ namespace StandInServer
 		public static readonly string[] DragonTypes = { null, "GreatDragon", "WaterDragon", "NightshadeDragon", "EarthDragon", "FireDragon", "ToxicDragon", "FrostDragon", "DarkDragon", "SilverDragon", "VoidDragon" };
 
 		public const int DRAGON_MAX_LEVEL = 10;
+		// Every third level is reached with an upgrade and this item, not by feeding.
+		public const int GATE_EVERY = 3;
+		public const string DRAGON_UPGRADE_ITEM = "DragonHeart";
+		// The water dragon's egg, which hatches it.
+		public const string WATER_DRAGON_EGG = "WaterDragonEgg";
 		public const int SKILL_MAX_LEVEL = 10;
 		public const int CAVE_FREE_PLAYS = 5;
 		public const string ARENA_PRIZE = "BeginnerChestOne";
@@ -37,18 +42,22 @@ namespace StandInServer
 		// One lock for the whole dragon state; the routes run on the thread pool.
 		readonly object m_Dragons = new object();
 
-		// dragon id -> experience / level; food id -> held / last bought (unix time); dragon id ->
-		// skill levels by position (0: locked).
-		public readonly Dictionary<int, int> DragonExp = new Dictionary<int, int> { { 1, 0 } };
-		public readonly Dictionary<int, int> DragonLevel = new Dictionary<int, int> { { 1, 2 } };
-		public readonly Dictionary<int, int> DragonFeed = new Dictionary<int, int>();
+		// dragon id -> experience within its level / level (1: an egg); food id -> held / bought
+		// today; dragon id -> skill levels by position (0: locked). The great dragon has
+		// grown to level 8 (what the arena takes), short of its next, gated level; the water dragon
+		// is an egg.
+		public readonly Dictionary<int, int> DragonExp = new Dictionary<int, int> { { 1, 690 }, { 2, 0 } };
+		public readonly Dictionary<int, int> DragonLevel = new Dictionary<int, int> { { 1, 8 }, { 2, 1 } };
+		public readonly Dictionary<int, int> DragonFeed = new Dictionary<int, int> { { 1, 20 }, { 2, 1 } };
 		public readonly Dictionary<int, int> DragonFeedBoughtTime = new Dictionary<int, int>();
 		public readonly Dictionary<int, int[]> DragonSkills = new Dictionary<int, int[]> { { 1, new[] { 1, 0, 0, 0 } } };
 		public readonly Dictionary<int, int[]> DragonSkillExp = new Dictionary<int, int[]> { { 1, new int[4] } };
-		public int DragonPlayerLevel = 5;
 		public int CaveTrainSeconds = 60;
 		public string DragonFormation = "1,,,,,";
 
+		// The foods: id, name, experience a food, and the price from each purchase of the day on
+		// ("1-10:5-40": 10 rubies from the first, 40 from the fifth).
+		static readonly object[][] DragonFoods = { new object[] { 1, "Meat", 10, "1-10:5-40" }, new object[] { 2, "Fish", 100, "1-20" } };
 		// The five training caves (the first open, the others locked behind a level or rubies) and the
 		// arena with its opponents.
 		public readonly List<Dictionary<string, object>> DragonCaves = new List<Dictionary<string, object>>();
@@ -78,7 +87,7 @@ namespace StandInServer
 			DragonArena["desc"] = "Three fights a day";
 			DragonArena["best_rewards"] = new Dictionary<string, int> { { ARENA_PRIZE, 1 } };
 			DragonArena["times"] = 3;
-			DragonArena["fight_info"] = new Dictionary<string, int> { { "win", 0 }, { "lose", 0 } };
+			DragonArena["fight_info"] = new Dictionary<string, int> { { "win", 0 }, { "lose", 0 }, { "left_time", 3 } };
 			DragonArena["rank"] = 0;
 			DragonArena["point"] = 0;
 			DragonArena["chain"] = 0;
@@ -92,12 +101,18 @@ namespace StandInServer
 					{ "dragon_level", new Dictionary<string, int> { { "1", 2 + 2 * i }, { (i + 2).ToString(), 1 + 2 * i } } },
 				});
 
-			// The capital's dragons and the player's dragon data are this part's: the sign-in, the
-			// city and the data after sign-in carry them.
-			foreach (string path in new[] { "api/login", "api/cities/" + CAPITAL_ID + ".json", "api/player/post_login" }) {
+			// The capital's dragons are this part's: the sign-in and the city carry them, the data
+			// after sign-in the dragons' experience, levels, food and skills.
+			foreach (string path in new[] { "api/login", "api/cities/" + CAPITAL_ID + ".json" }) {
 				HttpHandler inner;
 				if (Routes.TryGetValue(path, out inner)) Routes[path] = request => WithDragons(inner(request));
 			}
+			PostLoginParts.Add(DragonPostLogin);
+			ManifestParts.Add(DragonManifest);
+			ItemsParts.Add(DragonItems);
+			PlayerItems[DRAGON_UPGRADE_ITEM] = 1;
+			PlayerItems[WATER_DRAGON_EGG] = 1;
+			Routes["api/player_items/" + WATER_DRAGON_EGG + ".json"] = HatchEgg;
 			Routes["api/dragon/buy_feed/*"] = BuyFeed;
 			Routes["api/dragon/feed/*"] = Feed;
 			Routes["api/dragon/upgrade/*"] = UpgradeDragon;
@@ -127,24 +142,96 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_SOUL, SOUL_REMOVE_SLOT)] = RemoveSlotSoul;
 		}
 
+		// The sign-in's capital and the city, with the player's dragons.
 		Reply WithDragons(Reply reply)
 		{
 			if (reply.Status != 200) return reply;
 			JObject body = JObject.Parse(Encoding.UTF8.GetString(reply.Body));
-			JObject result = body["result"] as JObject;
-			JObject city = (body["capital"] ?? body["city"] ?? (result != null ? result["city"] : null)) as JObject;
-			lock (m_Dragons) {
-				if (city != null) city["all_dragons"] = JToken.FromObject(CityDragons());
-				if (result != null && result["dragon_exp"] != null) {
-					result["dragon_exp"] = JToken.FromObject(DragonExp);
-					result["dragon_level"] = JToken.FromObject(DragonLevel);
-					result["dragon_feed"] = JToken.FromObject(DragonFeed);
-					result["dragon_feed_bought_time"] = JToken.FromObject(DragonFeedBoughtTime);
-					result["dragon_skills"] = JToken.FromObject(DragonSkills);
-					result["skill_exp"] = JToken.FromObject(DragonSkillExp);
-				}
-			}
+			JObject city = (body["capital"] ?? body["city"]) as JObject;
+			lock (m_Dragons) if (city != null) city["all_dragons"] = JToken.FromObject(CityDragons());
 			return new Reply { Status = reply.Status, ContentType = reply.ContentType, Body = Encoding.UTF8.GetBytes(body.ToString(Formatting.None)) };
+		}
+
+		void DragonPostLogin(Dictionary<string, object> result)
+		{
+			lock (m_Dragons) {
+				result["dragon_exp"] = new Dictionary<int, int>(DragonExp);
+				result["dragon_level"] = new Dictionary<int, int>(DragonLevel);
+				result["dragon_feed"] = new Dictionary<int, int>(DragonFeed);
+				result["dragon_feed_bought_time"] = new Dictionary<int, int>(DragonFeedBoughtTime);
+				result["dragon_skills"] = DragonSkills.ToDictionary(kv => kv.Key, kv => (int[])kv.Value.Clone());
+				result["skill_exp"] = DragonSkillExp.ToDictionary(kv => kv.Key, kv => (int[])kv.Value.Clone());
+			}
+		}
+
+		// The dragons' part of the manifest: the foods, the levels of each dragon (what a level
+		// gives, the experience it takes, the item of a gated level), which dragons and eggs are
+		// open, the skills' values and the training caves' costs.
+		void DragonManifest(ManifestReply manifest)
+		{
+			manifest.dragon_feeds = "id,min_level,max_level,exp,times_price,name,buyable\n"
+				+ string.Concat(DragonFoods.Select(f => f[0] + ",1," + DRAGON_MAX_LEVEL + "," + f[2] + "," + f[3] + "," + f[1] + ",true\n"));
+			StringBuilder levels = new StringBuilder("id,level,item,total_exp,life,melee,ranged,defense,range,speed,load,might,dragon_id,transform,upkeep\n");
+			for (int dragon = 1; dragon < DragonTypes.Length; dragon++)
+				for (int level = 1; level <= DRAGON_MAX_LEVEL; level++)
+					levels.Append(string.Join(",", (dragon - 1) * DRAGON_MAX_LEVEL + level, level, level % GATE_EVERY == 0 ? DRAGON_UPGRADE_ITEM : string.Empty,
+						LevelNeed(level), 100 * level, 10 * level, 10 * level, 10 * level, 1, 10, 10 * level, 100 * level, dragon, DragonForm(level), 1)).Append('\n');
+			manifest.dragon_levels = levels.ToString();
+			manifest.switchs.Add(DragonSwitch("dragons", "GreatDragon", "WaterDragon"));
+			manifest.switchs.Add(DragonSwitch("obtain_dragon_egg", "WaterDragon"));
+			for (int dragon = 1; dragon < DragonTypes.Length; dragon++) {
+				ManifestDragonSkill skill = new ManifestDragonSkill();
+				for (int level = 1; level <= SKILL_MAX_LEVEL; level++) skill.dragon.Add(new ManifestSkillValue { value = level, item_num = 1, base_value = 10 * level, add_might = 5 * level, exp = 100 });
+				manifest.dragon_skill_value.dragon_skill_values.Add(skill);
+			}
+		}
+
+		static ManifestSwitch DragonSwitch(string type, params string[] on)
+		{
+			ManifestSwitch values = new ManifestSwitch { type = type };
+			foreach (string key in on) values.values.Add(new ManifestValue { key = key, value_bool = true });
+			return values;
+		}
+
+		// The dragons' items: the upgrade item of the gated levels and the water dragon's egg.
+		static void DragonItems(ItemsManifestDiff diff)
+		{
+			diff.store.Add(new ManifestItem { name = DRAGON_UPGRADE_ITEM, icon = DRAGON_UPGRADE_ITEM.ToLower(), type = "Items::Types::DragonUpgrade", player_level = 1, visible = true });
+			diff.store.Add(new ManifestItem { name = WATER_DRAGON_EGG, icon = "waterdragonegg", type = "Items::Types::DragonEgg", player_level = 1, usable = true, visible = true,
+				ext_args = new ManifestItemArgs { dragon_type = "WaterDragon" } });
+		}
+
+		// The experience a dragon gains within the level below to reach a level.
+		public static int LevelNeed(int level)
+		{
+			return 100 * (level - 1);
+		}
+
+		// The dragon's form at a level: young up to level 3, grown after.
+		static int DragonForm(int level)
+		{
+			return level < 4 ? 0 : 1;
+		}
+
+		// A level reached by feeding or training, not by an upgrade with its item.
+		static bool FedLevel(int level)
+		{
+			return level % GATE_EVERY != 0;
+		}
+
+		// The dragon takes experience: the levels it reaches by feeding follow, and before a gated
+		// level the experience stops at what the level takes.
+		void GainExp(int dragon, int exp)
+		{
+			DragonExp[dragon] += exp;
+			while (DragonLevel[dragon] < DRAGON_MAX_LEVEL && DragonExp[dragon] >= LevelNeed(DragonLevel[dragon] + 1)) {
+				if (!FedLevel(DragonLevel[dragon] + 1)) {
+					DragonExp[dragon] = LevelNeed(DragonLevel[dragon] + 1);
+					break;
+				}
+				DragonExp[dragon] -= LevelNeed(DragonLevel[dragon] + 1);
+				DragonLevel[dragon]++;
+			}
 		}
 
 		// The player's dragons as the city lists them, each at home with full life.
@@ -152,11 +239,10 @@ namespace StandInServer
 		{
 			return DragonLevel.OrderBy(kv => kv.Key).Select(kv => new Dictionary<string, object> {
 				{ "type", DragonTypes[kv.Key] }, { "level", kv.Value }, { "life", 100 * kv.Value }, { "maximum_life", 100 * kv.Value },
-				{ "recovery_rate", 3600 }, { "is_in_city", true }, { "is_in_defense", false }, { "transform", 0 }, { "name", DragonTypes[kv.Key] },
+				{ "recovery_rate", 3600 }, { "is_in_city", true }, { "is_in_defense", false }, { "transform", DragonForm(kv.Value) }, { "name", DragonTypes[kv.Key] },
 				{ "armors", ArmorKinds.ToDictionary(k => k, k => DragonArmorWorn.ContainsKey(WornKey(DragonTypes[kv.Key], k)) ? DragonArmorWorn[WornKey(DragonTypes[kv.Key], k)] : null) },
 			}).ToList();
 		}
-
 
 		static Reply DragonResult(Dictionary<string, object> result, bool success = true)
 		{
@@ -174,25 +260,23 @@ namespace StandInServer
 			return Array.IndexOf(DragonTypes, type);
 		}
 
-		// Total experience a dragon needs for a level; every fifth level also needs an upgrade.
-		public static int DragonLevelExp(int level)
-		{
-			return 100 * (level - 1) * level / 2;
-		}
-
 		// ---- dragon keep: food, feeding, level-up, skills, formation, armour ----
 
+		// One food for the price of the day's next purchase.
 		Reply BuyFeed(Request request)
 		{
 			int food = int.Parse(DragonSegments(request).Last());
-			int price = 5 * food;
+			object[] template = DragonFoods.FirstOrDefault(f => (int)f[0] == food);
 			lock (m_Dragons) {
+				int bought = DragonFeedBoughtTime.ContainsKey(food) ? DragonFeedBoughtTime[food] : 0;
+				int price = template == null ? 0 : ((string)template[3]).Split(':').Select(t => t.Split('-').Select(int.Parse).ToArray())
+					.Where(t => t[0] <= bought + 1).Select(t => t[1]).LastOrDefault();
 				lock (City.Lock) {
-					if (City.Rubies < price) return Reply.Error(422, "not enough rubies");
+					if (template == null || City.Rubies < price) return Reply.Error(422, "not enough rubies");
 					City.Rubies -= price;
 				}
 				DragonFeed[food] = (DragonFeed.ContainsKey(food) ? DragonFeed[food] : 0) + 1;
-				DragonFeedBoughtTime[food] = Now();
+				DragonFeedBoughtTime[food] = bought + 1;
 				return DragonResult(new Dictionary<string, object> {
 					{ "dragon_feed", DragonFeed }, { "dragon_feed_bought_time", DragonFeedBoughtTime },
 					{ "dragon_feed_price_change", DragonFeed.Keys.ToDictionary(k => k, k => false) },
@@ -200,36 +284,67 @@ namespace StandInServer
 			}
 		}
 
-		// dragon/feed/{dragon}/{food}/{quantity}: each food gives 10 experience per food id (and the
-		// player one), and the level follows the experience up to the next level that needs an
-		// upgrade.
+		// dragon/feed/{dragon}/{food}/{quantity}: the food's experience for each one (and the player
+		// one each).
 		Reply Feed(Request request)
 		{
 			string[] s = DragonSegments(request);
 			int dragon = int.Parse(s[s.Length - 3]), food = int.Parse(s[s.Length - 2]), quantity = int.Parse(s[s.Length - 1]);
+			object[] template = DragonFoods.FirstOrDefault(f => (int)f[0] == food);
 			lock (m_Dragons) {
-				if (!DragonLevel.ContainsKey(dragon)) return Reply.Error(404, "no such dragon");
+				if (!DragonLevel.ContainsKey(dragon) || DragonLevel[dragon] < 2 || template == null) return Reply.Error(404, "no such dragon or food");
 				int held = DragonFeed.ContainsKey(food) ? DragonFeed[food] : 0;
 				if (quantity < 1 || held < quantity) return Reply.Error(422, "not enough food");
 				DragonFeed[food] = held - quantity;
-				DragonExp[dragon] += 10 * food * quantity;
+				GainExp(dragon, (int)template[2] * quantity);
 				long playerExp;
 				lock (City.Lock) playerExp = City.Exp += quantity;
-				while (DragonLevel[dragon] < DRAGON_MAX_LEVEL && (DragonLevel[dragon] + 1) % 5 != 0 && DragonExp[dragon] >= DragonLevelExp(DragonLevel[dragon] + 1))
-					DragonLevel[dragon]++;
 				return DragonResult(DragonReply(new Dictionary<string, object> { { "dragon_feed", DragonFeed }, { "exp", playerExp } }));
 			}
 		}
 
+		// A dragon with the experience of its next level goes up, a gated level taking its item.
 		Reply UpgradeDragon(Request request)
 		{
 			int dragon = int.Parse(DragonSegments(request).Last());
 			lock (m_Dragons) {
 				if (!DragonLevel.ContainsKey(dragon)) return Reply.Error(404, "no such dragon");
 				int level = DragonLevel[dragon];
-				if (level >= DRAGON_MAX_LEVEL || DragonExp[dragon] < DragonLevelExp(level + 1)) return Reply.Error(422, "not enough experience");
+				if (level >= DRAGON_MAX_LEVEL || DragonExp[dragon] < LevelNeed(level + 1)) return Reply.Error(422, "not enough experience");
+				var items = new Dictionary<string, int>();
+				if (!FedLevel(level + 1)) {
+					lock (m_CommerceLock) {
+						int held;
+						if (!PlayerItems.TryGetValue(DRAGON_UPGRADE_ITEM, out held) || held < 1) return Reply.Error(422, "no " + DRAGON_UPGRADE_ITEM);
+						items[DRAGON_UPGRADE_ITEM] = PlayerItems[DRAGON_UPGRADE_ITEM] = held - 1;
+					}
+				}
+				DragonExp[dragon] -= LevelNeed(level + 1);
 				DragonLevel[dragon] = level + 1;
-				return DragonResult(DragonReply(new Dictionary<string, object> { { "items", new Dictionary<string, int>() } }));
+				return DragonResult(DragonReply(new Dictionary<string, object> { { "items", items } }));
+			}
+		}
+
+		// Using the water dragon's egg hatches it: the reply carries the player and the city with
+		// the dragon at level 2.
+		Reply HatchEgg(Request request)
+		{
+			if (request.Method != "DELETE") return Refused("no such request");
+			lock (m_Dragons) {
+				lock (m_CommerceLock) {
+					int held;
+					if (!PlayerItems.TryGetValue(WATER_DRAGON_EGG, out held) || held < 1 || DragonLevel[2] > 1) return Refused("no egg to hatch");
+					PlayerItems[WATER_DRAGON_EGG] = held - 1;
+				}
+				DragonLevel[2] = 2;
+				DragonExp[2] = 0;
+				SkillsOf(2);
+				Dictionary<string, object> city;
+				lock (City.Lock) city = City.Json();
+				city["all_dragons"] = CityDragons();
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+					{ "player", PlayerWithItems() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
+				} } });
 			}
 		}
 
@@ -434,7 +549,7 @@ namespace StandInServer
 				if (cave == null || (int)cave["cave_status"] != 0) return DragonResult(new Dictionary<string, object>(), false);
 				int number = (int)cave["unlock_number"];
 				if ((string)cave["unlock_category"] == "level") {
-					if (DragonPlayerLevel < number) return DragonResult(new Dictionary<string, object>(), false);
+					if (PLAYER_LEVEL < number) return DragonResult(new Dictionary<string, object>(), false);
 				} else {
 					lock (City.Lock) {
 						if (City.Rubies < number) return DragonResult(new Dictionary<string, object>(), false);
@@ -454,9 +569,7 @@ namespace StandInServer
 				int id = cave == null ? -1 : DragonId((string)cave["dragon"]);
 				if (cave == null || (int)cave["cave_status"] != 3 || id < 1 || (string)cave["dragon"] != request.Param("dragon"))
 					return DragonResult(new Dictionary<string, object>(), false);
-				DragonExp[id] += (int)cave["gain_exp"];
-				while (DragonLevel[id] < DRAGON_MAX_LEVEL && (DragonLevel[id] + 1) % 5 != 0 && DragonExp[id] >= DragonLevelExp(DragonLevel[id] + 1))
-					DragonLevel[id]++;
+				GainExp(id, (int)cave["gain_exp"]);
 				cave["cave_status"] = 1;
 				cave["dragon"] = string.Empty;
 				cave["gain_exp"] = 0;
@@ -605,6 +718,7 @@ namespace StandInServer
 				DragonArena["win_streak"] = win ? (int)DragonArena["win_streak"] + 1 : 0;
 				DragonArena["point"] = (int)DragonArena["point"] + (win ? 10 : 1);
 				DragonArena["times"] = (int)DragonArena["times"] - 1;
+				fights["left_time"] = (int)DragonArena["times"];
 				var result = new Dictionary<string, object> {
 					{ "is_robot", false }, { "win", win }, { "w", fights["win"] }, { "l", fights["lose"] }, { "match_left", DragonArena["times"] },
 					{ "winning_streak", DragonArena["win_streak"] }, { "max_winning_streak", DragonArena["win_streak"] },
@@ -793,5 +907,93 @@ namespace StandInServer
 	public class SoulInfoWrap
 	{
 		[ProtoMember(1, IsRequired = true)] public SoulInfoReply soul_info;
+	}
+}
+
+namespace StandInServer
+{
+	// The dragons' part of the manifest, with the field numbers of the client's privetor.ProtoManifest.
+	public partial class ManifestReply
+	{
+		[ProtoMember(24)] public List<ManifestSwitch> switchs = new List<ManifestSwitch>();
+		[ProtoMember(35, IsRequired = true)] public ManifestDragonSkillValues dragon_skill_value = new ManifestDragonSkillValues();
+		[ProtoMember(40)] public ManifestDragonTrain dragon_train;
+	}
+
+	[ProtoContract]
+	public class ManifestSwitch
+	{
+		[ProtoMember(1, IsRequired = true)] public string type;
+		[ProtoMember(2)] public List<ManifestValue> values = new List<ManifestValue>();
+	}
+
+	// A switch's or constant's value (the client's StringValuePair).
+	[ProtoContract]
+	public class ManifestValue
+	{
+		[ProtoMember(1, IsRequired = true)] public string key;
+		[ProtoMember(2)] public int value_int;
+		[ProtoMember(3)] public string value_str;
+		[ProtoMember(4)] public bool value_bool;
+	}
+
+	// An item's extended arguments (the client's ExtendedArgsPair): the dragon an egg hatches.
+	public partial class ManifestItem
+	{
+		[ProtoMember(15)] public ManifestItemArgs ext_args;
+	}
+
+	[ProtoContract]
+	public class ManifestItemArgs
+	{
+		[ProtoMember(1)] public string dragon_type;
+	}
+
+	[ProtoContract]
+	public class ManifestDragonTrain
+	{
+		[ProtoMember(1)] public List<ManifestTrainConsume> dragon_train_consume = new List<ManifestTrainConsume>();
+		[ProtoMember(2, IsRequired = true)] public string unlock_cave5_resource_type;
+		[ProtoMember(3, IsRequired = true)] public int unlock_cave5_resource_number;
+		[ProtoMember(4, IsRequired = true)] public int dragon_train_times;
+		[ProtoMember(5, IsRequired = true)] public int unlock_cave2_level;
+		[ProtoMember(6, IsRequired = true)] public int unlock_cave3_level;
+	}
+
+	// What a training of a dragon of a level costs and gives, normal and advanced.
+	[ProtoContract]
+	public class ManifestTrainConsume
+	{
+		[ProtoMember(1, IsRequired = true)] public int level;
+		[ProtoMember(2, IsRequired = true)] public string normal_consume_type;
+		[ProtoMember(3, IsRequired = true)] public int normal_consume_number;
+		[ProtoMember(4, IsRequired = true)] public int normal_exp;
+		[ProtoMember(5, IsRequired = true)] public string advance_consume_type;
+		[ProtoMember(6, IsRequired = true)] public int advance_consume_number;
+		[ProtoMember(7, IsRequired = true)] public int advance_exp;
+		[ProtoMember(8, IsRequired = true)] public int duration;
+	}
+
+	[ProtoContract]
+	public class ManifestDragonSkillValues
+	{
+		[ProtoMember(1)] public List<ManifestDragonSkill> dragon_skill_values = new List<ManifestDragonSkill>();
+	}
+
+	[ProtoContract]
+	public class ManifestDragonSkill
+	{
+		[ProtoMember(1)] public List<ManifestSkillValue> dragon = new List<ManifestSkillValue>();
+	}
+
+	// A skill level's values (the client's ValueVO).
+	[ProtoContract]
+	public class ManifestSkillValue
+	{
+		[ProtoMember(1, IsRequired = true)] public double value;
+		[ProtoMember(2, IsRequired = true)] public int item_num;
+		[ProtoMember(3, IsRequired = true)] public int base_value;
+		[ProtoMember(4, IsRequired = true)] public int add_might;
+		[ProtoMember(5, IsRequired = true)] public int exp;
 	}
 }

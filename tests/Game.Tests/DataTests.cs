@@ -40,7 +40,7 @@ namespace Game.Tests
 				Assert.Equal(20, conscript.load);
 				Assert.Same(conscript, manifest.city_troops_list["capital"][1]);
 				Assert.Equal(0.5, manifest.troop_recovery_settings.recovery_rate);
-				Assert.Equal(1, manifest.dragonLevelTable.Count());
+				Assert.Equal((GameServer.DragonTypes.Length - 1) * GameServer.DRAGON_MAX_LEVEL, manifest.dragonLevelTable.Count());
 				Assert.Equal(40, manifest.dragonFoodTable.GetItem<DragonFoodTemplateVO>("1").times_price[5]);
 			}
 			finally
