@@ -125,6 +125,10 @@ namespace StandInServer
 				AddBuilding("Altar", 1, 9, "city");
 				AddBuilding("OfficerQuarter", 1, 7, "city");
 				AddBuilding("Farm", 1, 0, "field");
+				// The dragons' keeps and the Basilica where the client looks for them (DragonRoutes.cs).
+				AddBuilding("DragonKeep", 1, 2, "city");
+				AddBuilding("WaterDragonKeep", 1, 31, "city");
+				AddBuilding("Basilica", 1, 35, "city");
 				Wilds.Add(new[] { 101, 102 });
 				Marches.Add(new Dictionary<string, object> {
 					{ "id", 7L }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", 0 },
