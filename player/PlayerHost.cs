@@ -76,6 +76,14 @@ public static class PlayerHost
 
 	static void Alliance()
 	{
+		// The main scene's UI root (the chat bars lay out by its width).
+		Host.Holds<MainContainer>(m => m.gameObject.AddComponent<UIRoot>());
+		// The no-alliance pages' buttons: create, the alliance list, the recommended alliance's join.
+		Host.Holds<NoAlliancePanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "AllianceList", p.btnJoinAlliance, "JoinAlliance", p.btnRecommend, "OnOK", p.btnOK));
+		Host.Holds<NoAllianceNoRecommendPanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "JoinAlliance", p.btnJoinAlliance));
+		Host.Holds<CreateAlliancePanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance));
+		// The alliance info page scrolls.
+		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}
 
 	static void World()

@@ -25,8 +25,8 @@ public partial class InitializeDialogsCommand
 		RegisterContent(dialogs, "allianceAssignLeader", "AllianceAssignLeaderList", POPUP_DIALOG);
 
 		// Without an alliance: create, browse, search, join.
-		RegisterContent(dialogs, "noAlliancePanel", "NoallianceBase", POPUP_DIALOG, typeof(NoAllianceMediator));
-		RegisterContent(dialogs, "noAllianceNocommendPanel", "NoallianceBase", POPUP_DIALOG, typeof(NoAllianceMediator));
+		RegisterContent(dialogs, "noAlliancePanel", "NoAlliancePanel", POPUP_DIALOG, typeof(NoAllianceMediator));
+		RegisterContent(dialogs, "noAllianceNocommendPanel", "NoAllianceNoRecommendPanel", POPUP_DIALOG, typeof(NoAllianceMediator));
 		RegisterContent(dialogs, "createAlliancePanel", "CreateAlliancePanel", MAIN_DIALOG, typeof(CreateAllianceMediator));
 		RegisterContent(dialogs, "browseAlliancePanel", "BrowseAlliance", MAIN_DIALOG, typeof(BrowseAlliancePanelMediator));
 		RegisterContent(dialogs, "searchAllianceResultPanel", "SearchResultAlliancePanel", MAIN_DIALOG);

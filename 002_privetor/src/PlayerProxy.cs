@@ -2035,7 +2035,11 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
             {
                 onCreated();
             }
-        });
+        }, delegate(ErrorVO error)
+        {
+            // The server's reason (a name missing or taken), and no retry.
+            ApplicationFacade.Instance.PopupConfirmDialog(new ConfirmationVO(error.result.title));
+        }, true, false);
     }
 
     /// <summary>

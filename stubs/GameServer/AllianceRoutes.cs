@@ -24,10 +24,8 @@ namespace StandInServer
 		public const string LEADER_NAME = "Leader";
 		public const int APPLICANT_ID = 3;
 		public const string APPLICANT_NAME = "Applicant";
-		// Membership ids: the leader's, the applicant's and the player's once joined.
-		public const int LEADER_MEMBERSHIP = 11;
-		public const int APPLICANT_MEMBERSHIP = 13;
-		public const int PLAYER_MEMBERSHIP = 12;
+		public const int NEWCOMER_ID = 5;
+		public const string NEWCOMER_NAME = "Newcomer";
 		// Feature code of the alliance sign-in, and its function codes (the client's fc and
 		// FeatureFunCode).
 		public const int FC_ALLIANCE_SIGN = 6;
@@ -44,21 +42,12 @@ namespace StandInServer
 		public const int REQUEST_DURATION = 3600;
 		public const int REQUEST_COOL_DOWN = 900;
 
-		// The alliance's state; requests come on several threads.
+		// The alliances' state; requests come on several threads.
 		readonly object m_AllianceLock = new object();
-		bool m_PlayerInAlliance;
-		bool m_ApplicantWaiting = true;
-		string m_PlayerRole = "member";
-		string m_AllianceDescription = "The first alliance.";
-		string m_AllianceMessage = "Welcome.";
-		// Who may join: at once (open enrollment) or by asking (open application), between levels.
-		readonly Dictionary<string, object> m_Recruitment = new Dictionary<string, object> {
-			{ "min_level", 1 }, { "max_level", 100 }, { "open_enrollment", true }, { "open_application", true },
-			{ "period_list", new int[0] }, { "tag_list", new int[0] } };
-		readonly Dictionary<string, string> m_Flag = new Dictionary<string, string> {
-			{ "shape", "shape1" }, { "shape_color", "ff0000" }, { "pattern", "pattern1" },
-			{ "pattern_color", "00ff00" }, { "emblem", "emblem1" }, { "emblem_color", "0000ff" },
-		};
+		// The realm's alliances: Alliance One, and those the player founds.
+		readonly List<AllianceRecord> m_Alliances = new List<AllianceRecord> { AllianceOne() };
+		// The player's alliance's id, 0 outside any.
+		int m_PlayerAlliance;
 		readonly List<Dictionary<string, object>> m_Walls = new List<Dictionary<string, object>>();
 		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>>();
 		int? m_RequestEndAt;
@@ -70,23 +59,69 @@ namespace StandInServer
 		GrottoExplore m_Explore;
 		uint m_ExploredTimes;
 
-		// Whether the returning player starts in the alliance (they start outside it).
-		public bool PlayerInAlliance {
-			get { lock (m_AllianceLock) return m_PlayerInAlliance; }
-			set { lock (m_AllianceLock) m_PlayerInAlliance = value; }
+		// An alliance of the realm: its members (player ids, the leader first) and their roles, the
+		// players asking to join, what its officers write and set.
+		class AllianceRecord
+		{
+			public int Id;
+			public string Name;
+			public string Description;
+			public string Message = "Welcome.";
+			public readonly List<int> Members = new List<int>();
+			public readonly Dictionary<int, string> Roles = new Dictionary<int, string>();
+			public readonly List<int> Applicants = new List<int>();
+			// Who may join: at once (open enrollment) or by asking (open application), between levels.
+			public readonly Dictionary<string, object> Recruitment = new Dictionary<string, object> {
+				{ "min_level", 1 }, { "max_level", 100 }, { "open_enrollment", true }, { "open_application", true },
+				{ "period_list", new int[0] }, { "tag_list", new int[0] } };
+			public readonly Dictionary<string, string> Flag = new Dictionary<string, string> {
+				{ "shape", "shape1" }, { "shape_color", "ff0000" }, { "pattern", "pattern1" },
+				{ "pattern_color", "00ff00" }, { "emblem", "emblem1" }, { "emblem_color", "0000ff" } };
+
+			public void Add(int playerId, string role)
+			{
+				Applicants.Remove(playerId);
+				Members.Add(playerId);
+				Roles[playerId] = role;
+			}
 		}
 
-		// The player's role in the alliance ("member" when they join).
-		public string PlayerAllianceRole {
-			get { lock (m_AllianceLock) return m_PlayerRole; }
-			set { lock (m_AllianceLock) m_PlayerRole = value; }
+		// Alliance One: led by another player, one player asking to join.
+		static AllianceRecord AllianceOne()
+		{
+			AllianceRecord one = new AllianceRecord { Id = ALLIANCE_ID, Name = ALLIANCE_NAME, Description = "The first alliance." };
+			one.Add(LEADER_ID, "overlord");
+			one.Applicants.Add(APPLICANT_ID);
+			return one;
 		}
+
+		// The other players of the realm, and their might.
+		static readonly Dictionary<int, string> PLAYER_NAMES = new Dictionary<int, string> {
+			{ PLAYER_ID, "Player" }, { LEADER_ID, LEADER_NAME }, { APPLICANT_ID, APPLICANT_NAME }, { RAIDER_ID, RAIDER_NAME }, { NEWCOMER_ID, NEWCOMER_NAME } };
+		static readonly Dictionary<int, long> PLAYER_MIGHT = new Dictionary<int, long> {
+			{ PLAYER_ID, 1000 }, { LEADER_ID, 5000 }, { APPLICANT_ID, 800 }, { RAIDER_ID, 900 }, { NEWCOMER_ID, 600 } };
+
+		AllianceRecord AllianceById(int id)
+		{
+			return m_Alliances.Find(a => a.Id == id);
+		}
+
+		// The player's alliance, or null.
+		AllianceRecord PlayersAlliance()
+		{
+			return AllianceById(m_PlayerAlliance);
+		}
+
+		bool InAlliance { get { return m_PlayerAlliance != 0; } }
+
+		string PlayerRole { get { AllianceRecord mine = PlayersAlliance(); return mine == null ? null : mine.Roles[PLAYER_ID]; } }
 
 		partial void AddAllianceRoutes()
 		{
 			Routes["api/alliances"] = SearchAlliances;
-			Routes["api/alliances/top_recommended_alliance"] = request => Reply.Json(new Dictionary<string, object> { { "alliance", AllianceJson() } });
-			Routes["api/recommended_alliances"] = request => Reply.Json(new Dictionary<string, object> { { "alliances", new[] { AllianceJson() } } });
+			Routes["api/alliances.json"] = FoundAlliance;
+			Routes["api/alliances/top_recommended_alliance"] = request => Reply.Json(new Dictionary<string, object> { { "alliance", Recommended() } });
+			Routes["api/recommended_alliances"] = request => Reply.Json(new Dictionary<string, object> { { "alliances", new[] { Recommended() } } });
 			Routes["api/alliances/flags"] = request => Reply.Json(new Dictionary<string, object> { { "flags", new[] {
 				new Dictionary<string, object> { { "name", "shape1" }, { "position", "shape" } },
 				new Dictionary<string, object> { { "name", "pattern1" }, { "position", "pattern" } },
@@ -124,69 +159,101 @@ namespace StandInServer
 
 		// ---- the alliance ----
 
-		Dictionary<string, object> Member(int membership, int playerId, string name, string role, int approved, long might)
+		// A membership's id is its player's id plus MEMBERSHIP_BASE.
+		const int MEMBERSHIP_BASE = 10;
+
+		Dictionary<string, object> Member(AllianceRecord alliance, int playerId)
 		{
+			string role;
+			bool approved = alliance.Roles.TryGetValue(playerId, out role);
 			return new Dictionary<string, object> {
-				{ "id", membership }, { "player_id", playerId }, { "name", name }, { "role", role }, { "level", 5 },
-				{ "might", might }, { "x", 100 + playerId }, { "y", 100 }, { "approved", approved },
-				{ "created_at", "2020-01-01" }, { "created_at_i", 1577836800 + playerId },
+				{ "id", MEMBERSHIP_BASE + playerId }, { "player_id", playerId }, { "name", PLAYER_NAMES[playerId] }, { "role", role ?? "vassal" },
+				{ "level", playerId == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", PLAYER_MIGHT[playerId] }, { "x", 100 + playerId }, { "y", 100 },
+				{ "approved", approved ? 1 : 0 }, { "created_at", "2020-01-01" }, { "created_at_i", 1577836800 + playerId },
 				{ "last_login_at", "2020-01-02" }, { "last_login_at_i", 1577923200 + playerId },
 			};
 		}
 
-		List<Dictionary<string, object>> Members()
+		List<Dictionary<string, object>> Members(AllianceRecord alliance)
 		{
-			List<Dictionary<string, object>> members = new List<Dictionary<string, object>> { Member(LEADER_MEMBERSHIP, LEADER_ID, LEADER_NAME, "overlord", 1, 5000) };
-			if (m_PlayerInAlliance)
-				members.Add(Member(PLAYER_MEMBERSHIP, PLAYER_ID, "Player", m_PlayerRole, 1, 1000));
-			return members;
+			return alliance.Members.Select(id => Member(alliance, id)).ToList();
 		}
 
-		Dictionary<string, object> AllianceJson()
+		Dictionary<string, object> AllianceJson(AllianceRecord alliance)
 		{
 			lock (m_AllianceLock) {
-				List<Dictionary<string, object>> members = Members();
+				List<Dictionary<string, object>> members = Members(alliance);
 				return new Dictionary<string, object> {
-					{ "id", ALLIANCE_ID }, { "realm_id", REALM_ID }, { "name", ALLIANCE_NAME }, { "description", m_AllianceDescription },
-					{ "message", m_AllianceMessage }, { "might", members.Sum(m => (long)m["might"]) }, { "rank", 1 },
-					{ "member_count", members.Count }, { "unapproved_members_size", m_ApplicantWaiting ? 1 : 0 },
-					{ "min_level", m_Recruitment["min_level"] }, { "max_level", m_Recruitment["max_level"] }, { "open_enrollment", m_Recruitment["open_enrollment"] },
-					{ "open_application", m_Recruitment["open_application"] }, { "period_list", m_Recruitment["period_list"] }, { "tag_list", m_Recruitment["tag_list"] }, { "gift_level", m_GiftLevel }, { "gift_points", m_GiftPoints },
-					{ "distance_level", 1 }, { "has_alliance_base", m_HasAllianceBase }, { "flag", new Dictionary<string, string>(m_Flag) },
+					{ "id", alliance.Id }, { "realm_id", REALM_ID }, { "name", alliance.Name }, { "description", alliance.Description },
+					{ "message", alliance.Message }, { "might", members.Sum(m => (long)m["might"]) }, { "rank", alliance.Id },
+					{ "member_count", members.Count }, { "unapproved_members_size", alliance.Applicants.Count },
+					{ "min_level", alliance.Recruitment["min_level"] }, { "max_level", alliance.Recruitment["max_level"] }, { "open_enrollment", alliance.Recruitment["open_enrollment"] },
+					{ "open_application", alliance.Recruitment["open_application"] }, { "period_list", alliance.Recruitment["period_list"] }, { "tag_list", alliance.Recruitment["tag_list"] },
+					{ "gift_level", m_GiftLevel }, { "gift_points", m_GiftPoints },
+					{ "distance_level", 1 }, { "has_alliance_base", alliance.Id == m_PlayerAlliance && m_HasAllianceBase }, { "flag", new Dictionary<string, string>(alliance.Flag) },
 					{ "overlord", members[0] }, { "alliance_memberships", members }, { "signed_memberships", new int[0] },
 				};
 			}
 		}
 
-		// The returning player as the client reads them, in the alliance or not.
+		// The player as the client reads them, with their alliance and role when in one.
 		Dictionary<string, object> PlayerJson()
 		{
-			Dictionary<string, object> player = new Dictionary<string, object> {
-				{ "id", PLAYER_ID }, { "name", "Player" }, { "realm_id", REALM_ID }, { "city_ids", new[] { CAPITAL_ID } },
-				{ "level", 5 }, { "rubies", 100 }, { "items", new Dictionary<string, int>() },
-				{ "research", new Dictionary<string, int>() }, { "boosts", new Dictionary<string, long>() },
-			};
-			if (PlayerInAlliance) {
-				player["alliance"] = AllianceJson();
-				lock (m_AllianceLock) player["alliance_role"] = m_PlayerRole;
+			Dictionary<string, object> player;
+			lock (City.Lock) player = City.PlayerJson();
+			lock (m_AllianceLock) {
+				if (InAlliance) {
+					player["alliance"] = AllianceJson(PlayersAlliance());
+					player["alliance_role"] = PlayerRole;
+				}
 			}
 			return player;
 		}
 
+		// alliances: the search by name.
 		Reply SearchAlliances(Request request)
 		{
 			string q = request.Param("q") ?? string.Empty;
-			bool found = ALLIANCE_NAME.IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0;
-			return Reply.Json(new Dictionary<string, object> {
-				{ "alliances", found ? new object[] { AllianceJson() } : new object[0] }, { "page", 1 }, { "total", 1 } });
+			List<Dictionary<string, object>> found;
+			lock (m_AllianceLock)
+				found = m_Alliances.Where(a => a.Name.IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0).Select(AllianceJson).ToList();
+			return Reply.Json(new Dictionary<string, object> { { "alliances", found }, { "page", 1 }, { "total", 1 } });
+		}
+
+		// alliances.json: a new alliance the player founds and leads, with a name of its own, by a
+		// player outside any alliance; the realm's players without one
+		// (the applicant and the newcomer) ask to join it.
+		Reply FoundAlliance(Request request)
+		{
+			string name = (request.Param("alliance[name]") ?? string.Empty).Trim();
+			lock (m_AllianceLock) {
+				if (name.Length == 0) return Reply.Error(422, "The alliance needs a name.");
+				if (InAlliance) return Reply.Error(422, "You are in an alliance.");
+				if (m_Alliances.Exists(a => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase))) return Reply.Error(422, "That name is taken.");
+				AllianceRecord founded = new AllianceRecord { Id = m_Alliances.Max(a => a.Id) + 1, Name = name, Description = request.Param("alliance[description]") ?? string.Empty };
+				founded.Add(PLAYER_ID, "overlord");
+				founded.Applicants.AddRange(new[] { APPLICANT_ID, NEWCOMER_ID });
+				m_Alliances.Add(founded);
+				m_PlayerAlliance = founded.Id;
+				return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "result", new Dictionary<string, object> { { "alliance", AllianceJson(founded) } } } });
+			}
+		}
+
+		// The alliance the realm recommends to a player outside any: the first that takes players
+		// at once.
+		Dictionary<string, object> Recommended()
+		{
+			lock (m_AllianceLock) return AllianceJson(m_Alliances.Find(a => (bool)a.Recruitment["open_enrollment"]) ?? m_Alliances[0]);
 		}
 
 		Reply ChangeFlag(Request request)
 		{
 			lock (m_AllianceLock) {
-				foreach (string part in m_Flag.Keys.ToList()) {
+				AllianceRecord mine = PlayersAlliance();
+				if (mine == null) return Reply.Error(422, "You are in no alliance.");
+				foreach (string part in mine.Flag.Keys.ToList()) {
 					string value = request.Param("alliance[" + part + "]");
-					if (value != null) m_Flag[part] = value;
+					if (value != null) mine.Flag[part] = value;
 				}
 			}
 			return Reply.Json(new Dictionary<string, object> { { "success", true } });
@@ -198,7 +265,10 @@ namespace StandInServer
 		{
 			string[] parts = request.Path.Substring("api/alliances/".Length).Split('/');
 			int id;
-			if (!int.TryParse(parts[0].Replace(".json", string.Empty), out id) || id != ALLIANCE_ID)
+			AllianceRecord alliance;
+			lock (m_AllianceLock)
+				alliance = int.TryParse(parts[0].Replace(".json", string.Empty), out id) ? AllianceById(id) : null;
+			if (alliance == null)
 				return Reply.Error(404, "no such alliance");
 			string what = parts.Length > 1 ? parts[1] : string.Empty;
 			switch (what) {
@@ -206,26 +276,26 @@ namespace StandInServer
 				if (request.Method == "PUT") {
 					// The description, the message of the day, or the recruitment settings.
 					lock (m_AllianceLock) {
-						m_AllianceDescription = request.Param("alliance[description]") ?? m_AllianceDescription;
-						m_AllianceMessage = request.Param("alliance[message]") ?? m_AllianceMessage;
-						foreach (string setting in m_Recruitment.Keys.ToList()) {
+						alliance.Description = request.Param("alliance[description]") ?? alliance.Description;
+						alliance.Message = request.Param("alliance[message]") ?? alliance.Message;
+						foreach (string setting in alliance.Recruitment.Keys.ToList()) {
 							string value = request.Param("alliance[" + setting + "]");
 							if (value == null) continue;
 							bool flag;
 							int number;
-							m_Recruitment[setting] = setting.EndsWith("_list") ? value.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray()
+							alliance.Recruitment[setting] = setting.EndsWith("_list") ? value.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray()
 								: bool.TryParse(value, out flag) ? flag : int.TryParse(value, out number) ? (object)number : value;
 						}
 					}
-					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance", AllianceJson() } } } });
+					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance", AllianceJson(alliance) } } } });
 				}
 				lock (m_AllianceLock) {
 					return Reply.Json(new Dictionary<string, object> {
-						{ "timestamp", Now() }, { "alliance", AllianceJson() }, { "alliance_role", m_PlayerInAlliance ? m_PlayerRole : null },
-						{ "alliance_request_end_at", m_RequestEndAt }, { "gift_num", 0 } });
+						{ "timestamp", Now() }, { "alliance", AllianceJson(alliance) }, { "alliance_role", alliance.Id == m_PlayerAlliance ? PlayerRole : null },
+						{ "alliance_request_end_at", m_RequestEndAt }, { "gift_num", m_Gifts.Count } });
 				}
 			case "memberships":
-				return Memberships(request, parts);
+				return Memberships(request, alliance, parts);
 			case "walls":
 				return Walls(request, parts);
 			case "reports":
@@ -247,55 +317,76 @@ namespace StandInServer
 			return Reply.Error(404, "no route for " + request.Path);
 		}
 
-		Reply Memberships(Request request, string[] parts)
+		// An officer's say over the players asking to join and the members.
+		bool IsOfficer(AllianceRecord alliance)
+		{
+			return alliance.Id == m_PlayerAlliance && alliance.Roles[PLAYER_ID] != "vassal";
+		}
+
+		Reply Memberships(Request request, AllianceRecord alliance, string[] parts)
 		{
 			string sub = parts.Length > 2 ? parts[2] : string.Empty;
-			if (sub == string.Empty && request.Method == "POST") {
-				// An application: the leader decides later.
-				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance", AllianceJson() } } } });
-			}
 			lock (m_AllianceLock) {
-				if (sub == "join") {
-					if (!(bool)m_Recruitment["open_enrollment"])
-						return Reply.Error(422, "the alliance takes applications only");
-					m_PlayerInAlliance = true;
-					m_PlayerRole = "member";
-				} else if (sub == string.Empty) {
+				if (sub == string.Empty && request.Method == "POST") {
+					// An application: the alliance's officers decide later.
+					if (InAlliance) return Reply.Error(422, "You are in an alliance.");
+					if (!alliance.Applicants.Contains(PLAYER_ID)) alliance.Applicants.Add(PLAYER_ID);
+					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance", AllianceJson(alliance) } } } });
+				}
+				if (sub == string.Empty) {
 					// The members, or with approved=false the players asking to join.
 					List<Dictionary<string, object>> list = request.Param("approved") == "false"
-						? (m_ApplicantWaiting ? new List<Dictionary<string, object>> { Member(APPLICANT_MEMBERSHIP, APPLICANT_ID, APPLICANT_NAME, "member", 0, 800) } : new List<Dictionary<string, object>>())
-						: Members();
+						? alliance.Applicants.Select(id => Member(alliance, id)).ToList() : Members(alliance);
 					return Reply.Json(new Dictionary<string, object> {
 						{ "page", 1 }, { "total", 1 }, { "alliance_memberships", list }, { "signed_memberships", new int[0] },
-						{ "unapproved_members_size", m_ApplicantWaiting ? 1 : 0 } });
+						{ "unapproved_members_size", alliance.Applicants.Count } });
+				}
+				if (sub == "join") {
+					if (InAlliance) return Reply.Error(422, "You are in an alliance.");
+					if (!(bool)alliance.Recruitment["open_enrollment"])
+						return Reply.Error(422, "The alliance takes applications only.");
+					alliance.Add(PLAYER_ID, "vassal");
+					m_PlayerAlliance = alliance.Id;
 				}
 			}
 			if (sub == "join")
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", PlayerJson() }, { "success", true } } } });
 
-			// One membership (or the applicants in bulk): approved, removed or given a role.
-			Dictionary<string, object> membership;
+			// One membership, or the applicants in bulk (ids=13-15): approved, removed or given a role.
+			Dictionary<string, object> membership = null;
 			lock (m_AllianceLock) {
-				if (sub.StartsWith("bulk_")) {
-					m_ApplicantWaiting = false;
-					membership = Member(APPLICANT_MEMBERSHIP, APPLICANT_ID, APPLICANT_NAME, "member", sub == "bulk_approve" ? 1 : 0, 800);
-				} else {
-					int membershipId = int.Parse(sub);
-					string role = request.Param("alliance_membership[role]");
-					if (membershipId == PLAYER_MEMBERSHIP) {
-						if (request.Method == "DELETE") m_PlayerInAlliance = false;
-						else if (role != null) m_PlayerRole = role;
-						membership = Member(PLAYER_MEMBERSHIP, PLAYER_ID, "Player", m_PlayerRole, 1, 1000);
-					} else if (membershipId == APPLICANT_MEMBERSHIP) {
-						m_ApplicantWaiting = false;
-						membership = Member(APPLICANT_MEMBERSHIP, APPLICANT_ID, APPLICANT_NAME, role ?? "member", request.Method == "DELETE" ? 0 : 1, 800);
+				bool remove = request.Method == "DELETE";
+				List<int> players = sub.StartsWith("bulk_")
+					? (request.Param("ids") ?? string.Empty).Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries).Select(m => int.Parse(m) - MEMBERSHIP_BASE).ToList()
+					: new List<int> { int.Parse(sub.Replace(".json", string.Empty)) - MEMBERSHIP_BASE };
+				string role = request.Param("alliance_membership[role]");
+				foreach (int playerId in players) {
+					if (playerId == PLAYER_ID && alliance.Id == m_PlayerAlliance) {
+						// The player leaves, or is given a role.
+						if (remove) {
+							alliance.Members.Remove(PLAYER_ID);
+							alliance.Roles.Remove(PLAYER_ID);
+							m_PlayerAlliance = 0;
+						} else if (role != null) alliance.Roles[PLAYER_ID] = role;
+					} else if (!IsOfficer(alliance)) {
+						return Reply.Error(403, "Only the alliance's officers decide that.");
+					} else if (alliance.Applicants.Contains(playerId)) {
+						// Approved (or denied): in the alliance (or not), no longer asking.
+						if (remove) alliance.Applicants.Remove(playerId);
+						else alliance.Add(playerId, "vassal");
+					} else if (alliance.Roles.ContainsKey(playerId) && playerId != alliance.Members[0]) {
+						if (remove) {
+							alliance.Members.Remove(playerId);
+							alliance.Roles.Remove(playerId);
+						} else if (role != null) alliance.Roles[playerId] = role;
 					} else {
-						membership = Member(membershipId, LEADER_ID, LEADER_NAME, role ?? "overlord", 1, 5000);
+						return Reply.Error(404, "no such membership");
 					}
+					membership = Member(alliance, playerId);
 				}
 			}
 			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-				{ "alliance_membership", membership }, { "unapproved_members_size", 0 }, { "player", PlayerJson() } } } });
+				{ "alliance_membership", membership }, { "unapproved_members_size", alliance.Applicants.Count }, { "player", PlayerJson() } } } });
 		}
 
 		Reply Walls(Request request, string[] parts)
@@ -368,7 +459,7 @@ namespace StandInServer
 		Reply BuildAllianceBase(Request request)
 		{
 			lock (m_AllianceLock) {
-				if (!m_PlayerInAlliance || m_PlayerRole != "overlord")
+				if (PlayerRole != "overlord")
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "Only the overlord can found the alliance base." } });
 				if (m_HasAllianceBase)
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance already has a base." } });
@@ -638,7 +729,7 @@ namespace StandInServer
 		{
 			lock (m_AllianceLock) {
 				m_Gifts.RemoveAll(g => (int)g["expired_at"] <= Now());
-				return Reply.Json(new Dictionary<string, object> { { "alliance_gifts", m_Gifts.ToList() }, { "page", 1 }, { "gift_num", m_Gifts.Count }, { "alliance", AllianceJson() } });
+				return Reply.Json(new Dictionary<string, object> { { "alliance_gifts", m_Gifts.ToList() }, { "page", 1 }, { "gift_num", m_Gifts.Count }, { "alliance", AllianceJson(PlayersAlliance()) } });
 			}
 		}
 
@@ -668,7 +759,7 @@ namespace StandInServer
 					PlayerItems[GIFT_ITEM] = held + 1;
 					items = new Dictionary<string, int>(PlayerItems);
 				}
-				return Reply.Json(new Dictionary<string, object> { { "item", GIFT_ITEM }, { "point", GIFT_POINTS }, { "alliance", AllianceJson() }, { "items", items } });
+				return Reply.Json(new Dictionary<string, object> { { "item", GIFT_ITEM }, { "point", GIFT_POINTS }, { "alliance", AllianceJson(PlayersAlliance()) }, { "items", items } });
 			}
 		}
 
@@ -690,7 +781,7 @@ namespace StandInServer
 		Reply StartBaseJob(Request request, string queue)
 		{
 			lock (m_AllianceLock) {
-				if (!m_PlayerInAlliance || !m_HasAllianceBase) return BaseRefused("The alliance has no base.");
+				if (!InAlliance || !m_HasAllianceBase) return BaseRefused("The alliance has no base.");
 				FinishBaseJobs();
 				if (m_BaseJobs.Exists(j => (string)j["queue"] == queue)) return BaseRefused("Another upgrade is under way.");
 				bool building = queue == JOB_BASE_BUILDING;
@@ -737,7 +828,7 @@ namespace StandInServer
 			int amount;
 			int.TryParse(request.Param("amount"), out amount);
 			lock (m_AllianceLock) {
-				if (!m_PlayerInAlliance || !m_HasAllianceBase) return BaseRefused("The alliance has no base.");
+				if (!InAlliance || !m_HasAllianceBase) return BaseRefused("The alliance has no base.");
 				if (amount < 1) return BaseRefused("Nothing to donate.");
 				bool resource = m_BaseResources.ContainsKey(thing);
 				string kind = resource ? "normal" : "items";
@@ -793,7 +884,7 @@ namespace StandInServer
 		{
 			string thing = request.Param("thing") ?? string.Empty;
 			lock (m_AllianceLock) {
-				if (!m_PlayerInAlliance || !m_HasAllianceBase || m_PlayerRole != "overlord") return BaseRefused("Only the overlord can stock the shop.");
+				if (!InAlliance || !m_HasAllianceBase || PlayerRole != "overlord") return BaseRefused("Only the overlord can stock the shop.");
 				if (BASE_RESOURCES.Any(r => m_BaseResources[r] < EXCHANGE_COST)) return BaseRefused("The alliance lacks resources.");
 				foreach (string r in BASE_RESOURCES) m_BaseResources[r] -= EXCHANGE_COST;
 				int stocked;
@@ -968,7 +1059,7 @@ namespace StandInServer
 		{
 			lock (m_AllianceLock) {
 				GrottoAllies allies = new GrottoAllies { left_help_count = (uint)m_HelpsLeft };
-				if (m_PlayerInAlliance && m_LeaderExploreEnd > Now())
+				if (InAlliance && m_LeaderExploreEnd > Now())
 					allies.allies.Add(new GrottoAlly { relic = 2, run_at = m_LeaderExploreEnd, ally_id = LEADER_ID, ally_name = LEADER_NAME, helper_count = (uint)m_Helped.Count });
 				return allies;
 			}
