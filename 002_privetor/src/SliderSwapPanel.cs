@@ -147,15 +147,12 @@ public class SliderSwapPanel : UIPageDataContainer
 	/// </summary>
 	private void FinishSlide()
 	{
-		if (shownContent != null)
+		// A slide is under way while a page is leaving.
+		if (shownContent != null && leavingContent != null)
 		{
-			TweenPosition tween = shownContent.GetComponent<TweenPosition>();
-			if (tween != null && tween.enabled)
-			{
-				tween.enabled = false;
-				Place(shownContent, 0f);
-				EndSlide();
-			}
+			shownContent.GetComponent<TweenPosition>().enabled = false;
+			Place(shownContent, 0f);
+			EndSlide();
 		}
 	}
 
