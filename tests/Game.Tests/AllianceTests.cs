@@ -56,6 +56,12 @@ public class AllianceTests : GameTest
 		return Open<LoadingSceneConfirmationDialog>().description.text;
 	}
 
+	static void Dump(Transform t, string indent)
+	{
+		Console.WriteLine("DBG " + indent + t.name + (t.gameObject.activeSelf ? "" : " (off)") + " [" + string.Join(",", t.gameObject.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
+		if (indent.Length < 2) foreach (Transform c in t) Dump(c, indent + "  ");
+	}
+
 	static PlayerVO Player { get { return PlayerProxy.Instance.PlayerVO; } }
 
 	// Job 29: the chrome's alliance button, with no alliance, offers to found one; a nameless one is
@@ -82,6 +88,44 @@ public class AllianceTests : GameTest
 		Chrome.SendMessage("OpenAlliance");
 		Wait("allianceDialog");
 		Until(() => Player.alliance_role == "overlord", "not the overlord");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 29: the player finds Alliance One by name in the alliance list (a name no alliance holds
+	// finds none) and applies from its details; then joins the recommended alliance by its button.
+	[Fact]
+	public void FindingAnAllianceAndJoiningIt()
+	{
+		Chrome.SendMessage("OpenAlliance");
+		Wait("noAlliancePanel");
+		Press(Open<NoAlliancePanel>().btnJoinAlliance);
+		Wait("searchAllianceResultPanel");
+		Press(Open<SearchResultAlliancePanel>().lblViewAll);
+		Wait("browseAlliancePanel");
+		BrowseAlliance list = Open<BrowseAlliance>();
+		Type(list.txtSearch, "nothing");
+		Press(list.btnSearch);
+		Until(() => Requested("GET api/alliances 200") && list.btnSearch.isEnabled, "no search");
+		Assert.Equal(0, list.tableView.DataCount);
+		Type(list.txtSearch, "One");
+		Press(list.btnSearch);
+		Until(() => list.tableView.DataCount == 1, "Alliance One not found");
+		Press((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0));
+		Wait("allianceDetailsInfo");
+		AllianceDetailsInfo details = Open<AllianceDetailsInfo>();
+		Assert.Equal(GameServer.LEADER_NAME, details.txtChancellor.text);
+		Press(details.btnApply);
+		Wait("applyjoinalliancepanel");
+		Press(Open<ApplyAlliance>().btnApply);
+		Until(() => Requested("POST api/alliances/1/memberships 200"), "no application");
+
+		Dialogs.CloseAllDialogs();
+		Chrome.SendMessage("OpenAlliance");
+		Wait("noAlliancePanel");
+		Press(Open<NoAlliancePanel>().btnRecommend);
+		Wait("allianceDialog");
+		Assert.Equal(GameServer.ALLIANCE_NAME, Player.alliance.name);
+		Until(() => Player.alliance_role == "vassal", "not a member");
 		Assert.Empty(Host.Exceptions);
 	}
 }
