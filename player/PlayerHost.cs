@@ -89,6 +89,12 @@ public static class PlayerHost
 		Host.Holds<BrowseAllianceItem>(i => Sends(i.gameObject, "ClickItem", i));
 		Host.Holds<AllianceDetailsInfo>(d => Sends(d.gameObject, "ApplyForJoin", d.btnApply, "OnMessageLeader", d.btnMessageLeader, "ChangeDiplomacy", d.btnDiplomacy));
 		Host.Holds<ApplyAlliance>(a => Sends(a.gameObject, "ApplyJoin", a.btnApply));
+		// The alliance dialog: the info page's rows, the card of a player asking to join.
+		Host.Holds<AllianceInfoListItem>(i => Sends(i.gameObject, "ClickHandler", i.btnBg));
+		Host.Holds<AllianceRequestMemberInfo>(c => Sends(c.gameObject, "Reject", c.rejectButton, "Approve", c.approveButton, "Mabey", c.mabeyButton, "Forward", c.forwardButton));
+		// The alliance wall's send button, on while its text field holds text.
+		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
+		Host.Holds<AllianceWallTabPanel>(w => { CheckInput check = w.gameObject.AddComponent<CheckInput>(); check.imageButton = w.btnSend; check.inputs = new[] { w.txtInput }; });
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}

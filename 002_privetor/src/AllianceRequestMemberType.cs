@@ -1,6 +1,6 @@
 /// <summary>
-/// What an officer does with a join request (ACCEPT, REJECT, MAYBE to decide later, PASS) and the
-/// state of an approved one.
+/// What an officer does with a join request (ACCEPT, REJECT, MAYBE to decide later, PASS);
+/// APPROVED, what the request card's approve button sends, is ACCEPT.
 /// </summary>
 public enum AllianceRequestMemberType
 {
@@ -8,5 +8,5 @@ public enum AllianceRequestMemberType
 	REJECT,
 	MAYBE,
 	PASS,
-	APPROVED,
+	APPROVED = ACCEPT,
 }

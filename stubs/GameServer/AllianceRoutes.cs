@@ -48,7 +48,6 @@ namespace StandInServer
 		readonly List<AllianceRecord> m_Alliances = new List<AllianceRecord> { AllianceOne() };
 		// The player's alliance's id, 0 outside any.
 		int m_PlayerAlliance;
-		readonly List<Dictionary<string, object>> m_Walls = new List<Dictionary<string, object>>();
 		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>>();
 		int? m_RequestEndAt;
 		bool m_HasAllianceBase;
@@ -70,17 +69,31 @@ namespace StandInServer
 			public readonly List<int> Members = new List<int>();
 			public readonly Dictionary<int, string> Roles = new Dictionary<int, string>();
 			public readonly List<int> Applicants = new List<int>();
+			// What each player asking to join wrote (the client's JSON of name, style, online time,
+			// distance, cities and comment); a "maybe" keeps them asking, marked.
+			public readonly Dictionary<int, string> Comments = new Dictionary<int, string>();
+			public readonly List<int> Maybe = new List<int>();
 			// Who may join: at once (open enrollment) or by asking (open application), between levels.
 			public readonly Dictionary<string, object> Recruitment = new Dictionary<string, object> {
 				{ "min_level", 1 }, { "max_level", 100 }, { "open_enrollment", true }, { "open_application", true },
 				{ "period_list", new int[0] }, { "tag_list", new int[0] } };
+			// The messages on its wall, the newest first, and the next one's id.
+			public readonly List<Dictionary<string, object>> Walls = new List<Dictionary<string, object>>();
+			public int NextWall = 1;
 			public readonly Dictionary<string, string> Flag = new Dictionary<string, string> {
 				{ "shape", "shape1" }, { "shape_color", "ff0000" }, { "pattern", "pattern1" },
 				{ "pattern_color", "00ff00" }, { "emblem", "emblem1" }, { "emblem_color", "0000ff" } };
 
+			public void Ask(int playerId, string comment)
+			{
+				if (!Applicants.Contains(playerId)) Applicants.Add(playerId);
+				Comments[playerId] = comment;
+			}
+
 			public void Add(int playerId, string role)
 			{
 				Applicants.Remove(playerId);
+				Maybe.Remove(playerId);
 				Members.Add(playerId);
 				Roles[playerId] = role;
 			}
@@ -91,8 +104,15 @@ namespace StandInServer
 		{
 			AllianceRecord one = new AllianceRecord { Id = ALLIANCE_ID, Name = ALLIANCE_NAME, Description = "The first alliance." };
 			one.Add(LEADER_ID, "overlord");
-			one.Applicants.Add(APPLICANT_ID);
+			one.Ask(APPLICANT_ID, Application(APPLICANT_NAME, "Let me in."));
 			return one;
+		}
+
+		// The application of one of the realm's players, as the client writes it.
+		static string Application(string name, string comment)
+		{
+			return Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, string> {
+				{ "name", name }, { "style", "" }, { "online", "" }, { "distance", "near" }, { "cities", "1" }, { "comment", comment } });
 		}
 
 		// The other players of the realm, and their might.
@@ -169,7 +189,7 @@ namespace StandInServer
 			return new Dictionary<string, object> {
 				{ "id", MEMBERSHIP_BASE + playerId }, { "player_id", playerId }, { "name", PLAYER_NAMES[playerId] }, { "role", role ?? "vassal" },
 				{ "level", playerId == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", PLAYER_MIGHT[playerId] }, { "x", 100 + playerId }, { "y", 100 },
-				{ "approved", approved ? 1 : 0 }, { "created_at", "2020-01-01" }, { "created_at_i", 1577836800 + playerId },
+				{ "approved", approved ? 1 : alliance.Maybe.Contains(playerId) ? -1 : 0 }, { "comment", alliance.Comments.ContainsKey(playerId) ? alliance.Comments[playerId] : null }, { "created_at", "2020-01-01" }, { "created_at_i", 1577836800 + playerId },
 				{ "last_login_at", "2020-01-02" }, { "last_login_at_i", 1577923200 + playerId },
 			};
 		}
@@ -232,7 +252,8 @@ namespace StandInServer
 				if (m_Alliances.Exists(a => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase))) return Reply.Error(422, "That name is taken.");
 				AllianceRecord founded = new AllianceRecord { Id = m_Alliances.Max(a => a.Id) + 1, Name = name, Description = request.Param("alliance[description]") ?? string.Empty };
 				founded.Add(PLAYER_ID, "overlord");
-				founded.Applicants.AddRange(new[] { APPLICANT_ID, NEWCOMER_ID });
+				founded.Ask(APPLICANT_ID, Application(APPLICANT_NAME, "Let me in."));
+				founded.Ask(NEWCOMER_ID, Application(NEWCOMER_NAME, "New here."));
 				m_Alliances.Add(founded);
 				m_PlayerAlliance = founded.Id;
 				return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "result", new Dictionary<string, object> { { "alliance", AllianceJson(founded) } } } });
@@ -297,7 +318,7 @@ namespace StandInServer
 			case "memberships":
 				return Memberships(request, alliance, parts);
 			case "walls":
-				return Walls(request, parts);
+				return Walls(request, alliance, parts);
 			case "reports":
 				// The list, or with reports/{id}.json one report and its battle.
 				Dictionary<string, object> report = new Dictionary<string, object> {
@@ -330,7 +351,7 @@ namespace StandInServer
 				if (sub == string.Empty && request.Method == "POST") {
 					// An application: the alliance's officers decide later.
 					if (InAlliance) return Reply.Error(422, "You are in an alliance.");
-					if (!alliance.Applicants.Contains(PLAYER_ID)) alliance.Applicants.Add(PLAYER_ID);
+					alliance.Ask(PLAYER_ID, request.Param("alliance_membership[comment]") ?? Application("Player", string.Empty));
 					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance", AllianceJson(alliance) } } } });
 				}
 				if (sub == string.Empty) {
@@ -371,8 +392,10 @@ namespace StandInServer
 					} else if (!IsOfficer(alliance)) {
 						return Reply.Error(403, "Only the alliance's officers decide that.");
 					} else if (alliance.Applicants.Contains(playerId)) {
-						// Approved (or denied): in the alliance (or not), no longer asking.
+						// Approved (or denied): in the alliance (or not), no longer asking; a maybe
+						// keeps them asking.
 						if (remove) alliance.Applicants.Remove(playerId);
+						else if (request.Param("alliance_membership[approved]") == "-1") alliance.Maybe.Add(playerId);
 						else alliance.Add(playerId, "vassal");
 					} else if (alliance.Roles.ContainsKey(playerId) && playerId != alliance.Members[0]) {
 						if (remove) {
@@ -389,19 +412,23 @@ namespace StandInServer
 				{ "alliance_membership", membership }, { "unapproved_members_size", alliance.Applicants.Count }, { "player", PlayerJson() } } } });
 		}
 
-		Reply Walls(Request request, string[] parts)
+		// An alliance's wall, one page (count is the pages): a member posts (at the server's time,
+		// in Unix seconds) and deletes.
+		Reply Walls(Request request, AllianceRecord alliance, string[] parts)
 		{
 			lock (m_AllianceLock) {
+				if (request.Method != "GET" && alliance.Id != m_PlayerAlliance)
+					return Reply.Error(403, "Only the alliance's members write on its wall.");
 				if (request.Method == "POST") {
-					m_Walls.Insert(0, new Dictionary<string, object> {
-						{ "id", m_Walls.Count + 1 }, { "message", request.Param("walls[message]") ?? string.Empty }, { "created_at", "2020-01-04" },
-						{ "sender", new Dictionary<string, object> { { "id", PLAYER_ID }, { "level", 5 }, { "might", 1000 }, { "name", "Player" } } } });
+					alliance.Walls.Insert(0, new Dictionary<string, object> {
+						{ "id", alliance.NextWall++ }, { "message", request.Param("walls[message]") ?? string.Empty }, { "created_at", Now().ToString() },
+						{ "sender", new Dictionary<string, object> { { "id", PLAYER_ID }, { "level", PLAYER_LEVEL }, { "might", PLAYER_MIGHT[PLAYER_ID] }, { "name", "Player" } } } });
 				} else if (request.Method == "DELETE" && parts.Length > 2) {
 					int wallId = int.Parse(parts[2].Replace(".json", string.Empty));
-					m_Walls.RemoveAll(wall => (int)wall["id"] == wallId);
+					alliance.Walls.RemoveAll(wall => (int)wall["id"] == wallId);
 				}
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "walls",
-					new Dictionary<string, object> { { "count", m_Walls.Count }, { "current_page", 1 }, { "list", m_Walls.ToList() } } } } } });
+					new Dictionary<string, object> { { "count", 1 }, { "current_page", 1 }, { "list", alliance.Walls.ToList() } } } } } });
 			}
 		}
 

@@ -62,6 +62,29 @@ public class AllianceTests : GameTest
 		if (indent.Length < 2) foreach (Transform c in t) Dump(c, indent + "  ");
 	}
 
+	// The player founds an alliance of this name from the chrome's alliance button, and opens the
+	// alliance dialog.
+	static AllianceDialog Found(string name)
+	{
+		Chrome.SendMessage("OpenAlliance");
+		Wait("noAlliancePanel");
+		Press(Open<NoAlliancePanel>().btnCreateAlliance);
+		CreateAlliancePanel form = Open<CreateAlliancePanel>();
+		Type(form.txtName, name);
+		Press(form.btnCreateAlliance);
+		Until(() => Player.alliance != null && Dialogs.OpenedDialogIdentifiers.Count == 0, "not founded");
+		Chrome.SendMessage("OpenAlliance");
+		Wait("allianceDialog");
+		Until(() => Player.alliance_role != null, "no role");
+		return Open<AllianceDialog>();
+	}
+
+	// The row of the alliance info page of this kind.
+	static AllianceInfoListItem InfoRow(AllianceDialog dialog, AllianceInfoListItemType type)
+	{
+		return dialog.infoSwapPanel.infoContent.itemsList.Select(o => o.GetComponent<AllianceInfoListItem>()).First(i => i.id == type);
+	}
+
 	static PlayerVO Player { get { return PlayerProxy.Instance.PlayerVO; } }
 
 	// Job 29: the chrome's alliance button, with no alliance, offers to found one; a nameless one is
@@ -126,6 +149,58 @@ public class AllianceTests : GameTest
 		Wait("allianceDialog");
 		Assert.Equal(GameServer.ALLIANCE_NAME, Player.alliance.name);
 		Until(() => Player.alliance_role == "vassal", "not a member");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 28: the overlord of a new alliance sees the two players asking to join on the requests
+	// page, approves the first from their card and denies the second; the first is a member.
+	[Fact]
+	public void TheOverlordApprovesOneApplicantAndDeniesTheOther()
+	{
+		AllianceDialog dialog = Found("Second");
+		Press(InfoRow(dialog, AllianceInfoListItemType.REQUEST).btnBg);
+		AlliancePendingRequest requests = dialog.infoSwapPanel.pendingRequest;
+		Until(() => requests.tableView.DataCount == 2, "no applicants");
+		Func<int, AlliancePendingRequestListItem> row = i => (AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(i);
+		Assert.Equal(GameServer.APPLICANT_NAME, row(0).nameLabel.text);
+		Press(row(0));
+		AllianceRequestMemberInfo card = dialog.infoSwapPanel.requestMemberInfo;
+		Assert.Equal("Let me in.", card.comments.text);
+		Press(card.approveButton);
+		Until(() => requests.tableView.DataCount == 1, "not approved");
+		Assert.Equal(GameServer.NEWCOMER_NAME, row(0).nameLabel.text);
+		Press(row(0));
+		Press(card.rejectButton);
+		Until(() => requests.tableView.DataCount == 0, "not denied");
+
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		TableView members = dialog.allianceMember.tableView;
+		Until(() => members.DataCount == 2, "the applicant is no member");
+		Assert.Contains(members.VisibleItems, m => ((AllianceMembersItem)m).lblName.text == GameServer.APPLICANT_NAME);
+
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 28: a member writes two messages on the alliance wall from the reports tab, each shown
+	// with its time; with nothing written the send button stays off.
+	[Fact]
+	public void AMemberWritesOnTheAllianceWall()
+	{
+		AllianceDialog dialog = Found("Second");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(3));
+		AllianceWallTabPanel wall = dialog.reportswapPanel.allianceWallTab;
+		Until(() => Requested("GET api/alliances/2/walls 200"), "no wall");
+		Assert.False(wall.btnSend.isEnabled);
+		foreach (string message in new[] { "Hello all.", "Gather at noon." })
+		{
+			Type(wall.txtInput, message);
+			Press(wall.btnSend);
+			Until(() => wall.tableView.VisibleItems.Any(w => ((AllianceWallItem)w).lblDesc.text == message), message + " not on the wall");
+		}
+		Assert.Equal(2, wall.tableView.DataCount);
+		AllianceWallItem first = (AllianceWallItem)wall.tableView.CellForRowAtIndexPath(0);
+		Assert.Equal(DateTime.UtcNow.ToString("yy-MM-dd"), first.lblDate.text.Substring(0, 8));
+		Assert.False(wall.btnSend.isEnabled);
 		Assert.Empty(Host.Exceptions);
 	}
 }
