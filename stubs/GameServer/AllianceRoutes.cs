@@ -77,6 +77,9 @@ namespace StandInServer
 			public readonly Dictionary<string, object> Recruitment = new Dictionary<string, object> {
 				{ "min_level", 1 }, { "max_level", 100 }, { "open_enrollment", true }, { "open_application", true },
 				{ "period_list", new int[0] }, { "tag_list", new int[0] } };
+			// Its stance toward other alliances by their id: "1" friendly, "0" hostile (neutral when
+			// none).
+			public readonly Dictionary<int, string> Diplomacy = new Dictionary<int, string>();
 			// The messages on its wall, the newest first, and the next one's id.
 			public readonly List<Dictionary<string, object>> Walls = new List<Dictionary<string, object>>();
 			public int NextWall = 1;
@@ -212,6 +215,7 @@ namespace StandInServer
 					{ "gift_level", m_GiftLevel }, { "gift_points", m_GiftPoints },
 					{ "distance_level", 1 }, { "has_alliance_base", alliance.Id == m_PlayerAlliance && m_HasAllianceBase }, { "flag", new Dictionary<string, string>(alliance.Flag) },
 					{ "overlord", members[0] }, { "alliance_memberships", members }, { "signed_memberships", new int[0] },
+					{ "friend", PlayersAlliance() != null && PlayersAlliance().Diplomacy.ContainsKey(alliance.Id) ? PlayersAlliance().Diplomacy[alliance.Id] : null },
 				};
 			}
 		}
@@ -331,11 +335,28 @@ namespace StandInServer
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "reports",
 					new Dictionary<string, object> { { "list", new[] { report } }, { "count", 1 }, { "current_page", 1 } } } } } });
 			case "diplomacy":
-				return Reply.Json(new Dictionary<string, object> { { "success", true } });
+				return Diplomacy(request, alliance);
 			case "alliance_requests":
 				return AllianceRequests(request);
 			}
 			return Reply.Error(404, "no route for " + request.Path);
+		}
+
+		// alliances/{id}/diplomacy: the player's alliance's overlord or lords call another alliance
+		// friendly (friend_id), hostile (foe_id), or neutral again (DELETE).
+		Reply Diplomacy(Request request, AllianceRecord alliance)
+		{
+			lock (m_AllianceLock) {
+				if (alliance.Id != m_PlayerAlliance || (PlayerRole != "overlord" && PlayerRole != "lord"))
+					return Reply.Error(403, "Only the overlord and the lords set the alliance's diplomacy.");
+				int target;
+				bool friend = request.Param("friend_id") != null;
+				if (!int.TryParse(request.Param(friend ? "friend_id" : "foe_id"), out target) || AllianceById(target) == null || target == alliance.Id)
+					return Reply.Error(404, "no such alliance");
+				if (request.Method == "DELETE") alliance.Diplomacy.Remove(target);
+				else alliance.Diplomacy[target] = friend ? "1" : "0";
+				return Reply.Json(Member(alliance, PLAYER_ID));
+			}
 		}
 
 		// An officer's say over the players asking to join and the members.

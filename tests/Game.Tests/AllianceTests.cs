@@ -15,12 +15,12 @@ public class AllianceTests : GameTest
 	{
 	}
 
-	// The content of the open dialog of this class.
-	static T Open<T>() where T : Component
+	// The content of the open dialog with this id, once it opened.
+	static T Open<T>(string dialogId) where T : Component
 	{
-		T found = null;
-		Assert.True(Host.RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null, 300), "no " + typeof(T).Name + " open");
-		return found;
+		Wait(dialogId);
+		BasicDialog dialog = UnityEngine.Object.FindObjectsOfType<BasicDialog>().Last(d => d.ID == dialogId && d.Content != null);
+		return dialog.Content.GetComponent<T>();
 	}
 
 	// The player presses an enabled button.
@@ -53,7 +53,7 @@ public class AllianceTests : GameTest
 	// The confirmation the game shows, its text.
 	static string Confirmation()
 	{
-		return Open<LoadingSceneConfirmationDialog>().description.text;
+		return Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().description.text;
 	}
 
 	static void Dump(Transform t, string indent)
@@ -67,22 +67,27 @@ public class AllianceTests : GameTest
 	static AllianceDialog Found(string name)
 	{
 		Chrome.SendMessage("OpenAlliance");
-		Wait("noAlliancePanel");
-		Press(Open<NoAlliancePanel>().btnCreateAlliance);
-		CreateAlliancePanel form = Open<CreateAlliancePanel>();
+		Press(Open<NoAlliancePanel>("noAlliancePanel").btnCreateAlliance);
+		CreateAlliancePanel form = Open<CreateAlliancePanel>("createAlliancePanel");
 		Type(form.txtName, name);
 		Press(form.btnCreateAlliance);
 		Until(() => Player.alliance != null && Dialogs.OpenedDialogIdentifiers.Count == 0, "not founded");
 		Chrome.SendMessage("OpenAlliance");
-		Wait("allianceDialog");
+		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
 		Until(() => Player.alliance_role != null, "no role");
-		return Open<AllianceDialog>();
+		return dialog;
 	}
 
 	// The row of the alliance info page of this kind.
 	static AllianceInfoListItem InfoRow(AllianceDialog dialog, AllianceInfoListItemType type)
 	{
 		return dialog.infoSwapPanel.infoContent.itemsList.Select(o => o.GetComponent<AllianceInfoListItem>()).First(i => i.id == type);
+	}
+
+	// How many times the stand-in server has answered this request.
+	int Count(string line)
+	{
+		return requests.Count(r => r == line);
 	}
 
 	static PlayerVO Player { get { return PlayerProxy.Instance.PlayerVO; } }
@@ -93,10 +98,8 @@ public class AllianceTests : GameTest
 	public void FoundingAnAllianceMakesThePlayerItsOverlord()
 	{
 		Chrome.SendMessage("OpenAlliance");
-		Wait("noAlliancePanel");
-		Press(Open<NoAlliancePanel>().btnCreateAlliance);
-		Wait("createAlliancePanel");
-		CreateAlliancePanel form = Open<CreateAlliancePanel>();
+		Press(Open<NoAlliancePanel>("noAlliancePanel").btnCreateAlliance);
+		CreateAlliancePanel form = Open<CreateAlliancePanel>("createAlliancePanel");
 		Press(form.btnCreateAlliance);
 		Assert.Equal("The alliance needs a name.", Confirmation());
 		Assert.Null(Player.alliance);
@@ -120,12 +123,9 @@ public class AllianceTests : GameTest
 	public void FindingAnAllianceAndJoiningIt()
 	{
 		Chrome.SendMessage("OpenAlliance");
-		Wait("noAlliancePanel");
-		Press(Open<NoAlliancePanel>().btnJoinAlliance);
-		Wait("searchAllianceResultPanel");
-		Press(Open<SearchResultAlliancePanel>().lblViewAll);
-		Wait("browseAlliancePanel");
-		BrowseAlliance list = Open<BrowseAlliance>();
+		Press(Open<NoAlliancePanel>("noAlliancePanel").btnJoinAlliance);
+		Press(Open<SearchResultAlliancePanel>("searchAllianceResultPanel").lblViewAll);
+		BrowseAlliance list = Open<BrowseAlliance>("browseAlliancePanel");
 		Type(list.txtSearch, "nothing");
 		Press(list.btnSearch);
 		Until(() => Requested("GET api/alliances 200") && list.btnSearch.isEnabled, "no search");
@@ -134,18 +134,15 @@ public class AllianceTests : GameTest
 		Press(list.btnSearch);
 		Until(() => list.tableView.DataCount == 1, "Alliance One not found");
 		Press((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0));
-		Wait("allianceDetailsInfo");
-		AllianceDetailsInfo details = Open<AllianceDetailsInfo>();
+		AllianceDetailsInfo details = Open<AllianceDetailsInfo>("allianceDetailsInfo");
 		Assert.Equal(GameServer.LEADER_NAME, details.txtChancellor.text);
 		Press(details.btnApply);
-		Wait("applyjoinalliancepanel");
-		Press(Open<ApplyAlliance>().btnApply);
+		Press(Open<ApplyAlliance>("applyjoinalliancepanel").btnApply);
 		Until(() => Requested("POST api/alliances/1/memberships 200"), "no application");
 
 		Dialogs.CloseAllDialogs();
 		Chrome.SendMessage("OpenAlliance");
-		Wait("noAlliancePanel");
-		Press(Open<NoAlliancePanel>().btnRecommend);
+		Press(Open<NoAlliancePanel>("noAlliancePanel").btnRecommend);
 		Wait("allianceDialog");
 		Assert.Equal(GameServer.ALLIANCE_NAME, Player.alliance.name);
 		Until(() => Player.alliance_role == "vassal", "not a member");
@@ -201,6 +198,40 @@ public class AllianceTests : GameTest
 		AllianceWallItem first = (AllianceWallItem)wall.tableView.CellForRowAtIndexPath(0);
 		Assert.Equal(DateTime.UtcNow.ToString("yy-MM-dd"), first.lblDate.text.Substring(0, 8));
 		Assert.False(wall.btnSend.isEnabled);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 28: the overlord finds Alliance One in the alliances tab and calls it hostile from its
+	// details; its details say so after.
+	[Fact]
+	public void TheOverlordCallsAnotherAllianceHostile()
+	{
+		AllianceDialog dialog = Found("Second");
+		Func<AllianceDetailsInfo> allianceOne = () =>
+		{
+			Press(dialog.tabPanel.Navigation.GetButtonAt(2));
+			AllianceSearchAllPanel all = dialog.searchAlliance;
+			int searches = Count("GET api/alliances 200");
+			Type(all.txtSearch, "One");
+			Press(all.lblSearch);
+			Until(() => Count("GET api/alliances 200") > searches && all.tableView.DataCount == 1, "Alliance One not found");
+			Press((BrowseAllianceItem)all.tableView.CellForRowAtIndexPath(0));
+			return Open<AllianceDetailsInfo>("allianceDetailsInfo");
+		};
+		AllianceDetailsInfo details = allianceOne();
+		Assert.Equal(AllianceDiplomacyGroup.GetAllianceDiplomacyByIndex(1), details.txtDiplomacy.text);
+		Press(details.btnDiplomacy);
+		SetDiplomaticPanel stance = Open<SetDiplomaticPanel>("setDiplymaticdialog");
+		Press(stance.lblHottile);
+		Press(stance.lblSave);
+		Until(() => !IsOpen("setDiplymaticdialog"), "not saved");
+		Assert.True(Requested("POST api/alliances/2/diplomacy 200"));
+
+		PressClose("allianceDetailsInfo");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "still open");
+		Chrome.SendMessage("OpenAlliance");
+		dialog = Open<AllianceDialog>("allianceDialog");
+		Assert.Equal(AllianceDiplomacyGroup.GetAllianceDiplomacyByIndex(2), allianceOne().txtDiplomacy.text);
 		Assert.Empty(Host.Exceptions);
 	}
 }
