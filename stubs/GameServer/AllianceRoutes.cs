@@ -25,6 +25,7 @@ namespace StandInServer
 		public const int APPLICANT_ID = 3;
 		public const string APPLICANT_NAME = "Applicant";
 		public const int NEWCOMER_ID = 5;
+		public const int ALLIANCE_MEMBER_LIMIT = 50;
 		public const string NEWCOMER_NAME = "Newcomer";
 		// Feature code of the alliance sign-in, and its function codes (the client's fc and
 		// FeatureFunCode).
@@ -177,6 +178,28 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_GROTTO, GROTTO_MY_EXPLORE)] = MyExplore;
 			ProtobufRoutes[Key(FC_GROTTO, GROTTO_START)] = StartExplore;
 			AddAllianceBaseAndGrottoRoutes();
+
+			// The alliance's gifts and help requests are on, with its member limit and each help
+			// request's limits by player level; the items of the gifts, the sign-in and the grotto.
+			ManifestParts.Add(manifest => {
+				manifest.open_alliance_gift = true;
+				manifest.open_alliance_request = true;
+				manifest.alliance_member_limit = ALLIANCE_MEMBER_LIMIT;
+				manifest.alliance_request_limitation.Add(new ManifestIntList { value = Enumerable.Range(1, PLAYER_LEVEL).Select(level => 10 * level).ToList() });
+				manifest.alliance_request_limitation.Add(new ManifestIntList { value = Enumerable.Range(1, PLAYER_LEVEL).Select(level => 1000 * level).ToList() });
+			});
+			ItemsParts.Add(diff => {
+				diff.store.Add(new ManifestItem { name = GIFT_ITEM, icon = GIFT_ITEM, type = "chest", player_level = 1, usable = true, visible = true });
+				diff.store.Add(new ManifestItem { name = "RelicTicket", icon = "RelicTicket", type = "general", player_level = 1, usable = false, visible = true });
+			});
+			// A player in an alliance logs in with it.
+			PlayerParts.Add(player => {
+				lock (m_AllianceLock) {
+					if (!InAlliance) return;
+					player["alliance"] = AllianceJson(PlayersAlliance());
+					player["alliance_role"] = PlayerRole;
+				}
+			});
 		}
 
 
@@ -682,7 +705,7 @@ namespace StandInServer
 		// The mail holding the battle report, and the troops the player may bring back from it.
 		public const int BATTLE_REPORT_ID = 2;
 		public const int GIFT_POINTS = 10;
-		public const string GIFT_ITEM = "SpeedUp5m";
+		public const string GIFT_ITEM = "AllianceGiftChest";
 		public static readonly Dictionary<int, int> GIFT_LEVELS = new Dictionary<int, int> { { 1, 100 }, { 2, 200 } };
 		// The base: each resource a level costs, seconds a level, resources a token, tokens an item
 		// donated, tokens a shop item, each resource an exchanged item costs, tokens a kind a player
@@ -707,8 +730,9 @@ namespace StandInServer
 		public const int SOUL_PIECE_PRICE = 5;
 		static readonly string[] BASE_RESOURCES = { "food", "wood", "stone", "ore" };
 
-		readonly List<Dictionary<string, object>> m_Gifts = new List<Dictionary<string, object>> { new Dictionary<string, object> {
-			{ "id", 1 }, { "gift_id", 1 }, { "expired_at", Now() + 86400 }, { "desc", "alliance_gift.small" } } };
+		// The gifts the alliance's purchases gave the player: two to open, two expired an hour ago.
+		readonly List<Dictionary<string, object>> m_Gifts = new[] { 86400, 86400, -3600, -3600 }.Select((left, i) => new Dictionary<string, object> {
+			{ "id", i + 1 }, { "gift_id", 1 }, { "expired_at", Now() + left }, { "desc", "alliance_gift.small" } }).ToList();
 		int m_GiftLevel = 1;
 		int m_GiftPoints;
 		readonly Dictionary<string, long> m_BaseResources = new Dictionary<string, long> { { "food", 1000 }, { "wood", 1000 }, { "stone", 1000 }, { "ore", 1000 }, { "gold", 1000 } };
@@ -776,13 +800,13 @@ namespace StandInServer
 		Reply AllianceGifts(Request request)
 		{
 			lock (m_AllianceLock) {
-				m_Gifts.RemoveAll(g => (int)g["expired_at"] <= Now());
+				if (!InAlliance) return Reply.Error(422, "You are in no alliance.");
 				return Reply.Json(new Dictionary<string, object> { { "alliance_gifts", m_Gifts.ToList() }, { "page", 1 }, { "gift_num", m_Gifts.Count }, { "alliance", AllianceJson(PlayersAlliance()) } });
 			}
 		}
 
 		// alliance_gifts/{id}/open adds the gift's points to the alliance (a level up past the cap)
-		// and its item to the player; DELETE alliance_gifts/{id} throws it away.
+		// and its item to the player, before it expires; DELETE alliance_gifts/{id} throws it away.
 		Reply AllianceGift(Request request)
 		{
 			string[] parts = request.Path.Substring("api/alliance_gifts/".Length).Split('/');
@@ -790,7 +814,7 @@ namespace StandInServer
 			int.TryParse(parts[0], out id);
 			lock (m_AllianceLock) {
 				Dictionary<string, object> gift = m_Gifts.Find(g => (int)g["id"] == id);
-				if (gift == null)
+				if (gift == null || !InAlliance || (request.Method != "DELETE" && (int)gift["expired_at"] <= Now()))
 					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", false } } } });
 				m_Gifts.Remove(gift);
 				if (request.Method == "DELETE")
@@ -1174,6 +1198,21 @@ namespace StandInServer
 			}
 			Answer(session, frame, reply);
 		}
+	}
+
+	// The game manifest's alliance fields, with the field numbers of the client's ProtoManifest.
+	public partial class ManifestReply
+	{
+		[ProtoMember(2, IsRequired = true)] public bool open_alliance_gift;
+		[ProtoMember(3, IsRequired = true)] public bool open_alliance_request;
+		[ProtoMember(10, IsRequired = true)] public int alliance_member_limit;
+		[ProtoMember(28)] public List<ManifestIntList> alliance_request_limitation = new List<ManifestIntList>();
+	}
+
+	[ProtoContract]
+	public class ManifestIntList
+	{
+		[ProtoMember(1)] public List<int> value = new List<int>();
 	}
 
 	// The server's own contracts of the grotto, with the field numbers of the client's messages.

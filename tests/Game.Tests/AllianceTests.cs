@@ -234,4 +234,32 @@ public class AllianceTests : GameTest
 		Assert.Equal(AllianceDiplomacyGroup.GetAllianceDiplomacyByIndex(2), allianceOne().txtDiplomacy.text);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 30: a member opens the two gifts the alliance's purchases gave them, each showing its
+	// chest and adding its points to the alliance, and clears the two expired ones (which show no
+	// open button).
+	[Fact]
+	public void AMemberOpensTwoGiftsAndClearsTwoExpired()
+	{
+		AllianceDialog dialog = Found("Second");
+		Press(InfoRow(dialog, AllianceInfoListItemType.GIFT).btnBg);
+		AllianceGift gifts = dialog.infoSwapPanel.allianceGift;
+		Func<int, AllianceGiftItem> gift = i => (AllianceGiftItem)gifts.tableView.CellForRowAtIndexPath(i);
+		for (int left = 3; left >= 2; left--)
+		{
+			Until(() => gift(0) != null && gift(0).btnOpen.gameObject.activeSelf, "no gift to open");
+			Press(gift(0).btnOpen);
+			Open<SingleItemReward>("single_item_reward_dialog_with_chest_anim");
+			PressClose("single_item_reward_dialog_with_chest_anim");
+			Until(() => gifts.tableView.VisibleItems.OfType<AllianceGiftItem>().Count() == left, "not opened");
+		}
+		Assert.Equal(2 * GameServer.GIFT_POINTS, Player.alliance.gift_points);
+		for (int left = 1; left >= 0; left--)
+		{
+			Assert.False(gift(0).btnOpen.gameObject.activeSelf);
+			Press(gift(0).btnClear);
+			Until(() => gifts.tableView.VisibleItems.OfType<AllianceGiftItem>().Count() == left, "not cleared");
+		}
+		Assert.Empty(Host.Exceptions);
+	}
 }
