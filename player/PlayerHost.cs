@@ -95,6 +95,32 @@ public static class PlayerHost
 
 	static void Alliance()
 	{
+		// The main scene's UI root (the chat bars lay out by its width).
+		Host.Holds<MainContainer>(m => m.gameObject.AddComponent<UIRoot>());
+		// The no-alliance pages' buttons: create, the alliance list, the recommended alliance's join.
+		Host.Holds<NoAlliancePanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "AllianceList", p.btnJoinAlliance, "JoinAlliance", p.btnRecommend, "OnOK", p.btnOK));
+		Host.Holds<NoAllianceNoRecommendPanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "JoinAlliance", p.btnJoinAlliance));
+		Host.Holds<CreateAlliancePanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance));
+		// Finding an alliance: the recommended list's "view all", the browse list's search and rows,
+		// an alliance's details (apply, message the leader, diplomacy), the application's button.
+		Host.Holds<SearchResultAlliancePanel>(p => Sends(p.gameObject, "ViewAllAlliance", p.lblViewAll, "ViewFilter", p.lblFilter));
+		Host.Holds<BrowseAlliance>(p => Sends(p.gameObject, "SearchAlliance", p.btnSearch, "SortByName", p.btnName));
+		Host.Holds<BrowseAllianceItem>(i => Sends(i.gameObject, "ClickItem", i));
+		Host.Holds<AllianceDetailsInfo>(d => Sends(d.gameObject, "ApplyForJoin", d.btnApply, "OnMessageLeader", d.btnMessageLeader, "ChangeDiplomacy", d.btnDiplomacy));
+		Host.Holds<ApplyAlliance>(a => Sends(a.gameObject, "ApplyJoin", a.btnApply));
+		// The alliance dialog: the info page's rows, the card of a player asking to join.
+		Host.Holds<AllianceInfoListItem>(i => Sends(i.gameObject, "ClickHandler", i.btnBg));
+		Host.Holds<AllianceRequestMemberInfo>(c => Sends(c.gameObject, "Reject", c.rejectButton, "Approve", c.approveButton, "Mabey", c.mabeyButton, "Forward", c.forwardButton));
+		// A gift's open and clear (once expired) buttons.
+		Host.Holds<AllianceGiftItem>(i => Sends(i.gameObject, "Open", i.btnOpen, "Clear", i.btnClear));
+		// The alliance list tab's search, the diplomacy choices and their save.
+		Host.Holds<AllianceSearchAllPanel>(p => Sends(p.gameObject, "SearchAlliance", p.lblSearch));
+		Host.Holds<SetDiplomaticPanel>(p => Sends(p.gameObject, "OnFriendly", p.lblFriendly, "OnNeutral", p.lblNeutral, "OnHottile", p.lblHottile, "OnSave", p.lblSave));
+		// The alliance wall's send button, on while its text field holds text.
+		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
+		Host.Holds<AllianceWallTabPanel>(w => { CheckInput check = w.gameObject.AddComponent<CheckInput>(); check.imageButton = w.btnSend; check.inputs = new[] { w.txtInput }; });
+		// The alliance info page scrolls.
+		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}
 
 	static void World()
