@@ -80,6 +80,8 @@ public static class PlayerHost
 
 	static void World()
 	{
+		// The world boss info's ten rank rows.
+		Host.Saves(typeof(WorldBossInfoPanel), "rankItems", 10);
 	}
 
 	static void Commerce()

@@ -24,7 +24,7 @@ public partial class InitializeDialogsCommand
 		RegisterContent(dialogs, "musterPointDialog", "MusterPointDialog", MAIN_DIALOG, typeof(MusterPointMediator));
 
 		// Field boss and world boss.
-		RegisterContent(dialogs, EnumDialogType.fieldBossPanel, "FieldBossPanel", MAIN_DIALOG, typeof(FieldBossMediator));
+		RegisterContent(dialogs, EnumDialogType.fieldBossPanel, "FieldBossPanel", POPUP_DIALOG, typeof(FieldBossMediator));
 		RegisterContent(dialogs, "WorldBossInfoDialog", "WorldBossInfoPanel", POPUP_DIALOG, typeof(WorldBossInfoMediator));
 		RegisterContent(dialogs, "worldbossMarchDialog", "WorldBossMarchSwapPanel", MAIN_DIALOG);
 		RegisterContent(dialogs, "WorldBossReportPopu", "WorldBossBattleReportPanel", POPUP_DIALOG, typeof(WorldBossBattleReportMediator));
