@@ -82,6 +82,14 @@ public static class PlayerHost
 	{
 		// The world boss info's ten rank rows.
 		Host.Saves(typeof(WorldBossInfoPanel), "rankItems", 10);
+		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
+		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
+			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
+		// The bookmark dialog's edit buttons, a bookmark row's delete and detail buttons and its
+		// delete check box.
+		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "OnClickEditButton", c.btnEdit, "OnClickQuitEditButton", c.btnQuitEdit, "OnClickSubmitButton", c.btnDone));
+		Host.Holds<BookmarkItem>(i => Sends(i.gameObject, "OnClickDelete", i.btnDelete, "OnClickDetail", i.btnDetail));
+		Host.Holds<BookmarkItem>(i => i.checkDelete.eventReceiver = i.gameObject);
 	}
 
 	static void Commerce()

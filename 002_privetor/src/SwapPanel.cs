@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Shows one page at a time: opening a page closes and hides the page shown before, then shows
-/// the new one, gives it the data (when there is some) and opens it.
+/// the new one, gives it the data (when there is some) and opens it. The first page added to an
+/// empty panel is the one shown until another opens.
 /// </summary>
 public class SwapPanel : UIPageDataContainer
 {
@@ -18,6 +19,11 @@ public class SwapPanel : UIPageDataContainer
 		if (content != null)
 		{
 			Adopt(content);
+			if (currentPageIndex < 0 && pages.Count == 1)
+			{
+				currentContent = content;
+				currentPageIndex = index;
+			}
 			content.SetActive(content == currentContent);
 		}
 	}

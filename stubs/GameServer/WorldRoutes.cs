@@ -25,7 +25,8 @@ namespace StandInServer
 		public const int FIELD_BOSS_X = 105;
 		public const int FIELD_BOSS_Y = 105;
 
-		// Tile type indexes of the client's MapProxy.
+		// Tile types by the index the client's MapProxy reads.
+		static readonly string[] TILE_TYPES = { "", "Grassland", "Lake", "Forest", "Mountain", "Hill", "Bog", "Plain", "City" };
 		const int TILE_GRASSLAND = 1;
 		const int TILE_CITY = 8;
 
@@ -43,6 +44,8 @@ namespace StandInServer
 
 		partial void AddWorldRoutes()
 		{
+			// The login's player holds his bookmarks (read until the bookmark list is loaded).
+			PlayerParts.Add(player => { lock (m_WorldLock) player["bookmarks"] = BookmarkSet(); });
 			Routes["api/map/simple.json"] = MapSimple;
 			Routes["api/map.json"] = MapNames;
 			Routes["api/bookmarks.json"] = Bookmarks;
@@ -98,14 +101,17 @@ namespace StandInServer
 			return ((coord % MAP_SIZE) + MAP_SIZE) % MAP_SIZE;
 		}
 
-		// The tile at (x, y): type index, level, occupying player and his alliance.
-		static void TileAt(int x, int y, out int type, out int level, out int player, out int alliance)
+		// The tile at (x, y): type index, level, occupying player and his alliance. The capital's
+		// wilds (the city's) are the player's.
+		void TileAt(int x, int y, out int type, out int level, out int player, out int alliance)
 		{
 			player = 0;
 			alliance = 0;
+			bool wild;
+			lock (City.Lock) wild = City.Wilds.Exists(w => w[0] == x && w[1] == y);
 			if (x == CAPITAL_X && y == CAPITAL_Y) {
 				type = TILE_CITY; level = 1; player = PLAYER_ID;
-			} else if (x == CAPITAL_X + 1 && y == CAPITAL_Y) {
+			} else if (wild) {
 				type = TILE_GRASSLAND; level = 1; player = PLAYER_ID;
 			} else if (x == CAPITAL_X + 2 && y == CAPITAL_Y + 1) {
 				type = TILE_CITY; level = 3; player = NEIGHBOUR_ID; alliance = NEIGHBOUR_ALLIANCE_ID;
@@ -165,18 +171,23 @@ namespace StandInServer
 		object BookmarkSet()
 		{
 			return new {
-				result = new {
-					last_updated = Now(),
-					presets = new {
-						cities = new[] { new { id = 1, name = "Capital", x = CAPITAL_X, y = CAPITAL_Y, type = "City", level = 1 } },
-						defenders = new object[0],
-						wilds = new[] { new { id = 2, name = "Grassland", x = CAPITAL_X + 1, y = CAPITAL_Y, type = "Grassland", level = 1 } },
-						attackers = new object[0],
-					},
-					customs = m_Bookmarks,
-					completed_quests = new string[0],
-				}
+				last_updated = Now(),
+				presets = new {
+					cities = new[] { new { id = 1, name = "Capital", x = CAPITAL_X, y = CAPITAL_Y, type = "City", level = 1 } },
+					defenders = new object[0],
+					wilds = OwnWilds(),
+					attackers = new object[0],
+				},
+				customs = m_Bookmarks,
+				completed_quests = new string[0],
 			};
+		}
+
+		// The capital's wilds as preset bookmarks (the client names them by their type).
+		List<object> OwnWilds()
+		{
+			lock (City.Lock)
+				return City.Wilds.Select((w, i) => (object)new { id = 2 + i, name = "Grassland", x = w[0], y = w[1], type = "Grassland", level = 1 }).ToList();
 		}
 
 		Reply Bookmarks(Request request)
@@ -187,7 +198,7 @@ namespace StandInServer
 					FillBookmark(bookmark, request);
 					m_Bookmarks.Add(bookmark);
 				}
-				return Reply.Json(BookmarkSet());
+				return Reply.Json(new { result = BookmarkSet() });
 			}
 		}
 
@@ -205,14 +216,21 @@ namespace StandInServer
 					m_Bookmarks.Remove(bookmark);
 				else
 					FillBookmark(bookmark, request);
-				return Reply.Json(BookmarkSet());
+				return Reply.Json(new { result = BookmarkSet() });
 			}
 		}
 
-		static void FillBookmark(Dictionary<string, object> bookmark, Request request)
+		// A bookmark's place, name, comment and tags, and the type and level of its tile (a player's
+		// city is "Player").
+		void FillBookmark(Dictionary<string, object> bookmark, Request request)
 		{
-			bookmark["x"] = WorldParam(request, "bookmark[x]");
-			bookmark["y"] = WorldParam(request, "bookmark[y]");
+			int x = WorldParam(request, "bookmark[x]"), y = WorldParam(request, "bookmark[y]");
+			int type, level, player, alliance;
+			TileAt(Wrap(x), Wrap(y), out type, out level, out player, out alliance);
+			bookmark["x"] = x;
+			bookmark["y"] = y;
+			bookmark["type"] = type == TILE_CITY ? "Player" : TILE_TYPES[type];
+			bookmark["level"] = level;
 			bookmark["name"] = request.Param("bookmark[name]") ?? string.Empty;
 			bookmark["comment"] = request.Param("bookmark[comment]") ?? string.Empty;
 			bookmark["tag_pigeon"] = request.Param("bookmark[tag_pigeon]") == "True";
