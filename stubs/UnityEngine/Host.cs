@@ -92,6 +92,12 @@ namespace UnityEngine {
 			Placeholders.s_Holds.Add(new KeyValuePair<Type, Action<Component>>(typeof(T), c => part((T)c)));
 		}
 
+		// A Java class an Android player's plug-in holds (a stand-in for it), by class name: it
+		// answers the static calls the game makes on it (method name, arguments).
+		public static void JavaClass(string className, Action<string, object[]> staticCalls) {
+			AndroidJavaObject.s_Classes[className] = staticCalls;
+		}
+
 		// The prefabs under a Resources folder hold on their root the game class they are named
 		// after (Prefabs/Dialogs/DialogContents/BuildingDetails holds a BuildingDetails), unless
 		// RegisterPrefab says what they hold.
@@ -151,6 +157,7 @@ namespace UnityEngine {
 			if (clearScenes) {
 				Resources.s_Prefabs.Clear();
 				Placeholders.Clear();
+				AndroidJavaObject.s_Classes.Clear();
 			}
 			s_QuitRequested = false;
 			s_Tapped = null;

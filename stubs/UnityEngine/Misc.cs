@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll): immediate-mode GUI and gizmos (no-ops that
-// return defaults), Social (a local user with no platform), and the Android Java bridge (logs only).
+// return defaults), Social (a local user with no platform), and the Android Java bridge (the Java classes the host
+// declares answer, the others only log).
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -45,14 +46,20 @@ namespace UnityEngine {
 		}
 	}
 
-	// Android device bridge: there is no Java side here; calls only log.
+	// Android device bridge: a Java class the host declares (Host.JavaClass, a plug-in's stand-in)
+	// answers the static calls made on it; calls to any other class only log.
 	public class AndroidJavaObject {
+		internal static readonly System.Collections.Generic.Dictionary<string, Action<string, object[]>> s_Classes = new System.Collections.Generic.Dictionary<string, Action<string, object[]>>();
 		readonly string m_Class;
 		public AndroidJavaObject(string className, params object[] args) {
 			m_Class = className;
 			Debug.Log("AndroidJavaObject: " + className);
 		}
-		public void CallStatic(string methodName, params object[] args) { Debug.Log("AndroidJavaObject " + m_Class + "." + methodName + " (static)"); }
+		public void CallStatic(string methodName, params object[] args) {
+			Action<string, object[]> calls;
+			if (s_Classes.TryGetValue(m_Class, out calls)) calls(methodName, args);
+			else Debug.Log("AndroidJavaObject " + m_Class + "." + methodName + " (static)");
+		}
 	}
 }
 
