@@ -156,10 +156,12 @@ public abstract class GameTest : IDisposable
 	}
 
 	// The player closes, each by its close button, the pop-ups the start opens (the day's
-	// rewards and sales), once they have all opened.
-	protected static void CloseStartDialogs()
+	// rewards and sales), once they have all opened: the post-login's last step asks for the
+	// activities.
+	protected void CloseStartDialogs()
 	{
-		Host.Run(60);
+		Assert.True(Host.RunUntil(() => Requested("GET api/activities 200"), 600), "the start did not ask for the activities");
+		Host.Run(30);
 		for (int i = 0; i < 10 && Dialogs.OpenedDialogIdentifiers.Count > 0; i++)
 		{
 			PressClose(Dialogs.OpenedDialogIdentifiers[0]);
