@@ -6,7 +6,8 @@
 // of component or GameObject type filled with blank children (inactive where the host says the
 // prefab saves them so; none where it says the prefab leaves the field empty); a field of a game
 // component class that an object above already carries refers to that one (as a prefab's part
-// refers back to its owner), which ends the filling. Arrays and lists become empty. The host may say
+// refers back to its owner), which ends the filling; a field named after a prefab ("...Prefab") holds
+// a blank prefab outside the scene, as Resources' prefabs are. Arrays and lists become empty. The host may say
 // more of what a prefab holds: a field's subclass, an array's count of parts, and what it sets on a
 // class's part (Host.Saves, Host.Holds). An abstract class asked of a placeholder is made as its
 // first concrete subclass; a placeholder's animation holds the clips asked of it, blank.
@@ -166,6 +167,15 @@ namespace UnityEngine {
 			}
 			if (ft.IsAbstract) ft = ConcreteOf(ft);
 			if (ft != typeof(GameObject) && ft != typeof(Transform) && !CanMake(ft)) return null;
+			// A field named after a prefab ("buildingDetailsPrefab") holds one: a blank asset, out of
+			// the scene and the owner's tree, until the code instantiates it.
+			if (name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase)) {
+				GameObject prefab = new GameObject(name, true);
+				prefab.m_Placeholder = true;
+				if (ft == typeof(GameObject)) return prefab;
+				if (ft == typeof(Transform)) return prefab.transform;
+				return prefab.AddComponent(ft);
+			}
 			if (ft != typeof(GameObject) && ft != typeof(Transform) && !IsLibrary(ft))
 				for (Transform t = owner.transform; t != null; t = t.m_Parent) {
 					Component up = t.m_GameObject.FindComponent(ft);
