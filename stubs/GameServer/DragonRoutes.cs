@@ -198,7 +198,7 @@ namespace StandInServer
 		{
 			diff.store.Add(new ManifestItem { name = DRAGON_UPGRADE_ITEM, icon = DRAGON_UPGRADE_ITEM.ToLower(), type = "Items::Types::DragonUpgrade", player_level = 1, visible = true });
 			diff.store.Add(new ManifestItem { name = WATER_DRAGON_EGG, icon = "waterdragonegg", type = "Items::Types::DragonEgg", player_level = 1, usable = true, visible = true,
-				ext_args = new ManifestItemArgs { dragon_type = "WaterDragon" } });
+				ext_args = new ItemArgs { dragon_type = "WaterDragon" } });
 		}
 
 		// The experience a dragon gains within the level below to reach a level.
@@ -937,17 +937,6 @@ namespace StandInServer
 		[ProtoMember(4)] public bool value_bool;
 	}
 
-	// An item's extended arguments (the client's ExtendedArgsPair): the dragon an egg hatches.
-	public partial class ManifestItem
-	{
-		[ProtoMember(15)] public ManifestItemArgs ext_args;
-	}
-
-	[ProtoContract]
-	public class ManifestItemArgs
-	{
-		[ProtoMember(1)] public string dragon_type;
-	}
 
 	[ProtoContract]
 	public class ManifestDragonTrain

@@ -265,10 +265,12 @@ namespace StandInServer
 		[ProtoMember(15)] public ItemArgs ext_args;
 	}
 
-	// What an item does (the client's ExtendedArgsPair): a speed-up's target queue and its seconds.
+	// What an item does (the client's ExtendedArgsPair): the dragon an egg hatches, a speed-up's
+	// target queue and its seconds.
 	[ProtoContract]
 	public class ItemArgs
 	{
+		[ProtoMember(1)] public string dragon_type;
 		[ProtoMember(3)] public string target;
 		[ProtoMember(6, DataFormat = DataFormat.FixedSize)] public float value;
 		[ProtoMember(7)] public string value_type;
