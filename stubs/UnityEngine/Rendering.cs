@@ -67,7 +67,11 @@ namespace UnityEngine {
 		public bool useLightProbes { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Material sharedMaterial {
-			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+			get {
+				// A placeholder's renderer holds a blank material, as a prefab's renderer holds one.
+				if (m_Materials.Length == 0 && gameObject != null && gameObject.IsPlaceholder) m_Materials = new[] { new Material((Shader)null) };
+				return m_Materials.Length > 0 ? m_Materials[0] : null;
+			}
 			set { m_Materials = new[] { value }; m_Instanced = false; }
 		}
 		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value ?? new Material[0]; m_Instanced = false; } }
