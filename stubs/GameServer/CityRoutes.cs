@@ -59,7 +59,7 @@ namespace StandInServer
 		public const int RES_A_STONE = 1000;
 		public const int EXCHANGE_A_DAY = 10000;
 		// The speed-up items and the seconds each takes off a job.
-		public static readonly Dictionary<string, int> SPEEDUP_SECONDS = new Dictionary<string, int> { { "SpeedUp5m", 300 } };
+		public static readonly Dictionary<string, int> SPEEDUP_SECONDS = new Dictionary<string, int> { { "SpeedUp1m", 60 }, { "SpeedUp5m", 300 } };
 		// The resources by the client's ResType numbers.
 		static readonly string[] RES_TYPES = { null, "food", "wood", "stone", "ore", "gold" };
 
@@ -72,8 +72,9 @@ namespace StandInServer
 		// Two trainings may wait in the garrison's queue, one after the other.
 		public const int UNITS_QUEUE = 2;
 		public const int RUBIES_A_LEVEL = 10;
-		// A job with this many seconds or fewer left may be finished for free.
-		public const int FREE_SPEEDUP_SECONDS = 300;
+		// A job with this many seconds or fewer left may be finished for free (under the shortest
+		// upgrade of a built building, so a longer job opens the speed-up dialog).
+		public const int FREE_SPEEDUP_SECONDS = 60;
 
 		// The capital as the server holds it.
 		public readonly StandInCity City = new StandInCity();
@@ -126,6 +127,10 @@ namespace StandInServer
 				AddBuilding("Altar", 1, 9, "city");
 				AddBuilding("OfficerQuarter", 1, 7, "city");
 				AddBuilding("Farm", 1, 0, "field");
+				// The dragons' keeps and the Basilica where the client looks for them (DragonRoutes.cs).
+				AddBuilding("DragonKeep", 1, 2, "city");
+				AddBuilding("WaterDragonKeep", 1, 31, "city");
+				AddBuilding("Basilica", 1, 35, "city");
 				Wilds.Add(new[] { 101, 102 });
 				Marches.Add(new Dictionary<string, object> {
 					{ "id", 7L }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", 0 },
