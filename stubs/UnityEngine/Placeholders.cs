@@ -116,9 +116,6 @@ namespace UnityEngine {
 
 		internal static void FillFields(Component c) {
 			GameObject go = c.m_GameObject;
-			// A prefab's renderer holds a material (blank on a placeholder).
-			Renderer renderer = c as Renderer;
-			if (renderer != null && renderer.sharedMaterial == null) renderer.sharedMaterial = new Material((Shader)null);
 			// A library class's fields are filled only where the host says what they hold.
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) {
 				bool library = IsLibrary(t);
