@@ -249,7 +249,7 @@ public class HospitalTroopDetails : BasicUIPage
 
     TroopManifestVO TroopManifest
     {
-        get { return TroopData.Manifest; }
+        get { return TroopData != null ? TroopData.Manifest : null; }
     }
     RequirementsVO CurrentRequirements{
         get{

@@ -127,11 +127,12 @@ public class HospitalTroopsPage : SliderSwapPanel
 			return;
 		}
 		bool recovering = hospitalData.CurrentRecoveringJob != null && hospitalData.CurrentRecoveringJob.Count > 0;
-		troopDetails.SetData(troop, recovering);
+		// The details weigh the troops' costs against the city as soon as they have them.
 		if (city != null)
 		{
 			troopDetails.UpdatePlayerInfo(city, player);
 		}
+		troopDetails.SetData(troop, recovering);
 		OpenPage("troopDetails");
 	}
 

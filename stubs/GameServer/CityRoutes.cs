@@ -102,6 +102,8 @@ namespace StandInServer
 			public readonly List<int[]> Wilds = new List<int[]>();
 			public readonly Dictionary<string, long> Resources = new Dictionary<string, long> {
 				{ "gold", 10000 }, { "food", 10000 }, { "wood", 10000 }, { "stone", 10000 }, { "ore", 10000 },
+				// The dragons' resources (the client shows those of the dragons unlocked).
+				{ "water", 1000 }, { "nightshade", 1000 }, { "earth", 1000 }, { "fire", 1000 },
 			};
 			public readonly Dictionary<string, int> Units = new Dictionary<string, int> { { "Porter", 10 }, { "Conscript", 100 } };
 			public readonly Dictionary<string, int> UnitLevels = new Dictionary<string, int>();
