@@ -98,6 +98,10 @@ public static class PlayerHost
 		Host.Holds<DismissTroopsDialog>(d => Sends(d.gameObject, "Dismiss", d.dismissButton));
 		// A slider (the troop count's) has its thumb.
 		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
+		// The altar's stone packs (the buy-items dialog's rows) are bought by their buttons; the
+		// exchange's button exchanges the resources chosen.
+		Host.Holds<BuyItemsListItem>(i => Sends(i.gameObject, "BuyItem", i.buyBtn));
+		Host.Holds<SanctuaryExchangePopuDialog>(d => Sends(d.gameObject, "Exchange", d.btnExchange));
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 	}

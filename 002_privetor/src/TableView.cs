@@ -46,8 +46,6 @@ public class TableView : ScrollView
 	private readonly List<float> rowSizes = new List<float>();
 	private int dataCount;
 	private bool editing;
-	// A reload asked before the data source was given (numOfRows), done once it is.
-	private bool reloadPending;
 
 	private bool ownMove;
 	private bool dragging;
@@ -63,6 +61,19 @@ public class TableView : ScrollView
 	{
 		base.Awake();
 		dragPanel.movingHandler += OnPanelMoved;
+	}
+
+	/// <summary>
+	/// A table first shown loads its rows from the data source it has by then (a page built hidden
+	/// and shown later, a source given after the owner's first reload).
+	/// </summary>
+	protected override void Start()
+	{
+		base.Start();
+		if (numOfRows != null)
+		{
+			ReloadData();
+		}
 	}
 
 	private bool Vertical
@@ -159,7 +170,6 @@ public class TableView : ScrollView
 		}
 		rows.Clear();
 
-		reloadPending = numOfRows == null;
 		dataCount = numOfRows != null ? numOfRows(this) : 0;
 		rowStarts.Clear();
 		rowSizes.Clear();
@@ -381,10 +391,6 @@ public class TableView : ScrollView
 	public override void Update()
 	{
 		base.Update();
-		if (reloadPending && numOfRows != null)
-		{
-			ReloadData();
-		}
 		if (focusing)
 		{
 			focusElapsed += Time.deltaTime;

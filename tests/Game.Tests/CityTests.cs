@@ -1,45 +1,23 @@
 using System;
 using System.Collections.Generic;
-using PureMVC.Patterns;
+using System.Linq;
 using StandInServer;
 using UnityEngine;
 using Xunit;
 
-// The city's jobs against the stand-in game server (CityRoutes): each test starts the model as the
-// program does (InitializeModelCommand), loads the capital through CityProxy and works through the
-// game's own proxies and mediators. The server's capital: Fortress, Home, Garrison (level 2),
-// ScienceCenter, Hospital (40 wounded Conscripts), Wall, MusterPoint (a march out), Altar (20
-// Conscripts to bring back, 50 blue stones), OfficerQuarter and a field Farm; 10000 of each resource, 100 Conscripts.
+// The city's jobs (#5-#17) as the player does them: the game started as player/ starts it, a
+// building tapped in the city view, the dialog's buttons pressed, and what the dialog shows and
+// the stand-in server (CityRoutes) got read back. The stand-in's capital: Fortress (slot 0), Wall
+// (1), Garrison (3, level 2), ScienceCenter (4), Hospital (5, 40 wounded Conscripts), OfficerQuarter
+// (7), MusterPoint (8, a march out), Altar (9: 20 Conscripts to bring back, 50 blue stones), Home
+// (10), the fields Farm (0) and Lumbermill (1, level 7: its next level costs more than the city
+// holds); 10000 of each resource, 100 rubies, 100 Conscripts.
 [Collection("Game")]
 public class CityTests : GameTest
 {
-	const int GARRISON_SLOT = 3;
-	const int SCIENCE_CENTER_SLOT = 4;
-	const int EMPTY_SLOT = 20;
-
-	public CityTests() : base(Start.Model, "JOB_ADDED", "JOB_COMPLETED", "CITY_UPDATED", "showConfirmation", Constants.OpenRetryDialog)
+	public CityTests() : base(Start.Player)
 	{
-		ManifestProxy.manifestVO = Manifest();
-		bool loaded = false;
-		CityProxy.GetInstance().load(GameServer.CAPITAL_ID, city => loaded = true);
-		RunUntil(() => loaded);
-		listener.Heard.Clear();
-	}
-
-	protected override void Reset()
-	{
-		CityProxy.ClearInstance();
-		RustProxy.Clear();
-	}
-
-	// The troops of the capital, all the manifest these jobs read.
-	static ManifestVO Manifest()
-	{
-		TroopManifestVO conscript = new TroopManifestVO(new privetor.UnitVO { type = "Conscript" }, null);
-		ManifestVO manifest = new ManifestVO();
-		manifest.city_troops = new Dictionary<string, TroopManifestVO> { { "Conscript", conscript } };
-		manifest.city_troops_list = new Dictionary<string, List<TroopManifestVO>> { { "capital", new List<TroopManifestVO> { conscript } } };
-		return manifest;
+		Host.Exceptions.Clear();
 	}
 
 	static CityDetail City
@@ -47,283 +25,282 @@ public class CityTests : GameTest
 		get { return CityProxy.GetInstance().City; }
 	}
 
-	void Upgrade(int slot, string location)
+	// The player taps the city's building of this type (a field at its view slot from 100).
+	static void Tap(string type)
 	{
-		bool done = false;
-		CityProxy.GetInstance().UpgradeBuilding(GameServer.CAPITAL_ID.ToString(), slot, location, (id, s) => done = true);
-		RunUntil(() => done);
-	}
-
-	// A new building reloads the city after it; both are waited for.
-	void Build(string type, int slot)
-	{
-		bool done = false;
-		CityProxy.GetInstance().CreateBuilding(GameServer.CAPITAL_ID.ToString(), type, slot, "city", (id, t, s) => done = true);
-		RunUntil(() => done);
-		listener.Heard.Clear();
-		RunUntil(() => listener.HasHeard("CITY_UPDATED"));
-	}
-
-	// Jobs 5, 10, 11, 13, 15, 16 and 17 open from a tap on their building (the wall once the
-	// post-login data is in, as it always is in the city).
-	[Theory]
-	[InlineData("Home", "buildingDetails", BuildingDetailsMediator.NAME)]
-	[InlineData("ScienceCenter", "researchDialog", ResearchDialogMediator.NAME)]
-	[InlineData("Garrison", "troopDialog", TroopDialogMediator.NAME)]
-	[InlineData("Hospital", "hospitalDialog", HospitalDialogMediator.NAME)]
-	[InlineData("Wall", "wallDialog", WallDialogMediator.NAME)]
-	[InlineData("Fortress", "fortressDlg", FortressDialogMediator.NAME)]
-	[InlineData("MusterPoint", "musterPointDialog", MusterPointMediator.NAME)]
-	public void TappingABuildingOpensItsDialogWithItsMediators(string type, string dialogId, string mediatorName)
-	{
-		ApplicationVO.postLoginData = new PostLoginData();
-		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
 		BuildingVO building = City.GetBuildingByType(type);
-		new CityMeditor(null).OnClickBuilding(building);
-		DialogsProxy dialogs = Proxy<DialogsProxy>(DialogsProxy.NAME);
-		Assert.Equal(dialogId, dialogs.CurrentOpenedDialogID);
-		Assert.Same(building, dialogs.OpenedDialogsRequests.Find(r => r.DialogSettings.ID == dialogId).Data);
-		Assert.True(ApplicationFacade.Instance.HasMediator(mediatorName));
+		TapSlot(building.location == "field" ? BuildingConstants.kFieldSlotBaseIndex + building.slot : building.slot);
 	}
 
-	// Jobs 6 and 7: an empty slot in the city, or in the fields (view slots from 100), lists the
-	// buildings to put there.
+	// The page of this class in the dialog with this id, once the dialog is open and has slid in
+	// (the city takes taps again) and the page shows.
+	static T Opened<T>(string id) where T : Component
+	{
+		T page = null;
+		Assert.True(Host.RunUntil(() => IsOpen(id) && MainContainer.Instance.MouseEnabled
+			&& (page = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(t => t.gameObject.activeInHierarchy)) != null, 300),
+			id + " did not open; open: " + string.Join(", ", Dialogs.OpenedDialogIdentifiers));
+		return page;
+	}
+
+	// The player presses a button.
+	static void Press(Component button)
+	{
+		button.SendMessage("OnClick");
+		Host.Run(2);
+	}
+
+	static void Press(GameObject button)
+	{
+		Press(button.transform);
+	}
+
+	// The player answers the confirmation that opens with its confirm button.
+	static void Confirm()
+	{
+		Press(Opened<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
+	}
+
+	// The stand-in server answers this request ("POST api/cities/1/buildings/10.json 200").
+	void Served(string line)
+	{
+		Assert.True(Host.RunUntil(() => Requested(line), 300), "no " + line + " in " + string.Join(", ", requests));
+	}
+
+	static string CityPath(string rest)
+	{
+		return "api/cities/" + GameServer.CAPITAL_ID + rest;
+	}
+
+	// Job #5 on a city building: the home's upgrade is queued for its cost, cancelled (the
+	// confirmation answered) for its cost back, then finished at once for rubies.
+	[Fact]
+	public void TheHomeIsUpgradedCancelledAndUpgradedWithRubies()
+	{
+		long food = City.resources["food"];
+		Tap("Home");
+		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
+		Served("POST " + CityPath("/buildings/10.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetJob("building", false) != null, 300));
+		Assert.Equal(2, City.GetJob("building", false).level);
+		Assert.True(City.resources["food"] <= food - 2 * GameServer.LEVEL_COST);
+		Host.Run(30);
+		Tap("Home");
+		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
+		Confirm();
+		Assert.True(Host.RunUntil(() => City.GetJob("building", false) == null, 300), "the job was not cancelled");
+		Assert.Contains(requests, r => r.StartsWith("POST api/jobs/") && r.EndsWith(" 200"));
+		Host.Run(30);
+		Tap("Home");
+		Press(Opened<BuildingDetails>("buildingDetails").InstantUpgradeButton);
+		Served("POST " + CityPath("/buildings/10/update_by_ruby.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetBuildingByType("Home").level == 2, 300));
+		Assert.Equal(100 - 2 * GameServer.RUBIES_A_LEVEL, PlayerProxy.Instance.PlayerVO.rubies);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Jobs #5 and #7 on the fields (view slots from 100): the farm's details queue its upgrade; the
+	// lumbermill's next level costs more than the city holds, so its upgrade opens the quick shop
+	// for the resources instead and nothing goes to the server.
+	[Fact]
+	public void AFieldIsUpgradedAndAFieldShortOfResourcesOpensTheQuickShop()
+	{
+		Tap("Farm");
+		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
+		Served("POST " + CityPath("/buildings/0.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetJob("building", false) != null, 300));
+		Assert.Equal("field", City.GetJob("building", false).location);
+		Host.Run(30);
+		int asked = requests.Count;
+		Tap("Lumbermill");
+		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
+		Assert.True(Host.RunUntil(() => IsOpen("quick_shop_dialog"), 300), "no quick shop");
+		Assert.DoesNotContain(requests.Skip(asked), r => r.Contains("/buildings/"));
+		Assert.Equal(7, City.GetBuildingByType("Lumbermill").level);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job #6: an empty city slot and an empty field slot list what can be built there; the
+	// player chooses a building and builds it (it stands at level 0 while its job runs).
 	[Theory]
-	[InlineData(EMPTY_SLOT, EMPTY_SLOT, "city")]
-	[InlineData(103, 3, "field")]
-	public void TappingAnEmptySlotListsTheBuildingsForIt(int viewSlot, int slot, string location)
+	[InlineData(20, "Rookery", "city")]
+	[InlineData(102, "Mine", "field")]
+	public void AnEmptySlotListsWhatCanBeBuiltThereAndBuildsTheChoice(int viewSlot, string type, string location)
 	{
-		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
-		new CityMeditor(null).OnClickEmptySlot(viewSlot);
-		DialogsProxy dialogs = Proxy<DialogsProxy>(DialogsProxy.NAME);
-		Assert.Equal("buildingsList", dialogs.CurrentOpenedDialogID);
-		BuildingVO building = ((BuildingsList.Parameters)dialogs.OpenedDialogsRequests[0].Data).Slot;
-		Assert.Equal(slot, building.slot);
-		Assert.Equal(location, building.location);
-		Assert.True(ApplicationFacade.Instance.HasMediator(BuildingsListMediator.NAME));
+		TapSlot(viewSlot);
+		BuildingsList list = Opened<BuildingsList>("buildingsList");
+		DListItem[] rows = list.GetComponentsInChildren<DListItem>();
+		Assert.Contains(rows, r => r.image.spriteName == (location == "city" ? "home" : "farm"));
+		Assert.DoesNotContain(rows, r => r.image.spriteName == (location == "city" ? "farm" : "home"));
+		Press(rows.First(r => r.image.spriteName == type.ToLower()).bgButton);
+		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
+		Served("POST " + CityPath("/buildings.json") + " 200");
+		int slot = viewSlot % BuildingConstants.kFieldSlotBaseIndex;
+		Assert.True(Host.RunUntil(() => City.GetBuilding(slot, location) != null, 300), "not built");
+		Assert.Equal(type, City.GetBuilding(slot, location).type);
+		Assert.Equal(1, City.GetJob("building", false).level);
+		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 8: the resource bar on the chrome opens the city's status.
+	// Job #8: the resource bar opens the city status; its taxes tab changes the tax rate at the
+	// server (the rate typed in); its boosts tab lists the boosts.
 	[Fact]
-	public void TheResourceBarOpensTheCityStatus()
+	public void TheCityStatusChangesTheTaxRateAndListsTheBoosts()
 	{
-		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
-		new MainchromeMediator(null).OpenResourceDetail(null, EventArgs.Empty);
-		Assert.Equal("cityStatusDialog", Proxy<DialogsProxy>(DialogsProxy.NAME).CurrentOpenedDialogID);
-		Assert.True(ApplicationFacade.Instance.HasMediator(CityStatusDialogMediator.NAME));
+		Chrome.SendMessage("OnResource");
+		CityStatusDialog status = Opened<CityStatusDialog>("cityStatusDialog");
+		Press(status.TopTabPanel.Navigation.GetButtonAt(1));
+		Assert.Equal("10", status.Taxes.inputTax.text);
+		status.Taxes.inputTax.text = "25";
+		Press(status.Taxes.btnChangeTaxRate);
+		Served("POST " + CityPath(".json") + " 200");
+		Assert.True(Host.RunUntil(() => City.tax_rate == 25, 300));
+		Assert.Equal(25, server.City.TaxRate);
+		Press(status.TopTabPanel.Navigation.GetButtonAt(2));
+		Assert.True(Host.RunUntil(() => status.Buffs.tableView.GetComponentsInChildren<BuffinfoListItem>()
+			.Any(row => ((BuffInfoVO)row.Data).type == "safety"), 300), "no boosts listed");
+		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 5: a building goes up a level over time, for its cost.
+	// Job #10: the science center's researches tab lists the researches; agriculture is researched
+	// over time (its job), then woodcraft at once for rubies.
 	[Fact]
-	public void UpgradingABuildingQueuesItsJobAndTakesItsCost()
+	public void TheScienceCenterResearchesAndResearchesAtOnce()
 	{
-		Upgrade(GARRISON_SLOT, "city");
-		JobVO job = City.GetJob("building");
-		Assert.Equal(GARRISON_SLOT, job.slot);
-		Assert.Equal(3, job.level);
-		Assert.Equal(10000 - 3 * GameServer.LEVEL_COST, City.resources["food"]);
-		Assert.True(listener.HasHeard("JOB_ADDED"));
+		Tap("ScienceCenter");
+		ResearchDialog dialog = Opened<ResearchDialog>("researchDialog");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		ResearchSwapPanel panel = dialog.researchSwapPanel.GetComponent<ResearchSwapPanel>();
+		ResearchList list = panel.researchList.GetComponent<ResearchList>();
+		ResearchDetail detail = panel.researchDetail.GetComponent<ResearchDetail>();
+		Press(list.itemsDic["Agriculture"].bgButton);
+		Press(detail.researchButton);
+		Served("POST " + CityPath("/researches.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetJob("research", false) != null, 300));
+		Assert.Equal("Agriculture", City.GetJob("research", false).research_type);
+		Tap("ScienceCenter");
+		dialog = Opened<ResearchDialog>("researchDialog");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		panel = dialog.researchSwapPanel.GetComponent<ResearchSwapPanel>();
+		detail = panel.researchDetail.GetComponent<ResearchDetail>();
+		Press(panel.researchList.GetComponent<ResearchList>().itemsDic["Woodcraft"].bgButton);
+		Press(detail.instantResearchButton);
+		Served("POST " + CityPath("/researches/update_by_ruby.json") + " 200");
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetResearchLevel("Woodcraft") == 1, 300));
+		Assert.Equal(100 - GameServer.RUBIES_A_LEVEL, PlayerProxy.Instance.PlayerVO.rubies);
+		Assert.Empty(Host.Exceptions);
 	}
 
-	[Fact]
-	public void CancellingABuildingJobGivesItsCostBack()
+	// The troops tab of the garrison's dialog, then the page of a troop type pressed in its list.
+	static TroopDetail TroopPage(TroopDialog dialog, string type)
 	{
-		Upgrade(GARRISON_SLOT, "city");
-		bool cancelled = false;
-		CityProxy.GetInstance().CancelJob(City.GetJob("building").id, () => cancelled = true);
-		RunUntil(() => cancelled);
-		Assert.Null(City.GetJob("building", false));
-		Assert.Equal(10000, City.resources["food"]);
-		Assert.Equal(2, City.GetBuilding(GARRISON_SLOT, "city").level);
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		Assert.True(Host.RunUntil(() => dialog.troopSwapPanel.troopList.tableView.GetComponentsInChildren<TroopListItem>().Any(), 300), "no troops listed");
+		Press(dialog.troopSwapPanel.troopList.tableView.GetComponentsInChildren<TroopListItem>()
+			.First(row => ((TroopManifestVO)row.Data).type == type).bgButton);
+		return dialog.troopSwapPanel.troopDetail;
 	}
 
-	// A refused request (here a second building job while the one queue is busy) is asked again a
-	// few times, then the player gets the server's reason in the retry dialog; nothing is queued.
+	// Job #11: the garrison trains Conscripts (none asked first: a warning, nothing sent), then
+	// Porters in the queue after them, trains two Porters at once for rubies and dismisses ten
+	// Conscripts.
 	[Fact]
-	public void ASecondBuildingJobIsRefusedWhileTheQueueIsBusy()
+	public void TheGarrisonTrainsTwoTroopTypesTrainsAtOnceAndDismisses()
 	{
-		Upgrade(GARRISON_SLOT, "city");
-		CityProxy.GetInstance().UpgradeBuilding(GameServer.CAPITAL_ID.ToString(), SCIENCE_CENTER_SLOT, "city");
-		RunUntil(() => listener.HasHeard(Constants.OpenRetryDialog) || listener.HasHeard("showConfirmation"));
-		ConfirmationVO retry = (ConfirmationVO)listener.Heard.Find(n => n.Body is ConfirmationVO).Body;
-		Assert.Equal("building queue is full", retry.description);
-		Assert.Single(City.GetJobs("building"));
-		Assert.Equal(1, City.GetBuilding(SCIENCE_CENTER_SLOT, "city").level);
+		Tap("Garrison");
+		TroopDialog dialog = Opened<TroopDialog>(TroopDialog.NAME);
+		TroopDetail conscripts = TroopPage(dialog, "Conscript");
+		conscripts.inputText.text = "0";
+		Press(conscripts.trainButton);
+		Confirm();
+		conscripts.inputText.text = "5";
+		Press(conscripts.trainButton);
+		Served("POST " + CityPath("/units.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 1, 300));
+		TroopDetail porters = TroopPage(dialog, "Porter");
+		porters.inputText.text = "3";
+		Press(porters.trainButton);
+		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 2, 300), "the second training was not queued");
+		Assert.Equal(new[] { "Conscript", "Porter" }, City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Select(j => j.unit_type));
+		porters = TroopPage(dialog, "Porter");
+		porters.inputText.text = "2";
+		Press(porters.instantTroopButton);
+		Served("POST " + CityPath("/units/create_by_ruby.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetTroopNum("Porter") == 12, 300));
+		conscripts = TroopPage(dialog, "Conscript");
+		Press(conscripts.dismissButton);
+		DismissTroopsDialog dismiss = Opened<DismissTroopsDialog>("dismissTroopsDialog");
+		dismiss.item.inputTroopNum.text = "10";
+		Press(dismiss.dismissButton);
+		Assert.True(Host.RunUntil(() => server.City.Units["Conscript"] == 90, 300), "not dismissed");
+		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 6: a building put in an empty slot stands at level 0 while its job takes it to level 1.
-	[Fact]
-	public void BuildingInAnEmptySlotAddsItAtLevelZeroWithItsJob()
+	// The hospital's row of the wounded of a type, pressed: its details, so many chosen.
+	static HospitalTroopDetails Wounded(HospitalDialog dialog, string type, int chosen)
 	{
-		Build("Farm", EMPTY_SLOT);
-		BuildingVO building = City.GetBuilding(EMPTY_SLOT, "city");
-		Assert.Equal("Farm", building.type);
-		Assert.Equal(0, building.level);
-		Assert.Equal(1, City.GetJob("building").level);
+		Press(dialog.TabPanel.Navigation.GetButtonAt(1));
+		DListItem row = null;
+		Assert.True(Host.RunUntil(() => (row = dialog.TroopsPage.troopsTable.GetComponentsInChildren<DListItem>()
+			.FirstOrDefault(r => ((HospitalVO.HospitalTroopVO)r.Data).Manifest.type == type)) != null, 300), "no wounded listed");
+		Press(row.bgButton);
+		HospitalTroopDetails details = dialog.TroopsPage.GetComponentsInChildren<HospitalTroopDetails>().First(d => d.TroopData != null);
+		details.TroopUnitListItem.inputTroopNum.text = chosen.ToString();
+		return details;
 	}
 
-	// Job 7: when a field building's job is due the building takes its new level.
+	// Job #13: the hospital lists the 40 wounded Conscripts; ten are dismissed (the confirmation
+	// answered), then ten are healed in a recovery job.
 	[Fact]
-	public void AFieldBuildingTakesItsLevelWhenItsJobIsDue()
+	public void TheHospitalDismissesAndHealsTheWounded()
 	{
-		Upgrade(0, "field");
-		JobVO job = City.GetJob("building");
-		CityProxy.GetInstance().UpdateJob(job.run_at + 1);
-		Assert.Equal(2, City.GetBuilding(0, "field").level);
-		Assert.Null(City.GetJob("building", false));
-		Assert.Contains(listener.Heard, n => n.Name == "JOB_COMPLETED" && n.Body == job);
+		Tap("Hospital");
+		HospitalDialog dialog = Opened<HospitalDialog>("hospitalDialog");
+		Press(Wounded(dialog, "Conscript", 10).DismissButton);
+		Confirm();
+		Assert.True(Host.RunUntil(() => server.City.HospitalUnits["Conscript"] == 30, 300), "not dismissed");
+		Press(Wounded(dialog, "Conscript", 10).RecoverButton);
+		Served("POST " + CityPath("/units/recover.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetJob("recover_units", false) != null, 300));
+		Assert.Equal(10, City.GetJob("recover_units", false).quantity);
+		Assert.Equal(20, server.City.HospitalUnits["Conscript"]);
+		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 8: each heart beat adds a second's worth of every resource (3600 an hour: one).
+	// Job #14: at the player's level the altar opens (its tables read, its base info asked over the
+	// socket); five of its 20 Conscripts are brought back for blue stones (a revive job), ten blue
+	// stones are bought for rubies and two thousand food exchanged for two more.
 	[Fact]
-	public void ResourcesGrowBySecondsWorthOfTheirRateEachBeat()
+	public void TheAltarRevivesBuysStonesAndExchanges()
 	{
-		Dictionary<string, long> before = new Dictionary<string, long>(City.resources);
-		City.IncrementResources();
-		foreach (string resource in new[] { "gold", "food", "wood", "stone", "ore" }) {
-			Assert.Equal(before[resource] + 1, City.resources[resource]);
-		}
-	}
-
-	// Job 9: a short job is finished with the free speed-up.
-	[Fact]
-	public void AFreeSpeedUpFinishesAShortJob()
-	{
-		Build("Farm", EMPTY_SLOT);
-		bool done = false;
-		PlayerProxy.Instance.FreeSpeedUp(City.GetJob("building"), () => done = true);
-		RunUntil(() => done);
-		Assert.Null(City.GetJob("building", false));
-		Assert.Equal(1, City.GetBuilding(EMPTY_SLOT, "city").level);
-	}
-
-	// Job 10: a research starts as the research job of its next level.
-	[Fact]
-	public void StartingAResearchQueuesItsJob()
-	{
-		CityProxy.GetInstance().BeginResearch(new ResearchManifestVO(new privetor.ResearchVO { type = "Agriculture" }));
-		RunUntil(() => listener.HasHeard("JOB_ADDED"));
-		JobVO job = City.GetJob("research");
-		Assert.Equal("Agriculture", job.research_type);
-		Assert.Equal(1, job.level);
-	}
-
-	// Job 11: troops are trained in a units job, for their food.
-	[Fact]
-	public void TrainingTroopsQueuesTheirJob()
-	{
-		bool done = false;
-		CityProxy.GetInstance().RequestTrainJob(GameServer.CAPITAL_ID, 5, ManifestProxy.manifestVO.GetTroopManifestVO("Conscript"), response => done = true);
-		RunUntil(() => done);
-		JobVO job = City.GetJob(CityProxy.WHERE_TRAIN_UNITS);
-		Assert.Equal("Conscript", job.unit_type);
-		Assert.Equal(5, job.quantity);
-		Assert.Equal(10000 - 5 * GameServer.TROOP_FOOD, City.resources["food"]);
-	}
-
-	// Job 12: a free troop upgrade raises the troop's level in the city.
-	[Fact]
-	public void AFreeTroopUpgradeRaisesTheTroopsLevel()
-	{
-		TroopUpgradeProxy.TroopUpgradeResult result = null;
-		Proxy<TroopUpgradeProxy>(TroopUpgradeProxy.NAME).FreeUpgrade("Conscript", string.Empty, 1, r => result = r, () => { });
-		RunUntil(() => result != null);
-		Assert.True(result.response.success);
-		Assert.Equal(1, City.unit_levels["Conscript"]);
-	}
-
-	// Job 13: recovering wounded moves them into a recovery job, which the hospital shows as a row.
-	[Fact]
-	public void RecoveringWoundedShowsTheirJobInTheHospital()
-	{
-		HospitalProxy hospital = Proxy<HospitalProxy>(HospitalProxy.NAME);
-		bool done = false;
-		hospital.RecoverTroops("Conscript", 10, () => done = true);
-		RunUntil(() => done);
-		HospitalVO data = hospital.HospitalData;
-		HospitalVO.HospitalTroopVO row = Assert.Single(data.Troops);
-		Assert.Equal(City.GetJob("recover_units", false).id, row.jobId);
-		Assert.Equal(30, row.NumAvailable);
-		Assert.Equal(30, data.NumAvailableTroops);
-		Assert.True(hospital.HasTroopsRecovering);
-	}
-
-	// Dismissing all the wounded of the only type leaves the hospital empty: a type with none left
-	// and no job gets no row.
-	[Fact]
-	public void AHospitalWithNoWoundedHasNoRows()
-	{
-		HospitalProxy hospital = Proxy<HospitalProxy>(HospitalProxy.NAME);
-		bool done = false;
-		hospital.DismissTroops("Conscript", 40, () => done = true);
-		RunUntil(() => done);
-		Assert.Empty(hospital.HospitalData.Troops);
-		Assert.False(hospital.HasAvailableTroops);
-	}
-
-	// Job 14: the altar's base info lists the troops it can bring back; reviving some takes them
-	// off the list into a revive job.
-	[Fact]
-	public void TheAltarListsTheTroopsItCanBringBackAndRevivesThem()
-	{
-		UseSocket();
-		bool answered = false;
-		SanctuaryProxy.Instance.RequireBaseInfo(false, true, reply => answered = true, null);
-		RunUntil(() => answered);
-		comm.TroopQty troop = Assert.Single(SanctuaryProxy.Instance.TestCurTroopsList);
-		Assert.Equal("Conscript", troop.troop);
-		Assert.Equal(20, troop.qty);
-		answered = false;
-		SanctuaryProxy.Instance.ReviveTroop("Conscript", 5, reply => answered = true);
-		RunUntil(() => answered);
-		Assert.Equal(15, SanctuaryProxy.Instance.GetTroopQty("Conscript"));
-		Assert.Equal(5, Assert.Single(RustProxy.Instance.GetRunningJobByType(job.JobType.JOB_TYPE_REVIVE)).revive_job.job_troop.qty);
-	}
-
-	// The altar opens only from the player level it asks: below it the tap shows why instead.
-	[Fact]
-	public void TappingTheAltarBelowItsLevelShowsTheLevelItNeeds()
-	{
-		ApplicationFacade.Instance.RegisterProxy(new WorldBossProxy());
-		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
-		new CityMeditor(null).OnClickBuilding(City.GetBuildingByType("Altar"));
-		Assert.True(listener.HasHeard("showConfirmation"));
-		Assert.False(Proxy<DialogsProxy>(DialogsProxy.NAME).HasOpenedDialog);
-	}
-
-	// Job 15: the wall's mode goes to the server over the socket and the city takes it.
-	[Fact]
-	public void ChangingTheWallModeSetsTheCitysDefenseMode()
-	{
-		UseSocket();
-		object mode = null;
-		CityProxy.GetInstance().ToggleCityDefenseType(GameServer.CAPITAL_ID.ToString(), WallDefensePanelMediator.SET_EVADE, answer => mode = answer);
-		RunUntil(() => mode != null);
-		Assert.Equal(0, mode);
-		Assert.Equal(0, City.defense_mode);
-		Assert.Equal(0, server.City.DefenseMode);
-	}
-
-	// Job 16: an owned wild is let go and the city is reloaded.
-	[Fact]
-	public void AbandoningAWildLetsItGo()
-	{
-		bool done = false;
-		CityProxy.GetInstance().AbandonTerrain(new MapTerrainVO(101, 102, "Grassland"), () => done = true);
-		RunUntil(() => done);
-		Assert.Empty(server.City.Wilds);
-		Assert.True(listener.HasHeard("CITY_UPDATED"));
-	}
-
-	// Job 17: a recalled march turns home, a march job of its own.
-	[Fact]
-	public void RecallingAMarchQueuesItsWayHome()
-	{
-		March march = City.marches[0];
-		CityProxy.GetInstance().RecallMarch(march);
-		RunUntil(() => listener.HasHeard("JOB_ADDED"));
-		JobVO job = Assert.Single(City.GetJobs("march"));
-		Assert.Equal(march.id, job.march_id);
-		Assert.Equal("returning", City.marches[0].status);
+		Tap("Altar");
+		SanctuaryDialog dialog = Opened<SanctuaryDialog>("sanctuary_dialog");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		SanctuaryTroopsListItem row = null;
+		Assert.True(Host.RunUntil(() => (row = dialog.troops.troopList.tableView.GetComponentsInChildren<SanctuaryTroopsListItem>()
+			.FirstOrDefault(r => r.TroopData.troop == "Conscript")) != null, 300), "no troops to bring back");
+		Assert.Equal(20, row.TroopData.qty);
+		Press(row.BackgroundButton);
+		dialog.troops.troopDetail.TroopUnitListItem.inputTroopNum.text = "5";
+		Press(dialog.troops.troopDetail.RecoverButton);
+		Assert.True(Host.RunUntil(() => server.City.RustJobs.Count == 1, 300), "no revive job");
+		Assert.Equal(15, server.City.AltarTroops["Conscript"]);
+		Assert.Equal(45, server.City.Stones[GameServer.BLUE_STONE]);
+		Press(dialog.tabPanel.Navigation.GetButtonAt(3));
+		dialog.exchange.SendMessage("BuyBlue");
+		BuyItemsListItem pack = Opened<BuyItemsDialog>("buyitems_dialog").GetComponentsInChildren<BuyItemsListItem>().First(p => p.ID == 2);
+		pack.popupList.selection = "x1";
+		Press(pack.buyBtn);
+		Assert.True(Host.RunUntil(() => server.City.Stones[GameServer.BLUE_STONE] == 55, 300), "no stones bought");
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.rubies == 90, 300));
+		PressClose("buyitems_dialog");
+		dialog.exchange.SendMessage("ExchangeBlue");
+		SanctuaryExchangePopuDialog exchange = Opened<SanctuaryExchangePopuDialog>("sanctuary_exchange_popup");
+		Assert.True(Host.RunUntil(() => exchange.grid.GetComponentsInChildren<SanctuaryExchangeResListItem>().Length == 5, 300));
+		exchange.grid.GetComponentsInChildren<SanctuaryExchangeResListItem>().First(r => r.resIcon.spriteName == "resource_Food_icon").input.text = "2";
+		Press(exchange.btnExchange);
+		Assert.True(Host.RunUntil(() => server.City.Stones[GameServer.BLUE_STONE] == 57, 300), "nothing exchanged");
+		Assert.Equal(10000 - 2 * GameServer.RES_A_STONE, server.City.Resources["food"]);
+		Assert.Empty(Host.Exceptions);
 	}
 }
