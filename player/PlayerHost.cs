@@ -102,6 +102,8 @@ public static class PlayerHost
 		// exchange's button exchanges the resources chosen.
 		Host.Holds<BuyItemsListItem>(i => Sends(i.gameObject, "BuyItem", i.buyBtn));
 		Host.Holds<SanctuaryExchangePopuDialog>(d => Sends(d.gameObject, "Exchange", d.btnExchange));
+		// A march's page at the muster point: its buttons recall it, reinforce it and send it home.
+		Host.Holds<DeploymentDetail>(d => Sends(d.gameObject, "Recall", d.recallButton, "Reinforce", d.reinforceButton, "SendHome", d.sendHomeButton));
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 	}

@@ -139,6 +139,12 @@ namespace StandInServer
 					{ "x", 110 }, { "y", 120 }, { "start_x", 100 }, { "start_y", 100 },
 					{ "march_type", "attack" }, { "status", "marching" }, { "units", new Dictionary<string, int> { { "Conscript", 10 } } },
 				});
+				// A second march out, to another tile.
+				Marches.Add(new Dictionary<string, object> {
+					{ "id", 8L }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", 0 },
+					{ "x", 90 }, { "y", 95 }, { "start_x", 100 }, { "start_y", 100 },
+					{ "march_type", "attack" }, { "status", "marching" }, { "units", new Dictionary<string, int> { { "Porter", 5 } } },
+				});
 			}
 
 			public Dictionary<string, object> AddBuilding(string type, int level, int slot, string location)
@@ -254,7 +260,7 @@ namespace StandInServer
 					{ "population", new Dictionary<string, int> { { "limit", 50 }, { "current", 45 }, { "laborers", 0 }, { "armed_forces", 0 }, { "rate", 0 } } },
 					{ "defense_mode", DefenseMode },
 					{ "defense_troop", new Dictionary<string, object>(DefenseTroop) },
-					{ "max_wildernesses", 1 }, { "maximum_marches", 1 }, { "maximum_troops", 10000 },
+					{ "max_wildernesses", 1 }, { "maximum_marches", 3 }, { "maximum_troops", 10000 },
 					{ "march_speed_multiplier", 1.0 }, { "building_speed_multiplier", 1.0 },
 					{ "tax_rate", TaxRate }, { "happiness", 90 }, { "recover_capacity", 1000 },
 				};
@@ -317,6 +323,8 @@ namespace StandInServer
 		partial void AddCityRoutes()
 		{
 			ManifestParts.Add(CityManifest);
+			// The player's wilds, which the fortress lists.
+			PlayerParts.Add(player => player["player_wildernesses"] = OwnWilds());
 			Routes[CityPath(".json")] = CityRequest;
 			Routes[CityPath("/buildings.json")] = CreateBuilding;
 			Routes[CityPath("/buildings/*")] = UpgradeBuilding;

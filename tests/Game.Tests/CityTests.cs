@@ -303,4 +303,59 @@ public class CityTests : GameTest
 		Assert.Equal(10000 - 2 * GameServer.RES_A_STONE, server.City.Resources["food"]);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job #15: the wall's defence tab sets the troops to hide in the sanctuary: the confirmation is
+	// answered, the mode goes over the socket and the city takes the server's answer.
+	[Fact]
+	public void TheWallsDefenceModeChanges()
+	{
+		Tap("Wall");
+		WallDialog dialog = Opened<WallDialog>("wallDialog");
+		Press(dialog.TopTabPanel.Navigation.GetButtonAt(1));
+		Press(Opened<WallDefensePanel>("wallDialog").evadeButton);
+		Confirm();
+		Assert.True(Host.RunUntil(() => server.City.DefenseMode == 0, 300), "no mode at the server");
+		Assert.True(Host.RunUntil(() => City.defense_mode == 0, 300), "the city kept its mode");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job #16: the fortress's conquests tab lists the player's wild; its abandon button lets it go
+	// at the server.
+	[Fact]
+	public void TheFortressListsTheWildsAndAbandonsOne()
+	{
+		Tap("Fortress");
+		FortressDialog dialog = Opened<FortressDialog>("fortressDlg");
+		Press(dialog.TopTabPanel.Navigation.GetButtonAt(1));
+		Conquest.Item wild = dialog.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Single(i => i.Terrain != null);
+		Assert.Equal("[101, 102]", wild.lblCoord.text);
+		wild.SendMessage("OnAbandon");
+		Served("POST " + CityPath("/wildernesses/abandon.json") + " 200");
+		Assert.Empty(server.City.Wilds);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job #17: the muster point lists the two marches out; each is pressed and recalled, and turns
+	// home in a march job of its own.
+	[Fact]
+	public void TheMusterPointRecallsTwoMarches()
+	{
+		foreach (long march in new[] { 7L, 8L })
+		{
+			Tap("MusterPoint");
+			MusterPointDialog dialog = Opened<MusterPointDialog>("musterPointDialog");
+			Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+			DeploymentListItem row = null;
+			Assert.True(Host.RunUntil(() => (row = dialog.deploymentSwapPanel.deploymentList.GetComponentsInChildren<DeploymentListItem>()
+				.FirstOrDefault(r => r.march != null && r.march.id == march)) != null, 300), "march " + march + " not listed");
+			Press(row.bgButton);
+			Press(dialog.deploymentSwapPanel.deploymentDetail.recallButton);
+			Served("POST " + CityPath("/marches/" + march + ".json") + " 200");
+			Assert.True(Host.RunUntil(() => City.GetJobs("march").Any(j => j.march_id == march), 300), "march " + march + " not on its way home");
+			PressClose("musterPointDialog");
+			Assert.True(Host.RunUntil(() => !IsOpen("musterPointDialog") && MainContainer.Instance.MouseEnabled, 300));
+		}
+		Assert.Equal(new[] { "returning", "returning" }, server.City.Marches.Select(m => (string)m["status"]));
+		Assert.Empty(Host.Exceptions);
+	}
 }
