@@ -135,8 +135,11 @@ namespace UnityEngine {
 		}
 
 		// For a field of an abstract component class (e.g. a UITweener): the first concrete
-		// subclass by name from the same assembly, or the class itself when there is none.
+		// subclass by name from the same assembly, or the class itself when there is none. A
+		// collider is a box collider, as the collider property makes it (a prefab holds no bare
+		// Collider).
 		internal static Type ConcreteOf(Type t) {
+			if (t == typeof(Collider)) return typeof(BoxCollider);
 			Type found = null;
 			if (t.IsAbstract && typeof(Component).IsAssignableFrom(t))
 				foreach (Type s in t.Assembly.GetTypes())
