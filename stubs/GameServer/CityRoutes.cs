@@ -99,6 +99,8 @@ namespace StandInServer
 			// The player's generals in the city and their assistant slots (the player routes' own).
 			public Func<object> Generals = () => new object[0];
 			public Func<object> GeneralSlots = () => new object[0];
+			// The items the player holds (the commerce routes' own).
+			public Func<object> Items = () => new Dictionary<string, int>();
 
 			public StandInCity()
 			{
@@ -241,7 +243,7 @@ namespace StandInServer
 				return new Dictionary<string, object> {
 					{ "id", PLAYER_ID }, { "name", "Player" }, { "realm_id", REALM_ID }, { "realm_name", "Realm 1" },
 					{ "city_ids", new[] { CAPITAL_ID } }, { "level", PLAYER_LEVEL }, { "exp", Exp }, { "rubies", Rubies },
-					{ "items", new Dictionary<string, int>() }, { "research", new Dictionary<string, int>(Research) },
+					{ "items", Items() }, { "research", new Dictionary<string, int>(Research) },
 					{ "boosts", new Dictionary<string, long>() },
 				};
 			}
@@ -363,7 +365,7 @@ namespace StandInServer
 					{ "building_type", type }, { "slot", slot }, { "location", location }, { "level", 1 },
 				});
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-					{ "job", job }, { "resources", new Dictionary<string, long>(City.Resources) }, { "city_building", building }, { "items", new Dictionary<string, int>() },
+					{ "job", job }, { "resources", new Dictionary<string, long>(City.Resources) }, { "city_building", building }, { "items", City.Items() },
 				} } });
 			}
 		}
@@ -397,7 +399,7 @@ namespace StandInServer
 					{ "building_type", building["type"] }, { "slot", slot }, { "location", location }, { "level", level },
 				});
 				return Stamped(new Dictionary<string, object> { { "player_rubies", City.Rubies }, { "result", new Dictionary<string, object> {
-					{ "job", job }, { "resources", new Dictionary<string, long>(City.Resources) }, { "city_building", new Dictionary<string, object>(building) }, { "items", new Dictionary<string, int>() },
+					{ "job", job }, { "resources", new Dictionary<string, long>(City.Resources) }, { "city_building", new Dictionary<string, object>(building) }, { "items", City.Items() },
 				} } });
 			}
 		}

@@ -78,6 +78,10 @@ namespace StandInServer
 				}
 			});
 			lock (m_CommerceLock) PlayerItems[SPEEDUP_ITEM] = 2;
+			// The player of every answer holds them. Read without the commerce routes' lock: the
+			// player is written under the city's, which they take after theirs (a read that meets
+			// a write fails the request, which the client sends again).
+			City.Items = () => new Dictionary<string, int>(PlayerItems);
 		}
 
 		// Speed-up items used on a city's job (job_id, from the speed-up dialog), the player holding
