@@ -43,6 +43,8 @@ public static class PlayerHost
 		Host.Holds<LoadingPanel>(p => p.logo1.mainTexture = Resources.Load("UITextures/loading/en_1") as Texture);
 		// The speed-up dialog's instant finish button, the e-mail login page's login button.
 		Host.Holds<JobSpeedupDialog>(d => Sends(d.gameObject, "OnInstant", d.btnInstant));
+		// The speed-up dialog's progress bar grows its foreground.
+		Host.Holds<JobSpeedupDialog>(d => d.GetComponentInChildren<UISlider>().foreground = Part(d, "Foreground"));
 		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin));
 		// The gift code page reads the code from its input's own label.
 		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);
@@ -62,6 +64,14 @@ public static class PlayerHost
 			message.target = target;
 			message.functionName = (string)functionsAndButtons[i];
 		}
+	}
+
+	// A part under a prefab's object.
+	static Transform Part(Component owner, string name)
+	{
+		Transform part = new GameObject(name).transform;
+		part.parent = owner.transform;
+		return part;
 	}
 
 	// An animation's clips of a length, each ending with an event.

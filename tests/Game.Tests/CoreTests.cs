@@ -140,13 +140,13 @@ public class CoreTests : GameTest
 	[Fact]
 	public void TheSpeedUpDialogsInstantFinishEndsTheJobForRubies()
 	{
-		JobSpeedupDialog dialog = OpenSpeedUpDialogOfAnUpgrade("Garrison");
+		JobSpeedupDialog dialog = OpenSpeedUpDialogOfAnUpgrade("Farm");
 		int rubies = PlayerProxy.Instance.PlayerVO.rubies;
 		int price = int.Parse(dialog.lblInstantRuby.text);
 		dialog.btnInstant.SendMessage("OnClick");
 		RunUntil(() => CityProxy.GetInstance().City.GetJob("building", false) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
 		Assert.Equal(rubies - price, PlayerProxy.Instance.PlayerVO.rubies);
-		Assert.Equal(3, CityProxy.GetInstance().City.GetBuildingByType("Garrison").level);
+		Assert.Equal(2, CityProxy.GetInstance().City.GetBuildingByType("Farm").level);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -226,7 +226,10 @@ public class CoreTests : GameTest
 	// bar: the speed-up dialog open.
 	static JobSpeedupDialog OpenSpeedUpDialogOfAnUpgrade(string building)
 	{
-		TapSlot(CityProxy.GetInstance().City.GetBuildingByType(building).slot);
+		// The free speed-up comes with the start's post-login data.
+		RunUntil(() => ApplicationVO.free_speedup_base >= 0);
+		BuildingVO tapped = CityProxy.GetInstance().City.GetBuildingByType(building);
+		TapSlot(tapped.location == "field" ? BuildingConstants.kFieldSlotBaseIndex + tapped.slot : tapped.slot);
 		RunUntil(() => IsOpen("buildingDetails"));
 		Host.Run(10);
 		Object.FindObjectOfType<BuildingDetails>().ConstructButton.SendMessage("OnClick");
