@@ -7,9 +7,9 @@ using StandInServer;
 using UnityEngine;
 using Xunit;
 
-// The transport against the stand-in game server on a free loopback port: the sign-in of the start
-// path, an HTTP error, a failing request retried, a socket frame that arrives in two reads, an empty reply after the socket login,
-// a JSON push handed on to its proxy.
+// The transport's rules against the stand-in game server on a free loopback port (the sign-in and
+// the retries are CoreTests' jobs): an HTTP error, a socket frame that arrives in two reads, an
+// empty reply after the socket login, a JSON push handed on to its proxy.
 [Collection("Game")]
 public class NetworkTests : GameTest
 {
@@ -23,33 +23,6 @@ public class NetworkTests : GameTest
 	}
 
 	[Fact]
-	public void SignInAsksForTheServerTwiceAndFillsApplicationVOAndThePlayer()
-	{
-		int serverLookups = 0;
-		HttpHandler getServer = server.Routes["get_server"];
-		server.Routes["get_server"] = request => { serverLookups++; return getServer(request); };
-
-		// The Loading scene, whose LoadingContainer starts the facade as the start does.
-		Host.RegisterScene("Loading", typeof(LoadingContainer));
-		Host.LoadScene("Loading", false);
-
-		RunUntil(() => ApplicationVO.sessionId != null);
-		Assert.Equal(2, serverLookups);
-		Assert.Equal(server.Url + "api/", ApplicationVO.apiServer);
-		Assert.Equal(GameServer.SESSION_ID, ApplicationVO.sessionId);
-		Assert.Equal(GameServer.PLAYER_ID, ApplicationVO.playerId);
-		Assert.Equal(GameServer.REALM_ID.ToString(), ApplicationVO.realmId);
-		Assert.Equal(GameServer.LOGIN_TOKEN, ApplicationVO.loginToken);
-		Assert.Equal("127.0.0.1", ApplicationVO.socketServer);
-		Assert.Equal(server.SocketPort, ApplicationVO.socketPort);
-		Assert.True(ApplicationVO.fte_complete);
-		Assert.Equal(GameServer.PLAYER_ID, PlayerProxy.Instance.PlayerVO.id);
-		Assert.Equal("Player", PlayerProxy.Instance.PlayerVO.name);
-		// The reply's timestamp set the server clock.
-		Assert.InRange(ApplicationVO.CurrentServerTime - (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -5, 5);
-	}
-
-	[Fact]
 	public void HttpErrorReachesTheCallersErrorCallBack()
 	{
 		ApplicationVO.apiServer = server.Url + "api/";
@@ -59,24 +32,6 @@ public class NetworkTests : GameTest
 		RunUntil(() => error != null || completed);
 		Assert.False(completed);
 		Assert.Equal("no route for api/no_such_route", error.result.title);
-	}
-
-	[Fact]
-	public void FailedRequestWithoutErrorCallBackIsRetriedThenTheRetryDialogSendsItAgain()
-	{
-		int asked = 0;
-		server.Routes["api/flaky"] = request => { asked++; return Reply.Error(500, "down"); };
-		ApplicationVO.apiServer = server.Url + "api/";
-		Listen("autoRetryEnd", Constants.OpenRetryDialog);
-		DServerConnection.instance.Get<Dictionary<string, object>>("flaky", vo => { }, null, false, true, true);
-		RunUntil(() => listener.HasHeard(Constants.OpenRetryDialog));
-		// Three automatic retries, then the loading panel hears that they ended.
-		Assert.Equal(4, asked);
-		Assert.Equal("autoRetryEnd", listener.Heard[0].Name);
-		ConfirmationVO dialog = (ConfirmationVO)listener.Heard[1].Body;
-		Assert.Equal("down", dialog.description);
-		dialog.confirmCallBack();
-		RunUntil(() => asked == 5);
 	}
 
 	[Fact]

@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>
 /// Issue 3 (game state and services): the data tables' rules, the translations read from the
 /// shipped Resources folder, the session state's rules, the player's quests and requirements, the local
-/// caches and the main container's heart beat.
+/// caches (the heart beat is CoreTests' map job's).
 /// </summary>
 [Collection("Game")]
 public class StateServicesTests : IDisposable
@@ -198,20 +198,5 @@ public class StateServicesTests : IDisposable
 			Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
 			File.Delete(path);
 		}
-	}
-
-	[Fact]
-	public void MainContainerBeatsOncePerSecond()
-	{
-		// The container's own clock only: the main scene's start ("startup" -> StartupCommand) is
-		// the start path's and needs the whole model and scene.
-		ApplicationFacade.Instance.RemoveCommand("startup");
-		var listener = new Listener(ApplicationFacade.heartBeatCmd, ApplicationFacade.nextDayComeCmd);
-		ApplicationFacade.Instance.RegisterMediator(listener);
-		new GameObject("MainResource").AddComponent<MainContainer>();
-
-		Host.Run(95);
-
-		Assert.Equal(new[] { "heartBeatCmd", "heartBeatCmd", "heartBeatCmd" }, listener.Heard.ConvertAll(n => n.Name));
 	}
 }
