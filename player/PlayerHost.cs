@@ -46,6 +46,9 @@ public static class PlayerHost
 		// The speed-up dialog's progress bar grows its foreground.
 		Host.Holds<JobSpeedupDialog>(d => d.GetComponentInChildren<UISlider>().foreground = Part(d, "Foreground"));
 		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin));
+		// The gift code button waits hidden until the feature flags open it; it opens the gift code page.
+		Host.StartInactive(typeof(ServicesSettings), "btnGiftGode");
+		Host.Holds<ServicesSettings>(s => Sends(s.gameObject, "OnGiftGodeArea", s.btnGiftGode.transform));
 		// The gift code page reads the code from its input's own label.
 		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);
 		// A language row's checkbox tells the row when it is clicked.

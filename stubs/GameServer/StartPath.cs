@@ -166,9 +166,10 @@ namespace StandInServer
 			return Reply.Json(new Dictionary<string, object> { { "result", result } });
 		}
 
+		// The gift codes are open (CoreRoutes.cs).
 		Reply FeatureFlags(Request request)
 		{
-			return Reply.Json(new Dictionary<string, object> { { "gift_code", false } });
+			return Reply.Json(new Dictionary<string, object> { { "gift_code", true } });
 		}
 
 		// No point, realm or purchase event runs.

@@ -68,16 +68,17 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// A request of the main scene fails (the server gone while the map loads): the confirmation
-	// tells of a network error, and closing it stops the guidance task running.
+	// A request of the main scene fails (the server gone when the player sends a gift code on the
+	// map, where the first visit's guidance runs): the confirmation tells of a network error, and
+	// closing it stops the guidance task.
 	[Fact]
 	public void ClosingANetworkErrorStopsTheGuidanceTask()
 	{
 		Chrome.SwitchToMap();
 		RunUntil(() => Guidance.CurrentTaskID != null);
+		GiftGodePanel gift = OpenGiftCodePage();
 		server.Stop();
-		OpenSettings().SettingsPanel.list.ServicesSettings.SendMessage("OnGiftGodeArea");
-		SendGiftCode(Object.FindObjectOfType<SettingsDialog>().GiftGodePanel, GameServer.GIFT_CODE);
+		SendGiftCode(gift, GameServer.GIFT_CODE);
 		LoadingSceneConfirmationDialog error = null;
 		RunUntil(() => (error = ShownConfirmation()) != null);
 		Assert.True((Facade.RetrieveMediator(ConfirmationMediator.NAME) as ConfirmationMediator).HasConfirmationTypeOpened("networkError"));
@@ -150,13 +151,12 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #66: the settings' gift code page sends the typed code: WELCOME gives its item once, then
-	// and for a wrong code the page shows the server's refusal.
+	// #66: the settings' gift code page sends the typed code: WELCOME gives its item once; used
+	// again, and a wrong code, the page shows the server's refusal.
 	[Fact]
 	public void AGiftCodeIsClaimedOnceAndAWrongOneRefused()
 	{
-		OpenSettings().SettingsPanel.list.ServicesSettings.SendMessage("OnGiftGodeArea");
-		GiftGodePanel gift = Object.FindObjectOfType<SettingsDialog>().GiftGodePanel;
+		GiftGodePanel gift = OpenGiftCodePage();
 		int held = PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.GIFT_CODE_ITEM);
 		foreach (string[] sent in new[] { new[] { "welcome", "dialogs.giftcode.correct" }, new[] { "WELCOME", "dialogs.giftcode.used" }, new[] { "WELCOME2", "dialogs.giftcode.wrong" } })
 		{
@@ -208,6 +208,19 @@ public class CoreTests : GameTest
 		input.text = string.Empty;
 		input.SendMessage("OnSelect", true);
 		input.SendMessage("OnInput", text);
+	}
+
+	// The settings' gift code page, from its button in the services, which the feature flags of
+	// the start's post-login data show.
+	GiftGodePanel OpenGiftCodePage()
+	{
+		RunUntil(() => Requested("GET api/feature_flags.json 200"));
+		Host.Run(5);
+		ServicesSettings services = OpenSettings().SettingsPanel.list.ServicesSettings;
+		Assert.True(services.btnGiftGode.activeSelf);
+		services.btnGiftGode.SendMessage("OnClick");
+		Host.Run(10);
+		return Object.FindObjectOfType<SettingsDialog>().GiftGodePanel;
 	}
 
 	// The confirmation shown (the loading scene's or the main scene's).
