@@ -49,7 +49,7 @@ public class CoreTests : GameTest
 		Assert.Contains("refused", retry.description.text);
 		server.Start(port);
 		retry.confirmButton.SendMessage("OnClick");
-		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after the retry");
+		StartsAgain("the retry");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -109,8 +109,7 @@ public class CoreTests : GameTest
 		Type(login.txtEmail, GameServer.ACCOUNT_EMAIL);
 		Type(login.txtPwd, GameServer.ACCOUNT_PASSWORD);
 		login.btnLogin.SendMessage("OnClick");
-		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
-		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after the switch");
+		StartsAgain("the switch");
 		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
 		Assert.Empty(Host.Exceptions);
 	}
@@ -178,8 +177,7 @@ public class CoreTests : GameTest
 		SettingLanguageItem french = settings.LanguagePanel.tableView.VisibleItems.Cast<SettingLanguageItem>().First(row => (string)row.Data == "fr");
 		french.cbxSettings.SendMessage("OnClick");
 		settings.LanguagePanel.SendMessage("OnSettings");
-		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
-		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after the language change");
+		StartsAgain("the language change");
 		Assert.Equal("fr", GameSettings.getGameLanguage());
 		Assert.Equal("fr", server.Language);
 		Assert.Empty(Host.Exceptions);
@@ -191,6 +189,13 @@ public class CoreTests : GameTest
 	{
 		return MainContainer.Instance.sceneSwitch.CurrentViewType == view
 			&& (Facade.RetrieveMediator(MainchromeMediator.NAME) as MainchromeMediator).ViewStateValue == chrome;
+	}
+
+	// The game starts again: its city view goes and comes back.
+	static void StartsAgain(string after)
+	{
+		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after " + after);
 	}
 
 	// The chrome's settings button, its dialog open.
