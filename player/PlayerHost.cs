@@ -90,18 +90,64 @@ public static class PlayerHost
 
 	static void City()
 	{
+		// The building details page scrolls: its root is a scroll view too.
+		Host.Holds<BuildingDetails>(d => d.gameObject.AddComponent<ScrollView>());
+		// The troop and research lists' row templates are their own rows.
+		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
+		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
+		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
 	}
 
 	static void Dragon()
 	{
+		// The keep's skill tab shows a dragon's four common skills.
+		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
+		// A slider (the keep's experience bar) holds its foreground.
+		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
 	}
 
 	static void Alliance()
 	{
+		// The main scene's UI root (the chat bars lay out by its width).
+		Host.Holds<MainContainer>(m => m.gameObject.AddComponent<UIRoot>());
+		// The no-alliance pages' buttons: create, the alliance list, the recommended alliance's join.
+		Host.Holds<NoAlliancePanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "AllianceList", p.btnJoinAlliance, "JoinAlliance", p.btnRecommend, "OnOK", p.btnOK));
+		Host.Holds<NoAllianceNoRecommendPanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "JoinAlliance", p.btnJoinAlliance));
+		Host.Holds<CreateAlliancePanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance));
+		// Finding an alliance: the recommended list's "view all", the browse list's search and rows,
+		// an alliance's details (apply, message the leader, diplomacy), the application's button.
+		Host.Holds<SearchResultAlliancePanel>(p => Sends(p.gameObject, "ViewAllAlliance", p.lblViewAll, "ViewFilter", p.lblFilter));
+		Host.Holds<BrowseAlliance>(p => Sends(p.gameObject, "SearchAlliance", p.btnSearch, "SortByName", p.btnName));
+		Host.Holds<BrowseAllianceItem>(i => Sends(i.gameObject, "ClickItem", i));
+		Host.Holds<AllianceDetailsInfo>(d => Sends(d.gameObject, "ApplyForJoin", d.btnApply, "OnMessageLeader", d.btnMessageLeader, "ChangeDiplomacy", d.btnDiplomacy));
+		Host.Holds<ApplyAlliance>(a => Sends(a.gameObject, "ApplyJoin", a.btnApply));
+		// The alliance dialog: the info page's rows, the card of a player asking to join.
+		Host.Holds<AllianceInfoListItem>(i => Sends(i.gameObject, "ClickHandler", i.btnBg));
+		Host.Holds<AllianceRequestMemberInfo>(c => Sends(c.gameObject, "Reject", c.rejectButton, "Approve", c.approveButton, "Mabey", c.mabeyButton, "Forward", c.forwardButton));
+		// A gift's open and clear (once expired) buttons.
+		Host.Holds<AllianceGiftItem>(i => Sends(i.gameObject, "Open", i.btnOpen, "Clear", i.btnClear));
+		// The alliance list tab's search, the diplomacy choices and their save.
+		Host.Holds<AllianceSearchAllPanel>(p => Sends(p.gameObject, "SearchAlliance", p.lblSearch));
+		Host.Holds<SetDiplomaticPanel>(p => Sends(p.gameObject, "OnFriendly", p.lblFriendly, "OnNeutral", p.lblNeutral, "OnHottile", p.lblHottile, "OnSave", p.lblSave));
+		// The alliance wall's send button, on while its text field holds text.
+		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
+		Host.Holds<AllianceWallTabPanel>(w => { CheckInput check = w.gameObject.AddComponent<CheckInput>(); check.imageButton = w.btnSend; check.inputs = new[] { w.txtInput }; });
+		// The alliance info page scrolls.
+		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}
 
 	static void World()
 	{
+		// The world boss info's ten rank rows.
+		Host.Saves(typeof(WorldBossInfoPanel), "rankItems", 10);
+		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
+		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
+			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
+		// The bookmark dialog's edit buttons, a bookmark row's delete and detail buttons and its
+		// delete check box.
+		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "OnClickEditButton", c.btnEdit, "OnClickQuitEditButton", c.btnQuitEdit, "OnClickSubmitButton", c.btnDone));
+		Host.Holds<BookmarkItem>(i => Sends(i.gameObject, "OnClickDelete", i.btnDelete, "OnClickDetail", i.btnDetail));
+		Host.Holds<BookmarkItem>(i => i.checkDelete.eventReceiver = i.gameObject);
 	}
 
 	static void Commerce()
