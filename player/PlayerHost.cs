@@ -43,7 +43,12 @@ public static class PlayerHost
 		Host.Holds<LoadingPanel>(p => p.logo1.mainTexture = Resources.Load("UITextures/loading/en_1") as Texture);
 		// The speed-up dialog's instant finish button, the e-mail login page's login button.
 		Host.Holds<JobSpeedupDialog>(d => Sends(d.gameObject, "OnInstant", d.btnInstant));
+		// The speed-up dialog's progress bar grows its foreground.
+		Host.Holds<JobSpeedupDialog>(d => d.GetComponentInChildren<UISlider>().foreground = Part(d, "Foreground"));
 		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin));
+		// The gift code button waits hidden until the feature flags open it; it opens the gift code page.
+		Host.StartInactive(typeof(ServicesSettings), "btnGiftGode");
+		Host.Holds<ServicesSettings>(s => Sends(s.gameObject, "OnGiftGodeArea", s.btnGiftGode.transform));
 		// The gift code page reads the code from its input's own label.
 		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);
 		// A language row's checkbox tells the row when it is clicked.
@@ -62,6 +67,14 @@ public static class PlayerHost
 			message.target = target;
 			message.functionName = (string)functionsAndButtons[i];
 		}
+	}
+
+	// A part under a prefab's object.
+	static Transform Part(Component owner, string name)
+	{
+		Transform part = new GameObject(name).transform;
+		part.parent = owner.transform;
+		return part;
 	}
 
 	// An animation's clips of a length, each ending with an event.

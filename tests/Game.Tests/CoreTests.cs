@@ -49,7 +49,7 @@ public class CoreTests : GameTest
 		Assert.Contains("refused", retry.description.text);
 		server.Start(port);
 		retry.confirmButton.SendMessage("OnClick");
-		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after the retry");
+		StartsAgain("the retry");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -68,16 +68,17 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// A request of the main scene fails (the server gone while the map loads): the confirmation
-	// tells of a network error, and closing it stops the guidance task running.
+	// A request of the main scene fails (the server gone when the player sends a gift code on the
+	// map, where the first visit's guidance runs): the confirmation tells of a network error, and
+	// closing it stops the guidance task.
 	[Fact]
 	public void ClosingANetworkErrorStopsTheGuidanceTask()
 	{
 		Chrome.SwitchToMap();
 		RunUntil(() => Guidance.CurrentTaskID != null);
+		GiftGodePanel gift = OpenGiftCodePage();
 		server.Stop();
-		OpenSettings().SettingsPanel.list.ServicesSettings.SendMessage("OnGiftGodeArea");
-		SendGiftCode(Object.FindObjectOfType<SettingsDialog>().GiftGodePanel, GameServer.GIFT_CODE);
+		SendGiftCode(gift, GameServer.GIFT_CODE);
 		LoadingSceneConfirmationDialog error = null;
 		RunUntil(() => (error = ShownConfirmation()) != null);
 		Assert.True((Facade.RetrieveMediator(ConfirmationMediator.NAME) as ConfirmationMediator).HasConfirmationTypeOpened("networkError"));
@@ -108,8 +109,7 @@ public class CoreTests : GameTest
 		Type(login.txtEmail, GameServer.ACCOUNT_EMAIL);
 		Type(login.txtPwd, GameServer.ACCOUNT_PASSWORD);
 		login.btnLogin.SendMessage("OnClick");
-		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
-		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after the switch");
+		StartsAgain("the switch");
 		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
 		Assert.Empty(Host.Exceptions);
 	}
@@ -140,23 +140,22 @@ public class CoreTests : GameTest
 	[Fact]
 	public void TheSpeedUpDialogsInstantFinishEndsTheJobForRubies()
 	{
-		JobSpeedupDialog dialog = OpenSpeedUpDialogOfAnUpgrade("Garrison");
+		JobSpeedupDialog dialog = OpenSpeedUpDialogOfAnUpgrade("Farm");
 		int rubies = PlayerProxy.Instance.PlayerVO.rubies;
 		int price = int.Parse(dialog.lblInstantRuby.text);
 		dialog.btnInstant.SendMessage("OnClick");
 		RunUntil(() => CityProxy.GetInstance().City.GetJob("building", false) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
 		Assert.Equal(rubies - price, PlayerProxy.Instance.PlayerVO.rubies);
-		Assert.Equal(3, CityProxy.GetInstance().City.GetBuildingByType("Garrison").level);
+		Assert.Equal(2, CityProxy.GetInstance().City.GetBuildingByType("Farm").level);
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #66: the settings' gift code page sends the typed code: WELCOME gives its item once, then
-	// and for a wrong code the page shows the server's refusal.
+	// #66: the settings' gift code page sends the typed code: WELCOME gives its item once; used
+	// again, and a wrong code, the page shows the server's refusal.
 	[Fact]
 	public void AGiftCodeIsClaimedOnceAndAWrongOneRefused()
 	{
-		OpenSettings().SettingsPanel.list.ServicesSettings.SendMessage("OnGiftGodeArea");
-		GiftGodePanel gift = Object.FindObjectOfType<SettingsDialog>().GiftGodePanel;
+		GiftGodePanel gift = OpenGiftCodePage();
 		int held = PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.GIFT_CODE_ITEM);
 		foreach (string[] sent in new[] { new[] { "welcome", "dialogs.giftcode.correct" }, new[] { "WELCOME", "dialogs.giftcode.used" }, new[] { "WELCOME2", "dialogs.giftcode.wrong" } })
 		{
@@ -178,8 +177,7 @@ public class CoreTests : GameTest
 		SettingLanguageItem french = settings.LanguagePanel.tableView.VisibleItems.Cast<SettingLanguageItem>().First(row => (string)row.Data == "fr");
 		french.cbxSettings.SendMessage("OnClick");
 		settings.LanguagePanel.SendMessage("OnSettings");
-		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
-		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after the language change");
+		StartsAgain("the language change");
 		Assert.Equal("fr", GameSettings.getGameLanguage());
 		Assert.Equal("fr", server.Language);
 		Assert.Empty(Host.Exceptions);
@@ -191,6 +189,13 @@ public class CoreTests : GameTest
 	{
 		return MainContainer.Instance.sceneSwitch.CurrentViewType == view
 			&& (Facade.RetrieveMediator(MainchromeMediator.NAME) as MainchromeMediator).ViewStateValue == chrome;
+	}
+
+	// The game starts again: its city view goes and comes back.
+	static void StartsAgain(string after)
+	{
+		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "no city view after " + after);
 	}
 
 	// The chrome's settings button, its dialog open.
@@ -210,6 +215,19 @@ public class CoreTests : GameTest
 		input.SendMessage("OnInput", text);
 	}
 
+	// The settings' gift code page, from its button in the services, which the feature flags of
+	// the start's post-login data show.
+	GiftGodePanel OpenGiftCodePage()
+	{
+		RunUntil(() => Requested("GET api/feature_flags.json 200"));
+		Host.Run(5);
+		ServicesSettings services = OpenSettings().SettingsPanel.list.ServicesSettings;
+		Assert.True(services.btnGiftGode.activeSelf);
+		services.btnGiftGode.SendMessage("OnClick");
+		Host.Run(10);
+		return Object.FindObjectOfType<SettingsDialog>().GiftGodePanel;
+	}
+
 	// The confirmation shown (the loading scene's or the main scene's).
 	static LoadingSceneConfirmationDialog ShownConfirmation()
 	{
@@ -226,7 +244,10 @@ public class CoreTests : GameTest
 	// bar: the speed-up dialog open.
 	static JobSpeedupDialog OpenSpeedUpDialogOfAnUpgrade(string building)
 	{
-		TapSlot(CityProxy.GetInstance().City.GetBuildingByType(building).slot);
+		// The free speed-up comes with the start's post-login data.
+		RunUntil(() => ApplicationVO.free_speedup_base >= 0);
+		BuildingVO tapped = CityProxy.GetInstance().City.GetBuildingByType(building);
+		TapSlot(tapped.location == "field" ? BuildingConstants.kFieldSlotBaseIndex + tapped.slot : tapped.slot);
 		RunUntil(() => IsOpen("buildingDetails"));
 		Host.Run(10);
 		Object.FindObjectOfType<BuildingDetails>().ConstructButton.SendMessage("OnClick");
