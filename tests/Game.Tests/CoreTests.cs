@@ -19,11 +19,6 @@ public class CoreTests : GameTest
 	}
 
 	// The start of a process: no proxy of an earlier test's game.
-	protected override void Reset()
-	{
-		SevenLoginRewardProxy.Clear();
-	}
-
 	// #1: get_server -> login -> loading data -> "Main" -> the city view (the constructor): the
 	// Loading scene is gone and the common gameplay init asked for the post-login data.
 	[Fact]

@@ -35,10 +35,7 @@ public abstract class GameTest : IDisposable
 		Reset();
 		if (start == Start.Player)
 		{
-			CityProxy.ClearInstance();
-			ItemProxy.Clear();
-			MessageProxy.Clear();
-			ManifestProxy.manifestVO = null;
+			ClearGameStatics();
 			PlayerHost.Declare(Path.Combine(RepoRoot(), "Resources"));
 			OwnDataFolder();
 			server.Log = requests.Enqueue;
@@ -61,6 +58,44 @@ public abstract class GameTest : IDisposable
 		}
 		if (heard.Length > 0)
 			Listen(heard);
+	}
+
+	// A fresh process for the game: the statics the game clears itself when it starts again
+	// (RefreshGameCommand).
+	static void ClearGameStatics()
+	{
+		FTEFlowCommand.currentStateIndex = -1;
+		ManifestProxy.manifestVO = null;
+		PrivetorUtilities.DI18n.Clear();
+		CityView.freshSaleEventCounter = 0;
+		MapTile.sDispLevel = false;
+		MapProxy.Instance = null;
+		MessageProxy.Clear();
+		ArenaProxy.Clear();
+		BuffInfoProxy.Instance = null;
+		LoadingDataProxy.alreadyLoaded = false;
+		DefaultSocketConnection.autoTryConnect = true;
+		CityProxy.ClearInstance();
+		ItemProxy.Clear();
+		DailyActivityProxy.Clear();
+		ExpBackActivityProxy.Clear();
+		SevenLoginRewardProxy.Clear();
+		AllianceBaseProxy.Clear();
+		WorldBossProxy.Clear();
+		AllianceSignInProxy.Clear();
+		CSVReader.ClearAvATables();
+		HandleStartupGuidanceCommand.ClearExpandableStatus();
+		ItemsManifestProxy.Clear();
+		LinkGameProxy.Clear();
+		GrottoProxy.Clear();
+		SanctuaryProxy.Clear();
+		RustProxy.Clear();
+		DailySaleProxy.Clear();
+		SoulProxy.Clear();
+		TroopAdvDataTables.Clear();
+		FivePointEventProxy.Clear();
+		ScrollView.GlobalScrollable = true;
+		SlotBuildComponent.GlobalMovable = true;
 	}
 
 	// The test class's own state (its proxies' statics, the host's folders), reset before the server
