@@ -77,6 +77,13 @@ public static class PlayerHost
 		return part;
 	}
 
+	// So many parts of a class under an object (a grid's rows).
+	static void Parts<T>(Component owner, int count) where T : Component
+	{
+		for (int i = 0; i < count; i++)
+			Part(owner, typeof(T).Name + i).gameObject.AddComponent<T>();
+	}
+
 	// An animation's clips of a length, each ending with an event.
 	static void Clips(Animation animation, float length, string endEvent, params string[] names)
 	{
@@ -117,6 +124,27 @@ public static class PlayerHost
 		Host.Holds<SanctuaryExchangePopuDialog>(d => Sends(d.gameObject, "Exchange", d.btnExchange));
 		// A march's page at the muster point: its buttons recall it, reinforce it and send it home.
 		Host.Holds<DeploymentDetail>(d => Sends(d.gameObject, "Recall", d.recallButton, "Reinforce", d.reinforceButton, "SendHome", d.sendHomeButton));
+		// The troop upgrade building's unlock popup: its button unlocks the building.
+		Host.Holds<TroopUngradeBuildingUnLockPopup>(p => Sends(p.gameObject, "OnOKButtonPressed", p.btnOK));
+		// The troop upgrade dialog: a troop's row shows its page, whose button upgrades it.
+		Host.Holds<TroopUpgradeItem>(i => Sends(i.gameObject, "OnTroop", i.btnBG));
+		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton));
+		// The upgrade's wheel: seven places (the last lit on a success) and the sprite repeating the
+		// first, with their labels; the luck of each place short of success.
+		Host.Saves(typeof(TroopPan), "pans", 8);
+		Host.Saves(typeof(TroopPan), "pans_label", 8);
+		Host.Saves(typeof(TroopUpgradeUnLock), "lblLuckys", 6);
+		// A troop's row in the evolution list shows its eight attributes.
+		Host.Saves(typeof(NewTroopAdvItem), "attrSprites", 8);
+		Host.Saves(typeof(NewTroopAdvItem), "lblAttrValue", 8);
+		// The evolution page's troop photo is drawn with its own (masked) material; its buttons keep
+		// the drawn attributes and level the troop up.
+		Host.Holds<NewTroopEvolutionPanel>(p => p.troopPhoto.material = new Material((Shader)null));
+		// Its attribute grid holds a row for each of the eight attributes, and a progress effect for
+		// each pair of them.
+		Host.Holds<NewTroopEvolutionPanel>(p => Parts<NewTroopAttrItem>(p.attriGrid, 8));
+		Host.Saves(typeof(NewTroopEvolutionPanel), "progressEffectList", 4);
+		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn));
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 	}

@@ -106,7 +106,10 @@ namespace StandInServer
 				{ "water", 1000 }, { "nightshade", 1000 }, { "earth", 1000 }, { "fire", 1000 },
 			};
 			public readonly Dictionary<string, int> Units = new Dictionary<string, int> { { "Porter", 10 }, { "Conscript", 100 } };
-			public readonly Dictionary<string, int> UnitLevels = new Dictionary<string, int>();
+			// The troops' upgrade levels (a troop not here is locked) and the free upgrade each has
+			// left.
+			public readonly Dictionary<string, int> UnitLevels = new Dictionary<string, int> { { "Porter", 0 }, { "Conscript", 1 } };
+			public readonly HashSet<string> FreeUpgrades = new HashSet<string> { "Porter", "Conscript" };
 			public readonly Dictionary<string, int> HospitalUnits = new Dictionary<string, int> { { "Conscript", 40 } };
 			public readonly Dictionary<string, int> Research = new Dictionary<string, int>();
 			// Troops the altar can bring back.
@@ -325,6 +328,11 @@ namespace StandInServer
 		partial void AddCityRoutes()
 		{
 			ManifestParts.Add(CityManifest);
+			ManifestParts.Add(TroopUpgradeManifest);
+			ItemsParts.Add(TroopUpgradeItems);
+			// The player holds five refresh stones and an upgrade stone.
+			PlayerItems[ADV_REFRESH_ITEM] = 5;
+			PlayerItems[ADV_UPGRADE_ITEM] = 1;
 			// The player's wilds, which the fortress lists.
 			PlayerParts.Add(player => player["player_wildernesses"] = OwnWilds());
 			Routes[CityPath(".json")] = CityRequest;
@@ -395,6 +403,58 @@ namespace StandInServer
 				}
 				manifest.researchs.Add(levels);
 			}
+		}
+
+		// ---- the troop upgrades: each troop goes up to TROOP_MAX_LEVEL, a level's stats and what
+		// its upgrade takes in the manifest, the items the upgrade names (the Minotaur's unlock and
+		// fragment, two luck charms, a hit charm, the upgrade manual), and the Conscripts' evolution
+		// switched on up to ADV_MAX_LEVEL ----
+
+		public const int TROOP_MAX_LEVEL = 10;
+		public const int ADV_MAX_LEVEL = 3;
+		// The evolution's stones (the client's Data/Troopadv tables name them): a refresh takes a
+		// refresh stone, a level up the upgrade stone; the guarantee stone keeps a draw from going
+		// down.
+		public const string ADV_REFRESH_ITEM = "AdvRefreshStone", ADV_UPGRADE_ITEM = "AdvUpgradeStone", ADV_GUARANTEE_ITEM = "AdvGuaranteeStone";
+		static readonly string[] UPGRADED_TROOPS = { "Porter", "Conscript", "Minotaur" };
+
+		void TroopUpgradeManifest(ManifestReply manifest)
+		{
+			// The troop whose upgrade opens the troop upgrade building.
+			manifest.units.Add(Unit("Minotaur", 30, 200, new ManifestUnitStats { life = 300, melee = 50, defense = 40, speed = 150, load = 50, might = 5 }));
+			ManifestSwitch upgrades = new ManifestSwitch { type = "unit_upgrade" };
+			foreach (string troop in UPGRADED_TROOPS) {
+				upgrades.values.Add(new ManifestValue { key = troop, value_bool = true, value_int = TROOP_MAX_LEVEL });
+				for (int level = 1; level <= TROOP_MAX_LEVEL; level++) {
+					manifest.unit_levels.Add(new ManifestUnitLevel {
+						name = level + "-" + troop, level = level,
+						stats = new ManifestLevelStats { life = 10 * level, melee = 2 * level, defense = 2 * level, speed = 100, load = 10, might = level },
+						upgrade = new ManifestUpgrade { quantity = level, gold = LEVEL_COST * level, lucky_value_capacity = 100, hit_item_quantity = 1, lucky_values = { 5, 10, 15, 20, 25, 30 } },
+					});
+				}
+			}
+			manifest.switchs.Add(upgrades);
+			ManifestSwitch evolution = new ManifestSwitch { type = "unit_property_upgrade" };
+			evolution.values.Add(new ManifestValue { key = "Conscript", value_bool = true, value_int = ADV_MAX_LEVEL });
+			manifest.switchs.Add(evolution);
+		}
+
+		static void TroopUpgradeItems(ItemsManifestDiff diff)
+		{
+			diff.store.Add(TroopItem("MinotaurUnlock", "UnlockUnit", new ItemArgs { units = { "Minotaur" } }));
+			diff.store.Add(TroopItem("MinotaurFragment", "UnlockUnitFragment", new ItemArgs { units = { "Minotaur" }, new_item = "MinotaurUnlock" }));
+			diff.store.Add(TroopItem("LuckCharm", "UpgradeUnitLuck", new ItemArgs { luck = 10 }));
+			diff.store.Add(TroopItem("LuckTotem", "UpgradeUnitLuck", new ItemArgs { luck = 30 }));
+			diff.store.Add(TroopItem("HitCharm", "UpgradeUnitHit", new ItemArgs { floor = 1, ceil = TROOP_MAX_LEVEL, level = 1 }));
+			ItemArgs manual = new ItemArgs();
+			manual.units.AddRange(UPGRADED_TROOPS);
+			diff.store.Add(TroopItem("UpgradeManual", "UpgradeUnit", manual));
+			foreach (string stone in new[] { ADV_REFRESH_ITEM, ADV_UPGRADE_ITEM, ADV_GUARANTEE_ITEM }) diff.store.Add(TroopItem(stone, "TroopAdv", new ItemArgs()));
+		}
+
+		static ManifestItem TroopItem(string name, string type, ItemArgs args)
+		{
+			return new ManifestItem { name = name, icon = name.ToLower(), type = "Items::Types::" + type, price = 10, sale_price = 10, player_level = 1, buyable = true, usable = true, visible = true, ext_args = args };
 		}
 
 		static ManifestBuilding ManifestBuilding(string type, string location, bool buildable, int perCity)
@@ -712,26 +772,33 @@ namespace StandInServer
 			}
 		}
 
-		// No troop has luck stored or a free upgrade waiting.
-		Reply TroopUpgradeInfo(Request request)
+		// The free upgrades waiting; no troop has luck stored.
+		Dictionary<string, object> UpgradeInfo()
 		{
-			return Stamped(new Dictionary<string, object> {
-				{ "free_unit_upgrade", new string[0] },
+			return new Dictionary<string, object> {
+				{ "free_unit_upgrade", City.FreeUpgrades.ToList() },
 				{ "unit_upgrade", new Dictionary<string, int[]>() },
 				{ "item_drop_counts", new Dictionary<string, int>() },
-			});
+			};
 		}
 
-		// A free upgrade always takes: the troop goes up a level.
+		Reply TroopUpgradeInfo(Request request)
+		{
+			lock (City.Lock) return Stamped(UpgradeInfo());
+		}
+
+		// A troop's free upgrade takes it up a level, as far as its highest.
 		Reply UpgradeTroop(Request request)
 		{
 			lock (City.Lock) {
-				string type = request.Param("unit_type");
+				string type = request.Param("unit_type") ?? string.Empty;
 				int level;
-				City.UnitLevels.TryGetValue(type, out level);
+				if (!City.UnitLevels.TryGetValue(type, out level)) return Refused("the troop is locked");
+				if (level >= TROOP_MAX_LEVEL) return Refused("the troop is at its highest level");
+				if (!City.FreeUpgrades.Remove(type)) return Refused("no free upgrade left");
 				City.UnitLevels[type] = level + 1;
 				return Stamped(new Dictionary<string, object> {
-					{ "city", City.Json() },
+					{ "city", City.Json() }, { "upgrade_info", UpgradeInfo() },
 					{ "response", new Dictionary<string, object> {
 						{ "batch_upgrade_infos", new[] { new Dictionary<string, int> { { "level", level + 1 }, { "value", 0 }, { "inc", 0 } } } },
 						{ "might", 10 * (level + 1) }, { "success", true }, { "actual_quantity", 1 },
@@ -1106,19 +1173,43 @@ namespace StandInServer
 			}
 		}
 
+		// Takes one of each item named (null: none) from the player's, or says what is short.
+		string TakeItems(params string[] items)
+		{
+			foreach (string item in items) {
+				int held;
+				if (item != null && (!PlayerItems.TryGetValue(item, out held) || held < 1)) return "not enough " + item;
+			}
+			foreach (string item in items) if (item != null) PlayerItems[item]--;
+			return null;
+		}
+
+		ItemQtyMessage Held(string item)
+		{
+			int held;
+			PlayerItems.TryGetValue(item, out held);
+			return new ItemQtyMessage { item = item, qty = held };
+		}
+
+		// A refresh takes a refresh stone (and the guarantee stone when asked, which keeps the draw
+		// from going below the kept attributes).
 		void TroopAdvRefresh(SocketSession session, ProtobufFrame frame)
 		{
 			AdvRequest request = Read<AdvRequest>(frame);
-			lock (City.Lock) {
+			lock (m_CommerceLock) lock (City.Lock) {
 				TroopAdvState adv = Adv(request.troop_type);
-				string shortOf = City.Pay(new Dictionary<string, long> { { "food", request.use_guarantee_item ? 2 * LEVEL_COST : LEVEL_COST } });
-				if (shortOf != null) {
-					SocketRefused(session, frame, shortOf);
+				string refusal = adv.Level >= ADV_MAX_LEVEL ? "the troop is at its highest evolution"
+					: TakeItems(ADV_REFRESH_ITEM, request.use_guarantee_item ? ADV_GUARANTEE_ITEM : null);
+				if (refusal != null) {
+					SocketRefused(session, frame, refusal);
 					return;
 				}
 				long[] max = AdvMax(adv.Level);
 				for (int i = 0; i < 8; i++) adv.Draft[i] = Math.Max(0, Math.Min(max[i], adv.Curr[i] + AdvDraw.Next(request.use_guarantee_item ? 0 : -2, 6)));
-				Answer(session, frame, new AdvRefreshReply { draft_adv_attrs = AdvAttrs.Of(adv.Draft), curr_adv_attrs = AdvAttrs.Of(adv.Curr), draft_adv_attr_power = AdvPower(adv.Draft) });
+				Answer(session, frame, new AdvRefreshReply {
+					draft_adv_attrs = AdvAttrs.Of(adv.Draft), curr_adv_attrs = AdvAttrs.Of(adv.Curr), draft_adv_attr_power = AdvPower(adv.Draft),
+					refresh_item = Held(ADV_REFRESH_ITEM), guarantee_item = request.use_guarantee_item ? Held(ADV_GUARANTEE_ITEM) : null,
+				});
 			}
 		}
 
@@ -1134,9 +1225,10 @@ namespace StandInServer
 		void TroopAdvUpgrade(SocketSession session, ProtobufFrame frame)
 		{
 			string troop = Read<AdvRequest>(frame).troop_type;
-			lock (City.Lock) {
+			lock (m_CommerceLock) lock (City.Lock) {
 				TroopAdvState adv = Adv(troop);
-				string refusal = !adv.Curr.SequenceEqual(AdvMax(adv.Level)) ? "attributes are not at their most" : City.Pay(LevelCost(adv.Level + 1));
+				string refusal = adv.Level + 1 >= ADV_MAX_LEVEL ? "the troop is at its highest evolution"
+					: !adv.Curr.SequenceEqual(AdvMax(adv.Level)) ? "attributes are not at their most" : TakeItems(ADV_UPGRADE_ITEM);
 				if (refusal != null) {
 					SocketRefused(session, frame, refusal);
 					return;
@@ -1146,7 +1238,7 @@ namespace StandInServer
 					adv.Total[i] += adv.Curr[i];
 					adv.Curr[i] = adv.Draft[i] = 0;
 				}
-				Answer(session, frame, new AdvUpgradeReply { troop_adv = adv.Message(troop), max_adv_attrs = AdvAttrs.Of(AdvMax(adv.Level)) });
+				Answer(session, frame, new AdvUpgradeReply { troop_adv = adv.Message(troop), item = Held(ADV_UPGRADE_ITEM), max_adv_attrs = AdvAttrs.Of(AdvMax(adv.Level)) });
 			}
 		}
 
@@ -1196,6 +1288,54 @@ namespace StandInServer
 	public partial class ManifestUnit
 	{
 		[ProtoMember(6, DataFormat = DataFormat.FixedSize)] public float ruby;
+	}
+
+	public partial class ManifestReply
+	{
+		[ProtoMember(16)] public List<ManifestUnitLevel> unit_levels = new List<ManifestUnitLevel>();
+	}
+
+	// A troop's upgrade level (the client's TroopUnitLevelVO; its name is "<level>-<troop>").
+	[ProtoContract]
+	public class ManifestUnitLevel
+	{
+		[ProtoMember(1, IsRequired = true)] public string name;
+		[ProtoMember(2, IsRequired = true, DataFormat = DataFormat.ZigZag)] public int level;
+		[ProtoMember(3, IsRequired = true)] public ManifestLevelStats stats;
+		[ProtoMember(4, IsRequired = true)] public ManifestUpgrade upgrade;
+	}
+
+	[ProtoContract]
+	public class ManifestLevelStats
+	{
+		[ProtoMember(2, DataFormat = DataFormat.ZigZag)] public int melee;
+		[ProtoMember(3, DataFormat = DataFormat.ZigZag)] public int defense;
+		[ProtoMember(4, DataFormat = DataFormat.ZigZag)] public int life;
+		[ProtoMember(5, DataFormat = DataFormat.ZigZag)] public int speed;
+		[ProtoMember(7, DataFormat = DataFormat.ZigZag)] public int load;
+		[ProtoMember(9, DataFormat = DataFormat.ZigZag)] public int might;
+	}
+
+	[ProtoContract]
+	public class ManifestUpgrade
+	{
+		[ProtoMember(1, DataFormat = DataFormat.ZigZag)] public int quantity;
+		[ProtoMember(2, DataFormat = DataFormat.ZigZag)] public int gold;
+		[ProtoMember(3, DataFormat = DataFormat.ZigZag)] public int lucky_value_capacity;
+		[ProtoMember(4, DataFormat = DataFormat.ZigZag)] public int hit_item_quantity;
+		[ProtoMember(5, DataFormat = DataFormat.ZigZag)] public List<int> lucky_values = new List<int>();
+	}
+
+	// What a troop upgrade's item does (the client's ExtendedArgsPair): the item a fragment makes,
+	// the levels a hit charm serves, a luck charm's luck, the troops an item is for.
+	public partial class ItemArgs
+	{
+		[ProtoMember(8)] public string new_item;
+		[ProtoMember(9)] public int floor;
+		[ProtoMember(10)] public int ceil;
+		[ProtoMember(11)] public int level;
+		[ProtoMember(12)] public int luck;
+		[ProtoMember(13)] public List<string> units = new List<string>();
 	}
 
 	[ProtoContract]
@@ -1430,6 +1570,8 @@ namespace StandInServer
 		[ProtoMember(1, IsRequired = true)] public AdvAttrs draft_adv_attrs;
 		[ProtoMember(2, IsRequired = true)] public AdvAttrs curr_adv_attrs;
 		[ProtoMember(3, IsRequired = true)] public long draft_adv_attr_power;
+		[ProtoMember(4, IsRequired = true)] public ItemQtyMessage refresh_item;
+		[ProtoMember(5)] public ItemQtyMessage guarantee_item;
 	}
 
 	[ProtoContract]
@@ -1442,6 +1584,7 @@ namespace StandInServer
 	public class AdvUpgradeReply
 	{
 		[ProtoMember(1, IsRequired = true)] public TroopAdvMessage troop_adv;
+		[ProtoMember(2)] public ItemQtyMessage item;
 		[ProtoMember(3, IsRequired = true)] public AdvAttrs max_adv_attrs;
 	}
 }

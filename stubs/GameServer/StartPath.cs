@@ -269,7 +269,7 @@ namespace StandInServer
 	// What an item does (the client's ExtendedArgsPair): the dragon an egg hatches, a speed-up's
 	// target queue and its seconds.
 	[ProtoContract]
-	public class ItemArgs
+	public partial class ItemArgs
 	{
 		[ProtoMember(1)] public string dragon_type;
 		[ProtoMember(3)] public string target;

@@ -358,4 +358,47 @@ public class CityTests : GameTest
 		Assert.Equal(new[] { "returning", "returning" }, server.City.Marches.Select(m => (string)m["status"]));
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// The troop upgrade building of the city view (closed or open).
+	static GameObject TroopUpgradeBuilding(CityView.SpecialBuildingType type)
+	{
+		CityView view = (Facade.RetrieveMediator(CityMeditor.NAME) as CityMeditor).GetCityView() as CityView;
+		Assert.True(Host.RunUntil(() => view.GetSpecialBuilding(type) != null, 300), "no " + type);
+		return view.GetSpecialBuilding(type).gameObject;
+	}
+
+	// Job #12: the stand-in's manifest turns the troop upgrade on (the Minotaur's switch): the
+	// closed building is tapped and its popup answered, the open one opens the troop dialog; a
+	// Conscript's free upgrade takes it up a level; its evolution draws new attributes and keeps
+	// them (module 16 on the socket).
+	[Fact]
+	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
+	{
+		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_CLOSE));
+		Press(Opened<TroopUngradeBuildingUnLockPopup>("troop_upgradebuilding_unlock_popup").btnOK);
+		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_OPEN));
+		NewTroopDialog dialog = Opened<NewTroopDialog>("new_troop_dialog");
+		TroopUpgradeItem conscript = null;
+		Assert.True(Host.RunUntil(() => (conscript = dialog.upgradeDialog.troopList.tableView.GetComponentsInChildren<TroopUpgradeItem>()
+			.FirstOrDefault(r => r.vo != null && r.vo.troopType == "Conscript")) != null, 300), "no troops to upgrade");
+		Press(conscript.btnBG);
+		Press(dialog.upgradeDialog.troopUnLock.UpgradeButton);
+		Served("POST " + CityPath("/units/upgrade") + " 200");
+		Assert.True(Host.RunUntil(() => City.unit_levels["Conscript"] == 2, 300), "not upgraded");
+		Host.Run(60);
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		NewTroopAdvItem evolving = null;
+		Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
+		// The row's button, then the evolution page's refresh button.
+		evolving.SendMessage("OnTroop");
+		NewTroopEvolutionPanel evolution = dialog.evolutionSwapPanel.evolutionPanel;
+		Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
+		evolution.SendMessage("ClickRefresh");
+		Assert.True(Host.RunUntil(() => server.PlayerItems[GameServer.ADV_REFRESH_ITEM] == 4, 300), "not refreshed");
+		Host.Run(10);
+		Press(evolution.saveBtn);
+		Host.Run(30);
+		Assert.True(server.City.Advs["Conscript"].Curr.SequenceEqual(server.City.Advs["Conscript"].Draft), "the draw was not kept");
+		Assert.Empty(Host.Exceptions);
+	}
 }
