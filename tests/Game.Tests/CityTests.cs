@@ -9,9 +9,10 @@ using Xunit;
 // building tapped in the city view, the dialog's buttons pressed, and what the dialog shows and
 // the stand-in server (CityRoutes) got read back. The stand-in's capital: Fortress (slot 0), Wall
 // (1), Garrison (3, level 2), ScienceCenter (4), Hospital (5, 40 wounded Conscripts), OfficerQuarter
-// (7), MusterPoint (8, a march out), Altar (9: 20 Conscripts to bring back, 50 blue stones), Home
-// (10), the fields Farm (0) and Lumbermill (1, level 7: its next level costs more than the city
-// holds); 10000 of each resource, 100 rubies, 100 Conscripts.
+// (7), MusterPoint (8, two marches out), Altar (9: 20 Conscripts to bring back, 50 blue stones),
+// Home (10), the fields Farm (0) and Lumbermill (1, level 7: its next level costs more than the city
+// holds); 10000 of each resource, 100 rubies, 100 Conscripts; the troop upgrade and the Conscripts'
+// evolution switched on.
 [Collection("Game")]
 public class CityTests : GameTest
 {
@@ -25,9 +26,11 @@ public class CityTests : GameTest
 		get { return CityProxy.GetInstance().City; }
 	}
 
-	// The player taps the city's building of this type (a field at its view slot from 100).
+	// The player taps the city's building of this type (a field at its view slot from 100), once
+	// the dialogs before have closed and the city takes taps.
 	static void Tap(string type)
 	{
+		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "a dialog stays open");
 		BuildingVO building = City.GetBuildingByType(type);
 		TapSlot(building.location == "field" ? BuildingConstants.kFieldSlotBaseIndex + building.slot : building.slot);
 	}
@@ -84,13 +87,11 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.GetJob("building", false) != null, 300));
 		Assert.Equal(2, City.GetJob("building", false).level);
 		Assert.True(City.resources["food"] <= food - 2 * GameServer.LEVEL_COST);
-		Host.Run(30);
 		Tap("Home");
 		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
 		Confirm();
 		Assert.True(Host.RunUntil(() => City.GetJob("building", false) == null, 300), "the job was not cancelled");
 		Assert.Contains(requests, r => r.StartsWith("POST api/jobs/") && r.EndsWith(" 200"));
-		Host.Run(30);
 		Tap("Home");
 		Press(Opened<BuildingDetails>("buildingDetails").InstantUpgradeButton);
 		Served("POST " + CityPath("/buildings/10/update_by_ruby.json") + " 200");
@@ -110,7 +111,6 @@ public class CityTests : GameTest
 		Served("POST " + CityPath("/buildings/0.json") + " 200");
 		Assert.True(Host.RunUntil(() => City.GetJob("building", false) != null, 300));
 		Assert.Equal("field", City.GetJob("building", false).location);
-		Host.Run(30);
 		int asked = requests.Count;
 		Tap("Lumbermill");
 		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
@@ -162,29 +162,27 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #10: the science center's researches tab lists the researches; agriculture is researched
-	// over time (its job), then woodcraft at once for rubies.
-	[Fact]
-	public void TheScienceCenterResearchesAndResearchesAtOnce()
+	// The science center's researches tab, then the page of a research pressed in its list.
+	static ResearchDetail ResearchPage(string type)
 	{
 		Tap("ScienceCenter");
 		ResearchDialog dialog = Opened<ResearchDialog>("researchDialog");
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		ResearchSwapPanel panel = dialog.researchSwapPanel.GetComponent<ResearchSwapPanel>();
-		ResearchList list = panel.researchList.GetComponent<ResearchList>();
-		ResearchDetail detail = panel.researchDetail.GetComponent<ResearchDetail>();
-		Press(list.itemsDic["Agriculture"].bgButton);
-		Press(detail.researchButton);
+		Press(panel.researchList.GetComponent<ResearchList>().itemsDic[type].bgButton);
+		return panel.researchDetail.GetComponent<ResearchDetail>();
+	}
+
+	// Job #10: the science center's researches tab lists the researches; agriculture is researched
+	// over time (its job), then woodcraft at once for rubies.
+	[Fact]
+	public void TheScienceCenterResearchesAndResearchesAtOnce()
+	{
+		Press(ResearchPage("Agriculture").researchButton);
 		Served("POST " + CityPath("/researches.json") + " 200");
 		Assert.True(Host.RunUntil(() => City.GetJob("research", false) != null, 300));
 		Assert.Equal("Agriculture", City.GetJob("research", false).research_type);
-		Tap("ScienceCenter");
-		dialog = Opened<ResearchDialog>("researchDialog");
-		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
-		panel = dialog.researchSwapPanel.GetComponent<ResearchSwapPanel>();
-		detail = panel.researchDetail.GetComponent<ResearchDetail>();
-		Press(panel.researchList.GetComponent<ResearchList>().itemsDic["Woodcraft"].bgButton);
-		Press(detail.instantResearchButton);
+		Press(ResearchPage("Woodcraft").instantResearchButton);
 		Served("POST " + CityPath("/researches/update_by_ruby.json") + " 200");
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetResearchLevel("Woodcraft") == 1, 300));
 		Assert.Equal(100 - GameServer.RUBIES_A_LEVEL, PlayerProxy.Instance.PlayerVO.rubies);
@@ -353,7 +351,6 @@ public class CityTests : GameTest
 			Served("POST " + CityPath("/marches/" + march + ".json") + " 200");
 			Assert.True(Host.RunUntil(() => City.GetJobs("march").Any(j => j.march_id == march), 300), "march " + march + " not on its way home");
 			PressClose("musterPointDialog");
-			Assert.True(Host.RunUntil(() => !IsOpen("musterPointDialog") && MainContainer.Instance.MouseEnabled, 300));
 		}
 		Assert.Equal(new[] { "returning", "returning" }, server.City.Marches.Select(m => (string)m["status"]));
 		Assert.Empty(Host.Exceptions);
@@ -385,6 +382,7 @@ public class CityTests : GameTest
 		Press(dialog.upgradeDialog.troopUnLock.UpgradeButton);
 		Served("POST " + CityPath("/units/upgrade") + " 200");
 		Assert.True(Host.RunUntil(() => City.unit_levels["Conscript"] == 2, 300), "not upgraded");
+		// The upgrade's wheel spins and stops; then the evolution tab.
 		Host.Run(60);
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		NewTroopAdvItem evolving = null;
@@ -394,11 +392,11 @@ public class CityTests : GameTest
 		NewTroopEvolutionPanel evolution = dialog.evolutionSwapPanel.evolutionPanel;
 		Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
 		evolution.SendMessage("ClickRefresh");
-		Assert.True(Host.RunUntil(() => server.PlayerItems[GameServer.ADV_REFRESH_ITEM] == 4, 300), "not refreshed");
-		Host.Run(10);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 4, 300), "not refreshed");
+		Assert.Equal(4, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
 		Press(evolution.saveBtn);
-		Host.Run(30);
-		Assert.True(server.City.Advs["Conscript"].Curr.SequenceEqual(server.City.Advs["Conscript"].Draft), "the draw was not kept");
+		GameServer.TroopAdvState adv = server.City.Advs["Conscript"];
+		Assert.True(Host.RunUntil(() => adv.Curr.SequenceEqual(adv.Draft), 300), "the draw was not kept");
 		Assert.Empty(Host.Exceptions);
 	}
 }
