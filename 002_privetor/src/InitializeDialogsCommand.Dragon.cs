@@ -18,6 +18,9 @@ public partial class InitializeDialogsCommand
 		RegisterContent(dialogs, "dragon_keep_levelup", "DragonKeepLevelUp", POPUP_DIALOG, typeof(DragonKeepLevelUpMediator));
 		RegisterContent(dialogs, "dragonKeepDialogtemp", "BuildingDetails", MAIN_DIALOG, typeof(DragonDetailsMediator));
 		RegisterContent(dialogs, "feedShopDialog", "FeedShopDialog", POPUP_DIALOG, typeof(FeedShopDialogMediator));
+		// The armour of a slot (its content is its own mediator) and the growth forms to choose.
+		RegisterContent(dialogs, "dragonArmorPack", "ArmorPack", MAIN_DIALOG);
+		RegisterContent(dialogs, "dragonTransform", "ChooseTransformat", POPUP_DIALOG);
 		RegisterContent(dialogs, "dragon_battle_skill_pop", "DragonBattleSkillItemPop", POPUP_DIALOG, typeof(DragonBattleSkillItemPopMediator));
 		RegisterContent(dialogs, "dragon_pvp_skill_pop", "DragonPVPSkillItemPop", POPUP_DIALOG, typeof(DragonPVPSkillItemPopMediator));
 		// Eggs.

@@ -143,20 +143,24 @@ public class SliderSwapPanel : UIPageDataContainer
 	}
 
 	/// <summary>
-	/// Ends a slide still running, as if it had finished.
+	/// Ends a slide still running (one page is leaving), as if it had finished.
 	/// </summary>
 	private void FinishSlide()
 	{
+		if (leavingContent == null)
+		{
+			return;
+		}
 		if (shownContent != null)
 		{
 			TweenPosition tween = shownContent.GetComponent<TweenPosition>();
-			if (tween != null && tween.enabled)
+			if (tween != null)
 			{
 				tween.enabled = false;
-				Place(shownContent, 0f);
-				EndSlide();
 			}
+			Place(shownContent, 0f);
 		}
+		EndSlide();
 	}
 
 	private void EndSlide()

@@ -36,6 +36,12 @@ namespace StandInServer
 		// The water dragon's egg, which hatches it.
 		public const string WATER_DRAGON_EGG = "WaterDragonEgg";
 		public const int SKILL_MAX_LEVEL = 10;
+		// The book that raises a dragon's skills, and the experience of one (a level's worth).
+		public const string SKILL_BOOK = "DragonSkillUpgrade";
+		public const int SKILL_BOOK_EXP = 100;
+		// The item that changes a dragon's growth form, from this level on.
+		public const string TRANSFORM_ITEM = "DragonTransform";
+		public const int TRANSFORM_LEVEL = 4;
 		public const int CAVE_FREE_PLAYS = 5;
 		public const string ARENA_PRIZE = "BeginnerChestOne";
 
@@ -52,6 +58,8 @@ namespace StandInServer
 		public readonly Dictionary<int, int> DragonFeedBoughtTime = new Dictionary<int, int>();
 		public readonly Dictionary<int, int[]> DragonSkills = new Dictionary<int, int[]> { { 1, new[] { 1, 0, 0, 0 } } };
 		public readonly Dictionary<int, int[]> DragonSkillExp = new Dictionary<int, int[]> { { 1, new int[4] } };
+		// dragon id -> the growth form the player chose (else its level's).
+		public readonly Dictionary<int, int> DragonForms = new Dictionary<int, int>();
 		public int CaveTrainSeconds = 60;
 		public string DragonFormation = "1,,,,,";
 
@@ -110,14 +118,17 @@ namespace StandInServer
 			PostLoginParts.Add(DragonPostLogin);
 			ManifestParts.Add(DragonManifest);
 			ItemsParts.Add(DragonItems);
+			// The player holds an upgrade item and the water dragon's egg (the commerce routes keep
+			// the items).
 			PlayerItems[DRAGON_UPGRADE_ITEM] = 1;
 			PlayerItems[WATER_DRAGON_EGG] = 1;
+			PlayerItems[SKILL_BOOK] = 1;
+			PlayerItems[TRANSFORM_ITEM] = 1;
 			Routes["api/player_items/" + WATER_DRAGON_EGG + ".json"] = HatchEgg;
+			Routes["api/player_items/" + TRANSFORM_ITEM + ".json"] = ChangeForm;
 			Routes["api/dragon/buy_feed/*"] = BuyFeed;
 			Routes["api/dragon/feed/*"] = Feed;
 			Routes["api/dragon/upgrade/*"] = UpgradeDragon;
-			Routes["api/dragon/dragon_skill_unlock/*"] = UnlockSkill;
-			Routes["api/dragon_arenas/dragon_skill_upgrade"] = UpgradeSkill;
 			Routes["api/dragon_arenas/add_dragon_skill_exp.json"] = AddSkillExp;
 			Routes["api/dragon_formation.json"] = KeepFormation;
 			// Armour requests share the cities/ prefix with the city's own routes, which keep the rest.
@@ -193,9 +204,15 @@ namespace StandInServer
 			return values;
 		}
 
-		// The dragons' items: the upgrade item of the gated levels and the water dragon's egg.
+		// The dragons' items: the upgrade item of the gated levels, the water dragon's egg, the skill
+		// book and the growth form's item.
 		static void DragonItems(ItemsManifestDiff diff)
 		{
+			diff.store.Add(new ManifestItem { name = SKILL_BOOK, icon = SKILL_BOOK.ToLower(), type = "Items::Types::DragonSkillUpgrade", player_level = 1, visible = true });
+			ManifestItem transform = new ManifestItem { name = TRANSFORM_ITEM, icon = TRANSFORM_ITEM.ToLower(), type = "Items::Types::DragonTransform", player_level = 1, usable = true, visible = true,
+				requirements = new ManifestItemRequirements() };
+			foreach (string dragon in DragonTypes.Skip(1)) transform.requirements.dragon_levels.Add(new ManifestPair { key = dragon, value = TRANSFORM_LEVEL });
+			diff.store.Add(transform);
 			diff.store.Add(new ManifestItem { name = DRAGON_UPGRADE_ITEM, icon = DRAGON_UPGRADE_ITEM.ToLower(), type = "Items::Types::DragonUpgrade", player_level = 1, visible = true });
 			diff.store.Add(new ManifestItem { name = WATER_DRAGON_EGG, icon = "waterdragonegg", type = "Items::Types::DragonEgg", player_level = 1, usable = true, visible = true,
 				ext_args = new ManifestItemArgs { dragon_type = "WaterDragon" } });
@@ -239,7 +256,7 @@ namespace StandInServer
 		{
 			return DragonLevel.OrderBy(kv => kv.Key).Select(kv => new Dictionary<string, object> {
 				{ "type", DragonTypes[kv.Key] }, { "level", kv.Value }, { "life", 100 * kv.Value }, { "maximum_life", 100 * kv.Value },
-				{ "recovery_rate", 3600 }, { "is_in_city", true }, { "is_in_defense", false }, { "transform", DragonForm(kv.Value) }, { "name", DragonTypes[kv.Key] },
+				{ "recovery_rate", 3600 }, { "is_in_city", true }, { "is_in_defense", false }, { "transform", DragonForms.ContainsKey(kv.Key) ? DragonForms[kv.Key] : DragonForm(kv.Value) }, { "name", DragonTypes[kv.Key] },
 				{ "armors", ArmorKinds.ToDictionary(k => k, k => DragonArmorWorn.ContainsKey(WornKey(DragonTypes[kv.Key], k)) ? DragonArmorWorn[WornKey(DragonTypes[kv.Key], k)] : null) },
 			}).ToList();
 		}
@@ -311,14 +328,8 @@ namespace StandInServer
 				if (!DragonLevel.ContainsKey(dragon)) return Reply.Error(404, "no such dragon");
 				int level = DragonLevel[dragon];
 				if (level >= DRAGON_MAX_LEVEL || DragonExp[dragon] < LevelNeed(level + 1)) return Reply.Error(422, "not enough experience");
-				var items = new Dictionary<string, int>();
-				if (!FedLevel(level + 1)) {
-					lock (m_CommerceLock) {
-						int held;
-						if (!PlayerItems.TryGetValue(DRAGON_UPGRADE_ITEM, out held) || held < 1) return Reply.Error(422, "no " + DRAGON_UPGRADE_ITEM);
-						items[DRAGON_UPGRADE_ITEM] = PlayerItems[DRAGON_UPGRADE_ITEM] = held - 1;
-					}
-				}
+				Dictionary<string, int> items = TakeItems(DRAGON_UPGRADE_ITEM, FedLevel(level + 1) ? 0 : 1);
+				if (items == null) return Reply.Error(422, "no " + DRAGON_UPGRADE_ITEM);
 				DragonExp[dragon] -= LevelNeed(level + 1);
 				DragonLevel[dragon] = level + 1;
 				return DragonResult(DragonReply(new Dictionary<string, object> { { "items", items } }));
@@ -331,21 +342,36 @@ namespace StandInServer
 		{
 			if (request.Method != "DELETE") return Refused("no such request");
 			lock (m_Dragons) {
-				lock (m_CommerceLock) {
-					int held;
-					if (!PlayerItems.TryGetValue(WATER_DRAGON_EGG, out held) || held < 1 || DragonLevel[2] > 1) return Refused("no egg to hatch");
-					PlayerItems[WATER_DRAGON_EGG] = held - 1;
-				}
+				if (DragonLevel[2] > 1 || TakeItems(WATER_DRAGON_EGG, 1) == null) return Refused("no egg to hatch");
 				DragonLevel[2] = 2;
 				DragonExp[2] = 0;
 				SkillsOf(2);
-				Dictionary<string, object> city;
-				lock (City.Lock) city = City.Json();
-				city["all_dragons"] = CityDragons();
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-					{ "player", PlayerWithItems() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
-				} } });
+				return ItemsAndCity();
 			}
+		}
+
+		// The growth form's item turns a grown dragon to the form asked.
+		Reply ChangeForm(Request request)
+		{
+			int dragon = DragonId(request.Param("dragon_type")), form;
+			lock (m_Dragons) {
+				if (request.Method != "DELETE" || !DragonLevel.ContainsKey(dragon) || DragonLevel[dragon] < TRANSFORM_LEVEL
+					|| !int.TryParse(request.Param("dragon_transform"), out form) || form < 0 || form > 1 || TakeItems(TRANSFORM_ITEM, 1) == null)
+					return Refused("cannot change the form");
+				DragonForms[dragon] = form;
+				return ItemsAndCity();
+			}
+		}
+
+		// An item's reply: the player with the items, and the city with the dragons.
+		Reply ItemsAndCity()
+		{
+			Dictionary<string, object> city;
+			lock (City.Lock) city = City.Json();
+			city["all_dragons"] = CityDragons();
+			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+				{ "player", PlayerWithItems() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
+			} } });
 		}
 
 		Dictionary<string, object> DragonReply(Dictionary<string, object> result)
@@ -364,51 +390,35 @@ namespace StandInServer
 			return DragonSkills[dragon];
 		}
 
-		// A locked skill (level 0) opens at level 1.
-		Reply UnlockSkill(Request request)
+		// The player's items, less n of one (null when the player holds fewer).
+		Dictionary<string, int> TakeItems(string item, int n)
 		{
-			int dragon = int.Parse(DragonSegments(request).Last());
-			int position;
-			lock (m_Dragons) {
-				if (dragon < 1 || dragon >= DragonTypes.Length || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4)
-					return Reply.Error(422, "no such skill");
-				int[] skills = SkillsOf(dragon);
-				if (skills[position - 1] == 0) skills[position - 1] = 1;
-				return DragonResult(new Dictionary<string, object> { { "items", new Dictionary<string, int>() }, { "dragon_skill", new Dictionary<int, int[]> { { dragon, skills } } } });
+			lock (m_CommerceLock) {
+				int held;
+				PlayerItems.TryGetValue(item, out held);
+				if (held < n) return null;
+				if (n > 0) PlayerItems[item] = held - n;
+				return new Dictionary<string, int>(PlayerItems);
 			}
 		}
 
-		// An unlocked skill below the top level goes up one level.
-		Reply UpgradeSkill(Request request)
-		{
-			int dragon = DragonId(request.Param("dragon_id"));
-			int position;
-			lock (m_Dragons) {
-				if (dragon < 1 || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4)
-					return DragonResult(new Dictionary<string, object>(), false);
-				int[] skills = SkillsOf(dragon);
-				int level = skills[position - 1];
-				if (level < 1 || level >= SKILL_MAX_LEVEL) return DragonResult(new Dictionary<string, object>(), false);
-				skills[position - 1] = level + 1;
-				return DragonResult(new Dictionary<string, object> { { "position", position.ToString() }, { "skill_level", level + 1 }, { "items", new Dictionary<string, int>() } });
-			}
-		}
-
-		// Arena skill experience: 10 a book, 100 a level.
+		// A skill's experience: a skill book each (SKILL_BOOK_EXP, what a level takes).
 		Reply AddSkillExp(Request request)
 		{
 			int dragon = DragonId(request.Param("dragon_id"));
 			int quantity, position;
 			lock (m_Dragons) {
-				if (dragon < 1 || !int.TryParse(request.Param("quantity"), out quantity) || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4 || quantity < 1)
+				Dictionary<string, int> items = null;
+				if (dragon < 1 || !DragonLevel.ContainsKey(dragon) || !int.TryParse(request.Param("quantity"), out quantity) || !int.TryParse(request.Param("position"), out position)
+					|| position < 1 || position > 4 || quantity < 1 || (items = TakeItems(SKILL_BOOK, quantity)) == null)
 					return DragonResult(new Dictionary<string, object>(), false);
 				int[] skills = SkillsOf(dragon), exps = DragonSkillExp[dragon];
-				exps[position - 1] += 10 * quantity;
-				while (exps[position - 1] >= 100 && skills[position - 1] < SKILL_MAX_LEVEL) {
-					exps[position - 1] -= 100;
+				exps[position - 1] += SKILL_BOOK_EXP * quantity;
+				while (exps[position - 1] >= SKILL_BOOK_EXP && skills[position - 1] < Math.Min(SKILL_MAX_LEVEL, DragonLevel[dragon])) {
+					exps[position - 1] -= SKILL_BOOK_EXP;
 					skills[position - 1]++;
 				}
-				return DragonResult(new Dictionary<string, object> { { "position", position }, { "skill_level", skills[position - 1] }, { "skill_exp", exps[position - 1] }, { "items", new Dictionary<string, int>() } });
+				return DragonResult(new Dictionary<string, object> { { "position", position }, { "skill_level", skills[position - 1] }, { "skill_exp", exps[position - 1] }, { "items", items } });
 			}
 		}
 
@@ -429,6 +439,7 @@ namespace StandInServer
 			var armor = new Dictionary<string, object> {
 				{ "id", id.ToString() }, { "city_id", CAPITAL_ID }, { "player_id", PLAYER_ID }, { "dragon_type", dragon }, { "dragon_type_id", DragonId(dragon) },
 				{ "armor_type", kind }, { "armor_type_id", 1000 + Array.IndexOf(ArmorKinds, kind) + 1 }, { "art_pkg", 1 }, { "sell_price", sellPrice }, { "rarity", 1 }, { "set_armor_id", 0 },
+				{ "model_name", "default" }, { "texture_name", dragon.ToLower() + "_" + kind + "_1" },
 			};
 			foreach (string stat in new[] { "melee_attack", "ranged_attack", "range", "defense", "speed", "load" })
 				armor[stat] = new Dictionary<string, object> { { "a", 0 }, { "p", 0 } };
@@ -651,7 +662,7 @@ namespace StandInServer
 					return DragonResult(new Dictionary<string, object> { { "rank_list", ranks } });
 				case "enter_arena.json":
 					if ((int)DragonArena["times"] <= 0 || (int)DragonArena["end_at"] <= Now()) return DragonResult(new Dictionary<string, object>(), false);
-					return DragonResult(new Dictionary<string, object> { { "arena_info", ArenaInfo() }, { "items", new Dictionary<string, int>() } });
+					return DragonResult(new Dictionary<string, object> { { "arena_info", ArenaInfo() }, { "items", TakeItems(ARENA_PRIZE, 0) } });
 				}
 				return Reply.Error(404, "no route for " + request.Path);
 			}
@@ -937,10 +948,19 @@ namespace StandInServer
 		[ProtoMember(4)] public bool value_bool;
 	}
 
-	// An item's extended arguments (the client's ExtendedArgsPair): the dragon an egg hatches.
+	// An item's requirements and extended arguments (the client's ExtendedArgsPair: the dragon an
+	// egg hatches).
 	public partial class ManifestItem
 	{
+		[ProtoMember(14)] public ManifestItemRequirements requirements;
 		[ProtoMember(15)] public ManifestItemArgs ext_args;
+	}
+
+	// What an item takes: the level of each dragon it is used on (the client's ProtoRequirementsVO).
+	[ProtoContract]
+	public class ManifestItemRequirements
+	{
+		[ProtoMember(6)] public List<ManifestPair> dragon_levels = new List<ManifestPair>();
 	}
 
 	[ProtoContract]

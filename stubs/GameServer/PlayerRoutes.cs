@@ -321,7 +321,7 @@ namespace StandInServer
 				{ "city_ids", new[] { CAPITAL_ID } },
 				{ "level", PLAYER_LEVEL },
 				{ "rubies", City.Rubies },
-				{ "items", new Dictionary<string, int>() },
+				{ "items", new Dictionary<string, int>(PlayerItems) },
 				{ "research", new Dictionary<string, int>() },
 				{ "boosts", new Dictionary<string, long>() },
 				{ "assigned_generals", m_Assigned },

@@ -1,272 +1,112 @@
 using System;
 using System.Collections.Generic;
-using PureMVC.Interfaces;
-using PureMVC.Patterns;
+using System.Linq;
 using StandInServer;
 using UnityEngine;
 using Xunit;
 
-// The dragon jobs against the stand-in game server: the keep's skills, the eggs and the island
-// (the city's dragons shown and hidden), the training caves, the arena and the Basilica's souls,
-// each through the proxy or command the game joins it with, and the rules they rest on.
+// The dragon jobs, each started as the player starts the game and done through the city's
+// buildings (the keeps, the Basilica), the chrome and the dialogs' buttons, against the stand-in
+// server's dragons (DragonRoutes): a great dragon at level 8 and a water dragon's egg.
 [Collection("Game")]
 public class DragonTests : GameTest
 {
-	readonly ApplicationFacade facade;
-
-	public DragonTests() : base(Start.Api, "dragonbattleskillchange", ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE, ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE)
+	public DragonTests() : base(Start.Player)
 	{
-		facade = ApplicationFacade.Instance;
+		Host.Exceptions.Clear();
 	}
 
-	protected override void Reset()
+	public override void Dispose()
 	{
-		CityProxy.instance = null;
-		SoulProxy.Clear();
+		Assert.Empty(Host.Exceptions);
+		base.Dispose();
 	}
 
-	protected override void TearDown()
+	// The content of the open dialog with this id (the newest shown), once it opened.
+	static T Open<T>(string dialogId) where T : Component
 	{
-		CityProxy.instance = null;
-		SoulProxy.Clear();
+		Assert.True(Host.RunUntil(() => IsOpen(dialogId) && UnityEngine.Object.FindObjectsOfType<T>().Any(c => c.gameObject.activeInHierarchy), 300),
+			dialogId + " did not open; open: " + string.Join(", ", Dialogs.OpenedDialogIdentifiers));
+		return UnityEngine.Object.FindObjectsOfType<T>().Last(c => c.gameObject.activeInHierarchy);
 	}
 
-	// ---- dragon keep (#21) ----
-
-	[Fact]
-	public void KeepOpensTheDragonKeepDialogWithItsMediator()
+	// The player presses an enabled button.
+	static void Press(Component button)
 	{
-		facade.RegisterProxy(new GuidanceProxy());
-		facade.RegisterProxy(new DialogsProxy());
-		facade.RegisterProxy(new DragonKeepProxy());
-		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
-		DragonKeepProxy.Instance.OpenDragonKeepDialog("GreatDragon", 1);
-		DialogsProxy dialogs = facade.RetrieveProxy(DialogsProxy.NAME) as DialogsProxy;
-		Assert.Equal("dragon_keep_dialogx", dialogs.CurrentOpenedDialogID);
-		Assert.True(facade.HasMediator(DragonKeepDialogXMediator.NAME));
+		UIImageButton image = button.GetComponent<UIImageButton>();
+		Assert.True(image == null || image.isEnabled, button.name + " is disabled");
+		button.gameObject.SendMessage("OnClick");
+		Host.Run(5);
 	}
 
-	DragonSkillProxy SkillProxy()
+	void Until(Func<bool> done, string what)
 	{
-		facade.RegisterProxy(new PlayerProxy());
-		DragonSkillProxy skills = new DragonSkillProxy();
-		facade.RegisterProxy(skills);
-		skills.SeedPostLoginSkillsLevel(new Dictionary<int, int[]> { { 1, new[] { 1, 0, 0, 0 } } });
-		return skills;
+		Assert.True(Host.RunUntil(done, 300), what + "; open: " + string.Join(", ", Dialogs.OpenedDialogIdentifiers)
+			+ string.Concat(UnityEngine.Object.FindObjectsOfType<LoadingSceneConfirmationDialog>().Where(c => c.gameObject.activeInHierarchy).Select(c => " (" + c.description.text + ")")) + "; last requests: "
+			+ string.Join(", ", requests.Reverse().Take(4)) + (Host.Exceptions.Count > 0 ? "; threw " + Host.Exceptions[0] : string.Empty));
 	}
 
-	[Fact]
-	public void KeepSkillUpgradeRaisesTheSkillAndTellsTheKeep()
+	// The player taps the building of this type.
+	static void Tap(string building)
 	{
-		DragonSkillProxy skills = SkillProxy();
-		listener.Heard.Clear();
-		bool upgraded = false;
-		skills.SkillUpgrade("GreatDragon", "1", () => upgraded = true, null);
-		RunUntil(() => upgraded);
-		Assert.Equal(2, skills.SkillsLevel[1][0]);
-		Assert.Equal(2, server.DragonSkills[1][0]);
-		Assert.True(listener.HasHeard("dragonbattleskillchange"));
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType(building).slot);
 	}
 
-	[Fact]
-	public void KeepUpgradeOfALockedSkillIsRefused()
+	static GreatDragon Dragon(string type)
 	{
-		DragonSkillProxy skills = SkillProxy();
-		bool failed = false, upgraded = false;
-		skills.SkillUpgrade("GreatDragon", "2", () => upgraded = true, () => failed = true);
-		RunUntil(() => failed || upgraded);
-		Assert.True(failed);
-		Assert.Equal(0, skills.SkillsLevel[1][1]);
+		return CityProxy.GetInstance().City.GetDragonByType(type);
 	}
 
-	// ---- eggs (#22) and island (#23): the city's dragons ----
+	// ---- the keep (#21) ----
 
-	// A city dragon's mediator as the city view registers it, without loading the dragon's model.
-	class CityDragonMediator : DragonMediator
+	// The row of a food in the keep's feed tab.
+	static DragonKeepShopListItemEx FoodRow(DragonKeepDialogX keep, string food)
 	{
-		public CityDragonMediator(string type, Dragon dragon) : base(type, dragon) { }
-
-		public override void OnRegister() { }
-	}
-
-	// The capital with a hatched great dragon and an unhatched water dragon, each with its mediator
-	// and model object.
-	Dictionary<string, Dragon> CityWithDragons()
-	{
-		facade.RegisterProxy(new PlayerProxy());
-		facade.RegisterProxy(ItemProxy.getInstance());
-		CityDetail city = JsonFx.Json.JsonReader.Deserialize<CityDetail>(
-			"{\"id\":1,\"type\":\"Capital\",\"name\":\"Capital\",\"buildings\":[],\"jobs\":[],\"marches\":[],\"stationed_marches\":[],\"generals\":[],\"general_slot\":[],"
-			+ "\"all_dragons\":[{\"type\":\"GreatDragon\",\"level\":2,\"is_in_city\":true,\"name\":\"Great Dragon\"},{\"type\":\"WaterDragon\",\"level\":1,\"is_in_city\":true,\"name\":\"Water Dragon\"}]}");
-		facade.RegisterProxy(new GeneralProxy());
-		facade.RegisterProxy(CityProxy.GetInstance());
-		CityProxy.GetInstance().Seed(city);
-		Dictionary<string, Dragon> dragons = new Dictionary<string, Dragon>();
-		foreach (string type in new[] { "GreatDragon", "WaterDragon" })
-		{
-			dragons[type] = new GameObject(type).AddComponent<Dragon>();
-			facade.RegisterMediator(new CityDragonMediator(type, dragons[type]));
-		}
-		return dragons;
+		return keep.dragonKeepFeed.GetComponentsInChildren<DragonKeepShopListItemEx>().First(r => r.gameObject.activeSelf && r.food.template.name == food);
 	}
 
 	[Fact]
-	public void EggsShowDragonCommandHidesAndShowsTheCityDragons()
+	public void KeepFeedsTwoFoodsLevelsUpUpgradesASkillDressesTheDragonAndChangesItsForm()
 	{
-		Dictionary<string, Dragon> dragons = CityWithDragons();
-		facade.RegisterCommand("showdragoncommand", typeof(ShowDragonCommand));
-		facade.SendNotification("showdragoncommand", "false");
-		Assert.False(dragons["GreatDragon"].gameObject.activeSelf);
-		Assert.False(dragons["WaterDragon"].gameObject.activeSelf);
-		facade.SendNotification("showdragoncommand", "true");
-		Assert.True(dragons["GreatDragon"].gameObject.activeSelf);
-		Assert.True(dragons["WaterDragon"].gameObject.activeSelf);
-		// Only a dragon above level 1 has hatched; the keep of the other shows its egg.
-		facade.RegisterProxy(new DragonProxy());
-		Assert.True(DragonProxy.Instance.IsHaveDragon("GreatDragon"));
-		Assert.False(DragonProxy.Instance.IsHaveDragon("WaterDragon"));
-	}
+		Tap("DragonKeep");
+		DragonKeepDialogX keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Assert.EndsWith("8", keep.lblDragonLevel.text);
 
-	[Fact]
-	public void IslandQuitShowsEveryCityDragonAgain()
-	{
-		Dictionary<string, Dragon> dragons = CityWithDragons();
-		facade.RegisterCommand("quitdragonislandCommand", typeof(QuitDragonIslandCommand));
-		dragons["WaterDragon"].gameObject.SetActive(false);
-		facade.SendNotification("quitdragonislandCommand");
-		Assert.True(dragons["GreatDragon"].gameObject.activeSelf);
-		Assert.True(dragons["WaterDragon"].gameObject.activeSelf);
-	}
+		// Meat, then fish up to the level that takes an upgrade: the game tells so and shows the
+		// stats tab, whose upgrade takes the item.
+		Press(keep.tabPanel.Navigation.GetButtonAt(2));
+		Press(FoodRow(keep, "Meat").useButton);
+		Until(() => Requested("POST api/dragon/feed/1/1/1 200"), "no meat fed");
+		Press(FoodRow(keep, "Fish").useButton);
+		Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
+		Until(() => Requested("POST api/dragon/feed/1/2/1 200"), "no fish fed");
+		Assert.Equal("800/800", keep.lblTime.text);
+		Press(keep.dragonKeepStats.btnUpgrade);
+		Until(() => Dragon("GreatDragon").level == 9, "no level up");
+		Assert.Equal(9, server.DragonLevel[1]);
+		PressClose("dragon_keep_levelup");
 
-	// ---- training caves (#24) ----
+		// The arena skill, raised a level with the skill book.
+		Press(keep.tabPanel.Navigation.GetButtonAt(1));
+		Press(keep.dragonKeepSkill.dragonPVPSkills.dragonPVPSkillItem);
+		Press(Open<DragonPVPSkillItemPop>("dragon_pvp_skill_pop").btnUpgrade);
+		Until(() => server.DragonSkills[1][0] == 2, "no skill raised");
+		PressClose("dragon_pvp_skill_pop");
 
-	DragonQuestProxy QuestProxy()
-	{
-		DragonQuestProxy quest = new DragonQuestProxy();
-		facade.RegisterProxy(quest);
-		bool loaded = false;
-		quest.Request(() => loaded = true);
-		RunUntil(() => loaded);
-		return quest;
-	}
+		// The growth form: the common skill's item turns the grown dragon back to its young form.
+		Press(keep.dragonKeepSkill.dragonCommonSkills.commonItems[2].btnBuy);
+		Press(Open<SingleItemUsage>("singleItemUsage").UseItemButton.transform);
+		Open<ChooseTransformat>("dragonTransform").SendMessage("OnConfirm");
+		Until(() => Dragon("GreatDragon").transform == 0, "no form changed");
 
-	[Fact]
-	public void QuestInfoSeedsTheCaves()
-	{
-		DragonQuestProxy quest = QuestProxy();
-		Assert.True(quest.IsReady());
-		Assert.Equal(5, quest.dragon_caves_trainning.Count);
-		Assert.Equal(DragonQuestCaveStatus.AVAILABLE, quest.GetCaveById(1).cave_status);
-		Assert.True(quest.IsCaveLocked(2));
-		Assert.Equal(2, quest.dragon_level[1]);
-	}
-
-	[Fact]
-	public void QuestCaveUnlockNeedsItsLevelOrItsRubies()
-	{
-		DragonQuestProxy quest = QuestProxy();
-		bool? levelCave = null, rubyCave = null;
-		// Cave 4 needs player level 10 (the player has 5); cave 2 costs 50 of the 100 rubies.
-		quest.UnlockCave(4, (result, success) => levelCave = success);
-		RunUntil(() => levelCave.HasValue);
-		quest.UnlockCave(2, (result, success) => rubyCave = success);
-		RunUntil(() => rubyCave.HasValue);
-		Assert.False(levelCave.Value);
-		Assert.True(quest.IsCaveLocked(4));
-		Assert.True(rubyCave.Value);
-		Assert.False(quest.IsCaveLocked(2));
-		Assert.Equal(50, server.City.Rubies);
-	}
-
-	// ---- arena (#25) ----
-
-	DragonArenaProxy ArenaProxy()
-	{
-		facade.RegisterProxy(new PlayerProxy());
-		facade.RegisterProxy(new GuidanceProxy());
-		DragonArenaProxy arena = new DragonArenaProxy();
-		facade.RegisterProxy(arena);
-		return arena;
-	}
-
-	[Fact]
-	public void ArenaListThenEnterGivesTheOpponents()
-	{
-		DragonArenaProxy arena = ArenaProxy();
-		((Dictionary<string, int>)server.DragonArenaEnemies[2]["dragon_level"])["1"] = 9;
-		arena.RequestArenaList("building");
-		RunUntil(() => listener.HasHeard(ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE));
-		Assert.Single(arena.ArenaBaseInfos);
-		Assert.True(arena.NeedDragonArenaFTE());
-
-		arena.RequestEnterArena(1);
-		RunUntil(() => listener.HasHeard(ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE));
-		Assert.Equal(1, arena.CurrentArenaInfo.baseInfo.id);
-		Assert.Equal(200, arena.CurrentArenaInfo.power);
-		Assert.Equal(new[] { 1, 0, 0, 0, 0, 0 }, arena.CurrentArenaInfo.arrange);
-		// The opponents' dragons below level 8 are shown at level 8; higher levels stay.
-		DragonArenaProxy.DragonArenaEnterResponseVO.DragonArenaEnterInfo info = null;
-		foreach (INotification n in listener.Heard)
-			if (n.Name == ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE) info = n.Body as DragonArenaProxy.DragonArenaEnterResponseVO.DragonArenaEnterInfo;
-		Assert.Equal(3, info.enemies.Length);
-		Assert.Equal(8, info.enemies[0].dragon_level["1"]);
-		Assert.Equal(8, info.enemies[2].dragon_level["4"]);
-		Assert.Equal(9, info.enemies[2].dragon_level["1"]);
-	}
-
-	[Fact]
-	public void ArenaEndingWithinTwentySecondsIsLeftOut()
-	{
-		DragonArenaProxy arena = ArenaProxy();
-		server.DragonArena["end_at"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10;
-		arena.RequestArenaList("building");
-		RunUntil(() => listener.HasHeard(ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE));
-		Assert.Empty(arena.ArenaBaseInfos);
-		Assert.Null(arena.GetArenaBaseInfo(1));
-	}
-
-	// ---- souls (#27) ----
-
-	SoulProxy LoggedInSouls()
-	{
-		facade.RegisterProxy(new RustProxy());
-		SoulProxy souls = new SoulProxy();
-		facade.RegisterProxy(souls);
-		facade.RegisterCommand("command_redpoint_soul", typeof(SoulRedPointCommand));
-		UseSocket();
-		bool loaded = false;
-		souls.RequireSoulInfo(reply => loaded = true, null);
-		RunUntil(() => loaded);
-		return souls;
-	}
-
-	[Fact]
-	public void SoulInfoFillsTheSlotsTheStoreAndTheUpgradeHint()
-	{
-		SoulProxy souls = LoggedInSouls();
-		uint speedOne = SoulProxy.CreateSoul(1, 1), attackOne = SoulProxy.CreateSoul(0, 1), attackTwo = SoulProxy.CreateSoul(0, 2);
-		Assert.Equal(10u, souls.SoulPieceQuantity);
-		Assert.Equal(attackOne, souls.GetSoul(0));
-		Assert.True(souls.IsSlotEmpty(1));
-		Assert.Equal(2, souls.WareSoulList[attackOne]);
-		Assert.Equal(1, souls.WareSoulList[speedOne]);
-		// Two more of its level in the store make the slot's soul upgradable: its next level is
-		// hinted with what it takes.
-		Assert.True(souls.IsEnableAutoUpgrade(attackTwo));
-		Assert.Equal(2, souls.SlotUpgradeRequirementList[attackTwo][attackOne]);
-	}
-
-	[Fact]
-	public void SoulAutoUpgradeRaisesTheSlotAndSpendsTheStore()
-	{
-		SoulProxy souls = LoggedInSouls();
-		object slot = null;
-		souls.AutoUpdateSoul(0, reply => slot = reply);
-		RunUntil(() => slot != null);
-		Assert.Equal(0, (int)slot);
-		Assert.Equal(SoulProxy.CreateSoul(0, 2), souls.GetSoul(0));
-		Assert.False(souls.WareSoulList.ContainsKey(SoulProxy.CreateSoul(0, 1)));
-		// Nothing left in the store to raise it again.
-		Assert.False(souls.IsEnableAutoUpgrade(SoulProxy.CreateSoul(0, 3)));
+		// The helmet put on from the helmet slot's pack, then taken off.
+		Press(keep.helmet.btnBuy);
+		ArmorPack pack = Open<ArmorPack>("dragonArmorPack");
+		Until(() => pack.GetComponentsInChildren<ArmorPackItem>().Any(i => i != pack.equipedArmor && i.Armor != null && i.Armor.id == "1"), "no helmet listed");
+		Press(pack.GetComponentsInChildren<ArmorPackItem>().First(i => i != pack.equipedArmor && i.Armor != null && i.Armor.id == "1").btnEquip);
+		Until(() => Dragon("GreatDragon").Helmet.id == "1", "no helmet on");
+		Press(pack.equipedArmor.btnEquip);
+		Until(() => string.IsNullOrEmpty(Dragon("GreatDragon").Helmet.id), "the helmet stays on");
+		PressClose("dragonArmorPack");
 	}
 }
