@@ -121,6 +121,8 @@ public class TableView : ScrollView
 				IListItem item = stack.Pop();
 				if ((item as Component) != null)
 				{
+					// Shown again before the data source fills it, as a new row is.
+					item.Visible = true;
 					return item;
 				}
 			}
@@ -146,14 +148,18 @@ public class TableView : ScrollView
 	}
 
 	/// <summary>
-	/// Asks the data source again: every row on show goes back for reuse, then the rows inside the
-	/// clip area are fetched and laid out.
+	/// Asks the data source again: every row on show goes back for reuse (in order, so that a row
+	/// comes back for the index it showed), then the rows inside the clip area are fetched and laid
+	/// out.
 	/// </summary>
 	public void ReloadData()
 	{
-		foreach (IListItem item in rows.Values)
+		// Last row first, so that each row on show comes back for the same index.
+		List<int> shown = new List<int>(rows.Keys);
+		shown.Sort();
+		for (int i = shown.Count - 1; i >= 0; i--)
 		{
-			Recycle(item);
+			Recycle(rows[shown[i]]);
 		}
 		rows.Clear();
 

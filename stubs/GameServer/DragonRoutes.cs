@@ -52,7 +52,7 @@ namespace StandInServer
 		// today; dragon id -> skill levels by position (0: locked). The great dragon has
 		// grown to level 8 (what the arena takes), short of its next, gated level; the water dragon
 		// is an egg.
-		public readonly Dictionary<int, int> DragonExp = new Dictionary<int, int> { { 1, 690 }, { 2, 0 } };
+		public readonly Dictionary<int, int> DragonExp = new Dictionary<int, int> { { 1, 600 }, { 2, 0 } };
 		public readonly Dictionary<int, int> DragonLevel = new Dictionary<int, int> { { 1, 8 }, { 2, 1 } };
 		public readonly Dictionary<int, int> DragonFeed = new Dictionary<int, int> { { 1, 20 }, { 2, 1 } };
 		public readonly Dictionary<int, int> DragonFeedBoughtTime = new Dictionary<int, int>();

@@ -33,10 +33,17 @@ public class DragonTests : GameTest
 	// The player presses an enabled button.
 	static void Press(Component button)
 	{
-		UIImageButton image = button.GetComponent<UIImageButton>();
+		UIImageButton image = button as UIImageButton ?? button.GetComponent<UIImageButton>();
 		Assert.True(image == null || image.isEnabled, button.name + " is disabled");
 		button.gameObject.SendMessage("OnClick");
 		Host.Run(5);
+	}
+
+	// The player opens a popup list and picks one of its items.
+	static void Pick(UIPopupList list, string item)
+	{
+		Press(list);
+		Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item));
 	}
 
 	void Until(Func<bool> done, string what)
@@ -72,11 +79,16 @@ public class DragonTests : GameTest
 		DragonKeepDialogX keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
 		Assert.EndsWith("8", keep.lblDragonLevel.text);
 
-		// Meat, then fish up to the level that takes an upgrade: the game tells so and shows the
-		// stats tab, whose upgrade takes the item.
+		// Meat: fifty is more than the twenty held, ten are fed. Then fish up to the level that
+		// takes an upgrade: the game tells so and shows the stats tab, whose upgrade takes the item.
 		Press(keep.tabPanel.Navigation.GetButtonAt(2));
+		Press(FoodRow(keep, "Meat").fold_bt);
+		Until(() => FoodRow(keep, "Meat").popupUse.gameObject.activeInHierarchy, "the meat row does not open");
+		Pick(FoodRow(keep, "Meat").popupUse, "x50");
+		Assert.False(FoodRow(keep, "Meat").useButton.isEnabled);
+		Pick(FoodRow(keep, "Meat").popupUse, "x10");
 		Press(FoodRow(keep, "Meat").useButton);
-		Until(() => Requested("POST api/dragon/feed/1/1/1 200"), "no meat fed");
+		Until(() => Requested("POST api/dragon/feed/1/1/10 200"), "no meat fed");
 		Press(FoodRow(keep, "Fish").useButton);
 		Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
 		Until(() => Requested("POST api/dragon/feed/1/2/1 200"), "no fish fed");
