@@ -22,10 +22,11 @@ public class DragonTests : GameTest
 		base.Dispose();
 	}
 
-	// The content of the open dialog with this id (the newest shown), once it opened.
+	// The content of the open dialog with this id (the newest shown), once it opened and takes
+	// the player's input.
 	static T Open<T>(string dialogId) where T : Component
 	{
-		Assert.True(Host.RunUntil(() => IsOpen(dialogId) && UnityEngine.Object.FindObjectsOfType<T>().Any(c => c.gameObject.activeInHierarchy), 300),
+		Assert.True(Host.RunUntil(() => IsOpen(dialogId) && UnityEngine.Object.FindObjectsOfType<T>().Any(c => c.gameObject.activeInHierarchy) && MainContainer.Instance.MouseEnabled, 300),
 			dialogId + " did not open; open: " + string.Join(", ", Dialogs.OpenedDialogIdentifiers));
 		return UnityEngine.Object.FindObjectsOfType<T>().Last(c => c.gameObject.activeInHierarchy);
 	}
@@ -120,5 +121,38 @@ public class DragonTests : GameTest
 		Press(pack.equipedArmor.btnEquip);
 		Until(() => string.IsNullOrEmpty(Dragon("GreatDragon").Helmet.id), "the helmet stays on");
 		PressClose("dragonArmorPack");
+	}
+
+	// ---- eggs (#22) and the island (#23) ----
+
+	// The player taps the water dragon's keep and hatches the egg held from its dialog.
+	void HatchWaterDragon()
+	{
+		Tap("WaterDragonKeep");
+		DragonEggKeep keep = Open<DragonEggKeep>("dragon_keep_dialog");
+		Assert.True(keep.owned.activeSelf);
+		Press(keep.summon);
+		Until(() => Dragon("WaterDragon").level == 2, "no dragon hatched");
+	}
+
+	[Fact]
+	public void EggHatchesInTheSecondKeep()
+	{
+		HatchWaterDragon();
+		Assert.Equal(2, server.DragonLevel[2]);
+		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.WATER_DRAGON_EGG));
+		Assert.False(IsOpen("dragon_keep_dialog"));
+	}
+
+	[Fact]
+	public void IslandOfTheHatchedDragonIsEnteredFromItsKeepAndLeftForTheCity()
+	{
+		HatchWaterDragon();
+		Tap("WaterDragonKeep");
+		SceneSwitch scenes = MainContainer.Instance.sceneSwitch;
+		Until(() => scenes.CurrentViewType == SceneSwitch.ViewType.ISLAND && scenes.CurSceneName == "WaterDragon_island" && Facade.HasMediator("WaterDragon_island")
+			&& !scenes.gameObject.activeSelf, "no island");
+		Chrome.SwitchToCityFromIsland();
+		Until(PlayerHost.CityViewUp, "no city again");
 	}
 }
