@@ -143,24 +143,17 @@ public class SliderSwapPanel : UIPageDataContainer
 	}
 
 	/// <summary>
-	/// Ends a slide still running (one page is leaving), as if it had finished.
+	/// Ends a slide still running, as if it had finished.
 	/// </summary>
 	private void FinishSlide()
 	{
-		if (leavingContent == null)
+		// A slide is under way while a page is leaving.
+		if (shownContent != null && leavingContent != null)
 		{
-			return;
-		}
-		if (shownContent != null)
-		{
-			TweenPosition tween = shownContent.GetComponent<TweenPosition>();
-			if (tween != null)
-			{
-				tween.enabled = false;
-			}
+			shownContent.GetComponent<TweenPosition>().enabled = false;
 			Place(shownContent, 0f);
+			EndSlide();
 		}
-		EndSlide();
 	}
 
 	private void EndSlide()

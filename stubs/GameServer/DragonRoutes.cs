@@ -215,7 +215,7 @@ namespace StandInServer
 			diff.store.Add(transform);
 			diff.store.Add(new ManifestItem { name = DRAGON_UPGRADE_ITEM, icon = DRAGON_UPGRADE_ITEM.ToLower(), type = "Items::Types::DragonUpgrade", player_level = 1, visible = true });
 			diff.store.Add(new ManifestItem { name = WATER_DRAGON_EGG, icon = "waterdragonegg", type = "Items::Types::DragonEgg", player_level = 1, usable = true, visible = true,
-				ext_args = new ManifestItemArgs { dragon_type = "WaterDragon" } });
+				ext_args = new ItemArgs { dragon_type = "WaterDragon" } });
 		}
 
 		// The experience a dragon gains within the level below to reach a level.
@@ -948,25 +948,17 @@ namespace StandInServer
 		[ProtoMember(4)] public bool value_bool;
 	}
 
-	// An item's requirements and extended arguments (the client's ExtendedArgsPair: the dragon an
-	// egg hatches).
+	// An item's requirements (the client's ProtoRequirementsVO): the level of each dragon it is
+	// used on.
 	public partial class ManifestItem
 	{
 		[ProtoMember(14)] public ManifestItemRequirements requirements;
-		[ProtoMember(15)] public ManifestItemArgs ext_args;
 	}
 
-	// What an item takes: the level of each dragon it is used on (the client's ProtoRequirementsVO).
 	[ProtoContract]
 	public class ManifestItemRequirements
 	{
 		[ProtoMember(6)] public List<ManifestPair> dragon_levels = new List<ManifestPair>();
-	}
-
-	[ProtoContract]
-	public class ManifestItemArgs
-	{
-		[ProtoMember(1)] public string dragon_type;
 	}
 
 	[ProtoContract]
