@@ -86,6 +86,10 @@ namespace UnityEngine {
 			return n;
 		}
 		public void AddClip(AnimationClip clip, string newName) { State(newName, true).m_Clip = clip; }
+		// A copy (Instantiate) holds the original's clips, as a prefab's animation saves them.
+		internal void CopyClips(Animation original) {
+			foreach (AnimationState s in original.m_States) if (s.m_Clip != null) { AddClip(s.m_Clip, s.m_Name); State(s.m_Name, true).speed = s.speed; }
+		}
 		public bool Play() {
 			if (clip == null) return false;
 			AnimationState s = State(clip.name, true);
