@@ -68,8 +68,10 @@ namespace UnityEngine {
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Material sharedMaterial {
 			get {
-				// A placeholder's renderer holds a blank material, as a prefab's renderer holds one.
-				if (m_Materials.Length == 0 && gameObject != null && gameObject.IsPlaceholder) m_Materials = new[] { new Material((Shader)null) };
+				// A placeholder's renderer holds a blank material with a blank texture, as a prefab's
+				// renderer holds one with its texture.
+				if (m_Materials.Length == 0 && gameObject != null && gameObject.IsPlaceholder)
+					m_Materials = new[] { new Material((Shader)null) { mainTexture = new Texture2D(1, 1) } };
 				return m_Materials.Length > 0 ? m_Materials[0] : null;
 			}
 			set { m_Materials = new[] { value }; m_Instanced = false; }
