@@ -100,6 +100,10 @@ public static class PlayerHost
 
 	static void Dragon()
 	{
+		// A dragon's island (the asset "<dragon>_island" the scene switch loads) holds the island
+		// of that dragon.
+		foreach (string dragon in DragonConstants.DRAGONS) Host.RegisterPrefab(dragon.ToLower() + "_island", typeof(DragonIsland));
+		Host.Holds<DragonIsland>(i => i.dragonType = DragonConstants.DRAGONS.Find(d => d.ToLower() + "_island" == i.name));
 		// The keep's skill tab shows a dragon's four common skills.
 		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
 		// A food row's buttons feed, buy, fold it open and go for more.

@@ -946,6 +946,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 
 
 	public void SwitchToCityFromIsland(object target, EventArgs args) {
+		viewState = ViewState.CITY;
 		MainContainer.Instance.sceneSwitch.EnterScene("cityview");
 	}
 

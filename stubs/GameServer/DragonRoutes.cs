@@ -176,8 +176,8 @@ namespace StandInServer
 		}
 
 		// The dragons' part of the manifest: the foods, the levels of each dragon (what a level
-		// gives, the experience it takes, the item of a gated level), which dragons and eggs are
-		// open, the skills' values and the training caves' costs.
+		// gives, the experience it takes, the item of a gated level), the keeps, which dragons and
+		// eggs are open, the skills' values and the training caves' costs.
 		void DragonManifest(ManifestReply manifest)
 		{
 			manifest.dragon_feeds = "id,min_level,max_level,exp,times_price,name,buyable\n"
@@ -188,6 +188,8 @@ namespace StandInServer
 					levels.Append(string.Join(",", (dragon - 1) * DRAGON_MAX_LEVEL + level, level, level % GATE_EVERY == 0 ? DRAGON_UPGRADE_ITEM : string.Empty,
 						LevelNeed(level), 100 * level, 10 * level, 10 * level, 10 * level, 1, 10, 10 * level, 100 * level, dragon, DragonForm(level), 1)).Append('\n');
 			manifest.dragon_levels = levels.ToString();
+			// The keeps: each city has them and nobody builds them.
+			foreach (string keep in new[] { "DragonKeep", "WaterDragonKeep" }) manifest.buildings.Add(ManifestBuilding(keep, "city", false, 1));
 			manifest.switchs.Add(DragonSwitch("dragons", "GreatDragon", "WaterDragon"));
 			manifest.switchs.Add(DragonSwitch("obtain_dragon_egg", "WaterDragon"));
 			for (int dragon = 1; dragon < DragonTypes.Length; dragon++) {
