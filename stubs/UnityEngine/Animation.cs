@@ -86,6 +86,7 @@ namespace UnityEngine {
 			return n;
 		}
 		public void AddClip(AnimationClip clip, string newName) { State(newName, true).m_Clip = clip; }
+		internal bool Holds(string name) { return m_States.Exists(s => s.m_Name == name && s.m_Clip != null); }
 		// A copy (Instantiate) holds the original's clips, as a prefab's animation saves them.
 		internal void CopyClips(Animation original) {
 			foreach (AnimationState s in original.m_States) if (s.m_Clip != null) { AddClip(s.m_Clip, s.m_Name); State(s.m_Name, true).speed = s.speed; }
@@ -167,7 +168,8 @@ namespace UnityEngine {
 		public int nameHash { get { return m_Name; } }
 	}
 
-	// Mecanim animator: keeps its parameters and the state asked for.
+	// Mecanim animator: keeps its parameters and the state asked for; a trigger plays the clip of its
+	// name held by the object's legacy animation.
 	public class Animator : Behaviour {
 		readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
 		int m_State;
@@ -184,7 +186,13 @@ namespace UnityEngine {
 		public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
 		public int GetInteger(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is int ? (int)v : 0; }
 		public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
-		public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; }
+		// A trigger plays the clip of that name which the object's legacy animation holds (what the
+		// controller's state would play, with its events), when it holds one.
+		public void SetTrigger(string name) {
+			m_Params[StringToHash(name)] = true;
+			Animation clips = gameObject.FindComponent(typeof(Animation)) as Animation;
+			if (clips != null && clips.Holds(name)) clips.Play(name);
+		}
 		public void ResetTrigger(string name) { m_Params[StringToHash(name)] = false; }
 		public void Play(string stateName) { m_State = StringToHash(stateName); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_Name = m_State }; }
