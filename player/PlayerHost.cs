@@ -106,6 +106,16 @@ public static class PlayerHost
 		Host.Holds<DragonIsland>(i => i.dragonType = DragonConstants.DRAGONS.Find(d => d.ToLower() + "_island" == i.name));
 		// The keep's skill tab shows a dragon's four common skills.
 		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
+		// The keep's rename, enter-the-keep and training buttons.
+		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
+		// The training caves: the arrows between caves, start, the normal and advanced training
+		// (their modes' buttons), speed-up and unlock; the reward's claim.
+		Host.Holds<DragonQuestDialog>(d => Sends(d.gameObject, "OnNextCave", d.btnCaveNext, "OnPrevCave", d.btnCavePrev, "OnPlayQuest", d.btnStart, "OnSpeedup", d.btnSpeedup,
+			"OnUnlockCave", d.btnUnlockAction, "OnNormalTrain", d.goTrainingModes.transform.Find("normal/train_btn"), "OnAdvancedTrain", d.goTrainingModes.transform.Find("advanced/train_btn")));
+		Host.Holds<DragonQuestRewardDialog>(r => Sends(r.gameObject, "onClameClicked", r.GetRewardBtn.transform));
+		// A locked cave's animator: its break ends by telling the unlock animation it finished.
+		Host.Holds<DragonQuestDialog>(d => d.aniUnlock.gameObject.AddComponent<DragonQuestUnlockCaveAnim>());
+		Host.Holds<DragonQuestDialog>(d => Clips(d.aniUnlock.gameObject.AddComponent<Animation>(), 1f, "AnimFinished", "break"));
 		// A food row's buttons feed, buy, fold it open and go for more.
 		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
 		// The keep's stats tab: the upgrade and the arrows through the levels.

@@ -60,7 +60,8 @@ namespace StandInServer
 		public readonly Dictionary<int, int[]> DragonSkillExp = new Dictionary<int, int[]> { { 1, new int[4] } };
 		// dragon id -> the growth form the player chose (else its level's).
 		public readonly Dictionary<int, int> DragonForms = new Dictionary<int, int>();
-		public int CaveTrainSeconds = 60;
+		// A training lasts a few seconds.
+		public const int CaveTrainSeconds = 3;
 		public string DragonFormation = "1,,,,,";
 
 		// The foods: id, name, experience a food, and the price from each purchase of the day on
@@ -71,7 +72,6 @@ namespace StandInServer
 		public readonly List<Dictionary<string, object>> DragonCaves = new List<Dictionary<string, object>>();
 		public readonly Dictionary<string, object> DragonArena = new Dictionary<string, object>();
 		public readonly List<Dictionary<string, object>> DragonArenaEnemies = new List<Dictionary<string, object>>();
-		long m_JobId = 100;
 
 		// The souls: slot -> soul, soul -> held, and the pieces. A soul is its type << 16 | level.
 		public readonly Dictionary<uint, uint> SoulSlots = new Dictionary<uint, uint> { { 0, 1 } };
@@ -80,14 +80,18 @@ namespace StandInServer
 
 		partial void AddDragonRoutes()
 		{
-			object[] unlocks = { null, "ruby", 50, "ruby", 100, "level", 10, "level", 20 };
-			for (int id = 1; id <= 5; id++)
+			// Cave 2 opens at level 10 (which the player has), cave 3 at level 40, cave 4 is bought
+			// in the store, cave 5 opens for 50 rubies.
+			object[] unlocks = { null, "level", 10, "level", 40, "ruby_purchase", 0, "ruby", 50 };
+			for (int id = 1; id <= 5; id++) {
+				string category = id == 1 ? string.Empty : (string)unlocks[2 * id - 3];
+				int number = id == 1 ? 0 : (int)unlocks[2 * id - 2];
 				DragonCaves.Add(new Dictionary<string, object> {
-					{ "cave_id", id }, { "cave_status", id == 1 ? 1 : 0 }, { "play_count", 0 }, { "dragon", string.Empty },
+					{ "cave_id", id }, { "cave_status", id == 1 || category == "level" && number <= PLAYER_LEVEL ? 1 : 0 }, { "play_count", 0 }, { "dragon", string.Empty },
 					{ "gain_exp", 0 }, { "transform", 0 }, { "gain_res", new Dictionary<string, object> { { "name", "food" }, { "count", 1000 * id } } },
-					{ "completed_quest_rewards", new List<object>() },
-					{ "unlock_category", id == 1 ? string.Empty : (string)unlocks[2 * id - 3] }, { "unlock_number", id == 1 ? 0 : (int)unlocks[2 * id - 2] },
+					{ "unlock_category", category }, { "unlock_number", number },
 				});
+			}
 			int now = Now();
 			DragonArena["id"] = 1;
 			DragonArena["end_at"] = now + 7 * 24 * 3600;
@@ -188,6 +192,8 @@ namespace StandInServer
 					levels.Append(string.Join(",", (dragon - 1) * DRAGON_MAX_LEVEL + level, level, level % GATE_EVERY == 0 ? DRAGON_UPGRADE_ITEM : string.Empty,
 						LevelNeed(level), 100 * level, 10 * level, 10 * level, 10 * level, 1, 10, 10 * level, 100 * level, dragon, DragonForm(level), 1)).Append('\n');
 			manifest.dragon_levels = levels.ToString();
+			manifest.dragon_train = new ManifestDragonTrain { unlock_cave2_level = 10, unlock_cave3_level = 40, unlock_cave5_resource_type = "ruby", unlock_cave5_resource_number = 50, dragon_train_times = CAVE_FREE_PLAYS };
+			for (int level = 1; level <= DRAGON_MAX_LEVEL; level++) manifest.dragon_train.dragon_train_consume.Add(TrainConsume(level));
 			// The keeps: each city has them and nobody builds them.
 			foreach (string keep in new[] { "DragonKeep", "WaterDragonKeep" }) manifest.buildings.Add(ManifestBuilding(keep, "city", false, 1));
 			manifest.switchs.Add(DragonSwitch("dragons", "GreatDragon", "WaterDragon"));
@@ -528,46 +534,66 @@ namespace StandInServer
 		}
 
 		// A dragon trains in an open cave (1) it is not already training in elsewhere, up to
-		// CAVE_FREE_PLAYS times a cave.
+		// CAVE_FREE_PLAYS times a cave, for the cost of its level's training (TrainConsume): a job
+		// of the city.
 		Reply PlayCave(Request request)
 		{
 			lock (m_Dragons) {
 				var cave = CaveOf(request);
 				string dragon = request.Param("dragon");
 				int id = DragonId(dragon);
-				if (cave == null || (int)cave["cave_status"] != 1 || id < 1 || !DragonLevel.ContainsKey(id) || (int)cave["play_count"] >= CAVE_FREE_PLAYS
+				if (cave == null || (int)cave["cave_status"] != 1 || id < 1 || !DragonLevel.ContainsKey(id) || DragonLevel[id] < 2 || (int)cave["play_count"] >= CAVE_FREE_PLAYS
 					|| DragonCaves.Any(c => (string)c["dragon"] == dragon))
 					return DragonResult(new Dictionary<string, object>(), false);
+				ManifestTrainConsume consume = TrainConsume(DragonLevel[id]);
 				bool advanced = request.Param("play_mode") == "1";
-				int runAt = Now() + CaveTrainSeconds;
+				string costType = advanced ? consume.advance_consume_type : consume.normal_consume_type;
+				int cost = advanced ? consume.advance_consume_number : consume.normal_consume_number;
+				Dictionary<string, object> job, city;
+				lock (City.Lock) {
+					long held = costType == "ruby" ? City.Rubies : City.Resources[costType];
+					if (held < cost) return DragonResult(new Dictionary<string, object>(), false);
+					if (costType == "ruby") City.Rubies -= cost; else City.Resources[costType] -= cost;
+					job = City.AddJob("dragon_train", consume.duration, new Dictionary<string, object> { { "cave_id", cave["cave_id"] }, { "dragon_type", dragon }, { "city_id", CAPITAL_ID } });
+					city = City.Json();
+				}
+				city["all_dragons"] = CityDragons();
 				cave["cave_status"] = 2;
 				cave["dragon"] = dragon;
-				cave["gain_exp"] = (advanced ? 200 : 100) * (int)cave["cave_id"];
+				cave["gain_exp"] = advanced ? consume.advance_exp : consume.normal_exp;
 				cave["play_count"] = (int)cave["play_count"] + 1;
-				cave["run_at"] = runAt;
-				var job = new Dictionary<string, object> {
-					{ "id", ++m_JobId }, { "queue", "dragon_train" }, { "cave_id", cave["cave_id"] }, { "dragon_type", dragon },
-					{ "run_at", runAt }, { "duration", CaveTrainSeconds },
-				};
-				return DragonResult(new Dictionary<string, object> { { "dragon_cave", cave }, { "job", job } });
+				cave["run_at"] = job["run_at"];
+				return DragonResult(new Dictionary<string, object> { { "dragon_cave", cave }, { "job", job }, { "city", city } });
 			}
 		}
 
-		// A locked cave opens for its rubies ("ruby"/"ruby_purchase") or once the player has its
-		// level ("level").
+		// What training a dragon of a level costs (food, or rubies for the advanced one) and gives.
+		ManifestTrainConsume TrainConsume(int level)
+		{
+			return new ManifestTrainConsume { level = level, normal_consume_type = "food", normal_consume_number = 100 * level, normal_exp = 50 * level,
+				advance_consume_type = "ruby", advance_consume_number = 5 * level, advance_exp = 100 * level, duration = CaveTrainSeconds };
+		}
+
+		// A locked cave opens once the player has its level ("level") or for its rubies ("ruby");
+		// one bought in the store ("ruby_purchase") does not open here.
 		Reply UnlockCave(Request request)
 		{
 			lock (m_Dragons) {
 				var cave = CaveOf(request);
 				if (cave == null || (int)cave["cave_status"] != 0) return DragonResult(new Dictionary<string, object>(), false);
 				int number = (int)cave["unlock_number"];
-				if ((string)cave["unlock_category"] == "level") {
+				switch ((string)cave["unlock_category"]) {
+				case "level":
 					if (PLAYER_LEVEL < number) return DragonResult(new Dictionary<string, object>(), false);
-				} else {
+					break;
+				case "ruby":
 					lock (City.Lock) {
 						if (City.Rubies < number) return DragonResult(new Dictionary<string, object>(), false);
 						City.Rubies -= number;
 					}
+					break;
+				default:
+					return DragonResult(new Dictionary<string, object>(), false);
 				}
 				cave["cave_status"] = 1;
 				return DragonResult(new Dictionary<string, object> { { "dragon_cave", cave } });

@@ -155,4 +155,32 @@ public class DragonTests : GameTest
 		Chrome.SwitchToCityFromIsland();
 		Until(PlayerHost.CityViewUp, "no city again");
 	}
+
+	// ---- training caves (#24) ----
+
+	[Fact]
+	public void CavesTrainTheDragonOpenACaveForRubiesAndKeepOneLockedByLevel()
+	{
+		Tap("DragonKeep");
+		Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnTrain);
+		DragonQuestDialog caves = Open<DragonQuestDialog>("dragon_quest_dialog");
+
+		// The great dragon trains in the first cave, then its reward is claimed.
+		Press(caves.btnStart);
+		Press(caves.goTrainingModes.transform.Find("normal/train_btn"));
+		Until(() => Requested("POST api/dragon_train/play 200"), "no training");
+		Press(Open<DragonQuestRewardDialog>("dragon_quest_show_reward_dialog").GetRewardBtn.transform);
+		Until(() => Requested("POST api/dragon_train/claim 200") && server.DragonExp[1] == 800, "no reward claimed");
+
+		// Cave 3 takes level 40: no unlock. Cave 5 opens for 50 of the 100 rubies.
+		Press(caves.btnCaveNext);
+		Press(caves.btnCaveNext);
+		Until(() => caves.goLocked.activeSelf, "cave 3 is not locked");
+		Assert.False(caves.btnUnlockAction.gameObject.activeSelf);
+		Press(caves.btnCaveNext);
+		Press(caves.btnCaveNext);
+		Press(caves.btnUnlockAction);
+		Until(() => Requested("POST api/dragon_train/unlock_cave 200") && server.City.Rubies == 50, "cave 5 not opened");
+		Until(() => !caves.goLocked.activeSelf, "cave 5 stays locked");
+	}
 }
