@@ -116,6 +116,22 @@ public static class PlayerHost
 		// A locked cave's animator: its break ends by telling the unlock animation it finished.
 		Host.Holds<DragonQuestDialog>(d => d.aniUnlock.gameObject.AddComponent<DragonQuestUnlockCaveAnim>());
 		Host.Holds<DragonQuestDialog>(d => Clips(d.aniUnlock.gameObject.AddComponent<Animation>(), 1f, "AnimFinished", "break"));
+		// The dragon arena: an arena's enter button, the fight list's formation button, its skip
+		// checkbox telling the page, an opponent's fight button, the formation's save, the fight
+		// result's buttons; the six slots of a formation (the player's, an opponent's, the
+		// formation dialog's).
+		Host.Holds<DragonArenaEntryItem>(i => Sends(i.gameObject, "EnterArena", i.sprEnterButton));
+		Host.Holds<DragonArenaFightListPage>(p => Sends(p.gameObject, "OnChangeFormation", p.btnChangeFormation));
+		Host.Holds<DragonArenaFightListPage>(p => p.CbxSkipFight.eventReceiver = p.gameObject);
+		Host.Holds<DragonArenaFightListItem>(i => Sends(i.gameObject, "OnBattle", i.sprBattle));
+		Host.Holds<DragonBattleFormationPage>(p => Sends(p.gameObject, "Save", p.btnSave.transform));
+		Host.Holds<DragonBattleResponseDialog>(d => Sends(d.gameObject, "OnReplay", d.btnReplay.transform, "OnNext", d.lblNext.transform.parent));
+		foreach (string slots in new[] { "texDragons", "texFormationSlots", "texDragonLvBgs", "lblDragonLvs" }) Host.Saves(typeof(DragonArenaFightListPage), slots, 6);
+		Host.Saves(typeof(DragonArenaFightListItem), "dragonList", 6);
+		Host.Saves(typeof(DragonBattleFormationPage), "slots", 6);
+		// The UI camera holds NGUI's camera, which casts the rays of a drag (a dragon dragged into
+		// a formation slot).
+		Host.Holds<MainContainer>(m => m.cam.gameObject.AddComponent<UICamera>());
 		// A food row's buttons feed, buy, fold it open and go for more.
 		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
 		// The keep's stats tab: the upgrade and the arrows through the levels.

@@ -3,13 +3,17 @@
 /// feed shop), the training caves, the dragon arena and its battles, and the Basilica's souls.
 /// Each id gets the mediators that claim it and the content prefab they read
 /// (Prefabs/Dialogs/DialogContents/ plus the content class). The frames are the dialog types the
-/// code names: "mainDefault" and "dragon" (CitySceneMediator), and the popup and transparent
-/// frames of the pop-ups and the battle replay.
+/// code names: "mainDefault" and "dragon" (CitySceneMediator), "mainNoBackground" for the arena
+/// (which has its own background), and the popup and transparent frames of the pop-ups and the
+/// battle replay.
 /// </summary>
 public partial class InitializeDialogsCommand
 {
 	private const string DRAGON_DRAGON_TYPE = "dragon";
 	private const string DRAGON_TRANSPARENT_TYPE = "transparent";
+	// The arena draws its own background; a main dialog of another type (the formation) opens
+	// over it rather than replacing it.
+	private const string DRAGON_ARENA_TYPE = "mainNoBackground";
 
 	partial void RegisterDragonDialogs(DialogsProxy dialogs)
 	{
@@ -31,7 +35,7 @@ public partial class InitializeDialogsCommand
 		RegisterContent(dialogs, "dragon_quest_show_reward_dialog", "DragonQuestRewardDialog", POPUP_DIALOG, typeof(DragonQuestRewardDialogMediator));
 		RegisterContent(dialogs, "dragon_quest_show_reward_extra_dialog", "DragonQuestRewardDialog", POPUP_DIALOG, typeof(DragonQuestExtraRewardDialogMediator));
 		// Arena.
-		RegisterContent(dialogs, "DRAGON_ARENA_DIALOG", "DragonArenaDialog", MAIN_DIALOG, typeof(DragonArenaDialogMediator));
+		RegisterContent(dialogs, "DRAGON_ARENA_DIALOG", "DragonArenaDialog", DRAGON_ARENA_TYPE, typeof(DragonArenaDialogMediator));
 		RegisterContent(dialogs, DialogsProxy.DRAGON_ARENA_REQUIREMENT_DIALOG, "DragonArenaRequirementDialog", POPUP_DIALOG, typeof(DragonArenaRequirementMediator));
 		RegisterContent(dialogs, DialogIDConstants.DRAGON_BATTLEFOMATION_DIALOG, "DragonBattleFormationPage", MAIN_DIALOG, typeof(DragonBattleFormationMediator));
 		RegisterContent(dialogs, "DRAGON_ARENA_PVP_DIALOG", "DragonArenaPvpDialog", DRAGON_TRANSPARENT_TYPE, typeof(DragonArenaPvpDialogMediator));

@@ -44,6 +44,8 @@ namespace StandInServer
 		public const int TRANSFORM_LEVEL = 4;
 		public const int CAVE_FREE_PLAYS = 5;
 		public const string ARENA_PRIZE = "BeginnerChestOne";
+		// The skill experience a fight gives each dragon that fought.
+		public const int ARENA_SKILL_EXP = 10;
 
 		// One lock for the whole dragon state; the routes run on the thread pool.
 		readonly object m_Dragons = new object();
@@ -99,9 +101,10 @@ namespace StandInServer
 			DragonArena["desc"] = "Three fights a day";
 			DragonArena["best_rewards"] = new Dictionary<string, int> { { ARENA_PRIZE, 1 } };
 			DragonArena["times"] = 3;
-			DragonArena["fight_info"] = new Dictionary<string, int> { { "win", 0 }, { "lose", 0 }, { "left_time", 3 } };
-			DragonArena["rank"] = 0;
-			DragonArena["point"] = 0;
+			// The player has fought once, and lost: last of four.
+			DragonArena["fight_info"] = new Dictionary<string, int> { { "win", 0 }, { "lose", 1 }, { "left_time", 3 } };
+			DragonArena["rank"] = 4;
+			DragonArena["point"] = 1;
 			DragonArena["chain"] = 0;
 			DragonArena["win_streak"] = 0;
 			DragonArena["rubies_needed"] = 0;
@@ -410,6 +413,18 @@ namespace StandInServer
 			}
 		}
 
+		// A skill of a dragon takes experience, a level for each SKILL_BOOK_EXP, up to the
+		// dragon's level.
+		void RaiseSkill(int dragon, int position, int exp)
+		{
+			int[] skills = SkillsOf(dragon), exps = DragonSkillExp[dragon];
+			exps[position - 1] += exp;
+			while (exps[position - 1] >= SKILL_BOOK_EXP && skills[position - 1] < Math.Min(SKILL_MAX_LEVEL, DragonLevel[dragon])) {
+				exps[position - 1] -= SKILL_BOOK_EXP;
+				skills[position - 1]++;
+			}
+		}
+
 		// A skill's experience: a skill book each (SKILL_BOOK_EXP, what a level takes).
 		Reply AddSkillExp(Request request)
 		{
@@ -420,13 +435,8 @@ namespace StandInServer
 				if (dragon < 1 || !DragonLevel.ContainsKey(dragon) || !int.TryParse(request.Param("quantity"), out quantity) || !int.TryParse(request.Param("position"), out position)
 					|| position < 1 || position > 4 || quantity < 1 || (items = TakeItems(SKILL_BOOK, quantity)) == null)
 					return DragonResult(new Dictionary<string, object>(), false);
-				int[] skills = SkillsOf(dragon), exps = DragonSkillExp[dragon];
-				exps[position - 1] += SKILL_BOOK_EXP * quantity;
-				while (exps[position - 1] >= SKILL_BOOK_EXP && skills[position - 1] < Math.Min(SKILL_MAX_LEVEL, DragonLevel[dragon])) {
-					exps[position - 1] -= SKILL_BOOK_EXP;
-					skills[position - 1]++;
-				}
-				return DragonResult(new Dictionary<string, object> { { "position", position }, { "skill_level", skills[position - 1] }, { "skill_exp", exps[position - 1] }, { "items", items } });
+				RaiseSkill(dragon, position, SKILL_BOOK_EXP * quantity);
+				return DragonResult(new Dictionary<string, object> { { "position", position }, { "skill_level", DragonSkills[dragon][position - 1] }, { "skill_exp", DragonSkillExp[dragon][position - 1] }, { "items", items } });
 			}
 		}
 
@@ -752,6 +762,10 @@ namespace StandInServer
 						{ "force_status_list", life.Select(kv => new Dictionary<string, object> { { "slot", kv.Key }, { "life", kv.Value }, { "max_life", ((Dictionary<string, object>)dragons.First(d => (int)d["slot"] == kv.Key))["life"] }, { "power", 0 } }).ToList() } });
 				}
 				bool win = alive(true) && !alive(false);
+				// The player's dragons that fought take skill experience.
+				int[] fought = own.Where(d => d > 0).ToArray();
+				var oldSkills = fought.ToDictionary(d => d, d => (int[])SkillsOf(d).Clone());
+				foreach (int d in fought) RaiseSkill(d, 1, ARENA_SKILL_EXP);
 				var fights = (Dictionary<string, int>)DragonArena["fight_info"];
 				fights[win ? "win" : "lose"]++;
 				DragonArena["win_streak"] = win ? (int)DragonArena["win_streak"] + 1 : 0;
@@ -762,7 +776,8 @@ namespace StandInServer
 					{ "is_robot", false }, { "win", win }, { "w", fights["win"] }, { "l", fights["lose"] }, { "match_left", DragonArena["times"] },
 					{ "winning_streak", DragonArena["win_streak"] }, { "max_winning_streak", DragonArena["win_streak"] },
 					{ "replay_log", new Dictionary<string, object> { { "scene_name", "arena" }, { "winner", win ? 0 : 1 }, { "dragon_list", dragons }, { "round_list", rounds } } },
-					{ "skill_level", DragonSkills }, { "old_skill_level", DragonSkills }, { "skill_exp", DragonSkillExp }, { "skill_exp_add", new Dictionary<int, int[]>() },
+					{ "skill_level", fought.ToDictionary(d => d, d => (int[])DragonSkills[d].Clone()) }, { "old_skill_level", oldSkills },
+					{ "skill_exp", fought.ToDictionary(d => d, d => (int[])DragonSkillExp[d].Clone()) }, { "skill_exp_add", fought.ToDictionary(d => d, d => new[] { ARENA_SKILL_EXP, 0, 0, 0 }) },
 					{ "battle_result_pts", win ? 10 : 1 }, { "win_streak_pts", 0 }, { "domination_reward_pts", 0 }, { "chain", 0 }, { "total_pts", win ? 10 : 1 }, { "dragon_bonus", 0 },
 				};
 				return DragonResult(new Dictionary<string, object> { { "battle_result", result }, { "arena_list", ArenaList() }, { "arena_info", ArenaInfo() } });

@@ -183,4 +183,40 @@ public class DragonTests : GameTest
 		Until(() => Requested("POST api/dragon_train/unlock_cave 200") && server.City.Rubies == 50, "cave 5 not opened");
 		Until(() => !caves.goLocked.activeSelf, "cave 5 stays locked");
 	}
+
+	// ---- the dragon arena (#25) ----
+
+	[Fact]
+	public void ArenaIsEnteredItsFormationChangedAFightFoughtAndItsRanksAndRewardsShown()
+	{
+		Chrome.SendMessage("OpenDragonArenaDialog");
+		DragonArenaDialog arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
+		Until(() => arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Any(), "no arena listed");
+		Press(arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().First().sprEnterButton);
+		DragonArenaFightListPage fights = arena.fightlistPage;
+		Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "not in the arena");
+
+		// The great dragon dragged from the first slot of the formation to the third, and saved.
+		Press(fights.btnChangeFormation);
+		DragonBattleFormationPage formation = Open<DragonBattleFormationPage>("DRAGON_BATTLEFOMATION_DIALOG");
+		formation.GetSlot(0).SendMessage("OnDrag", new Vector2(0f, 10f));
+		Host.Tap(formation.GetSlot(2).gameObject);
+		Host.Run(1);
+		formation.GetSlot(0).SendMessage("OnPress", false);
+		Press(formation.btnSave.transform);
+		Until(() => server.DragonFormation == ",,1,,," && !IsOpen("DRAGON_BATTLEFOMATION_DIALOG"), "no formation saved: " + server.DragonFormation);
+
+		// A fight without its animation: the result shows, the arena counts it.
+		Press(fights.CbxSkipFight);
+		Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
+		DragonBattleResponseDialog result = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		Assert.Equal("2", result.lblMatchLeftValue.text);
+
+		// The ranks and the rewards.
+		PressClose(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		Press(arena.tabPanel.Navigation.GetButtonAt(1));
+		Until(() => arena.rankPage.tbRankListView.GetComponentsInChildren<DragonArenaRankPageListItem>().Length == 4, "no ranks");
+		Press(arena.tabPanel.Navigation.GetButtonAt(2));
+		Until(() => arena.rewardPage.GetComponentsInChildren<DragonArenaRewardPageListItem>().Any(), "no rewards");
+	}
 }
