@@ -132,6 +132,12 @@ public static class PlayerHost
 		// The UI camera holds NGUI's camera, which casts the rays of a drag (a dragon dragged into
 		// a formation slot).
 		Host.Holds<MainContainer>(m => m.cam.gameObject.AddComponent<UICamera>());
+		// The Basilica's dialog: its tabs' buttons are its tab panel's navigation, its store tab's
+		// prefab holds the store; the souls' four rings of six slots.
+		Host.Holds<SoulDialog>(d => d.btnListNavigation = d.tabPanel.Navigation);
+		Host.Holds<SoulDialog>(d => d.soulWarePrefab.AddComponent<SoulWareDialog>());
+		Host.Saves(typeof(SoulEquipDialog), "soulCircles", 4);
+		Host.Saves(typeof(SoulEquipCircle), "slots", 6);
 		// A food row's buttons feed, buy, fold it open and go for more.
 		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
 		// The keep's stats tab: the upgrade and the arrows through the levels.
