@@ -151,8 +151,61 @@ public static class PlayerHost
 
 	static void Dragon()
 	{
+		// A dragon's island (the asset "<dragon>_island" the scene switch loads) holds the island
+		// of that dragon.
+		foreach (string dragon in DragonConstants.DRAGONS) Host.RegisterPrefab(dragon.ToLower() + "_island", typeof(DragonIsland));
+		Host.Holds<DragonIsland>(i => i.dragonType = DragonConstants.DRAGONS.Find(d => d.ToLower() + "_island" == i.name));
 		// The keep's skill tab shows a dragon's four common skills.
 		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
+		// The keep's rename, enter-the-keep and training buttons.
+		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
+		// The training caves: the arrows between caves, start, the normal and advanced training
+		// (their modes' buttons), speed-up and unlock; the reward's claim.
+		Host.Holds<DragonQuestDialog>(d => Sends(d.gameObject, "OnNextCave", d.btnCaveNext, "OnPrevCave", d.btnCavePrev, "OnPlayQuest", d.btnStart, "OnSpeedup", d.btnSpeedup,
+			"OnUnlockCave", d.btnUnlockAction, "OnNormalTrain", d.goTrainingModes.transform.Find("normal/train_btn"), "OnAdvancedTrain", d.goTrainingModes.transform.Find("advanced/train_btn")));
+		Host.Holds<DragonQuestRewardDialog>(r => Sends(r.gameObject, "onClameClicked", r.GetRewardBtn.transform));
+		// A locked cave's animator: its break ends by telling the unlock animation it finished.
+		Host.Holds<DragonQuestDialog>(d => d.aniUnlock.gameObject.AddComponent<DragonQuestUnlockCaveAnim>());
+		Host.Holds<DragonQuestDialog>(d => Clips(d.aniUnlock.gameObject.AddComponent<Animation>(), 1f, "AnimFinished", "break"));
+		// The dragon arena: an arena's enter button, the fight list's formation button, its skip
+		// checkbox telling the page, an opponent's fight button, the formation's save, the fight
+		// result's buttons; the six slots of a formation (the player's, an opponent's, the
+		// formation dialog's).
+		Host.Holds<DragonArenaEntryItem>(i => Sends(i.gameObject, "EnterArena", i.sprEnterButton));
+		Host.Holds<DragonArenaFightListPage>(p => Sends(p.gameObject, "OnChangeFormation", p.btnChangeFormation));
+		Host.Holds<DragonArenaFightListPage>(p => p.CbxSkipFight.eventReceiver = p.gameObject);
+		Host.Holds<DragonArenaFightListItem>(i => Sends(i.gameObject, "OnBattle", i.sprBattle));
+		Host.Holds<DragonBattleFormationPage>(p => Sends(p.gameObject, "Save", p.btnSave.transform));
+		Host.Holds<DragonBattleResponseDialog>(d => Sends(d.gameObject, "OnReplay", d.btnReplay.transform, "OnNext", d.lblNext.transform.parent));
+		foreach (string slots in new[] { "texDragons", "texFormationSlots", "texDragonLvBgs", "lblDragonLvs" }) Host.Saves(typeof(DragonArenaFightListPage), slots, 6);
+		Host.Saves(typeof(DragonArenaFightListItem), "dragonList", 6);
+		Host.Saves(typeof(DragonBattleFormationPage), "slots", 6);
+		// The UI camera holds NGUI's camera, which casts the rays of a drag (a dragon dragged into
+		// a formation slot).
+		Host.Holds<MainContainer>(m => m.cam.gameObject.AddComponent<UICamera>());
+		// The Basilica's dialog: its tabs' buttons are its tab panel's navigation, its store tab's
+		// prefab holds the store; the souls' four rings of six slots.
+		Host.Holds<SoulDialog>(d => d.btnListNavigation = d.tabPanel.Navigation);
+		Host.Holds<SoulDialog>(d => d.soulWarePrefab.AddComponent<SoulWareDialog>());
+		Host.Saves(typeof(SoulEquipDialog), "soulCircles", 4);
+		Host.Saves(typeof(SoulEquipCircle), "slots", 6);
+		// A food row's buttons feed, buy, fold it open and go for more.
+		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
+		// The keep's stats tab: the upgrade and the arrows through the levels.
+		Host.Holds<DragonKeepStats>(t => Sends(t.gameObject, "OnClickUpgrade", t.btnUpgrade, "OnClickLeft", t.btnLeft, "OnClickRight", t.btnRight));
+		// The keep's skill rows: a common skill's buy, the arena skill's row, its pop-up's upgrades.
+		Host.Holds<DragonSkillItemBase>(i => Sends(i.gameObject, "BuyUse", i.btnBuy));
+		Host.Holds<DragonPVPSkillItem>(i => Sends(i.gameObject, "OnClickPvpSkill", i));
+		Host.Holds<DragonPVPSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgradeSkill", p.btnUpgrade, "OnClickEnhanceSkill", p.btnEnhance));
+		// The keep's armour slots, and in the armour pack a piece's equip (on the worn one: take
+		// off) and sell.
+		Host.Holds<GearItem>(g => Sends(g.gameObject, "Buy", g.btnBuy));
+		Host.Holds<ArmorPackItem>(i => Sends(i.gameObject, "Equip", i.btnEquip, "Sell", i.btnSell));
+		// A piece's name takes the colour of its rarity, one of five.
+		Host.Saves(typeof(ArmorPackItem), "qualityColor", 5);
+		// The growth forms' dialog shows two forms, each with its icon and name.
+		Host.Saves(typeof(ChooseTransformat), "formatIcons", 2);
+		Host.Saves(typeof(ChooseTransformat), "formatLabel", 2);
 		// A slider (the keep's experience bar) holds its foreground.
 		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
 	}
