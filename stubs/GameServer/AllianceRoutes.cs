@@ -55,6 +55,7 @@ namespace StandInServer
 		readonly Dictionary<int, List<int>> m_Blocked = new Dictionary<int, List<int>> { { 1, new List<int>() }, { 2, new List<int>() } };
 		int m_SignInCounter;
 		long m_SignedInAt;
+		int m_SignInClaimed;
 		readonly List<uint> m_Relics = new List<uint> { 1, 2, 3 };
 		GrottoExplore m_Explore;
 		uint m_ExploredTimes;
@@ -629,9 +630,13 @@ namespace StandInServer
 
 		// ---- daily sign-in ----
 
+		// The alliance's sign-ins today that open each chest (the step counts of the client's
+		// alliance_sign_in_reward table); a claimed chest is its bit (1, 2, 4) in claimed.
+		static readonly uint[] SIGN_IN_STEPS = { 1, 2, 3 };
+
 		SignInState SignInInfoNow()
 		{
-			return new SignInState { sign_in_at = (ulong)m_SignedInAt, sign_in_counter = (uint)m_SignInCounter, claimed = 0 };
+			return new SignInState { sign_in_at = (ulong)m_SignedInAt, sign_in_counter = (uint)m_SignInCounter, claimed = (uint)m_SignInClaimed };
 		}
 
 		void SignInInfo(SocketSession session, ProtobufFrame frame)
@@ -639,30 +644,47 @@ namespace StandInServer
 			lock (m_AllianceLock) session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(SignInInfoNow()));
 		}
 
-		// One sign-in a day; the reward is one gift chest.
+		// The reward goes to the player's items; the reply holds it and what the player holds of it.
+		void Reward(SignInReply reply, int chests)
+		{
+			lock (m_CommerceLock) {
+				int held;
+				PlayerItems.TryGetValue(GIFT_ITEM, out held);
+				PlayerItems[GIFT_ITEM] = held + chests;
+				reply.reward.Add(new ItemCount { item = GIFT_ITEM, quantity = (ulong)chests });
+				reply.player_items.Add(new ItemCount { item = GIFT_ITEM, quantity = (ulong)(held + chests) });
+			}
+		}
+
+		// A member signs in once a day, for a gift chest; it counts toward the alliance's chests.
 		void SignIn(SocketSession session, ProtobufFrame frame)
 		{
 			SignInReply reply = new SignInReply();
 			lock (m_AllianceLock) {
-				if (DateTimeOffset.FromUnixTimeSeconds(m_SignedInAt).UtcDateTime.Date != DateTime.UtcNow.Date) {
+				if (InAlliance && DateTimeOffset.FromUnixTimeSeconds(m_SignedInAt).UtcDateTime.Date != DateTime.UtcNow.Date) {
 					m_SignInCounter++;
 					m_SignedInAt = Now();
-					reply.reward.Add(new ItemCount { item = "AllianceGiftChest", quantity = 1 });
+					Reward(reply, 1);
 				}
 				reply.sign_in_info = SignInInfoNow();
 			}
 			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 		}
 
+		// A chest opened by the day's sign-ins and not yet claimed gives as many gift chests as its
+		// place (1 to 3); any other claim gets nothing.
 		void SignInClaim(SocketSession session, ProtobufFrame frame)
 		{
 			ClaimRequest claim = Serializer.Deserialize<ClaimRequest>(new MemoryStream(frame.Payload));
 			SignInReply reply = new SignInReply();
 			lock (m_AllianceLock) {
+				int step = Array.IndexOf(SIGN_IN_STEPS, claim.claim_for);
+				if (InAlliance && step >= 0 && m_SignInCounter >= claim.claim_for && (m_SignInClaimed & 1 << step) == 0) {
+					m_SignInClaimed |= 1 << step;
+					Reward(reply, step + 1);
+				}
 				reply.sign_in_info = SignInInfoNow();
-				reply.sign_in_info.claimed = claim.claim_for;
 			}
-			reply.reward.Add(new ItemCount { item = "AllianceGiftChest", quantity = claim.claim_for });
 			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 		}
 

@@ -262,4 +262,27 @@ public class AllianceTests : GameTest
 		}
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 31: a member signs in for the day from the alliance's info page and claims the first
+	// chest their sign-in opened; the second, not yet opened, gives nothing.
+	[Fact]
+	public void AMemberSignsInAndClaimsTheOpenedChest()
+	{
+		AllianceDialog dialog = Found("Second");
+		Press(dialog.infoSwapPanel.infoContent.allianceSignInBtn);
+		AllianceSignInDialog signIn = Open<AllianceSignInDialog>("alliancesignindialog");
+		Press(signIn.signInBtn);
+		Until(() => !signIn.signInBtn.isEnabled, "not signed in");
+		Assert.Equal(1, Player.GetItemQuantity(GameServer.GIFT_ITEM));
+		Press(signIn.chestTipTwo);
+		Open<Transform>("alliancesigninrewarddialog");
+		PressClose("alliancesigninrewarddialog");
+		Until(() => !IsOpen("alliancesigninrewarddialog"), "the rewards stay open");
+		Assert.Equal(0, AllianceSignInProxy.Instance.signInfoVO.alliance_sign_in_step);
+		Press(signIn.chestTipOne);
+		Open<Transform>("alliancesigninrewarddialog");
+		Until(() => Player.GetItemQuantity(GameServer.GIFT_ITEM) == 2, "not claimed");
+		Assert.Equal(1, AllianceSignInProxy.Instance.signInfoVO.alliance_sign_in_step);
+		Assert.Empty(Host.Exceptions);
+	}
 }
