@@ -64,21 +64,13 @@ public class UICamera : MonoBehaviour
 		if (current == this) current = null;
 	}
 
-	// Casts a ray from the screen position through every active UI camera (one that carries a
-	// UICamera) and keeps the nearest hit in lastHit.
+	// Casts a ray from the screen position into the UI and keeps the hit in lastHit. Nothing is
+	// drawn, so, as Physics.Raycast does, the ray hits the collider the player taps (Host.Tap) while
+	// the tap lasts, seen by the active UI camera enabled last.
 	public static bool Raycast(Vector3 inPos, out RaycastHit hit) {
-		hit = new RaycastHit();
-		bool found = false;
-		foreach (UICamera uic in UnityEngine.Object.FindObjectsOfType<UICamera>()) {
-			Camera cam = uic.cachedCamera;
-			if (cam == null || !uic.enabled || !uic.gameObject.activeInHierarchy) continue;
-			RaycastHit h;
-			if (Physics.Raycast(cam.ScreenPointToRay(inPos), out h, cam.farClipPlane, cam.cullingMask) && (!found || h.distance < hit.distance)) {
-				hit = h;
-				found = true;
-				currentCamera = cam;
-			}
-		}
+		bool found = Physics.Raycast(new Ray(inPos, new Vector3(0f, 0f, 1f)), out hit, float.MaxValue, -1);
+		if (found && current != null && current.cachedCamera != null && current.enabled && current.gameObject.activeInHierarchy)
+			currentCamera = current.cachedCamera;
 		lastHit = hit;
 		return found;
 	}
