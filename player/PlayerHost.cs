@@ -55,6 +55,14 @@ public static class PlayerHost
 		}
 	}
 
+	// A button on while its text fields hold text (a prefab's CheckInput).
+	static void OnWithText(UIImageButton button, params UIInput[] inputs)
+	{
+		CheckInput check = button.gameObject.AddComponent<CheckInput>();
+		check.imageButton = button;
+		check.inputs = inputs;
+	}
+
 	// An animation's clips of a length, each ending with an event.
 	static void Clips(Animation animation, float length, string endEvent, params string[] names)
 	{
@@ -78,6 +86,8 @@ public static class PlayerHost
 	{
 		// The main scene's UI root (the chat bars lay out by its width).
 		Host.Holds<MainContainer>(m => m.gameObject.AddComponent<UIRoot>());
+		// The main container's background button is the chrome chat bar's.
+		Host.Holds<MainContainer>(m => m.backgroundButton = m.mainchrome.chatBar.MainContainer.BackgroundButton);
 		// The no-alliance pages' buttons: create, the alliance list, the recommended alliance's join.
 		Host.Holds<NoAlliancePanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "AllianceList", p.btnJoinAlliance, "JoinAlliance", p.btnRecommend, "OnOK", p.btnOK));
 		Host.Holds<NoAllianceNoRecommendPanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "JoinAlliance", p.btnJoinAlliance));
@@ -100,9 +110,10 @@ public static class PlayerHost
 		// The alliance list tab's search, the diplomacy choices and their save.
 		Host.Holds<AllianceSearchAllPanel>(p => Sends(p.gameObject, "SearchAlliance", p.lblSearch));
 		Host.Holds<SetDiplomaticPanel>(p => Sends(p.gameObject, "OnFriendly", p.lblFriendly, "OnNeutral", p.lblNeutral, "OnHottile", p.lblHottile, "OnSave", p.lblSave));
-		// The alliance wall's send button, on while its text field holds text.
+		// The alliance wall's and the chat's send buttons, on while their text field holds text.
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
-		Host.Holds<AllianceWallTabPanel>(w => { CheckInput check = w.gameObject.AddComponent<CheckInput>(); check.imageButton = w.btnSend; check.inputs = new[] { w.txtInput }; });
+		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
+		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}

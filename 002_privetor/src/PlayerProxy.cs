@@ -1473,7 +1473,8 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
 
     /// <summary>
     /// Takes the player of a response: the quest lists (seeded apart, from player_quests) carry
-    /// over when it has none; listeners hear PLAYER_UPDATED and updateRuby.
+    /// over when it has none; listeners hear PLAYER_UPDATED and updateRuby, and allianceAccept when
+    /// the player had no alliance and now has one.
     /// </summary>
     public void Seed(PlayerVO vo)
     {
@@ -1489,10 +1490,16 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
         {
             vo.claimed_quests = playerVO.claimed_quests;
         }
+        bool accepted = playerVO.alliance == null && vo.alliance != null;
         playerVO = vo;
         UpdateFreeSpeedUpTime();
         SendNotification("PLAYER_UPDATED", playerVO);
         SendNotification("updateRuby");
+        // The player has been taken into an alliance (its chat room is joined).
+        if (accepted)
+        {
+            SendNotification("allianceAccept");
+        }
     }
 
     /// <summary>
@@ -2031,6 +2038,7 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
             }
             SendNotification("PLAYER_UPDATED", playerVO);
             SendNotification("createAllianceSucess", vo.result.alliance);
+            SendNotification("allianceCreated");
             if (onCreated != null)
             {
                 onCreated();

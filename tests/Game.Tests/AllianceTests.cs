@@ -78,6 +78,32 @@ public class AllianceTests : GameTest
 		return dialog;
 	}
 
+	// The player joins Alliance One, recommended on the no-alliance panel, by its join button.
+	static void JoinAllianceOne()
+	{
+		Chrome.SendMessage("OpenAlliance");
+		Press(Open<NoAlliancePanel>("noAlliancePanel").btnRecommend);
+		Wait("allianceDialog");
+		Until(() => Player.alliance != null && Player.alliance.name == GameServer.ALLIANCE_NAME, "not in Alliance One");
+		PressClose("allianceDialog");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the alliance dialog stays open");
+	}
+
+	static ChatProxy Chat { get { return Proxy<ChatProxy>(ChatProxy.NAME); } }
+
+	// The player types a message in the open chat and presses send.
+	static void Say(ChatPanel chat, string text)
+	{
+		Type(chat.MessageInput.InputField, text);
+		Press(chat.MessageInput.SendButton);
+	}
+
+	// The player's messages in a chat room that the server has echoed.
+	static IEnumerable<string> Sent(ChatRoomType.RoomType room)
+	{
+		return Chat.GetRoomMessagesQueue(room).OfType<PlayerChatMessageVO>().Where(m => m.IsOwnMessage && m.SendStatus == PlayerChatMessageVO.SendStatusValues.Sent).Select(m => m.Text);
+	}
+
 	// The row of the alliance info page of this kind.
 	static AllianceInfoListItem InfoRow(AllianceDialog dialog, AllianceInfoListItemType type)
 	{
@@ -283,6 +309,35 @@ public class AllianceTests : GameTest
 		Open<Transform>("alliancesigninrewarddialog");
 		Until(() => Player.GetItemQuantity(GameServer.GIFT_ITEM) == 2, "not claimed");
 		Assert.Equal(1, AllianceSignInProxy.Instance.signInfoVO.alliance_sign_in_step);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 34: once in Alliance One the player is in its chat room; the chrome's chat bar opens the
+	// chat in the realm's room and the alliance dialog's chat bar in the alliance's; two messages
+	// go to each, a blank one nowhere.
+	[Fact]
+	public void TheChatBarsOpenTheRealmAndAllianceRooms()
+	{
+		JoinAllianceOne();
+		Until(() => Chat.GetJoinedStatus(ChatRoomType.RoomType.ALLIANCE), "not in the alliance room");
+		Host.Tap(MainContainer.BackgroundButton);
+		ChatPanel chat = Open<ChatPanel>("chat");
+		Assert.Equal(ChatRoomType.RoomType.REALM, chat.CurrentRoom);
+		Say(chat, "   ");
+		Say(chat, "Hello realm.");
+		Say(chat, "Anyone near 100,100?");
+		Until(() => Sent(ChatRoomType.RoomType.REALM).Count() == 2, "not sent to the realm");
+		PressClose("chat");
+
+		Chrome.SendMessage("OpenAlliance");
+		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
+		Press(dialog.ChatBar.MainContainer.BackgroundButton.transform);
+		chat = Open<ChatPanel>("chat");
+		Assert.Equal(ChatRoomType.RoomType.ALLIANCE, chat.CurrentRoom);
+		Say(chat, "Hello allies.");
+		Say(chat, "Gather at noon.");
+		Until(() => Sent(ChatRoomType.RoomType.ALLIANCE).SequenceEqual(new[] { "Hello allies.", "Gather at noon." }), "not sent to the alliance");
+		Assert.Equal(new[] { "Hello realm.", "Anyone near 100,100?" }, Sent(ChatRoomType.RoomType.REALM));
 		Assert.Empty(Host.Exceptions);
 	}
 }
