@@ -164,9 +164,7 @@ namespace StandInServer
 				{ "gift_level", GIFT_LEVELS.ToDictionary(l => l.Key.ToString(), l => (object)l.Value) } } } });
 			Routes["api/alliance_bases/details"] = AllianceBaseDetails;
 			Routes["api/alliance_bases/build_alliance_base"] = BuildAllianceBase;
-			Routes["api/v8.3/chat_rotators/*"] = request => Reply.Json(new Dictionary<string, object> { { "chat_rotators", new[] {
-				new Dictionary<string, object> { { "title", "Welcome" }, { "img_file", "welcome" }, { "detail", "Welcome to the realm." },
-					{ "destination", "none" }, { "roll_seconds", 10 }, { "sort", 1 }, { "active", 1 }, { "urgent", 0 } } } } });
+			Routes["api/v8.3/chat_rotators/*"] = request => Reply.Json(new Dictionary<string, object> { { "chat_rotators", CHAT_ROTATORS } });
 
 			JsonRoutes["chat_join"] = ChatJoin;
 			JsonRoutes["chat_message"] = ChatMessage;
@@ -193,6 +191,10 @@ namespace StandInServer
 				diff.store.Add(new ManifestItem { name = GIFT_ITEM, icon = GIFT_ITEM, type = "chest", player_level = 1, usable = true, visible = true });
 				diff.store.Add(new ManifestItem { name = "RelicTicket", icon = "RelicTicket", type = "general", player_level = 1, usable = false, visible = true });
 			});
+			// The login names the player's gang (the chat rotator loads for a named one) and turns
+			// the alliance bases on; the post-login tells the version of the chat rotator's banners.
+			AddToStartAnswer("api/login", login => { login["gangster"] = "Player"; login["alliance_base_switch"] = true; });
+			AddToStartAnswer("api/player/post_login", postLogin => postLogin["chat_rotator_cachebreaker"] = CHAT_ROTATORS_VERSION);
 			// A player in an alliance logs in with it.
 			PlayerParts.Add(player => {
 				lock (m_AllianceLock) {
@@ -203,6 +205,29 @@ namespace StandInServer
 			});
 		}
 
+
+		// Adds to the top of an answer of the start (the login's, the post-login's), past what the
+		// part lists hold.
+		void AddToStartAnswer(string route, Action<Dictionary<string, object>> part)
+		{
+			HttpHandler answer = Routes[route];
+			Routes[route] = request => {
+				Reply reply = answer(request);
+				if (reply.Status != 200) return reply;
+				Dictionary<string, object> body = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(System.Text.Encoding.UTF8.GetString(reply.Body));
+				part(body);
+				return Reply.Json(body);
+			};
+		}
+
+		// The chat rotator's banners and their version: a welcome, and the alliances' (which takes
+		// the player to them).
+		const string CHAT_ROTATORS_VERSION = "1";
+		static readonly object[] CHAT_ROTATORS = {
+			new Dictionary<string, object> { { "title", "Welcome" }, { "img_file", "welcome" }, { "detail", "Welcome to the realm." },
+				{ "destination", "none" }, { "roll_seconds", 10 }, { "sort", 1 }, { "active", 1 }, { "urgent", 0 } },
+			new Dictionary<string, object> { { "title", "Alliances" }, { "img_file", "alliance" }, { "detail", "Join an alliance." },
+				{ "destination", "alliance" }, { "roll_seconds", 10 }, { "sort", 2 }, { "active", 1 }, { "urgent", 0 } } };
 
 		// ---- the alliance ----
 

@@ -340,4 +340,20 @@ public class AllianceTests : GameTest
 		Assert.Equal(new[] { "Hello realm.", "Anyone near 100,100?" }, Sent(ChatRoomType.RoomType.REALM));
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 35: the chrome's chat rotator lists the realm's news; the alliances' banner takes the
+	// player, outside any alliance, to the no-alliance panel.
+	[Fact]
+	public void TheChatRotatorShowsTheNewsAndTakesThePlayerOn()
+	{
+		Chrome.SendMessage("ClickChatRotator");
+		ChatRotatorDialog news = Open<ChatRotatorDialog>("chatrotators");
+		Func<ChatRotatorListItem[]> banners = () => news.chatRotatorList.GetComponentsInChildren<ChatRotatorListItem>();
+		Until(() => banners().Length == 2, "no news");
+		Assert.Equal(new[] { "Welcome to the realm.", "Join an alliance." }, banners().Select(b => b.detail.text));
+		Assert.True(Requested("GET api/v8.3/chat_rotators/1/" + (int)Application.platform + "/1_8.3.0.json 200"));
+		Press(banners()[1]);
+		Wait("noAlliancePanel");
+		Assert.Empty(Host.Exceptions);
+	}
 }
