@@ -39,6 +39,15 @@ public static class PlayerHost
 		// The confirmation's buttons send it Confirm, Cancel and Close; its tween tells it when done.
 		Host.Holds<LoadingSceneConfirmationDialog>(d => Sends(d.gameObject, "Confirm", d.confirmButton, "Cancel", d.cancelButton, "Close", d.closeButton));
 		Host.Holds<LoadingSceneConfirmationDialog>(d => d.GetComponent<UITweener>().eventReceiver = d.gameObject);
+		// The loading panel's logo shows the English one until the language's own loads.
+		Host.Holds<LoadingPanel>(p => p.logo1.mainTexture = Resources.Load("UITextures/loading/en_1") as Texture);
+		// The speed-up dialog's instant finish button, the e-mail login page's login button.
+		Host.Holds<JobSpeedupDialog>(d => Sends(d.gameObject, "OnInstant", d.btnInstant));
+		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin));
+		// The gift code page reads the code from its input's own label.
+		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);
+		// A language row's checkbox tells the row when it is clicked.
+		Host.Holds<SettingLanguageItem>(i => Sends(i.gameObject, "OnCheck", i.cbxSettings));
 		// The scene switch's curtain clips end by telling the curtain (its listener's OnSubmit).
 		Host.Holds<SceneSwitch>(s => Clips(s.curtain, 1f, "OnSubmit", "CloudGather", "CloudSpread"));
 	}
@@ -76,10 +85,20 @@ public static class PlayerHost
 
 	static void City()
 	{
+		// The building details page scrolls: its root is a scroll view too.
+		Host.Holds<BuildingDetails>(d => d.gameObject.AddComponent<ScrollView>());
+		// The troop and research lists' row templates are their own rows.
+		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
+		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
+		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
 	}
 
 	static void Dragon()
 	{
+		// The keep's skill tab shows a dragon's four common skills.
+		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
+		// A slider (the keep's experience bar) holds its foreground.
+		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
 	}
 
 	static void Alliance()
@@ -120,6 +139,16 @@ public static class PlayerHost
 
 	static void World()
 	{
+		// The world boss info's ten rank rows.
+		Host.Saves(typeof(WorldBossInfoPanel), "rankItems", 10);
+		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
+		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
+			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
+		// The bookmark dialog's edit buttons, a bookmark row's delete and detail buttons and its
+		// delete check box.
+		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "OnClickEditButton", c.btnEdit, "OnClickQuitEditButton", c.btnQuitEdit, "OnClickSubmitButton", c.btnDone));
+		Host.Holds<BookmarkItem>(i => Sends(i.gameObject, "OnClickDelete", i.btnDelete, "OnClickDetail", i.btnDetail));
+		Host.Holds<BookmarkItem>(i => i.checkDelete.eventReceiver = i.gameObject);
 	}
 
 	static void Commerce()
