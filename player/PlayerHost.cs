@@ -133,6 +133,12 @@ public static class PlayerHost
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
 		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
 		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
+		// The chat player card's buttons tell the card which was pressed.
+		Host.Holds<ChatPlayerDetails>(c => Sends(c.gameObject, "OnButtonClicked", c.ViewAllianceButton, "OnButtonClicked", c.PrivateChatButton,
+			"OnButtonClicked", c.SendMessageButton, "OnButtonClicked", c.ReportAbuseButton, "OnButtonClicked", c.MuteButton));
+		// The block list's edit, cancel and delete buttons; a row's check box checks it.
+		Host.Holds<BlockListDialog>(d => Sends(d.gameObject, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton, "OnDeleteSelectButtonPressed", d.DeleteButton));
+		Host.Holds<BlockListItem>(i => { i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActive"; });
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}

@@ -52,7 +52,8 @@ namespace StandInServer
 		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>>();
 		int? m_RequestEndAt;
 		bool m_HasAllianceBase;
-		readonly Dictionary<int, List<int>> m_Blocked = new Dictionary<int, List<int>> { { 1, new List<int>() }, { 2, new List<int>() } };
+		// The players the player blocked, by kind (1 chat, 2 mail), with when (Unix seconds).
+		readonly Dictionary<int, Dictionary<int, int>> m_Blocked = new Dictionary<int, Dictionary<int, int>> { { 1, new Dictionary<int, int>() }, { 2, new Dictionary<int, int>() } };
 		int m_SignInCounter;
 		long m_SignedInAt;
 		int m_SignInClaimed;
@@ -567,6 +568,7 @@ namespace StandInServer
 
 		// ---- block list ----
 
+		// block_player: the lists (GET); players of the realm blocked (POST) or unblocked (DELETE).
 		Reply BlockPlayer(Request request)
 		{
 			lock (m_AllianceLock) {
@@ -574,12 +576,13 @@ namespace StandInServer
 				if (int.TryParse(request.Param("block_type"), out kind) && m_Blocked.ContainsKey(kind)) {
 					foreach (string id in (request.Param("player_ids") ?? string.Empty).Split(new[] { '|', ',', '-' }, StringSplitOptions.RemoveEmptyEntries)) {
 						int playerId = int.Parse(id);
+						if (!PLAYER_NAMES.ContainsKey(playerId) || playerId == PLAYER_ID) return Reply.Error(404, "no such player");
 						m_Blocked[kind].Remove(playerId);
-						if (request.Method == "POST") m_Blocked[kind].Add(playerId);
+						if (request.Method == "POST") m_Blocked[kind][playerId] = Now();
 					}
 				}
-				Func<int, object> list = k => m_Blocked[k].Select(playerId => new Dictionary<string, object> {
-					{ "id", playerId }, { "name", playerId == LEADER_ID ? LEADER_NAME : "Player " + playerId }, { "block_time", "2020-01-05" } }).ToList();
+				Func<int, object> list = k => m_Blocked[k].Select(b => new Dictionary<string, object> {
+					{ "id", b.Key }, { "name", PLAYER_NAMES[b.Key] }, { "block_time", b.Value.ToString() } }).ToList();
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "chat_list", list(1) }, { "message_list", list(2) } } } });
 			}
 		}
@@ -596,25 +599,66 @@ namespace StandInServer
 				{ "to_player_id", id.ToString() }, { "to_player_alliance_name", id == LEADER_ID ? ALLIANCE_NAME : string.Empty } } } });
 		}
 
-		// A room is joined at once: the realm's, or the alliance's or the AvA battle's when the
-		// request names one.
-		void ChatJoin(SocketSession session, JObject message)
+		// The public rooms' recent messages by room ("realm_1", "realm_1:alliance_2"): the realm's
+		// holds what two of its players said before the player came.
+		readonly Dictionary<string, List<JObject>> m_ChatRooms = new Dictionary<string, List<JObject>> { { "realm_" + REALM_ID, new List<JObject> {
+			OthersMessage(LEADER_ID, "Welcome to the realm.", 120), OthersMessage(NEWCOMER_ID, "Anyone trading wood?", 60) } } };
+
+		// A message another player's client sent to the realm some seconds ago, signed by it (the
+		// leader as Alliance One's overlord).
+		static JObject OthersMessage(int playerId, string text, int ago)
 		{
-			JObject data = (JObject)message["data"];
+			JObject message = new JObject {
+				{ "message", text }, { "message_signature", playerId + "-" + (Now() - ago) }, { "time", (Now() - ago).ToString() }, { "realm_id", REALM_ID.ToString() },
+				{ "player_id", playerId.ToString() }, { "sender_name", PLAYER_NAMES[playerId] }, { "sender_level", "5" }, { "sender_might", PLAYER_MIGHT[playerId] } };
+			if (playerId == LEADER_ID) {
+				message["sender_allianceID"] = ALLIANCE_ID.ToString();
+				message["sender_alliance_name"] = ALLIANCE_NAME;
+				message["sender_alliance_role"] = "overlord";
+			}
+			return message;
+		}
+
+		// The room a request names: the realm's, or the alliance's or the AvA battle's in it.
+		static string ChatRoom(JObject data)
+		{
 			string room = "realm_" + (string)data["realm_id"];
 			if (data["alliance_id"] != null)
 				room += ":alliance_" + (string)data["alliance_id"];
 			if (data["ava_copy_id"] != null)
 				room += ":ava_" + (string)data["ava_copy_id"] + "_" + (string)data["ava_copy_index"];
+			return room;
+		}
+
+		// A room is joined at once (an alliance's by its members only), and its messages past the
+		// timestamp the client names follow.
+		void ChatJoin(SocketSession session, JObject message)
+		{
+			JObject data = (JObject)message["data"];
+			int allianceId;
+			lock (m_AllianceLock)
+				if (data["alliance_id"] != null && (!int.TryParse((string)data["alliance_id"], out allianceId) || allianceId != m_PlayerAlliance)) return;
+			string room = ChatRoom(data);
 			session.SendJson("chat_join", new Dictionary<string, object> { { "room", room } });
+			long after;
+			if (!long.TryParse((string)data["timestamp"], out after)) after = -1;
+			List<JObject> said;
+			lock (m_ChatRooms) said = m_ChatRooms.ContainsKey(room) ? m_ChatRooms[room].Where(m => long.Parse((string)m["time"]) > after).ToList() : new List<JObject>();
+			foreach (JObject past in said) session.SendJson("chat_message", past);
 		}
 
 		// A message goes to every player on the socket, the sender included (whose client takes
-		// the echo as sent), without the sender's login token.
+		// the echo as sent), without the sender's login token; a public room keeps it.
 		void ChatMessage(SocketSession session, JObject message)
 		{
 			JObject data = (JObject)message["data"];
 			data.Remove("login_token");
+			if (data["to_player_id"] == null)
+				lock (m_ChatRooms) {
+					string room = ChatRoom(data);
+					if (!m_ChatRooms.ContainsKey(room)) m_ChatRooms[room] = new List<JObject>();
+					m_ChatRooms[room].Add(data);
+				}
 			foreach (SocketSession other in Sessions)
 				if (other.Logined || other == session) other.SendJson((string)message["type"], data);
 		}
@@ -1095,7 +1139,7 @@ namespace StandInServer
 			if (!int.TryParse(request.Param("player_id"), out playerId)) return Reply.Error(422, "no player");
 			lock (m_AllianceLock) {
 				bool blocked = !m_Blocked[2].Remove(playerId);
-				if (blocked) m_Blocked[2].Add(playerId);
+				if (blocked) m_Blocked[2][playerId] = Now();
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "blocked", blocked } } } });
 			}
 		}

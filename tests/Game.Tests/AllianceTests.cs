@@ -356,4 +356,47 @@ public class AllianceTests : GameTest
 		Wait("noAlliancePanel");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 36: in the realm's chat the player mutes two players from their cards; the block list
+	// lists both and unblocks one; the other is unmuted from its card.
+	[Fact]
+	public void MutingAndUnmutingPlayersFromTheirCardsAndTheBlockList()
+	{
+		Host.Tap(MainContainer.BackgroundButton);
+		ChatPanel chat = Open<ChatPanel>("chat");
+		Func<string, PlayerChatMessageItem> said = text => chat.GetComponentsInChildren<PlayerChatMessageItem>().FirstOrDefault(i => i.Message != null && i.Message.Text == text);
+		Action<string> mute = text =>
+		{
+			Until(() => said(text) != null, text + " not said");
+			Press(said(text));
+			ChatPlayerDetails card = Open<ChatPlayerDetails>("chatPlayerDetails");
+			int blocks = Count("POST api/block_player 200");
+			Press(card.MuteButton);
+			Until(() => Count("POST api/block_player 200") > blocks, "no block");
+			PressClose("chatPlayerDetails");
+			Until(() => !IsOpen("chatPlayerDetails"), "the card stays open");
+		};
+		mute("Welcome to the realm.");
+		mute("Anyone trading wood?");
+		Assert.True(Chat.GetPlayerMuteStatus(GameServer.LEADER_ID) && Chat.GetPlayerMuteStatus(GameServer.NEWCOMER_ID));
+
+		Press(UnityEngine.Object.FindObjectsOfType<UIButtonMessage>().First(m => m.functionName == "OnBlockListButtonClicked"));
+		BlockListDialog blocked = Open<BlockListDialog>("blockListDialog");
+		Until(() => blocked.tableView.DataCount == 2, "not both on the block list");
+		Press(blocked.EditButton);
+		BlockListItem leader = blocked.tableView.VisibleItems.Cast<BlockListItem>().First(i => i.LblBlockTitle.text == GameServer.LEADER_NAME);
+		Until(() => leader.checkDelete.gameObject.activeInHierarchy, "no check box");
+		Press(leader.checkDelete);
+		Press(blocked.DeleteButton);
+		Until(() => blocked.tableView.DataCount == 1, "not unblocked");
+		Assert.False(Chat.GetPlayerMuteStatus(GameServer.LEADER_ID));
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "blockListDialog").GoBackButton.transform);
+		chat = Open<ChatPanel>("chat");
+		Until(() => said("Anyone trading wood?") != null, "the newcomer's message is gone");
+		Press(said("Anyone trading wood?"));
+		int unblocks = Count("POST api/block_player 200");
+		Press(Open<ChatPlayerDetails>("chatPlayerDetails").MuteButton);
+		Until(() => Count("POST api/block_player 200") > unblocks && !Chat.GetPlayerMuteStatus(GameServer.NEWCOMER_ID), "not unmuted");
+		Assert.Empty(Host.Exceptions);
+	}
 }
