@@ -139,6 +139,14 @@ public static class PlayerHost
 		// The block list's edit, cancel and delete buttons; a row's check box checks it.
 		Host.Holds<BlockListDialog>(d => Sends(d.gameObject, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton, "OnDeleteSelectButtonPressed", d.DeleteButton));
 		Host.Holds<BlockListItem>(i => { i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActive"; });
+		// The mail list's buttons; a row opens its mail.
+		Host.Holds<MessageListDialog>(d => Sends(d.gameObject, "OnComposeButtonPressed", d.ComposeButton, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
+			"OnDeleteSelectButtonPressed", d.DeleteButton, "OnDeleteAllPressed", d.DeleteAllButton, "OnMarkAsReadButtonPressed", d.MarkButton));
+		Host.Holds<MessageListItem>(i => Sends(i.gameObject, "OpenDetails", i.bgButton));
+		// A report's table, its title and its armies are laid out; the army prefab holds an army.
+		Host.Holds<ReportTitle>(t => t.gameObject.AddComponent<ReportLayout>());
+		Host.Holds<ReportTable>(t => t.gameObject.AddComponent<ReportLayout>());
+		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}

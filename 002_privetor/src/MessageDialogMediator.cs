@@ -88,6 +88,7 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		};
 		InitList();
 		InitDetails();
+		InitReport();
 		SwapPanel.BackHomeHandler += delegate { OpenList(); };
 
 		MessageProxy.DownloadMessages();
@@ -120,6 +121,8 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		handlers["UpdateData"] = (sender, e) => { };
 		Messages.SetHandlers(handlers);
 
+		// A tab lists its mails.
+		Messages.Navigation.ButtonSelected += (sender, e) => Messages.SetContent(e.SelectedButtonIndex);
 		Messages.ComposeButtonPressed += delegate { DialogsProxy.OpenDialog("composeMessageDialog"); };
 		Messages.EditButtonPressed += delegate { SetEditStatus(true); };
 		Messages.QuitEditButtonPressed += delegate { SetEditStatus(false); };
@@ -221,6 +224,35 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		};
 		Details.OpenNextMessageButtonClicked += delegate { OpenNeighbour(1); };
 		Details.OpenPrevMessageButtonClicked += delegate { OpenNeighbour(-1); };
+	}
+
+	/// <summary>
+	/// A battle report's coordinate links (its own and its armies', made as it is shown) show the
+	/// map there; its details button asks for the battle's rounds.
+	/// </summary>
+	private void InitReport()
+	{
+		ReportView report = DialogContentComponent.ReportView;
+		report.LinkButtonCLicked += ShowOnMap;
+		report.ReportSpyrHandler += delegate
+		{
+			if (report.reportSpy != null)
+				report.reportSpy.LinkButtonCLicked += ShowOnMap;
+		};
+		report.ReportArmyHandler += delegate
+		{
+			foreach (ReportArmy army in new[] { report.attackerArmy, report.defenderArmy })
+				if (army != null)
+					army.LinkButtonCLicked += ShowOnMap;
+		};
+		report.MoreDetaiClickHandler = (id, stamp) => MessageProxy.LoadMoreDetailReport(id, stamp);
+	}
+
+	private void ShowOnMap(object sender, ListItem.ItemEventArgs e)
+	{
+		UIButtonLink link = e.body as UIButtonLink;
+		SendNotification("mapcommand", new Dictionary<string, int> { { "x", link.x }, { "y", link.y } });
+		DialogsProxy.CloseAllDialogs();
 	}
 
 	private static MessageVO MessageOf(ListItem.ItemEventArgs e)

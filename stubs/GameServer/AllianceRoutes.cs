@@ -688,11 +688,16 @@ namespace StandInServer
 				{ "report_notifications", mails }, { "category", "all" }, { "message_ids", new Dictionary<string, object> { { "max_msg_id", 2 }, { "max_sys_msg_id", 0 } } } } } });
 		}
 
+		// messages.json: a mail to a player of the realm by name, or to the player's alliance.
 		Reply SendMail(Request request)
 		{
 			string to = request.Param("player_name");
-			if (request.Param("alliance_id") == null && to != LEADER_NAME && to != APPLICANT_NAME && to != "Player")
-				return Reply.Error(404, "no player named " + to);
+			string allianceId = request.Param("alliance_id");
+			if (allianceId == null && string.IsNullOrEmpty(to))
+				return Reply.Error(422, "The mail needs a recipient.");
+			lock (m_AllianceLock)
+				if (allianceId != null ? allianceId != m_PlayerAlliance.ToString() : !PLAYER_NAMES.ContainsValue(to))
+					return Reply.Error(404, "no player named " + to);
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "result", new Dictionary<string, object> {
 				{ "message_ids", new Dictionary<string, object> { { "max_msg_id", 2 }, { "max_sys_msg_id", 0 } } } } } });
 		}

@@ -399,4 +399,46 @@ public class AllianceTests : GameTest
 		Until(() => Count("POST api/block_player 200") > unblocks && !Chat.GetPlayerMuteStatus(GameServer.NEWCOMER_ID), "not unmuted");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 37: the chrome's mail button lists the leader's mail; the player reads it and replies
+	// (refused while the reply names no one), finds the reply in the sent tab, and opens the battle
+	// report, whose lost troops the built sanctuary revives (the report offers no recovery).
+	[Fact]
+	public void AMailIsReadAndAnsweredAndTheBattleReportOpened()
+	{
+		Chrome.SendMessage("OpenMessageListDialog");
+		MessageDialog mail = Open<MessageDialog>("messageDialog");
+		Func<MessageListItem[]> rows = () => mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().ToArray();
+		Until(() => rows().Length == 1, "no mail");
+		Press(rows()[0].bgButton);
+		DefaultMessageDetails read = mail.MessageDetails;
+		Until(() => read.Subject.text.EndsWith(": Hello"), "the mail is not shown");
+		Assert.True(read.SenderName.text.EndsWith(": " + GameServer.LEADER_NAME));
+
+		Press(read.ReplyButton);
+		ComposeMessageDialog reply = Open<ComposeMessageDialog>("composeMessageDialog");
+		Assert.Equal("Re: Hello", reply.SubjectInput.text);
+		Type(reply.BodyInput, "Thanks.");
+		Type(reply.ToInput, string.Empty);
+		Press(reply.SendButton);
+		Until(() => Requested("POST api/messages.json 422"), "no refusal");
+		Assert.True(IsOpen("composeMessageDialog"));
+		Type(reply.ToInput, GameServer.LEADER_NAME);
+		Press(reply.SendButton);
+		Until(() => !IsOpen("composeMessageDialog"), "not sent");
+
+		PressClose("messageDialog");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the mail stays open");
+		Chrome.SendMessage("OpenMessageListDialog");
+		mail = Open<MessageDialog>("messageDialog");
+		Press(mail.Messages.Navigation.GetButtonAt(2));
+		Until(() => rows().Length == 1 && rows()[0].messageVo.message_subject == "Re: Hello", "no sent mail");
+		Press(mail.Messages.Navigation.GetButtonAt(1));
+		Until(() => rows().Length == 1 && rows()[0].messageVo.message_type == "BattleReport", "no report");
+		Press(rows()[0].bgButton);
+		ReportArmy mine = null;
+		Until(() => (mine = mail.ReportView.attackerArmy) != null, "the report is not shown");
+		Assert.True(mine.RecoverTemplate.activeSelf && !mine.RecoverTemplate.transform.Find("BtnRecover").gameObject.activeSelf);
+		Assert.Empty(Host.Exceptions);
+	}
 }
