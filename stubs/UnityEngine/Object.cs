@@ -147,6 +147,8 @@ namespace UnityEngine {
 			}
 			Behaviour sb = src as Behaviour;
 			if (sb != null) ((Behaviour)dst).m_Enabled = sb.m_Enabled;
+			Animation sa = src as Animation;
+			if (sa != null) ((Animation)dst).CopyClips(sa);
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map) {
