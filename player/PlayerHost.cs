@@ -147,6 +147,13 @@ public static class PlayerHost
 		Host.Holds<ReportTitle>(t => t.gameObject.AddComponent<ReportLayout>());
 		Host.Holds<ReportTable>(t => t.gameObject.AddComponent<ReportLayout>());
 		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
+		// Founding the alliance base: the tile's create button, the requirements' create button.
+		Host.Holds<AllianceBaseCreateStepFirst>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
+		Host.Holds<AllianceBaseCreateStepSecond>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
+		// The alliance base's scene (an asset bundle) holds its home view; a building's model is
+		// set as it loads (the building prefab leaves it empty).
+		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));
+		Host.NotSaved(typeof(CityBuilding), "mainBuilding");
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The alliance base scene's view: the base's buildings in their slots over the ground, with the
-/// water around them, and its hospital showing whether troops can be healed.
+/// The alliance base scene's view: the base's buildings (as the base's details list them) in their
+/// slots over the ground, with the water around them, and its hospital showing whether troops can
+/// be healed.
 /// </summary>
 public class AllianceBaseHome : SlotBuildComponent
 {
@@ -25,6 +26,27 @@ public class AllianceBaseHome : SlotBuildComponent
 				AssetManager.Instance.UnloadAsset<GameObject>("CityWater", this, false);
 			}
 		}, this, string.Empty);
+	}
+
+	/// <summary>
+	/// The base's buildings, each in its slot.
+	/// </summary>
+	protected override void Refresh(CityVO city)
+	{
+		AllianceBaseInfoVO home = AllianceBaseProxy.Instance.AllianceBaseInstanceVO;
+		foreach (BuildingVO building in home.buildings)
+		{
+			AddBuilding(building.slot, building.location, building.type, building.level);
+		}
+	}
+
+	public override void RefreshSlot(int slot, string location, CityVO city)
+	{
+		BuildingVO building = AllianceBaseProxy.Instance.GetBuildingVO(slot);
+		if (building != null)
+		{
+			AddBuilding(slot, location, building.type, building.level);
+		}
 	}
 
 	/// <summary>

@@ -52,6 +52,8 @@ namespace StandInServer
 		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>>();
 		int? m_RequestEndAt;
 		bool m_HasAllianceBase;
+		int m_BaseX, m_BaseY;
+		public const int BASE_MIGHT = 1000;
 		// The players the player blocked, by kind (1 chat, 2 mail), with when (Unix seconds).
 		readonly Dictionary<int, Dictionary<int, int>> m_Blocked = new Dictionary<int, Dictionary<int, int>> { { 1, new Dictionary<int, int>() }, { 2, new Dictionary<int, int>() } };
 		int m_SignInCounter;
@@ -553,7 +555,8 @@ namespace StandInServer
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "status", true }, { "result", AllianceBaseJson() } });
 		}
 
-		// Only the alliance's overlord founds its base, once.
+		// Only the alliance's overlord founds its base, once, on a tile, with the alliance's might
+		// the base's table asks (alliancebase_creat).
 		Reply BuildAllianceBase(Request request)
 		{
 			lock (m_AllianceLock) {
@@ -561,7 +564,11 @@ namespace StandInServer
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "Only the overlord can found the alliance base." } });
 				if (m_HasAllianceBase)
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance already has a base." } });
+				if ((long)AllianceJson(PlayersAlliance())["might"] < BASE_MIGHT)
+					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance is too weak for a base." } });
 				m_HasAllianceBase = true;
+				int.TryParse(request.Param("x"), out m_BaseX);
+				int.TryParse(request.Param("y"), out m_BaseY);
 			}
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "status", true }, { "result", AllianceBaseJson() } });
 		}
@@ -833,10 +840,9 @@ namespace StandInServer
 		int m_GiftPoints;
 		readonly Dictionary<string, long> m_BaseResources = new Dictionary<string, long> { { "food", 1000 }, { "wood", 1000 }, { "stone", 1000 }, { "ore", 1000 }, { "gold", 1000 } };
 		readonly Dictionary<string, int> m_BaseItems = new Dictionary<string, int>();
-		readonly List<Dictionary<string, object>> m_BaseBuildings = new List<Dictionary<string, object>> {
-			new Dictionary<string, object> { { "id", 1 }, { "slot", 1 }, { "type", "ScienceCenter" }, { "level", 1 }, { "location", "alliancebase" } },
-			new Dictionary<string, object> { { "id", 2 }, { "slot", 2 }, { "type", "Grotto" }, { "level", 1 }, { "location", "alliancebase" } },
-			new Dictionary<string, object> { { "id", 3 }, { "slot", 3 }, { "type", "Shop" }, { "level", 1 }, { "location", "alliancebase" } } };
+		// The base's buildings, each at level 1 in a slot of its own once founded.
+		readonly List<Dictionary<string, object>> m_BaseBuildings = new[] { "Fortress", "Shop", "ScienceCenter", "Warehouse", "Hospital", "Grotto" }.Select((type, slot) =>
+			new Dictionary<string, object> { { "id", slot + 1 }, { "slot", slot }, { "type", type }, { "level", 1 }, { "location", "alliance_base" } }).ToList();
 		readonly Dictionary<string, int> m_BaseResearch = new Dictionary<string, int>();
 		readonly List<Dictionary<string, object>> m_BaseJobs = new List<Dictionary<string, object>>();
 		readonly List<Dictionary<string, object>> m_BaseLog = new List<Dictionary<string, object>>();

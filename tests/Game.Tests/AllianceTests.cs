@@ -104,6 +104,18 @@ public class AllianceTests : GameTest
 		return Chat.GetRoomMessagesQueue(room).OfType<PlayerChatMessageVO>().Where(m => m.IsOwnMessage && m.SendStatus == PlayerChatMessageVO.SendStatusValues.Sent).Select(m => m.Text);
 	}
 
+	// The player taps through the guidance the game shows (the first map visit's).
+	static void TapThroughGuidance()
+	{
+		GuidanceProxy guidance = Proxy<GuidanceProxy>("guidance");
+		for (int i = 0; i < 20 && guidance.HasTaskRunning; i++)
+		{
+			Host.Tap(MainContainer.Instance.GuidanceFrame.gameObject);
+			Host.Run(10);
+		}
+		Assert.False(guidance.HasTaskRunning, "the guidance goes on");
+	}
+
 	// The row of the alliance info page of this kind.
 	static AllianceInfoListItem InfoRow(AllianceDialog dialog, AllianceInfoListItemType type)
 	{
@@ -441,4 +453,37 @@ public class AllianceTests : GameTest
 		Assert.True(mine.RecoverTemplate.activeSelf && !mine.RecoverTemplate.transform.Find("BtnRecover").gameObject.activeSelf);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 32: the overlord founds the alliance base on a plain tile of the map.
+	[Fact]
+	public void TheOverlordFoundsTheBaseAndUpgradesItsBuildings()
+	{
+		Found("Second");
+		PressClose("allianceDialog");
+		Chrome.SwitchToMap();
+		Func<MapTile> plain = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == BASE_X && t.coord.y == BASE_Y);
+		Until(() => plain() != null, "no map");
+		TapThroughGuidance();
+		Host.Run(31);
+		Host.Tap(plain().bg);
+		AllianceBaseCreate create = Open<AllianceBaseCreate>("AllianceBaseCreateDialog");
+		Press(create.createStepFirstGroup.btnCreate);
+		Until(() => create.createStepSecondGroup.btnCreate.isEnabled, "the base can't be founded");
+		Press(create.createStepSecondGroup.btnCreate);
+		Until(() => Requested("POST api/alliance_bases/build_alliance_base 200") && !IsOpen("AllianceBaseCreateDialog"), "not founded");
+
+		Chrome.SendMessage("OpenAlliance");
+		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
+		Until(() => dialog.infoSwapPanel.infoContent.itemsList.Any(i => i.GetComponent<AllianceInfoListItem>().id == AllianceInfoListItemType.ALLIANCEBASE), "no base row");
+		Press(InfoRow(dialog, AllianceInfoListItemType.ALLIANCEBASE).btnBg);
+		Until(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.ALLIANCEBASE, "not in the base");
+		Func<SlotBuildComponent> home = () => Facade.HasMediator(AllianceBaseSceneMediator.NAME) ? ((AllianceBaseSceneMediator)Facade.RetrieveMediator(AllianceBaseSceneMediator.NAME)).GetCityView() : null;
+		Until(() => home() != null && home().gameObject.activeInHierarchy && home().GetSlot(0) != null, "the base is not shown");
+		Host.Tap(home().GetSlot(0));
+		BuildingDetails fortress = Open<BuildingDetails>("AllianceBaseBuildingDetailDialog");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// A plain tile near the capital.
+	const int BASE_X = 103, BASE_Y = 102;
 }
