@@ -63,6 +63,19 @@ public class TableView : ScrollView
 		dragPanel.movingHandler += OnPanelMoved;
 	}
 
+	/// <summary>
+	/// A table given its data source before it starts shows its rows then (a mediator may set the
+	/// source and leave the first load to the table).
+	/// </summary>
+	protected override void Start()
+	{
+		base.Start();
+		if (numOfRows != null && itemForRowAtIndexPath != null && rows.Count == 0)
+		{
+			ReloadData();
+		}
+	}
+
 	private bool Vertical
 	{
 		get { return arrangement == Arrangement.Vertical; }
