@@ -154,6 +154,11 @@ public static class PlayerHost
 		// set as it loads (the building prefab leaves it empty).
 		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));
 		Host.NotSaved(typeof(CityBuilding), "mainBuilding");
+		// A donation row's button, and its count list (a popup list shows its choice in its label)
+		// showing its first count.
+		Host.Holds<AlliaceDonateListItem>(i => Sends(i.gameObject, "OnClickDonate", i.donateButton.transform));
+		Host.Saves(typeof(UIPopupList), "textLabel", typeof(UILabel));
+		Host.Holds<AlliaceDonateListItem>(i => i.popupList.selection = "x1");
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}

@@ -939,6 +939,8 @@ namespace StandInServer
 
 		// ---- the alliance base ----
 
+		// The base's jobs whose time is up are done, each told to the players on the socket
+		// (finish_alliance_job).
 		void FinishBaseJobs()
 		{
 			foreach (Dictionary<string, object> job in m_BaseJobs.Where(j => (int)j["run_at"] <= Now()).ToList()) {
@@ -947,7 +949,16 @@ namespace StandInServer
 					m_BaseBuildings.Find(b => (string)b["type"] == (string)job["building_type"])["level"] = job["level"];
 				else
 					m_BaseResearch[(string)job["alliance_research_type"]] = (int)job["level"];
+				TellBaseJob("finish_alliance_job", job);
 			}
+		}
+
+		// A base job started or done, with the base after it, to the players on the socket.
+		void TellBaseJob(string what, Dictionary<string, object> job)
+		{
+			Dictionary<string, object> told = new Dictionary<string, object> { { "job_id", job["id"] }, { "details", AllianceBaseJson() } };
+			foreach (SocketSession session in Sessions)
+				if (session.Logined) session.SendJson(what, told);
 		}
 
 		// A building or research goes up a level: one job of each queue at a time, the members of
@@ -969,7 +980,7 @@ namespace StandInServer
 				foreach (string r in BASE_RESOURCES) m_BaseResources[r] -= BASE_LEVEL_COST * level;
 				Dictionary<string, object> job = new Dictionary<string, object> {
 					{ "id", m_NextBaseJob++ }, { "queue", queue }, { "level", level }, { "duration", BASE_LEVEL_SECONDS * level },
-					{ "run_at", Now() + BASE_LEVEL_SECONDS * level } };
+					{ "run_at", Now() + BASE_LEVEL_SECONDS * level }, { "location", "alliance_base" } };
 				if (building) {
 					job["building_type"] = type;
 					job["slot"] = target["slot"];
@@ -979,6 +990,8 @@ namespace StandInServer
 				}
 				m_BaseJobs.Add(job);
 				LogBase(building ? "upgrade_building" : "upgrade_research", level, type);
+				TellBaseJob("create_alliance_job", job);
+				new System.Threading.Timer(state => { lock (m_AllianceLock) FinishBaseJobs(); }, null, (BASE_LEVEL_SECONDS * level + 1) * 1000, System.Threading.Timeout.Infinite);
 				return Reply.Json(new Dictionary<string, object> { { "status", true }, { "job_id", job["id"] }, { "details", AllianceBaseJson() }, { "result", AllianceBaseJson() } });
 			}
 		}

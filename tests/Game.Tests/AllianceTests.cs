@@ -481,6 +481,23 @@ public class AllianceTests : GameTest
 		Until(() => home() != null && home().gameObject.activeInHierarchy && home().GetSlot(0) != null, "the base is not shown");
 		Host.Tap(home().GetSlot(0));
 		BuildingDetails fortress = Open<BuildingDetails>("AllianceBaseBuildingDetailDialog");
+		Press(fortress.ConstructButton.transform);
+		Until(() => AllianceBaseProxy.Instance.GetBuildingJob("Fortress") != null, "the fortress is not upgraded");
+		Assert.True(Requested("POST api/alliance_bases/upgrade_building 200"));
+
+		Host.Tap(home().GetSlot(0));
+		Press(Open<BuildingDetails>("AllianceBaseBuildingDetailDialog").DonateButton.transform);
+		AllianceDonatePanel donations = Open<AllianceDonatePanel>("allianceDonatePanel");
+		Func<string, AlliaceDonateListItem> row = thing => donations.tabView.VisibleItems.OfType<AlliaceDonateListItem>().First(i => i.itemNam == thing);
+		Until(() => donations.tabView.DataCount == 5, "no donations");
+		Assert.False(row(GameServer.GIFT_ITEM).donateButton.GetComponent<UIImageButton>().isEnabled);
+		foreach (string resource in new[] { "food", "wood" })
+		{
+			int donated = Count("POST api/alliance_bases/donate 200");
+			Press(row(resource).donateButton.transform);
+			Until(() => Count("POST api/alliance_bases/donate 200") > donated, resource + " not donated");
+		}
+		Until(() => Player.alliance_tokens == 2, "no tokens");
 		Assert.Empty(Host.Exceptions);
 	}
 
