@@ -159,6 +159,12 @@ public static class PlayerHost
 		Host.Holds<AlliaceDonateListItem>(i => Sends(i.gameObject, "OnClickDonate", i.donateButton.transform));
 		Host.Saves(typeof(UIPopupList), "textLabel", typeof(UILabel));
 		Host.Holds<AlliaceDonateListItem>(i => i.popupList.selection = "x1");
+		// The alliance research dialog's research tab is its research pages (list and detail): the
+		// list's row template is a research row, the detail scrolls and researches by its button.
+		Host.Holds<AllianceResearchPanel>(p => { p.ConquestListPrefab = p.researchSwapPanel; p.researchSwapPanel.AddComponent<AllianceResearchSwappanel>(); });
+		Host.Saves(typeof(AllianceResearchListPanel), "itemTemplate", typeof(AllianceResearchListItem));
+		Host.Holds<AllianceResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AllianceResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton));
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}

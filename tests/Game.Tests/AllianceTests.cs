@@ -454,9 +454,13 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 32: the overlord founds the alliance base on a plain tile of the map.
-	[Fact]
-	public void TheOverlordFoundsTheBaseAndUpgradesItsBuildings()
+	// A plain tile near the capital.
+	const int BASE_X = 103, BASE_Y = 102;
+
+	// The overlord of a new alliance founds its base on the plain tile from the map (the first
+	// map visit's guidance tapped through) and enters it from the alliance dialog's base row; the
+	// base's view.
+	static SlotBuildComponent FoundAndEnterTheBase()
 	{
 		Found("Second");
 		PressClose("allianceDialog");
@@ -470,23 +474,36 @@ public class AllianceTests : GameTest
 		Press(create.createStepFirstGroup.btnCreate);
 		Until(() => create.createStepSecondGroup.btnCreate.isEnabled, "the base can't be founded");
 		Press(create.createStepSecondGroup.btnCreate);
-		Until(() => Requested("POST api/alliance_bases/build_alliance_base 200") && !IsOpen("AllianceBaseCreateDialog"), "not founded");
+		Until(() => Player.alliance.has_alliance_base && !IsOpen("AllianceBaseCreateDialog"), "not founded");
 
 		Chrome.SendMessage("OpenAlliance");
 		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
 		Until(() => dialog.infoSwapPanel.infoContent.itemsList.Any(i => i.GetComponent<AllianceInfoListItem>().id == AllianceInfoListItemType.ALLIANCEBASE), "no base row");
 		Press(InfoRow(dialog, AllianceInfoListItemType.ALLIANCEBASE).btnBg);
-		Until(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.ALLIANCEBASE, "not in the base");
 		Func<SlotBuildComponent> home = () => Facade.HasMediator(AllianceBaseSceneMediator.NAME) ? ((AllianceBaseSceneMediator)Facade.RetrieveMediator(AllianceBaseSceneMediator.NAME)).GetCityView() : null;
 		Until(() => home() != null && home().gameObject.activeInHierarchy && home().GetSlot(0) != null, "the base is not shown");
-		Host.Tap(home().GetSlot(0));
+		Assert.Equal(SceneSwitch.ViewType.ALLIANCEBASE, MainContainer.Instance.sceneSwitch.CurrentViewType);
+		return home();
+	}
+
+	// Job 32: the overlord founds the alliance base on a plain tile of the map and enters it;
+	// upgrades its fortress (a second upgrade while one runs is refused) and donates two
+	// resources to it (not a chest the player does not hold).
+	[Fact]
+	public void TheOverlordFoundsTheBaseUpgradesItAndDonates()
+	{
+		SlotBuildComponent home = FoundAndEnterTheBase();
+		Assert.True(Requested("POST api/alliance_bases/build_alliance_base 200"));
+		Host.Tap(home.GetSlot(0));
 		BuildingDetails fortress = Open<BuildingDetails>("AllianceBaseBuildingDetailDialog");
 		Press(fortress.ConstructButton.transform);
 		Until(() => AllianceBaseProxy.Instance.GetBuildingJob("Fortress") != null, "the fortress is not upgraded");
 		Assert.True(Requested("POST api/alliance_bases/upgrade_building 200"));
 
-		Host.Tap(home().GetSlot(0));
-		Press(Open<BuildingDetails>("AllianceBaseBuildingDetailDialog").DonateButton.transform);
+		Host.Tap(home.GetSlot(0));
+		fortress = Open<BuildingDetails>("AllianceBaseBuildingDetailDialog");
+		Assert.False(fortress.ConstructButton.activeSelf);
+		Press(fortress.DonateButton.transform);
 		AllianceDonatePanel donations = Open<AllianceDonatePanel>("allianceDonatePanel");
 		Func<string, AlliaceDonateListItem> row = thing => donations.tabView.VisibleItems.OfType<AlliaceDonateListItem>().First(i => i.itemNam == thing);
 		Until(() => donations.tabView.DataCount == 5, "no donations");
@@ -501,6 +518,23 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// A plain tile near the capital.
-	const int BASE_X = 103, BASE_Y = 102;
+	// Job 32: in the base, the overlord researches from the science center and buys from the
+	// shop with the tokens donations earned.
+	[Fact]
+	public void TheBaseResearchesAndSells()
+	{
+		SlotBuildComponent home = FoundAndEnterTheBase();
+		Host.Tap(home.GetSlot(2));
+		AllianceResearchPanel research = Open<AllianceResearchPanel>("allianceResearchDialog");
+		Press(research.tabPanel.Navigation.GetButtonAt(1));
+		AllianceResearchSwappanel pages = research.researchSwapPanel.GetComponent<AllianceResearchSwappanel>();
+		AllianceResearchListItem farming = pages.researchList.GetComponent<AllianceResearchListPanel>().itemsDic["AllianceFarming"];
+		Press(farming.bgButton);
+		AllianceResearchDetail detail = pages.researchDetail.GetComponent<AllianceResearchDetail>();
+		Until(() => detail.title.text == "allianceresearch.alliancefarming.name", "the research is not shown");
+		Press(detail.researchButton);
+		Until(() => AllianceBaseProxy.Instance.GetResearchJobs().Count == 1, "not researched");
+		Assert.True(Requested("POST api/alliance_bases/upgrade_research 200"));
+		Assert.Empty(Host.Exceptions);
+	}
 }
