@@ -84,6 +84,14 @@ public static class PlayerHost
 			Part(owner, typeof(T).Name + i).gameObject.AddComponent<T>();
 	}
 
+	// A button on while its text fields hold text (a prefab's CheckInput).
+	static void OnWithText(UIImageButton button, params UIInput[] inputs)
+	{
+		CheckInput check = button.gameObject.AddComponent<CheckInput>();
+		check.imageButton = button;
+		check.inputs = inputs;
+	}
+
 	// An animation's clips of a length, each ending with an event.
 	static void Clips(Animation animation, float length, string endEvent, params string[] names)
 	{
@@ -214,6 +222,8 @@ public static class PlayerHost
 	{
 		// The main scene's UI root (the chat bars lay out by its width).
 		Host.Holds<MainContainer>(m => m.gameObject.AddComponent<UIRoot>());
+		// The main container's background button is the chrome chat bar's.
+		Host.Holds<MainContainer>(m => m.backgroundButton = m.mainchrome.chatBar.MainContainer.BackgroundButton);
 		// The no-alliance pages' buttons: create, the alliance list, the recommended alliance's join.
 		Host.Holds<NoAlliancePanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "AllianceList", p.btnJoinAlliance, "JoinAlliance", p.btnRecommend, "OnOK", p.btnOK));
 		Host.Holds<NoAllianceNoRecommendPanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "JoinAlliance", p.btnJoinAlliance));
@@ -228,14 +238,50 @@ public static class PlayerHost
 		// The alliance dialog: the info page's rows, the card of a player asking to join.
 		Host.Holds<AllianceInfoListItem>(i => Sends(i.gameObject, "ClickHandler", i.btnBg));
 		Host.Holds<AllianceRequestMemberInfo>(c => Sends(c.gameObject, "Reject", c.rejectButton, "Approve", c.approveButton, "Mabey", c.mabeyButton, "Forward", c.forwardButton));
+		// The alliance info page's sign-in and flag buttons; the sign-in dialog's button and chests.
+		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton));
+		Host.Holds<AllianceSignInDialog>(d => Sends(d.gameObject, "AllianceSignInReward", d.signInBtn, "OnClickChestOne", d.chestTipOne, "OnClickChestTwo", d.chestTipTwo, "OnClickChestThree", d.chestTipThree));
 		// A gift's open and clear (once expired) buttons.
 		Host.Holds<AllianceGiftItem>(i => Sends(i.gameObject, "Open", i.btnOpen, "Clear", i.btnClear));
 		// The alliance list tab's search, the diplomacy choices and their save.
 		Host.Holds<AllianceSearchAllPanel>(p => Sends(p.gameObject, "SearchAlliance", p.lblSearch));
 		Host.Holds<SetDiplomaticPanel>(p => Sends(p.gameObject, "OnFriendly", p.lblFriendly, "OnNeutral", p.lblNeutral, "OnHottile", p.lblHottile, "OnSave", p.lblSave));
-		// The alliance wall's send button, on while its text field holds text.
+		// The alliance wall's and the chat's send buttons, on while their text field holds text.
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
-		Host.Holds<AllianceWallTabPanel>(w => { CheckInput check = w.gameObject.AddComponent<CheckInput>(); check.imageButton = w.btnSend; check.inputs = new[] { w.txtInput }; });
+		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
+		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
+		// The chat player card's buttons tell the card which was pressed.
+		Host.Holds<ChatPlayerDetails>(c => Sends(c.gameObject, "OnButtonClicked", c.ViewAllianceButton, "OnButtonClicked", c.PrivateChatButton,
+			"OnButtonClicked", c.SendMessageButton, "OnButtonClicked", c.ReportAbuseButton, "OnButtonClicked", c.MuteButton));
+		// The block list's edit, cancel and delete buttons; a row's check box checks it.
+		Host.Holds<BlockListDialog>(d => Sends(d.gameObject, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton, "OnDeleteSelectButtonPressed", d.DeleteButton));
+		Host.Holds<BlockListItem>(i => { i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActive"; });
+		// The mail list's buttons; a row opens its mail.
+		Host.Holds<MessageListDialog>(d => Sends(d.gameObject, "OnComposeButtonPressed", d.ComposeButton, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
+			"OnDeleteSelectButtonPressed", d.DeleteButton, "OnDeleteAllPressed", d.DeleteAllButton, "OnMarkAsReadButtonPressed", d.MarkButton));
+		Host.Holds<MessageListItem>(i => Sends(i.gameObject, "OpenDetails", i.bgButton));
+		// A report's table, its title and its armies are laid out; the army prefab holds an army.
+		Host.Holds<ReportTitle>(t => t.gameObject.AddComponent<ReportLayout>());
+		Host.Holds<ReportTable>(t => t.gameObject.AddComponent<ReportLayout>());
+		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
+		// Founding the alliance base: the tile's create button, the requirements' create button.
+		Host.Holds<AllianceBaseCreateStepFirst>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
+		Host.Holds<AllianceBaseCreateStepSecond>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
+		// The alliance base's scene (an asset bundle) holds its home view; a building's model is
+		// set as it loads (the building prefab leaves it empty).
+		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));
+		Host.NotSaved(typeof(CityBuilding), "mainBuilding");
+		// A donation row's button, and its count list (a popup list shows its choice in its label)
+		// showing its first count.
+		Host.Holds<AlliaceDonateListItem>(i => Sends(i.gameObject, "OnClickDonate", i.donateButton.transform));
+		Host.Saves(typeof(UIPopupList), "textLabel", typeof(UILabel));
+		Host.Holds<AlliaceDonateListItem>(i => i.popupList.selection = "x1");
+		// The alliance research dialog's research tab is its research pages (list and detail): the
+		// list's row template is a research row, the detail scrolls and researches by its button.
+		Host.Holds<AllianceResearchPanel>(p => { p.ConquestListPrefab = p.researchSwapPanel; p.researchSwapPanel.AddComponent<AllianceResearchSwappanel>(); });
+		Host.Saves(typeof(AllianceResearchListPanel), "itemTemplate", typeof(AllianceResearchListItem));
+		Host.Holds<AllianceResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AllianceResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton));
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}

@@ -70,7 +70,7 @@ public class TableView : ScrollView
 	protected override void Start()
 	{
 		base.Start();
-		if (numOfRows != null)
+		if (numOfRows != null && itemForRowAtIndexPath != null && rows.Count == 0)
 		{
 			ReloadData();
 		}
