@@ -93,8 +93,9 @@ namespace UnityEngine {
 		public Color color { get; set; } = Color.white;
 	}
 
+	// A line of two positions until told otherwise, as Unity's.
 	public class LineRenderer : Renderer {
-		Vector3[] m_Positions = new Vector3[0];
+		Vector3[] m_Positions = new Vector3[2];
 		internal float m_StartWidth = 1f, m_EndWidth = 1f;
 		internal Color m_StartColor = Color.white, m_EndColor = Color.white;
 		public void SetVertexCount(int count) { Array.Resize(ref m_Positions, Math.Max(0, count)); }
