@@ -64,6 +64,22 @@ public static class PlayerHost
 		}
 	}
 
+	// So many blank children of a part.
+	static void Children(Transform parent, int count)
+	{
+		for (int i = 0; i < count; i++)
+			new GameObject(parent.name + i).transform.parent = parent;
+	}
+
+	// Parts of an object that its prefab holds under a child of their own.
+	static void Group(Transform owner, string child, params Component[] parts)
+	{
+		Transform group = new GameObject(child).transform;
+		group.parent = owner;
+		foreach (Component part in parts)
+			part.transform.parent = group;
+	}
+
 	// An animation's clips of a length, each ending with an event.
 	static void Clips(Animation animation, float length, string endEvent, params string[] names)
 	{
@@ -135,6 +151,12 @@ public static class PlayerHost
 		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "OnClickEditButton", c.btnEdit, "OnClickQuitEditButton", c.btnQuitEdit, "OnClickSubmitButton", c.btnDone));
 		Host.Holds<BookmarkItem>(i => Sends(i.gameObject, "OnClickDelete", i.btnDelete, "OnClickDetail", i.btnDetail));
 		Host.Holds<BookmarkItem>(i => i.checkDelete.eventReceiver = i.gameObject);
+		// A march's troop row shows its advancement badge (level and quality) as a part of its own.
+		Host.Holds<TroopUnitListItem>(i => Group(i.transform, "advBadge", i.troopAdvLv, i.troopAdvSprite));
+		// A march line's army has twelve places for soldiers.
+		Host.Holds<MarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
+		// The march dialog's back, next and march buttons.
+		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}
 
 	static void Commerce()

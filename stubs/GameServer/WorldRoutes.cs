@@ -44,6 +44,9 @@ namespace StandInServer
 
 		partial void AddWorldRoutes()
 		{
+			// The capital keeps spies to scout the map with; the manifest has the spy.
+			lock (City.Lock) City.Units["Spy"] = 20;
+			ManifestParts.Add(manifest => manifest.units.Add(Unit("Spy", 15, 40, new ManifestUnitStats { life = 10, melee = 1, defense = 1, speed = 600, might = 1 })));
 			// The login's player holds his bookmarks (read until the bookmark list is loaded).
 			PlayerParts.Add(player => { lock (m_WorldLock) player["bookmarks"] = BookmarkSet(); });
 			Routes["api/map/simple.json"] = MapSimple;

@@ -90,4 +90,76 @@ public class WorldTests : GameTest
 		Assert.Equal(2, requests.Count(r => r == "POST api/bookmarks.json 200"));
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// The player taps a tile and presses one of its popup's buttons: the march dialog opens.
+	static MarchSwapPanel MarchFrom(int x, int y, Func<MapPop, Component> button)
+	{
+		Press(button(TapTile(x, y)));
+		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march dialog");
+		return Shown<MarchSwapPanel>();
+	}
+
+	// The player presses next up to the troop page and types the troops into their rows.
+	static void ChooseTroops(MarchSwapPanel march, params object[] typesAndCounts)
+	{
+		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
+			Press(march.nextButton);
+		Assert.Equal("selectTroopList", march.CurrentPageID);
+		for (int i = 1; march.selectTroopsList.GetItem(i) != null; i++)
+		{
+			TroopUnitListItem row = march.selectTroopsList.GetItem(i).GetComponent<TroopUnitListItem>();
+			int at = Array.IndexOf(typesAndCounts, row.type);
+			if (at >= 0) row.inputTroopNum.text = typesAndCounts[at + 1].ToString();
+		}
+	}
+
+	// The march the server took last: its type and its troops.
+	string LastMarch()
+	{
+		Dictionary<string, object> march;
+		lock (server.City.Lock) march = server.City.Marches[server.City.Marches.Count - 1];
+		return march["march_type"] + " " + march["x"] + "," + march["y"] + " " + string.Join(",", ((Dictionary<string, int>)march["units"]).Select(u => u.Key + "=" + u.Value));
+	}
+
+	// #41: an attack without troops is refused; an attack on a wild with two troop types goes
+	// once its weak attack's warning is answered, and its line is drawn on the map.
+	[Fact]
+	public void AnAttackOnAWildMarchesTwoTroopTypesAndDrawsItsLine()
+	{
+		ShowMap();
+		MarchSwapPanel march = MarchFrom(100, 101, pop => pop.btnAttack);
+		ChooseTroops(march);
+		Press(march.marchButton);
+		Assert.True(IsOpen("marchDialog") && Shown<LoadingSceneConfirmationDialog>() != null, "an attack without troops went on");
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		ChooseTroops(march, "Porter", 4, "Conscript", 30);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Any(l => l.marchVO != null && l.marchVO.x == 100 && l.marchVO.y == 101), 120), "no march line");
+		Assert.Equal("AttackMarch 100,101 Porter=4,Conscript=30", LastMarch());
+		Assert.Equal(70, CityProxy.GetInstance().City.units["Conscript"]);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #41: spies scout a wild; the general and troops reinforce the player's own wild.
+	[Fact]
+	public void SpiesScoutAWildAndTroopsReinforceTheOwnWild()
+	{
+		ShowMap();
+		MarchSwapPanel march = MarchFrom(103, 101, pop => pop.btnSpy);
+		ChooseTroops(march, "Spy", 5);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("SpyMarch"), 120), "no scouts sent");
+		Assert.Equal("SpyMarch 103,101 Spy=5", LastMarch());
+
+		march = MarchFrom(101, 102, pop => pop.btnSpy);
+		Assert.Equal("selectGeneralList", march.CurrentPageID);
+		ChooseTroops(march, "Conscript", 20);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackMarch 101,102"), 120), "no reinforcement sent");
+		Assert.Equal(80, CityProxy.GetInstance().City.units["Conscript"]);
+		Assert.Empty(Host.Exceptions);
+	}
 }
