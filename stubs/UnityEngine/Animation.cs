@@ -86,6 +86,14 @@ namespace UnityEngine {
 			return n;
 		}
 		public void AddClip(AnimationClip clip, string newName) { State(newName, true).m_Clip = clip; }
+		// The clips (and their speeds) of another animation, as a copy of it holds them.
+		internal void CopyClips(Animation original) {
+			foreach (AnimationState s in original.m_States) {
+				AnimationState n = State(s.m_Name, true);
+				n.m_Clip = s.m_Clip;
+				n.speed = s.speed;
+			}
+		}
 		public bool Play() {
 			if (clip == null) return false;
 			AnimationState s = State(clip.name, true);

@@ -147,6 +147,9 @@ namespace UnityEngine {
 			}
 			Behaviour sb = src as Behaviour;
 			if (sb != null) ((Behaviour)dst).m_Enabled = sb.m_Enabled;
+			// A copy of an animation holds the clips of its original.
+			Animation sa = src as Animation;
+			if (sa != null) ((Animation)dst).CopyClips(sa);
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map) {
