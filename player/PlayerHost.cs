@@ -141,8 +141,15 @@ public static class PlayerHost
 
 	static void World()
 	{
-		// The world boss info's ten rank rows.
+		// The world boss info's ten rank rows and its enter and buff buttons; the world boss scene
+		// (its home) and its main panel (with its header), that panel's attack and speed-up buttons
+		// and its board's five rank rows.
 		Host.Saves(typeof(WorldBossInfoPanel), "rankItems", 10);
+		Host.Holds<WorldBossInfoPanel>(p => Sends(p.gameObject, "OnEnter", p.imageBtnEnter, "IncreaseBuffer", p.btnBuyBuff));
+		Host.RegisterPrefab("Scenes/WorldBoss/WorldBoss", typeof(WorldBossHome));
+		Host.Saves(typeof(WorldBossMainBoardsPanel), "rankItemList", 5);
+		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/WorldBoss/WorldBossMainPanel", typeof(WorldBossMainDialog), typeof(WorldBossHeader));
+		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
 		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
 			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
@@ -153,8 +160,9 @@ public static class PlayerHost
 		Host.Holds<BookmarkItem>(i => i.checkDelete.eventReceiver = i.gameObject);
 		// A march's troop row shows its advancement badge (level and quality) as a part of its own.
 		Host.Holds<TroopUnitListItem>(i => Group(i.transform, "advBadge", i.troopAdvLv, i.troopAdvSprite));
-		// A march line's army has twelve places for soldiers.
+		// A march line's army (on the map, at the world boss) has twelve places for soldiers.
 		Host.Holds<MarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
+		Host.Holds<WorldBossMarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}

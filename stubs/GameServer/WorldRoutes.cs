@@ -318,7 +318,7 @@ namespace StandInServer
 		}
 
 		// The world boss event: one boss of BossLevel with BossLife left, fought for an hour by the
-		// player and a rival with a fixed damage. The player sends one march at a time (socket
+		// player and a rival, who has worn it down to its last life. The player sends one march at a time (socket
 		// feature 14); it hits when its job ends, ATTACK_TIME later, for TROOP_DAMAGE a troop raised
 		// by his bought buff, and its troops come home. A march may be sped up by SPEED_UP_SECONDS
 		// up to MAX_SPEED_UP_TIME in all, or finished for INSTANT_FINISH_COST rubies (the capital's).
@@ -333,10 +333,10 @@ namespace StandInServer
 		// Damage that earns the damage chest; ranks 1 to 3 earn the rank chest.
 		public const long DAMAGE_REWARD_LIMIT = 1000;
 		const string RIVAL = "Champion";
-		const long RIVAL_DAMAGE = 5000;
+		const long RIVAL_DAMAGE = 59000;
 
 		public int BossLevel = 3;
-		public long BossLife = 60000;
+		public long BossLife = 1000;
 		long m_BossEndAt = Now() + 3600;
 		int m_BossBuff;
 		long m_BossDamage;
@@ -403,14 +403,16 @@ namespace StandInServer
 			}
 		}
 
-		// A bought buff raises the player's damage by BUFF_STEP percent, up to MAX_BUFF.
+		// A bought buff raises the player's damage by BUFF_STEP percent, up to MAX_BUFF; the first
+		// one is free.
 		Reply BuyBossBuff(Request request)
 		{
 			lock (m_WorldLock) lock (City.Lock) {
-				string refusal = m_BossBuff >= MAX_BUFF ? "worldboss.buff_max" : City.Rubies < BUFF_COST ? "not enough rubies" : null;
+				int cost = m_BossBuff == 0 ? 0 : BUFF_COST;
+				string refusal = m_BossBuff >= MAX_BUFF ? "worldboss.buff_max" : City.Rubies < cost ? "not enough rubies" : null;
 				if (refusal != null)
 					return Reply.Json(new { status = false, error_msg = refusal });
-				City.Rubies -= BUFF_COST;
+				City.Rubies -= cost;
 				m_BossBuff = Math.Min(MAX_BUFF, m_BossBuff + BUFF_STEP);
 				return Reply.Json(new { status = true, result = new { random_buff = BUFF_STEP, final_buff = m_BossBuff, rubies = City.Rubies } });
 			}

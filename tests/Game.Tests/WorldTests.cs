@@ -162,4 +162,37 @@ public class WorldTests : GameTest
 		Assert.Equal(80, CityProxy.GetInstance().City.units["Conscript"]);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// #42: the chrome's world boss button shows the event's ranks; the first buff is free; the
+	// player enters, attacks with his troops, finishes the march at once (its confirmation
+	// answered) and the last hit's result shows his damage and rank.
+	[Fact]
+	public void TheWorldBossIsAttackedWithAFreeBuffAndItsResultShows()
+	{
+		Chrome.SendMessage("ClickWorldBoss");
+		Assert.True(Host.RunUntil(() => IsOpen("WorldBossInfoDialog"), 120), "no world boss info");
+		WorldBossInfoPanel info = Shown<WorldBossInfoPanel>();
+		Assert.Equal("Champion", info.rankItems[0].lblPlayerName.text);
+		Press(info.btnBuyBuff);
+		Assert.True(Host.RunUntil(() => info.lblFinalBuff.text == "5%", 120), "no buff");
+		Assert.Equal(100, PlayerProxy.Instance.PlayerVO.rubies);
+		Press(info.imageBtnEnter);
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WorldBossMainDialog>().Length > 0 && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss");
+
+		Press(Shown<WorldBossMainDialog>().btnAttack.transform);
+		Assert.True(Host.RunUntil(() => IsOpen("worldbossMarchDialog"), 120), "no march dialog");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		ChooseTroops(march, "Porter", 10, "Conscript", 100);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => Chrome.jobView.worldBossMarchTabs.Count == 1, 120), "no march on the job bar");
+		Chrome.jobView.worldBossMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		Host.Run(2);
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		Assert.True(Host.RunUntil(() => IsOpen("WordBossResultDialog"), 300), "no result");
+		WorldBossResultPanel result = Shown<WorldBossResultPanel>();
+		Assert.Equal("2", result.lblRank.text);
+		Assert.Equal("1K", result.lbltotalDamage.text);
+		Assert.Equal(80, PlayerProxy.Instance.PlayerVO.rubies);
+		Assert.Empty(Host.Exceptions);
+	}
 }
