@@ -163,6 +163,8 @@ public static class PlayerHost
 		// A march line's army (on the map, at the world boss) has twelve places for soldiers.
 		Host.Holds<MarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
 		Host.Holds<WorldBossMarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
+		// The field boss panel's go-to button.
+		Host.Holds<FieldBossPanel>(p => Sends(p.gameObject, "GotoMap", p.UIButtonGO.transform));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}

@@ -59,7 +59,7 @@ namespace StandInServer
 
 			Routes["api/wild_bosses/info"] = FieldBossInfo;
 			Routes["api/wild_bosses/boss"] = FieldBoss;
-			Routes["api/wild_bosses/player_availabe_time"] = request => Reply.Json(new { times = 3 });
+			Routes["api/wild_bosses/player_availabe_time"] = request => { lock (m_WorldLock) return Reply.Json(new { times = m_FieldBossAttacks }); };
 			Routes["api/world_bosses/info"] = WorldBossInfo;
 			Routes["api/world_bosses/buy_attack_buff"] = BuyBossBuff;
 			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_ENTER)] = EnterBoss;
@@ -255,6 +255,13 @@ namespace StandInServer
 			if (units.Count == 0)
 				return Reply.Error(422, "no troops");
 			int x = WorldParam(request, "march[x]"), y = WorldParam(request, "march[y]");
+			if (request.Param("march[type]") == ATTACK_WILD_BOSS) {
+				lock (m_WorldLock) {
+					if (x != FIELD_BOSS_X || y != FIELD_BOSS_Y) return Reply.Error(422, "no field boss there");
+					if (m_FieldBossAttacks == 0) return Reply.Error(422, "no attacks left");
+					m_FieldBossAttacks--;
+				}
+			}
 			lock (City.Lock) {
 				City.Settle();
 				foreach (KeyValuePair<string, int> unit in units) {
@@ -296,13 +303,20 @@ namespace StandInServer
 			return Reply.Json(new { status = true, result = new { durations = durations } });
 		}
 
-		// The field boss event: in its round, one boss on the map (the attacks left come apart).
+		// The field boss event: in its round, one boss on the map, which the player may attack
+		// FIELD_BOSS_ATTACKS times.
+		public const int FIELD_BOSS_ATTACKS = 3;
+		const string ATTACK_WILD_BOSS = "AttackWildBossMarch";
+		int m_FieldBossAttacks = FIELD_BOSS_ATTACKS;
+
 		Reply FieldBossInfo(Request request)
 		{
+			int attacks;
+			lock (m_WorldLock) attacks = m_FieldBossAttacks;
 			return Reply.Json(new {
 				status = true,
 				result = new {
-					name = "snowman", picture = "WildBossSnowman", times = 0, max_times = 3,
+					name = "snowman", picture = "WildBossSnowman", times = attacks, max_times = FIELD_BOSS_ATTACKS,
 					roundtime = "00:00", lasttime = 3600, colddowntime = 0,
 					map = new Dictionary<string, int[]> { { FIELD_BOSS_X.ToString(), new[] { FIELD_BOSS_Y } } },
 					items = new string[0], begin_at = Now() - 60, end_at = Now() + 3600, in_round = true,

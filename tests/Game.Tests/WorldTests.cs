@@ -52,8 +52,11 @@ public class WorldTests : GameTest
 		return UnityEngine.Object.FindObjectsOfType<T>().First(t => t.gameObject.activeInHierarchy);
 	}
 
+	// The player presses a button he sees enabled.
 	static void Press(Component button)
 	{
+		UIImageButton image = button.GetComponent<UIImageButton>();
+		Assert.True(button.gameObject.activeInHierarchy && (image == null || image.isEnabled), button.name + " can't be pressed");
 		button.SendMessage("OnClick");
 		Host.Run(2);
 	}
@@ -193,6 +196,32 @@ public class WorldTests : GameTest
 		Assert.Equal("2", result.lblRank.text);
 		Assert.Equal("1K", result.lbltotalDamage.text);
 		Assert.Equal(80, PlayerProxy.Instance.PlayerVO.rubies);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #43: the chrome's field boss panel goes to the map; the boss's tile there shows the attacks
+	// left, and the player's attack on it takes one.
+	[Fact]
+	public void TheFieldBossIsFoundOnTheMapAndAttacked()
+	{
+		Chrome.SendMessage("OnFieldClicked");
+		Assert.True(Host.RunUntil(() => IsOpen("fieldBossPanel"), 120), "no field boss panel");
+		Host.Run(31);
+		Press(Shown<FieldBossPanel>().UIButtonGO.transform);
+		Assert.True(Host.RunUntil(() => !IsOpen("fieldBossPanel") && Tile(GameServer.CAPITAL_X, GameServer.CAPITAL_Y) != null, 300), "no map");
+		Search(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
+		MapPop pop = TapTile(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
+		Assert.True(Host.RunUntil(() => pop.AttTimesLbl.text == "3", 120), "no attacks shown");
+
+		Press(pop.btnAttack);
+		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march dialog");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		ChooseTroops(march, "Conscript", 50);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackWildBossMarch"), 120), "no attack on the boss");
+		Assert.Equal("AttackWildBossMarch 105,105 Conscript=50", LastMarch());
+		Assert.Contains("GET api/wild_bosses/boss 200", requests);
 		Assert.Empty(Host.Exceptions);
 	}
 }
