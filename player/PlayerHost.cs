@@ -177,6 +177,18 @@ public static class PlayerHost
 		Host.Holds<WorldBossMarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
 		// The field boss panel's go-to button.
 		Host.Holds<FieldBossPanel>(p => Sends(p.gameObject, "GotoMap", p.UIButtonGO.transform));
+		// The AvA leaderboard's go button (its label the button's part), detail and reward buttons.
+		Host.Holds<AvALeaderboardDialog>(d => Group(d.transform, "goButton", d.LABEL_GO2AVA));
+		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent));
+		// The AvA troops' detail page (it scrolls, its advanced attributes' list is a part of its
+		// own, its slider has a thumb) assigns a troop; the assignment's reinforce button (its label
+		// the button's part).
+		Host.Holds<AvATroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AvATroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
+		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
+		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "OnAssignTroop", d.assignButton));
+		Host.Holds<AvATroopReinforce>(r => Group(r.transform, "reinforceButton", r.assignLabel));
+		Host.Holds<AvATroopReinforce>(r => Sends(r.gameObject, "OnReinforce", r.assignLabel.transform.parent));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}

@@ -47,9 +47,8 @@ public class AvALeaderboardListItem : DListItem
 
 	public override void UpdateContent()
 	{
-        // base.data is expected to be ItemData. Anything else would make l_item null and throw
-        // below.
-        ItemData l_item = base.data as ItemData;
+        // Data is expected to be ItemData. Anything else would make l_item null and throw below.
+        ItemData l_item = base.Data as ItemData;
 
 		LABEL_INDEX.text =l_item.m_id;
 		LABEL_NAME.text = l_item.m_name;

@@ -36,9 +36,11 @@ namespace StandInServer
 		bool m_AvASignedUp;
 		int m_NextAvAMarchId = 1;
 
-		// The AvA event's rounds as seconds from now (sign-up, prepare, begin, end): by default the
-		// sign-up of the first round is open.
-		public int[] AvARound = new int[] { -60, 3600, 7200, 10800 };
+		// The AvA event's round as seconds from when the realm first asks for it (sign-up, prepare,
+		// begin, end): its sign-up is open a short while, then the troops are readied and the
+		// battle lasts an hour. The round's times stay fixed from then on.
+		public int[] AvARound = new int[] { -60, 20, 25, 3625 };
+		long m_AvAEventAt;
 		// AvA notifications the player has (mail and reports), as the client reads them.
 		public readonly List<Dictionary<string, object>> AvANotifications = new List<Dictionary<string, object>>();
 
@@ -47,7 +49,10 @@ namespace StandInServer
 			// The capital keeps spies to scout the map with; the manifest has the spy.
 			lock (City.Lock) City.Units["Spy"] = 20;
 			ManifestParts.Add(manifest => manifest.units.Add(Unit("Spy", 15, 40, new ManifestUnitStats { life = 10, melee = 1, defense = 1, speed = 600, might = 1 })));
-			// The login's player holds his bookmarks (read until the bookmark list is loaded).
+			// The login's player: his might (his troops' and buildings') and his bookmarks (read
+			// until the bookmark list is loaded); the post-login names the AvA event.
+			PlayerParts.Add(player => player["might"] = PlayerMight());
+			PostLoginParts.Add(result => result["ava_cb"] = AVA_EVENT);
 			PlayerParts.Add(player => { lock (m_WorldLock) player["bookmarks"] = BookmarkSet(); });
 			Routes["api/map/simple.json"] = MapSimple;
 			Routes["api/map.json"] = MapNames;
@@ -69,7 +74,7 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_MY_REWARD)] = BossMyReward;
 			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_SYNC_REWARD)] = BossSyncReward;
 
-			Routes["api/ava/events/*"] = AvAEvent;
+			Routes["api/ava/events/" + AVA_EVENT] = AvAEvent;
 			Routes["api/ava/me"] = request => Reply.Json(SignUpResult(m_AvASignedUp));
 			Routes["api/ava/me/sign_up"] = AvASignUp;
 			Routes["api/ava/me/sign_in"] = AvASignIn;
@@ -92,6 +97,23 @@ namespace StandInServer
 			Routes["api/ava/notifications/send_mail"] = request => Reply.Json(new { success = true });
 		}
 
+
+		// The might of the player's troops (as the manifest rates a troop) and buildings
+		// (BUILDING_LEVEL_MIGHT a level).
+		const int BUILDING_LEVEL_MIGHT = 20;
+
+		long PlayerMight()
+		{
+			ManifestReply manifest = Serializer.Deserialize<ManifestReply>(new MemoryStream(Manifest(null).Body));
+			lock (City.Lock) {
+				long might = City.Buildings.Sum(b => Convert.ToInt64(b["level"])) * BUILDING_LEVEL_MIGHT;
+				foreach (ManifestUnit unit in manifest.units) {
+					int count;
+					if (City.Units.TryGetValue(unit.type, out count)) might += (long)count * unit.stats.might;
+				}
+				return might;
+			}
+		}
 
 		static int WorldParam(Request request, string name, int defaultValue = 0)
 		{
@@ -302,6 +324,9 @@ namespace StandInServer
 				durations.Add(MarchSeconds(WorldParam(request, "marches" + n + "[x]"), WorldParam(request, "marches" + n + "[y]")).ToString());
 			return Reply.Json(new { status = true, result = new { durations = durations } });
 		}
+
+		// The realm's AvA event (the client's ava_cb).
+		const int AVA_EVENT = 1;
 
 		// The field boss event: in its round, one boss on the map, which the player may attack
 		// FIELD_BOSS_ATTACKS times.
@@ -594,7 +619,8 @@ namespace StandInServer
 		// The AvA event of the realm, its map and its rounds.
 		Reply AvAEvent(Request request)
 		{
-			long now = Now();
+			long now;
+			lock (m_WorldLock) now = m_AvAEventAt = m_AvAEventAt == 0 ? Now() : m_AvAEventAt;
 			return Reply.Json(new {
 				name = "ava_event", ava_map = "desert", gds_group = "", score_rate = 1,
 				begin_at = now + AvARound[0], end_at = now + AvARound[3],

@@ -224,4 +224,27 @@ public class WorldTests : GameTest
 		Assert.Contains("GET api/wild_bosses/boss 200", requests);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// The player founds an alliance from the chrome's alliance button (the AvA event is the
+	// alliances').
+	static void FoundAlliance()
+	{
+		Chrome.SendMessage("OpenAlliance");
+		Assert.True(Host.RunUntil(() => IsOpen("noAlliancePanel"), 120), "no alliance panel");
+		Press(Shown<NoAlliancePanel>().btnCreateAlliance);
+		Assert.True(Host.RunUntil(() => IsOpen("createAlliancePanel"), 120), "no alliance form");
+		CreateAlliancePanel form = Shown<CreateAlliancePanel>();
+		form.txtName.text = "Allies";
+		Press(form.btnCreateAlliance);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.alliance != null && Dialogs.OpenedDialogIdentifiers.Count == 0, 300), "no alliance founded");
+		Chrome.SendMessage("OpenAlliance");
+		Assert.True(Host.RunUntil(() => IsOpen("allianceDialog") && AvAProxy.Instance.HasAvAActivity, 300), "no AvA event");
+		PressClose("allianceDialog");
+		Host.Run(10);
+	}
+
+	static UIImageButton GoButton(AvALeaderboardDialog board)
+	{
+		return board.LABEL_GO2AVA.transform.parent.GetComponent<UIImageButton>();
+	}
 }
