@@ -72,6 +72,14 @@ namespace UnityEngine {
 			if (s_Prefabs.TryGetValue(path, out components))
 				foreach (Type t in components) go.AddComponent(t);
 			else if (Placeholders.NamedRoot(path) != null) go.AddComponent(Placeholders.NamedRoot(path));
+			// A path registered under this one ("Scenes/Map/AvAView/Map") names a child of the prefab
+			// with the components it carries.
+			foreach (KeyValuePair<string, Type[]> part in new List<KeyValuePair<string, Type[]>>(s_Prefabs))
+				if (part.Key.StartsWith(path + "/", StringComparison.Ordinal) && part.Key.IndexOf('/', path.Length + 1) < 0) {
+					GameObject child = new GameObject(part.Key.Substring(path.Length + 1), true);
+					child.transform.AttachTo(go.transform);
+					foreach (Type t in part.Value) child.AddComponent(t);
+				}
 			return go;
 		}
 

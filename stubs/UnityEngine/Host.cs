@@ -51,7 +51,8 @@ namespace UnityEngine {
 		}
 
 		// Which components the blank prefab at a Resources path (or asset bundle name) carries on its
-		// root, e.g. RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer)).
+		// root, e.g. RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer)); a path
+		// under a prefab's names its child of that name ("Scenes/Map/AvAView/Map").
 		public static void RegisterPrefab(string path, params Type[] rootComponents) {
 			foreach (Type t in rootComponents)
 				if (!typeof(Component).IsAssignableFrom(t)) throw new ArgumentException(t + " is not a component");
