@@ -69,6 +69,13 @@ public static class PlayerHost
 		}
 	}
 
+	// So many blank children of a part.
+	static void Children(Transform parent, int count)
+	{
+		for (int i = 0; i < count; i++)
+			new GameObject(parent.name + i).transform.parent = parent;
+	}
+
 	// A part under a prefab's object.
 	static Transform Part(Component owner, string name)
 	{
@@ -90,6 +97,14 @@ public static class PlayerHost
 		CheckInput check = button.gameObject.AddComponent<CheckInput>();
 		check.imageButton = button;
 		check.inputs = inputs;
+	}
+
+	// Parts of an object that its prefab holds under a child of their own.
+	static void Group(Transform owner, string child, params Component[] parts)
+	{
+		Transform group = Part(owner, child);
+		foreach (Component part in parts)
+			part.transform.parent = group;
 	}
 
 	// An animation's clips of a length, each ending with an event.
@@ -288,8 +303,15 @@ public static class PlayerHost
 
 	static void World()
 	{
-		// The world boss info's ten rank rows.
+		// The world boss info's ten rank rows and its enter and buff buttons; the world boss scene
+		// (its home) and its main panel (with its header), that panel's attack and speed-up buttons
+		// and its board's five rank rows.
 		Host.Saves(typeof(WorldBossInfoPanel), "rankItems", 10);
+		Host.Holds<WorldBossInfoPanel>(p => Sends(p.gameObject, "OnEnter", p.imageBtnEnter, "IncreaseBuffer", p.btnBuyBuff));
+		Host.RegisterPrefab("Scenes/WorldBoss/WorldBoss", typeof(WorldBossHome));
+		Host.Saves(typeof(WorldBossMainBoardsPanel), "rankItemList", 5);
+		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/WorldBoss/WorldBossMainPanel", typeof(WorldBossMainDialog), typeof(WorldBossHeader));
+		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
 		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
 			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
@@ -298,6 +320,27 @@ public static class PlayerHost
 		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "OnClickEditButton", c.btnEdit, "OnClickQuitEditButton", c.btnQuitEdit, "OnClickSubmitButton", c.btnDone));
 		Host.Holds<BookmarkItem>(i => Sends(i.gameObject, "OnClickDelete", i.btnDelete, "OnClickDetail", i.btnDetail));
 		Host.Holds<BookmarkItem>(i => i.checkDelete.eventReceiver = i.gameObject);
+		// A march's troop row shows its advancement badge (level and quality) as a part of its own.
+		Host.Holds<TroopUnitListItem>(i => Group(i.transform, "advBadge", i.troopAdvLv, i.troopAdvSprite));
+		// A march line's army (on the map, at the world boss) has twelve places for soldiers.
+		Host.Holds<MarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
+		Host.Holds<WorldBossMarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
+		// The field boss panel's go-to button.
+		Host.Holds<FieldBossPanel>(p => Sends(p.gameObject, "GotoMap", p.UIButtonGO.transform));
+		// The AvA leaderboard's go button (its label the button's part), detail and reward buttons.
+		Host.Holds<AvALeaderboardDialog>(d => Group(d.transform, "goButton", d.LABEL_GO2AVA));
+		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent));
+		// The AvA troops' detail page (it scrolls, its advanced attributes' list is a part of its
+		// own, its slider has a thumb) assigns a troop; the assignment's reinforce button (its label
+		// the button's part).
+		Host.Holds<AvATroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AvATroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
+		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
+		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "OnAssignTroop", d.assignButton));
+		Host.Holds<AvATroopReinforce>(r => Group(r.transform, "reinforceButton", r.assignLabel));
+		Host.Holds<AvATroopReinforce>(r => Sends(r.gameObject, "OnReinforce", r.assignLabel.transform.parent));
+		// The march dialog's back, next and march buttons.
+		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}
 
 	static void Commerce()

@@ -52,8 +52,11 @@ public class WorldTests : GameTest
 		return UnityEngine.Object.FindObjectsOfType<T>().First(t => t.gameObject.activeInHierarchy);
 	}
 
+	// The player presses a button he sees enabled.
 	static void Press(Component button)
 	{
+		UIImageButton image = button.GetComponent<UIImageButton>();
+		Assert.True(button.gameObject.activeInHierarchy && (image == null || image.isEnabled), button.name + " can't be pressed");
 		button.SendMessage("OnClick");
 		Host.Run(2);
 	}
@@ -89,5 +92,159 @@ public class WorldTests : GameTest
 		Assert.Equal("Mark 202", ((BookmarkItem)bookmarks.customizeList.CellForRowAtIndexPath(0)).title.text);
 		Assert.Equal(2, requests.Count(r => r == "POST api/bookmarks.json 200"));
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The player taps a tile and presses one of its popup's buttons: the march dialog opens.
+	static MarchSwapPanel MarchFrom(int x, int y, Func<MapPop, Component> button)
+	{
+		Press(button(TapTile(x, y)));
+		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march dialog");
+		return Shown<MarchSwapPanel>();
+	}
+
+	// The player presses next up to the troop page and types the troops into their rows.
+	static void ChooseTroops(MarchSwapPanel march, params object[] typesAndCounts)
+	{
+		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
+			Press(march.nextButton);
+		Assert.Equal("selectTroopList", march.CurrentPageID);
+		for (int i = 1; march.selectTroopsList.GetItem(i) != null; i++)
+		{
+			TroopUnitListItem row = march.selectTroopsList.GetItem(i).GetComponent<TroopUnitListItem>();
+			int at = Array.IndexOf(typesAndCounts, row.type);
+			if (at >= 0) row.inputTroopNum.text = typesAndCounts[at + 1].ToString();
+		}
+	}
+
+	// The march the server took last: its type and its troops.
+	string LastMarch()
+	{
+		Dictionary<string, object> march;
+		lock (server.City.Lock) march = server.City.Marches[server.City.Marches.Count - 1];
+		return march["march_type"] + " " + march["x"] + "," + march["y"] + " " + string.Join(",", ((Dictionary<string, int>)march["units"]).Select(u => u.Key + "=" + u.Value));
+	}
+
+	// #41: an attack without troops is refused; an attack on a wild with two troop types goes
+	// once its weak attack's warning is answered, and its line is drawn on the map.
+	[Fact]
+	public void AnAttackOnAWildMarchesTwoTroopTypesAndDrawsItsLine()
+	{
+		ShowMap();
+		MarchSwapPanel march = MarchFrom(100, 101, pop => pop.btnAttack);
+		ChooseTroops(march);
+		Press(march.marchButton);
+		Assert.True(IsOpen("marchDialog") && Shown<LoadingSceneConfirmationDialog>() != null, "an attack without troops went on");
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		ChooseTroops(march, "Porter", 4, "Conscript", 30);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Any(l => l.marchVO != null && l.marchVO.x == 100 && l.marchVO.y == 101), 120), "no march line");
+		Assert.Equal("AttackMarch 100,101 Porter=4,Conscript=30", LastMarch());
+		Assert.Equal(70, CityProxy.GetInstance().City.units["Conscript"]);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #41: spies scout a wild; the general and troops reinforce the player's own wild.
+	[Fact]
+	public void SpiesScoutAWildAndTroopsReinforceTheOwnWild()
+	{
+		ShowMap();
+		MarchSwapPanel march = MarchFrom(103, 101, pop => pop.btnSpy);
+		ChooseTroops(march, "Spy", 5);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("SpyMarch"), 120), "no scouts sent");
+		Assert.Equal("SpyMarch 103,101 Spy=5", LastMarch());
+
+		march = MarchFrom(101, 102, pop => pop.btnSpy);
+		Assert.Equal("selectGeneralList", march.CurrentPageID);
+		ChooseTroops(march, "Conscript", 20);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackMarch 101,102"), 120), "no reinforcement sent");
+		Assert.Equal(80, CityProxy.GetInstance().City.units["Conscript"]);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #42: the chrome's world boss button shows the event's ranks; the first buff is free; the
+	// player enters, attacks with his troops, finishes the march at once (its confirmation
+	// answered) and the last hit's result shows his damage and rank.
+	[Fact]
+	public void TheWorldBossIsAttackedWithAFreeBuffAndItsResultShows()
+	{
+		Chrome.SendMessage("ClickWorldBoss");
+		Assert.True(Host.RunUntil(() => IsOpen("WorldBossInfoDialog"), 120), "no world boss info");
+		WorldBossInfoPanel info = Shown<WorldBossInfoPanel>();
+		Assert.Equal("Champion", info.rankItems[0].lblPlayerName.text);
+		Press(info.btnBuyBuff);
+		Assert.True(Host.RunUntil(() => info.lblFinalBuff.text == "5%", 120), "no buff");
+		Assert.Equal(100, PlayerProxy.Instance.PlayerVO.rubies);
+		Press(info.imageBtnEnter);
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WorldBossMainDialog>().Length > 0 && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss");
+
+		Press(Shown<WorldBossMainDialog>().btnAttack.transform);
+		Assert.True(Host.RunUntil(() => IsOpen("worldbossMarchDialog"), 120), "no march dialog");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		ChooseTroops(march, "Porter", 10, "Conscript", 100);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => Chrome.jobView.worldBossMarchTabs.Count == 1, 120), "no march on the job bar");
+		Chrome.jobView.worldBossMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		Host.Run(2);
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		Assert.True(Host.RunUntil(() => IsOpen("WordBossResultDialog"), 300), "no result");
+		WorldBossResultPanel result = Shown<WorldBossResultPanel>();
+		Assert.Equal("2", result.lblRank.text);
+		Assert.Equal("1K", result.lbltotalDamage.text);
+		Assert.Equal(80, PlayerProxy.Instance.PlayerVO.rubies);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #43: the chrome's field boss panel goes to the map; the boss's tile there shows the attacks
+	// left, and the player's attack on it takes one.
+	[Fact]
+	public void TheFieldBossIsFoundOnTheMapAndAttacked()
+	{
+		Chrome.SendMessage("OnFieldClicked");
+		Assert.True(Host.RunUntil(() => IsOpen("fieldBossPanel"), 120), "no field boss panel");
+		Host.Run(31);
+		Press(Shown<FieldBossPanel>().UIButtonGO.transform);
+		Assert.True(Host.RunUntil(() => !IsOpen("fieldBossPanel") && Tile(GameServer.CAPITAL_X, GameServer.CAPITAL_Y) != null, 300), "no map");
+		Search(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
+		MapPop pop = TapTile(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
+		Assert.True(Host.RunUntil(() => pop.AttTimesLbl.text == "3", 120), "no attacks shown");
+
+		Press(pop.btnAttack);
+		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march dialog");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		ChooseTroops(march, "Conscript", 50);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackWildBossMarch"), 120), "no attack on the boss");
+		Assert.Equal("AttackWildBossMarch 105,105 Conscript=50", LastMarch());
+		Assert.Contains("GET api/wild_bosses/boss 200", requests);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The player founds an alliance from the chrome's alliance button (the AvA event is the
+	// alliances').
+	static void FoundAlliance()
+	{
+		Chrome.SendMessage("OpenAlliance");
+		Assert.True(Host.RunUntil(() => IsOpen("noAlliancePanel"), 120), "no alliance panel");
+		Press(Shown<NoAlliancePanel>().btnCreateAlliance);
+		Assert.True(Host.RunUntil(() => IsOpen("createAlliancePanel"), 120), "no alliance form");
+		CreateAlliancePanel form = Shown<CreateAlliancePanel>();
+		form.txtName.text = "Allies";
+		Press(form.btnCreateAlliance);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.alliance != null && Dialogs.OpenedDialogIdentifiers.Count == 0, 300), "no alliance founded");
+		Chrome.SendMessage("OpenAlliance");
+		Assert.True(Host.RunUntil(() => IsOpen("allianceDialog") && AvAProxy.Instance.HasAvAActivity, 300), "no AvA event");
+		PressClose("allianceDialog");
+		Host.Run(10);
+	}
+
+	static UIImageButton GoButton(AvALeaderboardDialog board)
+	{
+		return board.LABEL_GO2AVA.transform.parent.GetComponent<UIImageButton>();
 	}
 }
