@@ -44,12 +44,13 @@ public static class PlayerHost
 	}
 
 	// Buttons that send a message to a target when clicked (a prefab's UIButtonMessage): pairs of
-	// the function and the button.
+	// the function and the button (a component or an object).
 	static void Sends(GameObject target, params object[] functionsAndButtons)
 	{
 		for (int i = 0; i < functionsAndButtons.Length; i += 2)
 		{
-			UIButtonMessage message = ((Component)functionsAndButtons[i + 1]).gameObject.AddComponent<UIButtonMessage>();
+			object button = functionsAndButtons[i + 1];
+			UIButtonMessage message = (button as GameObject ?? ((Component)button).gameObject).AddComponent<UIButtonMessage>();
 			message.target = target;
 			message.functionName = (string)functionsAndButtons[i];
 		}
@@ -84,6 +85,40 @@ public static class PlayerHost
 
 	static void Commerce()
 	{
+		// The main scene holds the store's manager and listener; the store's payment bridge (its
+		// stand-in) answers the manager by message.
+		Host.Holds<MainContainer>(m => { m.transform.Find("StoreKitManager").gameObject.AddComponent<StoreKitManager>(); m.transform.Find("StoreKitListener").gameObject.AddComponent<StoreKitListener>(); });
+		Host.JavaClass("com.privetor.doamobile.Payment", (method, args) => StoreKitPayment.Answer(method, args, (callback, message) => GameObject.Find("StoreKitManager").SendMessage(callback, message)));
+		// The prize draw's (and the wheel's) nine prize slots, Item1 to Item9; the wheel's chest has
+		// three key slots.
+		Host.Holds<MinigameDialog>(d => Children<MinigameItem>(d.itemG, "Item", 9));
+		Host.Saves(typeof(WheelGame), "chestKeys", 3);
+		// The purchase event's day row (its four reward slots, its claim and more buttons) in a
+		// scroll view.
+		Host.Holds<OfferEventDialog>(d => { d.rowItemPrefab.AddComponent<OfferEventRowItem>(); Under(d.table, "ScrollView/Panel"); d.transform.Find("ScrollView").gameObject.AddComponent<ScrollView>(); });
+		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
+		// The leaderboard's page has its help button.
+		Host.Holds<LeaderBoardMightPage>(p => p.gameObject.AddComponent<HelpButtonManager>());
+		// The point event's tier chests: three.
+		Host.Saves(typeof(FiveRewardScoreGroup), "rewardScores", 3);
+		// The dummy-item rank page's five prize slots; it makes its own rank row.
+		Host.Saves(typeof(DummyItemRankPage), "items", 5);
+		Host.NotSaved(typeof(DummyItemRankPage), "selfRankItem");
+		// A shop row's buttons: buy, use, buy and use, details.
+		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
+	}
+
+	// A part of a prefab saved under a path of the object it belongs to.
+	static void Under(Component part, string path)
+	{
+		part.transform.parent = part.transform.parent.Find(path);
+	}
+
+	// Children of an object named prefix1, prefix2, ..., each holding a T.
+	static void Children<T>(GameObject parent, string prefix, int count) where T : Component
+	{
+		for (int i = 1; i <= count; i++)
+			parent.transform.Find(prefix + i).gameObject.AddComponent<T>();
 	}
 
 	static void Player()

@@ -835,7 +835,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 
 	void HandleMainchromeOnOfferToolClicked(object sender, EventArgs e)
 	{
-		promotionProxy.OpenPromotionDialogByTheme(promotionProxy.Promotion);
+		promotionProxy.OpenPromotionDialogByTheme(promotionProxy.Promotion, false);
 	}
 
 	void HandleMainchromeOnMinigameClicked(object sender, EventArgs e) {

@@ -104,10 +104,8 @@ public class PromotionsProxy : Proxy
                 }
             }
             if (itemManifestVO == null) {
-                // Ruby-type bonus items never get a manifest, so itemManifestVO stays null and
-                // seeding stops here. Later items, the default colors and the description are then
-                // left as the server sent them.
-                return;
+                // Ruby-type bonus items never get a manifest.
+                continue;
             }
             current2.manifest=itemManifestVO;
 

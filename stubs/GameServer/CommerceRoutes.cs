@@ -18,17 +18,32 @@ namespace StandInServer
 {
 	public partial class GameServer
 	{
-		// The shop's items and their price in rubies.
-		public static readonly Dictionary<string, int> SHOP_ITEMS = new Dictionary<string, int> { { "ResourcePackFood", 10 }, { "SpeedUp5m", 5 } };
 		public const string FOOD_ITEM = "ResourcePackFood";
+		public const string SPEEDUP_ITEM = "SpeedUp5m";
+		public const string CHEST_ITEM = "BronzeChest";
+		public const string MINIGAME_TICKET = "MiniGameTicket";
+		// The food a food pack brings to the city.
+		public const int FOOD_PACK_FOOD = 1000;
+		// The items of the items manifest: name, type, the shop tab that sells it (none: not sold)
+		// and its price in rubies. A chest holds CHEST_CONTENTS.
+		static readonly object[][] ITEMS = {
+			new object[] { FOOD_ITEM, "Items::Types::Resource", "resource", 10 },
+			new object[] { SPEEDUP_ITEM, "Items::Types::SpeedUp", "speedup", 5 },
+			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 500 },
+			new object[] { MINIGAME_TICKET, "Items::Types::DoNothing", null, 0 },
+		};
+		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_ITEM, 2 } };
+		// The shop's items and their price in rubies.
+		public static readonly Dictionary<string, int> SHOP_ITEMS = ShopItems();
 		public const int RUBY_MINE_RUBIES = 20;
 		public const int LINK_GAME_ID = 3;
 		public const int DUMMY_EVENT_ID = 5;
 		public const int TRADE_IN_ID = 51;
 		public const int POINT_EVENT_ID = 8;
 		public const int OFFER_EVENT_ID = 9;
-		public const string OFFER_ID = "offer-1";
-		public const string PRODUCT_ID = "rubies_500";
+		public const string OFFER_ID = "offer-1", BEGINNER_OFFER_ID = "offer-beginner";
+		// The ruby packages the store sells.
+		public static readonly int[] PAYOUTS = { 500, 1200 };
 		public const int FC_SEVEN_LOGIN = 5;
 		public const int SEVEN_INFO = 0;
 		public const int SEVEN_CLAIM = 1;
@@ -49,7 +64,12 @@ namespace StandInServer
 		public const int LINK_GAME_RUBIES = 5;
 		bool[] m_LinkOpened = new bool[LINK_GAME_BOARD.Length];
 		long m_LinkFreeRefresh = Now() - 86400;
-		readonly List<int> m_OfferEventClaims = new List<int> { 0, 0 };
+		readonly List<int> m_OfferEventClaims = new List<int> { 0, -1 };
+		static readonly string[] OFFER_EVENT_REWARDS = { FOOD_ITEM, SPEEDUP_ITEM };
+		public const int POINT_EVENT_ITEM_POINTS = 10, POINT_REALM_OTHERS = 3000;
+		public static readonly int[] POINT_TIERS = { 20, 100, 300 };
+		static readonly string[] POINT_TIER_ITEMS = { SPEEDUP_ITEM, FOOD_ITEM, CHEST_ITEM };
+		int m_PointScore;
 		public const int TOURNAMENT_ID = 4;
 		public const string SET_ARMOR_CHEST = "SetArmorChest";
 		static readonly int[] LEVELUP_CHEST_LEVELS = { 5, 10 };
@@ -60,15 +80,22 @@ namespace StandInServer
 		public const int GROWTH_REWARD_MIN = 10, GROWTH_REWARD_MAX = 100, GROWTH_TIER_VALUE = 10;
 		public const string VERSION = "8.3.0";
 		public const int MERGE_REALM_ID = 2;
-		public const string MINIGAME_TICKET = "MiniGameTicket";
-		public const int WHEEL_KEYS = 3;
+		public const int WHEEL_KEYS = 3, WHEEL_KEY_PLACE = 3, MINIGAME_PRIZES = 9, MINIGAME_RUBIES = 10;
 		public const int ARENA_TROOPS = 3, ARENA_UNIT_POWER = 10, ARENA_RIVAL_POWER = 900, ARENA_POWER_LIMIT = 5000, ARENA_WIN_POINTS = 30;
 		public const int ARENA_STORE_BREAK = 1, ARENA_STORE_POINTS = 20, ARENA_STORE_TIMES = 2;
 		public const string ARENA_STORE_ITEM = "SpeedUp5m";
+		// The arena's ranks: the first and last place of each and the points it gives.
+		static readonly int[][] ARENA_RANKS = { new[] { 1, 1, 100 }, new[] { 2, 2, 80 }, new[] { 3, 10, 50 } };
 		// The level-up chests' status: the player's level 5 has reached the first.
 		readonly List<int> m_LevelUpChests = new List<int> { 1, 0 };
 		readonly List<string> m_DailyTasksClaimed = new List<string>();
 		bool? m_MergeAgreed;
+		// The day-two retention reward, open from the first day after the install to the third.
+		public const string RETENTION = "nday_retention_2";
+		public const int RETENTION_FOOD = 2;
+		bool m_RetentionClaimed;
+		public const int RUBY_MINE_PACK = 100;
+		static readonly int ARENA_END_AT = Now() + 7 * 86400;
 		int m_DrawCount;
 		int m_WheelKeys;
 		// The troop arena: the player's rank on a ladder with one rival, three troop slots, points.
@@ -84,6 +111,29 @@ namespace StandInServer
 
 		partial void AddCommerceRoutes()
 		{
+			ItemsParts.Add(ItemsManifest);
+			ManifestParts.Add(manifest => {
+				// The troop arena's ranks and the points a season gives each.
+				manifest.arena = new ManifestArena();
+				for (int i = 0; i < ARENA_RANKS.Length; i++)
+					manifest.arena.arena_millitary.Add(new ManifestArenaRank { id = i + 1, name = "rank" + (i + 1), min_rank = ARENA_RANKS[i][0], max_rank = ARENA_RANKS[i][1], points = ARENA_RANKS[i][2] });
+				manifest.ruby_mine_switch.AddRange(new[] { true, true, false });
+				manifest.ruby_mine_config = new ManifestRubyMines { renew_advenced_days = 3, round_in_minute = 1440 };
+				manifest.ruby_mine_config.mine.Add(new ManifestRubyMine { pack = RUBY_MINE_PACK, daily = RUBY_MINE_RUBIES, free = true });
+				manifest.ruby_mine_config.mine.Add(new ManifestRubyMine { pack = RUBY_MINE_PACK, daily = RUBY_MINE_RUBIES });
+			});
+			PlayerParts.Add(player => {
+				lock (m_CommerceLock) {
+					player["items"] = new Dictionary<string, int>(PlayerItems);
+					player["daily_activity_status"] = DailyTasks();
+				}
+				player["installed_timestamp"] = INSTALLED_AT;
+			});
+			PostLoginParts.Add(EventsAtLogin);
+			ActivitiesParts.Add(result => {
+				result["point_event"] = PointEventInfo();
+				lock (m_CommerceLock) result["purchase_event"] = OfferEvent();
+			});
 			// shop and items
 			Routes["api/player_items.json"] = BuyItem;
 			Routes["api/player_items/buy_and_use.json"] = BuyAndUseItem;
@@ -97,8 +147,8 @@ namespace StandInServer
 				{ "player_blue_light", new Dictionary<string, object> { { "total_rubies", 0 }, { "tier_level", 1 }, { "tier_rubies", 500 }, { "threshold_rubies", 500 }, { "reward_item", FOOD_ITEM } } },
 			});
 			// offers and events
-			Routes["api/offers/list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "offers", new[] { Offer() } } } } });
-			Routes["api/offers/offer_list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "list", new[] { Offer() } } } } });
+			Routes["api/offers/list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "offers", Offers() } } } });
+			Routes["api/offers/offer_list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "list", Offers() } } } });
 			Routes["api/offers/validate_offer.json"] = request => Stamped(new Dictionary<string, object>());
 			Routes["api/purchase_events/*"] = ClaimOfferEvent;
 			Routes["api/point_events/*"] = PointEvent;
@@ -116,7 +166,9 @@ namespace StandInServer
 			Routes["api/login_rewards/claim"] = ClaimLoginReward;
 			Routes["api/player/claim_retention"] = request => {
 				lock (m_CommerceLock) {
-					Add(PlayerItems, FOOD_ITEM, 1);
+					if (request.Param("name") != RETENTION || m_RetentionClaimed) return Refused("no such reward");
+					m_RetentionClaimed = true;
+					Add(PlayerItems, FOOD_ITEM, RETENTION_FOOD);
 					return ItemReply();
 				}
 			};
@@ -204,7 +256,61 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_SEVEN_LOGIN, SEVEN_CLAIM)] = SevenDayClaim;
 		}
 
+		// ---- the events the login brings ----
+
+		// The player installed the game two days ago.
+		static readonly int INSTALLED_AT = Now() - 2 * 86400;
+
+		// What the post-login says of the events: the ruby mines, the troop arena's season, the prize
+		// draw, wheel and link game, the festival sale and the retention reward still to claim.
+		void EventsAtLogin(Dictionary<string, object> result)
+		{
+			lock (m_CommerceLock) {
+				result["ruby_mine_status"] = RubyMineStatus();
+				result["arena_end_at"] = ARENA_END_AT;
+				result["cache_break_arena_store"] = ARENA_STORE_BREAK;
+				result["player_arena_info"] = TroopArenaInfo();
+				result["mini_game"] = MiniGame();
+				result["wheel_game"] = WheelGame();
+				result["link_game"] = new Dictionary<string, object> {
+					{ "id", LINK_GAME_ID }, { "name", "linkgame" }, { "end", DateTimeOffset.FromUnixTimeSeconds(Now() + 86400).UtcDateTime },
+					{ "tokens_cost", 1 }, { "rubies_cost", LINK_GAME_RUBIES }, { "refresh_rubies_cost", LINK_GAME_RUBIES }, { "free_refresh_interval", 86400 },
+				};
+				result["festival_sales"] = new[] { new Dictionary<string, object> {
+					{ "id", 1 }, { "type", "sale" }, { "title", "festival.title" }, { "desc", "festival.desc" }, { "skin_type", "xmas" }, { "ani_type", "snow" },
+					{ "end_time", Now() + 86400 }, { "items", new[] { FOOD_ITEM, SPEEDUP_ITEM } },
+				} };
+				if (!m_RetentionClaimed)
+					result["nday_retention"] = new Dictionary<string, object> { { RETENTION, new Dictionary<string, object> {
+						{ "name", RETENTION }, { "claim_after", 86400 }, { "claim_before", 3 * 86400 }, { "items", new Dictionary<string, int> { { FOOD_ITEM, RETENTION_FOOD } } },
+					} } };
+			}
+		}
+
 		// ---- shop and items ----
+
+		static Dictionary<string, int> ShopItems()
+		{
+			Dictionary<string, int> prices = new Dictionary<string, int>();
+			foreach (object[] item in ITEMS)
+				if (item[2] != null) prices[(string)item[0]] = (int)item[3];
+			return prices;
+		}
+
+		// The items, each sold on its shop tab; the food pack is featured too.
+		static void ItemsManifest(ItemsManifestDiff diff)
+		{
+			foreach (object[] item in ITEMS) {
+				string name = (string)item[0], tab = (string)item[2];
+				ManifestItem entry = new ManifestItem { name = name, icon = name, type = (string)item[1], price = (int)item[3], sale_price = (int)item[3], player_level = 1, buyable = tab != null, usable = true, visible = true };
+				if (name == SPEEDUP_ITEM) entry.ext_args = new ManifestItemArgs { target = "all", value = SPEEDUP_SECONDS[name], value_type = "by_time" };
+				if (name == CHEST_ITEM)
+					foreach (KeyValuePair<string, int> held in CHEST_CONTENTS) entry.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
+				diff.store.Add(entry);
+				if (tab != null) diff.sorted_items.Find(o => o.order_type == tab).order_list.Add(name);
+			}
+			diff.sorted_items.Find(o => o.order_type == "featured").order_list.Add(FOOD_ITEM);
+		}
 
 		Dictionary<string, object> PlayerWithItems()
 		{
@@ -259,7 +365,8 @@ namespace StandInServer
 			}
 		}
 
-		// DELETE player_items/<name>.json uses quantity of an item the player holds.
+		// DELETE player_items/<name>.json uses quantity of an item the player holds: a food pack
+		// brings its food to the city.
 		Reply UseItem(Request request)
 		{
 			if (request.Method != "DELETE" || !request.Path.EndsWith(".json")) return Refused("no such request");
@@ -270,20 +377,34 @@ namespace StandInServer
 				int held;
 				if (!PlayerItems.TryGetValue(item, out held) || held < quantity) return Refused("not enough items");
 				PlayerItems[item] = held - quantity;
-				return ItemReply();
+				Dictionary<string, object> used = new Dictionary<string, object> { { "player", PlayerWithItems() } };
+				lock (City.Lock) {
+					if (item == FOOD_ITEM) City.Resources["food"] += FOOD_PACK_FOOD * quantity;
+					used["cities"] = new[] { City.Json() };
+				}
+				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", used["player"] }, { "item_response", used } } } });
 			}
 		}
 
 		// ---- payment ----
 
+		// The ruby packages, each a store product (rubies_<count>), paid in cents.
 		Reply Payouts(Request request)
 		{
+			List<object> packages = new List<object>();
+			for (int i = 0; i < PAYOUTS.Length; i++)
+				packages.Add(new Dictionary<string, object> {
+					{ "payoutid", i + 1 }, { "currency", PAYOUTS[i] }, { "currency_code", "USD" }, { "cents", PAYOUTS[i] }, { "description", PAYOUTS[i] + " rubies" }, { "itunes_productid", ProductId(PAYOUTS[i]) },
+				});
 			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 				{ "startTime", Now() - 3600 }, { "endTime", Now() + 86400 }, { "externalTrkid", "stand-in" },
-				{ "packages", new[] { new Dictionary<string, object> { { "payoutid", 1 }, { "currency", 500 }, { "currency_code", "USD" }, { "cents", 499 }, { "description", "500 rubies" }, { "itunes_productid", PRODUCT_ID } } } },
-				{ "invisible_products", new object[0] },
-				{ "product_ids", new[] { PRODUCT_ID } },
+				{ "packages", packages }, { "invisible_products", new object[0] }, { "product_ids", Array.ConvertAll(PAYOUTS, ProductId) },
 			} } });
+		}
+
+		public static string ProductId(int rubies)
+		{
+			return "rubies_" + rubies;
 		}
 
 		List<object> RubyMineStatus()
@@ -307,12 +428,35 @@ namespace StandInServer
 
 		// ---- offers and events ----
 
-		static Dictionary<string, object> Offer()
+		// The offers, the current one first: the beginner offer (shown on the chrome) on the first
+		// package, a live-ops offer on the second; each brings its bonus items and rubies.
+		static Dictionary<string, object>[] Offers()
+		{
+			return new[] { Offer(BEGINNER_OFFER_ID, "beginner", "1", "big", PAYOUTS[0], true), Offer(OFFER_ID, "live_ops", "0", "normal", PAYOUTS[1], false) };
+		}
+
+		static Dictionary<string, object> Offer(string id, string type, string theme, string display, int rubies, bool chrome)
 		{
 			return new Dictionary<string, object> {
-				{ "id", OFFER_ID }, { "offer_type", "live_ops" }, { "title", "Great offer" }, { "description", "Rubies and food" },
-				{ "ruby_package", 500 }, { "end_at", Now() + 86400 }, { "display_type", "normal" }, { "theme", "0" },
-				{ "bonus_items", new[] { new Dictionary<string, object> { { "type", "ruby" }, { "amount", 50 } }, new Dictionary<string, object> { { "type", "item" }, { "amount", 2 }, { "item_name", FOOD_ITEM } } } },
+				{ "id", id }, { "offer_type", type }, { "title", "offer." + type + ".title" }, { "description", "offer." + type + ".desc" },
+				{ "ruby_package", rubies }, { "end_at", Now() + 86400 }, { "display_type", display }, { "theme", theme }, { "show_chrome", chrome }, { "priority", theme == "1" ? 0 : 1 },
+				{ "bonus_items", new[] {
+					new Dictionary<string, object> { { "type", "item" }, { "amount", 2 }, { "item_name", FOOD_ITEM } },
+					new Dictionary<string, object> { { "type", "ruby" }, { "amount", rubies / 10 } },
+				} },
+			};
+		}
+
+		// The purchase event: a day's reward for each day the player bought rubies; the first day
+		// was joined (its reward open: 0), the second not (-1); a claimed one is 1.
+		Dictionary<string, object> OfferEvent()
+		{
+			List<object> days = new List<object>();
+			foreach (string item in OFFER_EVENT_REWARDS)
+				days.Add(new Dictionary<string, object> { { "tip", "purchase.day.tip" }, { "rewards", new[] { new Dictionary<string, object> { { "item_name", item }, { "quantity", 1 } } } } });
+			return new Dictionary<string, object> {
+				{ "id", OFFER_EVENT_ID }, { "begin_at", Now() - 86400 }, { "end_at", Now() + 86400 }, { "ruby_package", PAYOUTS[0] }, { "rewards", days },
+				{ "today_joined", false }, { "all_joined", false }, { "claim_state", new List<int>(m_OfferEventClaims) },
 			};
 		}
 
@@ -321,18 +465,55 @@ namespace StandInServer
 			if (request.Path != "api/purchase_events/" + OFFER_EVENT_ID + "/claim") return Refused("no such event");
 			int index = IntParam(request, "index");
 			lock (m_CommerceLock) {
-				if (index < 0 || index >= m_OfferEventClaims.Count || m_OfferEventClaims[index] != 0) return Refused("already claimed");
+				if (index < 0 || index >= m_OfferEventClaims.Count || m_OfferEventClaims[index] != 0) return Refused("reward not open");
 				m_OfferEventClaims[index] = 1;
+				Add(PlayerItems, OFFER_EVENT_REWARDS[index], 1);
 				return Stamped(new Dictionary<string, object> { { "claim_state", new List<int>(m_OfferEventClaims) } });
 			}
+		}
+
+		// The point event: items donated give points (POINT_EVENT_ITEM_POINTS each); each tier of
+		// the player's points gives its item once reached.
+		Dictionary<string, object> PointEventInfo()
+		{
+			List<object> tiers = new List<object>();
+			for (int i = 0; i < POINT_TIERS.Length; i++)
+				tiers.Add(new Dictionary<string, object> { { "score", POINT_TIERS[i].ToString() }, { "reward", new[] { new Dictionary<string, object> { { "item_name", POINT_TIER_ITEMS[i] }, { "quantity", 1 } } } } });
+			lock (m_CommerceLock)
+				return new Dictionary<string, object> {
+					{ "id", POINT_EVENT_ID }, { "name", "pointevent" }, { "title", "pointevent.title" }, { "description", "pointevent.desc" }, { "content", "pointevent.content" },
+					{ "begin_at", Now() - 3600 }, { "end_at", Now() + 86400 }, { "picture", "pointevent" },
+					{ "player_prize_datas", tiers }, { "realm_prize_datas", tiers },
+					{ "donate_item_datas", new[] { new Dictionary<string, object> { { "item_name", FOOD_ITEM }, { "score", POINT_EVENT_ITEM_POINTS } } } },
+					{ "player_score", m_PointScore }, { "realm_score", m_PointScore + POINT_REALM_OTHERS },
+				};
 		}
 
 		Reply PointEvent(Request request)
 		{
 			string root = "api/point_events/" + POINT_EVENT_ID;
-			if (request.Path == root + "/score") return Stamped(new Dictionary<string, object> { { "player_score", 120 }, { "realm_score", 3400 } });
-			if (request.Path == root + "/donate") return Stamped(new Dictionary<string, object> { { "player_score", 130 }, { "realm_score", 3410 }, { "score", 10 }, { "remain", new Dictionary<string, int>() } });
-			return Refused("no such event");
+			lock (m_CommerceLock) {
+				if (request.Path == root + "/score") return Stamped(new Dictionary<string, object> { { "player_score", m_PointScore }, { "realm_score", m_PointScore + POINT_REALM_OTHERS } });
+				if (request.Path != root + "/donate") return Refused("no such event");
+				int points = 0;
+				Dictionary<string, int> remain = new Dictionary<string, int>();
+				foreach (KeyValuePair<string, string> param in request.Params) {
+					if (!param.Key.StartsWith("donate[")) continue;
+					string item = param.Key.Substring(7).TrimEnd(']');
+					int count, held;
+					PlayerItems.TryGetValue(item, out held);
+					if (item != FOOD_ITEM || !int.TryParse(param.Value, out count) || count < 1) return Refused("nothing to donate");
+					if (held < count) return Refused("not enough items");
+					PlayerItems[item] = held - count;
+					remain[item] = held - count;
+					points += count * POINT_EVENT_ITEM_POINTS;
+				}
+				if (points == 0) return Refused("nothing to donate");
+				for (int i = 0; i < POINT_TIERS.Length; i++)
+					if (m_PointScore < POINT_TIERS[i] && m_PointScore + points >= POINT_TIERS[i]) Add(PlayerItems, POINT_TIER_ITEMS[i], 1);
+				m_PointScore += points;
+				return Stamped(new Dictionary<string, object> { { "player_score", m_PointScore }, { "realm_score", m_PointScore + POINT_REALM_OTHERS }, { "score", points }, { "remain", remain } });
+			}
 		}
 
 		// ---- rewards ----
@@ -424,14 +605,21 @@ namespace StandInServer
 
 		// ---- mini-games ----
 
-		static Dictionary<string, object> MiniGame()
+		// The prize draw's nine prizes, food packs and speed-ups by turns (one to three of each);
+		// on the wheel the fourth place holds a key.
+		static Dictionary<string, object> Prize(int position, bool wheel)
+		{
+			if (wheel && position == WHEEL_KEY_PLACE) return new Dictionary<string, object> { { "type", "key" }, { "item_name", "key" }, { "quantity", 1 }, { "position", position } };
+			return new Dictionary<string, object> { { "type", "item" }, { "item_name", position % 2 == 0 ? FOOD_ITEM : SPEEDUP_ITEM }, { "quantity", position % 3 + 1 }, { "position", position } };
+		}
+
+		static Dictionary<string, object> MiniGame(bool wheel = false)
 		{
 			List<object> prizes = new List<object>();
-			for (int i = 0; i < 3; i++)
-				prizes.Add(new Dictionary<string, object> { { "type", "item" }, { "item_name", FOOD_ITEM }, { "quantity", i + 1 }, { "position", i } });
+			for (int i = 0; i < MINIGAME_PRIZES; i++) prizes.Add(Prize(i, wheel));
 			return new Dictionary<string, object> {
-				{ "title", "minigame.title" }, { "desc", "minigame.desc" }, { "avatar", "avatar" }, { "rubies", 10 }, { "tickets", 1 },
-				{ "multiplay_rubies", 90 }, { "multiplay_tickets", 9 }, { "end_at", Now() + 86400 }, { "free_play", false }, { "items", prizes },
+				{ "title", "minigame.title" }, { "desc", "minigame.desc" }, { "avatar", "avatar" }, { "rubies", MINIGAME_RUBIES }, { "tickets", 1 },
+				{ "multiplay_rubies", 9 * MINIGAME_RUBIES }, { "multiplay_tickets", 9 }, { "end_at", Now() + 86400 }, { "free_play", false }, { "items", prizes },
 			};
 		}
 
@@ -753,8 +941,7 @@ namespace StandInServer
 
 		Dictionary<string, object> WheelGame()
 		{
-			Dictionary<string, object> wheel = MiniGame();
-			((List<object>)wheel["items"]).Add(new Dictionary<string, object> { { "type", "key" }, { "item_name", "key" }, { "quantity", 1 }, { "position", 3 } });
+			Dictionary<string, object> wheel = MiniGame(true);
 			lock (m_CommerceLock) wheel["keys"] = m_WheelKeys;
 			wheel["info"] = "wheelgame.info";
 			return wheel;
@@ -765,7 +952,7 @@ namespace StandInServer
 		Reply PlayMinigame(Request request, bool wheel)
 		{
 			bool multiplay = request.Param("multiplay") == "true";
-			int plays = multiplay ? 10 : 1, tickets = multiplay ? 9 : 1, rubies = multiplay ? 90 : 10, prizes = wheel ? 4 : 3;
+			int plays = multiplay ? 10 : 1, tickets = multiplay ? 9 : 1, rubies = tickets * MINIGAME_RUBIES;
 			lock (m_CommerceLock) {
 				int held;
 				PlayerItems.TryGetValue(MINIGAME_TICKET, out held);
@@ -780,18 +967,17 @@ namespace StandInServer
 				List<object> rewards = new List<object>();
 				string chase = null;
 				for (int i = 0; i < plays; i++) {
-					int position = m_DrawCount++ % prizes;
-					if (position == 3) {
-						rewards.Add(new Dictionary<string, object> { { "type", "key" }, { "item_name", "key" }, { "quantity", 1 }, { "position", position } });
+					Dictionary<string, object> prize = Prize(m_DrawCount++ % MINIGAME_PRIZES, wheel);
+					rewards.Add(prize);
+					if ((string)prize["type"] == "key") {
 						if (++m_WheelKeys >= WHEEL_KEYS) {
 							m_WheelKeys = 0;
-							chase = "SpeedUp5m";
+							chase = CHEST_ITEM;
 							Add(PlayerItems, chase, 1);
 						}
 						continue;
 					}
-					Add(PlayerItems, FOOD_ITEM, position + 1);
-					rewards.Add(new Dictionary<string, object> { { "type", "item" }, { "item_name", FOOD_ITEM }, { "quantity", position + 1 }, { "position", position } });
+					Add(PlayerItems, (string)prize["item_name"], (int)prize["quantity"]);
 				}
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "mini_game", new Dictionary<string, object> {
 					{ "reward", rewards[0] }, { "multiplay_rewards", rewards }, { "items", new Dictionary<string, int>(PlayerItems) }, { "chase_prize", chase },
@@ -924,6 +1110,73 @@ namespace StandInServer
 				} } });
 			}
 		}
+	}
+
+	// The ruby mines and the troop arena's ranks of the manifest, with the field numbers of the
+	// client's ProtoManifest.
+	public partial class ManifestReply
+	{
+		[ProtoMember(26)] public List<bool> ruby_mine_switch = new List<bool>();
+		[ProtoMember(27)] public ManifestRubyMines ruby_mine_config;
+		[ProtoMember(31)] public ManifestArena arena;
+	}
+
+	[ProtoContract]
+	public class ManifestArena
+	{
+		[ProtoMember(1)] public List<ManifestArenaRank> arena_millitary = new List<ManifestArenaRank>();
+	}
+
+	[ProtoContract]
+	public class ManifestArenaRank
+	{
+		[ProtoMember(1, IsRequired = true)] public int id;
+		[ProtoMember(2, IsRequired = true)] public string name;
+		[ProtoMember(3, IsRequired = true)] public int min_rank;
+		[ProtoMember(4, IsRequired = true)] public int max_rank;
+		[ProtoMember(5, IsRequired = true)] public int points;
+	}
+
+	[ProtoContract]
+	public class ManifestRubyMines
+	{
+		[ProtoMember(1)] public List<ManifestRubyMine> mine = new List<ManifestRubyMine>();
+		[ProtoMember(2, IsRequired = true)] public int renew_advenced_days;
+		[ProtoMember(3)] public List<int> reward_rates = new List<int>();
+		[ProtoMember(4)] public int round_in_minute;
+	}
+
+	[ProtoContract]
+	public class ManifestRubyMine
+	{
+		[ProtoMember(1, IsRequired = true)] public int pack;
+		[ProtoMember(2, IsRequired = true)] public int daily;
+		[ProtoMember(3, IsRequired = true)] public bool free;
+		[ProtoMember(4, IsRequired = true)] public bool cross_realm;
+	}
+
+	// A chest's contents and a speed-up's effect, with the field numbers of the client's
+	// ProtoItemsManifest.
+	public partial class ManifestItem
+	{
+		[ProtoMember(13)] public List<ManifestContainedItem> contained_items = new List<ManifestContainedItem>();
+		[ProtoMember(15)] public ManifestItemArgs ext_args;
+	}
+
+	// What a speed-up takes off a job: its target and seconds.
+	[ProtoContract]
+	public class ManifestItemArgs
+	{
+		[ProtoMember(3)] public string target;
+		[ProtoMember(6, DataFormat = DataFormat.FixedSize)] public float value;
+		[ProtoMember(7)] public string value_type;
+	}
+
+	[ProtoContract]
+	public class ManifestContainedItem
+	{
+		[ProtoMember(1)] public string item_name;
+		[ProtoMember(2)] public int quantity;
 	}
 
 	// The daily sale's messages, with the field numbers of the client's daily_sale.

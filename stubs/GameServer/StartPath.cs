@@ -246,7 +246,7 @@ namespace StandInServer
 	}
 
 	[ProtoContract]
-	public class ManifestItem
+	public partial class ManifestItem
 	{
 		[ProtoMember(1, IsRequired = true)] public string name;
 		[ProtoMember(2, IsRequired = true)] public string icon;

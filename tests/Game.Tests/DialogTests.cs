@@ -36,7 +36,7 @@ public class DialogTests : GameTest
 			// Commerce
 			"OpenShopItem shopDialog", "OpenDailySale daily_sale_dialog", "OpenLeaderBoard leaderboard_dialog",
 			"OpenGloryEntry glory_leaderboard_dialog", "OpenArenaDialog arenaDlg", "OpenOfferDialog infoBarDlg",
-			"ClickOffer beginner_offer_dialog", "ClickMinigame minigame", "OpenWheelGame wheelGame",
+			"ClickOfferTool beginner_offer_dialog", "ClickMinigame minigame", "OpenWheelGame wheelGame",
 			"ClickLinkgame LinkGameMediator_DIALOG", "ClickFive five_dialog", "ClickOfferEvent offer_event_dialog",
 			"ClickDailyLogin dailyLogin", "OnDummyItemClicked DUMMY_ITEM_DIALOG", "OnDailyActivityClicked dailyactivityreward",
 			"OnDailyTreasureClicked dailyTreasure", "OnCountdownGiftClicked COUNT_DOWN_GIFT_DIALOG",

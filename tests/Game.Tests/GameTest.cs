@@ -38,6 +38,9 @@ public abstract class GameTest : IDisposable
 			CityProxy.ClearInstance();
 			ItemProxy.Clear();
 			MessageProxy.Clear();
+			// The commerce part's proxies that keep the last facade's instance or event.
+			ArenaProxy.Clear(); DailyActivityProxy.Clear(); DailySaleProxy.Clear(); ExpBackActivityProxy.Clear();
+			FivePointEventProxy.Clear(); LinkGameProxy.Clear(); SevenLoginRewardProxy.Clear();
 			ManifestProxy.manifestVO = null;
 			PlayerHost.Declare(Path.Combine(RepoRoot(), "Resources"));
 			OwnDataFolder();
