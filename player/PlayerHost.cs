@@ -104,6 +104,13 @@ public static class PlayerHost
 		// The dummy-item rank page's five prize slots; it makes its own rank row.
 		Host.Saves(typeof(DummyItemRankPage), "items", 5);
 		Host.NotSaved(typeof(DummyItemRankPage), "selfRankItem");
+		// The payment dialog's frame is a main dialog (its content is the PaymentDialog).
+		Host.RegisterPrefab("Prefabs/Dialogs/Types/PaymentDialog", typeof(MainDialog));
+		// A ruby button sends itself OnClicked (its Awake leaves a button that has its message).
+		Host.Holds<BuyRubiesButton>(b => Sends(b.gameObject, "OnClicked", b));
+		// A payment dialog's offer row: four bonus items, its buy and more buttons.
+		Host.Saves(typeof(PaymentOfferItem), "bonusItems", 4);
+		Host.Holds<PaymentOfferItem>(r => Sends(r.gameObject, "OnBuy", r.transform.Find("BuyButton"), "OnMore", r.transform.Find("MoreButton")));
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 	}

@@ -34,9 +34,9 @@ public class CommerceTests : GameTest
 		Host.Run(2);
 	}
 
-	static void Wait(string dialogId)
+	void Wait(string dialogId)
 	{
-		Assert.True(Host.RunUntil(() => IsOpen(dialogId), 300), dialogId + " did not open; open: " + string.Join(", ", Dialogs.OpenedDialogIdentifiers));
+		Until(() => IsOpen(dialogId), dialogId + " did not open; open: " + string.Join(", ", Dialogs.OpenedDialogIdentifiers));
 	}
 
 	void Until(Func<bool> done, string what)
@@ -83,8 +83,32 @@ public class CommerceTests : GameTest
 		ShopListItemEx chest = Row<ShopListItemEx>(shop.tableView, r => true);
 		Press(chest.detailIco);
 		Wait("shopItemDetails");
+		ShopItemDetails details = Open<ShopItemDetails>();
+		Assert.Equal(1, details.tableView.DataCount);
+		PressClose("shopItemDetails");
+		int asked = requests.Count(r => r.StartsWith("POST api/player_items.json"));
 		Press(chest.buyButton);
-		Assert.False(Requested("POST api/player_items.json 422"));
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Wait("paymentDialog");
+		Assert.Equal(asked, requests.Count(r => r.StartsWith("POST api/player_items.json")));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 49: the header's ruby button opens the payment dialog, which lists the store's packages
+	// (as their offers) at the store's price; a package chosen stays unpaid: the store cancels it,
+	// the server is asked to verify nothing and no rubies come.
+	[Fact]
+	public void PaymentListsThePackagesAndAChosenOneStaysUnpaid()
+	{
+		Press(Chrome.header.buyRubiesButton);
+		Wait("paymentDialog");
+		PaymentDialog payment = Open<PaymentDialog>();
+		PaymentOfferItem offer = Row<PaymentOfferItem>(payment.tableView, r => ((PromotionVO)r.Data).ruby_package == GameServer.PAYOUTS[1]);
+		Assert.Equal(StoreKitPayment.PRICE, offer.lblPrice.text);
+		Press(offer.transform.Find("BuyButton"));
+		Until(() => !IsOpen("paymentDialog") && !StoreKitManager.IsPaying, "the payment did not end");
+		Assert.Equal(100, Player.rubies);
+		Assert.DoesNotContain(requests, r => r.StartsWith("POST api/pay"));
 		Assert.Empty(Host.Exceptions);
 	}
 }
