@@ -106,6 +106,8 @@ public static class PlayerHost
 		Host.NotSaved(typeof(DummyItemRankPage), "selfRankItem");
 		// The payment dialog's frame is a main dialog (its content is the PaymentDialog).
 		Host.RegisterPrefab("Prefabs/Dialogs/Types/PaymentDialog", typeof(MainDialog));
+		// An offer's buy button.
+		Host.Holds<PromotionsDialog>(d => Sends(d.gameObject, "OnPayMent", d.btnPayment));
 		// A ruby button sends itself OnClicked (its Awake leaves a button that has its message).
 		Host.Holds<BuyRubiesButton>(b => Sends(b.gameObject, "OnClicked", b));
 		// A payment dialog's offer row: four bonus items, its buy and more buttons.

@@ -111,4 +111,37 @@ public class CommerceTests : GameTest
 		Assert.DoesNotContain(requests, r => r.StartsWith("POST api/pay"));
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 50: the payment dialog lists the packages and pops the spend reward; then the chrome
+	// shows the current offer, the beginner offer, which opens with its promotion at the store's
+	// price; buying it stays unpaid. The payment dialog's live-ops offer opens the offer tool with
+	// its own promotion.
+	[Fact]
+	public void OffersOpenWithTheirPromotionAndStayUnpaid()
+	{
+		Assert.False(Chrome.HasOfferToolIcon);
+		Press(Chrome.header.buyRubiesButton);
+		Wait("paymentDialog");
+		Wait("blueLightDialog");
+		PressClose("blueLightDialog");
+		PressClose("paymentDialog");
+		Until(() => Chrome.HasOfferToolIcon && Dialogs.OpenedDialogIdentifiers.Count == 0, "no offer on the chrome");
+		Chrome.SendMessage("ClickOfferTool");
+		Wait("beginner_offer_dialog");
+		BeginnerOfferDialog beginner = Open<BeginnerOfferDialog>();
+		Assert.Equal(GameServer.BEGINNER_OFFER_ID, beginner.Promotion.id);
+		Assert.Equal(StoreKitPayment.PRICE, beginner.btnPayment.GetComponentInChildren<UILabel>().text);
+		Press(beginner.btnPayment);
+		Until(() => beginner.BuyButtonEnabled && !StoreKitManager.IsPaying, "the payment did not end");
+		Assert.Equal(100, Player.rubies);
+		PressClose("beginner_offer_dialog");
+
+		Press(Chrome.header.buyRubiesButton);
+		Wait("paymentDialog");
+		PaymentOfferItem liveOps = Row<PaymentOfferItem>(Open<PaymentDialog>().tableView, r => ((PromotionVO)r.Data).id == GameServer.OFFER_ID);
+		Press(liveOps.transform.Find("MoreButton"));
+		Wait("offer_tool");
+		Assert.Equal(GameServer.OFFER_ID, Open<OfferToolDialog>().Promotion.id);
+		Assert.Empty(Host.Exceptions);
+	}
 }
