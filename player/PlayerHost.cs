@@ -168,6 +168,8 @@ public static class PlayerHost
 		// A payment dialog's offer row: four bonus items, its buy and more buttons.
 		Host.Saves(typeof(PaymentOfferItem), "bonusItems", 4);
 		Host.Holds<PaymentOfferItem>(r => Sends(r.gameObject, "OnBuy", r.transform.Find("BuyButton"), "OnMore", r.transform.Find("MoreButton")));
+		// A daily sale row's buy and use buttons.
+		Host.Holds<DailySaleListItem>(r => Sends(r.gameObject, "BuyItem", r.buyImageBtn, "UseItem", r.useImageBtn));
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 	}

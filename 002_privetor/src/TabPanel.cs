@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Pages with a row of tab buttons (Navigation): each page gets a tab with its title, a tab click
-/// opens its page, and opening a page checks its tab.
+/// opens its page, and opening a page checks its tab; the first page added opens.
 /// </summary>
 public class TabPanel : SwapPanel
 {
@@ -30,6 +30,10 @@ public class TabPanel : SwapPanel
 	{
 		base.AddPageAt(index, id, title, content);
 		Navigation.AddPageAt(index, id, title);
+		if (CurrentPageIndex < 0)
+		{
+			OpenPageAt(index);
+		}
 	}
 
 	public override void RemovePageAt(int index)

@@ -19,20 +19,20 @@ namespace StandInServer
 	public partial class GameServer
 	{
 		public const string FOOD_ITEM = "ResourcePackFood";
-		public const string SPEEDUP_ITEM = "SpeedUp5m";
+		public const string SPEEDUP_5M = "SpeedUp5m";
 		public const string CHEST_ITEM = "BronzeChest";
 		public const string MINIGAME_TICKET = "MiniGameTicket";
 		// The food a food pack brings to the city.
 		public const int FOOD_PACK_FOOD = 1000;
-		// The items of the items manifest: name, type, the shop tab that sells it (none: not sold)
-		// and its price in rubies. A chest holds CHEST_CONTENTS.
+		// The items of the items manifest (the speed-ups are the core routes'): name, type, the shop
+		// tab that sells it (none: not sold) and its price in rubies. A chest holds CHEST_CONTENTS.
 		static readonly object[][] ITEMS = {
 			new object[] { FOOD_ITEM, "Items::Types::Resource", "resource", 10 },
-			new object[] { SPEEDUP_ITEM, "Items::Types::SpeedUp", "speedup", 5 },
+			new object[] { SPEEDUP_5M, "Items::Types::SpeedUp", "speedup", 5 },
 			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 500 },
 			new object[] { MINIGAME_TICKET, "Items::Types::DoNothing", null, 0 },
 		};
-		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_ITEM, 2 } };
+		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
 		// The shop's items and their price in rubies.
 		public static readonly Dictionary<string, int> SHOP_ITEMS = ShopItems();
 		public const int RUBY_MINE_RUBIES = 20;
@@ -50,7 +50,8 @@ namespace StandInServer
 		public const int FC_DAILY_SALE = 10;
 		public const int DAILY_SALE_MY = 0;
 		public const int DAILY_SALE_BUY = 2;
-		public const int DAILY_SALE_PRICE = 3;
+		public const int DAILY_SALE_PRICE = 3, DAILY_SALE_TIMES = 2, DAILY_SALE_DEFAULT = 0;
+		readonly Dictionary<string, int> m_DailySaleBought = new Dictionary<string, int>();
 
 		readonly object m_CommerceLock = new object();
 		public readonly Dictionary<string, int> PlayerItems = new Dictionary<string, int> { { FOOD_ITEM, 1 } };
@@ -65,10 +66,10 @@ namespace StandInServer
 		bool[] m_LinkOpened = new bool[LINK_GAME_BOARD.Length];
 		long m_LinkFreeRefresh = Now() - 86400;
 		readonly List<int> m_OfferEventClaims = new List<int> { 0, -1 };
-		static readonly string[] OFFER_EVENT_REWARDS = { FOOD_ITEM, SPEEDUP_ITEM };
+		static readonly string[] OFFER_EVENT_REWARDS = { FOOD_ITEM, SPEEDUP_5M };
 		public const int POINT_EVENT_ITEM_POINTS = 10, POINT_REALM_OTHERS = 3000;
 		public static readonly int[] POINT_TIERS = { 20, 100, 300 };
-		static readonly string[] POINT_TIER_ITEMS = { SPEEDUP_ITEM, FOOD_ITEM, CHEST_ITEM };
+		static readonly string[] POINT_TIER_ITEMS = { SPEEDUP_5M, FOOD_ITEM, CHEST_ITEM };
 		int m_PointScore;
 		public const int TOURNAMENT_ID = 4;
 		public const string SET_ARMOR_CHEST = "SetArmorChest";
@@ -199,7 +200,7 @@ namespace StandInServer
 			};
 
 			Routes["api/daily_sale_events/get_sale_event"] = request => Stamped(new Dictionary<string, object> {
-				{ "daily", new[] { new Dictionary<string, object> { { "item_name", FOOD_ITEM }, { "sale_price", DAILY_SALE_PRICE }, { "max_times", 2 } } } },
+				{ "daily", new[] { new Dictionary<string, object> { { "item_name", FOOD_ITEM }, { "sale_price", DAILY_SALE_PRICE }, { "max_times", DAILY_SALE_TIMES } } } },
 				{ "special", new object[0] }, { "end_at", 0 },
 			});
 
@@ -278,7 +279,7 @@ namespace StandInServer
 				};
 				result["festival_sales"] = new[] { new Dictionary<string, object> {
 					{ "id", 1 }, { "type", "sale" }, { "title", "festival.title" }, { "desc", "festival.desc" }, { "skin_type", "xmas" }, { "ani_type", "snow" },
-					{ "end_time", Now() + 86400 }, { "items", new[] { FOOD_ITEM, SPEEDUP_ITEM } },
+					{ "end_time", Now() + 86400 }, { "items", new[] { FOOD_ITEM, SPEEDUP_5M } },
 				} };
 				if (!m_RetentionClaimed)
 					result["nday_retention"] = new Dictionary<string, object> { { RETENTION, new Dictionary<string, object> {
@@ -302,8 +303,8 @@ namespace StandInServer
 		{
 			foreach (object[] item in ITEMS) {
 				string name = (string)item[0], tab = (string)item[2];
+				if (SPEEDUP_SECONDS.ContainsKey(name)) continue;
 				ManifestItem entry = new ManifestItem { name = name, icon = name, type = (string)item[1], price = (int)item[3], sale_price = (int)item[3], player_level = 1, buyable = tab != null, usable = true, visible = true };
-				if (name == SPEEDUP_ITEM) entry.ext_args = new ManifestItemArgs { target = "all", value = SPEEDUP_SECONDS[name], value_type = "by_time" };
 				if (name == CHEST_ITEM)
 					foreach (KeyValuePair<string, int> held in CHEST_CONTENTS) entry.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
 				diff.store.Add(entry);
@@ -563,27 +564,37 @@ namespace StandInServer
 			}
 		}
 
-		// The daily sale: what the player bought of each sale today (nothing yet).
+		// The daily sale: what the player bought of each sale today.
 		void DailySaleMine(SocketSession session, ProtobufFrame frame)
 		{
 			DailySaleMyRequest mine = Serializer.Deserialize<DailySaleMyRequest>(new MemoryStream(frame.Payload));
-			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(new DailySaleMyReply { event_type = mine.event_type, req_at = Now() }));
+			DailySaleMyReply reply = new DailySaleMyReply { event_type = mine.event_type, req_at = Now() };
+			lock (m_CommerceLock)
+				if (mine.event_type == DAILY_SALE_DEFAULT)
+					foreach (KeyValuePair<string, int> bought in m_DailySaleBought) reply.item_times.Add(new DailySaleItemTime { item = bought.Key, time = bought.Value });
+			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 		}
 
-		// A sale bought for its price: the rubies and the item count after it.
+		// A daily sale bought for its price while the day's purchases last (DAILY_SALE_TIMES): the
+		// rubies, the item count and the day's purchases after it.
 		void DailySaleBuy(SocketSession session, ProtobufFrame frame)
 		{
 			DailySaleBuyRequest buy = Serializer.Deserialize<DailySaleBuyRequest>(new MemoryStream(frame.Payload));
 			lock (m_CommerceLock) {
-				int rubies;
+				int rubies, bought;
+				m_DailySaleBought.TryGetValue(buy.item, out bought);
 				lock (City.Lock) {
-					City.Rubies -= buy.sale_price;
+					if (buy.item == FOOD_ITEM && buy.sale_price == DAILY_SALE_PRICE && bought < DAILY_SALE_TIMES && City.Rubies >= buy.sale_price) {
+						City.Rubies -= buy.sale_price;
+						Add(PlayerItems, buy.item, 1);
+						m_DailySaleBought[buy.item] = ++bought;
+					}
 					rubies = City.Rubies;
 				}
-				Add(PlayerItems, buy.item, 1);
+				int held;
+				PlayerItems.TryGetValue(buy.item, out held);
 				DailySaleBuyReply reply = new DailySaleBuyReply {
-					event_type = buy.event_type, req_at = Now(), rubies = rubies, qty = PlayerItems[buy.item],
-					item_time = new DailySaleItemTime { item = buy.item, time = 1 },
+					event_type = buy.event_type, req_at = Now(), rubies = rubies, qty = held, item_time = new DailySaleItemTime { item = buy.item, time = bought },
 				};
 				session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 			}
@@ -612,7 +623,7 @@ namespace StandInServer
 		static Dictionary<string, object> Prize(int position, bool wheel)
 		{
 			if (wheel && position == WHEEL_KEY_PLACE) return new Dictionary<string, object> { { "type", "key" }, { "item_name", "key" }, { "quantity", 1 }, { "position", position } };
-			return new Dictionary<string, object> { { "type", "item" }, { "item_name", position % 2 == 0 ? FOOD_ITEM : SPEEDUP_ITEM }, { "quantity", position % 3 + 1 }, { "position", position } };
+			return new Dictionary<string, object> { { "type", "item" }, { "item_name", position % 2 == 0 ? FOOD_ITEM : SPEEDUP_5M }, { "quantity", position % 3 + 1 }, { "position", position } };
 		}
 
 		static Dictionary<string, object> MiniGame(bool wheel = false)
@@ -1157,21 +1168,10 @@ namespace StandInServer
 		[ProtoMember(4, IsRequired = true)] public bool cross_realm;
 	}
 
-	// A chest's contents and a speed-up's effect, with the field numbers of the client's
-	// ProtoItemsManifest.
+	// A chest's contents, with the field numbers of the client's ProtoItemsManifest.
 	public partial class ManifestItem
 	{
 		[ProtoMember(13)] public List<ManifestContainedItem> contained_items = new List<ManifestContainedItem>();
-		[ProtoMember(15)] public ManifestItemArgs ext_args;
-	}
-
-	// What a speed-up takes off a job: its target and seconds.
-	[ProtoContract]
-	public class ManifestItemArgs
-	{
-		[ProtoMember(3)] public string target;
-		[ProtoMember(6, DataFormat = DataFormat.FixedSize)] public float value;
-		[ProtoMember(7)] public string value_type;
 	}
 
 	[ProtoContract]
@@ -1193,6 +1193,7 @@ namespace StandInServer
 	{
 		[ProtoMember(1, IsRequired = true)] public int event_type;
 		[ProtoMember(2, IsRequired = true)] public long req_at;
+		[ProtoMember(4)] public List<DailySaleItemTime> item_times = new List<DailySaleItemTime>();
 	}
 
 	[ProtoContract]

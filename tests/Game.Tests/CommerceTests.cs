@@ -63,13 +63,13 @@ public class CommerceTests : GameTest
 		Wait("shopDialog");
 		ShopDialog shop = Open<ShopDialog>();
 		Press(shop.Navigation.GetButtonAt(1));
-		ShopListItemEx food = Row<ShopListItemEx>(shop.tableView, r => true);
+		ShopListItemEx food = Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.FOOD_ITEM);
 		Press(food.buyButton);
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the food pack was not bought");
 		Press(shop.Navigation.GetButtonAt(2));
-		Press(Row<ShopListItemEx>(shop.tableView, r => true).buyButton);
-		Until(() => Player.GetItemQuantity(GameServer.SPEEDUP_ITEM) == 1, "the speed-up was not bought");
-		Assert.Equal(100 - GameServer.SHOP_ITEMS[GameServer.FOOD_ITEM] - GameServer.SHOP_ITEMS[GameServer.SPEEDUP_ITEM], Player.rubies);
+		Press(Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.SPEEDUP_5M).buyButton);
+		Until(() => Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1, "the speed-up was not bought");
+		Assert.Equal(100 - GameServer.SHOP_ITEMS[GameServer.FOOD_ITEM] - GameServer.SHOP_ITEMS[GameServer.SPEEDUP_5M], Player.rubies);
 
 		long food0 = CityProxy.GetInstance().City.resources["food"];
 		Press(shop.Navigation.GetButtonAt(1));
@@ -144,4 +144,45 @@ public class CommerceTests : GameTest
 		Assert.Equal(GameServer.OFFER_ID, Open<OfferToolDialog>().Promotion.id);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 51: the purchase event: the first day's reward (a day the player bought rubies) is
+	// claimed, its button then off; the second day, not joined, leads to the ruby packages.
+	[Fact]
+	public void PurchaseEventDayIsClaimedAndAnUnjoinedDayLeadsToThePackages()
+	{
+		Chrome.SendMessage("ClickOfferEvent");
+		Wait("offer_event_dialog");
+		OfferEventDialog dialog = Open<OfferEventDialog>();
+		OfferEventRowItem[] days = null;
+		Until(() => (days = dialog.table.GetComponentsInChildren<OfferEventRowItem>().OrderBy(d => d.Index).ToArray()).Length == 2, "no days");
+		Press(days[0].btnReceive);
+		Until(() => !days[0].btnReceive.isEnabled, "the first day's reward was not claimed");
+		Assert.Equal(2, server.PlayerItems[GameServer.FOOD_ITEM]);
+		Press(days[1].btnReceive);
+		Wait("paymentDialog");
+		Assert.Single(requests, r => r.StartsWith("POST api/purchase_events/"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 52: the chrome's daily sale lists the food pack at its sale price; bought twice, the day's
+	// purchases are used up and its buy button goes off.
+	[Fact]
+	public void DailySaleIsBoughtUntilTheDaysPurchasesAreUsedUp()
+	{
+		Chrome.SendMessage("OpenDailySale");
+		Wait("daily_sale_dialog");
+		DailySaleListItem sale = Row<DailySaleListItem>(Open<DailySalePanel>().tableView, r => r.Item.item_name == GameServer.FOOD_ITEM);
+		Assert.Equal(GameServer.DAILY_SALE_PRICE.ToString(), sale.lblSellPrice.text);
+		Press(sale.buyImageBtn);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the sale was not bought");
+		sale = Row<DailySaleListItem>(Open<DailySalePanel>().tableView, r => r.Item.item_name == GameServer.FOOD_ITEM);
+		Press(sale.buyImageBtn);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 3, "the sale was not bought again");
+		sale = Row<DailySaleListItem>(Open<DailySalePanel>().tableView, r => r.Item.item_name == GameServer.FOOD_ITEM);
+		Until(() => !sale.buyImageBtn.isEnabled, "the sale can still be bought");
+		Assert.Equal(100 - 2 * GameServer.DAILY_SALE_PRICE, Player.rubies);
+		Assert.Empty(Host.Exceptions);
+	}
+
+
 }
