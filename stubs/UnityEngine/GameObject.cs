@@ -103,9 +103,10 @@ namespace UnityEngine {
 				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
 				foreach (Component c in t.m_GameObject.m_Components) if (c is T) list.Add((T)c);
 			}
-			// None under a placeholder prefab's (or scene's) root: made on the root, as GetComponent
-			// makes it. A part within (a list's drag panel) holds only what is found.
-			if (list.Count == 0 && m_Placeholder) {
+			// None under a placeholder: made on it, as GetComponent makes it; a game class only on a
+			// prefab's (or scene's) root, since a part within (a list's drag panel) holds only the
+			// game objects the code makes.
+			if (list.Count == 0 && IsPlaceholder && (m_Placeholder || Placeholders.IsLibrary(typeof(T)))) {
 				T made = GetComponent(typeof(T)) as T;
 				if (made != null) list.Add(made);
 			}
