@@ -103,8 +103,9 @@ namespace UnityEngine {
 				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
 				foreach (Component c in t.m_GameObject.m_Components) if (c is T) list.Add((T)c);
 			}
-			// None under a placeholder: made on it, as GetComponent makes it.
-			if (list.Count == 0 && IsPlaceholder) {
+			// None under a placeholder: made on it, as GetComponent makes it; but a kind (an abstract
+			// class: any widget, collider, renderer) is only found, as a tree may well hold none.
+			if (list.Count == 0 && IsPlaceholder && !typeof(T).IsAbstract) {
 				T made = GetComponent(typeof(T)) as T;
 				if (made != null) list.Add(made);
 			}
