@@ -8,7 +8,8 @@ using UnityEngine;
 /// anchors are the children "PosSlot&lt;id&gt;" of buildings; each slot shows one object (ground, a
 /// building or a construction animation) made by the Instantiate... methods, which subclasses
 /// choose. A tap on a slot flashes it (BuildingSlot.Hit) and then raises SlotClicked with its id.
-/// The camera pans and zooms to focus on a slot; Lock (or GlobalMovable off) stops taps.
+/// The camera pans and zooms to focus on a slot; Lock stops taps (GlobalMovable off only holds the
+/// scene still while a guidance step runs: its step may ask for a tap on a slot).
 /// </summary>
 public class SlotBuildComponent : MonoBehaviour
 {
@@ -30,7 +31,7 @@ public class SlotBuildComponent : MonoBehaviour
 	public const float DEFAULT_SCALE_FACTOR = 1f;
 
 	/// <summary>
-	/// Off while a guidance step holds the player's input.
+	/// Off while a guidance task runs: the scene is not dragged (taps still reach the slots).
 	/// </summary>
 	public static bool GlobalMovable = true;
 
@@ -104,7 +105,7 @@ public class SlotBuildComponent : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		if (!locked && GlobalMovable && curCamera != null && Input.GetMouseButtonUp(0))
+		if (!locked && curCamera != null && Input.GetMouseButtonUp(0))
 		{
 			RaycastHit hit;
 			if (Physics.Raycast(curCamera.ScreenPointToRay(Input.mousePosition), out hit, curCamera.farClipPlane, curCamera.cullingMask))
@@ -309,7 +310,7 @@ public class SlotBuildComponent : MonoBehaviour
 	/// </summary>
 	public virtual void HitSlot(RaycastHit raycastHit)
 	{
-		if (locked || !GlobalMovable)
+		if (locked)
 		{
 			return;
 		}
