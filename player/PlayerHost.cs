@@ -88,6 +88,16 @@ public static class PlayerHost
 
 	static void Player()
 	{
+		// The sign-in form's box that skips the tutorial is saved unchecked.
+		Host.Holds<SignInView>(v => v.skipFTECheckbox.startsChecked = false);
+		// The general dialog's tabs are general tab buttons (with the assign tab's counter).
+		Host.Saves(typeof(TabButtonList), "tabButtonTemplate", typeof(TabGeneralImageButton));
+		// The recruit page makes its draw rows from its templates when the gacha list comes.
+		Host.NotSaved(typeof(RecruitGeneralPage), "time_1_item", "time_10_item", "free_item");
+		// The main resource carries the timer the general dialog's ad summary ticks on.
+		Host.Holds<MainContainer>(m => m.gameObject.AddComponent<TimerInvoke>());
+		// A quest's details scroll.
+		Host.Holds<QuestDetails>(d => d.gameObject.AddComponent<ScrollView>());
 	}
 
 	// The Loading scene is gone, the city view shows, and the main chrome and the scene switch

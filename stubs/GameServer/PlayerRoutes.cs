@@ -2,23 +2,36 @@
 // player's generals (each in the compact form the client reads: [[id, template, max level, times
 // merged, xp, level, created at, power], [skill id, level, max level]...]), the four assigned
 // generals and the assistants, dismissing a general, the realms (game servers) and the move to
-// another one, the gacha (a free draw, a single draw and a ten draw paid in the capital's
-// rubies), the quests (one bit a quest of QUESTS, the recommended quests of the stand-in's
-// manifest; a claim pays QUEST_GOLD into the capital), level-up claims (their resources go to the
-// capital), renaming the player (and, with a GeneralRename item
-// held, the player or the capital), the end of the first-time tutorial and the BI log. A refused request answers with an error status and a title.
+// another one (the sign-ins after it are on the new realm), the gacha (a free draw, a single draw
+// and a ten draw paid in the capital's rubies), the quests of the manifest (QUESTS: the capital's
+// buildings complete them, one bit a quest in the player's quest strings; a claim pays the quest's
+// gold into the capital), the might each level needs, level-up claims (their resources go to the
+// capital), renaming the player or the capital with a GeneralRename item (the player holds
+// RENAME_ITEMS), a new account's tutorial (from its first sign-in to its end) and the BI log. A
+// refused request answers with an error status and a title.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
+using ProtoBuf;
 
 namespace StandInServer
 {
 	public partial class GameServer
 	{
-		// The recommended quests, in their bit order (the quest table shipped in Resources).
-		public static readonly string[] QUESTS = { "home_build_2", "home_upgrade_1", "mine_build_1", "quarry_build_1", "lumbermill_build_1" };
+		// The quests, recommended in this order (one bit a quest in the player's quest strings): each
+		// asks for so many buildings of a type ("build") or one of them at a level ("upgrade"), and
+		// pays gold into the capital.
+		public static readonly Quest[] QUESTS = {
+			new Quest("home_build_1", "Home", "build", 1, 100),
+			new Quest("farm_build_1", "Farm", "build", 1, 100),
+			new Quest("home_build_2", "Home", "build", 2, 200),
+			new Quest("home_upgrade_1", "Home", "upgrade", 2, 200),
+			new Quest("mine_build_1", "Mine", "build", 1, 100),
+			new Quest("quarry_build_1", "Quarry", "build", 1, 100),
+			new Quest("lumbermill_build_1", "Lumbermill", "build", 1, 100),
+		};
 		// The gacha events: their ids, their cost in rubies and how many generals a draw gives.
 		public const int GACHA_FREE = 1;
 		public const int GACHA_TIME_1 = 2;
@@ -30,8 +43,10 @@ namespace StandInServer
 		public const string RENAME_ITEM = "GeneralRename";
 		// The player's first general (it can't be dismissed).
 		public const int FIRST_GENERAL = 1;
-		// The gold a claimed quest pays into the capital.
-		public const int QUEST_GOLD = 100;
+		// How many GeneralRename items the player holds at first.
+		public const int RENAME_ITEMS = 2;
+		// The might each level asks for: MIGHT_A_LEVEL * level * level.
+		public const long MIGHT_A_LEVEL = 100;
 
 		readonly object m_PlayerLock = new object();
 		readonly SortedDictionary<int, List<List<int>>> m_Generals = new SortedDictionary<int, List<List<int>>>();
@@ -41,8 +56,11 @@ namespace StandInServer
 		int m_FreeDraws = 1;
 		string m_PlayerName = "Player";
 		string m_RealmId = REALM_ID.ToString();
-		// The player's quests: completed ones wait for their claim.
-		public readonly List<string> CompletedQuests = new List<string> { "home_build_2" };
+		// A new account's tutorial runs (from its first sign-in to its end).
+		bool m_InTutorial;
+		// The start path's sign-in.
+		HttpHandler m_Login;
+		// The quests the player has claimed (the completed ones follow from the capital's buildings).
 		public readonly List<string> ClaimedQuests = new List<string>();
 		// The levels reached and not claimed yet (each with its resource rewards).
 		public readonly List<int> LevelsToClaim = new List<int>();
@@ -53,7 +71,8 @@ namespace StandInServer
 			City.Generals = () => { lock (m_PlayerLock) return m_Generals.Values.Select(g => g.Select(part => new List<int>(part)).ToList()).ToList(); };
 			City.GeneralSlots = () => { lock (m_PlayerLock) return AssistantList(); };
 			HttpHandler login = Routes["api/login"];
-			Routes["api/login"] = request => Reply.Json(SignIn(login, request));
+			Routes["api/login"] = request => Reply.Json(Tutorial(SignIn(login, request)));
+			m_Login = login;
 			string generals = "api/cities/" + CAPITAL_ID + "/generals";
 			Routes[generals] = Generals;
 			Routes[generals + "/gacha_list"] = GachaList;
@@ -71,6 +90,24 @@ namespace StandInServer
 			Routes["api/realms"] = Realms;
 			Routes["api/player/realm"] = ChangeRealm;
 			Routes["api/log"] = request => Reply.Json(new Dictionary<string, object>());
+			ManifestParts.Add(PlayerManifest);
+			ItemsParts.Add(diff => diff.store.Add(new ManifestItem { name = RENAME_ITEM, icon = RENAME_ITEM, type = "general", price = 50, sale_price = 50, player_level = 1, buyable = true, usable = true, visible = true }));
+			lock (m_CommerceLock) PlayerItems[RENAME_ITEM] = RENAME_ITEMS;
+		}
+
+		// The quests (one type, "building", each rewarding its gold) and the might each level needs
+		// (level 1 first), beyond the player's level.
+		void PlayerManifest(ManifestReply manifest)
+		{
+			ManifestQuests building = new ManifestQuests { type = "building" };
+			foreach (Quest quest in QUESTS) {
+				ManifestQuest q = new ManifestQuest { name = quest.Name, category = "building", image = quest.Building, avatar = "cassandra", task_amount = quest.Amount };
+				q.reward.Add(new ManifestPair { key = "gold", value = quest.Gold });
+				building.list.Add(q);
+				manifest.recommended_quests.Add(quest.Name);
+			}
+			manifest.quests.Add(building);
+			for (int level = 1; level <= PLAYER_LEVEL + 10; level++) manifest.level_for_mights.Add(MIGHT_A_LEVEL * level * level);
 		}
 
 		// ---- generals ----
@@ -316,8 +353,8 @@ namespace StandInServer
 			return new Dictionary<string, object> {
 				{ "id", PLAYER_ID },
 				{ "name", m_PlayerName },
-				{ "realm_id", REALM_ID },
-				{ "realm_name", "Realm 1" },
+				{ "realm_id", int.Parse(m_RealmId) },
+				{ "realm_name", REALMS.First(r => r[0] == m_RealmId)[1] },
 				{ "city_ids", new[] { CAPITAL_ID } },
 				{ "level", PLAYER_LEVEL },
 				{ "rubies", City.Rubies },
@@ -332,24 +369,32 @@ namespace StandInServer
 		static string QuestBits(List<string> quests)
 		{
 			int value = 0;
-			for (int i = 0; i < QUESTS.Length; i++) if (quests.Contains(QUESTS[i])) value |= 1 << i;
+			for (int i = 0; i < QUESTS.Length; i++) if (quests.Contains(QUESTS[i].Name)) value |= 1 << i;
 			return value.ToString("x" + ((QUESTS.Length + 3) / 4));
+		}
+
+		// The quests the capital's buildings complete (the caller holds City.Lock).
+		List<string> CompletedQuests()
+		{
+			return QUESTS.Where(q => q.Task == "build"
+				? City.Buildings.Count(b => (string)b["type"] == q.Building && (int)b["level"] >= 1) >= q.Amount
+				: City.Buildings.Any(b => (string)b["type"] == q.Building && (int)b["level"] >= q.Amount)).Select(q => q.Name).ToList();
 		}
 
 		Dictionary<string, object> PlayerQuests()
 		{
-			return new Dictionary<string, object> { { "completed", QuestBits(CompletedQuests) }, { "claimed", QuestBits(ClaimedQuests) } };
+			lock (City.Lock) return new Dictionary<string, object> { { "completed", QuestBits(CompletedQuests()) }, { "claimed", QuestBits(ClaimedQuests) } };
 		}
 
-		// A completed quest is claimed once; its reward is QUEST_GOLD in the capital.
+		// A completed quest is claimed once; its gold goes to the capital.
 		Reply ClaimQuest(Request request)
 		{
 			lock (City.Lock) lock (m_PlayerLock) {
-				string quest = request.Param("quest_name");
-				if (!CompletedQuests.Contains(quest) || ClaimedQuests.Contains(quest)) return Reply.Error(422, "quest " + quest + " cannot be claimed");
-				ClaimedQuests.Add(quest);
+				string name = request.Param("quest_name");
+				if (!CompletedQuests().Contains(name) || ClaimedQuests.Contains(name)) return Reply.Error(422, "quest " + name + " cannot be claimed");
+				ClaimedQuests.Add(name);
 				City.Settle();
-				City.Refund(new Dictionary<string, long> { { "gold", QUEST_GOLD } });
+				City.Refund(new Dictionary<string, long> { { "gold", QUESTS.First(q => q.Name == name).Gold } });
 				return Reply.Json(new Dictionary<string, object> {
 					{ "result", new Dictionary<string, object> { { "success", true }, { "player", PlayerData() }, { "items", new Dictionary<string, int>() }, { "cities", new[] { City.Json() } } } },
 					{ "player_quests", PlayerQuests() },
@@ -397,6 +442,7 @@ namespace StandInServer
 			lock (m_PlayerLock) {
 				JObject player = (JObject)signIn["player"];
 				foreach (KeyValuePair<string, object> field in PlayerData()) player[field.Key] = JToken.FromObject(field.Value);
+				signIn["realm_id"] = int.Parse(m_RealmId);
 				signIn["player_quests_on_login"] = JToken.FromObject(PlayerQuests());
 				signIn["capital"]["generals"] = JToken.FromObject(m_Generals.Values.ToList());
 				signIn["capital"]["general_slot"] = JToken.FromObject(AssistantList());
@@ -413,13 +459,13 @@ namespace StandInServer
 			return signIn;
 		}
 
-		// GET the player; PUT renames it (a name of 2 to 10 characters).
+		// GET the player; PUT renames it (a name of 2 to 16 characters).
 		Reply PlayerJson(Request request)
 		{
 			lock (m_PlayerLock) {
 				if (request.Method == "PUT") {
 					string name = (request.Param("player[name]") ?? string.Empty).Trim();
-					if (name.Length < 2 || name.Length > 10) return Reply.Error(422, "name must be 2 to 10 characters");
+					if (name.Length < 2 || name.Length > 16) return Reply.Error(422, "name must be 2 to 16 characters");
 					m_PlayerName = name;
 				}
 				return Reply.Json(PlayerData());
@@ -427,13 +473,13 @@ namespace StandInServer
 		}
 
 		// DELETE player_items/GeneralRename.json uses a held rename item on the player or the capital
-		// (target "player" or "city"; a name of 2 to 10 characters).
+		// (target "player" or "city"; a name of 2 to 16 characters, as the client's input allows).
 		Reply RenameByItem(Request request)
 		{
 			string name = (request.Param("name") ?? string.Empty).Trim();
 			string target = request.Param("target");
 			if (request.Method != "DELETE" || (target != "player" && target != "city")) return Reply.Error(422, "cannot rename " + target);
-			if (name.Length < 2 || name.Length > 10) return Reply.Error(422, "name must be 2 to 10 characters");
+			if (name.Length < 2 || name.Length > 16) return Reply.Error(422, "name must be 2 to 16 characters");
 			lock (m_CommerceLock) lock (City.Lock) lock (m_PlayerLock) {
 				int held;
 				if (!PlayerItems.TryGetValue(RENAME_ITEM, out held) || held < 1) return Reply.Error(422, "not enough items");
@@ -447,10 +493,64 @@ namespace StandInServer
 			}
 		}
 
+		// A new account's sign-in starts its tutorial, which goes on, though the device signs in
+		// again, until the account ends it.
+		JObject Tutorial(JObject signIn)
+		{
+			lock (m_PlayerLock) {
+				if (!(bool)signIn["fte_complete"]) m_InTutorial = true;
+				signIn["fte_complete"] = !m_InTutorial;
+			}
+			return signIn;
+		}
+
 		// The tutorial is over: the answer is a new sign-in.
 		Reply FteComplete(Request request)
 		{
-			return Routes["api/login"](request);
+			lock (m_PlayerLock) m_InTutorial = false;
+			JObject signIn = SignIn(m_Login, request);
+			signIn["fte_complete"] = true;
+			return Reply.Json(signIn);
 		}
+	}
+
+	// A quest of the stand-in's table.
+	public class Quest
+	{
+		public readonly string Name, Building, Task;
+		public readonly int Amount, Gold;
+
+		public Quest(string name, string building, string task, int amount, int gold)
+		{
+			Name = name; Building = building; Task = task; Amount = amount; Gold = gold;
+		}
+	}
+
+	// The player's part of the manifest, with the field numbers of the client's privetor.ProtoManifest.
+	public partial class ManifestReply
+	{
+		[ProtoMember(18)] public List<ManifestQuests> quests = new List<ManifestQuests>();
+		[ProtoMember(19)] public List<string> recommended_quests = new List<string>();
+		[ProtoMember(22)] public List<long> level_for_mights = new List<long>();
+	}
+
+	[ProtoContract]
+	public class ManifestQuests
+	{
+		[ProtoMember(1, IsRequired = true)] public string type;
+		[ProtoMember(2)] public List<ManifestQuest> list = new List<ManifestQuest>();
+	}
+
+	[ProtoContract]
+	public class ManifestQuest
+	{
+		[ProtoMember(1, IsRequired = true)] public string name;
+		[ProtoMember(2, IsRequired = true)] public bool recommended = true;
+		[ProtoMember(3, IsRequired = true)] public string category;
+		[ProtoMember(4, IsRequired = true)] public string image;
+		[ProtoMember(5, IsRequired = true)] public string avatar;
+		[ProtoMember(8)] public List<ManifestPair> reward = new List<ManifestPair>();
+		[ProtoMember(9)] public int task_amount;
+		[ProtoMember(10, IsRequired = true)] public string reward_armor = string.Empty;
 	}
 }

@@ -84,7 +84,9 @@ namespace StandInServer
 				{ "login_token", LOGIN_TOKEN },
 				{ "socket_server", "127.0.0.1" },
 				{ "socket_port", SocketPort },
-				{ "fte_complete", true },
+				// A device the stand-in has not seen (it sends no account yet) is a new account, which
+				// starts with the tutorial.
+				{ "fte_complete", !string.IsNullOrEmpty(request.Param("naid")) },
 				{ "feature_turn_off", new string[0] },
 				{ "client_cachebreaker", "1" },
 				{ "locale_cachebreaker", "1" },

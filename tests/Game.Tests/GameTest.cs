@@ -14,8 +14,10 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	// How far the constructor starts things: Player starts the game as player/ does, with the
-	// player's declarations (PlayerHost), to the city view with the main chrome.
-	protected enum Start { Server, Api, Model, Player }
+	// player's declarations (PlayerHost), to the city view with the main chrome; NewDevice likewise
+	// on a device the stand-in has not seen, whose new account starts with the tutorial (the others
+	// hold the returning player's account).
+	protected enum Start { Server, Api, Model, Player, NewDevice }
 
 	protected readonly GameServer server = new GameServer();
 	// The stand-in server's access log ("GET api/player/post_login 200").
@@ -28,12 +30,12 @@ public abstract class GameTest : IDisposable
 	protected GameTest(Start start, params string[] heard)
 	{
 		this.start = start;
-		Host.Reset(start == Start.Player);
+		Host.Reset(start >= Start.Player);
 		Host.RealTime = true;
 		ApplicationFacade.Instance = null;
 		ApplicationVO.Clear();
 		Reset();
-		if (start == Start.Player)
+		if (start >= Start.Player)
 		{
 			CityProxy.ClearInstance();
 			ItemProxy.Clear();
@@ -43,6 +45,9 @@ public abstract class GameTest : IDisposable
 			OwnDataFolder();
 			server.Log = requests.Enqueue;
 		}
+		// The device holds the returning player's account (its login is not a new account's).
+		if (start != Start.NewDevice)
+			PlayerPrefs.SetString("naid", GameServer.NAID.ToString());
 		server.Start(0);
 		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, server.Url);
 		if (start >= Start.Api)
@@ -53,11 +58,11 @@ public abstract class GameTest : IDisposable
 			ApplicationVO.capitalId = GameServer.CAPITAL_ID;
 			StartModel();
 		}
-		if (start == Start.Player)
+		if (start >= Start.Player)
 		{
 			Host.LoadScene("Loading", false);
 			Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the start did not reach the city view");
-			CloseStartDialogs();
+			if (start == Start.Player) CloseStartDialogs();
 		}
 		if (heard.Length > 0)
 			Listen(heard);
@@ -72,7 +77,7 @@ public abstract class GameTest : IDisposable
 		Host.RealTime = false;
 		Environment.SetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING, null);
 		server.Stop();
-		Host.Reset(start == Start.Player);
+		Host.Reset(start >= Start.Player);
 		ApplicationFacade.Instance = null;
 		ManifestProxy.manifestVO = null;
 		TearDown();
