@@ -509,6 +509,17 @@ public class UIPopupList : MonoBehaviour
 
 	public bool isOpen { get { return mChild != null; } }
 
+	// As NGUI: with no selection saved, the list starts on its first item.
+	void Start() {
+		if (string.IsNullOrEmpty(mSelection)) {
+			if (items.Count > 0) selection = items[0];
+		} else {
+			string s = mSelection;
+			mSelection = null;
+			selection = s;
+		}
+	}
+
 	public string selection {
 		get { return mSelection; }
 		set {
