@@ -79,6 +79,13 @@ namespace UnityEngine {
 			Placeholders.s_SavedClass[component.FullName + "/" + field] = held;
 		}
 
+		// Which serialized fields of a component class hold a prefab (the code instantiates them; one
+		// named "...Prefab" does anyway), e.g. SavesPrefab(typeof(QuestsPanel), "QuestDetails"): on
+		// placeholders they hold a blank prefab, outside the scene.
+		public static void SavesPrefab(Type component, params string[] fields) {
+			foreach (string f in fields) Placeholders.s_PrefabFields.Add(component.FullName + "/" + f);
+		}
+
 		// How many parts an array or list field of a component class holds (blank ones on
 		// placeholders), e.g. Saves(typeof(MinigameDialog), "ItemSlots", 9).
 		public static void Saves(Type component, string field, int count) {

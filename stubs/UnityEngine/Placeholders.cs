@@ -6,8 +6,8 @@
 // of component or GameObject type filled with blank children (inactive where the host says the
 // prefab saves them so; none where it says the prefab leaves the field empty); a field of a game
 // component class that an object above already carries refers to that one (as a prefab's part
-// refers back to its owner), which ends the filling; a field named after a prefab ("...Prefab") holds
-// a blank prefab outside the scene, as Resources' prefabs are. Arrays and lists become empty. The host may say
+// refers back to its owner), which ends the filling; a field named after a prefab ("...Prefab"), or
+// that the host says holds one, holds a blank prefab outside the scene, as Resources' prefabs are. Arrays and lists become empty. The host may say
 // more of what a prefab holds: a field's subclass, an array's count of parts, and what it sets on a
 // class's part (Host.Saves, Host.Holds). An abstract class asked of a placeholder is made as its
 // first concrete subclass; a placeholder's animation holds the clips asked of it, blank.
@@ -25,6 +25,8 @@ namespace UnityEngine {
 		internal static readonly HashSet<string> s_NotSaved = new HashSet<string>();
 		// "Class/field" of the serialized fields the host says hold a subclass of their declared class.
 		internal static readonly Dictionary<string, Type> s_SavedClass = new Dictionary<string, Type>();
+		// "Class/field" of the fields the host says hold a prefab.
+		internal static readonly HashSet<string> s_PrefabFields = new HashSet<string>();
 		// "Class/field" of the array and list fields the host says hold so many parts.
 		internal static readonly Dictionary<string, int> s_SavedCount = new Dictionary<string, int>();
 		// What the host says a class's prefab part holds beyond its fields, set on each one made.
@@ -47,6 +49,7 @@ namespace UnityEngine {
 			s_NotSaved.Clear();
 			s_SavedClass.Clear();
 			s_SavedCount.Clear();
+			s_PrefabFields.Clear();
 			s_Holds.Clear();
 			s_NamedFolders.Clear();
 		}
@@ -130,7 +133,7 @@ namespace UnityEngine {
 					Type saved;
 					int count;
 					object value = s_SavedCount.TryGetValue(key, out count) ? Parts(f.FieldType, f.Name, go, count, inactive)
-						: Blank(s_SavedClass.TryGetValue(key, out saved) ? saved : f.FieldType, f.Name, go, inactive);
+						: Blank(s_SavedClass.TryGetValue(key, out saved) ? saved : f.FieldType, f.Name, go, inactive, s_PrefabFields.Contains(key));
 					if (value != null) f.SetValue(c, value);
 				}
 			}
@@ -158,7 +161,7 @@ namespace UnityEngine {
 			return parts;
 		}
 
-		static object Blank(Type ft, string name, GameObject owner, bool inactive) {
+		static object Blank(Type ft, string name, GameObject owner, bool inactive, bool savesPrefab = false) {
 			if (ft.IsArray) {
 				Type e = ft.GetElementType();
 				return typeof(Object).IsAssignableFrom(e) ? Array.CreateInstance(e, 0) : null;
@@ -168,9 +171,9 @@ namespace UnityEngine {
 			}
 			if (ft.IsAbstract) ft = ConcreteOf(ft);
 			if (ft != typeof(GameObject) && ft != typeof(Transform) && !CanMake(ft)) return null;
-			// A field named after a prefab ("buildingDetailsPrefab") holds one: a blank asset, out of
-			// the scene and the owner's tree, until the code instantiates it.
-			if (name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase)) {
+			// A field named after a prefab ("buildingDetailsPrefab"), or that the host says holds one,
+			// holds a blank asset, out of the scene and the owner's tree, until the code instantiates it.
+			if (savesPrefab || name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase)) {
 				GameObject prefab = new GameObject(name, true);
 				prefab.m_Placeholder = true;
 				if (ft == typeof(GameObject)) return prefab;
