@@ -109,12 +109,13 @@ public class TableView : ScrollView
 	}
 
 	/// <summary>
-	/// A hidden row of this type to fill again, or null when there is none.
+	/// A hidden row of this type to fill again, or null when there is none (rows of no type, as the
+	/// quest rows, are one kind).
 	/// </summary>
 	public IListItem DequeueReusableItem(string type)
 	{
 		Stack<IListItem> stack;
-		if (reusable.TryGetValue(type, out stack))
+		if (reusable.TryGetValue(type ?? string.Empty, out stack))
 		{
 			while (stack.Count > 0)
 			{
@@ -511,10 +512,10 @@ public class TableView : ScrollView
 		}
 		item.Visible = false;
 		Stack<IListItem> stack;
-		if (!reusable.TryGetValue(item.Type, out stack))
+		if (!reusable.TryGetValue(item.Type ?? string.Empty, out stack))
 		{
 			stack = new Stack<IListItem>();
-			reusable[item.Type] = stack;
+			reusable[item.Type ?? string.Empty] = stack;
 		}
 		stack.Push(item);
 	}
