@@ -53,12 +53,13 @@ public static class PlayerHost
 	}
 
 	// Buttons that send a message to a target when clicked (a prefab's UIButtonMessage): pairs of
-	// the function and the button.
+	// the function and the button (a component or an object).
 	static void Sends(GameObject target, params object[] functionsAndButtons)
 	{
 		for (int i = 0; i < functionsAndButtons.Length; i += 2)
 		{
-			UIButtonMessage message = ((Component)functionsAndButtons[i + 1]).gameObject.AddComponent<UIButtonMessage>();
+			object button = functionsAndButtons[i + 1];
+			UIButtonMessage message = (button as GameObject ?? ((Component)button).gameObject).AddComponent<UIButtonMessage>();
 			message.target = target;
 			message.functionName = (string)functionsAndButtons[i];
 		}
@@ -151,6 +152,16 @@ public static class PlayerHost
 		Host.NotSaved(typeof(RecruitGeneralPage), "time_1_item", "time_10_item", "free_item");
 		// The main resource carries the timer the general dialog's ad summary ticks on.
 		Host.Holds<MainContainer>(m => m.gameObject.AddComponent<TimerInvoke>());
+		// A slot's ground holds no construction animation until the city adds one (a quest's go-to
+		// looks for an empty slot).
+		Host.NotSaved(typeof(BuildingSlot), "ani");
+		// The go-to's guidance mask makes its squares.
+		Host.NotSaved(typeof(GuidanceMaskTaskFill), "Square");
+		// The profile's rename buttons and its level-up rewards box; the rename dialog's buttons.
+		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OnRenamePlayer", d.renamePlayer, "OnRenameCity", d.renameCity, "OpenRewardsList", d.levelUpRewards));
+		Host.Holds<GeneralRenameDialog>(d => Sends(d.gameObject, "OnUseOrBuyAndUseButtonPressed", d.btnUse, "OnUseOrBuyAndUseButtonPressed", d.btnBuyAndUse, "OnCancelButtonPressed", d.btnCancel));
+		// The quests panel makes its summary and details pages from prefabs.
+		Host.SavesPrefab(typeof(QuestsPanel), "QuestsSummary", "QuestDetails");
 		// A quest's details scroll.
 		Host.Holds<QuestDetails>(d => d.gameObject.AddComponent<ScrollView>());
 	}

@@ -91,6 +91,7 @@ namespace StandInServer
 			Routes["api/player/realm"] = ChangeRealm;
 			Routes["api/log"] = request => Reply.Json(new Dictionary<string, object>());
 			ManifestParts.Add(PlayerManifest);
+			PlayerParts.Add(player => { lock (m_PlayerLock) PlayerFields(player); });
 			ItemsParts.Add(diff => diff.store.Add(new ManifestItem { name = RENAME_ITEM, icon = RENAME_ITEM, type = "general", price = 50, sale_price = 50, player_level = 1, buyable = true, usable = true, visible = true }));
 			lock (m_CommerceLock) PlayerItems[RENAME_ITEM] = RENAME_ITEMS;
 		}
@@ -175,6 +176,7 @@ namespace StandInServer
 		// A draw: the free one while free draws are left, else paid in rubies; refused when neither.
 		Reply Gacha(Request request)
 		{
+			Dictionary<string, int> items = HeldItems();
 			lock (City.Lock) lock (m_PlayerLock) {
 				int id = IntParam(request, "gacha_id");
 				int draws;
@@ -194,7 +196,7 @@ namespace StandInServer
 				for (int i = 0; i < draws; i++) drawn.Add(NewGeneral(1));
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 					{ "success", true }, { "free_times", m_FreeDraws }, { "general_list", drawn },
-					{ "gacha_list", GachaListData() }, { "player", PlayerData() }, { "general_slot", AssistantList() },
+					{ "gacha_list", GachaListData() }, { "player", PlayerData(items) }, { "general_slot", AssistantList() },
 				} } });
 			}
 		}
@@ -232,7 +234,8 @@ namespace StandInServer
 		// Assign puts the general in the slot (0 to 3), unassign empties it.
 		Reply AssignGeneral(Request request)
 		{
-			lock (m_PlayerLock) {
+			Dictionary<string, int> items = HeldItems();
+			lock (City.Lock) lock (m_PlayerLock) {
 				int slot = IntParam(request, "slot");
 				int general = IntParam(request, "general_id");
 				if (slot < 0 || slot >= m_Assigned.Length || !m_Generals.ContainsKey(general)) return Reply.Error(422, "cannot assign");
@@ -245,7 +248,7 @@ namespace StandInServer
 					m_Assigned[slot] = 0;
 				}
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-					{ "success", true }, { "player", PlayerData() }, { "general_slot", AssistantList() },
+					{ "success", true }, { "player", PlayerData(items) }, { "general_slot", AssistantList() },
 					{ "march_speed_multiplier", 1.0 },
 				} } });
 			}
@@ -326,10 +329,11 @@ namespace StandInServer
 
 		Reply Realms(Request request)
 		{
-			lock (m_PlayerLock) {
+			Dictionary<string, int> items = HeldItems();
+			lock (City.Lock) lock (m_PlayerLock) {
 				return Reply.Json(new Dictionary<string, object> { { "result", REALMS.Select(r => new Dictionary<string, object> {
 					{ "id", r[0] }, { "name", r[1] }, { "language", r[2] }, { "fullness", "low" }, { "current", r[0] == m_RealmId },
-					{ "player", r[0] == REALM_ID.ToString() ? PlayerData() : null }, { "pvp", int.Parse(r[3]) }, { "server_type", int.Parse(r[4]) },
+					{ "player", r[0] == REALM_ID.ToString() ? PlayerData(items) : null }, { "pvp", int.Parse(r[3]) }, { "server_type", int.Parse(r[4]) },
 					{ "min_player_level", r[4] == "3" ? "10" : "1" },
 				}).ToList() } });
 			}
@@ -348,22 +352,32 @@ namespace StandInServer
 
 		// ---- the player ----
 
-		Dictionary<string, object> PlayerData()
+		// The player the answers carry (the caller holds City.Lock and m_PlayerLock): the city's
+		// player with the items held and this part's fields.
+		Dictionary<string, object> PlayerData(Dictionary<string, int> items)
 		{
-			return new Dictionary<string, object> {
-				{ "id", PLAYER_ID },
-				{ "name", m_PlayerName },
-				{ "realm_id", int.Parse(m_RealmId) },
-				{ "realm_name", REALMS.First(r => r[0] == m_RealmId)[1] },
-				{ "city_ids", new[] { CAPITAL_ID } },
-				{ "level", PLAYER_LEVEL },
-				{ "rubies", City.Rubies },
-				{ "items", new Dictionary<string, int>() },
-				{ "research", new Dictionary<string, int>() },
-				{ "boosts", new Dictionary<string, long>() },
-				{ "assigned_generals", m_Assigned },
-				{ "levelup_message", LevelUpMessages() },
-			};
+			Dictionary<string, object> player = City.PlayerJson();
+			player["items"] = items;
+			PlayerFields(player);
+			return player;
+		}
+
+		// This part's fields of the player (the caller holds m_PlayerLock): the name, the realm, the
+		// assigned generals and the level-ups to claim.
+		void PlayerFields(Dictionary<string, object> player)
+		{
+			player["name"] = m_PlayerName;
+			player["realm_id"] = int.Parse(m_RealmId);
+			player["realm_name"] = REALMS.First(r => r[0] == m_RealmId)[1];
+			player["assigned_generals"] = m_Assigned.ToArray();
+			player["levelup_message"] = LevelUpMessages();
+		}
+
+		// The items the player holds (taken before this part's locks, as the shop takes the city's
+		// after its own).
+		Dictionary<string, int> HeldItems()
+		{
+			lock (m_CommerceLock) return new Dictionary<string, int>(PlayerItems);
 		}
 
 		static string QuestBits(List<string> quests)
@@ -381,14 +395,16 @@ namespace StandInServer
 				: City.Buildings.Any(b => (string)b["type"] == q.Building && (int)b["level"] >= q.Amount)).Select(q => q.Name).ToList();
 		}
 
+		// The caller holds City.Lock and m_PlayerLock.
 		Dictionary<string, object> PlayerQuests()
 		{
-			lock (City.Lock) return new Dictionary<string, object> { { "completed", QuestBits(CompletedQuests()) }, { "claimed", QuestBits(ClaimedQuests) } };
+			return new Dictionary<string, object> { { "completed", QuestBits(CompletedQuests()) }, { "claimed", QuestBits(ClaimedQuests) } };
 		}
 
 		// A completed quest is claimed once; its gold goes to the capital.
 		Reply ClaimQuest(Request request)
 		{
+			Dictionary<string, int> items = HeldItems();
 			lock (City.Lock) lock (m_PlayerLock) {
 				string name = request.Param("quest_name");
 				if (!CompletedQuests().Contains(name) || ClaimedQuests.Contains(name)) return Reply.Error(422, "quest " + name + " cannot be claimed");
@@ -396,7 +412,7 @@ namespace StandInServer
 				City.Settle();
 				City.Refund(new Dictionary<string, long> { { "gold", QUESTS.First(q => q.Name == name).Gold } });
 				return Reply.Json(new Dictionary<string, object> {
-					{ "result", new Dictionary<string, object> { { "success", true }, { "player", PlayerData() }, { "items", new Dictionary<string, int>() }, { "cities", new[] { City.Json() } } } },
+					{ "result", new Dictionary<string, object> { { "success", true }, { "player", PlayerData(items) }, { "items", items }, { "cities", new[] { City.Json() } } } },
 					{ "player_quests", PlayerQuests() },
 				});
 			}
@@ -434,15 +450,16 @@ namespace StandInServer
 			}
 		}
 
-		// The sign-in of the start path with this part's state: the player's name, rubies, assigned
-		// generals and level-ups, the quests, and the generals (and the Great Dragon) in the capital.
+		// The sign-in of the start path with this part's state (the player's fields come as a part of
+		// the login's player): the realm, the quests, and the generals (and the Great Dragon) in the
+		// capital.
 		JObject SignIn(HttpHandler login, Request request)
 		{
 			JObject signIn = JObject.Parse(Encoding.UTF8.GetString(login(request).Body));
-			lock (m_PlayerLock) {
-				JObject player = (JObject)signIn["player"];
-				foreach (KeyValuePair<string, object> field in PlayerData()) player[field.Key] = JToken.FromObject(field.Value);
+			lock (City.Lock) lock (m_PlayerLock) {
 				signIn["realm_id"] = int.Parse(m_RealmId);
+				// The quests' go-to guidance is on.
+				signIn["guidance_task_switch"] = true;
 				signIn["player_quests_on_login"] = JToken.FromObject(PlayerQuests());
 				signIn["capital"]["generals"] = JToken.FromObject(m_Generals.Values.ToList());
 				signIn["capital"]["general_slot"] = JToken.FromObject(AssistantList());
@@ -462,13 +479,14 @@ namespace StandInServer
 		// GET the player; PUT renames it (a name of 2 to 16 characters).
 		Reply PlayerJson(Request request)
 		{
-			lock (m_PlayerLock) {
+			Dictionary<string, int> items = HeldItems();
+			lock (City.Lock) lock (m_PlayerLock) {
 				if (request.Method == "PUT") {
 					string name = (request.Param("player[name]") ?? string.Empty).Trim();
 					if (name.Length < 2 || name.Length > 16) return Reply.Error(422, "name must be 2 to 16 characters");
 					m_PlayerName = name;
 				}
-				return Reply.Json(PlayerData());
+				return Reply.Json(PlayerData(items));
 			}
 		}
 
@@ -480,13 +498,15 @@ namespace StandInServer
 			string target = request.Param("target");
 			if (request.Method != "DELETE" || (target != "player" && target != "city")) return Reply.Error(422, "cannot rename " + target);
 			if (name.Length < 2 || name.Length > 16) return Reply.Error(422, "name must be 2 to 16 characters");
-			lock (m_CommerceLock) lock (City.Lock) lock (m_PlayerLock) {
+			lock (m_CommerceLock) {
 				int held;
 				if (!PlayerItems.TryGetValue(RENAME_ITEM, out held) || held < 1) return Reply.Error(422, "not enough items");
 				PlayerItems[RENAME_ITEM] = held - 1;
+			}
+			Dictionary<string, int> items = HeldItems();
+			lock (City.Lock) lock (m_PlayerLock) {
 				if (target == "player") m_PlayerName = name; else City.Name = name;
-				Dictionary<string, object> player = PlayerData();
-				player["items"] = new Dictionary<string, int>(PlayerItems);
+				Dictionary<string, object> player = PlayerData(items);
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 					{ "player", player }, { "item_response", new Dictionary<string, object> { { "cities", new[] { City.Json() } } } },
 				} } });

@@ -8,17 +8,125 @@ using Xunit.Abstractions;
 
 // The player's part: the profile, the generals, the quests, the campaign, the beginner protection,
 // each started as the player starts the game and opened from its chrome button, building or dialog.
-[Collection("Game")]
-public class PlayerTests : GameTest
+// The player's tests; each ends with the game's own restart, which clears what a game (or a
+// restart of it) leaves in statics.
+public abstract class PlayerPartTest : GameTest
 {
-	public PlayerTests() : base(Start.Player)
+	protected PlayerPartTest(Start start, params string[] heard) : base(start, heard)
 	{
+	}
+
+	public override void Dispose()
+	{
+		SocketConnection.OfflineMode = false;
+		new RefreshGameCommand().Execute(new PureMVC.Patterns.Notification("refreshGame"));
+		base.Dispose();
+	}
+}
+
+[Collection("Game")]
+public class PlayerTests : PlayerPartTest
+{
+	readonly ITestOutputHelper output;
+
+	public PlayerTests(ITestOutputHelper output) : base(Start.Player)
+	{
+		this.output = output;
+	}
+
+	// The one of the objects of a class that the player sees.
+	static T Shown<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType<T>().First(t => t.gameObject.activeInHierarchy); }
+
+	static void Press(Component button) { button.SendMessage("OnClick"); Host.Run(10); }
+
+	// #64: the chrome's avatar opens the profile (the player's level and might); its rename
+	// buttons rename the player (a one-letter name refused by the server, the item kept) and the
+	// capital, each with a held rename item; its rewards box lists the level chests.
+	[Fact]
+	public void TheProfileRenamesThePlayerAndTheCityAndListsTheLevelChests()
+	{
+		Host.Exceptions.Clear();
+		Chrome.SendMessage("OnPlayerInfo");
+		RunUntil(() => IsOpen("playerInfo"));
+		PlayerInfoDetail profile = Shown<PlayerInfoDialog>().playerInfoDetail;
+		Assert.Contains(GameServer.PLAYER_LEVEL.ToString(), profile.lblLevel.text);
+
+		Press(profile.renamePlayer);
+		RunUntil(() => IsOpen("generalRenameDialog"));
+		GeneralRenameDialog rename = Shown<GeneralRenameDialog>();
+		rename.inputName.text = "A";
+		Press(rename.btnUse);
+		RunUntil(() => Requested("POST api/player_items/GeneralRename.json 422"));
+		rename.inputName.text = "Hero";
+		Press(rename.btnUse);
+		RunUntil(() => !IsOpen("generalRenameDialog"));
+		Assert.Equal("Hero", PlayerProxy.Instance.PlayerVO.name);
+		Assert.StartsWith("Hero", profile.lblPlayerName.text);
+
+		Press(profile.renameCity);
+		RunUntil(() => IsOpen("generalRenameDialog"));
+		Shown<GeneralRenameDialog>().inputName.text = "Keep";
+		Press(Shown<GeneralRenameDialog>().btnUse);
+		RunUntil(() => CityProxy.GetInstance().City.name == "Keep");
+		Assert.Equal(0, server.PlayerItems[GameServer.RENAME_ITEM]);
+
+		Press(profile.levelUpRewards.transform);
+		RunUntil(() => IsOpen("chestRewardsDialog") && Requested("GET api/levelup_chests.json 200"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #3: the profile's realms tab lists the realms (the player's marked); choosing another moves
+	// the player there and the game starts again on it.
+	[Fact]
+	public void MovingRealmRestartsTheGameThere()
+	{
+		Chrome.SendMessage("OnPlayerInfo");
+		RunUntil(() => IsOpen("playerInfo"));
+		Press(Shown<PlayerInfoDialog>().topTabPanel.Navigation.GetButtonAt(1));
+		RunUntil(() => UnityEngine.Object.FindObjectsOfType<RealmItem>().Count(r => r.Realm != null) == 3);
+		RealmItem[] rows = UnityEngine.Object.FindObjectsOfType<RealmItem>().Where(r => r.Realm != null).OrderBy(r => r.Realm.ID).ToArray();
+		Assert.Equal(new[] { true, false, false }, rows.Select(r => r.currentMark.activeSelf));
+
+		Press(rows[1]);
+		RunUntil(() => Requested("POST api/player/realm 200") && ApplicationVO.realmId == "2" && PlayerHost.CityViewUp());
+		Assert.Equal("Realm 2", PlayerProxy.Instance.PlayerVO.realm_name);
+	}
+
+	// #38: the chrome's quests button lists the manifest's quests; the player claims the two the
+	// capital's buildings complete (the recommended one each time), then the next one's go-to
+	// closes the dialog and shows an empty slot, whose tap offers the buildings to build.
+	[Fact]
+	public void QuestsAreClaimedAndARecommendedOneShowsWhereToBuild()
+	{
+		Host.Exceptions.Clear();
+		Chrome.SendMessage("OpenQuests");
+		RunUntil(() => IsOpen("quests"));
+		QuestsSummary summary = Shown<QuestsSummary>();
+		Assert.Equal("home_build_1", summary.RecommendedQuestID);
+
+		Press(summary.RecommendedQuestItem.ClaimButton);
+		RunUntil(() => summary.RecommendedQuestID == "farm_build_1");
+		Press(summary.RecommendedQuestItem.ClaimButton);
+		RunUntil(() => summary.RecommendedQuestID == "home_build_2");
+		Assert.Equal(new[] { "home_build_1", "farm_build_1" }, server.ClaimedQuests);
+		Assert.Equal(2, requests.Count(r => r == "POST api/player_quests/claim.json 200"));
+
+		Listen("opendialog_guidance_task");
+		Press(summary.RecommendedQuestItem.gotoButton);
+		RunUntil(() => listener.HasHeard("opendialog_guidance_task"));
+		Assert.False(IsOpen("quests"));
+		Assert.True(MainContainer.Instance.GuidanceMaskFrame.gameObject.activeInHierarchy);
+		BuildingSlot slot = ((TaskGuidanceVO)listener.Last("opendialog_guidance_task").Body).goTarget.GetComponent<BuildingSlot>();
+		Assert.Null(CityProxy.GetInstance().City.GetBuilding(slot.slotId, "city"));
+		Host.Tap(slot.gameObject);
+		RunUntil(() => IsOpen("buildingsList"));
+		Assert.Empty(Host.Exceptions);
 	}
 }
 
 // The tutorial of a new account, on a device the stand-in has not seen.
 [Collection("Game")]
-public class TutorialTests : GameTest
+public class TutorialTests : PlayerPartTest
 {
 	readonly ITestOutputHelper output;
 
@@ -28,14 +136,6 @@ public class TutorialTests : GameTest
 	}
 
 	static GuidanceProxy Guidance { get { return Proxy<GuidanceProxy>(GuidanceProxy.NAME); } }
-
-	// The game's own restart clears what the tutorial leaves in statics.
-	public override void Dispose()
-	{
-		SocketConnection.OfflineMode = false;
-		new RefreshGameCommand().Execute(new PureMVC.Patterns.Notification("refreshGame"));
-		base.Dispose();
-	}
 
 	[Fact]
 	public void ANewAccountPlaysTheTutorialToItsEnd()
