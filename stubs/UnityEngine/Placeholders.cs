@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.dll): blank placeholder objects. Scenes and prefabs
 // are not rebuilt, so a scene root or a prefab the code loads is a placeholder GameObject. Under a
 // placeholder, a missing component is made on demand (GetComponent; a game class only where the
-// object carries no other behaviour), a missing child is made on demand (Transform.Find; not
+// object carries no other game behaviour, widget or button), a missing child is made on demand (Transform.Find; not
 // one the host says the part does not save), and a component added gets its null serialized fields
 // of component or GameObject type filled with blank children (inactive where the host says the
 // prefab saves them so; none where it says the prefab leaves the field empty); a field of a game
@@ -108,14 +108,20 @@ namespace UnityEngine {
 
 		internal static bool IsLibrary(Type t) { return Host.LibraryAssemblies.Contains(t.Assembly.GetName().Name); }
 
-		// A part made for one behaviour class (a serialized field's blank: a game class, a widget, a
-		// button) holds that class, not a game class asked of it; library components are still made
-		// on demand.
+		// A part made for one game behaviour class (a serialized field's blank), or a widget or a
+		// button (a library class that draws or takes clicks), holds that, not a game class asked of
+		// it; library components are still made on demand.
 		internal static bool HoldsOtherGameBehaviour(GameObject go, Type asked) {
 			if (IsLibrary(asked)) return false;
 			foreach (Component c in go.m_Components)
-				if (c is MonoBehaviour) return true;
+				if (c is MonoBehaviour && (!IsLibrary(c.GetType()) || IsWidgetOrButton(c.GetType()))) return true;
 			return false;
+		}
+
+		static bool IsWidgetOrButton(Type t) {
+			for (Type b = t; b != null; b = b.BaseType)
+				if (b.Name == "UIWidget") return true;
+			return t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null;
 		}
 
 		internal static void FillFields(Component c) {
