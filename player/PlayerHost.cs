@@ -148,6 +148,22 @@ public static class PlayerHost
 		Host.Holds<SignInView>(v => v.skipFTECheckbox.startsChecked = false);
 		// The general dialog's tabs are general tab buttons (with the assign tab's counter).
 		Host.Saves(typeof(TabButtonList), "tabButtonTemplate", typeof(TabGeneralImageButton));
+		// A draw row's buy button, the free row's ten-draw button.
+		Host.Holds<GachaListItem>(i => Sends(i.gameObject, "ClickBuy", i.buyButton));
+		Host.Holds<GachaFreeListItem>(i => Sends(i.gameObject, "OnFreeClick", i.buyTenButton));
+		// The general dialog's tab buttons press themselves; a general's icon and a general list
+		// row take clicks; the list's back, sort and confirm buttons; an assigned general's dismiss.
+		Host.Holds<TabImageButton>(b => Sends(b.gameObject, "SetPress", b));
+		Host.Holds<UpgradeGeneralSlot>(s => Sends(s.gameObject, "ClickGeneral", s));
+		Host.Holds<GeneralListItem>(i => Sends(i.gameObject, "Click", i.ui_bg, "OnClickPopGeneral", i.ui_icon));
+		Host.Holds<GeneralList>(l => Sends(l.gameObject, "OnClickBack", l.btBack, "OnClickSort", l.btSort, "OnClickConfirm", l.btConfirm));
+		Host.Holds<AssignGeneralItem>(i => Sends(i.gameObject, "OnDismissClicked", i.dismissBtn));
+		// An assign slot shows its general's skills, three rows.
+		Host.Saves(typeof(AssignGeneralItem), "propertygroup", 3);
+		// The general dialog's background blurs (its material's shader).
+		Host.Holds<GeneralDialog>(d => d.generalBG.material = new Material(Shader.Find("ZSL/SimpleBlurShader")));
+		// The draw result page's back button.
+		Host.Holds<RecruitGeneralResultPage>(p => Sends(p.gameObject, "Back", p.BackButton));
 		// The recruit page makes its draw rows from its templates when the gacha list comes.
 		Host.NotSaved(typeof(RecruitGeneralPage), "time_1_item", "time_10_item", "free_item");
 		// The main resource carries the timer the general dialog's ad summary ticks on.

@@ -92,6 +92,59 @@ public class PlayerTests : PlayerPartTest
 		Assert.Equal("Realm 2", PlayerProxy.Instance.PlayerVO.realm_name);
 	}
 
+	// The officer quarter's building opens the general dialog (on its recruit page).
+	GeneralDialog OpenOfficerQuarter()
+	{
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("OfficerQuarter").slot);
+		RunUntil(() => IsOpen("generalDlg"));
+		GeneralDialog dialog = Shown<GeneralDialog>();
+		RunUntil(() => dialog.recruitGeneralPage.free_item != null);
+		return dialog;
+	}
+
+	// #20: the officer quarter's recruit page lists the draws; the free one brings a general, shown
+	// on the result page; the ten-draw the player's rubies don't reach asks for the store instead.
+	[Fact]
+	public void TheFreeDrawRecruitsAGeneral()
+	{
+		Host.Exceptions.Clear();
+		GeneralDialog dialog = OpenOfficerQuarter();
+		Listen("requestPaymentList");
+		Press(dialog.recruitGeneralPage.free_item.buyButton);
+		RunUntil(() => GeneralProxy.Instance.generals.Count == 2 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
+		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/gacha 200"));
+		Assert.Equal(0, GeneralProxy.Instance.free_times);
+
+		Press(dialog.recruitGeneralResultPage.BackButton.transform);
+		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_10).buyButton);
+		RunUntil(() => listener.HasHeard("requestPaymentList"));
+		Assert.Equal(1, requests.Count(r => r.Contains("/generals/gacha ")));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #19: in the officer quarter's general dialog, the assign tab's defense slot takes the player's
+	// general from the general list, and its dismiss button takes it off again.
+	[Fact]
+	public void AGeneralIsAssignedToASlotAndDismissedFromIt()
+	{
+		Host.Exceptions.Clear();
+		GeneralDialog dialog = OpenOfficerQuarter();
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.ASSIGNGENERAL]);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSIGN_GENERAL_ID && dialog.assignGeneralPage.assignItem.Count == 4);
+		AssignGeneralItem slot = dialog.assignGeneralPage.assignItem[1];
+		Press(slot.mainSlot);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GENERAL_LIST_ID && dialog.generalList.tableView.CellForRowAtIndexPath(0) != null);
+		Press(((GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(0)).ui_bg);
+
+		RunUntil(() => slot.GVO != null && Requested("POST api/player/assign_general 200"));
+		Assert.Equal(GameServer.FIRST_GENERAL, PlayerProxy.Instance.PlayerVO.assigned_generals[1]);
+
+		Press(slot.dismissBtn.transform);
+		RunUntil(() => slot.GVO == null && Requested("POST api/player/unassign_general 200"));
+		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.assigned_generals[1]);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// #38: the chrome's quests button lists the manifest's quests; the player claims the two the
 	// capital's buildings complete (the recommended one each time), then the next one's go-to
 	// closes the dialog and shows an empty slot, whose tap offers the buildings to build.
