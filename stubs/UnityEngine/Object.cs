@@ -134,14 +134,15 @@ namespace UnityEngine {
 			return go;
 		}
 
-		// Copies the serialized fields: public or [SerializeField] ones on game classes, all fields of
-		// the engine's own component classes (their state), remapping references into the clone.
+		// Copies the serialized fields: public or [SerializeField] ones of a type Unity serializes on
+		// game classes, all fields of the engine's own component classes (their state), remapping
+		// references into the clone. The others keep what the clone's constructor gave them.
 		static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map) {
 			for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType) {
 				bool engine = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-					if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (!engine && (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || !Serialized(f.FieldType))) continue;
 					f.SetValue(dst, Remap(f.GetValue(src), map));
 				}
 			}
@@ -149,6 +150,17 @@ namespace UnityEngine {
 			if (sb != null) ((Behaviour)dst).m_Enabled = sb.m_Enabled;
 			Animation sa = src as Animation;
 			if (sa != null) ((Animation)dst).CopyClips(sa);
+		}
+
+		// A type whose values Unity saves: plain values, strings, enums, engine objects, its own
+		// structs, [Serializable] classes and structs that are not generic, and arrays and lists of
+		// those (not dictionaries or delegates).
+		static bool Serialized(Type t) {
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return t.GetArrayRank() == 1 && Serialized(t.GetElementType());
+			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serialized(t.GetGenericArguments()[0]);
+			if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract) return false;
+			return t.Assembly == typeof(Object).Assembly && t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map) {
