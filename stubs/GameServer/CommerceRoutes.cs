@@ -305,6 +305,8 @@ namespace StandInServer
 				string name = (string)item[0], tab = (string)item[2];
 				if (SPEEDUP_SECONDS.ContainsKey(name)) continue;
 				ManifestItem entry = new ManifestItem { name = name, icon = name, type = (string)item[1], price = (int)item[3], sale_price = (int)item[3], player_level = 1, buyable = tab != null, usable = true, visible = true };
+				// A resource pack names the resource it brings and how much (the quick shop lists it by its resource).
+				if (name == FOOD_ITEM) entry.ext_args = new ItemArgs { target = "food", value = FOOD_PACK_FOOD, value_type = "absolute" };
 				if (name == CHEST_ITEM)
 					foreach (KeyValuePair<string, int> held in CHEST_CONTENTS) entry.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
 				diff.store.Add(entry);
