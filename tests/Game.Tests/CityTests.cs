@@ -101,8 +101,8 @@ public class CityTests : GameTest
 	}
 
 	// Jobs #5 and #7 on the fields (view slots from 100): the farm's details queue its upgrade; the
-	// lumbermill's next level costs more than the city holds, so its upgrade opens the quick shop
-	// for the resources instead and nothing goes to the server.
+	// lumbermill's next level costs more food than the city holds, so its upgrade opens the quick
+	// shop with the food pack instead and nothing goes to the server.
 	[Fact]
 	public void AFieldIsUpgradedAndAFieldShortOfResourcesOpensTheQuickShop()
 	{
@@ -114,7 +114,8 @@ public class CityTests : GameTest
 		int asked = requests.Count;
 		Tap("Lumbermill");
 		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
-		Assert.True(Host.RunUntil(() => IsOpen("quick_shop_dialog"), 300), "no quick shop");
+		ShopList shop = Opened<QuickShopDialog>("quick_shop_dialog").table;
+		Assert.Single(shop.GetComponentsInChildren<ShopListItem>(), row => row != shop.itemTemplate);
 		Assert.DoesNotContain(requests.Skip(asked), r => r.Contains("/buildings/"));
 		Assert.Equal(7, City.GetBuildingByType("Lumbermill").level);
 		Assert.Empty(Host.Exceptions);
