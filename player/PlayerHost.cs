@@ -149,6 +149,12 @@ public static class PlayerHost
 		// exchange's button exchanges the resources chosen.
 		Host.Holds<BuyItemsListItem>(i => Sends(i.gameObject, "BuyItem", i.buyBtn));
 		Host.Holds<SanctuaryExchangePopuDialog>(d => Sends(d.gameObject, "Exchange", d.btnExchange));
+		// The altar's exchange tab: its buttons buy blue or purple stones, exchange resources for blue
+		// ones and go for more.
+		Host.Holds<SanctuaryExchange>(e => Sends(e.gameObject, "BuyBlue", e.transform.Find("BuyBlueButton"), "BuyPurple", e.transform.Find("BuyPurpleButton"),
+			"ExchangeBlue", e.transform.Find("ExchangeBlueButton"), "Obtain", e.transform.Find("ObtainButton")));
+		// A wild's row in the fortress's conquests: its buttons abandon it and show it on the map.
+		Host.Holds<Conquest.Item>(r => Sends(r.gameObject, "OnAbandon", r.transform.Find("AbandonButton"), "OnGoPosition", r.transform.Find("GoButton")));
 		// A march's page at the muster point: its buttons recall it, reinforce it and send it home.
 		Host.Holds<DeploymentDetail>(d => Sends(d.gameObject, "Recall", d.recallButton, "Reinforce", d.reinforceButton, "SendHome", d.sendHomeButton));
 		// The troop upgrade building's unlock popup: its button unlocks the building.
@@ -164,14 +170,15 @@ public static class PlayerHost
 		// A troop's row in the evolution list shows its eight attributes.
 		Host.Saves(typeof(NewTroopAdvItem), "attrSprites", 8);
 		Host.Saves(typeof(NewTroopAdvItem), "lblAttrValue", 8);
+		Host.Holds<NewTroopAdvItem>(i => Sends(i.gameObject, "OnTroop", i));
 		// The evolution page's troop photo is drawn with its own (masked) material; its buttons keep
-		// the drawn attributes and level the troop up.
+		// the drawn attributes, level the troop up and draw new attributes.
 		Host.Holds<NewTroopEvolutionPanel>(p => p.troopPhoto.material = new Material((Shader)null));
 		// Its attribute grid holds a row for each of the eight attributes, and a progress effect for
 		// each pair of them.
 		Host.Holds<NewTroopEvolutionPanel>(p => Parts<NewTroopAttrItem>(p.attriGrid, 8));
 		Host.Saves(typeof(NewTroopEvolutionPanel), "progressEffectList", 4);
-		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn));
+		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton")));
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 	}

@@ -286,14 +286,14 @@ public class CityTests : GameTest
 		Assert.Equal(15, server.City.AltarTroops["Conscript"]);
 		Assert.Equal(45, server.City.Stones[GameServer.BLUE_STONE]);
 		Press(dialog.tabPanel.Navigation.GetButtonAt(3));
-		dialog.exchange.SendMessage("BuyBlue");
+		Press(dialog.exchange.transform.Find("BuyBlueButton"));
 		BuyItemsListItem pack = Opened<BuyItemsDialog>("buyitems_dialog").GetComponentsInChildren<BuyItemsListItem>().First(p => p.ID == 2);
 		pack.popupList.selection = "x1";
 		Press(pack.buyBtn);
 		Assert.True(Host.RunUntil(() => server.City.Stones[GameServer.BLUE_STONE] == 55, 300), "no stones bought");
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.rubies == 90, 300));
 		PressClose("buyitems_dialog");
-		dialog.exchange.SendMessage("ExchangeBlue");
+		Press(dialog.exchange.transform.Find("ExchangeBlueButton"));
 		SanctuaryExchangePopuDialog exchange = Opened<SanctuaryExchangePopuDialog>("sanctuary_exchange_popup");
 		Assert.True(Host.RunUntil(() => exchange.grid.GetComponentsInChildren<SanctuaryExchangeResListItem>().Length == 5, 300));
 		exchange.grid.GetComponentsInChildren<SanctuaryExchangeResListItem>().First(r => r.resIcon.spriteName == "resource_Food_icon").input.text = "2";
@@ -328,7 +328,7 @@ public class CityTests : GameTest
 		Press(dialog.TopTabPanel.Navigation.GetButtonAt(1));
 		Conquest.Item wild = dialog.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Single(i => i.Terrain != null);
 		Assert.Equal("[101, 102]", wild.lblCoord.text);
-		wild.SendMessage("OnAbandon");
+		Press(wild.transform.Find("AbandonButton"));
 		Served("POST " + CityPath("/wildernesses/abandon.json") + " 200");
 		Assert.Empty(server.City.Wilds);
 		Assert.Empty(Host.Exceptions);
@@ -388,11 +388,10 @@ public class CityTests : GameTest
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		NewTroopAdvItem evolving = null;
 		Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
-		// The row's button, then the evolution page's refresh button.
-		evolving.SendMessage("OnTroop");
+		Press(evolving);
 		NewTroopEvolutionPanel evolution = dialog.evolutionSwapPanel.evolutionPanel;
 		Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
-		evolution.SendMessage("ClickRefresh");
+		Press(evolution.advObj.transform.Find("RefreshButton"));
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 4, 300), "not refreshed");
 		Assert.Equal(4, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
 		Press(evolution.saveBtn);
