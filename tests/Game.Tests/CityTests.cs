@@ -75,12 +75,18 @@ public class CityTests : GameTest
 		return "api/cities/" + GameServer.CAPITAL_ID + rest;
 	}
 
-	// Job #5 on a city building: the home's upgrade is queued for its cost, cancelled (the
-	// confirmation answered) for its cost back, then finished at once for rubies.
+	// Job #5 on a city building: the home's more information lists its levels; its upgrade is
+	// queued for its cost, cancelled (the confirmation answered) for its cost back, then finished
+	// at once for rubies.
 	[Fact]
 	public void TheHomeIsUpgradedCancelledAndUpgradedWithRubies()
 	{
 		long food = City.resources["food"];
+		Tap("Home");
+		Press(Opened<BuildingDetails>("buildingDetails").MoreInfoButton);
+		MoreInfoPanel info = Opened<MoreInfoPanel>("moreinformationDialog");
+		Assert.Equal(GameServer.MAX_LEVEL, info.tableView.GetComponentsInChildren<MoreInfoItem>().Count(row => row != info.itemTemplate));
+		PressClose("moreinformationDialog");
 		Tap("Home");
 		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
 		Served("POST " + CityPath("/buildings/10.json") + " 200");
