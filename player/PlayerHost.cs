@@ -153,6 +153,8 @@ public static class PlayerHost
 		// exchange's button exchanges the resources chosen.
 		Host.Holds<BuyItemsListItem>(i => Sends(i.gameObject, "BuyItem", i.buyBtn));
 		Host.Holds<SanctuaryExchangePopuDialog>(d => Sends(d.gameObject, "Exchange", d.btnExchange));
+		// A revival's row at the altar: its buttons speed it up and cancel it.
+		Host.Holds<SanctuaryTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton));
 		// The altar's exchange tab: its buttons buy blue or purple stones, exchange resources for blue
 		// ones and go for more.
 		Host.Holds<SanctuaryExchange>(e => Sends(e.gameObject, "BuyBlue", e.transform.Find("BuyBlueButton"), "BuyPurple", e.transform.Find("BuyPurpleButton"),

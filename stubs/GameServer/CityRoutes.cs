@@ -9,9 +9,9 @@
 // levels, where each building stands, and the troop upgrade switches. A job whose time is up is done
 // the next time the city is asked for. Over the socket: the wall's mode, the altar (troops brought
 // back for blue stones in a revive job, stones bought for rubies or exchanged for resources), the
-// cancel and speed-up of those socket jobs, and troop evolution (attributes drawn, kept and levelled
-// up). The officer quarter offers generals to hire for gold. A refused socket request answers with
-// the socket's generic error and the reason.
+// cancel and speed-up of those socket jobs (with a general speed-up or the altar's own), and troop
+// evolution (attributes drawn, kept and levelled up). The officer quarter offers generals to hire
+// for gold. A refused socket request answers with the socket's generic error and the reason.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,6 +60,9 @@ namespace StandInServer
 		public const int EXCHANGE_A_DAY = 10000;
 		// The speed-up items and the seconds each takes off a job.
 		public static readonly Dictionary<string, int> SPEEDUP_SECONDS = new Dictionary<string, int> { { "SpeedUp1m", 60 }, { "SpeedUp5m", 300 } };
+		// The altar's own speed-up (only its revivals take it): its seconds and price in rubies.
+		public const string ALTAR_SPEEDUP = "AltarSpeedUp5m";
+		public const int ALTAR_SPEEDUP_SECONDS = 300, ALTAR_SPEEDUP_PRICE = 5;
 		// The resources by the client's ResType numbers.
 		static readonly string[] RES_TYPES = { null, "food", "wood", "stone", "ore", "gold" };
 
@@ -450,6 +453,9 @@ namespace StandInServer
 			manual.units.AddRange(UPGRADED_TROOPS);
 			diff.store.Add(TroopItem("UpgradeManual", "UpgradeUnit", manual));
 			foreach (string stone in new[] { ADV_REFRESH_ITEM, ADV_UPGRADE_ITEM, ADV_GUARANTEE_ITEM }) diff.store.Add(TroopItem(stone, "TroopAdv", new ItemArgs()));
+			ManifestItem altarSpeedUp = TroopItem(ALTAR_SPEEDUP, "AltarSpeedUp", new ItemArgs { value = ALTAR_SPEEDUP_SECONDS, value_type = "absolute" });
+			altarSpeedUp.price = altarSpeedUp.sale_price = ALTAR_SPEEDUP_PRICE;
+			diff.store.Add(altarSpeedUp);
 		}
 
 		static ManifestItem TroopItem(string name, string type, ItemArgs args)
@@ -1099,6 +1105,24 @@ namespace StandInServer
 			}
 		}
 
+		// The seconds a speed-up item (a general one or the altar's) takes off a job and its price
+		// (0: not sold); false for an item that is no speed-up.
+		static bool SpeedUpItem(string item, out int seconds, out int price)
+		{
+			price = 0;
+			if (item == ALTAR_SPEEDUP) {
+				seconds = ALTAR_SPEEDUP_SECONDS;
+				price = ALTAR_SPEEDUP_PRICE;
+				return true;
+			}
+			if (item == null || !SPEEDUP_SECONDS.TryGetValue(item, out seconds)) {
+				seconds = 0;
+				return false;
+			}
+			SHOP_ITEMS.TryGetValue(item, out price);
+			return true;
+		}
+
 		// A speed-up item the player holds (or buys, for the shop's price) takes its seconds off a job.
 		void SpeedupRustJob(SocketSession session, ProtobufFrame frame)
 		{
@@ -1107,12 +1131,12 @@ namespace StandInServer
 			lock (m_CommerceLock) lock (City.Lock) {
 				City.Settle();
 				RustJob job = City.RustJobs.Find(j => j.Id == request.id);
-				int seconds, price = 0, held;
+				int seconds, price, held;
 				PlayerItems.TryGetValue(request.item_name ?? string.Empty, out held);
 				string refusal = null;
 				if (job == null) refusal = "no such job";
-				else if (!SPEEDUP_SECONDS.TryGetValue(request.item_name ?? string.Empty, out seconds)) refusal = "not a speed-up";
-				else if (buy && (!SHOP_ITEMS.TryGetValue(request.item_name, out price) || City.Rubies < price)) refusal = "not enough rubies";
+				else if (!SpeedUpItem(request.item_name, out seconds, out price)) refusal = "not a speed-up";
+				else if (buy && (price == 0 || City.Rubies < price)) refusal = "not enough rubies";
 				else if (!buy && held < 1) refusal = "not enough items";
 				else {
 					if (buy) City.Rubies -= price; else PlayerItems[request.item_name] = --held;

@@ -274,9 +274,10 @@ public class CityTests : GameTest
 
 	// Job #14: at the player's level the altar opens (its tables read, its base info asked over the
 	// socket); five of its 20 Conscripts are brought back for blue stones (a revive job), ten blue
-	// stones are bought for rubies and two thousand food exchanged for two more.
+	// stones are bought for rubies and two thousand food exchanged for two more; the revival on the
+	// job bar is sped up with the altar's speed-up, bought, and the five are back.
 	[Fact]
-	public void TheAltarRevivesBuysStonesAndExchanges()
+	public void TheAltarRevivesBuysStonesExchangesAndSpeedsUpTheRevival()
 	{
 		Tap("Altar");
 		SanctuaryDialog dialog = Opened<SanctuaryDialog>("sanctuary_dialog");
@@ -306,6 +307,17 @@ public class CityTests : GameTest
 		Press(exchange.btnExchange);
 		Assert.True(Host.RunUntil(() => server.City.Stones[GameServer.BLUE_STONE] == 57, 300), "nothing exchanged");
 		Assert.Equal(10000 - 2 * GameServer.RES_A_STONE, server.City.Resources["food"]);
+		PressClose("sanctuary_exchange_popup");
+		Assert.True(Host.RunUntil(() => !IsOpen("sanctuary_exchange_popup") && MainContainer.Instance.MouseEnabled, 300));
+		PressClose("sanctuary_dialog");
+		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && Chrome.jobView.rustEviveTabs.Count == 1, 300), "no revival in the job bar " + Chrome.jobView.rustEviveTabs.Count + " " + string.Join(",", Dialogs.OpenedDialogIdentifiers));
+		Press(Chrome.jobView.rustEviveTabs.Values.Single().transform.Find("SpeedupButton"));
+		SanctuarySpeedDialog speedUp = Opened<SanctuarySpeedDialog>("sanctuary_speedup_dialog");
+		ShopListItem item = null;
+		Assert.True(Host.RunUntil(() => (item = speedUp.grids.GetComponentsInChildren<ShopListItem>().FirstOrDefault()) != null, 300), "no speed-up listed");
+		Press(item.buyAndUseButton);
+		Assert.True(Host.RunUntil(() => server.City.Units["Conscript"] == 105, 300), "the revival was not sped up");
+		Assert.Equal(90 - GameServer.ALTAR_SPEEDUP_PRICE, server.City.Rubies);
 		Assert.Empty(Host.Exceptions);
 	}
 
