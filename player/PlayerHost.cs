@@ -138,6 +138,15 @@ public static class PlayerHost
 		Host.Holds<SoulDialog>(d => d.soulWarePrefab.AddComponent<SoulWareDialog>());
 		Host.Saves(typeof(SoulEquipDialog), "soulCircles", 4);
 		Host.Saves(typeof(SoulEquipCircle), "slots", 6);
+		// A soul slot opens its soul; a soul's pop-up upgrades, exchanges, combines, drops it or
+		// closes; the upgrade's buttons; the soul list's OK and cancel, each row a checkbox (the code
+		// checks the first).
+		Host.Holds<SoulEquipSlotItem>(i => Sends(i.gameObject, "OnClickItem", i));
+		Host.Holds<SoulItemPopu>(p => Sends(p.gameObject, "OnUpgrade", p.btnUpgrade, "OnExchange", p.btnExchange, "OnComposite", p.btnComposite,
+			"OnDrop", p.equipBtnList.Find("btnDrop"), "OnCancel", p.equipBtnList.Find("btnCancel")));
+		Host.Holds<SoulUpgradePopu>(p => Sends(p.gameObject, "OnAutoUpgrade", p.btnUpgradeTran, "OnComposite", p.btnCompositeTran));
+		Host.Holds<SoulEquipExPopu>(p => Sends(p.gameObject, "OnClickOK", p.btnListTran.Find("btnOK"), "OnClickCancel", p.btnListTran.Find("btnCancel")));
+		Host.Holds<SoulEquipExItem>(i => { UICheckbox check = i.gameObject.AddComponent<UICheckbox>(); check.startsChecked = false; check.eventReceiver = i.gameObject; check.functionName = "OnSelecteItem"; });
 		// A food row's buttons feed, buy, fold it open and go for more.
 		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
 		// The keep's stats tab: the upgrade and the arrows through the levels.

@@ -77,7 +77,7 @@ namespace StandInServer
 
 		// The souls: slot -> soul, soul -> held, and the pieces. A soul is its type << 16 | level.
 		public readonly Dictionary<uint, uint> SoulSlots = new Dictionary<uint, uint> { { 0, 1 } };
-		public readonly Dictionary<uint, long> SoulWare = new Dictionary<uint, long> { { 1, 2 }, { 1 << 16 | 1, 1 } };
+		public readonly Dictionary<uint, long> SoulWare = new Dictionary<uint, long> { { 1, 3 }, { 1 << 16 | 1, 1 } };
 		public uint SoulPieces = 10;
 
 		partial void AddDragonRoutes()

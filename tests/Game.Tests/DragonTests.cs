@@ -219,4 +219,34 @@ public class DragonTests : GameTest
 		Press(arena.tabPanel.Navigation.GetButtonAt(2));
 		Until(() => arena.rewardPage.GetComponentsInChildren<DragonArenaRewardPageListItem>().Any(), "no rewards");
 	}
+
+	// ---- souls (#27) ----
+
+	[Fact]
+	public void SoulOfTheBasilicaIsShownUpgradedExchangedAndRemoved()
+	{
+		Tap("Basilica");
+		SoulDialog basilica = Open<SoulDialog>("soul_dialog");
+		Press(basilica.tabPanel.Navigation.GetButtonAt(1));
+		SoulEquipSlotItem slot = basilica.GetComponentInChildren<SoulEquipDialog>().soulCircles[0].slots[0];
+		uint attack1 = SoulProxy.CreateSoul(0, 1), attack2 = SoulProxy.CreateSoul(0, 2);
+
+		// The first slot's attack soul, raised a level with two more from the store.
+		Press(slot);
+		Press(Open<SoulItemPopu>("soul_item_popu").btnUpgrade);
+		Press(Open<SoulUpgradePopu>("soul_upgrade_popu").btnUpgradeTran);
+		Until(() => server.SoulSlots[0] == attack2 && SoulProxy.Instance.GetSoul(0) == attack2, "no soul upgraded");
+
+		// Exchanged for the level-1 soul left in the store, then taken off.
+		Press(slot);
+		Press(Open<SoulItemPopu>("soul_item_popu").btnExchange);
+		SoulEquipExPopu exchange = Open<SoulEquipExPopu>("soul_equip_ex_popu");
+		Press(exchange.btnListTran.Find("btnOK"));
+		Until(() => server.SoulSlots[0] == attack1 && SoulProxy.Instance.GetSoul(0) == attack1, "no soul exchanged");
+		Press(slot);
+		Press(Open<SoulItemPopu>("soul_item_popu").equipBtnList.Find("btnDrop"));
+		Until(() => !server.SoulSlots.ContainsKey(0) && SoulProxy.Instance.IsSlotEmpty(0), "no soul taken off");
+		Assert.Equal(1, server.SoulWare[attack1]);
+		Assert.Equal(1, server.SoulWare[attack2]);
+	}
 }
