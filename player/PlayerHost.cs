@@ -100,14 +100,33 @@ public static class PlayerHost
 
 	static void Dragon()
 	{
+		// The keep's rename, enter-the-keep and training buttons.
+		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
+		// A food row's buttons feed, buy, fold it open and go for more.
+		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
+		// The keep's stats tab: the upgrade and the arrows through the levels.
+		Host.Holds<DragonKeepStats>(t => Sends(t.gameObject, "OnClickUpgrade", t.btnUpgrade, "OnClickLeft", t.btnLeft, "OnClickRight", t.btnRight));
+		// The keep's skill rows: a common skill's buy, the arena skill's row, its pop-up's upgrades.
+		Host.Holds<DragonSkillItemBase>(i => Sends(i.gameObject, "BuyUse", i.btnBuy));
+		Host.Holds<DragonPVPSkillItem>(i => Sends(i.gameObject, "OnClickPvpSkill", i));
+		Host.Holds<DragonPVPSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgradeSkill", p.btnUpgrade, "OnClickEnhanceSkill", p.btnEnhance));
+		// The keep's armour slots, and in the armour pack a piece's equip (on the worn one: take
+		// off) and sell.
+		Host.Holds<GearItem>(g => Sends(g.gameObject, "Buy", g.btnBuy));
+		Host.Holds<ArmorPackItem>(i => Sends(i.gameObject, "Equip", i.btnEquip, "Sell", i.btnSell));
+		// A piece's name takes the colour of its rarity, one of five.
+		Host.Saves(typeof(ArmorPackItem), "qualityColor", 5);
+		// The growth forms' dialog shows two forms, each with its icon and name.
+		Host.Saves(typeof(ChooseTransformat), "formatIcons", 2);
+		Host.Saves(typeof(ChooseTransformat), "formatLabel", 2);
+		// A slider (the keep's experience bar) holds its foreground.
+		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
+		// The keep's skill tab shows a dragon's four common skills.
+		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
 		// A dragon's island (the asset "<dragon>_island" the scene switch loads) holds the island
 		// of that dragon.
 		foreach (string dragon in DragonConstants.DRAGONS) Host.RegisterPrefab(dragon.ToLower() + "_island", typeof(DragonIsland));
 		Host.Holds<DragonIsland>(i => i.dragonType = DragonConstants.DRAGONS.Find(d => d.ToLower() + "_island" == i.name));
-		// The keep's skill tab shows a dragon's four common skills.
-		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
-		// The keep's rename, enter-the-keep and training buttons.
-		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
 		// The training caves: the arrows between caves, start, the normal and advanced training
 		// (their modes' buttons), speed-up and unlock; the reward's claim.
 		Host.Holds<DragonQuestDialog>(d => Sends(d.gameObject, "OnNextCave", d.btnCaveNext, "OnPrevCave", d.btnCavePrev, "OnPlayQuest", d.btnStart, "OnSpeedup", d.btnSpeedup,
@@ -147,25 +166,6 @@ public static class PlayerHost
 		Host.Holds<SoulUpgradePopu>(p => Sends(p.gameObject, "OnAutoUpgrade", p.btnUpgradeTran, "OnComposite", p.btnCompositeTran));
 		Host.Holds<SoulEquipExPopu>(p => Sends(p.gameObject, "OnClickOK", p.btnListTran.Find("btnOK"), "OnClickCancel", p.btnListTran.Find("btnCancel")));
 		Host.Holds<SoulEquipExItem>(i => { UICheckbox check = i.gameObject.AddComponent<UICheckbox>(); check.startsChecked = false; check.eventReceiver = i.gameObject; check.functionName = "OnSelecteItem"; });
-		// A food row's buttons feed, buy, fold it open and go for more.
-		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
-		// The keep's stats tab: the upgrade and the arrows through the levels.
-		Host.Holds<DragonKeepStats>(t => Sends(t.gameObject, "OnClickUpgrade", t.btnUpgrade, "OnClickLeft", t.btnLeft, "OnClickRight", t.btnRight));
-		// The keep's skill rows: a common skill's buy, the arena skill's row, its pop-up's upgrades.
-		Host.Holds<DragonSkillItemBase>(i => Sends(i.gameObject, "BuyUse", i.btnBuy));
-		Host.Holds<DragonPVPSkillItem>(i => Sends(i.gameObject, "OnClickPvpSkill", i));
-		Host.Holds<DragonPVPSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgradeSkill", p.btnUpgrade, "OnClickEnhanceSkill", p.btnEnhance));
-		// The keep's armour slots, and in the armour pack a piece's equip (on the worn one: take
-		// off) and sell.
-		Host.Holds<GearItem>(g => Sends(g.gameObject, "Buy", g.btnBuy));
-		Host.Holds<ArmorPackItem>(i => Sends(i.gameObject, "Equip", i.btnEquip, "Sell", i.btnSell));
-		// A piece's name takes the colour of its rarity, one of five.
-		Host.Saves(typeof(ArmorPackItem), "qualityColor", 5);
-		// The growth forms' dialog shows two forms, each with its icon and name.
-		Host.Saves(typeof(ChooseTransformat), "formatIcons", 2);
-		Host.Saves(typeof(ChooseTransformat), "formatLabel", 2);
-		// A slider (the keep's experience bar) holds its foreground.
-		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
 	}
 
 	static void Alliance()

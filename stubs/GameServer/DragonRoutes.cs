@@ -1,8 +1,9 @@
 // Stand-in for the game server (not the real server): the answers to the dragon jobs. It keeps the
-// one player's dragon state (experience, levels, food, skills, training caves, the arena and the
-// Basilica's souls) and answers the dragon keep (food, feeding, level-up, skills, formation,
-// armour), the training caves, the dragon arena and the soul socket module with the little data
-// the client reads. Refusals come back the way the client reads them: "success": false where the
+// one player's dragon state (experience, levels, food, skills, forms, training caves, the arena and
+// the Basilica's souls), adds the dragons' part to the start's answers (the manifest's tables, the
+// dragon items, the post-login data, the city's dragons) and answers the dragon keep (food,
+// feeding, level-up, skills, growth form, formation, armour), the egg's hatching, the training
+// caves, the dragon arena and the soul socket module with the little data the client reads. Refusals come back the way the client reads them: "success": false where the
 // reply has it, an HTTP error elsewhere, an empty socket reply for the souls. Rubies, the
 // player's experience and the city's resources are the city's (CityRoutes.cs).
 using System;
@@ -63,14 +64,14 @@ namespace StandInServer
 		// dragon id -> the growth form the player chose (else its level's).
 		public readonly Dictionary<int, int> DragonForms = new Dictionary<int, int>();
 		// A training lasts a few seconds.
-		public const int CaveTrainSeconds = 3;
+		public const int CAVE_TRAIN_SECONDS = 3;
 		public string DragonFormation = "1,,,,,";
 
 		// The foods: id, name, experience a food, and the price from each purchase of the day on
 		// ("1-10:5-40": 10 rubies from the first, 40 from the fifth).
 		static readonly object[][] DragonFoods = { new object[] { 1, "Meat", 10, "1-10:5-40" }, new object[] { 2, "Fish", 100, "1-20" } };
-		// The five training caves (the first open, the others locked behind a level or rubies) and the
-		// arena with its opponents.
+		// The five training caves (the first open, the others opened by level, in the store or for
+		// rubies) and the arena with its opponents.
 		public readonly List<Dictionary<string, object>> DragonCaves = new List<Dictionary<string, object>>();
 		public readonly Dictionary<string, object> DragonArena = new Dictionary<string, object>();
 		public readonly List<Dictionary<string, object>> DragonArenaEnemies = new List<Dictionary<string, object>>();
@@ -116,6 +117,8 @@ namespace StandInServer
 					{ "dragon_level", new Dictionary<string, int> { { "1", 2 + 2 * i }, { (i + 2).ToString(), 1 + 2 * i } } },
 				});
 
+			// The water dragon's resource, which the city gathers once the dragon is open.
+			lock (City.Lock) City.Resources["water"] = 1000;
 			// The capital's dragons are this part's: the sign-in and the city carry them, the data
 			// after sign-in the dragons' experience, levels, food and skills.
 			foreach (string path in new[] { "api/login", "api/cities/" + CAPITAL_ID + ".json" }) {
@@ -125,8 +128,8 @@ namespace StandInServer
 			PostLoginParts.Add(DragonPostLogin);
 			ManifestParts.Add(DragonManifest);
 			ItemsParts.Add(DragonItems);
-			// The player holds an upgrade item and the water dragon's egg (the commerce routes keep
-			// the items).
+			// The player holds an upgrade item, the water dragon's egg, a skill book and the growth
+			// form's item (the commerce routes keep the items).
 			PlayerItems[DRAGON_UPGRADE_ITEM] = 1;
 			PlayerItems[WATER_DRAGON_EGG] = 1;
 			PlayerItems[SKILL_BOOK] = 1;
@@ -192,7 +195,7 @@ namespace StandInServer
 			StringBuilder levels = new StringBuilder("id,level,item,total_exp,life,melee,ranged,defense,range,speed,load,might,dragon_id,transform,upkeep\n");
 			for (int dragon = 1; dragon < DragonTypes.Length; dragon++)
 				for (int level = 1; level <= DRAGON_MAX_LEVEL; level++)
-					levels.Append(string.Join(",", (dragon - 1) * DRAGON_MAX_LEVEL + level, level, level % GATE_EVERY == 0 ? DRAGON_UPGRADE_ITEM : string.Empty,
+					levels.Append(string.Join(",", (dragon - 1) * DRAGON_MAX_LEVEL + level, level, FedLevel(level) ? string.Empty : DRAGON_UPGRADE_ITEM,
 						LevelNeed(level), 100 * level, 10 * level, 10 * level, 10 * level, 1, 10, 10 * level, 100 * level, dragon, DragonForm(level), 1)).Append('\n');
 			manifest.dragon_levels = levels.ToString();
 			manifest.dragon_train = new ManifestDragonTrain { unlock_cave2_level = 10, unlock_cave3_level = 40, unlock_cave5_resource_type = "ruby", unlock_cave5_resource_number = 50, dragon_train_times = CAVE_FREE_PLAYS };
@@ -235,10 +238,10 @@ namespace StandInServer
 			return 100 * (level - 1);
 		}
 
-		// The dragon's form at a level: young up to level 3, grown after.
+		// The dragon's form at a level: young, grown from the level the growth form's item takes.
 		static int DragonForm(int level)
 		{
-			return level < 4 ? 0 : 1;
+			return level < TRANSFORM_LEVEL ? 0 : 1;
 		}
 
 		// A level reached by feeding or training, not by an upgrade with its item.
@@ -581,7 +584,7 @@ namespace StandInServer
 		ManifestTrainConsume TrainConsume(int level)
 		{
 			return new ManifestTrainConsume { level = level, normal_consume_type = "food", normal_consume_number = 100 * level, normal_exp = 50 * level,
-				advance_consume_type = "ruby", advance_consume_number = 5 * level, advance_exp = 100 * level, duration = CaveTrainSeconds };
+				advance_consume_type = "ruby", advance_consume_number = 5 * level, advance_exp = 100 * level, duration = CAVE_TRAIN_SECONDS };
 		}
 
 		// A locked cave opens once the player has its level ("level") or for its rubies ("ruby");
