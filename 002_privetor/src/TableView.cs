@@ -63,6 +63,19 @@ public class TableView : ScrollView
 		dragPanel.movingHandler += OnPanelMoved;
 	}
 
+	/// <summary>
+	/// A table first shown loads its rows from the data source it has by then (a page built hidden
+	/// and shown later, a source given after the owner's first reload).
+	/// </summary>
+	protected override void Start()
+	{
+		base.Start();
+		if (numOfRows != null && itemForRowAtIndexPath != null && rows.Count == 0)
+		{
+			ReloadData();
+		}
+	}
+
 	private bool Vertical
 	{
 		get { return arrangement == Arrangement.Vertical; }
@@ -109,12 +122,13 @@ public class TableView : ScrollView
 	}
 
 	/// <summary>
-	/// A hidden row of this type to fill again, or null when there is none.
+	/// A hidden row of this type to fill again, or null when there is none (rows of no type, as the
+	/// quest rows, are one kind).
 	/// </summary>
 	public IListItem DequeueReusableItem(string type)
 	{
 		Stack<IListItem> stack;
-		if (reusable.TryGetValue(type, out stack))
+		if (reusable.TryGetValue(type ?? string.Empty, out stack))
 		{
 			while (stack.Count > 0)
 			{
@@ -517,10 +531,10 @@ public class TableView : ScrollView
 		}
 		item.Visible = false;
 		Stack<IListItem> stack;
-		if (!reusable.TryGetValue(item.Type, out stack))
+		if (!reusable.TryGetValue(item.Type ?? string.Empty, out stack))
 		{
 			stack = new Stack<IListItem>();
-			reusable[item.Type] = stack;
+			reusable[item.Type ?? string.Empty] = stack;
 		}
 		stack.Push(item);
 	}

@@ -36,15 +36,23 @@ namespace StandInServer
 		bool m_AvASignedUp;
 		int m_NextAvAMarchId = 1;
 
-		// The AvA event's rounds as seconds from now (sign-up, prepare, begin, end): by default the
-		// sign-up of the first round is open.
-		public int[] AvARound = new int[] { -60, 3600, 7200, 10800 };
+		// The AvA event's round as seconds from when the realm first asks for it (sign-up, prepare,
+		// begin, end): its sign-up is open a short while, then the troops are readied and the
+		// battle lasts an hour. The round's times stay fixed from then on.
+		public int[] AvARound = new int[] { -60, 20, 25, 3625 };
+		long m_AvAEventAt;
 		// AvA notifications the player has (mail and reports), as the client reads them.
 		public readonly List<Dictionary<string, object>> AvANotifications = new List<Dictionary<string, object>>();
 
 		partial void AddWorldRoutes()
 		{
-			// The login's player holds his bookmarks (read until the bookmark list is loaded).
+			// The capital keeps spies to scout the map with; the manifest has the spy.
+			lock (City.Lock) City.Units["Spy"] = 20;
+			ManifestParts.Add(manifest => manifest.units.Add(Unit("Spy", 15, 40, new ManifestUnitStats { life = 10, melee = 1, defense = 1, speed = 600, might = 1 })));
+			// The login's player: his might (his troops' and buildings') and his bookmarks (read
+			// until the bookmark list is loaded); the post-login names the AvA event.
+			PlayerParts.Add(player => player["might"] = PlayerMight());
+			PostLoginParts.Add(result => result["ava_cb"] = AVA_EVENT);
 			PlayerParts.Add(player => { lock (m_WorldLock) player["bookmarks"] = BookmarkSet(); });
 			Routes["api/map/simple.json"] = MapSimple;
 			Routes["api/map.json"] = MapNames;
@@ -56,7 +64,7 @@ namespace StandInServer
 
 			Routes["api/wild_bosses/info"] = FieldBossInfo;
 			Routes["api/wild_bosses/boss"] = FieldBoss;
-			Routes["api/wild_bosses/player_availabe_time"] = request => Reply.Json(new { times = 3 });
+			Routes["api/wild_bosses/player_availabe_time"] = request => { lock (m_WorldLock) return Reply.Json(new { times = m_FieldBossAttacks }); };
 			Routes["api/world_bosses/info"] = WorldBossInfo;
 			Routes["api/world_bosses/buy_attack_buff"] = BuyBossBuff;
 			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_ENTER)] = EnterBoss;
@@ -66,7 +74,7 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_MY_REWARD)] = BossMyReward;
 			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_SYNC_REWARD)] = BossSyncReward;
 
-			Routes["api/ava/events/*"] = AvAEvent;
+			Routes["api/ava/events/" + AVA_EVENT] = AvAEvent;
 			Routes["api/ava/me"] = request => Reply.Json(SignUpResult(m_AvASignedUp));
 			Routes["api/ava/me/sign_up"] = AvASignUp;
 			Routes["api/ava/me/sign_in"] = AvASignIn;
@@ -89,6 +97,23 @@ namespace StandInServer
 			Routes["api/ava/notifications/send_mail"] = request => Reply.Json(new { success = true });
 		}
 
+
+		// The might of the player's troops (as the manifest rates a troop) and buildings
+		// (BUILDING_LEVEL_MIGHT a level).
+		const int BUILDING_LEVEL_MIGHT = 20;
+
+		long PlayerMight()
+		{
+			ManifestReply manifest = Serializer.Deserialize<ManifestReply>(new MemoryStream(Manifest(null).Body));
+			lock (City.Lock) {
+				long might = City.Buildings.Sum(b => Convert.ToInt64(b["level"])) * BUILDING_LEVEL_MIGHT;
+				foreach (ManifestUnit unit in manifest.units) {
+					int count;
+					if (City.Units.TryGetValue(unit.type, out count)) might += (long)count * unit.stats.might;
+				}
+				return might;
+			}
+		}
 
 		static int WorldParam(Request request, string name, int defaultValue = 0)
 		{
@@ -252,6 +277,13 @@ namespace StandInServer
 			if (units.Count == 0)
 				return Reply.Error(422, "no troops");
 			int x = WorldParam(request, "march[x]"), y = WorldParam(request, "march[y]");
+			if (request.Param("march[type]") == ATTACK_WILD_BOSS) {
+				lock (m_WorldLock) {
+					if (x != FIELD_BOSS_X || y != FIELD_BOSS_Y) return Reply.Error(422, "no field boss there");
+					if (m_FieldBossAttacks == 0) return Reply.Error(422, "no attacks left");
+					m_FieldBossAttacks--;
+				}
+			}
 			lock (City.Lock) {
 				City.Settle();
 				foreach (KeyValuePair<string, int> unit in units) {
@@ -293,13 +325,23 @@ namespace StandInServer
 			return Reply.Json(new { status = true, result = new { durations = durations } });
 		}
 
-		// The field boss event: in its round, one boss on the map (the attacks left come apart).
+		// The realm's AvA event (the client's ava_cb).
+		const int AVA_EVENT = 1;
+
+		// The field boss event: in its round, one boss on the map, which the player may attack
+		// FIELD_BOSS_ATTACKS times.
+		public const int FIELD_BOSS_ATTACKS = 3;
+		const string ATTACK_WILD_BOSS = "AttackWildBossMarch";
+		int m_FieldBossAttacks = FIELD_BOSS_ATTACKS;
+
 		Reply FieldBossInfo(Request request)
 		{
+			int attacks;
+			lock (m_WorldLock) attacks = m_FieldBossAttacks;
 			return Reply.Json(new {
 				status = true,
 				result = new {
-					name = "snowman", picture = "WildBossSnowman", times = 0, max_times = 3,
+					name = "snowman", picture = "WildBossSnowman", times = attacks, max_times = FIELD_BOSS_ATTACKS,
 					roundtime = "00:00", lasttime = 3600, colddowntime = 0,
 					map = new Dictionary<string, int[]> { { FIELD_BOSS_X.ToString(), new[] { FIELD_BOSS_Y } } },
 					items = new string[0], begin_at = Now() - 60, end_at = Now() + 3600, in_round = true,
@@ -315,7 +357,7 @@ namespace StandInServer
 		}
 
 		// The world boss event: one boss of BossLevel with BossLife left, fought for an hour by the
-		// player and a rival with a fixed damage. The player sends one march at a time (socket
+		// player and a rival, who has worn it down to its last life. The player sends one march at a time (socket
 		// feature 14); it hits when its job ends, ATTACK_TIME later, for TROOP_DAMAGE a troop raised
 		// by his bought buff, and its troops come home. A march may be sped up by SPEED_UP_SECONDS
 		// up to MAX_SPEED_UP_TIME in all, or finished for INSTANT_FINISH_COST rubies (the capital's).
@@ -330,10 +372,10 @@ namespace StandInServer
 		// Damage that earns the damage chest; ranks 1 to 3 earn the rank chest.
 		public const long DAMAGE_REWARD_LIMIT = 1000;
 		const string RIVAL = "Champion";
-		const long RIVAL_DAMAGE = 5000;
+		const long RIVAL_DAMAGE = 59000;
 
 		public int BossLevel = 3;
-		public long BossLife = 60000;
+		public long BossLife = 1000;
 		long m_BossEndAt = Now() + 3600;
 		int m_BossBuff;
 		long m_BossDamage;
@@ -400,14 +442,16 @@ namespace StandInServer
 			}
 		}
 
-		// A bought buff raises the player's damage by BUFF_STEP percent, up to MAX_BUFF.
+		// A bought buff raises the player's damage by BUFF_STEP percent, up to MAX_BUFF; the first
+		// one is free.
 		Reply BuyBossBuff(Request request)
 		{
 			lock (m_WorldLock) lock (City.Lock) {
-				string refusal = m_BossBuff >= MAX_BUFF ? "worldboss.buff_max" : City.Rubies < BUFF_COST ? "not enough rubies" : null;
+				int cost = m_BossBuff == 0 ? 0 : BUFF_COST;
+				string refusal = m_BossBuff >= MAX_BUFF ? "worldboss.buff_max" : City.Rubies < cost ? "not enough rubies" : null;
 				if (refusal != null)
 					return Reply.Json(new { status = false, error_msg = refusal });
-				City.Rubies -= BUFF_COST;
+				City.Rubies -= cost;
 				m_BossBuff = Math.Min(MAX_BUFF, m_BossBuff + BUFF_STEP);
 				return Reply.Json(new { status = true, result = new { random_buff = BUFF_STEP, final_buff = m_BossBuff, rubies = City.Rubies } });
 			}
@@ -575,7 +619,8 @@ namespace StandInServer
 		// The AvA event of the realm, its map and its rounds.
 		Reply AvAEvent(Request request)
 		{
-			long now = Now();
+			long now;
+			lock (m_WorldLock) now = m_AvAEventAt = m_AvAEventAt == 0 ? Now() : m_AvAEventAt;
 			return Reply.Json(new {
 				name = "ava_event", ava_map = "desert", gds_group = "", score_rate = 1,
 				begin_at = now + AvARound[0], end_at = now + AvARound[3],

@@ -51,7 +51,8 @@ namespace UnityEngine {
 		}
 
 		// Which components the blank prefab at a Resources path (or asset bundle name) carries on its
-		// root, e.g. RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer)).
+		// root, e.g. RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainContainer)); a path
+		// under a prefab's names its child of that name ("Scenes/Map/AvAView/Map").
 		public static void RegisterPrefab(string path, params Type[] rootComponents) {
 			foreach (Type t in rootComponents)
 				if (!typeof(Component).IsAssignableFrom(t)) throw new ArgumentException(t + " is not a component");
@@ -77,6 +78,13 @@ namespace UnityEngine {
 		// Saves(typeof(ButtonsListNavigation), "ButtonTemplate1", typeof(NavigationListButton)).
 		public static void Saves(Type component, string field, Type held) {
 			Placeholders.s_SavedClass[component.FullName + "/" + field] = held;
+		}
+
+		// Which serialized fields of a component class hold a prefab (the code instantiates them; one
+		// named "...Prefab" does anyway), e.g. SavesPrefab(typeof(QuestsPanel), "QuestDetails"): on
+		// placeholders they hold a blank prefab, outside the scene.
+		public static void SavesPrefab(Type component, params string[] fields) {
+			foreach (string f in fields) Placeholders.s_PrefabFields.Add(component.FullName + "/" + f);
 		}
 
 		// How many parts an array or list field of a component class holds (blank ones on
