@@ -63,18 +63,6 @@ public class TableView : ScrollView
 		dragPanel.movingHandler += OnPanelMoved;
 	}
 
-	/// <summary>
-	/// A table given its data source before it starts shows its rows then (a mediator may set the
-	/// source and leave the first load to the table).
-	/// </summary>
-	protected override void Start()
-	{
-		base.Start();
-		if (numOfRows != null && itemForRowAtIndexPath != null && rows.Count == 0)
-		{
-			ReloadData();
-		}
-	}
 
 	private bool Vertical
 	{
@@ -164,6 +152,7 @@ public class TableView : ScrollView
 	/// </summary>
 	public void ReloadData()
 	{
+		loadedSource = numOfRows;
 		foreach (IListItem item in rows.Values)
 		{
 			Recycle(item);
@@ -388,8 +377,21 @@ public class TableView : ScrollView
 		focusTo = focusFrom + move;
 	}
 
+	/// <summary>
+	/// The data source the rows on show were asked of.
+	/// </summary>
+	private NumOfRows loadedSource;
+
+	/// <summary>
+	/// A table shows its rows once given a data source, and again when given another (a mediator or
+	/// a page may set the source and leave the load to the table).
+	/// </summary>
 	public override void Update()
 	{
+		if (numOfRows != null && itemForRowAtIndexPath != null && !Equals(numOfRows, loadedSource))
+		{
+			ReloadData();
+		}
 		base.Update();
 		if (focusing)
 		{
