@@ -165,6 +165,9 @@ public static class PlayerHost
 		Host.Saves(typeof(AllianceResearchListPanel), "itemTemplate", typeof(AllianceResearchListItem));
 		Host.Holds<AllianceResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AllianceResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton));
+		// The base shop's rows buy, or show an item's exchange; the exchange's button stocks it.
+		Host.Holds<AllianceShopListItem>(i => Sends(i.gameObject, "BuyItem", i.buyButton.transform, "ItemPressed", i.btnBg));
+		Host.Holds<AllianceShopListItemInfoPanel>(p => Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform));
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}

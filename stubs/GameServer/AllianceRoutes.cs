@@ -817,7 +817,7 @@ namespace StandInServer
 		public const int BASE_LEVEL_SECONDS = 60;
 		public const int RESOURCES_A_TOKEN = 100;
 		public const int ITEM_TOKENS = 10;
-		public const int SHOP_TOKENS = 10;
+		public const int SHOP_TOKENS = 1;
 		public const int EXCHANGE_COST = 100;
 		public const int TOKENS_LIMIT = 500;
 		public const string JOB_BASE_BUILDING = "alliance_upgrade_building";

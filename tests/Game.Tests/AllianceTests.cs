@@ -518,8 +518,8 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 32: in the base, the overlord researches from the science center and buys from the
-	// shop with the tokens donations earned.
+	// Job 32: in the base, the overlord researches from the science center, stocks the shop with a
+	// chest from the base's resources, and buys it with the token a donation earned (not before).
 	[Fact]
 	public void TheBaseResearchesAndSells()
 	{
@@ -535,6 +535,39 @@ public class AllianceTests : GameTest
 		Press(detail.researchButton);
 		Until(() => AllianceBaseProxy.Instance.GetResearchJobs().Count == 1, "not researched");
 		Assert.True(Requested("POST api/alliance_bases/upgrade_research 200"));
+
+		Host.Tap(home.GetSlot(1));
+		AllianceShopDialog shop = Open<AllianceShopDialog>("allianceShopDialog");
+		Press(shop.TopTabPanel.Navigation.GetButtonAt(2));
+		AllianceShopSwapPanel exchange = shop.TopTabPanel.GetPageAt(2).Content.GetComponent<AllianceShopSwapPanel>();
+		Func<TableView, AllianceShopListItem> chest = table => table.VisibleItems.OfType<AllianceShopListItem>().FirstOrDefault();
+		Until(() => chest(exchange.AllianceShopList.tableView) != null, "nothing to stock");
+		Press(chest(exchange.AllianceShopList.tableView).btnBg);
+		Press(exchange.AllianceShopDetail.exchangeItemBtn.transform);
+		Until(() => AllianceBaseProxy.Instance.AllianceBaseInstanceVO.items.ContainsKey(GameServer.GIFT_ITEM), "the shop is not stocked");
+
+		Press(shop.TopTabPanel.Navigation.GetButtonAt(1));
+		AllianceShopListEx store = shop.TopTabPanel.GetPageAt(1).Content.GetComponent<AllianceShopListEx>();
+		Until(() => store.objlist.Count == 1, "the stock is not on sale");
+		Assert.False(store.objlist[0].GetComponent<AllianceShopListItem>().buyButton.GetComponent<UIImageButton>().isEnabled);
+
+		Press(shop.TopTabPanel.Navigation.GetButtonAt(0));
+		Press(shop.BuildingDetails.DonateButton.transform);
+		AllianceDonatePanel donations = Open<AllianceDonatePanel>("allianceDonatePanel");
+		Until(() => donations.tabView.VisibleItems.Count == 5, "no donations");
+		Press(donations.tabView.VisibleItems.OfType<AlliaceDonateListItem>().First(i => i.itemNam == "food").donateButton.transform);
+		Until(() => Player.alliance_tokens == 1, "no token");
+		PressClose("allianceDonatePanel");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the donations stay open");
+
+		Host.Tap(home.GetSlot(1));
+		shop = Open<AllianceShopDialog>("allianceShopDialog");
+		Press(shop.TopTabPanel.Navigation.GetButtonAt(1));
+		store = shop.TopTabPanel.GetPageAt(1).Content.GetComponent<AllianceShopListEx>();
+		Until(() => store.objlist.Count == 1, "the stock is not on sale");
+		Press(store.objlist[0].GetComponent<AllianceShopListItem>().buyButton.transform);
+		Until(() => Player.GetItemQuantity(GameServer.GIFT_ITEM) == 1, "not bought");
+		Assert.True(Requested("POST api/alliance_bases/shop_buy 200"));
 		Assert.Empty(Host.Exceptions);
 	}
 }
