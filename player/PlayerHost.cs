@@ -170,6 +170,58 @@ public static class PlayerHost
 		Host.Holds<AllianceShopListItemInfoPanel>(p => Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform));
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
+		// The grotto: a relic's explore button, the reminder's explore and cancel buttons, the
+		// running exploration's share (or, once finished, claim) button and its chest's opening
+		// (its one clip opens the reward at its end), the reward's confirm button, the help page's
+		// rows and help-all button.
+		Host.Holds<GrottoExploreItem>(i => Sends(i.gameObject, "ManuExplore", i.exploreBtn));
+		Host.Holds<GrottoExploreReminderPanel>(p => { Button(p, "ExploreButton", "ManuExploreOnclick"); Button(p, "CancelButton", "ManuCancelOnclick"); });
+		Host.Holds<GrottoExploringFinish>(f => Sends(f.gameObject, "ShareOrGift", f.shareButton));
+		Host.Holds<GrottoExploringFinish>(f =>
+		{
+			f.openChestAnimation.AddComponent<OpenBoxAnimation>();
+			Animation chest = f.openChestAnimation.AddComponent<Animation>();
+			chest.clip = new AnimationClip { name = "open_box" };
+			chest.clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "OpenDialog" });
+			chest.AddClip(chest.clip, chest.clip.name);
+		});
+		Host.Holds<GrottoExploreRewardPanel>(p => Button(p.bottom.transform, "ConfirmButton", "ManuConfirmOnclick", p.gameObject));
+		Host.Holds<GrottoHelpItem>(i => Sends(i.gameObject, "HelpOneOnclick", i.helpButton));
+		Host.Holds<GrottoHelpPanel>(p => Sends(p.gameObject, "HelpAllOnclick", p.helpAllButton));
+		// The relics' and the helps' grids are the content of scroll views' panels, the running
+		// exploration's panel is a scroll view's.
+		Host.Holds<GrottoExploreReady>(r => InScrollView(r.relicGrids.transform));
+		Host.Holds<GrottoHelpPanel>(p => InScrollView(p.grid.transform));
+		Host.Holds<GrottoExploringFinish>(f => InScrollView(f.draggablePanel.transform, true));
+	}
+
+	// Puts content in a scroll view where it was: in the view's draggable panel, or (being the
+	// panel) as the view's panel.
+	static void InScrollView(Transform content, bool isThePanel = false)
+	{
+		GameObject view = new GameObject("ScrollView");
+		view.transform.parent = content.parent;
+		Transform panel = content;
+		if (!isThePanel)
+		{
+			panel = new GameObject("DraggablePanel").transform;
+			panel.gameObject.AddComponent<UIDraggablePanel>();
+			panel.parent = view.transform;
+		}
+		content.parent = isThePanel ? view.transform : panel;
+		if (panel.GetComponent<UIPanel>() == null) panel.gameObject.AddComponent<UIPanel>();
+		view.AddComponent<ScrollView>();
+	}
+
+	// A button a prefab holds without a field naming it: a child of the parent, by name, sending
+	// its function to the target (the parent when none).
+	static Transform Button(Component parent, string name, string function, GameObject target = null)
+	{
+		GameObject button = new GameObject(name);
+		button.transform.parent = parent.transform;
+		button.AddComponent<BoxCollider>();
+		Sends(target ?? parent.gameObject, function, button.transform);
+		return button.transform;
 	}
 
 	static void World()

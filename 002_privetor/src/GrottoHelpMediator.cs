@@ -15,7 +15,8 @@ public class GrottoHelpMediator : DialogMediator<GrottoHelpPanel>
 	{
 		base.OnDialogCreated(request);
 
-		var allies = GrottoProxy.Instance.AllyExploreList;
+		// Until the allies' explorations are asked for (the help page's Open asks), none are known.
+		var allies = GrottoProxy.Instance.AllyExploreList ?? new List<GrottoVO.AllyExplore>();
 		// First fill uses 0 for helped times; Open later refills with the proxy's values.
 		DialogContentComponent.SetData(allies, GrottoProxy.Instance.SoulPieceQuantity, 0);
 	}

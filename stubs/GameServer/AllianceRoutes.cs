@@ -4,7 +4,7 @@
 // help requests, gifts and flag answer from the little state kept here. Chat echoes each message
 // to the players on the socket; mail holds one player's mail and one battle report; the block list
 // is kept per kind; the daily sign-in counts the player's sign-ins; the grotto offers three relics
-// and explores one at a time. The alliance base keeps its resources, items, buildings, research,
+// and explores one at a time (in seconds), while the player's fellow members explore too. The alliance base keeps its resources, items, buildings, research,
 // jobs and log (donations give the player tokens; the shop sells the base's items for them); the
 // grotto's soul pieces and souls are the soul module's (DragonRoutes).
 using System;
@@ -34,11 +34,13 @@ namespace StandInServer
 		public const int SIGN_IN = 2;
 		public const int SIGN_IN_CLAIM = 4;
 		// Feature code of the alliance base's grotto, its function codes, and an exploration's
-		// length in seconds.
+		// length in seconds: the allies' explorations run an hour, the player's is over in seconds
+		// (so it may be claimed while one looks on).
 		public const int FC_GROTTO = 9;
 		public const int GROTTO_MY_EXPLORE = 0;
 		public const int GROTTO_START = 4;
 		public const int EXPLORE_DURATION = 3600;
+		public const int MY_EXPLORE_SECONDS = 3;
 		// Seconds a help request stays open, and before the player may ask again.
 		public const int REQUEST_DURATION = 3600;
 		public const int REQUEST_COOL_DOWN = 900;
@@ -59,7 +61,7 @@ namespace StandInServer
 		int m_SignInCounter;
 		long m_SignedInAt;
 		int m_SignInClaimed;
-		readonly List<uint> m_Relics = new List<uint> { 1, 2, 3 };
+		readonly List<uint> m_Relics = new List<uint> { 0, 1, 2 };
 		GrottoExplore m_Explore;
 		uint m_ExploredTimes;
 
@@ -777,10 +779,11 @@ namespace StandInServer
 			GrottoState state = new GrottoState();
 			lock (m_AllianceLock) {
 				state.status = m_Explore == null ? 0 : m_Explore.run_at > Now() ? 1 : 2;
-				state.relics = new GrottoRelics { relic_list = new List<uint>(m_Relics), free_times = 1 };
+				state.relics = new GrottoRelics { relic_list = new List<uint>(m_Relics), explored = new List<uint>(m_ExploredRelics), free_times = m_FreeRefreshes };
 				state.explore = m_Explore;
 				state.explored_times = m_ExploredTimes;
 			}
+			lock (m_Dragons) state.soul_piece_qty = (uint)SoulPieces;
 			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(state));
 		}
 
@@ -794,7 +797,7 @@ namespace StandInServer
 					session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, new byte[0]);
 					return;
 				}
-				m_Explore = new GrottoExplore { relic = relic, run_at = Now() + EXPLORE_DURATION };
+				m_Explore = new GrottoExplore { relic = relic, run_at = Now() + MY_EXPLORE_SECONDS };
 				started.explore = m_Explore;
 				started.explored_times = ++m_ExploredTimes;
 			}
@@ -828,6 +831,8 @@ namespace StandInServer
 			GROTTO_HELP_ALL = 14, GROTTO_SOULS = 16, GROTTO_EXCHANGE = 18;
 		public const int REFRESH_RUBIES = 10;
 		public const int GROTTO_HELPS = 5;
+		// Relics are of four tiers, 0 (common) to 3 (epic); tier t brings (t + 1) * RELIC_PIECES.
+		public const int RELIC_TIERS = 4;
 		public const int RELIC_PIECES = 10;
 		public const int HELP_PIECES = 2;
 		public const int SOUL_PIECE_PRICE = 5;
@@ -1194,9 +1199,9 @@ namespace StandInServer
 						reply.rubies = (uint)City.Rubies;
 					}
 				}
-				uint first = m_Relics.Count > 0 ? m_Relics.Last() % 5 + 1 : 1;
+				uint first = m_Relics.Count > 0 ? (m_Relics.Last() + 1) % RELIC_TIERS : 0;
 				m_Relics.Clear();
-				for (uint i = 0; i < 3; i++) m_Relics.Add((first + i - 1) % 5 + 1);
+				for (uint i = 0; i < 3; i++) m_Relics.Add((first + i) % RELIC_TIERS);
 				if (reply.relics == null) reply.relics = new GrottoRelics();
 				reply.relics.relic_list = new List<uint>(m_Relics);
 				reply.relics.explored = new List<uint>(m_ExploredRelics);
@@ -1223,7 +1228,7 @@ namespace StandInServer
 			lock (m_AllianceLock) {
 				bool finished = m_Explore != null && m_Explore.run_at <= Now();
 				if (finished) {
-					claimed.reward_soul_piece_qty = m_Explore.relic * RELIC_PIECES;
+					claimed.reward_soul_piece_qty = (m_Explore.relic + 1) * RELIC_PIECES;
 					claimed.bonus_item = "RelicTicket";
 					m_ExploredRelics.Add(m_Explore.relic);
 					m_Explore = null;
@@ -1241,13 +1246,15 @@ namespace StandInServer
 			Answer(session, frame, claimed);
 		}
 
-		// The leader explores too; a member helps each ally once, a few times a day.
+		// The player's fellow members explore too; a member helps each ally once, a few times a day.
 		GrottoAllies AlliesExploring()
 		{
 			lock (m_AllianceLock) {
 				GrottoAllies allies = new GrottoAllies { left_help_count = (uint)m_HelpsLeft };
-				if (InAlliance && m_LeaderExploreEnd > Now())
-					allies.allies.Add(new GrottoAlly { relic = 2, run_at = m_LeaderExploreEnd, ally_id = LEADER_ID, ally_name = LEADER_NAME, helper_count = (uint)m_Helped.Count });
+				AllianceRecord mine = PlayersAlliance();
+				if (mine != null && m_LeaderExploreEnd > Now())
+					foreach (int member in mine.Members.Where(m => m != PLAYER_ID))
+						allies.allies.Add(new GrottoAlly { relic = 2, run_at = m_LeaderExploreEnd, ally_id = member, ally_name = PLAYER_NAMES[member], helper_count = m_Helped.Contains(member) ? 1u : 0u });
 				return allies;
 			}
 		}

@@ -15,6 +15,13 @@ public class AllianceTests : GameTest
 	{
 	}
 
+	// The alliance base's and the grotto's proxies, kept by their classes from an earlier game.
+	protected override void Reset()
+	{
+		AllianceBaseProxy.Clear();
+		GrottoProxy.Clear();
+	}
+
 	// The content of the open dialog with this id, once it opened.
 	static T Open<T>(string dialogId) where T : Component
 	{
@@ -54,12 +61,6 @@ public class AllianceTests : GameTest
 	static string Confirmation()
 	{
 		return Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().description.text;
-	}
-
-	static void Dump(Transform t, string indent)
-	{
-		Console.WriteLine("DBG " + indent + t.name + (t.gameObject.activeSelf ? "" : " (off)") + " [" + string.Join(",", t.gameObject.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
-		if (indent.Length < 2) foreach (Transform c in t) Dump(c, indent + "  ");
 	}
 
 	// The player founds an alliance of this name from the chrome's alliance button, and opens the
@@ -457,12 +458,21 @@ public class AllianceTests : GameTest
 	// A plain tile near the capital.
 	const int BASE_X = 103, BASE_Y = 102;
 
-	// The overlord of a new alliance founds its base on the plain tile from the map (the first
-	// map visit's guidance tapped through) and enters it from the alliance dialog's base row; the
-	// base's view.
-	static SlotBuildComponent FoundAndEnterTheBase()
+	// The overlord of a new alliance (who first lets its first applicant in, when asked) founds
+	// its base on the plain tile from the map (the first map visit's guidance tapped through) and
+	// enters it from the alliance dialog's base row; the base's view.
+	static SlotBuildComponent FoundAndEnterTheBase(bool letTheApplicantIn = false)
 	{
-		Found("Second");
+		AllianceDialog founded = Found("Second");
+		if (letTheApplicantIn)
+		{
+			Press(InfoRow(founded, AllianceInfoListItemType.REQUEST).btnBg);
+			AlliancePendingRequest requests = founded.infoSwapPanel.pendingRequest;
+			Until(() => requests.tableView.DataCount == 2, "no applicants");
+			Press((AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(0));
+			Press(founded.infoSwapPanel.requestMemberInfo.approveButton);
+			Until(() => requests.tableView.DataCount == 1, "not approved");
+		}
 		PressClose("allianceDialog");
 		Chrome.SwitchToMap();
 		Func<MapTile> plain = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == BASE_X && t.coord.y == BASE_Y);
@@ -568,6 +578,48 @@ public class AllianceTests : GameTest
 		Press(store.objlist[0].GetComponent<AllianceShopListItem>().buyButton.transform);
 		Until(() => Player.GetItemQuantity(GameServer.GIFT_ITEM) == 1, "not bought");
 		Assert.True(Requested("POST api/alliance_bases/shop_buy 200"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 33: with the base founded the chrome shows the grotto; the overlord explores a relic
+	// (confirming the reminder), shares the exploration, claims its soul pieces and relic ticket
+	// once it ends, and helps the member exploring (once).
+	[Fact]
+	public void TheOverlordExploresARelicInTheGrotto()
+	{
+		Assert.False(Chrome.HasAllianceGrottoIcon);
+		FoundAndEnterTheBase(letTheApplicantIn: true);
+		Until(() => Chrome.HasAllianceGrottoIcon, "no grotto on the chrome");
+		Chrome.SendMessage("OnAllianceGrottoClicked");
+		GrottoDialog grotto = Open<GrottoDialog>("allianceGrotto");
+		Func<GrottoExploreItem[]> relics = () => grotto.explorePanel.exploreReady.relicGrids.GetComponentsInChildren<GrottoExploreItem>();
+		Until(() => relics().Length == 3, "no relics on offer");
+		Assert.Equal("x10", relics()[0].item1Num.text);
+		Press(relics()[0].exploreBtn);
+		GrottoExploreReminderPanel reminder = Open<GrottoExploreReminderPanel>("allianceGrottoReminderPanel");
+		Press(reminder.transform.Find("ExploreButton"));
+		GrottoExploringFinish exploring = grotto.explorePanel.exploringFinish;
+		Until(() => exploring.gameObject.activeInHierarchy, "not exploring");
+
+		Press(exploring.shareButton);
+		Until(() => GrottoProxy.Instance.CurExplore.shared, "not shared");
+		Assert.True(Host.RunUntil(() => GrottoProxy.Instance.Status == GrottoVO.Status.FINISHED, 30 * (GameServer.MY_EXPLORE_SECONDS + 5)), "the exploration does not end");
+		Press(exploring.shareButton);
+		GrottoExploreRewardPanel reward = Open<GrottoExploreRewardPanel>("allianceGrottoRewardPanel");
+		Assert.Equal("x " + GameServer.RELIC_PIECES, reward.item1Quanlity.text);
+		Assert.Equal(1, Player.items["RelicTicket"]);
+		Press(reward.bottom.transform.Find("ConfirmButton"));
+		Until(() => grotto.explorePanel.exploreReady.gameObject.activeInHierarchy && relics().Count(r => !r.exploreBtn.isEnabled) == 1, "the explored relic is not shown");
+
+		Press(grotto.tabPanel.Navigation.GetButtonAt(2));
+		Func<GrottoHelpItem[]> allies = () => grotto.helpPanel.grid.GetComponentsInChildren<GrottoHelpItem>();
+		Until(() => allies().Length == 1, "no ally exploring");
+		Assert.Equal(GameServer.APPLICANT_NAME, allies()[0].allyInfo.allyName);
+		uint pieces = GrottoProxy.Instance.SoulPieceQuantity;
+		Press(allies()[0].helpButton);
+		Until(() => GrottoProxy.Instance.SoulPieceQuantity == pieces + GameServer.HELP_PIECES, "not helped");
+		Assert.False(allies()[0].helpButton.isEnabled);
+		Assert.False(grotto.helpPanel.helpAllButton.isEnabled);
 		Assert.Empty(Host.Exceptions);
 	}
 }
