@@ -63,6 +63,18 @@ public class TableView : ScrollView
 		dragPanel.movingHandler += OnPanelMoved;
 	}
 
+	/// <summary>
+	/// A table first shown loads its rows from the data source it has by then (a page built hidden
+	/// and shown later, a source given after the owner's first reload).
+	/// </summary>
+	protected override void Start()
+	{
+		base.Start();
+		if (numOfRows != null && itemForRowAtIndexPath != null && rows.Count == 0)
+		{
+			ReloadData();
+		}
+	}
 
 	private bool Vertical
 	{
@@ -110,18 +122,21 @@ public class TableView : ScrollView
 	}
 
 	/// <summary>
-	/// A hidden row of this type to fill again, or null when there is none.
+	/// A hidden row of this type to fill again, or null when there is none (rows of no type, as the
+	/// quest rows, are one kind).
 	/// </summary>
 	public IListItem DequeueReusableItem(string type)
 	{
 		Stack<IListItem> stack;
-		if (reusable.TryGetValue(type, out stack))
+		if (reusable.TryGetValue(type ?? string.Empty, out stack))
 		{
 			while (stack.Count > 0)
 			{
 				IListItem item = stack.Pop();
 				if ((item as Component) != null)
 				{
+					// Shown again before the data source fills it, as a new row is.
+					item.Visible = true;
 					return item;
 				}
 			}
@@ -147,15 +162,19 @@ public class TableView : ScrollView
 	}
 
 	/// <summary>
-	/// Asks the data source again: every row on show goes back for reuse, then the rows inside the
-	/// clip area are fetched and laid out.
+	/// Asks the data source again: every row on show goes back for reuse (in order, so that a row
+	/// comes back for the index it showed), then the rows inside the clip area are fetched and laid
+	/// out.
 	/// </summary>
 	public void ReloadData()
 	{
 		loadedSource = numOfRows;
-		foreach (IListItem item in rows.Values)
+		// Last row first, so that each row on show comes back for the same index.
+		List<int> shown = new List<int>(rows.Keys);
+		shown.Sort();
+		for (int i = shown.Count - 1; i >= 0; i--)
 		{
-			Recycle(item);
+			Recycle(rows[shown[i]]);
 		}
 		rows.Clear();
 
@@ -526,10 +545,10 @@ public class TableView : ScrollView
 		}
 		item.Visible = false;
 		Stack<IListItem> stack;
-		if (!reusable.TryGetValue(item.Type, out stack))
+		if (!reusable.TryGetValue(item.Type ?? string.Empty, out stack))
 		{
 			stack = new Stack<IListItem>();
-			reusable[item.Type] = stack;
+			reusable[item.Type ?? string.Empty] = stack;
 		}
 		stack.Push(item);
 	}

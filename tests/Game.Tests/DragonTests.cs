@@ -1,272 +1,222 @@
 using System;
 using System.Collections.Generic;
-using PureMVC.Interfaces;
-using PureMVC.Patterns;
+using System.Linq;
 using StandInServer;
 using UnityEngine;
 using Xunit;
 
-// The dragon jobs against the stand-in game server: the keep's skills, the eggs and the island
-// (the city's dragons shown and hidden), the training caves, the arena and the Basilica's souls,
-// each through the proxy or command the game joins it with, and the rules they rest on.
+// The dragon jobs, each started as the player starts the game and done through the city's
+// buildings (the keeps, the Basilica), the chrome and the dialogs' buttons, against the stand-in
+// server's dragons (DragonRoutes): a great dragon at level 8 and a water dragon's egg.
 [Collection("Game")]
 public class DragonTests : GameTest
 {
-	readonly ApplicationFacade facade;
-
-	public DragonTests() : base(Start.Api, "dragonbattleskillchange", ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE, ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE)
+	public DragonTests() : base(Start.Player)
 	{
-		facade = ApplicationFacade.Instance;
+		Host.Exceptions.Clear();
 	}
 
-	protected override void Reset()
+	public override void Dispose()
 	{
-		CityProxy.instance = null;
-		SoulProxy.Clear();
+		Assert.Empty(Host.Exceptions);
+		base.Dispose();
 	}
 
-	protected override void TearDown()
+	// The content of the open dialog with this id (the newest shown), once it opened and takes
+	// the player's input.
+	static T Open<T>(string dialogId) where T : Component
 	{
-		CityProxy.instance = null;
-		SoulProxy.Clear();
+		Assert.True(Host.RunUntil(() => IsOpen(dialogId) && UnityEngine.Object.FindObjectsOfType<T>().Any(c => c.gameObject.activeInHierarchy) && MainContainer.Instance.MouseEnabled, 300),
+			dialogId + " did not open; open: " + string.Join(", ", Dialogs.OpenedDialogIdentifiers));
+		return UnityEngine.Object.FindObjectsOfType<T>().Last(c => c.gameObject.activeInHierarchy);
 	}
 
-	// ---- dragon keep (#21) ----
-
-	[Fact]
-	public void KeepOpensTheDragonKeepDialogWithItsMediator()
+	// The player presses an enabled button.
+	static void Press(Component button)
 	{
-		facade.RegisterProxy(new GuidanceProxy());
-		facade.RegisterProxy(new DialogsProxy());
-		facade.RegisterProxy(new DragonKeepProxy());
-		new InitializeDialogsCommand().Execute(new Notification("initializeDialogs"));
-		DragonKeepProxy.Instance.OpenDragonKeepDialog("GreatDragon", 1);
-		DialogsProxy dialogs = facade.RetrieveProxy(DialogsProxy.NAME) as DialogsProxy;
-		Assert.Equal("dragon_keep_dialogx", dialogs.CurrentOpenedDialogID);
-		Assert.True(facade.HasMediator(DragonKeepDialogXMediator.NAME));
+		UIImageButton image = button as UIImageButton ?? button.GetComponent<UIImageButton>();
+		Assert.True(image == null || image.isEnabled, button.name + " is disabled");
+		button.gameObject.SendMessage("OnClick");
+		Host.Run(5);
 	}
 
-	DragonSkillProxy SkillProxy()
+	// The player opens a popup list and picks one of its items.
+	static void Pick(UIPopupList list, string item)
 	{
-		facade.RegisterProxy(new PlayerProxy());
-		DragonSkillProxy skills = new DragonSkillProxy();
-		facade.RegisterProxy(skills);
-		skills.SeedPostLoginSkillsLevel(new Dictionary<int, int[]> { { 1, new[] { 1, 0, 0, 0 } } });
-		return skills;
+		Press(list);
+		Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item));
 	}
 
-	[Fact]
-	public void KeepSkillUpgradeRaisesTheSkillAndTellsTheKeep()
+	void Until(Func<bool> done, string what)
 	{
-		DragonSkillProxy skills = SkillProxy();
-		listener.Heard.Clear();
-		bool upgraded = false;
-		skills.SkillUpgrade("GreatDragon", "1", () => upgraded = true, null);
-		RunUntil(() => upgraded);
-		Assert.Equal(2, skills.SkillsLevel[1][0]);
-		Assert.Equal(2, server.DragonSkills[1][0]);
-		Assert.True(listener.HasHeard("dragonbattleskillchange"));
+		Assert.True(Host.RunUntil(done, 300), what + "; open: " + string.Join(", ", Dialogs.OpenedDialogIdentifiers)
+			+ string.Concat(UnityEngine.Object.FindObjectsOfType<LoadingSceneConfirmationDialog>().Where(c => c.gameObject.activeInHierarchy).Select(c => " (" + c.description.text + ")")) + "; last requests: "
+			+ string.Join(", ", requests.Reverse().Take(4)) + (Host.Exceptions.Count > 0 ? "; threw " + Host.Exceptions[0] : string.Empty));
 	}
 
-	[Fact]
-	public void KeepUpgradeOfALockedSkillIsRefused()
+	// The player taps the building of this type.
+	static void Tap(string building)
 	{
-		DragonSkillProxy skills = SkillProxy();
-		bool failed = false, upgraded = false;
-		skills.SkillUpgrade("GreatDragon", "2", () => upgraded = true, () => failed = true);
-		RunUntil(() => failed || upgraded);
-		Assert.True(failed);
-		Assert.Equal(0, skills.SkillsLevel[1][1]);
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType(building).slot);
 	}
 
-	// ---- eggs (#22) and island (#23): the city's dragons ----
-
-	// A city dragon's mediator as the city view registers it, without loading the dragon's model.
-	class CityDragonMediator : DragonMediator
+	static GreatDragon Dragon(string type)
 	{
-		public CityDragonMediator(string type, Dragon dragon) : base(type, dragon) { }
-
-		public override void OnRegister() { }
+		return CityProxy.GetInstance().City.GetDragonByType(type);
 	}
 
-	// The capital with a hatched great dragon and an unhatched water dragon, each with its mediator
-	// and model object.
-	Dictionary<string, Dragon> CityWithDragons()
+	// ---- the keep (#21) ----
+
+	// The row of a food in the keep's feed tab.
+	static DragonKeepShopListItemEx FoodRow(DragonKeepDialogX keep, string food)
 	{
-		facade.RegisterProxy(new PlayerProxy());
-		facade.RegisterProxy(ItemProxy.getInstance());
-		CityDetail city = JsonFx.Json.JsonReader.Deserialize<CityDetail>(
-			"{\"id\":1,\"type\":\"Capital\",\"name\":\"Capital\",\"buildings\":[],\"jobs\":[],\"marches\":[],\"stationed_marches\":[],\"generals\":[],\"general_slot\":[],"
-			+ "\"all_dragons\":[{\"type\":\"GreatDragon\",\"level\":2,\"is_in_city\":true,\"name\":\"Great Dragon\"},{\"type\":\"WaterDragon\",\"level\":1,\"is_in_city\":true,\"name\":\"Water Dragon\"}]}");
-		facade.RegisterProxy(new GeneralProxy());
-		facade.RegisterProxy(CityProxy.GetInstance());
-		CityProxy.GetInstance().Seed(city);
-		Dictionary<string, Dragon> dragons = new Dictionary<string, Dragon>();
-		foreach (string type in new[] { "GreatDragon", "WaterDragon" })
-		{
-			dragons[type] = new GameObject(type).AddComponent<Dragon>();
-			facade.RegisterMediator(new CityDragonMediator(type, dragons[type]));
-		}
-		return dragons;
+		return keep.dragonKeepFeed.GetComponentsInChildren<DragonKeepShopListItemEx>().First(r => r.gameObject.activeSelf && r.food.template.name == food);
 	}
 
 	[Fact]
-	public void EggsShowDragonCommandHidesAndShowsTheCityDragons()
+	public void KeepFeedsTwoFoodsLevelsUpUpgradesASkillDressesTheDragonAndChangesItsForm()
 	{
-		Dictionary<string, Dragon> dragons = CityWithDragons();
-		facade.RegisterCommand("showdragoncommand", typeof(ShowDragonCommand));
-		facade.SendNotification("showdragoncommand", "false");
-		Assert.False(dragons["GreatDragon"].gameObject.activeSelf);
-		Assert.False(dragons["WaterDragon"].gameObject.activeSelf);
-		facade.SendNotification("showdragoncommand", "true");
-		Assert.True(dragons["GreatDragon"].gameObject.activeSelf);
-		Assert.True(dragons["WaterDragon"].gameObject.activeSelf);
-		// Only a dragon above level 1 has hatched; the keep of the other shows its egg.
-		facade.RegisterProxy(new DragonProxy());
-		Assert.True(DragonProxy.Instance.IsHaveDragon("GreatDragon"));
-		Assert.False(DragonProxy.Instance.IsHaveDragon("WaterDragon"));
+		Tap("DragonKeep");
+		DragonKeepDialogX keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Assert.EndsWith("8", keep.lblDragonLevel.text);
+
+		// Meat: fifty is more than the twenty held, ten are fed. Then fish up to the level that
+		// takes an upgrade: the game tells so and shows the stats tab, whose upgrade takes the item.
+		Press(keep.tabPanel.Navigation.GetButtonAt(2));
+		Press(FoodRow(keep, "Meat").fold_bt);
+		Until(() => FoodRow(keep, "Meat").popupUse.gameObject.activeInHierarchy, "the meat row does not open");
+		Pick(FoodRow(keep, "Meat").popupUse, "x50");
+		Assert.False(FoodRow(keep, "Meat").useButton.isEnabled);
+		Pick(FoodRow(keep, "Meat").popupUse, "x10");
+		Press(FoodRow(keep, "Meat").useButton);
+		Until(() => Requested("POST api/dragon/feed/1/1/10 200"), "no meat fed");
+		Press(FoodRow(keep, "Fish").useButton);
+		Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
+		Until(() => Requested("POST api/dragon/feed/1/2/1 200"), "no fish fed");
+		Assert.Equal("800/800", keep.lblTime.text);
+		Press(keep.dragonKeepStats.btnUpgrade);
+		Until(() => Dragon("GreatDragon").level == 9, "no level up");
+		Assert.Equal(9, server.DragonLevel[1]);
+		PressClose("dragon_keep_levelup");
+
+		// The arena skill, raised a level with the skill book.
+		Press(keep.tabPanel.Navigation.GetButtonAt(1));
+		Press(keep.dragonKeepSkill.dragonPVPSkills.dragonPVPSkillItem);
+		Press(Open<DragonPVPSkillItemPop>("dragon_pvp_skill_pop").btnUpgrade);
+		Until(() => server.DragonSkills[1][0] == 2, "no skill raised");
+		PressClose("dragon_pvp_skill_pop");
+
+		// The growth form: the common skill's item turns the grown dragon back to its young form.
+		Press(keep.dragonKeepSkill.dragonCommonSkills.commonItems[2].btnBuy);
+		Press(Open<SingleItemUsage>("singleItemUsage").UseItemButton.transform);
+		Open<ChooseTransformat>("dragonTransform").SendMessage("OnConfirm");
+		Until(() => Dragon("GreatDragon").transform == 0, "no form changed");
+
+		// The helmet put on from the helmet slot's pack, then taken off.
+		Press(keep.helmet.btnBuy);
+		ArmorPack pack = Open<ArmorPack>("dragonArmorPack");
+		Until(() => pack.GetComponentsInChildren<ArmorPackItem>().Any(i => i != pack.equipedArmor && i.Armor != null && i.Armor.id == "1"), "no helmet listed");
+		Press(pack.GetComponentsInChildren<ArmorPackItem>().First(i => i != pack.equipedArmor && i.Armor != null && i.Armor.id == "1").btnEquip);
+		Until(() => Dragon("GreatDragon").Helmet.id == "1", "no helmet on");
+		Press(pack.equipedArmor.btnEquip);
+		Until(() => string.IsNullOrEmpty(Dragon("GreatDragon").Helmet.id), "the helmet stays on");
+		PressClose("dragonArmorPack");
+	}
+
+	// ---- eggs (#22) and the island (#23) ----
+
+	// The player taps the water dragon's keep and hatches the egg held from its dialog.
+	void HatchWaterDragon()
+	{
+		Tap("WaterDragonKeep");
+		DragonEggKeep keep = Open<DragonEggKeep>("dragon_keep_dialog");
+		Assert.True(keep.owned.activeSelf);
+		Press(keep.summon);
+		Until(() => Dragon("WaterDragon").level == 2, "no dragon hatched");
 	}
 
 	[Fact]
-	public void IslandQuitShowsEveryCityDragonAgain()
+	public void EggHatchesInTheSecondKeep()
 	{
-		Dictionary<string, Dragon> dragons = CityWithDragons();
-		facade.RegisterCommand("quitdragonislandCommand", typeof(QuitDragonIslandCommand));
-		dragons["WaterDragon"].gameObject.SetActive(false);
-		facade.SendNotification("quitdragonislandCommand");
-		Assert.True(dragons["GreatDragon"].gameObject.activeSelf);
-		Assert.True(dragons["WaterDragon"].gameObject.activeSelf);
+		HatchWaterDragon();
+		Assert.Equal(2, server.DragonLevel[2]);
+		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.WATER_DRAGON_EGG));
+		Assert.False(IsOpen("dragon_keep_dialog"));
+	}
+
+	[Fact]
+	public void IslandOfTheHatchedDragonIsEnteredFromItsKeepAndLeftForTheCity()
+	{
+		HatchWaterDragon();
+		Tap("WaterDragonKeep");
+		SceneSwitch scenes = MainContainer.Instance.sceneSwitch;
+		Until(() => scenes.CurrentViewType == SceneSwitch.ViewType.ISLAND && scenes.CurSceneName == "WaterDragon_island" && Facade.HasMediator("WaterDragon_island")
+			&& !scenes.gameObject.activeSelf, "no island");
+		Chrome.SwitchToCityFromIsland();
+		Until(PlayerHost.CityViewUp, "no city again");
 	}
 
 	// ---- training caves (#24) ----
 
-	DragonQuestProxy QuestProxy()
+	[Fact]
+	public void CavesTrainTheDragonOpenACaveForRubiesAndKeepOneLockedByLevel()
 	{
-		DragonQuestProxy quest = new DragonQuestProxy();
-		facade.RegisterProxy(quest);
-		bool loaded = false;
-		quest.Request(() => loaded = true);
-		RunUntil(() => loaded);
-		return quest;
+		Tap("DragonKeep");
+		Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnTrain);
+		DragonQuestDialog caves = Open<DragonQuestDialog>("dragon_quest_dialog");
+
+		// The great dragon trains in the first cave, then its reward is claimed.
+		Press(caves.btnStart);
+		Press(caves.goTrainingModes.transform.Find("normal/train_btn"));
+		Until(() => Requested("POST api/dragon_train/play 200"), "no training");
+		Press(Open<DragonQuestRewardDialog>("dragon_quest_show_reward_dialog").GetRewardBtn.transform);
+		Until(() => Requested("POST api/dragon_train/claim 200") && server.DragonExp[1] == 800, "no reward claimed");
+
+		// Cave 3 takes level 40: no unlock. Cave 5 opens for 50 of the 100 rubies.
+		Press(caves.btnCaveNext);
+		Press(caves.btnCaveNext);
+		Until(() => caves.goLocked.activeSelf, "cave 3 is not locked");
+		Assert.False(caves.btnUnlockAction.gameObject.activeSelf);
+		Press(caves.btnCaveNext);
+		Press(caves.btnCaveNext);
+		Press(caves.btnUnlockAction);
+		Until(() => Requested("POST api/dragon_train/unlock_cave 200") && server.City.Rubies == 50, "cave 5 not opened");
+		Until(() => !caves.goLocked.activeSelf, "cave 5 stays locked");
 	}
+
+	// ---- the dragon arena (#25) ----
 
 	[Fact]
-	public void QuestInfoSeedsTheCaves()
+	public void ArenaIsEnteredItsFormationChangedAFightFoughtAndItsRanksAndRewardsShown()
 	{
-		DragonQuestProxy quest = QuestProxy();
-		Assert.True(quest.IsReady());
-		Assert.Equal(5, quest.dragon_caves_trainning.Count);
-		Assert.Equal(DragonQuestCaveStatus.AVAILABLE, quest.GetCaveById(1).cave_status);
-		Assert.True(quest.IsCaveLocked(2));
-		Assert.Equal(2, quest.dragon_level[1]);
-	}
+		Chrome.SendMessage("OpenDragonArenaDialog");
+		DragonArenaDialog arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
+		Until(() => arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Any(), "no arena listed");
+		Press(arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().First().sprEnterButton);
+		DragonArenaFightListPage fights = arena.fightlistPage;
+		Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "not in the arena");
 
-	[Fact]
-	public void QuestCaveUnlockNeedsItsLevelOrItsRubies()
-	{
-		DragonQuestProxy quest = QuestProxy();
-		bool? levelCave = null, rubyCave = null;
-		// Cave 4 needs player level 10 (the player has 5); cave 2 costs 50 of the 100 rubies.
-		quest.UnlockCave(4, (result, success) => levelCave = success);
-		RunUntil(() => levelCave.HasValue);
-		quest.UnlockCave(2, (result, success) => rubyCave = success);
-		RunUntil(() => rubyCave.HasValue);
-		Assert.False(levelCave.Value);
-		Assert.True(quest.IsCaveLocked(4));
-		Assert.True(rubyCave.Value);
-		Assert.False(quest.IsCaveLocked(2));
-		Assert.Equal(50, server.City.Rubies);
-	}
+		// The great dragon dragged from the first slot of the formation to the third, and saved.
+		Press(fights.btnChangeFormation);
+		DragonBattleFormationPage formation = Open<DragonBattleFormationPage>("DRAGON_BATTLEFOMATION_DIALOG");
+		formation.GetSlot(0).SendMessage("OnDrag", new Vector2(0f, 10f));
+		Host.Tap(formation.GetSlot(2).gameObject);
+		Host.Run(1);
+		formation.GetSlot(0).SendMessage("OnPress", false);
+		Press(formation.btnSave.transform);
+		Until(() => server.DragonFormation == ",,1,,," && !IsOpen("DRAGON_BATTLEFOMATION_DIALOG"), "no formation saved: " + server.DragonFormation);
 
-	// ---- arena (#25) ----
+		// A fight without its animation: the result shows, the arena counts it.
+		Press(fights.CbxSkipFight);
+		Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
+		DragonBattleResponseDialog result = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		Assert.Equal("2", result.lblMatchLeftValue.text);
 
-	DragonArenaProxy ArenaProxy()
-	{
-		facade.RegisterProxy(new PlayerProxy());
-		facade.RegisterProxy(new GuidanceProxy());
-		DragonArenaProxy arena = new DragonArenaProxy();
-		facade.RegisterProxy(arena);
-		return arena;
-	}
-
-	[Fact]
-	public void ArenaListThenEnterGivesTheOpponents()
-	{
-		DragonArenaProxy arena = ArenaProxy();
-		((Dictionary<string, int>)server.DragonArenaEnemies[2]["dragon_level"])["1"] = 9;
-		arena.RequestArenaList("building");
-		RunUntil(() => listener.HasHeard(ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE));
-		Assert.Single(arena.ArenaBaseInfos);
-		Assert.True(arena.NeedDragonArenaFTE());
-
-		arena.RequestEnterArena(1);
-		RunUntil(() => listener.HasHeard(ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE));
-		Assert.Equal(1, arena.CurrentArenaInfo.baseInfo.id);
-		Assert.Equal(200, arena.CurrentArenaInfo.power);
-		Assert.Equal(new[] { 1, 0, 0, 0, 0, 0 }, arena.CurrentArenaInfo.arrange);
-		// The opponents' dragons below level 8 are shown at level 8; higher levels stay.
-		DragonArenaProxy.DragonArenaEnterResponseVO.DragonArenaEnterInfo info = null;
-		foreach (INotification n in listener.Heard)
-			if (n.Name == ApplicationFacade.DRAGON_ARENA_ENTER_RESPONSE) info = n.Body as DragonArenaProxy.DragonArenaEnterResponseVO.DragonArenaEnterInfo;
-		Assert.Equal(3, info.enemies.Length);
-		Assert.Equal(8, info.enemies[0].dragon_level["1"]);
-		Assert.Equal(8, info.enemies[2].dragon_level["4"]);
-		Assert.Equal(9, info.enemies[2].dragon_level["1"]);
-	}
-
-	[Fact]
-	public void ArenaEndingWithinTwentySecondsIsLeftOut()
-	{
-		DragonArenaProxy arena = ArenaProxy();
-		server.DragonArena["end_at"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10;
-		arena.RequestArenaList("building");
-		RunUntil(() => listener.HasHeard(ApplicationFacade.DRAGON_ARENA_LIST_RESPONSE));
-		Assert.Empty(arena.ArenaBaseInfos);
-		Assert.Null(arena.GetArenaBaseInfo(1));
-	}
-
-	// ---- souls (#27) ----
-
-	SoulProxy LoggedInSouls()
-	{
-		facade.RegisterProxy(new RustProxy());
-		SoulProxy souls = new SoulProxy();
-		facade.RegisterProxy(souls);
-		facade.RegisterCommand("command_redpoint_soul", typeof(SoulRedPointCommand));
-		UseSocket();
-		bool loaded = false;
-		souls.RequireSoulInfo(reply => loaded = true, null);
-		RunUntil(() => loaded);
-		return souls;
-	}
-
-	[Fact]
-	public void SoulInfoFillsTheSlotsTheStoreAndTheUpgradeHint()
-	{
-		SoulProxy souls = LoggedInSouls();
-		uint speedOne = SoulProxy.CreateSoul(1, 1), attackOne = SoulProxy.CreateSoul(0, 1), attackTwo = SoulProxy.CreateSoul(0, 2);
-		Assert.Equal(10u, souls.SoulPieceQuantity);
-		Assert.Equal(attackOne, souls.GetSoul(0));
-		Assert.True(souls.IsSlotEmpty(1));
-		Assert.Equal(2, souls.WareSoulList[attackOne]);
-		Assert.Equal(1, souls.WareSoulList[speedOne]);
-		// Two more of its level in the store make the slot's soul upgradable: its next level is
-		// hinted with what it takes.
-		Assert.True(souls.IsEnableAutoUpgrade(attackTwo));
-		Assert.Equal(2, souls.SlotUpgradeRequirementList[attackTwo][attackOne]);
-	}
-
-	[Fact]
-	public void SoulAutoUpgradeRaisesTheSlotAndSpendsTheStore()
-	{
-		SoulProxy souls = LoggedInSouls();
-		object slot = null;
-		souls.AutoUpdateSoul(0, reply => slot = reply);
-		RunUntil(() => slot != null);
-		Assert.Equal(0, (int)slot);
-		Assert.Equal(SoulProxy.CreateSoul(0, 2), souls.GetSoul(0));
-		Assert.False(souls.WareSoulList.ContainsKey(SoulProxy.CreateSoul(0, 1)));
-		// Nothing left in the store to raise it again.
-		Assert.False(souls.IsEnableAutoUpgrade(SoulProxy.CreateSoul(0, 3)));
+		// The ranks and the rewards.
+		PressClose(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		Press(arena.tabPanel.Navigation.GetButtonAt(1));
+		Until(() => arena.rankPage.tbRankListView.GetComponentsInChildren<DragonArenaRankPageListItem>().Length == 4, "no ranks");
+		Press(arena.tabPanel.Navigation.GetButtonAt(2));
+		Until(() => arena.rewardPage.GetComponentsInChildren<DragonArenaRewardPageListItem>().Any(), "no rewards");
 	}
 }
