@@ -287,11 +287,11 @@ public static class PlayerHost
 		// set as it loads (the building prefab leaves it empty).
 		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));
 		Host.NotSaved(typeof(CityBuilding), "mainBuilding");
-		// A donation row's button, and its count list (a popup list shows its choice in its label)
-		// showing its first count.
+		// A donation row's button, and its count list (a popup list shows its choice in its label);
+		// the row template is hidden (its copies are shown as rows).
 		Host.Holds<AlliaceDonateListItem>(i => Sends(i.gameObject, "OnClickDonate", i.donateButton.transform));
 		Host.Saves(typeof(UIPopupList), "textLabel", typeof(UILabel));
-		Host.Holds<AlliaceDonateListItem>(i => i.popupList.selection = "x1");
+		Host.StartInactive(typeof(AllianceDonatePanel), "itemTemplate");
 		// The alliance research dialog's research tab is its research pages (list and detail): the
 		// list's row template is a research row, the detail scrolls and researches by its button.
 		Host.Holds<AllianceResearchPanel>(p => { p.ConquestListPrefab = p.researchSwapPanel; p.researchSwapPanel.AddComponent<AllianceResearchSwappanel>(); });
