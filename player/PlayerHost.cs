@@ -3,6 +3,7 @@
 // game loads hold that the engine stand-in can't tell from the code (Unity saves it in the scenes
 // and prefabs, which are not written). One method a part of the game; each declaration a line.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class PlayerHost
@@ -303,6 +304,31 @@ public static class PlayerHost
 		Host.Holds<AllianceShopListItemInfoPanel>(p => Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform));
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
+		// The flag's design: each part's kind, its colour button and its icons' scroll view; an
+		// icon's button; the colour picker's colours (a colour's surface shows it); the done button.
+		Host.Holds<AllianceCustomFlagDialog>(d =>
+		{
+			Sends(d.gameObject, "OnSubmitFlag", d.submitButton);
+			foreach (KeyValuePair<string, AllianceCustomFlagDecorator> part in new Dictionary<string, AllianceCustomFlagDecorator> {
+				{ "shape", d.flagShapeDecorator }, { "emblem", d.flagEmblemDecorator }, { "pattern", d.flagPatternDecorator } })
+			{
+				part.Value.flagType = part.Key;
+				part.Value.iconList.flagType = part.Key;
+			}
+		});
+		Host.Holds<AllianceCustomFlagDecorator>(d => Sends(d.gameObject, "OnOpenColorPicker", d.colorButton));
+		Host.Holds<AllianceCustomFlagIconAutoSort>(l => l.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AllianceCustomFlagIcon>(i => Sends(i.gameObject, "OnClicked", i.flagIcon));
+		Host.Holds<AllianceCustomFlagColorPicker>(p =>
+		{
+			foreach (Color colour in new[] { Color.red, Color.green, Color.blue, Color.white })
+			{
+				Transform surface = new GameObject("surface").transform;
+				surface.parent = Button(p, "colour", "OnClicked");
+				surface.gameObject.AddComponent<UISprite>().color = colour;
+			}
+			p.gameObject.SetActive(false);
+		});
 		// The grotto: a relic's explore button, the reminder's explore and cancel buttons, the
 		// running exploration's share (or, once finished, claim) button and its chest's opening
 		// (its one clip opens the reward at its end), the reward's confirm button, the help page's

@@ -20,7 +20,7 @@ public partial class InitializeDialogsCommand
 		RegisterContent(dialogs, "allianceMessageOfDay", "AllianceMessageOfDay", POPUP_DIALOG, typeof(AllianceMessageOfDayMediator));
 		RegisterContent(dialogs, "setDiplymaticdialog", "SetDiplomaticPanel", POPUP_DIALOG, typeof(SetAllianceDiplymaticMediator));
 		RegisterContent(dialogs, "allianceDetailsInfo", "AllianceDetailsInfo", MAIN_DIALOG, typeof(AllianceDetailsInfoMediator));
-		RegisterContent(dialogs, "alliance_info_DIY_flag_dialog", "AllianceCustomFlagDialog", POPUP_DIALOG);
+		RegisterContent(dialogs, AllianceCustomFlagMediator.DIALOG_ID, "AllianceCustomFlagDialog", POPUP_DIALOG, typeof(AllianceCustomFlagMediator));
 		RegisterContent(dialogs, "alliance_info_editor_dialog", "AllianceInfoEditorDialog", POPUP_DIALOG);
 		RegisterContent(dialogs, "allianceAssignLeader", "AllianceAssignLeaderList", POPUP_DIALOG);
 

@@ -240,6 +240,32 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// Job 28: the overlord designs the alliance's flag from the info page: picks a shape (not a
+	// locked one) and its colour, and saves it; the info page shows it.
+	[Fact]
+	public void TheOverlordDesignsTheAllianceFlag()
+	{
+		AllianceDialog dialog = Found("Second");
+		Press(dialog.infoSwapPanel.infoContent.flagButton);
+		AllianceCustomFlagDialog design = Open<AllianceCustomFlagDialog>(AllianceCustomFlagMediator.DIALOG_ID);
+		Func<string, AllianceCustomFlagIcon> icon = name => design.GetComponentsInChildren<AllianceCustomFlagIcon>().First(i => i.flagItem != null && i.flagItem.name == name);
+		Assert.True(design.submitButton.gameObject.activeSelf);
+		Assert.True(icon("shape3").lockIcon.gameObject.activeSelf);
+		Assert.False(icon("shape2").lockIcon.gameObject.activeSelf);
+		Press(icon("shape2").flagIcon);
+		Press(icon("shape3").flagIcon);
+		Assert.Equal("shape2", design.flagView.flagVo.shape);
+		Press(design.flagShapeDecorator.colorButton);
+		Assert.True(design.colorPicker.gameObject.activeSelf);
+		Press(design.colorPicker.GetComponentsInChildren<UISprite>().First(c => c.name == "surface" && c.color == Color.blue).transform.parent);
+		Assert.Equal(AllianceFlagView.Hex(Color.blue), design.flagView.flagVo.shape_color);
+		Press(design.submitButton);
+		Until(() => Requested("POST api/alliances/change_flag 200") && Player.alliance.flag.shape == "shape2", "the flag is not saved");
+		Assert.Equal("shape2", dialog.infoSwapPanel.infoContent.flagView.flagVo.shape);
+		Assert.Equal(AllianceFlagView.Hex(Color.blue), dialog.infoSwapPanel.infoContent.flagView.flagVo.shape_color);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// Job 28: the overlord finds Alliance One in the alliances tab and calls it hostile from its
 	// details; its details say so after.
 	[Fact]
