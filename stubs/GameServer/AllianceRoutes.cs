@@ -274,17 +274,13 @@ namespace StandInServer
 			}
 		}
 
-		// The player as the client reads them, with their alliance and role when in one.
+		// The player as the login gives them (each part's fields: items, name, might, ...), with
+		// their alliance and role when in one.
 		Dictionary<string, object> PlayerJson()
 		{
 			Dictionary<string, object> player;
 			lock (City.Lock) player = City.PlayerJson();
-			lock (m_AllianceLock) {
-				if (InAlliance) {
-					player["alliance"] = AllianceJson(PlayersAlliance());
-					player["alliance_role"] = PlayerRole;
-				}
-			}
+			foreach (Action<Dictionary<string, object>> part in PlayerParts) part(player);
 			return player;
 		}
 
