@@ -255,8 +255,13 @@ public static class PlayerHost
 		// The alliance dialog: the info page's rows, the card of a player asking to join.
 		Host.Holds<AllianceInfoListItem>(i => Sends(i.gameObject, "ClickHandler", i.btnBg));
 		Host.Holds<AllianceRequestMemberInfo>(c => Sends(c.gameObject, "Reject", c.rejectButton, "Approve", c.approveButton, "Mabey", c.mabeyButton, "Forward", c.forwardButton));
-		// The alliance info page's sign-in and flag buttons; the sign-in dialog's button and chests.
-		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton));
+		// The alliance info page's sign-in, flag, message and description buttons; the message
+		// editor's done button; the details dialog's description and ok buttons; the sign-in
+		// dialog's button and chests.
+		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
+			"EditMessage", c.messageEditButton, "DisplayDescription", c.descriptionDisplayButton));
+		Host.Holds<AllianceMessageOfDay>(m => Sends(m.gameObject, "ClickSaveButtonHandler", m.doneButton));
+		Host.Holds<AllianceInfoEditorDialog>(d => { Sends(d.gameObject, "EditDescription", d.descriptionEditButton, "DisplayDescription", d.descriptionDisplayButton); Button(d, "ok", "OnClose"); });
 		Host.Holds<AllianceSignInDialog>(d => Sends(d.gameObject, "AllianceSignInReward", d.signInBtn, "OnClickChestOne", d.chestTipOne, "OnClickChestTwo", d.chestTipTwo, "OnClickChestThree", d.chestTipThree));
 		// A gift's open and clear (once expired) buttons.
 		Host.Holds<AllianceGiftItem>(i => Sends(i.gameObject, "Open", i.btnOpen, "Clear", i.btnClear));

@@ -21,7 +21,7 @@ public partial class InitializeDialogsCommand
 		RegisterContent(dialogs, "setDiplymaticdialog", "SetDiplomaticPanel", POPUP_DIALOG, typeof(SetAllianceDiplymaticMediator));
 		RegisterContent(dialogs, "allianceDetailsInfo", "AllianceDetailsInfo", MAIN_DIALOG, typeof(AllianceDetailsInfoMediator));
 		RegisterContent(dialogs, AllianceCustomFlagMediator.DIALOG_ID, "AllianceCustomFlagDialog", POPUP_DIALOG, typeof(AllianceCustomFlagMediator));
-		RegisterContent(dialogs, "alliance_info_editor_dialog", "AllianceInfoEditorDialog", POPUP_DIALOG);
+		RegisterContent(dialogs, AllianceInfoEditorMediator.DIALOG_ID, "AllianceInfoEditorDialog", POPUP_DIALOG, typeof(AllianceInfoEditorMediator));
 		RegisterContent(dialogs, "allianceAssignLeader", "AllianceAssignLeaderList", POPUP_DIALOG);
 
 		// Without an alliance: create, browse, search, join.

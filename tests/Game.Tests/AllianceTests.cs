@@ -240,6 +240,32 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// Job 28: the overlord writes the message of the day from the info page, then the alliance's
+	// description from its details (shown there at once); the details' ok button closes them.
+	[Fact]
+	public void TheOverlordWritesTheMessageOfTheDayAndTheDescription()
+	{
+		AllianceDialog dialog = Found("Second");
+		AllianceInfoContent info = dialog.infoSwapPanel.infoContent;
+		Press(info.messageEditButton);
+		AllianceMessageOfDay editor = Open<AllianceMessageOfDay>("allianceMessageOfDay");
+		Type(editor.input, "Gather at noon.");
+		Press(editor.doneButton);
+		Until(() => info.allianceMessage.text == "Gather at noon.", "the message is not shown");
+
+		Press(info.descriptionDisplayButton);
+		AllianceInfoEditorDialog details = Open<AllianceInfoEditorDialog>(AllianceInfoEditorMediator.DIALOG_ID);
+		Press(details.descriptionEditButton);
+		editor = Open<AllianceMessageOfDay>("allianceMessageOfDay");
+		Type(editor.input, "We hold the north.");
+		Press(editor.doneButton);
+		Until(() => details.allianceDescribe.text == "We hold the north.", "the description is not shown");
+		Assert.Equal(2, Count("POST api/alliances/2 200"));
+		Press(details.transform.Find("ok"));
+		Until(() => !IsOpen(AllianceInfoEditorMediator.DIALOG_ID), "the details stay open");
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// Job 28: the overlord designs the alliance's flag from the info page: picks a shape (not a
 	// locked one) and its colour, and saves it; the info page shows it.
 	[Fact]
