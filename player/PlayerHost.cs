@@ -260,6 +260,13 @@ public static class PlayerHost
 		// dialog's button and chests.
 		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
 			"EditMessage", c.messageEditButton, "DisplayDescription", c.descriptionDisplayButton));
+		// The requests page's back button; the officers page: a role's row, its members' add, edit
+		// and back buttons, a member's mark and dismiss button; the assign list's assign buttons.
+		Host.Holds<AlliancePendingRequest>(p => Button(p, "back", "Back"));
+		Host.Holds<AllianceOfficersItem>(i => Sends(i.gameObject, "ClickHandler", i.gameObject));
+		Host.Holds<AllianceOfficersMemberList>(l => Sends(l.gameObject, "AddHandler", l.addButton, "Edit", l.editButton, "Back", l.backButton));
+		Host.Holds<AllianceOfficersMemberListItem>(i => Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton));
+		Host.Holds<AllianceAssignLeaderListItem>(i => Sends(i.gameObject, "Assign", i.assignButton));
 		Host.Holds<AllianceMessageOfDay>(m => Sends(m.gameObject, "ClickSaveButtonHandler", m.doneButton));
 		Host.Holds<AllianceInfoEditorDialog>(d => { Sends(d.gameObject, "EditDescription", d.descriptionEditButton, "DisplayDescription", d.descriptionDisplayButton); Button(d, "ok", "OnClose"); });
 		Host.Holds<AllianceSignInDialog>(d => Sends(d.gameObject, "AllianceSignInReward", d.signInBtn, "OnClickChestOne", d.chestTipOne, "OnClickChestTwo", d.chestTipTwo, "OnClickChestThree", d.chestTipThree));

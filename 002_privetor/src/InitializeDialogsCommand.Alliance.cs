@@ -22,7 +22,7 @@ public partial class InitializeDialogsCommand
 		RegisterContent(dialogs, "allianceDetailsInfo", "AllianceDetailsInfo", MAIN_DIALOG, typeof(AllianceDetailsInfoMediator));
 		RegisterContent(dialogs, AllianceCustomFlagMediator.DIALOG_ID, "AllianceCustomFlagDialog", POPUP_DIALOG, typeof(AllianceCustomFlagMediator));
 		RegisterContent(dialogs, AllianceInfoEditorMediator.DIALOG_ID, "AllianceInfoEditorDialog", POPUP_DIALOG, typeof(AllianceInfoEditorMediator));
-		RegisterContent(dialogs, "allianceAssignLeader", "AllianceAssignLeaderList", POPUP_DIALOG);
+		RegisterContent(dialogs, AllianceAssignLeaderMediator.DIALOG_ID, "AllianceAssignLeaderList", POPUP_DIALOG, typeof(AllianceAssignLeaderMediator));
 
 		// Without an alliance: create, browse, search, join.
 		RegisterContent(dialogs, "noAlliancePanel", "NoAlliancePanel", POPUP_DIALOG, typeof(NoAllianceMediator));

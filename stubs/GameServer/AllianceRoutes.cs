@@ -26,6 +26,14 @@ namespace StandInServer
 		public const string APPLICANT_NAME = "Applicant";
 		public const int NEWCOMER_ID = 5;
 		public const int ALLIANCE_MEMBER_LIMIT = 50;
+		// Each role's rights, highest first (the manifest's permissions): any but a vassal decides
+		// on the applicants and the members' roles.
+		static readonly Dictionary<string, string[]> ROLE_RIGHTS = new Dictionary<string, string[]> {
+			{ "overlord", new[] { "members", "roles", "message", "description", "flag" } },
+			{ "lord", new[] { "members", "roles", "message" } },
+			{ "leader", new[] { "members", "roles" } },
+			{ "vassal", new string[0] },
+		};
 		public const string NEWCOMER_NAME = "Newcomer";
 		// Feature code of the alliance sign-in, and its function codes (the client's fc and
 		// FeatureFunCode).
@@ -183,9 +191,12 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_GROTTO, GROTTO_START)] = StartExplore;
 			AddAllianceBaseAndGrottoRoutes();
 
-			// The alliance's gifts and help requests are on, with its member limit and each help
-			// request's limits by player level; the items of the gifts, the sign-in and the grotto.
+			// The alliance's gifts and help requests are on, with its member limit, each help
+			// request's limits by player level and each role's rights (the officers page lists the
+			// roles); the items of the gifts, the sign-in and the grotto.
 			ManifestParts.Add(manifest => {
+				foreach (KeyValuePair<string, string[]> role in ROLE_RIGHTS)
+					manifest.permissions.Add(new ManifestPermission { type = role.Key, permission = role.Value.ToList() });
 				manifest.open_alliance_gift = true;
 				manifest.open_alliance_request = true;
 				manifest.alliance_member_limit = ALLIANCE_MEMBER_LIMIT;
@@ -1324,7 +1335,16 @@ namespace StandInServer
 		[ProtoMember(2, IsRequired = true)] public bool open_alliance_gift;
 		[ProtoMember(3, IsRequired = true)] public bool open_alliance_request;
 		[ProtoMember(10, IsRequired = true)] public int alliance_member_limit;
+		[ProtoMember(21)] public List<ManifestPermission> permissions = new List<ManifestPermission>();
 		[ProtoMember(28)] public List<ManifestIntList> alliance_request_limitation = new List<ManifestIntList>();
+	}
+
+	// A role and what it may do.
+	[ProtoContract]
+	public class ManifestPermission
+	{
+		[ProtoMember(1, IsRequired = true)] public string type;
+		[ProtoMember(2)] public List<string> permission = new List<string>();
 	}
 
 	[ProtoContract]

@@ -217,6 +217,42 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// Job 28: the overlord makes an approved applicant a lord from the officers page (the lords'
+	// add button, the assign list), then dismisses him from the lords' edit mode.
+	[Fact]
+	public void TheOverlordAppointsALordAndDismissesHim()
+	{
+		AllianceDialog dialog = Found("Second");
+		Press(InfoRow(dialog, AllianceInfoListItemType.REQUEST).btnBg);
+		AlliancePendingRequest requests = dialog.infoSwapPanel.pendingRequest;
+		Until(() => requests.tableView.DataCount == 2, "no applicants");
+		Press((AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(0));
+		Press(dialog.infoSwapPanel.requestMemberInfo.approveButton);
+		Until(() => requests.tableView.DataCount == 1, "not approved");
+		Press(requests.transform.Find("back"));
+
+		Press(InfoRow(dialog, AllianceInfoListItemType.OFFICER).btnBg);
+		Func<AllianceOfficersItem> lords = () => dialog.infoSwapPanel.officers.GetComponentsInChildren<AllianceOfficersItem>().FirstOrDefault(i => i.key == "lord");
+		Until(() => lords() != null && lords().num.text.EndsWith(": 0"), "no lords' row");
+		Press(lords());
+		AllianceOfficersMemberList members = dialog.infoSwapPanel.officersMemberList;
+		Assert.Equal(0, members.tableView.DataCount);
+		Press(members.addButton);
+		AllianceAssignLeaderList candidates = Open<AllianceAssignLeaderList>(AllianceAssignLeaderMediator.DIALOG_ID);
+		AllianceAssignLeaderListItem applicant = candidates.GetComponentsInChildren<AllianceAssignLeaderListItem>().Single(i => i != candidates.itemTemplate);
+		Assert.Equal(GameServer.APPLICANT_NAME, applicant.memberName.text);
+		Press(applicant.assignButton);
+		Until(() => members.tableView.DataCount == 1 && !IsOpen(AllianceAssignLeaderMediator.DIALOG_ID), "no lord");
+		Assert.Equal(GameServer.APPLICANT_NAME, ((AllianceOfficersMemberListItem)members.tableView.CellForRowAtIndexPath(0)).nameLabel.text);
+
+		Press(members.editButton);
+		AllianceOfficersMemberListItem lord = (AllianceOfficersMemberListItem)members.tableView.CellForRowAtIndexPath(0);
+		Press(lord.checkBox);
+		Press(lord.removeButton);
+		Until(() => members.tableView.DataCount == 0, "the lord stays");
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// Job 28: a member writes two messages on the alliance wall from the reports tab, each shown
 	// with its time; with nothing written the send button stays off.
 	[Fact]
