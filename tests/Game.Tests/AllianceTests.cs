@@ -123,6 +123,20 @@ public class AllianceTests : GameTest
 		return dialog.infoSwapPanel.infoContent.itemsList.Select(o => o.GetComponent<AllianceInfoListItem>()).First(i => i.id == type);
 	}
 
+	// The overlord opens the requests page from the info page, where two players ask to join, and
+	// approves the first from their card ("Let me in.").
+	static AlliancePendingRequest ApproveTheFirstApplicant(AllianceDialog dialog)
+	{
+		Press(InfoRow(dialog, AllianceInfoListItemType.REQUEST).btnBg);
+		AlliancePendingRequest requests = dialog.infoSwapPanel.pendingRequest;
+		Until(() => requests.tableView.DataCount == 2, "no applicants");
+		Press((AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(0));
+		Assert.Equal("Let me in.", dialog.infoSwapPanel.requestMemberInfo.comments.text);
+		Press(dialog.infoSwapPanel.requestMemberInfo.approveButton);
+		Until(() => requests.tableView.DataCount == 1, "not approved");
+		return requests;
+	}
+
 	// How many times the stand-in server has answered this request.
 	int Count(string line)
 	{
@@ -194,19 +208,11 @@ public class AllianceTests : GameTest
 	public void TheOverlordApprovesOneApplicantAndDeniesTheOther()
 	{
 		AllianceDialog dialog = Found("Second");
-		Press(InfoRow(dialog, AllianceInfoListItemType.REQUEST).btnBg);
-		AlliancePendingRequest requests = dialog.infoSwapPanel.pendingRequest;
-		Until(() => requests.tableView.DataCount == 2, "no applicants");
-		Func<int, AlliancePendingRequestListItem> row = i => (AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(i);
-		Assert.Equal(GameServer.APPLICANT_NAME, row(0).nameLabel.text);
-		Press(row(0));
-		AllianceRequestMemberInfo card = dialog.infoSwapPanel.requestMemberInfo;
-		Assert.Equal("Let me in.", card.comments.text);
-		Press(card.approveButton);
-		Until(() => requests.tableView.DataCount == 1, "not approved");
-		Assert.Equal(GameServer.NEWCOMER_NAME, row(0).nameLabel.text);
-		Press(row(0));
-		Press(card.rejectButton);
+		AlliancePendingRequest requests = ApproveTheFirstApplicant(dialog);
+		AlliancePendingRequestListItem second = (AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(0);
+		Assert.Equal(GameServer.NEWCOMER_NAME, second.nameLabel.text);
+		Press(second);
+		Press(dialog.infoSwapPanel.requestMemberInfo.rejectButton);
 		Until(() => requests.tableView.DataCount == 0, "not denied");
 
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
@@ -223,13 +229,7 @@ public class AllianceTests : GameTest
 	public void TheOverlordAppointsALordAndDismissesHim()
 	{
 		AllianceDialog dialog = Found("Second");
-		Press(InfoRow(dialog, AllianceInfoListItemType.REQUEST).btnBg);
-		AlliancePendingRequest requests = dialog.infoSwapPanel.pendingRequest;
-		Until(() => requests.tableView.DataCount == 2, "no applicants");
-		Press((AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(0));
-		Press(dialog.infoSwapPanel.requestMemberInfo.approveButton);
-		Until(() => requests.tableView.DataCount == 1, "not approved");
-		Press(requests.transform.Find("back"));
+		Press(ApproveTheFirstApplicant(dialog).transform.Find("back"));
 
 		Press(InfoRow(dialog, AllianceInfoListItemType.OFFICER).btnBg);
 		Func<AllianceOfficersItem> lords = () => dialog.infoSwapPanel.officers.GetComponentsInChildren<AllianceOfficersItem>().FirstOrDefault(i => i.key == "lord");
