@@ -554,12 +554,7 @@ public class AllianceTests : GameTest
 		AllianceDialog founded = Found("Second");
 		if (letTheApplicantIn)
 		{
-			Press(InfoRow(founded, AllianceInfoListItemType.REQUEST).btnBg);
-			AlliancePendingRequest requests = founded.infoSwapPanel.pendingRequest;
-			Until(() => requests.tableView.DataCount == 2, "no applicants");
-			Press((AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(0));
-			Press(founded.infoSwapPanel.requestMemberInfo.approveButton);
-			Until(() => requests.tableView.DataCount == 1, "not approved");
+			ApproveTheFirstApplicant(founded);
 		}
 		PressClose("allianceDialog");
 		Chrome.SwitchToMap();
@@ -586,7 +581,7 @@ public class AllianceTests : GameTest
 
 	// Job 32: the overlord founds the alliance base on a plain tile of the map and enters it;
 	// upgrades its fortress (a second upgrade while one runs is refused) and donates two
-	// resources to it (not a chest the player does not hold).
+	// resources to it (not a chest the player does not hold); the warehouse logs them.
 	[Fact]
 	public void TheOverlordFoundsTheBaseUpgradesItAndDonates()
 	{
@@ -613,6 +608,19 @@ public class AllianceTests : GameTest
 			Until(() => Count("POST api/alliance_bases/donate 200") > donated, resource + " not donated");
 		}
 		Until(() => Player.alliance_tokens == 2, "no tokens");
+		PressClose("allianceDonatePanel");
+		PressClose("AllianceBaseBuildingDetailDialog");
+
+		// The warehouse's log tells of the upgrade and the two donations; the hospital opens.
+		Host.Tap(home.GetSlot(3));
+		AllianceStoreDialog store = Open<AllianceStoreDialog>("allianceStoreDialog");
+		Press(store.TopTabPanel.Navigation.GetButtonAt(1));
+		AllianceStoreListPanel log = store.TopTabPanel.GetPageAt(1).Content.GetComponent<AllianceStoreListPanel>();
+		Until(() => log.tableView.DataCount == 3, "no log");
+		Assert.Equal("dialogs.alliancebase.store-log.donate", ((AllianceStoreListItem)log.tableView.CellForRowAtIndexPath(0)).storeDesLab.text);
+		PressClose("allianceStoreDialog");
+		Host.Tap(home.GetSlot(4));
+		Wait("allianceHospitalDialog");
 		Assert.Empty(Host.Exceptions);
 	}
 
