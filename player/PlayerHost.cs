@@ -3,6 +3,7 @@
 // game loads hold that the engine stand-in can't tell from the code (Unity saves it in the scenes
 // and prefabs, which are not written). One method a part of the game; each declaration a line.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class PlayerHost
@@ -277,8 +278,20 @@ public static class PlayerHost
 		// The alliance dialog: the info page's rows, the card of a player asking to join.
 		Host.Holds<AllianceInfoListItem>(i => Sends(i.gameObject, "ClickHandler", i.btnBg));
 		Host.Holds<AllianceRequestMemberInfo>(c => Sends(c.gameObject, "Reject", c.rejectButton, "Approve", c.approveButton, "Mabey", c.mabeyButton, "Forward", c.forwardButton));
-		// The alliance info page's sign-in and flag buttons; the sign-in dialog's button and chests.
-		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton));
+		// The alliance info page's sign-in, flag, message and description buttons; the message
+		// editor's done button; the details dialog's description and ok buttons; the sign-in
+		// dialog's button and chests.
+		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
+			"EditMessage", c.messageEditButton, "DisplayDescription", c.descriptionDisplayButton));
+		// The requests page's back button; the officers page: a role's row, its members' add, edit
+		// and back buttons, a member's mark and dismiss button; the assign list's assign buttons.
+		Host.Holds<AlliancePendingRequest>(p => Button(p, "back", "Back"));
+		Host.Holds<AllianceOfficersItem>(i => Sends(i.gameObject, "ClickHandler", i.gameObject));
+		Host.Holds<AllianceOfficersMemberList>(l => Sends(l.gameObject, "AddHandler", l.addButton, "Edit", l.editButton, "Back", l.backButton));
+		Host.Holds<AllianceOfficersMemberListItem>(i => Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton));
+		Host.Holds<AllianceAssignLeaderListItem>(i => Sends(i.gameObject, "Assign", i.assignButton));
+		Host.Holds<AllianceMessageOfDay>(m => Sends(m.gameObject, "ClickSaveButtonHandler", m.doneButton));
+		Host.Holds<AllianceInfoEditorDialog>(d => { Sends(d.gameObject, "EditDescription", d.descriptionEditButton, "DisplayDescription", d.descriptionDisplayButton); Button(d, "ok", "OnClose"); });
 		Host.Holds<AllianceSignInDialog>(d => Sends(d.gameObject, "AllianceSignInReward", d.signInBtn, "OnClickChestOne", d.chestTipOne, "OnClickChestTwo", d.chestTipTwo, "OnClickChestThree", d.chestTipThree));
 		// A gift's open and clear (once expired) buttons.
 		Host.Holds<AllianceGiftItem>(i => Sends(i.gameObject, "Open", i.btnOpen, "Clear", i.btnClear));
@@ -310,19 +323,99 @@ public static class PlayerHost
 		// set as it loads (the building prefab leaves it empty).
 		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));
 		Host.NotSaved(typeof(CityBuilding), "mainBuilding");
-		// A donation row's button, and its count list (a popup list shows its choice in its label)
-		// showing its first count.
+		// A donation row's button, and its count list (a popup list shows its choice in its label);
+		// the row template is hidden (its copies are shown as rows).
 		Host.Holds<AlliaceDonateListItem>(i => Sends(i.gameObject, "OnClickDonate", i.donateButton.transform));
 		Host.Saves(typeof(UIPopupList), "textLabel", typeof(UILabel));
-		Host.Holds<AlliaceDonateListItem>(i => i.popupList.selection = "x1");
+		Host.StartInactive(typeof(AllianceDonatePanel), "itemTemplate");
 		// The alliance research dialog's research tab is its research pages (list and detail): the
 		// list's row template is a research row, the detail scrolls and researches by its button.
 		Host.Holds<AllianceResearchPanel>(p => { p.ConquestListPrefab = p.researchSwapPanel; p.researchSwapPanel.AddComponent<AllianceResearchSwappanel>(); });
 		Host.Saves(typeof(AllianceResearchListPanel), "itemTemplate", typeof(AllianceResearchListItem));
 		Host.Holds<AllianceResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AllianceResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton));
+		// The base shop's rows buy, or show an item's exchange; the exchange's button stocks it.
+		Host.Holds<AllianceShopListItem>(i => Sends(i.gameObject, "BuyItem", i.buyButton.transform, "ItemPressed", i.btnBg));
+		Host.Holds<AllianceShopListItemInfoPanel>(p => Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform));
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
+		// The flag's design: each part's kind, its colour button and its icons' scroll view; an
+		// icon's button; the colour picker's colours (a colour's surface shows it); the done button.
+		Host.Holds<AllianceCustomFlagDialog>(d =>
+		{
+			Sends(d.gameObject, "OnSubmitFlag", d.submitButton);
+			foreach (KeyValuePair<string, AllianceCustomFlagDecorator> part in new Dictionary<string, AllianceCustomFlagDecorator> {
+				{ "shape", d.flagShapeDecorator }, { "emblem", d.flagEmblemDecorator }, { "pattern", d.flagPatternDecorator } })
+			{
+				part.Value.flagType = part.Key;
+				part.Value.iconList.flagType = part.Key;
+			}
+		});
+		Host.Holds<AllianceCustomFlagDecorator>(d => Sends(d.gameObject, "OnOpenColorPicker", d.colorButton));
+		Host.Holds<AllianceCustomFlagIconAutoSort>(l => l.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AllianceCustomFlagIcon>(i => Sends(i.gameObject, "OnClicked", i.flagIcon));
+		Host.Holds<AllianceCustomFlagColorPicker>(p =>
+		{
+			foreach (Color colour in new[] { Color.red, Color.green, Color.blue, Color.white })
+			{
+				Transform surface = new GameObject("surface").transform;
+				surface.parent = Button(p, "colour", "OnClicked");
+				surface.gameObject.AddComponent<UISprite>().color = colour;
+			}
+			p.gameObject.SetActive(false);
+		});
+		// The grotto: a relic's explore button, the reminder's explore and cancel buttons, the
+		// running exploration's share (or, once finished, claim) button and its chest's opening
+		// (its one clip opens the reward at its end), the reward's confirm button, the help page's
+		// rows and help-all button.
+		Host.Holds<GrottoExploreItem>(i => Sends(i.gameObject, "ManuExplore", i.exploreBtn));
+		Host.Holds<GrottoExploreReminderPanel>(p => { Button(p, "ExploreButton", "ManuExploreOnclick"); Button(p, "CancelButton", "ManuCancelOnclick"); });
+		Host.Holds<GrottoExploringFinish>(f => Sends(f.gameObject, "ShareOrGift", f.shareButton));
+		Host.Holds<GrottoExploringFinish>(f =>
+		{
+			f.openChestAnimation.AddComponent<OpenBoxAnimation>();
+			Animation chest = f.openChestAnimation.AddComponent<Animation>();
+			chest.clip = new AnimationClip { name = "open_box" };
+			chest.clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "OpenDialog" });
+			chest.AddClip(chest.clip, chest.clip.name);
+		});
+		Host.Holds<GrottoExploreRewardPanel>(p => Button(p.bottom.transform, "ConfirmButton", "ManuConfirmOnclick", p.gameObject));
+		Host.Holds<GrottoHelpItem>(i => Sends(i.gameObject, "HelpOneOnclick", i.helpButton));
+		Host.Holds<GrottoHelpPanel>(p => Sends(p.gameObject, "HelpAllOnclick", p.helpAllButton));
+		// The relics' and the helps' grids are the content of scroll views' panels, the running
+		// exploration's panel is a scroll view's.
+		Host.Holds<GrottoExploreReady>(r => InScrollView(r.relicGrids.transform));
+		Host.Holds<GrottoHelpPanel>(p => InScrollView(p.grid.transform));
+		Host.Holds<GrottoExploringFinish>(f => InScrollView(f.draggablePanel.transform, true));
+	}
+
+	// Puts content in a scroll view where it was: in the view's draggable panel, or (being the
+	// panel) as the view's panel.
+	static void InScrollView(Transform content, bool isThePanel = false)
+	{
+		GameObject view = new GameObject("ScrollView");
+		view.transform.parent = content.parent;
+		Transform panel = content;
+		if (!isThePanel)
+		{
+			panel = new GameObject("DraggablePanel").transform;
+			panel.gameObject.AddComponent<UIDraggablePanel>();
+			panel.parent = view.transform;
+		}
+		content.parent = isThePanel ? view.transform : panel;
+		if (panel.GetComponent<UIPanel>() == null) panel.gameObject.AddComponent<UIPanel>();
+		view.AddComponent<ScrollView>();
+	}
+
+	// A button a prefab holds without a field naming it: a child of the parent, by name, sending
+	// its function to the target (the parent when none).
+	static Transform Button(Component parent, string name, string function, GameObject target = null)
+	{
+		GameObject button = new GameObject(name);
+		button.transform.parent = parent.transform;
+		button.AddComponent<BoxCollider>();
+		Sends(target ?? parent.gameObject, function, button.transform);
+		return button.transform;
 	}
 
 	static void World()
