@@ -189,6 +189,10 @@ public static class PlayerHost
 		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "OnAssignTroop", d.assignButton));
 		Host.Holds<AvATroopReinforce>(r => Group(r.transform, "reinforceButton", r.assignLabel));
 		Host.Holds<AvATroopReinforce>(r => Sends(r.gameObject, "OnReinforce", r.assignLabel.transform.parent));
+		// The AvA map's view is the AvA one, its march lines (the player's and the others') AvA ones.
+		Host.RegisterPrefab("Scenes/Map/AvAView/Map", typeof(AvAMapView));
+		Host.Holds<AvAMapView>(v => v.marchLineContainer = Part(v, "marchLines").gameObject.AddComponent<AvAMarchLineContainer>());
+		Host.Holds<AvAMapView>(v => v.marchLineContainer2 = Part(v, "otherMarchLines").gameObject.AddComponent<AvAMarchLineContainer>());
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}

@@ -79,11 +79,11 @@ namespace StandInServer
 			Routes["api/ava/me/sign_up"] = AvASignUp;
 			Routes["api/ava/me/sign_in"] = AvASignIn;
 			Routes["api/ava/me/assign_troops"] = AvAAssignTroops;
-			Routes["api/ava/maps/player_and_wilds"] = request => Reply.Json(new { wilds = new object[0], players = new[] { AvAPlayer() } });
+			Routes["api/ava/maps/player_and_wilds"] = request => { lock (m_WorldLock) { AvAMarchesNow(); return Reply.Json(new { wilds = m_AvAWilds, players = new[] { AvAPlayer() } }); } };
 			Routes["api/ava/maps/wild_marches"] = AvAWildMarches;
 			Routes["api/ava/maps/abandon_wild"] = AvAAbandonWild;
 			Routes["api/ava/march/marching"] = request => { lock (m_WorldLock) return Reply.Json(new { marches = AvAMarchesNow() }); };
-			Routes["api/ava/march/durations"] = MarchDurations;
+			Routes["api/ava/march/durations"] = AvAMarchDurations;
 			Routes["api/ava/march/*"] = AvAMarch;
 			Routes["api/ava/alliances"] = request => Reply.Json(new { alliances = new[] { AvAAlliance() } });
 			Routes["api/ava/alliances/members"] = request => Reply.Json(new { players = new object[0], signed_memberships = new[] { PLAYER_ID } });
@@ -642,7 +642,7 @@ namespace StandInServer
 
 		object AvAPlayer()
 		{
-			return new { id = PLAYER_ID, name = "Player", x = 3, y = 5, might = 1000, ava_alliance_id = 1, score = 0, ava_copy_id = 1, ava_copy_index = 1 };
+			return new { id = PLAYER_ID, name = "Player", x = AVA_CAMP_X, y = AVA_CAMP_Y, might = PlayerMight(), ava_alliance_id = 1, score = 0, ava_copy_id = 1, ava_copy_index = 1 };
 		}
 
 		object AvAAlliance()
@@ -651,29 +651,69 @@ namespace StandInServer
 		}
 
 		// The player's AvA troops: the pool his marches take from, and the city's troops he has
-		// given to it (frozen in the city). Marches go AVA_MARCH_SECONDS out and as long back (a
-		// recalled one back from where it was), then their troops rejoin the pool.
-		public const int AVA_MARCH_SECONDS = 60;
-		const int AVA_RETREATING = 3;
+		// given to it (frozen in the city). A march goes from his camp, AVA_SECONDS_A_TILE a tile;
+		// an attack or reinforcement then holds its tile (encamped) until recalled, a scout comes
+		// straight back; back at the camp its troops rejoin the pool. The player's game socket is
+		// told when a march arrives and when it is home.
+		public const int AVA_CAMP_X = 3, AVA_CAMP_Y = 5, AVA_SECONDS_A_TILE = 5;
+		const int AVA_MARCHING = 1, AVA_ENCAMPED = 2, AVA_RETREATING = 3;
 		readonly Dictionary<string, int> m_AvAPool = new Dictionary<string, int>();
 		readonly Dictionary<string, int> m_AvAFrozen = new Dictionary<string, int>();
 		readonly List<Dictionary<string, object>> m_AvAMarches = new List<Dictionary<string, object>>();
+		// The tiles the player's marches hold.
+		readonly List<Dictionary<string, object>> m_AvAWilds = new List<Dictionary<string, object>>();
+		Timer m_AvATimer;
 
-		// Under m_WorldLock: turns marches that have arrived back and puts the ones home into the pool.
-		List<Dictionary<string, object>> AvAMarchesNow()
+		static long AvASeconds(int x, int y)
+		{
+			double dx = x - AVA_CAMP_X, dy = y - AVA_CAMP_Y;
+			return Math.Max(1, (long)Math.Round(Math.Sqrt(dx * dx + dy * dy))) * AVA_SECONDS_A_TILE;
+		}
+
+		// Under m_WorldLock: moves the marches whose leg has ended on (arrived: encamped or turned
+		// back; home: into the pool), with what the player's socket is told of them.
+		List<Dictionary<string, object>> AvAMarchesNow(List<KeyValuePair<string, object>> told = null)
 		{
 			long now = Now();
 			foreach (Dictionary<string, object> march in m_AvAMarches.ToArray()) {
-				if ((long)march["run_at"] + (long)march["duration"] > now) continue;
+				if ((long)march["run_at"] > now || (int)march["status"] == AVA_ENCAMPED) continue;
 				if ((int)march["status"] == AVA_RETREATING) {
 					m_AvAMarches.Remove(march);
 					foreach (KeyValuePair<string, int> unit in (Dictionary<string, int>)march["units"]) AddTo(m_AvAPool, unit.Key, unit.Value);
-				} else {
+					if (told != null) told.Add(new KeyValuePair<string, object>("ava_march_to_city", new { march = march, player = new { units = m_AvAPool } }));
+				} else if ((string)march["type"] == "Ava::March::Spy") {
 					march["status"] = AVA_RETREATING;
 					march["run_at"] = (long)march["run_at"] + (long)march["duration"];
+				} else {
+					march["status"] = AVA_ENCAMPED;
+					m_AvAWilds.Add(new Dictionary<string, object> { { "x", march["to_x"] }, { "y", march["to_y"] }, { "ava_player_id", PLAYER_ID }, { "ava_alliance_id", 1 }, { "last_update_at", now } });
+					if (told != null) told.Add(new KeyValuePair<string, object>("ava_march_arrive", new { march = march, player = AvAPlayer() }));
 				}
 			}
 			return m_AvAMarches;
+		}
+
+		// Wakes when the next march leg ends, and tells the player's game socket.
+		void ScheduleAvA()
+		{
+			long next = long.MaxValue;
+			lock (m_WorldLock)
+				foreach (Dictionary<string, object> march in m_AvAMarches)
+					if ((int)march["status"] != AVA_ENCAMPED) next = Math.Min(next, (long)march["run_at"]);
+			if (next == long.MaxValue) return;
+			if (m_AvATimer == null) m_AvATimer = new Timer(_ => AvATell());
+			m_AvATimer.Change(Math.Max(0, (next - Now()) * 1000 + 500), Timeout.Infinite);
+		}
+
+		void AvATell()
+		{
+			List<KeyValuePair<string, object>> told = new List<KeyValuePair<string, object>>();
+			lock (m_WorldLock) AvAMarchesNow(told);
+			foreach (SocketSession session in Sessions)
+				if (session.Logined && session.PlayerId == PLAYER_ID)
+					foreach (KeyValuePair<string, object> message in told)
+						try { session.SendJson(message.Key, message.Value); } catch (Exception) { }
+			ScheduleAvA();
 		}
 
 		static void AddTo(Dictionary<string, int> units, string type, int count)
@@ -713,41 +753,52 @@ namespace StandInServer
 					AddTo(m_AvAPool, unit.Key, unit.Value);
 					AddTo(m_AvAFrozen, unit.Key, unit.Value);
 				}
-				return Reply.Json(new { ava_player = new { units = m_AvAPool, might = 1000 }, city = new { freeze_units = m_AvAFrozen } });
+				return Reply.Json(new { ava_player = new { units = m_AvAPool, might = PlayerMight() }, city = new { freeze_units = m_AvAFrozen } });
 			}
 		}
 
 		// POST ava/march/{attack,spy,reinforce}: troops from the pool; PUT ava/march/recall turns a
-		// march of the player's back.
+		// march of the player's back from where it is (an encamped one leaves its tile).
 		Reply AvAMarch(Request request)
 		{
 			long now = Now();
+			Dictionary<string, object> march;
 			lock (m_WorldLock) {
 				List<Dictionary<string, object>> marches = AvAMarchesNow();
 				if (request.Method == "PUT") {
-					Dictionary<string, object> march = marches.Find(m => (int)m["id"] == WorldParam(request, "ava_march_id"));
+					march = marches.Find(m => (int)m["id"] == WorldParam(request, "ava_march_id"));
 					if (march == null || (int)march["status"] == AVA_RETREATING)
 						return Reply.Error(422, "ava.error.no_march");
+					bool encamped = (int)march["status"] == AVA_ENCAMPED;
+					if (encamped) m_AvAWilds.RemoveAll(w => (int)w["x"] == (int)march["to_x"] && (int)w["y"] == (int)march["to_y"]);
+					long back = encamped ? AvASeconds((int)march["to_x"], (int)march["to_y"]) : now - ((long)march["run_at"] - (long)march["duration"]);
+					march["duration"] = back;
 					march["status"] = AVA_RETREATING;
-					march["duration"] = now - (long)march["run_at"];
-					march["run_at"] = now;
-					return Reply.Json(new { march = march });
+					march["run_at"] = now + back;
+				} else {
+					Dictionary<string, int> units = JsonConvert.DeserializeObject<Dictionary<string, int>>(request.Param("units") ?? "{}");
+					if (units.Count == 0 || units.Any(u => u.Value <= 0 || !m_AvAPool.ContainsKey(u.Key) || m_AvAPool[u.Key] < u.Value))
+						return Reply.Error(422, "ava.error.not_enough_troops");
+					foreach (KeyValuePair<string, int> unit in units) m_AvAPool[unit.Key] -= unit.Value;
+					int id = m_NextAvAMarchId++, x = WorldParam(request, "to_x"), y = WorldParam(request, "to_y");
+					string api = request.Path.Substring("api/ava/march/".Length);
+					march = new Dictionary<string, object> {
+						{ "id", id }, { "type", "Ava::March::" + char.ToUpperInvariant(api[0]) + api.Substring(1) }, { "from_x", AVA_CAMP_X }, { "from_y", AVA_CAMP_Y },
+						{ "to_x", x }, { "to_y", y }, { "general_id", WorldParam(request, "general_id") }, { "dragon_id", WorldParam(request, "dragon_id") },
+						{ "run_at", now + AvASeconds(x, y) }, { "duration", AvASeconds(x, y) }, { "status", AVA_MARCHING }, { "units", units }, { "job_id", id },
+						{ "ava_alliance_id", 1 }, { "ava_player_id", PLAYER_ID },
+					};
+					marches.Add(march);
 				}
-				Dictionary<string, int> units = JsonConvert.DeserializeObject<Dictionary<string, int>>(request.Param("units") ?? "{}");
-				if (units.Count == 0 || units.Any(u => u.Value <= 0 || !m_AvAPool.ContainsKey(u.Key) || m_AvAPool[u.Key] < u.Value))
-					return Reply.Error(422, "ava.error.not_enough_troops");
-				foreach (KeyValuePair<string, int> unit in units) m_AvAPool[unit.Key] -= unit.Value;
-				int id = m_NextAvAMarchId++;
-				Dictionary<string, object> sent = new Dictionary<string, object> {
-					{ "id", id }, { "type", request.Path.Substring("api/ava/march/".Length) }, { "from_x", 3 }, { "from_y", 5 },
-					{ "to_x", WorldParam(request, "to_x") }, { "to_y", WorldParam(request, "to_y") },
-					{ "general_id", WorldParam(request, "general_id") }, { "dragon_id", WorldParam(request, "dragon_id") },
-					{ "run_at", now }, { "duration", (long)AVA_MARCH_SECONDS }, { "status", 1 }, { "units", units }, { "job_id", id },
-					{ "ava_alliance_id", 1 }, { "ava_player_id", PLAYER_ID },
-				};
-				marches.Add(sent);
-				return Reply.Json(new { march = sent });
 			}
+			ScheduleAvA();
+			return Reply.Json(new { march = march });
+		}
+
+		// How long a march takes from the camp to marches1[to_x], [to_y].
+		Reply AvAMarchDurations(Request request)
+		{
+			return Reply.Json(new { status = true, result = new { durations = new[] { AvASeconds(WorldParam(request, "marches1[to_x]"), WorldParam(request, "marches1[to_y]")).ToString() } } });
 		}
 
 		// The player's marches to the wild at (x, y).
@@ -767,9 +818,10 @@ namespace StandInServer
 				List<Dictionary<string, object>> there = AvAMarchesNow().FindAll(m => (int)m["to_x"] == x && (int)m["to_y"] == y && (int)m["status"] != AVA_RETREATING);
 				foreach (Dictionary<string, object> march in there) {
 					march["status"] = AVA_RETREATING;
-					march["run_at"] = now;
-					march["duration"] = (long)AVA_MARCH_SECONDS;
+					march["run_at"] = now + AvASeconds(x, y);
+					march["duration"] = AvASeconds(x, y);
 				}
+				m_AvAWilds.RemoveAll(w => (int)w["x"] == x && (int)w["y"] == y);
 				return Reply.Json(new { marches = there });
 			}
 		}

@@ -38,11 +38,11 @@ public class WorldTests : GameTest
 	}
 
 	// The player taps the map tile at (x, y): its popup opens (a second tap waits the map's second).
-	static MapPop TapTile(int x, int y)
+	static MapPop TapTile(int x, int y, string popup = "mapPopDialog")
 	{
 		Host.Run(31);
 		Host.Tap(Tile(x, y).bg);
-		Assert.True(Host.RunUntil(() => IsOpen("mapPopDialog"), 120), "no popup on " + x + ", " + y);
+		Assert.True(Host.RunUntil(() => IsOpen(popup), 120), "no popup on " + x + ", " + y);
 		return Shown<MapPop>();
 	}
 
@@ -246,5 +246,50 @@ public class WorldTests : GameTest
 	static UIImageButton GoButton(AvALeaderboardDialog board)
 	{
 		return board.LABEL_GO2AVA.transform.parent.GetComponent<UIImageButton>();
+	}
+
+	// #44: with an alliance, the chrome's AvA entry signs the player up; when the battle begins he
+	// enters its map, gives troops of his city to the AvA, sends them against a tile from its
+	// popup (the march's line drawn) and, once they hold it, recalls them from the job bar.
+	[Fact]
+	public void AvASignUpTroopsAMarchAndItsRecall()
+	{
+		FoundAlliance();
+		AvAProxy ava = AvAProxy.Instance;
+		Chrome.ClickAvAEntry();
+		Assert.True(Host.RunUntil(() => IsOpen("AvA_Leaderboard"), 120), "no AvA leaderboard");
+		AvALeaderboardDialog board = Shown<AvALeaderboardDialog>();
+		Host.Run(30);
+		Press(GoButton(board));
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AlreadySignUp, 120), "not signed up");
+		Assert.True(Host.RunUntil(() => ava.CanGotoAvAMap() && GoButton(board).isEnabled, 1500), "no battle");
+		Press(GoButton(board));
+		Assert.True(Host.RunUntil(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.AVA && Tile(5, 5) != null, 300), "not on the AvA map");
+
+		Chrome.OpenAvATroopsDialog();
+		Assert.True(Host.RunUntil(() => IsOpen("AvA_troops"), 120), "no AvA troops");
+		AvATroopSwapPanel troops = Shown<AvATroopDialog>().troopSwapPanel;
+		Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == "Conscript").bgButton);
+		Press(troops.troopDetail.assignButton);
+		Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no assignment");
+		AvATroopReinforce assignment = Shown<AvATroopReinforce>();
+		assignment.inputTroopNum.text = "60";
+		Press(assignment.assignLabel.transform.parent);
+		Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned");
+		Assert.Equal(60, CityProxy.GetInstance().City.freeze_units["Conscript"]);
+		PressClose("AvA_troops");
+
+		Press(TapTile(5, 5, "AvA_Tile").btnAttack);
+		Assert.True(Host.RunUntil(() => IsOpen("avaMarchDialog"), 120), "no AvA march dialog");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		ChooseTroops(march, "Conscript", 40);
+		Press(march.marchButton);
+		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Length == 1, 120), "no march line");
+		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1, 900), "the march holds no tile");
+		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3, 120), "not recalled");
+		Assert.Contains(requests, r => r.EndsWith(" api/ava/march/recall 200"));
+		Assert.Empty(Host.Exceptions);
 	}
 }
