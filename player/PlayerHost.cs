@@ -177,9 +177,11 @@ public static class PlayerHost
 		Host.Holds<WorldBossMarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
 		// The field boss panel's go-to button.
 		Host.Holds<FieldBossPanel>(p => Sends(p.gameObject, "GotoMap", p.UIButtonGO.transform));
-		// The AvA leaderboard's go button (its label the button's part), detail and reward buttons.
-		Host.Holds<AvALeaderboardDialog>(d => Group(d.transform, "goButton", d.LABEL_GO2AVA));
-		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent));
+		// The AvA leaderboard's go and rewards buttons (their labels the buttons' parts); the season
+		// rewards' page scrolls.
+		Host.Holds<AvALeaderboardDialog>(d => { Group(d.transform, "goButton", d.LABEL_GO2AVA); Group(d.transform, "rewardsButton", d.LABEL_REWARDS); });
+		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent, "OnOpenRewardDialog", d.LABEL_REWARDS.transform.parent));
+		Host.Holds<AvASeasonRewardPanel>(p => p.gameObject.AddComponent<ScrollView>());
 		// The AvA troops' detail page (it scrolls, its advanced attributes' list is a part of its
 		// own, its slider has a thumb) assigns a troop; the assignment's reinforce button (its label
 		// the button's part).
@@ -189,6 +191,8 @@ public static class PlayerHost
 		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "OnAssignTroop", d.assignButton));
 		Host.Holds<AvATroopReinforce>(r => Group(r.transform, "reinforceButton", r.assignLabel));
 		Host.Holds<AvATroopReinforce>(r => Sends(r.gameObject, "OnReinforce", r.assignLabel.transform.parent));
+		// The AvA alliance's info page scrolls.
+		Host.Holds<AvAAllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 		// The AvA map's view is the AvA one, its march lines (the player's and the others') AvA ones.
 		Host.RegisterPrefab("Scenes/Map/AvAView/Map", typeof(AvAMapView));
 		Host.Holds<AvAMapView>(v => v.marchLineContainer = Part(v, "marchLines").gameObject.AddComponent<AvAMarchLineContainer>());

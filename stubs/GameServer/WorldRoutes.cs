@@ -53,6 +53,7 @@ namespace StandInServer
 			// until the bookmark list is loaded); the post-login names the AvA event.
 			PlayerParts.Add(player => player["might"] = PlayerMight());
 			PostLoginParts.Add(result => result["ava_cb"] = AVA_EVENT);
+			ItemsParts.Add(AddAvAItems);
 			PlayerParts.Add(player => { lock (m_WorldLock) player["bookmarks"] = BookmarkSet(); });
 			Routes["api/map/simple.json"] = MapSimple;
 			Routes["api/map.json"] = MapNames;
@@ -325,8 +326,21 @@ namespace StandInServer
 			return Reply.Json(new { status = true, result = new { durations = durations } });
 		}
 
-		// The realm's AvA event (the client's ava_cb).
+		// The realm's AvA event (the client's ava_cb), its rewards for each tier (by the season's
+		// rank, by the round's score) and the AvA shop's items.
 		const int AVA_EVENT = 1;
+		static readonly int[] AVA_TIERS = { 0, 1, 2 };
+		const string AVA_SPEEDUP = "SpeedUp15m_AvA", AVA_BOOST = "AttackBoost_AvA", AVA_GENERAL = "GeneralExp_AvA";
+
+		static void AddAvAItems(ItemsManifestDiff diff)
+		{
+			foreach (string[] item in new[] { new[] { AVA_SPEEDUP, "speedup_AvA", "Items::Types::AvaSpeedUp", "30" },
+					new[] { AVA_BOOST, "boost_AvA", "Items::Types::Boost", "50" }, new[] { AVA_GENERAL, "general_AvA", "Items::Types::General", "40" } }) {
+				diff.store.Add(new ManifestItem { name = item[0], icon = item[0].ToLower(), type = item[2], price = int.Parse(item[3]), player_level = 1, buyable = true, usable = true, visible = true,
+					ext_args = item[0] == AVA_SPEEDUP ? new ItemArgs { target = "avamarch", value = 900, value_type = "by_time" } : null });
+				diff.sorted_items.Find(o => o.order_type == item[1]).order_list.Add(item[0]);
+			}
+		}
 
 		// The field boss event: in its round, one boss on the map, which the player may attack
 		// FIELD_BOSS_ATTACKS times.
@@ -625,7 +639,13 @@ namespace StandInServer
 				name = "ava_event", ava_map = "desert", gds_group = "", score_rate = 1,
 				begin_at = now + AvARound[0], end_at = now + AvARound[3],
 				rounds = new[] { new { sign_up_at = now + AvARound[0], prepare_at = now + AvARound[1], begin_at = now + AvARound[2], end_at = now + AvARound[3] } },
-				season_rewards = new object[0], round_rewards = new object[0], ignore_units = new string[0], marches = new object[0],
+				season_rewards = AVA_TIERS.Select(tier => new object[] {
+					new { start = 1, end = 1, items = new Dictionary<string, int> { { AVA_SPEEDUP, 3 - tier } } },
+					new { start = 2, end = 10, items = new Dictionary<string, int> { { AVA_SPEEDUP, 1 } } } }),
+				round_rewards = AVA_TIERS.Select(tier => new object[] {
+					new { score = 100, items = new Dictionary<string, int> { { AVA_SPEEDUP, 1 } } },
+					new { score = 500, items = new Dictionary<string, int> { { AVA_BOOST, 3 - tier } } } }),
+				ignore_units = new string[0], marches = new object[0],
 			});
 		}
 

@@ -243,16 +243,9 @@ public class WorldTests : GameTest
 		Host.Run(10);
 	}
 
-	static UIImageButton GoButton(AvALeaderboardDialog board)
-	{
-		return board.LABEL_GO2AVA.transform.parent.GetComponent<UIImageButton>();
-	}
-
-	// #44: with an alliance, the chrome's AvA entry signs the player up; when the battle begins he
-	// enters its map, gives troops of his city to the AvA, sends them against a tile from its
-	// popup (the march's line drawn) and, once they hold it, recalls them from the job bar.
-	[Fact]
-	public void AvASignUpTroopsAMarchAndItsRecall()
+	// The player founds an alliance, signs it up from the chrome's AvA entry and, once the battle
+	// begins, enters its map from there.
+	static void EnterAvA()
 	{
 		FoundAlliance();
 		AvAProxy ava = AvAProxy.Instance;
@@ -265,6 +258,21 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => ava.CanGotoAvAMap() && GoButton(board).isEnabled, 1500), "no battle");
 		Press(GoButton(board));
 		Assert.True(Host.RunUntil(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.AVA && Tile(5, 5) != null, 300), "not on the AvA map");
+	}
+
+	static UIImageButton GoButton(AvALeaderboardDialog board)
+	{
+		return board.LABEL_GO2AVA.transform.parent.GetComponent<UIImageButton>();
+	}
+
+	// #44: with an alliance, the chrome's AvA entry signs the player up; when the battle begins he
+	// enters its map, gives troops of his city to the AvA, sends them against a tile from its
+	// popup (the march's line drawn) and, once they hold it, recalls them from the job bar.
+	[Fact]
+	public void AvASignUpTroopsAMarchAndItsRecall()
+	{
+		EnterAvA();
+		AvAProxy ava = AvAProxy.Instance;
 
 		Chrome.OpenAvATroopsDialog();
 		Assert.True(Host.RunUntil(() => IsOpen("AvA_troops"), 120), "no AvA troops");
@@ -290,6 +298,44 @@ public class WorldTests : GameTest
 		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3, 120), "not recalled");
 		Assert.Contains(requests, r => r.EndsWith(" api/ava/march/recall 200"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The player presses a chrome button and the dialog it opens shows; its content.
+	static T OpenFromChrome<T>(string button, string dialog) where T : Component
+	{
+		Chrome.SendMessage(button);
+		Assert.True(Host.RunUntil(() => IsOpen(dialog), 120), dialog + " did not open");
+		Host.Run(30);
+		return Shown<T>();
+	}
+
+	// #45: in the AvA battle, the leaderboard's rows and its season rewards, the AvA alliance's
+	// info, the overview's tiles, the round's rewards and the AvA shop's items.
+	[Fact]
+	public void AvAAllianceOverviewLeaderboardRewardsAndShop()
+	{
+		EnterAvA();
+		AvALeaderboardDialog board = OpenFromChrome<AvALeaderboardDialog>("ClickAvAEntry", "AvA_Leaderboard");
+		Assert.Equal("Allies", ((AvALeaderboardListItem)board.tableView.CellForRowAtIndexPath(0)).LABEL_NAME.text);
+		Press(board.LABEL_REWARDS.transform.parent);
+		Assert.True(Host.RunUntil(() => IsOpen("AvA_season_rewards"), 120), "no season rewards");
+		Host.Run(10);
+		Assert.Equal(2, Shown<AvASeasonRewardPanel>().itemList.Count);
+		PressClose("AvA_season_rewards");
+		PressClose("AvA_Leaderboard");
+
+		OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<AvAAllianceInfoContent>().Any(c => c.allianceName.text.EndsWith(": Allies")), 120), "no AvA alliance info");
+		PressClose("AvA_AllianceDialog");
+		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
+		Assert.Equal(1, overview.tableView.DataCount);
+		PressClose("AvA_Overview");
+		Assert.Equal(2, OpenFromChrome<AvABattleRewardDialog>("OpenAvARewards", "AvA_battle_rewards").tableView.DataCount);
+		PressClose("AvA_battle_rewards");
+		AvAShopDialog shop = OpenFromChrome<AvAShopDialog>("OpenAvAShop", "AvA_shop");
+		Press(shop.Navigation.GetButtonAt(1));
+		Assert.Equal("SpeedUp15m_AvA", ((ShopItemVO)((ListItem)shop.tableView.CellForRowAtIndexPath(0)).Data).name);
 		Assert.Empty(Host.Exceptions);
 	}
 }
