@@ -43,6 +43,8 @@ namespace StandInServer
 		long m_AvAEventAt;
 		// AvA notifications the player has (mail and reports), as the client reads them.
 		public readonly List<Dictionary<string, object>> AvANotifications = new List<Dictionary<string, object>>();
+		// The AvA event's herald, who writes to each player as the battle begins.
+		const int AVA_HERALD = 9;
 
 		partial void AddWorldRoutes()
 		{
@@ -95,7 +97,7 @@ namespace StandInServer
 			Routes["api/ava_glory_towers/leaderboard"] = GloryTowers;
 			Routes["api/ava_glory_towers/flagpole"] = request => Reply.Json(new { result = new { flagpole = new { alliance_name = "Allies", alliance_flag = (object)null } } });
 			Routes["api/ava/notifications"] = AvAMail;
-			Routes["api/ava/notifications/send_mail"] = request => Reply.Json(new { success = true });
+			Routes["api/ava/notifications/send_mail"] = AvASendMail;
 		}
 
 
@@ -743,12 +745,47 @@ namespace StandInServer
 			units[type] = had + count;
 		}
 
+		// Signing in to the battle; the first time, the herald's mail is waiting.
 		Reply AvASignIn(Request request)
 		{
 			lock (m_WorldLock) {
 				if (!m_AvASignedUp)
 					return Reply.Json(new { sign_in = false, err_msg = "ava.error.not_signed_up" });
+				if (AvANotifications.Count == 0)
+					AddAvANotification("Ava::Report::Mail", AvAMailDetail(AVA_HERALD, "Herald", PLAYER_ID, "The battle begins", "Hold the wonders."));
 				return Reply.Json(new { sign_in = true, player = AvAPlayer(), units = m_AvAPool, marches = AvAMarchesNow(), tier = 2 });
+			}
+		}
+
+		static string AvAMailDetail(int from, string fromName, int to, string title, string desc)
+		{
+			return JsonConvert.SerializeObject(new { from_ava_player_id = from, from_ava_player_name = fromName, to_ava_player_id = to.ToString(), title = title, desc = desc });
+		}
+
+		// Under m_WorldLock: a notification of the player's (a mail or a report); his game socket is
+		// told (the chat's ava_player_notification) once the lock is left.
+		void AddAvANotification(string type, string detail)
+		{
+			int id = AvANotifications.Count + 1;
+			AvANotifications.Add(new Dictionary<string, object> {
+				{ "id", id }, { "report_id", id }, { "report_type", type }, { "report_category", 0 }, { "detail", detail }, { "created_at", Now() }, { "read_at", 0 } });
+			ThreadPool.QueueUserWorkItem(_ => {
+				lock (m_WorldLock) { }
+				foreach (SocketSession session in Sessions)
+					if (session.Logined && session.PlayerId == PLAYER_ID)
+						try { session.SendJson("ava_player_notification", new { max_notification_id = id }); } catch (Exception) { }
+			});
+		}
+
+		// A mail to another AvA player: the player keeps his sent copy.
+		Reply AvASendMail(Request request)
+		{
+			int to = WorldParam(request, "to_ava_player_id");
+			if (to == 0 || string.IsNullOrEmpty(request.Param("desc")))
+				return Reply.Json(new { success = false, err_msg = "ava.mail.error" });
+			lock (m_WorldLock) {
+				AddAvANotification("Ava::Report::Mail", AvAMailDetail(PLAYER_ID, "Player", to, request.Param("title") ?? string.Empty, request.Param("desc")));
+				return Reply.Json(new { success = true, id = AvANotifications.Count, report_id = AvANotifications.Count });
 			}
 		}
 

@@ -338,4 +338,18 @@ public class WorldTests : GameTest
 		Assert.Equal("SpeedUp15m_AvA", ((ShopItemVO)((ListItem)shop.tableView.CellForRowAtIndexPath(0)).Data).name);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// #46: the herald's mail, waiting as the battle begins, is pushed to the player's chat socket;
+	// his client downloads it into the AvA mailbox (the mail count on the chrome) and the chrome's
+	// AvA mail button opens the mailbox.
+	[Fact]
+	public void AvAMailArrivesWithTheBattleAndTheMailboxOpens()
+	{
+		EnterAvA();
+		Assert.True(Host.RunUntil(() => Chrome.footer.lblMailCnt_AvA.text == "1", 300), "no AvA mail");
+		Assert.Contains("GET api/ava/notifications 200", requests);
+		Assert.Equal(1, (int)AvAMailProxy.GetInstance().QueryMailsByType("Mail")["totalCount"]);
+		OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+		Assert.Empty(Host.Exceptions);
+	}
 }
