@@ -87,7 +87,9 @@ namespace StandInServer
 				{ "login_token", LOGIN_TOKEN },
 				{ "socket_server", "127.0.0.1" },
 				{ "socket_port", SocketPort },
-				{ "fte_complete", true },
+				// A device the stand-in has not seen (it sends no account yet) is a new account, which
+				// starts with the tutorial.
+				{ "fte_complete", !string.IsNullOrEmpty(request.Param("naid")) },
 				{ "feature_turn_off", new string[0] },
 				{ "client_cachebreaker", "1" },
 				{ "locale_cachebreaker", "1" },
@@ -269,7 +271,7 @@ namespace StandInServer
 	// What an item does (the client's ExtendedArgsPair): the dragon an egg hatches, a speed-up's
 	// target queue and its seconds.
 	[ProtoContract]
-	public class ItemArgs
+	public partial class ItemArgs
 	{
 		[ProtoMember(1)] public string dragon_type;
 		[ProtoMember(3)] public string target;

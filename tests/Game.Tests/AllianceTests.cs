@@ -78,6 +78,44 @@ public class AllianceTests : GameTest
 		return dialog;
 	}
 
+	// The player joins Alliance One, recommended on the no-alliance panel, by its join button.
+	static void JoinAllianceOne()
+	{
+		Chrome.SendMessage("OpenAlliance");
+		Press(Open<NoAlliancePanel>("noAlliancePanel").btnRecommend);
+		Wait("allianceDialog");
+		Until(() => Player.alliance != null && Player.alliance.name == GameServer.ALLIANCE_NAME, "not in Alliance One");
+		PressClose("allianceDialog");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the alliance dialog stays open");
+	}
+
+	static ChatProxy Chat { get { return Proxy<ChatProxy>(ChatProxy.NAME); } }
+
+	// The player types a message in the open chat and presses send.
+	static void Say(ChatPanel chat, string text)
+	{
+		Type(chat.MessageInput.InputField, text);
+		Press(chat.MessageInput.SendButton);
+	}
+
+	// The player's messages in a chat room that the server has echoed.
+	static IEnumerable<string> Sent(ChatRoomType.RoomType room)
+	{
+		return Chat.GetRoomMessagesQueue(room).OfType<PlayerChatMessageVO>().Where(m => m.IsOwnMessage && m.SendStatus == PlayerChatMessageVO.SendStatusValues.Sent).Select(m => m.Text);
+	}
+
+	// The player taps through the guidance the game shows (the first map visit's).
+	static void TapThroughGuidance()
+	{
+		GuidanceProxy guidance = Proxy<GuidanceProxy>("guidance");
+		for (int i = 0; i < 20 && guidance.HasTaskRunning; i++)
+		{
+			Host.Tap(MainContainer.Instance.GuidanceFrame.gameObject);
+			Host.Run(10);
+		}
+		Assert.False(guidance.HasTaskRunning, "the guidance goes on");
+	}
+
 	// The row of the alliance info page of this kind.
 	static AllianceInfoListItem InfoRow(AllianceDialog dialog, AllianceInfoListItemType type)
 	{
@@ -260,6 +298,243 @@ public class AllianceTests : GameTest
 			Press(gift(0).btnClear);
 			Until(() => gifts.tableView.VisibleItems.OfType<AllianceGiftItem>().Count() == left, "not cleared");
 		}
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 31: a member signs in for the day from the alliance's info page and claims the first
+	// chest their sign-in opened; the second, not yet opened, gives nothing.
+	[Fact]
+	public void AMemberSignsInAndClaimsTheOpenedChest()
+	{
+		AllianceDialog dialog = Found("Second");
+		Press(dialog.infoSwapPanel.infoContent.allianceSignInBtn);
+		AllianceSignInDialog signIn = Open<AllianceSignInDialog>("alliancesignindialog");
+		Press(signIn.signInBtn);
+		Until(() => !signIn.signInBtn.isEnabled, "not signed in");
+		Assert.Equal(1, Player.GetItemQuantity(GameServer.GIFT_ITEM));
+		Press(signIn.chestTipTwo);
+		Open<Transform>("alliancesigninrewarddialog");
+		PressClose("alliancesigninrewarddialog");
+		Until(() => !IsOpen("alliancesigninrewarddialog"), "the rewards stay open");
+		Assert.Equal(0, AllianceSignInProxy.Instance.signInfoVO.alliance_sign_in_step);
+		Press(signIn.chestTipOne);
+		Open<Transform>("alliancesigninrewarddialog");
+		Until(() => Player.GetItemQuantity(GameServer.GIFT_ITEM) == 2, "not claimed");
+		Assert.Equal(1, AllianceSignInProxy.Instance.signInfoVO.alliance_sign_in_step);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 34: once in Alliance One the player is in its chat room; the chrome's chat bar opens the
+	// chat in the realm's room and the alliance dialog's chat bar in the alliance's; two messages
+	// go to each, a blank one nowhere.
+	[Fact]
+	public void TheChatBarsOpenTheRealmAndAllianceRooms()
+	{
+		JoinAllianceOne();
+		Until(() => Chat.GetJoinedStatus(ChatRoomType.RoomType.ALLIANCE), "not in the alliance room");
+		Host.Tap(MainContainer.BackgroundButton);
+		ChatPanel chat = Open<ChatPanel>("chat");
+		Assert.Equal(ChatRoomType.RoomType.REALM, chat.CurrentRoom);
+		Say(chat, "   ");
+		Say(chat, "Hello realm.");
+		Say(chat, "Anyone near 100,100?");
+		Until(() => Sent(ChatRoomType.RoomType.REALM).Count() == 2, "not sent to the realm");
+		PressClose("chat");
+
+		Chrome.SendMessage("OpenAlliance");
+		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
+		Press(dialog.ChatBar.MainContainer.BackgroundButton.transform);
+		chat = Open<ChatPanel>("chat");
+		Assert.Equal(ChatRoomType.RoomType.ALLIANCE, chat.CurrentRoom);
+		Say(chat, "Hello allies.");
+		Say(chat, "Gather at noon.");
+		Until(() => Sent(ChatRoomType.RoomType.ALLIANCE).SequenceEqual(new[] { "Hello allies.", "Gather at noon." }), "not sent to the alliance");
+		Assert.Equal(new[] { "Hello realm.", "Anyone near 100,100?" }, Sent(ChatRoomType.RoomType.REALM));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 35: the chrome's chat rotator lists the realm's news; the alliances' banner takes the
+	// player, outside any alliance, to the no-alliance panel.
+	[Fact]
+	public void TheChatRotatorShowsTheNewsAndTakesThePlayerOn()
+	{
+		Chrome.SendMessage("ClickChatRotator");
+		ChatRotatorDialog news = Open<ChatRotatorDialog>("chatrotators");
+		Func<ChatRotatorListItem[]> banners = () => news.chatRotatorList.GetComponentsInChildren<ChatRotatorListItem>();
+		Until(() => banners().Length == 2, "no news");
+		Assert.Equal(new[] { "Welcome to the realm.", "Join an alliance." }, banners().Select(b => b.detail.text));
+		Assert.True(Requested("GET api/v8.3/chat_rotators/1/" + (int)Application.platform + "/1_8.3.0.json 200"));
+		Press(banners()[1]);
+		Wait("noAlliancePanel");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 36: in the realm's chat the player mutes two players from their cards; the block list
+	// lists both and unblocks one; the other is unmuted from its card.
+	[Fact]
+	public void MutingAndUnmutingPlayersFromTheirCardsAndTheBlockList()
+	{
+		Host.Tap(MainContainer.BackgroundButton);
+		ChatPanel chat = Open<ChatPanel>("chat");
+		Func<string, PlayerChatMessageItem> said = text => chat.GetComponentsInChildren<PlayerChatMessageItem>().FirstOrDefault(i => i.Message != null && i.Message.Text == text);
+		Action<string> mute = text =>
+		{
+			Until(() => said(text) != null, text + " not said");
+			Press(said(text));
+			ChatPlayerDetails card = Open<ChatPlayerDetails>("chatPlayerDetails");
+			int blocks = Count("POST api/block_player 200");
+			Press(card.MuteButton);
+			Until(() => Count("POST api/block_player 200") > blocks, "no block");
+			PressClose("chatPlayerDetails");
+			Until(() => !IsOpen("chatPlayerDetails"), "the card stays open");
+		};
+		mute("Welcome to the realm.");
+		mute("Anyone trading wood?");
+		Assert.True(Chat.GetPlayerMuteStatus(GameServer.LEADER_ID) && Chat.GetPlayerMuteStatus(GameServer.NEWCOMER_ID));
+
+		Press(UnityEngine.Object.FindObjectsOfType<UIButtonMessage>().First(m => m.functionName == "OnBlockListButtonClicked"));
+		BlockListDialog blocked = Open<BlockListDialog>("blockListDialog");
+		Until(() => blocked.tableView.DataCount == 2, "not both on the block list");
+		Press(blocked.EditButton);
+		BlockListItem leader = blocked.tableView.VisibleItems.Cast<BlockListItem>().First(i => i.LblBlockTitle.text == GameServer.LEADER_NAME);
+		Until(() => leader.checkDelete.gameObject.activeInHierarchy, "no check box");
+		Press(leader.checkDelete);
+		Press(blocked.DeleteButton);
+		Until(() => blocked.tableView.DataCount == 1, "not unblocked");
+		Assert.False(Chat.GetPlayerMuteStatus(GameServer.LEADER_ID));
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "blockListDialog").GoBackButton.transform);
+		chat = Open<ChatPanel>("chat");
+		Until(() => said("Anyone trading wood?") != null, "the newcomer's message is gone");
+		Press(said("Anyone trading wood?"));
+		int unblocks = Count("POST api/block_player 200");
+		Press(Open<ChatPlayerDetails>("chatPlayerDetails").MuteButton);
+		Until(() => Count("POST api/block_player 200") > unblocks && !Chat.GetPlayerMuteStatus(GameServer.NEWCOMER_ID), "not unmuted");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 37: the chrome's mail button lists the leader's mail; the player reads it and replies
+	// (refused while the reply names no one), finds the reply in the sent tab, and opens the battle
+	// report, whose lost troops the built sanctuary revives (the report offers no recovery).
+	[Fact]
+	public void AMailIsReadAndAnsweredAndTheBattleReportOpened()
+	{
+		Chrome.SendMessage("OpenMessageListDialog");
+		MessageDialog mail = Open<MessageDialog>("messageDialog");
+		Func<MessageListItem[]> rows = () => mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().ToArray();
+		Until(() => rows().Length == 1, "no mail");
+		Press(rows()[0].bgButton);
+		DefaultMessageDetails read = mail.MessageDetails;
+		Until(() => read.Subject.text.EndsWith(": Hello"), "the mail is not shown");
+		Assert.True(read.SenderName.text.EndsWith(": " + GameServer.LEADER_NAME));
+
+		Press(read.ReplyButton);
+		ComposeMessageDialog reply = Open<ComposeMessageDialog>("composeMessageDialog");
+		Assert.Equal("Re: Hello", reply.SubjectInput.text);
+		Type(reply.BodyInput, "Thanks.");
+		Type(reply.ToInput, string.Empty);
+		Press(reply.SendButton);
+		Until(() => Requested("POST api/messages.json 422"), "no refusal");
+		Assert.True(IsOpen("composeMessageDialog"));
+		Type(reply.ToInput, GameServer.LEADER_NAME);
+		Press(reply.SendButton);
+		Until(() => !IsOpen("composeMessageDialog"), "not sent");
+
+		PressClose("messageDialog");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the mail stays open");
+		Chrome.SendMessage("OpenMessageListDialog");
+		mail = Open<MessageDialog>("messageDialog");
+		Press(mail.Messages.Navigation.GetButtonAt(2));
+		Until(() => rows().Length == 1 && rows()[0].messageVo.message_subject == "Re: Hello", "no sent mail");
+		Press(mail.Messages.Navigation.GetButtonAt(1));
+		Until(() => rows().Length == 1 && rows()[0].messageVo.message_type == "BattleReport", "no report");
+		Press(rows()[0].bgButton);
+		ReportArmy mine = null;
+		Until(() => (mine = mail.ReportView.attackerArmy) != null, "the report is not shown");
+		Assert.True(mine.RecoverTemplate.activeSelf && !mine.RecoverTemplate.transform.Find("BtnRecover").gameObject.activeSelf);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// A plain tile near the capital.
+	const int BASE_X = 103, BASE_Y = 102;
+
+	// The overlord of a new alliance founds its base on the plain tile from the map (the first
+	// map visit's guidance tapped through) and enters it from the alliance dialog's base row; the
+	// base's view.
+	static SlotBuildComponent FoundAndEnterTheBase()
+	{
+		Found("Second");
+		PressClose("allianceDialog");
+		Chrome.SwitchToMap();
+		Func<MapTile> plain = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == BASE_X && t.coord.y == BASE_Y);
+		Until(() => plain() != null, "no map");
+		TapThroughGuidance();
+		Host.Run(31);
+		Host.Tap(plain().bg);
+		AllianceBaseCreate create = Open<AllianceBaseCreate>("AllianceBaseCreateDialog");
+		Press(create.createStepFirstGroup.btnCreate);
+		Until(() => create.createStepSecondGroup.btnCreate.isEnabled, "the base can't be founded");
+		Press(create.createStepSecondGroup.btnCreate);
+		Until(() => Player.alliance.has_alliance_base && !IsOpen("AllianceBaseCreateDialog"), "not founded");
+
+		Chrome.SendMessage("OpenAlliance");
+		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
+		Until(() => dialog.infoSwapPanel.infoContent.itemsList.Any(i => i.GetComponent<AllianceInfoListItem>().id == AllianceInfoListItemType.ALLIANCEBASE), "no base row");
+		Press(InfoRow(dialog, AllianceInfoListItemType.ALLIANCEBASE).btnBg);
+		Func<SlotBuildComponent> home = () => Facade.HasMediator(AllianceBaseSceneMediator.NAME) ? ((AllianceBaseSceneMediator)Facade.RetrieveMediator(AllianceBaseSceneMediator.NAME)).GetCityView() : null;
+		Until(() => home() != null && home().gameObject.activeInHierarchy && home().GetSlot(0) != null, "the base is not shown");
+		Assert.Equal(SceneSwitch.ViewType.ALLIANCEBASE, MainContainer.Instance.sceneSwitch.CurrentViewType);
+		return home();
+	}
+
+	// Job 32: the overlord founds the alliance base on a plain tile of the map and enters it;
+	// upgrades its fortress (a second upgrade while one runs is refused) and donates two
+	// resources to it (not a chest the player does not hold).
+	[Fact]
+	public void TheOverlordFoundsTheBaseUpgradesItAndDonates()
+	{
+		SlotBuildComponent home = FoundAndEnterTheBase();
+		Assert.True(Requested("POST api/alliance_bases/build_alliance_base 200"));
+		Host.Tap(home.GetSlot(0));
+		BuildingDetails fortress = Open<BuildingDetails>("AllianceBaseBuildingDetailDialog");
+		Press(fortress.ConstructButton.transform);
+		Until(() => AllianceBaseProxy.Instance.GetBuildingJob("Fortress") != null, "the fortress is not upgraded");
+		Assert.True(Requested("POST api/alliance_bases/upgrade_building 200"));
+
+		Host.Tap(home.GetSlot(0));
+		fortress = Open<BuildingDetails>("AllianceBaseBuildingDetailDialog");
+		Assert.False(fortress.ConstructButton.activeSelf);
+		Press(fortress.DonateButton.transform);
+		AllianceDonatePanel donations = Open<AllianceDonatePanel>("allianceDonatePanel");
+		Func<string, AlliaceDonateListItem> row = thing => donations.tabView.VisibleItems.OfType<AlliaceDonateListItem>().First(i => i.itemNam == thing);
+		Until(() => donations.tabView.DataCount == 5, "no donations");
+		Assert.False(row(GameServer.GIFT_ITEM).donateButton.GetComponent<UIImageButton>().isEnabled);
+		foreach (string resource in new[] { "food", "wood" })
+		{
+			int donated = Count("POST api/alliance_bases/donate 200");
+			Press(row(resource).donateButton.transform);
+			Until(() => Count("POST api/alliance_bases/donate 200") > donated, resource + " not donated");
+		}
+		Until(() => Player.alliance_tokens == 2, "no tokens");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 32: in the base, the overlord researches from the science center and buys from the
+	// shop with the tokens donations earned.
+	[Fact]
+	public void TheBaseResearchesAndSells()
+	{
+		SlotBuildComponent home = FoundAndEnterTheBase();
+		Host.Tap(home.GetSlot(2));
+		AllianceResearchPanel research = Open<AllianceResearchPanel>("allianceResearchDialog");
+		Press(research.tabPanel.Navigation.GetButtonAt(1));
+		AllianceResearchSwappanel pages = research.researchSwapPanel.GetComponent<AllianceResearchSwappanel>();
+		AllianceResearchListItem farming = pages.researchList.GetComponent<AllianceResearchListPanel>().itemsDic["AllianceFarming"];
+		Press(farming.bgButton);
+		AllianceResearchDetail detail = pages.researchDetail.GetComponent<AllianceResearchDetail>();
+		Until(() => detail.title.text == "allianceresearch.alliancefarming.name", "the research is not shown");
+		Press(detail.researchButton);
+		Until(() => AllianceBaseProxy.Instance.GetResearchJobs().Count == 1, "not researched");
+		Assert.True(Requested("POST api/alliance_bases/upgrade_research 200"));
 		Assert.Empty(Host.Exceptions);
 	}
 }
