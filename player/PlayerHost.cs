@@ -334,11 +334,9 @@ public static class PlayerHost
 		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent, "OnOpenRewardDialog", d.LABEL_REWARDS.transform.parent));
 		Host.Holds<AvASeasonRewardPanel>(p => p.gameObject.AddComponent<ScrollView>());
 		// The AvA troops' detail page (it scrolls, its advanced attributes' list is a part of its
-		// own, its slider has a thumb) assigns a troop; the assignment's reinforce button (its label
-		// the button's part).
+		// own) assigns a troop; the assignment's reinforce button (its label the button's part).
 		Host.Holds<AvATroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AvATroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
-		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
 		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "OnAssignTroop", d.assignButton));
 		Host.Holds<AvATroopReinforce>(r => Group(r.transform, "reinforceButton", r.assignLabel));
 		Host.Holds<AvATroopReinforce>(r => Sends(r.gameObject, "OnReinforce", r.assignLabel.transform.parent));
