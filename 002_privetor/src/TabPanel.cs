@@ -30,7 +30,7 @@ public class TabPanel : SwapPanel
 	{
 		base.AddPageAt(index, id, title, content);
 		Navigation.AddPageAt(index, id, title);
-		if (CurrentPageIndex < 0)
+		if (CurrentPageIndex < 0 || NumPages == 1)
 		{
 			OpenPageAt(index);
 		}

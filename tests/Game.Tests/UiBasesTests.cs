@@ -240,7 +240,8 @@ namespace Game.Tests
 			BasicUIPage b = Page("b");
 			panel.AddPage("a", "A", a.gameObject);
 			panel.AddPage("b", "B", b.gameObject);
-			Assert.False(a.gameObject.activeSelf);
+			Assert.True(a.gameObject.activeSelf);
+			Assert.False(b.gameObject.activeSelf);
 
 			panel.OpenPage("b");
 			panel.AddPageAt(0, "z", Page("z").gameObject);
