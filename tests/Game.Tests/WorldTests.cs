@@ -14,6 +14,13 @@ public class WorldTests : GameTest
 	{
 	}
 
+	// A fresh process holds no AvA mail proxy (one made in an earlier test keeps its battle's
+	// mail table, which the new player's database lacks).
+	protected override void Reset()
+	{
+		AvAMailProxy.Reset();
+	}
+
 	// The chrome's map button shows the map around the capital.
 	static MapView ShowMap()
 	{
