@@ -43,6 +43,8 @@ namespace StandInServer
 		long m_AvAEventAt;
 		// AvA notifications the player has (mail and reports), as the client reads them.
 		public readonly List<Dictionary<string, object>> AvANotifications = new List<Dictionary<string, object>>();
+		// The AvA event's herald, who writes to each player as the battle begins.
+		const int AVA_HERALD = 9;
 
 		partial void AddWorldRoutes()
 		{
@@ -53,6 +55,7 @@ namespace StandInServer
 			// until the bookmark list is loaded); the post-login names the AvA event.
 			PlayerParts.Add(player => player["might"] = PlayerMight());
 			PostLoginParts.Add(result => result["ava_cb"] = AVA_EVENT);
+			ItemsParts.Add(AddAvAItems);
 			PlayerParts.Add(player => { lock (m_WorldLock) player["bookmarks"] = BookmarkSet(); });
 			Routes["api/map/simple.json"] = MapSimple;
 			Routes["api/map.json"] = MapNames;
@@ -79,11 +82,11 @@ namespace StandInServer
 			Routes["api/ava/me/sign_up"] = AvASignUp;
 			Routes["api/ava/me/sign_in"] = AvASignIn;
 			Routes["api/ava/me/assign_troops"] = AvAAssignTroops;
-			Routes["api/ava/maps/player_and_wilds"] = request => Reply.Json(new { wilds = new object[0], players = new[] { AvAPlayer() } });
+			Routes["api/ava/maps/player_and_wilds"] = request => { lock (m_WorldLock) { AvAMarchesNow(); return Reply.Json(new { wilds = m_AvAWilds, players = new[] { AvAPlayer() } }); } };
 			Routes["api/ava/maps/wild_marches"] = AvAWildMarches;
 			Routes["api/ava/maps/abandon_wild"] = AvAAbandonWild;
 			Routes["api/ava/march/marching"] = request => { lock (m_WorldLock) return Reply.Json(new { marches = AvAMarchesNow() }); };
-			Routes["api/ava/march/durations"] = MarchDurations;
+			Routes["api/ava/march/durations"] = AvAMarchDurations;
 			Routes["api/ava/march/*"] = AvAMarch;
 			Routes["api/ava/alliances"] = request => Reply.Json(new { alliances = new[] { AvAAlliance() } });
 			Routes["api/ava/alliances/members"] = request => Reply.Json(new { players = new object[0], signed_memberships = new[] { PLAYER_ID } });
@@ -94,7 +97,7 @@ namespace StandInServer
 			Routes["api/ava_glory_towers/leaderboard"] = GloryTowers;
 			Routes["api/ava_glory_towers/flagpole"] = request => Reply.Json(new { result = new { flagpole = new { alliance_name = "Allies", alliance_flag = (object)null } } });
 			Routes["api/ava/notifications"] = AvAMail;
-			Routes["api/ava/notifications/send_mail"] = request => Reply.Json(new { success = true });
+			Routes["api/ava/notifications/send_mail"] = AvASendMail;
 		}
 
 
@@ -325,8 +328,21 @@ namespace StandInServer
 			return Reply.Json(new { status = true, result = new { durations = durations } });
 		}
 
-		// The realm's AvA event (the client's ava_cb).
+		// The realm's AvA event (the client's ava_cb), its rewards for each tier (by the season's
+		// rank, by the round's score) and the AvA shop's items.
 		const int AVA_EVENT = 1;
+		static readonly int[] AVA_TIERS = { 0, 1, 2 };
+		const string AVA_SPEEDUP = "SpeedUp15m_AvA", AVA_BOOST = "AttackBoost_AvA", AVA_GENERAL = "GeneralExp_AvA";
+
+		static void AddAvAItems(ItemsManifestDiff diff)
+		{
+			foreach (string[] item in new[] { new[] { AVA_SPEEDUP, "speedup_AvA", "Items::Types::AvaSpeedUp", "30" },
+					new[] { AVA_BOOST, "boost_AvA", "Items::Types::Boost", "50" }, new[] { AVA_GENERAL, "general_AvA", "Items::Types::General", "40" } }) {
+				diff.store.Add(new ManifestItem { name = item[0], icon = item[0].ToLower(), type = item[2], price = int.Parse(item[3]), player_level = 1, buyable = true, usable = true, visible = true,
+					ext_args = item[0] == AVA_SPEEDUP ? new ItemArgs { target = "avamarch", value = 900, value_type = "by_time" } : null });
+				diff.sorted_items.Find(o => o.order_type == item[1]).order_list.Add(item[0]);
+			}
+		}
 
 		// The field boss event: in its round, one boss on the map, which the player may attack
 		// FIELD_BOSS_ATTACKS times.
@@ -625,7 +641,13 @@ namespace StandInServer
 				name = "ava_event", ava_map = "desert", gds_group = "", score_rate = 1,
 				begin_at = now + AvARound[0], end_at = now + AvARound[3],
 				rounds = new[] { new { sign_up_at = now + AvARound[0], prepare_at = now + AvARound[1], begin_at = now + AvARound[2], end_at = now + AvARound[3] } },
-				season_rewards = new object[0], round_rewards = new object[0], ignore_units = new string[0], marches = new object[0],
+				season_rewards = AVA_TIERS.Select(tier => new object[] {
+					new { start = 1, end = 1, items = new Dictionary<string, int> { { AVA_SPEEDUP, 3 - tier } } },
+					new { start = 2, end = 10, items = new Dictionary<string, int> { { AVA_SPEEDUP, 1 } } } }),
+				round_rewards = AVA_TIERS.Select(tier => new object[] {
+					new { score = 100, items = new Dictionary<string, int> { { AVA_SPEEDUP, 1 } } },
+					new { score = 500, items = new Dictionary<string, int> { { AVA_BOOST, 3 - tier } } } }),
+				ignore_units = new string[0], marches = new object[0],
 			});
 		}
 
@@ -642,7 +664,7 @@ namespace StandInServer
 
 		object AvAPlayer()
 		{
-			return new { id = PLAYER_ID, name = "Player", x = 3, y = 5, might = 1000, ava_alliance_id = 1, score = 0, ava_copy_id = 1, ava_copy_index = 1 };
+			return new { id = PLAYER_ID, name = "Player", x = AVA_CAMP_X, y = AVA_CAMP_Y, might = PlayerMight(), ava_alliance_id = 1, score = 0, ava_copy_id = 1, ava_copy_index = 1 };
 		}
 
 		object AvAAlliance()
@@ -651,29 +673,69 @@ namespace StandInServer
 		}
 
 		// The player's AvA troops: the pool his marches take from, and the city's troops he has
-		// given to it (frozen in the city). Marches go AVA_MARCH_SECONDS out and as long back (a
-		// recalled one back from where it was), then their troops rejoin the pool.
-		public const int AVA_MARCH_SECONDS = 60;
-		const int AVA_RETREATING = 3;
+		// given to it (frozen in the city). A march goes from his camp, AVA_SECONDS_A_TILE a tile;
+		// an attack or reinforcement then holds its tile (encamped) until recalled, a scout comes
+		// straight back; back at the camp its troops rejoin the pool. The player's game socket is
+		// told when a march arrives and when it is home.
+		public const int AVA_CAMP_X = 3, AVA_CAMP_Y = 5, AVA_SECONDS_A_TILE = 5;
+		const int AVA_MARCHING = 1, AVA_ENCAMPED = 2, AVA_RETREATING = 3;
 		readonly Dictionary<string, int> m_AvAPool = new Dictionary<string, int>();
 		readonly Dictionary<string, int> m_AvAFrozen = new Dictionary<string, int>();
 		readonly List<Dictionary<string, object>> m_AvAMarches = new List<Dictionary<string, object>>();
+		// The tiles the player's marches hold.
+		readonly List<Dictionary<string, object>> m_AvAWilds = new List<Dictionary<string, object>>();
+		Timer m_AvATimer;
 
-		// Under m_WorldLock: turns marches that have arrived back and puts the ones home into the pool.
-		List<Dictionary<string, object>> AvAMarchesNow()
+		static long AvASeconds(int x, int y)
+		{
+			double dx = x - AVA_CAMP_X, dy = y - AVA_CAMP_Y;
+			return Math.Max(1, (long)Math.Round(Math.Sqrt(dx * dx + dy * dy))) * AVA_SECONDS_A_TILE;
+		}
+
+		// Under m_WorldLock: moves the marches whose leg has ended on (arrived: encamped or turned
+		// back; home: into the pool), with what the player's socket is told of them.
+		List<Dictionary<string, object>> AvAMarchesNow(List<KeyValuePair<string, object>> told = null)
 		{
 			long now = Now();
 			foreach (Dictionary<string, object> march in m_AvAMarches.ToArray()) {
-				if ((long)march["run_at"] + (long)march["duration"] > now) continue;
+				if ((long)march["run_at"] > now || (int)march["status"] == AVA_ENCAMPED) continue;
 				if ((int)march["status"] == AVA_RETREATING) {
 					m_AvAMarches.Remove(march);
 					foreach (KeyValuePair<string, int> unit in (Dictionary<string, int>)march["units"]) AddTo(m_AvAPool, unit.Key, unit.Value);
-				} else {
+					if (told != null) told.Add(new KeyValuePair<string, object>("ava_march_to_city", new { march = march, player = new { units = m_AvAPool } }));
+				} else if ((string)march["type"] == "Ava::March::Spy") {
 					march["status"] = AVA_RETREATING;
 					march["run_at"] = (long)march["run_at"] + (long)march["duration"];
+				} else {
+					march["status"] = AVA_ENCAMPED;
+					m_AvAWilds.Add(new Dictionary<string, object> { { "x", march["to_x"] }, { "y", march["to_y"] }, { "ava_player_id", PLAYER_ID }, { "ava_alliance_id", 1 }, { "last_update_at", now } });
+					if (told != null) told.Add(new KeyValuePair<string, object>("ava_march_arrive", new { march = march, player = AvAPlayer() }));
 				}
 			}
 			return m_AvAMarches;
+		}
+
+		// Wakes when the next march leg ends, and tells the player's game socket.
+		void ScheduleAvA()
+		{
+			long next = long.MaxValue;
+			lock (m_WorldLock)
+				foreach (Dictionary<string, object> march in m_AvAMarches)
+					if ((int)march["status"] != AVA_ENCAMPED) next = Math.Min(next, (long)march["run_at"]);
+			if (next == long.MaxValue) return;
+			if (m_AvATimer == null) m_AvATimer = new Timer(_ => AvATell());
+			m_AvATimer.Change(Math.Max(0, (next - Now()) * 1000 + 500), Timeout.Infinite);
+		}
+
+		void AvATell()
+		{
+			List<KeyValuePair<string, object>> told = new List<KeyValuePair<string, object>>();
+			lock (m_WorldLock) AvAMarchesNow(told);
+			foreach (SocketSession session in Sessions)
+				if (session.Logined && session.PlayerId == PLAYER_ID)
+					foreach (KeyValuePair<string, object> message in told)
+						try { session.SendJson(message.Key, message.Value); } catch (Exception) { }
+			ScheduleAvA();
 		}
 
 		static void AddTo(Dictionary<string, int> units, string type, int count)
@@ -683,12 +745,47 @@ namespace StandInServer
 			units[type] = had + count;
 		}
 
+		// Signing in to the battle; the first time, the herald's mail is waiting.
 		Reply AvASignIn(Request request)
 		{
 			lock (m_WorldLock) {
 				if (!m_AvASignedUp)
 					return Reply.Json(new { sign_in = false, err_msg = "ava.error.not_signed_up" });
+				if (AvANotifications.Count == 0)
+					AddAvANotification("Ava::Report::Mail", AvAMailDetail(AVA_HERALD, "Herald", PLAYER_ID, "The battle begins", "Hold the wonders."));
 				return Reply.Json(new { sign_in = true, player = AvAPlayer(), units = m_AvAPool, marches = AvAMarchesNow(), tier = 2 });
+			}
+		}
+
+		static string AvAMailDetail(int from, string fromName, int to, string title, string desc)
+		{
+			return JsonConvert.SerializeObject(new { from_ava_player_id = from, from_ava_player_name = fromName, to_ava_player_id = to.ToString(), title = title, desc = desc });
+		}
+
+		// Under m_WorldLock: a notification of the player's (a mail or a report); his game socket is
+		// told (the chat's ava_player_notification) once the lock is left.
+		void AddAvANotification(string type, string detail)
+		{
+			int id = AvANotifications.Count + 1;
+			AvANotifications.Add(new Dictionary<string, object> {
+				{ "id", id }, { "report_id", id }, { "report_type", type }, { "report_category", 0 }, { "detail", detail }, { "created_at", Now() }, { "read_at", 0 } });
+			ThreadPool.QueueUserWorkItem(_ => {
+				lock (m_WorldLock) { }
+				foreach (SocketSession session in Sessions)
+					if (session.Logined && session.PlayerId == PLAYER_ID)
+						try { session.SendJson("ava_player_notification", new { max_notification_id = id }); } catch (Exception) { }
+			});
+		}
+
+		// A mail to another AvA player: the player keeps his sent copy.
+		Reply AvASendMail(Request request)
+		{
+			int to = WorldParam(request, "to_ava_player_id");
+			if (to == 0 || string.IsNullOrEmpty(request.Param("desc")))
+				return Reply.Json(new { success = false, err_msg = "ava.mail.error" });
+			lock (m_WorldLock) {
+				AddAvANotification("Ava::Report::Mail", AvAMailDetail(PLAYER_ID, "Player", to, request.Param("title") ?? string.Empty, request.Param("desc")));
+				return Reply.Json(new { success = true, id = AvANotifications.Count, report_id = AvANotifications.Count });
 			}
 		}
 
@@ -713,41 +810,52 @@ namespace StandInServer
 					AddTo(m_AvAPool, unit.Key, unit.Value);
 					AddTo(m_AvAFrozen, unit.Key, unit.Value);
 				}
-				return Reply.Json(new { ava_player = new { units = m_AvAPool, might = 1000 }, city = new { freeze_units = m_AvAFrozen } });
+				return Reply.Json(new { ava_player = new { units = m_AvAPool, might = PlayerMight() }, city = new { freeze_units = m_AvAFrozen } });
 			}
 		}
 
 		// POST ava/march/{attack,spy,reinforce}: troops from the pool; PUT ava/march/recall turns a
-		// march of the player's back.
+		// march of the player's back from where it is (an encamped one leaves its tile).
 		Reply AvAMarch(Request request)
 		{
 			long now = Now();
+			Dictionary<string, object> march;
 			lock (m_WorldLock) {
 				List<Dictionary<string, object>> marches = AvAMarchesNow();
 				if (request.Method == "PUT") {
-					Dictionary<string, object> march = marches.Find(m => (int)m["id"] == WorldParam(request, "ava_march_id"));
+					march = marches.Find(m => (int)m["id"] == WorldParam(request, "ava_march_id"));
 					if (march == null || (int)march["status"] == AVA_RETREATING)
 						return Reply.Error(422, "ava.error.no_march");
+					bool encamped = (int)march["status"] == AVA_ENCAMPED;
+					if (encamped) m_AvAWilds.RemoveAll(w => (int)w["x"] == (int)march["to_x"] && (int)w["y"] == (int)march["to_y"]);
+					long back = encamped ? AvASeconds((int)march["to_x"], (int)march["to_y"]) : now - ((long)march["run_at"] - (long)march["duration"]);
+					march["duration"] = back;
 					march["status"] = AVA_RETREATING;
-					march["duration"] = now - (long)march["run_at"];
-					march["run_at"] = now;
-					return Reply.Json(new { march = march });
+					march["run_at"] = now + back;
+				} else {
+					Dictionary<string, int> units = JsonConvert.DeserializeObject<Dictionary<string, int>>(request.Param("units") ?? "{}");
+					if (units.Count == 0 || units.Any(u => u.Value <= 0 || !m_AvAPool.ContainsKey(u.Key) || m_AvAPool[u.Key] < u.Value))
+						return Reply.Error(422, "ava.error.not_enough_troops");
+					foreach (KeyValuePair<string, int> unit in units) m_AvAPool[unit.Key] -= unit.Value;
+					int id = m_NextAvAMarchId++, x = WorldParam(request, "to_x"), y = WorldParam(request, "to_y");
+					string api = request.Path.Substring("api/ava/march/".Length);
+					march = new Dictionary<string, object> {
+						{ "id", id }, { "type", "Ava::March::" + char.ToUpperInvariant(api[0]) + api.Substring(1) }, { "from_x", AVA_CAMP_X }, { "from_y", AVA_CAMP_Y },
+						{ "to_x", x }, { "to_y", y }, { "general_id", WorldParam(request, "general_id") }, { "dragon_id", WorldParam(request, "dragon_id") },
+						{ "run_at", now + AvASeconds(x, y) }, { "duration", AvASeconds(x, y) }, { "status", AVA_MARCHING }, { "units", units }, { "job_id", id },
+						{ "ava_alliance_id", 1 }, { "ava_player_id", PLAYER_ID },
+					};
+					marches.Add(march);
 				}
-				Dictionary<string, int> units = JsonConvert.DeserializeObject<Dictionary<string, int>>(request.Param("units") ?? "{}");
-				if (units.Count == 0 || units.Any(u => u.Value <= 0 || !m_AvAPool.ContainsKey(u.Key) || m_AvAPool[u.Key] < u.Value))
-					return Reply.Error(422, "ava.error.not_enough_troops");
-				foreach (KeyValuePair<string, int> unit in units) m_AvAPool[unit.Key] -= unit.Value;
-				int id = m_NextAvAMarchId++;
-				Dictionary<string, object> sent = new Dictionary<string, object> {
-					{ "id", id }, { "type", request.Path.Substring("api/ava/march/".Length) }, { "from_x", 3 }, { "from_y", 5 },
-					{ "to_x", WorldParam(request, "to_x") }, { "to_y", WorldParam(request, "to_y") },
-					{ "general_id", WorldParam(request, "general_id") }, { "dragon_id", WorldParam(request, "dragon_id") },
-					{ "run_at", now }, { "duration", (long)AVA_MARCH_SECONDS }, { "status", 1 }, { "units", units }, { "job_id", id },
-					{ "ava_alliance_id", 1 }, { "ava_player_id", PLAYER_ID },
-				};
-				marches.Add(sent);
-				return Reply.Json(new { march = sent });
 			}
+			ScheduleAvA();
+			return Reply.Json(new { march = march });
+		}
+
+		// How long a march takes from the camp to marches1[to_x], [to_y].
+		Reply AvAMarchDurations(Request request)
+		{
+			return Reply.Json(new { status = true, result = new { durations = new[] { AvASeconds(WorldParam(request, "marches1[to_x]"), WorldParam(request, "marches1[to_y]")).ToString() } } });
 		}
 
 		// The player's marches to the wild at (x, y).
@@ -767,9 +875,10 @@ namespace StandInServer
 				List<Dictionary<string, object>> there = AvAMarchesNow().FindAll(m => (int)m["to_x"] == x && (int)m["to_y"] == y && (int)m["status"] != AVA_RETREATING);
 				foreach (Dictionary<string, object> march in there) {
 					march["status"] = AVA_RETREATING;
-					march["run_at"] = now;
-					march["duration"] = (long)AVA_MARCH_SECONDS;
+					march["run_at"] = now + AvASeconds(x, y);
+					march["duration"] = AvASeconds(x, y);
 				}
+				m_AvAWilds.RemoveAll(w => (int)w["x"] == x && (int)w["y"] == y);
 				return Reply.Json(new { marches = there });
 			}
 		}

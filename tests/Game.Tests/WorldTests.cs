@@ -14,6 +14,13 @@ public class WorldTests : GameTest
 	{
 	}
 
+	// A fresh process holds no AvA mail proxy (one made in an earlier test keeps its battle's
+	// mail table, which the new player's database lacks).
+	protected override void Reset()
+	{
+		AvAMailProxy.Reset();
+	}
+
 	// The chrome's map button shows the map around the capital.
 	static MapView ShowMap()
 	{
@@ -38,11 +45,11 @@ public class WorldTests : GameTest
 	}
 
 	// The player taps the map tile at (x, y): its popup opens (a second tap waits the map's second).
-	static MapPop TapTile(int x, int y)
+	static MapPop TapTile(int x, int y, string popup = "mapPopDialog")
 	{
 		Host.Run(31);
 		Host.Tap(Tile(x, y).bg);
-		Assert.True(Host.RunUntil(() => IsOpen("mapPopDialog"), 120), "no popup on " + x + ", " + y);
+		Assert.True(Host.RunUntil(() => IsOpen(popup), 120), "no popup on " + x + ", " + y);
 		return Shown<MapPop>();
 	}
 
@@ -243,8 +250,113 @@ public class WorldTests : GameTest
 		Host.Run(10);
 	}
 
+	// The player founds an alliance, signs it up from the chrome's AvA entry and, once the battle
+	// begins, enters its map from there.
+	static void EnterAvA()
+	{
+		FoundAlliance();
+		AvAProxy ava = AvAProxy.Instance;
+		Chrome.ClickAvAEntry();
+		Assert.True(Host.RunUntil(() => IsOpen("AvA_Leaderboard"), 120), "no AvA leaderboard");
+		AvALeaderboardDialog board = Shown<AvALeaderboardDialog>();
+		Host.Run(30);
+		Press(GoButton(board));
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AlreadySignUp, 120), "not signed up");
+		Assert.True(Host.RunUntil(() => ava.CanGotoAvAMap() && GoButton(board).isEnabled, 1500), "no battle");
+		Press(GoButton(board));
+		Assert.True(Host.RunUntil(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.AVA && Tile(5, 5) != null, 300), "not on the AvA map");
+	}
+
 	static UIImageButton GoButton(AvALeaderboardDialog board)
 	{
 		return board.LABEL_GO2AVA.transform.parent.GetComponent<UIImageButton>();
+	}
+
+	// #44: with an alliance, the chrome's AvA entry signs the player up; when the battle begins he
+	// enters its map, gives troops of his city to the AvA, sends them against a tile from its
+	// popup (the march's line drawn) and, once they hold it, recalls them from the job bar.
+	[Fact]
+	public void AvASignUpTroopsAMarchAndItsRecall()
+	{
+		EnterAvA();
+		AvAProxy ava = AvAProxy.Instance;
+
+		Chrome.OpenAvATroopsDialog();
+		Assert.True(Host.RunUntil(() => IsOpen("AvA_troops"), 120), "no AvA troops");
+		AvATroopSwapPanel troops = Shown<AvATroopDialog>().troopSwapPanel;
+		Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == "Conscript").bgButton);
+		Press(troops.troopDetail.assignButton);
+		Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no assignment");
+		AvATroopReinforce assignment = Shown<AvATroopReinforce>();
+		assignment.inputTroopNum.text = "60";
+		Press(assignment.assignLabel.transform.parent);
+		Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned");
+		Assert.Equal(60, CityProxy.GetInstance().City.freeze_units["Conscript"]);
+		PressClose("AvA_troops");
+
+		Press(TapTile(5, 5, "AvA_Tile").btnAttack);
+		Assert.True(Host.RunUntil(() => IsOpen("avaMarchDialog"), 120), "no AvA march dialog");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		ChooseTroops(march, "Conscript", 40);
+		Press(march.marchButton);
+		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Length == 1, 120), "no march line");
+		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1, 900), "the march holds no tile");
+		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3, 120), "not recalled");
+		Assert.Contains(requests, r => r.EndsWith(" api/ava/march/recall 200"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The player presses a chrome button and the dialog it opens shows; its content.
+	static T OpenFromChrome<T>(string button, string dialog) where T : Component
+	{
+		Chrome.SendMessage(button);
+		Assert.True(Host.RunUntil(() => IsOpen(dialog), 120), dialog + " did not open");
+		Host.Run(30);
+		return Shown<T>();
+	}
+
+	// #45: in the AvA battle, the leaderboard's rows and its season rewards, the AvA alliance's
+	// info, the overview's tiles, the round's rewards and the AvA shop's items.
+	[Fact]
+	public void AvAAllianceOverviewLeaderboardRewardsAndShop()
+	{
+		EnterAvA();
+		AvALeaderboardDialog board = OpenFromChrome<AvALeaderboardDialog>("ClickAvAEntry", "AvA_Leaderboard");
+		Assert.Equal("Allies", ((AvALeaderboardListItem)board.tableView.CellForRowAtIndexPath(0)).LABEL_NAME.text);
+		Press(board.LABEL_REWARDS.transform.parent);
+		Assert.True(Host.RunUntil(() => IsOpen("AvA_season_rewards"), 120), "no season rewards");
+		Host.Run(10);
+		Assert.Equal(2, Shown<AvASeasonRewardPanel>().itemList.Count);
+		PressClose("AvA_season_rewards");
+		PressClose("AvA_Leaderboard");
+
+		OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<AvAAllianceInfoContent>().Any(c => c.allianceName.text.EndsWith(": Allies")), 120), "no AvA alliance info");
+		PressClose("AvA_AllianceDialog");
+		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
+		Assert.Equal(1, overview.tableView.DataCount);
+		PressClose("AvA_Overview");
+		Assert.Equal(2, OpenFromChrome<AvABattleRewardDialog>("OpenAvARewards", "AvA_battle_rewards").tableView.DataCount);
+		PressClose("AvA_battle_rewards");
+		AvAShopDialog shop = OpenFromChrome<AvAShopDialog>("OpenAvAShop", "AvA_shop");
+		Press(shop.Navigation.GetButtonAt(1));
+		Assert.Equal("SpeedUp15m_AvA", ((ShopItemVO)((ListItem)shop.tableView.CellForRowAtIndexPath(0)).Data).name);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #46: the herald's mail, waiting as the battle begins, is pushed to the player's chat socket;
+	// his client downloads it into the AvA mailbox (the mail count on the chrome) and the chrome's
+	// AvA mail button opens the mailbox.
+	[Fact]
+	public void AvAMailArrivesWithTheBattleAndTheMailboxOpens()
+	{
+		EnterAvA();
+		Assert.True(Host.RunUntil(() => Chrome.footer.lblMailCnt_AvA.text == "1", 300), "no AvA mail");
+		Assert.Contains("GET api/ava/notifications 200", requests);
+		Assert.Equal(1, (int)AvAMailProxy.GetInstance().QueryMailsByType("Mail")["totalCount"]);
+		OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+		Assert.Empty(Host.Exceptions);
 	}
 }
