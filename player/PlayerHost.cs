@@ -157,9 +157,9 @@ public static class PlayerHost
 		// stand-in) answers the manager by message.
 		Host.Holds<MainContainer>(m => { m.transform.Find("StoreKitManager").gameObject.AddComponent<StoreKitManager>(); m.transform.Find("StoreKitListener").gameObject.AddComponent<StoreKitListener>(); });
 		Host.JavaClass("com.privetor.doamobile.Payment", (method, args) => StoreKitPayment.Answer(method, args, (callback, message) => GameObject.Find("StoreKitManager").SendMessage(callback, message)));
-		// The prize draw's (and the wheel's) nine prize slots, Item1 to Item9; the wheel's chest has
-		// three key slots.
-		Host.Holds<MinigameDialog>(d => Children<MinigameItem>(d.itemG, "Item", 9));
+		// The prize draw's (and the wheel's) nine prize slots, Item1 to Item9, and its animation; the
+		// wheel's chest has three key slots.
+		Host.Holds<MinigameDialog>(d => { Children<MinigameItem>(d.itemG, "Item", 9); d.gameObject.AddComponent<MinigameAnimation>(); });
 		Host.Saves(typeof(WheelGame), "chestKeys", 3);
 		// The purchase event's day row (its four reward slots, its claim and more buttons) in a
 		// scroll view.
@@ -183,6 +183,16 @@ public static class PlayerHost
 		Host.Holds<PaymentOfferItem>(r => Sends(r.gameObject, "OnBuy", r.transform.Find("BuyButton"), "OnMore", r.transform.Find("MoreButton")));
 		// A daily sale row's buy and use buttons.
 		Host.Holds<DailySaleListItem>(r => Sends(r.gameObject, "BuyItem", r.buyImageBtn, "UseItem", r.useImageBtn));
+		// The claim buttons of the daily login, a seven-day sign-in day, a daily task, the daily
+		// treasure and a countdown chest.
+		Host.Holds<DailyLoginPanel>(p => Sends(p.gameObject, "OnClaim", p.btnClaim));
+		Host.Holds<SevenLoginRewardItem>(d => Sends(d.gameObject, "GetCurrentDailyReward", d.receiveButton));
+		Host.Holds<DailyActiveRewardListItem>(r => Sends(r.gameObject, "OnClaim", r.btnClaim));
+		Host.Holds<DailyTreasurePanel>(p => Sends(p.gameObject, "OnClaim", p.claimBtn));
+		Host.Holds<CountdownGiftChest>(c => Sends(c.gameObject, "OpenChest", c.btnOpen));
+		// A scroll bar (the item details' list) holds its background and foreground.
+		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
+		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 	}

@@ -47,6 +47,7 @@ namespace StandInServer
 		public const int FC_SEVEN_LOGIN = 5;
 		public const int SEVEN_INFO = 0;
 		public const int SEVEN_CLAIM = 1;
+		public const uint SEVEN_DAY_TODAY = 2;
 		public const int FC_DAILY_SALE = 10;
 		public const int DAILY_SALE_MY = 0;
 		public const int DAILY_SALE_BUY = 2;
@@ -58,6 +59,10 @@ namespace StandInServer
 		// The ruby mines: mine 0 bought for ever, the others not bought.
 		long m_MineCooldown;
 		int m_TreasureStatus = 0;
+		// The countdown chests' countdowns (seconds), the last one claimed and when.
+		static readonly int[] COUNTDOWN_CHESTS = { 60, 300, 3600 };
+		int m_CountdownChest = 1;
+		int m_CountdownClaimedAt = Now() - 600;
 		readonly List<string> m_LoginRewardsClaimed = new List<string>();
 		int m_SevenDayBits;
 		int m_LinkGameTokens = 5;
@@ -175,7 +180,7 @@ namespace StandInServer
 			};
 			Routes["api/daily_treasures/show.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "status", m_TreasureStatus } }); };
 			Routes["api/daily_treasures/claim.json"] = ClaimDailyTreasure;
-			Routes["api/countdown_treasures/show.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "id", 1 }, { "time", Now() - 60 } } } });
+			Routes["api/countdown_treasures/show.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "id", m_CountdownChest }, { "time", m_CountdownClaimedAt } } } }); };
 			Routes["api/countdown_treasures/claim.json"] = ClaimCountdownChest;
 			// mini-games
 			Routes["api/mini_games/info"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "mini_game", MiniGame() } } } });
@@ -545,6 +550,8 @@ namespace StandInServer
 			}
 		}
 
+		// The daily treasure: the day's first window is open all day (the second, at its last
+		// second, never is); its treasure is claimed once.
 		Reply ClaimDailyTreasure(Request request)
 		{
 			lock (m_CommerceLock) {
@@ -555,11 +562,17 @@ namespace StandInServer
 			}
 		}
 
+		// The countdown chests open one after another, each its countdown after the last one
+		// claimed; the first was claimed ten minutes ago.
 		Reply ClaimCountdownChest(Request request)
 		{
 			lock (m_CommerceLock) {
-				if (IntParam(request, "chestid") != 2) return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", false } } } });
-				Add(PlayerItems, FOOD_ITEM, 1);
+				int chest = IntParam(request, "chestid");
+				if (chest != m_CountdownChest + 1 || chest > COUNTDOWN_CHESTS.Length || Now() < m_CountdownClaimedAt + COUNTDOWN_CHESTS[chest - 1])
+					return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", false } } } });
+				m_CountdownChest = chest;
+				m_CountdownClaimedAt = Now();
+				Add(PlayerItems, FOOD_ITEM, chest);
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "items", new Dictionary<string, int>(PlayerItems) } } } });
 			}
 		}
@@ -600,18 +613,29 @@ namespace StandInServer
 			}
 		}
 
-		// The seven-day sign-in: the third day, the first two rewards claimed (bits 0 and 1).
+		// The seven-day sign-in: today is its third day (index 2); each day's reward may be claimed
+		// once, from its day on (reward_bit: a bit a day). As the client's seven_day_sign_in table
+		// lists them, day n (from 0) gives n + 1 food packs, the seventh day a chest.
 		void SevenDayInfo(SocketSession session, ProtobufFrame frame)
 		{
-			lock (m_CommerceLock) session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(new SevenDaySignInInfo { day = 3, reward_bit = (uint)m_SevenDayBits }));
+			lock (m_CommerceLock) session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(new SevenDaySignInInfo { day = SEVEN_DAY_TODAY, reward_bit = (uint)m_SevenDayBits }));
 		}
 
 		void SevenDayClaim(SocketSession session, ProtobufFrame frame)
 		{
 			SevenDayClaimRequest claim = Serializer.Deserialize<SevenDayClaimRequest>(new MemoryStream(frame.Payload));
 			lock (m_CommerceLock) {
-				if (claim.day >= 1 && claim.day <= 3) m_SevenDayBits |= 1 << (int)(claim.day - 1);
-				SevenDayClaimReply reply = new SevenDayClaimReply { sign_in_info = new SevenDaySignInInfo { day = 3, reward_bit = (uint)m_SevenDayBits } };
+				SevenDayClaimReply reply = new SevenDayClaimReply();
+				int bit = 1 << (int)claim.day;
+				if (claim.day <= SEVEN_DAY_TODAY && (m_SevenDayBits & bit) == 0) {
+					m_SevenDayBits |= bit;
+					string item = claim.day == 6 ? CHEST_ITEM : FOOD_ITEM;
+					int quantity = claim.day == 6 ? 1 : (int)claim.day + 1;
+					Add(PlayerItems, item, quantity);
+					reply.reward.Add(new ItemCount { item = item, quantity = (ulong)quantity });
+				}
+				reply.sign_in_info = new SevenDaySignInInfo { day = SEVEN_DAY_TODAY, reward_bit = (uint)m_SevenDayBits };
+				foreach (KeyValuePair<string, int> held in PlayerItems) reply.player_items.Add(new ItemCount { item = held.Key, quantity = (ulong)held.Value });
 				session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 			}
 		}
@@ -865,22 +889,23 @@ namespace StandInServer
 				{ "daily_activity", new Dictionary<string, object> { { "enabled", true }, { "daily_activity", tasks } } },
 				{ "daily_treasure", new Dictionary<string, object> {
 					{ "is_active", 1 }, { "is_utc", 1 }, { "treasures", new[] { new Dictionary<string, object> { { "name", FOOD_ITEM }, { "amount", 1 } } } },
-					{ "first_begin_at", day + 12 * 3600 }, { "first_end_at", day + 14 * 3600 }, { "second_begin_at", day + 18 * 3600 }, { "second_end_at", day + 20 * 3600 },
+					{ "first_begin_at", day }, { "first_end_at", day + 86399 }, { "second_begin_at", day + 86399 }, { "second_end_at", day + 86399 },
 				} },
-				{ "countdown_treasure", new Dictionary<string, object> { { "is_active", true }, { "treasures", new[] { CountdownChest(1), CountdownChest(2) } } } },
+				{ "countdown_treasure", new Dictionary<string, object> { { "is_active", true }, { "treasures", new[] { CountdownChest(1), CountdownChest(2), CountdownChest(3) } } } },
 			};
 		}
 
+		// Chest id (from 1): its countdown, and as many food packs as its id.
 		static Dictionary<string, object> CountdownChest(int id)
 		{
-			return new Dictionary<string, object> { { "chestid", id }, { "countdown", 60 * id }, { "icon_name", "countdown_chest" }, { "value", id }, { "items", new[] { new Dictionary<string, object> { { "item", FOOD_ITEM }, { "num", 1 } } } } };
+			return new Dictionary<string, object> { { "chestid", id }, { "countdown", COUNTDOWN_CHESTS[id - 1] }, { "icon_name", "countdown_chest" }, { "value", id }, { "items", new[] { new Dictionary<string, object> { { "item", FOOD_ITEM }, { "num", id } } } } };
 		}
 
 		List<object> DailyTasks()
 		{
 			List<object> tasks = new List<object>();
 			foreach (KeyValuePair<string, int[]> task in DAILY_TASKS)
-				tasks.Add(new Dictionary<string, object> { { "id", task.Key }, { "claimed", m_DailyTasksClaimed.Contains(task.Key) ? 1 : 0 }, { "cur", task.Value[0] }, { "max", task.Value[1] }, { "reward_index", 0 } });
+				tasks.Add(new Dictionary<string, object> { { "id", task.Key }, { "claimed", m_DailyTasksClaimed.Contains(task.Key) ? 1 : 0 }, { "cur", task.Value[0] }, { "max", task.Value[1] }, { "reward_index", 1 } });
 			return tasks;
 		}
 
@@ -1239,5 +1264,7 @@ namespace StandInServer
 	public class SevenDayClaimReply
 	{
 		[ProtoMember(1, IsRequired = false)] public SevenDaySignInInfo sign_in_info;
+		[ProtoMember(2)] public List<ItemCount> reward = new List<ItemCount>();
+		[ProtoMember(3)] public List<ItemCount> player_items = new List<ItemCount>();
 	}
 }

@@ -185,4 +185,110 @@ public class CommerceTests : GameTest
 	}
 
 
+
+	// Job 53: the chrome's daily login: the two days logged in are claimed in turn (a food pack,
+	// then two), then the claim button goes off.
+	[Fact]
+	public void DailyLoginRewardsAreClaimedDayByDay()
+	{
+		Chrome.SendMessage("ClickDailyLogin");
+		Wait("dailyLogin");
+		DailyLoginPanel login = Open<DailyLoginPanel>();
+		Press(login.btnClaim);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the first day was not claimed");
+		Press(login.btnClaim);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 4 && !login.btnClaim.isEnabled, "the second day was not claimed");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 54: the chrome's seven-day sign-in lists the week's rewards from its table; today's (the
+	// third day's three food packs) is claimed, a later day's can't be yet.
+	[Fact]
+	public void SevenDaySignInClaimsTodaysReward()
+	{
+		Chrome.SendMessage("SevenLoginRewardClicked");
+		Wait("sevenloginrewarddialog");
+		SevenLoginRewardItem[] days = null;
+		Until(() => (days = Open<SevenLoginRewardDialog>().grid.GetComponentsInChildren<SevenLoginRewardItem>()).Length == 7, "the week is not listed");
+		SevenLoginRewardItem today = days[(int)GameServer.SEVEN_DAY_TODAY];
+		Assert.False(days[(int)GameServer.SEVEN_DAY_TODAY + 1].receiveButton.isEnabled);
+		Press(today.receiveButton);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + (int)GameServer.SEVEN_DAY_TODAY + 1 && today.receivedLabel.gameObject.activeSelf, "today's reward was not claimed");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 55: the chrome's daily activity claims the finished task's reward (the unfinished one
+	// has no claim button); the daily treasure is claimed in its open window, then its claim
+	// button is off.
+	[Fact]
+	public void DailyTaskAndDailyTreasureAreClaimedOnce()
+	{
+		Chrome.SendMessage("OnDailyActivityClicked");
+		Wait("dailyactivityreward");
+		TableView tasks = Open<DailyActiveReward>().tableView;
+		Assert.False(Row<DailyActiveRewardListItem>(tasks, r => ((DailyActivityProxy.DailyTaskVO)r.Data).id == "train").btnClaim.gameObject.activeSelf);
+		Press(Row<DailyActiveRewardListItem>(tasks, r => ((DailyActivityProxy.DailyTaskVO)r.Data).id == "login").btnClaim);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + GameServer.DAILY_TASK_REWARD && tasks.DataCount == 1, "the task's reward was not claimed");
+		PressClose("dailyactivityreward");
+
+		Chrome.SendMessage("OnDailyTreasureClicked");
+		Wait("dailyTreasure");
+		DailyTreasurePanel treasure = Open<DailyTreasurePanel>();
+		Host.Run(45);
+		Assert.True(treasure.claimBtn.isEnabled, "the treasure's window is not open");
+		Press(treasure.claimBtn);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2 + GameServer.DAILY_TASK_REWARD && treasure.flag1.activeSelf, "the treasure was not claimed");
+		Host.Run(45);
+		Assert.False(treasure.claimBtn.isEnabled);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 56: the chrome's countdown chests: the next chest, its countdown over, is opened; the one
+	// after it waits for its own countdown (its open button off).
+	[Fact]
+	public void CountdownChestOpensAndTheNextWaits()
+	{
+		Chrome.SendMessage("OnCountdownGiftClicked");
+		Wait("COUNT_DOWN_GIFT_DIALOG");
+		TableView chests = Open<CountdownGiftDialog>().tvChests;
+		CountdownGiftChest next = null;
+		Until(() => (next = chests.CellForRowAtIndexPath(0) as CountdownGiftChest) != null && next.btnOpen.isEnabled, "no chest to open");
+		Press(next.btnOpen);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 3, "the chest was not opened");
+		Host.Run(45);
+		Assert.False(((CountdownGiftChest)chests.CellForRowAtIndexPath(0)).btnOpen.isEnabled);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 58: the chrome's prize draw: a play (the player holds no ticket: for its rubies) turns
+	// the prizes over; the slot picked shows the prize won (a food pack), which the player gets. A
+	// multiplay's ten prizes come in the reward chest. Without rubies or tickets left, the server
+	// refuses a play.
+	[Fact]
+	public void PrizeDrawPlaysForRubiesAndGivesItsPrizes()
+	{
+		Chrome.SendMessage("ClickMinigame");
+		Wait("minigame");
+		MinigameDialog draw = Open<MinigameDialog>();
+		Until(() => draw.EventData != null && draw.PlayButton.activeSelf, "the draw is not shown");
+		Press(draw.PlayButton);
+		MinigameItem picked = draw.ItemSlots[4];
+		Until(() => picked.collider.enabled && Requested("POST api/mini_games/play_game 200"), "the prizes were not turned over");
+		Press(picked);
+		Until(() => picked.Manifest.item.name == GameServer.FOOD_ITEM && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the prize was not won");
+		Assert.Equal(100 - GameServer.MINIGAME_RUBIES, server.City.Rubies);
+
+		Until(() => draw.MultiplayButton.activeSelf, "the draw did not start again");
+		Press(draw.MultiplayButton);
+		Wait("shopItemDetailsBoxAnim");
+		Assert.Equal(0, server.City.Rubies);
+		PressClose("shopItemDetailsBoxAnim");
+		Until(() => draw.PlayButton.activeSelf, "the draw did not start again");
+		int food = Player.GetItemQuantity(GameServer.FOOD_ITEM);
+		Press(draw.PlayButton);
+		Until(() => Requested("POST api/mini_games/play_game 422"), "a play without rubies was not refused");
+		Host.Run(30);
+		Assert.Equal(food, Player.GetItemQuantity(GameServer.FOOD_ITEM));
+		Assert.Empty(Host.Exceptions);
+	}
 }
