@@ -159,12 +159,15 @@ public static class PlayerHost
 		Host.JavaClass("com.privetor.doamobile.Payment", (method, args) => StoreKitPayment.Answer(method, args, (callback, message) => GameObject.Find("StoreKitManager").SendMessage(callback, message)));
 		// The prize draw's (and the wheel's) nine prize slots, Item1 to Item9, and its animation; the
 		// wheel's chest has three key slots.
-		Host.Holds<MinigameDialog>(d => { Children<MinigameItem>(d.itemG, "Item", 9); d.gameObject.AddComponent<MinigameAnimation>(); });
+		Host.Holds<MinigameDialog>(d => { Children<MinigameItem>(d.itemG.transform, "Item", 9); d.gameObject.AddComponent<MinigameAnimation>(); });
 		Host.Saves(typeof(WheelGame), "chestKeys", 3);
+		// The link game's eight boxes, Item0 to Item7, its animation, and its main button (play, then
+		// open all).
+		Host.Holds<LinkGameDialog>(d => { Children<LinkGameItem>(d.transform, "Item", 8, 0); d.gameObject.AddComponent<LinkgameAnimation>(); Sends(d.gameObject, "ShowAllLinkGameReward", d.transform.Find("PlayButton")); });
 		// The purchase event's day row (its four reward slots, its claim and more buttons) in a
 		// scroll view.
 		Host.Holds<OfferEventDialog>(d => { d.rowItemPrefab.AddComponent<OfferEventRowItem>(); Under(d.table, "ScrollView/Panel"); d.transform.Find("ScrollView").gameObject.AddComponent<ScrollView>(); });
-		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
+		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table.transform, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
 		// The leaderboard's page has its help button.
 		Host.Holds<LeaderBoardMightPage>(p => p.gameObject.AddComponent<HelpButtonManager>());
 		// The point event's tier chests: three.
@@ -203,10 +206,11 @@ public static class PlayerHost
 		part.transform.parent = part.transform.parent.Find(path);
 	}
 
-	// Children of an object named prefix1, prefix2, ..., each holding a T.
-	static void Children<T>(GameObject parent, string prefix, int count) where T : Component
+	// Children of an object named prefix1, prefix2, ... (or from another first number), each
+	// holding a T.
+	static void Children<T>(Component parent, string prefix, int count, int first = 1) where T : Component
 	{
-		for (int i = 1; i <= count; i++)
+		for (int i = first; i < first + count; i++)
 			parent.transform.Find(prefix + i).gameObject.AddComponent<T>();
 	}
 

@@ -12,6 +12,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ProtoBuf;
 
 namespace StandInServer
@@ -66,7 +67,9 @@ namespace StandInServer
 		readonly List<string> m_LoginRewardsClaimed = new List<string>();
 		int m_SevenDayBits;
 		int m_LinkGameTokens = 5;
-		static readonly string[] LINK_GAME_BOARD = { FOOD_ITEM, "SpeedUp5m", FOOD_ITEM, "SpeedUp5m" };
+		// The link game's board: three common prizes and a special one, each twice.
+		static readonly string[] LINK_GAME_COMMON = { FOOD_ITEM, SPEEDUP_5M, MINIGAME_TICKET }, LINK_GAME_SPECIAL = { CHEST_ITEM };
+		public static readonly string[] LINK_GAME_BOARD = { FOOD_ITEM, SPEEDUP_5M, MINIGAME_TICKET, CHEST_ITEM, SPEEDUP_5M, FOOD_ITEM, CHEST_ITEM, MINIGAME_TICKET };
 		public const int LINK_GAME_RUBIES = 5;
 		bool[] m_LinkOpened = new bool[LINK_GAME_BOARD.Length];
 		long m_LinkFreeRefresh = Now() - 86400;
@@ -669,6 +672,13 @@ namespace StandInServer
 			return new Dictionary<string, object> { { "item_name", LINK_GAME_BOARD[slot] }, { "quantity", 1 } };
 		}
 
+		static List<object> LinkPrizes(IEnumerable<string> items)
+		{
+			List<object> prizes = new List<object>();
+			foreach (string item in items) prizes.Add(new Dictionary<string, object> { { "item_name", item }, { "quantity", 1 } });
+			return prizes;
+		}
+
 		List<object> LinkBoard()
 		{
 			List<object> board = new List<object>();
@@ -704,10 +714,9 @@ namespace StandInServer
 			lock (m_CommerceLock) {
 				Dictionary<string, object> result = new Dictionary<string, object> { { "last_free_refresh_time", m_LinkFreeRefresh.ToString() } };
 				if (request.Path == root + "state.json") {
-					object[] prizes = { LinkPrize(0), LinkPrize(1) };
-					result["common_group_items"] = prizes;
-					result["special_group_items"] = new object[0];
-					result["display_items"] = prizes;
+					result["common_group_items"] = LinkPrizes(LINK_GAME_COMMON);
+					result["special_group_items"] = LinkPrizes(LINK_GAME_SPECIAL);
+					result["display_items"] = LinkPrizes(LINK_GAME_COMMON.Concat(LINK_GAME_SPECIAL));
 					result["tokens"] = m_LinkGameTokens;
 				} else if (request.Path == root + "open.json") {
 					int index = IntParam(request, "index");
@@ -730,8 +739,8 @@ namespace StandInServer
 					if (!free && !LinkPay(LINK_GAME_RUBIES)) return Refused("not enough rubies");
 					if (free) m_LinkFreeRefresh = Now();
 					m_LinkOpened = new bool[LINK_GAME_BOARD.Length];
-					result["common_group_items"] = new object[] { LinkPrize(0), LinkPrize(1) };
-					result["special_group_items"] = new object[0];
+					result["common_group_items"] = LinkPrizes(LINK_GAME_COMMON);
+					result["special_group_items"] = LinkPrizes(LINK_GAME_SPECIAL);
 					result["last_free_refresh_time"] = m_LinkFreeRefresh.ToString();
 				} else {
 					return Refused("no such request");

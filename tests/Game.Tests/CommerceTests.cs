@@ -271,10 +271,7 @@ public class CommerceTests : GameTest
 		Wait("minigame");
 		MinigameDialog draw = Open<MinigameDialog>();
 		Until(() => draw.EventData != null && draw.PlayButton.activeSelf, "the draw is not shown");
-		Press(draw.PlayButton);
-		MinigameItem picked = draw.ItemSlots[4];
-		Until(() => picked.collider.enabled && Requested("POST api/mini_games/play_game 200"), "the prizes were not turned over");
-		Press(picked);
+		MinigameItem picked = Play(draw, "mini_games");
 		Until(() => picked.Manifest.item.name == GameServer.FOOD_ITEM && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the prize was not won");
 		Assert.Equal(100 - GameServer.MINIGAME_RUBIES, server.City.Rubies);
 
@@ -289,6 +286,66 @@ public class CommerceTests : GameTest
 		Until(() => Requested("POST api/mini_games/play_game 422"), "a play without rubies was not refused");
 		Host.Run(30);
 		Assert.Equal(food, Player.GetItemQuantity(GameServer.FOOD_ITEM));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The player plays a draw once and, the prizes turned over, picks a slot.
+	MinigameItem Play(MinigameDialog draw, string game)
+	{
+		int played = requests.Count(r => r == "POST api/" + game + "/play_game 200");
+		Until(() => draw.PlayButton.activeSelf, "no play button");
+		Press(draw.PlayButton);
+		MinigameItem picked = draw.ItemSlots[4];
+		Until(() => picked.collider.enabled && requests.Count(r => r == "POST api/" + game + "/play_game 200") == played + 1, "the prizes were not turned over");
+		Press(picked);
+		return picked;
+	}
+
+	// Job 58: the chrome's wheel: each play gives the prize its turn stops at, shown in the reward
+	// pop-up; the fourth, a key, opens the chest's first key slot.
+	[Fact]
+	public void WheelGivesItsPrizesAndAKeyOpensAChestSlot()
+	{
+		Chrome.SendMessage("OpenWheelGame");
+		Wait("wheelGame");
+		WheelGame wheel = Open<WheelGame>();
+		Until(() => wheel.EventData != null, "the wheel is not shown");
+		foreach (int[] won in new[] { new[] { 2, 0 }, new[] { 2, 2 }, new[] { 5, 2 } })
+		{
+			Play(wheel, "wheel_games");
+			Wait("single_item_reward_dialog");
+			Assert.Equal(won, new[] { Player.GetItemQuantity(GameServer.FOOD_ITEM), Player.GetItemQuantity(GameServer.SPEEDUP_5M) });
+			PressClose("single_item_reward_dialog");
+			Until(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID != "single_item_reward_dialog"), "the reward did not close");
+		}
+		Assert.False(wheel.chestKeys[0].activeSelf);
+		Play(wheel, "wheel_games");
+		Until(() => wheel.chestKeys[0].activeSelf, "the key did not open the chest's slot");
+		Assert.Equal(100 - 4 * GameServer.MINIGAME_RUBIES, server.City.Rubies);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 58: the chrome's link game: its board first shows face up (with the first-time panel);
+	// played, the boxes close; two boxes of a pair opened with tokens give the pair's prize. A box
+	// already open is refused with the server's reason.
+	[Fact]
+	public void LinkGamePairOpenedGivesItsPrize()
+	{
+		Chrome.SendMessage("ClickLinkgame");
+		Wait("LinkGameMediator_DIALOG");
+		Wait("linkGameFirstPanel");
+		PressClose("linkGameFirstPanel");
+		LinkGameDialog game = Open<LinkGameDialog>();
+		Until(() => game.ItemSlots != null && game.ItemSlots.Length == GameServer.LINK_GAME_BOARD.Length && game.ItemSlots[0].Manifest != null, "the board is not shown");
+		Press(game.transform.Find("PlayButton"));
+		Until(() => game.btnLabel.activeSelf, "the game did not start");
+		int second = Array.IndexOf(GameServer.LINK_GAME_BOARD, GameServer.LINK_GAME_BOARD[0], 1);
+		Press(game.ItemSlots[0]);
+		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/open.json 200") && game.currentTokens == 4, "the first box was not opened");
+		Press(game.ItemSlots[second]);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2 && game.currentTokens == 3, "the pair's prize did not come");
+		Press(game.ItemSlots[0]);
+		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/open.json 422"), "an open box was not refused");
 		Assert.Empty(Host.Exceptions);
 	}
 }
