@@ -170,8 +170,14 @@ public static class PlayerHost
 		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table.transform, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
 		// The leaderboard's page has its help button.
 		Host.Holds<LeaderBoardMightPage>(p => p.gameObject.AddComponent<HelpButtonManager>());
-		// The point event's tier chests: three.
+		// The point event's tier chests (three), its donate button, and the donation's three rows
+		// (hidden, each count at 0) and button.
 		Host.Saves(typeof(FiveRewardScoreGroup), "rewardScores", 3);
+		Host.Holds<FivePanel>(p => Sends(p.gameObject, "OnDonateCilck", p.transform.Find("DonateButton")));
+		Host.Saves(typeof(FiveDonatePanel), "fiveDonateItems", 3);
+		Host.StartInactive(typeof(FiveDonatePanel), "fiveDonateItems");
+		Host.Holds<FiveDonateItem>(i => { i.inputText.useLabelTextAtStart = true; i.inputText.label.text = "0"; });
+		Host.Holds<FiveDonatePanel>(p => Sends(p.gameObject, "OnDonateCilck", p.donateButton));
 		// The dummy-item rank page's five prize slots; it makes its own rank row.
 		Host.Saves(typeof(DummyItemRankPage), "items", 5);
 		Host.NotSaved(typeof(DummyItemRankPage), "selfRankItem");

@@ -75,7 +75,9 @@ namespace StandInServer
 		long m_LinkFreeRefresh = Now() - 86400;
 		readonly List<int> m_OfferEventClaims = new List<int> { 0, -1 };
 		static readonly string[] OFFER_EVENT_REWARDS = { FOOD_ITEM, SPEEDUP_5M };
-		public const int POINT_EVENT_ITEM_POINTS = 10, POINT_REALM_OTHERS = 3000;
+		// The items the point event takes and the points each gives.
+		public static readonly Dictionary<string, int> POINT_EVENT_ITEMS = new Dictionary<string, int> { { FOOD_ITEM, 20 }, { SPEEDUP_5M, 10 }, { MINIGAME_TICKET, 5 } };
+		public const int POINT_REALM_OTHERS = 3000;
 		public static readonly int[] POINT_TIERS = { 20, 100, 300 };
 		static readonly string[] POINT_TIER_ITEMS = { SPEEDUP_5M, FOOD_ITEM, CHEST_ITEM };
 		int m_PointScore;
@@ -483,8 +485,8 @@ namespace StandInServer
 			}
 		}
 
-		// The point event: items donated give points (POINT_EVENT_ITEM_POINTS each); each tier of
-		// the player's points gives its item once reached.
+		// The point event: items donated give points (POINT_EVENT_ITEMS); each tier of the player's
+		// points gives its item once reached.
 		Dictionary<string, object> PointEventInfo()
 		{
 			List<object> tiers = new List<object>();
@@ -495,7 +497,7 @@ namespace StandInServer
 					{ "id", POINT_EVENT_ID }, { "name", "pointevent" }, { "title", "pointevent.title" }, { "description", "pointevent.desc" }, { "content", "pointevent.content" },
 					{ "begin_at", Now() - 3600 }, { "end_at", Now() + 86400 }, { "picture", "pointevent" },
 					{ "player_prize_datas", tiers }, { "realm_prize_datas", tiers },
-					{ "donate_item_datas", new[] { new Dictionary<string, object> { { "item_name", FOOD_ITEM }, { "score", POINT_EVENT_ITEM_POINTS } } } },
+					{ "donate_item_datas", POINT_EVENT_ITEMS.Select(item => new Dictionary<string, object> { { "item_name", item.Key }, { "score", item.Value } }).ToArray() },
 					{ "player_score", m_PointScore }, { "realm_score", m_PointScore + POINT_REALM_OTHERS },
 				};
 		}
@@ -511,13 +513,13 @@ namespace StandInServer
 				foreach (KeyValuePair<string, string> param in request.Params) {
 					if (!param.Key.StartsWith("donate[")) continue;
 					string item = param.Key.Substring(7).TrimEnd(']');
-					int count, held;
+					int count, held, each;
 					PlayerItems.TryGetValue(item, out held);
-					if (item != FOOD_ITEM || !int.TryParse(param.Value, out count) || count < 1) return Refused("nothing to donate");
+					if (!POINT_EVENT_ITEMS.TryGetValue(item, out each) || !int.TryParse(param.Value, out count) || count < 1) return Refused("nothing to donate");
 					if (held < count) return Refused("not enough items");
 					PlayerItems[item] = held - count;
 					remain[item] = held - count;
-					points += count * POINT_EVENT_ITEM_POINTS;
+					points += count * each;
 				}
 				if (points == 0) return Refused("nothing to donate");
 				for (int i = 0; i < POINT_TIERS.Length; i++)

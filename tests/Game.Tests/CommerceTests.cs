@@ -348,4 +348,25 @@ public class CommerceTests : GameTest
 		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/open.json 422"), "an open box was not refused");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 59: the chrome's point event: its donation offers the food pack; nothing chosen, it can't
+	// be donated; the player's pack donated gives its points, which reach the first tier (its
+	// chest opens and its speed-up comes).
+	[Fact]
+	public void PointEventDonationReachesTheFirstTier()
+	{
+		Chrome.SendMessage("ClickFive");
+		Wait("five_dialog");
+		FivePanel points = Open<FivePanel>();
+		Press(points.transform.Find("DonateButton"));
+		Wait("five_donate_dialog");
+		FiveDonatePanel donate = Open<FiveDonatePanel>();
+		Assert.False(donate.donateButton.GetComponent<UIImageButton>().isEnabled);
+		donate.fiveDonateItems[0].slider.sliderValue = 1f;
+		Press(donate.donateButton);
+		Until(() => points.playerScore.text.Contains(GameServer.POINT_EVENT_ITEMS[GameServer.FOOD_ITEM].ToString()) && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 0, "the donation's points did not come");
+		Assert.True(points.yourRewardGroup.rewardScores[0].texOpen.gameObject.activeSelf);
+		Assert.Equal(1, server.PlayerItems[GameServer.SPEEDUP_5M]);
+		Assert.Empty(Host.Exceptions);
+	}
 }
