@@ -369,4 +369,20 @@ public class CommerceTests : GameTest
 		Assert.Equal(1, server.PlayerItems[GameServer.SPEEDUP_5M]);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 60: the festival the login brings stands in the city; tapped, its sale lists its items
+	// (the food pack and the speed-up), and the food pack is bought there.
+	[Fact]
+	public void FestivalSaleOpensFromTheCityAndSells()
+	{
+		BuildingSlotDynamic festival = null;
+		Until(() => (festival = UnityEngine.Object.FindObjectsOfType<BuildingSlotDynamic>().FirstOrDefault(b => b.doHit != null && b.doHit.Method.Name == "OnFestivalUI")) != null, "no festival in the city");
+		Host.Tap(festival.gameObject);
+		Wait("festival_dialog");
+		FestivalDialog sale = Open<FestivalDialog>();
+		Assert.Equal(2, sale.tableView.DataCount);
+		Press(Row<ShopListItem>(sale.tableView, r => ((ShopItemVO)r.Data).name == GameServer.FOOD_ITEM).buyButton);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the food pack was not bought");
+		Assert.Empty(Host.Exceptions);
+	}
 }
