@@ -178,6 +178,11 @@ public static class PlayerHost
 		Host.StartInactive(typeof(FiveDonatePanel), "fiveDonateItems");
 		Host.Holds<FiveDonateItem>(i => { i.inputText.useLabelTextAtStart = true; i.inputText.label.text = "0"; });
 		Host.Holds<FiveDonatePanel>(p => Sends(p.gameObject, "OnDonateCilck", p.donateButton));
+		// A dummy-item event's row opens it; a trade-in row shows three materials, its claim and
+		// speed-up buttons.
+		Host.Holds<DummyItemEventEntry>(e => Sends(e.gameObject, "OnClickItem", e));
+		Host.Saves(typeof(DummyItemEventCom), "materials", 3);
+		Host.Holds<DummyItemEventCom>(c => Sends(c.gameObject, "OnClickClaim", c.btnClaim, "OnClickSpeed", c.speedButton));
 		// The dummy-item rank page's five prize slots; it makes its own rank row.
 		Host.Saves(typeof(DummyItemRankPage), "items", 5);
 		Host.NotSaved(typeof(DummyItemRankPage), "selfRankItem");

@@ -38,7 +38,7 @@ namespace StandInServer
 		public static readonly Dictionary<string, int> SHOP_ITEMS = ShopItems();
 		public const int RUBY_MINE_RUBIES = 20;
 		public const int LINK_GAME_ID = 3;
-		public const int DUMMY_EVENT_ID = 5;
+		public const int DUMMY_EVENT_ID = 5, DUMMY_TRADE_IN_POINTS = 10, DUMMY_CHAMPION_POINTS = 90;
 		public const int TRADE_IN_ID = 51;
 		public const int POINT_EVENT_ID = 8;
 		public const int OFFER_EVENT_ID = 9;
@@ -60,6 +60,7 @@ namespace StandInServer
 		// The ruby mines: mine 0 bought for ever, the others not bought.
 		long m_MineCooldown;
 		int m_TreasureStatus = 0;
+		int m_TradeInsLeft = 3, m_DummyPoints = 40;
 		// The countdown chests' countdowns (seconds), the last one claimed and when.
 		static readonly int[] COUNTDOWN_CHESTS = { 60, 300, 3600 };
 		int m_CountdownChest = 1;
@@ -191,7 +192,7 @@ namespace StandInServer
 			Routes["api/mini_games/info"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "mini_game", MiniGame() } } } });
 			Routes["api/link_games/*"] = LinkGame;
 			// dummy-item event, leaderboards, arena
-			Routes["api/dummy_items.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "event_list", new[] { DummyEvent() } } } } });
+			Routes["api/dummy_items.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "event_list", new[] { DummyEvent() } } } } }); };
 			Routes["api/dummy_items/exclusive_realm_rank_list"] = request => Stamped(RankList(new object[0]));
 			Routes["api/dummy_items/trade_in.json"] = TradeIn;
 			Routes["api/dummy_items/*"] = DummyItemsOfEvent;
@@ -755,17 +756,17 @@ namespace StandInServer
 
 		// ---- dummy-item event ----
 
-		static Dictionary<string, object> DummyEvent()
+		Dictionary<string, object> DummyEvent()
 		{
 			return new Dictionary<string, object> {
 				{ "id", DUMMY_EVENT_ID }, { "begin_at", Now() - 3600 }, { "end_at", Now() + 86400 }, { "title", "dummyevent.title" }, { "desc", "dummyevent.desc" }, { "icon", "dummy_normal" },
 				{ "dummy_list", new[] { new Dictionary<string, object> { { "ext_type", "item" }, { "item_name", FOOD_ITEM }, { "desc", "food" }, { "points", 10 } } } },
 				{ "trade_in_list", new[] { new Dictionary<string, object> {
-					{ "id", TRADE_IN_ID }, { "duration", 60 }, { "times", 3 },
+					{ "id", TRADE_IN_ID }, { "duration", 0 }, { "times", 3 },
 					{ "request_items", new[] { new Dictionary<string, object> { { "type", "item" }, { "name", FOOD_ITEM }, { "amount", 1 } } } },
-					{ "target_items", new[] { new Dictionary<string, object> { { "type", "item" }, { "name", "SpeedUp5m" }, { "amount", 1 } } } },
+					{ "target_items", new[] { new Dictionary<string, object> { { "type", "item" }, { "name", SPEEDUP_5M }, { "amount", 1 } } } },
 				} } },
-				{ "dummy_item_player_info", new Dictionary<string, object> { { "remain_times", new Dictionary<string, int> { { TRADE_IN_ID.ToString(), 3 } } }, { "rank", 2 }, { "point", 40 } } },
+				{ "dummy_item_player_info", DummyPlayerInfo() },
 			};
 		}
 
@@ -781,10 +782,14 @@ namespace StandInServer
 		{
 			string root = "api/dummy_items/" + DUMMY_EVENT_ID + "/";
 			if (request.Path == root + "rank_list.json")
-				return Stamped(RankList(new object[] {
-					new Dictionary<string, object> { { "id", 2 }, { "name", "Champion" }, { "alliance_name", "Allies" }, { "rank", 1 }, { "point", 90 } },
-					new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "alliance_name", string.Empty }, { "rank", 2 }, { "point", 40 } },
-				}));
+				lock (m_CommerceLock) {
+					Dictionary<string, object> champion = new Dictionary<string, object> { { "id", 2 }, { "name", "Champion" }, { "alliance_name", "Allies" }, { "point", DUMMY_CHAMPION_POINTS } };
+					Dictionary<string, object> player = new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "alliance_name", string.Empty }, { "point", m_DummyPoints } };
+					bool first = m_DummyPoints > DUMMY_CHAMPION_POINTS;
+					champion["rank"] = first ? 2 : 1;
+					player["rank"] = first ? 1 : 2;
+					return Stamped(RankList(first ? new object[] { player, champion } : new object[] { champion, player }));
+				}
 			if (request.Path == root + "rewards.json")
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "rewards", new[] {
 					new Dictionary<string, object> { { "min_rank", 1 }, { "max_rank", 3 }, { "items", new Dictionary<string, int> { { FOOD_ITEM, 5 } } } },
@@ -792,19 +797,29 @@ namespace StandInServer
 			return Refused("no such event");
 		}
 
-		// A trade-in takes the items it asks from the player and starts its job.
+		// A trade-in takes the food pack it asks from the player and gives its speed-up and points,
+		// as often as its times allow.
 		Reply TradeIn(Request request)
 		{
 			if (IntParam(request, "event_id") != DUMMY_EVENT_ID || IntParam(request, "trade_in_id") != TRADE_IN_ID) return Refused("no such trade-in");
 			lock (m_CommerceLock) {
 				int held;
+				if (m_TradeInsLeft < 1) return Refused("no trade-ins left");
 				if (!PlayerItems.TryGetValue(FOOD_ITEM, out held) || held < 1) return Refused("not enough items");
 				PlayerItems[FOOD_ITEM] = held - 1;
+				Add(PlayerItems, SPEEDUP_5M, 1);
+				m_TradeInsLeft--;
+				m_DummyPoints += DUMMY_TRADE_IN_POINTS;
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-					{ "success", true }, { "items", new Dictionary<string, int>(PlayerItems) },
-					{ "dummy_item_player_info", new Dictionary<string, object> { { "remain_times", new Dictionary<string, int> { { TRADE_IN_ID.ToString(), 2 } } }, { "rank", 2 }, { "point", 50 } } },
+					{ "success", true }, { "items", new Dictionary<string, int>(PlayerItems) }, { "dummy_item_player_info", DummyPlayerInfo() },
 				} } });
 			}
+		}
+
+		// The player's trade-ins left, rank and points.
+		Dictionary<string, object> DummyPlayerInfo()
+		{
+			return new Dictionary<string, object> { { "remain_times", new Dictionary<string, int> { { TRADE_IN_ID.ToString(), m_TradeInsLeft } } }, { "rank", m_DummyPoints > DUMMY_CHAMPION_POINTS ? 1 : 2 }, { "point", m_DummyPoints } };
 		}
 
 		// ---- leaderboards ----

@@ -385,4 +385,26 @@ public class CommerceTests : GameTest
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the food pack was not bought");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 61: the chrome's dummy-item event: its trade-in takes the player's food pack for a
+	// speed-up and points (then, no pack left, it can't be claimed); its ranking shows the
+	// player's rank with the points.
+	[Fact]
+	public void DummyItemTradeInAndRanks()
+	{
+		Chrome.SendMessage("OnDummyItemClicked");
+		Wait("DUMMY_ITEM_DIALOG");
+		DummyItemDialog dummy = Open<DummyItemDialog>();
+		Press(Row<DummyItemEventEntry>(dummy.eventsPage.tableView, e => true));
+		DummyItemEventCom tradeIn = Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true);
+		Press(tradeIn.btnClaim);
+		Until(() => Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1 && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 0, "the trade-in did not happen");
+		Until(() => !Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true).btnClaim.isEnabled, "a trade-in without its pack can be claimed");
+
+		Press(dummy.tabPanel.Navigation.GetButtonAt(1));
+		DummyItemRankPage ranks = dummy.rankPage.dummyItemRankPage;
+		DummyItemRankItem self = Row<DummyItemRankItem>(ranks.tvRanks, r => r.lblName.text == "Player");
+		Assert.Equal((40 + GameServer.DUMMY_TRADE_IN_POINTS).ToString(), self.lblPoint.text);
+		Assert.Empty(Host.Exceptions);
+	}
 }
