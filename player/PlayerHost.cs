@@ -168,8 +168,11 @@ public static class PlayerHost
 		// scroll view.
 		Host.Holds<OfferEventDialog>(d => { d.rowItemPrefab.AddComponent<OfferEventRowItem>(); Under(d.table, "ScrollView/Panel"); d.transform.Find("ScrollView").gameObject.AddComponent<ScrollView>(); });
 		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table.transform, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
-		// The leaderboard's page has its help button.
+		// The leaderboard's page has its help button; a leaderboard type and a past tournament are
+		// chosen by their rows.
 		Host.Holds<LeaderBoardMightPage>(p => p.gameObject.AddComponent<HelpButtonManager>());
+		Host.Holds<LeaderBoardTypeListItem>(i => Sends(i.gameObject, "ClickItem", i));
+		Host.Holds<LeaderBoardResultsListItem>(i => Sends(i.gameObject, "ClickItem", i));
 		// The point event's tier chests (three), its donate button, and the donation's three rows
 		// (hidden, each count at 0) and button.
 		Host.Saves(typeof(FiveRewardScoreGroup), "rewardScores", 3);

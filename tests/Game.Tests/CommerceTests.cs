@@ -407,4 +407,34 @@ public class CommerceTests : GameTest
 		Assert.Equal((40 + GameServer.DUMMY_TRADE_IN_POINTS).ToString(), self.lblPoint.text);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 62: the chrome's leaderboards open on the running tournament's ranking; the might
+	// leaderboard is chosen from the types; a past tournament is chosen from the results and shows
+	// its ranking. The glory entry shows its leaderboard types.
+	[Fact]
+	public void LeaderboardsTournamentsAndGlory()
+	{
+		Chrome.SendMessage("OpenLeaderBoard");
+		Wait("leaderboard_dialog");
+		LeaderBoardDialog boards = Open<LeaderBoardDialog>();
+		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == "Champion");
+		Assert.Equal("Might tournament", boards.tournamentSwapPanel.tournamentPanel.title.text);
+
+		Press(boards.tab.Navigation.GetButtonAt(0));
+		LeaderBoardTypeListItem might = null;
+		Until(() => (might = boards.leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().FirstOrDefault(i => i.type == LeaderBoardResponse.MIGHT_TYPE)) != null, "no might leaderboard");
+		Press(might);
+		Row<LeaderBoardListItem>(boards.leaderBoardTypeSwapPanel.mightPage.tableView, r => r.nameLabel.text == "Player");
+
+		Press(boards.tab.Navigation.GetButtonAt(2));
+		Press(Row<LeaderBoardResultsListItem>(boards.resultsSwapPanel.resultsList.tableView, r => r.description.text == "Past tournament"));
+		Until(() => Requested("GET api/tournaments/" + GameServer.TOURNAMENT_ID + " 200"), "the past tournament was not asked");
+		Row<LeaderBoardListItem>(boards.resultsSwapPanel.mightPage.tableView, r => r.nameLabel.text == "Champion");
+		PressClose("leaderboard_dialog");
+
+		Chrome.SendMessage("OpenGloryEntry");
+		Wait("glory_leaderboard_dialog");
+		Until(() => Open<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Length > 0, "no glory leaderboards");
+		Assert.Empty(Host.Exceptions);
+	}
 }
