@@ -210,6 +210,11 @@ public static class PlayerHost
 		// A scroll bar (the item details' list) holds its background and foreground.
 		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
 		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
+		// The info bar's event rows (details, go to) and version rows (details); the server merge's
+		// agree and disagree buttons.
+		Host.Holds<InfoBarEventItem>(r => Sends(r.gameObject, "OpenDetails", r.btnMore, "Goto", r.btnGoTo));
+		Host.Holds<InfoBarVersionItem>(r => Sends(r.gameObject, "OpenDetails", r.btnDetail));
+		Host.Holds<ServerMergeDialog>(d => Sends(d.gameObject, "JoinNewRealm", d.transform.Find("AgreeButton"), "DonnotJoinNewRealm", d.transform.Find("DisagreeButton")));
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 	}

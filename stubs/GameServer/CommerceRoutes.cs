@@ -91,6 +91,8 @@ namespace StandInServer
 		public const int DAILY_TASK_REWARD = 2;
 		public const int GROWTH_REWARD_MIN = 10, GROWTH_REWARD_MAX = 100, GROWTH_TIER_VALUE = 10;
 		public const string VERSION = "8.3.0";
+		// The version's notes: four, more than a version row shows.
+		public const int VERSION_NOTES = 4;
 		public const int MERGE_REALM_ID = 2;
 		public const int WHEEL_KEYS = 3, WHEEL_KEY_PLACE = 3, MINIGAME_PRIZES = 9, MINIGAME_RUBIES = 10;
 		public const int ARENA_TROOPS = 3, ARENA_UNIT_POWER = 10, ARENA_RIVAL_POWER = 900, ARENA_POWER_LIMIT = 5000, ARENA_WIN_POINTS = 30;
@@ -225,7 +227,7 @@ namespace StandInServer
 			Routes["api/growth_events/me.json"] = GrowthExp;
 			Routes["api/event_announcements/list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "list", EventAnnouncements() } } } });
 			Routes["api/version_infos/list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "list", new[] {
-				new Dictionary<string, object> { { "version", VERSION }, { "content", new[] { new Dictionary<string, object> { { "title", "version.title" }, { "icon", "version_icon" }, { "text", "version.text" } } } } },
+				new Dictionary<string, object> { { "version", VERSION }, { "content", Enumerable.Range(1, VERSION_NOTES).Select(i => new Dictionary<string, object> { { "title", "version.title" + i }, { "icon", "version_icon" }, { "text", "version.text" + i } }).ToArray() } },
 			} } } } });
 			Routes["api/merge_servers/rewards.json"] = MergeRewards;
 			Routes["api/merge_servers/agree.json"] = request => MergeAnswer(request, true);

@@ -437,4 +437,57 @@ public class CommerceTests : GameTest
 		Until(() => Open<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Length > 0, "no glory leaderboards");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 63: the chrome's info bar lists the running events: an event's details open, and its
+	// "go to" opens the event itself (the prize draw); the versions tab lists the version's notes.
+	[Fact]
+	public void InfoBarEventsLeadToThemAndVersionsShowTheirNotes()
+	{
+		Chrome.SendMessage("OpenOfferDialog");
+		Wait("infoBarDlg");
+		InfoBarDialog info = Open<InfoBarDialog>();
+		InfoBarEventItem draw = Row<InfoBarEventItem>(info.eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.MINI_GAME);
+		Press(draw.btnMore);
+		Wait("INFOBAR_EVENT_DETAIL");
+		PressClose("INFOBAR_EVENT_DETAIL");
+		Until(() => !IsOpen("INFOBAR_EVENT_DETAIL"), "the details did not close");
+		Press(draw.btnGoTo);
+		Wait(MinigameMediator.NAME);
+		PressClose(MinigameMediator.NAME);
+
+		Chrome.SendMessage("OpenOfferDialog");
+		Wait("infoBarDlg");
+		info = Open<InfoBarDialog>();
+		Press(info.tabPanel.Navigation.GetButtonAt(1));
+		Host.Run(30);
+		InfoBarVersionItem version = Row<InfoBarVersionItem>(info.versionPage.tableView, r => r.lblVersion.text == GameServer.VERSION);
+		Assert.True(version.item3.gameObject.activeSelf);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 69: the info bar's server merge leads to the merge dialog; the player disagrees, and the
+	// server keeps the answer: agreeing afterwards is refused.
+	[Fact]
+	public void ServerMergeIsAnsweredOnce()
+	{
+		Chrome.SendMessage("OpenOfferDialog");
+		Wait("infoBarDlg");
+		Press(Row<InfoBarEventItem>(Open<InfoBarDialog>().eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.SERVER_MERGE).btnGoTo);
+		Wait("ServerMerge_DLG");
+		ServerMergeDialog merge = Open<ServerMergeDialog>();
+		Until(() => merge.userTable.DataCount == 1, "the merge's players are not listed");
+		Press(merge.transform.Find("DisagreeButton"));
+		Until(() => Requested("POST api/merge_servers/disagree.json 200") && !IsOpen("ServerMerge_DLG"), "the merge was not declined");
+
+		Chrome.SendMessage("OpenOfferDialog");
+		Wait("infoBarDlg");
+		Press(Row<InfoBarEventItem>(Open<InfoBarDialog>().eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.SERVER_MERGE).btnGoTo);
+		Wait("ServerMerge_DLG");
+		merge = Open<ServerMergeDialog>();
+		Until(() => merge.userTable.DataCount == 1, "the merge's players are not listed");
+		Press(merge.transform.Find("AgreeButton"));
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Until(() => Requested("POST api/merge_servers/agree.json 422"), "a second answer was not refused");
+		Assert.Empty(Host.Exceptions);
+	}
 }
