@@ -490,4 +490,26 @@ public class CommerceTests : GameTest
 		Until(() => Requested("POST api/merge_servers/agree.json 422"), "a second answer was not refused");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 26: the chrome's troop arena lists the rival to fight; a battle without a general set
+	// is refused with the arena's warning. Its store sells the speed-up for the player's points.
+	[Fact]
+	public void TroopArenaRefusesABattleWithoutAGeneralAndSellsForPoints()
+	{
+		Chrome.SendMessage("OpenArenaDialog");
+		Wait("arenaDlg");
+		ArenaDialog arena = Open<ArenaDialog>();
+		ArenaFightListItem rival = null;
+		Until(() => (rival = arena.fightListPage.fightList.GetComponentsInChildren<ArenaFightListItem>().FirstOrDefault(i => i.vo != null)) != null, "no rival listed");
+		Assert.Equal("Champion", rival.nameLabel.text);
+		Press(rival.battleButton);
+		Assert.Equal("dialogs.arena.fightlist.no-general.tip", Open<LoadingSceneConfirmationDialog>().description.text);
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		Assert.False(Requested("POST api/arena/fight 200"));
+
+		Press(arena.tabPanel.Navigation.GetButtonAt(3));
+		Press(Row<ArenaStoreDetailItem>(arena.storePage.storeDetail.tableView, r => true).transform.Find("BuyButton"));
+		Until(() => Player.GetItemQuantity(GameServer.ARENA_STORE_ITEM) == 1, "the store item was not bought");
+		Assert.Empty(Host.Exceptions);
+	}
 }
