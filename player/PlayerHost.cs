@@ -218,6 +218,8 @@ public static class PlayerHost
 		// The troop arena's rival rows (battle) and store rows (buy).
 		Host.Holds<ArenaFightListItem>(i => Sends(i.gameObject, "ClickBattleButtonHandler", i.battleButton));
 		Host.Holds<ArenaStoreDetailItem>(i => Sends(i.gameObject, "OnBuy", i.transform.Find("BuyButton")));
+		// The ruby mines' buttons (claim, or buy a mine not bought).
+		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton));
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 	}

@@ -30,7 +30,7 @@ public class RubymineProxy : Proxy
 	public int OpeningMine;
 
 	/// <summary>
-	/// Whether the city shows the mine as open (CityMeditor sets it).
+	/// Whether the city shows the mine as open (set from each state, then by CityMeditor's heartbeat).
 	/// </summary>
 	public bool IsRubyOpen;
 
@@ -170,6 +170,9 @@ public class RubymineProxy : Proxy
 			}
 		}
 		CurrentRubyMine = new List<int>(CurrentMineLevels);
+		// The city shows the mine open while a running mine's rubies wait (its heartbeat keeps
+		// this up to date afterwards).
+		IsRubyOpen = CurrentMineLevels.Exists(mine => !IsClaimed(mine));
 		isRubymineDataOk = true;
 		if (sendNotification)
 		{

@@ -512,4 +512,21 @@ public class CommerceTests : GameTest
 		Until(() => Player.GetItemQuantity(GameServer.ARENA_STORE_ITEM) == 1, "the store item was not bought");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 18: the ruby mine in the city opens the mines: the first, bought for ever, gives its
+	// rubies once a day (then its button is off); the second, not bought, leads to the packages.
+	[Fact]
+	public void RubyMineGivesItsRubiesOnceADay()
+	{
+		GameObject mine = null;
+		Until(() => (mine = GameObject.Find("rubymineOpen")) != null, "no ruby mine in the city");
+		Host.Tap(mine.transform.Find("rubymine").gameObject);
+		Wait("rubymine_dialog");
+		RubymineDialog mines = Open<RubymineDialog>();
+		Press(mines.mine0.getButton);
+		Until(() => Player.rubies == 100 + GameServer.RUBY_MINE_RUBIES && !mines.mine0.getButton.isEnabled, "the mine's rubies did not come");
+		Press(mines.mine1.getButton);
+		Wait("paymentDialog");
+		Assert.Empty(Host.Exceptions);
+	}
 }
