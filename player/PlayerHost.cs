@@ -70,12 +70,42 @@ public static class PlayerHost
 		}
 	}
 
+	// So many blank children of a part.
+	static void Children(Transform parent, int count)
+	{
+		for (int i = 0; i < count; i++)
+			new GameObject(parent.name + i).transform.parent = parent;
+	}
+
 	// A part under a prefab's object.
 	static Transform Part(Component owner, string name)
 	{
 		Transform part = new GameObject(name).transform;
 		part.parent = owner.transform;
 		return part;
+	}
+
+	// So many parts of a class under an object (a grid's rows).
+	static void Parts<T>(Component owner, int count) where T : Component
+	{
+		for (int i = 0; i < count; i++)
+			Part(owner, typeof(T).Name + i).gameObject.AddComponent<T>();
+	}
+
+	// A button on while its text fields hold text (a prefab's CheckInput).
+	static void OnWithText(UIImageButton button, params UIInput[] inputs)
+	{
+		CheckInput check = button.gameObject.AddComponent<CheckInput>();
+		check.imageButton = button;
+		check.inputs = inputs;
+	}
+
+	// Parts of an object that its prefab holds under a child of their own.
+	static void Group(Transform owner, string child, params Component[] parts)
+	{
+		Transform group = Part(owner, child);
+		foreach (Component part in parts)
+			part.transform.parent = group;
 	}
 
 	// An animation's clips of a length, each ending with an event.
@@ -91,18 +121,115 @@ public static class PlayerHost
 
 	static void City()
 	{
+		// A page's slide tween (a dialog's pages: the buildings list, then the details) stands still
+		// until the code plays it.
+		Host.Holds<TweenPosition>(t => t.enabled = false);
 		// The building details page scrolls: its root is a scroll view too.
 		Host.Holds<BuildingDetails>(d => d.gameObject.AddComponent<ScrollView>());
 		// The troop and research lists' row templates are their own rows.
 		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
 		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
+		// The research dialog's researches tab is a research swap panel (its list and research page);
+		// the research page scrolls, and its buttons research and research at once.
+		Host.Holds<ResearchDialog>(d => d.researchSwapPanel.AddComponent<ResearchSwapPanel>());
+		Host.Holds<ResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<ResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton, "InstantResearch", d.instantResearchButton));
+		// The troop page scrolls; its buttons train, train at once and dismiss; the dismissal's
+		// button dismisses.
+		Host.Holds<TroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<TroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton, "Dismiss", d.dismissButton));
+		Host.Holds<DismissTroopsDialog>(d => Sends(d.gameObject, "Dismiss", d.dismissButton));
+		// A slider (the troop count's) has its thumb.
+		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
+		// The altar's stone packs (the buy-items dialog's rows) are bought by their buttons; the
+		// exchange's button exchanges the resources chosen.
+		Host.Holds<BuyItemsListItem>(i => Sends(i.gameObject, "BuyItem", i.buyBtn));
+		Host.Holds<SanctuaryExchangePopuDialog>(d => Sends(d.gameObject, "Exchange", d.btnExchange));
+		// A march's page at the muster point: its buttons recall it, reinforce it and send it home.
+		Host.Holds<DeploymentDetail>(d => Sends(d.gameObject, "Recall", d.recallButton, "Reinforce", d.reinforceButton, "SendHome", d.sendHomeButton));
+		// The troop upgrade building's unlock popup: its button unlocks the building.
+		Host.Holds<TroopUngradeBuildingUnLockPopup>(p => Sends(p.gameObject, "OnOKButtonPressed", p.btnOK));
+		// The troop upgrade dialog: a troop's row shows its page, whose button upgrades it.
+		Host.Holds<TroopUpgradeItem>(i => Sends(i.gameObject, "OnTroop", i.btnBG));
+		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton));
+		// The upgrade's wheel: seven places (the last lit on a success) and the sprite repeating the
+		// first, with their labels; the luck of each place short of success.
+		Host.Saves(typeof(TroopPan), "pans", 8);
+		Host.Saves(typeof(TroopPan), "pans_label", 8);
+		Host.Saves(typeof(TroopUpgradeUnLock), "lblLuckys", 6);
+		// A troop's row in the evolution list shows its eight attributes.
+		Host.Saves(typeof(NewTroopAdvItem), "attrSprites", 8);
+		Host.Saves(typeof(NewTroopAdvItem), "lblAttrValue", 8);
+		// The evolution page's troop photo is drawn with its own (masked) material; its buttons keep
+		// the drawn attributes and level the troop up.
+		Host.Holds<NewTroopEvolutionPanel>(p => p.troopPhoto.material = new Material((Shader)null));
+		// Its attribute grid holds a row for each of the eight attributes, and a progress effect for
+		// each pair of them.
+		Host.Holds<NewTroopEvolutionPanel>(p => Parts<NewTroopAttrItem>(p.attriGrid, 8));
+		Host.Saves(typeof(NewTroopEvolutionPanel), "progressEffectList", 4);
+		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn));
+		// The city status's taxes tab: its button changes the tax rate.
+		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 	}
 
 	static void Dragon()
 	{
+		// A dragon's island (the asset "<dragon>_island" the scene switch loads) holds the island
+		// of that dragon.
+		foreach (string dragon in DragonConstants.DRAGONS) Host.RegisterPrefab(dragon.ToLower() + "_island", typeof(DragonIsland));
+		Host.Holds<DragonIsland>(i => i.dragonType = DragonConstants.DRAGONS.Find(d => d.ToLower() + "_island" == i.name));
 		// The keep's skill tab shows a dragon's four common skills.
 		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
+		// The keep's rename, enter-the-keep and training buttons.
+		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
+		// The training caves: the arrows between caves, start, the normal and advanced training
+		// (their modes' buttons), speed-up and unlock; the reward's claim.
+		Host.Holds<DragonQuestDialog>(d => Sends(d.gameObject, "OnNextCave", d.btnCaveNext, "OnPrevCave", d.btnCavePrev, "OnPlayQuest", d.btnStart, "OnSpeedup", d.btnSpeedup,
+			"OnUnlockCave", d.btnUnlockAction, "OnNormalTrain", d.goTrainingModes.transform.Find("normal/train_btn"), "OnAdvancedTrain", d.goTrainingModes.transform.Find("advanced/train_btn")));
+		Host.Holds<DragonQuestRewardDialog>(r => Sends(r.gameObject, "onClameClicked", r.GetRewardBtn.transform));
+		// A locked cave's animator: its break ends by telling the unlock animation it finished.
+		Host.Holds<DragonQuestDialog>(d => d.aniUnlock.gameObject.AddComponent<DragonQuestUnlockCaveAnim>());
+		Host.Holds<DragonQuestDialog>(d => Clips(d.aniUnlock.gameObject.AddComponent<Animation>(), 1f, "AnimFinished", "break"));
+		// The dragon arena: an arena's enter button, the fight list's formation button, its skip
+		// checkbox telling the page, an opponent's fight button, the formation's save, the fight
+		// result's buttons; the six slots of a formation (the player's, an opponent's, the
+		// formation dialog's).
+		Host.Holds<DragonArenaEntryItem>(i => Sends(i.gameObject, "EnterArena", i.sprEnterButton));
+		Host.Holds<DragonArenaFightListPage>(p => Sends(p.gameObject, "OnChangeFormation", p.btnChangeFormation));
+		Host.Holds<DragonArenaFightListPage>(p => p.CbxSkipFight.eventReceiver = p.gameObject);
+		Host.Holds<DragonArenaFightListItem>(i => Sends(i.gameObject, "OnBattle", i.sprBattle));
+		Host.Holds<DragonBattleFormationPage>(p => Sends(p.gameObject, "Save", p.btnSave.transform));
+		Host.Holds<DragonBattleResponseDialog>(d => Sends(d.gameObject, "OnReplay", d.btnReplay.transform, "OnNext", d.lblNext.transform.parent));
+		foreach (string slots in new[] { "texDragons", "texFormationSlots", "texDragonLvBgs", "lblDragonLvs" }) Host.Saves(typeof(DragonArenaFightListPage), slots, 6);
+		Host.Saves(typeof(DragonArenaFightListItem), "dragonList", 6);
+		Host.Saves(typeof(DragonBattleFormationPage), "slots", 6);
+		// The UI camera holds NGUI's camera, which casts the rays of a drag (a dragon dragged into
+		// a formation slot).
+		Host.Holds<MainContainer>(m => m.cam.gameObject.AddComponent<UICamera>());
+		// The Basilica's dialog: its tabs' buttons are its tab panel's navigation, its store tab's
+		// prefab holds the store; the souls' four rings of six slots.
+		Host.Holds<SoulDialog>(d => d.btnListNavigation = d.tabPanel.Navigation);
+		Host.Holds<SoulDialog>(d => d.soulWarePrefab.AddComponent<SoulWareDialog>());
+		Host.Saves(typeof(SoulEquipDialog), "soulCircles", 4);
+		Host.Saves(typeof(SoulEquipCircle), "slots", 6);
+		// A food row's buttons feed, buy, fold it open and go for more.
+		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
+		// The keep's stats tab: the upgrade and the arrows through the levels.
+		Host.Holds<DragonKeepStats>(t => Sends(t.gameObject, "OnClickUpgrade", t.btnUpgrade, "OnClickLeft", t.btnLeft, "OnClickRight", t.btnRight));
+		// The keep's skill rows: a common skill's buy, the arena skill's row, its pop-up's upgrades.
+		Host.Holds<DragonSkillItemBase>(i => Sends(i.gameObject, "BuyUse", i.btnBuy));
+		Host.Holds<DragonPVPSkillItem>(i => Sends(i.gameObject, "OnClickPvpSkill", i));
+		Host.Holds<DragonPVPSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgradeSkill", p.btnUpgrade, "OnClickEnhanceSkill", p.btnEnhance));
+		// The keep's armour slots, and in the armour pack a piece's equip (on the worn one: take
+		// off) and sell.
+		Host.Holds<GearItem>(g => Sends(g.gameObject, "Buy", g.btnBuy));
+		Host.Holds<ArmorPackItem>(i => Sends(i.gameObject, "Equip", i.btnEquip, "Sell", i.btnSell));
+		// A piece's name takes the colour of its rarity, one of five.
+		Host.Saves(typeof(ArmorPackItem), "qualityColor", 5);
+		// The growth forms' dialog shows two forms, each with its icon and name.
+		Host.Saves(typeof(ChooseTransformat), "formatIcons", 2);
+		Host.Saves(typeof(ChooseTransformat), "formatLabel", 2);
 		// A slider (the keep's experience bar) holds its foreground.
 		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
 	}
@@ -111,6 +238,8 @@ public static class PlayerHost
 	{
 		// The main scene's UI root (the chat bars lay out by its width).
 		Host.Holds<MainContainer>(m => m.gameObject.AddComponent<UIRoot>());
+		// The main container's background button is the chrome chat bar's.
+		Host.Holds<MainContainer>(m => m.backgroundButton = m.mainchrome.chatBar.MainContainer.BackgroundButton);
 		// The no-alliance pages' buttons: create, the alliance list, the recommended alliance's join.
 		Host.Holds<NoAlliancePanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "AllianceList", p.btnJoinAlliance, "JoinAlliance", p.btnRecommend, "OnOK", p.btnOK));
 		Host.Holds<NoAllianceNoRecommendPanel>(p => Sends(p.gameObject, "CreateAlliance", p.btnCreateAlliance, "JoinAlliance", p.btnJoinAlliance));
@@ -125,22 +254,65 @@ public static class PlayerHost
 		// The alliance dialog: the info page's rows, the card of a player asking to join.
 		Host.Holds<AllianceInfoListItem>(i => Sends(i.gameObject, "ClickHandler", i.btnBg));
 		Host.Holds<AllianceRequestMemberInfo>(c => Sends(c.gameObject, "Reject", c.rejectButton, "Approve", c.approveButton, "Mabey", c.mabeyButton, "Forward", c.forwardButton));
+		// The alliance info page's sign-in and flag buttons; the sign-in dialog's button and chests.
+		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton));
+		Host.Holds<AllianceSignInDialog>(d => Sends(d.gameObject, "AllianceSignInReward", d.signInBtn, "OnClickChestOne", d.chestTipOne, "OnClickChestTwo", d.chestTipTwo, "OnClickChestThree", d.chestTipThree));
 		// A gift's open and clear (once expired) buttons.
 		Host.Holds<AllianceGiftItem>(i => Sends(i.gameObject, "Open", i.btnOpen, "Clear", i.btnClear));
 		// The alliance list tab's search, the diplomacy choices and their save.
 		Host.Holds<AllianceSearchAllPanel>(p => Sends(p.gameObject, "SearchAlliance", p.lblSearch));
 		Host.Holds<SetDiplomaticPanel>(p => Sends(p.gameObject, "OnFriendly", p.lblFriendly, "OnNeutral", p.lblNeutral, "OnHottile", p.lblHottile, "OnSave", p.lblSave));
-		// The alliance wall's send button, on while its text field holds text.
+		// The alliance wall's and the chat's send buttons, on while their text field holds text.
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
-		Host.Holds<AllianceWallTabPanel>(w => { CheckInput check = w.gameObject.AddComponent<CheckInput>(); check.imageButton = w.btnSend; check.inputs = new[] { w.txtInput }; });
+		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
+		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
+		// The chat player card's buttons tell the card which was pressed.
+		Host.Holds<ChatPlayerDetails>(c => Sends(c.gameObject, "OnButtonClicked", c.ViewAllianceButton, "OnButtonClicked", c.PrivateChatButton,
+			"OnButtonClicked", c.SendMessageButton, "OnButtonClicked", c.ReportAbuseButton, "OnButtonClicked", c.MuteButton));
+		// The block list's edit, cancel and delete buttons; a row's check box checks it.
+		Host.Holds<BlockListDialog>(d => Sends(d.gameObject, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton, "OnDeleteSelectButtonPressed", d.DeleteButton));
+		Host.Holds<BlockListItem>(i => { i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActive"; });
+		// The mail list's buttons; a row opens its mail.
+		Host.Holds<MessageListDialog>(d => Sends(d.gameObject, "OnComposeButtonPressed", d.ComposeButton, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
+			"OnDeleteSelectButtonPressed", d.DeleteButton, "OnDeleteAllPressed", d.DeleteAllButton, "OnMarkAsReadButtonPressed", d.MarkButton));
+		Host.Holds<MessageListItem>(i => Sends(i.gameObject, "OpenDetails", i.bgButton));
+		// A report's table, its title and its armies are laid out; the army prefab holds an army.
+		Host.Holds<ReportTitle>(t => t.gameObject.AddComponent<ReportLayout>());
+		Host.Holds<ReportTable>(t => t.gameObject.AddComponent<ReportLayout>());
+		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
+		// Founding the alliance base: the tile's create button, the requirements' create button.
+		Host.Holds<AllianceBaseCreateStepFirst>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
+		Host.Holds<AllianceBaseCreateStepSecond>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
+		// The alliance base's scene (an asset bundle) holds its home view; a building's model is
+		// set as it loads (the building prefab leaves it empty).
+		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));
+		Host.NotSaved(typeof(CityBuilding), "mainBuilding");
+		// A donation row's button, and its count list (a popup list shows its choice in its label)
+		// showing its first count.
+		Host.Holds<AlliaceDonateListItem>(i => Sends(i.gameObject, "OnClickDonate", i.donateButton.transform));
+		Host.Saves(typeof(UIPopupList), "textLabel", typeof(UILabel));
+		Host.Holds<AlliaceDonateListItem>(i => i.popupList.selection = "x1");
+		// The alliance research dialog's research tab is its research pages (list and detail): the
+		// list's row template is a research row, the detail scrolls and researches by its button.
+		Host.Holds<AllianceResearchPanel>(p => { p.ConquestListPrefab = p.researchSwapPanel; p.researchSwapPanel.AddComponent<AllianceResearchSwappanel>(); });
+		Host.Saves(typeof(AllianceResearchListPanel), "itemTemplate", typeof(AllianceResearchListItem));
+		Host.Holds<AllianceResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AllianceResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton));
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 	}
 
 	static void World()
 	{
-		// The world boss info's ten rank rows.
+		// The world boss info's ten rank rows and its enter and buff buttons; the world boss scene
+		// (its home) and its main panel (with its header), that panel's attack and speed-up buttons
+		// and its board's five rank rows.
 		Host.Saves(typeof(WorldBossInfoPanel), "rankItems", 10);
+		Host.Holds<WorldBossInfoPanel>(p => Sends(p.gameObject, "OnEnter", p.imageBtnEnter, "IncreaseBuffer", p.btnBuyBuff));
+		Host.RegisterPrefab("Scenes/WorldBoss/WorldBoss", typeof(WorldBossHome));
+		Host.Saves(typeof(WorldBossMainBoardsPanel), "rankItemList", 5);
+		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/WorldBoss/WorldBossMainPanel", typeof(WorldBossMainDialog), typeof(WorldBossHeader));
+		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
 		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
 			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
@@ -149,6 +321,27 @@ public static class PlayerHost
 		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "OnClickEditButton", c.btnEdit, "OnClickQuitEditButton", c.btnQuitEdit, "OnClickSubmitButton", c.btnDone));
 		Host.Holds<BookmarkItem>(i => Sends(i.gameObject, "OnClickDelete", i.btnDelete, "OnClickDetail", i.btnDetail));
 		Host.Holds<BookmarkItem>(i => i.checkDelete.eventReceiver = i.gameObject);
+		// A march's troop row shows its advancement badge (level and quality) as a part of its own.
+		Host.Holds<TroopUnitListItem>(i => Group(i.transform, "advBadge", i.troopAdvLv, i.troopAdvSprite));
+		// A march line's army (on the map, at the world boss) has twelve places for soldiers.
+		Host.Holds<MarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
+		Host.Holds<WorldBossMarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
+		// The field boss panel's go-to button.
+		Host.Holds<FieldBossPanel>(p => Sends(p.gameObject, "GotoMap", p.UIButtonGO.transform));
+		// The AvA leaderboard's go button (its label the button's part), detail and reward buttons.
+		Host.Holds<AvALeaderboardDialog>(d => Group(d.transform, "goButton", d.LABEL_GO2AVA));
+		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent));
+		// The AvA troops' detail page (it scrolls, its advanced attributes' list is a part of its
+		// own, its slider has a thumb) assigns a troop; the assignment's reinforce button (its label
+		// the button's part).
+		Host.Holds<AvATroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AvATroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
+		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
+		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "OnAssignTroop", d.assignButton));
+		Host.Holds<AvATroopReinforce>(r => Group(r.transform, "reinforceButton", r.assignLabel));
+		Host.Holds<AvATroopReinforce>(r => Sends(r.gameObject, "OnReinforce", r.assignLabel.transform.parent));
+		// The march dialog's back, next and march buttons.
+		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}
 
 	static void Commerce()
@@ -240,6 +433,42 @@ public static class PlayerHost
 
 	static void Player()
 	{
+		// The sign-in form's box that skips the tutorial is saved unchecked.
+		Host.Holds<SignInView>(v => v.skipFTECheckbox.startsChecked = false);
+		// The general dialog's tabs are general tab buttons (with the assign tab's counter).
+		Host.Saves(typeof(TabButtonList), "tabButtonTemplate", typeof(TabGeneralImageButton));
+		// A draw row's buy button, the free row's ten-draw button.
+		Host.Holds<GachaListItem>(i => Sends(i.gameObject, "ClickBuy", i.buyButton));
+		Host.Holds<GachaFreeListItem>(i => Sends(i.gameObject, "OnFreeClick", i.buyTenButton));
+		// The general dialog's tab buttons press themselves; a general's icon and a general list
+		// row take clicks; the list's back, sort and confirm buttons; an assigned general's dismiss.
+		Host.Holds<TabImageButton>(b => Sends(b.gameObject, "SetPress", b));
+		Host.Holds<UpgradeGeneralSlot>(s => Sends(s.gameObject, "ClickGeneral", s));
+		Host.Holds<GeneralListItem>(i => Sends(i.gameObject, "Click", i.ui_bg, "OnClickPopGeneral", i.ui_icon));
+		Host.Holds<GeneralList>(l => Sends(l.gameObject, "OnClickBack", l.btBack, "OnClickSort", l.btSort, "OnClickConfirm", l.btConfirm));
+		Host.Holds<AssignGeneralItem>(i => Sends(i.gameObject, "OnDismissClicked", i.dismissBtn));
+		// An assign slot shows its general's skills, three rows.
+		Host.Saves(typeof(AssignGeneralItem), "propertygroup", 3);
+		// The general dialog's background blurs (its material's shader).
+		Host.Holds<GeneralDialog>(d => d.generalBG.material = new Material(Shader.Find("ZSL/SimpleBlurShader")));
+		// The draw result page's back button.
+		Host.Holds<RecruitGeneralResultPage>(p => Sends(p.gameObject, "Back", p.BackButton));
+		// The recruit page makes its draw rows from its templates when the gacha list comes.
+		Host.NotSaved(typeof(RecruitGeneralPage), "time_1_item", "time_10_item", "free_item");
+		// The main resource carries the timer the general dialog's ad summary ticks on.
+		Host.Holds<MainContainer>(m => m.gameObject.AddComponent<TimerInvoke>());
+		// A slot's ground holds no construction animation until the city adds one (a quest's go-to
+		// looks for an empty slot).
+		Host.NotSaved(typeof(BuildingSlot), "ani");
+		// The go-to's guidance mask makes its squares.
+		Host.NotSaved(typeof(GuidanceMaskTaskFill), "Square");
+		// The profile's rename buttons and its level-up rewards box; the rename dialog's buttons.
+		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OnRenamePlayer", d.renamePlayer, "OnRenameCity", d.renameCity, "OpenRewardsList", d.levelUpRewards));
+		Host.Holds<GeneralRenameDialog>(d => Sends(d.gameObject, "OnUseOrBuyAndUseButtonPressed", d.btnUse, "OnUseOrBuyAndUseButtonPressed", d.btnBuyAndUse, "OnCancelButtonPressed", d.btnCancel));
+		// The quests panel makes its summary and details pages from prefabs.
+		Host.SavesPrefab(typeof(QuestsPanel), "QuestsSummary", "QuestDetails");
+		// A quest's details scroll.
+		Host.Holds<QuestDetails>(d => d.gameObject.AddComponent<ScrollView>());
 	}
 
 	// The Loading scene is gone, the city view shows, and the main chrome and the scene switch

@@ -52,9 +52,13 @@ namespace StandInServer
 		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>>();
 		int? m_RequestEndAt;
 		bool m_HasAllianceBase;
-		readonly Dictionary<int, List<int>> m_Blocked = new Dictionary<int, List<int>> { { 1, new List<int>() }, { 2, new List<int>() } };
+		int m_BaseX, m_BaseY;
+		public const int BASE_MIGHT = 1000;
+		// The players the player blocked, by kind (1 chat, 2 mail), with when (Unix seconds).
+		readonly Dictionary<int, Dictionary<int, int>> m_Blocked = new Dictionary<int, Dictionary<int, int>> { { 1, new Dictionary<int, int>() }, { 2, new Dictionary<int, int>() } };
 		int m_SignInCounter;
 		long m_SignedInAt;
+		int m_SignInClaimed;
 		readonly List<uint> m_Relics = new List<uint> { 1, 2, 3 };
 		GrottoExplore m_Explore;
 		uint m_ExploredTimes;
@@ -163,9 +167,7 @@ namespace StandInServer
 				{ "gift_level", GIFT_LEVELS.ToDictionary(l => l.Key.ToString(), l => (object)l.Value) } } } });
 			Routes["api/alliance_bases/details"] = AllianceBaseDetails;
 			Routes["api/alliance_bases/build_alliance_base"] = BuildAllianceBase;
-			Routes["api/v8.3/chat_rotators/*"] = request => Reply.Json(new Dictionary<string, object> { { "chat_rotators", new[] {
-				new Dictionary<string, object> { { "title", "Welcome" }, { "img_file", "welcome" }, { "detail", "Welcome to the realm." },
-					{ "destination", "none" }, { "roll_seconds", 10 }, { "sort", 1 }, { "active", 1 }, { "urgent", 0 } } } } });
+			Routes["api/v8.3/chat_rotators/*"] = request => Reply.Json(new Dictionary<string, object> { { "chat_rotators", CHAT_ROTATORS } });
 
 			JsonRoutes["chat_join"] = ChatJoin;
 			JsonRoutes["chat_message"] = ChatMessage;
@@ -192,6 +194,10 @@ namespace StandInServer
 				diff.store.Add(new ManifestItem { name = GIFT_ITEM, icon = GIFT_ITEM, type = "chest", player_level = 1, usable = true, visible = true });
 				diff.store.Add(new ManifestItem { name = "RelicTicket", icon = "RelicTicket", type = "general", player_level = 1, usable = false, visible = true });
 			});
+			// The login names the player's gang (the chat rotator loads for a named one) and turns
+			// the alliance bases on; the post-login tells the version of the chat rotator's banners.
+			AddToStartAnswer("api/login", login => { login["gangster"] = "Player"; login["alliance_base_switch"] = true; });
+			AddToStartAnswer("api/player/post_login", postLogin => postLogin["chat_rotator_cachebreaker"] = CHAT_ROTATORS_VERSION);
 			// A player in an alliance logs in with it.
 			PlayerParts.Add(player => {
 				lock (m_AllianceLock) {
@@ -202,6 +208,29 @@ namespace StandInServer
 			});
 		}
 
+
+		// Adds to the top of an answer of the start (the login's, the post-login's), past what the
+		// part lists hold.
+		void AddToStartAnswer(string route, Action<Dictionary<string, object>> part)
+		{
+			HttpHandler answer = Routes[route];
+			Routes[route] = request => {
+				Reply reply = answer(request);
+				if (reply.Status != 200) return reply;
+				Dictionary<string, object> body = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(System.Text.Encoding.UTF8.GetString(reply.Body));
+				part(body);
+				return Reply.Json(body);
+			};
+		}
+
+		// The chat rotator's banners and their version: a welcome, and the alliances' (which takes
+		// the player to them).
+		const string CHAT_ROTATORS_VERSION = "1";
+		static readonly object[] CHAT_ROTATORS = {
+			new Dictionary<string, object> { { "title", "Welcome" }, { "img_file", "welcome" }, { "detail", "Welcome to the realm." },
+				{ "destination", "none" }, { "roll_seconds", 10 }, { "sort", 1 }, { "active", 1 }, { "urgent", 0 } },
+			new Dictionary<string, object> { { "title", "Alliances" }, { "img_file", "alliance" }, { "detail", "Join an alliance." },
+				{ "destination", "alliance" }, { "roll_seconds", 10 }, { "sort", 2 }, { "active", 1 }, { "urgent", 0 } } };
 
 		// ---- the alliance ----
 
@@ -526,7 +555,8 @@ namespace StandInServer
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "status", true }, { "result", AllianceBaseJson() } });
 		}
 
-		// Only the alliance's overlord founds its base, once.
+		// Only the alliance's overlord founds its base, once, on a tile, with the alliance's might
+		// the base's table asks (alliancebase_creat).
 		Reply BuildAllianceBase(Request request)
 		{
 			lock (m_AllianceLock) {
@@ -534,13 +564,18 @@ namespace StandInServer
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "Only the overlord can found the alliance base." } });
 				if (m_HasAllianceBase)
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance already has a base." } });
+				if ((long)AllianceJson(PlayersAlliance())["might"] < BASE_MIGHT)
+					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance is too weak for a base." } });
 				m_HasAllianceBase = true;
+				int.TryParse(request.Param("x"), out m_BaseX);
+				int.TryParse(request.Param("y"), out m_BaseY);
 			}
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "status", true }, { "result", AllianceBaseJson() } });
 		}
 
 		// ---- block list ----
 
+		// block_player: the lists (GET); players of the realm blocked (POST) or unblocked (DELETE).
 		Reply BlockPlayer(Request request)
 		{
 			lock (m_AllianceLock) {
@@ -548,12 +583,13 @@ namespace StandInServer
 				if (int.TryParse(request.Param("block_type"), out kind) && m_Blocked.ContainsKey(kind)) {
 					foreach (string id in (request.Param("player_ids") ?? string.Empty).Split(new[] { '|', ',', '-' }, StringSplitOptions.RemoveEmptyEntries)) {
 						int playerId = int.Parse(id);
+						if (!PLAYER_NAMES.ContainsKey(playerId) || playerId == PLAYER_ID) return Reply.Error(404, "no such player");
 						m_Blocked[kind].Remove(playerId);
-						if (request.Method == "POST") m_Blocked[kind].Add(playerId);
+						if (request.Method == "POST") m_Blocked[kind][playerId] = Now();
 					}
 				}
-				Func<int, object> list = k => m_Blocked[k].Select(playerId => new Dictionary<string, object> {
-					{ "id", playerId }, { "name", playerId == LEADER_ID ? LEADER_NAME : "Player " + playerId }, { "block_time", "2020-01-05" } }).ToList();
+				Func<int, object> list = k => m_Blocked[k].Select(b => new Dictionary<string, object> {
+					{ "id", b.Key }, { "name", PLAYER_NAMES[b.Key] }, { "block_time", b.Value.ToString() } }).ToList();
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "chat_list", list(1) }, { "message_list", list(2) } } } });
 			}
 		}
@@ -570,25 +606,66 @@ namespace StandInServer
 				{ "to_player_id", id.ToString() }, { "to_player_alliance_name", id == LEADER_ID ? ALLIANCE_NAME : string.Empty } } } });
 		}
 
-		// A room is joined at once: the realm's, or the alliance's or the AvA battle's when the
-		// request names one.
-		void ChatJoin(SocketSession session, JObject message)
+		// The public rooms' recent messages by room ("realm_1", "realm_1:alliance_2"): the realm's
+		// holds what two of its players said before the player came.
+		readonly Dictionary<string, List<JObject>> m_ChatRooms = new Dictionary<string, List<JObject>> { { "realm_" + REALM_ID, new List<JObject> {
+			OthersMessage(LEADER_ID, "Welcome to the realm.", 120), OthersMessage(NEWCOMER_ID, "Anyone trading wood?", 60) } } };
+
+		// A message another player's client sent to the realm some seconds ago, signed by it (the
+		// leader as Alliance One's overlord).
+		static JObject OthersMessage(int playerId, string text, int ago)
 		{
-			JObject data = (JObject)message["data"];
+			JObject message = new JObject {
+				{ "message", text }, { "message_signature", playerId + "-" + (Now() - ago) }, { "time", (Now() - ago).ToString() }, { "realm_id", REALM_ID.ToString() },
+				{ "player_id", playerId.ToString() }, { "sender_name", PLAYER_NAMES[playerId] }, { "sender_level", "5" }, { "sender_might", PLAYER_MIGHT[playerId] } };
+			if (playerId == LEADER_ID) {
+				message["sender_allianceID"] = ALLIANCE_ID.ToString();
+				message["sender_alliance_name"] = ALLIANCE_NAME;
+				message["sender_alliance_role"] = "overlord";
+			}
+			return message;
+		}
+
+		// The room a request names: the realm's, or the alliance's or the AvA battle's in it.
+		static string ChatRoom(JObject data)
+		{
 			string room = "realm_" + (string)data["realm_id"];
 			if (data["alliance_id"] != null)
 				room += ":alliance_" + (string)data["alliance_id"];
 			if (data["ava_copy_id"] != null)
 				room += ":ava_" + (string)data["ava_copy_id"] + "_" + (string)data["ava_copy_index"];
+			return room;
+		}
+
+		// A room is joined at once (an alliance's by its members only), and its messages past the
+		// timestamp the client names follow.
+		void ChatJoin(SocketSession session, JObject message)
+		{
+			JObject data = (JObject)message["data"];
+			int allianceId;
+			lock (m_AllianceLock)
+				if (data["alliance_id"] != null && (!int.TryParse((string)data["alliance_id"], out allianceId) || allianceId != m_PlayerAlliance)) return;
+			string room = ChatRoom(data);
 			session.SendJson("chat_join", new Dictionary<string, object> { { "room", room } });
+			long after;
+			if (!long.TryParse((string)data["timestamp"], out after)) after = -1;
+			List<JObject> said;
+			lock (m_ChatRooms) said = m_ChatRooms.ContainsKey(room) ? m_ChatRooms[room].Where(m => long.Parse((string)m["time"]) > after).ToList() : new List<JObject>();
+			foreach (JObject past in said) session.SendJson("chat_message", past);
 		}
 
 		// A message goes to every player on the socket, the sender included (whose client takes
-		// the echo as sent), without the sender's login token.
+		// the echo as sent), without the sender's login token; a public room keeps it.
 		void ChatMessage(SocketSession session, JObject message)
 		{
 			JObject data = (JObject)message["data"];
 			data.Remove("login_token");
+			if (data["to_player_id"] == null)
+				lock (m_ChatRooms) {
+					string room = ChatRoom(data);
+					if (!m_ChatRooms.ContainsKey(room)) m_ChatRooms[room] = new List<JObject>();
+					m_ChatRooms[room].Add(data);
+				}
 			foreach (SocketSession other in Sessions)
 				if (other.Logined || other == session) other.SendJson((string)message["type"], data);
 		}
@@ -618,20 +695,29 @@ namespace StandInServer
 				{ "report_notifications", mails }, { "category", "all" }, { "message_ids", new Dictionary<string, object> { { "max_msg_id", 2 }, { "max_sys_msg_id", 0 } } } } } });
 		}
 
+		// messages.json: a mail to a player of the realm by name, or to the player's alliance.
 		Reply SendMail(Request request)
 		{
 			string to = request.Param("player_name");
-			if (request.Param("alliance_id") == null && to != LEADER_NAME && to != APPLICANT_NAME && to != "Player")
-				return Reply.Error(404, "no player named " + to);
+			string allianceId = request.Param("alliance_id");
+			if (allianceId == null && string.IsNullOrEmpty(to))
+				return Reply.Error(422, "The mail needs a recipient.");
+			lock (m_AllianceLock)
+				if (allianceId != null ? allianceId != m_PlayerAlliance.ToString() : !PLAYER_NAMES.ContainsValue(to))
+					return Reply.Error(404, "no player named " + to);
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "result", new Dictionary<string, object> {
 				{ "message_ids", new Dictionary<string, object> { { "max_msg_id", 2 }, { "max_sys_msg_id", 0 } } } } } });
 		}
 
 		// ---- daily sign-in ----
 
+		// The alliance's sign-ins today that open each chest (the step counts of the client's
+		// alliance_sign_in_reward table); a claimed chest is its bit (1, 2, 4) in claimed.
+		static readonly uint[] SIGN_IN_STEPS = { 1, 2, 3 };
+
 		SignInState SignInInfoNow()
 		{
-			return new SignInState { sign_in_at = (ulong)m_SignedInAt, sign_in_counter = (uint)m_SignInCounter, claimed = 0 };
+			return new SignInState { sign_in_at = (ulong)m_SignedInAt, sign_in_counter = (uint)m_SignInCounter, claimed = (uint)m_SignInClaimed };
 		}
 
 		void SignInInfo(SocketSession session, ProtobufFrame frame)
@@ -639,30 +725,47 @@ namespace StandInServer
 			lock (m_AllianceLock) session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(SignInInfoNow()));
 		}
 
-		// One sign-in a day; the reward is one gift chest.
+		// The reward goes to the player's items; the reply holds it and what the player holds of it.
+		void Reward(SignInReply reply, int chests)
+		{
+			lock (m_CommerceLock) {
+				int held;
+				PlayerItems.TryGetValue(GIFT_ITEM, out held);
+				PlayerItems[GIFT_ITEM] = held + chests;
+				reply.reward.Add(new ItemCount { item = GIFT_ITEM, quantity = (ulong)chests });
+				reply.player_items.Add(new ItemCount { item = GIFT_ITEM, quantity = (ulong)(held + chests) });
+			}
+		}
+
+		// A member signs in once a day, for a gift chest; it counts toward the alliance's chests.
 		void SignIn(SocketSession session, ProtobufFrame frame)
 		{
 			SignInReply reply = new SignInReply();
 			lock (m_AllianceLock) {
-				if (DateTimeOffset.FromUnixTimeSeconds(m_SignedInAt).UtcDateTime.Date != DateTime.UtcNow.Date) {
+				if (InAlliance && DateTimeOffset.FromUnixTimeSeconds(m_SignedInAt).UtcDateTime.Date != DateTime.UtcNow.Date) {
 					m_SignInCounter++;
 					m_SignedInAt = Now();
-					reply.reward.Add(new ItemCount { item = "AllianceGiftChest", quantity = 1 });
+					Reward(reply, 1);
 				}
 				reply.sign_in_info = SignInInfoNow();
 			}
 			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 		}
 
+		// A chest opened by the day's sign-ins and not yet claimed gives as many gift chests as its
+		// place (1 to 3); any other claim gets nothing.
 		void SignInClaim(SocketSession session, ProtobufFrame frame)
 		{
 			ClaimRequest claim = Serializer.Deserialize<ClaimRequest>(new MemoryStream(frame.Payload));
 			SignInReply reply = new SignInReply();
 			lock (m_AllianceLock) {
+				int step = Array.IndexOf(SIGN_IN_STEPS, claim.claim_for);
+				if (InAlliance && step >= 0 && m_SignInCounter >= claim.claim_for && (m_SignInClaimed & 1 << step) == 0) {
+					m_SignInClaimed |= 1 << step;
+					Reward(reply, step + 1);
+				}
 				reply.sign_in_info = SignInInfoNow();
-				reply.sign_in_info.claimed = claim.claim_for;
 			}
-			reply.reward.Add(new ItemCount { item = "AllianceGiftChest", quantity = claim.claim_for });
 			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 		}
 
@@ -737,10 +840,9 @@ namespace StandInServer
 		int m_GiftPoints;
 		readonly Dictionary<string, long> m_BaseResources = new Dictionary<string, long> { { "food", 1000 }, { "wood", 1000 }, { "stone", 1000 }, { "ore", 1000 }, { "gold", 1000 } };
 		readonly Dictionary<string, int> m_BaseItems = new Dictionary<string, int>();
-		readonly List<Dictionary<string, object>> m_BaseBuildings = new List<Dictionary<string, object>> {
-			new Dictionary<string, object> { { "id", 1 }, { "slot", 1 }, { "type", "ScienceCenter" }, { "level", 1 }, { "location", "alliancebase" } },
-			new Dictionary<string, object> { { "id", 2 }, { "slot", 2 }, { "type", "Grotto" }, { "level", 1 }, { "location", "alliancebase" } },
-			new Dictionary<string, object> { { "id", 3 }, { "slot", 3 }, { "type", "Shop" }, { "level", 1 }, { "location", "alliancebase" } } };
+		// The base's buildings, each at level 1 in a slot of its own once founded.
+		readonly List<Dictionary<string, object>> m_BaseBuildings = new[] { "Fortress", "Shop", "ScienceCenter", "Warehouse", "Hospital", "Grotto" }.Select((type, slot) =>
+			new Dictionary<string, object> { { "id", slot + 1 }, { "slot", slot }, { "type", type }, { "level", 1 }, { "location", "alliance_base" } }).ToList();
 		readonly Dictionary<string, int> m_BaseResearch = new Dictionary<string, int>();
 		readonly List<Dictionary<string, object>> m_BaseJobs = new List<Dictionary<string, object>>();
 		readonly List<Dictionary<string, object>> m_BaseLog = new List<Dictionary<string, object>>();
@@ -837,6 +939,8 @@ namespace StandInServer
 
 		// ---- the alliance base ----
 
+		// The base's jobs whose time is up are done, each told to the players on the socket
+		// (finish_alliance_job).
 		void FinishBaseJobs()
 		{
 			foreach (Dictionary<string, object> job in m_BaseJobs.Where(j => (int)j["run_at"] <= Now()).ToList()) {
@@ -845,7 +949,16 @@ namespace StandInServer
 					m_BaseBuildings.Find(b => (string)b["type"] == (string)job["building_type"])["level"] = job["level"];
 				else
 					m_BaseResearch[(string)job["alliance_research_type"]] = (int)job["level"];
+				TellBaseJob("finish_alliance_job", job);
 			}
+		}
+
+		// A base job started or done, with the base after it, to the players on the socket.
+		void TellBaseJob(string what, Dictionary<string, object> job)
+		{
+			Dictionary<string, object> told = new Dictionary<string, object> { { "job_id", job["id"] }, { "details", AllianceBaseJson() } };
+			foreach (SocketSession session in Sessions)
+				if (session.Logined) session.SendJson(what, told);
 		}
 
 		// A building or research goes up a level: one job of each queue at a time, the members of
@@ -867,7 +980,7 @@ namespace StandInServer
 				foreach (string r in BASE_RESOURCES) m_BaseResources[r] -= BASE_LEVEL_COST * level;
 				Dictionary<string, object> job = new Dictionary<string, object> {
 					{ "id", m_NextBaseJob++ }, { "queue", queue }, { "level", level }, { "duration", BASE_LEVEL_SECONDS * level },
-					{ "run_at", Now() + BASE_LEVEL_SECONDS * level } };
+					{ "run_at", Now() + BASE_LEVEL_SECONDS * level }, { "location", "alliance_base" } };
 				if (building) {
 					job["building_type"] = type;
 					job["slot"] = target["slot"];
@@ -877,6 +990,8 @@ namespace StandInServer
 				}
 				m_BaseJobs.Add(job);
 				LogBase(building ? "upgrade_building" : "upgrade_research", level, type);
+				TellBaseJob("create_alliance_job", job);
+				new System.Threading.Timer(state => { lock (m_AllianceLock) FinishBaseJobs(); }, null, (BASE_LEVEL_SECONDS * level + 1) * 1000, System.Threading.Timeout.Infinite);
 				return Reply.Json(new Dictionary<string, object> { { "status", true }, { "job_id", job["id"] }, { "details", AllianceBaseJson() }, { "result", AllianceBaseJson() } });
 			}
 		}
@@ -1048,7 +1163,7 @@ namespace StandInServer
 			if (!int.TryParse(request.Param("player_id"), out playerId)) return Reply.Error(422, "no player");
 			lock (m_AllianceLock) {
 				bool blocked = !m_Blocked[2].Remove(playerId);
-				if (blocked) m_Blocked[2].Add(playerId);
+				if (blocked) m_Blocked[2][playerId] = Now();
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "blocked", blocked } } } });
 			}
 		}
