@@ -413,6 +413,8 @@ public static class PlayerHost
 		Host.Holds<ArenaStoreDetailItem>(i => Sends(i.gameObject, "OnBuy", i.transform.Find("BuyButton")));
 		// The ruby mines' buttons (claim, or buy a mine not bought).
 		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton));
+		// A shop list (the quick shop's) makes its rows from a shop row.
+		Host.Saves(typeof(ShopList), "itemTemplate", typeof(ShopListItem));
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 	}

@@ -23,6 +23,9 @@ namespace StandInServer
 		public const string SPEEDUP_5M = "SpeedUp5m";
 		public const string CHEST_ITEM = "BronzeChest";
 		public const string MINIGAME_TICKET = "MiniGameTicket";
+		// A day's food production boost (a quarter more), sold with the production boosts.
+		public const string FOOD_BOOST = "FoodBoost";
+		public const int BOOST_SECONDS = 86400;
 		// The food a food pack brings to the city.
 		public const int FOOD_PACK_FOOD = 1000;
 		// The items of the items manifest (the speed-ups are the core routes'): name, type, the shop
@@ -32,6 +35,7 @@ namespace StandInServer
 			new object[] { SPEEDUP_5M, "Items::Types::SpeedUp", "speedup", 5 },
 			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 500 },
 			new object[] { MINIGAME_TICKET, "Items::Types::DoNothing", null, 0 },
+			new object[] { FOOD_BOOST, "Items::Types::ResourceBoost", "production", 20 },
 		};
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
 		// The shop's items and their price in rubies.
@@ -57,6 +61,8 @@ namespace StandInServer
 
 		readonly object m_CommerceLock = new object();
 		public readonly Dictionary<string, int> PlayerItems = new Dictionary<string, int> { { FOOD_ITEM, 1 } };
+		// The player's boosts running: what each boosts and when it ends.
+		public readonly Dictionary<string, long> Boosts = new Dictionary<string, long>();
 		// The ruby mines: mine 0 bought for ever, the others not bought.
 		long m_MineCooldown;
 		int m_TreasureStatus = 0;
@@ -139,6 +145,7 @@ namespace StandInServer
 			PlayerParts.Add(player => {
 				lock (m_CommerceLock) {
 					player["items"] = new Dictionary<string, int>(PlayerItems);
+					player["boosts"] = new Dictionary<string, long>(Boosts);
 					player["daily_activity_status"] = DailyTasks();
 				}
 				player["installed_timestamp"] = INSTALLED_AT;
@@ -318,6 +325,9 @@ namespace StandInServer
 				string name = (string)item[0], tab = (string)item[2];
 				if (SPEEDUP_SECONDS.ContainsKey(name)) continue;
 				ManifestItem entry = new ManifestItem { name = name, icon = name, type = (string)item[1], price = (int)item[3], sale_price = (int)item[3], player_level = 1, buyable = tab != null, usable = true, visible = true };
+				// A resource pack names the resource it brings and how much.
+				if (name == FOOD_ITEM) entry.ext_args = new ItemArgs { target = "food", value = FOOD_PACK_FOOD };
+				if (name == FOOD_BOOST) entry.ext_args = new ItemArgs { target = "food", value = 25, value_type = "by_percent", duration = BOOST_SECONDS };
 				if (name == CHEST_ITEM)
 					foreach (KeyValuePair<string, int> held in CHEST_CONTENTS) entry.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
 				diff.store.Add(entry);
@@ -330,6 +340,7 @@ namespace StandInServer
 		{
 			Dictionary<string, object> player = City.PlayerJson();
 			player["items"] = new Dictionary<string, int>(PlayerItems);
+			player["boosts"] = new Dictionary<string, long>(Boosts);
 			return player;
 		}
 
@@ -375,13 +386,25 @@ namespace StandInServer
 				string refusal;
 				if (!Buy(item, Math.Max(1, IntParam(request, "quantity")), out refusal)) return Refused(refusal);
 				if (request.Param("job_id") != null) return UseSpeedUp(request, item, Math.Max(1, IntParam(request, "use_quantity")));
-				Add(PlayerItems, item, -Math.Max(1, IntParam(request, "use_quantity")));
+				int used = Math.Max(1, IntParam(request, "use_quantity"));
+				Add(PlayerItems, item, -used);
+				Apply(item, used);
 				return ItemReply();
 			}
 		}
 
-		// DELETE player_items/<name>.json uses quantity of an item the player holds: a food pack
-		// brings its food to the city.
+		// What items used do: a food pack brings its food to the city, a boost runs (longer).
+		void Apply(string item, int quantity)
+		{
+			if (item == FOOD_ITEM)
+				lock (City.Lock) City.Resources["food"] += FOOD_PACK_FOOD * quantity;
+			if (item == FOOD_BOOST) {
+				long end;
+				Boosts["food"] = Math.Max(Now(), Boosts.TryGetValue("food", out end) ? end : 0) + BOOST_SECONDS * quantity;
+			}
+		}
+
+		// DELETE player_items/<name>.json uses quantity of an item the player holds.
 		Reply UseItem(Request request)
 		{
 			if (request.Method != "DELETE" || !request.Path.EndsWith(".json")) return Refused("no such request");
@@ -393,11 +416,9 @@ namespace StandInServer
 				if (!PlayerItems.TryGetValue(item, out held) || held < quantity) return Refused("not enough items");
 				if (request.Param("job_id") != null) return UseSpeedUp(request, item, quantity);
 				PlayerItems[item] = held - quantity;
+				Apply(item, quantity);
 				Dictionary<string, object> used = new Dictionary<string, object> { { "player", PlayerWithItems() } };
-				lock (City.Lock) {
-					if (item == FOOD_ITEM) City.Resources["food"] += FOOD_PACK_FOOD * quantity;
-					used["cities"] = new[] { City.Json() };
-				}
+				lock (City.Lock) used["cities"] = new[] { City.Json() };
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", used["player"] }, { "item_response", used } } } });
 			}
 		}
@@ -1180,6 +1201,12 @@ namespace StandInServer
 
 	// The ruby mines and the troop arena's ranks of the manifest, with the field numbers of the
 	// client's ProtoManifest.
+	// A boost's duration, with the field number of the client's ProtoItemsManifest.
+	public partial class ItemArgs
+	{
+		[ProtoMember(5)] public int duration;
+	}
+
 	public partial class ManifestReply
 	{
 		[ProtoMember(26)] public List<bool> ruby_mine_switch = new List<bool>();

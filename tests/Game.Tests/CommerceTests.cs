@@ -529,4 +529,24 @@ public class CommerceTests : GameTest
 		Wait("paymentDialog");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 48: the chrome's resource bar opens the city status; on its boosts tab the food boost's
+	// row lists the food boost, which the player buys and uses: it runs a day, on its row (back on
+	// the list) and on the chrome's bar.
+	[Fact]
+	public void FoodBoostIsBoughtAndRunsADay()
+	{
+		Chrome.SendMessage("OnResource");
+		Wait("cityStatusDialog");
+		CityStatusDialog status = Open<CityStatusDialog>();
+		Press(status.TopTabPanel.Navigation.GetButtonAt(2));
+		BuffinfoListItem food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
+		Press(food.bgButton);
+		Press(Row<ShopListItem>(status.Buffs.buffinfoDetails.tableView, r => ((ShopItemVO)r.Data).name == GameServer.FOOD_BOOST).buyAndUseButton);
+		Until(() => Player.rubies == 100 - GameServer.SHOP_ITEMS[GameServer.FOOD_BOOST] && Chrome.btnResource.target.spriteName == "button_userinfo_buff", "the boost did not run");
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog").GoBackButton);
+		food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
+		Until(() => food.progressBar.gameObject.activeSelf && food.progressLabel.text.StartsWith("23h 59m"), "the boost's time is not shown: " + food.progressLabel.text);
+		Assert.Empty(Host.Exceptions);
+	}
 }
