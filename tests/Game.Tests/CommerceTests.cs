@@ -549,4 +549,23 @@ public class CommerceTests : GameTest
 		Until(() => food.progressBar.gameObject.activeSelf && food.progressLabel.text.StartsWith("23h 59m"), "the boost's time is not shown: " + food.progressLabel.text);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 57: the chrome's growth event shows the experience the player's levels gained and its
+	// reward (half of it, past the first tier, up to the most); the retention reward, open from
+	// the day after the install, is claimed from the chrome (two food packs) and leaves it.
+	[Fact]
+	public void GrowthEventShowsItsRewardAndTheRetentionRewardIsClaimed()
+	{
+		Chrome.SendMessage("ExpBackActivityClicked");
+		Wait("expBackActivity");
+		ExpBackActivityPanel growth = Open<ExpBackActivityPanel>();
+		Until(() => growth.rewardExpValue.text == (GameServer.GROWTH_REWARD_MAX / 2).ToString(), "no growth reward: " + growth.rewardExpValue.text);
+		PressClose("expBackActivity");
+		Until(() => Chrome.retention.activeSelf, "no retention reward on the chrome");
+		Chrome.SendMessage("ClickRetention");
+		Wait("retention_dialog");
+		Press(Open<RetentionDialog>().btnClaim);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + GameServer.RETENTION_FOOD && !IsOpen("retention_dialog") && !Chrome.retention.activeSelf, "the retention reward was not claimed");
+		Assert.Empty(Host.Exceptions);
+	}
 }
