@@ -115,6 +115,7 @@ namespace StandInServer
 		public const int RETENTION_FOOD = 2;
 		bool m_RetentionClaimed;
 		public const int RUBY_MINE_PACK = 100;
+		public const int FLAPPY_GAMES = 3;
 		static readonly int ARENA_END_AT = Now() + 7 * 86400;
 		int m_DrawCount;
 		int m_WheelKeys;
@@ -283,7 +284,8 @@ namespace StandInServer
 		static readonly int INSTALLED_AT = Now() - 2 * 86400;
 
 		// What the post-login says of the events: the ruby mines, the troop arena's season, the prize
-		// draw, wheel and link game, the festival sale and the retention reward still to claim.
+		// draw, wheel and link game, the flappy dragon, the festival sale and the retention reward still
+		// to claim.
 		void EventsAtLogin(Dictionary<string, object> result)
 		{
 			lock (m_CommerceLock) {
@@ -297,6 +299,9 @@ namespace StandInServer
 					{ "id", LINK_GAME_ID }, { "name", "linkgame" }, { "end", DateTimeOffset.FromUnixTimeSeconds(Now() + 86400).UtcDateTime },
 					{ "tokens_cost", 1 }, { "rubies_cost", LINK_GAME_RUBIES }, { "refresh_rubies_cost", LINK_GAME_RUBIES }, { "free_refresh_interval", 86400 },
 				};
+				// The flappy dragon's games left today.
+				result["flappy_dragon"] = true;
+				result["remain_count"] = FLAPPY_GAMES;
 				result["festival_sales"] = new[] { new Dictionary<string, object> {
 					{ "id", 1 }, { "type", "sale" }, { "title", "festival.title" }, { "desc", "festival.desc" }, { "skin_type", "xmas" }, { "ani_type", "snow" },
 					{ "end_time", Now() + 86400 }, { "items", new[] { FOOD_ITEM, SPEEDUP_5M } },

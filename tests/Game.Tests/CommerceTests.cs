@@ -568,4 +568,18 @@ public class CommerceTests : GameTest
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + GameServer.RETENTION_FOOD && !IsOpen("retention_dialog") && !Chrome.retention.activeSelf, "the retention reward was not claimed");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 58: the chrome's flappy dragon (its games left today come with the login): a player in
+	// no alliance is asked to join one, and the prompt's button leads to the alliances. The game's
+	// own dialog, FLAPPY_DRAGON_DIALOG, has no mediator or content in the tree (README).
+	[Fact]
+	public void FlappyDragonAsksAPlayerInNoAllianceToJoinOne()
+	{
+		Until(() => Chrome.FlappyButton.activeSelf, "no flappy dragon on the chrome");
+		Chrome.SendMessage("OnFlappyClicked");
+		Wait(ConfirmationMediator.DIALOG_ID);
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Wait("noAlliancePanel");
+		Assert.Empty(Host.Exceptions);
+	}
 }
