@@ -413,6 +413,8 @@ public static class PlayerHost
 		Host.Holds<ArenaStoreDetailItem>(i => Sends(i.gameObject, "OnBuy", i.transform.Find("BuyButton")));
 		// The ruby mines' buttons (claim, or buy a mine not bought).
 		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton));
+		// A jump-to card is tapped.
+		Host.Holds<JumpToListItem>(i => Sends(i.gameObject, "JumpTo", i));
 		// The retention reward's claim button.
 		Host.Holds<RetentionDialog>(d => Sends(d.gameObject, "OnClaim", d.btnClaim));
 		// A shop list (the quick shop's) makes its rows from a shop row.

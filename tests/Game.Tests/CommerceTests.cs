@@ -582,4 +582,20 @@ public class CommerceTests : GameTest
 		Wait("noAlliancePanel");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Job 70: the altar's exchange page lists where its stones are won (the jump-to pop-up); the
+	// world boss's card leads to the running world boss.
+	[Fact]
+	public void AltarStonesJumpToTheWorldBoss()
+	{
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("Altar").slot);
+		Wait("sanctuary_dialog");
+		SanctuaryDialog altar = Open<SanctuaryDialog>();
+		Press(altar.tabPanel.Navigation.GetButtonAt(3));
+		altar.exchange.SendMessage("Obtain");
+		Wait("jumpto_dialog");
+		Press(Open<JumpToDialog>().grid.GetComponentInChildren<JumpToListItem>());
+		Wait("WorldBossInfoDialog");
+		Assert.Empty(Host.Exceptions);
+	}
 }
