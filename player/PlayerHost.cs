@@ -472,18 +472,35 @@ public static class PlayerHost
 		// stand-in) answers the manager by message.
 		Host.Holds<MainContainer>(m => { m.transform.Find("StoreKitManager").gameObject.AddComponent<StoreKitManager>(); m.transform.Find("StoreKitListener").gameObject.AddComponent<StoreKitListener>(); });
 		Host.JavaClass("com.privetor.doamobile.Payment", (method, args) => StoreKitPayment.Answer(method, args, (callback, message) => GameObject.Find("StoreKitManager").SendMessage(callback, message)));
-		// The prize draw's (and the wheel's) nine prize slots, Item1 to Item9; the wheel's chest has
-		// three key slots.
-		Host.Holds<MinigameDialog>(d => Children<MinigameItem>(d.itemG, "Item", 9));
+		// The prize draw's (and the wheel's) nine prize slots, Item1 to Item9, and its animation; the
+		// wheel's chest has three key slots.
+		Host.Holds<MinigameDialog>(d => { Children<MinigameItem>(d.itemG.transform, "Item", 9); d.gameObject.AddComponent<MinigameAnimation>(); });
 		Host.Saves(typeof(WheelGame), "chestKeys", 3);
+		// The link game's eight boxes, Item0 to Item7, its animation, and its main button (play, then
+		// open all).
+		Host.Holds<LinkGameDialog>(d => { Children<LinkGameItem>(d.transform, "Item", 8, 0); d.gameObject.AddComponent<LinkgameAnimation>(); Sends(d.gameObject, "ShowAllLinkGameReward", d.transform.Find("PlayButton")); });
 		// The purchase event's day row (its four reward slots, its claim and more buttons) in a
 		// scroll view.
 		Host.Holds<OfferEventDialog>(d => { d.rowItemPrefab.AddComponent<OfferEventRowItem>(); Under(d.table, "ScrollView/Panel"); d.transform.Find("ScrollView").gameObject.AddComponent<ScrollView>(); });
-		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
-		// The leaderboard's page has its help button.
+		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table.transform, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
+		// The leaderboard's page has its help button; a leaderboard type and a past tournament are
+		// chosen by their rows.
 		Host.Holds<LeaderBoardMightPage>(p => p.gameObject.AddComponent<HelpButtonManager>());
-		// The point event's tier chests: three.
+		Host.Holds<LeaderBoardTypeListItem>(i => Sends(i.gameObject, "ClickItem", i));
+		Host.Holds<LeaderBoardResultsListItem>(i => Sends(i.gameObject, "ClickItem", i));
+		// The point event's tier chests (three), its donate button, and the donation's three rows
+		// (hidden, each count at 0) and button.
 		Host.Saves(typeof(FiveRewardScoreGroup), "rewardScores", 3);
+		Host.Holds<FivePanel>(p => Sends(p.gameObject, "OnDonateCilck", p.transform.Find("DonateButton")));
+		Host.Saves(typeof(FiveDonatePanel), "fiveDonateItems", 3);
+		Host.StartInactive(typeof(FiveDonatePanel), "fiveDonateItems");
+		Host.Holds<FiveDonateItem>(i => { i.inputText.useLabelTextAtStart = true; i.inputText.label.text = "0"; });
+		Host.Holds<FiveDonatePanel>(p => Sends(p.gameObject, "OnDonateCilck", p.donateButton));
+		// A dummy-item event's row opens it; a trade-in row shows three materials, its claim and
+		// speed-up buttons.
+		Host.Holds<DummyItemEventEntry>(e => Sends(e.gameObject, "OnClickItem", e));
+		Host.Saves(typeof(DummyItemEventCom), "materials", 3);
+		Host.Holds<DummyItemEventCom>(c => Sends(c.gameObject, "OnClickClaim", c.btnClaim, "OnClickSpeed", c.speedButton));
 		// The dummy-item rank page's five prize slots; it makes its own rank row.
 		Host.Saves(typeof(DummyItemRankPage), "items", 5);
 		Host.NotSaved(typeof(DummyItemRankPage), "selfRankItem");
@@ -498,6 +515,32 @@ public static class PlayerHost
 		Host.Holds<PaymentOfferItem>(r => Sends(r.gameObject, "OnBuy", r.transform.Find("BuyButton"), "OnMore", r.transform.Find("MoreButton")));
 		// A daily sale row's buy and use buttons.
 		Host.Holds<DailySaleListItem>(r => Sends(r.gameObject, "BuyItem", r.buyImageBtn, "UseItem", r.useImageBtn));
+		// The claim buttons of the daily login, a seven-day sign-in day, a daily task, the daily
+		// treasure and a countdown chest.
+		Host.Holds<DailyLoginPanel>(p => Sends(p.gameObject, "OnClaim", p.btnClaim));
+		Host.Holds<SevenLoginRewardItem>(d => Sends(d.gameObject, "GetCurrentDailyReward", d.receiveButton));
+		Host.Holds<DailyActiveRewardListItem>(r => Sends(r.gameObject, "OnClaim", r.btnClaim));
+		Host.Holds<DailyTreasurePanel>(p => Sends(p.gameObject, "OnClaim", p.claimBtn));
+		Host.Holds<CountdownGiftChest>(c => Sends(c.gameObject, "OpenChest", c.btnOpen));
+		// A scroll bar (the item details' list) holds its background and foreground.
+		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
+		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
+		// The info bar's event rows (details, go to) and version rows (details); the server merge's
+		// agree and disagree buttons.
+		Host.Holds<InfoBarEventItem>(r => Sends(r.gameObject, "OpenDetails", r.btnMore, "Goto", r.btnGoTo));
+		Host.Holds<InfoBarVersionItem>(r => Sends(r.gameObject, "OpenDetails", r.btnDetail));
+		Host.Holds<ServerMergeDialog>(d => Sends(d.gameObject, "JoinNewRealm", d.transform.Find("AgreeButton"), "DonnotJoinNewRealm", d.transform.Find("DisagreeButton")));
+		// The troop arena's rival rows (battle) and store rows (buy).
+		Host.Holds<ArenaFightListItem>(i => Sends(i.gameObject, "ClickBattleButtonHandler", i.battleButton));
+		Host.Holds<ArenaStoreDetailItem>(i => Sends(i.gameObject, "OnBuy", i.transform.Find("BuyButton")));
+		// The ruby mines' buttons (claim, or buy a mine not bought).
+		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton));
+		// A jump-to card is tapped.
+		Host.Holds<JumpToListItem>(i => Sends(i.gameObject, "JumpTo", i));
+		// The retention reward's claim button.
+		Host.Holds<RetentionDialog>(d => Sends(d.gameObject, "OnClaim", d.btnClaim));
+		// A shop list (the quick shop's) makes its rows from a shop row.
+		Host.Saves(typeof(ShopList), "itemTemplate", typeof(ShopListItem));
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 	}
@@ -508,10 +551,11 @@ public static class PlayerHost
 		part.transform.parent = part.transform.parent.Find(path);
 	}
 
-	// Children of an object named prefix1, prefix2, ..., each holding a T.
-	static void Children<T>(GameObject parent, string prefix, int count) where T : Component
+	// Children of an object named prefix1, prefix2, ... (or from another first number), each
+	// holding a T.
+	static void Children<T>(Component parent, string prefix, int count, int first = 1) where T : Component
 	{
-		for (int i = 1; i <= count; i++)
+		for (int i = first; i < first + count; i++)
 			parent.transform.Find(prefix + i).gameObject.AddComponent<T>();
 	}
 
