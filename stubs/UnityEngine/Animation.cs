@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll): animation, particles and audio components.
-// Legacy Animation plays its clips in game time: transform curves are applied, animation events
-// are sent to the object, and a clip stops at its end. The others hold their state only.
+// Legacy Animation plays its clips in game time (its default clip when its object becomes active):
+// transform curves are applied, animation events are sent to the object, and a clip stops at its end. The others hold their state only.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -71,6 +71,14 @@ namespace UnityEngine {
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 		readonly Queue<string> m_Queued = new Queue<string>();
 		public AnimationClip clip { get; set; }
+		// As Unity's: the default clip plays when the object becomes active.
+		public bool playAutomatically { get; set; } = true;
+		bool m_AutoPlayed;
+		internal void AutoPlay() {
+			bool active = enabled && gameObject != null && gameObject.activeInHierarchy;
+			if (active && !m_AutoPlayed && playAutomatically && clip != null) Play();
+			m_AutoPlayed = active;
+		}
 		public bool isPlaying { get { foreach (AnimationState s in m_States) if (s.m_Playing) return true; return false; } }
 		public AnimationState this[string name] { get { return State(name, false); } }
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }

@@ -76,6 +76,7 @@ namespace UnityEngine {
 			foreach (Transform t in go.transform.AllInTree())
 				foreach (Component c in t.m_GameObject.m_Components.ToArray())
 					if (c is MonoBehaviour) Refresh((MonoBehaviour)c);
+					else if (c is Animation) ((Animation)c).AutoPlay();
 		}
 
 		// ---- destroy ----
