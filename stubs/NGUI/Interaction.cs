@@ -93,6 +93,11 @@ public class UIButtonColor : MonoBehaviour
 		get { if (mTweenTarget == null) mTweenTarget = gameObject; return mTweenTarget; }
 		set { mTweenTarget = value; }
 	}
+
+	// As NGUI's Init: the widget of the tween target, whose colour the button changes.
+	protected UIWidget mWidget;
+
+	void Awake() { mWidget = tweenTarget.GetComponent<UIWidget>(); }
 }
 
 public class UIButton : UIButtonColor
