@@ -65,15 +65,26 @@ public static class PlayerHost
 		}
 	}
 
-	// An animation's clips of a length, each ending with an event.
-	static void Clips(Animation animation, float length, string endEvent, params string[] names)
+	// A new object named so between a prefab part and its parent (the part's own parent in the prefab).
+	static GameObject Parent(Component part, string name)
 	{
+		GameObject parent = new GameObject(name);
+		parent.transform.parent = part.transform.parent;
+		part.transform.parent = parent.transform;
+		return parent;
+	}
+
+	// An animation's clips of a length, each ending with an event; the last one.
+	static AnimationClip Clips(Animation animation, float length, string endEvent, params string[] names)
+	{
+		AnimationClip clip = null;
 		foreach (string name in names)
 		{
-			AnimationClip clip = new AnimationClip { name = name };
+			clip = new AnimationClip { name = name };
 			clip.AddEvent(new AnimationEvent { time = length, functionName = endEvent });
 			animation.AddClip(clip, name);
 		}
+		return clip;
 	}
 
 	static void City()
@@ -176,6 +187,14 @@ public static class PlayerHost
 		// The profile's rename buttons and its level-up rewards box; the rename dialog's buttons.
 		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OnRenamePlayer", d.renamePlayer, "OnRenameCity", d.renameCity, "OpenRewardsList", d.levelUpRewards));
 		Host.Holds<GeneralRenameDialog>(d => Sends(d.gameObject, "OnUseOrBuyAndUseButtonPressed", d.btnUse, "OnUseOrBuyAndUseButtonPressed", d.btnBuyAndUse, "OnCancelButtonPressed", d.btnCancel));
+		// A dialog's close button is drawn (the guidance tells an interface object by its widgets).
+		Host.Holds<BasicDialog>(d => d.CloseButton.AddComponent<UISprite>());
+		// The chrome's quests button (its label's parent) opens the quests.
+		Host.Holds<Mainchrome>(c => Sends(c.gameObject, "OpenQuests", Parent(c.footer.lBtnQuest, "btnQuest")));
+		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
+		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
+		// The chrome's quest avatar opens the quests.
+		Host.Holds<ChromeQuest>(q => Sends(q.gameObject, "OnQuestClick", q.AvatarTexture));
 		// The quests panel makes its summary and details pages from prefabs.
 		Host.SavesPrefab(typeof(QuestsPanel), "QuestsSummary", "QuestDetails");
 		// A quest's details scroll.

@@ -195,7 +195,7 @@ public class TutorialTests : PlayerPartTest
 	{
 		Host.Exceptions.Clear();
 		Storyboard storyboard = MainContainer.Instance.Storyboard;
-		for (int i = 0; i < 40 && !listener.HasHeard("fteComplete"); i++)
+		for (int i = 0; i < 120 && !listener.HasHeard("fteComplete"); i++)
 		{
 			GuidanceFrame frame = MainContainer.Instance.GuidanceFrame;
 			if (storyboard != null && storyboard.gameObject.activeInHierarchy)
