@@ -63,6 +63,19 @@ public class TableView : ScrollView
 		dragPanel.movingHandler += OnPanelMoved;
 	}
 
+	/// <summary>
+	/// A table first shown loads its rows from the data source it has by then (a page built hidden
+	/// and shown later, a source given after the owner's first reload).
+	/// </summary>
+	protected override void Start()
+	{
+		base.Start();
+		if (numOfRows != null && itemForRowAtIndexPath != null && rows.Count == 0)
+		{
+			ReloadData();
+		}
+	}
+
 	private bool Vertical
 	{
 		get { return arrangement == Arrangement.Vertical; }
@@ -122,6 +135,8 @@ public class TableView : ScrollView
 				IListItem item = stack.Pop();
 				if ((item as Component) != null)
 				{
+					// Shown again before the data source fills it, as a new row is.
+					item.Visible = true;
 					return item;
 				}
 			}
@@ -147,14 +162,18 @@ public class TableView : ScrollView
 	}
 
 	/// <summary>
-	/// Asks the data source again: every row on show goes back for reuse, then the rows inside the
-	/// clip area are fetched and laid out.
+	/// Asks the data source again: every row on show goes back for reuse (in order, so that a row
+	/// comes back for the index it showed), then the rows inside the clip area are fetched and laid
+	/// out.
 	/// </summary>
 	public void ReloadData()
 	{
-		foreach (IListItem item in rows.Values)
+		// Last row first, so that each row on show comes back for the same index.
+		List<int> shown = new List<int>(rows.Keys);
+		shown.Sort();
+		for (int i = shown.Count - 1; i >= 0; i--)
 		{
-			Recycle(item);
+			Recycle(rows[shown[i]]);
 		}
 		rows.Clear();
 

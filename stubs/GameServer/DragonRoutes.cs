@@ -36,8 +36,16 @@ namespace StandInServer
 		// The water dragon's egg, which hatches it.
 		public const string WATER_DRAGON_EGG = "WaterDragonEgg";
 		public const int SKILL_MAX_LEVEL = 10;
+		// The book that raises a dragon's skills, and the experience of one (a level's worth).
+		public const string SKILL_BOOK = "DragonSkillUpgrade";
+		public const int SKILL_BOOK_EXP = 100;
+		// The item that changes a dragon's growth form, from this level on.
+		public const string TRANSFORM_ITEM = "DragonTransform";
+		public const int TRANSFORM_LEVEL = 4;
 		public const int CAVE_FREE_PLAYS = 5;
 		public const string ARENA_PRIZE = "BeginnerChestOne";
+		// The skill experience a fight gives each dragon that fought.
+		public const int ARENA_SKILL_EXP = 10;
 
 		// One lock for the whole dragon state; the routes run on the thread pool.
 		readonly object m_Dragons = new object();
@@ -46,13 +54,16 @@ namespace StandInServer
 		// today; dragon id -> skill levels by position (0: locked). The great dragon has
 		// grown to level 8 (what the arena takes), short of its next, gated level; the water dragon
 		// is an egg.
-		public readonly Dictionary<int, int> DragonExp = new Dictionary<int, int> { { 1, 690 }, { 2, 0 } };
+		public readonly Dictionary<int, int> DragonExp = new Dictionary<int, int> { { 1, 600 }, { 2, 0 } };
 		public readonly Dictionary<int, int> DragonLevel = new Dictionary<int, int> { { 1, 8 }, { 2, 1 } };
 		public readonly Dictionary<int, int> DragonFeed = new Dictionary<int, int> { { 1, 20 }, { 2, 1 } };
 		public readonly Dictionary<int, int> DragonFeedBoughtTime = new Dictionary<int, int>();
 		public readonly Dictionary<int, int[]> DragonSkills = new Dictionary<int, int[]> { { 1, new[] { 1, 0, 0, 0 } } };
 		public readonly Dictionary<int, int[]> DragonSkillExp = new Dictionary<int, int[]> { { 1, new int[4] } };
-		public int CaveTrainSeconds = 60;
+		// dragon id -> the growth form the player chose (else its level's).
+		public readonly Dictionary<int, int> DragonForms = new Dictionary<int, int>();
+		// A training lasts a few seconds.
+		public const int CaveTrainSeconds = 3;
 		public string DragonFormation = "1,,,,,";
 
 		// The foods: id, name, experience a food, and the price from each purchase of the day on
@@ -63,7 +74,6 @@ namespace StandInServer
 		public readonly List<Dictionary<string, object>> DragonCaves = new List<Dictionary<string, object>>();
 		public readonly Dictionary<string, object> DragonArena = new Dictionary<string, object>();
 		public readonly List<Dictionary<string, object>> DragonArenaEnemies = new List<Dictionary<string, object>>();
-		long m_JobId = 100;
 
 		// The souls: slot -> soul, soul -> held, and the pieces. A soul is its type << 16 | level.
 		public readonly Dictionary<uint, uint> SoulSlots = new Dictionary<uint, uint> { { 0, 1 } };
@@ -72,14 +82,18 @@ namespace StandInServer
 
 		partial void AddDragonRoutes()
 		{
-			object[] unlocks = { null, "ruby", 50, "ruby", 100, "level", 10, "level", 20 };
-			for (int id = 1; id <= 5; id++)
+			// Cave 2 opens at level 10 (which the player has), cave 3 at level 40, cave 4 is bought
+			// in the store, cave 5 opens for 50 rubies.
+			object[] unlocks = { null, "level", 10, "level", 40, "ruby_purchase", 0, "ruby", 50 };
+			for (int id = 1; id <= 5; id++) {
+				string category = id == 1 ? string.Empty : (string)unlocks[2 * id - 3];
+				int number = id == 1 ? 0 : (int)unlocks[2 * id - 2];
 				DragonCaves.Add(new Dictionary<string, object> {
-					{ "cave_id", id }, { "cave_status", id == 1 ? 1 : 0 }, { "play_count", 0 }, { "dragon", string.Empty },
+					{ "cave_id", id }, { "cave_status", id == 1 || category == "level" && number <= PLAYER_LEVEL ? 1 : 0 }, { "play_count", 0 }, { "dragon", string.Empty },
 					{ "gain_exp", 0 }, { "transform", 0 }, { "gain_res", new Dictionary<string, object> { { "name", "food" }, { "count", 1000 * id } } },
-					{ "completed_quest_rewards", new List<object>() },
-					{ "unlock_category", id == 1 ? string.Empty : (string)unlocks[2 * id - 3] }, { "unlock_number", id == 1 ? 0 : (int)unlocks[2 * id - 2] },
+					{ "unlock_category", category }, { "unlock_number", number },
 				});
+			}
 			int now = Now();
 			DragonArena["id"] = 1;
 			DragonArena["end_at"] = now + 7 * 24 * 3600;
@@ -87,9 +101,10 @@ namespace StandInServer
 			DragonArena["desc"] = "Three fights a day";
 			DragonArena["best_rewards"] = new Dictionary<string, int> { { ARENA_PRIZE, 1 } };
 			DragonArena["times"] = 3;
-			DragonArena["fight_info"] = new Dictionary<string, int> { { "win", 0 }, { "lose", 0 }, { "left_time", 3 } };
-			DragonArena["rank"] = 0;
-			DragonArena["point"] = 0;
+			// The player has fought once, and lost: last of four.
+			DragonArena["fight_info"] = new Dictionary<string, int> { { "win", 0 }, { "lose", 1 }, { "left_time", 3 } };
+			DragonArena["rank"] = 4;
+			DragonArena["point"] = 1;
 			DragonArena["chain"] = 0;
 			DragonArena["win_streak"] = 0;
 			DragonArena["rubies_needed"] = 0;
@@ -110,14 +125,17 @@ namespace StandInServer
 			PostLoginParts.Add(DragonPostLogin);
 			ManifestParts.Add(DragonManifest);
 			ItemsParts.Add(DragonItems);
+			// The player holds an upgrade item and the water dragon's egg (the commerce routes keep
+			// the items).
 			PlayerItems[DRAGON_UPGRADE_ITEM] = 1;
 			PlayerItems[WATER_DRAGON_EGG] = 1;
+			PlayerItems[SKILL_BOOK] = 1;
+			PlayerItems[TRANSFORM_ITEM] = 1;
 			Routes["api/player_items/" + WATER_DRAGON_EGG + ".json"] = HatchEgg;
+			Routes["api/player_items/" + TRANSFORM_ITEM + ".json"] = ChangeForm;
 			Routes["api/dragon/buy_feed/*"] = BuyFeed;
 			Routes["api/dragon/feed/*"] = Feed;
 			Routes["api/dragon/upgrade/*"] = UpgradeDragon;
-			Routes["api/dragon/dragon_skill_unlock/*"] = UnlockSkill;
-			Routes["api/dragon_arenas/dragon_skill_upgrade"] = UpgradeSkill;
 			Routes["api/dragon_arenas/add_dragon_skill_exp.json"] = AddSkillExp;
 			Routes["api/dragon_formation.json"] = KeepFormation;
 			// Armour requests share the cities/ prefix with the city's own routes, which keep the rest.
@@ -165,8 +183,8 @@ namespace StandInServer
 		}
 
 		// The dragons' part of the manifest: the foods, the levels of each dragon (what a level
-		// gives, the experience it takes, the item of a gated level), which dragons and eggs are
-		// open, the skills' values and the training caves' costs.
+		// gives, the experience it takes, the item of a gated level), the keeps, which dragons and
+		// eggs are open, the skills' values and the training caves' costs.
 		void DragonManifest(ManifestReply manifest)
 		{
 			manifest.dragon_feeds = "id,min_level,max_level,exp,times_price,name,buyable\n"
@@ -177,6 +195,10 @@ namespace StandInServer
 					levels.Append(string.Join(",", (dragon - 1) * DRAGON_MAX_LEVEL + level, level, level % GATE_EVERY == 0 ? DRAGON_UPGRADE_ITEM : string.Empty,
 						LevelNeed(level), 100 * level, 10 * level, 10 * level, 10 * level, 1, 10, 10 * level, 100 * level, dragon, DragonForm(level), 1)).Append('\n');
 			manifest.dragon_levels = levels.ToString();
+			manifest.dragon_train = new ManifestDragonTrain { unlock_cave2_level = 10, unlock_cave3_level = 40, unlock_cave5_resource_type = "ruby", unlock_cave5_resource_number = 50, dragon_train_times = CAVE_FREE_PLAYS };
+			for (int level = 1; level <= DRAGON_MAX_LEVEL; level++) manifest.dragon_train.dragon_train_consume.Add(TrainConsume(level));
+			// The keeps: each city has them and nobody builds them.
+			foreach (string keep in new[] { "DragonKeep", "WaterDragonKeep" }) manifest.buildings.Add(ManifestBuilding(keep, "city", false, 1));
 			manifest.switchs.Add(DragonSwitch("dragons", "GreatDragon", "WaterDragon"));
 			manifest.switchs.Add(DragonSwitch("obtain_dragon_egg", "WaterDragon"));
 			for (int dragon = 1; dragon < DragonTypes.Length; dragon++) {
@@ -193,9 +215,15 @@ namespace StandInServer
 			return values;
 		}
 
-		// The dragons' items: the upgrade item of the gated levels and the water dragon's egg.
+		// The dragons' items: the upgrade item of the gated levels, the water dragon's egg, the skill
+		// book and the growth form's item.
 		static void DragonItems(ItemsManifestDiff diff)
 		{
+			diff.store.Add(new ManifestItem { name = SKILL_BOOK, icon = SKILL_BOOK.ToLower(), type = "Items::Types::DragonSkillUpgrade", player_level = 1, visible = true });
+			ManifestItem transform = new ManifestItem { name = TRANSFORM_ITEM, icon = TRANSFORM_ITEM.ToLower(), type = "Items::Types::DragonTransform", player_level = 1, usable = true, visible = true,
+				requirements = new ManifestItemRequirements() };
+			foreach (string dragon in DragonTypes.Skip(1)) transform.requirements.dragon_levels.Add(new ManifestPair { key = dragon, value = TRANSFORM_LEVEL });
+			diff.store.Add(transform);
 			diff.store.Add(new ManifestItem { name = DRAGON_UPGRADE_ITEM, icon = DRAGON_UPGRADE_ITEM.ToLower(), type = "Items::Types::DragonUpgrade", player_level = 1, visible = true });
 			diff.store.Add(new ManifestItem { name = WATER_DRAGON_EGG, icon = "waterdragonegg", type = "Items::Types::DragonEgg", player_level = 1, usable = true, visible = true,
 				ext_args = new ItemArgs { dragon_type = "WaterDragon" } });
@@ -239,7 +267,7 @@ namespace StandInServer
 		{
 			return DragonLevel.OrderBy(kv => kv.Key).Select(kv => new Dictionary<string, object> {
 				{ "type", DragonTypes[kv.Key] }, { "level", kv.Value }, { "life", 100 * kv.Value }, { "maximum_life", 100 * kv.Value },
-				{ "recovery_rate", 3600 }, { "is_in_city", true }, { "is_in_defense", false }, { "transform", DragonForm(kv.Value) }, { "name", DragonTypes[kv.Key] },
+				{ "recovery_rate", 3600 }, { "is_in_city", true }, { "is_in_defense", false }, { "transform", DragonForms.ContainsKey(kv.Key) ? DragonForms[kv.Key] : DragonForm(kv.Value) }, { "name", DragonTypes[kv.Key] },
 				{ "armors", ArmorKinds.ToDictionary(k => k, k => DragonArmorWorn.ContainsKey(WornKey(DragonTypes[kv.Key], k)) ? DragonArmorWorn[WornKey(DragonTypes[kv.Key], k)] : null) },
 			}).ToList();
 		}
@@ -311,14 +339,8 @@ namespace StandInServer
 				if (!DragonLevel.ContainsKey(dragon)) return Reply.Error(404, "no such dragon");
 				int level = DragonLevel[dragon];
 				if (level >= DRAGON_MAX_LEVEL || DragonExp[dragon] < LevelNeed(level + 1)) return Reply.Error(422, "not enough experience");
-				var items = new Dictionary<string, int>();
-				if (!FedLevel(level + 1)) {
-					lock (m_CommerceLock) {
-						int held;
-						if (!PlayerItems.TryGetValue(DRAGON_UPGRADE_ITEM, out held) || held < 1) return Reply.Error(422, "no " + DRAGON_UPGRADE_ITEM);
-						items[DRAGON_UPGRADE_ITEM] = PlayerItems[DRAGON_UPGRADE_ITEM] = held - 1;
-					}
-				}
+				Dictionary<string, int> items = TakeItems(DRAGON_UPGRADE_ITEM, FedLevel(level + 1) ? 0 : 1);
+				if (items == null) return Reply.Error(422, "no " + DRAGON_UPGRADE_ITEM);
 				DragonExp[dragon] -= LevelNeed(level + 1);
 				DragonLevel[dragon] = level + 1;
 				return DragonResult(DragonReply(new Dictionary<string, object> { { "items", items } }));
@@ -331,21 +353,36 @@ namespace StandInServer
 		{
 			if (request.Method != "DELETE") return Refused("no such request");
 			lock (m_Dragons) {
-				lock (m_CommerceLock) {
-					int held;
-					if (!PlayerItems.TryGetValue(WATER_DRAGON_EGG, out held) || held < 1 || DragonLevel[2] > 1) return Refused("no egg to hatch");
-					PlayerItems[WATER_DRAGON_EGG] = held - 1;
-				}
+				if (DragonLevel[2] > 1 || TakeItems(WATER_DRAGON_EGG, 1) == null) return Refused("no egg to hatch");
 				DragonLevel[2] = 2;
 				DragonExp[2] = 0;
 				SkillsOf(2);
-				Dictionary<string, object> city;
-				lock (City.Lock) city = City.Json();
-				city["all_dragons"] = CityDragons();
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-					{ "player", PlayerWithItems() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
-				} } });
+				return ItemsAndCity();
 			}
+		}
+
+		// The growth form's item turns a grown dragon to the form asked.
+		Reply ChangeForm(Request request)
+		{
+			int dragon = DragonId(request.Param("dragon_type")), form;
+			lock (m_Dragons) {
+				if (request.Method != "DELETE" || !DragonLevel.ContainsKey(dragon) || DragonLevel[dragon] < TRANSFORM_LEVEL
+					|| !int.TryParse(request.Param("dragon_transform"), out form) || form < 0 || form > 1 || TakeItems(TRANSFORM_ITEM, 1) == null)
+					return Refused("cannot change the form");
+				DragonForms[dragon] = form;
+				return ItemsAndCity();
+			}
+		}
+
+		// An item's reply: the player with the items, and the city with the dragons.
+		Reply ItemsAndCity()
+		{
+			Dictionary<string, object> city;
+			lock (City.Lock) city = City.Json();
+			city["all_dragons"] = CityDragons();
+			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+				{ "player", PlayerWithItems() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
+			} } });
 		}
 
 		Dictionary<string, object> DragonReply(Dictionary<string, object> result)
@@ -364,51 +401,42 @@ namespace StandInServer
 			return DragonSkills[dragon];
 		}
 
-		// A locked skill (level 0) opens at level 1.
-		Reply UnlockSkill(Request request)
+		// The player's items, less n of one (null when the player holds fewer).
+		Dictionary<string, int> TakeItems(string item, int n)
 		{
-			int dragon = int.Parse(DragonSegments(request).Last());
-			int position;
-			lock (m_Dragons) {
-				if (dragon < 1 || dragon >= DragonTypes.Length || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4)
-					return Reply.Error(422, "no such skill");
-				int[] skills = SkillsOf(dragon);
-				if (skills[position - 1] == 0) skills[position - 1] = 1;
-				return DragonResult(new Dictionary<string, object> { { "items", new Dictionary<string, int>() }, { "dragon_skill", new Dictionary<int, int[]> { { dragon, skills } } } });
+			lock (m_CommerceLock) {
+				int held;
+				PlayerItems.TryGetValue(item, out held);
+				if (held < n) return null;
+				if (n > 0) PlayerItems[item] = held - n;
+				return new Dictionary<string, int>(PlayerItems);
 			}
 		}
 
-		// An unlocked skill below the top level goes up one level.
-		Reply UpgradeSkill(Request request)
+		// A skill of a dragon takes experience, a level for each SKILL_BOOK_EXP, up to the
+		// dragon's level.
+		void RaiseSkill(int dragon, int position, int exp)
 		{
-			int dragon = DragonId(request.Param("dragon_id"));
-			int position;
-			lock (m_Dragons) {
-				if (dragon < 1 || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4)
-					return DragonResult(new Dictionary<string, object>(), false);
-				int[] skills = SkillsOf(dragon);
-				int level = skills[position - 1];
-				if (level < 1 || level >= SKILL_MAX_LEVEL) return DragonResult(new Dictionary<string, object>(), false);
-				skills[position - 1] = level + 1;
-				return DragonResult(new Dictionary<string, object> { { "position", position.ToString() }, { "skill_level", level + 1 }, { "items", new Dictionary<string, int>() } });
+			int[] skills = SkillsOf(dragon), exps = DragonSkillExp[dragon];
+			exps[position - 1] += exp;
+			while (exps[position - 1] >= SKILL_BOOK_EXP && skills[position - 1] < Math.Min(SKILL_MAX_LEVEL, DragonLevel[dragon])) {
+				exps[position - 1] -= SKILL_BOOK_EXP;
+				skills[position - 1]++;
 			}
 		}
 
-		// Arena skill experience: 10 a book, 100 a level.
+		// A skill's experience: a skill book each (SKILL_BOOK_EXP, what a level takes).
 		Reply AddSkillExp(Request request)
 		{
 			int dragon = DragonId(request.Param("dragon_id"));
 			int quantity, position;
 			lock (m_Dragons) {
-				if (dragon < 1 || !int.TryParse(request.Param("quantity"), out quantity) || !int.TryParse(request.Param("position"), out position) || position < 1 || position > 4 || quantity < 1)
+				Dictionary<string, int> items = null;
+				if (dragon < 1 || !DragonLevel.ContainsKey(dragon) || !int.TryParse(request.Param("quantity"), out quantity) || !int.TryParse(request.Param("position"), out position)
+					|| position < 1 || position > 4 || quantity < 1 || (items = TakeItems(SKILL_BOOK, quantity)) == null)
 					return DragonResult(new Dictionary<string, object>(), false);
-				int[] skills = SkillsOf(dragon), exps = DragonSkillExp[dragon];
-				exps[position - 1] += 10 * quantity;
-				while (exps[position - 1] >= 100 && skills[position - 1] < SKILL_MAX_LEVEL) {
-					exps[position - 1] -= 100;
-					skills[position - 1]++;
-				}
-				return DragonResult(new Dictionary<string, object> { { "position", position }, { "skill_level", skills[position - 1] }, { "skill_exp", exps[position - 1] }, { "items", new Dictionary<string, int>() } });
+				RaiseSkill(dragon, position, SKILL_BOOK_EXP * quantity);
+				return DragonResult(new Dictionary<string, object> { { "position", position }, { "skill_level", DragonSkills[dragon][position - 1] }, { "skill_exp", DragonSkillExp[dragon][position - 1] }, { "items", items } });
 			}
 		}
 
@@ -429,6 +457,7 @@ namespace StandInServer
 			var armor = new Dictionary<string, object> {
 				{ "id", id.ToString() }, { "city_id", CAPITAL_ID }, { "player_id", PLAYER_ID }, { "dragon_type", dragon }, { "dragon_type_id", DragonId(dragon) },
 				{ "armor_type", kind }, { "armor_type_id", 1000 + Array.IndexOf(ArmorKinds, kind) + 1 }, { "art_pkg", 1 }, { "sell_price", sellPrice }, { "rarity", 1 }, { "set_armor_id", 0 },
+				{ "model_name", "default" }, { "texture_name", dragon.ToLower() + "_" + kind + "_1" },
 			};
 			foreach (string stat in new[] { "melee_attack", "ranged_attack", "range", "defense", "speed", "load" })
 				armor[stat] = new Dictionary<string, object> { { "a", 0 }, { "p", 0 } };
@@ -515,46 +544,66 @@ namespace StandInServer
 		}
 
 		// A dragon trains in an open cave (1) it is not already training in elsewhere, up to
-		// CAVE_FREE_PLAYS times a cave.
+		// CAVE_FREE_PLAYS times a cave, for the cost of its level's training (TrainConsume): a job
+		// of the city.
 		Reply PlayCave(Request request)
 		{
 			lock (m_Dragons) {
 				var cave = CaveOf(request);
 				string dragon = request.Param("dragon");
 				int id = DragonId(dragon);
-				if (cave == null || (int)cave["cave_status"] != 1 || id < 1 || !DragonLevel.ContainsKey(id) || (int)cave["play_count"] >= CAVE_FREE_PLAYS
+				if (cave == null || (int)cave["cave_status"] != 1 || id < 1 || !DragonLevel.ContainsKey(id) || DragonLevel[id] < 2 || (int)cave["play_count"] >= CAVE_FREE_PLAYS
 					|| DragonCaves.Any(c => (string)c["dragon"] == dragon))
 					return DragonResult(new Dictionary<string, object>(), false);
+				ManifestTrainConsume consume = TrainConsume(DragonLevel[id]);
 				bool advanced = request.Param("play_mode") == "1";
-				int runAt = Now() + CaveTrainSeconds;
+				string costType = advanced ? consume.advance_consume_type : consume.normal_consume_type;
+				int cost = advanced ? consume.advance_consume_number : consume.normal_consume_number;
+				Dictionary<string, object> job, city;
+				lock (City.Lock) {
+					long held = costType == "ruby" ? City.Rubies : City.Resources[costType];
+					if (held < cost) return DragonResult(new Dictionary<string, object>(), false);
+					if (costType == "ruby") City.Rubies -= cost; else City.Resources[costType] -= cost;
+					job = City.AddJob("dragon_train", consume.duration, new Dictionary<string, object> { { "cave_id", cave["cave_id"] }, { "dragon_type", dragon }, { "city_id", CAPITAL_ID } });
+					city = City.Json();
+				}
+				city["all_dragons"] = CityDragons();
 				cave["cave_status"] = 2;
 				cave["dragon"] = dragon;
-				cave["gain_exp"] = (advanced ? 200 : 100) * (int)cave["cave_id"];
+				cave["gain_exp"] = advanced ? consume.advance_exp : consume.normal_exp;
 				cave["play_count"] = (int)cave["play_count"] + 1;
-				cave["run_at"] = runAt;
-				var job = new Dictionary<string, object> {
-					{ "id", ++m_JobId }, { "queue", "dragon_train" }, { "cave_id", cave["cave_id"] }, { "dragon_type", dragon },
-					{ "run_at", runAt }, { "duration", CaveTrainSeconds },
-				};
-				return DragonResult(new Dictionary<string, object> { { "dragon_cave", cave }, { "job", job } });
+				cave["run_at"] = job["run_at"];
+				return DragonResult(new Dictionary<string, object> { { "dragon_cave", cave }, { "job", job }, { "city", city } });
 			}
 		}
 
-		// A locked cave opens for its rubies ("ruby"/"ruby_purchase") or once the player has its
-		// level ("level").
+		// What training a dragon of a level costs (food, or rubies for the advanced one) and gives.
+		ManifestTrainConsume TrainConsume(int level)
+		{
+			return new ManifestTrainConsume { level = level, normal_consume_type = "food", normal_consume_number = 100 * level, normal_exp = 50 * level,
+				advance_consume_type = "ruby", advance_consume_number = 5 * level, advance_exp = 100 * level, duration = CaveTrainSeconds };
+		}
+
+		// A locked cave opens once the player has its level ("level") or for its rubies ("ruby");
+		// one bought in the store ("ruby_purchase") does not open here.
 		Reply UnlockCave(Request request)
 		{
 			lock (m_Dragons) {
 				var cave = CaveOf(request);
 				if (cave == null || (int)cave["cave_status"] != 0) return DragonResult(new Dictionary<string, object>(), false);
 				int number = (int)cave["unlock_number"];
-				if ((string)cave["unlock_category"] == "level") {
+				switch ((string)cave["unlock_category"]) {
+				case "level":
 					if (PLAYER_LEVEL < number) return DragonResult(new Dictionary<string, object>(), false);
-				} else {
+					break;
+				case "ruby":
 					lock (City.Lock) {
 						if (City.Rubies < number) return DragonResult(new Dictionary<string, object>(), false);
 						City.Rubies -= number;
 					}
+					break;
+				default:
+					return DragonResult(new Dictionary<string, object>(), false);
 				}
 				cave["cave_status"] = 1;
 				return DragonResult(new Dictionary<string, object> { { "dragon_cave", cave } });
@@ -651,7 +700,7 @@ namespace StandInServer
 					return DragonResult(new Dictionary<string, object> { { "rank_list", ranks } });
 				case "enter_arena.json":
 					if ((int)DragonArena["times"] <= 0 || (int)DragonArena["end_at"] <= Now()) return DragonResult(new Dictionary<string, object>(), false);
-					return DragonResult(new Dictionary<string, object> { { "arena_info", ArenaInfo() }, { "items", new Dictionary<string, int>() } });
+					return DragonResult(new Dictionary<string, object> { { "arena_info", ArenaInfo() }, { "items", TakeItems(ARENA_PRIZE, 0) } });
 				}
 				return Reply.Error(404, "no route for " + request.Path);
 			}
@@ -713,6 +762,10 @@ namespace StandInServer
 						{ "force_status_list", life.Select(kv => new Dictionary<string, object> { { "slot", kv.Key }, { "life", kv.Value }, { "max_life", ((Dictionary<string, object>)dragons.First(d => (int)d["slot"] == kv.Key))["life"] }, { "power", 0 } }).ToList() } });
 				}
 				bool win = alive(true) && !alive(false);
+				// The player's dragons that fought take skill experience.
+				int[] fought = own.Where(d => d > 0).ToArray();
+				var oldSkills = fought.ToDictionary(d => d, d => (int[])SkillsOf(d).Clone());
+				foreach (int d in fought) RaiseSkill(d, 1, ARENA_SKILL_EXP);
 				var fights = (Dictionary<string, int>)DragonArena["fight_info"];
 				fights[win ? "win" : "lose"]++;
 				DragonArena["win_streak"] = win ? (int)DragonArena["win_streak"] + 1 : 0;
@@ -723,7 +776,8 @@ namespace StandInServer
 					{ "is_robot", false }, { "win", win }, { "w", fights["win"] }, { "l", fights["lose"] }, { "match_left", DragonArena["times"] },
 					{ "winning_streak", DragonArena["win_streak"] }, { "max_winning_streak", DragonArena["win_streak"] },
 					{ "replay_log", new Dictionary<string, object> { { "scene_name", "arena" }, { "winner", win ? 0 : 1 }, { "dragon_list", dragons }, { "round_list", rounds } } },
-					{ "skill_level", DragonSkills }, { "old_skill_level", DragonSkills }, { "skill_exp", DragonSkillExp }, { "skill_exp_add", new Dictionary<int, int[]>() },
+					{ "skill_level", fought.ToDictionary(d => d, d => (int[])DragonSkills[d].Clone()) }, { "old_skill_level", oldSkills },
+					{ "skill_exp", fought.ToDictionary(d => d, d => (int[])DragonSkillExp[d].Clone()) }, { "skill_exp_add", fought.ToDictionary(d => d, d => new[] { ARENA_SKILL_EXP, 0, 0, 0 }) },
 					{ "battle_result_pts", win ? 10 : 1 }, { "win_streak_pts", 0 }, { "domination_reward_pts", 0 }, { "chain", 0 }, { "total_pts", win ? 10 : 1 }, { "dragon_bonus", 0 },
 				};
 				return DragonResult(new Dictionary<string, object> { { "battle_result", result }, { "arena_list", ArenaList() }, { "arena_info", ArenaInfo() } });
@@ -937,6 +991,18 @@ namespace StandInServer
 		[ProtoMember(4)] public bool value_bool;
 	}
 
+	// An item's requirements (the client's ProtoRequirementsVO): the level of each dragon it is
+	// used on.
+	public partial class ManifestItem
+	{
+		[ProtoMember(14)] public ManifestItemRequirements requirements;
+	}
+
+	[ProtoContract]
+	public class ManifestItemRequirements
+	{
+		[ProtoMember(6)] public List<ManifestPair> dragon_levels = new List<ManifestPair>();
+	}
 
 	[ProtoContract]
 	public class ManifestDragonTrain

@@ -168,9 +168,10 @@ namespace StandInServer
 			return Reply.Json(new Dictionary<string, object> { { "result", result } });
 		}
 
+		// The gift codes are open (CoreRoutes.cs).
 		Reply FeatureFlags(Request request)
 		{
-			return Reply.Json(new Dictionary<string, object> { { "gift_code", false } });
+			return Reply.Json(new Dictionary<string, object> { { "gift_code", true } });
 		}
 
 		// No point, realm or purchase event runs.
@@ -270,7 +271,7 @@ namespace StandInServer
 	// What an item does (the client's ExtendedArgsPair): the dragon an egg hatches, a speed-up's
 	// target queue and its seconds.
 	[ProtoContract]
-	public class ItemArgs
+	public partial class ItemArgs
 	{
 		[ProtoMember(1)] public string dragon_type;
 		[ProtoMember(3)] public string target;
