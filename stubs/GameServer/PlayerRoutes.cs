@@ -515,14 +515,21 @@ namespace StandInServer
 
 		// A new account's sign-in starts its tutorial, which goes on, though the device signs in
 		// again, until the account ends it.
+		// Its capital holds the five first resources only (the dragons' come later).
 		JObject Tutorial(JObject signIn)
 		{
 			lock (m_PlayerLock) {
 				if (!(bool)signIn["fte_complete"]) m_InTutorial = true;
 				signIn["fte_complete"] = !m_InTutorial;
 			}
+			JObject resources = signIn["capital"]["resources"] as JObject;
+			if (!(bool)signIn["fte_complete"] && resources != null)
+				foreach (JProperty resource in resources.Properties().ToList())
+					if (Array.IndexOf(FIRST_RESOURCES, resource.Name) < 0) resource.Remove();
 			return signIn;
 		}
+
+		static readonly string[] FIRST_RESOURCES = { "gold", "food", "wood", "stone", "ore" };
 
 		// The tutorial is over: the answer is a new sign-in.
 		Reply FteComplete(Request request)

@@ -181,54 +181,52 @@ public class PlayerTests : PlayerPartTest
 [Collection("Game")]
 public class TutorialTests : PlayerPartTest
 {
-	readonly ITestOutputHelper output;
-
-	public TutorialTests(ITestOutputHelper output) : base(Start.NewDevice, "fteComplete")
+	public TutorialTests() : base(Start.NewDevice, "fteComplete")
 	{
-		this.output = output;
 	}
 
-	static GuidanceProxy Guidance { get { return Proxy<GuidanceProxy>(GuidanceProxy.NAME); } }
-
+	// #67: a new device's account starts with the tutorial: its storyboards, then the guidance's
+	// steps, each done as the player does (a tap through its text, a press or a tap on what it
+	// highlights), the home built and its quest claimed by the offline answers, to its end
+	// (fteComplete), when the server ends the account's tutorial.
 	[Fact]
 	public void ANewAccountPlaysTheTutorialToItsEnd()
 	{
 		Host.Exceptions.Clear();
-		Storyboard storyboard = MainContainer.Instance.Storyboard;
-		for (int i = 0; i < 120 && !listener.HasHeard("fteComplete"); i++)
+		List<string> storyboards = new List<string>(), highlights = new List<string>();
+		for (int i = 0; i < 150 && !listener.HasHeard("fteComplete"); i++)
 		{
+			Storyboard storyboard = MainContainer.Instance.Storyboard;
 			GuidanceFrame frame = MainContainer.Instance.GuidanceFrame;
+			GuidanceStepVO step = frame.gameObject.activeInHierarchy ? frame.CurrentStep : null;
 			if (storyboard != null && storyboard.gameObject.activeInHierarchy)
 			{
-				output.WriteLine("storyboard " + storyboard.TextLabel.text);
+				storyboards.Add(storyboard.TextLabel.text);
 				storyboard.NextButton.SendMessage("OnClick");
 			}
-			else if (frame != null && frame.gameObject.activeInHierarchy && frame.CurrentStep != null)
+			else if (step != null && step.HighlighteObject != null && step.HighlighteObject.Type == GuidanceHighlightedObjectVO.HighlightType.TRIGGER)
 			{
-				GuidanceStepVO step = frame.CurrentStep;
-				object target = step.HighlighteObject == null ? null : step.HighlighteObject.Target;
-				output.WriteLine(i + " step " + step.BiID + " " + step.Text + " target " + target + " avatar " + frame.Avatar.TextLabel.text + " active " + frame.Avatar.gameObject.activeInHierarchy);
-				if (target != null && step.HighlighteObject.Type == GuidanceHighlightedObjectVO.HighlightType.TRIGGER)
-				{
-					GameObject go = (GameObject)target;
-					output.WriteLine("press " + go.name + (go.GetComponents<BuildingSlot>().Length > 0 ? " (slot)" : "") + " dialogs " + string.Join(",", Dialogs.OpenedDialogIdentifiers));
-					output.WriteLine("  frame msg " + typeof(GuidanceFrame).GetField("currentHighlightedTriggerButtonMessage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(frame) + " same " + (frame.CurrentStep == Guidance.CurrentStep));
-					foreach (UIButtonMessage m in go.GetComponents<UIButtonMessage>()) output.WriteLine("  message " + m.functionName + " to " + m.target + " enabled " + m.enabled);
-					if (go.GetComponents<BuildingSlot>().Length > 0) Host.Tap(go); else go.SendMessage("OnClick");
-					Host.Frame();
-					output.WriteLine("  now step " + Guidance.CurrentStepIndex + " task " + Guidance.CurrentTaskID);
-				}
-				else if (step.CompleteNotificationName == null)
-				{
-					Host.Tap(frame.gameObject);
-					Host.Run(3);
-				}
+				if (highlights.LastOrDefault() != step.HighlighteObject.ID) highlights.Add(step.HighlighteObject.ID);
+				GameObject target = (GameObject)step.HighlighteObject.Target;
+				if (target.GetComponents<BuildingSlot>().Length > 0) Host.Tap(target); else target.SendMessage("OnClick");
 			}
-			else output.WriteLine("waiting; task " + Guidance.CurrentTaskID + " step " + Guidance.CurrentStepIndex + " dialogs " + string.Join(",", Dialogs.OpenedDialogIdentifiers));
+			else if (step != null && step.CompleteNotificationName == null)
+			{
+				// The first tap shows the whole text, the second goes on.
+				Host.Tap(frame.gameObject);
+				Host.Run(3);
+				Host.Tap(frame.gameObject);
+			}
 			Host.Run(30);
-			foreach (Exception e in Host.Exceptions) output.WriteLine("threw " + e);
-			Host.Exceptions.Clear();
 		}
+
 		Assert.True(listener.HasHeard("fteComplete"));
+		Assert.Equal(new[] { "fte.storyboard.a", "fte.storyboard.b", "fte.storyboard.c", "fte.storyboard.d" }, storyboards);
+		Assert.Equal(new[] { "dragonKeepBuilding", "dragonkeepsummonbutton", "ftetaskquesta", "questsPanelCloseButton", "cityEmptySlot",
+			"buildingsListHomeItem", "buildingDetailsConstructButton", "questsButton", "claimRecommendedQuestButton",
+			"questsPanelCloseButton", "chestDetailsUseButton" }, highlights);
+		Assert.DoesNotContain(requests, r => r.Contains("/buildings") || r.Contains("player_quests/claim"));
+		Assert.True(Requested("POST api/player/fte_complete 200") && ApplicationVO.fte_complete);
+		Assert.Empty(Host.Exceptions);
 	}
 }
