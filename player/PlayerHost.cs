@@ -435,6 +435,8 @@ public static class PlayerHost
 		Host.Holds<Mainchrome>(c => { Group(c.footer.transform, "btnQuest", c.footer.lBtnQuest); Sends(c.gameObject, "OpenQuests", c.footer.lBtnQuest.transform.parent); });
 		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
 		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
+		// A campaign map tile takes clicks.
+		Host.Holds<CampaignMapTile>(t => Sends(t.gameObject, "OnCampainTileClicked", t.building));
 		// The chrome's quest avatar opens the quests.
 		Host.Holds<ChromeQuest>(q => Sends(q.gameObject, "OnQuestClick", q.AvatarTexture));
 		// The quests panel makes its summary and details pages from prefabs.

@@ -96,8 +96,8 @@ namespace StandInServer
 			lock (m_CommerceLock) PlayerItems[RENAME_ITEM] = RENAME_ITEMS;
 		}
 
-		// The quests (one type, "building", each rewarding its gold) and the might each level needs
-		// (level 1 first), beyond the player's level.
+		// The quests (one type, "building", each rewarding its gold), the troops the campaign's
+		// stages recommend and the might each level needs (level 1 first), beyond the player's level.
 		void PlayerManifest(ManifestReply manifest)
 		{
 			ManifestQuests building = new ManifestQuests { type = "building" };
@@ -108,6 +108,14 @@ namespace StandInServer
 				manifest.recommended_quests.Add(quest.Name);
 			}
 			manifest.quests.Add(building);
+			// The troops the campaign's stages (1 to 10) recommend.
+			ManifestRecommendedTroops campaign = new ManifestRecommendedTroops { type = "campaign" };
+			for (int stage = 0; stage <= 10; stage++) {
+				ManifestTroopList troops = new ManifestTroopList();
+				troops.recommended_troop.Add(new ManifestPair { key = "Conscript", value = 20 * (stage + 1) });
+				campaign.recommended_troops.Add(troops);
+			}
+			manifest.recommended_troops.Add(campaign);
 			for (int level = 1; level <= PLAYER_LEVEL + 10; level++) manifest.level_for_mights.Add(MIGHT_A_LEVEL * level * level);
 		}
 
@@ -363,7 +371,7 @@ namespace StandInServer
 		}
 
 		// This part's fields of the player (the caller holds m_PlayerLock): the name, the realm, the
-		// assigned generals and the level-ups to claim.
+		// assigned generals, the level-ups to claim, the campaign's stage and the protection extension.
 		void PlayerFields(Dictionary<string, object> player)
 		{
 			player["name"] = m_PlayerName;
@@ -371,6 +379,10 @@ namespace StandInServer
 			player["realm_name"] = REALMS.First(r => r[0] == m_RealmId)[1];
 			player["assigned_generals"] = m_Assigned.ToArray();
 			player["levelup_message"] = LevelUpMessages();
+			// The campaign's stage the player is at (the first one), and the beginner protection's
+			// extension the player may buy.
+			player["current_npc_instance_id"] = 1;
+			player["beginner_protection_extension"] = true;
 		}
 
 		// The items the player holds (taken before this part's locks, as the shop takes the city's

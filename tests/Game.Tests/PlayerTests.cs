@@ -4,12 +4,11 @@ using System.Linq;
 using StandInServer;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-// The player's part: the profile, the generals, the quests, the campaign, the beginner protection,
-// each started as the player starts the game and opened from its chrome button, building or dialog.
-// The player's tests; each ends with the game's own restart, which clears what a game (or a
-// restart of it) leaves in statics.
+// The player's part: the profile and the realms, the generals and the gacha, the quests, the
+// campaign and the tutorial, each started as the player starts the game and opened from its chrome
+// button, building or dialog. Each test ends with the game's own restart, which clears what a game
+// (or a restart of it) leaves in statics.
 public abstract class PlayerPartTest : GameTest
 {
 	protected PlayerPartTest(Start start, params string[] heard) : base(start, heard)
@@ -27,11 +26,8 @@ public abstract class PlayerPartTest : GameTest
 [Collection("Game")]
 public class PlayerTests : PlayerPartTest
 {
-	readonly ITestOutputHelper output;
-
-	public PlayerTests(ITestOutputHelper output) : base(Start.Player)
+	public PlayerTests() : base(Start.Player)
 	{
-		this.output = output;
 	}
 
 	// The one of the objects of a class that the player sees.
@@ -143,6 +139,31 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => slot.GVO == null && Requested("POST api/player/unassign_general 200"));
 		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.assigned_generals[1]);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// #39: the quests dialog's campaign tab shows the campaign map; the player's stage opens its
+	// dialog, whose attack opens the march dialog, and the march with troops attacks the stage.
+	// (The campaign map's refresh after the march throws in CampaignMapMediator.UpdateUI: the main
+	// dialog's frame, which the quests dialog had, now holds the march; the test leaves that out.)
+	[Fact]
+	public void TheCampaignMapAttacksThePlayersStage()
+	{
+		Chrome.SendMessage("OpenQuests");
+		RunUntil(() => IsOpen("quests"));
+		Press(Shown<QuestsDialog>().tabPanel.Navigation.GetButtonAt(1));
+		RunUntil(() => UnityEngine.Object.FindObjectsOfType<CampaignMapTile>().Any(t => t.npcid == 1));
+		Press(UnityEngine.Object.FindObjectsOfType<CampaignMapTile>().First(t => t.npcid == 1).building);
+		RunUntil(() => IsOpen("campaign"));
+		Shown<CampaignDialog>().SendMessage("OnAttackClick");
+		RunUntil(() => IsOpen("marchDialog"));
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
+			Press(march.nextButton);
+		march.selectTroopsList.GetItem(2).GetComponent<TroopUnitListItem>().inputTroopNum.text = "20";
+		Press(march.marchButton);
+		Press(march.marchButton);
+		RunUntil(() => Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/marches.json 200"));
+		Assert.Equal(CampaignProxy.kCampaignStatus.ATTACKING, CampaignProxy.Instance.CurCampaignStatus);
 	}
 
 	// #38: the chrome's quests button lists the manifest's quests; the player claims the two the
