@@ -3,6 +3,7 @@
 // game loads hold that the engine stand-in can't tell from the code (Unity saves it in the scenes
 // and prefabs, which are not written). One method a part of the game; each declaration a line.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class PlayerHost
@@ -108,15 +109,17 @@ public static class PlayerHost
 			part.transform.parent = group;
 	}
 
-	// An animation's clips of a length, each ending with an event.
-	static void Clips(Animation animation, float length, string endEvent, params string[] names)
+	// An animation's clips of a length, each ending with an event; the last one.
+	static AnimationClip Clips(Animation animation, float length, string endEvent, params string[] names)
 	{
+		AnimationClip clip = null;
 		foreach (string name in names)
 		{
-			AnimationClip clip = new AnimationClip { name = name };
+			clip = new AnimationClip { name = name };
 			clip.AddEvent(new AnimationEvent { time = length, functionName = endEvent });
 			animation.AddClip(clip, name);
 		}
+		return clip;
 	}
 
 	static void City()
@@ -191,14 +194,33 @@ public static class PlayerHost
 
 	static void Dragon()
 	{
+		// The keep's rename, enter-the-keep and training buttons.
+		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
+		// A food row's buttons feed, buy, fold it open and go for more.
+		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
+		// The keep's stats tab: the upgrade and the arrows through the levels.
+		Host.Holds<DragonKeepStats>(t => Sends(t.gameObject, "OnClickUpgrade", t.btnUpgrade, "OnClickLeft", t.btnLeft, "OnClickRight", t.btnRight));
+		// The keep's skill rows: a common skill's buy, the arena skill's row, its pop-up's upgrades.
+		Host.Holds<DragonSkillItemBase>(i => Sends(i.gameObject, "BuyUse", i.btnBuy));
+		Host.Holds<DragonPVPSkillItem>(i => Sends(i.gameObject, "OnClickPvpSkill", i));
+		Host.Holds<DragonPVPSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgradeSkill", p.btnUpgrade, "OnClickEnhanceSkill", p.btnEnhance));
+		// The keep's armour slots, and in the armour pack a piece's equip (on the worn one: take
+		// off) and sell.
+		Host.Holds<GearItem>(g => Sends(g.gameObject, "Buy", g.btnBuy));
+		Host.Holds<ArmorPackItem>(i => Sends(i.gameObject, "Equip", i.btnEquip, "Sell", i.btnSell));
+		// A piece's name takes the colour of its rarity, one of five.
+		Host.Saves(typeof(ArmorPackItem), "qualityColor", 5);
+		// The growth forms' dialog shows two forms, each with its icon and name.
+		Host.Saves(typeof(ChooseTransformat), "formatIcons", 2);
+		Host.Saves(typeof(ChooseTransformat), "formatLabel", 2);
+		// A slider (the keep's experience bar) holds its foreground.
+		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
+		// The keep's skill tab shows a dragon's four common skills.
+		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
 		// A dragon's island (the asset "<dragon>_island" the scene switch loads) holds the island
 		// of that dragon.
 		foreach (string dragon in DragonConstants.DRAGONS) Host.RegisterPrefab(dragon.ToLower() + "_island", typeof(DragonIsland));
 		Host.Holds<DragonIsland>(i => i.dragonType = DragonConstants.DRAGONS.Find(d => d.ToLower() + "_island" == i.name));
-		// The keep's skill tab shows a dragon's four common skills.
-		Host.Saves(typeof(DragonCommonSkills), "commonItems", 4);
-		// The keep's rename, enter-the-keep and training buttons.
-		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
 		// The training caves: the arrows between caves, start, the normal and advanced training
 		// (their modes' buttons), speed-up and unlock; the reward's claim.
 		Host.Holds<DragonQuestDialog>(d => Sends(d.gameObject, "OnNextCave", d.btnCaveNext, "OnPrevCave", d.btnCavePrev, "OnPlayQuest", d.btnStart, "OnSpeedup", d.btnSpeedup,
@@ -229,25 +251,15 @@ public static class PlayerHost
 		Host.Holds<SoulDialog>(d => d.soulWarePrefab.AddComponent<SoulWareDialog>());
 		Host.Saves(typeof(SoulEquipDialog), "soulCircles", 4);
 		Host.Saves(typeof(SoulEquipCircle), "slots", 6);
-		// A food row's buttons feed, buy, fold it open and go for more.
-		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
-		// The keep's stats tab: the upgrade and the arrows through the levels.
-		Host.Holds<DragonKeepStats>(t => Sends(t.gameObject, "OnClickUpgrade", t.btnUpgrade, "OnClickLeft", t.btnLeft, "OnClickRight", t.btnRight));
-		// The keep's skill rows: a common skill's buy, the arena skill's row, its pop-up's upgrades.
-		Host.Holds<DragonSkillItemBase>(i => Sends(i.gameObject, "BuyUse", i.btnBuy));
-		Host.Holds<DragonPVPSkillItem>(i => Sends(i.gameObject, "OnClickPvpSkill", i));
-		Host.Holds<DragonPVPSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgradeSkill", p.btnUpgrade, "OnClickEnhanceSkill", p.btnEnhance));
-		// The keep's armour slots, and in the armour pack a piece's equip (on the worn one: take
-		// off) and sell.
-		Host.Holds<GearItem>(g => Sends(g.gameObject, "Buy", g.btnBuy));
-		Host.Holds<ArmorPackItem>(i => Sends(i.gameObject, "Equip", i.btnEquip, "Sell", i.btnSell));
-		// A piece's name takes the colour of its rarity, one of five.
-		Host.Saves(typeof(ArmorPackItem), "qualityColor", 5);
-		// The growth forms' dialog shows two forms, each with its icon and name.
-		Host.Saves(typeof(ChooseTransformat), "formatIcons", 2);
-		Host.Saves(typeof(ChooseTransformat), "formatLabel", 2);
-		// A slider (the keep's experience bar) holds its foreground.
-		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
+		// A soul slot opens its soul; a soul's pop-up upgrades, exchanges, combines, drops it or
+		// closes; the upgrade's buttons; the soul list's OK and cancel, each row a checkbox (the code
+		// checks the first).
+		Host.Holds<SoulEquipSlotItem>(i => Sends(i.gameObject, "OnClickItem", i));
+		Host.Holds<SoulItemPopu>(p => Sends(p.gameObject, "OnUpgrade", p.btnUpgrade, "OnExchange", p.btnExchange, "OnComposite", p.btnComposite,
+			"OnDrop", p.equipBtnList.Find("btnDrop"), "OnCancel", p.equipBtnList.Find("btnCancel")));
+		Host.Holds<SoulUpgradePopu>(p => Sends(p.gameObject, "OnAutoUpgrade", p.btnUpgradeTran, "OnComposite", p.btnCompositeTran));
+		Host.Holds<SoulEquipExPopu>(p => Sends(p.gameObject, "OnClickOK", p.btnListTran.Find("btnOK"), "OnClickCancel", p.btnListTran.Find("btnCancel")));
+		Host.Holds<SoulEquipExItem>(i => { UICheckbox check = i.gameObject.AddComponent<UICheckbox>(); check.startsChecked = false; check.eventReceiver = i.gameObject; check.functionName = "OnSelecteItem"; });
 	}
 
 	static void Alliance()
@@ -270,8 +282,20 @@ public static class PlayerHost
 		// The alliance dialog: the info page's rows, the card of a player asking to join.
 		Host.Holds<AllianceInfoListItem>(i => Sends(i.gameObject, "ClickHandler", i.btnBg));
 		Host.Holds<AllianceRequestMemberInfo>(c => Sends(c.gameObject, "Reject", c.rejectButton, "Approve", c.approveButton, "Mabey", c.mabeyButton, "Forward", c.forwardButton));
-		// The alliance info page's sign-in and flag buttons; the sign-in dialog's button and chests.
-		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton));
+		// The alliance info page's sign-in, flag, message and description buttons; the message
+		// editor's done button; the details dialog's description and ok buttons; the sign-in
+		// dialog's button and chests.
+		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
+			"EditMessage", c.messageEditButton, "DisplayDescription", c.descriptionDisplayButton));
+		// The requests page's back button; the officers page: a role's row, its members' add, edit
+		// and back buttons, a member's mark and dismiss button; the assign list's assign buttons.
+		Host.Holds<AlliancePendingRequest>(p => Button(p, "back", "Back"));
+		Host.Holds<AllianceOfficersItem>(i => Sends(i.gameObject, "ClickHandler", i.gameObject));
+		Host.Holds<AllianceOfficersMemberList>(l => Sends(l.gameObject, "AddHandler", l.addButton, "Edit", l.editButton, "Back", l.backButton));
+		Host.Holds<AllianceOfficersMemberListItem>(i => Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton));
+		Host.Holds<AllianceAssignLeaderListItem>(i => Sends(i.gameObject, "Assign", i.assignButton));
+		Host.Holds<AllianceMessageOfDay>(m => Sends(m.gameObject, "ClickSaveButtonHandler", m.doneButton));
+		Host.Holds<AllianceInfoEditorDialog>(d => { Sends(d.gameObject, "EditDescription", d.descriptionEditButton, "DisplayDescription", d.descriptionDisplayButton); Button(d, "ok", "OnClose"); });
 		Host.Holds<AllianceSignInDialog>(d => Sends(d.gameObject, "AllianceSignInReward", d.signInBtn, "OnClickChestOne", d.chestTipOne, "OnClickChestTwo", d.chestTipTwo, "OnClickChestThree", d.chestTipThree));
 		// A gift's open and clear (once expired) buttons.
 		Host.Holds<AllianceGiftItem>(i => Sends(i.gameObject, "Open", i.btnOpen, "Clear", i.btnClear));
@@ -303,19 +327,99 @@ public static class PlayerHost
 		// set as it loads (the building prefab leaves it empty).
 		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));
 		Host.NotSaved(typeof(CityBuilding), "mainBuilding");
-		// A donation row's button, and its count list (a popup list shows its choice in its label)
-		// showing its first count.
+		// A donation row's button, and its count list (a popup list shows its choice in its label);
+		// the row template is hidden (its copies are shown as rows).
 		Host.Holds<AlliaceDonateListItem>(i => Sends(i.gameObject, "OnClickDonate", i.donateButton.transform));
 		Host.Saves(typeof(UIPopupList), "textLabel", typeof(UILabel));
-		Host.Holds<AlliaceDonateListItem>(i => i.popupList.selection = "x1");
+		Host.StartInactive(typeof(AllianceDonatePanel), "itemTemplate");
 		// The alliance research dialog's research tab is its research pages (list and detail): the
 		// list's row template is a research row, the detail scrolls and researches by its button.
 		Host.Holds<AllianceResearchPanel>(p => { p.ConquestListPrefab = p.researchSwapPanel; p.researchSwapPanel.AddComponent<AllianceResearchSwappanel>(); });
 		Host.Saves(typeof(AllianceResearchListPanel), "itemTemplate", typeof(AllianceResearchListItem));
 		Host.Holds<AllianceResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AllianceResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton));
+		// The base shop's rows buy, or show an item's exchange; the exchange's button stocks it.
+		Host.Holds<AllianceShopListItem>(i => Sends(i.gameObject, "BuyItem", i.buyButton.transform, "ItemPressed", i.btnBg));
+		Host.Holds<AllianceShopListItemInfoPanel>(p => Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform));
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
+		// The flag's design: each part's kind, its colour button and its icons' scroll view; an
+		// icon's button; the colour picker's colours (a colour's surface shows it); the done button.
+		Host.Holds<AllianceCustomFlagDialog>(d =>
+		{
+			Sends(d.gameObject, "OnSubmitFlag", d.submitButton);
+			foreach (KeyValuePair<string, AllianceCustomFlagDecorator> part in new Dictionary<string, AllianceCustomFlagDecorator> {
+				{ "shape", d.flagShapeDecorator }, { "emblem", d.flagEmblemDecorator }, { "pattern", d.flagPatternDecorator } })
+			{
+				part.Value.flagType = part.Key;
+				part.Value.iconList.flagType = part.Key;
+			}
+		});
+		Host.Holds<AllianceCustomFlagDecorator>(d => Sends(d.gameObject, "OnOpenColorPicker", d.colorButton));
+		Host.Holds<AllianceCustomFlagIconAutoSort>(l => l.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AllianceCustomFlagIcon>(i => Sends(i.gameObject, "OnClicked", i.flagIcon));
+		Host.Holds<AllianceCustomFlagColorPicker>(p =>
+		{
+			foreach (Color colour in new[] { Color.red, Color.green, Color.blue, Color.white })
+			{
+				Transform surface = new GameObject("surface").transform;
+				surface.parent = Button(p, "colour", "OnClicked");
+				surface.gameObject.AddComponent<UISprite>().color = colour;
+			}
+			p.gameObject.SetActive(false);
+		});
+		// The grotto: a relic's explore button, the reminder's explore and cancel buttons, the
+		// running exploration's share (or, once finished, claim) button and its chest's opening
+		// (its one clip opens the reward at its end), the reward's confirm button, the help page's
+		// rows and help-all button.
+		Host.Holds<GrottoExploreItem>(i => Sends(i.gameObject, "ManuExplore", i.exploreBtn));
+		Host.Holds<GrottoExploreReminderPanel>(p => { Button(p, "ExploreButton", "ManuExploreOnclick"); Button(p, "CancelButton", "ManuCancelOnclick"); });
+		Host.Holds<GrottoExploringFinish>(f => Sends(f.gameObject, "ShareOrGift", f.shareButton));
+		Host.Holds<GrottoExploringFinish>(f =>
+		{
+			f.openChestAnimation.AddComponent<OpenBoxAnimation>();
+			Animation chest = f.openChestAnimation.AddComponent<Animation>();
+			chest.clip = new AnimationClip { name = "open_box" };
+			chest.clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "OpenDialog" });
+			chest.AddClip(chest.clip, chest.clip.name);
+		});
+		Host.Holds<GrottoExploreRewardPanel>(p => Button(p.bottom.transform, "ConfirmButton", "ManuConfirmOnclick", p.gameObject));
+		Host.Holds<GrottoHelpItem>(i => Sends(i.gameObject, "HelpOneOnclick", i.helpButton));
+		Host.Holds<GrottoHelpPanel>(p => Sends(p.gameObject, "HelpAllOnclick", p.helpAllButton));
+		// The relics' and the helps' grids are the content of scroll views' panels, the running
+		// exploration's panel is a scroll view's.
+		Host.Holds<GrottoExploreReady>(r => InScrollView(r.relicGrids.transform));
+		Host.Holds<GrottoHelpPanel>(p => InScrollView(p.grid.transform));
+		Host.Holds<GrottoExploringFinish>(f => InScrollView(f.draggablePanel.transform, true));
+	}
+
+	// Puts content in a scroll view where it was: in the view's draggable panel, or (being the
+	// panel) as the view's panel.
+	static void InScrollView(Transform content, bool isThePanel = false)
+	{
+		GameObject view = new GameObject("ScrollView");
+		view.transform.parent = content.parent;
+		Transform panel = content;
+		if (!isThePanel)
+		{
+			panel = new GameObject("DraggablePanel").transform;
+			panel.gameObject.AddComponent<UIDraggablePanel>();
+			panel.parent = view.transform;
+		}
+		content.parent = isThePanel ? view.transform : panel;
+		if (panel.GetComponent<UIPanel>() == null) panel.gameObject.AddComponent<UIPanel>();
+		view.AddComponent<ScrollView>();
+	}
+
+	// A button a prefab holds without a field naming it: a child of the parent, by name, sending
+	// its function to the target (the parent when none).
+	static Transform Button(Component parent, string name, string function, GameObject target = null)
+	{
+		GameObject button = new GameObject(name);
+		button.transform.parent = parent.transform;
+		button.AddComponent<BoxCollider>();
+		Sends(target ?? parent.gameObject, function, button.transform);
+		return button.transform;
 	}
 
 	static void World()
@@ -344,18 +448,24 @@ public static class PlayerHost
 		Host.Holds<WorldBossMarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
 		// The field boss panel's go-to button.
 		Host.Holds<FieldBossPanel>(p => Sends(p.gameObject, "GotoMap", p.UIButtonGO.transform));
-		// The AvA leaderboard's go button (its label the button's part), detail and reward buttons.
-		Host.Holds<AvALeaderboardDialog>(d => Group(d.transform, "goButton", d.LABEL_GO2AVA));
-		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent));
+		// The AvA leaderboard's go and rewards buttons (their labels the buttons' parts); the season
+		// rewards' page scrolls.
+		Host.Holds<AvALeaderboardDialog>(d => { Group(d.transform, "goButton", d.LABEL_GO2AVA); Group(d.transform, "rewardsButton", d.LABEL_REWARDS); });
+		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent, "OnOpenRewardDialog", d.LABEL_REWARDS.transform.parent));
+		Host.Holds<AvASeasonRewardPanel>(p => p.gameObject.AddComponent<ScrollView>());
 		// The AvA troops' detail page (it scrolls, its advanced attributes' list is a part of its
-		// own, its slider has a thumb) assigns a troop; the assignment's reinforce button (its label
-		// the button's part).
+		// own) assigns a troop; the assignment's reinforce button (its label the button's part).
 		Host.Holds<AvATroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AvATroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
-		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
 		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "OnAssignTroop", d.assignButton));
 		Host.Holds<AvATroopReinforce>(r => Group(r.transform, "reinforceButton", r.assignLabel));
 		Host.Holds<AvATroopReinforce>(r => Sends(r.gameObject, "OnReinforce", r.assignLabel.transform.parent));
+		// The AvA alliance's info page scrolls.
+		Host.Holds<AvAAllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
+		// The AvA map's view is the AvA one, its march lines (the player's and the others') AvA ones.
+		Host.RegisterPrefab("Scenes/Map/AvAView/Map", typeof(AvAMapView));
+		Host.Holds<AvAMapView>(v => v.marchLineContainer = Part(v, "marchLines").gameObject.AddComponent<AvAMarchLineContainer>());
+		Host.Holds<AvAMapView>(v => v.marchLineContainer2 = Part(v, "otherMarchLines").gameObject.AddComponent<AvAMarchLineContainer>());
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}
@@ -366,18 +476,35 @@ public static class PlayerHost
 		// stand-in) answers the manager by message.
 		Host.Holds<MainContainer>(m => { m.transform.Find("StoreKitManager").gameObject.AddComponent<StoreKitManager>(); m.transform.Find("StoreKitListener").gameObject.AddComponent<StoreKitListener>(); });
 		Host.JavaClass("com.privetor.doamobile.Payment", (method, args) => StoreKitPayment.Answer(method, args, (callback, message) => GameObject.Find("StoreKitManager").SendMessage(callback, message)));
-		// The prize draw's (and the wheel's) nine prize slots, Item1 to Item9; the wheel's chest has
-		// three key slots.
-		Host.Holds<MinigameDialog>(d => Children<MinigameItem>(d.itemG, "Item", 9));
+		// The prize draw's (and the wheel's) nine prize slots, Item1 to Item9, and its animation; the
+		// wheel's chest has three key slots.
+		Host.Holds<MinigameDialog>(d => { Children<MinigameItem>(d.itemG.transform, "Item", 9); d.gameObject.AddComponent<MinigameAnimation>(); });
 		Host.Saves(typeof(WheelGame), "chestKeys", 3);
+		// The link game's eight boxes, Item0 to Item7, its animation, and its main button (play, then
+		// open all).
+		Host.Holds<LinkGameDialog>(d => { Children<LinkGameItem>(d.transform, "Item", 8, 0); d.gameObject.AddComponent<LinkgameAnimation>(); Sends(d.gameObject, "ShowAllLinkGameReward", d.transform.Find("PlayButton")); });
 		// The purchase event's day row (its four reward slots, its claim and more buttons) in a
 		// scroll view.
 		Host.Holds<OfferEventDialog>(d => { d.rowItemPrefab.AddComponent<OfferEventRowItem>(); Under(d.table, "ScrollView/Panel"); d.transform.Find("ScrollView").gameObject.AddComponent<ScrollView>(); });
-		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
-		// The leaderboard's page has its help button.
+		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table.transform, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
+		// The leaderboard's page has its help button; a leaderboard type and a past tournament are
+		// chosen by their rows.
 		Host.Holds<LeaderBoardMightPage>(p => p.gameObject.AddComponent<HelpButtonManager>());
-		// The point event's tier chests: three.
+		Host.Holds<LeaderBoardTypeListItem>(i => Sends(i.gameObject, "ClickItem", i));
+		Host.Holds<LeaderBoardResultsListItem>(i => Sends(i.gameObject, "ClickItem", i));
+		// The point event's tier chests (three), its donate button, and the donation's three rows
+		// (hidden, each count at 0) and button.
 		Host.Saves(typeof(FiveRewardScoreGroup), "rewardScores", 3);
+		Host.Holds<FivePanel>(p => Sends(p.gameObject, "OnDonateCilck", p.transform.Find("DonateButton")));
+		Host.Saves(typeof(FiveDonatePanel), "fiveDonateItems", 3);
+		Host.StartInactive(typeof(FiveDonatePanel), "fiveDonateItems");
+		Host.Holds<FiveDonateItem>(i => { i.inputText.useLabelTextAtStart = true; i.inputText.label.text = "0"; });
+		Host.Holds<FiveDonatePanel>(p => Sends(p.gameObject, "OnDonateCilck", p.donateButton));
+		// A dummy-item event's row opens it; a trade-in row shows three materials, its claim and
+		// speed-up buttons.
+		Host.Holds<DummyItemEventEntry>(e => Sends(e.gameObject, "OnClickItem", e));
+		Host.Saves(typeof(DummyItemEventCom), "materials", 3);
+		Host.Holds<DummyItemEventCom>(c => Sends(c.gameObject, "OnClickClaim", c.btnClaim, "OnClickSpeed", c.speedButton));
 		// The dummy-item rank page's five prize slots; it makes its own rank row.
 		Host.Saves(typeof(DummyItemRankPage), "items", 5);
 		Host.NotSaved(typeof(DummyItemRankPage), "selfRankItem");
@@ -392,6 +519,32 @@ public static class PlayerHost
 		Host.Holds<PaymentOfferItem>(r => Sends(r.gameObject, "OnBuy", r.transform.Find("BuyButton"), "OnMore", r.transform.Find("MoreButton")));
 		// A daily sale row's buy and use buttons.
 		Host.Holds<DailySaleListItem>(r => Sends(r.gameObject, "BuyItem", r.buyImageBtn, "UseItem", r.useImageBtn));
+		// The claim buttons of the daily login, a seven-day sign-in day, a daily task, the daily
+		// treasure and a countdown chest.
+		Host.Holds<DailyLoginPanel>(p => Sends(p.gameObject, "OnClaim", p.btnClaim));
+		Host.Holds<SevenLoginRewardItem>(d => Sends(d.gameObject, "GetCurrentDailyReward", d.receiveButton));
+		Host.Holds<DailyActiveRewardListItem>(r => Sends(r.gameObject, "OnClaim", r.btnClaim));
+		Host.Holds<DailyTreasurePanel>(p => Sends(p.gameObject, "OnClaim", p.claimBtn));
+		Host.Holds<CountdownGiftChest>(c => Sends(c.gameObject, "OpenChest", c.btnOpen));
+		// A scroll bar (the item details' list) holds its background and foreground.
+		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
+		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
+		// The info bar's event rows (details, go to) and version rows (details); the server merge's
+		// agree and disagree buttons.
+		Host.Holds<InfoBarEventItem>(r => Sends(r.gameObject, "OpenDetails", r.btnMore, "Goto", r.btnGoTo));
+		Host.Holds<InfoBarVersionItem>(r => Sends(r.gameObject, "OpenDetails", r.btnDetail));
+		Host.Holds<ServerMergeDialog>(d => Sends(d.gameObject, "JoinNewRealm", d.transform.Find("AgreeButton"), "DonnotJoinNewRealm", d.transform.Find("DisagreeButton")));
+		// The troop arena's rival rows (battle) and store rows (buy).
+		Host.Holds<ArenaFightListItem>(i => Sends(i.gameObject, "ClickBattleButtonHandler", i.battleButton));
+		Host.Holds<ArenaStoreDetailItem>(i => Sends(i.gameObject, "OnBuy", i.transform.Find("BuyButton")));
+		// The ruby mines' buttons (claim, or buy a mine not bought).
+		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton));
+		// A jump-to card is tapped.
+		Host.Holds<JumpToListItem>(i => Sends(i.gameObject, "JumpTo", i));
+		// The retention reward's claim button.
+		Host.Holds<RetentionDialog>(d => Sends(d.gameObject, "OnClaim", d.btnClaim));
+		// A shop list (the quick shop's) makes its rows from a shop row.
+		Host.Saves(typeof(ShopList), "itemTemplate", typeof(ShopListItem));
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 	}
@@ -402,10 +555,11 @@ public static class PlayerHost
 		part.transform.parent = part.transform.parent.Find(path);
 	}
 
-	// Children of an object named prefix1, prefix2, ..., each holding a T.
-	static void Children<T>(GameObject parent, string prefix, int count) where T : Component
+	// Children of an object named prefix1, prefix2, ... (or from another first number), each
+	// holding a T.
+	static void Children<T>(Component parent, string prefix, int count, int first = 1) where T : Component
 	{
-		for (int i = 1; i <= count; i++)
+		for (int i = first; i < first + count; i++)
 			parent.transform.Find(prefix + i).gameObject.AddComponent<T>();
 	}
 
@@ -443,6 +597,16 @@ public static class PlayerHost
 		// The profile's rename buttons and its level-up rewards box; the rename dialog's buttons.
 		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OnRenamePlayer", d.renamePlayer, "OnRenameCity", d.renameCity, "OpenRewardsList", d.levelUpRewards));
 		Host.Holds<GeneralRenameDialog>(d => Sends(d.gameObject, "OnUseOrBuyAndUseButtonPressed", d.btnUse, "OnUseOrBuyAndUseButtonPressed", d.btnBuyAndUse, "OnCancelButtonPressed", d.btnCancel));
+		// A dialog's close button is drawn (the guidance tells an interface object by its widgets).
+		Host.Holds<BasicDialog>(d => d.CloseButton.AddComponent<UISprite>());
+		// The chrome's quests button (its label's parent) opens the quests.
+		Host.Holds<Mainchrome>(c => { Group(c.footer.transform, "btnQuest", c.footer.lBtnQuest); Sends(c.gameObject, "OpenQuests", c.footer.lBtnQuest.transform.parent); });
+		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
+		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
+		// A campaign map tile takes clicks.
+		Host.Holds<CampaignMapTile>(t => Sends(t.gameObject, "OnCampainTileClicked", t.building));
+		// The chrome's quest avatar opens the quests.
+		Host.Holds<ChromeQuest>(q => Sends(q.gameObject, "OnQuestClick", q.AvatarTexture));
 		// The quests panel makes its summary and details pages from prefabs.
 		Host.SavesPrefab(typeof(QuestsPanel), "QuestsSummary", "QuestDetails");
 		// A quest's details scroll.

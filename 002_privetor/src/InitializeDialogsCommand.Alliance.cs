@@ -20,9 +20,9 @@ public partial class InitializeDialogsCommand
 		RegisterContent(dialogs, "allianceMessageOfDay", "AllianceMessageOfDay", POPUP_DIALOG, typeof(AllianceMessageOfDayMediator));
 		RegisterContent(dialogs, "setDiplymaticdialog", "SetDiplomaticPanel", POPUP_DIALOG, typeof(SetAllianceDiplymaticMediator));
 		RegisterContent(dialogs, "allianceDetailsInfo", "AllianceDetailsInfo", MAIN_DIALOG, typeof(AllianceDetailsInfoMediator));
-		RegisterContent(dialogs, "alliance_info_DIY_flag_dialog", "AllianceCustomFlagDialog", POPUP_DIALOG);
-		RegisterContent(dialogs, "alliance_info_editor_dialog", "AllianceInfoEditorDialog", POPUP_DIALOG);
-		RegisterContent(dialogs, "allianceAssignLeader", "AllianceAssignLeaderList", POPUP_DIALOG);
+		RegisterContent(dialogs, AllianceCustomFlagMediator.DIALOG_ID, "AllianceCustomFlagDialog", POPUP_DIALOG, typeof(AllianceCustomFlagMediator));
+		RegisterContent(dialogs, AllianceInfoEditorMediator.DIALOG_ID, "AllianceInfoEditorDialog", POPUP_DIALOG, typeof(AllianceInfoEditorMediator));
+		RegisterContent(dialogs, AllianceAssignLeaderMediator.DIALOG_ID, "AllianceAssignLeaderList", POPUP_DIALOG, typeof(AllianceAssignLeaderMediator));
 
 		// Without an alliance: create, browse, search, join.
 		RegisterContent(dialogs, "noAlliancePanel", "NoAlliancePanel", POPUP_DIALOG, typeof(NoAllianceMediator));

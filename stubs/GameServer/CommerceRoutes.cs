@@ -12,6 +12,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ProtoBuf;
 
 namespace StandInServer
@@ -22,6 +23,9 @@ namespace StandInServer
 		public const string SPEEDUP_5M = "SpeedUp5m";
 		public const string CHEST_ITEM = "BronzeChest";
 		public const string MINIGAME_TICKET = "MiniGameTicket";
+		// A day's food production boost (a quarter more), sold with the production boosts.
+		public const string FOOD_BOOST = "FoodBoost";
+		public const int BOOST_SECONDS = 86400;
 		// The food a food pack brings to the city.
 		public const int FOOD_PACK_FOOD = 1000;
 		// The items of the items manifest (the speed-ups are the core routes'): name, type, the shop
@@ -31,13 +35,14 @@ namespace StandInServer
 			new object[] { SPEEDUP_5M, "Items::Types::SpeedUp", "speedup", 5 },
 			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 500 },
 			new object[] { MINIGAME_TICKET, "Items::Types::DoNothing", null, 0 },
+			new object[] { FOOD_BOOST, "Items::Types::ResourceBoost", "production", 20 },
 		};
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
 		// The shop's items and their price in rubies.
 		public static readonly Dictionary<string, int> SHOP_ITEMS = ShopItems();
 		public const int RUBY_MINE_RUBIES = 20;
 		public const int LINK_GAME_ID = 3;
-		public const int DUMMY_EVENT_ID = 5;
+		public const int DUMMY_EVENT_ID = 5, DUMMY_TRADE_IN_POINTS = 10, DUMMY_CHAMPION_POINTS = 90;
 		public const int TRADE_IN_ID = 51;
 		public const int POINT_EVENT_ID = 8;
 		public const int OFFER_EVENT_ID = 9;
@@ -47,6 +52,7 @@ namespace StandInServer
 		public const int FC_SEVEN_LOGIN = 5;
 		public const int SEVEN_INFO = 0;
 		public const int SEVEN_CLAIM = 1;
+		public const uint SEVEN_DAY_TODAY = 2;
 		public const int FC_DAILY_SALE = 10;
 		public const int DAILY_SALE_MY = 0;
 		public const int DAILY_SALE_BUY = 2;
@@ -55,19 +61,30 @@ namespace StandInServer
 
 		readonly object m_CommerceLock = new object();
 		public readonly Dictionary<string, int> PlayerItems = new Dictionary<string, int> { { FOOD_ITEM, 1 } };
+		// The player's boosts running: what each boosts and when it ends.
+		public readonly Dictionary<string, long> Boosts = new Dictionary<string, long>();
 		// The ruby mines: mine 0 bought for ever, the others not bought.
 		long m_MineCooldown;
 		int m_TreasureStatus = 0;
+		int m_TradeInsLeft = 3, m_DummyPoints = 40;
+		// The countdown chests' countdowns (seconds), the last one claimed and when.
+		static readonly int[] COUNTDOWN_CHESTS = { 60, 300, 3600 };
+		int m_CountdownChest = 1;
+		int m_CountdownClaimedAt = Now() - 600;
 		readonly List<string> m_LoginRewardsClaimed = new List<string>();
 		int m_SevenDayBits;
 		int m_LinkGameTokens = 5;
-		static readonly string[] LINK_GAME_BOARD = { FOOD_ITEM, "SpeedUp5m", FOOD_ITEM, "SpeedUp5m" };
+		// The link game's board: three common prizes and a special one, each twice.
+		static readonly string[] LINK_GAME_COMMON = { FOOD_ITEM, SPEEDUP_5M, MINIGAME_TICKET }, LINK_GAME_SPECIAL = { CHEST_ITEM };
+		public static readonly string[] LINK_GAME_BOARD = { FOOD_ITEM, SPEEDUP_5M, MINIGAME_TICKET, CHEST_ITEM, SPEEDUP_5M, FOOD_ITEM, CHEST_ITEM, MINIGAME_TICKET };
 		public const int LINK_GAME_RUBIES = 5;
 		bool[] m_LinkOpened = new bool[LINK_GAME_BOARD.Length];
 		long m_LinkFreeRefresh = Now() - 86400;
 		readonly List<int> m_OfferEventClaims = new List<int> { 0, -1 };
 		static readonly string[] OFFER_EVENT_REWARDS = { FOOD_ITEM, SPEEDUP_5M };
-		public const int POINT_EVENT_ITEM_POINTS = 10, POINT_REALM_OTHERS = 3000;
+		// The items the point event takes and the points each gives.
+		public static readonly Dictionary<string, int> POINT_EVENT_ITEMS = new Dictionary<string, int> { { FOOD_ITEM, 20 }, { SPEEDUP_5M, 10 }, { MINIGAME_TICKET, 5 } };
+		public const int POINT_REALM_OTHERS = 3000;
 		public static readonly int[] POINT_TIERS = { 20, 100, 300 };
 		static readonly string[] POINT_TIER_ITEMS = { SPEEDUP_5M, FOOD_ITEM, CHEST_ITEM };
 		int m_PointScore;
@@ -80,6 +97,8 @@ namespace StandInServer
 		public const int DAILY_TASK_REWARD = 2;
 		public const int GROWTH_REWARD_MIN = 10, GROWTH_REWARD_MAX = 100, GROWTH_TIER_VALUE = 10;
 		public const string VERSION = "8.3.0";
+		// The version's notes: four, more than a version row shows.
+		public const int VERSION_NOTES = 4;
 		public const int MERGE_REALM_ID = 2;
 		public const int WHEEL_KEYS = 3, WHEEL_KEY_PLACE = 3, MINIGAME_PRIZES = 9, MINIGAME_RUBIES = 10;
 		public const int ARENA_TROOPS = 3, ARENA_UNIT_POWER = 10, ARENA_RIVAL_POWER = 900, ARENA_POWER_LIMIT = 5000, ARENA_WIN_POINTS = 30;
@@ -96,6 +115,7 @@ namespace StandInServer
 		public const int RETENTION_FOOD = 2;
 		bool m_RetentionClaimed;
 		public const int RUBY_MINE_PACK = 100;
+		public const int FLAPPY_GAMES = 3;
 		static readonly int ARENA_END_AT = Now() + 7 * 86400;
 		int m_DrawCount;
 		int m_WheelKeys;
@@ -126,6 +146,7 @@ namespace StandInServer
 			PlayerParts.Add(player => {
 				lock (m_CommerceLock) {
 					player["items"] = new Dictionary<string, int>(PlayerItems);
+					player["boosts"] = new Dictionary<string, long>(Boosts);
 					player["daily_activity_status"] = DailyTasks();
 				}
 				player["installed_timestamp"] = INSTALLED_AT;
@@ -175,13 +196,13 @@ namespace StandInServer
 			};
 			Routes["api/daily_treasures/show.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "status", m_TreasureStatus } }); };
 			Routes["api/daily_treasures/claim.json"] = ClaimDailyTreasure;
-			Routes["api/countdown_treasures/show.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "id", 1 }, { "time", Now() - 60 } } } });
+			Routes["api/countdown_treasures/show.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "id", m_CountdownChest }, { "time", m_CountdownClaimedAt } } } }); };
 			Routes["api/countdown_treasures/claim.json"] = ClaimCountdownChest;
 			// mini-games
 			Routes["api/mini_games/info"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "mini_game", MiniGame() } } } });
 			Routes["api/link_games/*"] = LinkGame;
 			// dummy-item event, leaderboards, arena
-			Routes["api/dummy_items.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "event_list", new[] { DummyEvent() } } } } });
+			Routes["api/dummy_items.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "event_list", new[] { DummyEvent() } } } } }); };
 			Routes["api/dummy_items/exclusive_realm_rank_list"] = request => Stamped(RankList(new object[0]));
 			Routes["api/dummy_items/trade_in.json"] = TradeIn;
 			Routes["api/dummy_items/*"] = DummyItemsOfEvent;
@@ -214,7 +235,7 @@ namespace StandInServer
 			Routes["api/growth_events/me.json"] = GrowthExp;
 			Routes["api/event_announcements/list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "list", EventAnnouncements() } } } });
 			Routes["api/version_infos/list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "list", new[] {
-				new Dictionary<string, object> { { "version", VERSION }, { "content", new[] { new Dictionary<string, object> { { "title", "version.title" }, { "icon", "version_icon" }, { "text", "version.text" } } } } },
+				new Dictionary<string, object> { { "version", VERSION }, { "content", Enumerable.Range(1, VERSION_NOTES).Select(i => new Dictionary<string, object> { { "title", "version.title" + i }, { "icon", "version_icon" }, { "text", "version.text" + i } }).ToArray() } },
 			} } } } });
 			Routes["api/merge_servers/rewards.json"] = MergeRewards;
 			Routes["api/merge_servers/agree.json"] = request => MergeAnswer(request, true);
@@ -263,7 +284,8 @@ namespace StandInServer
 		static readonly int INSTALLED_AT = Now() - 2 * 86400;
 
 		// What the post-login says of the events: the ruby mines, the troop arena's season, the prize
-		// draw, wheel and link game, the festival sale and the retention reward still to claim.
+		// draw, wheel and link game, the flappy dragon, the festival sale and the retention reward still
+		// to claim.
 		void EventsAtLogin(Dictionary<string, object> result)
 		{
 			lock (m_CommerceLock) {
@@ -277,6 +299,9 @@ namespace StandInServer
 					{ "id", LINK_GAME_ID }, { "name", "linkgame" }, { "end", DateTimeOffset.FromUnixTimeSeconds(Now() + 86400).UtcDateTime },
 					{ "tokens_cost", 1 }, { "rubies_cost", LINK_GAME_RUBIES }, { "refresh_rubies_cost", LINK_GAME_RUBIES }, { "free_refresh_interval", 86400 },
 				};
+				// The flappy dragon's games left today.
+				result["flappy_dragon"] = true;
+				result["remain_count"] = FLAPPY_GAMES;
 				result["festival_sales"] = new[] { new Dictionary<string, object> {
 					{ "id", 1 }, { "type", "sale" }, { "title", "festival.title" }, { "desc", "festival.desc" }, { "skin_type", "xmas" }, { "ani_type", "snow" },
 					{ "end_time", Now() + 86400 }, { "items", new[] { FOOD_ITEM, SPEEDUP_5M } },
@@ -307,6 +332,7 @@ namespace StandInServer
 				ManifestItem entry = new ManifestItem { name = name, icon = name, type = (string)item[1], price = (int)item[3], sale_price = (int)item[3], player_level = 1, buyable = tab != null, usable = true, visible = true };
 				// A resource pack names the resource it brings and how much (the quick shop lists it by its resource).
 				if (name == FOOD_ITEM) entry.ext_args = new ItemArgs { target = "food", value = FOOD_PACK_FOOD, value_type = "absolute" };
+				if (name == FOOD_BOOST) entry.ext_args = new ItemArgs { target = "food", value = 25, value_type = "by_percent", duration = BOOST_SECONDS };
 				if (name == CHEST_ITEM)
 					foreach (KeyValuePair<string, int> held in CHEST_CONTENTS) entry.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
 				diff.store.Add(entry);
@@ -319,6 +345,7 @@ namespace StandInServer
 		{
 			Dictionary<string, object> player = City.PlayerJson();
 			player["items"] = new Dictionary<string, int>(PlayerItems);
+			player["boosts"] = new Dictionary<string, long>(Boosts);
 			return player;
 		}
 
@@ -364,13 +391,25 @@ namespace StandInServer
 				string refusal;
 				if (!Buy(item, Math.Max(1, IntParam(request, "quantity")), out refusal)) return Refused(refusal);
 				if (request.Param("job_id") != null) return UseSpeedUp(request, item, Math.Max(1, IntParam(request, "use_quantity")));
-				Add(PlayerItems, item, -Math.Max(1, IntParam(request, "use_quantity")));
+				int used = Math.Max(1, IntParam(request, "use_quantity"));
+				Add(PlayerItems, item, -used);
+				Apply(item, used);
 				return ItemReply();
 			}
 		}
 
-		// DELETE player_items/<name>.json uses quantity of an item the player holds: a food pack
-		// brings its food to the city.
+		// What items used do: a food pack brings its food to the city, a boost runs (longer).
+		void Apply(string item, int quantity)
+		{
+			if (item == FOOD_ITEM)
+				lock (City.Lock) City.Resources["food"] += FOOD_PACK_FOOD * quantity;
+			if (item == FOOD_BOOST) {
+				long end;
+				Boosts["food"] = Math.Max(Now(), Boosts.TryGetValue("food", out end) ? end : 0) + BOOST_SECONDS * quantity;
+			}
+		}
+
+		// DELETE player_items/<name>.json uses quantity of an item the player holds.
 		Reply UseItem(Request request)
 		{
 			if (request.Method != "DELETE" || !request.Path.EndsWith(".json")) return Refused("no such request");
@@ -382,11 +421,9 @@ namespace StandInServer
 				if (!PlayerItems.TryGetValue(item, out held) || held < quantity) return Refused("not enough items");
 				if (request.Param("job_id") != null) return UseSpeedUp(request, item, quantity);
 				PlayerItems[item] = held - quantity;
+				Apply(item, quantity);
 				Dictionary<string, object> used = new Dictionary<string, object> { { "player", PlayerWithItems() } };
-				lock (City.Lock) {
-					if (item == FOOD_ITEM) City.Resources["food"] += FOOD_PACK_FOOD * quantity;
-					used["cities"] = new[] { City.Json() };
-				}
+				lock (City.Lock) used["cities"] = new[] { City.Json() };
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", used["player"] }, { "item_response", used } } } });
 			}
 		}
@@ -477,8 +514,8 @@ namespace StandInServer
 			}
 		}
 
-		// The point event: items donated give points (POINT_EVENT_ITEM_POINTS each); each tier of
-		// the player's points gives its item once reached.
+		// The point event: items donated give points (POINT_EVENT_ITEMS); each tier of the player's
+		// points gives its item once reached.
 		Dictionary<string, object> PointEventInfo()
 		{
 			List<object> tiers = new List<object>();
@@ -489,7 +526,7 @@ namespace StandInServer
 					{ "id", POINT_EVENT_ID }, { "name", "pointevent" }, { "title", "pointevent.title" }, { "description", "pointevent.desc" }, { "content", "pointevent.content" },
 					{ "begin_at", Now() - 3600 }, { "end_at", Now() + 86400 }, { "picture", "pointevent" },
 					{ "player_prize_datas", tiers }, { "realm_prize_datas", tiers },
-					{ "donate_item_datas", new[] { new Dictionary<string, object> { { "item_name", FOOD_ITEM }, { "score", POINT_EVENT_ITEM_POINTS } } } },
+					{ "donate_item_datas", POINT_EVENT_ITEMS.Select(item => new Dictionary<string, object> { { "item_name", item.Key }, { "score", item.Value } }).ToArray() },
 					{ "player_score", m_PointScore }, { "realm_score", m_PointScore + POINT_REALM_OTHERS },
 				};
 		}
@@ -505,13 +542,13 @@ namespace StandInServer
 				foreach (KeyValuePair<string, string> param in request.Params) {
 					if (!param.Key.StartsWith("donate[")) continue;
 					string item = param.Key.Substring(7).TrimEnd(']');
-					int count, held;
+					int count, held, each;
 					PlayerItems.TryGetValue(item, out held);
-					if (item != FOOD_ITEM || !int.TryParse(param.Value, out count) || count < 1) return Refused("nothing to donate");
+					if (!POINT_EVENT_ITEMS.TryGetValue(item, out each) || !int.TryParse(param.Value, out count) || count < 1) return Refused("nothing to donate");
 					if (held < count) return Refused("not enough items");
 					PlayerItems[item] = held - count;
 					remain[item] = held - count;
-					points += count * POINT_EVENT_ITEM_POINTS;
+					points += count * each;
 				}
 				if (points == 0) return Refused("nothing to donate");
 				for (int i = 0; i < POINT_TIERS.Length; i++)
@@ -547,6 +584,8 @@ namespace StandInServer
 			}
 		}
 
+		// The daily treasure: the day's first window is open all day (the second, at its last
+		// second, never is); its treasure is claimed once.
 		Reply ClaimDailyTreasure(Request request)
 		{
 			lock (m_CommerceLock) {
@@ -557,11 +596,17 @@ namespace StandInServer
 			}
 		}
 
+		// The countdown chests open one after another, each its countdown after the last one
+		// claimed; the first was claimed ten minutes ago.
 		Reply ClaimCountdownChest(Request request)
 		{
 			lock (m_CommerceLock) {
-				if (IntParam(request, "chestid") != 2) return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", false } } } });
-				Add(PlayerItems, FOOD_ITEM, 1);
+				int chest = IntParam(request, "chestid");
+				if (chest != m_CountdownChest + 1 || chest > COUNTDOWN_CHESTS.Length || Now() < m_CountdownClaimedAt + COUNTDOWN_CHESTS[chest - 1])
+					return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", false } } } });
+				m_CountdownChest = chest;
+				m_CountdownClaimedAt = Now();
+				Add(PlayerItems, FOOD_ITEM, chest);
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "items", new Dictionary<string, int>(PlayerItems) } } } });
 			}
 		}
@@ -602,18 +647,29 @@ namespace StandInServer
 			}
 		}
 
-		// The seven-day sign-in: the third day, the first two rewards claimed (bits 0 and 1).
+		// The seven-day sign-in: today is its third day (index 2); each day's reward may be claimed
+		// once, from its day on (reward_bit: a bit a day). As the client's seven_day_sign_in table
+		// lists them, day n (from 0) gives n + 1 food packs, the seventh day a chest.
 		void SevenDayInfo(SocketSession session, ProtobufFrame frame)
 		{
-			lock (m_CommerceLock) session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(new SevenDaySignInInfo { day = 3, reward_bit = (uint)m_SevenDayBits }));
+			lock (m_CommerceLock) session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(new SevenDaySignInInfo { day = SEVEN_DAY_TODAY, reward_bit = (uint)m_SevenDayBits }));
 		}
 
 		void SevenDayClaim(SocketSession session, ProtobufFrame frame)
 		{
 			SevenDayClaimRequest claim = Serializer.Deserialize<SevenDayClaimRequest>(new MemoryStream(frame.Payload));
 			lock (m_CommerceLock) {
-				if (claim.day >= 1 && claim.day <= 3) m_SevenDayBits |= 1 << (int)(claim.day - 1);
-				SevenDayClaimReply reply = new SevenDayClaimReply { sign_in_info = new SevenDaySignInInfo { day = 3, reward_bit = (uint)m_SevenDayBits } };
+				SevenDayClaimReply reply = new SevenDayClaimReply();
+				int bit = 1 << (int)claim.day;
+				if (claim.day <= SEVEN_DAY_TODAY && (m_SevenDayBits & bit) == 0) {
+					m_SevenDayBits |= bit;
+					string item = claim.day == 6 ? CHEST_ITEM : FOOD_ITEM;
+					int quantity = claim.day == 6 ? 1 : (int)claim.day + 1;
+					Add(PlayerItems, item, quantity);
+					reply.reward.Add(new ItemCount { item = item, quantity = (ulong)quantity });
+				}
+				reply.sign_in_info = new SevenDaySignInInfo { day = SEVEN_DAY_TODAY, reward_bit = (uint)m_SevenDayBits };
+				foreach (KeyValuePair<string, int> held in PlayerItems) reply.player_items.Add(new ItemCount { item = held.Key, quantity = (ulong)held.Value });
 				session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 			}
 		}
@@ -645,6 +701,13 @@ namespace StandInServer
 		Dictionary<string, object> LinkPrize(int slot)
 		{
 			return new Dictionary<string, object> { { "item_name", LINK_GAME_BOARD[slot] }, { "quantity", 1 } };
+		}
+
+		static List<object> LinkPrizes(IEnumerable<string> items)
+		{
+			List<object> prizes = new List<object>();
+			foreach (string item in items) prizes.Add(new Dictionary<string, object> { { "item_name", item }, { "quantity", 1 } });
+			return prizes;
 		}
 
 		List<object> LinkBoard()
@@ -682,10 +745,9 @@ namespace StandInServer
 			lock (m_CommerceLock) {
 				Dictionary<string, object> result = new Dictionary<string, object> { { "last_free_refresh_time", m_LinkFreeRefresh.ToString() } };
 				if (request.Path == root + "state.json") {
-					object[] prizes = { LinkPrize(0), LinkPrize(1) };
-					result["common_group_items"] = prizes;
-					result["special_group_items"] = new object[0];
-					result["display_items"] = prizes;
+					result["common_group_items"] = LinkPrizes(LINK_GAME_COMMON);
+					result["special_group_items"] = LinkPrizes(LINK_GAME_SPECIAL);
+					result["display_items"] = LinkPrizes(LINK_GAME_COMMON.Concat(LINK_GAME_SPECIAL));
 					result["tokens"] = m_LinkGameTokens;
 				} else if (request.Path == root + "open.json") {
 					int index = IntParam(request, "index");
@@ -708,8 +770,8 @@ namespace StandInServer
 					if (!free && !LinkPay(LINK_GAME_RUBIES)) return Refused("not enough rubies");
 					if (free) m_LinkFreeRefresh = Now();
 					m_LinkOpened = new bool[LINK_GAME_BOARD.Length];
-					result["common_group_items"] = new object[] { LinkPrize(0), LinkPrize(1) };
-					result["special_group_items"] = new object[0];
+					result["common_group_items"] = LinkPrizes(LINK_GAME_COMMON);
+					result["special_group_items"] = LinkPrizes(LINK_GAME_SPECIAL);
 					result["last_free_refresh_time"] = m_LinkFreeRefresh.ToString();
 				} else {
 					return Refused("no such request");
@@ -722,17 +784,17 @@ namespace StandInServer
 
 		// ---- dummy-item event ----
 
-		static Dictionary<string, object> DummyEvent()
+		Dictionary<string, object> DummyEvent()
 		{
 			return new Dictionary<string, object> {
 				{ "id", DUMMY_EVENT_ID }, { "begin_at", Now() - 3600 }, { "end_at", Now() + 86400 }, { "title", "dummyevent.title" }, { "desc", "dummyevent.desc" }, { "icon", "dummy_normal" },
 				{ "dummy_list", new[] { new Dictionary<string, object> { { "ext_type", "item" }, { "item_name", FOOD_ITEM }, { "desc", "food" }, { "points", 10 } } } },
 				{ "trade_in_list", new[] { new Dictionary<string, object> {
-					{ "id", TRADE_IN_ID }, { "duration", 60 }, { "times", 3 },
+					{ "id", TRADE_IN_ID }, { "duration", 0 }, { "times", 3 },
 					{ "request_items", new[] { new Dictionary<string, object> { { "type", "item" }, { "name", FOOD_ITEM }, { "amount", 1 } } } },
-					{ "target_items", new[] { new Dictionary<string, object> { { "type", "item" }, { "name", "SpeedUp5m" }, { "amount", 1 } } } },
+					{ "target_items", new[] { new Dictionary<string, object> { { "type", "item" }, { "name", SPEEDUP_5M }, { "amount", 1 } } } },
 				} } },
-				{ "dummy_item_player_info", new Dictionary<string, object> { { "remain_times", new Dictionary<string, int> { { TRADE_IN_ID.ToString(), 3 } } }, { "rank", 2 }, { "point", 40 } } },
+				{ "dummy_item_player_info", DummyPlayerInfo() },
 			};
 		}
 
@@ -748,10 +810,14 @@ namespace StandInServer
 		{
 			string root = "api/dummy_items/" + DUMMY_EVENT_ID + "/";
 			if (request.Path == root + "rank_list.json")
-				return Stamped(RankList(new object[] {
-					new Dictionary<string, object> { { "id", 2 }, { "name", "Champion" }, { "alliance_name", "Allies" }, { "rank", 1 }, { "point", 90 } },
-					new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "alliance_name", string.Empty }, { "rank", 2 }, { "point", 40 } },
-				}));
+				lock (m_CommerceLock) {
+					Dictionary<string, object> champion = new Dictionary<string, object> { { "id", 2 }, { "name", "Champion" }, { "alliance_name", "Allies" }, { "point", DUMMY_CHAMPION_POINTS } };
+					Dictionary<string, object> player = new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "alliance_name", string.Empty }, { "point", m_DummyPoints } };
+					bool first = m_DummyPoints > DUMMY_CHAMPION_POINTS;
+					champion["rank"] = first ? 2 : 1;
+					player["rank"] = first ? 1 : 2;
+					return Stamped(RankList(first ? new object[] { player, champion } : new object[] { champion, player }));
+				}
 			if (request.Path == root + "rewards.json")
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "rewards", new[] {
 					new Dictionary<string, object> { { "min_rank", 1 }, { "max_rank", 3 }, { "items", new Dictionary<string, int> { { FOOD_ITEM, 5 } } } },
@@ -759,19 +825,29 @@ namespace StandInServer
 			return Refused("no such event");
 		}
 
-		// A trade-in takes the items it asks from the player and starts its job.
+		// A trade-in takes the food pack it asks from the player and gives its speed-up and points,
+		// as often as its times allow.
 		Reply TradeIn(Request request)
 		{
 			if (IntParam(request, "event_id") != DUMMY_EVENT_ID || IntParam(request, "trade_in_id") != TRADE_IN_ID) return Refused("no such trade-in");
 			lock (m_CommerceLock) {
 				int held;
+				if (m_TradeInsLeft < 1) return Refused("no trade-ins left");
 				if (!PlayerItems.TryGetValue(FOOD_ITEM, out held) || held < 1) return Refused("not enough items");
 				PlayerItems[FOOD_ITEM] = held - 1;
+				Add(PlayerItems, SPEEDUP_5M, 1);
+				m_TradeInsLeft--;
+				m_DummyPoints += DUMMY_TRADE_IN_POINTS;
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-					{ "success", true }, { "items", new Dictionary<string, int>(PlayerItems) },
-					{ "dummy_item_player_info", new Dictionary<string, object> { { "remain_times", new Dictionary<string, int> { { TRADE_IN_ID.ToString(), 2 } } }, { "rank", 2 }, { "point", 50 } } },
+					{ "success", true }, { "items", new Dictionary<string, int>(PlayerItems) }, { "dummy_item_player_info", DummyPlayerInfo() },
 				} } });
 			}
+		}
+
+		// The player's trade-ins left, rank and points.
+		Dictionary<string, object> DummyPlayerInfo()
+		{
+			return new Dictionary<string, object> { { "remain_times", new Dictionary<string, int> { { TRADE_IN_ID.ToString(), m_TradeInsLeft } } }, { "rank", m_DummyPoints > DUMMY_CHAMPION_POINTS ? 1 : 2 }, { "point", m_DummyPoints } };
 		}
 
 		// ---- leaderboards ----
@@ -867,22 +943,23 @@ namespace StandInServer
 				{ "daily_activity", new Dictionary<string, object> { { "enabled", true }, { "daily_activity", tasks } } },
 				{ "daily_treasure", new Dictionary<string, object> {
 					{ "is_active", 1 }, { "is_utc", 1 }, { "treasures", new[] { new Dictionary<string, object> { { "name", FOOD_ITEM }, { "amount", 1 } } } },
-					{ "first_begin_at", day + 12 * 3600 }, { "first_end_at", day + 14 * 3600 }, { "second_begin_at", day + 18 * 3600 }, { "second_end_at", day + 20 * 3600 },
+					{ "first_begin_at", day }, { "first_end_at", day + 86399 }, { "second_begin_at", day + 86399 }, { "second_end_at", day + 86399 },
 				} },
-				{ "countdown_treasure", new Dictionary<string, object> { { "is_active", true }, { "treasures", new[] { CountdownChest(1), CountdownChest(2) } } } },
+				{ "countdown_treasure", new Dictionary<string, object> { { "is_active", true }, { "treasures", new[] { CountdownChest(1), CountdownChest(2), CountdownChest(3) } } } },
 			};
 		}
 
+		// Chest id (from 1): its countdown, and as many food packs as its id.
 		static Dictionary<string, object> CountdownChest(int id)
 		{
-			return new Dictionary<string, object> { { "chestid", id }, { "countdown", 60 * id }, { "icon_name", "countdown_chest" }, { "value", id }, { "items", new[] { new Dictionary<string, object> { { "item", FOOD_ITEM }, { "num", 1 } } } } };
+			return new Dictionary<string, object> { { "chestid", id }, { "countdown", COUNTDOWN_CHESTS[id - 1] }, { "icon_name", "countdown_chest" }, { "value", id }, { "items", new[] { new Dictionary<string, object> { { "item", FOOD_ITEM }, { "num", id } } } } };
 		}
 
 		List<object> DailyTasks()
 		{
 			List<object> tasks = new List<object>();
 			foreach (KeyValuePair<string, int[]> task in DAILY_TASKS)
-				tasks.Add(new Dictionary<string, object> { { "id", task.Key }, { "claimed", m_DailyTasksClaimed.Contains(task.Key) ? 1 : 0 }, { "cur", task.Value[0] }, { "max", task.Value[1] }, { "reward_index", 0 } });
+				tasks.Add(new Dictionary<string, object> { { "id", task.Key }, { "claimed", m_DailyTasksClaimed.Contains(task.Key) ? 1 : 0 }, { "cur", task.Value[0] }, { "max", task.Value[1] }, { "reward_index", 1 } });
 			return tasks;
 		}
 
@@ -1129,6 +1206,12 @@ namespace StandInServer
 
 	// The ruby mines and the troop arena's ranks of the manifest, with the field numbers of the
 	// client's ProtoManifest.
+	// A boost's duration, with the field number of the client's ProtoItemsManifest.
+	public partial class ItemArgs
+	{
+		[ProtoMember(5)] public int duration;
+	}
+
 	public partial class ManifestReply
 	{
 		[ProtoMember(26)] public List<bool> ruby_mine_switch = new List<bool>();
@@ -1241,5 +1324,7 @@ namespace StandInServer
 	public class SevenDayClaimReply
 	{
 		[ProtoMember(1, IsRequired = false)] public SevenDaySignInInfo sign_in_info;
+		[ProtoMember(2)] public List<ItemCount> reward = new List<ItemCount>();
+		[ProtoMember(3)] public List<ItemCount> player_items = new List<ItemCount>();
 	}
 }

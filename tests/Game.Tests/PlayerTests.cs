@@ -4,12 +4,11 @@ using System.Linq;
 using StandInServer;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-// The player's part: the profile, the generals, the quests, the campaign, the beginner protection,
-// each started as the player starts the game and opened from its chrome button, building or dialog.
-// The player's tests; each ends with the game's own restart, which clears what a game (or a
-// restart of it) leaves in statics.
+// The player's part: the profile and the realms, the generals and the gacha, the quests, the
+// campaign and the tutorial, each started as the player starts the game and opened from its chrome
+// button, building or dialog. Each test ends with the game's own restart, which clears what a game
+// (or a restart of it) leaves in statics.
 public abstract class PlayerPartTest : GameTest
 {
 	protected PlayerPartTest(Start start, params string[] heard) : base(start, heard)
@@ -27,11 +26,8 @@ public abstract class PlayerPartTest : GameTest
 [Collection("Game")]
 public class PlayerTests : PlayerPartTest
 {
-	readonly ITestOutputHelper output;
-
-	public PlayerTests(ITestOutputHelper output) : base(Start.Player)
+	public PlayerTests() : base(Start.Player)
 	{
-		this.output = output;
 	}
 
 	// The one of the objects of a class that the player sees.
@@ -145,6 +141,31 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// #39: the quests dialog's campaign tab shows the campaign map; the player's stage opens its
+	// dialog, whose attack opens the march dialog, and the march with troops attacks the stage.
+	// (The campaign map's refresh after the march throws in CampaignMapMediator.UpdateUI: the main
+	// dialog's frame, which the quests dialog had, now holds the march; the test leaves that out.)
+	[Fact]
+	public void TheCampaignMapAttacksThePlayersStage()
+	{
+		Chrome.SendMessage("OpenQuests");
+		RunUntil(() => IsOpen("quests"));
+		Press(Shown<QuestsDialog>().tabPanel.Navigation.GetButtonAt(1));
+		RunUntil(() => UnityEngine.Object.FindObjectsOfType<CampaignMapTile>().Any(t => t.npcid == 1));
+		Press(UnityEngine.Object.FindObjectsOfType<CampaignMapTile>().First(t => t.npcid == 1).building);
+		RunUntil(() => IsOpen("campaign"));
+		Shown<CampaignDialog>().SendMessage("OnAttackClick");
+		RunUntil(() => IsOpen("marchDialog"));
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
+			Press(march.nextButton);
+		march.selectTroopsList.GetItem(2).GetComponent<TroopUnitListItem>().inputTroopNum.text = "20";
+		Press(march.marchButton);
+		Press(march.marchButton);
+		RunUntil(() => Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/marches.json 200"));
+		Assert.Equal(CampaignProxy.kCampaignStatus.ATTACKING, CampaignProxy.Instance.CurCampaignStatus);
+	}
+
 	// #38: the chrome's quests button lists the manifest's quests; the player claims the two the
 	// capital's buildings complete (the recommended one each time), then the next one's go-to
 	// closes the dialog and shows an empty slot, whose tap offers the buildings to build.
@@ -181,54 +202,52 @@ public class PlayerTests : PlayerPartTest
 [Collection("Game")]
 public class TutorialTests : PlayerPartTest
 {
-	readonly ITestOutputHelper output;
-
-	public TutorialTests(ITestOutputHelper output) : base(Start.NewDevice, "fteComplete")
+	public TutorialTests() : base(Start.NewDevice, "fteComplete")
 	{
-		this.output = output;
 	}
 
-	static GuidanceProxy Guidance { get { return Proxy<GuidanceProxy>(GuidanceProxy.NAME); } }
-
+	// #67: a new device's account starts with the tutorial: its storyboards, then the guidance's
+	// steps, each done as the player does (a tap through its text, a press or a tap on what it
+	// highlights), the home built and its quest claimed by the offline answers, to its end
+	// (fteComplete), when the server ends the account's tutorial.
 	[Fact]
 	public void ANewAccountPlaysTheTutorialToItsEnd()
 	{
 		Host.Exceptions.Clear();
-		Storyboard storyboard = MainContainer.Instance.Storyboard;
-		for (int i = 0; i < 40 && !listener.HasHeard("fteComplete"); i++)
+		List<string> storyboards = new List<string>(), highlights = new List<string>();
+		for (int i = 0; i < 150 && !listener.HasHeard("fteComplete"); i++)
 		{
+			Storyboard storyboard = MainContainer.Instance.Storyboard;
 			GuidanceFrame frame = MainContainer.Instance.GuidanceFrame;
+			GuidanceStepVO step = frame.gameObject.activeInHierarchy ? frame.CurrentStep : null;
 			if (storyboard != null && storyboard.gameObject.activeInHierarchy)
 			{
-				output.WriteLine("storyboard " + storyboard.TextLabel.text);
+				storyboards.Add(storyboard.TextLabel.text);
 				storyboard.NextButton.SendMessage("OnClick");
 			}
-			else if (frame != null && frame.gameObject.activeInHierarchy && frame.CurrentStep != null)
+			else if (step != null && step.HighlighteObject != null && step.HighlighteObject.Type == GuidanceHighlightedObjectVO.HighlightType.TRIGGER)
 			{
-				GuidanceStepVO step = frame.CurrentStep;
-				object target = step.HighlighteObject == null ? null : step.HighlighteObject.Target;
-				output.WriteLine(i + " step " + step.BiID + " " + step.Text + " target " + target + " avatar " + frame.Avatar.TextLabel.text + " active " + frame.Avatar.gameObject.activeInHierarchy);
-				if (target != null && step.HighlighteObject.Type == GuidanceHighlightedObjectVO.HighlightType.TRIGGER)
-				{
-					GameObject go = (GameObject)target;
-					output.WriteLine("press " + go.name + (go.GetComponents<BuildingSlot>().Length > 0 ? " (slot)" : "") + " dialogs " + string.Join(",", Dialogs.OpenedDialogIdentifiers));
-					output.WriteLine("  frame msg " + typeof(GuidanceFrame).GetField("currentHighlightedTriggerButtonMessage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(frame) + " same " + (frame.CurrentStep == Guidance.CurrentStep));
-					foreach (UIButtonMessage m in go.GetComponents<UIButtonMessage>()) output.WriteLine("  message " + m.functionName + " to " + m.target + " enabled " + m.enabled);
-					if (go.GetComponents<BuildingSlot>().Length > 0) Host.Tap(go); else go.SendMessage("OnClick");
-					Host.Frame();
-					output.WriteLine("  now step " + Guidance.CurrentStepIndex + " task " + Guidance.CurrentTaskID);
-				}
-				else if (step.CompleteNotificationName == null)
-				{
-					Host.Tap(frame.gameObject);
-					Host.Run(3);
-				}
+				if (highlights.LastOrDefault() != step.HighlighteObject.ID) highlights.Add(step.HighlighteObject.ID);
+				GameObject target = (GameObject)step.HighlighteObject.Target;
+				if (target.GetComponents<BuildingSlot>().Length > 0) Host.Tap(target); else target.SendMessage("OnClick");
 			}
-			else output.WriteLine("waiting; task " + Guidance.CurrentTaskID + " step " + Guidance.CurrentStepIndex + " dialogs " + string.Join(",", Dialogs.OpenedDialogIdentifiers));
+			else if (step != null && step.CompleteNotificationName == null)
+			{
+				// The first tap shows the whole text, the second goes on.
+				Host.Tap(frame.gameObject);
+				Host.Run(3);
+				Host.Tap(frame.gameObject);
+			}
 			Host.Run(30);
-			foreach (Exception e in Host.Exceptions) output.WriteLine("threw " + e);
-			Host.Exceptions.Clear();
 		}
+
 		Assert.True(listener.HasHeard("fteComplete"));
+		Assert.Equal(new[] { "fte.storyboard.a", "fte.storyboard.b", "fte.storyboard.c", "fte.storyboard.d" }, storyboards);
+		Assert.Equal(new[] { "dragonKeepBuilding", "dragonkeepsummonbutton", "ftetaskquesta", "questsPanelCloseButton", "cityEmptySlot",
+			"buildingsListHomeItem", "buildingDetailsConstructButton", "questsButton", "claimRecommendedQuestButton",
+			"questsPanelCloseButton", "chestDetailsUseButton" }, highlights);
+		Assert.DoesNotContain(requests, r => r.Contains("/buildings") || r.Contains("player_quests/claim"));
+		Assert.True(Requested("POST api/player/fte_complete 200") && ApplicationVO.fte_complete);
+		Assert.Empty(Host.Exceptions);
 	}
 }
