@@ -133,13 +133,8 @@ public static class PlayerHost
 		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
 		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
-		// The quick shop's list (the building details open it for the resources short) makes its rows
-		// from a shop row.
-		Host.Saves(typeof(ShopList), "itemTemplate", typeof(ShopListItem));
-		// The more-information page's list has its scroll bar (its background and thumb).
+		// The more-information page's list has its scroll bar.
 		Host.Holds<MoreInfoPanel>(p => p.infoListScrollBar.AddComponent<UIScrollBar>());
-		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
-		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
 		// The research dialog's researches tab is a research swap panel (its list and research page);
 		// the research page scrolls, and its buttons research and research at once.
 		Host.Holds<ResearchDialog>(d => d.researchSwapPanel.AddComponent<ResearchSwapPanel>());
