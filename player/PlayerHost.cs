@@ -145,6 +145,8 @@ public static class PlayerHost
 		Host.Holds<TroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<TroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton, "Dismiss", d.dismissButton));
 		Host.Holds<DismissTroopsDialog>(d => Sends(d.gameObject, "Dismiss", d.dismissButton));
+		// A troop's type: its info button tells of the troop types.
+		Host.Holds<TroopType>(t => Sends(t.gameObject, "OnTroopInfoClicked", t.transform.Find("InfoBtn")));
 		// A slider (the troop count's) has its thumb.
 		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
 		// The altar's stone packs (the buy-items dialog's rows) are bought by their buttons; the

@@ -392,8 +392,12 @@ namespace StandInServer
 
 		void CityManifest(ManifestReply manifest)
 		{
-			// A troop trained at once costs a ruby.
-			foreach (ManifestUnit unit in manifest.units) unit.ruby = 1;
+			// A troop trained at once costs a ruby; a fighting troop fights in melee (the troop page
+			// shows its type, whose info button tells of the types), a porter is a plain troop.
+			foreach (ManifestUnit unit in manifest.units) {
+				unit.ruby = 1;
+				unit.battle_type = unit.type == "Porter" ? "normal" : "melee";
+			}
 			foreach (KeyValuePair<string, int> building in CITY_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building.Key, "city", true, building.Value));
 			foreach (string building in FIELD_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building, "field", true, 0));
 			foreach (string building in FIXED_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building, "city", false, 1));
@@ -424,7 +428,9 @@ namespace StandInServer
 		void TroopUpgradeManifest(ManifestReply manifest)
 		{
 			// The troop whose upgrade opens the troop upgrade building.
-			manifest.units.Add(Unit("Minotaur", 30, 200, new ManifestUnitStats { life = 300, melee = 50, defense = 40, speed = 150, load = 50, might = 5 }));
+			ManifestUnit minotaur = Unit("Minotaur", 30, 200, new ManifestUnitStats { life = 300, melee = 50, defense = 40, speed = 150, load = 50, might = 5 });
+			minotaur.battle_type = "melee";
+			manifest.units.Add(minotaur);
 			ManifestSwitch upgrades = new ManifestSwitch { type = "unit_upgrade" };
 			foreach (string troop in UPGRADED_TROOPS) {
 				upgrades.values.Add(new ManifestValue { key = troop, value_bool = true, value_int = TROOP_MAX_LEVEL });
@@ -1312,6 +1318,7 @@ namespace StandInServer
 	public partial class ManifestUnit
 	{
 		[ProtoMember(6, DataFormat = DataFormat.FixedSize)] public float ruby;
+		[ProtoMember(11)] public string battle_type;
 	}
 
 	public partial class ManifestReply

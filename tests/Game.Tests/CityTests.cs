@@ -206,15 +206,18 @@ public class CityTests : GameTest
 		return dialog.troopSwapPanel.troopDetail;
 	}
 
-	// Job #11: the garrison trains Conscripts (none asked first: a warning, nothing sent), then
-	// Porters in the queue after them, trains two Porters at once for rubies and dismisses ten
-	// Conscripts.
+	// Job #11: the Conscripts' page tells of their troop type; the garrison trains Conscripts (none
+	// asked first: a warning, nothing sent), then Porters in the queue after them, trains two
+	// Porters at once for rubies and dismisses ten Conscripts.
 	[Fact]
 	public void TheGarrisonTrainsTwoTroopTypesTrainsAtOnceAndDismisses()
 	{
 		Tap("Garrison");
 		TroopDialog dialog = Opened<TroopDialog>(TroopDialog.NAME);
 		TroopDetail conscripts = TroopPage(dialog, "Conscript");
+		Press(conscripts.troopType.transform.Find("InfoBtn"));
+		Opened<TroopTypeInfoDialog>("troop_type_info_dialog");
+		PressClose("troop_type_info_dialog");
 		conscripts.inputText.text = "0";
 		Press(conscripts.trainButton);
 		Confirm();
@@ -255,7 +258,7 @@ public class CityTests : GameTest
 	}
 
 	// Job #13: the hospital lists the 40 wounded Conscripts; ten are dismissed (the confirmation
-	// answered), then ten are healed in a recovery job.
+	// answered), then ten are healed in a recovery job and five at once for rubies.
 	[Fact]
 	public void TheHospitalDismissesAndHealsTheWounded()
 	{
@@ -269,6 +272,10 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.GetJob("recover_units", false) != null, 300));
 		Assert.Equal(10, City.GetJob("recover_units", false).quantity);
 		Assert.Equal(20, server.City.HospitalUnits["Conscript"]);
+		Press(Wounded(dialog, "Conscript", 5).InstantRecoverButton);
+		Served("POST " + CityPath("/units/recover_by_ruby.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetTroopNum("Conscript") == 105, 300), "not healed at once");
+		Assert.Equal(15, server.City.HospitalUnits["Conscript"]);
 		Assert.Empty(Host.Exceptions);
 	}
 
