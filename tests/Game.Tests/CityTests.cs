@@ -328,18 +328,43 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #15: the wall's defence tab sets the troops to hide in the sanctuary: the confirmation is
-	// answered, the mode goes over the socket and the city takes the server's answer.
-	[Fact]
-	public void TheWallsDefenceModeChanges()
+	// The wall's defence tab.
+	static WallDefensePanel WallDefence()
 	{
 		Tap("Wall");
-		WallDialog dialog = Opened<WallDialog>("wallDialog");
-		Press(dialog.TopTabPanel.Navigation.GetButtonAt(1));
-		Press(Opened<WallDefensePanel>("wallDialog").evadeButton);
+		Press(Opened<WallDialog>("wallDialog").TopTabPanel.Navigation.GetButtonAt(1));
+		return Opened<WallDefensePanel>("wallDialog");
+	}
+
+	// Job #15: the wall's defence tab sets the troops to hide in the sanctuary: the confirmation is
+	// answered, the mode goes over the socket and the city takes the server's answer. Then the
+	// custom mode: its troop (a general and 20 Conscripts) is chosen in the march dialog and set at
+	// the server, and dismissed again (the warning answered).
+	[Fact]
+	public void TheWallsDefenceModeChangesAndItsCustomTroopIsSetAndDismissed()
+	{
+		WallDefensePanel defence = WallDefence();
+		Press(defence.evadeButton);
 		Confirm();
 		Assert.True(Host.RunUntil(() => server.City.DefenseMode == 0, 300), "no mode at the server");
 		Assert.True(Host.RunUntil(() => City.defense_mode == 0, 300), "the city kept its mode");
+		Press(defence.customButton);
+		Confirm();
+		Assert.True(Host.RunUntil(() => City.defense_mode == 2 && defence.customTroopGroup.activeInHierarchy, 300), "no custom mode");
+		Press(defence.setTroopButton);
+		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 300), "no troop to choose");
+		MarchSwapPanel march = UnityEngine.Object.FindObjectsOfType<MarchSwapPanel>().First(m => m.gameObject.activeInHierarchy);
+		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
+			Press(march.nextButton);
+		march.selectTroopsList.GetComponentsInChildren<TroopUnitListItem>().First(r => r.type == "Conscript").inputTroopNum.text = "20";
+		Press(march.marchButton);
+		Served("POST " + CityPath("/set_defense_troop") + " 200");
+		Assert.Equal(80, server.City.Units["Conscript"]);
+		Assert.NotEqual(0, server.City.DefenseTroop["general"]);
+		Press(WallDefence().dismissTroopButton);
+		Confirm();
+		Served("POST " + CityPath("/dismiss_defense_troop") + " 200");
+		Assert.Equal(100, server.City.Units["Conscript"]);
 		Assert.Empty(Host.Exceptions);
 	}
 
