@@ -457,6 +457,7 @@ namespace StandInServer
 			diff.store.Add(TroopItem("HitCharm", "UpgradeUnitHit", new ItemArgs { floor = 1, ceil = TROOP_MAX_LEVEL, level = 1 }));
 			ItemArgs manual = new ItemArgs();
 			manual.units.AddRange(UPGRADED_TROOPS);
+			manual.related_items.Add("UpgradeManual");
 			diff.store.Add(TroopItem("UpgradeManual", "UpgradeUnit", manual));
 			foreach (string stone in new[] { ADV_REFRESH_ITEM, ADV_UPGRADE_ITEM, ADV_GUARANTEE_ITEM }) diff.store.Add(TroopItem(stone, "TroopAdv", new ItemArgs()));
 			ManifestItem altarSpeedUp = TroopItem(ALTAR_SPEEDUP, "AltarSpeedUp", new ItemArgs { value = ALTAR_SPEEDUP_SECONDS, value_type = "absolute" });
@@ -1367,6 +1368,8 @@ namespace StandInServer
 		[ProtoMember(11)] public int level;
 		[ProtoMember(12)] public int luck;
 		[ProtoMember(13)] public List<string> units = new List<string>();
+		// The items that serve for this one (a troop upgrade short of it lists them to buy).
+		[ProtoMember(15)] public List<string> related_items = new List<string>();
 	}
 
 	[ProtoContract]

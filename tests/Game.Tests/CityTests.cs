@@ -417,8 +417,8 @@ public class CityTests : GameTest
 
 	// Job #12: the stand-in's manifest turns the troop upgrade on (the Minotaur's switch): the
 	// closed building is tapped and its popup answered, the open one opens the troop dialog; a
-	// Conscript's free upgrade takes it up a level; its evolution draws new attributes and keeps
-	// them (module 16 on the socket).
+	// Conscript's free upgrade takes it up a level, the next one (no manual held) offers the manual
+	// to buy; its evolution draws new attributes and keeps them (module 16 on the socket).
 	[Fact]
 	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
 	{
@@ -435,6 +435,13 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.unit_levels["Conscript"] == 2, 300), "not upgraded");
 		// The upgrade's wheel spins and stops; then the evolution tab.
 		Host.Run(60);
+		// The next upgrade, the free one used and no upgrade manual held, offers the manual instead.
+		int asked = requests.Count;
+		Press(dialog.upgradeDialog.troopUnLock.UpgradeButton);
+		TroopupgradeBuyItemDialog buy = Opened<TroopupgradeBuyItemDialog>("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+		Assert.Equal("UpgradeManual", ((ShopItemVO)buy.tableView.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(r => r != buy.itemTemplate).Data).name);
+		Assert.DoesNotContain(requests.Skip(asked), r => r.Contains("/units/upgrade"));
+		PressClose("TROOP_UPGRADE_BUY_ITEM_DIALOG");
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		NewTroopAdvItem evolving = null;
 		Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
