@@ -514,7 +514,8 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 18: the ruby mine in the city opens the mines: the first, bought for ever, gives its
-	// rubies once a day (then its button is off); the second, not bought, leads to the packages.
+	// rubies once a day (then its button is off and the city's mine closed); the second, not
+	// bought, leads to the packages.
 	[Fact]
 	public void RubyMineGivesItsRubiesOnceADay()
 	{
@@ -524,7 +525,7 @@ public class CommerceTests : GameTest
 		Wait("rubymine_dialog");
 		RubymineDialog mines = Open<RubymineDialog>();
 		Press(mines.mine0.getButton);
-		Until(() => Player.rubies == 100 + GameServer.RUBY_MINE_RUBIES && !mines.mine0.getButton.isEnabled, "the mine's rubies did not come");
+		Until(() => Player.rubies == 100 + GameServer.RUBY_MINE_RUBIES && !mines.mine0.getButton.isEnabled && !mine.activeSelf && GameObject.Find("rubymineClose") != null, "the mine's rubies did not come");
 		Press(mines.mine1.getButton);
 		Wait("paymentDialog");
 		Assert.Empty(Host.Exceptions);
