@@ -3,6 +3,7 @@
 // game loads hold that the engine stand-in can't tell from the code (Unity saves it in the scenes
 // and prefabs, which are not written). One method a part of the game; each declaration a line.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class PlayerHost
@@ -108,15 +109,17 @@ public static class PlayerHost
 			part.transform.parent = group;
 	}
 
-	// An animation's clips of a length, each ending with an event.
-	static void Clips(Animation animation, float length, string endEvent, params string[] names)
+	// An animation's clips of a length, each ending with an event; the last one.
+	static AnimationClip Clips(Animation animation, float length, string endEvent, params string[] names)
 	{
+		AnimationClip clip = null;
 		foreach (string name in names)
 		{
-			AnimationClip clip = new AnimationClip { name = name };
+			clip = new AnimationClip { name = name };
 			clip.AddEvent(new AnimationEvent { time = length, functionName = endEvent });
 			animation.AddClip(clip, name);
 		}
+		return clip;
 	}
 
 	static void City()
@@ -130,6 +133,13 @@ public static class PlayerHost
 		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
 		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
+		// The quick shop's list (the building details open it for the resources short) makes its rows
+		// from a shop row.
+		Host.Saves(typeof(ShopList), "itemTemplate", typeof(ShopListItem));
+		// The more-information page's list has its scroll bar (its background and thumb).
+		Host.Holds<MoreInfoPanel>(p => p.infoListScrollBar.AddComponent<UIScrollBar>());
+		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
+		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
 		// The research dialog's researches tab is a research swap panel (its list and research page);
 		// the research page scrolls, and its buttons research and research at once.
 		Host.Holds<ResearchDialog>(d => d.researchSwapPanel.AddComponent<ResearchSwapPanel>());
@@ -146,6 +156,12 @@ public static class PlayerHost
 		// exchange's button exchanges the resources chosen.
 		Host.Holds<BuyItemsListItem>(i => Sends(i.gameObject, "BuyItem", i.buyBtn));
 		Host.Holds<SanctuaryExchangePopuDialog>(d => Sends(d.gameObject, "Exchange", d.btnExchange));
+		// The altar's exchange tab: its buttons buy blue or purple stones, exchange resources for blue
+		// ones and go for more.
+		Host.Holds<SanctuaryExchange>(e => Sends(e.gameObject, "BuyBlue", e.transform.Find("BuyBlueButton"), "BuyPurple", e.transform.Find("BuyPurpleButton"),
+			"ExchangeBlue", e.transform.Find("ExchangeBlueButton"), "Obtain", e.transform.Find("ObtainButton")));
+		// A wild's row in the fortress's conquests: its buttons abandon it and show it on the map.
+		Host.Holds<Conquest.Item>(r => Sends(r.gameObject, "OnAbandon", r.transform.Find("AbandonButton"), "OnGoPosition", r.transform.Find("GoButton")));
 		// A march's page at the muster point: its buttons recall it, reinforce it and send it home.
 		Host.Holds<DeploymentDetail>(d => Sends(d.gameObject, "Recall", d.recallButton, "Reinforce", d.reinforceButton, "SendHome", d.sendHomeButton));
 		// The troop upgrade building's unlock popup: its button unlocks the building.
@@ -161,14 +177,15 @@ public static class PlayerHost
 		// A troop's row in the evolution list shows its eight attributes.
 		Host.Saves(typeof(NewTroopAdvItem), "attrSprites", 8);
 		Host.Saves(typeof(NewTroopAdvItem), "lblAttrValue", 8);
+		Host.Holds<NewTroopAdvItem>(i => Sends(i.gameObject, "OnTroop", i));
 		// The evolution page's troop photo is drawn with its own (masked) material; its buttons keep
-		// the drawn attributes and level the troop up.
+		// the drawn attributes, level the troop up and draw new attributes.
 		Host.Holds<NewTroopEvolutionPanel>(p => p.troopPhoto.material = new Material((Shader)null));
 		// Its attribute grid holds a row for each of the eight attributes, and a progress effect for
 		// each pair of them.
 		Host.Holds<NewTroopEvolutionPanel>(p => Parts<NewTroopAttrItem>(p.attriGrid, 8));
 		Host.Saves(typeof(NewTroopEvolutionPanel), "progressEffectList", 4);
-		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn));
+		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton")));
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 	}
@@ -263,8 +280,20 @@ public static class PlayerHost
 		// The alliance dialog: the info page's rows, the card of a player asking to join.
 		Host.Holds<AllianceInfoListItem>(i => Sends(i.gameObject, "ClickHandler", i.btnBg));
 		Host.Holds<AllianceRequestMemberInfo>(c => Sends(c.gameObject, "Reject", c.rejectButton, "Approve", c.approveButton, "Mabey", c.mabeyButton, "Forward", c.forwardButton));
-		// The alliance info page's sign-in and flag buttons; the sign-in dialog's button and chests.
-		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton));
+		// The alliance info page's sign-in, flag, message and description buttons; the message
+		// editor's done button; the details dialog's description and ok buttons; the sign-in
+		// dialog's button and chests.
+		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
+			"EditMessage", c.messageEditButton, "DisplayDescription", c.descriptionDisplayButton));
+		// The requests page's back button; the officers page: a role's row, its members' add, edit
+		// and back buttons, a member's mark and dismiss button; the assign list's assign buttons.
+		Host.Holds<AlliancePendingRequest>(p => Button(p, "back", "Back"));
+		Host.Holds<AllianceOfficersItem>(i => Sends(i.gameObject, "ClickHandler", i.gameObject));
+		Host.Holds<AllianceOfficersMemberList>(l => Sends(l.gameObject, "AddHandler", l.addButton, "Edit", l.editButton, "Back", l.backButton));
+		Host.Holds<AllianceOfficersMemberListItem>(i => Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton));
+		Host.Holds<AllianceAssignLeaderListItem>(i => Sends(i.gameObject, "Assign", i.assignButton));
+		Host.Holds<AllianceMessageOfDay>(m => Sends(m.gameObject, "ClickSaveButtonHandler", m.doneButton));
+		Host.Holds<AllianceInfoEditorDialog>(d => { Sends(d.gameObject, "EditDescription", d.descriptionEditButton, "DisplayDescription", d.descriptionDisplayButton); Button(d, "ok", "OnClose"); });
 		Host.Holds<AllianceSignInDialog>(d => Sends(d.gameObject, "AllianceSignInReward", d.signInBtn, "OnClickChestOne", d.chestTipOne, "OnClickChestTwo", d.chestTipTwo, "OnClickChestThree", d.chestTipThree));
 		// A gift's open and clear (once expired) buttons.
 		Host.Holds<AllianceGiftItem>(i => Sends(i.gameObject, "Open", i.btnOpen, "Clear", i.btnClear));
@@ -296,19 +325,99 @@ public static class PlayerHost
 		// set as it loads (the building prefab leaves it empty).
 		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));
 		Host.NotSaved(typeof(CityBuilding), "mainBuilding");
-		// A donation row's button, and its count list (a popup list shows its choice in its label)
-		// showing its first count.
+		// A donation row's button, and its count list (a popup list shows its choice in its label);
+		// the row template is hidden (its copies are shown as rows).
 		Host.Holds<AlliaceDonateListItem>(i => Sends(i.gameObject, "OnClickDonate", i.donateButton.transform));
 		Host.Saves(typeof(UIPopupList), "textLabel", typeof(UILabel));
-		Host.Holds<AlliaceDonateListItem>(i => i.popupList.selection = "x1");
+		Host.StartInactive(typeof(AllianceDonatePanel), "itemTemplate");
 		// The alliance research dialog's research tab is its research pages (list and detail): the
 		// list's row template is a research row, the detail scrolls and researches by its button.
 		Host.Holds<AllianceResearchPanel>(p => { p.ConquestListPrefab = p.researchSwapPanel; p.researchSwapPanel.AddComponent<AllianceResearchSwappanel>(); });
 		Host.Saves(typeof(AllianceResearchListPanel), "itemTemplate", typeof(AllianceResearchListItem));
 		Host.Holds<AllianceResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AllianceResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton));
+		// The base shop's rows buy, or show an item's exchange; the exchange's button stocks it.
+		Host.Holds<AllianceShopListItem>(i => Sends(i.gameObject, "BuyItem", i.buyButton.transform, "ItemPressed", i.btnBg));
+		Host.Holds<AllianceShopListItemInfoPanel>(p => Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform));
 		// The alliance info page scrolls.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
+		// The flag's design: each part's kind, its colour button and its icons' scroll view; an
+		// icon's button; the colour picker's colours (a colour's surface shows it); the done button.
+		Host.Holds<AllianceCustomFlagDialog>(d =>
+		{
+			Sends(d.gameObject, "OnSubmitFlag", d.submitButton);
+			foreach (KeyValuePair<string, AllianceCustomFlagDecorator> part in new Dictionary<string, AllianceCustomFlagDecorator> {
+				{ "shape", d.flagShapeDecorator }, { "emblem", d.flagEmblemDecorator }, { "pattern", d.flagPatternDecorator } })
+			{
+				part.Value.flagType = part.Key;
+				part.Value.iconList.flagType = part.Key;
+			}
+		});
+		Host.Holds<AllianceCustomFlagDecorator>(d => Sends(d.gameObject, "OnOpenColorPicker", d.colorButton));
+		Host.Holds<AllianceCustomFlagIconAutoSort>(l => l.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AllianceCustomFlagIcon>(i => Sends(i.gameObject, "OnClicked", i.flagIcon));
+		Host.Holds<AllianceCustomFlagColorPicker>(p =>
+		{
+			foreach (Color colour in new[] { Color.red, Color.green, Color.blue, Color.white })
+			{
+				Transform surface = new GameObject("surface").transform;
+				surface.parent = Button(p, "colour", "OnClicked");
+				surface.gameObject.AddComponent<UISprite>().color = colour;
+			}
+			p.gameObject.SetActive(false);
+		});
+		// The grotto: a relic's explore button, the reminder's explore and cancel buttons, the
+		// running exploration's share (or, once finished, claim) button and its chest's opening
+		// (its one clip opens the reward at its end), the reward's confirm button, the help page's
+		// rows and help-all button.
+		Host.Holds<GrottoExploreItem>(i => Sends(i.gameObject, "ManuExplore", i.exploreBtn));
+		Host.Holds<GrottoExploreReminderPanel>(p => { Button(p, "ExploreButton", "ManuExploreOnclick"); Button(p, "CancelButton", "ManuCancelOnclick"); });
+		Host.Holds<GrottoExploringFinish>(f => Sends(f.gameObject, "ShareOrGift", f.shareButton));
+		Host.Holds<GrottoExploringFinish>(f =>
+		{
+			f.openChestAnimation.AddComponent<OpenBoxAnimation>();
+			Animation chest = f.openChestAnimation.AddComponent<Animation>();
+			chest.clip = new AnimationClip { name = "open_box" };
+			chest.clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "OpenDialog" });
+			chest.AddClip(chest.clip, chest.clip.name);
+		});
+		Host.Holds<GrottoExploreRewardPanel>(p => Button(p.bottom.transform, "ConfirmButton", "ManuConfirmOnclick", p.gameObject));
+		Host.Holds<GrottoHelpItem>(i => Sends(i.gameObject, "HelpOneOnclick", i.helpButton));
+		Host.Holds<GrottoHelpPanel>(p => Sends(p.gameObject, "HelpAllOnclick", p.helpAllButton));
+		// The relics' and the helps' grids are the content of scroll views' panels, the running
+		// exploration's panel is a scroll view's.
+		Host.Holds<GrottoExploreReady>(r => InScrollView(r.relicGrids.transform));
+		Host.Holds<GrottoHelpPanel>(p => InScrollView(p.grid.transform));
+		Host.Holds<GrottoExploringFinish>(f => InScrollView(f.draggablePanel.transform, true));
+	}
+
+	// Puts content in a scroll view where it was: in the view's draggable panel, or (being the
+	// panel) as the view's panel.
+	static void InScrollView(Transform content, bool isThePanel = false)
+	{
+		GameObject view = new GameObject("ScrollView");
+		view.transform.parent = content.parent;
+		Transform panel = content;
+		if (!isThePanel)
+		{
+			panel = new GameObject("DraggablePanel").transform;
+			panel.gameObject.AddComponent<UIDraggablePanel>();
+			panel.parent = view.transform;
+		}
+		content.parent = isThePanel ? view.transform : panel;
+		if (panel.GetComponent<UIPanel>() == null) panel.gameObject.AddComponent<UIPanel>();
+		view.AddComponent<ScrollView>();
+	}
+
+	// A button a prefab holds without a field naming it: a child of the parent, by name, sending
+	// its function to the target (the parent when none).
+	static Transform Button(Component parent, string name, string function, GameObject target = null)
+	{
+		GameObject button = new GameObject(name);
+		button.transform.parent = parent.transform;
+		button.AddComponent<BoxCollider>();
+		Sends(target ?? parent.gameObject, function, button.transform);
+		return button.transform;
 	}
 
 	static void World()
@@ -337,18 +446,24 @@ public static class PlayerHost
 		Host.Holds<WorldBossMarchLine>(l => Children(l.obj3d.transform.FindChild("army").FindChild("soldiers"), 12));
 		// The field boss panel's go-to button.
 		Host.Holds<FieldBossPanel>(p => Sends(p.gameObject, "GotoMap", p.UIButtonGO.transform));
-		// The AvA leaderboard's go button (its label the button's part), detail and reward buttons.
-		Host.Holds<AvALeaderboardDialog>(d => Group(d.transform, "goButton", d.LABEL_GO2AVA));
-		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent));
+		// The AvA leaderboard's go and rewards buttons (their labels the buttons' parts); the season
+		// rewards' page scrolls.
+		Host.Holds<AvALeaderboardDialog>(d => { Group(d.transform, "goButton", d.LABEL_GO2AVA); Group(d.transform, "rewardsButton", d.LABEL_REWARDS); });
+		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent, "OnOpenRewardDialog", d.LABEL_REWARDS.transform.parent));
+		Host.Holds<AvASeasonRewardPanel>(p => p.gameObject.AddComponent<ScrollView>());
 		// The AvA troops' detail page (it scrolls, its advanced attributes' list is a part of its
-		// own, its slider has a thumb) assigns a troop; the assignment's reinforce button (its label
-		// the button's part).
+		// own) assigns a troop; the assignment's reinforce button (its label the button's part).
 		Host.Holds<AvATroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AvATroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
-		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
 		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "OnAssignTroop", d.assignButton));
 		Host.Holds<AvATroopReinforce>(r => Group(r.transform, "reinforceButton", r.assignLabel));
 		Host.Holds<AvATroopReinforce>(r => Sends(r.gameObject, "OnReinforce", r.assignLabel.transform.parent));
+		// The AvA alliance's info page scrolls.
+		Host.Holds<AvAAllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
+		// The AvA map's view is the AvA one, its march lines (the player's and the others') AvA ones.
+		Host.RegisterPrefab("Scenes/Map/AvAView/Map", typeof(AvAMapView));
+		Host.Holds<AvAMapView>(v => v.marchLineContainer = Part(v, "marchLines").gameObject.AddComponent<AvAMarchLineContainer>());
+		Host.Holds<AvAMapView>(v => v.marchLineContainer2 = Part(v, "otherMarchLines").gameObject.AddComponent<AvAMarchLineContainer>());
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}
@@ -480,6 +595,16 @@ public static class PlayerHost
 		// The profile's rename buttons and its level-up rewards box; the rename dialog's buttons.
 		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OnRenamePlayer", d.renamePlayer, "OnRenameCity", d.renameCity, "OpenRewardsList", d.levelUpRewards));
 		Host.Holds<GeneralRenameDialog>(d => Sends(d.gameObject, "OnUseOrBuyAndUseButtonPressed", d.btnUse, "OnUseOrBuyAndUseButtonPressed", d.btnBuyAndUse, "OnCancelButtonPressed", d.btnCancel));
+		// A dialog's close button is drawn (the guidance tells an interface object by its widgets).
+		Host.Holds<BasicDialog>(d => d.CloseButton.AddComponent<UISprite>());
+		// The chrome's quests button (its label's parent) opens the quests.
+		Host.Holds<Mainchrome>(c => { Group(c.footer.transform, "btnQuest", c.footer.lBtnQuest); Sends(c.gameObject, "OpenQuests", c.footer.lBtnQuest.transform.parent); });
+		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
+		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
+		// A campaign map tile takes clicks.
+		Host.Holds<CampaignMapTile>(t => Sends(t.gameObject, "OnCampainTileClicked", t.building));
+		// The chrome's quest avatar opens the quests.
+		Host.Holds<ChromeQuest>(q => Sends(q.gameObject, "OnQuestClick", q.AvatarTexture));
 		// The quests panel makes its summary and details pages from prefabs.
 		Host.SavesPrefab(typeof(QuestsPanel), "QuestsSummary", "QuestDetails");
 		// A quest's details scroll.
