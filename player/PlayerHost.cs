@@ -346,6 +346,8 @@ public static class PlayerHost
 		Host.RegisterPrefab("Scenes/Map/AvAView/Map", typeof(AvAMapView));
 		Host.Holds<AvAMapView>(v => v.marchLineContainer = Part(v, "marchLines").gameObject.AddComponent<AvAMarchLineContainer>());
 		Host.Holds<AvAMapView>(v => v.marchLineContainer2 = Part(v, "otherMarchLines").gameObject.AddComponent<AvAMarchLineContainer>());
+		// The AvA chat's panel is the chat's.
+		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}

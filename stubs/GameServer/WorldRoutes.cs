@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using ProtoBuf;
 
 namespace StandInServer
@@ -82,7 +83,7 @@ namespace StandInServer
 			Routes["api/ava/me/sign_up"] = AvASignUp;
 			Routes["api/ava/me/sign_in"] = AvASignIn;
 			Routes["api/ava/me/assign_troops"] = AvAAssignTroops;
-			Routes["api/ava/maps/player_and_wilds"] = request => { lock (m_WorldLock) { AvAMarchesNow(); return Reply.Json(new { wilds = m_AvAWilds, players = new[] { AvAPlayer() } }); } };
+			Routes["api/ava/maps/player_and_wilds"] = AvAPlayersAndWilds;
 			Routes["api/ava/maps/wild_marches"] = AvAWildMarches;
 			Routes["api/ava/maps/abandon_wild"] = AvAAbandonWild;
 			Routes["api/ava/march/marching"] = request => { lock (m_WorldLock) return Reply.Json(new { marches = AvAMarchesNow() }); };
@@ -755,6 +756,43 @@ namespace StandInServer
 					AddAvANotification("Ava::Report::Mail", AvAMailDetail(AVA_HERALD, "Herald", PLAYER_ID, "The battle begins", "Hold the wonders."));
 				return Reply.Json(new { sign_in = true, player = AvAPlayer(), units = m_AvAPool, marches = AvAMarchesNow(), tier = 2 });
 			}
+		}
+
+		// The battle's map: its wilds and the player. The herald greets the player in the battle's
+		// chat as he first comes onto it.
+		Reply AvAPlayersAndWilds(Request request)
+		{
+			bool greet;
+			Reply reply;
+			lock (m_WorldLock) {
+				greet = !m_HeraldGreeted;
+				m_HeraldGreeted = true;
+				AvAMarchesNow();
+				reply = Reply.Json(new { wilds = m_AvAWilds, players = new[] { AvAPlayer() } });
+			}
+			if (greet)
+				HeraldSays("The gates are open.");
+			return reply;
+		}
+
+		bool m_HeraldGreeted;
+
+		// The herald speaks in the battle's chat room (copy 1, index 1, as the player's sign-in
+		// says): the room keeps it and the players on the socket hear it.
+		void HeraldSays(string text)
+		{
+			long now = Now();
+			JObject message = new JObject {
+				{ "message", text }, { "message_signature", AVA_HERALD + "-" + now }, { "time", now.ToString() }, { "realm_id", REALM_ID.ToString() },
+				{ "player_id", AVA_HERALD.ToString() }, { "sender_name", "Herald" }, { "sender_level", "30" }, { "sender_might", "0" },
+				{ "ava_copy_id", "1" }, { "ava_copy_index", "1" }, { "ava_player_id", AVA_HERALD.ToString() }, { "ava_alliance_id", "0" } };
+			string room = ChatRoom(message);
+			lock (m_ChatRooms) {
+				if (!m_ChatRooms.ContainsKey(room)) m_ChatRooms[room] = new List<JObject>();
+				m_ChatRooms[room].Add(message);
+			}
+			foreach (SocketSession session in Sessions)
+				if (session.Logined) session.SendJson("chat_message", message);
 		}
 
 		static string AvAMailDetail(int from, string fromName, int to, string title, string desc)

@@ -347,15 +347,39 @@ public class WorldTests : GameTest
 	}
 
 	// #46: the herald's mail, waiting as the battle begins, is pushed to the player's chat socket;
-	// his client downloads it into the AvA mailbox (the mail count on the chrome) and the chrome's
-	// AvA mail button opens the mailbox.
+	// his client downloads it into the AvA mailbox (the mail count on the chrome). The chat bar
+	// opens the battle's chat, where the player speaks and, from the herald's card, writes to him
+	// (a mail without text is refused); the chrome's AvA mail button opens the mailbox.
 	[Fact]
-	public void AvAMailArrivesWithTheBattleAndTheMailboxOpens()
+	public void AvAMailArrivesTheBattleChatSpeaksAndTheHeraldIsWritten()
 	{
 		EnterAvA();
 		Assert.True(Host.RunUntil(() => Chrome.footer.lblMailCnt_AvA.text == "1", 300), "no AvA mail");
 		Assert.Contains("GET api/ava/notifications 200", requests);
 		Assert.Equal(1, (int)AvAMailProxy.GetInstance().QueryMailsByType("Mail")["totalCount"]);
+
+		Host.Tap(MainContainer.BackgroundButton);
+		Assert.True(Host.RunUntil(() => IsOpen("AVA_chat"), 120), "no AvA chat");
+		Host.Run(1);
+		ChatPanel chat = Shown<ChatPanel>();
+		chat.MessageInput.InputField.text = "Hold the wonder.";
+		Press(chat.MessageInput.SendButton);
+		Func<string, PlayerChatMessageItem> said = text => chat.GetComponentsInChildren<PlayerChatMessageItem>().FirstOrDefault(m => m.Message != null && m.Message.Text == text);
+		Assert.True(Host.RunUntil(() => said("The gates are open.") != null && said("Hold the wonder.") != null && said("Hold the wonder.").Message.SendStatus == PlayerChatMessageVO.SendStatusValues.Sent, 120), "not said");
+		Press(said("The gates are open."));
+		Assert.True(Host.RunUntil(() => IsOpen("chatPlayerDetails"), 120), "no herald's card");
+		Press(Shown<ChatPlayerDetails>().SendMessageButton);
+		Assert.True(Host.RunUntil(() => IsOpen("composeMessageDialog"), 120), "no mail to write");
+		ComposeMessageDialog mail = Shown<ComposeMessageDialog>();
+		Assert.Equal("Herald", mail.ToInput.text);
+		Press(mail.SendButton);
+		Assert.True(Host.RunUntil(() => IsOpen("confirmation"), 120), "an empty mail went");
+		PressClose("confirmation");
+		mail.BodyInput.text = "We hold the east.";
+		Press(mail.SendButton);
+		Assert.True(Host.RunUntil(() => !IsOpen("composeMessageDialog"), 120), "not sent");
+		Assert.Contains(server.AvANotifications.ToList(), n => ((string)n["detail"]).Contains("We hold the east."));
+		PressClose("AVA_chat");
 		OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
 		Assert.Empty(Host.Exceptions);
 	}
