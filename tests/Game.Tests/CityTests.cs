@@ -75,12 +75,18 @@ public class CityTests : GameTest
 		return "api/cities/" + GameServer.CAPITAL_ID + rest;
 	}
 
-	// Job #5 on a city building: the home's upgrade is queued for its cost, cancelled (the
-	// confirmation answered) for its cost back, then finished at once for rubies.
+	// Job #5 on a city building: the home's more information lists its levels; its upgrade is
+	// queued for its cost, cancelled (the confirmation answered) for its cost back, then finished
+	// at once for rubies.
 	[Fact]
 	public void TheHomeIsUpgradedCancelledAndUpgradedWithRubies()
 	{
 		long food = City.resources["food"];
+		Tap("Home");
+		Press(Opened<BuildingDetails>("buildingDetails").MoreInfoButton);
+		MoreInfoPanel info = Opened<MoreInfoPanel>("moreinformationDialog");
+		Assert.Equal(GameServer.MAX_LEVEL, info.tableView.GetComponentsInChildren<MoreInfoItem>().Count(row => row != info.itemTemplate));
+		PressClose("moreinformationDialog");
 		Tap("Home");
 		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
 		Served("POST " + CityPath("/buildings/10.json") + " 200");
@@ -101,8 +107,8 @@ public class CityTests : GameTest
 	}
 
 	// Jobs #5 and #7 on the fields (view slots from 100): the farm's details queue its upgrade; the
-	// lumbermill's next level costs more than the city holds, so its upgrade opens the quick shop
-	// for the resources instead and nothing goes to the server.
+	// lumbermill's next level costs more food than the city holds, so its upgrade opens the quick
+	// shop with the food pack instead and nothing goes to the server.
 	[Fact]
 	public void AFieldIsUpgradedAndAFieldShortOfResourcesOpensTheQuickShop()
 	{
@@ -114,7 +120,8 @@ public class CityTests : GameTest
 		int asked = requests.Count;
 		Tap("Lumbermill");
 		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
-		Assert.True(Host.RunUntil(() => IsOpen("quick_shop_dialog"), 300), "no quick shop");
+		ShopList shop = Opened<QuickShopDialog>("quick_shop_dialog").table;
+		Assert.Single(shop.GetComponentsInChildren<ShopListItem>(), row => row != shop.itemTemplate);
 		Assert.DoesNotContain(requests.Skip(asked), r => r.Contains("/buildings/"));
 		Assert.Equal(7, City.GetBuildingByType("Lumbermill").level);
 		Assert.Empty(Host.Exceptions);
@@ -285,14 +292,14 @@ public class CityTests : GameTest
 		Assert.Equal(15, server.City.AltarTroops["Conscript"]);
 		Assert.Equal(45, server.City.Stones[GameServer.BLUE_STONE]);
 		Press(dialog.tabPanel.Navigation.GetButtonAt(3));
-		dialog.exchange.SendMessage("BuyBlue");
+		Press(dialog.exchange.transform.Find("BuyBlueButton"));
 		BuyItemsListItem pack = Opened<BuyItemsDialog>("buyitems_dialog").GetComponentsInChildren<BuyItemsListItem>().First(p => p.ID == 2);
 		pack.popupList.selection = "x1";
 		Press(pack.buyBtn);
 		Assert.True(Host.RunUntil(() => server.City.Stones[GameServer.BLUE_STONE] == 55, 300), "no stones bought");
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.rubies == 90, 300));
 		PressClose("buyitems_dialog");
-		dialog.exchange.SendMessage("ExchangeBlue");
+		Press(dialog.exchange.transform.Find("ExchangeBlueButton"));
 		SanctuaryExchangePopuDialog exchange = Opened<SanctuaryExchangePopuDialog>("sanctuary_exchange_popup");
 		Assert.True(Host.RunUntil(() => exchange.grid.GetComponentsInChildren<SanctuaryExchangeResListItem>().Length == 5, 300));
 		exchange.grid.GetComponentsInChildren<SanctuaryExchangeResListItem>().First(r => r.resIcon.spriteName == "resource_Food_icon").input.text = "2";
@@ -327,7 +334,7 @@ public class CityTests : GameTest
 		Press(dialog.TopTabPanel.Navigation.GetButtonAt(1));
 		Conquest.Item wild = dialog.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Single(i => i.Terrain != null);
 		Assert.Equal("[101, 102]", wild.lblCoord.text);
-		wild.SendMessage("OnAbandon");
+		Press(wild.transform.Find("AbandonButton"));
 		Served("POST " + CityPath("/wildernesses/abandon.json") + " 200");
 		Assert.Empty(server.City.Wilds);
 		Assert.Empty(Host.Exceptions);
@@ -387,11 +394,10 @@ public class CityTests : GameTest
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		NewTroopAdvItem evolving = null;
 		Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
-		// The row's button, then the evolution page's refresh button.
-		evolving.SendMessage("OnTroop");
+		Press(evolving);
 		NewTroopEvolutionPanel evolution = dialog.evolutionSwapPanel.evolutionPanel;
 		Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
-		evolution.SendMessage("ClickRefresh");
+		Press(evolution.advObj.transform.Find("RefreshButton"));
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 4, 300), "not refreshed");
 		Assert.Equal(4, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
 		Press(evolution.saveBtn);
