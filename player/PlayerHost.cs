@@ -463,6 +463,12 @@ public static class PlayerHost
 		Host.RegisterPrefab("Scenes/Map/AvAView/Map", typeof(AvAMapView));
 		Host.Holds<AvAMapView>(v => v.marchLineContainer = Part(v, "marchLines").gameObject.AddComponent<AvAMarchLineContainer>());
 		Host.Holds<AvAMapView>(v => v.marchLineContainer2 = Part(v, "otherMarchLines").gameObject.AddComponent<AvAMarchLineContainer>());
+		// A row of the AvA alliance's reports opens its report; the AvA report's army prefab holds
+		// an AvA army.
+		Host.Holds<AvAAllianceReportItem>(i => Sends(i.gameObject, "ClickItem", i));
+		Host.Holds<AvAReportView>(v => { v.ArmyPrefab.AddComponent<AvAReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
+		// An AvA army's coordinates button is a link to the map.
+		Host.Holds<AvAReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
 		// The AvA chat's panel is the chat's.
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.

@@ -91,8 +91,9 @@ namespace StandInServer
 			Routes["api/ava/march/*"] = AvAMarch;
 			Routes["api/ava/alliances"] = request => Reply.Json(new { alliances = new[] { AvAAlliance() } });
 			Routes["api/ava/alliances/members"] = request => Reply.Json(new { players = new object[0], signed_memberships = new[] { PLAYER_ID } });
-			Routes["api/ava/alliances/reports"] = request => Reply.Json(new { reports = new object[0] });
-			Routes["api/ava/alliances/report"] = request => Reply.Json(new { report = (object)null });
+			Routes["api/ava/alliances/reports"] = AvAReports;
+			Routes["api/ava/alliances/report"] = AvAReport;
+			m_AvAWilds.Add(new Dictionary<string, object> { { "x", AVA_RIVAL_X }, { "y", AVA_RIVAL_Y }, { "ava_player_id", AVA_RIVAL }, { "ava_alliance_id", AVA_RIVAL_ALLIANCE }, { "last_update_at", 0L } });
 			Routes["api/ava/leaderboard/realms"] = request => Reply.Json(new { realms = new[] { new { id = REALM_ID, name = "Realm 1" } } });
 			Routes["api/ava/leaderboard/season"] = request => Reply.Json(new { list = new[] { new { ava_aid = 1, score = 120, rid = REALM_ID, name = "Allies", flag = (object)null } } });
 			Routes["api/ava_glory_towers/leaderboard"] = GloryTowers;
@@ -707,6 +708,9 @@ namespace StandInServer
 				} else if ((string)march["type"] == "Ava::March::Spy") {
 					march["status"] = AVA_RETREATING;
 					march["run_at"] = (long)march["run_at"] + (long)march["duration"];
+				} else if ((string)march["type"] == "Ava::March::Attack" && m_AvAWilds.RemoveAll(w => (int)w["ava_player_id"] == AVA_RIVAL && (int)w["x"] == (int)march["to_x"] && (int)w["y"] == (int)march["to_y"]) > 0 && !AvAFight(march, now)) {
+					march["status"] = AVA_RETREATING;
+					march["run_at"] = (long)march["run_at"] + (long)march["duration"];
 				} else {
 					march["status"] = AVA_ENCAMPED;
 					m_AvAWilds.Add(new Dictionary<string, object> { { "x", march["to_x"] }, { "y", march["to_y"] }, { "ava_player_id", PLAYER_ID }, { "ava_alliance_id", 1 }, { "last_update_at", now } });
@@ -714,6 +718,64 @@ namespace StandInServer
 				}
 			}
 			return m_AvAMarches;
+		}
+
+		// The rival alliance's player holds a tile of the battle's map with a garrison. A march of
+		// the player's that attacks it fights the garrison there: the larger force wins, the loser
+		// loses all his troops, the winner half as many as the loser had. The winner holds the
+		// tile (the rival's is lost to him either way: the garrison is spent); both alliances keep
+		// the battle's report, listed newest last.
+		const int AVA_RIVAL = 10, AVA_RIVAL_ALLIANCE = 2, AVA_RIVAL_X = 5, AVA_RIVAL_Y = 5;
+		readonly Dictionary<string, int> m_AvARivalGarrison = new Dictionary<string, int> { { "Conscript", 20 } };
+		readonly List<KeyValuePair<object, object>> m_AvAReports = new List<KeyValuePair<object, object>>();
+
+		// Under m_WorldLock: the march's fight at the rival's tile; true when the march won.
+		bool AvAFight(Dictionary<string, object> march, long now)
+		{
+			Dictionary<string, int> attackers = (Dictionary<string, int>)march["units"];
+			int attacking = attackers.Values.Sum(), defending = m_AvARivalGarrison.Values.Sum();
+			bool won = attacking > defending;
+			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies",
+				location = new { x = AVA_CAMP_X, y = AVA_CAMP_Y }, units = AvALosses(attackers, won ? defending / 2 : attacking) };
+			var defender = new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders",
+				location = new { x = (int)march["to_x"], y = (int)march["to_y"] }, units = AvALosses(m_AvARivalGarrison, won ? defending : attacking / 2) };
+			int id = m_AvAReports.Count + 1;
+			m_AvAReports.Add(new KeyValuePair<object, object>(
+				new { id = id, report_id = id, created_at = now, from_ava_alliance_id = 1, to_ava_alliance_id = AVA_RIVAL_ALLIANCE, from_ava_player_name = "Player",
+					to_ava_player_name = "Raider", winner = won ? 1 : AVA_RIVAL_ALLIANCE },
+				new { id = id, winner = won ? "attacker" : "defender", attacker = attacker, defender = defender }));
+			return won;
+		}
+
+		// Takes the dead from the troops, type by type; each type's count before, its dead and
+		// none wounded, as a report reads them.
+		static Dictionary<string, int[]> AvALosses(Dictionary<string, int> units, int dead)
+		{
+			Dictionary<string, int[]> losses = new Dictionary<string, int[]>();
+			foreach (string type in units.Keys.ToArray()) {
+				int lost = Math.Min(dead, units[type]);
+				losses[type] = new[] { units[type], lost, 0 };
+				units[type] -= lost;
+				dead -= lost;
+			}
+			return losses;
+		}
+
+		// The alliance's reports after from_report_id, and one report by its report_id.
+		Reply AvAReports(Request request)
+		{
+			int from = WorldParam(request, "from_report_id");
+			lock (m_WorldLock) {
+				AvAMarchesNow();
+				return Reply.Json(new { reports = m_AvAReports.Skip(from).Select(r => r.Key).ToArray() });
+			}
+		}
+
+		Reply AvAReport(Request request)
+		{
+			int id = WorldParam(request, "report_id");
+			lock (m_WorldLock)
+				return id < 1 || id > m_AvAReports.Count ? Reply.Error(404, "ava.error.no_report") : Reply.Json(new { report = m_AvAReports[id - 1].Value });
 		}
 
 		// Wakes when the next march leg ends, and tells the player's game socket.
@@ -768,7 +830,7 @@ namespace StandInServer
 				greet = !m_HeraldGreeted;
 				m_HeraldGreeted = true;
 				AvAMarchesNow();
-				reply = Reply.Json(new { wilds = m_AvAWilds, players = new[] { AvAPlayer() } });
+				reply = Reply.Json(new { wilds = m_AvAWilds, players = new[] { AvAPlayer(), new { id = AVA_RIVAL, name = "Raider", x = AVA_RIVAL_X + 3, y = AVA_RIVAL_Y, might = 100, ava_alliance_id = AVA_RIVAL_ALLIANCE, score = 0, ava_copy_id = 1, ava_copy_index = 1 } } });
 			}
 			if (greet)
 				HeraldSays("The gates are open.");

@@ -274,7 +274,8 @@ public class WorldTests : GameTest
 
 	// #44: with an alliance, the chrome's AvA entry signs the player up; when the battle begins he
 	// enters its map, gives troops of his city to the AvA, sends them against a tile from its
-	// popup (the march's line drawn) and, once they hold it, recalls them from the job bar.
+	// popup (the march's line drawn) and, once they hold it, recalls them from the job bar. The
+	// tile was the rival alliance's: the battle's report is opened from the AvA alliance's reports.
 	[Fact]
 	public void AvASignUpTroopsAMarchAndItsRecall()
 	{
@@ -305,6 +306,18 @@ public class WorldTests : GameTest
 		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3, 120), "not recalled");
 		Assert.Contains(requests, r => r.EndsWith(" api/ava/march/recall 200"));
+
+		AvAAllianceDialog alliance = OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
+		Press(alliance.tabPanel.Navigation.GetButtonAt(2));
+		TableView reports = alliance.reportswapPanel.allianceReportsTab.tableView;
+		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "no report");
+		Press((Component)reports.CellForRowAtIndexPath(0));
+		Assert.True(Host.RunUntil(() => IsOpen("AVA_BattlereportDialog"), 120), "no battle report");
+		AvAReportView report = Shown<AvAReportDialog>().reportView;
+		Assert.StartsWith("Player (", report.attackerArmy.lblPlayerName.text);
+		Assert.StartsWith("Raider (", report.defenderArmy.lblPlayerName.text);
+		Assert.Equal("report_win_icon", report.attackerArmy.icoResult.spriteName);
+		Assert.Contains("GET api/ava/alliances/report 200", requests);
 		Assert.Empty(Host.Exceptions);
 	}
 
