@@ -318,6 +318,10 @@ public static class PlayerHost
 		Host.Holds<ReportTitle>(t => t.gameObject.AddComponent<ReportLayout>());
 		Host.Holds<ReportTable>(t => t.gameObject.AddComponent<ReportLayout>());
 		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
+		// A report's coordinates are buttons that link to the map.
+		Host.Holds<ReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
+		Host.Holds<ReportHead>(h => { h.btnLink.gameObject.AddComponent<UIButtonLink>(); h.btnLinkTitle.gameObject.AddComponent<UIButtonLink>(); });
+		Host.Holds<ReportSpy>(s => s.btnTargetCoord.gameObject.AddComponent<UIButtonLink>());
 		// Founding the alliance base: the tile's create button, the requirements' create button.
 		Host.Holds<AllianceBaseCreateStepFirst>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
 		Host.Holds<AllianceBaseCreateStepSecond>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
