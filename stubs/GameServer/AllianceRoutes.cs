@@ -65,6 +65,8 @@ namespace StandInServer
 		int m_BaseX, m_BaseY;
 		public const int BASE_MIGHT = 1000;
 		// The players the player blocked, by kind (1 chat, 2 mail), with when (Unix seconds).
+		// The players reported for what they said in chat: the player, the message, its room.
+		readonly List<string[]> m_AbuseReports = new List<string[]>();
 		readonly Dictionary<int, Dictionary<int, int>> m_Blocked = new Dictionary<int, Dictionary<int, int>> { { 1, new Dictionary<int, int>() }, { 2, new Dictionary<int, int>() } };
 		int m_SignInCounter;
 		long m_SignedInAt;
@@ -168,6 +170,7 @@ namespace StandInServer
 			Routes["api/alliances/*"] = AllianceRoute;
 			Routes["api/block_player"] = BlockPlayer;
 			Routes["api/player/find_player"] = FindPlayer;
+			Routes["api/chat_abuse_reports.json"] = ReportAbuse;
 			Routes["api/reports.json"] = Mails;
 			Routes["api/messages.json"] = SendMail;
 			Routes["api/alliance_gifts.json"] = AllianceGifts;
@@ -604,6 +607,17 @@ namespace StandInServer
 		}
 
 		// ---- chat ----
+
+		// chat_abuse_reports.json: another player reported for a message they said in a room (the
+		// room's messages around it come along); kept for the moderators.
+		Reply ReportAbuse(Request request)
+		{
+			int playerId;
+			if (!int.TryParse(request.Param("reported_player_id"), out playerId) || !PLAYER_NAMES.ContainsKey(playerId) || playerId == PLAYER_ID)
+				return Reply.Error(404, "no such player");
+			lock (m_AllianceLock) m_AbuseReports.Add(new[] { playerId.ToString(), request.Param("message"), request.Param("room") });
+			return Reply.Json(new Dictionary<string, object> { { "success", true } });
+		}
 
 		Reply FindPlayer(Request request)
 		{

@@ -459,9 +459,9 @@ public class AllianceTests : GameTest
 	}
 
 	// Job 36: in the realm's chat the player mutes two players from their cards; the block list
-	// lists both and unblocks one; the other is unmuted from its card.
+	// lists both and unblocks one; the other is unmuted from its card, and reported (job 34).
 	[Fact]
-	public void MutingAndUnmutingPlayersFromTheirCardsAndTheBlockList()
+	public void PlayersAreMutedUnmutedAndReportedFromTheirCardsAndTheBlockList()
 	{
 		Host.Tap(MainContainer.BackgroundButton);
 		ChatPanel chat = Open<ChatPanel>("chat");
@@ -498,6 +498,8 @@ public class AllianceTests : GameTest
 		int unblocks = Count("POST api/block_player 200");
 		Press(Open<ChatPlayerDetails>("chatPlayerDetails").MuteButton);
 		Until(() => Count("POST api/block_player 200") > unblocks && !Chat.GetPlayerMuteStatus(GameServer.NEWCOMER_ID), "not unmuted");
+		Press(Open<ChatPlayerDetails>("chatPlayerDetails").ReportAbuseButton);
+		Until(() => Requested("POST api/chat_abuse_reports.json 200") && !IsOpen("chatPlayerDetails"), "not reported");
 		Assert.Empty(Host.Exceptions);
 	}
 
