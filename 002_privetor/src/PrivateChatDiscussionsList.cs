@@ -51,7 +51,8 @@ public class PrivateChatDiscussionsList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The discussions shown (the chat proxy's live list) and what deletes the selected ones.
+	/// The discussions shown (a copy of the chat proxy's, newest first) and what deletes the
+	/// selected ones.
 	/// </summary>
 	public void SetData(IList<PrivateChatDiscussionVO> data, EventHandler deleteHandler)
 	{
@@ -71,10 +72,12 @@ public class PrivateChatDiscussionsList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A discussion got a message: the rows follow the list's new order.
+	/// A discussion got a message (or was started by it): it comes first.
 	/// </summary>
 	public void UpdateDiscussion(PrivateChatDiscussionVO discussion)
 	{
+		discussions.Remove(discussion);
+		discussions.Insert(0, discussion);
 		Refresh();
 	}
 

@@ -99,10 +99,15 @@ public class AllianceTests : GameTest
 		Press(chat.MessageInput.SendButton);
 	}
 
-	// The player's messages in a chat room that the server has echoed.
+	// The player's messages in a chat room (or a private discussion) that the server has echoed.
 	static IEnumerable<string> Sent(ChatRoomType.RoomType room)
 	{
-		return Chat.GetRoomMessagesQueue(room).OfType<PlayerChatMessageVO>().Where(m => m.IsOwnMessage && m.SendStatus == PlayerChatMessageVO.SendStatusValues.Sent).Select(m => m.Text);
+		return Sent(Chat.GetRoomMessagesQueue(room));
+	}
+
+	static IEnumerable<string> Sent(IEnumerable<ChatMessageVO> queue)
+	{
+		return queue.OfType<PlayerChatMessageVO>().Where(m => m.IsOwnMessage && m.SendStatus == PlayerChatMessageVO.SendStatusValues.Sent).Select(m => m.Text);
 	}
 
 	// The player taps through the guidance the game shows (the first map visit's).
@@ -455,6 +460,26 @@ public class AllianceTests : GameTest
 		Assert.True(Requested("GET api/v8.3/chat_rotators/1/" + (int)Application.platform + "/1_8.3.0.json 200"));
 		Press(banners()[1]);
 		Wait("noAlliancePanel");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 34: from a realm player's card the player opens a private message to them and says two
+	// things in the discussion it starts.
+	[Fact]
+	public void APrivateDiscussionIsStartedFromAPlayersCard()
+	{
+		Host.Tap(MainContainer.BackgroundButton);
+		ChatPanel chat = Open<ChatPanel>("chat");
+		PlayerChatMessageItem said = null;
+		Until(() => (said = chat.GetComponentsInChildren<PlayerChatMessageItem>().FirstOrDefault(i => i.Message != null && i.Message.Text == "Welcome to the realm.")) != null, "not said");
+		Press(said);
+		Press(Open<ChatPlayerDetails>("chatPlayerDetails").PrivateChatButton);
+		Until(() => !IsOpen("chatPlayerDetails"), "the card stays open");
+		Say(chat, "Hello, leader.");
+		Until(() => Chat.PrivateDiscussions.Count == 1 && chat.CurrentRoom == ChatRoomType.RoomType.PRIVATE, "no discussion");
+		Assert.Equal(GameServer.LEADER_ID, Chat.PrivateDiscussions[0].Interlocutor.id);
+		Say(chat, "Trade wood?");
+		Until(() => Sent(Chat.PrivateDiscussions[0].Messages).SequenceEqual(new[] { "Hello, leader.", "Trade wood?" }), "not said in the discussion");
 		Assert.Empty(Host.Exceptions);
 	}
 
