@@ -304,8 +304,9 @@ public static class PlayerHost
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
 		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
 		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
-		// The chat's private page is made from a prefab.
+		// The chat's private page and its compose page are made from prefabs.
 		Host.SavesPrefab(typeof(ChatPanelMessagesFeeds), "PrivateDiscussionsPageTemplate");
+		Host.SavesPrefab(typeof(ChatPanel), "ComposePrivateMessagePageTemplate");
 		// The chat player card's buttons tell the card which was pressed.
 		Host.Holds<ChatPlayerDetails>(c => Sends(c.gameObject, "OnButtonClicked", c.ViewAllianceButton, "OnButtonClicked", c.PrivateChatButton,
 			"OnButtonClicked", c.SendMessageButton, "OnButtonClicked", c.ReportAbuseButton, "OnButtonClicked", c.MuteButton));

@@ -463,8 +463,8 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 34: from a realm player's card the player opens a private message to them and says two
-	// things in the discussion it starts.
+	// Job 34: from a realm player's card the player opens a private message to them (to a name no
+	// player has it is refused) and says two things in the discussion it starts.
 	[Fact]
 	public void APrivateDiscussionIsStartedFromAPlayersCard()
 	{
@@ -475,6 +475,13 @@ public class AllianceTests : GameTest
 		Press(said);
 		Press(Open<ChatPlayerDetails>("chatPlayerDetails").PrivateChatButton);
 		Until(() => !IsOpen("chatPlayerDetails"), "the card stays open");
+		ComposePrivateChatMessagePage compose = chat.GetComponentInChildren<ComposePrivateChatMessagePage>();
+		Assert.Equal(GameServer.LEADER_NAME, compose.Recipient);
+		Type(compose.RecipientInput, "Nobody");
+		Say(chat, "Hello?");
+		Until(() => Requested("GET api/player/find_player 404"), "no refusal");
+		Assert.Equal(ChatPanel.COMPOSE_PRIVATE_MESSAGE_PAGE_ID, chat.MainSwapPanel.CurrentPageID);
+		Type(compose.RecipientInput, GameServer.LEADER_NAME);
 		Say(chat, "Hello, leader.");
 		Until(() => Chat.PrivateDiscussions.Count == 1 && chat.CurrentRoom == ChatRoomType.RoomType.PRIVATE, "no discussion");
 		Assert.Equal(GameServer.LEADER_ID, Chat.PrivateDiscussions[0].Interlocutor.id);
