@@ -208,7 +208,8 @@ public class AllianceTests : GameTest
 	}
 
 	// Job 28: the overlord of a new alliance sees the two players asking to join on the requests
-	// page, approves the first from their card and denies the second; the first is a member.
+	// page, approves the first from their card and denies the second in the page's edit mode (not
+	// before one is checked); the first is a member.
 	[Fact]
 	public void TheOverlordApprovesOneApplicantAndDeniesTheOther()
 	{
@@ -216,8 +217,12 @@ public class AllianceTests : GameTest
 		AlliancePendingRequest requests = ApproveTheFirstApplicant(dialog);
 		AlliancePendingRequestListItem second = (AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(0);
 		Assert.Equal(GameServer.NEWCOMER_NAME, second.nameLabel.text);
-		Press(second);
-		Press(dialog.infoSwapPanel.requestMemberInfo.rejectButton);
+		Press(requests.editButton);
+		Press(requests.rejectButton);
+		Assert.Equal("common.no-selected", Confirmation());
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		Press(second.checkBox);
+		Press(requests.rejectButton);
 		Until(() => requests.tableView.DataCount == 0, "not denied");
 
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
