@@ -299,7 +299,9 @@ namespace UnityEngine {
 				if (pick == null) continue;
 				any = true;
 				try {
-					pick.Invoke(mb, pick.GetParameters().Length == 0 ? null : new object[] { value });
+					// A method that is a coroutine runs as one, as Unity's messages do.
+					System.Collections.IEnumerator routine = pick.Invoke(mb, pick.GetParameters().Length == 0 ? null : new object[] { value }) as System.Collections.IEnumerator;
+					if (routine != null) mb.StartCoroutine(routine);
 				} catch (TargetInvocationException e) {
 					Debug.LogException(e.InnerException ?? e);
 				}
