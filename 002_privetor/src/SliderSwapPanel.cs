@@ -79,6 +79,9 @@ public class SliderSwapPanel : UIPageDataContainer
 		FinishSlide();
 		shownContent = content;
 		currentPageIndex = index;
+		// The page's listeners set it up before it opens (the general dialog's upgrade page makes
+		// its slots when its page is opened).
+		RaisePageOpenedEvent();
 
 		if (content != null)
 		{
@@ -97,7 +100,6 @@ public class SliderSwapPanel : UIPageDataContainer
 				page.Open();
 			}
 		}
-		RaisePageOpenedEvent();
 
 		float width = PageWidth;
 		if (!playAnimation || previous == null || content == null)
