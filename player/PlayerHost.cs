@@ -411,10 +411,26 @@ public static class PlayerHost
 		Host.Holds<GeneralListItem>(i => Sends(i.gameObject, "Click", i.ui_bg, "OnClickPopGeneral", i.ui_icon));
 		Host.Holds<GeneralList>(l => Sends(l.gameObject, "OnClickBack", l.btBack, "OnClickSort", l.btSort, "OnClickConfirm", l.btConfirm));
 		Host.Holds<AssignGeneralItem>(i => Sends(i.gameObject, "OnDismissClicked", i.dismissBtn));
+		// A scroll bar holds its background and foreground sprites (the skill details scale them).
+		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
+		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
+		// A general list row shows its general's skills, four icons.
+		Host.Saves(typeof(GeneralListItem), "ui_skills", 4);
 		// An assign slot shows its general's skills, three rows.
 		Host.Saves(typeof(AssignGeneralItem), "propertygroup", 3);
 		// The general dialog's background blurs (its material's shader).
 		Host.Holds<GeneralDialog>(d => d.generalBG.material = new Material(Shader.Find("ZSL/SimpleBlurShader")));
+		// The general dialog's frame is the main dialog it opens in (its mediator sets it).
+		Host.NotSaved(typeof(GeneralDialog), "mainDialog");
+		// The upgrade tab's upgrade, evolve and assistant buttons; the upgrade page's buttons, its
+		// slots' animation ending in the script that tells the page it played.
+		Host.Holds<UpgradeAndMergeBasicPage>(p => Sends(p.gameObject, "OnUpgrade", p.UpgradeButton, "OnMerge", p.lblMerge.transform.parent, "OnAssistant", p.Assistant));
+		Host.Saves(typeof(UpgradeGeneralPage), "subSlotGroups", UpgradeGeneralPage.SLOT_COUNT);
+		Host.Holds<UpgradeGeneralPage>(p => {
+			Sends(p.gameObject, "ClickUpgrade", p.btnUpgradeGeneral, "AutoSelect", p.btnAutoSelect, "GoBackHome", p.backButton);
+			p.aniScript = p.slotAni.gameObject.AddComponent<UpgradeGeneralAni>();
+			Clips(p.slotAni, 1f, "PlayOver", "smallAnimation6");
+		});
 		// The draw result page's back button.
 		Host.Holds<RecruitGeneralResultPage>(p => Sends(p.gameObject, "Back", p.BackButton));
 		// The recruit page makes its draw rows from its templates when the gacha list comes.
@@ -441,8 +457,9 @@ public static class PlayerHost
 		Host.Holds<ChromeQuest>(q => Sends(q.gameObject, "OnQuestClick", q.AvatarTexture));
 		// The quests panel makes its summary and details pages from prefabs.
 		Host.SavesPrefab(typeof(QuestsPanel), "QuestsSummary", "QuestDetails");
-		// A quest's details scroll.
+		// A quest's and a general's details scroll.
 		Host.Holds<QuestDetails>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<GeneralDetail>(d => d.gameObject.AddComponent<ScrollView>());
 	}
 
 	// The Loading scene is gone, the city view shows, and the main chrome and the scene switch

@@ -141,6 +141,56 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// The officer quarter's general dialog on its upgrade tab, with two generals drawn (the free
+	// draw and a single one) beside the player's.
+	GeneralDialog UpgradeTabWithTwoDrawnGenerals()
+	{
+		GeneralDialog dialog = OpenOfficerQuarter();
+		Press(dialog.recruitGeneralPage.free_item.buyButton);
+		RunUntil(() => GeneralProxy.Instance.generals.Count == 2);
+		Press(dialog.recruitGeneralResultPage.BackButton.transform);
+		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_1).buyButton);
+		RunUntil(() => GeneralProxy.Instance.generals.Count == 3 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
+		Press(dialog.recruitGeneralResultPage.BackButton.transform);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.UPGRADEANDMERGE]);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_AND_MERGE_ID);
+		return dialog;
+	}
+
+	// The general list's row (on the general dialog's list page).
+	static GeneralListItem Row(GeneralDialog dialog, int row)
+	{
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GENERAL_LIST_ID && dialog.generalList.tableView.CellForRowAtIndexPath(row) != null);
+		return (GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(row);
+	}
+
+	// #19: the upgrade tab enhances the general list's first general with the two others, chosen
+	// from the list; they leave the roster and the enhanced general's details show.
+	[Fact]
+	public void AGeneralIsEnhancedWithTwoOthers()
+	{
+		Host.Exceptions.Clear();
+		GeneralDialog dialog = UpgradeTabWithTwoDrawnGenerals();
+		Press(dialog.upgradeAndMergeBasicPage.UpgradeButton.transform);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID);
+		UpgradeGeneralPage page = dialog.upgradeGeneralPage;
+		Press(page.mainSlotGroup.GetComponentInChildren<UpgradeGeneralSlot>());
+		Press(Row(dialog, 0).ui_bg);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID && page.SelectMainGeneral != null);
+		int main = page.SelectMainGeneral.id;
+
+		Press(page.subSlotGroups[0].GetComponentInChildren<UpgradeGeneralSlot>());
+		Press(Row(dialog, 1).ui_bg);
+		Press(Row(dialog, 0).ui_bg);
+		Press(dialog.generalList.btConfirm);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID && page.SelectSource.Count == 2);
+		Press(page.btnUpgradeGeneral);
+		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
+		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/enhance 200"));
+		Assert.Equal(new[] { main }, GeneralProxy.Instance.generals.Keys);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// #39: the quests dialog's campaign tab shows the campaign map; the player's stage opens its
 	// dialog, whose attack opens the march dialog, and the march with troops attacks the stage.
 	// (The campaign map's refresh after the march throws in CampaignMapMediator.UpdateUI: the main
