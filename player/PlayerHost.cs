@@ -431,6 +431,10 @@ public static class PlayerHost
 			p.aniScript = p.slotAni.gameObject.AddComponent<UpgradeGeneralAni>();
 			Clips(p.slotAni, 1f, "PlayOver", "smallAnimation6");
 		});
+		// The evolve page's merge button and its scroll view; its animation ends in the script that
+		// tells the page.
+		Host.Holds<MergeGeneralPage>(p => { Sends(p.gameObject, "OnMerge", p.mergeButton); p.gameObject.AddComponent<ScrollView>(); });
+		Host.Holds<MergeGeneralAni>(a => a.animation.clip = Clips(a.animation, 1f, "PlayOver", "merge"));
 		// The draw result page's back button.
 		Host.Holds<RecruitGeneralResultPage>(p => Sends(p.gameObject, "Back", p.BackButton));
 		// The recruit page makes its draw rows from its templates when the gacha list comes.

@@ -191,6 +191,30 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// #19: the upgrade tab's evolve page merges a general into the general list's first one (the
+	// list offers only a general of its name and merges); the merged one leaves the roster, the
+	// other's merges go up and its details show.
+	[Fact]
+	public void AGeneralIsEvolvedWithAnother()
+	{
+		Host.Exceptions.Clear();
+		GeneralDialog dialog = UpgradeTabWithTwoDrawnGenerals();
+		Press(dialog.upgradeAndMergeBasicPage.lblMerge.transform.parent);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.MERGE_GENERAL_ID);
+		MergeGeneralPage page = dialog.mergeGeneralPage;
+		Press(page.baseSlot);
+		Press(Row(dialog, 0).ui_bg);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.MERGE_GENERAL_ID);
+		Press(page.otherSlot);
+		Press(Row(dialog, 0).ui_bg);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.MERGE_GENERAL_ID && page.mergeButton.isEnabled);
+		Press(page.mergeButton);
+		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
+		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/evolve 200"));
+		Assert.Equal(new[] { 0, 1 }, GeneralProxy.Instance.generals.Values.Select(g => g.merged_times).OrderBy(t => t));
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// #39: the quests dialog's campaign tab shows the campaign map; the player's stage opens its
 	// dialog, whose attack opens the march dialog, and the march with troops attacks the stage.
 	// (The campaign map's refresh after the march throws in CampaignMapMediator.UpdateUI: the main
