@@ -168,6 +168,7 @@ public class TableView : ScrollView
 	/// </summary>
 	public void ReloadData()
 	{
+		loadedSource = numOfRows;
 		// Last row first, so that each row on show comes back for the same index.
 		List<int> shown = new List<int>(rows.Keys);
 		shown.Sort();
@@ -395,8 +396,21 @@ public class TableView : ScrollView
 		focusTo = focusFrom + move;
 	}
 
+	/// <summary>
+	/// The data source the rows on show were asked of.
+	/// </summary>
+	private NumOfRows loadedSource;
+
+	/// <summary>
+	/// A table shows its rows once given a data source, and again when given another (a mediator or
+	/// a page may set the source and leave the load to the table).
+	/// </summary>
 	public override void Update()
 	{
+		if (numOfRows != null && itemForRowAtIndexPath != null && !Equals(numOfRows, loadedSource))
+		{
+			ReloadData();
+		}
 		base.Update();
 		if (focusing)
 		{

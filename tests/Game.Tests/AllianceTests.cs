@@ -15,6 +15,13 @@ public class AllianceTests : GameTest
 	{
 	}
 
+	// The alliance base's and the grotto's proxies, kept by their classes from an earlier game.
+	protected override void Reset()
+	{
+		AllianceBaseProxy.Clear();
+		GrottoProxy.Clear();
+	}
+
 	// The content of the open dialog with this id, once it opened.
 	static T Open<T>(string dialogId) where T : Component
 	{
@@ -54,12 +61,6 @@ public class AllianceTests : GameTest
 	static string Confirmation()
 	{
 		return Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().description.text;
-	}
-
-	static void Dump(Transform t, string indent)
-	{
-		Console.WriteLine("DBG " + indent + t.name + (t.gameObject.activeSelf ? "" : " (off)") + " [" + string.Join(",", t.gameObject.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
-		if (indent.Length < 2) foreach (Transform c in t) Dump(c, indent + "  ");
 	}
 
 	// The player founds an alliance of this name from the chrome's alliance button, and opens the
@@ -120,6 +121,20 @@ public class AllianceTests : GameTest
 	static AllianceInfoListItem InfoRow(AllianceDialog dialog, AllianceInfoListItemType type)
 	{
 		return dialog.infoSwapPanel.infoContent.itemsList.Select(o => o.GetComponent<AllianceInfoListItem>()).First(i => i.id == type);
+	}
+
+	// The overlord opens the requests page from the info page, where two players ask to join, and
+	// approves the first from their card ("Let me in.").
+	static AlliancePendingRequest ApproveTheFirstApplicant(AllianceDialog dialog)
+	{
+		Press(InfoRow(dialog, AllianceInfoListItemType.REQUEST).btnBg);
+		AlliancePendingRequest requests = dialog.infoSwapPanel.pendingRequest;
+		Until(() => requests.tableView.DataCount == 2, "no applicants");
+		Press((AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(0));
+		Assert.Equal("Let me in.", dialog.infoSwapPanel.requestMemberInfo.comments.text);
+		Press(dialog.infoSwapPanel.requestMemberInfo.approveButton);
+		Until(() => requests.tableView.DataCount == 1, "not approved");
+		return requests;
 	}
 
 	// How many times the stand-in server has answered this request.
@@ -193,19 +208,11 @@ public class AllianceTests : GameTest
 	public void TheOverlordApprovesOneApplicantAndDeniesTheOther()
 	{
 		AllianceDialog dialog = Found("Second");
-		Press(InfoRow(dialog, AllianceInfoListItemType.REQUEST).btnBg);
-		AlliancePendingRequest requests = dialog.infoSwapPanel.pendingRequest;
-		Until(() => requests.tableView.DataCount == 2, "no applicants");
-		Func<int, AlliancePendingRequestListItem> row = i => (AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(i);
-		Assert.Equal(GameServer.APPLICANT_NAME, row(0).nameLabel.text);
-		Press(row(0));
-		AllianceRequestMemberInfo card = dialog.infoSwapPanel.requestMemberInfo;
-		Assert.Equal("Let me in.", card.comments.text);
-		Press(card.approveButton);
-		Until(() => requests.tableView.DataCount == 1, "not approved");
-		Assert.Equal(GameServer.NEWCOMER_NAME, row(0).nameLabel.text);
-		Press(row(0));
-		Press(card.rejectButton);
+		AlliancePendingRequest requests = ApproveTheFirstApplicant(dialog);
+		AlliancePendingRequestListItem second = (AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(0);
+		Assert.Equal(GameServer.NEWCOMER_NAME, second.nameLabel.text);
+		Press(second);
+		Press(dialog.infoSwapPanel.requestMemberInfo.rejectButton);
 		Until(() => requests.tableView.DataCount == 0, "not denied");
 
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
@@ -213,6 +220,36 @@ public class AllianceTests : GameTest
 		Until(() => members.DataCount == 2, "the applicant is no member");
 		Assert.Contains(members.VisibleItems, m => ((AllianceMembersItem)m).lblName.text == GameServer.APPLICANT_NAME);
 
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 28: the overlord makes an approved applicant a lord from the officers page (the lords'
+	// add button, the assign list), then dismisses him from the lords' edit mode.
+	[Fact]
+	public void TheOverlordAppointsALordAndDismissesHim()
+	{
+		AllianceDialog dialog = Found("Second");
+		Press(ApproveTheFirstApplicant(dialog).transform.Find("back"));
+
+		Press(InfoRow(dialog, AllianceInfoListItemType.OFFICER).btnBg);
+		Func<AllianceOfficersItem> lords = () => dialog.infoSwapPanel.officers.GetComponentsInChildren<AllianceOfficersItem>().FirstOrDefault(i => i.key == "lord");
+		Until(() => lords() != null && lords().num.text.EndsWith(": 0"), "no lords' row");
+		Press(lords());
+		AllianceOfficersMemberList members = dialog.infoSwapPanel.officersMemberList;
+		Assert.Equal(0, members.tableView.DataCount);
+		Press(members.addButton);
+		AllianceAssignLeaderList candidates = Open<AllianceAssignLeaderList>(AllianceAssignLeaderMediator.DIALOG_ID);
+		AllianceAssignLeaderListItem applicant = candidates.GetComponentsInChildren<AllianceAssignLeaderListItem>().Single(i => i != candidates.itemTemplate);
+		Assert.Equal(GameServer.APPLICANT_NAME, applicant.memberName.text);
+		Press(applicant.assignButton);
+		Until(() => members.tableView.DataCount == 1 && !IsOpen(AllianceAssignLeaderMediator.DIALOG_ID), "no lord");
+		Assert.Equal(GameServer.APPLICANT_NAME, ((AllianceOfficersMemberListItem)members.tableView.CellForRowAtIndexPath(0)).nameLabel.text);
+
+		Press(members.editButton);
+		AllianceOfficersMemberListItem lord = (AllianceOfficersMemberListItem)members.tableView.CellForRowAtIndexPath(0);
+		Press(lord.checkBox);
+		Press(lord.removeButton);
+		Until(() => members.tableView.DataCount == 0, "the lord stays");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -236,6 +273,58 @@ public class AllianceTests : GameTest
 		AllianceWallItem first = (AllianceWallItem)wall.tableView.CellForRowAtIndexPath(0);
 		Assert.Equal(DateTime.UtcNow.ToString("yy-MM-dd"), first.lblDate.text.Substring(0, 8));
 		Assert.False(wall.btnSend.isEnabled);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 28: the overlord writes the message of the day from the info page, then the alliance's
+	// description from its details (shown there at once); the details' ok button closes them.
+	[Fact]
+	public void TheOverlordWritesTheMessageOfTheDayAndTheDescription()
+	{
+		AllianceDialog dialog = Found("Second");
+		AllianceInfoContent info = dialog.infoSwapPanel.infoContent;
+		Press(info.messageEditButton);
+		AllianceMessageOfDay editor = Open<AllianceMessageOfDay>("allianceMessageOfDay");
+		Type(editor.input, "Gather at noon.");
+		Press(editor.doneButton);
+		Until(() => info.allianceMessage.text == "Gather at noon.", "the message is not shown");
+
+		Press(info.descriptionDisplayButton);
+		AllianceInfoEditorDialog details = Open<AllianceInfoEditorDialog>(AllianceInfoEditorMediator.DIALOG_ID);
+		Press(details.descriptionEditButton);
+		editor = Open<AllianceMessageOfDay>("allianceMessageOfDay");
+		Type(editor.input, "We hold the north.");
+		Press(editor.doneButton);
+		Until(() => details.allianceDescribe.text == "We hold the north.", "the description is not shown");
+		Assert.Equal(2, Count("POST api/alliances/2 200"));
+		Press(details.transform.Find("ok"));
+		Until(() => !IsOpen(AllianceInfoEditorMediator.DIALOG_ID), "the details stay open");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 28: the overlord designs the alliance's flag from the info page: picks a shape (not a
+	// locked one) and its colour, and saves it; the info page shows it.
+	[Fact]
+	public void TheOverlordDesignsTheAllianceFlag()
+	{
+		AllianceDialog dialog = Found("Second");
+		Press(dialog.infoSwapPanel.infoContent.flagButton);
+		AllianceCustomFlagDialog design = Open<AllianceCustomFlagDialog>(AllianceCustomFlagMediator.DIALOG_ID);
+		Func<string, AllianceCustomFlagIcon> icon = name => design.GetComponentsInChildren<AllianceCustomFlagIcon>().First(i => i.flagItem != null && i.flagItem.name == name);
+		Assert.True(design.submitButton.gameObject.activeSelf);
+		Assert.True(icon("shape3").lockIcon.gameObject.activeSelf);
+		Assert.False(icon("shape2").lockIcon.gameObject.activeSelf);
+		Press(icon("shape2").flagIcon);
+		Press(icon("shape3").flagIcon);
+		Assert.Equal("shape2", design.flagView.flagVo.shape);
+		Press(design.flagShapeDecorator.colorButton);
+		Assert.True(design.colorPicker.gameObject.activeSelf);
+		Press(design.colorPicker.GetComponentsInChildren<UISprite>().First(c => c.name == "surface" && c.color == Color.blue).transform.parent);
+		Assert.Equal(AllianceFlagView.Hex(Color.blue), design.flagView.flagVo.shape_color);
+		Press(design.submitButton);
+		Until(() => Requested("POST api/alliances/change_flag 200") && Player.alliance.flag.shape == "shape2", "the flag is not saved");
+		Assert.Equal("shape2", dialog.infoSwapPanel.infoContent.flagView.flagVo.shape);
+		Assert.Equal(AllianceFlagView.Hex(Color.blue), dialog.infoSwapPanel.infoContent.flagView.flagVo.shape_color);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -457,12 +546,16 @@ public class AllianceTests : GameTest
 	// A plain tile near the capital.
 	const int BASE_X = 103, BASE_Y = 102;
 
-	// The overlord of a new alliance founds its base on the plain tile from the map (the first
-	// map visit's guidance tapped through) and enters it from the alliance dialog's base row; the
-	// base's view.
-	static SlotBuildComponent FoundAndEnterTheBase()
+	// The overlord of a new alliance (who first lets its first applicant in, when asked) founds
+	// its base on the plain tile from the map (the first map visit's guidance tapped through) and
+	// enters it from the alliance dialog's base row; the base's view.
+	static SlotBuildComponent FoundAndEnterTheBase(bool letTheApplicantIn = false)
 	{
-		Found("Second");
+		AllianceDialog founded = Found("Second");
+		if (letTheApplicantIn)
+		{
+			ApproveTheFirstApplicant(founded);
+		}
 		PressClose("allianceDialog");
 		Chrome.SwitchToMap();
 		Func<MapTile> plain = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == BASE_X && t.coord.y == BASE_Y);
@@ -488,7 +581,7 @@ public class AllianceTests : GameTest
 
 	// Job 32: the overlord founds the alliance base on a plain tile of the map and enters it;
 	// upgrades its fortress (a second upgrade while one runs is refused) and donates two
-	// resources to it (not a chest the player does not hold).
+	// resources to it (not a chest the player does not hold); the warehouse logs them.
 	[Fact]
 	public void TheOverlordFoundsTheBaseUpgradesItAndDonates()
 	{
@@ -515,11 +608,24 @@ public class AllianceTests : GameTest
 			Until(() => Count("POST api/alliance_bases/donate 200") > donated, resource + " not donated");
 		}
 		Until(() => Player.alliance_tokens == 2, "no tokens");
+		PressClose("allianceDonatePanel");
+		PressClose("AllianceBaseBuildingDetailDialog");
+
+		// The warehouse's log tells of the upgrade and the two donations; the hospital opens.
+		Host.Tap(home.GetSlot(3));
+		AllianceStoreDialog store = Open<AllianceStoreDialog>("allianceStoreDialog");
+		Press(store.TopTabPanel.Navigation.GetButtonAt(1));
+		AllianceStoreListPanel log = store.TopTabPanel.GetPageAt(1).Content.GetComponent<AllianceStoreListPanel>();
+		Until(() => log.tableView.DataCount == 3, "no log");
+		Assert.Equal("dialogs.alliancebase.store-log.donate", ((AllianceStoreListItem)log.tableView.CellForRowAtIndexPath(0)).storeDesLab.text);
+		PressClose("allianceStoreDialog");
+		Host.Tap(home.GetSlot(4));
+		Wait("allianceHospitalDialog");
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 32: in the base, the overlord researches from the science center and buys from the
-	// shop with the tokens donations earned.
+	// Job 32: in the base, the overlord researches from the science center, stocks the shop with a
+	// chest from the base's resources, and buys it with the token a donation earned (not before).
 	[Fact]
 	public void TheBaseResearchesAndSells()
 	{
@@ -535,6 +641,81 @@ public class AllianceTests : GameTest
 		Press(detail.researchButton);
 		Until(() => AllianceBaseProxy.Instance.GetResearchJobs().Count == 1, "not researched");
 		Assert.True(Requested("POST api/alliance_bases/upgrade_research 200"));
+
+		Host.Tap(home.GetSlot(1));
+		AllianceShopDialog shop = Open<AllianceShopDialog>("allianceShopDialog");
+		Press(shop.TopTabPanel.Navigation.GetButtonAt(2));
+		AllianceShopSwapPanel exchange = shop.TopTabPanel.GetPageAt(2).Content.GetComponent<AllianceShopSwapPanel>();
+		Func<TableView, AllianceShopListItem> chest = table => table.VisibleItems.OfType<AllianceShopListItem>().FirstOrDefault();
+		Until(() => chest(exchange.AllianceShopList.tableView) != null, "nothing to stock");
+		Press(chest(exchange.AllianceShopList.tableView).btnBg);
+		Press(exchange.AllianceShopDetail.exchangeItemBtn.transform);
+		Until(() => AllianceBaseProxy.Instance.AllianceBaseInstanceVO.items.ContainsKey(GameServer.GIFT_ITEM), "the shop is not stocked");
+
+		Press(shop.TopTabPanel.Navigation.GetButtonAt(1));
+		AllianceShopListEx store = shop.TopTabPanel.GetPageAt(1).Content.GetComponent<AllianceShopListEx>();
+		Until(() => store.objlist.Count == 1, "the stock is not on sale");
+		Assert.False(store.objlist[0].GetComponent<AllianceShopListItem>().buyButton.GetComponent<UIImageButton>().isEnabled);
+
+		Press(shop.TopTabPanel.Navigation.GetButtonAt(0));
+		Press(shop.BuildingDetails.DonateButton.transform);
+		AllianceDonatePanel donations = Open<AllianceDonatePanel>("allianceDonatePanel");
+		Until(() => donations.tabView.VisibleItems.Count == 5, "no donations");
+		Press(donations.tabView.VisibleItems.OfType<AlliaceDonateListItem>().First(i => i.itemNam == "food").donateButton.transform);
+		Until(() => Player.alliance_tokens == 1, "no token");
+		PressClose("allianceDonatePanel");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the donations stay open");
+
+		Host.Tap(home.GetSlot(1));
+		shop = Open<AllianceShopDialog>("allianceShopDialog");
+		Press(shop.TopTabPanel.Navigation.GetButtonAt(1));
+		store = shop.TopTabPanel.GetPageAt(1).Content.GetComponent<AllianceShopListEx>();
+		Until(() => store.objlist.Count == 1, "the stock is not on sale");
+		Press(store.objlist[0].GetComponent<AllianceShopListItem>().buyButton.transform);
+		Until(() => Player.GetItemQuantity(GameServer.GIFT_ITEM) == 1, "not bought");
+		Assert.True(Requested("POST api/alliance_bases/shop_buy 200"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 33: with the base founded the chrome shows the grotto; the overlord explores a relic
+	// (confirming the reminder), shares the exploration, claims its soul pieces and relic ticket
+	// once it ends, and helps the member exploring (once).
+	[Fact]
+	public void TheOverlordExploresARelicInTheGrotto()
+	{
+		Assert.False(Chrome.HasAllianceGrottoIcon);
+		FoundAndEnterTheBase(letTheApplicantIn: true);
+		Until(() => Chrome.HasAllianceGrottoIcon, "no grotto on the chrome");
+		Chrome.SendMessage("OnAllianceGrottoClicked");
+		GrottoDialog grotto = Open<GrottoDialog>("allianceGrotto");
+		Func<GrottoExploreItem[]> relics = () => grotto.explorePanel.exploreReady.relicGrids.GetComponentsInChildren<GrottoExploreItem>();
+		Until(() => relics().Length == 3, "no relics on offer");
+		Assert.Equal("x10", relics()[0].item1Num.text);
+		Press(relics()[0].exploreBtn);
+		GrottoExploreReminderPanel reminder = Open<GrottoExploreReminderPanel>("allianceGrottoReminderPanel");
+		Press(reminder.transform.Find("ExploreButton"));
+		GrottoExploringFinish exploring = grotto.explorePanel.exploringFinish;
+		Until(() => exploring.gameObject.activeInHierarchy, "not exploring");
+
+		Press(exploring.shareButton);
+		Until(() => GrottoProxy.Instance.CurExplore.shared, "not shared");
+		Assert.True(Host.RunUntil(() => GrottoProxy.Instance.Status == GrottoVO.Status.FINISHED, 30 * (GameServer.MY_EXPLORE_SECONDS + 5)), "the exploration does not end");
+		Press(exploring.shareButton);
+		GrottoExploreRewardPanel reward = Open<GrottoExploreRewardPanel>("allianceGrottoRewardPanel");
+		Assert.Equal("x " + GameServer.RELIC_PIECES, reward.item1Quanlity.text);
+		Assert.Equal(1, Player.items["RelicTicket"]);
+		Press(reward.bottom.transform.Find("ConfirmButton"));
+		Until(() => grotto.explorePanel.exploreReady.gameObject.activeInHierarchy && relics().Count(r => !r.exploreBtn.isEnabled) == 1, "the explored relic is not shown");
+
+		Press(grotto.tabPanel.Navigation.GetButtonAt(2));
+		Func<GrottoHelpItem[]> allies = () => grotto.helpPanel.grid.GetComponentsInChildren<GrottoHelpItem>();
+		Until(() => allies().Length == 1, "no ally exploring");
+		Assert.Equal(GameServer.APPLICANT_NAME, allies()[0].allyInfo.allyName);
+		uint pieces = GrottoProxy.Instance.SoulPieceQuantity;
+		Press(allies()[0].helpButton);
+		Until(() => GrottoProxy.Instance.SoulPieceQuantity == pieces + GameServer.HELP_PIECES, "not helped");
+		Assert.False(allies()[0].helpButton.isEnabled);
+		Assert.False(grotto.helpPanel.helpAllButton.isEnabled);
 		Assert.Empty(Host.Exceptions);
 	}
 }

@@ -185,4 +185,417 @@ public class CommerceTests : GameTest
 	}
 
 
+
+	// Job 53: the chrome's daily login: the two days logged in are claimed in turn (a food pack,
+	// then two), then the claim button goes off.
+	[Fact]
+	public void DailyLoginRewardsAreClaimedDayByDay()
+	{
+		Chrome.SendMessage("ClickDailyLogin");
+		Wait("dailyLogin");
+		DailyLoginPanel login = Open<DailyLoginPanel>();
+		Press(login.btnClaim);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the first day was not claimed");
+		Press(login.btnClaim);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 4 && !login.btnClaim.isEnabled, "the second day was not claimed");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 54: the chrome's seven-day sign-in lists the week's rewards from its table; today's (the
+	// third day's three food packs) is claimed, a later day's can't be yet.
+	[Fact]
+	public void SevenDaySignInClaimsTodaysReward()
+	{
+		Chrome.SendMessage("SevenLoginRewardClicked");
+		Wait("sevenloginrewarddialog");
+		SevenLoginRewardItem[] days = null;
+		Until(() => (days = Open<SevenLoginRewardDialog>().grid.GetComponentsInChildren<SevenLoginRewardItem>()).Length == 7, "the week is not listed");
+		SevenLoginRewardItem today = days[(int)GameServer.SEVEN_DAY_TODAY];
+		Assert.False(days[(int)GameServer.SEVEN_DAY_TODAY + 1].receiveButton.isEnabled);
+		Press(today.receiveButton);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + (int)GameServer.SEVEN_DAY_TODAY + 1 && today.receivedLabel.gameObject.activeSelf, "today's reward was not claimed");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 55: the chrome's daily activity claims the finished task's reward (the unfinished one
+	// has no claim button); the daily treasure is claimed in its open window, then its claim
+	// button is off.
+	[Fact]
+	public void DailyTaskAndDailyTreasureAreClaimedOnce()
+	{
+		Chrome.SendMessage("OnDailyActivityClicked");
+		Wait("dailyactivityreward");
+		TableView tasks = Open<DailyActiveReward>().tableView;
+		Assert.False(Row<DailyActiveRewardListItem>(tasks, r => ((DailyActivityProxy.DailyTaskVO)r.Data).id == "train").btnClaim.gameObject.activeSelf);
+		Press(Row<DailyActiveRewardListItem>(tasks, r => ((DailyActivityProxy.DailyTaskVO)r.Data).id == "login").btnClaim);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + GameServer.DAILY_TASK_REWARD && tasks.DataCount == 1, "the task's reward was not claimed");
+		PressClose("dailyactivityreward");
+
+		Chrome.SendMessage("OnDailyTreasureClicked");
+		Wait("dailyTreasure");
+		DailyTreasurePanel treasure = Open<DailyTreasurePanel>();
+		Host.Run(45);
+		Assert.True(treasure.claimBtn.isEnabled, "the treasure's window is not open");
+		Press(treasure.claimBtn);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2 + GameServer.DAILY_TASK_REWARD && treasure.flag1.activeSelf, "the treasure was not claimed");
+		Host.Run(45);
+		Assert.False(treasure.claimBtn.isEnabled);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 56: the chrome's countdown chests: the next chest, its countdown over, is opened; the one
+	// after it waits for its own countdown (its open button off).
+	[Fact]
+	public void CountdownChestOpensAndTheNextWaits()
+	{
+		Chrome.SendMessage("OnCountdownGiftClicked");
+		Wait("COUNT_DOWN_GIFT_DIALOG");
+		TableView chests = Open<CountdownGiftDialog>().tvChests;
+		CountdownGiftChest next = null;
+		Until(() => (next = chests.CellForRowAtIndexPath(0) as CountdownGiftChest) != null && next.btnOpen.isEnabled, "no chest to open");
+		Press(next.btnOpen);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 3, "the chest was not opened");
+		Host.Run(45);
+		Assert.False(((CountdownGiftChest)chests.CellForRowAtIndexPath(0)).btnOpen.isEnabled);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 58: the chrome's prize draw: a play (the player holds no ticket: for its rubies) turns
+	// the prizes over; the slot picked shows the prize won (a food pack), which the player gets. A
+	// multiplay's ten prizes come in the reward chest. Without rubies or tickets left, the server
+	// refuses a play.
+	[Fact]
+	public void PrizeDrawPlaysForRubiesAndGivesItsPrizes()
+	{
+		Chrome.SendMessage("ClickMinigame");
+		Wait("minigame");
+		MinigameDialog draw = Open<MinigameDialog>();
+		Until(() => draw.EventData != null && draw.PlayButton.activeSelf, "the draw is not shown");
+		MinigameItem picked = Play(draw, "mini_games");
+		Until(() => picked.Manifest.item.name == GameServer.FOOD_ITEM && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the prize was not won");
+		Assert.Equal(100 - GameServer.MINIGAME_RUBIES, server.City.Rubies);
+
+		Until(() => draw.MultiplayButton.activeSelf, "the draw did not start again");
+		Press(draw.MultiplayButton);
+		Wait("shopItemDetailsBoxAnim");
+		Assert.Equal(0, server.City.Rubies);
+		PressClose("shopItemDetailsBoxAnim");
+		Until(() => draw.PlayButton.activeSelf, "the draw did not start again");
+		int food = Player.GetItemQuantity(GameServer.FOOD_ITEM);
+		Press(draw.PlayButton);
+		Until(() => Requested("POST api/mini_games/play_game 422"), "a play without rubies was not refused");
+		Host.Run(30);
+		Assert.Equal(food, Player.GetItemQuantity(GameServer.FOOD_ITEM));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The player plays a draw once and, the prizes turned over, picks a slot.
+	MinigameItem Play(MinigameDialog draw, string game)
+	{
+		int played = requests.Count(r => r == "POST api/" + game + "/play_game 200");
+		Until(() => draw.PlayButton.activeSelf, "no play button");
+		Press(draw.PlayButton);
+		MinigameItem picked = draw.ItemSlots[4];
+		Until(() => picked.collider.enabled && requests.Count(r => r == "POST api/" + game + "/play_game 200") == played + 1, "the prizes were not turned over");
+		Press(picked);
+		return picked;
+	}
+
+	// Job 58: the chrome's wheel: each play gives the prize its turn stops at, shown in the reward
+	// pop-up; the fourth, a key, opens the chest's first key slot.
+	[Fact]
+	public void WheelGivesItsPrizesAndAKeyOpensAChestSlot()
+	{
+		Chrome.SendMessage("OpenWheelGame");
+		Wait("wheelGame");
+		WheelGame wheel = Open<WheelGame>();
+		Until(() => wheel.EventData != null, "the wheel is not shown");
+		foreach (int[] won in new[] { new[] { 2, 0 }, new[] { 2, 2 }, new[] { 5, 2 } })
+		{
+			Play(wheel, "wheel_games");
+			Wait("single_item_reward_dialog");
+			Assert.Equal(won, new[] { Player.GetItemQuantity(GameServer.FOOD_ITEM), Player.GetItemQuantity(GameServer.SPEEDUP_5M) });
+			PressClose("single_item_reward_dialog");
+			Until(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID != "single_item_reward_dialog"), "the reward did not close");
+		}
+		Assert.False(wheel.chestKeys[0].activeSelf);
+		Play(wheel, "wheel_games");
+		Until(() => wheel.chestKeys[0].activeSelf, "the key did not open the chest's slot");
+		Assert.Equal(100 - 4 * GameServer.MINIGAME_RUBIES, server.City.Rubies);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 58: the chrome's link game: its board first shows face up (with the first-time panel);
+	// played, the boxes close; two boxes of a pair opened with tokens give the pair's prize. A box
+	// already open is refused with the server's reason.
+	[Fact]
+	public void LinkGamePairOpenedGivesItsPrize()
+	{
+		Chrome.SendMessage("ClickLinkgame");
+		Wait("LinkGameMediator_DIALOG");
+		Wait("linkGameFirstPanel");
+		PressClose("linkGameFirstPanel");
+		LinkGameDialog game = Open<LinkGameDialog>();
+		Until(() => game.ItemSlots != null && game.ItemSlots.Length == GameServer.LINK_GAME_BOARD.Length && game.ItemSlots[0].Manifest != null, "the board is not shown");
+		Press(game.transform.Find("PlayButton"));
+		Until(() => game.btnLabel.activeSelf, "the game did not start");
+		int second = Array.IndexOf(GameServer.LINK_GAME_BOARD, GameServer.LINK_GAME_BOARD[0], 1);
+		Press(game.ItemSlots[0]);
+		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/open.json 200") && game.currentTokens == 4, "the first box was not opened");
+		Press(game.ItemSlots[second]);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2 && game.currentTokens == 3, "the pair's prize did not come");
+		Press(game.ItemSlots[0]);
+		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/open.json 422"), "an open box was not refused");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 59: the chrome's point event: its donation offers the food pack; nothing chosen, it can't
+	// be donated; the player's pack donated gives its points, which reach the first tier (its
+	// chest opens and its speed-up comes).
+	[Fact]
+	public void PointEventDonationReachesTheFirstTier()
+	{
+		Chrome.SendMessage("ClickFive");
+		Wait("five_dialog");
+		FivePanel points = Open<FivePanel>();
+		Press(points.transform.Find("DonateButton"));
+		Wait("five_donate_dialog");
+		FiveDonatePanel donate = Open<FiveDonatePanel>();
+		Assert.False(donate.donateButton.GetComponent<UIImageButton>().isEnabled);
+		donate.fiveDonateItems[0].slider.sliderValue = 1f;
+		Press(donate.donateButton);
+		Until(() => points.playerScore.text.Contains(GameServer.POINT_EVENT_ITEMS[GameServer.FOOD_ITEM].ToString()) && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 0, "the donation's points did not come");
+		Assert.True(points.yourRewardGroup.rewardScores[0].texOpen.gameObject.activeSelf);
+		Assert.Equal(1, server.PlayerItems[GameServer.SPEEDUP_5M]);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 60: the festival the login brings stands in the city; tapped, its sale lists its items
+	// (the food pack and the speed-up), and the food pack is bought there.
+	[Fact]
+	public void FestivalSaleOpensFromTheCityAndSells()
+	{
+		BuildingSlotDynamic festival = null;
+		Until(() => (festival = UnityEngine.Object.FindObjectsOfType<BuildingSlotDynamic>().FirstOrDefault(b => b.doHit != null && b.doHit.Method.Name == "OnFestivalUI")) != null, "no festival in the city");
+		Host.Tap(festival.gameObject);
+		Wait("festival_dialog");
+		FestivalDialog sale = Open<FestivalDialog>();
+		Assert.Equal(2, sale.tableView.DataCount);
+		Press(Row<ShopListItem>(sale.tableView, r => ((ShopItemVO)r.Data).name == GameServer.FOOD_ITEM).buyButton);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the food pack was not bought");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 61: the chrome's dummy-item event: its trade-in takes the player's food pack for a
+	// speed-up and points (then, no pack left, it can't be claimed); its ranking shows the
+	// player's rank with the points.
+	[Fact]
+	public void DummyItemTradeInAndRanks()
+	{
+		Chrome.SendMessage("OnDummyItemClicked");
+		Wait("DUMMY_ITEM_DIALOG");
+		DummyItemDialog dummy = Open<DummyItemDialog>();
+		Press(Row<DummyItemEventEntry>(dummy.eventsPage.tableView, e => true));
+		DummyItemEventCom tradeIn = Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true);
+		Press(tradeIn.btnClaim);
+		Until(() => Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1 && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 0, "the trade-in did not happen");
+		Until(() => !Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true).btnClaim.isEnabled, "a trade-in without its pack can be claimed");
+
+		Press(dummy.tabPanel.Navigation.GetButtonAt(1));
+		DummyItemRankPage ranks = dummy.rankPage.dummyItemRankPage;
+		DummyItemRankItem self = Row<DummyItemRankItem>(ranks.tvRanks, r => r.lblName.text == "Player");
+		Assert.Equal((40 + GameServer.DUMMY_TRADE_IN_POINTS).ToString(), self.lblPoint.text);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 62: the chrome's leaderboards open on the running tournament's ranking; the might
+	// leaderboard is chosen from the types; a past tournament is chosen from the results and shows
+	// its ranking. The glory entry shows its leaderboard types.
+	[Fact]
+	public void LeaderboardsTournamentsAndGlory()
+	{
+		Chrome.SendMessage("OpenLeaderBoard");
+		Wait("leaderboard_dialog");
+		LeaderBoardDialog boards = Open<LeaderBoardDialog>();
+		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == "Champion");
+		Assert.Equal("Might tournament", boards.tournamentSwapPanel.tournamentPanel.title.text);
+
+		Press(boards.tab.Navigation.GetButtonAt(0));
+		LeaderBoardTypeListItem might = null;
+		Until(() => (might = boards.leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().FirstOrDefault(i => i.type == LeaderBoardResponse.MIGHT_TYPE)) != null, "no might leaderboard");
+		Press(might);
+		Row<LeaderBoardListItem>(boards.leaderBoardTypeSwapPanel.mightPage.tableView, r => r.nameLabel.text == "Player");
+
+		Press(boards.tab.Navigation.GetButtonAt(2));
+		Press(Row<LeaderBoardResultsListItem>(boards.resultsSwapPanel.resultsList.tableView, r => r.description.text == "Past tournament"));
+		Until(() => Requested("GET api/tournaments/" + GameServer.TOURNAMENT_ID + " 200"), "the past tournament was not asked");
+		Row<LeaderBoardListItem>(boards.resultsSwapPanel.mightPage.tableView, r => r.nameLabel.text == "Champion");
+		PressClose("leaderboard_dialog");
+
+		Chrome.SendMessage("OpenGloryEntry");
+		Wait("glory_leaderboard_dialog");
+		Until(() => Open<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Length > 0, "no glory leaderboards");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 63: the chrome's info bar lists the running events: an event's details open, and its
+	// "go to" opens the event itself (the prize draw); the versions tab lists the version's notes.
+	[Fact]
+	public void InfoBarEventsLeadToThemAndVersionsShowTheirNotes()
+	{
+		Chrome.SendMessage("OpenOfferDialog");
+		Wait("infoBarDlg");
+		InfoBarDialog info = Open<InfoBarDialog>();
+		InfoBarEventItem draw = Row<InfoBarEventItem>(info.eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.MINI_GAME);
+		Press(draw.btnMore);
+		Wait("INFOBAR_EVENT_DETAIL");
+		PressClose("INFOBAR_EVENT_DETAIL");
+		Until(() => !IsOpen("INFOBAR_EVENT_DETAIL"), "the details did not close");
+		Press(draw.btnGoTo);
+		Wait(MinigameMediator.NAME);
+		PressClose(MinigameMediator.NAME);
+
+		Chrome.SendMessage("OpenOfferDialog");
+		Wait("infoBarDlg");
+		info = Open<InfoBarDialog>();
+		Press(info.tabPanel.Navigation.GetButtonAt(1));
+		Host.Run(30);
+		InfoBarVersionItem version = Row<InfoBarVersionItem>(info.versionPage.tableView, r => r.lblVersion.text == GameServer.VERSION);
+		Assert.True(version.item3.gameObject.activeSelf);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 69: the info bar's server merge leads to the merge dialog; the player disagrees, and the
+	// server keeps the answer: agreeing afterwards is refused.
+	[Fact]
+	public void ServerMergeIsAnsweredOnce()
+	{
+		Chrome.SendMessage("OpenOfferDialog");
+		Wait("infoBarDlg");
+		Press(Row<InfoBarEventItem>(Open<InfoBarDialog>().eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.SERVER_MERGE).btnGoTo);
+		Wait("ServerMerge_DLG");
+		ServerMergeDialog merge = Open<ServerMergeDialog>();
+		Until(() => merge.userTable.DataCount == 1, "the merge's players are not listed");
+		Press(merge.transform.Find("DisagreeButton"));
+		Until(() => Requested("POST api/merge_servers/disagree.json 200") && !IsOpen("ServerMerge_DLG"), "the merge was not declined");
+
+		Chrome.SendMessage("OpenOfferDialog");
+		Wait("infoBarDlg");
+		Press(Row<InfoBarEventItem>(Open<InfoBarDialog>().eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.SERVER_MERGE).btnGoTo);
+		Wait("ServerMerge_DLG");
+		merge = Open<ServerMergeDialog>();
+		Until(() => merge.userTable.DataCount == 1, "the merge's players are not listed");
+		Press(merge.transform.Find("AgreeButton"));
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Until(() => Requested("POST api/merge_servers/agree.json 422"), "a second answer was not refused");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 26: the chrome's troop arena lists the rival to fight; a battle without a general set
+	// is refused with the arena's warning. Its store sells the speed-up for the player's points.
+	[Fact]
+	public void TroopArenaRefusesABattleWithoutAGeneralAndSellsForPoints()
+	{
+		Chrome.SendMessage("OpenArenaDialog");
+		Wait("arenaDlg");
+		ArenaDialog arena = Open<ArenaDialog>();
+		ArenaFightListItem rival = null;
+		Until(() => (rival = arena.fightListPage.fightList.GetComponentsInChildren<ArenaFightListItem>().FirstOrDefault(i => i.vo != null)) != null, "no rival listed");
+		Assert.Equal("Champion", rival.nameLabel.text);
+		Press(rival.battleButton);
+		Assert.Equal("dialogs.arena.fightlist.no-general.tip", Open<LoadingSceneConfirmationDialog>().description.text);
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		Assert.False(Requested("POST api/arena/fight 200"));
+
+		Press(arena.tabPanel.Navigation.GetButtonAt(3));
+		Press(Row<ArenaStoreDetailItem>(arena.storePage.storeDetail.tableView, r => true).transform.Find("BuyButton"));
+		Until(() => Player.GetItemQuantity(GameServer.ARENA_STORE_ITEM) == 1, "the store item was not bought");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 18: the ruby mine in the city opens the mines: the first, bought for ever, gives its
+	// rubies once a day (then its button is off); the second, not bought, leads to the packages.
+	[Fact]
+	public void RubyMineGivesItsRubiesOnceADay()
+	{
+		GameObject mine = null;
+		Until(() => (mine = GameObject.Find("rubymineOpen")) != null, "no ruby mine in the city");
+		Host.Tap(mine.transform.Find("rubymine").gameObject);
+		Wait("rubymine_dialog");
+		RubymineDialog mines = Open<RubymineDialog>();
+		Press(mines.mine0.getButton);
+		Until(() => Player.rubies == 100 + GameServer.RUBY_MINE_RUBIES && !mines.mine0.getButton.isEnabled, "the mine's rubies did not come");
+		Press(mines.mine1.getButton);
+		Wait("paymentDialog");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 48: the chrome's resource bar opens the city status; on its boosts tab the food boost's
+	// row lists the food boost, which the player buys and uses: it runs a day, on its row (back on
+	// the list) and on the chrome's bar.
+	[Fact]
+	public void FoodBoostIsBoughtAndRunsADay()
+	{
+		Chrome.SendMessage("OnResource");
+		Wait("cityStatusDialog");
+		CityStatusDialog status = Open<CityStatusDialog>();
+		Press(status.TopTabPanel.Navigation.GetButtonAt(2));
+		BuffinfoListItem food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
+		Press(food.bgButton);
+		Press(Row<ShopListItem>(status.Buffs.buffinfoDetails.tableView, r => ((ShopItemVO)r.Data).name == GameServer.FOOD_BOOST).buyAndUseButton);
+		Until(() => Player.rubies == 100 - GameServer.SHOP_ITEMS[GameServer.FOOD_BOOST] && Chrome.btnResource.target.spriteName == "button_userinfo_buff", "the boost did not run");
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog").GoBackButton);
+		food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
+		Until(() => food.progressBar.gameObject.activeSelf && food.progressLabel.text.StartsWith("23h 59m"), "the boost's time is not shown: " + food.progressLabel.text);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 57: the chrome's growth event shows the experience the player's levels gained and its
+	// reward (half of it, past the first tier, up to the most); the retention reward, open from
+	// the day after the install, is claimed from the chrome (two food packs) and leaves it.
+	[Fact]
+	public void GrowthEventShowsItsRewardAndTheRetentionRewardIsClaimed()
+	{
+		Chrome.SendMessage("ExpBackActivityClicked");
+		Wait("expBackActivity");
+		ExpBackActivityPanel growth = Open<ExpBackActivityPanel>();
+		Until(() => growth.rewardExpValue.text == (GameServer.GROWTH_REWARD_MAX / 2).ToString(), "no growth reward: " + growth.rewardExpValue.text);
+		PressClose("expBackActivity");
+		Until(() => Chrome.retention.activeSelf, "no retention reward on the chrome");
+		Chrome.SendMessage("ClickRetention");
+		Wait("retention_dialog");
+		Press(Open<RetentionDialog>().btnClaim);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + GameServer.RETENTION_FOOD && !IsOpen("retention_dialog") && !Chrome.retention.activeSelf, "the retention reward was not claimed");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 58: the chrome's flappy dragon (its games left today come with the login): a player in
+	// no alliance is asked to join one, and the prompt's button leads to the alliances. The game's
+	// own dialog, FLAPPY_DRAGON_DIALOG, has no mediator or content in the tree (README).
+	[Fact]
+	public void FlappyDragonAsksAPlayerInNoAllianceToJoinOne()
+	{
+		Until(() => Chrome.FlappyButton.activeSelf, "no flappy dragon on the chrome");
+		Chrome.SendMessage("OnFlappyClicked");
+		Wait(ConfirmationMediator.DIALOG_ID);
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Wait("noAlliancePanel");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 70: the altar's exchange page lists where its stones are won (the jump-to pop-up); the
+	// world boss's card leads to the running world boss.
+	[Fact]
+	public void AltarStonesJumpToTheWorldBoss()
+	{
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("Altar").slot);
+		Wait("sanctuary_dialog");
+		SanctuaryDialog altar = Open<SanctuaryDialog>();
+		Press(altar.tabPanel.Navigation.GetButtonAt(3));
+		altar.exchange.SendMessage("Obtain");
+		Wait("jumpto_dialog");
+		Press(Open<JumpToDialog>().grid.GetComponentInChildren<JumpToListItem>());
+		Wait("WorldBossInfoDialog");
+		Assert.Empty(Host.Exceptions);
+	}
 }
