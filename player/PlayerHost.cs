@@ -601,6 +601,12 @@ public static class PlayerHost
 		// tells the page.
 		Host.Holds<MergeGeneralPage>(p => { Sends(p.gameObject, "OnMerge", p.mergeButton); p.gameObject.AddComponent<ScrollView>(); });
 		Host.Holds<MergeGeneralAni>(a => a.animation.clip = Clips(a.animation, 1f, "PlayOver", "merge"));
+		// The beginner protection dialog's purchase and later buttons (their labels' parents).
+		Host.Holds<BeginnerProtectionDialog>(d => {
+			Group(d.transform, "purchaseButton", d.btnPurchase);
+			Group(d.transform, "laterButton", d.btnLater);
+			Sends(d.gameObject, "OnPurchase", d.btnPurchase.transform.parent, "OnLater", d.btnLater.transform.parent);
+		});
 		// The draw result page's back button.
 		Host.Holds<RecruitGeneralResultPage>(p => Sends(p.gameObject, "Back", p.BackButton));
 		// The recruit page makes its draw rows from its templates when the gacha list comes.

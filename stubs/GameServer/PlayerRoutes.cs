@@ -7,8 +7,9 @@
 // buildings complete them, one bit a quest in the player's quest strings; a claim pays the quest's
 // gold into the capital), the might each level needs, level-up claims (their resources go to the
 // capital), renaming the player or the capital with a GeneralRename item (the player holds
-// RENAME_ITEMS), a new account's tutorial (from its first sign-in to its end) and the BI log. A
-// refused request answers with an error status and a title.
+// RENAME_ITEMS), a new account's tutorial (from its first sign-in to its end), the beginner
+// protection's extension among the store's packages and the BI log. A refused request answers with
+// an error status and a title.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,6 +91,8 @@ namespace StandInServer
 			Routes["api/realms"] = Realms;
 			Routes["api/player/realm"] = ChangeRealm;
 			Routes["api/log"] = request => Reply.Json(new Dictionary<string, object>());
+			HttpHandler payouts = Routes["api/payouts"];
+			Routes["api/payouts"] = request => Reply.Json(WithProtection(JObject.Parse(Encoding.UTF8.GetString(payouts(request).Body))));
 			ManifestParts.Add(PlayerManifest);
 			PlayerParts.Add(player => { lock (m_PlayerLock) PlayerFields(player); });
 			ItemsParts.Add(diff => diff.store.Add(new ManifestItem { name = RENAME_ITEM, icon = RENAME_ITEM, type = "general", price = 50, sale_price = 50, player_level = 1, buyable = true, usable = true, visible = true }));
@@ -359,6 +362,21 @@ namespace StandInServer
 		}
 
 		// ---- the player ----
+
+		// The store's packages with the beginner protection's extension, a product of its own
+		// among the invisible ones.
+		public const string PROTECTION_PRODUCT = "beginner_protection";
+
+		static JObject WithProtection(JObject payouts)
+		{
+			JObject result = (JObject)payouts["result"];
+			((JArray)result["invisible_products"]).Add(JObject.FromObject(new Dictionary<string, object> {
+				{ "payoutid", 100 }, { "currency", 0 }, { "currency_code", "USD" }, { "cents", 99 }, { "description", "beginner protection" },
+				{ "itunes_productid", PROTECTION_PRODUCT }, { "extendprotection", "1" },
+			}));
+			((JArray)result["product_ids"]).Add(PROTECTION_PRODUCT);
+			return payouts;
+		}
 
 		// The player the answers carry (the caller holds City.Lock and m_PlayerLock): the city's
 		// player with the items held and this part's fields.

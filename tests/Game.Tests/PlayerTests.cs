@@ -215,6 +215,33 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// #68: with the store's packages listed (the ruby button's payment dialog and its spend reward
+	// closed), the chrome's beginner protection entry offers the protection's extension; its
+	// purchase goes to the store with the protection's product and stays unpaid (the store cancels
+	// it). (The dialog's price and the chrome's icon stay empty: BeginnerProtectionProxy's check,
+	// which sets them, has no caller in the tree.)
+	[Fact]
+	public void TheProtectionsExtensionIsBoughtAndStaysUnpaid()
+	{
+		Host.Exceptions.Clear();
+		Press(Chrome.header.buyRubiesButton);
+		RunUntil(() => IsOpen("paymentDialog") && IsOpen("blueLightDialog") && ApplicationVO.payoutList != null);
+		PressClose("blueLightDialog");
+		PressClose("paymentDialog");
+		RunUntil(() => Dialogs.OpenedDialogIdentifiers.Count == 0);
+		Chrome.SendMessage("ClickBeginerProtection");
+		RunUntil(() => IsOpen("beginner_protection_dialog"));
+		string canceled = null;
+		Action<string> heard = e => canceled = e;
+		StoreKitManager.purchaseCanceledEvent += heard;
+		Press(Shown<BeginnerProtectionDialog>().btnPurchase.transform.parent);
+		RunUntil(() => canceled != null);
+		StoreKitManager.purchaseCanceledEvent -= heard;
+		Assert.Equal("unpaid", canceled);
+		Assert.DoesNotContain(requests, r => r.StartsWith("POST api/pay"));
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// #39: the quests dialog's campaign tab shows the campaign map; the player's stage opens its
 	// dialog, whose attack opens the march dialog, and the march with troops attacks the stage.
 	// (The campaign map's refresh after the march throws in CampaignMapMediator.UpdateUI: the main
