@@ -133,13 +133,8 @@ public static class PlayerHost
 		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
 		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
-		// The quick shop's list (the building details open it for the resources short) makes its rows
-		// from a shop row.
-		Host.Saves(typeof(ShopList), "itemTemplate", typeof(ShopListItem));
-		// The more-information page's list has its scroll bar (its background and thumb).
+		// The more-information page's list has its scroll bar.
 		Host.Holds<MoreInfoPanel>(p => p.infoListScrollBar.AddComponent<UIScrollBar>());
-		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
-		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
 		// The research dialog's researches tab is a research swap panel (its list and research page);
 		// the research page scrolls, and its buttons research and research at once.
 		Host.Holds<ResearchDialog>(d => d.researchSwapPanel.AddComponent<ResearchSwapPanel>());
@@ -150,12 +145,16 @@ public static class PlayerHost
 		Host.Holds<TroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<TroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton, "Dismiss", d.dismissButton));
 		Host.Holds<DismissTroopsDialog>(d => Sends(d.gameObject, "Dismiss", d.dismissButton));
+		// A troop's type: its info button tells of the troop types.
+		Host.Holds<TroopType>(t => Sends(t.gameObject, "OnTroopInfoClicked", t.transform.Find("InfoBtn")));
 		// A slider (the troop count's) has its thumb.
 		Host.Saves(typeof(UISlider), "thumb", typeof(Transform));
 		// The altar's stone packs (the buy-items dialog's rows) are bought by their buttons; the
 		// exchange's button exchanges the resources chosen.
 		Host.Holds<BuyItemsListItem>(i => Sends(i.gameObject, "BuyItem", i.buyBtn));
 		Host.Holds<SanctuaryExchangePopuDialog>(d => Sends(d.gameObject, "Exchange", d.btnExchange));
+		// A revival's row at the altar: its buttons speed it up and cancel it.
+		Host.Holds<SanctuaryTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton));
 		// The altar's exchange tab: its buttons buy blue or purple stones, exchange resources for blue
 		// ones and go for more.
 		Host.Holds<SanctuaryExchange>(e => Sends(e.gameObject, "BuyBlue", e.transform.Find("BuyBlueButton"), "BuyPurple", e.transform.Find("BuyPurpleButton"),
@@ -464,6 +463,8 @@ public static class PlayerHost
 		Host.RegisterPrefab("Scenes/Map/AvAView/Map", typeof(AvAMapView));
 		Host.Holds<AvAMapView>(v => v.marchLineContainer = Part(v, "marchLines").gameObject.AddComponent<AvAMarchLineContainer>());
 		Host.Holds<AvAMapView>(v => v.marchLineContainer2 = Part(v, "otherMarchLines").gameObject.AddComponent<AvAMarchLineContainer>());
+		// The AvA chat's panel is the chat's.
+		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
 	}

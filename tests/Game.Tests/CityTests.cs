@@ -206,15 +206,18 @@ public class CityTests : GameTest
 		return dialog.troopSwapPanel.troopDetail;
 	}
 
-	// Job #11: the garrison trains Conscripts (none asked first: a warning, nothing sent), then
-	// Porters in the queue after them, trains two Porters at once for rubies and dismisses ten
-	// Conscripts.
+	// Job #11: the Conscripts' page tells of their troop type; the garrison trains Conscripts (none
+	// asked first: a warning, nothing sent), then Porters in the queue after them, trains two
+	// Porters at once for rubies and dismisses ten Conscripts.
 	[Fact]
 	public void TheGarrisonTrainsTwoTroopTypesTrainsAtOnceAndDismisses()
 	{
 		Tap("Garrison");
 		TroopDialog dialog = Opened<TroopDialog>(TroopDialog.NAME);
 		TroopDetail conscripts = TroopPage(dialog, "Conscript");
+		Press(conscripts.troopType.transform.Find("InfoBtn"));
+		Opened<TroopTypeInfoDialog>("troop_type_info_dialog");
+		PressClose("troop_type_info_dialog");
 		conscripts.inputText.text = "0";
 		Press(conscripts.trainButton);
 		Confirm();
@@ -255,7 +258,7 @@ public class CityTests : GameTest
 	}
 
 	// Job #13: the hospital lists the 40 wounded Conscripts; ten are dismissed (the confirmation
-	// answered), then ten are healed in a recovery job.
+	// answered), then ten are healed in a recovery job and five at once for rubies.
 	[Fact]
 	public void TheHospitalDismissesAndHealsTheWounded()
 	{
@@ -269,14 +272,19 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.GetJob("recover_units", false) != null, 300));
 		Assert.Equal(10, City.GetJob("recover_units", false).quantity);
 		Assert.Equal(20, server.City.HospitalUnits["Conscript"]);
+		Press(Wounded(dialog, "Conscript", 5).InstantRecoverButton);
+		Served("POST " + CityPath("/units/recover_by_ruby.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetTroopNum("Conscript") == 105, 300), "not healed at once");
+		Assert.Equal(15, server.City.HospitalUnits["Conscript"]);
 		Assert.Empty(Host.Exceptions);
 	}
 
 	// Job #14: at the player's level the altar opens (its tables read, its base info asked over the
 	// socket); five of its 20 Conscripts are brought back for blue stones (a revive job), ten blue
-	// stones are bought for rubies and two thousand food exchanged for two more.
+	// stones are bought for rubies and two thousand food exchanged for two more; the revival on the
+	// job bar is sped up with the altar's speed-up, bought, and the five are back.
 	[Fact]
-	public void TheAltarRevivesBuysStonesAndExchanges()
+	public void TheAltarRevivesBuysStonesExchangesAndSpeedsUpTheRevival()
 	{
 		Tap("Altar");
 		SanctuaryDialog dialog = Opened<SanctuaryDialog>("sanctuary_dialog");
@@ -306,21 +314,57 @@ public class CityTests : GameTest
 		Press(exchange.btnExchange);
 		Assert.True(Host.RunUntil(() => server.City.Stones[GameServer.BLUE_STONE] == 57, 300), "nothing exchanged");
 		Assert.Equal(10000 - 2 * GameServer.RES_A_STONE, server.City.Resources["food"]);
+		PressClose("sanctuary_exchange_popup");
+		Assert.True(Host.RunUntil(() => !IsOpen("sanctuary_exchange_popup") && MainContainer.Instance.MouseEnabled, 300));
+		PressClose("sanctuary_dialog");
+		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && Chrome.jobView.rustEviveTabs.Count == 1, 300), "no revival in the job bar " + Chrome.jobView.rustEviveTabs.Count + " " + string.Join(",", Dialogs.OpenedDialogIdentifiers));
+		Press(Chrome.jobView.rustEviveTabs.Values.Single().transform.Find("SpeedupButton"));
+		SanctuarySpeedDialog speedUp = Opened<SanctuarySpeedDialog>("sanctuary_speedup_dialog");
+		ShopListItem item = null;
+		Assert.True(Host.RunUntil(() => (item = speedUp.grids.GetComponentsInChildren<ShopListItem>().FirstOrDefault()) != null, 300), "no speed-up listed");
+		Press(item.buyAndUseButton);
+		Assert.True(Host.RunUntil(() => server.City.Units["Conscript"] == 105, 300), "the revival was not sped up");
+		Assert.Equal(90 - GameServer.ALTAR_SPEEDUP_PRICE, server.City.Rubies);
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #15: the wall's defence tab sets the troops to hide in the sanctuary: the confirmation is
-	// answered, the mode goes over the socket and the city takes the server's answer.
-	[Fact]
-	public void TheWallsDefenceModeChanges()
+	// The wall's defence tab.
+	static WallDefensePanel WallDefence()
 	{
 		Tap("Wall");
-		WallDialog dialog = Opened<WallDialog>("wallDialog");
-		Press(dialog.TopTabPanel.Navigation.GetButtonAt(1));
-		Press(Opened<WallDefensePanel>("wallDialog").evadeButton);
+		Press(Opened<WallDialog>("wallDialog").TopTabPanel.Navigation.GetButtonAt(1));
+		return Opened<WallDefensePanel>("wallDialog");
+	}
+
+	// Job #15: the wall's defence tab sets the troops to hide in the sanctuary: the confirmation is
+	// answered, the mode goes over the socket and the city takes the server's answer. Then the
+	// custom mode: its troop (a general and 20 Conscripts) is chosen in the march dialog and set at
+	// the server, and dismissed again (the warning answered).
+	[Fact]
+	public void TheWallsDefenceModeChangesAndItsCustomTroopIsSetAndDismissed()
+	{
+		WallDefensePanel defence = WallDefence();
+		Press(defence.evadeButton);
 		Confirm();
 		Assert.True(Host.RunUntil(() => server.City.DefenseMode == 0, 300), "no mode at the server");
 		Assert.True(Host.RunUntil(() => City.defense_mode == 0, 300), "the city kept its mode");
+		Press(defence.customButton);
+		Confirm();
+		Assert.True(Host.RunUntil(() => City.defense_mode == 2 && defence.customTroopGroup.activeInHierarchy, 300), "no custom mode");
+		Press(defence.setTroopButton);
+		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 300), "no troop to choose");
+		MarchSwapPanel march = UnityEngine.Object.FindObjectsOfType<MarchSwapPanel>().First(m => m.gameObject.activeInHierarchy);
+		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
+			Press(march.nextButton);
+		march.selectTroopsList.GetComponentsInChildren<TroopUnitListItem>().First(r => r.type == "Conscript").inputTroopNum.text = "20";
+		Press(march.marchButton);
+		Served("POST " + CityPath("/set_defense_troop") + " 200");
+		Assert.Equal(80, server.City.Units["Conscript"]);
+		Assert.NotEqual(0, server.City.DefenseTroop["general"]);
+		Press(WallDefence().dismissTroopButton);
+		Confirm();
+		Served("POST " + CityPath("/dismiss_defense_troop") + " 200");
+		Assert.Equal(100, server.City.Units["Conscript"]);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -373,8 +417,8 @@ public class CityTests : GameTest
 
 	// Job #12: the stand-in's manifest turns the troop upgrade on (the Minotaur's switch): the
 	// closed building is tapped and its popup answered, the open one opens the troop dialog; a
-	// Conscript's free upgrade takes it up a level; its evolution draws new attributes and keeps
-	// them (module 16 on the socket).
+	// Conscript's free upgrade takes it up a level, the next one (no manual held) offers the manual
+	// to buy; its evolution draws new attributes and keeps them (module 16 on the socket).
 	[Fact]
 	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
 	{
@@ -391,6 +435,13 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.unit_levels["Conscript"] == 2, 300), "not upgraded");
 		// The upgrade's wheel spins and stops; then the evolution tab.
 		Host.Run(60);
+		// The next upgrade, the free one used and no upgrade manual held, offers the manual instead.
+		int asked = requests.Count;
+		Press(dialog.upgradeDialog.troopUnLock.UpgradeButton);
+		TroopupgradeBuyItemDialog buy = Opened<TroopupgradeBuyItemDialog>("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+		Assert.Equal("UpgradeManual", ((ShopItemVO)buy.tableView.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(r => r != buy.itemTemplate).Data).name);
+		Assert.DoesNotContain(requests.Skip(asked), r => r.Contains("/units/upgrade"));
+		PressClose("TROOP_UPGRADE_BUY_ITEM_DIALOG");
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		NewTroopAdvItem evolving = null;
 		Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
