@@ -141,6 +141,107 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// The officer quarter's general dialog on its upgrade tab, with two generals drawn (the free
+	// draw and a single one) beside the player's.
+	GeneralDialog UpgradeTabWithTwoDrawnGenerals()
+	{
+		GeneralDialog dialog = OpenOfficerQuarter();
+		Press(dialog.recruitGeneralPage.free_item.buyButton);
+		RunUntil(() => GeneralProxy.Instance.generals.Count == 2);
+		Press(dialog.recruitGeneralResultPage.BackButton.transform);
+		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_1).buyButton);
+		RunUntil(() => GeneralProxy.Instance.generals.Count == 3 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
+		Press(dialog.recruitGeneralResultPage.BackButton.transform);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.UPGRADEANDMERGE]);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_AND_MERGE_ID);
+		return dialog;
+	}
+
+	// The general list's row (on the general dialog's list page).
+	static GeneralListItem Row(GeneralDialog dialog, int row)
+	{
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GENERAL_LIST_ID && dialog.generalList.tableView.CellForRowAtIndexPath(row) != null);
+		return (GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(row);
+	}
+
+	// #19: the upgrade tab enhances the general list's first general with the two others, chosen
+	// from the list; they leave the roster and the enhanced general's details show.
+	[Fact]
+	public void AGeneralIsEnhancedWithTwoOthers()
+	{
+		Host.Exceptions.Clear();
+		GeneralDialog dialog = UpgradeTabWithTwoDrawnGenerals();
+		Press(dialog.upgradeAndMergeBasicPage.UpgradeButton.transform);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID);
+		UpgradeGeneralPage page = dialog.upgradeGeneralPage;
+		Press(page.mainSlotGroup.GetComponentInChildren<UpgradeGeneralSlot>());
+		Press(Row(dialog, 0).ui_bg);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID && page.SelectMainGeneral != null);
+		int main = page.SelectMainGeneral.id;
+
+		Press(page.subSlotGroups[0].GetComponentInChildren<UpgradeGeneralSlot>());
+		Press(Row(dialog, 1).ui_bg);
+		Press(Row(dialog, 0).ui_bg);
+		Press(dialog.generalList.btConfirm);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID && page.SelectSource.Count == 2);
+		Press(page.btnUpgradeGeneral);
+		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
+		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/enhance 200"));
+		Assert.Equal(new[] { main }, GeneralProxy.Instance.generals.Keys);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #19: the upgrade tab's evolve page merges a general into the general list's first one (the
+	// list offers only a general of its name and merges); the merged one leaves the roster, the
+	// other's merges go up and its details show.
+	[Fact]
+	public void AGeneralIsEvolvedWithAnother()
+	{
+		Host.Exceptions.Clear();
+		GeneralDialog dialog = UpgradeTabWithTwoDrawnGenerals();
+		Press(dialog.upgradeAndMergeBasicPage.lblMerge.transform.parent);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.MERGE_GENERAL_ID);
+		MergeGeneralPage page = dialog.mergeGeneralPage;
+		Press(page.baseSlot);
+		Press(Row(dialog, 0).ui_bg);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.MERGE_GENERAL_ID);
+		Press(page.otherSlot);
+		Press(Row(dialog, 0).ui_bg);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.MERGE_GENERAL_ID && page.mergeButton.isEnabled);
+		Press(page.mergeButton);
+		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
+		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/evolve 200"));
+		Assert.Equal(new[] { 0, 1 }, GeneralProxy.Instance.generals.Values.Select(g => g.merged_times).OrderBy(t => t));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #68: with the store's packages listed (the ruby button's payment dialog and its spend reward
+	// closed), the chrome's beginner protection entry offers the protection's extension; its
+	// purchase goes to the store with the protection's product and stays unpaid (the store cancels
+	// it). (The dialog's price and the chrome's icon stay empty: BeginnerProtectionProxy's check,
+	// which sets them, has no caller in the tree.)
+	[Fact]
+	public void TheProtectionsExtensionIsBoughtAndStaysUnpaid()
+	{
+		Host.Exceptions.Clear();
+		Press(Chrome.header.buyRubiesButton);
+		RunUntil(() => IsOpen("paymentDialog") && IsOpen("blueLightDialog") && ApplicationVO.payoutList != null);
+		PressClose("blueLightDialog");
+		PressClose("paymentDialog");
+		RunUntil(() => Dialogs.OpenedDialogIdentifiers.Count == 0);
+		Chrome.SendMessage("ClickBeginerProtection");
+		RunUntil(() => IsOpen("beginner_protection_dialog"));
+		string canceled = null;
+		Action<string> heard = e => canceled = e;
+		StoreKitManager.purchaseCanceledEvent += heard;
+		Press(Shown<BeginnerProtectionDialog>().btnPurchase.transform.parent);
+		RunUntil(() => canceled != null);
+		StoreKitManager.purchaseCanceledEvent -= heard;
+		Assert.Equal("unpaid", canceled);
+		Assert.DoesNotContain(requests, r => r.StartsWith("POST api/pay"));
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// #39: the quests dialog's campaign tab shows the campaign map; the player's stage opens its
 	// dialog, whose attack opens the march dialog, and the march with troops attacks the stage.
 	// (The campaign map's refresh after the march throws in CampaignMapMediator.UpdateUI: the main
