@@ -284,9 +284,11 @@ public static class PlayerHost
 		// dialog's button and chests.
 		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
 			"EditMessage", c.messageEditButton, "DisplayDescription", c.descriptionDisplayButton));
-		// The requests page's back button; the officers page: a role's row, its members' add, edit
-		// and back buttons, a member's mark and dismiss button; the assign list's assign buttons.
-		Host.Holds<AlliancePendingRequest>(p => Button(p, "back", "Back"));
+		// The requests page's back, edit, approve and reject buttons, a request's (unchecked) check box; the
+		// officers page: a role's row, its members' add, edit and back buttons, a member's mark and
+		// dismiss button; the assign list's assign buttons.
+		Host.Holds<AlliancePendingRequest>(p => { Button(p, "back", "Back"); Sends(p.gameObject, "Edit", p.editButton, "Approve", p.approveButton, "Reject", p.rejectButton); });
+		Host.Holds<AlliancePendingRequestListItem>(i => { i.checkBox.eventReceiver = i.gameObject; i.checkBox.startsChecked = false; });
 		Host.Holds<AllianceOfficersItem>(i => Sends(i.gameObject, "ClickHandler", i.gameObject));
 		Host.Holds<AllianceOfficersMemberList>(l => Sends(l.gameObject, "AddHandler", l.addButton, "Edit", l.editButton, "Back", l.backButton));
 		Host.Holds<AllianceOfficersMemberListItem>(i => Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton));
@@ -303,6 +305,9 @@ public static class PlayerHost
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
 		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
 		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
+		// The chat's private page and its compose page are made from prefabs.
+		Host.SavesPrefab(typeof(ChatPanelMessagesFeeds), "PrivateDiscussionsPageTemplate");
+		Host.SavesPrefab(typeof(ChatPanel), "ComposePrivateMessagePageTemplate");
 		// The chat player card's buttons tell the card which was pressed.
 		Host.Holds<ChatPlayerDetails>(c => Sends(c.gameObject, "OnButtonClicked", c.ViewAllianceButton, "OnButtonClicked", c.PrivateChatButton,
 			"OnButtonClicked", c.SendMessageButton, "OnButtonClicked", c.ReportAbuseButton, "OnButtonClicked", c.MuteButton));
@@ -317,6 +322,10 @@ public static class PlayerHost
 		Host.Holds<ReportTitle>(t => t.gameObject.AddComponent<ReportLayout>());
 		Host.Holds<ReportTable>(t => t.gameObject.AddComponent<ReportLayout>());
 		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
+		// A report's coordinates are buttons that link to the map.
+		Host.Holds<ReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
+		Host.Holds<ReportHead>(h => { h.btnLink.gameObject.AddComponent<UIButtonLink>(); h.btnLinkTitle.gameObject.AddComponent<UIButtonLink>(); });
+		Host.Holds<ReportSpy>(s => s.btnTargetCoord.gameObject.AddComponent<UIButtonLink>());
 		// Founding the alliance base: the tile's create button, the requirements' create button.
 		Host.Holds<AllianceBaseCreateStepFirst>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
 		Host.Holds<AllianceBaseCreateStepSecond>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
@@ -584,10 +593,36 @@ public static class PlayerHost
 		Host.Holds<GeneralListItem>(i => Sends(i.gameObject, "Click", i.ui_bg, "OnClickPopGeneral", i.ui_icon));
 		Host.Holds<GeneralList>(l => Sends(l.gameObject, "OnClickBack", l.btBack, "OnClickSort", l.btSort, "OnClickConfirm", l.btConfirm));
 		Host.Holds<AssignGeneralItem>(i => Sends(i.gameObject, "OnDismissClicked", i.dismissBtn));
+		// A scroll bar holds its background and foreground sprites (the skill details scale them).
+		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
+		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
+		// A general list row shows its general's skills, four icons.
+		Host.Saves(typeof(GeneralListItem), "ui_skills", 4);
 		// An assign slot shows its general's skills, three rows.
 		Host.Saves(typeof(AssignGeneralItem), "propertygroup", 3);
 		// The general dialog's background blurs (its material's shader).
 		Host.Holds<GeneralDialog>(d => d.generalBG.material = new Material(Shader.Find("ZSL/SimpleBlurShader")));
+		// The general dialog's frame is the main dialog it opens in (its mediator sets it).
+		Host.NotSaved(typeof(GeneralDialog), "mainDialog");
+		// The upgrade tab's upgrade, evolve and assistant buttons; the upgrade page's buttons, its
+		// slots' animation ending in the script that tells the page it played.
+		Host.Holds<UpgradeAndMergeBasicPage>(p => Sends(p.gameObject, "OnUpgrade", p.UpgradeButton, "OnMerge", p.lblMerge.transform.parent, "OnAssistant", p.Assistant));
+		Host.Saves(typeof(UpgradeGeneralPage), "subSlotGroups", UpgradeGeneralPage.SLOT_COUNT);
+		Host.Holds<UpgradeGeneralPage>(p => {
+			Sends(p.gameObject, "ClickUpgrade", p.btnUpgradeGeneral, "AutoSelect", p.btnAutoSelect, "GoBackHome", p.backButton);
+			p.aniScript = p.slotAni.gameObject.AddComponent<UpgradeGeneralAni>();
+			Clips(p.slotAni, 1f, "PlayOver", "smallAnimation6");
+		});
+		// The evolve page's merge button and its scroll view; its animation ends in the script that
+		// tells the page.
+		Host.Holds<MergeGeneralPage>(p => { Sends(p.gameObject, "OnMerge", p.mergeButton); p.gameObject.AddComponent<ScrollView>(); });
+		Host.Holds<MergeGeneralAni>(a => a.animation.clip = Clips(a.animation, 1f, "PlayOver", "merge"));
+		// The beginner protection dialog's purchase and later buttons (their labels' parents).
+		Host.Holds<BeginnerProtectionDialog>(d => {
+			Group(d.transform, "purchaseButton", d.btnPurchase);
+			Group(d.transform, "laterButton", d.btnLater);
+			Sends(d.gameObject, "OnPurchase", d.btnPurchase.transform.parent, "OnLater", d.btnLater.transform.parent);
+		});
 		// The draw result page's back button.
 		Host.Holds<RecruitGeneralResultPage>(p => Sends(p.gameObject, "Back", p.BackButton));
 		// The recruit page makes its draw rows from its templates when the gacha list comes.
@@ -614,8 +649,9 @@ public static class PlayerHost
 		Host.Holds<ChromeQuest>(q => Sends(q.gameObject, "OnQuestClick", q.AvatarTexture));
 		// The quests panel makes its summary and details pages from prefabs.
 		Host.SavesPrefab(typeof(QuestsPanel), "QuestsSummary", "QuestDetails");
-		// A quest's details scroll.
+		// A quest's and a general's details scroll.
 		Host.Holds<QuestDetails>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<GeneralDetail>(d => d.gameObject.AddComponent<ScrollView>());
 	}
 
 	// The Loading scene is gone, the city view shows, and the main chrome and the scene switch

@@ -99,10 +99,15 @@ public class AllianceTests : GameTest
 		Press(chat.MessageInput.SendButton);
 	}
 
-	// The player's messages in a chat room that the server has echoed.
+	// The player's messages in a chat room (or a private discussion) that the server has echoed.
 	static IEnumerable<string> Sent(ChatRoomType.RoomType room)
 	{
-		return Chat.GetRoomMessagesQueue(room).OfType<PlayerChatMessageVO>().Where(m => m.IsOwnMessage && m.SendStatus == PlayerChatMessageVO.SendStatusValues.Sent).Select(m => m.Text);
+		return Sent(Chat.GetRoomMessagesQueue(room));
+	}
+
+	static IEnumerable<string> Sent(IEnumerable<ChatMessageVO> queue)
+	{
+		return queue.OfType<PlayerChatMessageVO>().Where(m => m.IsOwnMessage && m.SendStatus == PlayerChatMessageVO.SendStatusValues.Sent).Select(m => m.Text);
 	}
 
 	// The player taps through the guidance the game shows (the first map visit's).
@@ -203,7 +208,8 @@ public class AllianceTests : GameTest
 	}
 
 	// Job 28: the overlord of a new alliance sees the two players asking to join on the requests
-	// page, approves the first from their card and denies the second; the first is a member.
+	// page, approves the first from their card and denies the second in the page's edit mode (not
+	// before one is checked); the first is a member.
 	[Fact]
 	public void TheOverlordApprovesOneApplicantAndDeniesTheOther()
 	{
@@ -211,8 +217,12 @@ public class AllianceTests : GameTest
 		AlliancePendingRequest requests = ApproveTheFirstApplicant(dialog);
 		AlliancePendingRequestListItem second = (AlliancePendingRequestListItem)requests.tableView.CellForRowAtIndexPath(0);
 		Assert.Equal(GameServer.NEWCOMER_NAME, second.nameLabel.text);
-		Press(second);
-		Press(dialog.infoSwapPanel.requestMemberInfo.rejectButton);
+		Press(requests.editButton);
+		Press(requests.rejectButton);
+		Assert.Equal("common.no-selected", Confirmation());
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		Press(second.checkBox);
+		Press(requests.rejectButton);
 		Until(() => requests.tableView.DataCount == 0, "not denied");
 
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
@@ -458,10 +468,37 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 36: in the realm's chat the player mutes two players from their cards; the block list
-	// lists both and unblocks one; the other is unmuted from its card.
+	// Job 34: from a realm player's card the player opens a private message to them (to a name no
+	// player has it is refused) and says two things in the discussion it starts.
 	[Fact]
-	public void MutingAndUnmutingPlayersFromTheirCardsAndTheBlockList()
+	public void APrivateDiscussionIsStartedFromAPlayersCard()
+	{
+		Host.Tap(MainContainer.BackgroundButton);
+		ChatPanel chat = Open<ChatPanel>("chat");
+		PlayerChatMessageItem said = null;
+		Until(() => (said = chat.GetComponentsInChildren<PlayerChatMessageItem>().FirstOrDefault(i => i.Message != null && i.Message.Text == "Welcome to the realm.")) != null, "not said");
+		Press(said);
+		Press(Open<ChatPlayerDetails>("chatPlayerDetails").PrivateChatButton);
+		Until(() => !IsOpen("chatPlayerDetails"), "the card stays open");
+		ComposePrivateChatMessagePage compose = chat.GetComponentInChildren<ComposePrivateChatMessagePage>();
+		Assert.Equal(GameServer.LEADER_NAME, compose.Recipient);
+		Type(compose.RecipientInput, "Nobody");
+		Say(chat, "Hello?");
+		Until(() => Requested("GET api/player/find_player 404"), "no refusal");
+		Assert.Equal(ChatPanel.COMPOSE_PRIVATE_MESSAGE_PAGE_ID, chat.MainSwapPanel.CurrentPageID);
+		Type(compose.RecipientInput, GameServer.LEADER_NAME);
+		Say(chat, "Hello, leader.");
+		Until(() => Chat.PrivateDiscussions.Count == 1 && chat.CurrentRoom == ChatRoomType.RoomType.PRIVATE, "no discussion");
+		Assert.Equal(GameServer.LEADER_ID, Chat.PrivateDiscussions[0].Interlocutor.id);
+		Say(chat, "Trade wood?");
+		Until(() => Sent(Chat.PrivateDiscussions[0].Messages).SequenceEqual(new[] { "Hello, leader.", "Trade wood?" }), "not said in the discussion");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 36: in the realm's chat the player mutes two players from their cards; the block list
+	// lists both and unblocks one; the other is unmuted from its card, and reported (job 34).
+	[Fact]
+	public void PlayersAreMutedUnmutedAndReportedFromTheirCardsAndTheBlockList()
 	{
 		Host.Tap(MainContainer.BackgroundButton);
 		ChatPanel chat = Open<ChatPanel>("chat");
@@ -498,6 +535,8 @@ public class AllianceTests : GameTest
 		int unblocks = Count("POST api/block_player 200");
 		Press(Open<ChatPlayerDetails>("chatPlayerDetails").MuteButton);
 		Until(() => Count("POST api/block_player 200") > unblocks && !Chat.GetPlayerMuteStatus(GameServer.NEWCOMER_ID), "not unmuted");
+		Press(Open<ChatPlayerDetails>("chatPlayerDetails").ReportAbuseButton);
+		Until(() => Requested("POST api/chat_abuse_reports.json 200") && !IsOpen("chatPlayerDetails"), "not reported");
 		Assert.Empty(Host.Exceptions);
 	}
 
