@@ -122,6 +122,8 @@ namespace StandInServer
 			public Func<object> GeneralSlots = () => new object[0];
 			// The items the player holds (the commerce routes' own).
 			public Func<object> Items = () => new Dictionary<string, int>();
+			// The boosts the player keeps (the commerce routes' own).
+			public Func<object> Boosts = () => new Dictionary<string, long>();
 
 			public StandInCity()
 			{
@@ -280,7 +282,7 @@ namespace StandInServer
 					{ "id", PLAYER_ID }, { "name", "Player" }, { "realm_id", REALM_ID }, { "realm_name", "Realm 1" },
 					{ "city_ids", new[] { CAPITAL_ID } }, { "level", PLAYER_LEVEL }, { "exp", Exp }, { "rubies", Rubies },
 					{ "items", Items() }, { "research", new Dictionary<string, int>(Research) },
-					{ "boosts", new Dictionary<string, long>() },
+					{ "boosts", Boosts() },
 				};
 			}
 
@@ -338,6 +340,8 @@ namespace StandInServer
 			PlayerItems[ADV_UPGRADE_ITEM] = 1;
 			// The player's wilds, which the fortress lists.
 			PlayerParts.Add(player => player["player_wildernesses"] = OwnWilds());
+			// The player of every answer keeps his boosts; read as the items are (CoreRoutes.cs).
+			City.Boosts = () => new Dictionary<string, long>(Boosts);
 			Routes[CityPath(".json")] = CityRequest;
 			Routes[CityPath("/buildings.json")] = CreateBuilding;
 			Routes[CityPath("/buildings/*")] = UpgradeBuilding;
