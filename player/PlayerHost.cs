@@ -347,8 +347,9 @@ public static class PlayerHost
 		// The base shop's rows buy, or show an item's exchange; the exchange's button stocks it.
 		Host.Holds<AllianceShopListItem>(i => Sends(i.gameObject, "BuyItem", i.buyButton.transform, "ItemPressed", i.btnBg));
 		Host.Holds<AllianceShopListItemInfoPanel>(p => Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform));
-		// The alliance info page scrolls.
+		// The alliance info page and the warehouse's details page scroll.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AllianceStoreInfoDialog>(d => d.gameObject.AddComponent<ScrollView>());
 		// The flag's design: each part's kind, its colour button and its icons' scroll view; an
 		// icon's button; the colour picker's colours (a colour's surface shows it); the done button.
 		Host.Holds<AllianceCustomFlagDialog>(d =>

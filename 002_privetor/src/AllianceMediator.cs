@@ -46,6 +46,18 @@ public class AllianceMediator : DialogMediator<AllianceDialog>
 		Facade.RemoveMediator(AllianceReportsMediator.NAME);
 	}
 
+	// A closed dialog's tables lose their data source: a page not yet started (the dialog closed
+	// in the frame it opened) starts with no rows instead of reading the closed dialog.
+	protected override void OnDialogClosed(DialogVO dialog)
+	{
+		base.OnDialogClosed(dialog);
+		foreach (TableView table in new[] { MembersPanel.tableView, SearchPanel.tableView })
+		{
+			table.numOfRows = null;
+			table.itemForRowAtIndexPath = null;
+		}
+	}
+
 	public override IList<string> ListNotificationInterests()
 	{
 		IList<string> notifications = base.ListNotificationInterests();

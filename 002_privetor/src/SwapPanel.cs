@@ -1,13 +1,18 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Shows one page at a time: opening a page closes and hides the page shown before, then shows
 /// the new one, gives it the data (when there is some) and opens it. The first page added to an
-/// empty panel is the one shown until another opens.
+/// empty panel is the one shown until another opens. A page is hidden by parking it out of view
+/// (as SliderSwapPanel parks it), not by deactivating it: callers fill hidden pages through
+/// coroutines (SanctuaryRevival) and BoundSwapPanel slides out the page it leaves.
 /// </summary>
 public class SwapPanel : UIPageDataContainer
 {
 	protected GameObject currentContent;
+	// Where each parked page stood.
+	private readonly Dictionary<GameObject, Vector3> homes = new Dictionary<GameObject, Vector3>();
 
 	public virtual void Awake()
 	{
@@ -24,7 +29,14 @@ public class SwapPanel : UIPageDataContainer
 				currentContent = content;
 				currentPageIndex = index;
 			}
-			content.SetActive(content == currentContent);
+			if (content == currentContent)
+			{
+				content.SetActive(true);
+			}
+			else
+			{
+				Park(content);
+			}
 		}
 	}
 
@@ -47,11 +59,17 @@ public class SwapPanel : UIPageDataContainer
 			{
 				previous.Close();
 			}
-			currentContent.SetActive(false);
+			Park(currentContent);
 		}
 		currentContent = content;
 		if (content != null)
 		{
+			Vector3 home;
+			if (homes.TryGetValue(content, out home))
+			{
+				content.transform.localPosition = home;
+				homes.Remove(content);
+			}
 			content.SetActive(true);
 			IUIPage page = PageOf(content);
 			if (page != null)
@@ -64,5 +82,14 @@ public class SwapPanel : UIPageDataContainer
 			}
 		}
 		base.OpenPageAt(index, data);
+	}
+
+	private void Park(GameObject content)
+	{
+		if (!homes.ContainsKey(content))
+		{
+			homes[content] = content.transform.localPosition;
+			content.transform.localPosition = homes[content] + new Vector3(SliderSwapPanel.PARKED_X, 0f, 0f);
+		}
 	}
 }

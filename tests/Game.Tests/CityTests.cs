@@ -281,8 +281,9 @@ public class CityTests : GameTest
 
 	// Job #14: at the player's level the altar opens (its tables read, its base info asked over the
 	// socket); five of its 20 Conscripts are brought back for blue stones (a revive job), ten blue
-	// stones are bought for rubies and two thousand food exchanged for two more; the revival on the
-	// job bar is sped up with the altar's speed-up, bought, and the five are back.
+	// stones are bought for rubies and two thousand food exchanged for two more; the revival tab,
+	// opened by the revive, shows the revival's row, sped up from there with the altar's
+	// speed-up, bought, and the five are back.
 	[Fact]
 	public void TheAltarRevivesBuysStonesExchangesAndSpeedsUpTheRevival()
 	{
@@ -299,6 +300,10 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => server.City.RustJobs.Count == 1, 300), "no revive job");
 		Assert.Equal(15, server.City.AltarTroops["Conscript"]);
 		Assert.Equal(45, server.City.Stones[GameServer.BLUE_STONE]);
+		SanctuaryRevival revival = dialog.tabPanel.GetPageAt(2).Content.GetComponent<SanctuaryRevival>();
+		SanctuaryTrainingListItem revived = null;
+		Assert.True(Host.RunUntil(() => (revived = revival.grids.GetComponentsInChildren<SanctuaryTrainingListItem>().SingleOrDefault()) != null, 300), "no revival row");
+		Assert.Equal(2, dialog.tabPanel.CurrentPageIndex);
 		Press(dialog.tabPanel.Navigation.GetButtonAt(3));
 		Press(dialog.exchange.transform.Find("BuyBlueButton"));
 		BuyItemsListItem pack = Opened<BuyItemsDialog>("buyitems_dialog").GetComponentsInChildren<BuyItemsListItem>().First(p => p.ID == 2);
@@ -316,9 +321,8 @@ public class CityTests : GameTest
 		Assert.Equal(10000 - 2 * GameServer.RES_A_STONE, server.City.Resources["food"]);
 		PressClose("sanctuary_exchange_popup");
 		Assert.True(Host.RunUntil(() => !IsOpen("sanctuary_exchange_popup") && MainContainer.Instance.MouseEnabled, 300));
-		PressClose("sanctuary_dialog");
-		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && Chrome.jobView.rustEviveTabs.Count == 1, 300), "no revival in the job bar " + Chrome.jobView.rustEviveTabs.Count + " " + string.Join(",", Dialogs.OpenedDialogIdentifiers));
-		Press(Chrome.jobView.rustEviveTabs.Values.Single().transform.Find("SpeedupButton"));
+		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
+		Press(revived.speedButton);
 		SanctuarySpeedDialog speedUp = Opened<SanctuarySpeedDialog>("sanctuary_speedup_dialog");
 		ShopListItem item = null;
 		Assert.True(Host.RunUntil(() => (item = speedUp.grids.GetComponentsInChildren<ShopListItem>().FirstOrDefault()) != null, 300), "no speed-up listed");

@@ -240,8 +240,8 @@ namespace Game.Tests
 			BasicUIPage b = Page("b");
 			panel.AddPage("a", "A", a.gameObject);
 			panel.AddPage("b", "B", b.gameObject);
-			Assert.True(a.gameObject.activeSelf);
-			Assert.False(b.gameObject.activeSelf);
+			Assert.Equal(0f, a.transform.localPosition.x);
+			Assert.Equal(SliderSwapPanel.PARKED_X, b.transform.localPosition.x);
 
 			panel.OpenPage("b");
 			panel.AddPageAt(0, "z", Page("z").gameObject);
@@ -249,9 +249,10 @@ namespace Game.Tests
 			Assert.Equal("b", panel.CurrentPageID);
 
 			panel.OpenPageAt(1, "data");
-			Assert.True(a.gameObject.activeSelf);
+			Assert.Equal(0f, a.transform.localPosition.x);
 			Assert.Equal("data", a.Data);
-			Assert.False(b.gameObject.activeSelf);
+			Assert.Equal(SliderSwapPanel.PARKED_X, b.transform.localPosition.x);
+			Assert.True(b.gameObject.activeSelf);
 			Assert.False(b.Opened);
 
 			panel.RemovePage("a");
