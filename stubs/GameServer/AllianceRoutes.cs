@@ -434,9 +434,14 @@ namespace StandInServer
 			string sub = parts.Length > 2 ? parts[2] : string.Empty;
 			lock (m_AllianceLock) {
 				if (sub == string.Empty && request.Method == "POST") {
-					// An application: the alliance's officers decide later.
+					// An application ("Join now" in the details of an alliance open to all: the player
+					// is a member at once), else the alliance's officers decide later.
 					if (InAlliance) return Reply.Error(422, "You are in an alliance.");
 					alliance.Ask(PLAYER_ID, request.Param("alliance_membership[comment]") ?? Application("Player", string.Empty));
+					if ((bool)alliance.Recruitment["open_enrollment"]) {
+						alliance.Add(PLAYER_ID, "vassal");
+						m_PlayerAlliance = alliance.Id;
+					}
 					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance", AllianceJson(alliance) } } } });
 				}
 				if (sub == string.Empty) {

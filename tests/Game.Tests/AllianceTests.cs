@@ -176,35 +176,50 @@ public class AllianceTests : GameTest
 	}
 
 	// Job 29: the player finds Alliance One by name in the alliance list (a name no alliance holds
-	// finds none) and applies from its details; then joins the recommended alliance by its button.
+	// finds none); open to all, its details' button reads "join now", and the form's button makes
+	// the player a member at once: the toast says so and, found again, it counts one member more.
 	[Fact]
 	public void FindingAnAllianceAndJoiningIt()
+	{
+		BrowseAlliance list = Browse();
+		Find(list, "nothing");
+		Assert.Equal(0, list.tableView.DataCount);
+		Find(list, "One");
+		Press((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0));
+		AllianceDetailsInfo details = Open<AllianceDetailsInfo>("allianceDetailsInfo");
+		Assert.Equal(GameServer.LEADER_NAME, details.txtChancellor.text);
+		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.alliance.join-now"), details.btnApply.GetComponentInChildren<UILabel>().text);
+		Assert.Equal("1", details.txtMember.text);
+		Press(details.btnApply);
+		Press(Open<ApplyAlliance>("applyjoinalliancepanel").btnApply);
+		Until(() => UnityEngine.Object.FindObjectsOfType<Toaster>().Any(t => t.LabelField.text == PrivetorUtilities.DI18n.T("toaster.alliance.join")), "no toast");
+		Assert.True(Requested("POST api/alliances/1/memberships 200"));
+
+		PressClose("allianceDetailsInfo");
+		list = Browse();
+		Find(list, "One");
+		Press((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0));
+		Assert.Equal("2", Open<AllianceDetailsInfo>("allianceDetailsInfo").txtMember.text);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The alliance list, from the chrome's alliance button (with no alliance) and the view-all of
+	// the recommended ones.
+	static BrowseAlliance Browse()
 	{
 		Chrome.SendMessage("OpenAlliance");
 		Press(Open<NoAlliancePanel>("noAlliancePanel").btnJoinAlliance);
 		Press(Open<SearchResultAlliancePanel>("searchAllianceResultPanel").lblViewAll);
-		BrowseAlliance list = Open<BrowseAlliance>("browseAlliancePanel");
-		Type(list.txtSearch, "nothing");
-		Press(list.btnSearch);
-		Until(() => Requested("GET api/alliances 200") && list.btnSearch.isEnabled, "no search");
-		Assert.Equal(0, list.tableView.DataCount);
-		Type(list.txtSearch, "One");
-		Press(list.btnSearch);
-		Until(() => list.tableView.DataCount == 1, "Alliance One not found");
-		Press((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0));
-		AllianceDetailsInfo details = Open<AllianceDetailsInfo>("allianceDetailsInfo");
-		Assert.Equal(GameServer.LEADER_NAME, details.txtChancellor.text);
-		Press(details.btnApply);
-		Press(Open<ApplyAlliance>("applyjoinalliancepanel").btnApply);
-		Until(() => Requested("POST api/alliances/1/memberships 200"), "no application");
+		return Open<BrowseAlliance>("browseAlliancePanel");
+	}
 
-		Dialogs.CloseAllDialogs();
-		Chrome.SendMessage("OpenAlliance");
-		Press(Open<NoAlliancePanel>("noAlliancePanel").btnRecommend);
-		Wait("allianceDialog");
-		Assert.Equal(GameServer.ALLIANCE_NAME, Player.alliance.name);
-		Until(() => Player.alliance_role == "vassal", "not a member");
-		Assert.Empty(Host.Exceptions);
+	// The player searches the alliance list for a name.
+	void Find(BrowseAlliance list, string name)
+	{
+		int searches = Count("GET api/alliances 200");
+		Type(list.txtSearch, name);
+		Press(list.btnSearch);
+		Until(() => Count("GET api/alliances 200") > searches && list.btnSearch.isEnabled, "no search");
 	}
 
 	// Job 28: the overlord of a new alliance sees the two players asking to join on the requests
