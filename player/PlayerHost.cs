@@ -609,6 +609,8 @@ public static class PlayerHost
 		// slots' animation ending in the script that tells the page it played.
 		Host.Holds<UpgradeAndMergeBasicPage>(p => Sends(p.gameObject, "OnUpgrade", p.UpgradeButton, "OnMerge", p.lblMerge.transform.parent, "OnAssistant", p.Assistant));
 		Host.Saves(typeof(UpgradeGeneralPage), "subSlotGroups", UpgradeGeneralPage.SLOT_COUNT);
+		// The assistant page's four assistant slots' places.
+		Host.Saves(typeof(AssistantGeneralPage), "subSlotGroups", 4);
 		Host.Holds<UpgradeGeneralPage>(p => {
 			Sends(p.gameObject, "ClickUpgrade", p.btnUpgradeGeneral, "AutoSelect", p.btnAutoSelect, "GoBackHome", p.backButton);
 			p.aniScript = p.slotAni.gameObject.AddComponent<UpgradeGeneralAni>();
@@ -624,6 +626,8 @@ public static class PlayerHost
 			Group(d.transform, "laterButton", d.btnLater);
 			Sends(d.gameObject, "OnPurchase", d.btnPurchase.transform.parent, "OnLater", d.btnLater.transform.parent);
 		});
+		// The level-up dialog's claim button.
+		Host.Holds<LevelUp>(d => Sends(d.gameObject, "Claim", d.btnClaim));
 		// The draw result page's back button.
 		Host.Holds<RecruitGeneralResultPage>(p => Sends(p.gameObject, "Back", p.BackButton));
 		// The recruit page makes its draw rows from its templates when the gacha list comes.

@@ -280,7 +280,7 @@ namespace StandInServer
 			{
 				return new Dictionary<string, object> {
 					{ "id", PLAYER_ID }, { "name", "Player" }, { "realm_id", REALM_ID }, { "realm_name", "Realm 1" },
-					{ "city_ids", new[] { CAPITAL_ID } }, { "level", PLAYER_LEVEL }, { "exp", Exp }, { "rubies", Rubies },
+					{ "city_ids", new[] { CAPITAL_ID } }, { "level", PLAYER_LEVEL + (int)(Exp / LEVEL_EXP) }, { "exp", Exp }, { "rubies", Rubies },
 					{ "items", Items() }, { "research", new Dictionary<string, int>(Research) },
 					{ "boosts", Boosts() },
 				};

@@ -1,12 +1,14 @@
 // Stand-in for the game server (not the real server): the answers of the player's part. The
 // player's generals (each in the compact form the client reads: [[id, template, max level, times
 // merged, xp, level, created at, power], [skill id, level, max level]...]), the four assigned
-// generals and the assistants, dismissing a general, the realms (game servers) and the move to
-// another one (the sign-ins after it are on the new realm), the gacha (a free draw, a single draw
-// and a ten draw paid in the capital's rubies), the quests of the manifest (QUESTS: the capital's
+// generals and the assistants (switched on; a general of quality 3 has two assistant slots, the
+// second locked), dismissing a general, the realms (game servers) and the move to another one (the
+// sign-ins after it are on the new realm), the gacha (a free draw of a quality 1 general, a single
+// draw and a ten draw of quality 3 ones paid in the capital's rubies), the quests of the manifest (QUESTS: the capital's
 // buildings complete them, one bit a quest in the player's quest strings; a claim pays the quest's
-// gold into the capital), the might each level needs, level-up claims (their resources go to the
-// capital), renaming the player or the capital with a GeneralRename item (the player holds
+// gold into the capital and its exp to the player), the might each level needs, the levels the
+// player's exp reaches (LEVEL_EXP a level beyond PLAYER_LEVEL) and their claims (their resources go
+// to the capital), renaming the player or the capital with a GeneralRename item (the player holds
 // RENAME_ITEMS), a new account's tutorial (from its first sign-in to its end), the beginner
 // protection's extension among the store's packages and the BI log. A refused request answers with
 // an error status and a title.
@@ -40,6 +42,10 @@ namespace StandInServer
 		public const int GACHA_TIME_1_RUBIES = 20;
 		public const int GACHA_TIME_10_RUBIES = 180;
 		public const int GENERAL_TEMPLATE = 101;
+		// A paid draw's general: of quality 3, it takes assistants (two slots, the second locked;
+		// the assistant page offers UnlockGeneral items to open it, which the player holds none of).
+		public const int GENERAL_TEMPLATE_RARE = 102;
+		public const string UNLOCK_ITEM = "UnlockGeneral";
 		public const int GENERAL_SKILL = 201;
 		public const string RENAME_ITEM = "GeneralRename";
 		// The player's first general (it can't be dismissed).
@@ -48,6 +54,10 @@ namespace StandInServer
 		public const int RENAME_ITEMS = 2;
 		// The might each level asks for: MIGHT_A_LEVEL * level * level.
 		public const long MIGHT_A_LEVEL = 100;
+		// The exp each level beyond PLAYER_LEVEL takes (a quest claimed pays EXP_A_GOLD exp for each
+		// of its gold; the city's jobs a few tens).
+		public const long LEVEL_EXP = 1000;
+		public const int EXP_A_GOLD = 10;
 
 		readonly object m_PlayerLock = new object();
 		readonly SortedDictionary<int, List<List<int>>> m_Generals = new SortedDictionary<int, List<List<int>>>();
@@ -63,8 +73,8 @@ namespace StandInServer
 		HttpHandler m_Login;
 		// The quests the player has claimed (the completed ones follow from the capital's buildings).
 		public readonly List<string> ClaimedQuests = new List<string>();
-		// The levels reached and not claimed yet (each with its resource rewards).
-		public readonly List<int> LevelsToClaim = new List<int>();
+		// The levels reached and claimed.
+		readonly List<int> m_ClaimedLevels = new List<int>();
 
 		partial void AddPlayerRoutes()
 		{
@@ -91,11 +101,16 @@ namespace StandInServer
 			Routes["api/realms"] = Realms;
 			Routes["api/player/realm"] = ChangeRealm;
 			Routes["api/log"] = request => Reply.Json(new Dictionary<string, object>());
+			HttpHandler generalManifest = Routes["api/v8.3/general_manifest/*"];
+			Routes["api/v8.3/general_manifest/*"] = request => Reply.Json(WithRareGeneral(JObject.Parse(Encoding.UTF8.GetString(generalManifest(request).Body))));
 			HttpHandler payouts = Routes["api/payouts"];
 			Routes["api/payouts"] = request => Reply.Json(WithProtection(JObject.Parse(Encoding.UTF8.GetString(payouts(request).Body))));
 			ManifestParts.Add(PlayerManifest);
-			PlayerParts.Add(player => { lock (m_PlayerLock) PlayerFields(player); });
-			ItemsParts.Add(diff => diff.store.Add(new ManifestItem { name = RENAME_ITEM, icon = RENAME_ITEM, type = "general", price = 50, sale_price = 50, player_level = 1, buyable = true, usable = true, visible = true }));
+			PlayerParts.Add(player => { lock (City.Lock) lock (m_PlayerLock) PlayerFields(player); });
+			ItemsParts.Add(diff => {
+				diff.store.Add(new ManifestItem { name = RENAME_ITEM, icon = RENAME_ITEM, type = "general", price = 50, sale_price = 50, player_level = 1, buyable = true, usable = true, visible = true });
+				diff.store.Add(new ManifestItem { name = UNLOCK_ITEM, icon = UNLOCK_ITEM, type = "general", price = 10, sale_price = 10, player_level = 1, buyable = true, usable = true, visible = true });
+			});
 			lock (m_CommerceLock) PlayerItems[RENAME_ITEM] = RENAME_ITEMS;
 		}
 
@@ -107,6 +122,7 @@ namespace StandInServer
 			foreach (Quest quest in QUESTS) {
 				ManifestQuest q = new ManifestQuest { name = quest.Name, category = "building", image = quest.Building, avatar = "cassandra", task_amount = quest.Amount };
 				q.reward.Add(new ManifestPair { key = "gold", value = quest.Gold });
+				q.reward.Add(new ManifestPair { key = "exp", value = EXP_A_GOLD * quest.Gold });
 				building.list.Add(q);
 				manifest.recommended_quests.Add(quest.Name);
 			}
@@ -120,19 +136,33 @@ namespace StandInServer
 			}
 			manifest.recommended_troops.Add(campaign);
 			for (int level = 1; level <= PLAYER_LEVEL + 10; level++) manifest.level_for_mights.Add(MIGHT_A_LEVEL * level * level);
+			// The generals' assistants are on.
+			ManifestSwitch general = new ManifestSwitch { type = "general" };
+			general.values.Add(new ManifestValue { key = "assistant_general", value_bool = true });
+			manifest.switchs.Add(general);
 		}
 
 		// ---- generals ----
 
-		List<List<int>> NewGeneral(int level)
+		List<List<int>> NewGeneral(int level, int template = GENERAL_TEMPLATE)
 		{
 			int id = m_NextGeneral++;
 			List<List<int>> general = new List<List<int>> {
-				new List<int> { id, GENERAL_TEMPLATE, 20, 0, 0, level, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 10 * level },
+				new List<int> { id, template, 20, 0, 0, level, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 10 * level },
 				new List<int> { GENERAL_SKILL, 1, 8 },
 			};
 			m_Generals[id] = general;
+			// An assistant slot: 0 empty, -1 locked, else the assistant's id.
+			if (template == GENERAL_TEMPLATE_RARE) m_Assistants[id] = new List<int> { 0, -1 };
 			return general;
+		}
+
+		// The general manifest with the paid draws' template (quality 3) beside the start's.
+		static JObject WithRareGeneral(JObject manifest)
+		{
+			manifest["general_template"] = (string)manifest["general_template"]
+				+ GENERAL_TEMPLATE_RARE + ",paladin,paladin,1,3,10,5,100,10,10,1,10,1,100,10,1,20," + GENERAL_SKILL + ":1:1:1,10\n";
+			return manifest;
 		}
 
 		List<Dictionary<string, object>> AssistantList()
@@ -155,10 +185,11 @@ namespace StandInServer
 
 		Dictionary<string, object> GachaEvent(int id, int rubies, int drawTimes)
 		{
+			int quality = id == GACHA_FREE ? 1 : 3;
 			return new Dictionary<string, object> {
 				{ "id", id }, { "count", 0 }, { "name", "gacha_" + id }, { "icon", "gacha" },
 				{ "rubies", rubies }, { "discount_rubies", rubies }, { "tokens", 0 },
-				{ "min_quality", 0 }, { "max_quality", 4 }, { "generals", new[] { GENERAL_TEMPLATE } },
+				{ "min_quality", quality }, { "max_quality", quality }, { "generals", new[] { id == GACHA_FREE ? GENERAL_TEMPLATE : GENERAL_TEMPLATE_RARE } },
 				{ "draw_times", drawTimes },
 			};
 		}
@@ -184,7 +215,8 @@ namespace StandInServer
 			}
 		}
 
-		// A draw: the free one while free draws are left, else paid in rubies; refused when neither.
+		// A draw: the free one while free draws are left (a general of quality 1), else paid in
+		// rubies (of quality 3); refused when neither.
 		Reply Gacha(Request request)
 		{
 			Dictionary<string, int> items = HeldItems();
@@ -204,7 +236,7 @@ namespace StandInServer
 					return Reply.Error(404, "no such gacha");
 				}
 				List<List<List<int>>> drawn = new List<List<List<int>>>();
-				for (int i = 0; i < draws; i++) drawn.Add(NewGeneral(1));
+				for (int i = 0; i < draws; i++) drawn.Add(NewGeneral(1, id == GACHA_FREE ? GENERAL_TEMPLATE : GENERAL_TEMPLATE_RARE));
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 					{ "success", true }, { "free_times", m_FreeDraws }, { "general_list", drawn },
 					{ "gacha_list", GachaListData() }, { "player", PlayerData(items) }, { "general_slot", AssistantList() },
@@ -283,13 +315,15 @@ namespace StandInServer
 					foreach (string id in (request.Param("assistant_general_ids") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) slot.Add(int.Parse(id));
 					return Reply.Json(new Dictionary<string, object> { { "slot", slot } });
 				case "slot_remove":
-					if (index < 0 || index >= slot.Count) return Reply.Error(422, "no assistant there");
-					slot.RemoveAt(index);
+					if (index < 0 || index >= slot.Count || slot[index] <= 0) return Reply.Error(422, "no assistant there");
+					slot[index] = 0;
 					return Reply.Json(new Dictionary<string, object> { { "slot", slot } });
 				case "slot_swap":
+					// An open slot takes another general of quality 3 that assists nobody.
 					int assistant = IntParam(request, "general_id");
-					if (!m_Generals.ContainsKey(assistant) || index < 0 || index > slot.Count) return Reply.Error(422, "cannot swap");
-					if (index == slot.Count) slot.Add(assistant); else slot[index] = assistant;
+					if (!m_Generals.ContainsKey(assistant) || m_Generals[assistant][0][1] != GENERAL_TEMPLATE_RARE || assistant == general
+						|| m_Assistants.Values.Any(s => s.Contains(assistant)) || index < 0 || index >= slot.Count || slot[index] < 0) return Reply.Error(422, "cannot swap");
+					slot[index] = assistant;
 					return Reply.Json(new Dictionary<string, object> { { "general_slot", AssistantList() } });
 				}
 				return Reply.Error(404, "no route for " + request.Path);
@@ -388,11 +422,13 @@ namespace StandInServer
 			return player;
 		}
 
-		// This part's fields of the player (the caller holds m_PlayerLock): the name, the realm, the
-		// assigned generals, the level-ups to claim, the campaign's stage and the protection extension.
+		// This part's fields of the player (the caller holds City.Lock and m_PlayerLock): the name,
+		// the level its exp reaches, the realm, the assigned generals, the level-ups to claim, the
+		// campaign's stage and the protection extension.
 		void PlayerFields(Dictionary<string, object> player)
 		{
 			player["name"] = m_PlayerName;
+			player["level"] = ReachedLevel();
 			player["realm_id"] = int.Parse(m_RealmId);
 			player["realm_name"] = REALMS.First(r => r[0] == m_RealmId)[1];
 			player["assigned_generals"] = m_Assigned.ToArray();
@@ -440,7 +476,9 @@ namespace StandInServer
 				if (!CompletedQuests().Contains(name) || ClaimedQuests.Contains(name)) return Reply.Error(422, "quest " + name + " cannot be claimed");
 				ClaimedQuests.Add(name);
 				City.Settle();
-				City.Refund(new Dictionary<string, long> { { "gold", QUESTS.First(q => q.Name == name).Gold } });
+				int gold = QUESTS.First(q => q.Name == name).Gold;
+				City.Refund(new Dictionary<string, long> { { "gold", gold } });
+				City.Exp += EXP_A_GOLD * gold;
 				return Reply.Json(new Dictionary<string, object> {
 					{ "result", new Dictionary<string, object> { { "success", true }, { "player", PlayerData(items) }, { "items", items }, { "cities", new[] { City.Json() } } } },
 					{ "player_quests", PlayerQuests() },
@@ -453,9 +491,21 @@ namespace StandInServer
 			return new Dictionary<string, long> { { "food", 1000 * level }, { "wood", 1000 * level }, { "stone", 1000 * level }, { "ore", 1000 * level }, { "gold", 100 * level } };
 		}
 
+		// The level the player's exp reaches (the caller holds City.Lock).
+		int ReachedLevel()
+		{
+			return PLAYER_LEVEL + (int)(City.Exp / LEVEL_EXP);
+		}
+
+		// The levels reached and not claimed yet (the caller holds City.Lock and m_PlayerLock).
+		List<int> LevelsToClaim()
+		{
+			return Enumerable.Range(PLAYER_LEVEL + 1, ReachedLevel() - PLAYER_LEVEL).Except(m_ClaimedLevels).ToList();
+		}
+
 		List<Dictionary<string, object>> LevelUpMessages()
 		{
-			return LevelsToClaim.Select(level => new Dictionary<string, object> {
+			return LevelsToClaim().Select(level => new Dictionary<string, object> {
 				{ "title", "level " + level },
 				{ "level", level },
 				{ "current", new Dictionary<string, object> { { "rewards", new Dictionary<string, object> { { "resources", LevelRewards(level) } } } } },
@@ -469,13 +519,14 @@ namespace StandInServer
 			int level = IntParam(request, "level");
 			lock (City.Lock) {
 				lock (m_PlayerLock) {
-					if (!LevelsToClaim.Remove(level)) return Reply.Error(422, "level not reached or claimed");
+					if (!LevelsToClaim().Contains(level)) return Reply.Error(422, "level not reached or claimed");
+					m_ClaimedLevels.Add(level);
 				}
 				City.Settle();
 				City.Refund(LevelRewards(level));
 			}
 			JToken city = SignIn(Routes["api/login"], request)["capital"];
-			lock (m_PlayerLock) {
+			lock (City.Lock) lock (m_PlayerLock) {
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "levelup_message", LevelUpMessages() }, { "city", city } } } });
 			}
 		}

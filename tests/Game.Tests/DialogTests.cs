@@ -44,6 +44,7 @@ public class DialogTests : GameTest
 			"ClickRetention retention_dialog",
 			// Player
 			"OnPlayerInfo playerInfo", "OpenQuests quests", "OpenGeneralDialog generalDlg", "ClickBeginerProtection beginner_protection_dialog",
+			"tap OfficerQuarter generalDlg",
 		};
 		return rows.Select(r => new object[] { r.Substring(0, r.LastIndexOf(' ')), r.Substring(r.LastIndexOf(' ') + 1) });
 	}

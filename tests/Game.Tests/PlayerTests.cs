@@ -215,6 +215,67 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// #19: two single draws (paid in rubies) bring two generals of quality 3; the upgrade tab's
+	// assistant page takes one as the lead general, whose open slot takes the other as assistant
+	// (the slot behind it stays locked).
+	[Fact]
+	public void AGeneralOfQualityThreeTakesAnAssistant()
+	{
+		Host.Exceptions.Clear();
+		GeneralDialog dialog = OpenOfficerQuarter();
+		for (int draw = 1; draw <= 2; draw++) {
+			Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_1).buyButton);
+			RunUntil(() => GeneralProxy.Instance.generals.Count == 1 + draw && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
+			Press(dialog.recruitGeneralResultPage.BackButton.transform);
+		}
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.UPGRADEANDMERGE]);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_AND_MERGE_ID);
+		Press(dialog.upgradeAndMergeBasicPage.Assistant.transform);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSISTANT_GENERAL_ID);
+		AssistantGeneralPage page = dialog.assistantGeneralPage;
+		Press(page.mainSlotGroup.GetComponentInChildren<UpgradeGeneralSlot>());
+		Press(Row(dialog, 0).ui_bg);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSISTANT_GENERAL_ID && page.SelectMainGeneral != null);
+		GeneralVO lead = page.SelectMainGeneral;
+
+		Press(page.subSlotGroups[0].GetComponentInChildren<UpgradeGeneralSlot>());
+		Press(Row(dialog, 0).ui_bg);
+		RunUntil(() => Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/" + lead.id + "/slot_swap 200")
+			&& page.subSlotGroups[0].GetComponentInChildren<UpgradeGeneralSlot>().GeneralVO != null);
+		int assistant = GeneralProxy.Instance.generals.Values.Single(g => g.quality == 3 && g.id != lead.id).id;
+		Assert.Equal(new[] { assistant, -1 }, lead.assistantGeneralList);
+		Assert.False(page.subSlotGroups[1].GetComponentInChildren<UpgradeGeneralSlot>().canClick);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// #64: the recommended quest's claim pays the exp of a level; the settings' refresh starts the
+	// game again, which shows the level-up with the level reached; its claim pays the level's
+	// rewards into the capital.
+	[Fact]
+	public void AQuestsExpReachesALevelWhoseRewardsAreClaimed()
+	{
+		Host.Exceptions.Clear();
+		Chrome.SendMessage("OpenQuests");
+		RunUntil(() => IsOpen("quests"));
+		Press(Shown<QuestsSummary>().RecommendedQuestItem.ClaimButton);
+		RunUntil(() => Requested("POST api/player_quests/claim.json 200"));
+		PressClose("quests");
+		Chrome.OpenSettings();
+		RunUntil(() => IsOpen("settingsDialog"));
+		Shown<SettingsDialog>().SettingsPanel.list.HelpSettings.SendMessage("OnRefresh");
+		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
+		Assert.True(Host.RunUntil(() => PlayerHost.CityViewUp() && IsOpen("levelup"), 900));
+		LevelUp levelUp = Shown<LevelUp>();
+		Assert.EndsWith(" " + (GameServer.PLAYER_LEVEL + 1), levelUp.level.text);
+		long food = CityProxy.GetInstance().City.resources["food"];
+
+		Press(levelUp.btnClaim.transform);
+		RunUntil(() => Requested("POST api/player/claim_levelup 200") && !IsOpen("levelup"));
+		Assert.True(CityProxy.GetInstance().City.resources["food"] >= food + 1000 * (GameServer.PLAYER_LEVEL + 1));
+		Assert.Empty(PlayerProxy.Instance.PlayerVO.levelup_message);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// #68: with the store's packages listed (the ruby button's payment dialog and its spend reward
 	// closed), the chrome's beginner protection entry offers the protection's extension; its
 	// purchase goes to the store with the protection's product and stays unpaid (the store cancels
