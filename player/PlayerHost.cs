@@ -386,9 +386,7 @@ public static class PlayerHost
 		{
 			f.openChestAnimation.AddComponent<OpenBoxAnimation>();
 			Animation chest = f.openChestAnimation.AddComponent<Animation>();
-			chest.clip = new AnimationClip { name = "open_box" };
-			chest.clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "OpenDialog" });
-			chest.AddClip(chest.clip, chest.clip.name);
+			chest.clip = Clips(chest, 0.5f, "OpenDialog", "open_box");
 		});
 		Host.Holds<GrottoExploreRewardPanel>(p => Button(p.bottom.transform, "ConfirmButton", "ManuConfirmOnclick", p.gameObject));
 		Host.Holds<GrottoHelpItem>(i => Sends(i.gameObject, "HelpOneOnclick", i.helpButton));
@@ -541,7 +539,8 @@ public static class PlayerHost
 		Host.Holds<DailyActiveRewardListItem>(r => Sends(r.gameObject, "OnClaim", r.btnClaim));
 		Host.Holds<DailyTreasurePanel>(p => Sends(p.gameObject, "OnClaim", p.claimBtn));
 		Host.Holds<CountdownGiftChest>(c => Sends(c.gameObject, "OpenChest", c.btnOpen));
-		// A scroll bar (the item details' list) holds its background and foreground.
+		// A scroll bar (the item details' list, a general's skill details) holds its background and
+		// foreground sprites.
 		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
 		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
 		// The info bar's event rows (details, go to) and version rows (details); the server merge's
@@ -594,9 +593,6 @@ public static class PlayerHost
 		Host.Holds<GeneralListItem>(i => Sends(i.gameObject, "Click", i.ui_bg, "OnClickPopGeneral", i.ui_icon));
 		Host.Holds<GeneralList>(l => Sends(l.gameObject, "OnClickBack", l.btBack, "OnClickSort", l.btSort, "OnClickConfirm", l.btConfirm));
 		Host.Holds<AssignGeneralItem>(i => Sends(i.gameObject, "OnDismissClicked", i.dismissBtn));
-		// A scroll bar holds its background and foreground sprites (the skill details scale them).
-		Host.Saves(typeof(UIScrollBar), "background", typeof(UISprite));
-		Host.Saves(typeof(UIScrollBar), "foreground", typeof(UISprite));
 		// A general list row shows its general's skills, four icons.
 		Host.Saves(typeof(GeneralListItem), "ui_skills", 4);
 		// An assign slot shows its general's skills, three rows.

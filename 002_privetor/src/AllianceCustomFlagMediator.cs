@@ -19,6 +19,16 @@ public class AllianceCustomFlagMediator : DialogMediator<AllianceCustomFlagDialo
 	{
 	}
 
+	// The flag's three parts: shape, emblem and pattern.
+	AllianceCustomFlagDecorator[] Parts
+	{
+		get
+		{
+			AllianceCustomFlagDialog dialog = DialogContentComponent;
+			return new[] { dialog.flagShapeDecorator, dialog.flagEmblemDecorator, dialog.flagPatternDecorator };
+		}
+	}
+
 	protected override void OnDialogCreated(DialogOpeningRequestVO request)
 	{
 		base.OnDialogCreated(request);
@@ -26,7 +36,7 @@ public class AllianceCustomFlagMediator : DialogMediator<AllianceCustomFlagDialo
 		string role = PlayerProxy.Instance.PlayerVO.alliance_role;
 		dialog.updateContent(CSVReader.DT_ALLIANCE_FLAG, role == "overlord" || role == "lord");
 		dialog.SetFlag(PlayerProxy.Instance.PlayerVO.alliance.flag);
-		foreach (AllianceCustomFlagDecorator part in new[] { dialog.flagShapeDecorator, dialog.flagEmblemDecorator, dialog.flagPatternDecorator })
+		foreach (AllianceCustomFlagDecorator part in Parts)
 		{
 			part.iconList.FlagIconModifyHandler = OnPartPicked;
 			part.OpenColorPickerHandler = OnOpenColorPicker;
@@ -57,7 +67,7 @@ public class AllianceCustomFlagMediator : DialogMediator<AllianceCustomFlagDialo
 	{
 		AllianceCustomFlagDialog dialog = DialogContentComponent;
 		dialog.flagView.SetFlagElementColour(type, colour);
-		foreach (AllianceCustomFlagDecorator part in new[] { dialog.flagShapeDecorator, dialog.flagEmblemDecorator, dialog.flagPatternDecorator })
+		foreach (AllianceCustomFlagDecorator part in Parts)
 		{
 			if (part.flagType == type)
 			{

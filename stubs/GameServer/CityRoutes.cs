@@ -89,6 +89,8 @@ namespace StandInServer
 			public string Name = "Capital";
 			public int Rubies = 100;
 			public long Exp;
+			// The level the player's exp reaches: a level beyond PLAYER_LEVEL each LEVEL_EXP.
+			public int Level { get { return PLAYER_LEVEL + (int)(Exp / LEVEL_EXP); } }
 			public int DefenseMode = 1;
 			public int TaxRate = 10;
 			// The altar's stones by type, the resources exchanged for them (by ResType), its jobs.
@@ -280,7 +282,7 @@ namespace StandInServer
 			{
 				return new Dictionary<string, object> {
 					{ "id", PLAYER_ID }, { "name", "Player" }, { "realm_id", REALM_ID }, { "realm_name", "Realm 1" },
-					{ "city_ids", new[] { CAPITAL_ID } }, { "level", PLAYER_LEVEL + (int)(Exp / LEVEL_EXP) }, { "exp", Exp }, { "rubies", Rubies },
+					{ "city_ids", new[] { CAPITAL_ID } }, { "level", Level }, { "exp", Exp }, { "rubies", Rubies },
 					{ "items", Items() }, { "research", new Dictionary<string, int>(Research) },
 					{ "boosts", Boosts() },
 				};

@@ -345,7 +345,6 @@ namespace StandInServer
 		{
 			Dictionary<string, object> player = City.PlayerJson();
 			player["items"] = new Dictionary<string, int>(PlayerItems);
-			player["boosts"] = new Dictionary<string, long>(Boosts);
 			return player;
 		}
 
@@ -440,8 +439,17 @@ namespace StandInServer
 				});
 			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 				{ "startTime", Now() - 3600 }, { "endTime", Now() + 86400 }, { "externalTrkid", "stand-in" },
-				{ "packages", packages }, { "invisible_products", new object[0] }, { "product_ids", Array.ConvertAll(PAYOUTS, ProductId) },
+				{ "packages", packages }, { "invisible_products", new[] { ProtectionPackage() } }, { "product_ids", Array.ConvertAll(PAYOUTS, ProductId).Append(PROTECTION_PRODUCT).ToArray() },
 			} } });
+		}
+
+		// The beginner protection's extension (PlayerRoutes.cs), which buys no rubies.
+		static Dictionary<string, object> ProtectionPackage()
+		{
+			return new Dictionary<string, object> {
+				{ "payoutid", 100 }, { "currency", 0 }, { "currency_code", "USD" }, { "cents", 99 }, { "description", "beginner protection" },
+				{ "itunes_productid", PROTECTION_PRODUCT }, { "extendprotection", "1" },
+			};
 		}
 
 		public static string ProductId(int rubies)
@@ -694,19 +702,19 @@ namespace StandInServer
 			};
 		}
 
-		// The link game's board: two prizes, each twice on it, hidden until opened. A slot opens for
-		// a token (or LINK_GAME_RUBIES without one); the second of a pair gives its prize. Opening
-		// every closed slot costs LINK_GAME_RUBIES a slot; a new board is free once a day, else
-		// costs LINK_GAME_RUBIES.
-		Dictionary<string, object> LinkPrize(int slot)
+		// The link game's board: three common prizes and a special one, each twice on it, hidden
+		// until opened. A slot opens for a token (or LINK_GAME_RUBIES without one); the second of a
+		// pair gives its prize. Opening every closed slot costs LINK_GAME_RUBIES a slot; a new board
+		// is free once a day, else costs LINK_GAME_RUBIES.
+		static Dictionary<string, object> LinkPrize(string item)
 		{
-			return new Dictionary<string, object> { { "item_name", LINK_GAME_BOARD[slot] }, { "quantity", 1 } };
+			return new Dictionary<string, object> { { "item_name", item }, { "quantity", 1 } };
 		}
 
 		static List<object> LinkPrizes(IEnumerable<string> items)
 		{
 			List<object> prizes = new List<object>();
-			foreach (string item in items) prizes.Add(new Dictionary<string, object> { { "item_name", item }, { "quantity", 1 } });
+			foreach (string item in items) prizes.Add(LinkPrize(item));
 			return prizes;
 		}
 
@@ -714,7 +722,7 @@ namespace StandInServer
 		{
 			List<object> board = new List<object>();
 			for (int i = 0; i < LINK_GAME_BOARD.Length; i++)
-				board.Add(m_LinkOpened[i] ? LinkPrize(i) : new Dictionary<string, object> { { "item_name", null }, { "quantity", 0 } });
+				board.Add(m_LinkOpened[i] ? LinkPrize(LINK_GAME_BOARD[i]) : new Dictionary<string, object> { { "item_name", null }, { "quantity", 0 } });
 			return board;
 		}
 
@@ -755,7 +763,7 @@ namespace StandInServer
 					if (m_LinkGameTokens > 0) m_LinkGameTokens--;
 					else if (!LinkPay(LINK_GAME_RUBIES)) return Refused("not enough tokens");
 					result["is_pair"] = LinkOpen(index);
-					result["open_item"] = LinkPrize(index);
+					result["open_item"] = LinkPrize(LINK_GAME_BOARD[index]);
 					result["items"] = new Dictionary<string, int>(PlayerItems);
 					result["tokens"] = m_LinkGameTokens;
 				} else if (request.Path == root + "open_all.json") {
@@ -811,12 +819,10 @@ namespace StandInServer
 			string root = "api/dummy_items/" + DUMMY_EVENT_ID + "/";
 			if (request.Path == root + "rank_list.json")
 				lock (m_CommerceLock) {
-					Dictionary<string, object> champion = new Dictionary<string, object> { { "id", 2 }, { "name", "Champion" }, { "alliance_name", "Allies" }, { "point", DUMMY_CHAMPION_POINTS } };
-					Dictionary<string, object> player = new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "alliance_name", string.Empty }, { "point", m_DummyPoints } };
-					bool first = m_DummyPoints > DUMMY_CHAMPION_POINTS;
-					champion["rank"] = first ? 2 : 1;
-					player["rank"] = first ? 1 : 2;
-					return Stamped(RankList(first ? new object[] { player, champion } : new object[] { champion, player }));
+					int rank = DummyRank();
+					Dictionary<string, object> champion = new Dictionary<string, object> { { "id", 2 }, { "name", "Champion" }, { "alliance_name", "Allies" }, { "rank", 3 - rank }, { "point", DUMMY_CHAMPION_POINTS } };
+					Dictionary<string, object> player = new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "alliance_name", string.Empty }, { "rank", rank }, { "point", m_DummyPoints } };
+					return Stamped(RankList(rank == 1 ? new object[] { player, champion } : new object[] { champion, player }));
 				}
 			if (request.Path == root + "rewards.json")
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "rewards", new[] {
@@ -847,7 +853,13 @@ namespace StandInServer
 		// The player's trade-ins left, rank and points.
 		Dictionary<string, object> DummyPlayerInfo()
 		{
-			return new Dictionary<string, object> { { "remain_times", new Dictionary<string, int> { { TRADE_IN_ID.ToString(), m_TradeInsLeft } } }, { "rank", m_DummyPoints > DUMMY_CHAMPION_POINTS ? 1 : 2 }, { "point", m_DummyPoints } };
+			return new Dictionary<string, object> { { "remain_times", new Dictionary<string, int> { { TRADE_IN_ID.ToString(), m_TradeInsLeft } } }, { "rank", DummyRank() }, { "point", m_DummyPoints } };
+		}
+
+		// The player's rank beside the champion: first once past the champion's points.
+		int DummyRank()
+		{
+			return m_DummyPoints > DUMMY_CHAMPION_POINTS ? 1 : 2;
 		}
 
 		// ---- leaderboards ----

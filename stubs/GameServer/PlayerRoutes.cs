@@ -101,10 +101,6 @@ namespace StandInServer
 			Routes["api/realms"] = Realms;
 			Routes["api/player/realm"] = ChangeRealm;
 			Routes["api/log"] = request => Reply.Json(new Dictionary<string, object>());
-			HttpHandler generalManifest = Routes["api/v8.3/general_manifest/*"];
-			Routes["api/v8.3/general_manifest/*"] = request => Reply.Json(WithRareGeneral(JObject.Parse(Encoding.UTF8.GetString(generalManifest(request).Body))));
-			HttpHandler payouts = Routes["api/payouts"];
-			Routes["api/payouts"] = request => Reply.Json(WithProtection(JObject.Parse(Encoding.UTF8.GetString(payouts(request).Body))));
 			ManifestParts.Add(PlayerManifest);
 			PlayerParts.Add(player => { lock (City.Lock) lock (m_PlayerLock) PlayerFields(player); });
 			ItemsParts.Add(diff => {
@@ -155,14 +151,6 @@ namespace StandInServer
 			// An assistant slot: 0 empty, -1 locked, else the assistant's id.
 			if (template == GENERAL_TEMPLATE_RARE) m_Assistants[id] = new List<int> { 0, -1 };
 			return general;
-		}
-
-		// The general manifest with the paid draws' template (quality 3) beside the start's.
-		static JObject WithRareGeneral(JObject manifest)
-		{
-			manifest["general_template"] = (string)manifest["general_template"]
-				+ GENERAL_TEMPLATE_RARE + ",paladin,paladin,1,3,10,5,100,10,10,1,10,1,100,10,1,20," + GENERAL_SKILL + ":1:1:1,10\n";
-			return manifest;
 		}
 
 		List<Dictionary<string, object>> AssistantList()
@@ -397,20 +385,9 @@ namespace StandInServer
 
 		// ---- the player ----
 
-		// The store's packages with the beginner protection's extension, a product of its own
-		// among the invisible ones.
+		// The beginner protection's extension: a product of its own among the store's invisible ones
+		// (CommerceRoutes.cs).
 		public const string PROTECTION_PRODUCT = "beginner_protection";
-
-		static JObject WithProtection(JObject payouts)
-		{
-			JObject result = (JObject)payouts["result"];
-			((JArray)result["invisible_products"]).Add(JObject.FromObject(new Dictionary<string, object> {
-				{ "payoutid", 100 }, { "currency", 0 }, { "currency_code", "USD" }, { "cents", 99 }, { "description", "beginner protection" },
-				{ "itunes_productid", PROTECTION_PRODUCT }, { "extendprotection", "1" },
-			}));
-			((JArray)result["product_ids"]).Add(PROTECTION_PRODUCT);
-			return payouts;
-		}
 
 		// The player the answers carry (the caller holds City.Lock and m_PlayerLock): the city's
 		// player with the items held and this part's fields.
@@ -428,7 +405,7 @@ namespace StandInServer
 		void PlayerFields(Dictionary<string, object> player)
 		{
 			player["name"] = m_PlayerName;
-			player["level"] = ReachedLevel();
+			player["level"] = City.Level;
 			player["realm_id"] = int.Parse(m_RealmId);
 			player["realm_name"] = REALMS.First(r => r[0] == m_RealmId)[1];
 			player["assigned_generals"] = m_Assigned.ToArray();
@@ -491,16 +468,10 @@ namespace StandInServer
 			return new Dictionary<string, long> { { "food", 1000 * level }, { "wood", 1000 * level }, { "stone", 1000 * level }, { "ore", 1000 * level }, { "gold", 100 * level } };
 		}
 
-		// The level the player's exp reaches (the caller holds City.Lock).
-		int ReachedLevel()
-		{
-			return PLAYER_LEVEL + (int)(City.Exp / LEVEL_EXP);
-		}
-
 		// The levels reached and not claimed yet (the caller holds City.Lock and m_PlayerLock).
 		List<int> LevelsToClaim()
 		{
-			return Enumerable.Range(PLAYER_LEVEL + 1, ReachedLevel() - PLAYER_LEVEL).Except(m_ClaimedLevels).ToList();
+			return Enumerable.Range(PLAYER_LEVEL + 1, City.Level - PLAYER_LEVEL).Except(m_ClaimedLevels).ToList();
 		}
 
 		List<Dictionary<string, object>> LevelUpMessages()

@@ -840,7 +840,7 @@ namespace StandInServer
 		bool m_HeraldGreeted;
 
 		// The herald speaks in the battle's chat room (copy 1, index 1, as the player's sign-in
-		// says): the room keeps it and the players on the socket hear it.
+		// says) as a player does: the room keeps it and the players on the socket hear it.
 		void HeraldSays(string text)
 		{
 			long now = Now();
@@ -848,13 +848,7 @@ namespace StandInServer
 				{ "message", text }, { "message_signature", AVA_HERALD + "-" + now }, { "time", now.ToString() }, { "realm_id", REALM_ID.ToString() },
 				{ "player_id", AVA_HERALD.ToString() }, { "sender_name", "Herald" }, { "sender_level", "30" }, { "sender_might", "0" },
 				{ "ava_copy_id", "1" }, { "ava_copy_index", "1" }, { "ava_player_id", AVA_HERALD.ToString() }, { "ava_alliance_id", "0" } };
-			string room = ChatRoom(message);
-			lock (m_ChatRooms) {
-				if (!m_ChatRooms.ContainsKey(room)) m_ChatRooms[room] = new List<JObject>();
-				m_ChatRooms[room].Add(message);
-			}
-			foreach (SocketSession session in Sessions)
-				if (session.Logined) session.SendJson("chat_message", message);
+			ChatMessage(null, new JObject { { "type", "chat_message" }, { "data", message } });
 		}
 
 		static string AvAMailDetail(int from, string fromName, int to, string title, string desc)
