@@ -149,12 +149,25 @@ public class PlayerTests : PlayerPartTest
 		Press(dialog.recruitGeneralPage.free_item.buyButton);
 		RunUntil(() => GeneralProxy.Instance.generals.Count == 2);
 		Press(dialog.recruitGeneralResultPage.BackButton.transform);
+		PaidDraw(dialog);
+		OpenUpgradeTab(dialog);
+		return dialog;
+	}
+
+	// A single draw paid in rubies (a general of quality 3), and back from its result.
+	void PaidDraw(GeneralDialog dialog)
+	{
+		int generals = GeneralProxy.Instance.generals.Count;
 		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_1).buyButton);
-		RunUntil(() => GeneralProxy.Instance.generals.Count == 3 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
+		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 1 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
 		Press(dialog.recruitGeneralResultPage.BackButton.transform);
+	}
+
+	// The general dialog's upgrade tab.
+	void OpenUpgradeTab(GeneralDialog dialog)
+	{
 		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.UPGRADEANDMERGE]);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_AND_MERGE_ID);
-		return dialog;
 	}
 
 	// The general list's row (on the general dialog's list page).
@@ -223,13 +236,9 @@ public class PlayerTests : PlayerPartTest
 	{
 		Host.Exceptions.Clear();
 		GeneralDialog dialog = OpenOfficerQuarter();
-		for (int draw = 1; draw <= 2; draw++) {
-			Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_1).buyButton);
-			RunUntil(() => GeneralProxy.Instance.generals.Count == 1 + draw && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
-			Press(dialog.recruitGeneralResultPage.BackButton.transform);
-		}
-		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.UPGRADEANDMERGE]);
-		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_AND_MERGE_ID);
+		PaidDraw(dialog);
+		PaidDraw(dialog);
+		OpenUpgradeTab(dialog);
 		Press(dialog.upgradeAndMergeBasicPage.Assistant.transform);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSISTANT_GENERAL_ID);
 		AssistantGeneralPage page = dialog.assistantGeneralPage;
