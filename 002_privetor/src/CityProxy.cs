@@ -909,6 +909,8 @@ public class CityProxy : Proxy
             (wildVO) =>
             {
                 HandleAbandon(wildVO);
+                PlayerProxy.Instance.PlayerVO.RemovePlayerWilderness(vo.id);
+                SendNotification(NotificationConstants.ABANDON_TERRAIN_SUCCESS, vo);
                 ToasterProxy toasterProxy = ApplicationFacade.Instance.RetrieveProxy("toaster") as ToasterProxy;
                 toasterProxy.ShowMessage(DI18n.T("toaster.wildabandon", new Dictionary<string, System.Object> { { "wild_type", DI18n.T("map." + vo.type.ToLower() + ".name") } }), "toaster_i");
                 if (callback != null)

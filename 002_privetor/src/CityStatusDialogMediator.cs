@@ -434,7 +434,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
 
         for (int i = 0; i < subItems.Count; i++)
         {
-            ShopItemVO shopItem = ItemProxy.getInstance().GetShopItemByName(subItems[i]);
+            ShopItemVO shopItem = ItemProxy.getInstance().GetShopItemByName(subItems[i], string.Empty, true);
 
             if(ItemProxy.getInstance().CheckVisible(shopItem))
             {

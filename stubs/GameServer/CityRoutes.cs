@@ -897,8 +897,8 @@ namespace StandInServer
 				long.TryParse(request.Path.Substring(CityPath("/marches/").Length).Replace(".json", string.Empty), out id);
 				Dictionary<string, object> march = City.Marches.Find(m => (long)m["id"] == id);
 				if (march == null) return Refused("no such march");
-				if ((string)march["status"] == "returning") return Refused("march is on its way home");
-				march["status"] = "returning";
+				if ((string)march["status"] == "retreating") return Refused("march is on its way home");
+				march["status"] = "retreating";
 				Dictionary<string, object> job = City.AddJob("march", 30, new Dictionary<string, object> { { "march_id", id } });
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "job", job }, { "city", City.Json() } } } });
 			}

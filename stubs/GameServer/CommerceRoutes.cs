@@ -393,7 +393,7 @@ namespace StandInServer
 				int used = Math.Max(1, IntParam(request, "use_quantity"));
 				Add(PlayerItems, item, -used);
 				Apply(item, used);
-				return ItemReply();
+				return UsedItemReply();
 			}
 		}
 
@@ -421,10 +421,16 @@ namespace StandInServer
 				if (request.Param("job_id") != null) return UseSpeedUp(request, item, quantity);
 				PlayerItems[item] = held - quantity;
 				Apply(item, quantity);
-				Dictionary<string, object> used = new Dictionary<string, object> { { "player", PlayerWithItems() } };
-				lock (City.Lock) used["cities"] = new[] { City.Json() };
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", used["player"] }, { "item_response", used } } } });
+				return UsedItemReply();
 			}
+		}
+
+		// The answer to items used: the player, and in the item's response the city they changed.
+		Reply UsedItemReply()
+		{
+			Dictionary<string, object> used = new Dictionary<string, object> { { "player", PlayerWithItems() } };
+			lock (City.Lock) used["cities"] = new[] { City.Json() };
+			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", used["player"] }, { "item_response", used } } } });
 		}
 
 		// ---- payment ----

@@ -108,7 +108,8 @@ public class CityTests : GameTest
 
 	// Jobs #5 and #7 on the fields (view slots from 100): the farm's details queue its upgrade; the
 	// lumbermill's next level costs more food than the city holds, so its upgrade opens the quick
-	// shop with the food pack instead and nothing goes to the server.
+	// shop with the food pack instead and nothing goes to the server; the quick shop's packs (the
+	// held one used, another bought and used) bring their food to the city.
 	[Fact]
 	public void AFieldIsUpgradedAndAFieldShortOfResourcesOpensTheQuickShop()
 	{
@@ -121,9 +122,19 @@ public class CityTests : GameTest
 		Tap("Lumbermill");
 		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
 		ShopList shop = Opened<QuickShopDialog>("quick_shop_dialog").table;
-		Assert.Single(shop.GetComponentsInChildren<ShopListItem>(), row => row != shop.itemTemplate);
+		ShopListItem pack = Assert.Single(shop.GetComponentsInChildren<ShopListItem>(), row => row != shop.itemTemplate);
 		Assert.DoesNotContain(requests.Skip(asked), r => r.Contains("/buildings/"));
 		Assert.Equal(7, City.GetBuildingByType("Lumbermill").level);
+		// The held food pack is used, then another is bought and used: each brings its food.
+		foreach (UIImageButton button in new[] { pack.useButton, pack.buyAndUseButton })
+		{
+			long food = City.resources["food"];
+			Assert.True(Host.RunUntil(() => button.gameObject.activeInHierarchy, 300), button.name + " is hidden");
+			Press(button);
+			Assert.True(Host.RunUntil(() => City.resources["food"] >= food + GameServer.FOOD_PACK_FOOD, 300), "the pack's food did not reach the city");
+		}
+		Served("POST api/player_items/buy_and_use.json 200");
+		Assert.Equal(100 - GameServer.SHOP_ITEMS[GameServer.FOOD_ITEM], PlayerProxy.Instance.PlayerVO.rubies);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -373,7 +384,7 @@ public class CityTests : GameTest
 	}
 
 	// Job #16: the fortress's conquests tab lists the player's wild; its abandon button lets it go
-	// at the server.
+	// at the server, and off the list (the reopened fortress lists it no more).
 	[Fact]
 	public void TheFortressListsTheWildsAndAbandonsOne()
 	{
@@ -385,11 +396,18 @@ public class CityTests : GameTest
 		Press(wild.transform.Find("AbandonButton"));
 		Served("POST " + CityPath("/wildernesses/abandon.json") + " 200");
 		Assert.Empty(server.City.Wilds);
+		Assert.True(Host.RunUntil(() => !dialog.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Any(i => i.Terrain != null), 300), "the wild is still listed");
+		PressClose("fortressDlg");
+		Tap("Fortress");
+		dialog = Opened<FortressDialog>("fortressDlg");
+		Press(dialog.TopTabPanel.Navigation.GetButtonAt(1));
+		Assert.DoesNotContain(dialog.ConquestsPanel.GetComponentsInChildren<Conquest.Item>(), i => i.Terrain != null);
+		Assert.Empty(PlayerProxy.Instance.PlayerVO.player_wildernesses);
 		Assert.Empty(Host.Exceptions);
 	}
 
 	// Job #17: the muster point lists the two marches out; each is pressed and recalled, and turns
-	// home in a march job of its own.
+	// home in a march job of its own (retreating: its recall is off).
 	[Fact]
 	public void TheMusterPointRecallsTwoMarches()
 	{
@@ -407,7 +425,16 @@ public class CityTests : GameTest
 			Assert.True(Host.RunUntil(() => City.GetJobs("march").Any(j => j.march_id == march), 300), "march " + march + " not on its way home");
 			PressClose("musterPointDialog");
 		}
-		Assert.Equal(new[] { "returning", "returning" }, server.City.Marches.Select(m => (string)m["status"]));
+		Assert.Equal(new[] { "retreating", "retreating" }, server.City.Marches.Select(m => (string)m["status"]));
+		// A march on its way home offers no second recall.
+		Tap("MusterPoint");
+		MusterPointDialog again = Opened<MusterPointDialog>("musterPointDialog");
+		Press(again.tabPanel.Navigation.GetButtonAt(1));
+		DeploymentListItem home = null;
+		Assert.True(Host.RunUntil(() => (home = again.deploymentSwapPanel.deploymentList.GetComponentsInChildren<DeploymentListItem>()
+			.FirstOrDefault(r => r.march != null && r.march.id == 7L)) != null, 300), "march 7 not listed");
+		Press(home.bgButton);
+		Assert.False(again.deploymentSwapPanel.deploymentDetail.recallButton.isEnabled);
 		Assert.Empty(Host.Exceptions);
 	}
 

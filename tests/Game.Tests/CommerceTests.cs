@@ -543,7 +543,10 @@ public class CommerceTests : GameTest
 		Press(status.TopTabPanel.Navigation.GetButtonAt(2));
 		BuffinfoListItem food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
 		Press(food.bgButton);
-		Press(Row<ShopListItem>(status.Buffs.buffinfoDetails.tableView, r => ((ShopItemVO)r.Data).name == GameServer.FOOD_BOOST).buyAndUseButton);
+		ShopListItem boost = Row<ShopListItem>(status.Buffs.buffinfoDetails.tableView, r => ((ShopItemVO)r.Data).name == GameServer.FOOD_BOOST);
+		Assert.False(boost.buyButton.gameObject.activeInHierarchy);
+		Assert.True(boost.buyAndUseButton.gameObject.activeInHierarchy, "the boost's buy-and-use is hidden");
+		Press(boost.buyAndUseButton);
 		Until(() => Player.rubies == 100 - GameServer.SHOP_ITEMS[GameServer.FOOD_BOOST] && Chrome.btnResource.target.spriteName == "button_userinfo_buff", "the boost did not run");
 		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog").GoBackButton);
 		food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
