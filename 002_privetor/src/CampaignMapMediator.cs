@@ -136,8 +136,8 @@ public class CampaignMapMediator : DialogMediator<CampaignMap>
 	{
 		// Runs before ReportStatus is read so the map shows current report flags.
 		campaignProxy.CheckCampaignReport();
-		// Notifications can arrive before the content component exists or after it is destroyed.
-		if (DialogContentComponent)
+		// Notifications can arrive while the quests dialog is closed (its frame may hold another).
+		if (DialogOpened)
 		{
 			DialogContentComponent.UpdateUI(campaignProxy.CurCampaignID, campaignProxy.CurCampaignStatus, campaignProxy.ReportStatus, campaignProxy.CampaignArmorChestCount > 0);
 		}

@@ -700,7 +700,8 @@ namespace StandInServer
 
 		// ---- mail ----
 
-		// The player's mails past the ids they hold: one mail from the leader and one report.
+		// The player's mails past the ids they hold: one mail from the leader, one report and the
+		// campaign's battle reports (PlayerRoutes.cs).
 		Reply Mails(Request request)
 		{
 			int after;
@@ -719,8 +720,10 @@ namespace StandInServer
 					{ "message_category", 1 }, { "from_player_name", RAIDER_NAME }, { "message_subject", "Battle" },
 					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(BattleReport(false)) }, { "realm_id", REALM_ID }, { "read_at", 0 },
 					{ "created_at", now - 60 }, { "troop_recovery_state", RecoveryState() } });
+			List<Dictionary<string, object>> campaign = CampaignReports();
+			mails.AddRange(campaign.FindAll(m => (int)m["id"] > after));
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", now }, { "result", new Dictionary<string, object> {
-				{ "report_notifications", mails }, { "category", "all" }, { "message_ids", new Dictionary<string, object> { { "max_msg_id", 2 }, { "max_sys_msg_id", 0 } } } } } });
+				{ "report_notifications", mails }, { "category", "all" }, { "message_ids", new Dictionary<string, object> { { "max_msg_id", BATTLE_REPORT_ID + campaign.Count }, { "max_sys_msg_id", 0 } } } } } });
 		}
 
 		// messages.json: a mail to a player of the realm by name, or to the player's alliance.

@@ -385,6 +385,8 @@ namespace StandInServer
 
 		Reply BuyAndUseItem(Request request)
 		{
+			// The rename item is the items manifest's, not the shop's: bought where it is used.
+			if (request.Param("item_name") == RENAME_ITEM) return Rename(request, RENAME_PRICE);
 			lock (m_CommerceLock) {
 				string item = request.Param("item_name");
 				string refusal;

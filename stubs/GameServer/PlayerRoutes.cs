@@ -9,7 +9,8 @@
 // gold into the capital and its exp to the player), the might each level needs, the levels the
 // player's exp reaches (LEVEL_EXP a level beyond PLAYER_LEVEL) and their claims (their resources go
 // to the capital), renaming the player or the capital with a GeneralRename item (the player holds
-// RENAME_ITEMS), a new account's tutorial (from its first sign-in to its end), the beginner
+// RENAME_ITEMS, and buys one for RENAME_PRICE where it is used), the campaign (its stages' battles
+// and their reports), a new account's tutorial (from its first sign-in to its end), the beginner
 // protection's extension among the store's packages and the BI log. A refused request answers with
 // an error status and a title.
 using System;
@@ -47,11 +48,16 @@ namespace StandInServer
 		public const int GENERAL_TEMPLATE_RARE = 102;
 		public const string UNLOCK_ITEM = "UnlockGeneral";
 		public const int GENERAL_SKILL = 201;
+		// The xp a general of either template gives the general it is absorbed into (StartPath.cs's
+		// general template).
+		public const int BASE_XP_FOR_ABSORB = 10;
 		public const string RENAME_ITEM = "GeneralRename";
 		// The player's first general (it can't be dismissed).
 		public const int FIRST_GENERAL = 1;
 		// How many GeneralRename items the player holds at first.
 		public const int RENAME_ITEMS = 2;
+		// A GeneralRename item's price in rubies (bought where it is used).
+		public const int RENAME_PRICE = 50;
 		// The might each level asks for: MIGHT_A_LEVEL * level * level.
 		public const long MIGHT_A_LEVEL = 100;
 		// The exp each level beyond PLAYER_LEVEL takes (a quest claimed pays EXP_A_GOLD exp for each
@@ -104,7 +110,7 @@ namespace StandInServer
 			ManifestParts.Add(PlayerManifest);
 			PlayerParts.Add(player => { lock (City.Lock) lock (m_PlayerLock) PlayerFields(player); });
 			ItemsParts.Add(diff => {
-				diff.store.Add(new ManifestItem { name = RENAME_ITEM, icon = RENAME_ITEM, type = "general", price = 50, sale_price = 50, player_level = 1, buyable = true, usable = true, visible = true });
+				diff.store.Add(new ManifestItem { name = RENAME_ITEM, icon = RENAME_ITEM, type = "general", price = RENAME_PRICE, sale_price = RENAME_PRICE, player_level = 1, buyable = true, usable = true, visible = true });
 				diff.store.Add(new ManifestItem { name = UNLOCK_ITEM, icon = UNLOCK_ITEM, type = "general", price = 10, sale_price = 10, player_level = 1, buyable = true, usable = true, visible = true });
 			});
 			lock (m_CommerceLock) PlayerItems[RENAME_ITEM] = RENAME_ITEMS;
@@ -127,7 +133,7 @@ namespace StandInServer
 			ManifestRecommendedTroops campaign = new ManifestRecommendedTroops { type = "campaign" };
 			for (int stage = 0; stage <= 10; stage++) {
 				ManifestTroopList troops = new ManifestTroopList();
-				troops.recommended_troop.Add(new ManifestPair { key = "Conscript", value = 20 * (stage + 1) });
+				troops.recommended_troop.Add(new ManifestPair { key = "Conscript", value = CampaignTroops(stage) });
 				campaign.recommended_troops.Add(troops);
 			}
 			manifest.recommended_troops.Add(campaign);
@@ -232,7 +238,9 @@ namespace StandInServer
 			}
 		}
 
-		// The feeders go into the target: each adds its level as xp (enhance) or a merge (evolve).
+		// The feeders go into the target: each adds, as the client's preview does, half its xp and
+		// its template's base_xp_for_absorb doubled for each of its merges (enhance), or a merge
+		// (evolve).
 		Reply UpdateGeneral(Request request, bool evolve)
 		{
 			lock (m_PlayerLock) {
@@ -247,7 +255,7 @@ namespace StandInServer
 				if (feeders.Count == 0) return Reply.Error(422, "no feeder");
 				foreach (int id in feeders) {
 					if (evolve) target[0][3]++;
-					else target[0][4] += 100 * m_Generals[id][0][5];
+					else target[0][4] += m_Generals[id][0][4] / 2 + (BASE_XP_FOR_ABSORB << m_Generals[id][0][3]);
 					m_Generals.Remove(id);
 					m_Assistants.Remove(id);
 				}
@@ -410,10 +418,85 @@ namespace StandInServer
 			player["realm_name"] = REALMS.First(r => r[0] == m_RealmId)[1];
 			player["assigned_generals"] = m_Assigned.ToArray();
 			player["levelup_message"] = LevelUpMessages();
-			// The campaign's stage the player is at (the first one), and the beginner protection's
-			// extension the player may buy.
-			player["current_npc_instance_id"] = 1;
+			// The campaign's stage the player is at and the reports of the stages attacked, and the
+			// beginner protection's extension the player may buy.
+			SettleCampaign();
+			player["current_npc_instance_id"] = m_CampaignStage;
+			player["npc_instance_reports"] = new Dictionary<string, string>(m_StageReports);
 			player["beginner_protection_extension"] = true;
+		}
+
+		// ---- the campaign ----
+
+		// The campaign's stages are a short march away. A stage falls to a march of the troops it
+		// recommends (the manifest's), whose troops come home, and the player goes on to the next;
+		// either way the battle's report goes to the mailbox (AllianceRoutes.cs) and is the
+		// stage's in the player's npc_instance_reports.
+		public const int CAMPAIGN_MARCH_SECONDS = 5;
+		const int CAMPAIGN_STAGES = 10;
+		int m_CampaignStage = 1;
+		// The campaign marches on their way, by when they arrive.
+		readonly List<KeyValuePair<int, Dictionary<string, object>>> m_CampaignMarches = new List<KeyValuePair<int, Dictionary<string, object>>>();
+		readonly List<Dictionary<string, object>> m_CampaignReports = new List<Dictionary<string, object>>();
+		readonly Dictionary<string, string> m_StageReports = new Dictionary<string, string>();
+
+		static int CampaignTroops(int stage)
+		{
+			return 20 * (stage + 1);
+		}
+
+		// The stage a campaign march may attack (the last one stays open once reached).
+		int CampaignStage()
+		{
+			lock (m_PlayerLock) return Math.Min(m_CampaignStage, CAMPAIGN_STAGES);
+		}
+
+		// A campaign march on its way to the stage (the caller holds City.Lock).
+		void CampaignMarch(Dictionary<string, object> march, int stage, int arrives)
+		{
+			march["instance_id"] = stage;
+			lock (m_PlayerLock) m_CampaignMarches.Add(new KeyValuePair<int, Dictionary<string, object>>(arrives, march));
+		}
+
+		// The battles of the campaign marches that have arrived (the caller holds City.Lock and
+		// m_PlayerLock).
+		void SettleCampaign()
+		{
+			foreach (KeyValuePair<int, Dictionary<string, object>> arrived in m_CampaignMarches.FindAll(m => m.Key <= Now())) {
+				m_CampaignMarches.Remove(arrived);
+				int stage = (int)arrived.Value["instance_id"], troops = CampaignTroops(stage), id = BATTLE_REPORT_ID + m_CampaignReports.Count + 1;
+				Dictionary<string, int> units = (Dictionary<string, int>)arrived.Value["units"];
+				bool won = units.Values.Sum() >= troops;
+				if (won) {
+					foreach (KeyValuePair<string, int> unit in units) Add(City.Units, unit.Key, unit.Value);
+					if (stage == m_CampaignStage && stage < CAMPAIGN_STAGES) m_CampaignStage++;
+				}
+				Dictionary<string, object> report = new Dictionary<string, object> {
+					{ "id", id }, { "winner", won ? "attacker" : "defender" },
+					{ "attacker", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", m_PlayerName }, { "player_level", City.Level },
+						{ "location", new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } } },
+						{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, won ? 0 : u.Value, 0 }) } } },
+					// The stage's troops, at no place of the map.
+					{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", "stage " + stage }, { "player_level", stage },
+						{ "location", new Dictionary<string, object> { { "x", -1 }, { "y", -1 }, { "name", "stage " + stage } } },
+						{ "units", new Dictionary<string, int[]> { { "Conscript", new[] { troops, won ? troops : 0, 0 } } } } } },
+				};
+				m_StageReports[stage.ToString()] = id.ToString();
+				m_CampaignReports.Add(new Dictionary<string, object> {
+					{ "id", id }, { "to_player_id", PLAYER_ID }, { "to_player_name", m_PlayerName }, { "message_type", "BattleReport" },
+					{ "message_category", 1 }, { "from_player_name", "stage " + stage }, { "message_subject", "Campaign" },
+					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(report) }, { "realm_id", REALM_ID }, { "read_at", 0 },
+					{ "created_at", arrived.Key }, { "troop_recovery_state", 2 } });
+			}
+		}
+
+		// The campaign's reports, for the mailbox.
+		List<Dictionary<string, object>> CampaignReports()
+		{
+			lock (City.Lock) lock (m_PlayerLock) {
+				SettleCampaign();
+				return m_CampaignReports.ToList();
+			}
 		}
 
 		// The items the player holds (taken before this part's locks, as the shop takes the city's
@@ -441,7 +524,8 @@ namespace StandInServer
 		// The caller holds City.Lock and m_PlayerLock.
 		Dictionary<string, object> PlayerQuests()
 		{
-			return new Dictionary<string, object> { { "completed", QuestBits(CompletedQuests()) }, { "claimed", QuestBits(ClaimedQuests) } };
+			// A claimed quest is no longer among the completed ones (the client lists those as claimable).
+			return new Dictionary<string, object> { { "completed", QuestBits(CompletedQuests().Except(ClaimedQuests).ToList()) }, { "claimed", QuestBits(ClaimedQuests) } };
 		}
 
 		// A completed quest is claimed once; its gold goes to the capital.
@@ -542,15 +626,26 @@ namespace StandInServer
 			}
 		}
 
-		// DELETE player_items/GeneralRename.json uses a held rename item on the player or the capital
-		// (target "player" or "city"; a name of 2 to 16 characters, as the client's input allows).
+		// DELETE player_items/GeneralRename.json uses a held rename item on the player or the capital.
 		Reply RenameByItem(Request request)
+		{
+			if (request.Method != "DELETE") return Reply.Error(422, "cannot rename");
+			return Rename(request, 0);
+		}
+
+		// A rename item used on the player or the capital (target "player" or "city"; a name of 2 to
+		// 16 characters, as the client's input allows): a held one, or one bought for price rubies
+		// (player_items/buy_and_use.json, CommerceRoutes.cs).
+		Reply Rename(Request request, int price)
 		{
 			string name = (request.Param("name") ?? string.Empty).Trim();
 			string target = request.Param("target");
-			if (request.Method != "DELETE" || (target != "player" && target != "city")) return Reply.Error(422, "cannot rename " + target);
+			if (target != "player" && target != "city") return Reply.Error(422, "cannot rename " + target);
 			if (name.Length < 2 || name.Length > 16) return Reply.Error(422, "name must be 2 to 16 characters");
-			lock (m_CommerceLock) {
+			if (price > 0) lock (City.Lock) {
+				if (City.Rubies < price) return Reply.Error(422, "not enough rubies");
+				City.Rubies -= price;
+			} else lock (m_CommerceLock) {
 				int held;
 				if (!PlayerItems.TryGetValue(RENAME_ITEM, out held) || held < 1) return Reply.Error(422, "not enough items");
 				PlayerItems[RENAME_ITEM] = held - 1;

@@ -133,9 +133,9 @@ namespace StandInServer
 			return Reply.Json(new Dictionary<string, object> {
 				{ "general_template", "id,name,icon,skill_type,quality,base_xp_for_absorb,max_level_increase_for_merge,base_life,life_growth,base_attack,attack_growth,"
 					+ "base_defense,defense_growth,base_leadership,leadership_growth,initial_level,initial_max_level,skills,initial_power\n"
-					+ GENERAL_TEMPLATE + ",knight,knight,1,1,10,5,100,10,10,1,10,1,100,10,1,20," + GENERAL_SKILL + ":1:1:1,10\n"
+					+ GENERAL_TEMPLATE + ",knight,knight,1,1," + BASE_XP_FOR_ABSORB + ",5,100,10,10,1,10,1,100,10,1,20," + GENERAL_SKILL + ":1:1:1,10\n"
 					// The paid draws' template, of quality 3 (PlayerRoutes.cs).
-					+ GENERAL_TEMPLATE_RARE + ",paladin,paladin,1,3,10,5,100,10,10,1,10,1,100,10,1,20," + GENERAL_SKILL + ":1:1:1,10\n" },
+					+ GENERAL_TEMPLATE_RARE + ",paladin,paladin,1,3," + BASE_XP_FOR_ABSORB + ",5,100,10,10,1,10,1,100,10,1,20," + GENERAL_SKILL + ":1:1:1,10\n" },
 				{ "skill_template", "id,name,max_level_increase_for_merge,skill_type,category,target,boosts,rate_template\n"
 					+ GENERAL_SKILL + ",charge,1,1,attack,troop,5;10;15;20;25;30;35;40,0\n" },
 				// The xp of each level, a table a quality.

@@ -282,6 +282,9 @@ namespace StandInServer
 			if (units.Count == 0)
 				return Reply.Error(422, "no troops");
 			int x = WorldParam(request, "march[x]"), y = WorldParam(request, "march[y]");
+			// A campaign march attacks a stage of the campaign (march[instance_id]), the player's.
+			int stage = request.Param("march[type]") == ATTACK_CAMPAIGN ? WorldParam(request, "march[instance_id]") : 0;
+			if (stage != 0 && stage != CampaignStage()) return Reply.Error(422, "not the player's stage");
 			if (request.Param("march[type]") == ATTACK_WILD_BOSS) {
 				lock (m_WorldLock) {
 					if (x != FIELD_BOSS_X || y != FIELD_BOSS_Y) return Reply.Error(422, "no field boss there");
@@ -303,7 +306,8 @@ namespace StandInServer
 					{ "x", x }, { "y", y }, { "start_x", CAPITAL_X }, { "start_y", CAPITAL_Y },
 					{ "march_type", request.Param("march[type]") }, { "status", "marching" }, { "units", units },
 				});
-				Dictionary<string, object> job = City.AddJob("march", MarchSeconds(x, y), new Dictionary<string, object> { { "march_id", marchId } });
+				Dictionary<string, object> job = City.AddJob("march", stage != 0 ? CAMPAIGN_MARCH_SECONDS : MarchSeconds(x, y), new Dictionary<string, object> { { "march_id", marchId } });
+				if (stage != 0) CampaignMarch(City.Marches.Last(), stage, (int)job["run_at"]);
 				Dictionary<string, object> city = City.Json();
 				return Reply.Json(new {
 					result = new {
@@ -350,6 +354,7 @@ namespace StandInServer
 		// FIELD_BOSS_ATTACKS times.
 		public const int FIELD_BOSS_ATTACKS = 3;
 		const string ATTACK_WILD_BOSS = "AttackWildBossMarch";
+		const string ATTACK_CAMPAIGN = "AttackCampaignMarch";
 		int m_FieldBossAttacks = FIELD_BOSS_ATTACKS;
 
 		Reply FieldBossInfo(Request request)

@@ -37,7 +37,8 @@ public class PlayerTests : PlayerPartTest
 
 	// #64: the chrome's avatar opens the profile (the player's level and might); its rename
 	// buttons rename the player (a one-letter name refused by the server, the item kept) and the
-	// capital, each with a held rename item; its rewards box lists the level chests.
+	// capital, each with a held rename item, and, with none left, the player again with one bought
+	// for rubies; its rewards box lists the level chests.
 	[Fact]
 	public void TheProfileRenamesThePlayerAndTheCityAndListsTheLevelChests()
 	{
@@ -65,6 +66,18 @@ public class PlayerTests : PlayerPartTest
 		Press(Shown<GeneralRenameDialog>().btnUse);
 		RunUntil(() => CityProxy.GetInstance().City.name == "Keep");
 		Assert.Equal(0, server.PlayerItems[GameServer.RENAME_ITEM]);
+
+		int rubies = PlayerProxy.Instance.PlayerVO.rubies;
+		Press(profile.renamePlayer);
+		RunUntil(() => IsOpen("generalRenameDialog"));
+		rename = Shown<GeneralRenameDialog>();
+		Assert.True(rename.btnBuyAndUse.gameObject.activeInHierarchy && rename.lblPrice.text == GameServer.RENAME_PRICE.ToString());
+		rename.inputName.text = "Bought";
+		Press(rename.btnBuyAndUse);
+		RunUntil(() => !IsOpen("generalRenameDialog"));
+		Assert.True(Requested("POST api/player_items/buy_and_use.json 200"));
+		Assert.StartsWith("Bought", profile.lblPlayerName.text);
+		Assert.Equal(rubies - GameServer.RENAME_PRICE, PlayerProxy.Instance.PlayerVO.rubies);
 
 		Press(profile.levelUpRewards.transform);
 		RunUntil(() => IsOpen("chestRewardsDialog") && Requested("GET api/levelup_chests.json 200"));
@@ -178,7 +191,8 @@ public class PlayerTests : PlayerPartTest
 	}
 
 	// #19: the upgrade tab enhances the general list's first general with the two others, chosen
-	// from the list; they leave the roster and the enhanced general's details show.
+	// from the list (the preview shows the exp they give); they leave the roster, the enhanced
+	// general has that exp and its details show.
 	[Fact]
 	public void AGeneralIsEnhancedWithTwoOthers()
 	{
@@ -197,10 +211,12 @@ public class PlayerTests : PlayerPartTest
 		Press(Row(dialog, 0).ui_bg);
 		Press(dialog.generalList.btConfirm);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID && page.SelectSource.Count == 2);
+		Assert.EndsWith("[00FF00]" + 2 * GameServer.BASE_XP_FOR_ABSORB + "[-]", page.lblExp.text);
 		Press(page.btnUpgradeGeneral);
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/enhance 200"));
 		Assert.Equal(new[] { main }, GeneralProxy.Instance.generals.Keys);
+		Assert.Equal(2 * GameServer.BASE_XP_FOR_ABSORB, GeneralProxy.Instance.generals[main].xp);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -257,6 +273,16 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// The settings' refresh starts the game again, to the city view.
+	void RefreshFromSettings()
+	{
+		Chrome.OpenSettings();
+		RunUntil(() => IsOpen("settingsDialog"));
+		Shown<SettingsDialog>().SettingsPanel.list.HelpSettings.SendMessage("OnRefresh");
+		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the game did not start again");
+	}
+
 	// #64: the recommended quest's claim pays the exp of a level; the settings' refresh starts the
 	// game again, which shows the level-up with the level reached; its claim pays the level's
 	// rewards into the capital.
@@ -269,11 +295,8 @@ public class PlayerTests : PlayerPartTest
 		Press(Shown<QuestsSummary>().RecommendedQuestItem.ClaimButton);
 		RunUntil(() => Requested("POST api/player_quests/claim.json 200"));
 		PressClose("quests");
-		Chrome.OpenSettings();
-		RunUntil(() => IsOpen("settingsDialog"));
-		Shown<SettingsDialog>().SettingsPanel.list.HelpSettings.SendMessage("OnRefresh");
-		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
-		Assert.True(Host.RunUntil(() => PlayerHost.CityViewUp() && IsOpen("levelup"), 900));
+		RefreshFromSettings();
+		RunUntil(() => IsOpen("levelup"));
 		LevelUp levelUp = Shown<LevelUp>();
 		Assert.EndsWith(" " + (GameServer.PLAYER_LEVEL + 1), levelUp.level.text);
 		long food = CityProxy.GetInstance().City.resources["food"];
@@ -312,34 +335,60 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #39: the quests dialog's campaign tab shows the campaign map; the player's stage opens its
-	// dialog, whose attack opens the march dialog, and the march with troops attacks the stage.
-	// (The campaign map's refresh after the march throws in CampaignMapMediator.UpdateUI: the main
-	// dialog's frame, which the quests dialog had, now holds the march; the test leaves that out.)
-	[Fact]
-	public void TheCampaignMapAttacksThePlayersStage()
+	// The quests dialog's campaign tab, which shows the campaign map.
+	static void OpenCampaignMap()
 	{
 		Chrome.SendMessage("OpenQuests");
 		RunUntil(() => IsOpen("quests"));
 		Press(Shown<QuestsDialog>().tabPanel.Navigation.GetButtonAt(1));
-		RunUntil(() => UnityEngine.Object.FindObjectsOfType<CampaignMapTile>().Any(t => t.npcid == 1));
-		Press(UnityEngine.Object.FindObjectsOfType<CampaignMapTile>().First(t => t.npcid == 1).building);
+		RunUntil(() => StageTile(1) != null);
+	}
+
+	// The campaign map's tile of a stage.
+	static CampaignMapTile StageTile(int stage)
+	{
+		return UnityEngine.Object.FindObjectsOfType<CampaignMapTile>().FirstOrDefault(t => t.npcid == stage);
+	}
+
+	// #39: the quests dialog's campaign tab shows the campaign map; the player's stage opens its
+	// dialog, whose attack opens the march dialog, and the march with the troops the stage
+	// recommends attacks the stage. Once the march has arrived, the settings' refresh starts the
+	// game again: the campaign map shows the stage's report, which its tap opens, and the next
+	// stage open.
+	[Fact]
+	public void TheCampaignMapAttacksThePlayersStage()
+	{
+		Host.Exceptions.Clear();
+		OpenCampaignMap();
+		Press(StageTile(1).building);
 		RunUntil(() => IsOpen("campaign"));
 		Shown<CampaignDialog>().SendMessage("OnAttackClick");
 		RunUntil(() => IsOpen("marchDialog"));
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
 		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
 			Press(march.nextButton);
-		march.selectTroopsList.GetItem(2).GetComponent<TroopUnitListItem>().inputTroopNum.text = "20";
+		march.selectTroopsList.GetItem(2).GetComponent<TroopUnitListItem>().inputTroopNum.text = "40";
 		Press(march.marchButton);
 		Press(march.marchButton);
 		RunUntil(() => Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/marches.json 200"));
+		long arrives = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.CAMPAIGN_MARCH_SECONDS;
 		Assert.Equal(CampaignProxy.kCampaignStatus.ATTACKING, CampaignProxy.Instance.CurCampaignStatus);
+
+		RunUntil(() => DateTimeOffset.UtcNow.ToUnixTimeSeconds() > arrives);
+		RefreshFromSettings();
+		CloseStartDialogs();
+		OpenCampaignMap();
+		RunUntil(() => StageTile(1).icon.spriteName == "npc_icon_Report" && StageTile(1).icon.gameObject.activeSelf);
+		Assert.False(StageTile(2).icon.gameObject.activeSelf);
+		Press(StageTile(1).building);
+		RunUntil(() => IsOpen("battlereportDialog"));
+		Assert.Empty(Host.Exceptions);
 	}
 
 	// #38: the chrome's quests button lists the manifest's quests; the player claims the two the
-	// capital's buildings complete (the recommended one each time), then the next one's go-to
-	// closes the dialog and shows an empty slot, whose tap offers the buildings to build.
+	// capital's buildings complete (the recommended one each time), which then leave the list,
+	// then the next one's go-to closes the dialog and shows an empty slot, whose tap offers the
+	// buildings to build.
 	[Fact]
 	public void QuestsAreClaimedAndARecommendedOneShowsWhereToBuild()
 	{
@@ -355,6 +404,7 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => summary.RecommendedQuestID == "home_build_2");
 		Assert.Equal(new[] { "home_build_1", "farm_build_1" }, server.ClaimedQuests);
 		Assert.Equal(2, requests.Count(r => r == "POST api/player_quests/claim.json 200"));
+		Assert.DoesNotContain(summary.Quests, q => server.ClaimedQuests.Contains(q.name));
 
 		Listen("opendialog_guidance_task");
 		Press(summary.RecommendedQuestItem.gotoButton);
