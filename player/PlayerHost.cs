@@ -252,6 +252,8 @@ public static class PlayerHost
 		// closes; the upgrade's buttons; the soul list's OK and cancel, each row a checkbox (the code
 		// checks the first).
 		Host.Holds<SoulEquipSlotItem>(i => Sends(i.gameObject, "OnClickItem", i));
+		// A soul in the store opens its soul (to combine).
+		Host.Holds<SoulWareItem>(i => Sends(i.gameObject, "OnClickItem", i));
 		Host.Holds<SoulItemPopu>(p => Sends(p.gameObject, "OnUpgrade", p.btnUpgrade, "OnExchange", p.btnExchange, "OnComposite", p.btnComposite,
 			"OnDrop", p.equipBtnList.Find("btnDrop"), "OnCancel", p.equipBtnList.Find("btnCancel")));
 		Host.Holds<SoulUpgradePopu>(p => Sends(p.gameObject, "OnAutoUpgrade", p.btnUpgradeTran, "OnComposite", p.btnCompositeTran));
@@ -548,8 +550,15 @@ public static class PlayerHost
 		Host.Holds<InfoBarEventItem>(r => Sends(r.gameObject, "OpenDetails", r.btnMore, "Goto", r.btnGoTo));
 		Host.Holds<InfoBarVersionItem>(r => Sends(r.gameObject, "OpenDetails", r.btnDetail));
 		Host.Holds<ServerMergeDialog>(d => Sends(d.gameObject, "JoinNewRealm", d.transform.Find("AgreeButton"), "DonnotJoinNewRealm", d.transform.Find("DisagreeButton")));
-		// The troop arena's rival rows (battle) and store rows (buy).
+		// The troop arena's rival rows (battle), history rows (the report) and store rows (buy).
 		Host.Holds<ArenaFightListItem>(i => Sends(i.gameObject, "ClickBattleButtonHandler", i.battleButton));
+		Host.Holds<ArenaHistoryItem>(i => Sends(i.gameObject, "OnClicked", i));
+		// A report's general shows four stats.
+		foreach (string stats in new[] { "sprAttrs", "lblAttrs" }) Host.Saves(typeof(ReportGeneralDetail), stats, ReportGeneralDetail.AttrsCount);
+		// A fight's win and loss animations wait hidden; each one's clip pauses halfway while the
+		// rank counts, and tells it at its end.
+		foreach (Type shows in new[] { typeof(ArenaFightListPage), typeof(AvABattleResultDialog) }) Host.StartInactive(shows, "winAnimation", "failAnimation");
+		Host.Holds<ArenaFightAnimation>(a => { Animation clip = a.GetComponent<Animation>(); clip.clip = Clips(clip, 1f, "AnimationComplete", "result"); clip.clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "AnimationPause" }); });
 		Host.Holds<ArenaStoreDetailItem>(i => Sends(i.gameObject, "OnBuy", i.transform.Find("BuyButton")));
 		// The ruby mines' buttons (claim, or buy a mine not bought).
 		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton));

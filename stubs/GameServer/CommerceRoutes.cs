@@ -1135,23 +1135,40 @@ namespace StandInServer
 		}
 
 		// A fight against the rival with the active troop, while free fights last: the stronger
-		// troop wins, a win over a better rank takes it, and the fight's report is kept.
+		// troop wins, a win over a better rank takes it, and the fight's report is kept (each side's
+		// troops: the loser's all fall, the winner loses the loser's share of its power).
 		Reply TroopArenaFight(Request request)
 		{
 			int target = IntParam(request, "target_rank"), after = IntParam(request, "latest_report_id");
+			var generals = ((IEnumerable<List<List<int>>>)City.Generals()).ToList();
+			var assistantSlots = (IEnumerable<Dictionary<string, object>>)City.GeneralSlots();
+			List<Dictionary<string, object>> dragons;
+			lock (m_Dragons) dragons = CityDragons();
 			lock (m_CommerceLock) {
 				if (m_ArenaFreeTimes < 1) return Refused("no fights left");
 				if (target != (int)TroopArenaRival()["rank"]) return Refused("no such rival");
 				if (m_ArenaUnits[m_ArenaIndex].Count == 0) return Refused("no troops set");
 				m_ArenaFreeTimes--;
-				bool win = TroopArenaPower(m_ArenaIndex) > ARENA_RIVAL_POWER;
+				int power = TroopArenaPower(m_ArenaIndex), rank = m_ArenaRank, general = m_ArenaGenerals[m_ArenaIndex];
+				List<int> slot = assistantSlots.Where(g => (int)g["id"] == general).Select(g => (List<int>)g["slot"]).FirstOrDefault() ?? new List<int>();
+				bool win = power > ARENA_RIVAL_POWER;
 				if (win && target < m_ArenaRank) m_ArenaRank = target;
 				m_ArenaPoints += win ? ARENA_WIN_POINTS : ARENA_WIN_POINTS / 3;
+				Func<Dictionary<string, int>, bool, int, Dictionary<string, int[]>> fought = (units, won, own) => units.ToDictionary(u => u.Key,
+					u => new[] { u.Value, won ? u.Value - u.Value * Math.Min(power, ARENA_RIVAL_POWER) / own : 0, 0, 1 });
 				m_ArenaReports.Add(new Dictionary<string, object> {
 					{ "id", m_ArenaReports.Count + 1 }, { "arena_report_id", m_ArenaReports.Count + 1 }, { "be_challenged", false }, { "created_at", Now() },
 					{ "player_id", PLAYER_ID }, { "rank", m_ArenaRank }, { "win", win },
 					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, object> {
-						{ "attacker_id", PLAYER_ID }, { "attacker_name", "Player" }, { "defender_id", 2 }, { "defender_name", "Champion" }, { "defender_rank", target }, { "challenger_win", win },
+						{ "attacker_id", PLAYER_ID }, { "attacker_name", "Player" }, { "attacker_level", TroopArenaSelf()["level"] }, { "attacker_rank", rank }, { "attacker_title", TroopArenaTitle(rank) },
+						{ "attacker_alliance_name", string.Empty }, { "attacker_troops", new Dictionary<string, object> {
+							{ "units", fought(m_ArenaUnits[m_ArenaIndex], win, power) }, { "general", generals.FirstOrDefault(g => g[0][0] == general) },
+							{ "g_slot", slot }, { "assistant_general", generals.Where(g => slot.Contains(g[0][0])).ToList() },
+							{ "dragon", dragons.FirstOrDefault(d => (string)d["type"] == m_ArenaDragons[m_ArenaIndex]) } } },
+						{ "defender_id", 2 }, { "defender_name", "Champion" }, { "defender_level", TroopArenaRival()["level"] }, { "defender_rank", target }, { "defender_title", TroopArenaTitle(target) },
+						{ "defender_alliance_name", TroopArenaRival()["alliance_name"] }, { "defender_troops", new Dictionary<string, object> {
+							{ "units", fought(new Dictionary<string, int> { { "Conscript", ARENA_RIVAL_POWER / ARENA_UNIT_POWER } }, !win, ARENA_RIVAL_POWER) } } },
+						{ "challenger_win", win },
 					}) },
 				});
 				return Stamped(TroopArenaReply(new Dictionary<string, object> {

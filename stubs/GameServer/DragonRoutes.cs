@@ -52,13 +52,13 @@ namespace StandInServer
 		readonly object m_Dragons = new object();
 
 		// dragon id -> experience within its level / level (1: an egg); food id -> held / bought
-		// today; dragon id -> skill levels by position (0: locked). The great dragon has
+		// today (none yet of either food); dragon id -> skill levels by position (0: locked). The great dragon has
 		// grown to level 8 (what the arena takes), short of its next, gated level; the water dragon
 		// is an egg.
 		public readonly Dictionary<int, int> DragonExp = new Dictionary<int, int> { { 1, 600 }, { 2, 0 } };
 		public readonly Dictionary<int, int> DragonLevel = new Dictionary<int, int> { { 1, 8 }, { 2, 1 } };
 		public readonly Dictionary<int, int> DragonFeed = new Dictionary<int, int> { { 1, 20 }, { 2, 1 } };
-		public readonly Dictionary<int, int> DragonFeedBoughtTime = new Dictionary<int, int>();
+		public readonly Dictionary<int, int> DragonFeedBoughtTime = new Dictionary<int, int> { { 1, 0 }, { 2, 0 } };
 		public readonly Dictionary<int, int[]> DragonSkills = new Dictionary<int, int[]> { { 1, new[] { 1, 0, 0, 0 } } };
 		public readonly Dictionary<int, int[]> DragonSkillExp = new Dictionary<int, int[]> { { 1, new int[4] } };
 		// dragon id -> the growth form the player chose (else its level's).
@@ -78,7 +78,7 @@ namespace StandInServer
 
 		// The souls: slot -> soul, soul -> held, and the pieces. A soul is its type << 16 | level.
 		public readonly Dictionary<uint, uint> SoulSlots = new Dictionary<uint, uint> { { 0, 1 } };
-		public readonly Dictionary<uint, long> SoulWare = new Dictionary<uint, long> { { 1, 3 }, { 1 << 16 | 1, 1 } };
+		public readonly Dictionary<uint, long> SoulWare = new Dictionary<uint, long> { { 1, 6 }, { 1 << 16 | 1, 1 } };
 		public uint SoulPieces = 10;
 
 		partial void AddDragonRoutes()
@@ -828,20 +828,21 @@ namespace StandInServer
 			session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, new byte[0]);
 		}
 
-		// Makes quantity souls of the target from three each of the level below.
+		// The store's combine: makes quantity souls a level above the one asked (the client's
+		// target_soul) from three each of it.
 		void UpgradeSoul(SocketSession session, ProtobufFrame frame)
 		{
 			var req = Serializer.Deserialize<SoulUpgradeRequest>(new MemoryStream(frame.Payload));
 			lock (m_Dragons) {
-				uint type = req.target_soul >> 16, level = req.target_soul & 0xFFFF;
+				uint type = req.target_soul >> 16, level = req.target_soul & 0xFFFF, made = req.target_soul + 1;
 				var ware = new Dictionary<uint, long>(SoulWare);
-				if (level < 2 || req.quantity < 1 || !TakeSouls(ware, type, level - 1, 3 * (long)req.quantity)) {
+				if (level < 1 || level >= 10 || req.quantity < 1 || !TakeSouls(ware, type, level, 3 * (long)req.quantity)) {
 					RefuseSoul(session, frame);
 					return;
 				}
-				ware[req.target_soul] = (ware.ContainsKey(req.target_soul) ? ware[req.target_soul] : 0) + (long)req.quantity;
+				ware[made] = (ware.ContainsKey(made) ? ware[made] : 0) + (long)req.quantity;
 				CommitWare(ware);
-				var reply = new SoulUpgradeReply { target_soul = req.target_soul };
+				var reply = new SoulUpgradeReply { target_soul = made };
 				reply.soul_list.AddRange(SoulList());
 				session.SendProtobuf(frame.FeatureCode, frame.FunctionCode, frame.MessageId, Serialize(reply));
 			}

@@ -491,22 +491,63 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 26: the chrome's troop arena lists the rival to fight; a battle without a general set
-	// is refused with the arena's warning. Its store sells the speed-up for the player's points.
-	[Fact]
-	public void TroopArenaRefusesABattleWithoutAGeneralAndSellsForPoints()
+	// The troop rows of an open battle report: the troops fought and survived.
+	static string[] ReportTroops()
 	{
+		return UnityEngine.Object.FindObjectsOfType<ReportTroopDetail>().Where(r => r.gameObject.activeInHierarchy && r.lblName.text.StartsWith("troops."))
+			.Select(r => r.lblFought.text + "/" + r.lblSurvived.text).OrderBy(t => t).ToArray();
+	}
+
+	// The chrome opens the troop arena, once the dialog that took its place is gone; its rival is
+	// listed.
+	ArenaDialog OpenArena(ArenaDialog gone, out ArenaFightListItem rival)
+	{
+		Until(() => gone == null, "the last dialog stays");
 		Chrome.SendMessage("OpenArenaDialog");
 		Wait("arenaDlg");
 		ArenaDialog arena = Open<ArenaDialog>();
-		ArenaFightListItem rival = null;
-		Until(() => (rival = arena.fightListPage.fightList.GetComponentsInChildren<ArenaFightListItem>().FirstOrDefault(i => i.vo != null)) != null, "no rival listed");
+		ArenaFightListItem listed = null;
+		Until(() => (listed = arena.fightListPage.fightList.GetComponentsInChildren<ArenaFightListItem>().FirstOrDefault(i => i.vo != null)) != null, "no rival listed");
+		rival = listed;
+		return arena;
+	}
+
+	// Job 26: the chrome's troop arena lists the rival to fight; a battle without a general set
+	// is refused with the arena's warning, which leads to the troop: a general and 95 Conscripts
+	// (the march takes the arena's place). The fight is won (the rank counts up) and its report
+	// opens, then again from the history. The store sells the speed-up for the player's points.
+	[Fact]
+	public void TroopArenaSetsATroopFightsShowsTheReportAndSellsForPoints()
+	{
+		ArenaFightListItem rival;
+		ArenaDialog arena = OpenArena(null, out rival);
 		Assert.Equal("Champion", rival.nameLabel.text);
 		Press(rival.battleButton);
 		Assert.Equal("dialogs.arena.fightlist.no-general.tip", Open<LoadingSceneConfirmationDialog>().description.text);
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
 		Assert.False(Requested("POST api/arena/fight 200"));
+		Wait("marchDialog");
+		MarchSwapPanel march = Open<MarchSwapPanel>();
+		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
+			Press(march.nextButton);
+		march.selectTroopsList.GetComponentsInChildren<TroopUnitListItem>().First(r => r.type == "Conscript").inputTroopNum.text = "95";
+		Press(march.marchButton);
+		Until(() => Requested("POST api/arena/set_troops 200") && !IsOpen("marchDialog"), "no troop set");
 
+		arena = OpenArena(arena, out rival);
+		Press(rival.battleButton);
+		Wait("battlereportDialog");
+		Assert.Equal("dialogs.report.win 1", arena.fightListPage.winAnimation.titleLabel.text + " " + arena.fightListPage.winAnimation.countLabel.text);
+		Assert.Equal(new[] { "90/0", "95/5" }, ReportTroops());
+		PressClose("battlereportDialog");
+		arena = OpenArena(arena, out rival);
+		Press(arena.tabPanel.Navigation.GetButtonAt(2));
+		Press(Row<ArenaHistoryItem>(arena.historyPage.historyList, r => r.lblPlayerName.text == "Champion"));
+		Wait("battlereportDialog");
+		Assert.Equal(new[] { "90/0", "95/5" }, ReportTroops());
+		PressClose("battlereportDialog");
+
+		arena = OpenArena(arena, out rival);
 		Press(arena.tabPanel.Navigation.GetButtonAt(3));
 		Press(Row<ArenaStoreDetailItem>(arena.storePage.storeDetail.tableView, r => true).transform.Find("BuyButton"));
 		Until(() => Player.GetItemQuantity(GameServer.ARENA_STORE_ITEM) == 1, "the store item was not bought");

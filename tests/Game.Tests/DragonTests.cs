@@ -89,6 +89,11 @@ public class DragonTests : GameTest
 		Pick(FoodRow(keep, "Meat").popupUse, "x10");
 		Press(FoodRow(keep, "Meat").useButton);
 		Until(() => Requested("POST api/dragon/feed/1/1/10 200"), "no meat fed");
+		// A meat bought at the day's first price.
+		Assert.Equal("10", FoodRow(keep, "Meat").saleGroup.saleGemLabel.text);
+		Assert.True(FoodRow(keep, "Meat").BuyBtn.gameObject.activeInHierarchy);
+		Press(FoodRow(keep, "Meat").BuyBtn);
+		Until(() => server.DragonFeed[1] == 11 && server.City.Rubies == 90, "no meat bought");
 		Press(FoodRow(keep, "Fish").useButton);
 		Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
 		Until(() => Requested("POST api/dragon/feed/1/2/1 200"), "no fish fed");
@@ -236,7 +241,7 @@ public class DragonTests : GameTest
 		Press(Open<SoulUpgradePopu>("soul_upgrade_popu").btnUpgradeTran);
 		Until(() => server.SoulSlots[0] == attack2 && SoulProxy.Instance.GetSoul(0) == attack2, "no soul upgraded");
 
-		// Exchanged for the level-1 soul left in the store, then taken off.
+		// Exchanged for a level-1 soul from the store, then taken off.
 		Press(slot);
 		Press(Open<SoulItemPopu>("soul_item_popu").btnExchange);
 		SoulEquipExPopu exchange = Open<SoulEquipExPopu>("soul_equip_ex_popu");
@@ -245,7 +250,19 @@ public class DragonTests : GameTest
 		Press(slot);
 		Press(Open<SoulItemPopu>("soul_item_popu").equipBtnList.Find("btnDrop"));
 		Until(() => !server.SoulSlots.ContainsKey(0) && SoulProxy.Instance.IsSlotEmpty(0), "no soul taken off");
+		Assert.Equal(4, server.SoulWare[attack1]);
+
+		// In the store, three of the four level-1 souls make a level-2 one (five asked: one).
+		Press(basilica.tabPanel.Navigation.GetButtonAt(2));
+		SoulWareItem stored = null;
+		Until(() => (stored = basilica.GetComponentsInChildren<SoulWareItem>().FirstOrDefault(i => i.lblQuanlity.text == "x4")) != null, "no souls stored");
+		Press(stored);
+		Press(Open<SoulItemPopu>("soul_item_popu").btnComposite);
+		SoulUpgradePopu combine = Open<SoulUpgradePopu>("soul_upgrade_popu");
+		combine.numInput.text = "5";
+		Assert.Equal("1", combine.numInput.text);
+		Press(combine.btnCompositeTran);
+		Until(() => server.SoulWare[attack2] == 2 && SoulProxy.Instance.GetSoulCountInWare(attack2) == 2, "no souls combined");
 		Assert.Equal(1, server.SoulWare[attack1]);
-		Assert.Equal(1, server.SoulWare[attack2]);
 	}
 }
