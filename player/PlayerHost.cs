@@ -197,8 +197,17 @@ public static class PlayerHost
 		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
 		// The keep's stats tab: the upgrade and the arrows through the levels.
 		Host.Holds<DragonKeepStats>(t => Sends(t.gameObject, "OnClickUpgrade", t.btnUpgrade, "OnClickLeft", t.btnLeft, "OnClickRight", t.btnRight));
-		// The keep's skill rows: a common skill's buy, the arena skill's row, its pop-up's upgrades.
-		Host.Holds<DragonSkillItemBase>(i => Sends(i.gameObject, "BuyUse", i.btnBuy));
+		// The keep's skill rows: a common skill's buy, the arena skill's row, its pop-up's upgrades;
+		// on a new realm the two battle skills' buttons (a skill's level pop-up, or a locked one's
+		// unlock) and their pop-up's upgrade.
+		Host.Holds<DragonSkillItem>(i => Sends(i.gameObject, "BuyUse", i.btnBuy));
+		Host.Saves(typeof(DragonBattleSkills), "battleSkillItemList", 2);
+		Host.Holds<DragonBattleSkilItem>(i => Sends(i.gameObject, "OnClickSkill", i.btnBuy));
+		// Its pop-up's two effects (now and next level) and their two particle systems.
+		foreach (string two in new[] { "curDetailGroupList", "nextDetailGroupList", "paticalSysList" }) Host.Saves(typeof(DragonBattleSkillItemPop), two, 2);
+		Host.Holds<DragonBattleSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgrade", p.btnSkillUpgrade, "OnClickBuy", p.btnSkillBuy, "OnClickArena", p.btnSkillGetArena));
+		// A new realm's wall formation carries the cursor a dragged dragon follows.
+		Host.Holds<WallDragonSelectDetail>(d => Part(d, "Cursor").gameObject.AddComponent<KbUICursor>());
 		Host.Holds<DragonPVPSkillItem>(i => Sends(i.gameObject, "OnClickPvpSkill", i));
 		Host.Holds<DragonPVPSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgradeSkill", p.btnUpgrade, "OnClickEnhanceSkill", p.btnEnhance));
 		// The keep's armour slots, and in the armour pack a piece's equip (on the worn one: take

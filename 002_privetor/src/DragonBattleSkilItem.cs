@@ -108,6 +108,11 @@ public class DragonBattleSkilItem : DragonSkillItemBase {
 
     private void OnClickSkill() {
         if(!this.canClickButton) {
+            // A locked skill whose dragon level the dragon has reached opens with its item.
+            if(CityProxy.GetInstance().City.GetDragonByType(dragonType).level >= this.dragonSkillLevelsVo.dragonLevel) {
+                this.OpenBuyOrUseDialog(this.dragonSkillLevelsVo.items.blink, this.dragonSkillLevelsVo.items.itemIds[0]);
+                return;
+            }
             // The locked notice puts the required dragon level in place of {%unlock_level}.
             ApplicationFacade.Instance.PopupConfirmDialog(new ConfirmationVO(PrivetorUtilities.DI18n.T("dragonskill.unlocknotice").Replace("{%unlock_level}", this.dragonSkillLevelsVo.dragonLevel.ToString()), PrivetorUtilities.DI18n.T("dialogs.title.chatrotator"), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, "", null, string.Empty));
             return;

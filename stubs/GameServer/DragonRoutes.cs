@@ -2,12 +2,14 @@
 // one player's dragon state (experience, levels, food, skills, forms, training caves, the arena and
 // the Basilica's souls), adds the dragons' part to the start's answers (the manifest's tables, the
 // dragon items, the post-login data, the city's dragons) and answers the dragon keep (food,
-// feeding, level-up, skills, growth form, formation, armour), the egg's hatching, the training
-// caves, the dragon arena and the soul socket module with the little data the client reads. Refusals come back the way the client reads them: "success": false where the
+// feeding, level-up, skills, growth form, armour), the egg's hatching, the training caves, the
+// dragon arena, a new realm's battle skills and wall formation, and the soul socket module with the
+// little data the client reads. Refusals come back the way the client reads them: "success": false where the
 // reply has it, an HTTP error elsewhere, an empty socket reply for the souls. Rubies, the
 // player's experience and the city's resources are the city's (CityRoutes.cs).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -66,6 +68,11 @@ namespace StandInServer
 		// A training lasts a few seconds.
 		public const int CAVE_TRAIN_SECONDS = 3;
 		public string DragonFormation = "1,,,,,";
+		// A new realm's features (the client's NEW_DRAGON_SKILL): each dragon's battle skills (the
+		// skill levels above, by position) and the wall's dragon formation, its slots by dragon type.
+		public const int NEW_DRAGON_SKILL = 6;
+		public const int BATTLE_SKILLS = 2;
+		public readonly List<string> WallFormation = new List<string> { "GreatDragon", string.Empty, string.Empty };
 
 		// The foods: id, name, experience a food, and the price from each purchase of the day on
 		// ("1-10:5-40": 10 rubies from the first, 40 from the fifth).
@@ -128,11 +135,11 @@ namespace StandInServer
 			PostLoginParts.Add(DragonPostLogin);
 			ManifestParts.Add(DragonManifest);
 			ItemsParts.Add(DragonItems);
-			// The player holds an upgrade item, the water dragon's egg, a skill book and the growth
+			// The player holds an upgrade item, the water dragon's egg, two skill books and the growth
 			// form's item (the commerce routes keep the items).
 			PlayerItems[DRAGON_UPGRADE_ITEM] = 1;
 			PlayerItems[WATER_DRAGON_EGG] = 1;
-			PlayerItems[SKILL_BOOK] = 1;
+			PlayerItems[SKILL_BOOK] = 2;
 			PlayerItems[TRANSFORM_ITEM] = 1;
 			Routes["api/player_items/" + WATER_DRAGON_EGG + ".json"] = HatchEgg;
 			Routes["api/player_items/" + TRANSFORM_ITEM + ".json"] = ChangeForm;
@@ -140,7 +147,9 @@ namespace StandInServer
 			Routes["api/dragon/feed/*"] = Feed;
 			Routes["api/dragon/upgrade/*"] = UpgradeDragon;
 			Routes["api/dragon_arenas/add_dragon_skill_exp.json"] = AddSkillExp;
-			Routes["api/dragon_formation.json"] = KeepFormation;
+			Routes["api/dragon/dragon_skill_unlock/*"] = UnlockBattleSkill;
+			Routes["api/dragon_arenas/dragon_skill_upgrade"] = UpgradeBattleSkill;
+			Routes["api/dragon_formation.json"] = WallDragons;
 			// Armour requests share the cities/ prefix with the city's own routes, which keep the rest.
 			HttpHandler cities;
 			Routes.TryGetValue("api/cities/*", out cities);
@@ -203,12 +212,46 @@ namespace StandInServer
 			// The keeps: each city has them and nobody builds them.
 			foreach (string keep in new[] { "DragonKeep", "WaterDragonKeep" }) manifest.buildings.Add(ManifestBuilding(keep, "city", false, 1));
 			manifest.switchs.Add(DragonSwitch("dragons", "GreatDragon", "WaterDragon"));
+			manifest.feature_flag.Add(new ManifestFeature { feature_id = NEW_DRAGON_SKILL, enable = OnNewRealm() });
+			BattleSkillTables(manifest);
 			manifest.switchs.Add(DragonSwitch("obtain_dragon_egg", "WaterDragon"));
 			for (int dragon = 1; dragon < DragonTypes.Length; dragon++) {
 				ManifestDragonSkill skill = new ManifestDragonSkill();
 				for (int level = 1; level <= SKILL_MAX_LEVEL; level++) skill.dragon.Add(new ManifestSkillValue { value = level, item_num = 1, base_value = 10 * level, add_might = 5 * level, exp = 100 });
 				manifest.dragon_skill_value.dragon_skill_values.Add(skill);
 			}
+		}
+
+		// The player is on a new realm: one the realm list offers to move to (PlayerRoutes.cs), not
+		// the first.
+		bool OnNewRealm()
+		{
+			lock (m_PlayerLock) return m_RealmId != REALM_ID.ToString();
+		}
+
+		// The battle skills of each dragon (its map: name and position) and their levels: what a
+		// level does, the dragon level it takes (BattleSkillDragonLevel) and the skill book that
+		// unlocks or raises it.
+		static void BattleSkillTables(ManifestReply manifest)
+		{
+			StringBuilder map = new StringBuilder("id,dragon,name,type,position\n"), levels = new StringBuilder("id,skill_id,name,level,cd,prop,attribute,percent,rounds,dragon,dragon_level,items\n");
+			for (int dragon = 1; dragon < DragonTypes.Length; dragon++)
+				for (int position = 1; position <= BATTLE_SKILLS; position++) {
+					string name = DragonTypes[dragon] + "Skill" + position;
+					map.Append(string.Join(",", (dragon - 1) * BATTLE_SKILLS + position, DragonTypes[dragon], name, "battle", position)).Append('\n');
+					for (int level = 1; level <= SKILL_MAX_LEVEL; level++)
+						levels.Append(string.Join(",", ((dragon - 1) * BATTLE_SKILLS + position - 1) * SKILL_MAX_LEVEL + level, position, name, level, 2, (level / 10f).ToString(CultureInfo.InvariantCulture), "attack", (level / 100f).ToString(CultureInfo.InvariantCulture), 2,
+							DragonTypes[dragon], BattleSkillDragonLevel(position, level), SKILL_BOOK + "*1")).Append('\n');
+				}
+			manifest.dragon_skills_map = map.ToString();
+			manifest.dragon_skill_levels = levels.ToString();
+		}
+
+		// The dragon level a battle skill's level stands on: the first skill's, raised above it,
+		// from 7; the second's opens at 8.
+		static int BattleSkillDragonLevel(int position, int level)
+		{
+			return level + 5 + position;
 		}
 
 		static ManifestSwitch DragonSwitch(string type, params string[] on)
@@ -443,12 +486,54 @@ namespace StandInServer
 			}
 		}
 
-		// The dragons' order in the keep: read, or saved as one comma-joined string.
-		Reply KeepFormation(Request request)
+		// A new realm's battle skill of a dragon (dragon/dragon_skill_unlock/{id}, its position): a
+		// locked one opens with a skill book once the dragon has its first level's dragon level.
+		Reply UnlockBattleSkill(Request request)
+		{
+			int dragon, position;
+			lock (m_Dragons) {
+				Dictionary<string, int> items = null;
+				if (!OnNewRealm() || !int.TryParse(DragonSegments(request).Last(), out dragon) || !DragonLevel.ContainsKey(dragon) || !int.TryParse(request.Param("position"), out position)
+					|| position < 1 || position > BATTLE_SKILLS || SkillsOf(dragon)[position - 1] > 0 || DragonLevel[dragon] < BattleSkillDragonLevel(position, 1)
+					|| (items = TakeItems(SKILL_BOOK, 1)) == null)
+					return DragonResult(new Dictionary<string, object>(), false);
+				DragonSkills[dragon][position - 1] = 1;
+				return DragonResult(new Dictionary<string, object> { { "items", items }, { "dragon_skill", new Dictionary<int, int[]> { { dragon, (int[])DragonSkills[dragon].Clone() } } } });
+			}
+		}
+
+		// A new realm's battle skill (by dragon type and position) goes up a level with a skill
+		// book, while the dragon stands above its level's dragon level.
+		Reply UpgradeBattleSkill(Request request)
+		{
+			int dragon = DragonId(request.Param("dragon_id")), position;
+			lock (m_Dragons) {
+				Dictionary<string, int> items = null;
+				if (!OnNewRealm() || dragon < 1 || !DragonLevel.ContainsKey(dragon) || !int.TryParse(request.Param("position"), out position) || position < 1 || position > BATTLE_SKILLS)
+					return DragonResult(new Dictionary<string, object>(), false);
+				int level = SkillsOf(dragon)[position - 1];
+				if (level < 1 || level >= SKILL_MAX_LEVEL || DragonLevel[dragon] <= BattleSkillDragonLevel(position, level) || (items = TakeItems(SKILL_BOOK, 1)) == null)
+					return DragonResult(new Dictionary<string, object>(), false);
+				DragonSkills[dragon][position - 1] = level + 1;
+				return DragonResult(new Dictionary<string, object> { { "position", position.ToString() }, { "skill_level", level + 1 }, { "items", items } });
+			}
+		}
+
+		// The wall's dragon formation on a new realm: read, or saved as one comma-joined string of
+		// as many slots, each empty or a hatched dragon of the player's, none twice.
+		Reply WallDragons(Request request)
 		{
 			lock (m_Dragons) {
-				if (request.Method == "POST" && request.Param("formation") != null) DragonFormation = request.Param("formation");
-				return DragonResult(new Dictionary<string, object> { { "vo", new Dictionary<string, object> { { "formation", DragonFormation.Split(',') } } } });
+				if (!OnNewRealm()) return DragonResult(new Dictionary<string, object>(), false);
+				if (request.Method == "POST") {
+					string[] slots = (request.Param("formation") ?? string.Empty).Split(',');
+					var dragons = slots.Where(d => d.Length > 0).ToList();
+					if (slots.Length != WallFormation.Count || dragons.Distinct().Count() != dragons.Count || dragons.Any(d => DragonId(d) < 1 || !DragonLevel.ContainsKey(DragonId(d)) || DragonLevel[DragonId(d)] < 2))
+						return DragonResult(new Dictionary<string, object>(), false);
+					WallFormation.Clear();
+					WallFormation.AddRange(slots);
+				}
+				return DragonResult(new Dictionary<string, object> { { "vo", new Dictionary<string, object> { { "formation", WallFormation.ToList() } } } });
 			}
 		}
 
@@ -976,6 +1061,17 @@ namespace StandInServer
 		[ProtoMember(24)] public List<ManifestSwitch> switchs = new List<ManifestSwitch>();
 		[ProtoMember(35, IsRequired = true)] public ManifestDragonSkillValues dragon_skill_value = new ManifestDragonSkillValues();
 		[ProtoMember(40)] public ManifestDragonTrain dragon_train;
+		[ProtoMember(37)] public List<ManifestFeature> feature_flag = new List<ManifestFeature>();
+		[ProtoMember(42)] public string dragon_skills_map;
+		[ProtoMember(44)] public string dragon_skill_levels;
+	}
+
+	// A feature switched on or off (the client's FeatureVO).
+	[ProtoContract]
+	public class ManifestFeature
+	{
+		[ProtoMember(1, IsRequired = true)] public int feature_id;
+		[ProtoMember(2, IsRequired = true)] public bool enable;
 	}
 
 	[ProtoContract]

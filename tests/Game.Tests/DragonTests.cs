@@ -127,6 +127,57 @@ public class DragonTests : GameTest
 		PressClose("dragonArmorPack");
 	}
 
+	// ---- a new realm: the battle skills (#21) and the wall's dragon formation (#15) ----
+
+	[Fact]
+	public void OnANewRealmBattleSkillsUnlockAndRiseAndTheWallPlacesTheDragon()
+	{
+		// The profile's realm tab moves the player to realm 2, where the game starts again.
+		Chrome.SendMessage("OnPlayerInfo");
+		PlayerInfoDialog profile = Open<PlayerInfoDialog>("playerInfo");
+		Press(profile.topTabPanel.Navigation.GetButtonAt(1));
+		Until(() => UnityEngine.Object.FindObjectsOfType<RealmItem>().Any(r => r.Realm != null && r.Realm.ID == "2"), "no realms listed");
+		Press(UnityEngine.Object.FindObjectsOfType<RealmItem>().First(r => r.Realm != null && r.Realm.ID == "2"));
+		Until(() => requests.Count(r => r == "GET api/activities 200") == 2 && PlayerHost.CityViewUp(), "no game on realm 2");
+		CloseStartDialogs();
+
+		// The keep's skill tab shows the battle skills: the second, locked, opens with a skill book
+		// (the great dragon has its level 8); the first rises a level with the other book, up to
+		// where the dragon's level stops it.
+		Tap("DragonKeep");
+		DragonKeepDialogX keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Press(keep.tabPanel.Navigation.GetButtonAt(1));
+		DragonBattleSkills skills = keep.dragonKeepSkill.dragonBattleSkills;
+		Assert.True(skills.gameObject.activeInHierarchy && !keep.dragonKeepSkill.dragonPVPSkills.gameObject.activeInHierarchy);
+		Assert.True(skills.battleSkillItemList[1].locked.gameObject.activeSelf);
+		Press(skills.battleSkillItemList[1].btnBuy);
+		Press(Open<SingleItemUsage>("singleItemUsage").UseItemButton.transform);
+		Until(() => server.DragonSkills[1][1] == 1 && !skills.battleSkillItemList[1].locked.gameObject.activeSelf, "no skill unlocked");
+		Press(skills.battleSkillItemList[0].btnBuy);
+		DragonBattleSkillItemPop pop = Open<DragonBattleSkillItemPop>("dragon_battle_skill_pop");
+		Press(pop.btnSkillUpgrade);
+		Until(() => server.DragonSkills[1][0] == 2 && pop.lblSkillLevel.text.EndsWith("2"), "no skill raised");
+		Assert.True(pop.lblCannotUpgradeDesc.gameObject.activeInHierarchy);
+		Assert.Equal(0, server.PlayerItems[GameServer.SKILL_BOOK]);
+		PressClose("dragon_battle_skill_pop");
+		PressClose("dragon_keep_dialogx");
+
+		// The wall's tab holds the dragons: the great dragon moved from the first slot to the third.
+		Tap("Wall");
+		WallDialog wall = Open<WallDialog>("wallDialog");
+		Press(wall.TopTabPanel.Navigation.GetButtonAt(1));
+		WallDragonSelectDetail formation = Open<WallDragonSelectDetail>("wallDialog");
+		Func<int, WallDragonSelectItem> slot = i => formation.grid.GetComponentsInChildren<WallDragonSelectItem>().First(s => s.Index == i);
+		Until(() => slot(0).DragonType == "greatdragon" && slot(2).IsValid && !slot(3).IsValid, "no dragon on the wall");
+		slot(0).SendMessage("OnPress", true);
+		Host.Tap(slot(2).gameObject);
+		Host.Run(1);
+		slot(0).SendMessage("OnPress", false);
+		Press(formation.saveButton);
+		Until(() => string.Join(",", server.WallFormation) == ",,GreatDragon", "no formation saved");
+		Assert.Equal("greatdragon", slot(2).DragonType);
+	}
+
 	// ---- eggs (#22) and the island (#23) ----
 
 	// The player taps the water dragon's keep and hatches the egg held from its dialog.
