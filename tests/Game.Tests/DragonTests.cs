@@ -89,6 +89,11 @@ public class DragonTests : GameTest
 		Pick(FoodRow(keep, "Meat").popupUse, "x10");
 		Press(FoodRow(keep, "Meat").useButton);
 		Until(() => Requested("POST api/dragon/feed/1/1/10 200"), "no meat fed");
+		// A meat bought at the day's first price.
+		Assert.Equal("10", FoodRow(keep, "Meat").saleGroup.saleGemLabel.text);
+		Assert.True(FoodRow(keep, "Meat").BuyBtn.gameObject.activeInHierarchy);
+		Press(FoodRow(keep, "Meat").BuyBtn);
+		Until(() => server.DragonFeed[1] == 11 && server.City.Rubies == 90, "no meat bought");
 		Press(FoodRow(keep, "Fish").useButton);
 		Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
 		Until(() => Requested("POST api/dragon/feed/1/2/1 200"), "no fish fed");
@@ -120,6 +125,57 @@ public class DragonTests : GameTest
 		Press(pack.equipedArmor.btnEquip);
 		Until(() => string.IsNullOrEmpty(Dragon("GreatDragon").Helmet.id), "the helmet stays on");
 		PressClose("dragonArmorPack");
+	}
+
+	// ---- a new realm: the battle skills (#21) and the wall's dragon formation (#15) ----
+
+	[Fact]
+	public void OnANewRealmBattleSkillsUnlockAndRiseAndTheWallPlacesTheDragon()
+	{
+		// The profile's realm tab moves the player to realm 2, where the game starts again.
+		Chrome.SendMessage("OnPlayerInfo");
+		PlayerInfoDialog profile = Open<PlayerInfoDialog>("playerInfo");
+		Press(profile.topTabPanel.Navigation.GetButtonAt(1));
+		Until(() => UnityEngine.Object.FindObjectsOfType<RealmItem>().Any(r => r.Realm != null && r.Realm.ID == "2"), "no realms listed");
+		Press(UnityEngine.Object.FindObjectsOfType<RealmItem>().First(r => r.Realm != null && r.Realm.ID == "2"));
+		Until(() => requests.Count(r => r == "GET api/activities 200") == 2 && PlayerHost.CityViewUp(), "no game on realm 2");
+		CloseStartDialogs();
+
+		// The keep's skill tab shows the battle skills: the second, locked, opens with a skill book
+		// (the great dragon has its level 8); the first rises a level with the other book, up to
+		// where the dragon's level stops it.
+		Tap("DragonKeep");
+		DragonKeepDialogX keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Press(keep.tabPanel.Navigation.GetButtonAt(1));
+		DragonBattleSkills skills = keep.dragonKeepSkill.dragonBattleSkills;
+		Assert.True(skills.gameObject.activeInHierarchy && !keep.dragonKeepSkill.dragonPVPSkills.gameObject.activeInHierarchy);
+		Assert.True(skills.battleSkillItemList[1].locked.gameObject.activeSelf);
+		Press(skills.battleSkillItemList[1].btnBuy);
+		Press(Open<SingleItemUsage>("singleItemUsage").UseItemButton.transform);
+		Until(() => server.DragonSkills[1][1] == 1 && !skills.battleSkillItemList[1].locked.gameObject.activeSelf, "no skill unlocked");
+		Press(skills.battleSkillItemList[0].btnBuy);
+		DragonBattleSkillItemPop pop = Open<DragonBattleSkillItemPop>("dragon_battle_skill_pop");
+		Press(pop.btnSkillUpgrade);
+		Until(() => server.DragonSkills[1][0] == 2 && pop.lblSkillLevel.text.EndsWith("2"), "no skill raised");
+		Assert.True(pop.lblCannotUpgradeDesc.gameObject.activeInHierarchy);
+		Assert.Equal(0, server.PlayerItems[GameServer.SKILL_BOOK]);
+		PressClose("dragon_battle_skill_pop");
+		PressClose("dragon_keep_dialogx");
+
+		// The wall's tab holds the dragons: the great dragon moved from the first slot to the third.
+		Tap("Wall");
+		WallDialog wall = Open<WallDialog>("wallDialog");
+		Press(wall.TopTabPanel.Navigation.GetButtonAt(1));
+		WallDragonSelectDetail formation = Open<WallDragonSelectDetail>("wallDialog");
+		Func<int, WallDragonSelectItem> slot = i => formation.grid.GetComponentsInChildren<WallDragonSelectItem>().First(s => s.Index == i);
+		Until(() => slot(0).DragonType == "greatdragon" && slot(2).IsValid && !slot(3).IsValid, "no dragon on the wall");
+		slot(0).SendMessage("OnPress", true);
+		Host.Tap(slot(2).gameObject);
+		Host.Run(1);
+		slot(0).SendMessage("OnPress", false);
+		Press(formation.saveButton);
+		Until(() => string.Join(",", server.WallFormation) == ",,GreatDragon", "no formation saved");
+		Assert.Equal("greatdragon", slot(2).DragonType);
 	}
 
 	// ---- eggs (#22) and the island (#23) ----
@@ -236,7 +292,7 @@ public class DragonTests : GameTest
 		Press(Open<SoulUpgradePopu>("soul_upgrade_popu").btnUpgradeTran);
 		Until(() => server.SoulSlots[0] == attack2 && SoulProxy.Instance.GetSoul(0) == attack2, "no soul upgraded");
 
-		// Exchanged for the level-1 soul left in the store, then taken off.
+		// Exchanged for a level-1 soul from the store, then taken off.
 		Press(slot);
 		Press(Open<SoulItemPopu>("soul_item_popu").btnExchange);
 		SoulEquipExPopu exchange = Open<SoulEquipExPopu>("soul_equip_ex_popu");
@@ -245,7 +301,19 @@ public class DragonTests : GameTest
 		Press(slot);
 		Press(Open<SoulItemPopu>("soul_item_popu").equipBtnList.Find("btnDrop"));
 		Until(() => !server.SoulSlots.ContainsKey(0) && SoulProxy.Instance.IsSlotEmpty(0), "no soul taken off");
+		Assert.Equal(4, server.SoulWare[attack1]);
+
+		// In the store, three of the four level-1 souls make a level-2 one (five asked: one).
+		Press(basilica.tabPanel.Navigation.GetButtonAt(2));
+		SoulWareItem stored = null;
+		Until(() => (stored = basilica.GetComponentsInChildren<SoulWareItem>().FirstOrDefault(i => i.lblQuanlity.text == "x4")) != null, "no souls stored");
+		Press(stored);
+		Press(Open<SoulItemPopu>("soul_item_popu").btnComposite);
+		SoulUpgradePopu combine = Open<SoulUpgradePopu>("soul_upgrade_popu");
+		combine.numInput.text = "5";
+		Assert.Equal("1", combine.numInput.text);
+		Press(combine.btnCompositeTran);
+		Until(() => server.SoulWare[attack2] == 2 && SoulProxy.Instance.GetSoulCountInWare(attack2) == 2, "no souls combined");
 		Assert.Equal(1, server.SoulWare[attack1]);
-		Assert.Equal(1, server.SoulWare[attack2]);
 	}
 }
