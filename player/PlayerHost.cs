@@ -493,6 +493,8 @@ public static class PlayerHost
 		// wheel's chest has three key slots.
 		Host.Holds<MinigameDialog>(d => { Children<MinigameItem>(d.itemG.transform, "Item", 9); d.gameObject.AddComponent<MinigameAnimation>(); });
 		Host.Saves(typeof(WheelGame), "chestKeys", 3);
+		// The item details' claim button (a chest's, a multiplay's prizes).
+		Host.Holds<ShopItemDetails>(d => Sends(d.gameObject, "UseItem", d.useButton));
 		// The link game's eight boxes, Item0 to Item7, its animation, and its main button (play, then
 		// open all).
 		Host.Holds<LinkGameDialog>(d => { Children<LinkGameItem>(d.transform, "Item", 8, 0); d.gameObject.AddComponent<LinkgameAnimation>(); Sends(d.gameObject, "ShowAllLinkGameReward", d.transform.Find("PlayButton")); });

@@ -227,7 +227,8 @@ public class DefaultServerConnection : MonoBehaviour
 	/// <summary>
 	/// Reads a reply body as T and hands it on; screenLoadingFlag hides the loading screen the
 	/// request showed. A body that does not read as T goes to the error callback. The timestamp of
-	/// a reply sets the server clock (ApplicationVO.CurrentServerTime).
+	/// a reply sets the server clock (ApplicationVO.CurrentServerTime), and its player_rubies, when
+	/// it has them, the player's ruby balance.
 	/// </summary>
 	protected void ProcessReceivedBody<T>(string body, bool screenLoadingFlag, Action<T> completeCallBack, ErrorCallBack errorCallBack)
 	{
@@ -249,11 +250,16 @@ public class DefaultServerConnection : MonoBehaviour
 			}
 			return;
 		}
-		// Replies carry the server's clock.
+		// Replies carry the server's clock; some the player's ruby balance.
 		BaseVO baseVO = vo as BaseVO;
 		if (baseVO != null && baseVO.timestamp > 0)
 		{
 			ApplicationVO.CurrentServerTime = baseVO.timestamp;
+		}
+		if (baseVO != null && baseVO.player_rubies >= 0 && PlayerProxy.Instance.PlayerVO != null)
+		{
+			PlayerProxy.Instance.PlayerVO.rubies = baseVO.player_rubies;
+			ApplicationFacade.Instance.SendNotification("updateRuby");
 		}
 		if (completeCallBack != null)
 		{

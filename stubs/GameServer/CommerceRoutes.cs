@@ -1052,7 +1052,8 @@ namespace StandInServer
 		}
 
 		// A play takes the tickets (or, without them, the rubies) and gives the prizes in turn
-		// around the board; on the wheel, WHEEL_KEYS keys win the chase prize.
+		// around the board; on the wheel, WHEEL_KEYS keys win the chase prize. The reply tells the
+		// rubies left (player_rubies).
 		Reply PlayMinigame(Request request, bool wheel)
 		{
 			bool multiplay = request.Param("multiplay") == "true";
@@ -1083,7 +1084,7 @@ namespace StandInServer
 					}
 					Add(PlayerItems, (string)prize["item_name"], (int)prize["quantity"]);
 				}
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "mini_game", new Dictionary<string, object> {
+				return Stamped(new Dictionary<string, object> { { "player_rubies", City.Rubies }, { "result", new Dictionary<string, object> { { "success", true }, { "mini_game", new Dictionary<string, object> {
 					{ "reward", rewards[0] }, { "multiplay_rewards", rewards }, { "items", new Dictionary<string, int>(PlayerItems) }, { "chase_prize", chase },
 				} } } } });
 			}

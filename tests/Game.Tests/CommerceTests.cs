@@ -261,9 +261,9 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 58: the chrome's prize draw: a play (the player holds no ticket: for its rubies) turns
-	// the prizes over; the slot picked shows the prize won (a food pack), which the player gets. A
-	// multiplay's ten prizes come in the reward chest. Without rubies or tickets left, the server
-	// refuses a play.
+	// the prizes over; the slot picked shows the prize won (a food pack), which the player gets, and
+	// the header shows the rubies left. A multiplay's ten prizes come in the reward chest (it has
+	// no close button), claimed by its button.
 	[Fact]
 	public void PrizeDrawPlaysForRubiesAndGivesItsPrizes()
 	{
@@ -274,18 +274,17 @@ public class CommerceTests : GameTest
 		MinigameItem picked = Play(draw, "mini_games");
 		Until(() => picked.Manifest.item.name == GameServer.FOOD_ITEM && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the prize was not won");
 		Assert.Equal(100 - GameServer.MINIGAME_RUBIES, server.City.Rubies);
+		Assert.Equal((100 - GameServer.MINIGAME_RUBIES).ToString(), Chrome.header.buyRubiesButton.Balance);
 
 		Until(() => draw.MultiplayButton.activeSelf, "the draw did not start again");
 		Press(draw.MultiplayButton);
 		Wait("shopItemDetailsBoxAnim");
 		Assert.Equal(0, server.City.Rubies);
-		PressClose("shopItemDetailsBoxAnim");
-		Until(() => draw.PlayButton.activeSelf, "the draw did not start again");
-		int food = Player.GetItemQuantity(GameServer.FOOD_ITEM);
-		Press(draw.PlayButton);
-		Until(() => Requested("POST api/mini_games/play_game 422"), "a play without rubies was not refused");
-		Host.Run(30);
-		Assert.Equal(food, Player.GetItemQuantity(GameServer.FOOD_ITEM));
+		ShopItemDetails chest = Open<ShopItemDetails>();
+		Assert.False(UnityEngine.Object.FindObjectsOfType<BasicDialog>().First(d => d.ID == "shopItemDetailsBoxAnim").CloseButton.activeInHierarchy);
+		Press(chest.useButton);
+		Until(() => !IsOpen("shopItemDetailsBoxAnim") && draw.PlayButton.activeSelf, "the chest was not claimed");
+		Assert.Equal("0", Chrome.header.buyRubiesButton.Balance);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -302,7 +301,8 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 58: the chrome's wheel: each play gives the prize its turn stops at, shown in the reward
-	// pop-up; the fourth, a key, opens the chest's first key slot.
+	// pop-up; the fourth, a key, opens the chest's first key slot. A multiplay that the rubies left
+	// don't pay for leads to the payment list instead.
 	[Fact]
 	public void WheelGivesItsPrizesAndAKeyOpensAChestSlot()
 	{
@@ -322,6 +322,11 @@ public class CommerceTests : GameTest
 		Play(wheel, "wheel_games");
 		Until(() => wheel.chestKeys[0].activeSelf, "the key did not open the chest's slot");
 		Assert.Equal(100 - 4 * GameServer.MINIGAME_RUBIES, server.City.Rubies);
+		Until(() => wheel.MultiplayButton.activeSelf, "the wheel did not start again");
+		Press(wheel.MultiplayButton);
+		Wait("paymentDialog");
+		Host.Run(30);
+		Assert.DoesNotContain(requests, r => r.StartsWith("POST api/wheel_games/play_game 422"));
 		Assert.Empty(Host.Exceptions);
 	}
 
