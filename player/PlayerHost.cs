@@ -506,6 +506,8 @@ public static class PlayerHost
 		// chosen by their rows.
 		Host.Holds<LeaderBoardMightPage>(p => p.gameObject.AddComponent<HelpButtonManager>());
 		Host.Holds<LeaderBoardTypeListItem>(i => Sends(i.gameObject, "ClickItem", i));
+		// The type list's row template is a prefab of its own, out of the list.
+		Host.SavesPrefab(typeof(LeaderBoardTypeList), "itemTemplate");
 		Host.Holds<LeaderBoardResultsListItem>(i => Sends(i.gameObject, "ClickItem", i));
 		// The point event's tier chests (three), its donate button, and the donation's three rows
 		// (hidden, each count at 0) and button.

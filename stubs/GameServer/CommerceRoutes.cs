@@ -3,9 +3,10 @@
 // items of SHOP_ITEMS at their price. The store's part of a payment answers unpaid: the ruby
 // packages are listed, but a receipt is never verified ("false"). Each event runs with small data:
 // the first ruby mine bought for ever, a seven-day login calendar, the daily treasure's first claim
-// open, a countdown chest, a prize draw and a link game, a dummy-item event with one trade-in, a
-// leaderboard and a tournament, an offer, a server merge the player answers once, a point event, a
-// growth event, an offer event, two level-up chests, two daily tasks, a prize draw and a wheel paid
+// open, a countdown chest, a prize draw and a link game, a dummy-item event with one trade-in,
+// leaderboards (each type's figures of two players) and a tournament, an offer, a server merge
+// the player answers once, a point event, a growth event, an offer event, two level-up chests,
+// two daily tasks, a prize draw and a wheel paid
 // with tickets or rubies, and a troop arena: a ladder with one rival, three troop slots taken from
 // the city's units, fights while free fights last (the stronger troop wins), their reports, and a
 // point store. A refused request answers with an error status and a title.
@@ -864,9 +865,9 @@ namespace StandInServer
 
 		// ---- leaderboards ----
 
-		static Dictionary<string, object> Ranked(int id, string rank, string name, long change)
+		static Dictionary<string, object> Ranked(int id, string rank, string name, long change, string alliance = "Allies")
 		{
-			return new Dictionary<string, object> { { "id", id }, { "rank", rank }, { "name", name }, { "level", "5" }, { "alliance_name", "Allies" }, { "might_change", change }, { "realm_name", "Realm 1" } };
+			return new Dictionary<string, object> { { "id", id }, { "rank", rank }, { "name", name }, { "level", "5" }, { "alliance_name", alliance }, { "might_change", change }, { "realm_name", "Realm 1" } };
 		}
 
 		static Dictionary<string, object> Times()
@@ -874,11 +875,37 @@ namespace StandInServer
 			return new Dictionary<string, object> { { "start_time", Now() - 86400 }, { "end_time", Now() + 86400 }, { "last_update", 600 } };
 		}
 
+		// The leaderboards rank the champion (of the alliance "Allies") and the player by the type's
+		// figure: might gained, troops killed, exp and glory of this week and last week (all time:
+		// both: time_frame 2, 1, 3), keyed by LeaderBoardResponse's types; the might leaderboard (2)
+		// ranks their might (the player's from its city). Filtered by alliance (filter_by 2), an
+		// alliance's row adds up its members'.
+		static readonly Dictionary<string, long[][]> LEADERBOARD_WEEKS = new Dictionary<string, long[][]> {
+			{ "1", new[] { new long[] { 5000, 1200 }, new long[] { 4000, 300 } } },
+			{ "3", new[] { new long[] { 40, 90 }, new long[] { 10, 5 } } },
+			{ "4", new[] { new long[] { 2000, 2500 }, new long[] { 1000, 400 } } },
+			{ "5", new[] { new long[] { 300, 100 }, new long[] { 200, 50 } } },
+		};
+		const long CHAMPION_MIGHT = 5000;
+
 		Reply Leaderboard(Request request)
 		{
+			string type = request.Param("leaderboard_type") ?? string.Empty, frame = request.Param("time_frame");
+			long[][] weeks = null;
+			if (type != "2" && !LEADERBOARD_WEEKS.TryGetValue(type, out weeks)) return Refused("no such leaderboard");
+			long[] figures = type == "2" ? new[] { CHAMPION_MIGHT, PlayerMight() }
+				: frame == "2" ? weeks[0] : frame == "1" ? weeks[1] : new[] { weeks[0][0] + weeks[1][0], weeks[0][1] + weeks[1][1] };
+			string alliance;
+			lock (m_AllianceLock) alliance = InAlliance ? PlayersAlliance().Name : string.Empty;
+			var rows = new[] { new { id = 2, name = "Champion", alliance = "Allies", figure = figures[0] }, new { id = PLAYER_ID, name = "Player", alliance, figure = figures[1] } };
+			string self = "Player";
+			if (request.Param("filter_by") == "2") {
+				rows = rows.Where(r => r.alliance != string.Empty).GroupBy(r => r.alliance).Select(g => new { id = 0, name = g.Key, alliance = g.Key, figure = g.Sum(r => r.figure) }).ToArray();
+				self = alliance;
+			}
+			List<Dictionary<string, object>> list = rows.OrderByDescending(r => r.figure).Select((r, i) => Ranked(r.id, (i + 1).ToString(), r.name, r.figure, r.alliance)).ToList();
 			return Stamped(new Dictionary<string, object> { { "leaderboard", new Dictionary<string, object> {
-				{ "list", new[] { Ranked(2, "1", "Champion", 5000), Ranked(PLAYER_ID, "2", "Player", 1200) } },
-				{ "self", Ranked(PLAYER_ID, "2", "Player", 1200) },
+				{ "list", list }, { "self", list.Find(r => (string)r["name"] == self) },
 				{ "leaderboard_params", new Dictionary<string, object> { { "page", 1 }, { "total_page", 1 }, { "times", Times() } } },
 			} } });
 		}

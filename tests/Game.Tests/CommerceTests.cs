@@ -414,8 +414,9 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 62: the chrome's leaderboards open on the running tournament's ranking; the might
-	// leaderboard is chosen from the types; a past tournament is chosen from the results and shows
-	// its ranking. The glory entry shows its leaderboard types.
+	// leaderboard is chosen from the types (each row a type) and ranks the player by its might; back
+	// on the types, the troops killed leaderboard ranks the player first. A past tournament is chosen
+	// from the results and shows its ranking. The glory entry shows its leaderboard types.
 	[Fact]
 	public void LeaderboardsTournamentsAndGlory()
 	{
@@ -426,10 +427,13 @@ public class CommerceTests : GameTest
 		Assert.Equal("Might tournament", boards.tournamentSwapPanel.tournamentPanel.title.text);
 
 		Press(boards.tab.Navigation.GetButtonAt(0));
-		LeaderBoardTypeListItem might = null;
-		Until(() => (might = boards.leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().FirstOrDefault(i => i.type == LeaderBoardResponse.MIGHT_TYPE)) != null, "no might leaderboard");
-		Press(might);
-		Row<LeaderBoardListItem>(boards.leaderBoardTypeSwapPanel.mightPage.tableView, r => r.nameLabel.text == "Player");
+		LeaderBoardTypeSwapPanel types = boards.leaderBoardTypeSwapPanel;
+		Press(TypeRow(types, LeaderBoardResponse.MIGHT_TYPE));
+		Assert.All(types.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>(true), i => Assert.NotNull(i.type));
+		Assert.Equal(PrivetorUtilities.Utils.FormattedNumber(Player.might), Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player").gainLabel.text);
+		Press(types.mightPage.GoBackButton);
+		Press(TypeRow(types, LeaderBoardResponse.TROOP_KILLED_TYPE));
+		Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player" && r.numberLabel.text == "1");
 
 		Press(boards.tab.Navigation.GetButtonAt(2));
 		Press(Row<LeaderBoardResultsListItem>(boards.resultsSwapPanel.resultsList.tableView, r => r.description.text == "Past tournament"));
@@ -441,6 +445,14 @@ public class CommerceTests : GameTest
 		Wait("glory_leaderboard_dialog");
 		Until(() => Open<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Length > 0, "no glory leaderboards");
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The row of a leaderboard type on the types page.
+	LeaderBoardTypeListItem TypeRow(LeaderBoardTypeSwapPanel types, string type)
+	{
+		LeaderBoardTypeListItem row = null;
+		Until(() => (row = types.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().FirstOrDefault(i => i.type == type)) != null, "no leaderboard " + type);
+		return row;
 	}
 
 	// Job 63: the chrome's info bar lists the running events: an event's details open, and its
