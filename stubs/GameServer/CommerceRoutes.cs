@@ -547,7 +547,6 @@ namespace StandInServer
 				if (request.Path == root + "/score") return Stamped(new Dictionary<string, object> { { "player_score", m_PointScore }, { "realm_score", m_PointScore + POINT_REALM_OTHERS } });
 				if (request.Path != root + "/donate") return Refused("no such event");
 				int points = 0;
-				Dictionary<string, int> remain = new Dictionary<string, int>();
 				foreach (KeyValuePair<string, string> param in request.Params) {
 					if (!param.Key.StartsWith("donate[")) continue;
 					string item = param.Key.Substring(7).TrimEnd(']');
@@ -556,14 +555,14 @@ namespace StandInServer
 					if (!POINT_EVENT_ITEMS.TryGetValue(item, out each) || !int.TryParse(param.Value, out count) || count < 1) return Refused("nothing to donate");
 					if (held < count) return Refused("not enough items");
 					PlayerItems[item] = held - count;
-					remain[item] = held - count;
 					points += count * each;
 				}
 				if (points == 0) return Refused("nothing to donate");
 				for (int i = 0; i < POINT_TIERS.Length; i++)
 					if (m_PointScore < POINT_TIERS[i] && m_PointScore + points >= POINT_TIERS[i]) Add(PlayerItems, POINT_TIER_ITEMS[i], 1);
 				m_PointScore += points;
-				return Stamped(new Dictionary<string, object> { { "player_score", m_PointScore }, { "realm_score", m_PointScore + POINT_REALM_OTHERS }, { "score", points }, { "remain", remain } });
+				// What the player holds now, the tiers' rewards too.
+				return Stamped(new Dictionary<string, object> { { "player_score", m_PointScore }, { "realm_score", m_PointScore + POINT_REALM_OTHERS }, { "score", points }, { "remain", new Dictionary<string, int>(PlayerItems) } });
 			}
 		}
 

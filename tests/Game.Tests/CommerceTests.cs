@@ -356,7 +356,7 @@ public class CommerceTests : GameTest
 
 	// Job 59: the chrome's point event: its donation offers the food pack; nothing chosen, it can't
 	// be donated; the player's pack donated gives its points, which reach the first tier (its
-	// chest opens and its speed-up comes).
+	// chest opens and its speed-up comes, to the player's items too).
 	[Fact]
 	public void PointEventDonationReachesTheFirstTier()
 	{
@@ -372,6 +372,7 @@ public class CommerceTests : GameTest
 		Until(() => points.playerScore.text.Contains(GameServer.POINT_EVENT_ITEMS[GameServer.FOOD_ITEM].ToString()) && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 0, "the donation's points did not come");
 		Assert.True(points.yourRewardGroup.rewardScores[0].texOpen.gameObject.activeSelf);
 		Assert.Equal(1, server.PlayerItems[GameServer.SPEEDUP_5M]);
+		Assert.Equal(1, Player.GetItemQuantity(GameServer.SPEEDUP_5M));
 		Assert.Empty(Host.Exceptions);
 	}
 
