@@ -91,6 +91,8 @@ public class StoreKitListener : MonoBehaviour {
                }
            }
         }
+        // The beginner protection's offer waits for its product's price.
+        (ApplicationFacade.Instance.RetrieveProxy(BeginnerProtectionProxy.NAME) as BeginnerProtectionProxy).CheckBeginnerProtection();
         // The loading screen is hidden only when a caller is waiting for the list.
         if (payoutListCallback != null) {
             ApplicationFacade.Instance.MainContainer.screenLoading.Visible = false;

@@ -112,7 +112,8 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 50: the payment dialog lists the packages and pops the spend reward; then the chrome
+	// Job 50: the payment dialog lists the packages and pops the spend reward (and the beginner
+	// protection's offer, its product's price known); then the chrome
 	// shows the current offer, the beginner offer, which opens with its promotion at the store's
 	// price; buying it stays unpaid. The payment dialog's live-ops offer opens the offer tool with
 	// its own promotion.
@@ -123,8 +124,10 @@ public class CommerceTests : GameTest
 		Press(Chrome.header.buyRubiesButton);
 		Wait("paymentDialog");
 		Wait("blueLightDialog");
+		Wait("beginner_protection_dialog");
 		PressClose("blueLightDialog");
 		PressClose("paymentDialog");
+		PressClose("beginner_protection_dialog");
 		Until(() => Chrome.HasOfferToolIcon && Dialogs.OpenedDialogIdentifiers.Count == 0, "no offer on the chrome");
 		Chrome.SendMessage("ClickOfferTool");
 		Wait("beginner_offer_dialog");

@@ -285,26 +285,27 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #68: with the store's packages listed (the ruby button's payment dialog and its spend reward
-	// closed), the chrome's beginner protection entry offers the protection's extension; its
-	// purchase goes to the store with the protection's product and stays unpaid (the store cancels
-	// it). (The dialog's price and the chrome's icon stay empty: BeginnerProtectionProxy's check,
-	// which sets them, has no caller in the tree.)
+	// #68: the store's packages listed (by the ruby button's payment dialog) bring the beginner
+	// protection's check: its dialog offers the extension at the store's price (the chrome's icon
+	// stays hidden, as the chrome's addBeginnerProtectionIcon leaves it); the payment dialog and its
+	// spend reward closed, its purchase goes to the store with the protection's product and stays
+	// unpaid (the store cancels it).
 	[Fact]
 	public void TheProtectionsExtensionIsBoughtAndStaysUnpaid()
 	{
 		Host.Exceptions.Clear();
 		Press(Chrome.header.buyRubiesButton);
-		RunUntil(() => IsOpen("paymentDialog") && IsOpen("blueLightDialog") && ApplicationVO.payoutList != null);
+		RunUntil(() => IsOpen("paymentDialog") && IsOpen("blueLightDialog") && IsOpen("beginner_protection_dialog"));
 		PressClose("blueLightDialog");
 		PressClose("paymentDialog");
-		RunUntil(() => Dialogs.OpenedDialogIdentifiers.Count == 0);
-		Chrome.SendMessage("ClickBeginerProtection");
-		RunUntil(() => IsOpen("beginner_protection_dialog"));
+		RunUntil(() => Dialogs.OpenedDialogIdentifiers.SequenceEqual(new[] { "beginner_protection_dialog" }));
+		Assert.False(Chrome.beginnerProtectionGroup.activeInHierarchy);
+		BeginnerProtectionDialog protection = Shown<BeginnerProtectionDialog>();
+		Assert.Equal(StoreKitPayment.PRICE, protection.lblPrice.text);
 		string canceled = null;
 		Action<string> heard = e => canceled = e;
 		StoreKitManager.purchaseCanceledEvent += heard;
-		Press(Shown<BeginnerProtectionDialog>().btnPurchase.transform.parent);
+		Press(protection.btnPurchase.transform.parent);
 		RunUntil(() => canceled != null);
 		StoreKitManager.purchaseCanceledEvent -= heard;
 		Assert.Equal("unpaid", canceled);
