@@ -524,6 +524,12 @@ public class ApplicationProxy : Proxy
 			}
         }
 
+        // A player whose realm has been merged gets the merge's bonus (its pop-up).
+        if (ApplicationVO.hasMergeServer)
+        {
+            (Facade.RetrieveProxy(ServerMergeProxy.NAME) as ServerMergeProxy).GetServerMergeBonus();
+        }
+
         //world boss data
         WorldBossProxy.Instance.RequireBaseInfo(false, delegate (WorldBossActivityVO response) {
 			if (response.status) {

@@ -111,6 +111,7 @@ namespace StandInServer
 		readonly List<int> m_LevelUpChests = new List<int> { 1, 0 };
 		readonly List<string> m_DailyTasksClaimed = new List<string>();
 		bool? m_MergeAgreed;
+		bool m_MergeBonusShown;
 		// The day-two retention reward, open from the first day after the install to the third.
 		public const string RETENTION = "nday_retention_2";
 		public const int RETENTION_FOOD = 2;
@@ -153,6 +154,7 @@ namespace StandInServer
 				player["installed_timestamp"] = INSTALLED_AT;
 			});
 			PostLoginParts.Add(EventsAtLogin);
+			AddToStartAnswer("api/login", login => login["hasMergeServer"] = MergeBonusWaits);
 			ActivitiesParts.Add(result => {
 				result["point_event"] = PointEventInfo();
 				lock (m_CommerceLock) result["purchase_event"] = OfferEvent();
@@ -1049,11 +1051,17 @@ namespace StandInServer
 			return new Dictionary<string, object> { { "items", new[] { new Dictionary<string, object> { { "item", FOOD_ITEM }, { "count", 2 } } } } };
 		}
 
-		// The merge's rewards wait for the player's agreement.
+		// The merge's rewards wait for the player's agreement; the login tells of them (hasMergeServer)
+		// until they have been shown once.
+		bool MergeBonusWaits { get { lock (m_CommerceLock) return m_MergeAgreed == true && !m_MergeBonusShown; } }
+
 		Reply MergeRewards(Request request)
 		{
-			lock (m_CommerceLock)
-				return Stamped(new Dictionary<string, object> { { "result", m_MergeAgreed == true }, { "new_realm_name", "Realm 2" }, { "rewards", MergeRewards() } });
+			lock (m_CommerceLock) {
+				bool waits = MergeBonusWaits;
+				m_MergeBonusShown |= waits;
+				return Stamped(new Dictionary<string, object> { { "result", waits }, { "new_realm_name", "Realm 2" }, { "rewards", MergeRewards() } });
+			}
 		}
 
 		// The player answers the merge once; agreeing moves them to the new realm.

@@ -486,10 +486,37 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 69: the info bar's server merge leads to the merge dialog; the player disagrees, and the
-	// server keeps the answer: agreeing afterwards is refused.
+	// Job 69: the info bar's server merge leads to the merge dialog; the player agrees (and
+	// confirms), and the game starts again, with the merge's bonus pop-up: it shows the merge's
+	// reward (the food packs, which the player holds), and its button claims it. The server keeps
+	// the answer: disagreeing afterwards is refused.
 	[Fact]
 	public void ServerMergeIsAnsweredOnce()
+	{
+		Press(OpenMerge().transform.Find("AgreeButton"));
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Until(() => Requested("POST api/merge_servers/agree.json 200") && (MainContainer.Instance == null || !PlayerHost.CityViewUp()), "the game did not start again");
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the city did not come again");
+		Until(() => Requested("GET api/merge_servers/rewards.json 200") && Requested("GET api/activities 200"), "the merge's bonus was not asked");
+		for (int i = 0; i < 10 && !IsOpen("ServerMerged_POPUP"); i++)
+		{
+			Host.Run(30);
+			foreach (string other in Dialogs.OpenedDialogIdentifiers.Where(id => id != "ServerMerged_POPUP").ToList())
+				PressClose(other);
+		}
+		ServerMergedPopup bonus = Open<ServerMergedPopup>();
+		Row<ShopItemDetailsDoubleItem>(bonus.tbvBonus, r => r.leftItem.lblnum.text == "x2");
+		Assert.Equal(3, Player.GetItemQuantity(GameServer.FOOD_ITEM));
+		Press(bonus.btnOK);
+		Until(() => !IsOpen("ServerMerged_POPUP"), "the bonus was not claimed");
+
+		Press(OpenMerge().transform.Find("DisagreeButton"));
+		Until(() => Requested("POST api/merge_servers/disagree.json 422"), "a second answer was not refused");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The merge dialog, opened from the info bar's server merge event, its players listed.
+	ServerMergeDialog OpenMerge()
 	{
 		Chrome.SendMessage("OpenOfferDialog");
 		Wait("infoBarDlg");
@@ -497,19 +524,7 @@ public class CommerceTests : GameTest
 		Wait("ServerMerge_DLG");
 		ServerMergeDialog merge = Open<ServerMergeDialog>();
 		Until(() => merge.userTable.DataCount == 1, "the merge's players are not listed");
-		Press(merge.transform.Find("DisagreeButton"));
-		Until(() => Requested("POST api/merge_servers/disagree.json 200") && !IsOpen("ServerMerge_DLG"), "the merge was not declined");
-
-		Chrome.SendMessage("OpenOfferDialog");
-		Wait("infoBarDlg");
-		Press(Row<InfoBarEventItem>(Open<InfoBarDialog>().eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.SERVER_MERGE).btnGoTo);
-		Wait("ServerMerge_DLG");
-		merge = Open<ServerMergeDialog>();
-		Until(() => merge.userTable.DataCount == 1, "the merge's players are not listed");
-		Press(merge.transform.Find("AgreeButton"));
-		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
-		Until(() => Requested("POST api/merge_servers/agree.json 422"), "a second answer was not refused");
-		Assert.Empty(Host.Exceptions);
+		return merge;
 	}
 
 	// Job 26: the chrome's troop arena lists the rival to fight; a battle without a general set
