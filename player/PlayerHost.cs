@@ -504,6 +504,8 @@ public static class PlayerHost
 		// wheel's chest has three key slots.
 		Host.Holds<MinigameDialog>(d => { Children<MinigameItem>(d.itemG.transform, "Item", 9); d.gameObject.AddComponent<MinigameAnimation>(); });
 		Host.Saves(typeof(WheelGame), "chestKeys", 3);
+		// The item details' claim button (a chest's, a multiplay's prizes).
+		Host.Holds<ShopItemDetails>(d => Sends(d.gameObject, "UseItem", d.useButton));
 		// The link game's eight boxes, Item0 to Item7, its animation, and its main button (play, then
 		// open all).
 		Host.Holds<LinkGameDialog>(d => { Children<LinkGameItem>(d.transform, "Item", 8, 0); d.gameObject.AddComponent<LinkgameAnimation>(); Sends(d.gameObject, "ShowAllLinkGameReward", d.transform.Find("PlayButton")); });
@@ -515,6 +517,8 @@ public static class PlayerHost
 		// chosen by their rows.
 		Host.Holds<LeaderBoardMightPage>(p => p.gameObject.AddComponent<HelpButtonManager>());
 		Host.Holds<LeaderBoardTypeListItem>(i => Sends(i.gameObject, "ClickItem", i));
+		// The type list's row template is a prefab of its own, out of the list.
+		Host.SavesPrefab(typeof(LeaderBoardTypeList), "itemTemplate");
 		Host.Holds<LeaderBoardResultsListItem>(i => Sends(i.gameObject, "ClickItem", i));
 		// The point event's tier chests (three), its donate button, and the donation's three rows
 		// (hidden, each count at 0) and button.
@@ -559,6 +563,8 @@ public static class PlayerHost
 		Host.Holds<InfoBarEventItem>(r => Sends(r.gameObject, "OpenDetails", r.btnMore, "Goto", r.btnGoTo));
 		Host.Holds<InfoBarVersionItem>(r => Sends(r.gameObject, "OpenDetails", r.btnDetail));
 		Host.Holds<ServerMergeDialog>(d => Sends(d.gameObject, "JoinNewRealm", d.transform.Find("AgreeButton"), "DonnotJoinNewRealm", d.transform.Find("DisagreeButton")));
+		// The merge's bonus pop-up's button.
+		Host.Holds<ServerMergedPopup>(p => Sends(p.gameObject, "OnLoginOK", p.btnOK));
 		// The troop arena's rival rows (battle), history rows (the report) and store rows (buy).
 		Host.Holds<ArenaFightListItem>(i => Sends(i.gameObject, "ClickBattleButtonHandler", i.battleButton));
 		Host.Holds<ArenaHistoryItem>(i => Sends(i.gameObject, "OnClicked", i));

@@ -112,7 +112,8 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 50: the payment dialog lists the packages and pops the spend reward; then the chrome
+	// Job 50: the payment dialog lists the packages and pops the spend reward (and the beginner
+	// protection's offer, its product's price known); then the chrome
 	// shows the current offer, the beginner offer, which opens with its promotion at the store's
 	// price; buying it stays unpaid. The payment dialog's live-ops offer opens the offer tool with
 	// its own promotion.
@@ -123,8 +124,10 @@ public class CommerceTests : GameTest
 		Press(Chrome.header.buyRubiesButton);
 		Wait("paymentDialog");
 		Wait("blueLightDialog");
+		Wait("beginner_protection_dialog");
 		PressClose("blueLightDialog");
 		PressClose("paymentDialog");
+		PressClose("beginner_protection_dialog");
 		Until(() => Chrome.HasOfferToolIcon && Dialogs.OpenedDialogIdentifiers.Count == 0, "no offer on the chrome");
 		Chrome.SendMessage("ClickOfferTool");
 		Wait("beginner_offer_dialog");
@@ -261,9 +264,9 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 58: the chrome's prize draw: a play (the player holds no ticket: for its rubies) turns
-	// the prizes over; the slot picked shows the prize won (a food pack), which the player gets. A
-	// multiplay's ten prizes come in the reward chest. Without rubies or tickets left, the server
-	// refuses a play.
+	// the prizes over; the slot picked shows the prize won (a food pack), which the player gets, and
+	// the header shows the rubies left. A multiplay's ten prizes come in the reward chest (it has
+	// no close button), claimed by its button.
 	[Fact]
 	public void PrizeDrawPlaysForRubiesAndGivesItsPrizes()
 	{
@@ -274,18 +277,17 @@ public class CommerceTests : GameTest
 		MinigameItem picked = Play(draw, "mini_games");
 		Until(() => picked.Manifest.item.name == GameServer.FOOD_ITEM && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the prize was not won");
 		Assert.Equal(100 - GameServer.MINIGAME_RUBIES, server.City.Rubies);
+		Assert.Equal((100 - GameServer.MINIGAME_RUBIES).ToString(), Chrome.header.buyRubiesButton.Balance);
 
 		Until(() => draw.MultiplayButton.activeSelf, "the draw did not start again");
 		Press(draw.MultiplayButton);
 		Wait("shopItemDetailsBoxAnim");
 		Assert.Equal(0, server.City.Rubies);
-		PressClose("shopItemDetailsBoxAnim");
-		Until(() => draw.PlayButton.activeSelf, "the draw did not start again");
-		int food = Player.GetItemQuantity(GameServer.FOOD_ITEM);
-		Press(draw.PlayButton);
-		Until(() => Requested("POST api/mini_games/play_game 422"), "a play without rubies was not refused");
-		Host.Run(30);
-		Assert.Equal(food, Player.GetItemQuantity(GameServer.FOOD_ITEM));
+		ShopItemDetails chest = Open<ShopItemDetails>();
+		Assert.False(UnityEngine.Object.FindObjectsOfType<BasicDialog>().First(d => d.ID == "shopItemDetailsBoxAnim").CloseButton.activeInHierarchy);
+		Press(chest.useButton);
+		Until(() => !IsOpen("shopItemDetailsBoxAnim") && draw.PlayButton.activeSelf, "the chest was not claimed");
+		Assert.Equal("0", Chrome.header.buyRubiesButton.Balance);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -302,7 +304,8 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 58: the chrome's wheel: each play gives the prize its turn stops at, shown in the reward
-	// pop-up; the fourth, a key, opens the chest's first key slot.
+	// pop-up; the fourth, a key, opens the chest's first key slot. A multiplay that the rubies left
+	// don't pay for leads to the payment list instead.
 	[Fact]
 	public void WheelGivesItsPrizesAndAKeyOpensAChestSlot()
 	{
@@ -322,6 +325,11 @@ public class CommerceTests : GameTest
 		Play(wheel, "wheel_games");
 		Until(() => wheel.chestKeys[0].activeSelf, "the key did not open the chest's slot");
 		Assert.Equal(100 - 4 * GameServer.MINIGAME_RUBIES, server.City.Rubies);
+		Until(() => wheel.MultiplayButton.activeSelf, "the wheel did not start again");
+		Press(wheel.MultiplayButton);
+		Wait("paymentDialog");
+		Host.Run(30);
+		Assert.DoesNotContain(requests, r => r.StartsWith("POST api/wheel_games/play_game 422"));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -351,7 +359,7 @@ public class CommerceTests : GameTest
 
 	// Job 59: the chrome's point event: its donation offers the food pack; nothing chosen, it can't
 	// be donated; the player's pack donated gives its points, which reach the first tier (its
-	// chest opens and its speed-up comes).
+	// chest opens and its speed-up comes, to the player's items too).
 	[Fact]
 	public void PointEventDonationReachesTheFirstTier()
 	{
@@ -367,6 +375,7 @@ public class CommerceTests : GameTest
 		Until(() => points.playerScore.text.Contains(GameServer.POINT_EVENT_ITEMS[GameServer.FOOD_ITEM].ToString()) && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 0, "the donation's points did not come");
 		Assert.True(points.yourRewardGroup.rewardScores[0].texOpen.gameObject.activeSelf);
 		Assert.Equal(1, server.PlayerItems[GameServer.SPEEDUP_5M]);
+		Assert.Equal(1, Player.GetItemQuantity(GameServer.SPEEDUP_5M));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -409,8 +418,9 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 62: the chrome's leaderboards open on the running tournament's ranking; the might
-	// leaderboard is chosen from the types; a past tournament is chosen from the results and shows
-	// its ranking. The glory entry shows its leaderboard types.
+	// leaderboard is chosen from the types (each row a type) and ranks the player by its might; back
+	// on the types, the troops killed leaderboard ranks the player first. A past tournament is chosen
+	// from the results and shows its ranking. The glory entry shows its leaderboard types.
 	[Fact]
 	public void LeaderboardsTournamentsAndGlory()
 	{
@@ -421,10 +431,13 @@ public class CommerceTests : GameTest
 		Assert.Equal("Might tournament", boards.tournamentSwapPanel.tournamentPanel.title.text);
 
 		Press(boards.tab.Navigation.GetButtonAt(0));
-		LeaderBoardTypeListItem might = null;
-		Until(() => (might = boards.leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().FirstOrDefault(i => i.type == LeaderBoardResponse.MIGHT_TYPE)) != null, "no might leaderboard");
-		Press(might);
-		Row<LeaderBoardListItem>(boards.leaderBoardTypeSwapPanel.mightPage.tableView, r => r.nameLabel.text == "Player");
+		LeaderBoardTypeSwapPanel types = boards.leaderBoardTypeSwapPanel;
+		Press(TypeRow(types, LeaderBoardResponse.MIGHT_TYPE));
+		Assert.All(types.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>(true), i => Assert.NotNull(i.type));
+		Assert.Equal(PrivetorUtilities.Utils.FormattedNumber(Player.might), Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player").gainLabel.text);
+		Press(types.mightPage.GoBackButton);
+		Press(TypeRow(types, LeaderBoardResponse.TROOP_KILLED_TYPE));
+		Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player" && r.numberLabel.text == "1");
 
 		Press(boards.tab.Navigation.GetButtonAt(2));
 		Press(Row<LeaderBoardResultsListItem>(boards.resultsSwapPanel.resultsList.tableView, r => r.description.text == "Past tournament"));
@@ -436,6 +449,14 @@ public class CommerceTests : GameTest
 		Wait("glory_leaderboard_dialog");
 		Until(() => Open<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Length > 0, "no glory leaderboards");
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The row of a leaderboard type on the types page.
+	LeaderBoardTypeListItem TypeRow(LeaderBoardTypeSwapPanel types, string type)
+	{
+		LeaderBoardTypeListItem row = null;
+		Until(() => (row = types.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().FirstOrDefault(i => i.type == type)) != null, "no leaderboard " + type);
+		return row;
 	}
 
 	// Job 63: the chrome's info bar lists the running events: an event's details open, and its
@@ -465,10 +486,37 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 69: the info bar's server merge leads to the merge dialog; the player disagrees, and the
-	// server keeps the answer: agreeing afterwards is refused.
+	// Job 69: the info bar's server merge leads to the merge dialog; the player agrees (and
+	// confirms), and the game starts again, with the merge's bonus pop-up: it shows the merge's
+	// reward (the food packs, which the player holds), and its button claims it. The server keeps
+	// the answer: disagreeing afterwards is refused.
 	[Fact]
 	public void ServerMergeIsAnsweredOnce()
+	{
+		Press(OpenMerge().transform.Find("AgreeButton"));
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Until(() => Requested("POST api/merge_servers/agree.json 200") && (MainContainer.Instance == null || !PlayerHost.CityViewUp()), "the game did not start again");
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the city did not come again");
+		Until(() => Requested("GET api/merge_servers/rewards.json 200") && Requested("GET api/activities 200"), "the merge's bonus was not asked");
+		for (int i = 0; i < 10 && !IsOpen("ServerMerged_POPUP"); i++)
+		{
+			Host.Run(30);
+			foreach (string other in Dialogs.OpenedDialogIdentifiers.Where(id => id != "ServerMerged_POPUP").ToList())
+				PressClose(other);
+		}
+		ServerMergedPopup bonus = Open<ServerMergedPopup>();
+		Row<ShopItemDetailsDoubleItem>(bonus.tbvBonus, r => r.leftItem.lblnum.text == "x2");
+		Assert.Equal(3, Player.GetItemQuantity(GameServer.FOOD_ITEM));
+		Press(bonus.btnOK);
+		Until(() => !IsOpen("ServerMerged_POPUP"), "the bonus was not claimed");
+
+		Press(OpenMerge().transform.Find("DisagreeButton"));
+		Until(() => Requested("POST api/merge_servers/disagree.json 422"), "a second answer was not refused");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The merge dialog, opened from the info bar's server merge event, its players listed.
+	ServerMergeDialog OpenMerge()
 	{
 		Chrome.SendMessage("OpenOfferDialog");
 		Wait("infoBarDlg");
@@ -476,19 +524,7 @@ public class CommerceTests : GameTest
 		Wait("ServerMerge_DLG");
 		ServerMergeDialog merge = Open<ServerMergeDialog>();
 		Until(() => merge.userTable.DataCount == 1, "the merge's players are not listed");
-		Press(merge.transform.Find("DisagreeButton"));
-		Until(() => Requested("POST api/merge_servers/disagree.json 200") && !IsOpen("ServerMerge_DLG"), "the merge was not declined");
-
-		Chrome.SendMessage("OpenOfferDialog");
-		Wait("infoBarDlg");
-		Press(Row<InfoBarEventItem>(Open<InfoBarDialog>().eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.SERVER_MERGE).btnGoTo);
-		Wait("ServerMerge_DLG");
-		merge = Open<ServerMergeDialog>();
-		Until(() => merge.userTable.DataCount == 1, "the merge's players are not listed");
-		Press(merge.transform.Find("AgreeButton"));
-		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
-		Until(() => Requested("POST api/merge_servers/agree.json 422"), "a second answer was not refused");
-		Assert.Empty(Host.Exceptions);
+		return merge;
 	}
 
 	// The troop rows of an open battle report: the troops fought and survived.
