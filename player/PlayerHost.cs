@@ -191,6 +191,15 @@ public static class PlayerHost
 
 	static void Dragon()
 	{
+		// The loading page between the city and a dragon's scenes (the keep, the arena's fight).
+		Host.RegisterPrefab("Prefabs/MainScene/InterloadingPage", typeof(InterLoadingPage));
+		// A keep's scene ("scn_<dragon>dk", "_low" on low-spec settings) holds its camera, "_camera".
+		foreach (string dragon in DragonConstants.DRAGONS) foreach (string low in new[] { "", "_low" }) Host.RegisterScene("scn_" + DragonConstants.DragonType2SceneShorthand(dragon) + low, typeof(DragonKeepCamera));
+		Host.Holds<DragonKeepCamera>(c => c.name = GIGDragonKeep.DragonKeepScene.CameraName);
+		// The keep's chrome shows a dragon's two actions (its breath and its roar).
+		Host.Saves(typeof(DragonKeepRight), "actionItems", 2);
+		// The keep chrome's close button leaves the keep for the city.
+		Host.Holds<DragonDialog>(d => Sends(d.gameObject, "OnClickClose", d.CloseButton));
 		// The keep's rename, enter-the-keep and training buttons.
 		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
 		// A food row's buttons feed, buy, fold it open and go for more.
@@ -236,6 +245,12 @@ public static class PlayerHost
 		Host.Holds<DragonArenaFightListItem>(i => Sends(i.gameObject, "OnBattle", i.sprBattle));
 		Host.Holds<DragonBattleFormationPage>(p => Sends(p.gameObject, "Save", p.btnSave.transform));
 		Host.Holds<DragonBattleResponseDialog>(d => Sends(d.gameObject, "OnReplay", d.btnReplay.transform, "OnNext", d.lblNext.transform.parent));
+		// A dragon of the arena's fight (its model "<dragon>_<age>_lod1") holds its animation's callback;
+		// its attack reaches the target halfway and ends the skill.
+		foreach (string dragon in DragonConstants.DRAGONS) foreach (string age in new[] { "_baby", "_adult" }) Host.RegisterPrefab(dragon.ToLower() + age + "_lod1", typeof(DragonAnimCallback));
+		Host.Holds<DragonAnimCallback>(c => Clips(c.GetComponent<Animation>(), 0.5f, "OnSkillToTarget", "attack_1").AddEvent(new AnimationEvent { time = 1f, functionName = "OnSkillEnd" }));
+		// The fight result's win or lose banner plays its clip, which ends by telling the banner.
+		Host.Holds<DragonBattleResponseDialog>(d => { foreach (ArenaFightAnimation a in new[] { d.winAnim, d.loseAnim }) a.GetComponent<Animation>().clip = Clips(a.GetComponent<Animation>(), 1f, "AnimationComplete", "result"); });
 		foreach (string slots in new[] { "texDragons", "texFormationSlots", "texDragonLvBgs", "lblDragonLvs" }) Host.Saves(typeof(DragonArenaFightListPage), slots, 6);
 		Host.Saves(typeof(DragonArenaFightListItem), "dragonList", 6);
 		Host.Saves(typeof(DragonBattleFormationPage), "slots", 6);

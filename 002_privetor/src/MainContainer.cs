@@ -97,6 +97,9 @@ public class MainContainer : MonoBehaviour
     void Start()
     {
         ApplicationFacade.Instance.SendNotification("startup", this);
+        // The game's mode state machine (the city, a dragon keep, the dragon arena's fights), on
+        // this start's facade; its root mediator plays the arena's fights.
+        SyveNia.GIGRoot.Instance.Init();
         serverDay = ServerDay();
         RegisterSocketObserve();
         InvokeRepeating("HeartBeat", HeartBeatInterval, HeartBeatInterval);
@@ -226,12 +229,18 @@ public class MainContainer : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaving the main scene: the chrome and the UI camera are hidden.
+    /// Leaving the main scene: the chrome and the UI camera are hidden, and the city's dragons,
+    /// which go with the scene, give up their mediators (the dragon keep's scene registers its own
+    /// under the dragon's type; the city registers them again when it is rebuilt).
     /// </summary>
     public void UnloadMainScene()
     {
         mainchrome.gameObject.SetActive(false);
         cam.gameObject.SetActive(false);
+        foreach (GreatDragon dragon in CityProxy.GetInstance().City.Dragons)
+        {
+            ApplicationFacade.Instance.RemoveMediator(dragon.type);
+        }
     }
 
     /// <summary>

@@ -230,6 +230,9 @@ namespace StandInServer
 			diff.store.Add(new ManifestItem { name = DRAGON_UPGRADE_ITEM, icon = DRAGON_UPGRADE_ITEM.ToLower(), type = "Items::Types::DragonUpgrade", player_level = 1, visible = true });
 			diff.store.Add(new ManifestItem { name = WATER_DRAGON_EGG, icon = "waterdragonegg", type = "Items::Types::DragonEgg", player_level = 1, usable = true, visible = true,
 				ext_args = new ItemArgs { dragon_type = "WaterDragon" } });
+			// The keep's actions of the player's dragons: each one's breath and roar.
+			foreach (string action in new[] { "BreatheFire", "DragonRoar", "SpitWater", "WaterDragonRoar" })
+				diff.store.Add(new ManifestItem { name = action, icon = action.ToLower(), type = "Items::Types::DragonAction", price = 10, player_level = 1, buyable = true, usable = true, visible = true });
 		}
 
 		// The experience a dragon gains within the level below to reach a level.
@@ -750,7 +753,10 @@ namespace StandInServer
 				}
 				var rounds = new List<object>();
 				Func<bool, bool> alive = player => life.Any(kv => (kv.Key < 6) == player && kv.Value > 0);
+				// A round's forced statuses are the lives it starts with; a hit's numerica is the change
+				// to its target's life, and a fall is the target's dragon status change (type 1).
 				for (int round = 1; round <= 10 && alive(true) && alive(false); round++) {
+					var status = life.Select(kv => new Dictionary<string, object> { { "slot", kv.Key }, { "life", kv.Value }, { "max_life", ((Dictionary<string, object>)dragons.First(d => (int)d["slot"] == kv.Key))["life"] }, { "power", 0 } }).ToList();
 					var turns = new List<object>();
 					foreach (int source in life.Keys.OrderBy(k => k).ToList()) {
 						if (life[source] <= 0) continue;
@@ -759,10 +765,10 @@ namespace StandInServer
 						int damage = Math.Min(attack[source], life[target]);
 						life[target] -= damage;
 						turns.Add(new Dictionary<string, object> { { "type", 0 }, { "skill_id", 0 }, { "source", source },
-							{ "defend_list", new[] { new Dictionary<string, object> { { "target", target }, { "numerica", damage } } } } });
+							{ "defend_list", new[] { new Dictionary<string, object> { { "target", target }, { "numerica", -damage },
+								{ "after_attack_list", life[target] > 0 ? new object[0] : new[] { new Dictionary<string, object> { { "target", target }, { "type", 1 }, { "args", "" }, { "status", 1 } } } } } } } });
 					}
-					rounds.Add(new Dictionary<string, object> { { "round", round }, { "turn_list", turns },
-						{ "force_status_list", life.Select(kv => new Dictionary<string, object> { { "slot", kv.Key }, { "life", kv.Value }, { "max_life", ((Dictionary<string, object>)dragons.First(d => (int)d["slot"] == kv.Key))["life"] }, { "power", 0 } }).ToList() } });
+					rounds.Add(new Dictionary<string, object> { { "round", round }, { "turn_list", turns }, { "force_status_list", status } });
 				}
 				bool win = alive(true) && !alive(false);
 				// The player's dragons that fought take skill experience.

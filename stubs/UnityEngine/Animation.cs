@@ -176,8 +176,8 @@ namespace UnityEngine {
 		public int nameHash { get { return m_Name; } }
 	}
 
-	// Mecanim animator: keeps its parameters and the state asked for; a trigger plays the clip of its
-	// name held by the object's legacy animation.
+	// Mecanim animator: keeps its parameters and the state asked for; a trigger, or a state played,
+	// plays the clip of its name held by the object's legacy animation.
 	public class Animator : Behaviour {
 		readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
 		int m_State;
@@ -194,15 +194,21 @@ namespace UnityEngine {
 		public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
 		public int GetInteger(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is int ? (int)v : 0; }
 		public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
-		// A trigger plays the clip of that name which the object's legacy animation holds (what the
-		// controller's state would play, with its events), when it holds one.
 		public void SetTrigger(string name) {
 			m_Params[StringToHash(name)] = true;
+			PlayClip(name);
+		}
+		public void ResetTrigger(string name) { m_Params[StringToHash(name)] = false; }
+		public void Play(string stateName) {
+			m_State = StringToHash(stateName);
+			PlayClip(stateName);
+		}
+		// Plays the clip of that name which the object's legacy animation holds (what the
+		// controller's state would play, with its events), when it holds one.
+		void PlayClip(string name) {
 			Animation clips = gameObject.FindComponent(typeof(Animation)) as Animation;
 			if (clips != null && clips.Holds(name)) clips.Play(name);
 		}
-		public void ResetTrigger(string name) { m_Params[StringToHash(name)] = false; }
-		public void Play(string stateName) { m_State = StringToHash(stateName); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_Name = m_State }; }
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.dll): Resources (assets read from a folder set by the
 // host), TextAsset, AssetBundle and ResourceRequest. Prefabs are not written: a GameObject (or a
-// component of one) asked for comes back from a blank placeholder prefab named after the path.
+// component of one) asked for comes back from a blank placeholder prefab named after the path, and an
+// animator controller as a blank one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,7 +26,8 @@ namespace UnityEngine {
 	}
 
 	// Reads <Host.ResourcesFolder>/<path> + .txt|.json|.bytes|.xml|.csv as a TextAsset and
-	// + .png|.jpg|.jpeg as a Texture2D; a loaded asset is kept until unloaded.
+	// + .png|.jpg|.jpeg as a Texture2D (an animator controller asked for is a blank one); a loaded
+	// asset is kept until unloaded.
 	public static class Resources {
 		static readonly string[] s_TextExt = { ".txt", ".json", ".bytes", ".xml", ".csv" };
 		static readonly string[] s_ImageExt = { ".png", ".jpg", ".jpeg" };
@@ -51,6 +53,7 @@ namespace UnityEngine {
 							tex.LoadImage(File.ReadAllBytes(file + ext));
 							return tex;
 						});
+			if (type == typeof(RuntimeAnimatorController)) return Cached("controller:" + path, () => new RuntimeAnimatorController { name = name });
 			if (type.IsAssignableFrom(typeof(GameObject))) return Cached("prefab:" + path, () => PlaceholderPrefab(path));
 			if (typeof(Component).IsAssignableFrom(type))
 				return ((GameObject)Cached("prefab:" + path, () => PlaceholderPrefab(path))).GetComponent(type);

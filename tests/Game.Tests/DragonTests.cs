@@ -73,7 +73,7 @@ public class DragonTests : GameTest
 	}
 
 	[Fact]
-	public void KeepFeedsTwoFoodsLevelsUpUpgradesASkillDressesTheDragonAndChangesItsForm()
+	public void KeepFeedsTwoFoodsLevelsUpUpgradesASkillDressesTheDragonChangesItsFormAndItsSceneIsEnteredAndLeft()
 	{
 		Tap("DragonKeep");
 		DragonKeepDialogX keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
@@ -120,6 +120,26 @@ public class DragonTests : GameTest
 		Press(pack.equipedArmor.btnEquip);
 		Until(() => string.IsNullOrEmpty(Dragon("GreatDragon").Helmet.id), "the helmet stays on");
 		PressClose("dragonArmorPack");
+
+		// The keep's scene, entered from the keep: the dragon in it and the keep's chrome; the
+		// chrome's close leads back to the city, where the dragon stands again.
+		Tap("DragonKeep");
+		Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnEnterDragonKeep);
+		DragonDialog keepChrome = MainContainer.Instance.dragonKeepChrome;
+		Until(() => SyveNia.GIGRoot.Instance.Fsm.GetCurrentState() is GIGDragonKeep.DragonKeepState && keepChrome.gameObject.activeInHierarchy, "no keep scene");
+		Assert.Equal("feed", KeptDragon().scene);
+		Assert.True(KeptDragon().DragonGo.activeInHierarchy);
+		Press(keepChrome.CloseButton.transform);
+		Until(PlayerHost.CityViewUp, "no city again");
+		Assert.False(keepChrome.gameObject.activeInHierarchy);
+		Assert.Equal("city", KeptDragon().scene);
+		Assert.True(KeptDragon().DragonGo.activeInHierarchy);
+	}
+
+	// The great dragon's model, where its mediator (the city's or the keep scene's) placed it.
+	static Dragon KeptDragon()
+	{
+		return (Facade.RetrieveMediator("GreatDragon") as DragonMediator).Dragon;
 	}
 
 	// ---- eggs (#22) and the island (#23) ----
@@ -186,7 +206,7 @@ public class DragonTests : GameTest
 	// ---- the dragon arena (#25) ----
 
 	[Fact]
-	public void ArenaIsEnteredItsFormationChangedAFightFoughtAndItsRanksAndRewardsShown()
+	public void ArenaIsEnteredItsFormationChangedAFightReplayedAnotherFoughtWithoutItAndItsRanksAndRewardsShown()
 	{
 		Chrome.SendMessage("OpenDragonArenaDialog");
 		DragonArenaDialog arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
@@ -205,11 +225,28 @@ public class DragonTests : GameTest
 		Press(formation.btnSave.transform);
 		Until(() => server.DragonFormation == ",,1,,," && !IsOpen("DRAGON_BATTLEFOMATION_DIALOG"), "no formation saved: " + server.DragonFormation);
 
-		// A fight without its animation: the result shows, the arena counts it.
+		// A fight with its replay: the arena's scene shows the dragons of both sides and plays the
+		// rounds, where the opponent's two dragons fall and the great dragon is hit; then the
+		// result, whose next leads back to the city and the fight list.
+		Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
+		Until(() => SyveNia.GIGRoot.Instance.Fsm.GetCurrentState() is JalroVo.DragonPvPState, "no replay");
+		DragonArenaPvpDialog hud = Open<DragonArenaPvpDialog>("DRAGON_ARENA_PVP_DIALOG");
+		Assert.Equal(new[] { "GreatDragon", "GreatDragon", "WaterDragon" }, hud.GetComponentsInChildren<DragonStatus>().Select(d => d.lblDragonName.text).OrderBy(n => n));
+		DragonBattleResponseDialog replayed = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		DragonStatus standing = hud.GetComponentsInChildren<DragonStatus>().Single();
+		Assert.True(standing.lblDragonName.text == "GreatDragon" && standing.sprLife.transform.localScale.x < 1f);
+		Assert.Equal("2", replayed.lblMatchLeftValue.text);
+		Until(() => replayed.dialogBody.activeInHierarchy, "the result's body stays hidden");
+		Press(replayed.lblNext.transform.parent);
+		arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
+		fights = arena.fightlistPage;
+		Until(() => PlayerHost.CityViewUp() && fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "not back in the fight list");
+
+		// A fight without its animation: the result shows at once.
 		Press(fights.CbxSkipFight);
 		Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
 		DragonBattleResponseDialog result = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
-		Assert.Equal("2", result.lblMatchLeftValue.text);
+		Assert.Equal("1", result.lblMatchLeftValue.text);
 
 		// The ranks and the rewards.
 		PressClose(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);

@@ -12,7 +12,7 @@ namespace SyveNia
     {
         public const string NAME = "GIGRootMediator";
 
-        public GIGRootMediator()
+        public GIGRootMediator() : base(NAME)
         {
         }
 
