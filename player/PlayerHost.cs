@@ -258,8 +258,6 @@ public static class PlayerHost
 		// its attack reaches the target halfway and ends the skill.
 		foreach (string dragon in DragonConstants.DRAGONS) foreach (string age in new[] { "_baby", "_adult" }) Host.RegisterPrefab(dragon.ToLower() + age + "_lod1", typeof(DragonAnimCallback));
 		Host.Holds<DragonAnimCallback>(c => Clips(c.GetComponent<Animation>(), 0.5f, "OnSkillToTarget", "attack_1").AddEvent(new AnimationEvent { time = 1f, functionName = "OnSkillEnd" }));
-		// The fight result's win or lose banner plays its clip, which ends by telling the banner.
-		Host.Holds<DragonBattleResponseDialog>(d => { foreach (ArenaFightAnimation a in new[] { d.winAnim, d.loseAnim }) a.GetComponent<Animation>().clip = Clips(a.GetComponent<Animation>(), 1f, "AnimationComplete", "result"); });
 		foreach (string slots in new[] { "texDragons", "texFormationSlots", "texDragonLvBgs", "lblDragonLvs" }) Host.Saves(typeof(DragonArenaFightListPage), slots, 6);
 		Host.Saves(typeof(DragonArenaFightListItem), "dragonList", 6);
 		Host.Saves(typeof(DragonBattleFormationPage), "slots", 6);
@@ -585,8 +583,8 @@ public static class PlayerHost
 		Host.Holds<ArenaHistoryItem>(i => Sends(i.gameObject, "OnClicked", i));
 		// A report's general shows four stats.
 		foreach (string stats in new[] { "sprAttrs", "lblAttrs" }) Host.Saves(typeof(ReportGeneralDetail), stats, ReportGeneralDetail.AttrsCount);
-		// A fight's win and loss animations wait hidden; each one's clip pauses halfway while the
-		// rank counts, and tells it at its end.
+		// A fight's win and loss animations (the troop arena's, AvA's and the dragon arena's) wait
+		// hidden; each one's clip pauses halfway while the rank counts, and tells it at its end.
 		foreach (Type shows in new[] { typeof(ArenaFightListPage), typeof(AvABattleResultDialog) }) Host.StartInactive(shows, "winAnimation", "failAnimation");
 		Host.Holds<ArenaFightAnimation>(a => { Animation clip = a.GetComponent<Animation>(); clip.clip = Clips(clip, 1f, "AnimationComplete", "result"); clip.clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "AnimationPause" }); });
 		Host.Holds<ArenaStoreDetailItem>(i => Sends(i.gameObject, "OnBuy", i.transform.Find("BuyButton")));
