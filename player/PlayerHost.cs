@@ -298,6 +298,12 @@ public static class PlayerHost
 		Host.Holds<AllianceSignInDialog>(d => Sends(d.gameObject, "AllianceSignInReward", d.signInBtn, "OnClickChestOne", d.chestTipOne, "OnClickChestTwo", d.chestTipTwo, "OnClickChestThree", d.chestTipThree));
 		// A gift's open and clear (once expired) buttons.
 		Host.Holds<AllianceGiftItem>(i => Sends(i.gameObject, "Open", i.btnOpen, "Clear", i.btnClear));
+		// A member's page: write to them, send them resources, reinforce them, promote, demote and
+		// remove them; a help request's donate and reinforce buttons; the send-resources dialog's send.
+		Host.Holds<AllianceMemberDetailsInfo>(d => Sends(d.gameObject, "SendMsgMember", d.btnSendMsg, "SupportMember", d.btnSupport, "RefinceMember", d.btnRefince,
+			"PromoteMember", d.btnPromote, "DemoteMember", d.btnDemote, "RemoveMember", d.btnRemove));
+		Host.Holds<AllianceDonateItem>(i => Sends(i.gameObject, "OnDonate", i.btnDonate, "OnReinforce", i.btnReinforce));
+		Host.Holds<SendResourcesContent>(c => Sends(c.gameObject, "Send", c.sendButton));
 		// The alliance list tab's search, the diplomacy choices and their save.
 		Host.Holds<AllianceSearchAllPanel>(p => Sends(p.gameObject, "SearchAlliance", p.lblSearch));
 		Host.Holds<SetDiplomaticPanel>(p => Sends(p.gameObject, "OnFriendly", p.lblFriendly, "OnNeutral", p.lblNeutral, "OnHottile", p.lblHottile, "OnSave", p.lblSave));

@@ -4,8 +4,9 @@ using System.Collections.Generic;
 /// <summary>
 /// One alliance's details, opened as "allianceDetailsInfo" from the alliance search and browse
 /// lists, the chat, the map and the alliance dialog with a dictionary holding the alliance ("vo")
-/// and, from some, the opening dialog's id ("dialogId"). Applying opens the application form,
-/// messaging the leader opens a mail to the overlord, and diplomacy opens the diplomacy dialog.
+/// and, from some, the opening dialog's id ("dialogId"). Applying joins an alliance open to all at
+/// once and opens the application form for another, messaging the leader opens a mail to the
+/// overlord, and diplomacy opens the diplomacy dialog.
 /// </summary>
 public class AllianceDetailsInfoMediator : DialogMediator<AllianceDetailsInfo>
 {
@@ -35,11 +36,18 @@ public class AllianceDetailsInfoMediator : DialogMediator<AllianceDetailsInfo>
 		DialogContentComponent.OnChangeDiplomacyHandler += HandleChangeDiplomacy;
 	}
 
-	// The application form reads the alliance under "vo", as this dialog does.
+	// An alliance open to all is joined at once ("join now"); another is asked by the application
+	// form, which reads the alliance under "vo", as this dialog does.
 	private void HandleApplyForJoin(object sender, EventArgs e)
 	{
+		AllianceVO allianceVO = (e as ListItem.ItemEventArgs).body as AllianceVO;
+		if (allianceVO.open_enrollment)
+		{
+			(Facade.RetrieveProxy(AllianceProxy.NAME) as AllianceProxy).JoinAlliance(allianceVO.id);
+			return;
+		}
 		Dictionary<string, object> data = new Dictionary<string, object>();
-		data["vo"] = (e as ListItem.ItemEventArgs).body as AllianceVO;
+		data["vo"] = allianceVO;
 		dialogProxy.OpenDialog("applyjoinalliancepanel", data);
 	}
 

@@ -91,7 +91,7 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		InitReport();
 		SwapPanel.BackHomeHandler += delegate { OpenList(); };
 
-		MessageProxy.DownloadMessages();
+		MessageProxy.DownloadMessages(true);
 		int tab = request.Data is int ? (int)request.Data : 0;
 		SwapPanel.OpenPageAt((int)MessageSwapPanel.Type.Open_List);
 		Messages.SetContent(tab);
@@ -261,19 +261,22 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 	}
 
 	/// <summary>
-	/// Shows a mail, or a battle report, and marks it read.
+	/// Shows a mail, or a battle report (the first time, with the box of what the battle dropped),
+	/// and marks it read.
 	/// </summary>
 	private void OpenMessage(MessageVO message)
 	{
 		if (message == null)
 			return;
 		shownMessage = message;
-		if (!message.IsRead())
-			MessageProxy.ReadMessage(message);
 		Hashtable data = new Hashtable();
 		data["currentMessageVo"] = message;
 		MessageSwapPanel.Type page = message.message_category == MessageProxy.CATEGOY_REPORT_TYPE ? MessageSwapPanel.Type.Open_Report : MessageSwapPanel.Type.Open_Detail;
 		SwapPanel.OpenPageAt((int)page, data);
+		if (page == MessageSwapPanel.Type.Open_Report)
+			DialogContentComponent.ReportView.CheckDropItem();
+		if (!message.IsRead())
+			MessageProxy.ReadMessage(message);
 		ShowMessageNavigation(true);
 	}
 

@@ -2,7 +2,8 @@
 // One alliance ("Alliance One", id 1) led by another player, with one player asking to join; the
 // returning player joins it (or starts outside it), and from then on its members, wall, reports,
 // help requests, gifts and flag answer from the little state kept here. Chat echoes each message
-// to the players on the socket; mail holds one player's mail and one battle report; the block list
+// to the players on the socket; mail holds one player's mail, one battle report and the reports of
+// the player's battles (WorldRoutes' marches); the block list
 // is kept per kind; the daily sign-in counts the player's sign-ins; the grotto offers three relics
 // and explores one at a time (in seconds), while the player's fellow members explore too. The alliance base keeps its resources, items, buildings, research,
 // jobs and log (donations give the player tokens; the shop sells the base's items for them); the
@@ -59,7 +60,11 @@ namespace StandInServer
 		readonly List<AllianceRecord> m_Alliances = new List<AllianceRecord> { AllianceOne() };
 		// The player's alliance's id, 0 outside any.
 		int m_PlayerAlliance;
-		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>>();
+		// The alliance's help requests: the leader's, asking for food, and the player's.
+		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>> { new Dictionary<string, object> {
+			{ "id", 100 }, { "created_at", Now() - 60 }, { "end_at", Now() + REQUEST_DURATION }, { "alliance_id", ALLIANCE_ID },
+			{ "player_id", LEADER_ID }, { "player_name", LEADER_NAME }, { "x", CityOf(LEADER_ID)[0] }, { "y", CityOf(LEADER_ID)[1] }, { "request_type", 1 },
+			{ "sub_type", "food" }, { "quantity", 500 }, { "donated_quantity", 200 }, { "message", "Food, please." } } };
 		int? m_RequestEndAt;
 		bool m_HasAllianceBase;
 		int m_BaseX, m_BaseY;
@@ -153,6 +158,19 @@ namespace StandInServer
 		}
 
 		bool InAlliance { get { return m_PlayerAlliance != 0; } }
+
+		// The alliance a player of the realm is a member of (its id), or 0.
+		int AllianceOf(int playerId)
+		{
+			AllianceRecord alliance = m_Alliances.Find(a => a.Members.Contains(playerId));
+			return alliance == null ? 0 : alliance.Id;
+		}
+
+		// The realm's alliances' names by their id, as the map names them.
+		Dictionary<string, object> AllianceNames()
+		{
+			lock (m_AllianceLock) return m_Alliances.ToDictionary(a => a.Id.ToString(), a => (object)new Dictionary<string, string> { { "name", a.Name } });
+		}
 
 		string PlayerRole { get { AllianceRecord mine = PlayersAlliance(); return mine == null ? null : mine.Roles[PLAYER_ID]; } }
 
@@ -259,7 +277,7 @@ namespace StandInServer
 			bool approved = alliance.Roles.TryGetValue(playerId, out role);
 			return new Dictionary<string, object> {
 				{ "id", MEMBERSHIP_BASE + playerId }, { "player_id", playerId }, { "name", PLAYER_NAMES[playerId] }, { "role", role ?? "vassal" },
-				{ "level", playerId == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", PLAYER_MIGHT[playerId] }, { "x", 100 + playerId }, { "y", 100 },
+				{ "level", playerId == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", PLAYER_MIGHT[playerId] }, { "x", CityOf(playerId)[0] }, { "y", CityOf(playerId)[1] },
 				{ "approved", approved ? 1 : alliance.Maybe.Contains(playerId) ? -1 : 0 }, { "comment", alliance.Comments.ContainsKey(playerId) ? alliance.Comments[playerId] : null }, { "created_at", "2020-01-01" }, { "created_at_i", 1577836800 + playerId },
 				{ "last_login_at", "2020-01-02" }, { "last_login_at_i", 1577923200 + playerId },
 			};
@@ -434,14 +452,10 @@ namespace StandInServer
 			string sub = parts.Length > 2 ? parts[2] : string.Empty;
 			lock (m_AllianceLock) {
 				if (sub == string.Empty && request.Method == "POST") {
-					// An application ("Join now" in the details of an alliance open to all: the player
-					// is a member at once), else the alliance's officers decide later.
+					// An application: the alliance's officers decide on it (an alliance open to all is
+					// joined at once by memberships/join).
 					if (InAlliance) return Reply.Error(422, "You are in an alliance.");
 					alliance.Ask(PLAYER_ID, request.Param("alliance_membership[comment]") ?? Application("Player", string.Empty));
-					if ((bool)alliance.Recruitment["open_enrollment"]) {
-						alliance.Add(PLAYER_ID, "vassal");
-						m_PlayerAlliance = alliance.Id;
-					}
 					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance", AllianceJson(alliance) } } } });
 				}
 				if (sub == string.Empty) {
@@ -531,7 +545,7 @@ namespace StandInServer
 					if (m_RequestEndAt != null && m_RequestEndAt > now)
 						return Reply.Error(422, "wait before asking again");
 					Dictionary<string, object> added = new Dictionary<string, object> {
-						{ "id", m_Requests.Count + 1 }, { "created_at", now }, { "end_at", now + REQUEST_DURATION }, { "alliance_id", ALLIANCE_ID },
+						{ "id", m_Requests.Count }, { "created_at", now }, { "end_at", now + REQUEST_DURATION }, { "alliance_id", ALLIANCE_ID },
 						{ "player_id", PLAYER_ID }, { "player_name", "Player" }, { "x", 100 }, { "y", 100 },
 						{ "request_type", int.Parse(request.Param("request_type") ?? "1") }, { "sub_type", request.Param("sub_type") ?? "food" },
 						{ "quantity", int.Parse(request.Param("quantity") ?? "1") }, { "donated_quantity", 0 }, { "message", request.Param("message") ?? string.Empty } };
@@ -539,11 +553,7 @@ namespace StandInServer
 					m_RequestEndAt = now + REQUEST_COOL_DOWN;
 					return Reply.Json(new Dictionary<string, object> { { "timestamp", now }, { "alliance_request", added }, { "alliance_request_end_at", m_RequestEndAt } });
 				}
-				List<Dictionary<string, object>> open = new List<Dictionary<string, object>> { new Dictionary<string, object> {
-					{ "id", 100 }, { "created_at", now - 60 }, { "end_at", now + REQUEST_DURATION }, { "alliance_id", ALLIANCE_ID },
-					{ "player_id", LEADER_ID }, { "player_name", LEADER_NAME }, { "x", 102 }, { "y", 100 }, { "request_type", 1 },
-					{ "sub_type", "food" }, { "quantity", 500 }, { "donated_quantity", 200 }, { "message", "Food, please." } } };
-				open.AddRange(m_Requests.Where(r => (int)r["end_at"] > now));
+				List<Dictionary<string, object>> open = m_Requests.Where(r => (int)r["end_at"] > now).Select(r => new Dictionary<string, object>(r)).ToList();
 				return Reply.Json(new Dictionary<string, object> { { "timestamp", now }, { "alliance_requests", open }, { "alliance_request_end_at", m_RequestEndAt } });
 			}
 		}
@@ -624,14 +634,17 @@ namespace StandInServer
 			return Reply.Json(new Dictionary<string, object> { { "success", true } });
 		}
 
+		// A player of the realm by name, and their alliance's name.
 		Reply FindPlayer(Request request)
 		{
 			string name = request.Param("player_name");
-			int id = name == LEADER_NAME ? LEADER_ID : name == APPLICANT_NAME ? APPLICANT_ID : name == "Player" ? PLAYER_ID : 0;
+			int id = PLAYER_NAMES.FirstOrDefault(p => p.Value == name).Key;
 			if (id == 0)
 				return Reply.Error(404, "no player named " + name);
+			AllianceRecord alliance;
+			lock (m_AllianceLock) alliance = AllianceById(AllianceOf(id));
 			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-				{ "to_player_id", id.ToString() }, { "to_player_alliance_name", id == LEADER_ID ? ALLIANCE_NAME : string.Empty } } } });
+				{ "to_player_id", id.ToString() }, { "to_player_alliance_name", alliance == null ? string.Empty : alliance.Name } } } });
 		}
 
 		// The public rooms' recent messages by room ("realm_1", "realm_1:alliance_2"): the realm's
@@ -700,7 +713,24 @@ namespace StandInServer
 
 		// ---- mail ----
 
-		// The player's mails past the ids they hold: one mail from the leader and one report.
+		// The reports of the player's battles since the start, each a mail past the leader's mail and
+		// the raider's report (under the city's lock).
+		readonly List<Dictionary<string, object>> m_Reports = new List<Dictionary<string, object>>();
+
+		// A battle's report (as the client reads it, from the side named) in the player's mail.
+		void AddReport(string from, Dictionary<string, object> report)
+		{
+			int id = BATTLE_REPORT_ID + 1 + m_Reports.Count;
+			report["id"] = id;
+			m_Reports.Add(new Dictionary<string, object> {
+				{ "id", id }, { "to_player_id", PLAYER_ID }, { "to_player_name", "Player" }, { "message_type", "BattleReport" },
+				{ "message_category", 1 }, { "from_player_name", from }, { "message_subject", "Battle" },
+				{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(report) }, { "realm_id", REALM_ID }, { "read_at", 0 },
+				{ "created_at", Now() }, { "troop_recovery_state", 2 } });
+		}
+
+		// The player's mails past the ids they hold: one mail from the leader, one report, and the
+		// reports of his battles.
 		Reply Mails(Request request)
 		{
 			int after;
@@ -719,8 +749,14 @@ namespace StandInServer
 					{ "message_category", 1 }, { "from_player_name", RAIDER_NAME }, { "message_subject", "Battle" },
 					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(BattleReport(false)) }, { "realm_id", REALM_ID }, { "read_at", 0 },
 					{ "created_at", now - 60 }, { "troop_recovery_state", RecoveryState() } });
+			lock (City.Lock) mails.AddRange(m_Reports.Where(r => (int)r["id"] > after));
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", now }, { "result", new Dictionary<string, object> {
-				{ "report_notifications", mails }, { "category", "all" }, { "message_ids", new Dictionary<string, object> { { "max_msg_id", 2 }, { "max_sys_msg_id", 0 } } } } } });
+				{ "report_notifications", mails }, { "category", "all" }, { "message_ids", MessageIds() } } } });
+		}
+
+		Dictionary<string, object> MessageIds()
+		{
+			lock (City.Lock) return new Dictionary<string, object> { { "max_msg_id", BATTLE_REPORT_ID + m_Reports.Count }, { "max_sys_msg_id", 0 } };
 		}
 
 		// messages.json: a mail to a player of the realm by name, or to the player's alliance.
@@ -734,7 +770,7 @@ namespace StandInServer
 				if (allianceId != null ? allianceId != m_PlayerAlliance.ToString() : !PLAYER_NAMES.ContainsValue(to))
 					return Reply.Error(404, "no player named " + to);
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "result", new Dictionary<string, object> {
-				{ "message_ids", new Dictionary<string, object> { { "max_msg_id", 2 }, { "max_sys_msg_id", 0 } } } } } });
+				{ "message_ids", MessageIds() } } } });
 		}
 
 		// ---- daily sign-in ----

@@ -126,6 +126,8 @@ namespace StandInServer
 			public Func<object> Items = () => new Dictionary<string, int>();
 			// The boosts the player keeps (the commerce routes' own).
 			public Func<object> Boosts = () => new Dictionary<string, long>();
+			// What a march does where it arrives (the world routes' own).
+			public Action<Dictionary<string, object>> MarchArrives = march => { };
 
 			public StandInCity()
 			{
@@ -235,7 +237,16 @@ namespace StandInServer
 						Add(Units, (string)job["unit_type"], (int)job["quantity"]);
 						break;
 					case "march":
-						Marches.RemoveAll(m => (long)m["id"] == (long)job["march_id"]);
+						// A march reaches its target (the world routes say what it does there),
+						// or comes home with its troops.
+						Dictionary<string, object> march = Marches.Find(m => (long)m["id"] == (long)job["march_id"]);
+						if (march == null) break;
+						if ((string)march["status"] == "marching") {
+							MarchArrives(march);
+						} else {
+							Marches.Remove(march);
+							foreach (KeyValuePair<string, int> unit in (Dictionary<string, int>)march["units"]) Add(Units, unit.Key, unit.Value);
+						}
 						break;
 				}
 			}
@@ -272,7 +283,7 @@ namespace StandInServer
 					{ "population", new Dictionary<string, int> { { "limit", 50 }, { "current", 45 }, { "laborers", 0 }, { "armed_forces", 0 }, { "rate", 0 } } },
 					{ "defense_mode", DefenseMode },
 					{ "defense_troop", new Dictionary<string, object>(DefenseTroop) },
-					{ "max_wildernesses", 1 }, { "maximum_marches", 3 }, { "maximum_troops", 10000 },
+					{ "max_wildernesses", MAX_WILDS }, { "maximum_marches", 3 }, { "maximum_troops", 10000 },
 					{ "march_speed_multiplier", 1.0 }, { "building_speed_multiplier", 1.0 },
 					{ "tax_rate", TaxRate }, { "happiness", 90 }, { "recover_capacity", 1000 },
 				};
@@ -622,8 +633,8 @@ namespace StandInServer
 				if (City.Rubies < rubies) return Refused("not enough rubies");
 				City.Rubies -= rubies;
 				City.Finish(job);
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
 			}
+			return SpedUp();
 		}
 
 		Reply FreeSpeedUp(Request request)
@@ -634,8 +645,17 @@ namespace StandInServer
 				if (job == null) return Refused("no such job");
 				if ((int)job["run_at"] - Now() > FREE_SPEEDUP_SECONDS) return Refused("too long to finish for free");
 				City.Finish(job);
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
 			}
+			return SpedUp();
+		}
+
+		// The city after a job sped to its end, and the player as the login gives him (a march's end
+		// may change his wilds; his alliance stays), taken after the city's lock.
+		Reply SpedUp()
+		{
+			Dictionary<string, object> city;
+			lock (City.Lock) city = City.Json();
+			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", city }, { "player", PlayerJson() } } } });
 		}
 
 		Dictionary<string, object> SpedUpJob(Request request)

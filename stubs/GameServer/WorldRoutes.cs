@@ -2,7 +2,8 @@
 // (terrain by area and the names on it), bookmarks, marches and their durations, the wild
 // respawn times, the field and world bosses, and the AvA event (status, sign-up and sign-in, the
 // battle map, marches, troops, alliances, leaderboards, mail and reports). The world is one fixed
-// map: the player's capital, one wild of his and a neighbour's city near it, wild land elsewhere.
+// map: the player's capital, his wilds, the cities of the realm's other players in a row beside it
+// (each of its alliance), wild land elsewhere. A march does its work where it arrives and comes home.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,15 +21,14 @@ namespace StandInServer
 		public const int MAP_SIZE = 750;
 		public const int CAPITAL_X = 100;
 		public const int CAPITAL_Y = 100;
-		public const int NEIGHBOUR_ID = 2;
-		public const int NEIGHBOUR_ALLIANCE_ID = 7;
+		// The wilds the capital may hold.
+		public const int MAX_WILDS = 2;
 		// The field boss stands on this tile while its event runs.
 		public const int FIELD_BOSS_X = 105;
 		public const int FIELD_BOSS_Y = 105;
 
 		// Tile types by the index the client's MapProxy reads.
 		static readonly string[] TILE_TYPES = { "", "Grassland", "Lake", "Forest", "Mountain", "Hill", "Bog", "Plain", "City" };
-		const int TILE_GRASSLAND = 1;
 		const int TILE_CITY = 8;
 
 		readonly object m_WorldLock = new object();
@@ -49,9 +49,12 @@ namespace StandInServer
 
 		partial void AddWorldRoutes()
 		{
-			// The capital keeps spies to scout the map with; the manifest has the spy.
+			// The capital keeps spies to scout the map with; the manifest has the spy, and the armoured
+			// transport that the resources sent are weighed by with the porter.
 			lock (City.Lock) City.Units["Spy"] = 20;
+			City.MarchArrives = MarchArrives;
 			ManifestParts.Add(manifest => manifest.units.Add(Unit("Spy", 15, 40, new ManifestUnitStats { life = 10, melee = 1, defense = 1, speed = 600, might = 1 })));
+			ManifestParts.Add(manifest => manifest.units.Add(Unit("ArmoredTransport", 30, 100, new ManifestUnitStats { life = 100, melee = 5, defense = 20, speed = 100, load = 1000, might = 2 })));
 			// The login's player: his might (his troops' and buildings') and his bookmarks (read
 			// until the bookmark list is loaded); the post-login names the AvA event.
 			PlayerParts.Add(player => player["might"] = PlayerMight());
@@ -135,21 +138,36 @@ namespace StandInServer
 		// wilds (the city's) are the player's.
 		void TileAt(int x, int y, out int type, out int level, out int player, out int alliance)
 		{
-			player = 0;
 			alliance = 0;
-			bool wild;
-			lock (City.Lock) wild = City.Wilds.Exists(w => w[0] == x && w[1] == y);
-			if (x == CAPITAL_X && y == CAPITAL_Y) {
-				type = TILE_CITY; level = 1; player = PLAYER_ID;
-			} else if (wild) {
-				type = TILE_GRASSLAND; level = 1; player = PLAYER_ID;
-			} else if (x == CAPITAL_X + 2 && y == CAPITAL_Y + 1) {
-				type = TILE_CITY; level = 3; player = NEIGHBOUR_ID; alliance = NEIGHBOUR_ALLIANCE_ID;
-			} else {
-				// Wild land: Grassland to Plain, levels 1 to 10.
-				type = (x * 31 + y * 17) % 7 + 1;
-				level = (x + y) % 10 + 1;
+			player = CityOwner(x, y);
+			if (player != 0) {
+				type = TILE_CITY; level = player == PLAYER_ID ? 1 : 3;
+				lock (m_AllianceLock) alliance = AllianceOf(player);
+				return;
 			}
+			lock (City.Lock) if (City.Wilds.Exists(w => w[0] == x && w[1] == y)) player = PLAYER_ID;
+			LandAt(x, y, out type, out level);
+		}
+
+		// Wild land: Grassland to Plain, levels 1 to 10.
+		static void LandAt(int x, int y, out int type, out int level)
+		{
+			type = (x * 31 + y * 17) % 7 + 1;
+			level = (x + y) % 10 + 1;
+		}
+
+		// The realm's player whose city stands at (x, y), or 0: the capital, and the others' cities
+		// in a row beside it, each at its player's id east of it.
+		static int CityOwner(int x, int y)
+		{
+			if (x == CAPITAL_X && y == CAPITAL_Y) return PLAYER_ID;
+			int id = x - CAPITAL_X;
+			return y == CAPITAL_Y && id != PLAYER_ID && PLAYER_NAMES.ContainsKey(id) ? id : 0;
+		}
+
+		static int[] CityOf(int playerId)
+		{
+			return playerId == PLAYER_ID ? new[] { CAPITAL_X, CAPITAL_Y } : new[] { CAPITAL_X + playerId, CAPITAL_Y };
 		}
 
 		// The terrain of the area [min_x, max_x) x [min_y, max_y), 9 bytes a tile, x by x.
@@ -187,11 +205,9 @@ namespace StandInServer
 				result = new {
 					min_x = WorldParam(request, "min_x"), min_y = WorldParam(request, "min_y"),
 					max_x = WorldParam(request, "max_x"), max_y = WorldParam(request, "max_y"),
-					player_infos = new Dictionary<string, object> {
-						{ PLAYER_ID.ToString(), new { city_name = "Capital", player_name = "Player", might = 1000, arena_title = "" } },
-						{ NEIGHBOUR_ID.ToString(), new { city_name = "Riverside", player_name = "Neighbour", might = 5000, arena_title = "" } },
-					},
-					alliance_infos = new Dictionary<string, object> { { NEIGHBOUR_ALLIANCE_ID.ToString(), new { name = "Allies" } } },
+					player_infos = PLAYER_NAMES.ToDictionary(p => p.Key.ToString(), p => (object)new {
+						city_name = p.Key == PLAYER_ID ? "Capital" : p.Value + "'s City", player_name = p.Value, might = PLAYER_MIGHT[p.Key], arena_title = "" }),
+					alliance_infos = AllianceNames(),
 					alliance_base_infos = new object[0],
 				}
 			});
@@ -213,11 +229,16 @@ namespace StandInServer
 			};
 		}
 
-		// The capital's wilds as preset bookmarks (the client names them by their type).
+		// The capital's wilds as preset bookmarks and the player's wilds (the client names them by
+		// their type).
 		List<object> OwnWilds()
 		{
 			lock (City.Lock)
-				return City.Wilds.Select((w, i) => (object)new { id = 2 + i, name = "Grassland", x = w[0], y = w[1], type = "Grassland", level = 1 }).ToList();
+				return City.Wilds.Select((w, i) => {
+					int type, level;
+					LandAt(w[0], w[1], out type, out level);
+					return (object)new { id = 2 + i, name = TILE_TYPES[type], x = w[0], y = w[1], type = TILE_TYPES[type], level = level };
+				}).ToList();
 		}
 
 		Reply Bookmarks(Request request)
@@ -274,11 +295,13 @@ namespace StandInServer
 			return Reply.Json(new { expired = Now() + 600 });
 		}
 
-		// A march from the capital: the troops leave the city's own, and the reply carries its job,
-		// marches, troops and resources.
+		// A march from the capital: the troops and the resources it carries leave the city's own,
+		// and the reply carries its job, marches, troops and resources; a transport answering a help
+		// request counts toward it, and the reply carries the request.
 		Reply CreateMarch(Request request)
 		{
 			Dictionary<string, int> units = JsonConvert.DeserializeObject<Dictionary<string, int>>(request.Param("march[units]") ?? "{}");
+			Dictionary<string, long> resources = JsonConvert.DeserializeObject<Dictionary<string, long>>(request.Param("march[resources]") ?? "{}");
 			if (units.Count == 0)
 				return Reply.Error(422, "no troops");
 			int x = WorldParam(request, "march[x]"), y = WorldParam(request, "march[y]");
@@ -289,6 +312,7 @@ namespace StandInServer
 					m_FieldBossAttacks--;
 				}
 			}
+			Dictionary<string, object> city;
 			lock (City.Lock) {
 				City.Settle();
 				foreach (KeyValuePair<string, int> unit in units) {
@@ -296,22 +320,94 @@ namespace StandInServer
 					City.Units.TryGetValue(unit.Key, out had);
 					if (unit.Value < 1 || unit.Value > had) return Reply.Error(422, "not so many troops");
 				}
+				string shortOf = City.Pay(resources);
+				if (shortOf != null) return Reply.Error(422, shortOf);
 				foreach (KeyValuePair<string, int> unit in units) City.Units[unit.Key] -= unit.Value;
 				long marchId = City.NextId++;
 				City.Marches.Add(new Dictionary<string, object> {
 					{ "id", marchId }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", WorldParam(request, "march[general_id]") },
 					{ "x", x }, { "y", y }, { "start_x", CAPITAL_X }, { "start_y", CAPITAL_Y },
-					{ "march_type", request.Param("march[type]") }, { "status", "marching" }, { "units", units },
+					{ "march_type", request.Param("march[type]") }, { "status", "marching" }, { "units", units }, { "resources", resources },
 				});
 				Dictionary<string, object> job = City.AddJob("march", MarchSeconds(x, y), new Dictionary<string, object> { { "march_id", marchId } });
-				Dictionary<string, object> city = City.Json();
-				return Reply.Json(new {
-					result = new {
-						job = job, jobs = city["jobs"], marches = city["marches"], units = city["units"],
-						resources = city["resources"], resource_rates = city["resource_rates"], boosts = city["boosts"],
-					}
-				});
+				city = City.Json();
+				city["job"] = job;
 			}
+			Dictionary<string, object> helped = null;
+			lock (m_AllianceLock) {
+				Dictionary<string, object> asked = m_Requests.Find(r => r["id"].ToString() == request.Param("march[alliance_request_id]"));
+				long given;
+				if (asked != null && resources.TryGetValue((string)asked["sub_type"], out given)) {
+					asked["donated_quantity"] = (int)asked["donated_quantity"] + (int)given;
+					helped = new Dictionary<string, object>(asked);
+				}
+			}
+			return Reply.Json(new {
+				result = new {
+					job = city["job"], jobs = city["jobs"], marches = city["marches"], units = city["units"],
+					resources = city["resources"], resource_rates = city["resource_rates"], boosts = city["boosts"], alliance_request = helped,
+				}
+			});
+		}
+
+		// A march where it arrives: an attack takes a wild no one holds, which it holds while the
+		// capital holds fewer than MAX_WILDS (and reinforces a wild of the player's), its report in
+		// the player's mail with what the wild dropped; a transport gives what it carries to the
+		// player whose city it reaches. Any other march, and any that holds nothing, turns home.
+		void MarchArrives(Dictionary<string, object> march)
+		{
+			int x = (int)march["x"], y = (int)march["y"];
+			bool own = City.Wilds.Exists(w => w[0] == x && w[1] == y);
+			int type, level;
+			LandAt(x, y, out type, out level);
+			if ((string)march["march_type"] == ATTACK_MARCH && CityOwner(x, y) == 0 && !(x == FIELD_BOSS_X && y == FIELD_BOSS_Y)) {
+				if (!own) WildBattle(march, x, y, type, level);
+				if (own || City.Wilds.Count < MAX_WILDS) {
+					if (!own) City.Wilds.Add(new[] { x, y });
+					march["status"] = "encamped";
+					return;
+				}
+			}
+			int receiver = CityOwner(x, y);
+			if ((string)march["march_type"] == TRANSPORT_MARCH && receiver != 0 && receiver != PLAYER_ID) {
+				if (!Delivered.ContainsKey(receiver)) Delivered[receiver] = new Dictionary<string, long>();
+				foreach (KeyValuePair<string, long> resource in (Dictionary<string, long>)march["resources"]) {
+					long had;
+					Delivered[receiver].TryGetValue(resource.Key, out had);
+					Delivered[receiver][resource.Key] = had + resource.Value;
+				}
+				march["resources"] = new Dictionary<string, long>();
+			}
+			march["status"] = "retreating";
+			City.AddJob("march", MarchSeconds(x, y), new Dictionary<string, object> { { "march_id", march["id"] } });
+		}
+
+		const string ATTACK_MARCH = "AttackMarch", TRANSPORT_MARCH = "TransportMarch";
+		// The resources the player's transports gave the realm's other players, by player (under the
+		// city's lock).
+		public readonly Dictionary<int, Dictionary<string, long>> Delivered = new Dictionary<int, Dictionary<string, long>>();
+		// What a wild drops to the attack that takes it.
+		static readonly Dictionary<string, int> WILD_DROPS = new Dictionary<string, int> { { "SpeedUp1m", 1 }, { "SpeedUp5m", 1 } };
+
+		// An attack beats the wild's keepers, losing none: the wild's drops are the player's, and
+		// the battle's report is in his mail.
+		void WildBattle(Dictionary<string, object> march, int x, int y, int type, int level)
+		{
+			lock (m_CommerceLock)
+				foreach (KeyValuePair<string, int> drop in WILD_DROPS) {
+					int held;
+					PlayerItems.TryGetValue(drop.Key, out held);
+					PlayerItems[drop.Key] = held + drop.Value;
+				}
+			Dictionary<string, object> capital = new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } };
+			Dictionary<string, object> wild = new Dictionary<string, object> { { "x", x }, { "y", y }, { "terrain", TILE_TYPES[type] }, { "level", level }, { "name", TILE_TYPES[type] } };
+			AddReport(TILE_TYPES[type], new Dictionary<string, object> {
+				{ "winner", "attacker" }, { "dropped_items", WILD_DROPS },
+				{ "attacker", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", "Player" }, { "player_level", City.Level }, { "location", capital },
+					{ "units", ((Dictionary<string, int>)march["units"]).ToDictionary(u => u.Key, u => new[] { u.Value, u.Value, 0 }) } } },
+				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", TILE_TYPES[type] }, { "player_level", level }, { "location", wild },
+					{ "units", new Dictionary<string, int[]>() } } },
+			});
 		}
 
 		// A minute a tile of distance from the capital.

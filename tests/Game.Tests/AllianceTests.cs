@@ -176,8 +176,8 @@ public class AllianceTests : GameTest
 	}
 
 	// Job 29: the player finds Alliance One by name in the alliance list (a name no alliance holds
-	// finds none); open to all, its details' button reads "join now", and the form's button makes
-	// the player a member at once: the toast says so and, found again, it counts one member more.
+	// finds none); open to all, its details' button reads "join now" and makes the player a member
+	// at once: the alliance dialog opens on Alliance One, which counts one member more.
 	[Fact]
 	public void FindingAnAllianceAndJoiningIt()
 	{
@@ -191,15 +191,10 @@ public class AllianceTests : GameTest
 		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.alliance.join-now"), details.btnApply.GetComponentInChildren<UILabel>().text);
 		Assert.Equal("1", details.txtMember.text);
 		Press(details.btnApply);
-		Press(Open<ApplyAlliance>("applyjoinalliancepanel").btnApply);
-		Until(() => UnityEngine.Object.FindObjectsOfType<Toaster>().Any(t => t.LabelField.text == PrivetorUtilities.DI18n.T("toaster.alliance.join")), "no toast");
-		Assert.True(Requested("POST api/alliances/1/memberships 200"));
-
-		PressClose("allianceDetailsInfo");
-		list = Browse();
-		Find(list, "One");
-		Press((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0));
-		Assert.Equal("2", Open<AllianceDetailsInfo>("allianceDetailsInfo").txtMember.text);
+		Wait("allianceDialog");
+		Until(() => Player.alliance != null && Player.alliance.name == GameServer.ALLIANCE_NAME && Player.alliance_role == "vassal", "not in Alliance One");
+		Assert.Equal(2, Player.alliance.member_count);
+		Assert.True(Requested("POST api/alliances/1/memberships/join 200"));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -243,8 +238,27 @@ public class AllianceTests : GameTest
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		TableView members = dialog.allianceMember.tableView;
 		Until(() => members.DataCount == 2, "the applicant is no member");
-		Assert.Contains(members.VisibleItems, m => ((AllianceMembersItem)m).lblName.text == GameServer.APPLICANT_NAME);
 
+		// #41: from the new member's page he is promoted (not demoted below a vassal), demoted
+		// again from his page, and removed.
+		Func<string, AllianceMemberDetailsInfo> page = role =>
+		{
+			Until(() => Player.alliance.alliance_memberships.Any(m => m.name == GameServer.APPLICANT_NAME && m.role == role), "not a " + role);
+			Press(members.VisibleItems.Cast<AllianceMembersItem>().First(m => m.lblName.text == GameServer.APPLICANT_NAME).bgButton);
+			AllianceMemberDetailsInfo card = dialog.allianceMember.swapPanel.MemberDetails;
+			Until(() => card.txtName.text == GameServer.APPLICANT_NAME && card.btnRemove.gameObject.activeInHierarchy, "no member's page");
+			return card;
+		};
+		Action<UIImageButton> confirmed = button =>
+		{
+			Press(button);
+			Press(Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().confirmButton);
+		};
+		Assert.False(page("vassal").btnDemote.isEnabled);
+		confirmed(page("vassal").btnPromote);
+		confirmed(page("leader").btnDemote);
+		confirmed(page("vassal").btnRemove);
+		Until(() => members.DataCount == 1, "the member stays");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -467,6 +481,90 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// #41: a member of Alliance One sends the leader resources from the leader's page (not before
+	// choosing any): they leave the city, and once the march is sped to its end they are the
+	// leader's and the porters come home. The leader's help request for food is answered from the
+	// reports tab (the request counts the food sent) and his city on the map offers the supply.
+	[Fact]
+	public void AMemberSendsResourcesFromTheMembersPageTheHelpRequestAndTheMap()
+	{
+		JoinAllianceOne();
+		Chrome.SendMessage("OpenAlliance");
+		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		TableView members = dialog.allianceMember.tableView;
+		Until(() => members.DataCount == 2, "no members");
+		Press(members.VisibleItems.Cast<AllianceMembersItem>().First(m => m.lblName.text == GameServer.LEADER_NAME).bgButton);
+		AllianceMemberDetailsInfo leader = dialog.allianceMember.swapPanel.MemberDetails;
+		Until(() => leader.txtName.text == GameServer.LEADER_NAME, "no leader's page");
+		Assert.False(leader.btnPromote.gameObject.activeSelf);
+		Press(leader.btnSendMsg);
+		Assert.Equal(GameServer.LEADER_NAME, Open<ComposeMessageDialog>("composeMessageDialog").ToInput.text);
+		PressClose("composeMessageDialog");
+		Press(leader.btnRefince);
+		Wait("marchDialog");
+		PressClose("marchDialog");
+		Press(leader.btnSupport);
+		SendResourcesContent send = Open<SendResourcesContent>("sendResourcesDialog");
+		Press(send.sendButton);
+		Assert.Equal("dialogs.send-resource-zero.tip", Confirmation());
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		Choose(send, "Porter", 3, "wood", 350, "ore", 180);
+		Press(send.sendButton);
+		Until(() => Requested("POST api/cities/1/marches.json 200") && !IsOpen("sendResourcesDialog"), "not sent");
+		lock (server.City.Lock)
+		{
+			Assert.Equal(new long[] { 9650, 9820 }, new[] { server.City.Resources["wood"], server.City.Resources["ore"] });
+			Assert.Equal(7, server.City.Units["Porter"]);
+		}
+		FinishTheMarch();
+		lock (server.City.Lock) Assert.Equal(new long[] { 350, 180 }, new[] { server.Delivered[GameServer.LEADER_ID]["wood"], server.Delivered[GameServer.LEADER_ID]["ore"] });
+		FinishTheMarch();
+		Until(() => CityProxy.GetInstance().City.units["Porter"] == 10, "the porters are not home");
+
+		AllianceDonateItem food = TheLeadersHelpRequest();
+		Assert.Equal("40%", food.lblPercent.text);
+		Press(food.btnDonate);
+		send = Open<SendResourcesContent>("sendResourcesDialog");
+		Press(send.sendButton);
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0 && Count("POST api/cities/1/marches.json 200") == 2, "no food sent");
+		Assert.Equal("100%", TheLeadersHelpRequest().lblPercent.text);
+		PressClose("allianceDialog");
+
+		Chrome.SwitchToMap();
+		Func<MapTile> city = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == 102 && t.coord.y == 100);
+		Until(() => city() != null, "no map");
+		TapThroughGuidance();
+		Host.Run(31);
+		Host.Tap(city().bg);
+		MapPop pop = Open<MapPop>("mapPopDialog");
+		Assert.Equal(PrivetorUtilities.DI18n.T("common.supply"), pop.btnSpy.GetComponentInChildren<UILabel>().text);
+		Press(pop.btnSpy);
+		Wait("sendResourcesDialog");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The leader's help request (for food) in the alliance dialog's reports tab.
+	static AllianceDonateItem TheLeadersHelpRequest()
+	{
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "dialogs stay open");
+		Chrome.SendMessage("OpenAlliance");
+		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(3));
+		Press(dialog.reportswapPanel.tabPanel.Navigation.GetButtonAt(2));
+		TableView asked = dialog.reportswapPanel.allianceRequestTab.tableView;
+		AllianceDonateItem food = null;
+		Until(() => (food = asked.VisibleItems.Cast<AllianceDonateItem>().FirstOrDefault(r => r.lblMessage.text == "Food, please.")) != null, "no help request");
+		return food;
+	}
+
+	// The player types counts into the rows of the send-resources dialog.
+	static void Choose(SendResourcesContent send, params object[] typesAndCounts)
+	{
+		for (int i = 0; i < typesAndCounts.Length; i += 2)
+			send.GetComponentsInChildren<TroopUnitListItem>().First(r => r != send.itemTemplate && r.type == (string)typesAndCounts[i]).inputTroopNum.text = typesAndCounts[i + 1].ToString();
+	}
+
 	// Job 35: the chrome's chat rotator lists the realm's news; the alliances' banner takes the
 	// player, outside any alliance, to the no-alliance panel.
 	[Fact]
@@ -483,30 +581,31 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 34: from a realm player's card the player opens a private message to them (to a name no
-	// player has it is refused) and says two things in the discussion it starts.
+	// Job 34: from the card of a realm player (the newcomer, in no alliance) the player opens a
+	// private message to them (to a name no player has it is refused) and says two things in the
+	// discussion it starts.
 	[Fact]
 	public void APrivateDiscussionIsStartedFromAPlayersCard()
 	{
 		Host.Tap(MainContainer.BackgroundButton);
 		ChatPanel chat = Open<ChatPanel>("chat");
 		PlayerChatMessageItem said = null;
-		Until(() => (said = chat.GetComponentsInChildren<PlayerChatMessageItem>().FirstOrDefault(i => i.Message != null && i.Message.Text == "Welcome to the realm.")) != null, "not said");
+		Until(() => (said = chat.GetComponentsInChildren<PlayerChatMessageItem>().FirstOrDefault(i => i.Message != null && i.Message.Text == "Anyone trading wood?")) != null, "not said");
 		Press(said);
 		Press(Open<ChatPlayerDetails>("chatPlayerDetails").PrivateChatButton);
 		Until(() => !IsOpen("chatPlayerDetails"), "the card stays open");
 		ComposePrivateChatMessagePage compose = chat.GetComponentInChildren<ComposePrivateChatMessagePage>();
-		Assert.Equal(GameServer.LEADER_NAME, compose.Recipient);
+		Assert.Equal(GameServer.NEWCOMER_NAME, compose.Recipient);
 		Type(compose.RecipientInput, "Nobody");
 		Say(chat, "Hello?");
 		Until(() => Requested("GET api/player/find_player 404"), "no refusal");
 		Assert.Equal(ChatPanel.COMPOSE_PRIVATE_MESSAGE_PAGE_ID, chat.MainSwapPanel.CurrentPageID);
-		Type(compose.RecipientInput, GameServer.LEADER_NAME);
-		Say(chat, "Hello, leader.");
+		Type(compose.RecipientInput, GameServer.NEWCOMER_NAME);
+		Say(chat, "Hello, newcomer.");
 		Until(() => Chat.PrivateDiscussions.Count == 1 && chat.CurrentRoom == ChatRoomType.RoomType.PRIVATE, "no discussion");
-		Assert.Equal(GameServer.LEADER_ID, Chat.PrivateDiscussions[0].Interlocutor.id);
+		Assert.Equal(GameServer.NEWCOMER_ID, Chat.PrivateDiscussions[0].Interlocutor.id);
 		Say(chat, "Trade wood?");
-		Until(() => Sent(Chat.PrivateDiscussions[0].Messages).SequenceEqual(new[] { "Hello, leader.", "Trade wood?" }), "not said in the discussion");
+		Until(() => Sent(Chat.PrivateDiscussions[0].Messages).SequenceEqual(new[] { "Hello, newcomer.", "Trade wood?" }), "not said in the discussion");
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using StandInServer;
@@ -215,6 +216,17 @@ public abstract class GameTest : IDisposable
 	{
 		CityMeditor city = Facade.RetrieveMediator(CityMeditor.NAME) as CityMeditor;
 		Host.Tap(city.GetCityView().GetSlot(slot));
+	}
+
+	// The player ends the march on the job bar at once, from its speed-up dialog (for a ruby).
+	protected static void FinishTheMarch()
+	{
+		JobVO job = null;
+		RunUntil(() => (job = Chrome.jobView.marchJobTabs.Keys.SingleOrDefault(j => CityProxy.GetInstance().City.GetJob(j.id) != null)) != null);
+		Chrome.jobView.marchJobTabs[job].transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<BasicDialog>(), d => d.ID == JobSpeedupDialogMediator.NAME && d.TransitionComplete));
+		Array.FindLast(UnityEngine.Object.FindObjectsOfType<JobSpeedupDialog>(), d => d.gameObject.activeInHierarchy).btnInstant.SendMessage("OnClick");
+		RunUntil(() => CityProxy.GetInstance().City.GetJob(job.id) == null && !Array.Exists(UnityEngine.Object.FindObjectsOfType<BasicDialog>(), d => d.ID == JobSpeedupDialogMediator.NAME && d.gameObject.activeInHierarchy));
 	}
 
 	// The stand-in server has answered this request ("POST api/cities/1/buildings.json 200").

@@ -132,7 +132,8 @@ public class WorldTests : GameTest
 	}
 
 	// #41: an attack without troops is refused; an attack on a wild with two troop types goes
-	// once its weak attack's warning is answered, and its line is drawn on the map.
+	// once its weak attack's warning is answered, and its line is drawn on the map; it occupies the
+	// wild, and (#70) its report's dropped items show in the generic pop-up.
 	[Fact]
 	public void AnAttackOnAWildMarchesTwoTroopTypesAndDrawsItsLine()
 	{
@@ -149,6 +150,30 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Any(l => l.marchVO != null && l.marchVO.x == 100 && l.marchVO.y == 101), 120), "no march line");
 		Assert.Equal("AttackMarch 100,101 Porter=4,Conscript=30", LastMarch());
 		Assert.Equal(70, CityProxy.GetInstance().City.units["Conscript"]);
+
+		// Sped to its end, the attack takes the wild and holds it: the fortress lists it; its
+		// report, opened from the mail, shows the box of the two items the wild dropped.
+		FinishTheMarch();
+		Assert.Equal("encamped", CityProxy.GetInstance().City.marches.Last().status);
+		Chrome.SwitchToCity();
+		Assert.True(Host.RunUntil(() => PlayerHost.CityViewUp() && MainContainer.Instance.MouseEnabled && !Dialogs.HasOpenedDialog, 300), "no city");
+		TapSlot(0);
+		Assert.True(Host.RunUntil(() => IsOpen("fortressDlg"), 120), "no fortress");
+		FortressDialog fortress = Shown<FortressDialog>();
+		Press(fortress.TopTabPanel.Navigation.GetButtonAt(1));
+		Assert.Equal(new[] { "[101, 102]", "[100, 101]" }, fortress.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Where(i => i.Terrain != null).Select(i => i.lblCoord.text));
+		PressClose("fortressDlg");
+		Chrome.SendMessage("OpenMessageListDialog");
+		Assert.True(Host.RunUntil(() => IsOpen("messageDialog"), 120), "no mail");
+		MessageDialog mail = Shown<MessageDialog>();
+		Press(mail.Messages.Navigation.GetButtonAt(1));
+		MessageListItem report = null;
+		Assert.True(Host.RunUntil(() => (report = mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().FirstOrDefault(r => r.messageVo.from_player_name == "Lake")) != null, 300), "no report");
+		Press(report.bgButton);
+		Assert.True(Host.RunUntil(() => IsOpen("GENERIC_POP_DIALOG"), 300), "no drops shown");
+		TableView drops = Shown<DropItemAndArmor>().tableView;
+		Assert.Equal(2, drops.DataCount);
+		Assert.Equal(new[] { "items.SpeedUp1m.name", "items.SpeedUp5m.name" }, drops.VisibleItems.Cast<DropItem>().Select(i => i.ItemName.text));
 		Assert.Empty(Host.Exceptions);
 	}
 
