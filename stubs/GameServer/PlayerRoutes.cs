@@ -420,7 +420,6 @@ namespace StandInServer
 			player["levelup_message"] = LevelUpMessages();
 			// The campaign's stage the player is at and the reports of the stages attacked, and the
 			// beginner protection's extension the player may buy.
-			SettleCampaign();
 			player["current_npc_instance_id"] = m_CampaignStage;
 			player["npc_instance_reports"] = new Dictionary<string, string>(m_StageReports);
 			player["beginner_protection_extension"] = true;
@@ -435,9 +434,6 @@ namespace StandInServer
 		public const int CAMPAIGN_MARCH_SECONDS = 5;
 		const int CAMPAIGN_STAGES = 10;
 		int m_CampaignStage = 1;
-		// The campaign marches on their way, by when they arrive.
-		readonly List<KeyValuePair<int, Dictionary<string, object>>> m_CampaignMarches = new List<KeyValuePair<int, Dictionary<string, object>>>();
-		readonly List<Dictionary<string, object>> m_CampaignReports = new List<Dictionary<string, object>>();
 		readonly Dictionary<string, string> m_StageReports = new Dictionary<string, string>();
 
 		static int CampaignTroops(int stage)
@@ -451,52 +447,29 @@ namespace StandInServer
 			lock (m_PlayerLock) return Math.Min(m_CampaignStage, CAMPAIGN_STAGES);
 		}
 
-		// A campaign march on its way to the stage (the caller holds City.Lock).
-		void CampaignMarch(Dictionary<string, object> march, int stage, int arrives)
+		// A campaign march's battle where it arrives, its report in the mail (the caller holds
+		// City.Lock): won, the player goes on to the next stage and the march comes home.
+		bool CampaignBattle(Dictionary<string, object> march)
 		{
-			march["instance_id"] = stage;
-			lock (m_PlayerLock) m_CampaignMarches.Add(new KeyValuePair<int, Dictionary<string, object>>(arrives, march));
-		}
-
-		// The battles of the campaign marches that have arrived (the caller holds City.Lock and
-		// m_PlayerLock).
-		void SettleCampaign()
-		{
-			foreach (KeyValuePair<int, Dictionary<string, object>> arrived in m_CampaignMarches.FindAll(m => m.Key <= Now())) {
-				m_CampaignMarches.Remove(arrived);
-				int stage = (int)arrived.Value["instance_id"], troops = CampaignTroops(stage), id = BATTLE_REPORT_ID + m_CampaignReports.Count + 1;
-				Dictionary<string, int> units = (Dictionary<string, int>)arrived.Value["units"];
-				bool won = units.Values.Sum() >= troops;
-				if (won) {
-					foreach (KeyValuePair<string, int> unit in units) Add(City.Units, unit.Key, unit.Value);
-					if (stage == m_CampaignStage && stage < CAMPAIGN_STAGES) m_CampaignStage++;
-				}
-				Dictionary<string, object> report = new Dictionary<string, object> {
-					{ "id", id }, { "winner", won ? "attacker" : "defender" },
-					{ "attacker", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", m_PlayerName }, { "player_level", City.Level },
-						{ "location", new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } } },
-						{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, won ? 0 : u.Value, 0 }) } } },
-					// The stage's troops, at no place of the map.
-					{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", "stage " + stage }, { "player_level", stage },
-						{ "location", new Dictionary<string, object> { { "x", -1 }, { "y", -1 }, { "name", "stage " + stage } } },
-						{ "units", new Dictionary<string, int[]> { { "Conscript", new[] { troops, won ? troops : 0, 0 } } } } } },
-				};
-				m_StageReports[stage.ToString()] = id.ToString();
-				m_CampaignReports.Add(new Dictionary<string, object> {
-					{ "id", id }, { "to_player_id", PLAYER_ID }, { "to_player_name", m_PlayerName }, { "message_type", "BattleReport" },
-					{ "message_category", 1 }, { "from_player_name", "stage " + stage }, { "message_subject", "Campaign" },
-					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(report) }, { "realm_id", REALM_ID }, { "read_at", 0 },
-					{ "created_at", arrived.Key }, { "troop_recovery_state", 2 } });
+			int stage = (int)march["instance_id"], troops = CampaignTroops(stage);
+			Dictionary<string, int> units = (Dictionary<string, int>)march["units"];
+			bool won = units.Values.Sum() >= troops;
+			Dictionary<string, object> report = new Dictionary<string, object> {
+				{ "winner", won ? "attacker" : "defender" },
+				{ "attacker", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", m_PlayerName }, { "player_level", City.Level },
+					{ "location", new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } } },
+					{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, won ? 0 : u.Value, 0 }) } } },
+				// The stage's troops, at no place of the map.
+				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", "stage " + stage }, { "player_level", stage },
+					{ "location", new Dictionary<string, object> { { "x", -1 }, { "y", -1 }, { "name", "stage " + stage } } },
+					{ "units", new Dictionary<string, int[]> { { "Conscript", new[] { troops, won ? troops : 0, 0 } } } } } },
+			};
+			AddReport("stage " + stage, report);
+			lock (m_PlayerLock) {
+				if (won && stage == m_CampaignStage && stage < CAMPAIGN_STAGES) m_CampaignStage++;
+				m_StageReports[stage.ToString()] = report["id"].ToString();
 			}
-		}
-
-		// The campaign's reports, for the mailbox.
-		List<Dictionary<string, object>> CampaignReports()
-		{
-			lock (City.Lock) lock (m_PlayerLock) {
-				SettleCampaign();
-				return m_CampaignReports.ToList();
-			}
+			return won;
 		}
 
 		// The items the player holds (taken before this part's locks, as the shop takes the city's
