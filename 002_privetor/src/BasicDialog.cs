@@ -158,6 +158,12 @@ public class BasicDialog : MonoBehaviour, IDialog
 		{
 			ContentAsIUIPage.Close();
 		}
+		// Closed before its opening ended (the closing tween takes the opening's place, so the
+		// opening never completes): the player's input that the opening took is given back.
+		if (!transitionComplete)
+		{
+			MainContainer.Instance.MouseEnabled = true;
+		}
 		transitionComplete = false;
 		ClosingTransition();
 	}

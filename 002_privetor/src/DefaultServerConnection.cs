@@ -18,8 +18,9 @@ public enum DRequestMethodType
 /// to ApplicationVO.apiServer (the "server" of get_server plus "api/"), parameters go in the query
 /// of a GET and in the form of the other methods (PUT and DELETE as a POST with "_method"). The reply
 /// is read as T (raw bytes when T is byte[]) and handed to the complete callback. A failed request
-/// goes to the error callback when there is one; otherwise it is retried (automatically a few times,
-/// then from a retry dialog) when retryFlag is set.
+/// goes to the error callback when there is one; otherwise, when retryFlag is set, a refusal the
+/// server answered is shown, and a request that got no answer is retried (automatically a few
+/// times, then from a retry dialog).
 /// </summary>
 public class DefaultServerConnection : MonoBehaviour
 {
@@ -203,9 +204,11 @@ public class DefaultServerConnection : MonoBehaviour
 			{
 				showScreenLoading(false, false);
 			}
-			ErrorVO error = ReadError(request.timedOut ? "timeout" : www.error, request.timedOut ? string.Empty : Encoding.UTF8.GetString(www.bytes));
+			ErrorVO answer = request.timedOut ? null : ReadError(Encoding.UTF8.GetString(www.bytes));
+			ErrorVO error = answer ?? new ErrorVO(request.timedOut ? "timeout" : www.error);
 			Debuger.LogWarning("request failed : " + url + " : " + error.result.title);
-			OnRequestFailed(request, error, errorCallBack);
+			// A refusal: the server answered a client error (4xx) with its error reply.
+			OnRequestFailed(request, error, errorCallBack, answer != null && www.error.StartsWith("4", StringComparison.Ordinal));
 			yield break;
 		}
 
@@ -261,7 +264,11 @@ public class DefaultServerConnection : MonoBehaviour
 		}
 	}
 
-	private void OnRequestFailed(Request request, ErrorVO error, ErrorCallBack errorCallBack)
+	/// <summary>
+	/// refused: the server's refusal is its answer, never sent again on its own; the main scene
+	/// shows it as the game shows errors, the loading scene in its retry dialog.
+	/// </summary>
+	private void OnRequestFailed(Request request, ErrorVO error, ErrorCallBack errorCallBack, bool refused)
 	{
 		if (errorCallBack != null)
 		{
@@ -272,7 +279,12 @@ public class DefaultServerConnection : MonoBehaviour
 		{
 			return;
 		}
-		if (request.autoRetry)
+		if (refused && MainContainer.Instance != null)
+		{
+			ApplicationFacade.Instance.PopupConfirmDialog(new ConfirmationVO(error.result.title));
+			return;
+		}
+		if (request.autoRetry && !refused)
 		{
 			if (request.retries < MAX_AUTO_RETRY)
 			{
@@ -346,7 +358,10 @@ public class DefaultServerConnection : MonoBehaviour
 		}
 	}
 
-	private static ErrorVO ReadError(string error, string body)
+	/// <summary>
+	/// The server's error reply; null when the body is none.
+	/// </summary>
+	private static ErrorVO ReadError(string body)
 	{
 		if (!string.IsNullOrEmpty(body))
 		{
@@ -362,7 +377,7 @@ public class DefaultServerConnection : MonoBehaviour
 			{
 			}
 		}
-		return new ErrorVO(error);
+		return null;
 	}
 
 	/// <summary>

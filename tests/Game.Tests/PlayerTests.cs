@@ -52,7 +52,9 @@ public class PlayerTests : PlayerPartTest
 		GeneralRenameDialog rename = Shown<GeneralRenameDialog>();
 		rename.inputName.text = "A";
 		Press(rename.btnUse);
-		RunUntil(() => Requested("POST api/player_items/GeneralRename.json 422"));
+		RunUntil(() => Requested("POST api/player_items/GeneralRename.json 422") && IsOpen(ConfirmationMediator.DIALOG_ID));
+		// The refusal shows; the player closes it.
+		PressClose(ConfirmationMediator.DIALOG_ID);
 		rename.inputName.text = "Hero";
 		Press(rename.btnUse);
 		RunUntil(() => !IsOpen("generalRenameDialog"));
