@@ -87,6 +87,9 @@ namespace StandInServer
 			public readonly object Lock = new object();
 			public long NextId = 100;
 			public string Name = "Capital";
+			// The player that plays now (CoreRoutes.cs: each account's own).
+			public int PlayerId = PLAYER_ID;
+			public string PlayerName = "Player";
 			public int Rubies = 100;
 			public long Exp;
 			// The level the player's exp reaches: a level beyond PLAYER_LEVEL each LEVEL_EXP.
@@ -281,7 +284,7 @@ namespace StandInServer
 			public Dictionary<string, object> PlayerJson()
 			{
 				return new Dictionary<string, object> {
-					{ "id", PLAYER_ID }, { "name", "Player" }, { "realm_id", REALM_ID }, { "realm_name", "Realm 1" },
+					{ "id", PlayerId }, { "name", PlayerName }, { "realm_id", REALM_ID }, { "realm_name", "Realm 1" },
 					{ "city_ids", new[] { CAPITAL_ID } }, { "level", Level }, { "exp", Exp }, { "rubies", Rubies },
 					{ "items", Items() }, { "research", new Dictionary<string, int>(Research) },
 					{ "boosts", Boosts() },

@@ -3,8 +3,9 @@
 // gift codes, the Facebook profile save, the realm's wild land drops, the client's logs (slow
 // requests and loadings, errors), the player's language and the speed-up items (in the items
 // manifest, two held at first, each used on a job taking its time off it). One e-mail account is
-// known at first; it belongs to another player than the start's, so signing in with it switches
-// the game to that player. Passwords and addresses that the client sends encrypted are read with
+// known at first; it belongs to another player than the start's (its own id, name and city name),
+// so signing in with it switches the game to that player; the login answers the account's e-mail.
+// Passwords and addresses that the client sends encrypted are read with
 // the XXTea stand-in, as the client's.
 using System.Collections.Generic;
 using WooCode.Security;
@@ -16,6 +17,10 @@ namespace StandInServer
 		public const string ACCOUNT_EMAIL = "other@example.com";
 		public const string ACCOUNT_PASSWORD = "secret-7";
 		public const long ACCOUNT_NAID = 2002;
+		// The e-mail account's own player and city.
+		public const int ACCOUNT_PLAYER_ID = 6;
+		public const string ACCOUNT_PLAYER_NAME = "Other";
+		public const string ACCOUNT_CITY_NAME = "Otherton";
 		// SignupVO.RETURN_CODE_GC_BIND_OK and RETURN_CODE_GC_LOGIN: an e-mail bound to the device's
 		// account, and an account signed in on this device.
 		const int RETURN_CODE_BIND_OK = 1;
@@ -30,12 +35,27 @@ namespace StandInServer
 			public long Naid;
 		}
 
+		// An account's own player: its id, its name and its city's (the rest of the player's state
+		// is the accounts' shared one). The names of the player that plays stand in City.
+		class AccountPlayer
+		{
+			public int Id;
+			public string Name, CityName;
+		}
+
 		readonly object m_CoreLock = new object();
 		// The e-mail accounts by address, and the one the device signed in with last (none: a guest).
 		readonly Dictionary<string, Account> m_Accounts = new Dictionary<string, Account> {
 			{ ACCOUNT_EMAIL, new Account { Password = ACCOUNT_PASSWORD, Naid = ACCOUNT_NAID } },
 		};
 		string m_SignedInEmail;
+		// The players of the device's account and of the e-mail account, by naid, and the one that
+		// plays.
+		readonly Dictionary<long, AccountPlayer> m_Players = new Dictionary<long, AccountPlayer> {
+			{ NAID, new AccountPlayer { Id = PLAYER_ID } },
+			{ ACCOUNT_NAID, new AccountPlayer { Id = ACCOUNT_PLAYER_ID, Name = ACCOUNT_PLAYER_NAME, CityName = ACCOUNT_CITY_NAME } },
+		};
+		long m_PlayingNaid = NAID;
 		readonly List<string> m_GiftCodesClaimed = new List<string>();
 		public string FacebookId;
 		// The player's language, as the device's last login named it.
@@ -103,6 +123,37 @@ namespace StandInServer
 			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 				{ "player", PlayerWithItems() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
 			} } });
+		}
+
+		// The login of the device's account (naid; one the stand-in doesn't know is the returning
+		// player's, none the one that plays): its player plays, the one that played before keeping
+		// its names. Its naid.
+		long PlayAs(string naidParam)
+		{
+			long naid;
+			lock (City.Lock) {
+				if (naidParam == null) return m_PlayingNaid;
+				if (!long.TryParse(naidParam, out naid) || !m_Players.ContainsKey(naid)) naid = NAID;
+				if (naid == m_PlayingNaid) return naid;
+				AccountPlayer before = m_Players[m_PlayingNaid], now = m_Players[naid];
+				before.Name = City.PlayerName;
+				before.CityName = City.Name;
+				City.PlayerId = now.Id;
+				City.PlayerName = now.Name;
+				City.Name = now.CityName;
+				m_PlayingNaid = naid;
+			}
+			return naid;
+		}
+
+		// The e-mail bound to an account (null: none, a guest's).
+		string EmailOf(long naid)
+		{
+			lock (m_CoreLock) {
+				foreach (KeyValuePair<string, Account> account in m_Accounts)
+					if (account.Value.Naid == naid) return account.Key;
+			}
+			return null;
 		}
 
 		Reply Logged(List<string> log, string what, string detail)

@@ -65,7 +65,6 @@ namespace StandInServer
 		readonly int[] m_Assigned = new int[4];
 		int m_NextGeneral = FIRST_GENERAL;
 		int m_FreeDraws = 1;
-		string m_PlayerName = "Player";
 		string m_RealmId = REALM_ID.ToString();
 		// A new account's tutorial runs (from its first sign-in to its end).
 		bool m_InTutorial;
@@ -404,7 +403,7 @@ namespace StandInServer
 		// campaign's stage and the protection extension.
 		void PlayerFields(Dictionary<string, object> player)
 		{
-			player["name"] = m_PlayerName;
+			player["name"] = City.PlayerName;
 			player["level"] = City.Level;
 			player["realm_id"] = int.Parse(m_RealmId);
 			player["realm_name"] = REALMS.First(r => r[0] == m_RealmId)[1];
@@ -536,7 +535,7 @@ namespace StandInServer
 				if (request.Method == "PUT") {
 					string name = (request.Param("player[name]") ?? string.Empty).Trim();
 					if (name.Length < 2 || name.Length > 16) return Reply.Error(422, "name must be 2 to 16 characters");
-					m_PlayerName = name;
+					City.PlayerName = name;
 				}
 				return Reply.Json(PlayerData(items));
 			}
@@ -557,7 +556,7 @@ namespace StandInServer
 			}
 			Dictionary<string, int> items = HeldItems();
 			lock (City.Lock) lock (m_PlayerLock) {
-				if (target == "player") m_PlayerName = name; else City.Name = name;
+				if (target == "player") City.PlayerName = name; else City.Name = name;
 				Dictionary<string, object> player = PlayerData(items);
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 					{ "player", player }, { "item_response", new Dictionary<string, object> { { "cities", new[] { City.Json() } } } },

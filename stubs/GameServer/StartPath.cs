@@ -55,13 +55,18 @@ namespace StandInServer
 
 		Reply Login(Request request)
 		{
+			// The device's account (naid) and its own player.
+			long naid = PlayAs(request.Param("naid"));
 			Dictionary<string, object> capital;
-			lock (City.Lock) capital = City.Json();
+			int playerId;
+			lock (City.Lock) {
+				capital = City.Json();
+				playerId = City.PlayerId;
+			}
 			Dictionary<string, int> items;
 			lock (m_CommerceLock) items = new Dictionary<string, int>(PlayerItems);
 			Dictionary<string, object> player = new Dictionary<string, object> {
-				{ "id", PLAYER_ID },
-				{ "name", "Player" },
+				{ "id", playerId },
 				{ "realm_id", REALM_ID },
 				{ "realm_name", "Realm 1" },
 				{ "city_ids", new[] { CAPITAL_ID } },
@@ -72,17 +77,16 @@ namespace StandInServer
 				{ "boosts", new Dictionary<string, long>() },
 			};
 			foreach (System.Action<Dictionary<string, object>> part in PlayerParts) part(player);
-			// The device's account (naid), when it is the e-mail account's (CoreRoutes.cs), else the
-			// returning player's.
-			long naid = request.Param("naid") == ACCOUNT_NAID.ToString() ? ACCOUNT_NAID : NAID;
 			Language = request.Param("language");
 			return Reply.Json(new Dictionary<string, object> {
 				{ "timestamp", System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
 				{ "_session_id", SESSION_ID },
-				{ "player_id", PLAYER_ID.ToString() },
+				{ "player_id", playerId.ToString() },
 				{ "capital_id", CAPITAL_ID.ToString() },
 				{ "realm_id", REALM_ID },
 				{ "naid", naid },
+				// The account's e-mail (none: a guest's account).
+				{ "email", EmailOf(naid) },
 				{ "access_token", ACCESS_TOKEN },
 				{ "login_token", LOGIN_TOKEN },
 				{ "socket_server", "127.0.0.1" },

@@ -138,11 +138,15 @@ namespace StandInServer
 			player = 0;
 			alliance = 0;
 			bool wild;
-			lock (City.Lock) wild = City.Wilds.Exists(w => w[0] == x && w[1] == y);
+			int me;
+			lock (City.Lock) {
+				wild = City.Wilds.Exists(w => w[0] == x && w[1] == y);
+				me = City.PlayerId;
+			}
 			if (x == CAPITAL_X && y == CAPITAL_Y) {
-				type = TILE_CITY; level = 1; player = PLAYER_ID;
+				type = TILE_CITY; level = 1; player = me;
 			} else if (wild) {
-				type = TILE_GRASSLAND; level = 1; player = PLAYER_ID;
+				type = TILE_GRASSLAND; level = 1; player = me;
 			} else if (x == CAPITAL_X + 2 && y == CAPITAL_Y + 1) {
 				type = TILE_CITY; level = 3; player = NEIGHBOUR_ID; alliance = NEIGHBOUR_ALLIANCE_ID;
 			} else {
@@ -183,12 +187,15 @@ namespace StandInServer
 		// The names of the players and alliances of an area.
 		Reply MapNames(Request request)
 		{
+			// The player that plays and its city (CoreRoutes.cs: each account's own).
+			KeyValuePair<string, object> me;
+			lock (City.Lock) me = new KeyValuePair<string, object>(City.PlayerId.ToString(), new { city_name = City.Name, player_name = City.PlayerName, might = 1000, arena_title = "" });
 			return Reply.Json(new {
 				result = new {
 					min_x = WorldParam(request, "min_x"), min_y = WorldParam(request, "min_y"),
 					max_x = WorldParam(request, "max_x"), max_y = WorldParam(request, "max_y"),
 					player_infos = new Dictionary<string, object> {
-						{ PLAYER_ID.ToString(), new { city_name = "Capital", player_name = "Player", might = 1000, arena_title = "" } },
+						{ me.Key, me.Value },
 						{ NEIGHBOUR_ID.ToString(), new { city_name = "Riverside", player_name = "Neighbour", might = 5000, arena_title = "" } },
 					},
 					alliance_infos = new Dictionary<string, object> { { NEIGHBOUR_ALLIANCE_ID.ToString(), new { name = "Allies" } } },
