@@ -47,13 +47,17 @@ public static class PlayerHost
 		// The speed-up dialog's progress bar grows its foreground.
 		Host.Holds<JobSpeedupDialog>(d => d.GetComponentInChildren<UISlider>().foreground = Part(d, "Foreground"));
 		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin));
-		// The gift code button waits hidden until the feature flags open it; it opens the gift code page.
+		// The gift code button waits hidden until the feature flags open it; it opens the gift code page,
+		// the account button the account page, whose buttons open its login and sign-up pages.
 		Host.StartInactive(typeof(ServicesSettings), "btnGiftGode");
-		Host.Holds<ServicesSettings>(s => Sends(s.gameObject, "OnGiftGodeArea", s.btnGiftGode.transform));
+		Host.Holds<ServicesSettings>(s => Sends(s.gameObject, "OnGiftGodeArea", s.btnGiftGode.transform, "OnLoginAccount", s.btnAccount));
+		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnLogin", p.BtnLogin, "OnCreate", p.BtnCreate));
 		// The gift code page reads the code from its input's own label.
 		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);
 		// A language row's checkbox tells the row when it is clicked.
 		Host.Holds<SettingLanguageItem>(i => Sends(i.gameObject, "OnCheck", i.cbxSettings));
+		// The settings' sound effects and music boxes tell the general settings when they change.
+		Host.Holds<GeneralSettings>(s => { s.cbxSfx.eventReceiver = s.cbxMusic.eventReceiver = s.gameObject; s.cbxSfx.functionName = "OnActivateSFX"; s.cbxMusic.functionName = "OnActivateMusic"; });
 		// The scene switch's curtain clips end by telling the curtain (its listener's OnSubmit).
 		Host.Holds<SceneSwitch>(s => Clips(s.curtain, 1f, "OnSubmit", "CloudGather", "CloudSpread"));
 	}
