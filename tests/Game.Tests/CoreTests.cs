@@ -83,30 +83,62 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #2: signing in with another player's e-mail account switches the game to that player: it
-	// starts again and comes back to the city view as them. A password too short is refused before
-	// anything is sent.
+	// #2: the device's account given an e-mail (the account page's sign-up; a password repeated
+	// wrong is refused before anything is sent), signing in with another player's e-mail account (the
+	// change account page) switches the game to that player: it starts again and comes back to the
+	// city view as them, with their id, name, city and e-mail. Signing in with the first e-mail
+	// switches back.
 	[Fact]
-	public void AnEmailLoginSwitchesTheAccount()
+	public void AnEmailLoginSwitchesTheAccountAndBack()
 	{
-		SettingsDialog settings = OpenSettings();
-		settings.SettingsPanel.list.ServicesSettings.SendMessage("OnLoginAccount");
+		const string email = "me@example.com", password = "mine-123";
+		UIButton create = OpenAccountPage().BtnCreate;
+		Assert.True(create.gameObject.activeInHierarchy);
+		create.SendMessage("OnClick");
 		Host.Run(10);
-		settings.PrivetorAccountPanel.SendMessage("OnLogin");
-		Host.Run(10);
-		PrivetorLoginPanel login = settings.PrivetorLoginPanel;
-		Type(login.txtEmail, GameServer.ACCOUNT_EMAIL);
-		Type(login.txtPwd, "short");
-		login.btnLogin.SendMessage("OnClick");
-		RunUntil(() => IsOpen(ConfirmationMediator.DIALOG_ID));
-		Assert.False(Requested("POST api/login_by_email 200"));
-		PressClose(ConfirmationMediator.DIALOG_ID);
-		Type(login.txtEmail, GameServer.ACCOUNT_EMAIL);
-		Type(login.txtPwd, GameServer.ACCOUNT_PASSWORD);
-		login.btnLogin.SendMessage("OnClick");
-		StartsAgain("the switch");
+		PrivetorLoginPanel signUp = Object.FindObjectOfType<SettingsDialog>().PrivetorLoginPanel;
+		foreach (string repeated in new[] { "mine-124", password })
+		{
+			Type(signUp.txtEmail, email);
+			Type(signUp.txtPwd, password);
+			Type(signUp.txtRepwd, repeated);
+			signUp.btnLogin.SendMessage("OnClick");
+			RunUntil(() => repeated == password ? GameSettings.GetEmail() == email : IsOpen(ConfirmationMediator.DIALOG_ID));
+			Assert.Equal(repeated == password, Requested("POST api/signup 200"));
+			PressClose(ConfirmationMediator.DIALOG_ID);
+		}
+		// The sign-up closes the settings.
+		RunUntil(() => Object.FindObjectOfType<SettingsDialog>() == null);
+		PrivetorAccountPanel account = OpenAccountPage();
+		Assert.Equal(email, account.lblAccount.text);
+		account = SwitchTo(account, GameServer.ACCOUNT_EMAIL, GameServer.ACCOUNT_PASSWORD);
 		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
+		SwitchTo(account, email, password);
+		Assert.Equal(GameServer.NAID.ToString(), GameSettings.GetNaID());
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The account page's change account page signs in with another e-mail: the game starts again
+	// as that account's player (the start's pop-ups closed), in its city; the account page, shown
+	// again, has its e-mail.
+	PrivetorAccountPanel SwitchTo(PrivetorAccountPanel account, string email, string password)
+	{
+		int started = requests.Count(line => line == "GET api/activities 200");
+		account.SendMessage("OnChangeAccount");
+		Host.Run(10);
+		PrivetorChangeAccountPanel change = Object.FindObjectOfType<SettingsDialog>().PrivetorChangeAccountPanel;
+		Type(change.emailInput, email);
+		Type(change.passwordInput, password);
+		change.SendMessage("OnChangeAccount");
+		StartsAgain("the switch to " + email);
+		RunUntil(() => requests.Count(line => line == "GET api/activities 200") > started);
+		CloseStartDialogs();
+		bool other = email == GameServer.ACCOUNT_EMAIL;
+		Assert.Equal(new object[] { other ? GameServer.ACCOUNT_PLAYER_ID : GameServer.PLAYER_ID, other ? GameServer.ACCOUNT_PLAYER_NAME : "Player", other ? GameServer.ACCOUNT_CITY_NAME : "Capital" },
+			new object[] { PlayerProxy.Instance.PlayerVO.id, PlayerProxy.Instance.PlayerVO.name, CityProxy.GetInstance().City.name });
+		account = OpenAccountPage();
+		Assert.Equal(email, account.lblAccount.text);
+		return account;
 	}
 
 	// #9: a building job longer than the free speed-up: the job bar's speed-up opens the speed-up
@@ -145,6 +177,30 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A pop-up closed as soon as it shows (the speed-up dialog, by its close button) leaves the
+	// city's buildings to tap. An upgrade while the building queue is full goes out once: the
+	// server's refusal shows in a confirmation, and closed, the city is tapped again.
+	[Fact]
+	public void AClosedPopUpLeavesTheCityToTapAndARefusedUpgradeIsShownNotSentAgain()
+	{
+		OpenSpeedUpDialogOfAnUpgrade("Home");
+		PressClose(JobSpeedupDialogMediator.NAME);
+		RunUntil(() => !IsOpen(JobSpeedupDialogMediator.NAME));
+		OpenDetails("Farm").ConstructButton.SendMessage("OnClick");
+		LoadingSceneConfirmationDialog refusal = null;
+		RunUntil(() => (refusal = ShownConfirmation()) != null);
+		Assert.Equal("building queue is full", refusal.description.text);
+		// Longer than the automatic retries waited.
+		Host.Run(90);
+		string upgrade = "POST api/cities/1/buildings/" + CityProxy.GetInstance().City.GetBuildingByType("Farm").slot + ".json 422";
+		Assert.Single(requests, line => line == upgrade);
+		Assert.Equal(1, CityProxy.GetInstance().City.GetBuildingByType("Farm").level);
+		refusal.closeButton.SendMessage("OnClick");
+		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
+		OpenDetails("Farm");
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// #66: the settings' gift code page sends the typed code: WELCOME gives its item once; used
 	// again, and a wrong code, the page shows the server's refusal.
 	[Fact]
@@ -161,12 +217,14 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #66: a language chosen in the settings' language list and confirmed with Done is saved, and
-	// the game starts again in it.
+	// #66: the settings' sound effects and music boxes turned off mute them; a language chosen in
+	// the settings' language list and confirmed with Done is saved, and the game starts again in
+	// it, the sounds still off (saved too), until the boxes turn them on again.
 	[Fact]
-	public void ALanguageChosenInTheSettingsIsSavedAndTheGameStartsAgainInIt()
+	public void TheSoundsTurnedOffAndALanguageChosenInTheSettingsAreSavedAndTheGameStartsAgainInIt()
 	{
 		SettingsDialog settings = OpenSettings();
+		TapSoundBoxes(settings.SettingsPanel.list.GeneralSettings, false);
 		settings.SettingsPanel.list.GeneralSettings.SendMessage("OnSetLanguage");
 		Host.Run(10);
 		SettingLanguageItem french = settings.LanguagePanel.tableView.VisibleItems.Cast<SettingLanguageItem>().First(row => (string)row.Data == "fr");
@@ -175,6 +233,10 @@ public class CoreTests : GameTest
 		StartsAgain("the language change");
 		Assert.Equal("fr", GameSettings.getGameLanguage());
 		Assert.Equal("fr", server.Language);
+		GeneralSettings general = OpenSettings().SettingsPanel.list.GeneralSettings;
+		Assert.False(general.cbxSfx.isChecked || general.cbxMusic.isChecked);
+		Assert.True(Proxy<SoundProxy>("sound").GetChannelMuteStatus(SoundChannel.BGM));
+		TapSoundBoxes(general, true);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -200,6 +262,28 @@ public class CoreTests : GameTest
 		RunUntil(() => IsOpen("settingsDialog"));
 		Host.Run(10);
 		return Object.FindObjectOfType<SettingsDialog>();
+	}
+
+	// The player taps the sound effects and music boxes: the sounds are as the boxes say (on or
+	// muted, the music playing too), and saved so.
+	static void TapSoundBoxes(GeneralSettings general, bool on)
+	{
+		general.cbxSfx.SendMessage("OnClick");
+		general.cbxMusic.SendMessage("OnClick");
+		SoundProxy sound = Proxy<SoundProxy>("sound");
+		Assert.Equal(new[] { on, on, !on, !on }, new[] { GameSettings.GetSFX(), GameSettings.GetMusic(), sound.GetChannelMuteStatus(SoundChannel.SFX), sound.GetChannelMuteStatus(SoundChannel.BGM) });
+		AudioSource[] music = Object.FindObjectsOfType<AudioSource>().Where(a => a.name.StartsWith("BGM/")).ToArray();
+		Assert.NotEmpty(music);
+		Assert.All(music, a => Assert.Equal(!on, a.mute));
+	}
+
+	// The settings' account page, from its button in the services.
+	static PrivetorAccountPanel OpenAccountPage()
+	{
+		SettingsDialog settings = OpenSettings();
+		settings.SettingsPanel.list.ServicesSettings.btnAccount.SendMessage("OnClick");
+		Host.Run(10);
+		return settings.PrivetorAccountPanel;
 	}
 
 	// The player types into an input field, which had what was typed before cleared.
@@ -235,17 +319,23 @@ public class CoreTests : GameTest
 		gift.SendMessage("SendMessageGiftGodeBtn");
 	}
 
+	// The building tapped: its details open.
+	static BuildingDetails OpenDetails(string building)
+	{
+		BuildingVO tapped = CityProxy.GetInstance().City.GetBuildingByType(building);
+		TapSlot(tapped.location == "field" ? BuildingConstants.kFieldSlotBaseIndex + tapped.slot : tapped.slot);
+		RunUntil(() => IsOpen("buildingDetails"));
+		Host.Run(10);
+		return Object.FindObjectOfType<BuildingDetails>();
+	}
+
 	// The building tapped, its upgrade button pressed, then its job's speed-up button of the job
 	// bar: the speed-up dialog open.
 	static JobSpeedupDialog OpenSpeedUpDialogOfAnUpgrade(string building)
 	{
 		// The free speed-up comes with the start's post-login data.
 		RunUntil(() => ApplicationVO.free_speedup_base >= 0);
-		BuildingVO tapped = CityProxy.GetInstance().City.GetBuildingByType(building);
-		TapSlot(tapped.location == "field" ? BuildingConstants.kFieldSlotBaseIndex + tapped.slot : tapped.slot);
-		RunUntil(() => IsOpen("buildingDetails"));
-		Host.Run(10);
-		Object.FindObjectOfType<BuildingDetails>().ConstructButton.SendMessage("OnClick");
+		OpenDetails(building).ConstructButton.SendMessage("OnClick");
 		JobVO job = null;
 		RunUntil(() => (job = CityProxy.GetInstance().City.GetJob("building", false)) != null && Chrome.jobView.buildTabs.ContainsKey(job));
 		Chrome.jobView.buildTabs[job].transform.FindChild("SpeedupButton").SendMessage("OnClick");
