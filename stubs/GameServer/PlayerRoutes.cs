@@ -71,7 +71,6 @@ namespace StandInServer
 		readonly int[] m_Assigned = new int[4];
 		int m_NextGeneral = FIRST_GENERAL;
 		int m_FreeDraws = 1;
-		string m_PlayerName = "Player";
 		string m_RealmId = REALM_ID.ToString();
 		// A new account's tutorial runs (from its first sign-in to its end).
 		bool m_InTutorial;
@@ -412,7 +411,7 @@ namespace StandInServer
 		// campaign's stage and the protection extension.
 		void PlayerFields(Dictionary<string, object> player)
 		{
-			player["name"] = m_PlayerName;
+			player["name"] = City.PlayerName;
 			player["level"] = City.Level;
 			player["realm_id"] = int.Parse(m_RealmId);
 			player["realm_name"] = REALMS.First(r => r[0] == m_RealmId)[1];
@@ -456,7 +455,7 @@ namespace StandInServer
 			bool won = units.Values.Sum() >= troops;
 			Dictionary<string, object> report = new Dictionary<string, object> {
 				{ "winner", won ? "attacker" : "defender" },
-				{ "attacker", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", m_PlayerName }, { "player_level", City.Level },
+				{ "attacker", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", City.PlayerName }, { "player_level", City.Level },
 					{ "location", new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } } },
 					{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, won ? 0 : u.Value, 0 }) } } },
 				// The stage's troops, at no place of the map.
@@ -593,7 +592,7 @@ namespace StandInServer
 				if (request.Method == "PUT") {
 					string name = (request.Param("player[name]") ?? string.Empty).Trim();
 					if (name.Length < 2 || name.Length > 16) return Reply.Error(422, "name must be 2 to 16 characters");
-					m_PlayerName = name;
+					City.PlayerName = name;
 				}
 				return Reply.Json(PlayerData(items));
 			}
@@ -625,7 +624,7 @@ namespace StandInServer
 			}
 			Dictionary<string, int> items = HeldItems();
 			lock (City.Lock) lock (m_PlayerLock) {
-				if (target == "player") m_PlayerName = name; else City.Name = name;
+				if (target == "player") City.PlayerName = name; else City.Name = name;
 				Dictionary<string, object> player = PlayerData(items);
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 					{ "player", player }, { "item_response", new Dictionary<string, object> { { "cities", new[] { City.Json() } } } },

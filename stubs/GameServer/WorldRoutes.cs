@@ -139,13 +139,17 @@ namespace StandInServer
 		void TileAt(int x, int y, out int type, out int level, out int player, out int alliance)
 		{
 			alliance = 0;
+			int me;
+			lock (City.Lock) me = City.PlayerId;
 			player = CityOwner(x, y);
 			if (player != 0) {
 				type = TILE_CITY; level = player == PLAYER_ID ? 1 : 3;
 				lock (m_AllianceLock) alliance = AllianceOf(player);
+				// The capital is the player's that plays (CoreRoutes.cs: each account's own).
+				if (player == PLAYER_ID) player = me;
 				return;
 			}
-			lock (City.Lock) if (City.Wilds.Exists(w => w[0] == x && w[1] == y)) player = PLAYER_ID;
+			lock (City.Lock) if (City.Wilds.Exists(w => w[0] == x && w[1] == y)) player = me;
 			LandAt(x, y, out type, out level);
 		}
 
@@ -201,12 +205,16 @@ namespace StandInServer
 		// The names of the players and alliances of an area.
 		Reply MapNames(Request request)
 		{
+			// The player that plays and its city (CoreRoutes.cs: each account's own).
+			KeyValuePair<string, object> me;
+			lock (City.Lock) me = new KeyValuePair<string, object>(City.PlayerId.ToString(), new { city_name = City.Name, player_name = City.PlayerName, might = PLAYER_MIGHT[PLAYER_ID], arena_title = "" });
 			return Reply.Json(new {
 				result = new {
 					min_x = WorldParam(request, "min_x"), min_y = WorldParam(request, "min_y"),
 					max_x = WorldParam(request, "max_x"), max_y = WorldParam(request, "max_y"),
-					player_infos = PLAYER_NAMES.ToDictionary(p => p.Key.ToString(), p => (object)new {
-						city_name = p.Key == PLAYER_ID ? "Capital" : p.Value + "'s City", player_name = p.Value, might = PLAYER_MIGHT[p.Key], arena_title = "" }),
+					player_infos = PLAYER_NAMES.Where(p => p.Key != PLAYER_ID).ToDictionary(p => p.Key.ToString(), p => (object)new {
+						city_name = p.Value + "'s City", player_name = p.Value, might = PLAYER_MIGHT[p.Key], arena_title = "" }).Concat(new[] { me })
+						.ToDictionary(p => p.Key, p => p.Value),
 					alliance_infos = AllianceNames(),
 					alliance_base_infos = new object[0],
 				}
@@ -412,7 +420,7 @@ namespace StandInServer
 			Dictionary<string, object> wild = new Dictionary<string, object> { { "x", x }, { "y", y }, { "terrain", TILE_TYPES[type] }, { "level", level }, { "name", TILE_TYPES[type] } };
 			AddReport(TILE_TYPES[type], new Dictionary<string, object> {
 				{ "winner", "attacker" }, { "dropped_items", WILD_DROPS },
-				{ "attacker", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", "Player" }, { "player_level", City.Level }, { "location", capital },
+				{ "attacker", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", City.PlayerName }, { "player_level", City.Level }, { "location", capital },
 					{ "units", ((Dictionary<string, int>)march["units"]).ToDictionary(u => u.Key, u => new[] { u.Value, u.Value, 0 }) } } },
 				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", TILE_TYPES[type] }, { "player_level", level }, { "location", wild },
 					{ "units", new Dictionary<string, int[]>() } } },
