@@ -52,10 +52,11 @@ namespace UnityEngine {
 			Loop.RefreshTree(this);
 		}
 
-		// True on a placeholder object and on everything under one.
+		// True on a placeholder object and on everything under one (also while its tree is destroyed:
+		// an OnDestroy still reads its parts).
 		internal bool IsPlaceholder {
 			get {
-				for (Transform t = m_Transform; t != null; t = t.m_Parent)
+				for (Transform t = m_Transform; !ReferenceEquals(t, null); t = t.m_Parent)
 					if (t.m_GameObject.m_Placeholder) return true;
 				return false;
 			}

@@ -203,6 +203,8 @@ public class WorldTests : GameTest
 		Assert.Equal("2", result.lblRank.text);
 		Assert.Equal("1K", result.lbltotalDamage.text);
 		Assert.Equal(80, PlayerProxy.Instance.PlayerVO.rubies);
+		PressClose("WordBossResultDialog");
+		Assert.True(Host.RunUntil(() => !SceneSwitch.IsInWorldBoss() && IsOpen("WorldBossInfoDialog"), 600), "not back in the city");
 		Assert.Empty(Host.Exceptions);
 	}
 
