@@ -4,8 +4,8 @@ using JsonFx.Json;
 /// <summary>
 /// The game's socket (MainContainer.socket): connects, once it starts, to the socket server the
 /// sign-in named (ApplicationVO.socketServer and socketPort), and again to it on every reconnect.
-/// The JSON pushes of the troop upgrade sale, the purchase event, the world boss and the alliance
-/// base go to their proxies; chat and map pushes are taken by ChatProxy and MapProxy.
+/// The JSON pushes of the troop upgrade sale, the purchase event, the world boss, the field boss
+/// and the alliance base go to their proxies; chat and map pushes are taken by ChatProxy and MapProxy.
 /// </summary>
 public class GameSocket : SocketConnection
 {
@@ -55,6 +55,15 @@ public class GameSocket : SocketConnection
 			case WorldBossProxy.SOCKET_KEY_STATECHANGE:
 			case WorldBossProxy.SOCKET_KEY_JOBCOMPLETED:
 				(facade.RetrieveProxy(WorldBossProxy.NAME) as WorldBossProxy).HandleSocketMessage(data);
+				break;
+			case "wild_boss_appear":
+				(facade.RetrieveProxy(FieldBossProxy.NAME) as FieldBossProxy).UpdateFieldBossOpenInfo(data);
+				break;
+			case "wild_boss_attack_times":
+				(facade.RetrieveProxy(FieldBossProxy.NAME) as FieldBossProxy).UpdateFieldBossAvailableAttackTimes(data);
+				break;
+			case "wild_boss_disappear":
+				(facade.RetrieveProxy(FieldBossProxy.NAME) as FieldBossProxy).UpdateFieldBossCloseInfo(data);
 				break;
 			case "create_alliance_job":
 			case "finish_alliance_job":

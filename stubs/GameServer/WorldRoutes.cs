@@ -283,11 +283,13 @@ namespace StandInServer
 				return Reply.Error(422, "no troops");
 			int x = WorldParam(request, "march[x]"), y = WorldParam(request, "march[y]");
 			if (request.Param("march[type]") == ATTACK_WILD_BOSS) {
+				int left;
 				lock (m_WorldLock) {
 					if (x != FIELD_BOSS_X || y != FIELD_BOSS_Y) return Reply.Error(422, "no field boss there");
 					if (m_FieldBossAttacks == 0) return Reply.Error(422, "no attacks left");
-					m_FieldBossAttacks--;
+					left = --m_FieldBossAttacks;
 				}
+				TellPlayer("wild_boss_attack_times", new { times = left, max_times = FIELD_BOSS_ATTACKS, timestamp = Now() });
 			}
 			lock (City.Lock) {
 				City.Settle();
@@ -347,7 +349,7 @@ namespace StandInServer
 		}
 
 		// The field boss event: in its round, one boss on the map, which the player may attack
-		// FIELD_BOSS_ATTACKS times.
+		// FIELD_BOSS_ATTACKS times; his game socket is told the attacks left after each.
 		public const int FIELD_BOSS_ATTACKS = 3;
 		const string ATTACK_WILD_BOSS = "AttackWildBossMarch";
 		int m_FieldBossAttacks = FIELD_BOSS_ATTACKS;
@@ -794,11 +796,17 @@ namespace StandInServer
 		{
 			List<KeyValuePair<string, object>> told = new List<KeyValuePair<string, object>>();
 			lock (m_WorldLock) AvAMarchesNow(told);
+			foreach (KeyValuePair<string, object> message in told)
+				TellPlayer(message.Key, message.Value);
+			ScheduleAvA();
+		}
+
+		// A JSON push to the player's game socket.
+		void TellPlayer(string type, object data)
+		{
 			foreach (SocketSession session in Sessions)
 				if (session.Logined && session.PlayerId == PLAYER_ID)
-					foreach (KeyValuePair<string, object> message in told)
-						try { session.SendJson(message.Key, message.Value); } catch (Exception) { }
-			ScheduleAvA();
+					try { session.SendJson(type, data); } catch (Exception) { }
 		}
 
 		static void AddTo(Dictionary<string, int> units, string type, int count)
@@ -865,9 +873,7 @@ namespace StandInServer
 				{ "id", id }, { "report_id", id }, { "report_type", type }, { "report_category", 0 }, { "detail", detail }, { "created_at", Now() }, { "read_at", 0 } });
 			ThreadPool.QueueUserWorkItem(_ => {
 				lock (m_WorldLock) { }
-				foreach (SocketSession session in Sessions)
-					if (session.Logined && session.PlayerId == PLAYER_ID)
-						try { session.SendJson("ava_player_notification", new { max_notification_id = id }); } catch (Exception) { }
+				TellPlayer("ava_player_notification", new { max_notification_id = id });
 			});
 		}
 

@@ -209,7 +209,7 @@ public class WorldTests : GameTest
 	}
 
 	// #43: the chrome's field boss panel goes to the map; the boss's tile there shows the attacks
-	// left, and the player's attack on it takes one.
+	// left, and the player's attack on it takes one (the server tells his socket).
 	[Fact]
 	public void TheFieldBossIsFoundOnTheMapAndAttacked()
 	{
@@ -230,6 +230,9 @@ public class WorldTests : GameTest
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackWildBossMarch"), 120), "no attack on the boss");
 		Assert.Equal("AttackWildBossMarch 105,105 Conscript=50", LastMarch());
+		Assert.True(Host.RunUntil(() => !IsOpen("marchDialog"), 120), "the march dialog stayed");
+		pop = TapTile(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
+		Assert.True(Host.RunUntil(() => pop.AttTimesLbl.text == "2", 120), "the attack was not counted");
 		Assert.Contains("GET api/wild_bosses/boss 200", requests);
 		Assert.Empty(Host.Exceptions);
 	}
