@@ -678,9 +678,10 @@ namespace StandInServer
 
 		// The player's AvA troops: the pool his marches take from, and the city's troops he has
 		// given to it (frozen in the city). A march goes from his camp, AVA_SECONDS_A_TILE a tile;
-		// an attack or reinforcement then holds its tile (encamped) until recalled, a scout comes
-		// straight back; back at the camp its troops rejoin the pool. The player's game socket is
-		// told when a march arrives and when it is home.
+		// an attack or reinforcement then holds its tile (encamped) until recalled or the tile is
+		// abandoned, a scout comes straight back; back at the camp its troops rejoin the pool. The
+		// player's game socket is told when a march arrives (and holds its tile), when the tile is
+		// left and when the march is home.
 		public const int AVA_CAMP_X = 3, AVA_CAMP_Y = 5, AVA_SECONDS_A_TILE = 5;
 		const int AVA_MARCHING = 1, AVA_ENCAMPED = 2, AVA_RETREATING = 3;
 		readonly Dictionary<string, int> m_AvAPool = new Dictionary<string, int>();
@@ -715,8 +716,12 @@ namespace StandInServer
 					march["run_at"] = (long)march["run_at"] + (long)march["duration"];
 				} else {
 					march["status"] = AVA_ENCAMPED;
-					m_AvAWilds.Add(new Dictionary<string, object> { { "x", march["to_x"] }, { "y", march["to_y"] }, { "ava_player_id", PLAYER_ID }, { "ava_alliance_id", 1 }, { "last_update_at", now } });
-					if (told != null) told.Add(new KeyValuePair<string, object>("ava_march_arrive", new { march = march, player = AvAPlayer() }));
+					Dictionary<string, object> wild = new Dictionary<string, object> { { "x", march["to_x"] }, { "y", march["to_y"] }, { "ava_player_id", PLAYER_ID }, { "ava_alliance_id", 1 }, { "last_update_at", now } };
+					m_AvAWilds.Add(wild);
+					if (told != null) {
+						told.Add(new KeyValuePair<string, object>("ava_march_arrive", new { march = march, player = AvAPlayer() }));
+						told.Add(new KeyValuePair<string, object>("ava_wild_occupy", new { wild = wild }));
+					}
 				}
 			}
 			return m_AvAMarches;
@@ -920,6 +925,7 @@ namespace StandInServer
 		{
 			long now = Now();
 			Dictionary<string, object> march;
+			object left = null;
 			lock (m_WorldLock) {
 				List<Dictionary<string, object>> marches = AvAMarchesNow();
 				if (request.Method == "PUT") {
@@ -927,7 +933,7 @@ namespace StandInServer
 					if (march == null || (int)march["status"] == AVA_RETREATING)
 						return Reply.Error(422, "ava.error.no_march");
 					bool encamped = (int)march["status"] == AVA_ENCAMPED;
-					if (encamped) m_AvAWilds.RemoveAll(w => (int)w["x"] == (int)march["to_x"] && (int)w["y"] == (int)march["to_y"]);
+					if (encamped) left = LeaveAvAWild((int)march["to_x"], (int)march["to_y"]);
 					long back = encamped ? AvASeconds((int)march["to_x"], (int)march["to_y"]) : now - ((long)march["run_at"] - (long)march["duration"]);
 					march["duration"] = back;
 					march["status"] = AVA_RETREATING;
@@ -949,6 +955,7 @@ namespace StandInServer
 				}
 			}
 			ScheduleAvA();
+			if (left != null) TellPlayer("ava_wild_abandon", left);
 			return Reply.Json(new { march = march });
 		}
 
@@ -966,11 +973,14 @@ namespace StandInServer
 				return Reply.Json(new { marches = AvAMarchesNow().FindAll(m => (int)m["to_x"] == x && (int)m["to_y"] == y && (int)m["status"] != AVA_RETREATING) });
 		}
 
-		// Leaving the wild at (x, y) turns the marches there back.
+		// Leaving the wild at (x, y) turns the marches there back; the player's socket is told the
+		// tile is his no more.
 		Reply AvAAbandonWild(Request request)
 		{
 			int x = WorldParam(request, "x"), y = WorldParam(request, "y");
 			long now = Now();
+			object left;
+			Reply reply;
 			lock (m_WorldLock) {
 				List<Dictionary<string, object>> there = AvAMarchesNow().FindAll(m => (int)m["to_x"] == x && (int)m["to_y"] == y && (int)m["status"] != AVA_RETREATING);
 				foreach (Dictionary<string, object> march in there) {
@@ -978,9 +988,19 @@ namespace StandInServer
 					march["run_at"] = now + AvASeconds(x, y);
 					march["duration"] = AvASeconds(x, y);
 				}
-				m_AvAWilds.RemoveAll(w => (int)w["x"] == x && (int)w["y"] == y);
-				return Reply.Json(new { marches = there });
+				left = LeaveAvAWild(x, y);
+				reply = Reply.Json(new { marches = there });
 			}
+			ScheduleAvA();
+			if (left != null) TellPlayer("ava_wild_abandon", left);
+			return reply;
+		}
+
+		// Under m_WorldLock: the player's hold on the tile at (x, y) ends; what his socket is told
+		// of it (null when he held none).
+		object LeaveAvAWild(int x, int y)
+		{
+			return m_AvAWilds.RemoveAll(w => (int)w["x"] == x && (int)w["y"] == y && (int)w["ava_player_id"] == PLAYER_ID) > 0 ? new { wild = new { x = x, y = y } } : null;
 		}
 
 		// The glory towers' leaderboards: type "dominate" or "king".

@@ -278,9 +278,11 @@ public class WorldTests : GameTest
 	}
 
 	// #44: with an alliance, the chrome's AvA entry signs the player up; when the battle begins he
-	// enters its map, gives troops of his city to the AvA, sends them against a tile from its
-	// popup (the march's line drawn) and, once they hold it, recalls them from the job bar. The
-	// tile was the rival alliance's: the battle's report is opened from the AvA alliance's reports.
+	// enters its map, gives troops of two types of his city to the AvA (back on the troops' list
+	// for the second), sends them against a tile from its popup (the march's line drawn) and, once
+	// they hold it, recalls them from the job bar; his second troops take it again and he abandons
+	// it from its popup. The tile was the rival alliance's: the battle's report is opened from the
+	// AvA alliance's reports.
 	[Fact]
 	public void AvASignUpTroopsAMarchAndItsRecall()
 	{
@@ -298,19 +300,33 @@ public class WorldTests : GameTest
 		Press(assignment.assignLabel.transform.parent);
 		Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned");
 		Assert.Equal(60, CityProxy.GetInstance().City.freeze_units["Conscript"]);
+		Press(troops.troopDetail.GoBackButton.transform);
+		Host.Run(10);
+		Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == "Porter").bgButton);
+		Press(troops.troopDetail.assignButton);
+		Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no second assignment");
+		assignment = Shown<AvATroopReinforce>();
+		assignment.inputTroopNum.text = "5";
+		Press(assignment.assignLabel.transform.parent);
+		Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned twice");
+		Assert.Equal(5, CityProxy.GetInstance().City.freeze_units["Porter"]);
 		PressClose("AvA_troops");
 
-		Press(TapTile(5, 5, "AvA_Tile").btnAttack);
-		Assert.True(Host.RunUntil(() => IsOpen("avaMarchDialog"), 120), "no AvA march dialog");
-		MarchSwapPanel march = Shown<MarchSwapPanel>();
-		ChooseTroops(march, "Conscript", 40);
-		Press(march.marchButton);
-		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
+		AvAMarchTo("Conscript", 40);
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Length == 1, 120), "no march line");
 		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1, 900), "the march holds no tile");
 		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3, 120), "not recalled");
 		Assert.Contains(requests, r => r.EndsWith(" api/ava/march/recall 200"));
+		// Once his general is home, Porters take the tile again; it is the player's, and its
+		// popup abandons it (confirmed).
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches.Count == 0, 900), "not home");
+		AvAMarchTo("Porter", 5);
+		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1 && ava.BattleDelegate.TilesTiles.GetWild(5, 5)?.ava_player_id == ava.BattleDelegate.PlayerPlayer.id, 900), "the Porters hold no tile");
+		Press(TapTile(5, 5, "AvA_Tile").btnCurse);
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3 && ava.BattleDelegate.TilesTiles.GetWild(5, 5) == null, 120), "not abandoned");
+		Assert.Contains(requests, r => r.EndsWith(" api/ava/maps/abandon_wild 200"));
 
 		AvAAllianceDialog alliance = OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
 		Press(alliance.tabPanel.Navigation.GetButtonAt(2));
@@ -324,6 +340,18 @@ public class WorldTests : GameTest
 		Assert.Equal("report_win_icon", report.attackerArmy.icoResult.spriteName);
 		Assert.Contains("GET api/ava/alliances/report 200", requests);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it.
+	static void AvAMarchTo(string type, int count)
+	{
+		Press(TapTile(5, 5, "AvA_Tile").btnAttack);
+		Assert.True(Host.RunUntil(() => IsOpen("avaMarchDialog"), 120), "no AvA march dialog");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		ChooseTroops(march, type, count);
+		Press(march.marchButton);
+		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => !IsOpen("avaMarchDialog"), 120), "no " + type + " sent");
 	}
 
 	// The player presses a chrome button and the dialog it opens shows; its content.
