@@ -477,6 +477,13 @@ public static class PlayerHost
 		Host.Holds<AvAReportView>(v => { v.ArmyPrefab.AddComponent<AvAReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
 		// An AvA army's coordinates button is a link to the map.
 		Host.Holds<AvAReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
+		// The AvA mailbox: its list's buttons, a row opens its mail (its check box checks it), a
+		// mail's delete and neighbour buttons, a report's delete button.
+		Host.Holds<AvAMailListDialog>(d => Sends(d.gameObject, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
+			"OnDeleteSelectButtonPressed", d.DeleteButton, "OnDeleteAllPressed", d.DeleteAllButton, "OnMarkAsReadButtonPressed", d.MarkButton));
+		Host.Holds<AvAMailListItem>(i => { Sends(i.gameObject, "OpenDetails", i.bgButton); i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActive"; });
+		Host.Holds<AvAMailDetail>(d => Sends(d.gameObject, "OnDeleteButtonPressed", d.DeleteButton, "OnOpenNextMessageButtonClicked", d.nextMessageButton, "OnOpenPrevMessageButtonClicked", d.prevMessageButton));
+		Host.Holds<AvAReportView>(v => Sends(v.gameObject, "OnDeleteButtonPressed", v.FootBar.btDelete));
 		// The AvA chat's panel is the chat's.
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.

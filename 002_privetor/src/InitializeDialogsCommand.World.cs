@@ -8,8 +8,7 @@ using PrivetorUtilities;
 /// (Prefabs/Dialogs/DialogContents/ plus the content class). Ids whose mediator stays registered
 /// for good (InitializeViewCommand: the march, AvA march and send-resources mediators and the AvA
 /// chat; the world boss scene: the world boss march) get no mediator here, as closing a dialog
-/// removes the mediators it lists. "AvAMailDialog" has none: its views read AvAMailProxy
-/// themselves.
+/// removes the mediators it lists.
 /// </summary>
 public partial class InitializeDialogsCommand
 {
@@ -45,7 +44,7 @@ public partial class InitializeDialogsCommand
 		RegisterContent(dialogs, "AvA_season_rewards", "AvASeasonRewardPanel", POPUP_DIALOG, typeof(AvASeasonRewardMediator));
 		RegisterContent(dialogs, "AvA_battle_rewards", "AvABattleRewardDialog", POPUP_DIALOG, typeof(AvABattleRewardMediator));
 		RegisterContent(dialogs, "AvA_shop", "AvAShopDialog", MAIN_DIALOG, typeof(AvAShopDialogMediator));
-		RegisterContent(dialogs, "AvAMailDialog", "AvAMailBoxDialog", MAIN_DIALOG);
+		RegisterContent(dialogs, AvAMailDialogMediator.DIALOG_ID, "AvAMailBoxDialog", MAIN_DIALOG, typeof(AvAMailDialogMediator));
 		RegisterContent(dialogs, DialogsTypes.AVA_CHAT, "AvAChatPanel", MAIN_DIALOG);
 		RegisterContent(dialogs, "AVA_BattlereportDialog", "AvAReportDialog", MAIN_DIALOG, typeof(AvAReportDialogMediator));
 	}

@@ -731,7 +731,7 @@ namespace StandInServer
 		// the player's that attacks it fights the garrison there: the larger force wins, the loser
 		// loses all his troops, the winner half as many as the loser had. The winner holds the
 		// tile (the rival's is lost to him either way: the garrison is spent); both alliances keep
-		// the battle's report, listed newest last.
+		// the battle's report, listed newest last, and the player finds it in his AvA mailbox.
 		const int AVA_RIVAL = 10, AVA_RIVAL_ALLIANCE = 2, AVA_RIVAL_X = 5, AVA_RIVAL_Y = 5;
 		readonly Dictionary<string, int> m_AvARivalGarrison = new Dictionary<string, int> { { "Conscript", 20 } };
 		readonly List<KeyValuePair<object, object>> m_AvAReports = new List<KeyValuePair<object, object>>();
@@ -747,10 +747,12 @@ namespace StandInServer
 			var defender = new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders",
 				location = new { x = (int)march["to_x"], y = (int)march["to_y"] }, units = AvALosses(m_AvARivalGarrison, won ? defending : attacking / 2) };
 			int id = m_AvAReports.Count + 1;
+			object report = new { id = id, winner = won ? "attacker" : "defender", attacker = attacker, defender = defender };
 			m_AvAReports.Add(new KeyValuePair<object, object>(
 				new { id = id, report_id = id, created_at = now, from_ava_alliance_id = 1, to_ava_alliance_id = AVA_RIVAL_ALLIANCE, from_ava_player_name = "Player",
 					to_ava_player_name = "Raider", winner = won ? 1 : AVA_RIVAL_ALLIANCE },
-				new { id = id, winner = won ? "attacker" : "defender", attacker = attacker, defender = defender }));
+				report));
+			AddAvANotification("Ava::Report::Attack", JsonConvert.SerializeObject(report));
 			return won;
 		}
 

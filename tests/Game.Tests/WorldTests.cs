@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using StandInServer;
 using UnityEngine;
 using Xunit;
@@ -15,10 +16,12 @@ public class WorldTests : GameTest
 	}
 
 	// A fresh process holds no AvA mail proxy (one made in an earlier test keeps its battle's
-	// mail table, which the new player's database lacks).
+	// mail table, which the new player's database lacks) and no field boss proxy (its Instance
+	// keeps the first one found, an earlier test's).
 	protected override void Reset()
 	{
 		AvAMailProxy.Reset();
+		typeof(FieldBossProxy).GetField("_fieldBossProxy", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	// The chrome's map button shows the map around the capital.
@@ -281,8 +284,8 @@ public class WorldTests : GameTest
 	// enters its map, gives troops of two types of his city to the AvA (back on the troops' list
 	// for the second), sends them against a tile from its popup (the march's line drawn) and, once
 	// they hold it, recalls them from the job bar; his second troops take it again and he abandons
-	// it from its popup. The tile was the rival alliance's: the battle's report is opened from the
-	// AvA alliance's reports.
+	// it from its popup. The tile was the rival alliance's: the battle's report is opened from his
+	// AvA mailbox and from the AvA alliance's reports.
 	[Fact]
 	public void AvASignUpTroopsAMarchAndItsRecall()
 	{
@@ -328,6 +331,16 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3 && ava.BattleDelegate.TilesTiles.GetWild(5, 5) == null, 120), "not abandoned");
 		Assert.Contains(requests, r => r.EndsWith(" api/ava/maps/abandon_wild 200"));
 
+		// The player's AvA mailbox holds the battle's report.
+		AvAMailBoxDialog box = OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+		Press(box.swapPanel.mailListDialog.Navigation.GetButtonAt(1));
+		Assert.True(Host.RunUntil(() => MailRows(box).Length == 1, 120), "no report in the mailbox");
+		Press(MailRows(box)[0].bgButton);
+		Assert.True(Host.RunUntil(() => box.swapPanel.reportView.attackerArmy != null, 120), "the mailbox's report is not shown");
+		Assert.StartsWith("Raider (", box.swapPanel.reportView.defenderArmy.lblPlayerName.text);
+		PressClose("AvAMailDialog");
+		Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
+
 		AvAAllianceDialog alliance = OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
 		Press(alliance.tabPanel.Navigation.GetButtonAt(2));
 		TableView reports = alliance.reportswapPanel.allianceReportsTab.tableView;
@@ -352,6 +365,12 @@ public class WorldTests : GameTest
 		Press(march.marchButton);
 		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => !IsOpen("avaMarchDialog"), 120), "no " + type + " sent");
+	}
+
+	// The rows the AvA mailbox lists.
+	static AvAMailListItem[] MailRows(AvAMailBoxDialog box)
+	{
+		return box.swapPanel.mailListDialog.tableView.VisibleItems.OfType<AvAMailListItem>().ToArray();
 	}
 
 	// The player presses a chrome button and the dialog it opens shows; its content.
@@ -395,7 +414,8 @@ public class WorldTests : GameTest
 	// #46: the herald's mail, waiting as the battle begins, is pushed to the player's chat socket;
 	// his client downloads it into the AvA mailbox (the mail count on the chrome). The chat bar
 	// opens the battle's chat, where the player speaks and, from the herald's card, writes to him
-	// (a mail without text is refused); the chrome's AvA mail button opens the mailbox.
+	// (a mail without text is refused); the chrome's AvA mail button opens the mailbox, where he
+	// reads the herald's mail (the chrome's count goes), deletes it and closes the box.
 	[Fact]
 	public void AvAMailArrivesTheBattleChatSpeaksAndTheHeraldIsWritten()
 	{
@@ -426,7 +446,18 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => !IsOpen("composeMessageDialog"), 120), "not sent");
 		Assert.Contains(server.AvANotifications.ToList(), n => ((string)n["detail"]).Contains("We hold the east."));
 		PressClose("AVA_chat");
-		OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+
+		AvAMailBoxDialog box = OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+		Assert.True(Host.RunUntil(() => MailRows(box).Length == 1 && MailRows(box)[0].MessageFrom.text == "Herald", 120), "no mail listed");
+		Press(MailRows(box)[0].bgButton);
+		AvAMailDetail read = box.swapPanel.mailDetail;
+		Assert.True(Host.RunUntil(() => read.Subject.text.EndsWith(": The battle begins"), 120), "the mail is not shown");
+		Assert.EndsWith(": Herald", read.SenderName.text);
+		Assert.True(Host.RunUntil(() => !Chrome.footer.lblMailCnt_AvA.gameObject.activeSelf, 120), "the mail is not read");
+		Press(read.DeleteButton);
+		Assert.True(Host.RunUntil(() => (int)AvAMailProxy.GetInstance().QueryMailsByType("Mail")["totalCount"] == 0 && box.swapPanel.mailListDialog.lblNoMessage.gameObject.activeInHierarchy, 120), "the mail is not deleted");
+		PressClose("AvAMailDialog");
+		Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
 		Assert.Empty(Host.Exceptions);
 	}
 }
