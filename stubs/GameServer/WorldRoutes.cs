@@ -317,11 +317,13 @@ namespace StandInServer
 			int stage = request.Param("march[type]") == ATTACK_CAMPAIGN ? WorldParam(request, "march[instance_id]") : 0;
 			if (stage != 0 && stage != CampaignStage()) return Reply.Error(422, "not the player's stage");
 			if (request.Param("march[type]") == ATTACK_WILD_BOSS) {
+				int left;
 				lock (m_WorldLock) {
 					if (x != FIELD_BOSS_X || y != FIELD_BOSS_Y) return Reply.Error(422, "no field boss there");
 					if (m_FieldBossAttacks == 0) return Reply.Error(422, "no attacks left");
-					m_FieldBossAttacks--;
+					left = --m_FieldBossAttacks;
 				}
+				TellPlayer("wild_boss_attack_times", new { times = left, max_times = FIELD_BOSS_ATTACKS, timestamp = Now() });
 			}
 			Dictionary<string, object> city;
 			lock (City.Lock) {
@@ -460,7 +462,7 @@ namespace StandInServer
 		}
 
 		// The field boss event: in its round, one boss on the map, which the player may attack
-		// FIELD_BOSS_ATTACKS times.
+		// FIELD_BOSS_ATTACKS times; his game socket is told the attacks left after each.
 		public const int FIELD_BOSS_ATTACKS = 3;
 		const string ATTACK_WILD_BOSS = "AttackWildBossMarch";
 		const string ATTACK_CAMPAIGN = "AttackCampaignMarch";
@@ -790,9 +792,10 @@ namespace StandInServer
 
 		// The player's AvA troops: the pool his marches take from, and the city's troops he has
 		// given to it (frozen in the city). A march goes from his camp, AVA_SECONDS_A_TILE a tile;
-		// an attack or reinforcement then holds its tile (encamped) until recalled, a scout comes
-		// straight back; back at the camp its troops rejoin the pool. The player's game socket is
-		// told when a march arrives and when it is home.
+		// an attack or reinforcement then holds its tile (encamped) until recalled or the tile is
+		// abandoned, a scout comes straight back; back at the camp its troops rejoin the pool. The
+		// player's game socket is told when a march arrives (and holds its tile), when the tile is
+		// left and when the march is home.
 		public const int AVA_CAMP_X = 3, AVA_CAMP_Y = 5, AVA_SECONDS_A_TILE = 5;
 		const int AVA_MARCHING = 1, AVA_ENCAMPED = 2, AVA_RETREATING = 3;
 		readonly Dictionary<string, int> m_AvAPool = new Dictionary<string, int>();
@@ -827,8 +830,12 @@ namespace StandInServer
 					march["run_at"] = (long)march["run_at"] + (long)march["duration"];
 				} else {
 					march["status"] = AVA_ENCAMPED;
-					m_AvAWilds.Add(new Dictionary<string, object> { { "x", march["to_x"] }, { "y", march["to_y"] }, { "ava_player_id", PLAYER_ID }, { "ava_alliance_id", 1 }, { "last_update_at", now } });
-					if (told != null) told.Add(new KeyValuePair<string, object>("ava_march_arrive", new { march = march, player = AvAPlayer() }));
+					Dictionary<string, object> wild = new Dictionary<string, object> { { "x", march["to_x"] }, { "y", march["to_y"] }, { "ava_player_id", PLAYER_ID }, { "ava_alliance_id", 1 }, { "last_update_at", now } };
+					m_AvAWilds.Add(wild);
+					if (told != null) {
+						told.Add(new KeyValuePair<string, object>("ava_march_arrive", new { march = march, player = AvAPlayer() }));
+						told.Add(new KeyValuePair<string, object>("ava_wild_occupy", new { wild = wild }));
+					}
 				}
 			}
 			return m_AvAMarches;
@@ -838,7 +845,7 @@ namespace StandInServer
 		// the player's that attacks it fights the garrison there: the larger force wins, the loser
 		// loses all his troops, the winner half as many as the loser had. The winner holds the
 		// tile (the rival's is lost to him either way: the garrison is spent); both alliances keep
-		// the battle's report, listed newest last.
+		// the battle's report, listed newest last, and the player finds it in his AvA mailbox.
 		const int AVA_RIVAL = 10, AVA_RIVAL_ALLIANCE = 2, AVA_RIVAL_X = 5, AVA_RIVAL_Y = 5;
 		readonly Dictionary<string, int> m_AvARivalGarrison = new Dictionary<string, int> { { "Conscript", 20 } };
 		readonly List<KeyValuePair<object, object>> m_AvAReports = new List<KeyValuePair<object, object>>();
@@ -854,10 +861,12 @@ namespace StandInServer
 			var defender = new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders",
 				location = new { x = (int)march["to_x"], y = (int)march["to_y"] }, units = AvALosses(m_AvARivalGarrison, won ? defending : attacking / 2) };
 			int id = m_AvAReports.Count + 1;
+			object report = new { id = id, winner = won ? "attacker" : "defender", attacker = attacker, defender = defender };
 			m_AvAReports.Add(new KeyValuePair<object, object>(
 				new { id = id, report_id = id, created_at = now, from_ava_alliance_id = 1, to_ava_alliance_id = AVA_RIVAL_ALLIANCE, from_ava_player_name = "Player",
 					to_ava_player_name = "Raider", winner = won ? 1 : AVA_RIVAL_ALLIANCE },
-				new { id = id, winner = won ? "attacker" : "defender", attacker = attacker, defender = defender }));
+				report));
+			AddAvANotification("Ava::Report::Attack", JsonConvert.SerializeObject(report));
 			return won;
 		}
 
@@ -908,11 +917,17 @@ namespace StandInServer
 		{
 			List<KeyValuePair<string, object>> told = new List<KeyValuePair<string, object>>();
 			lock (m_WorldLock) AvAMarchesNow(told);
+			foreach (KeyValuePair<string, object> message in told)
+				TellPlayer(message.Key, message.Value);
+			ScheduleAvA();
+		}
+
+		// A JSON push to the player's game socket.
+		void TellPlayer(string type, object data)
+		{
 			foreach (SocketSession session in Sessions)
 				if (session.Logined && session.PlayerId == PLAYER_ID)
-					foreach (KeyValuePair<string, object> message in told)
-						try { session.SendJson(message.Key, message.Value); } catch (Exception) { }
-			ScheduleAvA();
+					try { session.SendJson(type, data); } catch (Exception) { }
 		}
 
 		static void AddTo(Dictionary<string, int> units, string type, int count)
@@ -979,9 +994,7 @@ namespace StandInServer
 				{ "id", id }, { "report_id", id }, { "report_type", type }, { "report_category", 0 }, { "detail", detail }, { "created_at", Now() }, { "read_at", 0 } });
 			ThreadPool.QueueUserWorkItem(_ => {
 				lock (m_WorldLock) { }
-				foreach (SocketSession session in Sessions)
-					if (session.Logined && session.PlayerId == PLAYER_ID)
-						try { session.SendJson("ava_player_notification", new { max_notification_id = id }); } catch (Exception) { }
+				TellPlayer("ava_player_notification", new { max_notification_id = id });
 			});
 		}
 
@@ -1028,6 +1041,7 @@ namespace StandInServer
 		{
 			long now = Now();
 			Dictionary<string, object> march;
+			object left = null;
 			lock (m_WorldLock) {
 				List<Dictionary<string, object>> marches = AvAMarchesNow();
 				if (request.Method == "PUT") {
@@ -1035,7 +1049,7 @@ namespace StandInServer
 					if (march == null || (int)march["status"] == AVA_RETREATING)
 						return Reply.Error(422, "ava.error.no_march");
 					bool encamped = (int)march["status"] == AVA_ENCAMPED;
-					if (encamped) m_AvAWilds.RemoveAll(w => (int)w["x"] == (int)march["to_x"] && (int)w["y"] == (int)march["to_y"]);
+					if (encamped) left = LeaveAvAWild((int)march["to_x"], (int)march["to_y"]);
 					long back = encamped ? AvASeconds((int)march["to_x"], (int)march["to_y"]) : now - ((long)march["run_at"] - (long)march["duration"]);
 					march["duration"] = back;
 					march["status"] = AVA_RETREATING;
@@ -1057,6 +1071,7 @@ namespace StandInServer
 				}
 			}
 			ScheduleAvA();
+			if (left != null) TellPlayer("ava_wild_abandon", left);
 			return Reply.Json(new { march = march });
 		}
 
@@ -1074,11 +1089,14 @@ namespace StandInServer
 				return Reply.Json(new { marches = AvAMarchesNow().FindAll(m => (int)m["to_x"] == x && (int)m["to_y"] == y && (int)m["status"] != AVA_RETREATING) });
 		}
 
-		// Leaving the wild at (x, y) turns the marches there back.
+		// Leaving the wild at (x, y) turns the marches there back; the player's socket is told the
+		// tile is his no more.
 		Reply AvAAbandonWild(Request request)
 		{
 			int x = WorldParam(request, "x"), y = WorldParam(request, "y");
 			long now = Now();
+			object left;
+			Reply reply;
 			lock (m_WorldLock) {
 				List<Dictionary<string, object>> there = AvAMarchesNow().FindAll(m => (int)m["to_x"] == x && (int)m["to_y"] == y && (int)m["status"] != AVA_RETREATING);
 				foreach (Dictionary<string, object> march in there) {
@@ -1086,9 +1104,19 @@ namespace StandInServer
 					march["run_at"] = now + AvASeconds(x, y);
 					march["duration"] = AvASeconds(x, y);
 				}
-				m_AvAWilds.RemoveAll(w => (int)w["x"] == x && (int)w["y"] == y);
-				return Reply.Json(new { marches = there });
+				left = LeaveAvAWild(x, y);
+				reply = Reply.Json(new { marches = there });
 			}
+			ScheduleAvA();
+			if (left != null) TellPlayer("ava_wild_abandon", left);
+			return reply;
+		}
+
+		// Under m_WorldLock: the player's hold on the tile at (x, y) ends; what his socket is told
+		// of it (null when he held none).
+		object LeaveAvAWild(int x, int y)
+		{
+			return m_AvAWilds.RemoveAll(w => (int)w["x"] == x && (int)w["y"] == y && (int)w["ava_player_id"] == PLAYER_ID) > 0 ? new { wild = new { x = x, y = y } } : null;
 		}
 
 		// The glory towers' leaderboards: type "dominate" or "king".

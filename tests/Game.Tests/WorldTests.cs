@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using StandInServer;
 using UnityEngine;
 using Xunit;
@@ -15,10 +16,12 @@ public class WorldTests : GameTest
 	}
 
 	// A fresh process holds no AvA mail proxy (one made in an earlier test keeps its battle's
-	// mail table, which the new player's database lacks).
+	// mail table, which the new player's database lacks) and no field boss proxy (its Instance
+	// keeps the first one found, an earlier test's).
 	protected override void Reset()
 	{
 		AvAMailProxy.Reset();
+		typeof(FieldBossProxy).GetField("_fieldBossProxy", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	// The chrome's map button shows the map around the capital.
@@ -228,11 +231,13 @@ public class WorldTests : GameTest
 		Assert.Equal("2", result.lblRank.text);
 		Assert.Equal("1K", result.lbltotalDamage.text);
 		Assert.Equal(80, PlayerProxy.Instance.PlayerVO.rubies);
+		PressClose("WordBossResultDialog");
+		Assert.True(Host.RunUntil(() => !SceneSwitch.IsInWorldBoss() && IsOpen("WorldBossInfoDialog"), 600), "not back in the city");
 		Assert.Empty(Host.Exceptions);
 	}
 
 	// #43: the chrome's field boss panel goes to the map; the boss's tile there shows the attacks
-	// left, and the player's attack on it takes one.
+	// left, and the player's attack on it takes one (the server tells his socket).
 	[Fact]
 	public void TheFieldBossIsFoundOnTheMapAndAttacked()
 	{
@@ -253,6 +258,9 @@ public class WorldTests : GameTest
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackWildBossMarch"), 120), "no attack on the boss");
 		Assert.Equal("AttackWildBossMarch 105,105 Conscript=50", LastMarch());
+		Assert.True(Host.RunUntil(() => !IsOpen("marchDialog"), 120), "the march dialog stayed");
+		pop = TapTile(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
+		Assert.True(Host.RunUntil(() => pop.AttTimesLbl.text == "2", 120), "the attack was not counted");
 		Assert.Contains("GET api/wild_bosses/boss 200", requests);
 		Assert.Empty(Host.Exceptions);
 	}
@@ -298,9 +306,11 @@ public class WorldTests : GameTest
 	}
 
 	// #44: with an alliance, the chrome's AvA entry signs the player up; when the battle begins he
-	// enters its map, gives troops of his city to the AvA, sends them against a tile from its
-	// popup (the march's line drawn) and, once they hold it, recalls them from the job bar. The
-	// tile was the rival alliance's: the battle's report is opened from the AvA alliance's reports.
+	// enters its map, gives troops of two types of his city to the AvA (back on the troops' list
+	// for the second), sends them against a tile from its popup (the march's line drawn) and, once
+	// they hold it, recalls them from the job bar; his second troops take it again and he abandons
+	// it from its popup. The tile was the rival alliance's: the battle's report is opened from his
+	// AvA mailbox and from the AvA alliance's reports.
 	[Fact]
 	public void AvASignUpTroopsAMarchAndItsRecall()
 	{
@@ -318,19 +328,43 @@ public class WorldTests : GameTest
 		Press(assignment.assignLabel.transform.parent);
 		Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned");
 		Assert.Equal(60, CityProxy.GetInstance().City.freeze_units["Conscript"]);
+		Press(troops.troopDetail.GoBackButton.transform);
+		Host.Run(10);
+		Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == "Porter").bgButton);
+		Press(troops.troopDetail.assignButton);
+		Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no second assignment");
+		assignment = Shown<AvATroopReinforce>();
+		assignment.inputTroopNum.text = "5";
+		Press(assignment.assignLabel.transform.parent);
+		Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned twice");
+		Assert.Equal(5, CityProxy.GetInstance().City.freeze_units["Porter"]);
 		PressClose("AvA_troops");
 
-		Press(TapTile(5, 5, "AvA_Tile").btnAttack);
-		Assert.True(Host.RunUntil(() => IsOpen("avaMarchDialog"), 120), "no AvA march dialog");
-		MarchSwapPanel march = Shown<MarchSwapPanel>();
-		ChooseTroops(march, "Conscript", 40);
-		Press(march.marchButton);
-		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
+		AvAMarchTo("Conscript", 40);
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Length == 1, 120), "no march line");
 		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1, 900), "the march holds no tile");
 		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3, 120), "not recalled");
 		Assert.Contains(requests, r => r.EndsWith(" api/ava/march/recall 200"));
+		// Once his general is home, Porters take the tile again; it is the player's, and its
+		// popup abandons it (confirmed).
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches.Count == 0, 900), "not home");
+		AvAMarchTo("Porter", 5);
+		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1 && ava.BattleDelegate.TilesTiles.GetWild(5, 5)?.ava_player_id == ava.BattleDelegate.PlayerPlayer.id, 900), "the Porters hold no tile");
+		Press(TapTile(5, 5, "AvA_Tile").btnCurse);
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3 && ava.BattleDelegate.TilesTiles.GetWild(5, 5) == null, 120), "not abandoned");
+		Assert.Contains(requests, r => r.EndsWith(" api/ava/maps/abandon_wild 200"));
+
+		// The player's AvA mailbox holds the battle's report.
+		AvAMailBoxDialog box = OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+		Press(box.swapPanel.mailListDialog.Navigation.GetButtonAt(1));
+		Assert.True(Host.RunUntil(() => MailRows(box).Length == 1, 120), "no report in the mailbox");
+		Press(MailRows(box)[0].bgButton);
+		Assert.True(Host.RunUntil(() => box.swapPanel.reportView.attackerArmy != null, 120), "the mailbox's report is not shown");
+		Assert.StartsWith("Raider (", box.swapPanel.reportView.defenderArmy.lblPlayerName.text);
+		PressClose("AvAMailDialog");
+		Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
 
 		AvAAllianceDialog alliance = OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
 		Press(alliance.tabPanel.Navigation.GetButtonAt(2));
@@ -344,6 +378,24 @@ public class WorldTests : GameTest
 		Assert.Equal("report_win_icon", report.attackerArmy.icoResult.spriteName);
 		Assert.Contains("GET api/ava/alliances/report 200", requests);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it.
+	static void AvAMarchTo(string type, int count)
+	{
+		Press(TapTile(5, 5, "AvA_Tile").btnAttack);
+		Assert.True(Host.RunUntil(() => IsOpen("avaMarchDialog"), 120), "no AvA march dialog");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		ChooseTroops(march, type, count);
+		Press(march.marchButton);
+		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => !IsOpen("avaMarchDialog"), 120), "no " + type + " sent");
+	}
+
+	// The rows the AvA mailbox lists.
+	static AvAMailListItem[] MailRows(AvAMailBoxDialog box)
+	{
+		return box.swapPanel.mailListDialog.tableView.VisibleItems.OfType<AvAMailListItem>().ToArray();
 	}
 
 	// The player presses a chrome button and the dialog it opens shows; its content.
@@ -387,7 +439,8 @@ public class WorldTests : GameTest
 	// #46: the herald's mail, waiting as the battle begins, is pushed to the player's chat socket;
 	// his client downloads it into the AvA mailbox (the mail count on the chrome). The chat bar
 	// opens the battle's chat, where the player speaks and, from the herald's card, writes to him
-	// (a mail without text is refused); the chrome's AvA mail button opens the mailbox.
+	// (a mail without text is refused); the chrome's AvA mail button opens the mailbox, where he
+	// reads the herald's mail (the chrome's count goes), deletes it and closes the box.
 	[Fact]
 	public void AvAMailArrivesTheBattleChatSpeaksAndTheHeraldIsWritten()
 	{
@@ -418,7 +471,18 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => !IsOpen("composeMessageDialog"), 120), "not sent");
 		Assert.Contains(server.AvANotifications.ToList(), n => ((string)n["detail"]).Contains("We hold the east."));
 		PressClose("AVA_chat");
-		OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+
+		AvAMailBoxDialog box = OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+		Assert.True(Host.RunUntil(() => MailRows(box).Length == 1 && MailRows(box)[0].MessageFrom.text == "Herald", 120), "no mail listed");
+		Press(MailRows(box)[0].bgButton);
+		AvAMailDetail read = box.swapPanel.mailDetail;
+		Assert.True(Host.RunUntil(() => read.Subject.text.EndsWith(": The battle begins"), 120), "the mail is not shown");
+		Assert.EndsWith(": Herald", read.SenderName.text);
+		Assert.True(Host.RunUntil(() => !Chrome.footer.lblMailCnt_AvA.gameObject.activeSelf, 120), "the mail is not read");
+		Press(read.DeleteButton);
+		Assert.True(Host.RunUntil(() => (int)AvAMailProxy.GetInstance().QueryMailsByType("Mail")["totalCount"] == 0 && box.swapPanel.mailListDialog.lblNoMessage.gameObject.activeInHierarchy, 120), "the mail is not deleted");
+		PressClose("AvAMailDialog");
+		Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
 		Assert.Empty(Host.Exceptions);
 	}
 }
