@@ -282,8 +282,9 @@ public class GeneralVO
     {
         get
         {
-            // True only for a hero with no assistants whose template quality is below 3.
-            return assistantGeneralList.Count == 0 && template.quality < 3;
+            // True only for a hero with no assistants whose template quality is below 3 (or whose
+            // template the general manifest, loaded after the sign-in's seed, has yet to give).
+            return assistantGeneralList.Count == 0 && (template == null || template.quality < 3);
         }
     }
 
