@@ -723,7 +723,7 @@ namespace StandInServer
 			int id = BATTLE_REPORT_ID + 1 + m_Reports.Count;
 			report["id"] = id;
 			m_Reports.Add(new Dictionary<string, object> {
-				{ "id", id }, { "to_player_id", PLAYER_ID }, { "to_player_name", "Player" }, { "message_type", "BattleReport" },
+				{ "id", id }, { "to_player_id", PLAYER_ID }, { "to_player_name", City.PlayerName }, { "message_type", "BattleReport" },
 				{ "message_category", 1 }, { "from_player_name", from }, { "message_subject", "Battle" },
 				{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(report) }, { "realm_id", REALM_ID }, { "read_at", 0 },
 				{ "created_at", Now() }, { "troop_recovery_state", 2 } });

@@ -455,13 +455,11 @@ namespace StandInServer
 			bool won = units.Values.Sum() >= troops;
 			Dictionary<string, object> report = new Dictionary<string, object> {
 				{ "winner", won ? "attacker" : "defender" },
-				{ "attacker", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", City.PlayerName }, { "player_level", City.Level },
-					{ "location", new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } } },
-					{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, won ? 0 : u.Value, 0 }) } } },
+				{ "attacker", PlayerSide(units, won) },
 				// The stage's troops, at no place of the map.
 				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", "stage " + stage }, { "player_level", stage },
 					{ "location", new Dictionary<string, object> { { "x", -1 }, { "y", -1 }, { "name", "stage " + stage } } },
-					{ "units", new Dictionary<string, int[]> { { "Conscript", new[] { troops, won ? troops : 0, 0 } } } } } },
+					{ "units", new Dictionary<string, int[]> { { "Conscript", new[] { troops, won ? 0 : troops, 0 } } } } } },
 			};
 			AddReport("stage " + stage, report);
 			lock (m_PlayerLock) {

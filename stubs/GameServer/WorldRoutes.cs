@@ -336,14 +336,14 @@ namespace StandInServer
 				string shortOf = City.Pay(resources);
 				if (shortOf != null) return Reply.Error(422, shortOf);
 				foreach (KeyValuePair<string, int> unit in units) City.Units[unit.Key] -= unit.Value;
-				long marchId = City.NextId++;
-				City.Marches.Add(new Dictionary<string, object> {
-					{ "id", marchId }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", WorldParam(request, "march[general_id]") },
+				Dictionary<string, object> march = new Dictionary<string, object> {
+					{ "id", City.NextId++ }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", WorldParam(request, "march[general_id]") },
 					{ "x", x }, { "y", y }, { "start_x", CAPITAL_X }, { "start_y", CAPITAL_Y },
 					{ "march_type", request.Param("march[type]") }, { "status", "marching" }, { "units", units }, { "resources", resources },
-				});
-				Dictionary<string, object> job = City.AddJob("march", stage != 0 ? CAMPAIGN_MARCH_SECONDS : MarchSeconds(x, y), new Dictionary<string, object> { { "march_id", marchId } });
-				if (stage != 0) City.Marches.Last()["instance_id"] = stage;
+				};
+				if (stage != 0) march["instance_id"] = stage;
+				City.Marches.Add(march);
+				Dictionary<string, object> job = MarchJob(march);
 				city = City.Json();
 				city["job"] = job;
 			}
@@ -375,11 +375,11 @@ namespace StandInServer
 				City.Marches.Remove(march);
 				return;
 			}
-			int x = (int)march["x"], y = (int)march["y"];
+			int x = (int)march["x"], y = (int)march["y"], owner = CityOwner(x, y);
 			bool own = City.Wilds.Exists(w => w[0] == x && w[1] == y);
 			int type, level;
 			LandAt(x, y, out type, out level);
-			if ((string)march["march_type"] == ATTACK_MARCH && CityOwner(x, y) == 0 && !(x == FIELD_BOSS_X && y == FIELD_BOSS_Y)) {
+			if ((string)march["march_type"] == ATTACK_MARCH && owner == 0 && !(x == FIELD_BOSS_X && y == FIELD_BOSS_Y)) {
 				if (!own) WildBattle(march, x, y, type, level);
 				if (own || City.Wilds.Count < MAX_WILDS) {
 					if (!own) City.Wilds.Add(new[] { x, y });
@@ -387,18 +387,34 @@ namespace StandInServer
 					return;
 				}
 			}
-			int receiver = CityOwner(x, y);
-			if ((string)march["march_type"] == TRANSPORT_MARCH && receiver != 0 && receiver != PLAYER_ID) {
-				if (!Delivered.ContainsKey(receiver)) Delivered[receiver] = new Dictionary<string, long>();
+			if ((string)march["march_type"] == TRANSPORT_MARCH && owner != 0 && owner != PLAYER_ID) {
+				if (!Delivered.ContainsKey(owner)) Delivered[owner] = new Dictionary<string, long>();
 				foreach (KeyValuePair<string, long> resource in (Dictionary<string, long>)march["resources"]) {
 					long had;
-					Delivered[receiver].TryGetValue(resource.Key, out had);
-					Delivered[receiver][resource.Key] = had + resource.Value;
+					Delivered[owner].TryGetValue(resource.Key, out had);
+					Delivered[owner][resource.Key] = had + resource.Value;
 				}
 				march["resources"] = new Dictionary<string, long>();
 			}
 			march["status"] = "retreating";
-			City.AddJob("march", march.ContainsKey("instance_id") ? CAMPAIGN_MARCH_SECONDS : MarchSeconds(x, y), new Dictionary<string, object> { { "march_id", march["id"] } });
+			MarchJob(march);
+		}
+
+		// The job of a march's way to its target or home (the caller holds City.Lock): a minute a
+		// tile, a campaign march's stage CAMPAIGN_MARCH_SECONDS away.
+		Dictionary<string, object> MarchJob(Dictionary<string, object> march)
+		{
+			int seconds = march.ContainsKey("instance_id") ? CAMPAIGN_MARCH_SECONDS : MarchSeconds((int)march["x"], (int)march["y"]);
+			return City.AddJob("march", seconds, new Dictionary<string, object> { { "march_id", march["id"] } });
+		}
+
+		// The player's side of a battle his march fought from the capital: each troop type's
+		// [count, survivors, wounded], all surviving or none.
+		Dictionary<string, object> PlayerSide(Dictionary<string, int> units, bool survived)
+		{
+			return new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", City.PlayerName }, { "player_level", City.Level },
+				{ "location", new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } } },
+				{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, survived ? u.Value : 0, 0 }) } };
 		}
 
 		const string ATTACK_MARCH = "AttackMarch", TRANSPORT_MARCH = "TransportMarch";
@@ -418,12 +434,10 @@ namespace StandInServer
 					PlayerItems.TryGetValue(drop.Key, out held);
 					PlayerItems[drop.Key] = held + drop.Value;
 				}
-			Dictionary<string, object> capital = new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } };
 			Dictionary<string, object> wild = new Dictionary<string, object> { { "x", x }, { "y", y }, { "terrain", TILE_TYPES[type] }, { "level", level }, { "name", TILE_TYPES[type] } };
 			AddReport(TILE_TYPES[type], new Dictionary<string, object> {
 				{ "winner", "attacker" }, { "dropped_items", WILD_DROPS },
-				{ "attacker", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", City.PlayerName }, { "player_level", City.Level }, { "location", capital },
-					{ "units", ((Dictionary<string, int>)march["units"]).ToDictionary(u => u.Key, u => new[] { u.Value, u.Value, 0 }) } } },
+				{ "attacker", PlayerSide((Dictionary<string, int>)march["units"], true) },
 				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", TILE_TYPES[type] }, { "player_level", level }, { "location", wild },
 					{ "units", new Dictionary<string, int[]>() } } },
 			});
