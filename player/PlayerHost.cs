@@ -48,10 +48,15 @@ public static class PlayerHost
 		Host.Holds<JobSpeedupDialog>(d => d.GetComponentInChildren<UISlider>().foreground = Part(d, "Foreground"));
 		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin));
 		// The gift code button waits hidden until the feature flags open it; it opens the gift code page,
-		// the account button the account page, whose buttons open its login and sign-up pages.
+		// the account button the account page, whose buttons open its login and sign-up pages and,
+		// signed in, its change-password (in its group) and change-account pages; the change-account
+		// page's confirm signs in with the e-mail typed. The help's refresh starts the game again.
 		Host.StartInactive(typeof(ServicesSettings), "btnGiftGode");
 		Host.Holds<ServicesSettings>(s => Sends(s.gameObject, "OnGiftGodeArea", s.btnGiftGode.transform, "OnLoginAccount", s.btnAccount));
-		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnLogin", p.BtnLogin, "OnCreate", p.BtnCreate));
+		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnLogin", p.BtnLogin, "OnCreate", p.BtnCreate,
+			"OnChangePwd", p.changePwdGroup.transform.Find("ChangePwdButton"), "OnChangeAccount", p.createGroup.transform.Find("ChangeAccountButton")));
+		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnChangeAccount", p.transform.Find("ConfirmButton")));
+		Host.Holds<HelpSettings>(h => Sends(h.gameObject, "OnRefresh", h.btnRefresh));
 		// The gift code page reads the code from its input's own label.
 		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);
 		// A language row's checkbox tells the row when it is clicked.

@@ -21,6 +21,8 @@ namespace StandInServer
 		public const int ACCOUNT_PLAYER_ID = 6;
 		public const string ACCOUNT_PLAYER_NAME = "Other";
 		public const string ACCOUNT_CITY_NAME = "Otherton";
+		// The session id that the e-mail account's sign-in answers (the device's: SESSION_ID).
+		public const string ACCOUNT_SESSION_ID = "stand-in-session-other";
 		// SignupVO.RETURN_CODE_GC_BIND_OK and RETURN_CODE_GC_LOGIN: an e-mail bound to the device's
 		// account, and an account signed in on this device.
 		const int RETURN_CODE_BIND_OK = 1;
@@ -36,10 +38,12 @@ namespace StandInServer
 		}
 
 		// An account's own player: its id, its name and its city's (the rest of the player's state
-		// is the accounts' shared one). The names of the player that plays stand in City.
+		// is the accounts' shared one), and its sign-in's session id. The names of the player that
+		// plays stand in City.
 		class AccountPlayer
 		{
 			public int Id;
+			public string Session;
 			public string Name, CityName;
 		}
 
@@ -52,8 +56,8 @@ namespace StandInServer
 		// The players of the device's account and of the e-mail account, by naid, and the one that
 		// plays.
 		readonly Dictionary<long, AccountPlayer> m_Players = new Dictionary<long, AccountPlayer> {
-			{ NAID, new AccountPlayer { Id = PLAYER_ID } },
-			{ ACCOUNT_NAID, new AccountPlayer { Id = ACCOUNT_PLAYER_ID, Name = ACCOUNT_PLAYER_NAME, CityName = ACCOUNT_CITY_NAME } },
+			{ NAID, new AccountPlayer { Id = PLAYER_ID, Session = SESSION_ID } },
+			{ ACCOUNT_NAID, new AccountPlayer { Id = ACCOUNT_PLAYER_ID, Session = ACCOUNT_SESSION_ID, Name = ACCOUNT_PLAYER_NAME, CityName = ACCOUNT_CITY_NAME } },
 		};
 		long m_PlayingNaid = NAID;
 		readonly List<string> m_GiftCodesClaimed = new List<string>();

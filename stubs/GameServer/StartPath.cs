@@ -59,9 +59,11 @@ namespace StandInServer
 			long naid = PlayAs(request.Param("naid"));
 			Dictionary<string, object> capital;
 			int playerId;
+			string session;
 			lock (City.Lock) {
 				capital = City.Json();
 				playerId = City.PlayerId;
+				session = m_Players[naid].Session;
 			}
 			Dictionary<string, int> items;
 			lock (m_CommerceLock) items = new Dictionary<string, int>(PlayerItems);
@@ -80,7 +82,7 @@ namespace StandInServer
 			Language = request.Param("language");
 			return Reply.Json(new Dictionary<string, object> {
 				{ "timestamp", System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
-				{ "_session_id", SESSION_ID },
+				{ "_session_id", session },
 				{ "player_id", playerId.ToString() },
 				{ "capital_id", CAPITAL_ID.ToString() },
 				{ "realm_id", REALM_ID },

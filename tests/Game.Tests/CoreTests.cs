@@ -38,7 +38,7 @@ public class CoreTests : GameTest
 	{
 		int port = server.Port;
 		server.Stop();
-		OpenSettings().SettingsPanel.list.HelpSettings.SendMessage("OnRefresh");
+		OpenSettings().SettingsPanel.list.HelpSettings.btnRefresh.SendMessage("OnClick");
 		LoadingSceneConfirmationDialog retry = null;
 		RunUntil(() => (retry = ShownConfirmation()) != null);
 		Assert.Contains("refused", retry.description.text);
@@ -86,8 +86,8 @@ public class CoreTests : GameTest
 	// #2: the device's account given an e-mail (the account page's sign-up; a password repeated
 	// wrong is refused before anything is sent), signing in with another player's e-mail account (the
 	// change account page) switches the game to that player: it starts again and comes back to the
-	// city view as them, with their id, name, city and e-mail. Signing in with the first e-mail
-	// switches back.
+	// city view as them, with their id, name, city, e-mail and session id (the profile's ID line).
+	// Signing in with the first e-mail switches back, once refused a wrong password.
 	[Fact]
 	public void AnEmailLoginSwitchesTheAccountAndBack()
 	{
@@ -113,29 +113,49 @@ public class CoreTests : GameTest
 		Assert.Equal(email, account.lblAccount.text);
 		account = SwitchTo(account, GameServer.ACCOUNT_EMAIL, GameServer.ACCOUNT_PASSWORD);
 		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
-		SwitchTo(account, email, password);
+		SwitchTo(account, email, password, "wrong-123");
 		Assert.Equal(GameServer.NAID.ToString(), GameSettings.GetNaID());
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The account page's change account page signs in with another e-mail: the game starts again
-	// as that account's player (the start's pop-ups closed), in its city; the account page, shown
-	// again, has its e-mail.
-	PrivetorAccountPanel SwitchTo(PrivetorAccountPanel account, string email, string password)
+	// The account page's change account button, its page's confirm signs in with another e-mail
+	// (first with a wrong password, if one is given: the server refuses it, the account stays): the
+	// game starts again as that account's player (the start's pop-ups closed), in its city, its
+	// profile's ID line its session id; the account page, shown again, has its e-mail.
+	PrivetorAccountPanel SwitchTo(PrivetorAccountPanel account, string email, string password, string wrong = null)
 	{
 		int started = requests.Count(line => line == "GET api/activities 200");
-		account.SendMessage("OnChangeAccount");
+		Transform changeAccount = account.createGroup.transform.Find("ChangeAccountButton");
+		Assert.True(changeAccount.gameObject.activeInHierarchy);
+		changeAccount.SendMessage("OnClick");
 		Host.Run(10);
 		PrivetorChangeAccountPanel change = Object.FindObjectOfType<SettingsDialog>().PrivetorChangeAccountPanel;
-		Type(change.emailInput, email);
-		Type(change.passwordInput, password);
-		change.SendMessage("OnChangeAccount");
+		Transform confirm = change.transform.Find("ConfirmButton");
+		string naid = GameSettings.GetNaID();
+		foreach (string typed in wrong == null ? new[] { password } : new[] { wrong, password })
+		{
+			Assert.True(confirm.gameObject.activeInHierarchy);
+			Type(change.emailInput, email);
+			Type(change.passwordInput, typed);
+			confirm.SendMessage("OnClick");
+			if (typed == password) break;
+			RunUntil(() => Requested("POST api/login_by_email 422"));
+			Host.Run(10);
+			Assert.Equal(naid, GameSettings.GetNaID());
+			Assert.True(PlayerHost.CityViewUp());
+			PressClose(ConfirmationMediator.DIALOG_ID);
+		}
 		StartsAgain("the switch to " + email);
 		RunUntil(() => requests.Count(line => line == "GET api/activities 200") > started);
 		CloseStartDialogs();
 		bool other = email == GameServer.ACCOUNT_EMAIL;
 		Assert.Equal(new object[] { other ? GameServer.ACCOUNT_PLAYER_ID : GameServer.PLAYER_ID, other ? GameServer.ACCOUNT_PLAYER_NAME : "Player", other ? GameServer.ACCOUNT_CITY_NAME : "Capital" },
 			new object[] { PlayerProxy.Instance.PlayerVO.id, PlayerProxy.Instance.PlayerVO.name, CityProxy.GetInstance().City.name });
+		Chrome.SendMessage("OnPlayerInfo");
+		RunUntil(() => IsOpen("playerInfo"));
+		Host.Run(10);
+		Assert.Contains(" " + (other ? GameServer.ACCOUNT_SESSION_ID : GameServer.SESSION_ID) + "\n", Object.FindObjectOfType<PlayerInfoDialog>().playerInfoDetail.lblPlayerIdRealm.text);
+		PressClose("playerInfo");
 		account = OpenAccountPage();
 		Assert.Equal(email, account.lblAccount.text);
 		return account;

@@ -280,7 +280,7 @@ public class PlayerTests : PlayerPartTest
 	{
 		Chrome.OpenSettings();
 		RunUntil(() => IsOpen("settingsDialog"));
-		Shown<SettingsDialog>().SettingsPanel.list.HelpSettings.SendMessage("OnRefresh");
+		Shown<SettingsDialog>().SettingsPanel.list.HelpSettings.btnRefresh.SendMessage("OnClick");
 		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
 		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the game did not start again");
 	}
