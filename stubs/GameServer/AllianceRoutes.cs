@@ -730,7 +730,7 @@ namespace StandInServer
 		}
 
 		// The player's mails past the ids they hold: one mail from the leader, one report, and the
-		// reports of his battles.
+		// reports of his battles (the marches that have arrived fight theirs first).
 		Reply Mails(Request request)
 		{
 			int after;
@@ -749,14 +749,20 @@ namespace StandInServer
 					{ "message_category", 1 }, { "from_player_name", RAIDER_NAME }, { "message_subject", "Battle" },
 					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(BattleReport(false)) }, { "realm_id", REALM_ID }, { "read_at", 0 },
 					{ "created_at", now - 60 }, { "troop_recovery_state", RecoveryState() } });
-			lock (City.Lock) mails.AddRange(m_Reports.Where(r => (int)r["id"] > after));
+			lock (City.Lock) {
+				City.Settle();
+				mails.AddRange(m_Reports.Where(r => (int)r["id"] > after));
+			}
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", now }, { "result", new Dictionary<string, object> {
 				{ "report_notifications", mails }, { "category", "all" }, { "message_ids", MessageIds() } } } });
 		}
 
 		Dictionary<string, object> MessageIds()
 		{
-			lock (City.Lock) return new Dictionary<string, object> { { "max_msg_id", BATTLE_REPORT_ID + m_Reports.Count }, { "max_sys_msg_id", 0 } };
+			lock (City.Lock) {
+				City.Settle();
+				return new Dictionary<string, object> { { "max_msg_id", BATTLE_REPORT_ID + m_Reports.Count }, { "max_sys_msg_id", 0 } };
+			}
 		}
 
 		// messages.json: a mail to a player of the realm by name, or to the player's alliance.

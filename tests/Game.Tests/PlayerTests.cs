@@ -355,9 +355,11 @@ public class PlayerTests : PlayerPartTest
 
 	// #39: the quests dialog's campaign tab shows the campaign map; the player's stage opens its
 	// dialog, whose attack opens the march dialog, and the march with the troops the stage
-	// recommends attacks the stage. Once the march has arrived, the settings' refresh starts the
-	// game again: the campaign map shows the stage's report, which its tap opens, and the next
-	// stage open.
+	// recommends attacks the stage. Once the march has arrived, the chrome's mail lists the
+	// stage's report (the battle fought there); a quest's claim brings the player (his stage and
+	// its report), and the campaign map shows the stage's report, which its tap opens, and the
+	// next stage open, in the same session. The settings' refresh then starts the game again with
+	// the march (and its general) coming home.
 	[Fact]
 	public void TheCampaignMapAttacksThePlayersStage()
 	{
@@ -376,15 +378,25 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/marches.json 200"));
 		long arrives = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.CAMPAIGN_MARCH_SECONDS;
 		Assert.Equal(CampaignProxy.kCampaignStatus.ATTACKING, CampaignProxy.Instance.CurCampaignStatus);
+		PressClose("quests");
 
 		RunUntil(() => DateTimeOffset.UtcNow.ToUnixTimeSeconds() > arrives);
-		RefreshFromSettings();
-		CloseStartDialogs();
-		OpenCampaignMap();
-		RunUntil(() => StageTile(1).icon.spriteName == "npc_icon_Report" && StageTile(1).icon.gameObject.activeSelf);
+		Chrome.SendMessage("OpenMessageListDialog");
+		RunUntil(() => IsOpen("messageDialog"));
+		MessageDialog mail = Shown<MessageDialog>();
+		Press(mail.Messages.Navigation.GetButtonAt(1));
+		RunUntil(() => mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().Any(r => r.messageVo.from_player_name == "stage 1"));
+		PressClose("messageDialog");
+		Chrome.SendMessage("OpenQuests");
+		RunUntil(() => IsOpen("quests"));
+		Press(Shown<QuestsSummary>().RecommendedQuestItem.ClaimButton);
+		RunUntil(() => Requested("POST api/player_quests/claim.json 200"));
+		Press(Shown<QuestsDialog>().tabPanel.Navigation.GetButtonAt(1));
+		RunUntil(() => StageTile(1) != null && StageTile(1).icon.spriteName == "npc_icon_Report" && StageTile(1).icon.gameObject.activeSelf);
 		Assert.False(StageTile(2).icon.gameObject.activeSelf);
 		Press(StageTile(1).building);
 		RunUntil(() => IsOpen("battlereportDialog"));
+		RefreshFromSettings();
 		Assert.Empty(Host.Exceptions);
 	}
 
