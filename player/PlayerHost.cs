@@ -543,9 +543,13 @@ public static class PlayerHost
 		// scroll view.
 		Host.Holds<OfferEventDialog>(d => { d.rowItemPrefab.AddComponent<OfferEventRowItem>(); Under(d.table, "ScrollView/Panel"); d.transform.Find("ScrollView").gameObject.AddComponent<ScrollView>(); });
 		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table.transform, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
-		// The leaderboard's page has its help button; a leaderboard type and a past tournament are
-		// chosen by their rows.
-		Host.Holds<LeaderBoardMightPage>(p => p.gameObject.AddComponent<HelpButtonManager>());
+		// The leaderboard's page has its help button, and (the tournament's standings aside) its
+		// filter's drop-down (player or alliance) chooses its filter; the swap panels make their
+		// pages from the page's prefab. A leaderboard type and a past tournament are chosen by their
+		// rows.
+		Host.Holds<LeaderBoardMightPage>(p => { p.gameObject.AddComponent<HelpButtonManager>(); if (!(p is TournamentPanel)) { p.combox.eventReceiver = p.gameObject; p.combox.functionName = "SelectFilter"; } });
+		Host.NotSaved(typeof(LeaderBoardTypeSwapPanel), "mightPage");
+		Host.NotSaved(typeof(LeaderBoardResultsSwapPanel), "mightPage");
 		Host.Holds<LeaderBoardTypeListItem>(i => Sends(i.gameObject, "ClickItem", i));
 		// The type list's row template is a prefab of its own, out of the list.
 		Host.SavesPrefab(typeof(LeaderBoardTypeList), "itemTemplate");

@@ -4,7 +4,7 @@
 // packages are listed, but a receipt is never verified ("false"). Each event runs with small data:
 // the first ruby mine bought for ever, a seven-day login calendar, the daily treasure's first claim
 // open, a countdown chest, a prize draw and a link game, a dummy-item event with one trade-in,
-// leaderboards (each type's figures of two players) and a tournament, an offer, a server merge
+// leaderboards (each type's figures of two players, or of the player's alliance's members) and a tournament, an offer, a server merge
 // the player answers once, a point event, a growth event, an offer event, two level-up chests,
 // two daily tasks, a prize draw and a wheel paid
 // with tickets or rubies, and a troop arena: a ladder with one rival, three troop slots taken from
@@ -887,8 +887,9 @@ namespace StandInServer
 		// The leaderboards rank the champion (of the alliance "Allies") and the player by the type's
 		// figure: might gained, troops killed, exp and glory of this week and last week (all time:
 		// both: time_frame 2, 1, 3), keyed by LeaderBoardResponse's types; the might leaderboard (2)
-		// ranks their might (the player's from its city). Filtered by alliance (filter_by 2), an
-		// alliance's row adds up its members'.
+		// ranks their might (the player's from its city). Filtered by alliance (filter_by 2), it ranks
+		// the members of the player's alliance: the player by its figure, the others by their might
+		// on the might leaderboard and with no figure on the others (none is kept for them).
 		static readonly Dictionary<string, long[][]> LEADERBOARD_WEEKS = new Dictionary<string, long[][]> {
 			{ "1", new[] { new long[] { 5000, 1200 }, new long[] { 4000, 300 } } },
 			{ "3", new[] { new long[] { 40, 90 }, new long[] { 10, 5 } } },
@@ -907,14 +908,12 @@ namespace StandInServer
 			string alliance;
 			lock (m_AllianceLock) alliance = InAlliance ? PlayersAlliance().Name : string.Empty;
 			var rows = new[] { new { id = 2, name = "Champion", alliance = "Allies", figure = figures[0] }, new { id = PLAYER_ID, name = "Player", alliance, figure = figures[1] } };
-			string self = "Player";
-			if (request.Param("filter_by") == "2") {
-				rows = rows.Where(r => r.alliance != string.Empty).GroupBy(r => r.alliance).Select(g => new { id = 0, name = g.Key, alliance = g.Key, figure = g.Sum(r => r.figure) }).ToArray();
-				self = alliance;
-			}
+			if (request.Param("filter_by") == "2")
+				lock (m_AllianceLock) rows = (InAlliance ? PlayersAlliance().Members : new List<int>()).Select(id => id == PLAYER_ID ? rows[1]
+					: new { id, name = PLAYER_NAMES[id], alliance, figure = type == "2" ? PLAYER_MIGHT[id] : 0 }).ToArray();
 			List<Dictionary<string, object>> list = rows.OrderByDescending(r => r.figure).Select((r, i) => Ranked(r.id, (i + 1).ToString(), r.name, r.figure, r.alliance)).ToList();
 			return Stamped(new Dictionary<string, object> { { "leaderboard", new Dictionary<string, object> {
-				{ "list", list }, { "self", list.Find(r => (string)r["name"] == self) },
+				{ "list", list }, { "self", list.Find(r => (int)r["id"] == PLAYER_ID) },
 				{ "leaderboard_params", new Dictionary<string, object> { { "page", 1 }, { "total_page", 1 }, { "times", Times() } } },
 			} } });
 		}

@@ -80,7 +80,7 @@ public class AllianceTests : GameTest
 	}
 
 	// The player joins Alliance One, recommended on the no-alliance panel, by its join button.
-	static void JoinAllianceOne()
+	internal static void JoinAllianceOne()
 	{
 		Chrome.SendMessage("OpenAlliance");
 		Press(Open<NoAlliancePanel>("noAlliancePanel").btnRecommend);

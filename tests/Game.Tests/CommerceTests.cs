@@ -420,7 +420,8 @@ public class CommerceTests : GameTest
 	// Job 62: the chrome's leaderboards open on the running tournament's ranking; the might
 	// leaderboard is chosen from the types (each row a type) and ranks the player by its might; back
 	// on the types, the troops killed leaderboard ranks the player first. A past tournament is chosen
-	// from the results and shows its ranking. The glory entry shows its leaderboard types.
+	// from the results and shows its ranking. The glory entry shows its leaderboard types. Only a
+	// member is offered the might leaderboard's alliance filter, which ranks the alliance's players.
 	[Fact]
 	public void LeaderboardsTournamentsAndGlory()
 	{
@@ -435,6 +436,7 @@ public class CommerceTests : GameTest
 		Press(TypeRow(types, LeaderBoardResponse.MIGHT_TYPE));
 		Assert.All(types.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>(true), i => Assert.NotNull(i.type));
 		Assert.Equal(PrivetorUtilities.Utils.FormattedNumber(Player.might), Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player").gainLabel.text);
+		Assert.Equal(new[] { PrivetorUtilities.DI18n.T("common.player") }, types.mightPage.combox.items);
 		Press(types.mightPage.GoBackButton);
 		Press(TypeRow(types, LeaderBoardResponse.TROOP_KILLED_TYPE));
 		Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player" && r.numberLabel.text == "1");
@@ -444,10 +446,24 @@ public class CommerceTests : GameTest
 		Until(() => Requested("GET api/tournaments/" + GameServer.TOURNAMENT_ID + " 200"), "the past tournament was not asked");
 		Row<LeaderBoardListItem>(boards.resultsSwapPanel.mightPage.tableView, r => r.nameLabel.text == "Champion");
 		PressClose("leaderboard_dialog");
+		Until(() => UnityEngine.Object.FindObjectsOfType<LeaderBoardDialog>().Length == 0, "the leaderboards did not close");
 
 		Chrome.SendMessage("OpenGloryEntry");
 		Wait("glory_leaderboard_dialog");
 		Until(() => Open<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Length > 0, "no glory leaderboards");
+		PressClose("glory_leaderboard_dialog");
+		Until(() => UnityEngine.Object.FindObjectsOfType<GloryLeaderBoardDialog>().Length == 0, "the glory leaderboards did not close");
+
+		AllianceTests.JoinAllianceOne();
+		Chrome.SendMessage("OpenLeaderBoard");
+		Wait("leaderboard_dialog");
+		Press(Open<LeaderBoardDialog>().tab.Navigation.GetButtonAt(0));
+		types = Open<LeaderBoardDialog>().leaderBoardTypeSwapPanel;
+		Press(TypeRow(types, LeaderBoardResponse.MIGHT_TYPE));
+		Press(types.mightPage.combox);
+		Press(types.mightPage.combox.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == PrivetorUtilities.DI18n.T("common.alliance")));
+		Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == GameServer.LEADER_NAME);
+		Assert.Equal(new[] { GameServer.LEADER_NAME, "Player" }, types.mightPage.tableView.VisibleItems.OfType<LeaderBoardListItem>().Select(r => r.nameLabel.text).OrderBy(n => n));
 		Assert.Empty(Host.Exceptions);
 	}
 
