@@ -129,6 +129,8 @@ namespace StandInServer
 			public Func<object> Items = () => new Dictionary<string, int>();
 			// The boosts the player keeps (the commerce routes' own).
 			public Func<object> Boosts = () => new Dictionary<string, long>();
+			// A resource's production boost in percent (the commerce routes' own).
+			public Func<string, long> BoostPercent = resource => 0;
 			// What a march does where it arrives (the world routes' own).
 			public Action<Dictionary<string, object>> MarchArrives = march => { };
 
@@ -261,7 +263,7 @@ namespace StandInServer
 				foreach (string resource in Resources.Keys) {
 					rates[resource] = new Dictionary<string, long> {
 						{ "base_rate", 3600 }, { "production", 3600 }, { "rate", 3600 }, { "capacity", 50000 },
-						{ "unit_consumption", 0 }, { "stationed_consumption", 0 }, { "research", 0 }, { "wilderness", 0 }, { "boosts", 0 },
+						{ "unit_consumption", 0 }, { "stationed_consumption", 0 }, { "research", 0 }, { "wilderness", 0 }, { "boosts", BoostPercent(resource) },
 						{ "alliance_base_research", 0 },
 					};
 				}

@@ -24,19 +24,31 @@ namespace StandInServer
 		public const string SPEEDUP_5M = "SpeedUp5m";
 		public const string CHEST_ITEM = "BronzeChest";
 		public const string MINIGAME_TICKET = "MiniGameTicket";
-		// A day's food production boost (a quarter more), sold with the production boosts.
-		public const string FOOD_BOOST = "FoodBoost";
-		public const int BOOST_SECONDS = 86400;
+		// The boosts that the city status's rows list, each of its target: a day of a quarter more
+		// of a resource's production (the food's and the wood's are named), of attack, defense, or
+		// the city's safety.
+		public const string FOOD_BOOST = "AtlagenHarvestNanosDay", WOOD_BOOST = "DryadForestNanosDay";
+		const string RESOURCE_BOOST = "Items::Types::ResourceBoost", RESOURCE_PACK = "Items::Types::Resource";
+		public const int BOOST_SECONDS = 86400, BOOST_PERCENT = 25;
 		// The food a food pack brings to the city.
 		public const int FOOD_PACK_FOOD = 1000;
 		// The items of the items manifest (the speed-ups are the core routes'): name, type, the shop
-		// tab that sells it (none: not sold) and its price in rubies. A chest holds CHEST_CONTENTS.
+		// tab that sells it (none: not sold), its price in rubies and its target (the resource a pack
+		// brings, what a boost raises). A chest holds CHEST_CONTENTS.
 		static readonly object[][] ITEMS = {
-			new object[] { FOOD_ITEM, "Items::Types::Resource", "resource", 10 },
-			new object[] { SPEEDUP_5M, "Items::Types::SpeedUp", "speedup", 5 },
-			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 500 },
-			new object[] { MINIGAME_TICKET, "Items::Types::DoNothing", null, 0 },
-			new object[] { FOOD_BOOST, "Items::Types::ResourceBoost", "production", 20 },
+			new object[] { FOOD_ITEM, RESOURCE_PACK, "resource", 10, "food" },
+			new object[] { SPEEDUP_5M, "Items::Types::SpeedUp", "speedup", 5, null },
+			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 500, null },
+			new object[] { MINIGAME_TICKET, "Items::Types::DoNothing", null, 0, null },
+			new object[] { FOOD_BOOST, RESOURCE_BOOST, "production", 20, "food" },
+			new object[] { WOOD_BOOST, RESOURCE_BOOST, "production", 20, "wood" },
+			new object[] { "OreadStoneNanosDay", RESOURCE_BOOST, "production", 20, "stone" },
+			new object[] { "EpeoradMetalsNanosDay", RESOURCE_BOOST, "production", 20, "ore" },
+			new object[] { "DoubleTaxDayDeclaration", RESOURCE_BOOST, "production", 20, "gold" },
+			new object[] { "PearlsDay", RESOURCE_BOOST, "production", 20, "water" },
+			new object[] { "DragonHearts", RESOURCE_BOOST, "production", 20, "attack" },
+			new object[] { "GlowingShields", RESOURCE_BOOST, "production", 20, "defense" },
+			new object[] { "CeaseFireTreaty", "Items::Types::SafetyBoost", "production", 50, "safety" },
 		};
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
 		// The shop's items and their price in rubies.
@@ -135,6 +147,11 @@ namespace StandInServer
 		partial void AddCommerceRoutes()
 		{
 			ItemsParts.Add(ItemsManifest);
+			// The city's production of a resource whose boost runs (read as the boosts are, CityRoutes.cs).
+			City.BoostPercent = resource => {
+				long end;
+				return Boosts.TryGetValue(resource, out end) && end > Now() ? BOOST_PERCENT : 0;
+			};
 			ManifestParts.Add(manifest => {
 				// The troop arena's ranks and the points a season gives each.
 				manifest.arena = new ManifestArena();
@@ -333,9 +350,12 @@ namespace StandInServer
 				string name = (string)item[0], tab = (string)item[2];
 				if (SPEEDUP_SECONDS.ContainsKey(name)) continue;
 				ManifestItem entry = new ManifestItem { name = name, icon = name, type = (string)item[1], price = (int)item[3], sale_price = (int)item[3], player_level = 1, buyable = tab != null, usable = true, visible = true };
-				// A resource pack names the resource it brings and how much (the quick shop lists it by its resource).
-				if (name == FOOD_ITEM) entry.ext_args = new ItemArgs { target = "food", value = FOOD_PACK_FOOD, value_type = "absolute" };
-				if (name == FOOD_BOOST) entry.ext_args = new ItemArgs { target = "food", value = 25, value_type = "by_percent", duration = BOOST_SECONDS };
+				// A resource pack names the resource it brings and how much (the quick shop lists it by its
+				// resource), a boost what it raises, by how much and for how long.
+				string target = (string)item[4];
+				if (target != null)
+					entry.ext_args = entry.type == RESOURCE_PACK ? new ItemArgs { target = target, value = FOOD_PACK_FOOD, value_type = "absolute" }
+						: new ItemArgs { target = target, value = BOOST_PERCENT, value_type = "by_percent", duration = BOOST_SECONDS };
 				if (name == CHEST_ITEM)
 					foreach (KeyValuePair<string, int> held in CHEST_CONTENTS) entry.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
 				diff.store.Add(entry);
@@ -402,15 +422,19 @@ namespace StandInServer
 			}
 		}
 
-		// What items used do: a food pack brings its food to the city, a boost runs (longer).
+		// What items used do, on their target: a resource pack brings its resource to the city, a
+		// boost runs (longer); a resource's raises its production in the city's answer.
 		void Apply(string item, int quantity)
 		{
-			if (item == FOOD_ITEM)
-				lock (City.Lock) City.Resources["food"] += FOOD_PACK_FOOD * quantity;
-			if (item == FOOD_BOOST) {
-				long end;
-				Boosts["food"] = Math.Max(Now(), Boosts.TryGetValue("food", out end) ? end : 0) + BOOST_SECONDS * quantity;
+			object[] row = Array.Find(ITEMS, i => (string)i[0] == item);
+			string target = row == null ? null : (string)row[4];
+			if (target == null) return;
+			if ((string)row[1] == RESOURCE_PACK) {
+				lock (City.Lock) City.Resources[target] += FOOD_PACK_FOOD * quantity;
+				return;
 			}
+			long end;
+			Boosts[target] = Math.Max(Now(), Boosts.TryGetValue(target, out end) ? end : 0) + BOOST_SECONDS * quantity;
 		}
 
 		// DELETE player_items/<name>.json uses quantity of an item the player holds.

@@ -321,10 +321,13 @@ namespace StandInServer
 			}).ToList();
 		}
 
-		static Reply DragonResult(Dictionary<string, object> result, bool success = true)
+		// A dragon reply answers the player's rubies too (a food bought, a training or cave paid).
+		Reply DragonResult(Dictionary<string, object> result, bool success = true)
 		{
 			result["success"] = success;
-			return Reply.Json(new Dictionary<string, object> { { "result", result } });
+			int rubies;
+			lock (City.Lock) rubies = City.Rubies;
+			return Reply.Json(new Dictionary<string, object> { { "result", result }, { "player_rubies", rubies } });
 		}
 
 		static string[] DragonSegments(Request request)

@@ -610,9 +610,10 @@ public class CommerceTests : GameTest
 
 	// Job 48: the chrome's resource bar opens the city status; on its boosts tab the food boost's
 	// row lists the food boost, which the player buys and uses: it runs a day, on its row (back on
-	// the list) and on the chrome's bar.
+	// the list) and on the chrome's bar. The wood's row lists the wood boost, which raises the
+	// city's wood production.
 	[Fact]
-	public void FoodBoostIsBoughtAndRunsADay()
+	public void FoodAndWoodBoostsAreBoughtAndRunADay()
 	{
 		Chrome.SendMessage("OnResource");
 		Wait("cityStatusDialog");
@@ -628,6 +629,9 @@ public class CommerceTests : GameTest
 		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog").GoBackButton);
 		food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
 		Until(() => food.progressBar.gameObject.activeSelf && food.progressLabel.text.StartsWith("23h 59m"), "the boost's time is not shown: " + food.progressLabel.text);
+		Press(Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "wood").bgButton);
+		Press(Row<ShopListItem>(status.Buffs.buffinfoDetails.tableView, r => ((ShopItemVO)r.Data).name == GameServer.WOOD_BOOST).buyAndUseButton);
+		Until(() => CityProxy.GetInstance().City.resource_rates["wood"]["boosts"] == GameServer.BOOST_PERCENT && server.Boosts.ContainsKey("wood"), "the wood boost did not run");
 		Assert.Empty(Host.Exceptions);
 	}
 

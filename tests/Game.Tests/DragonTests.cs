@@ -93,7 +93,7 @@ public class DragonTests : GameTest
 		Assert.Equal("10", FoodRow(keep, "Meat").saleGroup.saleGemLabel.text);
 		Assert.True(FoodRow(keep, "Meat").BuyBtn.gameObject.activeInHierarchy);
 		Press(FoodRow(keep, "Meat").BuyBtn);
-		Until(() => server.DragonFeed[1] == 11 && server.City.Rubies == 90, "no meat bought");
+		Until(() => server.DragonFeed[1] == 11 && server.City.Rubies == 90 && Chrome.header.buyRubiesButton.Balance == "90", "no meat bought");
 		Press(FoodRow(keep, "Fish").useButton);
 		Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
 		Until(() => Requested("POST api/dragon/feed/1/2/1 200"), "no fish fed");
@@ -240,14 +240,14 @@ public class DragonTests : GameTest
 		Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnTrain);
 		DragonQuestDialog caves = Open<DragonQuestDialog>("dragon_quest_dialog");
 
-		// The great dragon trains in the first cave, then its reward is claimed.
+		// The great dragon trains in the first cave, for rubies, then its reward is claimed.
 		Press(caves.btnStart);
-		Press(caves.goTrainingModes.transform.Find("normal/train_btn"));
-		Until(() => Requested("POST api/dragon_train/play 200"), "no training");
+		Press(caves.goTrainingModes.transform.Find("advanced/train_btn"));
+		Until(() => Requested("POST api/dragon_train/play 200") && Chrome.header.buyRubiesButton.Balance == "60", "no training");
 		Press(Open<DragonQuestRewardDialog>("dragon_quest_show_reward_dialog").GetRewardBtn.transform);
 		Until(() => Requested("POST api/dragon_train/claim 200") && server.DragonExp[1] == 800, "no reward claimed");
 
-		// Cave 3 takes level 40: no unlock. Cave 5 opens for 50 of the 100 rubies.
+		// Cave 3 takes level 40: no unlock. Cave 5 opens for 50 of the 60 rubies.
 		Press(caves.btnCaveNext);
 		Press(caves.btnCaveNext);
 		Until(() => caves.goLocked.activeSelf, "cave 3 is not locked");
@@ -255,7 +255,7 @@ public class DragonTests : GameTest
 		Press(caves.btnCaveNext);
 		Press(caves.btnCaveNext);
 		Press(caves.btnUnlockAction);
-		Until(() => Requested("POST api/dragon_train/unlock_cave 200") && server.City.Rubies == 50, "cave 5 not opened");
+		Until(() => Requested("POST api/dragon_train/unlock_cave 200") && server.City.Rubies == 10 && Chrome.header.buyRubiesButton.Balance == "10", "cave 5 not opened");
 		Until(() => !caves.goLocked.activeSelf, "cave 5 stays locked");
 	}
 
