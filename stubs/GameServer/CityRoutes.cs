@@ -162,6 +162,12 @@ namespace StandInServer
 					{ "x", 90 }, { "y", 95 }, { "start_x", 100 }, { "start_y", 100 },
 					{ "march_type", "attack" }, { "status", "marching" }, { "units", new Dictionary<string, int> { { "Porter", 5 } } },
 				});
+				// The march that holds the wild (as an attack that took it, WorldRoutes.cs).
+				Marches.Add(new Dictionary<string, object> {
+					{ "id", 9L }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", 0 },
+					{ "x", 101 }, { "y", 102 }, { "start_x", 100 }, { "start_y", 100 },
+					{ "march_type", "AttackMarch" }, { "status", "encamped" }, { "units", new Dictionary<string, int> { { "Conscript", 15 } } },
+				});
 			}
 
 			public Dictionary<string, object> AddBuilding(string type, int level, int slot, string location)
@@ -902,11 +908,18 @@ namespace StandInServer
 			} } });
 		}
 
+		// The wild at (x, y) is let go: the marches that held it turn home (WorldRoutes.cs's march job),
+		// their troops back in the city when they arrive.
 		Reply AbandonWild(Request request)
 		{
 			lock (City.Lock) {
+				City.Settle();
 				int x = CityIntParam(request, "x"), y = CityIntParam(request, "y");
 				if (City.Wilds.RemoveAll(w => w[0] == x && w[1] == y) == 0) return Refused("no wild of yours there");
+				foreach (Dictionary<string, object> march in City.Marches.FindAll(m => (int)m["x"] == x && (int)m["y"] == y && (string)m["status"] == "encamped")) {
+					march["status"] = "retreating";
+					MarchJob(march);
+				}
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() } } } });
 			}
 		}

@@ -8,6 +8,7 @@
 // Passwords and addresses that the client sends encrypted are read with
 // the XXTea stand-in, as the client's.
 using System.Collections.Generic;
+using System.Linq;
 using WooCode.Security;
 
 namespace StandInServer
@@ -262,15 +263,14 @@ namespace StandInServer
 			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "items", items } } } });
 		}
 
-		// wildness_drops/<realm>: the items the wild land of each type and level may drop, by type,
-		// then level, then "items". Only the player's realm is known.
+		// wildness_drops/<realm>: the items the wild land of each type and level may drop
+		// (WorldRoutes.cs: what a wild's fight gives), by type, then level, then "items". Only the
+		// realm the player is on is known.
 		Reply WildnessDrops(Request request)
 		{
-			if (request.Path != "api/wildness_drops/" + REALM_ID) return Reply.Error(404, "no such realm");
-			Dictionary<string, object> levels = new Dictionary<string, object>();
-			for (int level = 1; level <= 10; level++)
-				levels[level.ToString()] = new Dictionary<string, object> { { "items", level >= 5 ? new[] { GIFT_CODE_ITEM } : new string[0] } };
-			return Reply.Json(new Dictionary<string, object> { { "Grassland", levels } });
+			lock (m_PlayerLock) if (request.Path != "api/wildness_drops/" + m_RealmId) return Reply.Error(404, "no such realm");
+			return Reply.Json(WILD_DROPS.Keys.ToDictionary(type => type, type => Enumerable.Range(1, 10).ToDictionary(level => level.ToString(),
+				level => new Dictionary<string, string[]> { { "items", WildDrops(type, level) } })));
 		}
 	}
 }

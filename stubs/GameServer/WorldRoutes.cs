@@ -421,22 +421,35 @@ namespace StandInServer
 		// The resources the player's transports gave the realm's other players, by player (under the
 		// city's lock).
 		public readonly Dictionary<int, Dictionary<string, long>> Delivered = new Dictionary<int, Dictionary<string, long>>();
-		// What a wild drops to the attack that takes it.
-		static readonly Dictionary<string, int> WILD_DROPS = new Dictionary<string, int> { { "SpeedUp1m", 1 }, { "SpeedUp5m", 1 } };
+		// What the wild land of each type drops to the attack that beats its keepers, one of each
+		// item: its type's first item from level 1, the second from level 5, the third from level 8
+		// (WILD_DROP_LEVELS). Bog and Plain, which the map offers no attack on, drop nothing.
+		static readonly int[] WILD_DROP_LEVELS = { 1, 5, 8 };
+		static readonly Dictionary<string, string[]> WILD_DROPS = new Dictionary<string, string[]> {
+			{ "Grassland", new[] { FOOD_ITEM, SPEEDUP_ITEM, GIFT_CODE_ITEM } },
+			{ "Lake", new[] { SPEEDUP_ITEM, FOOD_ITEM, SPEEDUP_5M } },
+			{ "Forest", new[] { SPEEDUP_5M, FOOD_BOOST, CHEST_ITEM } },
+			{ "Mountain", new[] { FOOD_BOOST, SPEEDUP_5M, CHEST_ITEM } },
+			{ "Hill", new[] { FOOD_ITEM, FOOD_BOOST, GIFT_CODE_ITEM } },
+		};
 
-		// An attack beats the wild's keepers, losing none: the wild's drops are the player's, and
-		// the battle's report is in his mail.
+		// The items a wild of this type and level drops.
+		static string[] WildDrops(string type, int level)
+		{
+			string[] items;
+			return WILD_DROPS.TryGetValue(type, out items) ? items.Where((item, i) => level >= WILD_DROP_LEVELS[i]).ToArray() : new string[0];
+		}
+
+		// An attack beats the wild's keepers, losing none: the wild's drops (by its type and level)
+		// are the player's, and the battle's report is in his mail.
 		void WildBattle(Dictionary<string, object> march, int x, int y, int type, int level)
 		{
+			Dictionary<string, int> drops = WildDrops(TILE_TYPES[type], level).ToDictionary(item => item, item => 1);
 			lock (m_CommerceLock)
-				foreach (KeyValuePair<string, int> drop in WILD_DROPS) {
-					int held;
-					PlayerItems.TryGetValue(drop.Key, out held);
-					PlayerItems[drop.Key] = held + drop.Value;
-				}
+				foreach (KeyValuePair<string, int> drop in drops) Add(PlayerItems, drop.Key, drop.Value);
 			Dictionary<string, object> wild = new Dictionary<string, object> { { "x", x }, { "y", y }, { "terrain", TILE_TYPES[type] }, { "level", level }, { "name", TILE_TYPES[type] } };
 			AddReport(TILE_TYPES[type], new Dictionary<string, object> {
-				{ "winner", "attacker" }, { "dropped_items", WILD_DROPS },
+				{ "winner", "attacker" }, { "dropped_items", drops },
 				{ "attacker", PlayerSide((Dictionary<string, int>)march["units"], true) },
 				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", TILE_TYPES[type] }, { "player_level", level }, { "location", wild },
 					{ "units", new Dictionary<string, int[]>() } } },

@@ -9,7 +9,7 @@ using Xunit;
 // building tapped in the city view, the dialog's buttons pressed, and what the dialog shows and
 // the stand-in server (CityRoutes) got read back. The stand-in's capital: Fortress (slot 0), Wall
 // (1), Garrison (3, level 2), ScienceCenter (4), Hospital (5, 40 wounded Conscripts), OfficerQuarter
-// (7), MusterPoint (8, two marches out), Altar (9: 20 Conscripts to bring back, 50 blue stones),
+// (7), MusterPoint (8, two marches out and one holding the wild), Altar (9: 20 Conscripts to bring back, 50 blue stones),
 // Home (10), the fields Farm (0) and Lumbermill (1, level 7: its next level costs more than the city
 // holds); 10000 of each resource, 100 rubies, 100 Conscripts; the troop upgrade and the Conscripts'
 // evolution switched on.
@@ -384,7 +384,8 @@ public class CityTests : GameTest
 	}
 
 	// Job #16: the fortress's conquests tab lists the player's wild; its abandon button lets it go
-	// at the server, and off the list (the reopened fortress lists it no more).
+	// at the server, and off the list (the reopened fortress lists it no more); the march that held
+	// it turns home, and its 15 Conscripts are back in the city when it arrives.
 	[Fact]
 	public void TheFortressListsTheWildsAndAbandonsOne()
 	{
@@ -397,12 +398,17 @@ public class CityTests : GameTest
 		Served("POST " + CityPath("/wildernesses/abandon.json") + " 200");
 		Assert.Empty(server.City.Wilds);
 		Assert.True(Host.RunUntil(() => !dialog.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Any(i => i.Terrain != null), 300), "the wild is still listed");
+		Assert.Equal("retreating", City.GetMarchById(9).status);
 		PressClose("fortressDlg");
 		Tap("Fortress");
 		dialog = Opened<FortressDialog>("fortressDlg");
 		Press(dialog.TopTabPanel.Navigation.GetButtonAt(1));
 		Assert.DoesNotContain(dialog.ConquestsPanel.GetComponentsInChildren<Conquest.Item>(), i => i.Terrain != null);
 		Assert.Empty(PlayerProxy.Instance.PlayerVO.player_wildernesses);
+		PressClose("fortressDlg");
+		FinishTheMarch();
+		Assert.Equal(115, server.City.Units["Conscript"]);
+		Assert.True(Host.RunUntil(() => City.GetMarchById(9) == null && City.units["Conscript"] == 115, 300), "the troops are not home");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -425,7 +431,7 @@ public class CityTests : GameTest
 			Assert.True(Host.RunUntil(() => City.GetJobs("march").Any(j => j.march_id == march), 300), "march " + march + " not on its way home");
 			PressClose("musterPointDialog");
 		}
-		Assert.Equal(new[] { "retreating", "retreating" }, server.City.Marches.Select(m => (string)m["status"]));
+		Assert.Equal(new[] { "retreating", "retreating", "encamped" }, server.City.Marches.Select(m => (string)m["status"]));
 		// A march on its way home offers no second recall.
 		Tap("MusterPoint");
 		MusterPointDialog again = Opened<MusterPointDialog>("musterPointDialog");

@@ -87,7 +87,7 @@ public class PlayerTests : PlayerPartTest
 	}
 
 	// #3: the profile's realms tab lists the realms (the player's marked); choosing another moves
-	// the player there and the game starts again on it.
+	// the player there and the game starts again on it, its map's wild drops those of realm 2.
 	[Fact]
 	public void MovingRealmRestartsTheGameThere()
 	{
@@ -101,6 +101,7 @@ public class PlayerTests : PlayerPartTest
 		Press(rows[1]);
 		RunUntil(() => Requested("POST api/player/realm 200") && ApplicationVO.realmId == "2" && PlayerHost.CityViewUp());
 		Assert.Equal("Realm 2", PlayerProxy.Instance.PlayerVO.realm_name);
+		RunUntil(() => Requested("GET api/wildness_drops/2 200"));
 	}
 
 	// The officer quarter's building opens the general dialog (on its recruit page).

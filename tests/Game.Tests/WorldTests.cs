@@ -136,12 +136,18 @@ public class WorldTests : GameTest
 
 	// #41: an attack without troops is refused; an attack on a wild with two troop types goes
 	// once its weak attack's warning is answered, and its line is drawn on the map; it occupies the
-	// wild, and (#70) its report's dropped items show in the generic pop-up.
+	// wild, and (#70) its report's dropped items show in the generic pop-up: those the tile's pop-up
+	// listed for the Lake of level 2, not those of a Mountain of level 5.
 	[Fact]
 	public void AnAttackOnAWildMarchesTwoTroopTypesAndDrawsItsLine()
 	{
 		ShowMap();
-		MarchSwapPanel march = MarchFrom(100, 101, pop => pop.btnAttack);
+		Func<MapPop, string[]> dropsListed = pop => pop.droplistitem.grid.GetComponentsInChildren<DropItempanel>().Select(d => d.itemspr.spriteName).ToArray();
+		Assert.Equal(new[] { GameServer.FOOD_BOOST, GameServer.SPEEDUP_5M }, dropsListed(TapTile(103, 101)));
+		PressClose("mapPopDialog");
+		string[] lake = null;
+		MarchSwapPanel march = MarchFrom(100, 101, pop => { lake = dropsListed(pop); return pop.btnAttack; });
+		Assert.Equal(new[] { GameServer.SPEEDUP_ITEM }, lake);
 		ChooseTroops(march);
 		Press(march.marchButton);
 		Assert.True(IsOpen("marchDialog") && Shown<LoadingSceneConfirmationDialog>() != null, "an attack without troops went on");
@@ -155,7 +161,7 @@ public class WorldTests : GameTest
 		Assert.Equal(70, CityProxy.GetInstance().City.units["Conscript"]);
 
 		// Sped to its end, the attack takes the wild and holds it: the fortress lists it; its
-		// report, opened from the mail, shows the box of the two items the wild dropped.
+		// report, opened from the mail, shows the box of the items the wild dropped.
 		FinishTheMarch();
 		Assert.Equal("encamped", CityProxy.GetInstance().City.marches.Last().status);
 		Chrome.SwitchToCity();
@@ -175,8 +181,7 @@ public class WorldTests : GameTest
 		Press(report.bgButton);
 		Assert.True(Host.RunUntil(() => IsOpen("GENERIC_POP_DIALOG"), 300), "no drops shown");
 		TableView drops = Shown<DropItemAndArmor>().tableView;
-		Assert.Equal(2, drops.DataCount);
-		Assert.Equal(new[] { "items.SpeedUp1m.name", "items.SpeedUp5m.name" }, drops.VisibleItems.Cast<DropItem>().Select(i => i.ItemName.text));
+		Assert.Equal(lake.Select(item => "items." + item + ".name"), drops.VisibleItems.Cast<DropItem>().Select(i => i.ItemName.text));
 		Assert.Empty(Host.Exceptions);
 	}
 
