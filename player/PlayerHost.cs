@@ -696,6 +696,12 @@ public static class PlayerHost
 		Host.Holds<BasicDialog>(d => d.CloseButton.AddComponent<UISprite>());
 		// The chrome's quests button (its label's parent) opens the quests.
 		Host.Holds<Mainchrome>(c => { Group(c.footer.transform, "btnQuest", c.footer.lBtnQuest); Sends(c.gameObject, "OpenQuests", c.footer.lBtnQuest.transform.parent); });
+		// The chrome's beginner protection icon and its label stand in their group (which the chrome
+		// shows or hides); the icon opens the protection's offer.
+		Host.Holds<Mainchrome>(c => {
+			c.btnBeginnerProtection.transform.parent = c.lblBeginnerProtection.transform.parent = c.beginnerProtectionGroup.transform;
+			Sends(c.gameObject, "ClickBeginerProtection", c.btnBeginnerProtection);
+		});
 		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
 		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
 		// A campaign map tile takes clicks.

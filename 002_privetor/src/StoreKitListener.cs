@@ -67,6 +67,7 @@ public class StoreKitListener : MonoBehaviour {
         if (allProducts.Count == 0) {
             AltatixLogger.Error(ErrorType.PaymentError, 0, "Empty payout list from itunes");
         }
+        bool signInsFirstList = ApplicationVO.allProducts == null;
         // Kept so the purchase handler can look up the price micros and currency by product id.
         ApplicationVO.allProducts = allProducts; // DEBUG
         ApplicationVO.payoutList = new List<PayoutVo.Payout>();
@@ -91,8 +92,10 @@ public class StoreKitListener : MonoBehaviour {
                }
            }
         }
-        // The beginner protection's offer waits for its product's price.
-        (ApplicationFacade.Instance.RetrieveProxy(BeginnerProtectionProxy.NAME) as BeginnerProtectionProxy).CheckBeginnerProtection();
+        // The beginner protection's offer waits for its product's price; it shows once a start, on the
+        // sign-in's first product list.
+        if (signInsFirstList)
+            (ApplicationFacade.Instance.RetrieveProxy(BeginnerProtectionProxy.NAME) as BeginnerProtectionProxy).CheckBeginnerProtection();
         // The loading screen is hidden only when a caller is waiting for the list.
         if (payoutListCallback != null) {
             ApplicationFacade.Instance.MainContainer.screenLoading.Visible = false;

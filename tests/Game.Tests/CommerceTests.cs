@@ -113,10 +113,11 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 50: the payment dialog lists the packages and pops the spend reward (and the beginner
-	// protection's offer, its product's price known); then the chrome
+	// protection's offer, its product's price known, once a start; the chrome's icon for it stays
+	// hidden with its group); then the chrome
 	// shows the current offer, the beginner offer, which opens with its promotion at the store's
 	// price; buying it stays unpaid. The payment dialog's live-ops offer opens the offer tool with
-	// its own promotion.
+	// its own promotion (no protection offer over it).
 	[Fact]
 	public void OffersOpenWithTheirPromotionAndStayUnpaid()
 	{
@@ -125,6 +126,7 @@ public class CommerceTests : GameTest
 		Wait("paymentDialog");
 		Wait("blueLightDialog");
 		Wait("beginner_protection_dialog");
+		Assert.False(Chrome.beginnerProtectionGroup.activeInHierarchy || Chrome.btnBeginnerProtection.gameObject.activeInHierarchy);
 		PressClose("blueLightDialog");
 		PressClose("paymentDialog");
 		PressClose("beginner_protection_dialog");
@@ -141,6 +143,8 @@ public class CommerceTests : GameTest
 
 		Press(Chrome.header.buyRubiesButton);
 		Wait("paymentDialog");
+		Host.Run(30);
+		Assert.DoesNotContain("beginner_protection_dialog", Dialogs.OpenedDialogIdentifiers);
 		PaymentOfferItem liveOps = Row<PaymentOfferItem>(Open<PaymentDialog>().tableView, r => ((PromotionVO)r.Data).id == GameServer.OFFER_ID);
 		Press(liveOps.transform.Find("MoreButton"));
 		Wait("offer_tool");

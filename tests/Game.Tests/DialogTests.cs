@@ -43,7 +43,7 @@ public class DialogTests : GameTest
 			"SevenLoginRewardClicked sevenloginrewarddialog", "ExpBackActivityClicked expBackActivity",
 			"ClickRetention retention_dialog",
 			// Player
-			"OnPlayerInfo playerInfo", "OpenQuests quests", "OpenGeneralDialog generalDlg", "ClickBeginerProtection beginner_protection_dialog",
+			"OnPlayerInfo playerInfo", "OpenQuests quests", "OpenGeneralDialog generalDlg",
 			"tap OfficerQuarter generalDlg",
 		};
 		return rows.Select(r => new object[] { r.Substring(0, r.LastIndexOf(' ')), r.Substring(r.LastIndexOf(' ') + 1) });
