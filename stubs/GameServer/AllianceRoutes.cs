@@ -1,5 +1,6 @@
 // Stand-in for the game server (not the real server): the answers to the alliance part's jobs.
-// One alliance ("Alliance One", id 1) led by another player, with one player asking to join; the
+// One alliance ("Alliance One", id 1) led by another player, with one player asking to join, and
+// the Raiders, who take players by application only; the
 // returning player joins it (or starts outside it), and from then on its members, wall, reports,
 // help requests, gifts and flag answer from the little state kept here. Chat echoes each message
 // to the players on the socket; mail holds one player's mail, one battle report and the reports of
@@ -26,6 +27,8 @@ namespace StandInServer
 		public const int APPLICANT_ID = 3;
 		public const string APPLICANT_NAME = "Applicant";
 		public const int NEWCOMER_ID = 5;
+		// The Raiders' id, past those the player's alliances take (the lowest free one).
+		public const int RAIDERS_ID = 9;
 		public const int ALLIANCE_MEMBER_LIMIT = 50;
 		// Each role's rights, highest first (the manifest's permissions): any but a vassal decides
 		// on the applicants and the members' roles.
@@ -56,15 +59,14 @@ namespace StandInServer
 
 		// The alliances' state; requests come on several threads.
 		readonly object m_AllianceLock = new object();
-		// The realm's alliances: Alliance One, and those the player founds.
-		readonly List<AllianceRecord> m_Alliances = new List<AllianceRecord> { AllianceOne() };
+		// The realm's alliances: Alliance One, the Raiders, and those the player founds.
+		readonly List<AllianceRecord> m_Alliances = new List<AllianceRecord> { AllianceOne(), Raiders() };
 		// The player's alliance's id, 0 outside any.
 		int m_PlayerAlliance;
-		// The alliance's help requests: the leader's, asking for food, and the player's.
-		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>> { new Dictionary<string, object> {
-			{ "id", 100 }, { "created_at", Now() - 60 }, { "end_at", Now() + REQUEST_DURATION }, { "alliance_id", ALLIANCE_ID },
-			{ "player_id", LEADER_ID }, { "player_name", LEADER_NAME }, { "x", CityOf(LEADER_ID)[0] }, { "y", CityOf(LEADER_ID)[1] }, { "request_type", 1 },
-			{ "sub_type", "food" }, { "quantity", 500 }, { "donated_quantity", 200 }, { "message", "Food, please." } } };
+		// The alliance's help requests: the leader's, asking for food (request type 1) and for
+		// conscripts to reinforce his city (type 0), and the player's.
+		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>> {
+			LeadersRequest(100, 1, "food", 500, 200, "Food, please."), LeadersRequest(101, 0, "Conscript", 50, 0, "Conscripts, please.") };
 		int? m_RequestEndAt;
 		bool m_HasAllianceBase;
 		int m_BaseX, m_BaseY;
@@ -95,10 +97,12 @@ namespace StandInServer
 			// distance, cities and comment); a "maybe" keeps them asking, marked.
 			public readonly Dictionary<int, string> Comments = new Dictionary<int, string>();
 			public readonly List<int> Maybe = new List<int>();
-			// Who may join: at once (open enrollment) or by asking (open application), between levels.
+			// Who may join: at once (open enrollment) or by asking (open application), between levels;
+			// when its members play (1 for each six hours of the day they do, from midnight) and what
+			// they play for (1 for each of: friendship, raiding, casual play, growth, role play).
 			public readonly Dictionary<string, object> Recruitment = new Dictionary<string, object> {
 				{ "min_level", 1 }, { "max_level", 100 }, { "open_enrollment", true }, { "open_application", true },
-				{ "period_list", new int[0] }, { "tag_list", new int[0] } };
+				{ "period_list", new int[4] }, { "tag_list", new int[5] } };
 			// Its stance toward other alliances by their id: "1" friendly, "0" hostile (neutral when
 			// none).
 			public readonly Dictionary<int, string> Diplomacy = new Dictionary<int, string>();
@@ -131,6 +135,27 @@ namespace StandInServer
 			one.Add(LEADER_ID, "overlord");
 			one.Ask(APPLICANT_ID, Application(APPLICANT_NAME, "Let me in."));
 			return one;
+		}
+
+		// The Raiders: led by the raider, playing in the evening for raiding; they take players
+		// by application only.
+		static AllianceRecord Raiders()
+		{
+			AllianceRecord raiders = new AllianceRecord { Id = RAIDERS_ID, Name = "Raiders", Description = "We raid." };
+			raiders.Add(RAIDER_ID, "overlord");
+			raiders.Recruitment["open_enrollment"] = false;
+			raiders.Recruitment["period_list"] = new[] { 0, 0, 0, 1 };
+			raiders.Recruitment["tag_list"] = new[] { 0, 1, 0, 0, 0 };
+			return raiders;
+		}
+
+		// A help request of Alliance One's leader, open for the next hour.
+		static Dictionary<string, object> LeadersRequest(int id, int type, string what, int quantity, int donated, string message)
+		{
+			return new Dictionary<string, object> {
+				{ "id", id }, { "created_at", Now() - 60 }, { "end_at", Now() + REQUEST_DURATION }, { "alliance_id", ALLIANCE_ID },
+				{ "player_id", LEADER_ID }, { "player_name", LEADER_NAME }, { "x", CityOf(LEADER_ID)[0] }, { "y", CityOf(LEADER_ID)[1] }, { "request_type", type },
+				{ "sub_type", what }, { "quantity", quantity }, { "donated_quantity", donated }, { "message", message } };
 		}
 
 		// The application of one of the realm's players, as the client writes it.
@@ -336,7 +361,7 @@ namespace StandInServer
 				if (name.Length == 0) return Reply.Error(422, "The alliance needs a name.");
 				if (InAlliance) return Reply.Error(422, "You are in an alliance.");
 				if (m_Alliances.Exists(a => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase))) return Reply.Error(422, "That name is taken.");
-				AllianceRecord founded = new AllianceRecord { Id = m_Alliances.Max(a => a.Id) + 1, Name = name, Description = request.Param("alliance[description]") ?? string.Empty };
+				AllianceRecord founded = new AllianceRecord { Id = Enumerable.Range(1, m_Alliances.Count + 1).First(id => AllianceById(id) == null), Name = name, Description = request.Param("alliance[description]") ?? string.Empty };
 				founded.Add(PLAYER_ID, "overlord");
 				founded.Ask(APPLICANT_ID, Application(APPLICANT_NAME, "Let me in."));
 				founded.Ask(NEWCOMER_ID, Application(NEWCOMER_NAME, "New here."));
@@ -382,16 +407,20 @@ namespace StandInServer
 			case "":
 				if (request.Method == "PUT") {
 					// The description, the message of the day, or the recruitment settings.
+					int level;
+					if (new[] { "min_level", "max_level" }.Any(bound => request.Param("alliance[" + bound + "]") != null && !int.TryParse(request.Param("alliance[" + bound + "]"), out level)))
+						return Reply.Error(422, "A level is a number.");
 					lock (m_AllianceLock) {
 						alliance.Description = request.Param("alliance[description]") ?? alliance.Description;
 						alliance.Message = request.Param("alliance[message]") ?? alliance.Message;
+						// Each setting as the others read it: a list ("1-0-1-0"), a yes or no ("1"/"0"), a
+						// level.
 						foreach (string setting in alliance.Recruitment.Keys.ToList()) {
 							string value = request.Param("alliance[" + setting + "]");
 							if (value == null) continue;
-							bool flag;
-							int number;
-							alliance.Recruitment[setting] = setting.EndsWith("_list") ? value.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray()
-								: bool.TryParse(value, out flag) ? flag : int.TryParse(value, out number) ? (object)number : value;
+							object had = alliance.Recruitment[setting];
+							alliance.Recruitment[setting] = had is int[] ? value.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray()
+								: had is bool ? value == "1" || value == "true" : (object)int.Parse(value);
 						}
 					}
 					return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance", AllianceJson(alliance) } } } });

@@ -304,8 +304,8 @@ namespace StandInServer
 		}
 
 		// A march from the capital: the troops and the resources it carries leave the city's own,
-		// and the reply carries its job, marches, troops and resources; a transport answering a help
-		// request counts toward it, and the reply carries the request.
+		// and the reply carries its job, marches, troops and resources; a transport or reinforcement
+		// answering a help request counts toward it, and the reply carries the request.
 		Reply CreateMarch(Request request)
 		{
 			Dictionary<string, int> units = JsonConvert.DeserializeObject<Dictionary<string, int>>(request.Param("march[units]") ?? "{}");
@@ -325,6 +325,10 @@ namespace StandInServer
 				}
 				TellPlayer("wild_boss_attack_times", new { times = left, max_times = FIELD_BOSS_ATTACKS, timestamp = Now() });
 			}
+			// An attack on the city of a fellow member of the player's alliance reinforces it.
+			int owner = CityOwner(x, y);
+			bool reinforces;
+			lock (m_AllianceLock) reinforces = request.Param("march[type]") == ATTACK_MARCH && owner != PLAYER_ID && InAlliance && AllianceOf(owner) == m_PlayerAlliance;
 			Dictionary<string, object> city;
 			lock (City.Lock) {
 				City.Settle();
@@ -339,7 +343,7 @@ namespace StandInServer
 				Dictionary<string, object> march = new Dictionary<string, object> {
 					{ "id", City.NextId++ }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", WorldParam(request, "march[general_id]") },
 					{ "x", x }, { "y", y }, { "start_x", CAPITAL_X }, { "start_y", CAPITAL_Y },
-					{ "march_type", request.Param("march[type]") }, { "status", "marching" }, { "units", units }, { "resources", resources },
+					{ "march_type", request.Param("march[type]") }, { "new_march_type", reinforces ? 1 : 0 }, { "status", "marching" }, { "units", units }, { "resources", resources },
 				};
 				if (stage != 0) march["instance_id"] = stage;
 				City.Marches.Add(march);
@@ -350,9 +354,9 @@ namespace StandInServer
 			Dictionary<string, object> helped = null;
 			lock (m_AllianceLock) {
 				Dictionary<string, object> asked = m_Requests.Find(r => r["id"].ToString() == request.Param("march[alliance_request_id]"));
-				long given;
-				if (asked != null && resources.TryGetValue((string)asked["sub_type"], out given)) {
-					asked["donated_quantity"] = (int)asked["donated_quantity"] + (int)given;
+				string what = asked == null ? null : (string)asked["sub_type"];
+				if (asked != null && (resources.ContainsKey(what) || units.ContainsKey(what))) {
+					asked["donated_quantity"] = (int)asked["donated_quantity"] + (int)(resources.ContainsKey(what) ? resources[what] : units[what]);
 					helped = new Dictionary<string, object>(asked);
 				}
 			}
@@ -366,7 +370,8 @@ namespace StandInServer
 
 		// A march where it arrives: an attack takes a wild no one holds, which it holds while the
 		// capital holds fewer than MAX_WILDS (and reinforces a wild of the player's), its report in
-		// the player's mail with what the wild dropped; a transport gives what it carries to the
+		// the player's mail with what the wild dropped; a reinforcement stays in the fellow member's
+		// city it reaches (encamped) until recalled; a transport gives what it carries to the
 		// player whose city it reaches; a campaign march fights its stage (PlayerRoutes.cs), and
 		// falls there or turns home. Any other march, and any that holds nothing, turns home.
 		void MarchArrives(Dictionary<string, object> march)
@@ -386,6 +391,10 @@ namespace StandInServer
 					march["status"] = "encamped";
 					return;
 				}
+			}
+			if ((int)march["new_march_type"] == 1) {
+				march["status"] = "encamped";
+				return;
 			}
 			if ((string)march["march_type"] == TRANSPORT_MARCH && owner != 0 && owner != PLAYER_ID) {
 				if (!Delivered.ContainsKey(owner)) Delivered[owner] = new Dictionary<string, long>();

@@ -184,6 +184,25 @@ public class AllianceTests : GameTest
 		BrowseAlliance list = Browse();
 		Find(list, "nothing");
 		Assert.Equal(0, list.tableView.DataCount);
+
+		// #36: the Raiders take players by application only: their details' button opens the
+		// application form, whose comment goes to them; they count one player asking more.
+		Find(list, "Raid");
+		Press((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0));
+		AllianceDetailsInfo raiders = Open<AllianceDetailsInfo>("allianceDetailsInfo");
+		Assert.Equal(PrivetorUtilities.DI18n.T("common.applyforjoin"), raiders.btnApply.GetComponentInChildren<UILabel>().text);
+		Press(raiders.btnApply);
+		ApplyAlliance form = Open<ApplyAlliance>("applyjoinalliancepanel");
+		Type(form.txtComments, "Let me raid.");
+		Press(form.btnApply);
+		Until(() => Requested("POST api/alliances/" + GameServer.RAIDERS_ID + "/memberships 200") && !IsOpen("applyjoinalliancepanel"), "no application");
+		Assert.Null(Player.alliance);
+		PressClose("allianceDetailsInfo");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the details stay open");
+		list = Browse();
+		Find(list, "Raid");
+		Assert.Equal(1, ((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0)).allianceVO.unapproved_members_size);
+
 		Find(list, "One");
 		Press((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0));
 		AllianceDetailsInfo details = Open<AllianceDetailsInfo>("allianceDetailsInfo");
@@ -338,6 +357,33 @@ public class AllianceTests : GameTest
 		Assert.Equal(2, Count("POST api/alliances/2 200"));
 		Press(details.transform.Find("ok"));
 		Until(() => !IsOpen(AllianceInfoEditorMediator.DIALOG_ID), "the details stay open");
+
+		// #36: from the info list's recruitment page the overlord closes the alliance to all and
+		// marks the evening as its time; a level that is no number is refused; saved, the page
+		// shows the settings again in the alliance dialog opened anew.
+		Func<AllianceRecruitment> recruitment = () =>
+		{
+			Press(InfoRow(dialog, AllianceInfoListItemType.RECRUIMENT).btnBg);
+			return dialog.infoSwapPanel.recruitment;
+		};
+		AllianceRecruitment page = recruitment();
+		Assert.True(page.enrollment.isChecked && !page.time4.isChecked);
+		Press(page.enrollment);
+		Press(page.time4);
+		Type(page.minLevel, "ten");
+		Press(page.saveButton);
+		Assert.Equal("A level is a number.", Confirmation());
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		Type(page.minLevel, "3");
+		Press(page.saveButton);
+		Until(() => dialog.infoSwapPanel.CurrentPageID == "info", "not saved");
+		PressClose("allianceDialog");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the alliance dialog stays open");
+		Chrome.SendMessage("OpenAlliance");
+		dialog = Open<AllianceDialog>("allianceDialog");
+		page = recruitment();
+		Assert.True(!page.enrollment.isChecked && page.time4.isChecked && page.accept.isChecked && !page.time1.isChecked);
+		Assert.Equal("3", page.minLevel.text);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -484,7 +530,8 @@ public class AllianceTests : GameTest
 	// #41: a member of Alliance One sends the leader resources from the leader's page (not before
 	// choosing any): they leave the city, and once the march is sped to its end they are the
 	// leader's and the porters come home. The leader's help request for food is answered from the
-	// reports tab (the request counts the food sent) and his city on the map offers the supply.
+	// reports tab (the request counts the food sent), his request for troops is reinforced from it,
+	// and his city on the map offers the supply.
 	[Fact]
 	public void AMemberSendsResourcesFromTheMembersPageTheHelpRequestAndTheMap()
 	{
@@ -522,13 +569,32 @@ public class AllianceTests : GameTest
 		FinishTheMarch();
 		Until(() => CityProxy.GetInstance().City.units["Porter"] == 10, "the porters are not home");
 
-		AllianceDonateItem food = TheLeadersHelpRequest();
+		// #36: the leader asks for conscripts: his row offers reinforce, not donate; the
+		// conscripts march to his city, count toward the request and, arrived, stay there.
+		AllianceDonateItem conscripts = TheLeadersHelpRequest("Conscripts, please.");
+		Assert.False(conscripts.btnDonate.gameObject.activeSelf);
+		Press(conscripts.btnReinforce);
+		MarchSwapPanel march = Open<MarchSwapPanel>("marchDialog");
+		WorldTests.ChooseTroops(march, "Conscript", 20);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		Until(() => Count("POST api/cities/1/marches.json 200") == 2 && !IsOpen("marchDialog"), "no reinforcement");
+		Assert.Equal("40%", TheLeadersHelpRequest("Conscripts, please.").lblPercent.text);
+		PressClose("allianceDialog");
+		FinishTheMarch();
+		lock (server.City.Lock)
+		{
+			Dictionary<string, object> reinforcement = server.City.Marches.Last();
+			Assert.Equal(new object[] { 102, 100, 20, "encamped" }, new[] { reinforcement["x"], reinforcement["y"], ((Dictionary<string, int>)reinforcement["units"])["Conscript"], reinforcement["status"] });
+		}
+
+		AllianceDonateItem food = TheLeadersHelpRequest("Food, please.");
 		Assert.Equal("40%", food.lblPercent.text);
 		Press(food.btnDonate);
 		send = Open<SendResourcesContent>("sendResourcesDialog");
 		Press(send.sendButton);
-		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0 && Count("POST api/cities/1/marches.json 200") == 2, "no food sent");
-		Assert.Equal("100%", TheLeadersHelpRequest().lblPercent.text);
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0 && Count("POST api/cities/1/marches.json 200") == 3, "no food sent");
+		Assert.Equal("100%", TheLeadersHelpRequest("Food, please.").lblPercent.text);
 		PressClose("allianceDialog");
 
 		Chrome.SwitchToMap();
@@ -544,8 +610,8 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The leader's help request (for food) in the alliance dialog's reports tab.
-	static AllianceDonateItem TheLeadersHelpRequest()
+	// The leader's help request with this message in the alliance dialog's reports tab.
+	static AllianceDonateItem TheLeadersHelpRequest(string message)
 	{
 		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "dialogs stay open");
 		Chrome.SendMessage("OpenAlliance");
@@ -553,9 +619,9 @@ public class AllianceTests : GameTest
 		Press(dialog.tabPanel.Navigation.GetButtonAt(3));
 		Press(dialog.reportswapPanel.tabPanel.Navigation.GetButtonAt(2));
 		TableView asked = dialog.reportswapPanel.allianceRequestTab.tableView;
-		AllianceDonateItem food = null;
-		Until(() => (food = asked.VisibleItems.Cast<AllianceDonateItem>().FirstOrDefault(r => r.lblMessage.text == "Food, please.")) != null, "no help request");
-		return food;
+		AllianceDonateItem request = null;
+		Until(() => (request = asked.VisibleItems.Cast<AllianceDonateItem>().FirstOrDefault(r => r.lblMessage.text == message)) != null, "no help request");
+		return request;
 	}
 
 	// The player types counts into the rows of the send-resources dialog.

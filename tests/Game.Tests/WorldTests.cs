@@ -113,7 +113,7 @@ public class WorldTests : GameTest
 	}
 
 	// The player presses next up to the troop page and types the troops into their rows.
-	static void ChooseTroops(MarchSwapPanel march, params object[] typesAndCounts)
+	internal static void ChooseTroops(MarchSwapPanel march, params object[] typesAndCounts)
 	{
 		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
 			Press(march.nextButton);
