@@ -257,7 +257,7 @@ public class MainDialog : BasicDialog
         {
             if (MenuA.ContainsButton(button))
             {
-                MenuA.RemoveButton(button);
+                MenuA.RemoveButton(button, false);
             }
         }
     }

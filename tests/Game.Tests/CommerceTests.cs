@@ -610,7 +610,8 @@ public class CommerceTests : GameTest
 
 	// Job 48: the chrome's resource bar opens the city status; on its boosts tab the food boost's
 	// row lists the food boost, which the player buys and uses: it runs a day, on its row (back on
-	// the list) and on the chrome's bar.
+	// the list) and on the chrome's bar. Back on the list, the close button shows again and closes
+	// the city status.
 	[Fact]
 	public void FoodBoostIsBoughtAndRunsADay()
 	{
@@ -628,6 +629,10 @@ public class CommerceTests : GameTest
 		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog").GoBackButton);
 		food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
 		Until(() => food.progressBar.gameObject.activeSelf && food.progressLabel.text.StartsWith("23h 59m"), "the boost's time is not shown: " + food.progressLabel.text);
+		GameObject close = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog").CloseButton;
+		Assert.True(close.activeInHierarchy, "the city status has no close button");
+		Press(close);
+		Until(() => !IsOpen("cityStatusDialog"), "the city status did not close");
 		Assert.Empty(Host.Exceptions);
 	}
 

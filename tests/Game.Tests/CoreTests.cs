@@ -217,12 +217,23 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #66: the settings' sound effects and music boxes turned off mute them; a language chosen in
-	// the settings' language list and confirmed with Done is saved, and the game starts again in
-	// it, the sounds still off (saved too), until the boxes turn them on again.
+	// #66: the settings' account page shows the go-back button in place of the close button; back
+	// on the settings, the close button shows again and closes them. The settings' sound effects
+	// and music boxes turned off mute them; a language chosen in the settings' language list and
+	// confirmed with Done is saved, and the game starts again in it (the sound manager's timer
+	// ticking into none of the removed game), the sounds still off (saved too), until the boxes
+	// turn them on again.
 	[Fact]
 	public void TheSoundsTurnedOffAndALanguageChosenInTheSettingsAreSavedAndTheGameStartsAgainInIt()
 	{
+		OpenAccountPage();
+		MainDialog dialog = Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "settingsDialog");
+		Assert.Equal(new[] { false, true }, new[] { dialog.CloseButton.activeInHierarchy, dialog.GoBackButton.activeInHierarchy });
+		dialog.GoBackButton.SendMessage("OnClick");
+		Host.Run(10);
+		Assert.True(dialog.CloseButton.activeInHierarchy);
+		PressClose("settingsDialog");
+		RunUntil(() => Object.FindObjectOfType<SettingsDialog>() == null);
 		SettingsDialog settings = OpenSettings();
 		TapSoundBoxes(settings.SettingsPanel.list.GeneralSettings, false);
 		settings.SettingsPanel.list.GeneralSettings.SendMessage("OnSetLanguage");
