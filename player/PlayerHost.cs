@@ -52,6 +52,10 @@ public static class PlayerHost
 		Host.StartInactive(typeof(ServicesSettings), "btnGiftGode");
 		Host.Holds<ServicesSettings>(s => Sends(s.gameObject, "OnGiftGodeArea", s.btnGiftGode.transform, "OnLoginAccount", s.btnAccount));
 		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnLogin", p.BtnLogin, "OnCreate", p.BtnCreate));
+		// The account page's change-password button (in its change-password group) opens the
+		// change-password page, whose button sends the passwords.
+		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnChangePwd", Part(p.changePwdGroup.transform, "BtnChangePwd")));
+		Host.Holds<PrivetorChangePasswordPanel>(p => Sends(p.gameObject, "OnChangePassword", Part(p, "BtnChangePwd")));
 		// The gift code page reads the code from its input's own label.
 		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);
 		// A language row's checkbox tells the row when it is clicked.

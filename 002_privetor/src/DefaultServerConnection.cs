@@ -272,7 +272,8 @@ public class DefaultServerConnection : MonoBehaviour
 
 	/// <summary>
 	/// refused: the server's refusal is its answer, never sent again on its own; the main scene
-	/// shows it as the game shows errors, the loading scene in its retry dialog.
+	/// shows it as the game shows errors (a request sent without retries too), the loading scene
+	/// in its retry dialog.
 	/// </summary>
 	private void OnRequestFailed(Request request, ErrorVO error, ErrorCallBack errorCallBack, bool refused)
 	{
@@ -281,13 +282,13 @@ public class DefaultServerConnection : MonoBehaviour
 			errorCallBack(error);
 			return;
 		}
-		if (!request.retryFlag)
-		{
-			return;
-		}
 		if (refused && MainContainer.Instance != null)
 		{
 			ApplicationFacade.Instance.PopupConfirmDialog(new ConfirmationVO(error.result.title));
+			return;
+		}
+		if (!request.retryFlag)
+		{
 			return;
 		}
 		if (request.autoRetry && !refused)

@@ -111,6 +111,22 @@ public class CoreTests : GameTest
 		RunUntil(() => Object.FindObjectOfType<SettingsDialog>() == null);
 		PrivetorAccountPanel account = OpenAccountPage();
 		Assert.Equal(email, account.lblAccount.text);
+		// A wrong old password on the change-password page (sent without retries): the server's
+		// refusal shows.
+		GameObject changePassword = account.changePwdGroup.transform.FindChild("BtnChangePwd").gameObject;
+		Assert.True(changePassword.activeInHierarchy);
+		changePassword.SendMessage("OnClick");
+		Host.Run(10);
+		PrivetorChangePasswordPanel change = Object.FindObjectOfType<SettingsDialog>().PrivetorChangePwdPanel;
+		foreach (UIInput input in new[] { change.oldPasswordInput, change.newPasswordInput, change.confirmNewPasswordInput })
+			Type(input, input == change.oldPasswordInput ? "wrong-12" : "mine-456");
+		change.transform.FindChild("BtnChangePwd").SendMessage("OnClick");
+		LoadingSceneConfirmationDialog refusal = null;
+		RunUntil(() => (refusal = ShownConfirmation()) != null);
+		Assert.Equal("wrong password", refusal.description.text);
+		Assert.True(Requested("POST api/users/change_password 422"));
+		refusal.closeButton.SendMessage("OnClick");
+		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
 		account = SwitchTo(account, GameServer.ACCOUNT_EMAIL, GameServer.ACCOUNT_PASSWORD);
 		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
 		SwitchTo(account, email, password);
