@@ -266,7 +266,8 @@ public class CommerceTests : GameTest
 	// Job 58: the chrome's prize draw: a play (the player holds no ticket: for its rubies) turns
 	// the prizes over; the slot picked shows the prize won (a food pack), which the player gets, and
 	// the header shows the rubies left. A multiplay's ten prizes come in the reward chest (it has
-	// no close button), claimed by its button.
+	// no close button), claimed by its button. The draw then closes by its close button, shown
+	// again.
 	[Fact]
 	public void PrizeDrawPlaysForRubiesAndGivesItsPrizes()
 	{
@@ -288,6 +289,10 @@ public class CommerceTests : GameTest
 		Press(chest.useButton);
 		Until(() => !IsOpen("shopItemDetailsBoxAnim") && draw.PlayButton.activeSelf, "the chest was not claimed");
 		Assert.Equal("0", Chrome.header.buyRubiesButton.Balance);
+		GameObject close = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "minigame").CloseButton;
+		Assert.True(close.activeInHierarchy, "the draw has no close button");
+		Press(close);
+		Until(() => !IsOpen("minigame"), "the draw did not close");
 		Assert.Empty(Host.Exceptions);
 	}
 
