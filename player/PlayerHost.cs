@@ -56,6 +56,8 @@ public static class PlayerHost
 		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnLogin", p.BtnLogin, "OnCreate", p.BtnCreate,
 			"OnChangePwd", p.changePwdGroup.transform.Find("ChangePwdButton"), "OnChangeAccount", p.createGroup.transform.Find("ChangeAccountButton")));
 		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnChangeAccount", p.transform.Find("ConfirmButton")));
+		// The change-password page's button sends the passwords.
+		Host.Holds<PrivetorChangePasswordPanel>(p => Sends(p.gameObject, "OnChangePassword", Part(p, "BtnChangePwd")));
 		Host.Holds<HelpSettings>(h => Sends(h.gameObject, "OnRefresh", h.btnRefresh));
 		// The gift code page reads the code from its input's own label.
 		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);

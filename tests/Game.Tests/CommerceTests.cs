@@ -270,7 +270,8 @@ public class CommerceTests : GameTest
 	// Job 58: the chrome's prize draw: a play (the player holds no ticket: for its rubies) turns
 	// the prizes over; the slot picked shows the prize won (a food pack), which the player gets, and
 	// the header shows the rubies left. A multiplay's ten prizes come in the reward chest (it has
-	// no close button), claimed by its button.
+	// no close button), claimed by its button. The draw then closes by its close button, shown
+	// again.
 	[Fact]
 	public void PrizeDrawPlaysForRubiesAndGivesItsPrizes()
 	{
@@ -292,6 +293,10 @@ public class CommerceTests : GameTest
 		Press(chest.useButton);
 		Until(() => !IsOpen("shopItemDetailsBoxAnim") && draw.PlayButton.activeSelf, "the chest was not claimed");
 		Assert.Equal("0", Chrome.header.buyRubiesButton.Balance);
+		GameObject close = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "minigame").CloseButton;
+		Assert.True(close.activeInHierarchy, "the draw has no close button");
+		Press(close);
+		Until(() => !IsOpen("minigame"), "the draw did not close");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -631,7 +636,8 @@ public class CommerceTests : GameTest
 	// Job 48: the chrome's resource bar opens the city status; on its boosts tab the food boost's
 	// row lists the food boost, which the player buys and uses: it runs a day, on its row (back on
 	// the list) and on the chrome's bar. The wood's row lists the wood boost, which raises the
-	// city's wood production.
+	// city's wood production. Back on the list, the close button shows again and closes the city
+	// status.
 	[Fact]
 	public void FoodAndWoodBoostsAreBoughtAndRunADay()
 	{
@@ -652,6 +658,12 @@ public class CommerceTests : GameTest
 		Press(Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "wood").bgButton);
 		Press(Row<ShopListItem>(status.Buffs.buffinfoDetails.tableView, r => ((ShopItemVO)r.Data).name == GameServer.WOOD_BOOST).buyAndUseButton);
 		Until(() => CityProxy.GetInstance().City.resource_rates["wood"]["boosts"] == GameServer.BOOST_PERCENT && server.Boosts.ContainsKey("wood"), "the wood boost did not run");
+		MainDialog dialog = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog");
+		Press(dialog.GoBackButton);
+		GameObject close = dialog.CloseButton;
+		Assert.True(close.activeInHierarchy, "the city status has no close button");
+		Press(close);
+		Until(() => !IsOpen("cityStatusDialog"), "the city status did not close");
 		Assert.Empty(Host.Exceptions);
 	}
 

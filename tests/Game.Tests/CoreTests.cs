@@ -111,6 +111,22 @@ public class CoreTests : GameTest
 		RunUntil(() => Object.FindObjectOfType<SettingsDialog>() == null);
 		PrivetorAccountPanel account = OpenAccountPage();
 		Assert.Equal(email, account.lblAccount.text);
+		// A wrong old password on the change-password page (sent without retries): the server's
+		// refusal shows.
+		GameObject changePassword = account.changePwdGroup.transform.FindChild("ChangePwdButton").gameObject;
+		Assert.True(changePassword.activeInHierarchy);
+		changePassword.SendMessage("OnClick");
+		Host.Run(10);
+		PrivetorChangePasswordPanel change = Object.FindObjectOfType<SettingsDialog>().PrivetorChangePwdPanel;
+		foreach (UIInput input in new[] { change.oldPasswordInput, change.newPasswordInput, change.confirmNewPasswordInput })
+			Type(input, input == change.oldPasswordInput ? "wrong-12" : "mine-456");
+		change.transform.FindChild("BtnChangePwd").SendMessage("OnClick");
+		LoadingSceneConfirmationDialog refusal = null;
+		RunUntil(() => (refusal = ShownConfirmation()) != null);
+		Assert.Equal("wrong password", refusal.description.text);
+		Assert.True(Requested("POST api/users/change_password 422"));
+		refusal.closeButton.SendMessage("OnClick");
+		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
 		account = SwitchTo(account, GameServer.ACCOUNT_EMAIL, GameServer.ACCOUNT_PASSWORD);
 		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
 		SwitchTo(account, email, password, "wrong-123");
@@ -237,12 +253,23 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #66: the settings' sound effects and music boxes turned off mute them; a language chosen in
-	// the settings' language list and confirmed with Done is saved, and the game starts again in
-	// it, the sounds still off (saved too), until the boxes turn them on again.
+	// #66: the settings' account page shows the go-back button in place of the close button; back
+	// on the settings, the close button shows again and closes them. The settings' sound effects
+	// and music boxes turned off mute them; a language chosen in the settings' language list and
+	// confirmed with Done is saved, and the game starts again in it (the sound manager's timer
+	// ticking into none of the removed game), the sounds still off (saved too), until the boxes
+	// turn them on again.
 	[Fact]
 	public void TheSoundsTurnedOffAndALanguageChosenInTheSettingsAreSavedAndTheGameStartsAgainInIt()
 	{
+		OpenAccountPage();
+		MainDialog dialog = Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "settingsDialog");
+		Assert.Equal(new[] { false, true }, new[] { dialog.CloseButton.activeInHierarchy, dialog.GoBackButton.activeInHierarchy });
+		dialog.GoBackButton.SendMessage("OnClick");
+		Host.Run(10);
+		Assert.True(dialog.CloseButton.activeInHierarchy);
+		PressClose("settingsDialog");
+		RunUntil(() => Object.FindObjectOfType<SettingsDialog>() == null);
 		SettingsDialog settings = OpenSettings();
 		TapSoundBoxes(settings.SettingsPanel.list.GeneralSettings, false);
 		settings.SettingsPanel.list.GeneralSettings.SendMessage("OnSetLanguage");
