@@ -54,8 +54,8 @@ public static class PlayerHost
 		Host.StartInactive(typeof(ServicesSettings), "btnGiftGode");
 		Host.Holds<ServicesSettings>(s => Sends(s.gameObject, "OnGiftGodeArea", s.btnGiftGode.transform, "OnLoginAccount", s.btnAccount));
 		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnLogin", p.BtnLogin, "OnCreate", p.BtnCreate,
-			"OnChangePwd", p.changePwdGroup.transform.Find("ChangePwdButton"), "OnChangeAccount", p.createGroup.transform.Find("ChangeAccountButton")));
-		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnChangeAccount", p.transform.Find("ConfirmButton")));
+			"OnChangePwd", Part(p.changePwdGroup.transform, "ChangePwdButton"), "OnChangeAccount", Part(p.createGroup.transform, "ChangeAccountButton")));
+		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnChangeAccount", Part(p, "ConfirmButton")));
 		// The change-password page's button sends the passwords.
 		Host.Holds<PrivetorChangePasswordPanel>(p => Sends(p.gameObject, "OnChangePassword", Part(p, "BtnChangePwd")));
 		Host.Holds<HelpSettings>(h => Sends(h.gameObject, "OnRefresh", h.btnRefresh));

@@ -778,12 +778,11 @@ namespace StandInServer
 					{ "message_category", 1 }, { "from_player_name", RAIDER_NAME }, { "message_subject", "Battle" },
 					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(BattleReport(false)) }, { "realm_id", REALM_ID }, { "read_at", 0 },
 					{ "created_at", now - 60 }, { "troop_recovery_state", RecoveryState() } });
-			lock (City.Lock) {
-				City.Settle();
-				mails.AddRange(m_Reports.Where(r => (int)r["id"] > after));
-			}
+			// The ids settle the city first.
+			Dictionary<string, object> ids = MessageIds();
+			lock (City.Lock) mails.AddRange(m_Reports.Where(r => (int)r["id"] > after));
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", now }, { "result", new Dictionary<string, object> {
-				{ "report_notifications", mails }, { "category", "all" }, { "message_ids", MessageIds() } } } });
+				{ "report_notifications", mails }, { "category", "all" }, { "message_ids", ids } } } });
 		}
 
 		Dictionary<string, object> MessageIds()
