@@ -432,14 +432,15 @@ namespace StandInServer
 		public readonly Dictionary<int, Dictionary<string, long>> Delivered = new Dictionary<int, Dictionary<string, long>>();
 		// What the wild land of each type drops to the attack that beats its keepers, one of each
 		// item: its type's first item from level 1, the second from level 5, the third from level 8
-		// (WILD_DROP_LEVELS). Bog and Plain, which the map offers no attack on, drop nothing.
+		// (WILD_DROP_LEVELS). Bog and Plain, which the map offers no attack on, drop nothing. No
+		// chest: the report takes drops that end with one for the campaign's armour chest.
 		static readonly int[] WILD_DROP_LEVELS = { 1, 5, 8 };
 		static readonly Dictionary<string, string[]> WILD_DROPS = new Dictionary<string, string[]> {
-			{ "Grassland", new[] { FOOD_ITEM, SPEEDUP_ITEM, GIFT_CODE_ITEM } },
+			{ "Grassland", new[] { FOOD_ITEM, SPEEDUP_ITEM, SPEEDUP_5M } },
 			{ "Lake", new[] { SPEEDUP_ITEM, FOOD_ITEM, SPEEDUP_5M } },
-			{ "Forest", new[] { SPEEDUP_5M, FOOD_BOOST, CHEST_ITEM } },
-			{ "Mountain", new[] { FOOD_BOOST, SPEEDUP_5M, CHEST_ITEM } },
-			{ "Hill", new[] { FOOD_ITEM, FOOD_BOOST, GIFT_CODE_ITEM } },
+			{ "Forest", new[] { SPEEDUP_5M, FOOD_BOOST, WOOD_BOOST } },
+			{ "Mountain", new[] { FOOD_BOOST, SPEEDUP_5M, SPEEDUP_ITEM } },
+			{ "Hill", new[] { FOOD_ITEM, FOOD_BOOST, SPEEDUP_5M } },
 		};
 
 		// The items a wild of this type and level drops.

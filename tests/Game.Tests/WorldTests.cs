@@ -137,7 +137,7 @@ public class WorldTests : GameTest
 	// #41: an attack without troops is refused; an attack on a wild with two troop types goes
 	// once its weak attack's warning is answered, and its line is drawn on the map; it occupies the
 	// wild, and (#70) its report's dropped items show in the generic pop-up: those the tile's pop-up
-	// listed for the Lake of level 2, not those of a Mountain of level 5.
+	// listed for the Forest of level 10, not those of a Mountain of level 5.
 	[Fact]
 	public void AnAttackOnAWildMarchesTwoTroopTypesAndDrawsItsLine()
 	{
@@ -145,9 +145,9 @@ public class WorldTests : GameTest
 		Func<MapPop, string[]> dropsListed = pop => pop.droplistitem.grid.GetComponentsInChildren<DropItempanel>().Select(d => d.itemspr.spriteName).ToArray();
 		Assert.Equal(new[] { GameServer.FOOD_BOOST, GameServer.SPEEDUP_5M }, dropsListed(TapTile(103, 101)));
 		PressClose("mapPopDialog");
-		string[] lake = null;
-		MarchSwapPanel march = MarchFrom(100, 101, pop => { lake = dropsListed(pop); return pop.btnAttack; });
-		Assert.Equal(new[] { GameServer.SPEEDUP_ITEM }, lake);
+		string[] forest = null;
+		MarchSwapPanel march = MarchFrom(100, 99, pop => { forest = dropsListed(pop); return pop.btnAttack; });
+		Assert.Equal(new[] { GameServer.SPEEDUP_5M, GameServer.FOOD_BOOST, GameServer.WOOD_BOOST }, forest);
 		ChooseTroops(march);
 		Press(march.marchButton);
 		Assert.True(IsOpen("marchDialog") && Shown<LoadingSceneConfirmationDialog>() != null, "an attack without troops went on");
@@ -156,8 +156,8 @@ public class WorldTests : GameTest
 		Press(march.marchButton);
 		Press(march.marchButton);
 		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
-		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Any(l => l.marchVO != null && l.marchVO.x == 100 && l.marchVO.y == 101), 120), "no march line");
-		Assert.Equal("AttackMarch 100,101 Porter=4,Conscript=30", LastMarch());
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Any(l => l.marchVO != null && l.marchVO.x == 100 && l.marchVO.y == 99), 120), "no march line");
+		Assert.Equal("AttackMarch 100,99 Porter=4,Conscript=30", LastMarch());
 		Assert.Equal(70, CityProxy.GetInstance().City.units["Conscript"]);
 
 		// Sped to its end, the attack takes the wild and holds it: the fortress lists it; its
@@ -170,18 +170,18 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => IsOpen("fortressDlg"), 120), "no fortress");
 		FortressDialog fortress = Shown<FortressDialog>();
 		Press(fortress.TopTabPanel.Navigation.GetButtonAt(1));
-		Assert.Equal(new[] { "[101, 102]", "[100, 101]" }, fortress.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Where(i => i.Terrain != null).Select(i => i.lblCoord.text));
+		Assert.Equal(new[] { "[101, 102]", "[100, 99]" }, fortress.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Where(i => i.Terrain != null).Select(i => i.lblCoord.text));
 		PressClose("fortressDlg");
 		Chrome.SendMessage("OpenMessageListDialog");
 		Assert.True(Host.RunUntil(() => IsOpen("messageDialog"), 120), "no mail");
 		MessageDialog mail = Shown<MessageDialog>();
 		Press(mail.Messages.Navigation.GetButtonAt(1));
 		MessageListItem report = null;
-		Assert.True(Host.RunUntil(() => (report = mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().FirstOrDefault(r => r.messageVo.from_player_name == "Lake")) != null, 300), "no report");
+		Assert.True(Host.RunUntil(() => (report = mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().FirstOrDefault(r => r.messageVo.from_player_name == "Forest")) != null, 300), "no report");
 		Press(report.bgButton);
 		Assert.True(Host.RunUntil(() => IsOpen("GENERIC_POP_DIALOG"), 300), "no drops shown");
 		TableView drops = Shown<DropItemAndArmor>().tableView;
-		Assert.Equal(lake.Select(item => "items." + item + ".name"), drops.VisibleItems.Cast<DropItem>().Select(i => i.ItemName.text));
+		Assert.Equal(forest.Select(item => "items." + item + ".name"), drops.VisibleItems.Cast<DropItem>().Select(i => i.ItemName.text));
 		Assert.Empty(Host.Exceptions);
 	}
 
