@@ -227,7 +227,7 @@ namespace StandInServer
 			Routes["api/dummy_items/trade_in.json"] = TradeIn;
 			Routes["api/dummy_items/*"] = DummyItemsOfEvent;
 			Routes["api/leaderboards.json"] = Leaderboard;
-			Routes["api/tournaments"] = request => Stamped(new Dictionary<string, object> { { "tournament", Tournament() } });
+			Routes["api/tournaments"] = request => Stamped(new Dictionary<string, object> { { "tournament", Tournament(request) } });
 			Routes["api/tournaments/results"] = request => Stamped(new Dictionary<string, object> { { "tournaments", new Dictionary<string, object> {
 				{ "list", new[] { new Dictionary<string, object> { { "id", "4" }, { "title", "Past tournament" }, { "times", new Dictionary<string, object> { { "start_time", Now() - 864000 }, { "end_time", Now() - 432000 } } } } } },
 				{ "tournament_params", new Dictionary<string, object> { { "page", 1 }, { "total_page", 1 } } },
@@ -245,7 +245,7 @@ namespace StandInServer
 				{ "special", new object[0] }, { "end_at", 0 },
 			});
 
-			Routes["api/tournaments/*"] = request => request.Path == "api/tournaments/" + TOURNAMENT_ID ? Stamped(new Dictionary<string, object> { { "tournament", Tournament() } }) : Refused("no such tournament");
+			Routes["api/tournaments/*"] = request => request.Path == "api/tournaments/" + TOURNAMENT_ID ? Stamped(new Dictionary<string, object> { { "tournament", Tournament(request) } }) : Refused("no such tournament");
 			Routes["api/chest/items"] = ChestItems;
 			Routes["api/levelup_chests.json"] = request => { lock (m_CommerceLock) return Stamped(LevelUpChests()); };
 			Routes["api/levelup_chests/claim_levelup"] = ClaimLevelUpChest;
@@ -898,7 +898,7 @@ namespace StandInServer
 
 		// ---- leaderboards ----
 
-		static Dictionary<string, object> Ranked(int id, string rank, string name, long change, string alliance = "Allies")
+		static Dictionary<string, object> Ranked(int id, string rank, string name, long change, string alliance)
 		{
 			return new Dictionary<string, object> { { "id", id }, { "rank", rank }, { "name", name }, { "level", "5" }, { "alliance_name", alliance }, { "might_change", change }, { "realm_name", "Realm 1" } };
 		}
@@ -929,25 +929,33 @@ namespace StandInServer
 			if (type != "2" && !LEADERBOARD_WEEKS.TryGetValue(type, out weeks)) return Refused("no such leaderboard");
 			long[] figures = type == "2" ? new[] { CHAMPION_MIGHT, PlayerMight() }
 				: frame == "2" ? weeks[0] : frame == "1" ? weeks[1] : new[] { weeks[0][0] + weeks[1][0], weeks[0][1] + weeks[1][1] };
-			string alliance;
-			lock (m_AllianceLock) alliance = InAlliance ? PlayersAlliance().Name : string.Empty;
-			var rows = new[] { new { id = 2, name = "Champion", alliance = "Allies", figure = figures[0] }, new { id = PLAYER_ID, name = "Player", alliance, figure = figures[1] } };
-			if (request.Param("filter_by") == "2")
-				lock (m_AllianceLock) rows = (InAlliance ? PlayersAlliance().Members : new List<int>()).Select(id => id == PLAYER_ID ? rows[1]
-					: new { id, name = PLAYER_NAMES[id], alliance, figure = type == "2" ? PLAYER_MIGHT[id] : 0 }).ToArray();
-			List<Dictionary<string, object>> list = rows.OrderByDescending(r => r.figure).Select((r, i) => Ranked(r.id, (i + 1).ToString(), r.name, r.figure, r.alliance)).ToList();
+			List<Dictionary<string, object>> list = Ranking(request, figures, type == "2");
 			return Stamped(new Dictionary<string, object> { { "leaderboard", new Dictionary<string, object> {
 				{ "list", list }, { "self", list.Find(r => (int)r["id"] == PLAYER_ID) },
 				{ "leaderboard_params", new Dictionary<string, object> { { "page", 1 }, { "total_page", 1 }, { "times", Times() } } },
 			} } });
 		}
 
-		static Dictionary<string, object> Tournament()
+		// The champion and the player ranked by their figures (figures[0], figures[1]); filtered by
+		// alliance, the members of the player's alliance (by their might where might is ranked).
+		List<Dictionary<string, object>> Ranking(Request request, long[] figures, bool might)
 		{
+			string alliance;
+			lock (m_AllianceLock) alliance = InAlliance ? PlayersAlliance().Name : string.Empty;
+			var rows = new[] { new { id = 2, name = "Champion", alliance = "Allies", figure = figures[0] }, new { id = PLAYER_ID, name = "Player", alliance, figure = figures[1] } };
+			if (request.Param("filter_by") == "2")
+				lock (m_AllianceLock) rows = (InAlliance ? PlayersAlliance().Members : new List<int>()).Select(id => id == PLAYER_ID ? rows[1]
+					: new { id, name = PLAYER_NAMES[id], alliance, figure = might ? PLAYER_MIGHT[id] : 0 }).ToArray();
+			return rows.OrderByDescending(r => r.figure).Select((r, i) => Ranked(r.id, (i + 1).ToString(), r.name, r.figure, r.alliance)).ToList();
+		}
+
+		// The might tournament ranks the might gained this week (the leaderboard's), by its filter.
+		Dictionary<string, object> Tournament(Request request)
+		{
+			List<Dictionary<string, object>> list = Ranking(request, LEADERBOARD_WEEKS["1"][0], false);
 			return new Dictionary<string, object> {
 				{ "id", 4 }, { "title", "Might tournament" }, { "description", "Gain might" }, { "tournament_type", 1 }, { "cross_realm", false },
-				{ "list", new[] { Ranked(2, "1", "Champion", 5000), Ranked(PLAYER_ID, "2", "Player", 1200) } },
-				{ "self", Ranked(PLAYER_ID, "2", "Player", 1200) },
+				{ "list", list }, { "self", list.Find(r => (int)r["id"] == PLAYER_ID) },
 				{ "rewards", new[] { new Dictionary<string, object> { { "min_rank", 1 }, { "max_rank", 3 }, { "rewards", new Dictionary<string, object> { { "items", new Dictionary<string, int> { { FOOD_ITEM, 5 } } } } } } } },
 				{ "tournament_params", new Dictionary<string, object> { { "page", 1 }, { "total_page", 1 }, { "times", Times() } } },
 				{ "progress_enable", false },

@@ -430,7 +430,8 @@ public class CommerceTests : GameTest
 	// leaderboard is chosen from the types (each row a type) and ranks the player by its might; back
 	// on the types, the troops killed leaderboard ranks the player first. A past tournament is chosen
 	// from the results and shows its ranking. The glory entry shows its leaderboard types. Only a
-	// member is offered the might leaderboard's alliance filter, which ranks the alliance's players.
+	// member is offered the might leaderboard's alliance filter, which ranks the alliance's players;
+	// the past tournament's filter does the same, and names the member's alliance.
 	[Fact]
 	public void LeaderboardsTournamentsAndGlory()
 	{
@@ -469,10 +470,18 @@ public class CommerceTests : GameTest
 		Press(Open<LeaderBoardDialog>().tab.Navigation.GetButtonAt(0));
 		types = Open<LeaderBoardDialog>().leaderBoardTypeSwapPanel;
 		Press(TypeRow(types, LeaderBoardResponse.MIGHT_TYPE));
-		Press(types.mightPage.combox);
-		Press(types.mightPage.combox.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == PrivetorUtilities.DI18n.T("common.alliance")));
-		Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == GameServer.LEADER_NAME);
-		Assert.Equal(new[] { GameServer.LEADER_NAME, "Player" }, types.mightPage.tableView.VisibleItems.OfType<LeaderBoardListItem>().Select(r => r.nameLabel.text).OrderBy(n => n));
+		Action<LeaderBoardMightPage> byAlliance = page => {
+			Press(page.combox);
+			Press(page.combox.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == PrivetorUtilities.DI18n.T("common.alliance")));
+			Row<LeaderBoardListItem>(page.tableView, r => r.nameLabel.text == GameServer.LEADER_NAME);
+			Assert.Equal(new[] { GameServer.LEADER_NAME, "Player" }, page.tableView.VisibleItems.OfType<LeaderBoardListItem>().Select(r => r.nameLabel.text).OrderBy(n => n));
+		};
+		byAlliance(types.mightPage);
+		Press(Open<LeaderBoardDialog>().tab.Navigation.GetButtonAt(2));
+		LeaderBoardResultsSwapPanel results = Open<LeaderBoardDialog>().resultsSwapPanel;
+		Press(Row<LeaderBoardResultsListItem>(results.resultsList.tableView, r => r.description.text == "Past tournament"));
+		Assert.Equal(GameServer.ALLIANCE_NAME, Row<LeaderBoardListItem>(results.mightPage.tableView, r => r.nameLabel.text == "Player").allianceLabel.text);
+		byAlliance(results.mightPage);
 		Assert.Empty(Host.Exceptions);
 	}
 
