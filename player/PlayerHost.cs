@@ -59,9 +59,14 @@ public static class PlayerHost
 		// The change-password page's button sends the passwords.
 		Host.Holds<PrivetorChangePasswordPanel>(p => Sends(p.gameObject, "OnChangePassword", Part(p, "BtnChangePwd")));
 		Host.Holds<HelpSettings>(h => Sends(h.gameObject, "OnRefresh", h.btnRefresh));
-		// The gift code page reads the code from its input's own label.
+		// The gift code page reads the code from its input's own label; its send button sends it.
 		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);
-		// A language row's checkbox tells the row when it is clicked.
+		Host.Holds<GiftGodePanel>(p => Sends(p.gameObject, "SendMessageGiftGodeBtn", Part(p, "SendButton")));
+		// The settings' language row (its label the row's part) opens the language page, whose done
+		// button (its label's parent) saves the language chosen; a language row's checkbox tells the
+		// row when it is clicked.
+		Host.Holds<GeneralSettings>(s => { Group(s.transform, "languageButton", s.lblLanguage); Sends(s.gameObject, "OnSetLanguage", s.lblLanguage.transform.parent); });
+		Host.Holds<SettingsLanguagePanel>(p => { Group(p.transform, "doneButton", p.lblDone); Sends(p.gameObject, "OnSettings", p.lblDone.transform.parent); });
 		Host.Holds<SettingLanguageItem>(i => Sends(i.gameObject, "OnCheck", i.cbxSettings));
 		// The settings' sound effects and music boxes tell the general settings when they change.
 		Host.Holds<GeneralSettings>(s => { s.cbxSfx.eventReceiver = s.cbxMusic.eventReceiver = s.gameObject; s.cbxSfx.functionName = "OnActivateSFX"; s.cbxMusic.functionName = "OnActivateMusic"; });
@@ -211,6 +216,10 @@ public static class PlayerHost
 		Host.Saves(typeof(DragonKeepRight), "actionItems", 2);
 		// The keep chrome's close button leaves the keep for the city.
 		Host.Holds<DragonDialog>(d => Sends(d.gameObject, "OnClickClose", d.CloseButton));
+		// The keep's page is the keep chrome's, which the keep's scene shows: the dragon frame (the
+		// training caves') holds none.
+		Host.NotSaved(typeof(DragonDialog), "dragonKeep");
+		Host.Holds<MainContainer>(m => m.dragonKeepChrome.dragonKeep = Part(m.dragonKeepChrome, "dragonKeep").gameObject.AddComponent<DragonKeepDialog>());
 		// The keep's rename, enter-the-keep and training buttons.
 		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
 		// A food row's buttons feed, buy, fold it open and go for more.
@@ -239,6 +248,8 @@ public static class PlayerHost
 		// The growth forms' dialog shows two forms, each with its icon and name.
 		Host.Saves(typeof(ChooseTransformat), "formatIcons", 2);
 		Host.Saves(typeof(ChooseTransformat), "formatLabel", 2);
+		// Its confirm button takes the form chosen.
+		Host.Holds<ChooseTransformat>(d => Sends(d.gameObject, "OnConfirm", Part(d, "ConfirmButton")));
 		// A slider (the keep's experience bar) holds its foreground.
 		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
 		// The keep's skill tab shows a dragon's four common skills.
@@ -705,6 +716,8 @@ public static class PlayerHost
 		// The profile's rename buttons and its level-up rewards box; the rename dialog's buttons.
 		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OnRenamePlayer", d.renamePlayer, "OnRenameCity", d.renameCity, "OpenRewardsList", d.levelUpRewards));
 		Host.Holds<GeneralRenameDialog>(d => Sends(d.gameObject, "OnUseOrBuyAndUseButtonPressed", d.btnUse, "OnUseOrBuyAndUseButtonPressed", d.btnBuyAndUse, "OnCancelButtonPressed", d.btnCancel));
+		// The profile's challenge page waits hidden: the dialog opens only its details and realms.
+		Host.StartInactive(typeof(PlayerInfoDialog), "goChallengeSwapPanel");
 		// A dialog's close button is drawn (the guidance tells an interface object by its widgets).
 		Host.Holds<BasicDialog>(d => d.CloseButton.AddComponent<UISprite>());
 		// The chrome's quests button (its label's parent) opens the quests.
@@ -717,8 +730,9 @@ public static class PlayerHost
 		});
 		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
 		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
-		// A campaign map tile takes clicks.
+		// A campaign map tile takes clicks; the campaign dialog's attack button attacks its stage.
 		Host.Holds<CampaignMapTile>(t => Sends(t.gameObject, "OnCampainTileClicked", t.building));
+		Host.Holds<CampaignDialog>(d => Sends(d.gameObject, "OnAttackClick", Part(d, "AttackButton")));
 		// The chrome's quest avatar opens the quests.
 		Host.Holds<ChromeQuest>(q => Sends(q.gameObject, "OnQuestClick", q.AvatarTexture));
 		// The quests panel makes its summary and details pages from prefabs.

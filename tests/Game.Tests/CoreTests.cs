@@ -272,11 +272,15 @@ public class CoreTests : GameTest
 		RunUntil(() => Object.FindObjectOfType<SettingsDialog>() == null);
 		SettingsDialog settings = OpenSettings();
 		TapSoundBoxes(settings.SettingsPanel.list.GeneralSettings, false);
-		settings.SettingsPanel.list.GeneralSettings.SendMessage("OnSetLanguage");
+		Transform language = settings.SettingsPanel.list.GeneralSettings.lblLanguage.transform.parent;
+		Assert.True(language.gameObject.activeInHierarchy);
+		language.SendMessage("OnClick");
 		Host.Run(10);
 		SettingLanguageItem french = settings.LanguagePanel.tableView.VisibleItems.Cast<SettingLanguageItem>().First(row => (string)row.Data == "fr");
 		french.cbxSettings.SendMessage("OnClick");
-		settings.LanguagePanel.SendMessage("OnSettings");
+		Transform done = settings.LanguagePanel.lblDone.transform.parent;
+		Assert.True(done.gameObject.activeInHierarchy);
+		done.SendMessage("OnClick");
 		StartsAgain("the language change");
 		Assert.Equal("fr", GameSettings.getGameLanguage());
 		Assert.Equal("fr", server.Language);
@@ -363,7 +367,9 @@ public class CoreTests : GameTest
 	static void SendGiftCode(GiftGodePanel gift, string code)
 	{
 		Type(gift.CurrentGiftGode, code);
-		gift.SendMessage("SendMessageGiftGodeBtn");
+		Transform send = gift.transform.Find("SendButton");
+		Assert.True(send.gameObject.activeInHierarchy);
+		send.SendMessage("OnClick");
 	}
 
 	// The building tapped: its details open.

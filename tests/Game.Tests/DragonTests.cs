@@ -113,7 +113,7 @@ public class DragonTests : GameTest
 		// The growth form: the common skill's item turns the grown dragon back to its young form.
 		Press(keep.dragonKeepSkill.dragonCommonSkills.commonItems[2].btnBuy);
 		Press(Open<SingleItemUsage>("singleItemUsage").UseItemButton.transform);
-		Open<ChooseTransformat>("dragonTransform").SendMessage("OnConfirm");
+		Press(Open<ChooseTransformat>("dragonTransform").transform.Find("ConfirmButton"));
 		Until(() => Dragon("GreatDragon").transform == 0, "no form changed");
 
 		// The helmet put on from the helmet slot's pack, then taken off.
@@ -257,6 +257,13 @@ public class DragonTests : GameTest
 		Press(caves.btnUnlockAction);
 		Until(() => Requested("POST api/dragon_train/unlock_cave 200") && server.City.Rubies == 10 && Chrome.header.buyRubiesButton.Balance == "10", "cave 5 not opened");
 		Until(() => !caves.goLocked.activeSelf, "cave 5 stays locked");
+
+		// Advanced training there, for rubies the 10 left don't reach: the caves close and the
+		// payment list opens (its sales come while the caves' frame closes).
+		Press(caves.btnStart);
+		Press(caves.goTrainingModes.transform.Find("advanced/train_btn"));
+		Until(() => IsOpen("paymentDialog") && !IsOpen("dragon_quest_dialog"), "no payment list");
+		Host.Run(60);
 	}
 
 	// ---- the dragon arena (#25) ----

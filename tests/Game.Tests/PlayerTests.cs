@@ -47,6 +47,7 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => IsOpen("playerInfo"));
 		PlayerInfoDetail profile = Shown<PlayerInfoDialog>().playerInfoDetail;
 		Assert.Contains(GameServer.PLAYER_LEVEL.ToString(), profile.lblLevel.text);
+		Assert.False(Shown<PlayerInfoDialog>().goChallengeSwapPanel.activeInHierarchy);
 
 		Press(profile.renamePlayer);
 		RunUntil(() => IsOpen("generalRenameDialog"));
@@ -368,7 +369,7 @@ public class PlayerTests : PlayerPartTest
 		OpenCampaignMap();
 		Press(StageTile(1).building);
 		RunUntil(() => IsOpen("campaign"));
-		Shown<CampaignDialog>().SendMessage("OnAttackClick");
+		Press(Shown<CampaignDialog>().transform.Find("AttackButton"));
 		RunUntil(() => IsOpen("marchDialog"));
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
 		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
