@@ -332,7 +332,8 @@ namespace StandInServer
 		}
 
 		// The player as the login gives them (each part's fields: items, name, might, ...), with
-		// their alliance and role when in one.
+		// their alliance and role when in one: every answer that carries the player gives this one,
+		// taken with no lock held (the parts take their own).
 		Dictionary<string, object> PlayerJson()
 		{
 			Dictionary<string, object> player;

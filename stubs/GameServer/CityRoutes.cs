@@ -368,7 +368,7 @@ namespace StandInServer
 			City.Boosts = () => new Dictionary<string, long>(Boosts);
 			Routes[CityPath(".json")] = CityRequest;
 			Routes[CityPath("/buildings.json")] = CreateBuilding;
-			Routes[CityPath("/buildings/*")] = UpgradeBuilding;
+			Routes[CityPath("/buildings/*")] = request => UpgradeBuilding(request) ?? SpedUp();
 			Routes["api/jobs/*"] = CancelJob;
 			Routes["api/player_items/instant_speedup"] = InstantSpeedUp;
 			Routes["api/player_items/free_speedup"] = FreeSpeedUp;
@@ -519,6 +519,7 @@ namespace StandInServer
 		// GET the capital; PUT renames it.
 		Reply CityRequest(Request request)
 		{
+			Dictionary<string, object> body;
 			lock (City.Lock) {
 				if (request.Method == "PUT" && !string.IsNullOrEmpty(request.Param("name"))) City.Name = request.Param("name");
 				int tax;
@@ -526,10 +527,10 @@ namespace StandInServer
 					if (tax < 0 || tax > 100) return Refused("tax rate out of range");
 					City.TaxRate = tax;
 				}
-				Dictionary<string, object> body = new Dictionary<string, object> { { "city", City.Json() } };
-				if (request.Method == "PUT") body["player"] = City.PlayerJson();
-				return Stamped(body);
+				body = new Dictionary<string, object> { { "city", City.Json() } };
 			}
+			if (request.Method == "PUT") body["player"] = PlayerJson();
+			return Stamped(body);
 		}
 
 		// A new building goes up at level 0; its job takes it to level 1.
@@ -569,7 +570,7 @@ namespace StandInServer
 		}
 
 		// PUT buildings/{slot}.json upgrades a level over time; PUT buildings/{slot}/update_by_ruby.json
-		// at once, for rubies.
+		// at once, for rubies (null: answered after the city's lock, SpedUp).
 		Reply UpgradeBuilding(Request request)
 		{
 			lock (City.Lock) {
@@ -589,7 +590,7 @@ namespace StandInServer
 					City.Rubies -= RUBIES_A_LEVEL * level;
 					building["level"] = level;
 					City.Exp += 10 * level;
-					return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
+					return null;
 				}
 				if (City.Job("building") != null) return Refused("building queue is full");
 				string shortOf = City.Pay(LevelCost(level));
@@ -660,8 +661,9 @@ namespace StandInServer
 			return SpedUp();
 		}
 
-		// The city after a job sped to its end, and the player as the login gives him (a march's end
-		// may change his wilds; his alliance stays), taken after the city's lock.
+		// The city after a job sped to its end (or a level, a research or troops bought with rubies),
+		// and the player as the login gives him (a march's end may change his wilds; his alliance
+		// stays), taken after the city's lock.
 		Reply SpedUp()
 		{
 			Dictionary<string, object> city;
@@ -710,8 +712,8 @@ namespace StandInServer
 				City.Rubies -= RUBIES_A_LEVEL * (level + 1);
 				City.Research[type] = level + 1;
 				City.Exp += 10 * (level + 1);
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
 			}
+			return SpedUp();
 		}
 
 		// Why a research can't go to the level (null: it can): the science center must stand at
@@ -727,6 +729,7 @@ namespace StandInServer
 
 		Reply TrainTroops(Request request)
 		{
+			Dictionary<string, object> result;
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
@@ -738,11 +741,12 @@ namespace StandInServer
 				Dictionary<string, object> job = City.AddJob("units", quantity, new Dictionary<string, object> {
 					{ "unit_type", type }, { "quantity", quantity },
 				});
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-					{ "job", job }, { "resources", City.Resources.ToDictionary(r => r.Key, r => r.Value.ToString()) },
-					{ "city", City.Json() }, { "player", City.PlayerJson() },
-				} } });
+				result = new Dictionary<string, object> {
+					{ "job", new Dictionary<string, object>(job) }, { "resources", City.Resources.ToDictionary(r => r.Key, r => r.Value.ToString()) }, { "city", City.Json() },
+				};
 			}
+			result["player"] = PlayerJson();
+			return Stamped(new Dictionary<string, object> { { "result", result } });
 		}
 
 		Reply InstantTrainTroops(Request request)
@@ -755,8 +759,8 @@ namespace StandInServer
 				City.Rubies -= quantity;
 				Add(City.Units, type, quantity);
 				City.Exp += quantity;
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() }, { "player", City.PlayerJson() } } } });
 			}
+			return SpedUp();
 		}
 
 		Reply DismissTroops(Request request)

@@ -211,8 +211,8 @@ namespace StandInServer
 					if (request.Param("name") != RETENTION || m_RetentionClaimed) return Refused("no such reward");
 					m_RetentionClaimed = true;
 					Add(PlayerItems, FOOD_ITEM, RETENTION_FOOD);
-					return ItemReply();
 				}
+				return ItemReply();
 			};
 			Routes["api/daily_treasures/show.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "status", m_TreasureStatus } }); };
 			Routes["api/daily_treasures/claim.json"] = ClaimDailyTreasure;
@@ -364,16 +364,10 @@ namespace StandInServer
 			diff.sorted_items.Find(o => o.order_type == "featured").order_list.Add(FOOD_ITEM);
 		}
 
-		Dictionary<string, object> PlayerWithItems()
-		{
-			Dictionary<string, object> player = City.PlayerJson();
-			player["items"] = new Dictionary<string, int>(PlayerItems);
-			return player;
-		}
-
+		// The items' answer: the player as the login gives them (taken after the commerce routes' lock).
 		Reply ItemReply()
 		{
-			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", PlayerWithItems() } } } });
+			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", PlayerJson() } } } });
 		}
 
 		// Buys quantity of a shop item for its price; an item the shop doesn't sell, or rubies that
@@ -402,8 +396,8 @@ namespace StandInServer
 			lock (m_CommerceLock) {
 				string refusal;
 				if (!Buy(request.Param("item_name"), Math.Max(1, IntParam(request, "quantity")), out refusal)) return Refused(refusal);
-				return ItemReply();
 			}
+			return ItemReply();
 		}
 
 		Reply BuyAndUseItem(Request request)
@@ -414,12 +408,16 @@ namespace StandInServer
 				string item = request.Param("item_name");
 				string refusal;
 				if (!Buy(item, Math.Max(1, IntParam(request, "quantity")), out refusal)) return Refused(refusal);
-				if (request.Param("job_id") != null) return UseSpeedUp(request, item, Math.Max(1, IntParam(request, "use_quantity")));
 				int used = Math.Max(1, IntParam(request, "use_quantity"));
-				Add(PlayerItems, item, -used);
-				Apply(item, used);
-				return UsedItemReply();
+				if (request.Param("job_id") != null) {
+					Reply refused = UseSpeedUp(request, item, used);
+					if (refused != null) return refused;
+				} else {
+					Add(PlayerItems, item, -used);
+					Apply(item, used);
+				}
 			}
+			return UsedItemReply();
 		}
 
 		// What items used do, on their target: a resource pack brings its resource to the city, a
@@ -447,17 +445,21 @@ namespace StandInServer
 			lock (m_CommerceLock) {
 				int held;
 				if (!PlayerItems.TryGetValue(item, out held) || held < quantity) return Refused("not enough items");
-				if (request.Param("job_id") != null) return UseSpeedUp(request, item, quantity);
-				PlayerItems[item] = held - quantity;
-				Apply(item, quantity);
-				return UsedItemReply();
+				if (request.Param("job_id") != null) {
+					Reply refused = UseSpeedUp(request, item, quantity);
+					if (refused != null) return refused;
+				} else {
+					PlayerItems[item] = held - quantity;
+					Apply(item, quantity);
+				}
 			}
+			return UsedItemReply();
 		}
 
 		// The answer to items used: the player, and in the item's response the city they changed.
 		Reply UsedItemReply()
 		{
-			Dictionary<string, object> used = new Dictionary<string, object> { { "player", PlayerWithItems() } };
+			Dictionary<string, object> used = new Dictionary<string, object> { { "player", PlayerJson() } };
 			lock (City.Lock) used["cities"] = new[] { City.Json() };
 			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", used["player"] }, { "item_response", used } } } });
 		}
@@ -622,8 +624,8 @@ namespace StandInServer
 				if (day < 1 || day > 2 || m_LoginRewardsClaimed.Contains(day.ToString())) return Refused("reward not available");
 				m_LoginRewardsClaimed.Add(day.ToString());
 				Add(PlayerItems, FOOD_ITEM, day);
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", PlayerWithItems() } } } });
 			}
+			return ItemReply();
 		}
 
 		// The daily treasure: the day's first window is open all day (the second, at its last
@@ -987,15 +989,16 @@ namespace StandInServer
 		Reply ClaimLevelUpChest(Request request)
 		{
 			int index = IntParam(request, "id") - 1;
+			Dictionary<string, object> result;
 			lock (m_CommerceLock) {
 				if (index < 0 || index >= m_LevelUpChests.Count || m_LevelUpChests[index] != 1) return Refused("chest not claimable");
 				m_LevelUpChests[index] = 2;
 				Add(PlayerItems, FOOD_ITEM, 1);
 				lock (City.Lock) City.Rubies += LEVELUP_CHEST_RUBIES;
-				Dictionary<string, object> result = LevelUpChests();
-				result["player"] = PlayerWithItems();
-				return Stamped(new Dictionary<string, object> { { "result", result } });
+				result = LevelUpChests();
 			}
+			result["player"] = PlayerJson();
+			return Stamped(new Dictionary<string, object> { { "result", result } });
 		}
 
 		// ---- daily activity ----

@@ -110,24 +110,21 @@ namespace StandInServer
 		}
 
 		// Speed-up items used on a city's job (job_id, from the speed-up dialog), the player holding
-		// them: each one's seconds come off the job, which ends when they reach it. The answer
-		// carries the player's items and the city. Called with the commerce routes' lock held.
+		// them: each one's seconds come off the job, which ends when they reach it. Called with the
+		// commerce routes' lock held; null once used (the caller answers, after that lock, with the
+		// player and the city: UsedItemReply).
 		Reply UseSpeedUp(Request request, string item, int quantity)
 		{
 			int seconds;
 			if (!SPEEDUP_SECONDS.TryGetValue(item, out seconds)) return Refused("not a speed-up");
-			Dictionary<string, object> city;
 			lock (City.Lock) {
 				City.Settle();
 				Dictionary<string, object> job = SpedUpJob(request);
 				if (job == null) return Refused("no such job");
 				job["run_at"] = (int)job["run_at"] - seconds * quantity;
-				city = City.Json();
 			}
 			Add(PlayerItems, item, -quantity);
-			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-				{ "player", PlayerWithItems() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
-			} } });
+			return null;
 		}
 
 		// The login of the device's account (naid; one the stand-in doesn't know is the returning

@@ -409,8 +409,8 @@ namespace StandInServer
 				DragonLevel[2] = 2;
 				DragonExp[2] = 0;
 				SkillsOf(2);
-				return ItemsAndCity();
 			}
+			return ItemsAndCity();
 		}
 
 		// The growth form's item turns a grown dragon to the form asked.
@@ -422,18 +422,18 @@ namespace StandInServer
 					|| !int.TryParse(request.Param("dragon_transform"), out form) || form < 0 || form > 1 || TakeItems(TRANSFORM_ITEM, 1) == null)
 					return Refused("cannot change the form");
 				DragonForms[dragon] = form;
-				return ItemsAndCity();
 			}
+			return ItemsAndCity();
 		}
 
-		// An item's reply: the player with the items, and the city with the dragons.
+		// An item's reply: the player, and the city with the dragons (taken after the dragons' lock).
 		Reply ItemsAndCity()
 		{
 			Dictionary<string, object> city;
 			lock (City.Lock) city = City.Json();
-			city["all_dragons"] = CityDragons();
+			lock (m_Dragons) city["all_dragons"] = CityDragons();
 			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-				{ "player", PlayerWithItems() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
+				{ "player", PlayerJson() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
 			} } });
 		}
 

@@ -92,13 +92,13 @@ namespace StandInServer
 			string generals = "api/cities/" + CAPITAL_ID + "/generals";
 			Routes[generals] = Generals;
 			Routes[generals + "/gacha_list"] = GachaList;
-			Routes[generals + "/gacha"] = Gacha;
+			Routes[generals + "/gacha"] = request => WithPlayer(Gacha(request));
 			Routes[generals + "/enhance"] = EnhanceGeneral;
 			Routes[generals + "/evolve"] = EvolveGeneral;
 			Routes[generals + "/*"] = AssistantSlots;
-			Routes["api/player/assign_general"] = AssignGeneral;
-			Routes["api/player/unassign_general"] = AssignGeneral;
-			Routes["api/player_quests/claim.json"] = ClaimQuest;
+			Routes["api/player/assign_general"] = request => WithPlayer(AssignGeneral(request));
+			Routes["api/player/unassign_general"] = request => WithPlayer(AssignGeneral(request));
+			Routes["api/player_quests/claim.json"] = request => WithPlayer(ClaimQuest(request));
 			Routes["api/player/claim_levelup"] = ClaimLevelUp;
 			Routes["api/player.json"] = PlayerJson;
 			Routes["api/player_items/" + RENAME_ITEM + ".json"] = RenameByItem;
@@ -212,7 +212,6 @@ namespace StandInServer
 		// rubies (of quality 3); refused when neither.
 		Reply Gacha(Request request)
 		{
-			Dictionary<string, int> items = HeldItems();
 			lock (City.Lock) lock (m_PlayerLock) {
 				int id = IntParam(request, "gacha_id");
 				int draws;
@@ -232,7 +231,7 @@ namespace StandInServer
 				for (int i = 0; i < draws; i++) drawn.Add(NewGeneral(1, id == GACHA_FREE ? GENERAL_TEMPLATE : GENERAL_TEMPLATE_RARE));
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 					{ "success", true }, { "free_times", m_FreeDraws }, { "general_list", drawn },
-					{ "gacha_list", GachaListData() }, { "player", PlayerData(items) }, { "general_slot", AssistantList() },
+					{ "gacha_list", GachaListData() }, { "general_slot", AssistantList() },
 				} } });
 			}
 		}
@@ -272,7 +271,6 @@ namespace StandInServer
 		// Assign puts the general in the slot (0 to 3), unassign empties it.
 		Reply AssignGeneral(Request request)
 		{
-			Dictionary<string, int> items = HeldItems();
 			lock (City.Lock) lock (m_PlayerLock) {
 				int slot = IntParam(request, "slot");
 				int general = IntParam(request, "general_id");
@@ -286,8 +284,7 @@ namespace StandInServer
 					m_Assigned[slot] = 0;
 				}
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-					{ "success", true }, { "player", PlayerData(items) }, { "general_slot", AssistantList() },
-					{ "march_speed_multiplier", 1.0 },
+					{ "success", true }, { "general_slot", AssistantList() }, { "march_speed_multiplier", 1.0 },
 				} } });
 			}
 		}
@@ -369,11 +366,11 @@ namespace StandInServer
 
 		Reply Realms(Request request)
 		{
-			Dictionary<string, int> items = HeldItems();
+			Dictionary<string, object> player = PlayerJson();
 			lock (City.Lock) lock (m_PlayerLock) {
 				return Reply.Json(new Dictionary<string, object> { { "result", REALMS.Select(r => new Dictionary<string, object> {
 					{ "id", r[0] }, { "name", r[1] }, { "language", r[2] }, { "fullness", "low" }, { "current", r[0] == m_RealmId },
-					{ "player", r[0] == REALM_ID.ToString() ? PlayerData(items) : null }, { "pvp", int.Parse(r[3]) }, { "server_type", int.Parse(r[4]) },
+					{ "player", r[0] == REALM_ID.ToString() ? player : null }, { "pvp", int.Parse(r[3]) }, { "server_type", int.Parse(r[4]) },
 					{ "min_player_level", r[4] == "3" ? "10" : "1" },
 				}).ToList() } });
 			}
@@ -396,14 +393,14 @@ namespace StandInServer
 		// (CommerceRoutes.cs).
 		public const string PROTECTION_PRODUCT = "beginner_protection";
 
-		// The player the answers carry (the caller holds City.Lock and m_PlayerLock): the city's
-		// player with the items held and this part's fields.
-		Dictionary<string, object> PlayerData(Dictionary<string, int> items)
+		// An answer built under this part's locks, its result given the player as the login gives
+		// them (whose parts take their own locks) after those locks.
+		Reply WithPlayer(Reply reply)
 		{
-			Dictionary<string, object> player = City.PlayerJson();
-			player["items"] = items;
-			PlayerFields(player);
-			return player;
+			if (reply.Status != 200) return reply;
+			JObject body = JObject.Parse(Encoding.UTF8.GetString(reply.Body));
+			body["result"]["player"] = JToken.FromObject(PlayerJson());
+			return Reply.Json(body);
 		}
 
 		// This part's fields of the player (the caller holds City.Lock and m_PlayerLock): the name,
@@ -511,7 +508,7 @@ namespace StandInServer
 				City.Refund(new Dictionary<string, long> { { "gold", gold } });
 				City.Exp += EXP_A_GOLD * gold;
 				return Reply.Json(new Dictionary<string, object> {
-					{ "result", new Dictionary<string, object> { { "success", true }, { "player", PlayerData(items) }, { "items", items }, { "cities", new[] { City.Json() } } } },
+					{ "result", new Dictionary<string, object> { { "success", true }, { "items", items }, { "cities", new[] { City.Json() } } } },
 					{ "player_quests", PlayerQuests() },
 				});
 			}
@@ -585,15 +582,14 @@ namespace StandInServer
 		// GET the player; PUT renames it (a name of 2 to 16 characters).
 		Reply PlayerJson(Request request)
 		{
-			Dictionary<string, int> items = HeldItems();
 			lock (City.Lock) lock (m_PlayerLock) {
 				if (request.Method == "PUT") {
 					string name = (request.Param("player[name]") ?? string.Empty).Trim();
 					if (name.Length < 2 || name.Length > 16) return Reply.Error(422, "name must be 2 to 16 characters");
 					City.PlayerName = name;
 				}
-				return Reply.Json(PlayerData(items));
 			}
+			return Reply.Json(PlayerJson());
 		}
 
 		// DELETE player_items/GeneralRename.json uses a held rename item on the player or the capital.
@@ -620,14 +616,14 @@ namespace StandInServer
 				if (!PlayerItems.TryGetValue(RENAME_ITEM, out held) || held < 1) return Reply.Error(422, "not enough items");
 				PlayerItems[RENAME_ITEM] = held - 1;
 			}
-			Dictionary<string, int> items = HeldItems();
-			lock (City.Lock) lock (m_PlayerLock) {
+			Dictionary<string, object> city;
+			lock (City.Lock) {
 				if (target == "player") City.PlayerName = name; else City.Name = name;
-				Dictionary<string, object> player = PlayerData(items);
-				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-					{ "player", player }, { "item_response", new Dictionary<string, object> { { "cities", new[] { City.Json() } } } },
-				} } });
+				city = City.Json();
 			}
+			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+				{ "player", PlayerJson() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
+			} } });
 		}
 
 		// A new account's sign-in starts its tutorial, which goes on, though the device signs in

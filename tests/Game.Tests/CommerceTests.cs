@@ -637,10 +637,13 @@ public class CommerceTests : GameTest
 	// row lists the food boost, which the player buys and uses: it runs a day, on its row (back on
 	// the list) and on the chrome's bar. The wood's row lists the wood boost, which raises the
 	// city's wood production. Back on the list, the close button shows again and closes the city
-	// status.
+	// status. The player of the item's answer is the login's: his might, his wild, his campaign
+	// stage, his generals and the protection offer stay.
 	[Fact]
 	public void FoodAndWoodBoostsAreBoughtAndRunADay()
 	{
+		long might = Player.might;
+		int[] generals = Player.assigned_generals;
 		Chrome.SendMessage("OnResource");
 		Wait("cityStatusDialog");
 		CityStatusDialog status = Open<CityStatusDialog>();
@@ -652,6 +655,8 @@ public class CommerceTests : GameTest
 		Assert.True(boost.buyAndUseButton.gameObject.activeInHierarchy, "the boost's buy-and-use is hidden");
 		Press(boost.buyAndUseButton);
 		Until(() => Player.rubies == 100 - GameServer.SHOP_ITEMS[GameServer.FOOD_BOOST] && Chrome.btnResource.target.spriteName == "button_userinfo_buff", "the boost did not run");
+		Assert.Equal(new object[] { might, 1, 1, true }, new object[] { Player.might, Player.player_wildernesses.Count, Player.current_npc_instance_id, Player.beginner_protection_extension });
+		Assert.Equal(generals, Player.assigned_generals);
 		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog").GoBackButton);
 		food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
 		Until(() => food.progressBar.gameObject.activeSelf && food.progressLabel.text.StartsWith("23h 59m"), "the boost's time is not shown: " + food.progressLabel.text);
