@@ -131,6 +131,9 @@ namespace StandInServer
 			public Func<object> Boosts = () => new Dictionary<string, long>();
 			// A resource's production boost in percent (the commerce routes' own).
 			public Func<string, long> BoostPercent = resource => 0;
+			// The trainings the queue takes: one more while the training boost (the commerce routes'
+			// item) runs.
+			public int UnitsQueue { get { return UNITS_QUEUE + (BoostPercent(TRAIN_BOOST_TARGET) > 0 ? 1 : 0); } }
 			// What a march does where it arrives (the world routes' own).
 			public Action<Dictionary<string, object>> MarchArrives = march => { };
 
@@ -290,7 +293,7 @@ namespace StandInServer
 					{ "resource_rates", rates },
 					{ "boosts", new Dictionary<string, long>() },
 					{ "slots", new Dictionary<string, int> { { "city", CITY_SLOTS }, { "field", FIELD_SLOTS } } },
-					{ "queue_lengths", new Dictionary<string, int> { { "building", 1 }, { "research", 1 }, { "units", UNITS_QUEUE }, { "march", 1 } } },
+					{ "queue_lengths", new Dictionary<string, int> { { "building", 1 }, { "research", 1 }, { "units", UnitsQueue }, { "march", 1 } } },
 					{ "population", new Dictionary<string, int> { { "limit", 50 }, { "current", 45 }, { "laborers", 0 }, { "armed_forces", 0 }, { "rate", 0 } } },
 					{ "defense_mode", DefenseMode },
 					{ "defense_troop", new Dictionary<string, object>(DefenseTroop) },
@@ -732,12 +735,15 @@ namespace StandInServer
 				string type = request.Param("units[unit_type]");
 				int quantity = CityIntParam(request, "units[quantity]");
 				if (quantity < 1) return Refused("nothing to train");
-				if (City.Jobs.Count(j => (string)j["queue"] == "units") >= UNITS_QUEUE) return Refused("training queue is full");
+				// A training beside the one running runs at once while the training boost runs.
+				int running = City.Jobs.Count(j => (string)j["queue"] == "units" && (int)j["run_at"] - (int)j["duration"] <= Now());
+				if (City.Jobs.Count(j => (string)j["queue"] == "units") >= City.UnitsQueue) return Refused("training queue is full");
 				string shortOf = City.Pay(new Dictionary<string, long> { { "food", TROOP_FOOD * quantity } });
 				if (shortOf != null) return Refused(shortOf);
 				Dictionary<string, object> job = City.AddJob("units", quantity, new Dictionary<string, object> {
 					{ "unit_type", type }, { "quantity", quantity },
 				});
+				if (City.UnitsQueue > UNITS_QUEUE && running < 2) job["run_at"] = Now() + quantity;
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 					{ "job", job }, { "resources", City.Resources.ToDictionary(r => r.Key, r => r.Value.ToString()) },
 					{ "city", City.Json() }, { "player", City.PlayerJson() },

@@ -26,8 +26,9 @@ namespace StandInServer
 		public const string MINIGAME_TICKET = "MiniGameTicket";
 		// The boosts that the city status's rows list, each of its target: a day of a quarter more
 		// of a resource's production (the food's and the wood's are named), of attack, defense, or
-		// the city's safety.
+		// the city's safety, or a day of a training beside the queue's (the training's, named).
 		public const string FOOD_BOOST = "AtlagenHarvestNanosDay", WOOD_BOOST = "DryadForestNanosDay";
+		public const string TRAIN_BOOST = "TrainingQueue1Day", TRAIN_BOOST_TARGET = "troop_train";
 		const string RESOURCE_BOOST = "Items::Types::ResourceBoost", RESOURCE_PACK = "Items::Types::Resource";
 		public const int BOOST_SECONDS = 86400, BOOST_PERCENT = 25;
 		// The food a food pack brings to the city.
@@ -49,6 +50,7 @@ namespace StandInServer
 			new object[] { "DragonHearts", RESOURCE_BOOST, "production", 20, "attack" },
 			new object[] { "GlowingShields", RESOURCE_BOOST, "production", 20, "defense" },
 			new object[] { "CeaseFireTreaty", "Items::Types::SafetyBoost", "production", 50, "safety" },
+			new object[] { TRAIN_BOOST, "Items::Types::TroopTrain", "production", 30, TRAIN_BOOST_TARGET },
 		};
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
 		// The shop's items and their price in rubies.

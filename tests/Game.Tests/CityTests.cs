@@ -218,8 +218,9 @@ public class CityTests : GameTest
 	}
 
 	// Job #11: the Conscripts' page tells of their troop type; the garrison trains Conscripts (none
-	// asked first: a warning, nothing sent), then Porters in the queue after them, trains two
-	// Porters at once for rubies and dismisses ten Conscripts.
+	// asked first: a warning, nothing sent), then Porters in the queue after them; with the queue
+	// full it offers the training boost, bought and used, and a Porter trains at once beside the
+	// Conscripts. It trains two Porters at once for rubies and dismisses ten Conscripts.
 	[Fact]
 	public void TheGarrisonTrainsTwoTroopTypesTrainsAtOnceAndDismisses()
 	{
@@ -232,7 +233,8 @@ public class CityTests : GameTest
 		conscripts.inputText.text = "0";
 		Press(conscripts.trainButton);
 		Confirm();
-		conscripts.inputText.text = "5";
+		Assert.True(Host.RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID), 300), "the warning stays");
+		conscripts.inputText.text = "50";
 		Press(conscripts.trainButton);
 		Served("POST " + CityPath("/units.json") + " 200");
 		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 1, 300));
@@ -241,6 +243,13 @@ public class CityTests : GameTest
 		Press(porters.trainButton);
 		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 2, 300), "the second training was not queued");
 		Assert.Equal(new[] { "Conscript", "Porter" }, City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Select(j => j.unit_type));
+		porters = TroopPage(dialog, "Porter");
+		porters.inputText.text = "1";
+		Press(porters.trainButton);
+		Press(Opened<SingleItemUsage>("singleItemUsage").BuyAndUseButton.transform);
+		Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey(BuffConstants.TROOP_TRAINING) && City.queue_lengths["units"] == GameServer.UNITS_QUEUE + 1, 300), "the training boost did not run");
+		PressClose("singleItemUsage");
+		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 3 && City.GetIsRunningJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 2, 300), "the third training did not run");
 		porters = TroopPage(dialog, "Porter");
 		porters.inputText.text = "2";
 		Press(porters.instantTroopButton);
