@@ -1667,11 +1667,13 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
 
     /// <summary>
     /// The player of the reply when it sends one, else the used items are taken off; its cities
-    /// go to the city proxy.
+    /// go to the city proxy, and their views are told as the city's own updates tell them. Boosts
+    /// the reply changed are read again by the boosts' proxy, and their views rebuilt.
     /// </summary>
     private void ApplyItemResponse(ItemResponse vo, string usedItem, int usedQuantity)
     {
         PlayerVO player = vo.result == null ? null : (vo.result.player ?? (vo.result.item_response == null ? null : vo.result.item_response.player));
+        Dictionary<string, long> boosts = playerVO.boosts;
         if (player != null)
         {
             Seed(player);
@@ -1683,8 +1685,31 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
         if (vo.result != null && vo.result.item_response != null && vo.result.item_response.cities != null)
         {
             CityProxy.GetInstance().Seed(vo.result.item_response.cities);
+            SendNotification("RESOURCE_CHANGED");
         }
         SendNotification("ITEM_UPDATED");
+        if (!SameBoosts(boosts, playerVO.boosts))
+        {
+            BuffInfoProxy.Instance.UpdateBoosts();
+            SendNotification("buffinfoupdate");
+        }
+    }
+
+    private static bool SameBoosts(Dictionary<string, long> before, Dictionary<string, long> after)
+    {
+        if (before.Count != after.Count)
+        {
+            return false;
+        }
+        foreach (KeyValuePair<string, long> boost in before)
+        {
+            long end;
+            if (!after.TryGetValue(boost.Key, out end) || end != boost.Value)
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     /// <summary>

@@ -633,18 +633,23 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 48: the chrome's resource bar opens the city status; on its boosts tab the food boost's
-	// row lists the food boost, which the player buys and uses: it runs a day, on its row (back on
-	// the list) and on the chrome's bar. The wood's row lists the wood boost, which raises the
-	// city's wood production. Back on the list, the close button shows again and closes the city
-	// status.
+	// Job 48: the chrome's resource bar opens the city status; on its boosts tab the training
+	// queue's row lists the training boost. The food boost's row lists the food boost, which the
+	// player buys and uses: it runs a day, on its row (the list is back at once) and on the
+	// chrome's bar. The wood's row lists the wood boost, which runs on its row and raises the
+	// city's wood production, shown on the resources tab with the dialog left open; its close
+	// button closes the city status.
 	[Fact]
 	public void FoodAndWoodBoostsAreBoughtAndRunADay()
 	{
 		Chrome.SendMessage("OnResource");
 		Wait("cityStatusDialog");
 		CityStatusDialog status = Open<CityStatusDialog>();
+		MainDialog dialog = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog");
 		Press(status.TopTabPanel.Navigation.GetButtonAt(2));
+		Press(Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "troop_train").bgButton);
+		Row<ShopListItem>(status.Buffs.buffinfoDetails.tableView, r => ((ShopItemVO)r.Data).name == GameServer.TRAIN_BOOST);
+		Press(dialog.GoBackButton);
 		BuffinfoListItem food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
 		Press(food.bgButton);
 		ShopListItem boost = Row<ShopListItem>(status.Buffs.buffinfoDetails.tableView, r => ((ShopItemVO)r.Data).name == GameServer.FOOD_BOOST);
@@ -652,14 +657,15 @@ public class CommerceTests : GameTest
 		Assert.True(boost.buyAndUseButton.gameObject.activeInHierarchy, "the boost's buy-and-use is hidden");
 		Press(boost.buyAndUseButton);
 		Until(() => Player.rubies == 100 - GameServer.SHOP_ITEMS[GameServer.FOOD_BOOST] && Chrome.btnResource.target.spriteName == "button_userinfo_buff", "the boost did not run");
-		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog").GoBackButton);
-		food = Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food");
-		Until(() => food.progressBar.gameObject.activeSelf && food.progressLabel.text.StartsWith("23h 59m"), "the boost's time is not shown: " + food.progressLabel.text);
+		BuffinfoListItem row = null;
+		Until(() => (row = status.Buffs.tableView.VisibleItems.OfType<BuffinfoListItem>().FirstOrDefault(r => ((BuffInfoVO)r.Data).type == "food")) != null
+			&& row.progressBar.gameObject.activeSelf && row.progressLabel.text.StartsWith("23h 59m"), "the food boost's time is not shown");
 		Press(Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "wood").bgButton);
 		Press(Row<ShopListItem>(status.Buffs.buffinfoDetails.tableView, r => ((ShopItemVO)r.Data).name == GameServer.WOOD_BOOST).buyAndUseButton);
-		Until(() => CityProxy.GetInstance().City.resource_rates["wood"]["boosts"] == GameServer.BOOST_PERCENT && server.Boosts.ContainsKey("wood"), "the wood boost did not run");
-		MainDialog dialog = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "cityStatusDialog");
-		Press(dialog.GoBackButton);
+		Until(() => (row = status.Buffs.tableView.VisibleItems.OfType<BuffinfoListItem>().FirstOrDefault(r => ((BuffInfoVO)r.Data).type == "wood")) != null
+			&& row.progressBar.gameObject.activeSelf && row.progressLabel.text.StartsWith("23h 59m") && server.Boosts.ContainsKey("wood"), "the wood boost's time is not shown");
+		Press(status.TopTabPanel.Navigation.GetButtonAt(0));
+		Row<ResourceItem>(status.Resources.tableView, r => ((ResourceItem.ResourceInfo)r.Data).name == "wood" && r.product.text.EndsWith(" 9,000/hr"));
 		GameObject close = dialog.CloseButton;
 		Assert.True(close.activeInHierarchy, "the city status has no close button");
 		Press(close);
