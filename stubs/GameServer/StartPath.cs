@@ -65,20 +65,7 @@ namespace StandInServer
 				playerId = City.PlayerId;
 				session = m_Players[naid].Session;
 			}
-			Dictionary<string, int> items;
-			lock (m_CommerceLock) items = new Dictionary<string, int>(PlayerItems);
-			Dictionary<string, object> player = new Dictionary<string, object> {
-				{ "id", playerId },
-				{ "realm_id", REALM_ID },
-				{ "realm_name", "Realm 1" },
-				{ "city_ids", new[] { CAPITAL_ID } },
-				{ "level", PLAYER_LEVEL },
-				{ "rubies", 100 },
-				{ "items", items },
-				{ "research", new Dictionary<string, int>() },
-				{ "boosts", new Dictionary<string, long>() },
-			};
-			foreach (System.Action<Dictionary<string, object>> part in PlayerParts) part(player);
+			Dictionary<string, object> player = PlayerJson();
 			Language = request.Param("language");
 			return Reply.Json(new Dictionary<string, object> {
 				{ "timestamp", System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
