@@ -56,8 +56,9 @@ public static class PlayerHost
 		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnLogin", p.BtnLogin, "OnCreate", p.BtnCreate,
 			"OnChangePwd", Part(p.changePwdGroup.transform, "ChangePwdButton"), "OnChangeAccount", Part(p.createGroup.transform, "ChangeAccountButton")));
 		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnChangeAccount", Part(p, "ConfirmButton")));
-		// The change-password page's button sends the passwords.
-		Host.Holds<PrivetorChangePasswordPanel>(p => Sends(p.gameObject, "OnChangePassword", Part(p, "BtnChangePwd")));
+		// The change-password page's button sends the passwords; its forgot-password button opens
+		// the forgot-password page.
+		Host.Holds<PrivetorChangePasswordPanel>(p => Sends(p.gameObject, "OnChangePassword", Part(p, "BtnChangePwd"), "OnForgotPwd", Part(p, "BtnForgotPwd")));
 		Host.Holds<HelpSettings>(h => Sends(h.gameObject, "OnRefresh", h.btnRefresh));
 		// The gift code page reads the code from its input's own label.
 		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);

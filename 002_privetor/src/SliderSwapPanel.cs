@@ -5,10 +5,11 @@ using UnityEngine;
 /// <summary>
 /// Pages side by side that slide: the page shown sits at x 0, the others are parked far to the
 /// right, out of the clip area. Opening a later page slides the shown one out to the left and the
-/// new one in from the right (an earlier page the other way). When the slide ends the previous
-/// page is closed (PreviousContentClosed) and OpeningComplete is raised. The first page added to
-/// an empty panel is opened at once. While HandleContentGoBack is set, a page asking to go back
-/// opens the page before it.
+/// new one in from the right (an earlier page the other way). The previous page is closed
+/// (PreviousContentClosed) as the new one opens, before whoever opened it sets the new one up; when
+/// the slide ends it is parked and OpeningComplete is raised. The first page added to an empty panel
+/// is opened at once. Going back opens the page shown before the current one (a page opened again
+/// drops the pages shown after it); while HandleContentGoBack is set, a page asking to go back does.
 /// </summary>
 public class SliderSwapPanel : UIPageDataContainer
 {
@@ -23,6 +24,8 @@ public class SliderSwapPanel : UIPageDataContainer
 	private GameObject shownContent;
 	private GameObject leavingContent;
 	private readonly List<IUIPage> goBackPages = new List<IUIPage>();
+	// The pages shown, the current one last.
+	private readonly List<UIPageData> shownPages = new List<UIPageData>();
 
 	public virtual void Awake()
 	{
@@ -77,8 +80,19 @@ public class SliderSwapPanel : UIPageDataContainer
 		GameObject content = pages[index].Content;
 		GameObject previous = shownContent != content ? shownContent : null;
 		FinishSlide();
+		ClosePage(previous);
 		shownContent = content;
 		currentPageIndex = index;
+		shownPages.RemoveAll(shown => !pages.Contains(shown));
+		int shownAt = shownPages.IndexOf(pages[index]);
+		if (shownAt >= 0)
+		{
+			shownPages.RemoveRange(shownAt + 1, shownPages.Count - shownAt - 1);
+		}
+		else
+		{
+			shownPages.Add(pages[index]);
+		}
 		// The page's listeners set it up before it opens (the general dialog's upgrade page makes
 		// its slots when its page is opened).
 		RaisePageOpenedEvent();
@@ -126,13 +140,14 @@ public class SliderSwapPanel : UIPageDataContainer
 	}
 
 	/// <summary>
-	/// Goes back to the page before the current one.
+	/// Goes back to the page shown before the current one.
 	/// </summary>
 	public void OpenPreviousPage()
 	{
-		if (currentPageIndex > 0)
+		shownPages.RemoveAll(shown => !pages.Contains(shown));
+		if (currentPageIndex >= 0 && shownPages.Count > 1)
 		{
-			OpenPageAt(currentPageIndex - 1, null, true, false);
+			OpenPageAt(pages.IndexOf(shownPages[shownPages.Count - 2]), null, true, false);
 		}
 	}
 
@@ -170,19 +185,27 @@ public class SliderSwapPanel : UIPageDataContainer
 				tween.enabled = false;
 			}
 			Place(previous, PARKED_X);
-			IUIPage page = PageOf(previous);
-			if (page != null)
-			{
-				page.Close();
-			}
-			if (PreviousContentClosed != null)
-			{
-				PreviousContentClosed(this, EventArgs.Empty);
-			}
 		}
 		if (OpeningComplete != null)
 		{
 			OpeningComplete(this, EventArgs.Empty);
+		}
+	}
+
+	private void ClosePage(GameObject previous)
+	{
+		if (previous == null)
+		{
+			return;
+		}
+		IUIPage page = PageOf(previous);
+		if (page != null)
+		{
+			page.Close();
+		}
+		if (PreviousContentClosed != null)
+		{
+			PreviousContentClosed(this, EventArgs.Empty);
 		}
 	}
 

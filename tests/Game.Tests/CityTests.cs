@@ -151,6 +151,11 @@ public class CityTests : GameTest
 		Assert.Contains(rows, r => r.image.spriteName == (location == "city" ? "home" : "farm"));
 		Assert.DoesNotContain(rows, r => r.image.spriteName == (location == "city" ? "farm" : "home"));
 		Press(rows.First(r => r.image.spriteName == type.ToLower()).bgButton);
+		// The details' go-back returns to the list, whose choice opens them again.
+		Opened<BuildingDetails>("buildingDetails");
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "buildingDetails" && d.GoBackButton.activeInHierarchy).GoBackButton);
+		rows = Opened<BuildingsList>("buildingsList").GetComponentsInChildren<DListItem>();
+		Press(rows.First(r => r.image.spriteName == type.ToLower()).bgButton);
 		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
 		Served("POST " + CityPath("/buildings.json") + " 200");
 		int slot = viewSlot % BuildingConstants.kFieldSlotBaseIndex;

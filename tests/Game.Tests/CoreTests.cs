@@ -127,6 +127,14 @@ public class CoreTests : GameTest
 		Assert.True(Requested("POST api/users/change_password 422"));
 		refusal.closeButton.SendMessage("OnClick");
 		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
+		// Back from its forgot-password page returns to it, then to the account page; back from the
+		// change-account page too.
+		change.transform.FindChild("BtnForgotPwd").SendMessage("OnClick");
+		Host.Run(10);
+		Assert.Equal(new[] { "PrivetorChangePassWord", "privetorAccountPanel" }, new[] { PressGoBack(), PressGoBack() });
+		account.createGroup.transform.Find("ChangeAccountButton").SendMessage("OnClick");
+		Host.Run(10);
+		Assert.Equal("privetorAccountPanel", PressGoBack());
 		account = SwitchTo(account, GameServer.ACCOUNT_EMAIL, GameServer.ACCOUNT_PASSWORD);
 		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
 		SwitchTo(account, email, password, "wrong-123");
@@ -250,6 +258,7 @@ public class CoreTests : GameTest
 			RunUntil(() => gift.giftCardResult.text == sent[1]);
 		}
 		Assert.Equal(held + 1, server.PlayerItems[GameServer.GIFT_CODE_ITEM]);
+		Assert.Equal("settingsPanel", PressGoBack());
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -322,6 +331,16 @@ public class CoreTests : GameTest
 		AudioSource[] music = Object.FindObjectsOfType<AudioSource>().Where(a => a.name.StartsWith("BGM/")).ToArray();
 		Assert.NotEmpty(music);
 		Assert.All(music, a => Assert.Equal(!on, a.mute));
+	}
+
+	// The settings' go-back pressed: the page it shows.
+	static string PressGoBack()
+	{
+		GameObject goBack = Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "settingsDialog").GoBackButton;
+		Assert.True(goBack.activeInHierarchy);
+		goBack.SendMessage("OnClick");
+		Host.Run(10);
+		return Object.FindObjectOfType<SettingsDialog>().CurrentPageID;
 	}
 
 	// The settings' account page, from its button in the services.

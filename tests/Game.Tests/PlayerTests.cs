@@ -397,6 +397,13 @@ public class PlayerTests : PlayerPartTest
 		Assert.False(StageTile(2).icon.gameObject.activeSelf);
 		Press(StageTile(1).building);
 		RunUntil(() => IsOpen("battlereportDialog"));
+		// The report's go-back (shown in place of its close button) leaves it, once it has slid in.
+		Host.Run(30);
+		MainDialog report = Shown<MainDialog>();
+		Assert.True(report.GoBackButton.activeInHierarchy && !report.CloseButton.activeInHierarchy);
+		Press(report.GoBackButton.transform);
+		RunUntil(() => !IsOpen("battlereportDialog"));
+		Host.Run(30);
 		RefreshFromSettings();
 		Assert.Empty(Host.Exceptions);
 	}

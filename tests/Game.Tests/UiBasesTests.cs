@@ -215,10 +215,10 @@ namespace Game.Tests
 			Assert.Equal("report 7", detail.Data);
 			Assert.True(detail.Opened);
 			Assert.Equal(600f, detail.transform.localPosition.x);
-			Assert.Equal(0, previousClosed);
+			Assert.Equal(1, previousClosed);
+			Assert.False(list.Opened);
 
 			Host.Run(20);
-			Assert.False(list.Opened);
 			Assert.Equal(SliderSwapPanel.PARKED_X, list.transform.localPosition.x);
 			Assert.Equal(0f, detail.transform.localPosition.x);
 			Assert.Equal(1, previousClosed);
