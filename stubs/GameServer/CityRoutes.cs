@@ -153,22 +153,24 @@ namespace StandInServer
 				AddBuilding("WaterDragonKeep", 1, 31, "city");
 				AddBuilding("Basilica", 1, 35, "city");
 				Wilds.Add(new[] { 101, 102 });
+				// Two spy marches out, as the march dialog sends them (spies only, no general); their
+				// march jobs are the world routes' (WorldRoutes.cs).
 				Marches.Add(new Dictionary<string, object> {
 					{ "id", 7L }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", 0 },
 					{ "x", 110 }, { "y", 120 }, { "start_x", 100 }, { "start_y", 100 },
-					{ "march_type", "attack" }, { "status", "marching" }, { "units", new Dictionary<string, int> { { "Conscript", 10 } } },
+					{ "march_type", "SpyMarch" }, { "new_march_type", 0 }, { "status", "marching" }, { "units", new Dictionary<string, int> { { "Spy", 10 } } }, { "resources", new Dictionary<string, long>() },
 				});
-				// A second march out, to another tile.
 				Marches.Add(new Dictionary<string, object> {
 					{ "id", 8L }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", 0 },
 					{ "x", 90 }, { "y", 95 }, { "start_x", 100 }, { "start_y", 100 },
-					{ "march_type", "attack" }, { "status", "marching" }, { "units", new Dictionary<string, int> { { "Porter", 5 } } },
+					{ "march_type", "SpyMarch" }, { "new_march_type", 0 }, { "status", "marching" }, { "units", new Dictionary<string, int> { { "Spy", 5 } } }, { "resources", new Dictionary<string, long>() },
 				});
-				// The march that holds the wild (as an attack that took it, WorldRoutes.cs).
+				// The march that holds the wild (as an attack that took it, WorldRoutes.cs), led by a
+				// general of its own (PlayerRoutes.cs).
 				Marches.Add(new Dictionary<string, object> {
 					{ "id", 9L }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", 0 },
 					{ "x", 101 }, { "y", 102 }, { "start_x", 100 }, { "start_y", 100 },
-					{ "march_type", "AttackMarch" }, { "status", "encamped" }, { "units", new Dictionary<string, int> { { "Conscript", 15 } } },
+					{ "march_type", "AttackMarch" }, { "new_march_type", 0 }, { "status", "encamped" }, { "units", new Dictionary<string, int> { { "Conscript", 15 } } }, { "resources", new Dictionary<string, long>() },
 				});
 			}
 
@@ -926,7 +928,7 @@ namespace StandInServer
 			}
 		}
 
-		// DELETE marches/{id}.json: the march turns home, a march job that takes as long as the way out.
+		// DELETE marches/{id}.json: the march turns home, a march job in place of its way out's.
 		Reply RecallMarch(Request request)
 		{
 			lock (City.Lock) {
@@ -937,6 +939,7 @@ namespace StandInServer
 				if (march == null) return Refused("no such march");
 				if ((string)march["status"] == "retreating") return Refused("march is on its way home");
 				march["status"] = "retreating";
+				City.Jobs.RemoveAll(j => (string)j["queue"] == "march" && (long)j["march_id"] == id);
 				Dictionary<string, object> job = City.AddJob("march", 30, new Dictionary<string, object> { { "march_id", id } });
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "job", job }, { "city", City.Json() } } } });
 			}

@@ -84,6 +84,8 @@ namespace StandInServer
 		partial void AddPlayerRoutes()
 		{
 			NewGeneral(1);
+			// Each of the capital's attack marches is led by a general of its own (CityRoutes.cs).
+			foreach (Dictionary<string, object> march in City.Marches.FindAll(m => (string)m["march_type"] == ATTACK_MARCH)) march["general_id"] = NewGeneral(1)[0][0];
 			City.Generals = () => { lock (m_PlayerLock) return m_Generals.Values.Select(g => g.Select(part => new List<int>(part)).ToList()).ToList(); };
 			City.GeneralSlots = () => { lock (m_PlayerLock) return AssistantList(); };
 			HttpHandler login = Routes["api/login"];

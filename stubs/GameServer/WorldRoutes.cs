@@ -51,7 +51,11 @@ namespace StandInServer
 		{
 			// The capital keeps spies to scout the map with; the manifest has the spy, and the armoured
 			// transport that the resources sent are weighed by with the porter.
-			lock (City.Lock) City.Units["Spy"] = 20;
+			lock (City.Lock) {
+				City.Units["Spy"] = 20;
+				// The capital's marches out are on their way, each by its march job.
+				foreach (Dictionary<string, object> march in City.Marches.FindAll(m => (string)m["status"] == "marching")) MarchJob(march);
+			}
 			City.MarchArrives = MarchArrives;
 			ManifestParts.Add(manifest => manifest.units.Add(Unit("Spy", 15, 40, new ManifestUnitStats { life = 10, melee = 1, defense = 1, speed = 600, might = 1 })));
 			ManifestParts.Add(manifest => manifest.units.Add(Unit("ArmoredTransport", 30, 100, new ManifestUnitStats { life = 100, melee = 5, defense = 20, speed = 100, load = 1000, might = 2 })));

@@ -385,10 +385,15 @@ public class CityTests : GameTest
 
 	// Job #16: the fortress's conquests tab lists the player's wild; its abandon button lets it go
 	// at the server, and off the list (the reopened fortress lists it no more); the march that held
-	// it turns home, and its 15 Conscripts are back in the city when it arrives.
+	// it turns home (the map, shown before, draws its line), and its 15 Conscripts are back in the
+	// city when it arrives.
 	[Fact]
 	public void TheFortressListsTheWildsAndAbandonsOne()
 	{
+		Chrome.SwitchToMap();
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MapTile>().Length > 0, 300), "no map");
+		Chrome.SwitchToCity();
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 300), "no city");
 		Tap("Fortress");
 		FortressDialog dialog = Opened<FortressDialog>("fortressDlg");
 		Press(dialog.TopTabPanel.Navigation.GetButtonAt(1));
@@ -406,29 +411,34 @@ public class CityTests : GameTest
 		Assert.DoesNotContain(dialog.ConquestsPanel.GetComponentsInChildren<Conquest.Item>(), i => i.Terrain != null);
 		Assert.Empty(PlayerProxy.Instance.PlayerVO.player_wildernesses);
 		PressClose("fortressDlg");
+		Chrome.SwitchToMap();
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Any(l => l.marchVO != null && l.marchVO.id == 9), 300), "no line home");
 		FinishTheMarch();
 		Assert.Equal(115, server.City.Units["Conscript"]);
 		Assert.True(Host.RunUntil(() => City.GetMarchById(9) == null && City.units["Conscript"] == 115, 300), "the troops are not home");
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #17: the muster point lists the two marches out; each is pressed and recalled, and turns
-	// home in a march job of its own (retreating: its recall is off).
+	// Job #17: the muster point lists the two marches out (spies, each on its way by its march job);
+	// each is pressed and recalled, and turns home in a march job in place of its way out's
+	// (retreating: its recall is off); the last one home brings its spies back.
 	[Fact]
 	public void TheMusterPointRecallsTwoMarches()
 	{
 		foreach (long march in new[] { 7L, 8L })
 		{
+			long way = City.GetJobs("march").Single(j => j.march_id == march).id;
 			Tap("MusterPoint");
 			MusterPointDialog dialog = Opened<MusterPointDialog>("musterPointDialog");
 			Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 			DeploymentListItem row = null;
 			Assert.True(Host.RunUntil(() => (row = dialog.deploymentSwapPanel.deploymentList.GetComponentsInChildren<DeploymentListItem>()
 				.FirstOrDefault(r => r.march != null && r.march.id == march)) != null, 300), "march " + march + " not listed");
+			Assert.EndsWith(PrivetorUtilities.DI18n.T("common.spy"), row.type.text);
 			Press(row.bgButton);
 			Press(dialog.deploymentSwapPanel.deploymentDetail.recallButton);
 			Served("POST " + CityPath("/marches/" + march + ".json") + " 200");
-			Assert.True(Host.RunUntil(() => City.GetJobs("march").Any(j => j.march_id == march), 300), "march " + march + " not on its way home");
+			Assert.True(Host.RunUntil(() => City.GetJobs("march").Single(j => j.march_id == march).id != way, 300), "march " + march + " not on its way home");
 			PressClose("musterPointDialog");
 		}
 		Assert.Equal(new[] { "retreating", "retreating", "encamped" }, server.City.Marches.Select(m => (string)m["status"]));
@@ -441,6 +451,9 @@ public class CityTests : GameTest
 			.FirstOrDefault(r => r.march != null && r.march.id == 7L)) != null, 300), "march 7 not listed");
 		Press(home.bgButton);
 		Assert.False(again.deploymentSwapPanel.deploymentDetail.recallButton.isEnabled);
+		PressClose("musterPointDialog");
+		FinishTheMarch();
+		Assert.True(Host.RunUntil(() => City.GetMarchById(8) == null && City.units["Spy"] == 25, 300), "march 8 not home");
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -218,11 +218,11 @@ public abstract class GameTest : IDisposable
 		Host.Tap(city.GetCityView().GetSlot(slot));
 	}
 
-	// The player ends the march on the job bar at once, from its speed-up dialog (for a ruby).
+	// The player ends the latest march on the job bar at once, from its speed-up dialog (for a ruby).
 	protected static void FinishTheMarch()
 	{
 		JobVO job = null;
-		RunUntil(() => (job = Chrome.jobView.marchJobTabs.Keys.SingleOrDefault(j => CityProxy.GetInstance().City.GetJob(j.id) != null)) != null);
+		RunUntil(() => (job = Chrome.jobView.marchJobTabs.Keys.Where(j => CityProxy.GetInstance().City.GetJob(j.id) != null).OrderBy(j => j.id).LastOrDefault()) != null);
 		Chrome.jobView.marchJobTabs[job].transform.FindChild("SpeedupButton").SendMessage("OnClick");
 		RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<BasicDialog>(), d => d.ID == JobSpeedupDialogMediator.NAME && d.TransitionComplete));
 		Array.FindLast(UnityEngine.Object.FindObjectsOfType<JobSpeedupDialog>(), d => d.gameObject.activeInHierarchy).btnInstant.SendMessage("OnClick");

@@ -122,8 +122,9 @@ public class PlayerTests : PlayerPartTest
 		Host.Exceptions.Clear();
 		GeneralDialog dialog = OpenOfficerQuarter();
 		Listen("requestPaymentList");
+		int generals = GeneralProxy.Instance.generals.Count;
 		Press(dialog.recruitGeneralPage.free_item.buyButton);
-		RunUntil(() => GeneralProxy.Instance.generals.Count == 2 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
+		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 1 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/gacha 200"));
 		Assert.Equal(0, GeneralProxy.Instance.free_times);
 
@@ -158,12 +159,13 @@ public class PlayerTests : PlayerPartTest
 	}
 
 	// The officer quarter's general dialog on its upgrade tab, with two generals drawn (the free
-	// draw and a single one) beside the player's.
+	// draw and a single one) beside the player's (one of them leads the march holding the wild).
 	GeneralDialog UpgradeTabWithTwoDrawnGenerals()
 	{
 		GeneralDialog dialog = OpenOfficerQuarter();
+		int generals = GeneralProxy.Instance.generals.Count;
 		Press(dialog.recruitGeneralPage.free_item.buyButton);
-		RunUntil(() => GeneralProxy.Instance.generals.Count == 2);
+		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 1);
 		Press(dialog.recruitGeneralResultPage.BackButton.transform);
 		PaidDraw(dialog);
 		OpenUpgradeTab(dialog);
@@ -194,8 +196,8 @@ public class PlayerTests : PlayerPartTest
 	}
 
 	// #19: the upgrade tab enhances the general list's first general with the two others, chosen
-	// from the list (the preview shows the exp they give); they leave the roster, the enhanced
-	// general has that exp and its details show.
+	// from the list (the preview shows the exp they give; the marching general is no choice); they
+	// leave the roster, the enhanced general has that exp and its details show.
 	[Fact]
 	public void AGeneralIsEnhancedWithTwoOthers()
 	{
@@ -218,7 +220,7 @@ public class PlayerTests : PlayerPartTest
 		Press(page.btnUpgradeGeneral);
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/enhance 200"));
-		Assert.Equal(new[] { main }, GeneralProxy.Instance.generals.Keys);
+		Assert.Equal(new[] { main }, GeneralProxy.Instance.generals.Keys.Where(id => id != CityProxy.GetInstance().City.GetMarchById(9).general_id));
 		Assert.Equal(2 * GameServer.BASE_XP_FOR_ABSORB, GeneralProxy.Instance.generals[main].xp);
 		Assert.Empty(Host.Exceptions);
 	}
@@ -243,7 +245,7 @@ public class PlayerTests : PlayerPartTest
 		Press(page.mergeButton);
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/evolve 200"));
-		Assert.Equal(new[] { 0, 1 }, GeneralProxy.Instance.generals.Values.Select(g => g.merged_times).OrderBy(t => t));
+		Assert.Equal(new[] { 0, 0, 1 }, GeneralProxy.Instance.generals.Values.Select(g => g.merged_times).OrderBy(t => t));
 		Assert.Empty(Host.Exceptions);
 	}
 
