@@ -61,8 +61,7 @@ public static class PlayerHost
 		Host.Holds<PrivetorChangePasswordPanel>(p => Sends(p.gameObject, "OnChangePassword", Part(p, "BtnChangePwd"), "OnForgotPwd", Part(p, "BtnForgotPwd")));
 		Host.Holds<HelpSettings>(h => Sends(h.gameObject, "OnRefresh", h.btnRefresh));
 		// The gift code page reads the code from its input's own label; its send button sends it.
-		Host.Holds<GiftGodePanel>(p => p.giftGodeValue = p.CurrentGiftGode.label);
-		Host.Holds<GiftGodePanel>(p => Sends(p.gameObject, "SendMessageGiftGodeBtn", Part(p, "SendButton")));
+		Host.Holds<GiftGodePanel>(p => { p.giftGodeValue = p.CurrentGiftGode.label; Sends(p.gameObject, "SendMessageGiftGodeBtn", Part(p, "SendButton")); });
 		// The settings' language row (its label the row's part) opens the language page, whose done
 		// button (its label's parent) saves the language chosen; a language row's checkbox tells the
 		// row when it is clicked.
