@@ -671,13 +671,10 @@ public class CommerceTests : GameTest
 		Until(() => Player.rubies == 100 - GameServer.SHOP_ITEMS[GameServer.FOOD_BOOST] && Chrome.btnResource.target.spriteName == "button_userinfo_buff", "the boost did not run");
 		Assert.Equal(new object[] { might, 1, 1, true }, new object[] { Player.might, Player.player_wildernesses.Count, Player.current_npc_instance_id, Player.beginner_protection_extension });
 		Assert.Equal(generals, Player.assigned_generals);
-		BuffinfoListItem row = null;
-		Until(() => (row = status.Buffs.tableView.VisibleItems.OfType<BuffinfoListItem>().FirstOrDefault(r => ((BuffInfoVO)r.Data).type == "food")) != null
-			&& row.progressBar.gameObject.activeSelf && row.progressLabel.text.StartsWith("23h 59m"), "the food boost's time is not shown");
+		Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "food" && r.progressBar.gameObject.activeSelf && r.progressLabel.text.StartsWith("23h 59m"));
 		Press(Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "wood").bgButton);
 		Press(Row<ShopListItem>(status.Buffs.buffinfoDetails.tableView, r => ((ShopItemVO)r.Data).name == GameServer.WOOD_BOOST).buyAndUseButton);
-		Until(() => (row = status.Buffs.tableView.VisibleItems.OfType<BuffinfoListItem>().FirstOrDefault(r => ((BuffInfoVO)r.Data).type == "wood")) != null
-			&& row.progressBar.gameObject.activeSelf && row.progressLabel.text.StartsWith("23h 59m") && server.Boosts.ContainsKey("wood"), "the wood boost's time is not shown");
+		Row<BuffinfoListItem>(status.Buffs.tableView, r => ((BuffInfoVO)r.Data).type == "wood" && r.progressBar.gameObject.activeSelf && r.progressLabel.text.StartsWith("23h 59m") && server.Boosts.ContainsKey("wood"));
 		Press(status.TopTabPanel.Navigation.GetButtonAt(0));
 		Row<ResourceItem>(status.Resources.tableView, r => ((ResourceItem.ResourceInfo)r.Data).name == "wood" && r.product.text.EndsWith(" 9,000/hr"));
 		GameObject close = dialog.CloseButton;
