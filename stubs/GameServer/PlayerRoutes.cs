@@ -94,13 +94,13 @@ namespace StandInServer
 			string generals = "api/cities/" + CAPITAL_ID + "/generals";
 			Routes[generals] = Generals;
 			Routes[generals + "/gacha_list"] = GachaList;
-			Routes[generals + "/gacha"] = request => WithPlayer(Gacha(request));
+			Routes[generals + "/gacha"] = Gacha;
 			Routes[generals + "/enhance"] = EnhanceGeneral;
 			Routes[generals + "/evolve"] = EvolveGeneral;
 			Routes[generals + "/*"] = AssistantSlots;
-			Routes["api/player/assign_general"] = request => WithPlayer(AssignGeneral(request));
-			Routes["api/player/unassign_general"] = request => WithPlayer(AssignGeneral(request));
-			Routes["api/player_quests/claim.json"] = request => WithPlayer(ClaimQuest(request));
+			Routes["api/player/assign_general"] = AssignGeneral;
+			Routes["api/player/unassign_general"] = AssignGeneral;
+			Routes["api/player_quests/claim.json"] = ClaimQuest;
 			Routes["api/player/claim_levelup"] = ClaimLevelUp;
 			Routes["api/player.json"] = PlayerJson;
 			Routes["api/player_items/" + RENAME_ITEM + ".json"] = RenameByItem;
@@ -211,9 +211,11 @@ namespace StandInServer
 		}
 
 		// A draw: the free one while free draws are left (a general of quality 1), else paid in
-		// rubies (of quality 3); refused when neither.
+		// rubies (of quality 3); refused when neither. The player as the login gives them is taken
+		// after the locks (the parts take their own).
 		Reply Gacha(Request request)
 		{
+			Dictionary<string, object> result;
 			lock (City.Lock) lock (m_PlayerLock) {
 				int id = IntParam(request, "gacha_id");
 				int draws;
@@ -231,11 +233,13 @@ namespace StandInServer
 				}
 				List<List<List<int>>> drawn = new List<List<List<int>>>();
 				for (int i = 0; i < draws; i++) drawn.Add(NewGeneral(1, id == GACHA_FREE ? GENERAL_TEMPLATE : GENERAL_TEMPLATE_RARE));
-				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
+				result = new Dictionary<string, object> {
 					{ "success", true }, { "free_times", m_FreeDraws }, { "general_list", drawn },
 					{ "gacha_list", GachaListData() }, { "general_slot", AssistantList() },
-				} } });
+				};
 			}
+			result["player"] = PlayerJson();
+			return Reply.Json(new Dictionary<string, object> { { "result", result } });
 		}
 
 		// The feeders go into the target: each adds, as the client's preview does, half its xp and
@@ -273,6 +277,7 @@ namespace StandInServer
 		// Assign puts the general in the slot (0 to 3), unassign empties it.
 		Reply AssignGeneral(Request request)
 		{
+			Dictionary<string, object> result;
 			lock (City.Lock) lock (m_PlayerLock) {
 				int slot = IntParam(request, "slot");
 				int general = IntParam(request, "general_id");
@@ -285,10 +290,10 @@ namespace StandInServer
 					if (m_Assigned[slot] != general) return Reply.Error(422, "not assigned there");
 					m_Assigned[slot] = 0;
 				}
-				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-					{ "success", true }, { "general_slot", AssistantList() }, { "march_speed_multiplier", 1.0 },
-				} } });
+				result = new Dictionary<string, object> { { "success", true }, { "general_slot", AssistantList() }, { "march_speed_multiplier", 1.0 } };
 			}
+			result["player"] = PlayerJson();
+			return Reply.Json(new Dictionary<string, object> { { "result", result } });
 		}
 
 		// cities/{id}/generals/{general}/slot_swap, save_slot and slot_remove: the assistants of a
@@ -395,16 +400,6 @@ namespace StandInServer
 		// (CommerceRoutes.cs).
 		public const string PROTECTION_PRODUCT = "beginner_protection";
 
-		// An answer built under this part's locks, its result given the player as the login gives
-		// them (whose parts take their own locks) after those locks.
-		Reply WithPlayer(Reply reply)
-		{
-			if (reply.Status != 200) return reply;
-			JObject body = JObject.Parse(Encoding.UTF8.GetString(reply.Body));
-			body["result"]["player"] = JToken.FromObject(PlayerJson());
-			return Reply.Json(body);
-		}
-
 		// This part's fields of the player (the caller holds City.Lock and m_PlayerLock): the name,
 		// the level its exp reaches, the realm, the assigned generals, the level-ups to claim, the
 		// campaign's stage and the protection extension.
@@ -501,6 +496,7 @@ namespace StandInServer
 		Reply ClaimQuest(Request request)
 		{
 			Dictionary<string, int> items = HeldItems();
+			Dictionary<string, object> body;
 			lock (City.Lock) lock (m_PlayerLock) {
 				string name = request.Param("quest_name");
 				if (!CompletedQuests().Contains(name) || ClaimedQuests.Contains(name)) return Reply.Error(422, "quest " + name + " cannot be claimed");
@@ -509,11 +505,13 @@ namespace StandInServer
 				int gold = QUESTS.First(q => q.Name == name).Gold;
 				City.Refund(new Dictionary<string, long> { { "gold", gold } });
 				City.Exp += EXP_A_GOLD * gold;
-				return Reply.Json(new Dictionary<string, object> {
+				body = new Dictionary<string, object> {
 					{ "result", new Dictionary<string, object> { { "success", true }, { "items", items }, { "cities", new[] { City.Json() } } } },
 					{ "player_quests", PlayerQuests() },
-				});
+				};
 			}
+			((Dictionary<string, object>)body["result"])["player"] = PlayerJson();
+			return Reply.Json(body);
 		}
 
 		static Dictionary<string, long> LevelRewards(int level)
@@ -618,14 +616,10 @@ namespace StandInServer
 				if (!PlayerItems.TryGetValue(RENAME_ITEM, out held) || held < 1) return Reply.Error(422, "not enough items");
 				PlayerItems[RENAME_ITEM] = held - 1;
 			}
-			Dictionary<string, object> city;
 			lock (City.Lock) {
 				if (target == "player") City.PlayerName = name; else City.Name = name;
-				city = City.Json();
 			}
-			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-				{ "player", PlayerJson() }, { "item_response", new Dictionary<string, object> { { "cities", new[] { city } } } },
-			} } });
+			return UsedItemReply();
 		}
 
 		// A new account's sign-in starts its tutorial, which goes on, though the device signs in
