@@ -358,6 +358,8 @@ public static class PlayerHost
 		// The alliance wall's and the chat's send buttons, on while their text field holds text.
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
 		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
+		// A row of the alliance's reports opens its report.
+		Host.Holds<AllianceReportItem>(i => Sends(i.gameObject, "ClickItem", i));
 		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
 		// The chat's private page and its compose page are made from prefabs.
 		Host.SavesPrefab(typeof(ChatPanelMessagesFeeds), "PrivateDiscussionsPageTemplate");

@@ -101,6 +101,9 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 	{
 		ShowMessageNavigation(false);
 		SwapPanel.OpenPageAt((int)MessageSwapPanel.Type.Open_List);
+		MainDialog mainDialog = Dialog as MainDialog;
+		mainDialog.HasCloseButton = true;
+		mainDialog.ClearGoBackHandlers();
 	}
 
 	private void ShowMessageNavigation(bool show)
@@ -278,6 +281,11 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		if (!message.IsRead())
 			MessageProxy.ReadMessage(message);
 		ShowMessageNavigation(true);
+		// The frame's go-back leads back to the list (a single handler, however many mails open).
+		MainDialog mainDialog = Dialog as MainDialog;
+		mainDialog.HasGoBackButton = true;
+		mainDialog.ClearGoBackHandlers();
+		mainDialog.GoBack += delegate { SwapPanel.BackHome(); };
 	}
 
 	/// <summary>

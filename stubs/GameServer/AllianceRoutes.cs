@@ -439,7 +439,7 @@ namespace StandInServer
 				// The list, or with reports/{id}.json one report and its battle.
 				Dictionary<string, object> report = new Dictionary<string, object> {
 						{ "id", 1 }, { "from_name", RAIDER_NAME }, { "to_name", "Player" }, { "message", "won a battle" },
-						{ "category", 1 }, { "created_at", "2020-01-03" }, { "type", "BattleReport" }, { "report_id", BATTLE_REPORT_ID } };
+						{ "category", 1 }, { "created_at", (Now() - 60).ToString() }, { "type", "BattleReport" }, { "report_id", BATTLE_REPORT_ID } };
 				if (parts.Length > 2)
 					return parts[2] == "1.json"
 						? Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance_report", report }, { "details", BattleReport(false) } } } })

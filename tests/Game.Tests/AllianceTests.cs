@@ -312,7 +312,8 @@ public class AllianceTests : GameTest
 	}
 
 	// Job 28: a member writes two messages on the alliance wall from the reports tab, each shown
-	// with its time; with nothing written the send button stays off.
+	// with its time; with nothing written the send button stays off. The tab's reports list the
+	// alliance's battle with its time, and a row opens its report.
 	[Fact]
 	public void AMemberWritesOnTheAllianceWall()
 	{
@@ -331,6 +332,17 @@ public class AllianceTests : GameTest
 		AllianceWallItem first = (AllianceWallItem)wall.tableView.CellForRowAtIndexPath(0);
 		Assert.Equal(DateTime.UtcNow.ToString("yy-MM-dd"), first.lblDate.text.Substring(0, 8));
 		Assert.False(wall.btnSend.isEnabled);
+
+		// The reports tab lists the raider's battle, a minute ago (the time of day), and opens it.
+		Press(dialog.reportswapPanel.tabPanel.Navigation.GetButtonAt(1));
+		TableView reports = dialog.reportswapPanel.allianceReportsTab.tableView;
+		Until(() => reports.DataCount == 1, "no report");
+		AllianceReportItem row = (AllianceReportItem)reports.CellForRowAtIndexPath(0);
+		TimeSpan ago = DateTime.UtcNow.TimeOfDay - TimeSpan.Parse(row.lblDate.text.Replace(" : ", ":"));
+		Assert.InRange((ago.TotalSeconds + 86400) % 86400, 60, 120);
+		Press(row);
+		Until(() => IsOpen("battlereportDialog"), "no battle report");
+		Until(() => Open<ReportDialog>("battlereportDialog").reportView.attackerArmy != null, "the report is not shown");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -722,7 +734,8 @@ public class AllianceTests : GameTest
 
 	// Job 37: the chrome's mail button lists the leader's mail; the player reads it and replies
 	// (refused while the reply names no one), finds the reply in the sent tab, and opens the battle
-	// report, whose lost troops the built sanctuary revives (the report offers no recovery).
+	// report, whose lost troops the built sanctuary revives (the report offers no recovery); the
+	// go-back leads from the mail and from the report back to their tab's list.
 	[Fact]
 	public void AMailIsReadAndAnsweredAndTheBattleReportOpened()
 	{
@@ -734,6 +747,8 @@ public class AllianceTests : GameTest
 		DefaultMessageDetails read = mail.MessageDetails;
 		Until(() => read.Subject.text.EndsWith(": Hello"), "the mail is not shown");
 		Assert.True(read.SenderName.text.EndsWith(": " + GameServer.LEADER_NAME));
+		GoBack(mail, 0);
+		Press(rows()[0].bgButton);
 
 		Press(read.ReplyButton);
 		ComposeMessageDialog reply = Open<ComposeMessageDialog>("composeMessageDialog");
@@ -759,7 +774,20 @@ public class AllianceTests : GameTest
 		ReportArmy mine = null;
 		Until(() => (mine = mail.ReportView.attackerArmy) != null, "the report is not shown");
 		Assert.True(mine.RecoverTemplate.activeSelf && !mine.RecoverTemplate.transform.Find("BtnRecover").gameObject.activeSelf);
+		GoBack(mail, 1);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The player presses the mail's go-back (shown in place of the close button): the list of the
+	// tab left is shown again, in the open mail.
+	static void GoBack(MessageDialog mail, int tab)
+	{
+		MainDialog frame = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "messageDialog");
+		Assert.True(frame.GoBackButton.activeInHierarchy && !frame.CloseButton.activeInHierarchy);
+		Press(frame.GoBackButton.transform);
+		Until(() => mail.swapPanel.CurrentPageIndex == (int)MessageSwapPanel.Type.Open_List && frame.CloseButton.activeInHierarchy, "the list is not shown");
+		Assert.Equal(tab, mail.Messages.currentIndex);
+		Assert.True(IsOpen("messageDialog") && mail.Messages.tableView.VisibleItems.Any());
 	}
 
 	// A plain tile near the capital.
