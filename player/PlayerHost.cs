@@ -156,9 +156,10 @@ public static class PlayerHost
 		Host.Holds<ResearchDialog>(d => d.researchSwapPanel.AddComponent<ResearchSwapPanel>());
 		Host.Holds<ResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<ResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton, "InstantResearch", d.instantResearchButton));
-		// The troop page scrolls; its buttons train, train at once and dismiss; the dismissal's
-		// button dismisses.
+		// The troop page scrolls (its advanced attributes' list is a part of its own); its buttons
+		// train, train at once and dismiss; the dismissal's button dismisses.
 		Host.Holds<TroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		Host.Holds<TroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
 		Host.Holds<TroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton, "Dismiss", d.dismissButton));
 		Host.Holds<DismissTroopsDialog>(d => Sends(d.gameObject, "Dismiss", d.dismissButton));
 		// A troop's type: its info button tells of the troop types.

@@ -222,6 +222,14 @@ public class CityTests : GameTest
 		return dialog.troopSwapPanel.troopDetail;
 	}
 
+	// The player types a count on a troop page and presses its train button, shown and enabled.
+	static void Train(TroopDetail page, string count)
+	{
+		page.inputText.text = count;
+		Assert.True(page.trainButton.gameObject.activeInHierarchy && page.trainButton.isEnabled, "the train button is hidden or disabled");
+		Press(page.trainButton);
+	}
+
 	// Job #11: the Conscripts' page tells of their troop type; the garrison trains Conscripts (none
 	// asked first: a warning, nothing sent), then Porters in the queue after them; with the queue
 	// full it offers the training boost, bought and used, and a Porter trains at once beside the
@@ -235,22 +243,18 @@ public class CityTests : GameTest
 		Press(conscripts.troopType.transform.Find("InfoBtn"));
 		Opened<TroopTypeInfoDialog>("troop_type_info_dialog");
 		PressClose("troop_type_info_dialog");
-		conscripts.inputText.text = "0";
-		Press(conscripts.trainButton);
+		Train(conscripts, "0");
 		Confirm();
 		Assert.True(Host.RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID), 300), "the warning stays");
-		conscripts.inputText.text = "50";
-		Press(conscripts.trainButton);
+		Train(conscripts, "45");
 		Served("POST " + CityPath("/units.json") + " 200");
 		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 1, 300));
 		TroopDetail porters = TroopPage(dialog, "Porter");
-		porters.inputText.text = "3";
-		Press(porters.trainButton);
+		Train(porters, "3");
 		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 2, 300), "the second training was not queued");
 		Assert.Equal(new[] { "Conscript", "Porter" }, City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Select(j => j.unit_type));
 		porters = TroopPage(dialog, "Porter");
-		porters.inputText.text = "1";
-		Press(porters.trainButton);
+		Train(porters, "1");
 		Press(Opened<SingleItemUsage>("singleItemUsage").BuyAndUseButton.transform);
 		Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey(BuffConstants.TROOP_TRAINING) && City.queue_lengths["units"] == GameServer.UNITS_QUEUE + 1, 300), "the training boost did not run");
 		PressClose("singleItemUsage");
