@@ -250,6 +250,7 @@ public class LeaderBoardMediator : DialogMediator<LeaderBoardDialog> {
         // The detail page opens and the id is stored before loading, so later filter changes and
         // "more" clicks target this tournament. The first page always uses the player filter.
         DialogContentComponent.resultsSwapPanel.OpenPageAt(1, null);
+        DialogContentComponent.resultsSwapPanel.mightPage.Init();
         TournamentResultsResponseVO.ResultsItem content = e.body as TournamentResultsResponseVO.ResultsItem;
         LeaderBoardResultsList.currentTournamentId = content.id;
         leaderBoardProxy.LoadTournamentById(content.id, 1, LeaderBoardResponse.PER_PAGE, LeaderBoardResponse.FILTER_PLAYER, true);

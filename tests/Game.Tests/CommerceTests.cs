@@ -431,7 +431,8 @@ public class CommerceTests : GameTest
 	// on the types, the troops killed leaderboard ranks the player first. A past tournament is chosen
 	// from the results and shows its ranking. The glory entry shows its leaderboard types. Only a
 	// member is offered the might leaderboard's alliance filter, which ranks the alliance's players;
-	// the past tournament's filter does the same, and names the member's alliance.
+	// the past tournament's filter does the same, and names the member's alliance; reopened, the
+	// past tournament ranks the realm again, its filter back on the players, and filters once more.
 	[Fact]
 	public void LeaderboardsTournamentsAndGlory()
 	{
@@ -481,6 +482,11 @@ public class CommerceTests : GameTest
 		LeaderBoardResultsSwapPanel results = Open<LeaderBoardDialog>().resultsSwapPanel;
 		Press(Row<LeaderBoardResultsListItem>(results.resultsList.tableView, r => r.description.text == "Past tournament"));
 		Assert.Equal(GameServer.ALLIANCE_NAME, Row<LeaderBoardListItem>(results.mightPage.tableView, r => r.nameLabel.text == "Player").allianceLabel.text);
+		byAlliance(results.mightPage);
+		Press(results.mightPage.GoBackButton);
+		Press(Row<LeaderBoardResultsListItem>(results.resultsList.tableView, r => r.description.text == "Past tournament"));
+		Row<LeaderBoardListItem>(results.mightPage.tableView, r => r.nameLabel.text == "Champion");
+		Assert.Equal(PrivetorUtilities.DI18n.T("common.player"), results.mightPage.combox.selection);
 		byAlliance(results.mightPage);
 		Assert.Empty(Host.Exceptions);
 	}
