@@ -372,10 +372,11 @@ public static class PlayerHost
 		Host.Holds<MessageListDialog>(d => Sends(d.gameObject, "OnComposeButtonPressed", d.ComposeButton, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
 			"OnDeleteSelectButtonPressed", d.DeleteButton, "OnDeleteAllPressed", d.DeleteAllButton, "OnMarkAsReadButtonPressed", d.MarkButton));
 		Host.Holds<MessageListItem>(i => Sends(i.gameObject, "OpenDetails", i.bgButton));
-		// A report's table, its title and its armies are laid out; the army prefab holds an army.
+		// A report's table, its title, its armies and its spies' part are laid out; the army prefab
+		// holds an army, the spy prefab a spy report's part.
 		Host.Holds<ReportTitle>(t => t.gameObject.AddComponent<ReportLayout>());
 		Host.Holds<ReportTable>(t => t.gameObject.AddComponent<ReportLayout>());
-		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
+		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); v.SpyPrefab.AddComponent<ReportSpy>(); v.SpyPrefab.AddComponent<ReportLayout>(); });
 		// A report's coordinates are buttons that link to the map.
 		Host.Holds<ReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
 		Host.Holds<ReportHead>(h => { h.btnLink.gameObject.AddComponent<UIButtonLink>(); h.btnLinkTitle.gameObject.AddComponent<UIButtonLink>(); });

@@ -743,18 +743,20 @@ namespace StandInServer
 
 		// ---- mail ----
 
-		// The reports of the player's battles since the start (wilds taken, the campaign's stages),
-		// each a mail past the leader's mail and the raider's report (under the city's lock).
+		// The reports of the player's battles since the start (wilds taken, the campaign's stages)
+		// and of his spies, each a mail past the leader's mail and the raider's report (under the
+		// city's lock).
 		readonly List<Dictionary<string, object>> m_Reports = new List<Dictionary<string, object>>();
 
-		// A battle's report (as the client reads it, from the side named) in the player's mail.
-		void AddReport(string from, Dictionary<string, object> report)
+		// A battle's report, or a report of another type (a spy's), as the client reads it, from
+		// the side named, in the player's mail.
+		void AddReport(string from, Dictionary<string, object> report, string type = "BattleReport")
 		{
 			int id = BATTLE_REPORT_ID + 1 + m_Reports.Count;
 			report["id"] = id;
 			m_Reports.Add(new Dictionary<string, object> {
-				{ "id", id }, { "to_player_id", PLAYER_ID }, { "to_player_name", City.PlayerName }, { "message_type", "BattleReport" },
-				{ "message_category", 1 }, { "from_player_name", from }, { "message_subject", "Battle" },
+				{ "id", id }, { "to_player_id", PLAYER_ID }, { "to_player_name", City.PlayerName }, { "message_type", type },
+				{ "message_category", 1 }, { "from_player_name", from }, { "message_subject", type.Replace("Report", string.Empty) },
 				{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(report) }, { "realm_id", REALM_ID }, { "read_at", 0 },
 				{ "created_at", Now() }, { "troop_recovery_state", 2 } });
 		}

@@ -922,14 +922,15 @@ namespace StandInServer
 			} } });
 		}
 
-		// The wild at (x, y) is let go: the marches that held it turn home (WorldRoutes.cs's march job),
-		// their troops back in the city when they arrive.
+		// The wild at (x, y) is let go (the map is told, WorldRoutes.cs): the marches that held it turn
+		// home (WorldRoutes.cs's march job), their troops back in the city when they arrive.
 		Reply AbandonWild(Request request)
 		{
 			lock (City.Lock) {
 				City.Settle();
 				int x = CityIntParam(request, "x"), y = CityIntParam(request, "y");
 				if (City.Wilds.RemoveAll(w => w[0] == x && w[1] == y) == 0) return Refused("no wild of yours there");
+				TellTile(x, y);
 				foreach (Dictionary<string, object> march in City.Marches.FindAll(m => (int)m["x"] == x && (int)m["y"] == y && (string)m["status"] == "encamped")) {
 					march["status"] = "retreating";
 					MarchJob(march);

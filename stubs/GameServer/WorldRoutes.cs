@@ -185,6 +185,11 @@ namespace StandInServer
 			int maxX = WorldParam(request, "max_x"), maxY = WorldParam(request, "max_y");
 			if (maxX <= minX || maxY <= minY || (long)(maxX - minX) * (maxY - minY) > 10000)
 				return Reply.Error(400, "bad area");
+			return Reply.Json(new { result = new { map_simple = MapBytes(minX, minY, maxX, maxY) } });
+		}
+
+		string MapBytes(int minX, int minY, int maxX, int maxY)
+		{
 			List<byte> bytes = new List<byte>();
 			for (int x = minX; x < maxX; x++) {
 				for (int y = minY; y < maxY; y++) {
@@ -195,7 +200,7 @@ namespace StandInServer
 					AddInt(bytes, alliance);
 				}
 			}
-			return Reply.Json(new { result = new { map_simple = Convert.ToBase64String(bytes.ToArray()) } });
+			return Convert.ToBase64String(bytes.ToArray());
 		}
 
 		static void AddInt(List<byte> bytes, int value)
@@ -376,8 +381,9 @@ namespace StandInServer
 		// capital holds fewer than MAX_WILDS (and reinforces a wild of the player's), its report in
 		// the player's mail with what the wild dropped; a reinforcement stays in the fellow member's
 		// city it reaches (encamped) until recalled; a transport gives what it carries to the
-		// player whose city it reaches; a campaign march fights its stage (PlayerRoutes.cs), and
-		// falls there or turns home. Any other march, and any that holds nothing, turns home.
+		// player whose city it reaches; a spy march reports what it saw there; a campaign march
+		// fights its stage (PlayerRoutes.cs), and falls there or turns home. Any other march, and
+		// any that holds nothing, turns home. A wild taken is told to the map (TellTile).
 		void MarchArrives(Dictionary<string, object> march)
 		{
 			if (march.ContainsKey("instance_id") && !CampaignBattle(march)) {
@@ -388,10 +394,14 @@ namespace StandInServer
 			bool own = City.Wilds.Exists(w => w[0] == x && w[1] == y);
 			int type, level;
 			LandAt(x, y, out type, out level);
+			if ((string)march["march_type"] == SPY_MARCH) SpyReport(march, x, y, owner != 0 ? owner : own ? PLAYER_ID : 0, type, level);
 			if ((string)march["march_type"] == ATTACK_MARCH && owner == 0 && !(x == FIELD_BOSS_X && y == FIELD_BOSS_Y)) {
 				if (!own) WildBattle(march, x, y, type, level);
 				if (own || City.Wilds.Count < MAX_WILDS) {
-					if (!own) City.Wilds.Add(new[] { x, y });
+					if (!own) {
+						City.Wilds.Add(new[] { x, y });
+						TellTile(x, y);
+					}
 					march["status"] = "encamped";
 					return;
 				}
@@ -430,7 +440,7 @@ namespace StandInServer
 				{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, survived ? u.Value : 0, 0 }) } };
 		}
 
-		const string ATTACK_MARCH = "AttackMarch", TRANSPORT_MARCH = "TransportMarch";
+		const string ATTACK_MARCH = "AttackMarch", TRANSPORT_MARCH = "TransportMarch", SPY_MARCH = "SpyMarch";
 		// The resources the player's transports gave the realm's other players, by player (under the
 		// city's lock).
 		public readonly Dictionary<int, Dictionary<string, long>> Delivered = new Dictionary<int, Dictionary<string, long>>();
@@ -468,6 +478,36 @@ namespace StandInServer
 				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", TILE_TYPES[type] }, { "player_level", level }, { "location", wild },
 					{ "units", new Dictionary<string, int[]>() } } },
 			});
+		}
+
+		// Spies see the tile they reach, and report it in the player's mail: its holder (a city's
+		// player, the player on his own wild, or none: the wild by its type and level), the troops
+		// of the player's marches that stand there and what his transports gave its holder.
+		void SpyReport(Dictionary<string, object> march, int x, int y, int holder, int type, int level)
+		{
+			string name = holder == PLAYER_ID ? City.PlayerName : holder != 0 ? PLAYER_NAMES[holder] : TILE_TYPES[type];
+			Dictionary<string, int> troops = new Dictionary<string, int>();
+			foreach (Dictionary<string, object> there in City.Marches.Where(m => (int)m["x"] == x && (int)m["y"] == y && (string)m["status"] == "encamped"))
+				foreach (KeyValuePair<string, int> unit in (Dictionary<string, int>)there["units"]) AddTo(troops, unit.Key, unit.Value);
+			Dictionary<string, long> resources;
+			if (!Delivered.TryGetValue(holder, out resources)) resources = new Dictionary<string, long>();
+			Dictionary<string, object> tile = new Dictionary<string, object> { { "x", x }, { "y", y }, { "terrain", TILE_TYPES[type] }, { "level", level }, { "name", name } };
+			AddReport(name, new Dictionary<string, object> {
+				{ "winner", "attacker" }, { "attacker", PlayerSide((Dictionary<string, int>)march["units"], true) },
+				{ "defender", new Dictionary<string, object> { { "player_id", holder }, { "name", name }, { "player_level", holder == 0 ? level : holder == PLAYER_ID ? City.Level : 5 },
+					{ "location", tile }, { "units", new Dictionary<string, int[]>() } } },
+				{ "intel", new Dictionary<string, object> { { "defenders", troops }, { "resources", new Dictionary<string, long>(resources) } } },
+			}, "SpyReport");
+		}
+
+		// The tile at (x, y) changed hands: the players on the socket are told as the map reads an
+		// area (MapSimple's bytes, a "map_simple" message).
+		void TellTile(int x, int y)
+		{
+			string tiles = MapBytes(x, y, x + 1, y + 1);
+			foreach (SocketSession session in Sessions)
+				if (session.Logined)
+					try { session.SendJson("map_simple", new { min_x = x, min_y = y, max_x = x + 1, max_y = y + 1, map_simple = tiles }); } catch (Exception) { }
 		}
 
 		// A minute a tile of distance from the capital.

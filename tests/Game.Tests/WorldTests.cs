@@ -160,10 +160,14 @@ public class WorldTests : GameTest
 		Assert.Equal("AttackMarch 100,99 Porter=4,Conscript=30", LastMarch());
 		Assert.Equal(70, CityProxy.GetInstance().City.units["Conscript"]);
 
-		// Sped to its end, the attack takes the wild and holds it: the fortress lists it; its
-		// report, opened from the mail, shows the box of the items the wild dropped.
+		// Sped to its end, the attack takes the wild and holds it: the map, still shown, offers to
+		// abandon or reinforce it; the fortress lists it; its report, opened from the mail, shows
+		// the box of the items the wild dropped.
 		FinishTheMarch();
 		Assert.Equal("encamped", CityProxy.GetInstance().City.marches.Last().status);
+		MapPop held = TapTile(100, 99);
+		Assert.True(Host.RunUntil(() => Offers(held) == "common.abondan common.reinforce", 120), "the map offers " + Offers(held));
+		PressClose("mapPopDialog");
 		Chrome.SwitchToCity();
 		Assert.True(Host.RunUntil(() => PlayerHost.CityViewUp() && MainContainer.Instance.MouseEnabled && !Dialogs.HasOpenedDialog, 300), "no city");
 		TapSlot(0);
@@ -172,20 +176,45 @@ public class WorldTests : GameTest
 		Press(fortress.TopTabPanel.Navigation.GetButtonAt(1));
 		Assert.Equal(new[] { "[101, 102]", "[100, 99]" }, fortress.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Where(i => i.Terrain != null).Select(i => i.lblCoord.text));
 		PressClose("fortressDlg");
+		OpenReport("Forest");
+		Assert.True(Host.RunUntil(() => IsOpen("GENERIC_POP_DIALOG"), 300), "no drops shown");
+		TableView drops = Shown<DropItemAndArmor>().tableView;
+		Assert.Equal(forest.Select(item => "items." + item + ".name"), drops.VisibleItems.Cast<DropItem>().Select(i => i.ItemName.text));
+
+		// Abandoned from its popup (confirmed), the wild is offered to attack or spy on again.
+		PressClose("GENERIC_POP_DIALOG");
+		PressClose("messageDialog");
+		ShowMap();
+		Press(TapTile(100, 99).btnAttack);
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		Assert.True(Host.RunUntil(() => server.City.Wilds.Count == 1, 120), "the wild was not let go");
+		held = TapTile(100, 99);
+		Assert.True(Host.RunUntil(() => Offers(held) == "common.attack common.spy", 120), "the map offers " + Offers(held));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// What the tile's popup offers: its two action buttons' labels.
+	static string Offers(MapPop pop)
+	{
+		return string.Join(" ", new[] { pop.btnAttack, pop.btnSpy }.Where(b => b.gameObject.activeInHierarchy).Select(b => b.GetComponentInChildren<UILabel>().text));
+	}
+
+	// The player opens his mail from the chrome and, on the reports' tab, the report from this
+	// sender.
+	static MessageDialog OpenReport(string from)
+	{
 		Chrome.SendMessage("OpenMessageListDialog");
 		Assert.True(Host.RunUntil(() => IsOpen("messageDialog"), 120), "no mail");
 		MessageDialog mail = Shown<MessageDialog>();
 		Press(mail.Messages.Navigation.GetButtonAt(1));
 		MessageListItem report = null;
-		Assert.True(Host.RunUntil(() => (report = mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().FirstOrDefault(r => r.messageVo.from_player_name == "Forest")) != null, 300), "no report");
+		Assert.True(Host.RunUntil(() => (report = mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().FirstOrDefault(r => r.messageVo.from_player_name == from)) != null, 300), "no report");
 		Press(report.bgButton);
-		Assert.True(Host.RunUntil(() => IsOpen("GENERIC_POP_DIALOG"), 300), "no drops shown");
-		TableView drops = Shown<DropItemAndArmor>().tableView;
-		Assert.Equal(forest.Select(item => "items." + item + ".name"), drops.VisibleItems.Cast<DropItem>().Select(i => i.ItemName.text));
-		Assert.Empty(Host.Exceptions);
+		return mail;
 	}
 
-	// #41: spies scout a wild; the general and troops reinforce the player's own wild.
+	// #41: spies scout a wild: sped to its end, their report (#45) opens from the mail on the wild
+	// they saw; the general and troops reinforce the player's own wild.
 	[Fact]
 	public void SpiesScoutAWildAndTroopsReinforceTheOwnWild()
 	{
@@ -195,6 +224,13 @@ public class WorldTests : GameTest
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("SpyMarch"), 120), "no scouts sent");
 		Assert.Equal("SpyMarch 103,101 Spy=5", LastMarch());
+		FinishTheMarch();
+		ReportView report = OpenReport("Mountain").ReportView;
+		Assert.True(Host.RunUntil(() => report.reportSpy != null && report.reportSpy.gameObject.activeInHierarchy, 300), "no spy report");
+		Assert.Equal("Mountain (common.level-abbreviation 5)", report.reportSpy.lblTargetName.text);
+		Assert.Equal("[103,101]", report.reportSpy.lblTargetCoord.text);
+		Assert.Equal("5", report.reportSpy.SpyHead.lblFought.text);
+		PressClose("messageDialog");
 
 		march = MarchFrom(101, 102, pop => pop.btnSpy);
 		Assert.Equal("selectGeneralList", march.CurrentPageID);
