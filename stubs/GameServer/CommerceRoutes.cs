@@ -39,6 +39,10 @@ namespace StandInServer
 		static readonly object[][] ITEMS = {
 			new object[] { FOOD_ITEM, RESOURCE_PACK, "resource", 10, "food" },
 			new object[] { SPEEDUP_5M, "Items::Types::SpeedUp", "speedup", 5, null },
+			new object[] { "SpeedUp15m", "Items::Types::SpeedUp", "speedup", 15, null },
+			new object[] { "SpeedUp1h", "Items::Types::SpeedUp", "speedup", 60, null },
+			new object[] { "SpeedUp8h", "Items::Types::SpeedUp", "speedup", 480, null },
+			new object[] { "SpeedUp24h", "Items::Types::SpeedUp", "speedup", 1440, null },
 			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 500, null },
 			new object[] { MINIGAME_TICKET, "Items::Types::DoNothing", null, 0, null },
 			new object[] { FOOD_BOOST, RESOURCE_BOOST, "production", 20, "food" },

@@ -207,7 +207,8 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #9: the speed-up dialog's instant finish ends the job for the rubies it shows.
+	// #9: the speed-up dialog's instant finish ends the job for the rubies it shows, a long one too
+	// (the spy march 7, over 15 minutes out, from its job bar's speed-up): it turns home at the server.
 	[Fact]
 	public void TheSpeedUpDialogsInstantFinishEndsTheJobForRubies()
 	{
@@ -218,6 +219,15 @@ public class CoreTests : GameTest
 		RunUntil(() => CityProxy.GetInstance().City.GetJob("building", false) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
 		Assert.Equal(rubies - price, PlayerProxy.Instance.PlayerVO.rubies);
 		Assert.Equal(2, CityProxy.GetInstance().City.GetBuildingByType("Farm").level);
+		// The farm's dialog gone, the job bar's spy march 7.
+		RunUntil(() => Object.FindObjectOfType<JobSpeedupDialog>() == null);
+		JobVO march = Chrome.jobView.marchJobTabs.Keys.Single(j => j.march_id == 7);
+		Assert.True(march.RemainingTime() > 15 * 60);
+		Chrome.jobView.marchJobTabs[march].transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		RunUntil(() => System.Array.Exists(Object.FindObjectsOfType<BasicDialog>(), d => d.ID == JobSpeedupDialogMediator.NAME && d.TransitionComplete));
+		System.Array.FindLast(Object.FindObjectsOfType<JobSpeedupDialog>(), d => d.gameObject.activeInHierarchy).btnInstant.SendMessage("OnClick");
+		RunUntil(() => CityProxy.GetInstance().City.GetJob(march.id) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
+		Assert.Equal("retreating", server.City.Marches.Single(m => (long)m["id"] == 7)["status"]);
 		Assert.Empty(Host.Exceptions);
 	}
 
