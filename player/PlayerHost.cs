@@ -214,8 +214,9 @@ public static class PlayerHost
 		Host.Holds<DragonKeepCamera>(c => c.name = GIGDragonKeep.DragonKeepScene.CameraName);
 		// The keep's chrome shows a dragon's two actions (its breath and its roar).
 		Host.Saves(typeof(DragonKeepRight), "actionItems", 2);
-		// The keep chrome's close button leaves the keep for the city.
-		Host.Holds<DragonDialog>(d => Sends(d.gameObject, "OnClickClose", d.CloseButton));
+		// The keep chrome's close button leaves the keep for the city (the dragon frame's, the
+		// training caves', only closes its dialog).
+		Host.Holds<MainContainer>(m => Sends(m.dragonKeepChrome.gameObject, "OnClickClose", m.dragonKeepChrome.CloseButton));
 		// The keep's page is the keep chrome's, which the keep's scene shows: the dragon frame (the
 		// training caves') holds none.
 		Host.NotSaved(typeof(DragonDialog), "dragonKeep");

@@ -240,6 +240,18 @@ public class DragonTests : GameTest
 		Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnTrain);
 		DragonQuestDialog caves = Open<DragonQuestDialog>("dragon_quest_dialog");
 
+		// The caves' frame's close closes them, in the city: the main scene doesn't load again (its
+		// start's requests aren't sent again). The keep's training opens them again.
+		int treasures = requests.Count(r => r == "GET api/daily_treasures/show.json 200");
+		Assert.True(UnityEngine.Object.FindObjectsOfType<DragonDialog>().Single(d => d.ID == "dragon_quest_dialog").CloseButton.activeInHierarchy);
+		PressClose("dragon_quest_dialog");
+		Until(() => !IsOpen("dragon_quest_dialog") && PlayerHost.CityViewUp(), "the caves stay open");
+		Host.Run(60);
+		Assert.Equal(treasures, requests.Count(r => r == "GET api/daily_treasures/show.json 200"));
+		Tap("DragonKeep");
+		Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnTrain);
+		caves = Open<DragonQuestDialog>("dragon_quest_dialog");
+
 		// The great dragon trains in the first cave, for rubies, then its reward is claimed.
 		Press(caves.btnStart);
 		Press(caves.goTrainingModes.transform.Find("advanced/train_btn"));
