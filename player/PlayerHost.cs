@@ -46,7 +46,10 @@ public static class PlayerHost
 		Host.Holds<JobSpeedupDialog>(d => Sends(d.gameObject, "OnInstant", d.btnInstant));
 		// The speed-up dialog's progress bar grows its foreground.
 		Host.Holds<JobSpeedupDialog>(d => d.GetComponentInChildren<UISlider>().foreground = Part(d, "Foreground"));
-		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin));
+		// The login page's forgot-password label (shown on logging in) opens the forgot-password page,
+		// whose send button sends the e-mail typed.
+		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin, "OnForgotPwd", p.lblForgot));
+		Host.Holds<PrivetorAccountForgotPanel>(p => Sends(p.gameObject, "SendMail", Part(p, "BtnSend")));
 		// The gift code button waits hidden until the feature flags open it; it opens the gift code page,
 		// the account button the account page, whose buttons open its login and sign-up pages and,
 		// signed in, its change-password (in its group) and change-account pages; the change-account

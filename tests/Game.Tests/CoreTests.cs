@@ -92,7 +92,32 @@ public class CoreTests : GameTest
 	public void AnEmailLoginSwitchesTheAccountAndBack()
 	{
 		const string email = "me@example.com", password = "mine-123";
-		UIButton create = OpenAccountPage().BtnCreate;
+		// The login page's forgot-password opens its page, whose send refuses an empty e-mail before
+		// anything is sent, then has the server mail an account's password; back returns to the login
+		// page, then to the account page.
+		PrivetorAccountPanel guest = OpenAccountPage();
+		guest.BtnLogin.SendMessage("OnClick");
+		Host.Run(10);
+		SettingsDialog settings = Object.FindObjectOfType<SettingsDialog>();
+		Assert.True(settings.PrivetorLoginPanel.lblForgot.gameObject.activeInHierarchy);
+		settings.PrivetorLoginPanel.lblForgot.SendMessage("OnClick");
+		Host.Run(10);
+		Transform send = settings.AccountForgotPanel.transform.Find("BtnSend");
+		foreach (string typed in new[] { string.Empty, GameServer.ACCOUNT_EMAIL })
+		{
+			Assert.True(send.gameObject.activeInHierarchy);
+			Type(settings.AccountForgotPanel.input, typed);
+			send.SendMessage("OnClick");
+			LoadingSceneConfirmationDialog told = null;
+			RunUntil(() => (told = ShownConfirmation()) != null);
+			Assert.Equal(PrivetorUtilities.DI18n.T(typed == string.Empty ? "dialogs.settings.warning-email-empty" : "dialogs.settings.send_password_email"), told.description.text);
+			Assert.Equal(typed != string.Empty, Requested("POST api/users/forget_password 200"));
+			told.closeButton.SendMessage("OnClick");
+			RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
+		}
+		Assert.Equal(new[] { GameServer.ACCOUNT_EMAIL }, server.PasswordMails);
+		Assert.Equal(new[] { "PrivetorAccountLoginPanel", "privetorAccountPanel" }, new[] { PressGoBack(), PressGoBack() });
+		UIButton create = guest.BtnCreate;
 		Assert.True(create.gameObject.activeInHierarchy);
 		create.SendMessage("OnClick");
 		Host.Run(10);
