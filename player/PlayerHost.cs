@@ -689,6 +689,8 @@ public static class PlayerHost
 		Host.Saves(typeof(UpgradeGeneralPage), "subSlotGroups", UpgradeGeneralPage.SLOT_COUNT);
 		// The assistant page's four assistant slots' places.
 		Host.Saves(typeof(AssistantGeneralPage), "subSlotGroups", 4);
+		// The march dialog's general page's four assistant slots.
+		Host.Saves(typeof(SelectAssistantGeneralList), "SlotsList", 4);
 		Host.Holds<UpgradeGeneralPage>(p => {
 			Sends(p.gameObject, "ClickUpgrade", p.btnUpgradeGeneral, "AutoSelect", p.btnAutoSelect, "GoBackHome", p.backButton);
 			p.aniScript = p.slotAni.gameObject.AddComponent<UpgradeGeneralAni>();

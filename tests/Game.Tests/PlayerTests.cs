@@ -363,11 +363,16 @@ public class PlayerTests : PlayerPartTest
 	// stage's report (the battle fought there); a quest's claim brings the player (his stage and
 	// its report), and the campaign map shows the stage's report, which its tap opens, and the
 	// next stage open, in the same session. The settings' refresh then starts the game again with
-	// the march (and its general) coming home.
+	// the march (and its general) coming home. The march's general is a paid draw's, of quality 3
+	// (one assistant slot open, one locked), which tops the march dialog's general list.
 	[Fact]
 	public void TheCampaignMapAttacksThePlayersStage()
 	{
 		Host.Exceptions.Clear();
+		PaidDraw(OpenOfficerQuarter());
+		PressClose("generalDlg");
+		GeneralVO drawn = GeneralProxy.Instance.generals.Values.Single(g => g.quality == 3);
+		Assert.Equal(new[] { 0, -1 }, drawn.assistantGeneralList);
 		OpenCampaignMap();
 		Press(StageTile(1).building);
 		RunUntil(() => IsOpen("campaign"));
@@ -375,11 +380,17 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => IsOpen("marchDialog"));
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
 		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
+		{
+			bool general = march.CurrentPageID == "selectGeneralList";
 			Press(march.nextButton);
+			// Past the general page, the drawn general's open assistant slot, left empty, is warned of.
+			if (general) Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		}
 		march.selectTroopsList.GetItem(2).GetComponent<TroopUnitListItem>().inputTroopNum.text = "40";
 		Press(march.marchButton);
 		Press(march.marchButton);
 		RunUntil(() => Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/marches.json 200"));
+		Assert.Equal(drawn.id, server.City.Marches.Last()["general_id"]);
 		long arrives = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.CAMPAIGN_MARCH_SECONDS;
 		Assert.Equal(CampaignProxy.kCampaignStatus.ATTACKING, CampaignProxy.Instance.CurCampaignStatus);
 		PressClose("quests");
