@@ -46,7 +46,10 @@ public static class PlayerHost
 		Host.Holds<JobSpeedupDialog>(d => Sends(d.gameObject, "OnInstant", d.btnInstant));
 		// The speed-up dialog's progress bar grows its foreground.
 		Host.Holds<JobSpeedupDialog>(d => d.GetComponentInChildren<UISlider>().foreground = Part(d, "Foreground"));
-		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin));
+		// The login page's forgot-password label (shown on logging in) opens the forgot-password page,
+		// whose send button sends the e-mail typed.
+		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin, "OnForgotPwd", p.lblForgot));
+		Host.Holds<PrivetorAccountForgotPanel>(p => Sends(p.gameObject, "SendMail", Part(p, "BtnSend")));
 		// The gift code button waits hidden until the feature flags open it; it opens the gift code page,
 		// the account button the account page, whose buttons open its login and sign-up pages and,
 		// signed in, its change-password (in its group) and change-account pages; the change-account
@@ -215,8 +218,9 @@ public static class PlayerHost
 		Host.Holds<DragonKeepCamera>(c => c.name = GIGDragonKeep.DragonKeepScene.CameraName);
 		// The keep's chrome shows a dragon's two actions (its breath and its roar).
 		Host.Saves(typeof(DragonKeepRight), "actionItems", 2);
-		// The keep chrome's close button leaves the keep for the city.
-		Host.Holds<DragonDialog>(d => Sends(d.gameObject, "OnClickClose", d.CloseButton));
+		// The keep chrome's close button leaves the keep for the city (the dragon frame's, the
+		// training caves', only closes its dialog).
+		Host.Holds<MainContainer>(m => Sends(m.dragonKeepChrome.gameObject, "OnClickClose", m.dragonKeepChrome.CloseButton));
 		// The keep's page is the keep chrome's, which the keep's scene shows: the dragon frame (the
 		// training caves') holds none.
 		Host.NotSaved(typeof(DragonDialog), "dragonKeep");
@@ -689,6 +693,8 @@ public static class PlayerHost
 		Host.Saves(typeof(UpgradeGeneralPage), "subSlotGroups", UpgradeGeneralPage.SLOT_COUNT);
 		// The assistant page's four assistant slots' places.
 		Host.Saves(typeof(AssistantGeneralPage), "subSlotGroups", 4);
+		// The march dialog's general page's four assistant slots.
+		Host.Saves(typeof(SelectAssistantGeneralList), "SlotsList", 4);
 		Host.Holds<UpgradeGeneralPage>(p => {
 			Sends(p.gameObject, "ClickUpgrade", p.btnUpgradeGeneral, "AutoSelect", p.btnAutoSelect, "GoBackHome", p.backButton);
 			p.aniScript = p.slotAni.gameObject.AddComponent<UpgradeGeneralAni>();
