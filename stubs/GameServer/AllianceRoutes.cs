@@ -257,9 +257,11 @@ namespace StandInServer
 			// the alliance bases on; the post-login tells the version of the chat rotator's banners.
 			AddToStartAnswer("api/login", login => { login["gangster"] = "Player"; login["alliance_base_switch"] = true; });
 			AddToStartAnswer("api/player/post_login", postLogin => postLogin["chat_rotator_cachebreaker"] = CHAT_ROTATORS_VERSION);
-			// A player in an alliance logs in with it.
+			// The player carries their alliance tokens and what is left of each kind's limit; one
+			// in an alliance logs in with it.
 			PlayerParts.Add(player => {
 				lock (m_AllianceLock) {
+					AddTokens(player);
 					if (!InAlliance) return;
 					player["alliance"] = AllianceJson(PlayersAlliance());
 					player["alliance_role"] = PlayerRole;
@@ -1101,12 +1103,21 @@ namespace StandInServer
 		// The base and the player after a donation or a purchase.
 		Reply BaseAndPlayer()
 		{
-			Dictionary<string, object> player = new Dictionary<string, object> { { "alliance_tokens", m_AllianceTokens },
-				{ "normal_resources_tokens_limit", m_TokensLeft["normal"] }, { "dragon_resources_tokens_limit", m_TokensLeft["dragon"] }, { "items_tokens_limit", m_TokensLeft["items"] } };
+			Dictionary<string, object> player = new Dictionary<string, object>();
+			AddTokens(player);
 			lock (City.Lock) player["resources"] = new Dictionary<string, long>(City.Resources);
 			lock (m_CommerceLock) player["items"] = new Dictionary<string, int>(PlayerItems);
 			return Reply.Json(new Dictionary<string, object> { { "status", true }, { "result", new Dictionary<string, object> {
 				{ "player", player }, { "alliance", new Dictionary<string, object> { { "resources", new Dictionary<string, long>(m_BaseResources) }, { "items", new Dictionary<string, int>(m_BaseItems) } } } } } });
+		}
+
+		// The player's alliance tokens and the limits left, as the player's fields.
+		void AddTokens(Dictionary<string, object> player)
+		{
+			player["alliance_tokens"] = m_AllianceTokens;
+			player["normal_resources_tokens_limit"] = m_TokensLeft["normal"];
+			player["dragon_resources_tokens_limit"] = m_TokensLeft["dragon"];
+			player["items_tokens_limit"] = m_TokensLeft["items"];
 		}
 
 		// Resources come from the capital, items from the player's; each earns tokens up to what is

@@ -844,7 +844,8 @@ public class AllianceTests : GameTest
 	}
 
 	// Job 32: in the base, the overlord researches from the science center, stocks the shop with a
-	// chest from the base's resources, and buys it with the token a donation earned (not before).
+	// chest from the base's resources, and buys it with the token a donation earned (not before),
+	// kept after an item bought from the chrome's shop.
 	[Fact]
 	public void TheBaseResearchesAndSells()
 	{
@@ -884,6 +885,15 @@ public class AllianceTests : GameTest
 		Until(() => Player.alliance_tokens == 1, "no token");
 		PressClose("allianceDonatePanel");
 		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the donations stay open");
+		// An item bought from the chrome's shop answers the player, with the token kept.
+		Chrome.SendMessage("OpenShopItem");
+		ShopDialog items = Open<ShopDialog>("shopDialog");
+		Press(items.Navigation.GetButtonAt(1));
+		Until(() => items.tableView.VisibleItems.OfType<ShopListItemEx>().Any(r => ((ShopItemVO)r.Data).name == GameServer.FOOD_ITEM), "no food pack");
+		Press(items.tableView.VisibleItems.OfType<ShopListItemEx>().First(r => ((ShopItemVO)r.Data).name == GameServer.FOOD_ITEM).buyButton);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the food pack was not bought");
+		Assert.Equal(1, Player.alliance_tokens);
+		PressClose("shopDialog");
 
 		Host.Tap(home.GetSlot(1));
 		shop = Open<AllianceShopDialog>("allianceShopDialog");
