@@ -53,7 +53,7 @@ namespace StandInServer
 			new object[] { TRAIN_BOOST, "Items::Types::TroopTrain", "production", 30, TRAIN_BOOST_TARGET },
 		};
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
-		// The shop's items and their price in rubies.
+		// The shop's items and their price in rubies, with the dragons' growth form item.
 		public static readonly Dictionary<string, int> SHOP_ITEMS = ShopItems();
 		public const int RUBY_MINE_RUBIES = 20;
 		public const int LINK_GAME_ID = 3;
@@ -342,6 +342,7 @@ namespace StandInServer
 			Dictionary<string, int> prices = new Dictionary<string, int>();
 			foreach (object[] item in ITEMS)
 				if (item[2] != null) prices[(string)item[0]] = (int)item[3];
+			prices[TRANSFORM_ITEM] = TRANSFORM_PRICE;
 			return prices;
 		}
 

@@ -42,9 +42,9 @@ namespace StandInServer
 		// The book that raises a dragon's skills, and the experience of one (a level's worth).
 		public const string SKILL_BOOK = "DragonSkillUpgrade";
 		public const int SKILL_BOOK_EXP = 100;
-		// The item that changes a dragon's growth form, from this level on.
+		// The item that changes a dragon's growth form, from this level on, and its price in rubies.
 		public const string TRANSFORM_ITEM = "DragonTransform";
-		public const int TRANSFORM_LEVEL = 4;
+		public const int TRANSFORM_LEVEL = 4, TRANSFORM_PRICE = 50;
 		public const int CAVE_FREE_PLAYS = 5;
 		public const string ARENA_PRIZE = "BeginnerChestOne";
 		// The skill experience a fight gives each dragon that fought.
@@ -266,7 +266,7 @@ namespace StandInServer
 		static void DragonItems(ItemsManifestDiff diff)
 		{
 			diff.store.Add(new ManifestItem { name = SKILL_BOOK, icon = SKILL_BOOK.ToLower(), type = "Items::Types::DragonSkillUpgrade", player_level = 1, visible = true });
-			ManifestItem transform = new ManifestItem { name = TRANSFORM_ITEM, icon = TRANSFORM_ITEM.ToLower(), type = "Items::Types::DragonTransform", player_level = 1, usable = true, visible = true,
+			ManifestItem transform = new ManifestItem { name = TRANSFORM_ITEM, icon = TRANSFORM_ITEM.ToLower(), type = "Items::Types::DragonTransform", price = TRANSFORM_PRICE, player_level = 1, buyable = true, usable = true, visible = true,
 				requirements = new ManifestItemRequirements() };
 			foreach (string dragon in DragonTypes.Skip(1)) transform.requirements.dragon_levels.Add(new ManifestPair { key = dragon, value = TRANSFORM_LEVEL });
 			diff.store.Add(transform);

@@ -110,11 +110,19 @@ public class DragonTests : GameTest
 		Until(() => server.DragonSkills[1][0] == 2, "no skill raised");
 		PressClose("dragon_pvp_skill_pop");
 
-		// The growth form: the common skill's item turns the grown dragon back to its young form.
+		// The growth form: the common skill's item turns the grown dragon back to its young form;
+		// a second item, bought and used from the item dialog, turns it grown again.
 		Press(keep.dragonKeepSkill.dragonCommonSkills.commonItems[2].btnBuy);
 		Press(Open<SingleItemUsage>("singleItemUsage").UseItemButton.transform);
 		Press(Open<ChooseTransformat>("dragonTransform").transform.Find("ConfirmButton"));
 		Until(() => Dragon("GreatDragon").transform == 0, "no form changed");
+		Press(keep.dragonKeepSkill.dragonCommonSkills.commonItems[2].btnBuy);
+		SingleItemUsage usage = Open<SingleItemUsage>("singleItemUsage");
+		Assert.Equal(GameServer.TRANSFORM_PRICE.ToString(), usage.ItemPriceLabel.text);
+		Press(usage.BuyAndUseButton.transform);
+		Press(Open<ChooseTransformat>("dragonTransform").transform.Find("ConfirmButton"));
+		Until(() => Dragon("GreatDragon").transform == 1 && server.DragonForms[1] == 1, "the form not changed back");
+		Assert.Equal(90 - GameServer.TRANSFORM_PRICE, server.City.Rubies);
 
 		// The helmet put on from the helmet slot's pack, then taken off.
 		Press(keep.helmet.btnBuy);
