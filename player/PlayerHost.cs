@@ -185,6 +185,14 @@ public static class PlayerHost
 		// The troop upgrade dialog: a troop's row shows its page, whose button upgrades it.
 		Host.Holds<TroopUpgradeItem>(i => Sends(i.gameObject, "OnTroop", i.btnBG));
 		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton));
+		// Its level-up animation, in its group, plays when the group shows and ends in the script
+		// that hides the group and tells the page.
+		Host.Holds<TroopUpgradeUnLock>(u => {
+			u.levelupani.transform.parent = u.aniGroup.transform;
+			u.troopLevelUp = u.levelupani.gameObject.AddComponent<TroopLevelUpAnimation>();
+			u.troopLevelUp.parent = u.aniGroup.transform;
+			u.levelupani.clip = Clips(u.levelupani, 1f, "PlayOver", "levelup");
+		});
 		// The upgrade's wheel: seven places (the last lit on a success) and the sprite repeating the
 		// first, with their labels; the luck of each place short of success.
 		Host.Saves(typeof(TroopPan), "pans", 8);

@@ -187,7 +187,7 @@ public class SanctuarySpeedDialog : MonoBehaviour
                 item.transform.localScale = Vector3.one;
                 item.BuyAndUseItemHandler += HandleBuyAndUseItem;
                 item.UseItemHandler += HandleUseItem;
-                item.Data = ItemProxy.getInstance().GetShopItemByName(currentShowItem[i].name);
+                item.Data = ItemProxy.getInstance().GetShopItemByName(currentShowItem[i].name, string.Empty, true);
                 item.UpdateContent();
                 grids.repositionNow = true;
                 

@@ -46,9 +46,10 @@ public class CityTests : GameTest
 		return page;
 	}
 
-	// The player presses a button.
+	// The player presses a button he could press.
 	static void Press(Component button)
 	{
+		AssertPressable(button.gameObject);
 		button.SendMessage("OnClick");
 		Host.Run(2);
 	}
@@ -501,8 +502,8 @@ public class CityTests : GameTest
 		Press(dialog.upgradeDialog.troopUnLock.UpgradeButton);
 		Served("POST " + CityPath("/units/upgrade") + " 200");
 		Assert.True(Host.RunUntil(() => City.unit_levels["Conscript"] == 2, 300), "not upgraded");
-		// The upgrade's wheel spins and stops; then the evolution tab.
-		Host.Run(60);
+		// The upgrade's wheel spins and stops, the level-up shows and the button takes presses again.
+		Assert.True(Host.RunUntil(() => dialog.upgradeDialog.troopUnLock.UpgradeButton.isEnabled, 300), "the upgrade button stays off");
 		// The next upgrade, the free one used and no upgrade manual held, offers the manual instead.
 		int asked = requests.Count;
 		Press(dialog.upgradeDialog.troopUnLock.UpgradeButton);

@@ -188,6 +188,16 @@ public abstract class GameTest : IDisposable
 		return Dialogs.IsDialogOpened(id);
 	}
 
+	// A button the player could press: shown, and enabled (its collider on).
+	protected static void AssertPressable(GameObject button)
+	{
+		UIImageButton image = button.GetComponent<UIImageButton>();
+		UIButton plain = button.GetComponent<UIButton>();
+		Collider collider = button.GetComponent<Collider>();
+		Assert.True(button.activeInHierarchy && (image == null || image.isEnabled) && (plain == null || plain.isEnabled)
+			&& (collider == null || collider.enabled), button.name + " can't be pressed");
+	}
+
 	// The player presses the close button of the open dialog with this id.
 	protected static void PressClose(string id)
 	{
