@@ -24,12 +24,11 @@ public class CommerceTests : GameTest
 		return found;
 	}
 
-	// The player presses an enabled button (a component or an object).
+	// The player presses a button he could press (a component or an object).
 	static void Press(object button)
 	{
 		GameObject target = button as GameObject ?? ((Component)button).gameObject;
-		UIImageButton image = target.GetComponent<UIImageButton>();
-		Assert.True(image == null || image.isEnabled, target.name + " is disabled");
+		AssertPressable(target);
 		target.SendMessage("OnClick");
 		Host.Run(2);
 	}

@@ -30,11 +30,10 @@ public class DragonTests : GameTest
 		return UnityEngine.Object.FindObjectsOfType<T>().Last(c => c.gameObject.activeInHierarchy);
 	}
 
-	// The player presses an enabled button.
+	// The player presses a button he could press.
 	static void Press(Component button)
 	{
-		UIImageButton image = button as UIImageButton ?? button.GetComponent<UIImageButton>();
-		Assert.True(image == null || image.isEnabled, button.name + " is disabled");
+		AssertPressable(button.gameObject);
 		button.gameObject.SendMessage("OnClick");
 		Host.Run(5);
 	}
@@ -258,9 +257,12 @@ public class DragonTests : GameTest
 		Until(() => Requested("POST api/dragon_train/unlock_cave 200") && server.City.Rubies == 10 && Chrome.header.buyRubiesButton.Balance == "10", "cave 5 not opened");
 		Until(() => !caves.goLocked.activeSelf, "cave 5 stays locked");
 
-		// Advanced training there, for rubies the 10 left don't reach: the caves close and the
-		// payment list opens (its sales come while the caves' frame closes).
+		// Advanced training there (past the warning that the dragon's level is short of the cave's), for
+		// rubies the 10 left don't reach: the caves close and the payment list opens (its sales come
+		// while the caves' frame closes).
 		Press(caves.btnStart);
+		Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
+		Until(() => caves.goTrainingModes.activeInHierarchy, "no training modes");
 		Press(caves.goTrainingModes.transform.Find("advanced/train_btn"));
 		Until(() => IsOpen("paymentDialog") && !IsOpen("dragon_quest_dialog"), "no payment list");
 		Host.Run(60);

@@ -65,8 +65,7 @@ public class WorldTests : GameTest
 	// The player presses a button he sees enabled.
 	static void Press(Component button)
 	{
-		UIImageButton image = button.GetComponent<UIImageButton>();
-		Assert.True(button.gameObject.activeInHierarchy && (image == null || image.isEnabled), button.name + " can't be pressed");
+		AssertPressable(button.gameObject);
 		button.SendMessage("OnClick");
 		Host.Run(2);
 	}
