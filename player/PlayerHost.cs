@@ -340,13 +340,13 @@ public static class PlayerHost
 		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
 			"EditMessage", c.messageEditButton, "DisplayDescription", c.descriptionDisplayButton));
 		// The requests page's back, edit, approve and reject buttons, a request's (unchecked) check box; the
-		// officers page: a role's row, its members' add, edit and back buttons, a member's mark and
+		// officers page: a role's row, its members' add, edit and back buttons, a member's (unchecked) mark and
 		// dismiss button; the assign list's assign buttons.
 		Host.Holds<AlliancePendingRequest>(p => { Button(p, "back", "Back"); Sends(p.gameObject, "Edit", p.editButton, "Approve", p.approveButton, "Reject", p.rejectButton); });
 		Host.Holds<AlliancePendingRequestListItem>(i => { i.checkBox.eventReceiver = i.gameObject; i.checkBox.startsChecked = false; });
 		Host.Holds<AllianceOfficersItem>(i => Sends(i.gameObject, "ClickHandler", i.gameObject));
 		Host.Holds<AllianceOfficersMemberList>(l => Sends(l.gameObject, "AddHandler", l.addButton, "Edit", l.editButton, "Back", l.backButton));
-		Host.Holds<AllianceOfficersMemberListItem>(i => Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton));
+		Host.Holds<AllianceOfficersMemberListItem>(i => { Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton); i.checkBox.startsChecked = false; });
 		Host.Holds<AllianceAssignLeaderListItem>(i => Sends(i.gameObject, "Assign", i.assignButton));
 		Host.Holds<AllianceMessageOfDay>(m => Sends(m.gameObject, "ClickSaveButtonHandler", m.doneButton));
 		// The recruitment page's save button.
