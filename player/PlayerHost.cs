@@ -188,6 +188,14 @@ public static class PlayerHost
 		// The troop upgrade dialog: a troop's row shows its page, whose button upgrades it.
 		Host.Holds<TroopUpgradeItem>(i => Sends(i.gameObject, "OnTroop", i.btnBG));
 		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton));
+		// Its level-up animation, in its group, plays when the group shows and ends in the script
+		// that hides the group and tells the page.
+		Host.Holds<TroopUpgradeUnLock>(u => {
+			u.levelupani.transform.parent = u.aniGroup.transform;
+			u.troopLevelUp = u.levelupani.gameObject.AddComponent<TroopLevelUpAnimation>();
+			u.troopLevelUp.parent = u.aniGroup.transform;
+			u.levelupani.clip = Clips(u.levelupani, 1f, "PlayOver", "levelup");
+		});
 		// The upgrade's wheel: seven places (the last lit on a success) and the sprite repeating the
 		// first, with their labels; the luck of each place short of success.
 		Host.Saves(typeof(TroopPan), "pans", 8);
@@ -336,13 +344,13 @@ public static class PlayerHost
 		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
 			"EditMessage", c.messageEditButton, "DisplayDescription", c.descriptionDisplayButton));
 		// The requests page's back, edit, approve and reject buttons, a request's (unchecked) check box; the
-		// officers page: a role's row, its members' add, edit and back buttons, a member's mark and
+		// officers page: a role's row, its members' add, edit and back buttons, a member's (unchecked) mark and
 		// dismiss button; the assign list's assign buttons.
 		Host.Holds<AlliancePendingRequest>(p => { Button(p, "back", "Back"); Sends(p.gameObject, "Edit", p.editButton, "Approve", p.approveButton, "Reject", p.rejectButton); });
 		Host.Holds<AlliancePendingRequestListItem>(i => { i.checkBox.eventReceiver = i.gameObject; i.checkBox.startsChecked = false; });
 		Host.Holds<AllianceOfficersItem>(i => Sends(i.gameObject, "ClickHandler", i.gameObject));
 		Host.Holds<AllianceOfficersMemberList>(l => Sends(l.gameObject, "AddHandler", l.addButton, "Edit", l.editButton, "Back", l.backButton));
-		Host.Holds<AllianceOfficersMemberListItem>(i => Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton));
+		Host.Holds<AllianceOfficersMemberListItem>(i => { Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton); i.checkBox.startsChecked = false; });
 		Host.Holds<AllianceAssignLeaderListItem>(i => Sends(i.gameObject, "Assign", i.assignButton));
 		Host.Holds<AllianceMessageOfDay>(m => Sends(m.gameObject, "ClickSaveButtonHandler", m.doneButton));
 		// The recruitment page's save button.
