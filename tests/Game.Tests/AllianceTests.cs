@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PrivetorUtilities;
 using StandInServer;
 using UnityEngine;
 using Xunit;
@@ -91,13 +92,14 @@ public class AllianceTests : GameTest
 
 	static ChatProxy Chat { get { return Proxy<ChatProxy>(ChatProxy.NAME); } }
 
-	// The player types a message in the open chat and presses send. Open fault: 0.1 s after the
-	// chat opens its bar gives way to the native Android one (ChatMessageInput.InitAndroid), whose
-	// stand-in (KChatBarMgr) raises no send, so the send pressed here may be hidden.
-	static void Say(ChatPanel chat, string text)
+	// The player types a message in the open chat and presses send, on the native bar that takes
+	// the NGUI bar's place 0.1 s after the chat opens (ChatMessageInput.InitAndroid).
+	internal static void Say(ChatPanel chat, string text)
 	{
-		Type(chat.MessageInput.InputField, text);
-		chat.MessageInput.SendButton.SendMessage("OnClick");
+		Host.Run(4);
+		UIImageButton send = chat.MessageInput.SendButton;
+		Assert.False(send.gameObject.activeInHierarchy && send.isEnabled, "the NGUI send shows");
+		Assert.True(KChatBarMgr.DeviceType(text) && KChatBarMgr.DevicePressSend(), "no native bar");
 		Host.Run(2);
 	}
 

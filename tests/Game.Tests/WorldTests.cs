@@ -493,8 +493,7 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => IsOpen("AVA_chat"), 120), "no AvA chat");
 		Host.Run(1);
 		ChatPanel chat = Shown<ChatPanel>();
-		chat.MessageInput.InputField.text = "Hold the wonder.";
-		Press(chat.MessageInput.SendButton);
+		AllianceTests.Say(chat, "Hold the wonder.");
 		Func<string, PlayerChatMessageItem> said = text => chat.GetComponentsInChildren<PlayerChatMessageItem>().FirstOrDefault(m => m.Message != null && m.Message.Text == text);
 		Assert.True(Host.RunUntil(() => said("The gates are open.") != null && said("Hold the wonder.") != null && said("Hold the wonder.").Message.SendStatus == PlayerChatMessageVO.SendStatusValues.Sent, 120), "not said");
 		Press(said("The gates are open."));

@@ -3,7 +3,8 @@ namespace PrivetorUtilities
     /// <summary>
     /// The game's bridge to the native chat bar of the Android build. On this host there is no
     /// native side: the bar's state (shown, hint, send label, length limit, text) and the handler
-    /// of its actions are kept here, and no action is ever raised.
+    /// of its actions are kept here, and the player's typing and send press come from the host's
+    /// hooks (DeviceType, DevicePressSend).
     /// </summary>
     public static class KChatBarMgr
     {
@@ -56,6 +57,29 @@ namespace PrivetorUtilities
                 value = value.Substring(0, maxChars);
             }
             text = value;
+        }
+
+        /// <summary>
+        /// The host's hook (the device's side): the player types into the shown bar. False, and
+        /// nothing typed, while it is not shown.
+        /// </summary>
+        public static bool DeviceType(string value)
+        {
+            if (shown) SetText(value);
+            return shown;
+        }
+
+        /// <summary>
+        /// The host's hook (the device's side): the player presses the shown bar's send, which
+        /// clears the field and raises "kchat_ac_send" with its text. False while it is not shown.
+        /// </summary>
+        public static bool DevicePressSend()
+        {
+            if (!shown) return false;
+            string sent = text ?? string.Empty;
+            text = string.Empty;
+            handler.handleAction("kchat_ac_send", sent, null);
+            return true;
         }
     }
 }
