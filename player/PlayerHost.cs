@@ -722,6 +722,10 @@ public static class PlayerHost
 		Host.Holds<LevelUp>(d => Sends(d.gameObject, "Claim", d.btnClaim));
 		// The draw result page's back button.
 		Host.Holds<RecruitGeneralResultPage>(p => Sends(p.gameObject, "Back", p.BackButton));
+		// A draw's effect: its animation ends in the script that tells the result page.
+		Host.Holds<GachaEffect>(e => { Animation a = e.AnimCallback.gameObject.AddComponent<Animation>(); a.clip = Clips(a, 1f, "Callback", "gacha"); });
+		// A general's icon: the six circles of its assistant slots.
+		Host.Saves(typeof(GeneralIcon), "AssistantCircleList", 6);
 		// The recruit page makes its draw rows from its templates when the gacha list comes.
 		Host.NotSaved(typeof(RecruitGeneralPage), "time_1_item", "time_10_item", "free_item");
 		// The main resource carries the timer the general dialog's ad summary ticks on.

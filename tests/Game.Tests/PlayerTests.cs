@@ -33,7 +33,7 @@ public class PlayerTests : PlayerPartTest
 	// The one of the objects of a class that the player sees.
 	static T Shown<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType<T>().First(t => t.gameObject.activeInHierarchy); }
 
-	static void Press(Component button) { button.SendMessage("OnClick"); Host.Run(10); }
+	static void Press(Component button) { AssertPressable(button.gameObject); button.SendMessage("OnClick"); Host.Run(10); }
 
 	// #64: the chrome's avatar opens the profile (the player's level and might); its rename
 	// buttons rename the player (a one-letter name refused by the server, the item kept) and the
@@ -129,7 +129,7 @@ public class PlayerTests : PlayerPartTest
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/gacha 200"));
 		Assert.Equal(0, GeneralProxy.Instance.free_times);
 
-		Press(dialog.recruitGeneralResultPage.BackButton.transform);
+		BackFromDraw(dialog);
 		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_10).buyButton);
 		RunUntil(() => listener.HasHeard("requestPaymentList"));
 		Assert.Equal(1, requests.Count(r => r.Contains("/generals/gacha ")));
@@ -167,7 +167,7 @@ public class PlayerTests : PlayerPartTest
 		int generals = GeneralProxy.Instance.generals.Count;
 		Press(dialog.recruitGeneralPage.free_item.buyButton);
 		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 1);
-		Press(dialog.recruitGeneralResultPage.BackButton.transform);
+		BackFromDraw(dialog);
 		PaidDraw(dialog);
 		OpenUpgradeTab(dialog);
 		return dialog;
@@ -179,6 +179,13 @@ public class PlayerTests : PlayerPartTest
 		int generals = GeneralProxy.Instance.generals.Count;
 		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_1).buyButton);
 		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 1 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
+		BackFromDraw(dialog);
+	}
+
+	// The player waits for the draw's effect to end and presses the result page's back.
+	static void BackFromDraw(GeneralDialog dialog)
+	{
+		RunUntil(() => dialog.recruitGeneralResultPage.BackButton.activeInHierarchy);
 		Press(dialog.recruitGeneralResultPage.BackButton.transform);
 	}
 
@@ -284,7 +291,9 @@ public class PlayerTests : PlayerPartTest
 	{
 		Chrome.OpenSettings();
 		RunUntil(() => IsOpen("settingsDialog"));
-		Shown<SettingsDialog>().SettingsPanel.list.HelpSettings.btnRefresh.SendMessage("OnClick");
+		UIButton refresh = Shown<SettingsDialog>().SettingsPanel.list.HelpSettings.btnRefresh;
+		AssertPressable(refresh.gameObject);
+		refresh.SendMessage("OnClick");
 		RunUntil(() => MainContainer.Instance == null || !PlayerHost.CityViewUp());
 		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the game did not start again");
 	}
@@ -481,13 +490,14 @@ public class TutorialTests : PlayerPartTest
 			if (storyboard != null && storyboard.gameObject.activeInHierarchy)
 			{
 				storyboards.Add(storyboard.TextLabel.text);
+				AssertPressable(storyboard.NextButton.gameObject);
 				storyboard.NextButton.SendMessage("OnClick");
 			}
 			else if (step != null && step.HighlighteObject != null && step.HighlighteObject.Type == GuidanceHighlightedObjectVO.HighlightType.TRIGGER)
 			{
 				if (highlights.LastOrDefault() != step.HighlighteObject.ID) highlights.Add(step.HighlighteObject.ID);
 				GameObject target = (GameObject)step.HighlighteObject.Target;
-				if (target.GetComponents<BuildingSlot>().Length > 0) Host.Tap(target); else target.SendMessage("OnClick");
+				if (target.GetComponents<BuildingSlot>().Length > 0) Host.Tap(target); else { AssertPressable(target); target.SendMessage("OnClick"); }
 			}
 			else if (step != null && step.CompleteNotificationName == null)
 			{
