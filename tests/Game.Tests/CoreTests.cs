@@ -18,6 +18,18 @@ public class CoreTests : GameTest
 		Host.Exceptions.Clear();
 	}
 
+	// The player presses a button he could press.
+	static void Press(Component button)
+	{
+		AssertPressable(button.gameObject);
+		button.SendMessage("OnClick");
+	}
+
+	static void Press(GameObject button)
+	{
+		Press(button.transform);
+	}
+
 	// The start of a process: no proxy of an earlier test's game.
 	// #1: get_server -> login -> loading data -> "Main" -> the city view (the constructor): the
 	// Loading scene is gone and the common gameplay init asked for the post-login data.
@@ -38,12 +50,12 @@ public class CoreTests : GameTest
 	{
 		int port = server.Port;
 		server.Stop();
-		OpenSettings().SettingsPanel.list.HelpSettings.btnRefresh.SendMessage("OnClick");
+		Press(OpenSettings().SettingsPanel.list.HelpSettings.btnRefresh);
 		LoadingSceneConfirmationDialog retry = null;
 		RunUntil(() => (retry = ShownConfirmation()) != null);
 		Assert.Contains("refused", retry.description.text);
 		server.Start(port);
-		retry.confirmButton.SendMessage("OnClick");
+		Press(retry.confirmButton);
 		StartsAgain("the retry");
 		Assert.Empty(Host.Exceptions);
 	}
@@ -77,7 +89,7 @@ public class CoreTests : GameTest
 		LoadingSceneConfirmationDialog error = null;
 		RunUntil(() => (error = ShownConfirmation()) != null);
 		Assert.True((Facade.RetrieveMediator(ConfirmationMediator.NAME) as ConfirmationMediator).HasConfirmationTypeOpened("networkError"));
-		error.closeButton.SendMessage("OnClick");
+		Press(error.closeButton);
 		RunUntil(() => Guidance.CurrentTaskID == null);
 		Assert.False(IsOpen(ConfirmationMediator.DIALOG_ID));
 		Assert.Empty(Host.Exceptions);
@@ -96,30 +108,30 @@ public class CoreTests : GameTest
 		// anything is sent, then has the server mail an account's password; back returns to the login
 		// page, then to the account page.
 		PrivetorAccountPanel guest = OpenAccountPage();
-		guest.BtnLogin.SendMessage("OnClick");
+		Press(guest.BtnLogin);
 		Host.Run(10);
 		SettingsDialog settings = Object.FindObjectOfType<SettingsDialog>();
 		Assert.True(settings.PrivetorLoginPanel.lblForgot.gameObject.activeInHierarchy);
-		settings.PrivetorLoginPanel.lblForgot.SendMessage("OnClick");
+		Press(settings.PrivetorLoginPanel.lblForgot);
 		Host.Run(10);
 		Transform send = settings.AccountForgotPanel.transform.Find("BtnSend");
 		foreach (string typed in new[] { string.Empty, GameServer.ACCOUNT_EMAIL })
 		{
 			Assert.True(send.gameObject.activeInHierarchy);
 			Type(settings.AccountForgotPanel.input, typed);
-			send.SendMessage("OnClick");
+			Press(send);
 			LoadingSceneConfirmationDialog told = null;
 			RunUntil(() => (told = ShownConfirmation()) != null);
 			Assert.Equal(PrivetorUtilities.DI18n.T(typed == string.Empty ? "dialogs.settings.warning-email-empty" : "dialogs.settings.send_password_email"), told.description.text);
 			Assert.Equal(typed != string.Empty, Requested("POST api/users/forget_password 200"));
-			told.closeButton.SendMessage("OnClick");
+			Press(told.closeButton);
 			RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
 		}
 		Assert.Equal(new[] { GameServer.ACCOUNT_EMAIL }, server.PasswordMails);
 		Assert.Equal(new[] { "PrivetorAccountLoginPanel", "privetorAccountPanel" }, new[] { PressGoBack(), PressGoBack() });
 		UIButton create = guest.BtnCreate;
 		Assert.True(create.gameObject.activeInHierarchy);
-		create.SendMessage("OnClick");
+		Press(create);
 		Host.Run(10);
 		PrivetorLoginPanel signUp = Object.FindObjectOfType<SettingsDialog>().PrivetorLoginPanel;
 		foreach (string repeated in new[] { "mine-124", password })
@@ -127,7 +139,7 @@ public class CoreTests : GameTest
 			Type(signUp.txtEmail, email);
 			Type(signUp.txtPwd, password);
 			Type(signUp.txtRepwd, repeated);
-			signUp.btnLogin.SendMessage("OnClick");
+			Press(signUp.btnLogin);
 			RunUntil(() => repeated == password ? GameSettings.GetEmail() == email : IsOpen(ConfirmationMediator.DIALOG_ID));
 			Assert.Equal(repeated == password, Requested("POST api/signup 200"));
 			PressClose(ConfirmationMediator.DIALOG_ID);
@@ -140,24 +152,24 @@ public class CoreTests : GameTest
 		// refusal shows.
 		GameObject changePassword = account.changePwdGroup.transform.FindChild("ChangePwdButton").gameObject;
 		Assert.True(changePassword.activeInHierarchy);
-		changePassword.SendMessage("OnClick");
+		Press(changePassword);
 		Host.Run(10);
 		PrivetorChangePasswordPanel change = Object.FindObjectOfType<SettingsDialog>().PrivetorChangePwdPanel;
 		foreach (UIInput input in new[] { change.oldPasswordInput, change.newPasswordInput, change.confirmNewPasswordInput })
 			Type(input, input == change.oldPasswordInput ? "wrong-12" : "mine-456");
-		change.transform.FindChild("BtnChangePwd").SendMessage("OnClick");
+		Press(change.transform.FindChild("BtnChangePwd"));
 		LoadingSceneConfirmationDialog refusal = null;
 		RunUntil(() => (refusal = ShownConfirmation()) != null);
 		Assert.Equal("wrong password", refusal.description.text);
 		Assert.True(Requested("POST api/users/change_password 422"));
-		refusal.closeButton.SendMessage("OnClick");
+		Press(refusal.closeButton);
 		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
 		// Back from its forgot-password page returns to it, then to the account page; back from the
 		// change-account page too.
-		change.transform.FindChild("BtnForgotPwd").SendMessage("OnClick");
+		Press(change.transform.FindChild("BtnForgotPwd"));
 		Host.Run(10);
 		Assert.Equal(new[] { "PrivetorChangePassWord", "privetorAccountPanel" }, new[] { PressGoBack(), PressGoBack() });
-		account.createGroup.transform.Find("ChangeAccountButton").SendMessage("OnClick");
+		Press(account.createGroup.transform.Find("ChangeAccountButton"));
 		Host.Run(10);
 		Assert.Equal("privetorAccountPanel", PressGoBack());
 		account = SwitchTo(account, GameServer.ACCOUNT_EMAIL, GameServer.ACCOUNT_PASSWORD);
@@ -176,7 +188,7 @@ public class CoreTests : GameTest
 		int started = requests.Count(line => line == "GET api/activities 200");
 		Transform changeAccount = account.createGroup.transform.Find("ChangeAccountButton");
 		Assert.True(changeAccount.gameObject.activeInHierarchy);
-		changeAccount.SendMessage("OnClick");
+		Press(changeAccount);
 		Host.Run(10);
 		PrivetorChangeAccountPanel change = Object.FindObjectOfType<SettingsDialog>().PrivetorChangeAccountPanel;
 		Transform confirm = change.transform.Find("ConfirmButton");
@@ -186,7 +198,7 @@ public class CoreTests : GameTest
 			Assert.True(confirm.gameObject.activeInHierarchy);
 			Type(change.emailInput, email);
 			Type(change.passwordInput, typed);
-			confirm.SendMessage("OnClick");
+			Press(confirm);
 			if (typed == password) break;
 			RunUntil(() => Requested("POST api/login_by_email 422"));
 			Host.Run(10);
@@ -222,10 +234,10 @@ public class CoreTests : GameTest
 		Assert.Equal(new[] { "SpeedUp5m", GameServer.SPEEDUP_ITEM }, rows.Skip(1).Select(r => (r.Data as ShopItemVO).name));
 		JobVO job = CityProxy.GetInstance().City.GetJob("building", false);
 		int runAt = job.run_at;
-		rows[2].SendMessage("UseItem");
+		Press(rows[2].useButton);
 		RunUntil(() => CityProxy.GetInstance().City.GetJob(job.id).run_at <= runAt - 60);
 		Assert.Equal(1, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.SPEEDUP_ITEM));
-		dialog.btnInstant.SendMessage("OnClick");
+		Press(dialog.btnInstant);
 		RunUntil(() => CityProxy.GetInstance().City.GetJob(job.id) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
 		Assert.True(Requested("POST api/player_items/free_speedup 200"));
 		Assert.Equal(2, CityProxy.GetInstance().City.GetBuildingByType("Home").level);
@@ -240,7 +252,7 @@ public class CoreTests : GameTest
 		JobSpeedupDialog dialog = OpenSpeedUpDialogOfAnUpgrade("Farm");
 		int rubies = PlayerProxy.Instance.PlayerVO.rubies;
 		int price = int.Parse(dialog.lblInstantRuby.text);
-		dialog.btnInstant.SendMessage("OnClick");
+		Press(dialog.btnInstant);
 		RunUntil(() => CityProxy.GetInstance().City.GetJob("building", false) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
 		Assert.Equal(rubies - price, PlayerProxy.Instance.PlayerVO.rubies);
 		Assert.Equal(2, CityProxy.GetInstance().City.GetBuildingByType("Farm").level);
@@ -248,9 +260,9 @@ public class CoreTests : GameTest
 		RunUntil(() => Object.FindObjectOfType<JobSpeedupDialog>() == null);
 		JobVO march = Chrome.jobView.marchJobTabs.Keys.Single(j => j.march_id == 7);
 		Assert.True(march.RemainingTime() > 15 * 60);
-		Chrome.jobView.marchJobTabs[march].transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		Press(Chrome.jobView.marchJobTabs[march].transform.FindChild("SpeedupButton"));
 		RunUntil(() => System.Array.Exists(Object.FindObjectsOfType<BasicDialog>(), d => d.ID == JobSpeedupDialogMediator.NAME && d.TransitionComplete));
-		System.Array.FindLast(Object.FindObjectsOfType<JobSpeedupDialog>(), d => d.gameObject.activeInHierarchy).btnInstant.SendMessage("OnClick");
+		Press(System.Array.FindLast(Object.FindObjectsOfType<JobSpeedupDialog>(), d => d.gameObject.activeInHierarchy).btnInstant);
 		RunUntil(() => CityProxy.GetInstance().City.GetJob(march.id) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
 		Assert.Equal("retreating", server.City.Marches.Single(m => (long)m["id"] == 7)["status"]);
 		Assert.Empty(Host.Exceptions);
@@ -265,7 +277,7 @@ public class CoreTests : GameTest
 		OpenSpeedUpDialogOfAnUpgrade("Home");
 		PressClose(JobSpeedupDialogMediator.NAME);
 		RunUntil(() => !IsOpen(JobSpeedupDialogMediator.NAME));
-		OpenDetails("Farm").ConstructButton.SendMessage("OnClick");
+		Press(OpenDetails("Farm").ConstructButton);
 		LoadingSceneConfirmationDialog refusal = null;
 		RunUntil(() => (refusal = ShownConfirmation()) != null);
 		Assert.Equal("building queue is full", refusal.description.text);
@@ -274,7 +286,7 @@ public class CoreTests : GameTest
 		string upgrade = "POST api/cities/1/buildings/" + CityProxy.GetInstance().City.GetBuildingByType("Farm").slot + ".json 422";
 		Assert.Single(requests, line => line == upgrade);
 		Assert.Equal(1, CityProxy.GetInstance().City.GetBuildingByType("Farm").level);
-		refusal.closeButton.SendMessage("OnClick");
+		Press(refusal.closeButton);
 		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
 		OpenDetails("Farm");
 		Assert.Empty(Host.Exceptions);
@@ -309,7 +321,7 @@ public class CoreTests : GameTest
 		OpenAccountPage();
 		MainDialog dialog = Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "settingsDialog");
 		Assert.Equal(new[] { false, true }, new[] { dialog.CloseButton.activeInHierarchy, dialog.GoBackButton.activeInHierarchy });
-		dialog.GoBackButton.SendMessage("OnClick");
+		Press(dialog.GoBackButton);
 		Host.Run(10);
 		Assert.True(dialog.CloseButton.activeInHierarchy);
 		PressClose("settingsDialog");
@@ -318,13 +330,13 @@ public class CoreTests : GameTest
 		TapSoundBoxes(settings.SettingsPanel.list.GeneralSettings, false);
 		Transform language = settings.SettingsPanel.list.GeneralSettings.lblLanguage.transform.parent;
 		Assert.True(language.gameObject.activeInHierarchy);
-		language.SendMessage("OnClick");
+		Press(language);
 		Host.Run(10);
 		SettingLanguageItem french = settings.LanguagePanel.tableView.VisibleItems.Cast<SettingLanguageItem>().First(row => (string)row.Data == "fr");
-		french.cbxSettings.SendMessage("OnClick");
+		Press(french.cbxSettings);
 		Transform done = settings.LanguagePanel.lblDone.transform.parent;
 		Assert.True(done.gameObject.activeInHierarchy);
-		done.SendMessage("OnClick");
+		Press(done);
 		StartsAgain("the language change");
 		Assert.Equal("fr", GameSettings.getGameLanguage());
 		Assert.Equal("fr", server.Language);
@@ -363,8 +375,8 @@ public class CoreTests : GameTest
 	// muted, the music playing too), and saved so.
 	static void TapSoundBoxes(GeneralSettings general, bool on)
 	{
-		general.cbxSfx.SendMessage("OnClick");
-		general.cbxMusic.SendMessage("OnClick");
+		Press(general.cbxSfx);
+		Press(general.cbxMusic);
 		SoundProxy sound = Proxy<SoundProxy>("sound");
 		Assert.Equal(new[] { on, on, !on, !on }, new[] { GameSettings.GetSFX(), GameSettings.GetMusic(), sound.GetChannelMuteStatus(SoundChannel.SFX), sound.GetChannelMuteStatus(SoundChannel.BGM) });
 		AudioSource[] music = Object.FindObjectsOfType<AudioSource>().Where(a => a.name.StartsWith("BGM/")).ToArray();
@@ -377,7 +389,7 @@ public class CoreTests : GameTest
 	{
 		GameObject goBack = Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "settingsDialog").GoBackButton;
 		Assert.True(goBack.activeInHierarchy);
-		goBack.SendMessage("OnClick");
+		Press(goBack);
 		Host.Run(10);
 		return Object.FindObjectOfType<SettingsDialog>().CurrentPageID;
 	}
@@ -386,7 +398,7 @@ public class CoreTests : GameTest
 	static PrivetorAccountPanel OpenAccountPage()
 	{
 		SettingsDialog settings = OpenSettings();
-		settings.SettingsPanel.list.ServicesSettings.btnAccount.SendMessage("OnClick");
+		Press(settings.SettingsPanel.list.ServicesSettings.btnAccount);
 		Host.Run(10);
 		return settings.PrivetorAccountPanel;
 	}
@@ -407,7 +419,7 @@ public class CoreTests : GameTest
 		Host.Run(5);
 		ServicesSettings services = OpenSettings().SettingsPanel.list.ServicesSettings;
 		Assert.True(services.btnGiftGode.activeSelf);
-		services.btnGiftGode.SendMessage("OnClick");
+		Press(services.btnGiftGode);
 		Host.Run(10);
 		return Object.FindObjectOfType<SettingsDialog>().GiftGodePanel;
 	}
@@ -423,7 +435,7 @@ public class CoreTests : GameTest
 		Type(gift.CurrentGiftGode, code);
 		Transform send = gift.transform.Find("SendButton");
 		Assert.True(send.gameObject.activeInHierarchy);
-		send.SendMessage("OnClick");
+		Press(send);
 	}
 
 	// The building tapped: its details open.
@@ -442,10 +454,10 @@ public class CoreTests : GameTest
 	{
 		// The free speed-up comes with the start's post-login data.
 		RunUntil(() => ApplicationVO.free_speedup_base >= 0);
-		OpenDetails(building).ConstructButton.SendMessage("OnClick");
+		Press(OpenDetails(building).ConstructButton);
 		JobVO job = null;
 		RunUntil(() => (job = CityProxy.GetInstance().City.GetJob("building", false)) != null && Chrome.jobView.buildTabs.ContainsKey(job));
-		Chrome.jobView.buildTabs[job].transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		Press(Chrome.jobView.buildTabs[job].transform.FindChild("SpeedupButton"));
 		RunUntil(() => IsOpen(JobSpeedupDialogMediator.NAME));
 		Host.Run(10);
 		return Object.FindObjectOfType<JobSpeedupDialog>();
