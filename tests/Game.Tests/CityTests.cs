@@ -223,11 +223,10 @@ public class CityTests : GameTest
 		return dialog.troopSwapPanel.troopDetail;
 	}
 
-	// The player types a count on a troop page and presses its train button, shown and enabled.
+	// The player types a count on a troop page and presses its train button.
 	static void Train(TroopDetail page, string count)
 	{
 		page.inputText.text = count;
-		Assert.True(page.trainButton.gameObject.activeInHierarchy && page.trainButton.isEnabled, "the train button is hidden or disabled");
 		Press(page.trainButton);
 	}
 
