@@ -263,7 +263,9 @@ public class CityTests : GameTest
 		porters.inputText.text = "2";
 		Press(porters.instantTroopButton);
 		Served("POST " + CityPath("/units/create_by_ruby.json") + " 200");
-		Assert.True(Host.RunUntil(() => City.GetTroopNum("Porter") == 12, 300));
+		// Two more than the ten, and the Porter trained beside the Conscripts if it is done by then
+		// (those queued behind the Conscripts are not).
+		Assert.True(Host.RunUntil(() => City.GetTroopNum("Porter") >= 12, 300));
 		conscripts = TroopPage(dialog, "Conscript");
 		Press(conscripts.dismissButton);
 		DismissTroopsDialog dismiss = Opened<DismissTroopsDialog>("dismissTroopsDialog");
