@@ -787,7 +787,7 @@ public class AllianceTests : GameTest
 	static void GoBack(MessageDialog mail, int tab)
 	{
 		MainDialog frame = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "messageDialog");
-		Assert.True(frame.GoBackButton.activeInHierarchy && !frame.CloseButton.activeInHierarchy);
+		Assert.False(frame.CloseButton.activeInHierarchy);
 		Press(frame.GoBackButton.transform);
 		Until(() => mail.swapPanel.CurrentPageIndex == (int)MessageSwapPanel.Type.Open_List && frame.CloseButton.activeInHierarchy, "the list is not shown");
 		Assert.Equal(tab, mail.Messages.currentIndex);

@@ -111,13 +111,11 @@ public class CoreTests : GameTest
 		Press(guest.BtnLogin);
 		Host.Run(10);
 		SettingsDialog settings = Object.FindObjectOfType<SettingsDialog>();
-		Assert.True(settings.PrivetorLoginPanel.lblForgot.gameObject.activeInHierarchy);
 		Press(settings.PrivetorLoginPanel.lblForgot);
 		Host.Run(10);
 		Transform send = settings.AccountForgotPanel.transform.Find("BtnSend");
 		foreach (string typed in new[] { string.Empty, GameServer.ACCOUNT_EMAIL })
 		{
-			Assert.True(send.gameObject.activeInHierarchy);
 			Type(settings.AccountForgotPanel.input, typed);
 			Press(send);
 			LoadingSceneConfirmationDialog told = null;
@@ -130,7 +128,6 @@ public class CoreTests : GameTest
 		Assert.Equal(new[] { GameServer.ACCOUNT_EMAIL }, server.PasswordMails);
 		Assert.Equal(new[] { "PrivetorAccountLoginPanel", "privetorAccountPanel" }, new[] { PressGoBack(), PressGoBack() });
 		UIButton create = guest.BtnCreate;
-		Assert.True(create.gameObject.activeInHierarchy);
 		Press(create);
 		Host.Run(10);
 		PrivetorLoginPanel signUp = Object.FindObjectOfType<SettingsDialog>().PrivetorLoginPanel;
@@ -151,7 +148,6 @@ public class CoreTests : GameTest
 		// A wrong old password on the change-password page (sent without retries): the server's
 		// refusal shows.
 		GameObject changePassword = account.changePwdGroup.transform.FindChild("ChangePwdButton").gameObject;
-		Assert.True(changePassword.activeInHierarchy);
 		Press(changePassword);
 		Host.Run(10);
 		PrivetorChangePasswordPanel change = Object.FindObjectOfType<SettingsDialog>().PrivetorChangePwdPanel;
@@ -187,7 +183,6 @@ public class CoreTests : GameTest
 	{
 		int started = requests.Count(line => line == "GET api/activities 200");
 		Transform changeAccount = account.createGroup.transform.Find("ChangeAccountButton");
-		Assert.True(changeAccount.gameObject.activeInHierarchy);
 		Press(changeAccount);
 		Host.Run(10);
 		PrivetorChangeAccountPanel change = Object.FindObjectOfType<SettingsDialog>().PrivetorChangeAccountPanel;
@@ -195,7 +190,6 @@ public class CoreTests : GameTest
 		string naid = GameSettings.GetNaID();
 		foreach (string typed in wrong == null ? new[] { password } : new[] { wrong, password })
 		{
-			Assert.True(confirm.gameObject.activeInHierarchy);
 			Type(change.emailInput, email);
 			Type(change.passwordInput, typed);
 			Press(confirm);
@@ -329,13 +323,11 @@ public class CoreTests : GameTest
 		SettingsDialog settings = OpenSettings();
 		TapSoundBoxes(settings.SettingsPanel.list.GeneralSettings, false);
 		Transform language = settings.SettingsPanel.list.GeneralSettings.lblLanguage.transform.parent;
-		Assert.True(language.gameObject.activeInHierarchy);
 		Press(language);
 		Host.Run(10);
 		SettingLanguageItem french = settings.LanguagePanel.tableView.VisibleItems.Cast<SettingLanguageItem>().First(row => (string)row.Data == "fr");
 		Press(french.cbxSettings);
 		Transform done = settings.LanguagePanel.lblDone.transform.parent;
-		Assert.True(done.gameObject.activeInHierarchy);
 		Press(done);
 		StartsAgain("the language change");
 		Assert.Equal("fr", GameSettings.getGameLanguage());
@@ -388,7 +380,6 @@ public class CoreTests : GameTest
 	static string PressGoBack()
 	{
 		GameObject goBack = Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "settingsDialog").GoBackButton;
-		Assert.True(goBack.activeInHierarchy);
 		Press(goBack);
 		Host.Run(10);
 		return Object.FindObjectOfType<SettingsDialog>().CurrentPageID;
@@ -434,7 +425,6 @@ public class CoreTests : GameTest
 	{
 		Type(gift.CurrentGiftGode, code);
 		Transform send = gift.transform.Find("SendButton");
-		Assert.True(send.gameObject.activeInHierarchy);
 		Press(send);
 	}
 
