@@ -1,7 +1,7 @@
 // Stand-in for the game server (not the real server): the answers of the commerce part's jobs.
-// The player's items are kept here (the rubies are the capital's, City.Rubies); the shop sells the
-// items of SHOP_ITEMS at their price. The store's part of a payment answers unpaid: the ruby
-// packages are listed, but a receipt is never verified ("false"). Each event runs with small data:
+// The player's items are kept here (the rubies are the capital's, City.Rubies); an item is sold
+// where the items manifest sells it (the shop's SHOP_ITEMS, the dragons' keep's, the troop upgrade's
+// ...), at its price there. The store's part of a payment answers unpaid: the ruby packages are listed, but a receipt is never verified ("false"). Each event runs with small data:
 // the first ruby mine bought for ever, a seven-day login calendar, the daily treasure's first claim
 // open, a countdown chest, a prize draw and a link game, a dummy-item event with one trade-in,
 // leaderboards (each type's figures of two players, or of the player's alliance's members) and a tournament, an offer, a server merge
@@ -57,7 +57,7 @@ namespace StandInServer
 			new object[] { TRAIN_BOOST, "Items::Types::TroopTrain", "production", 30, TRAIN_BOOST_TARGET },
 		};
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
-		// The shop's items and their price in rubies, with the dragons' growth form item.
+		// The shop's items and their price in rubies.
 		public static readonly Dictionary<string, int> SHOP_ITEMS = ShopItems();
 		public const int RUBY_MINE_RUBIES = 20;
 		public const int LINK_GAME_ID = 3;
@@ -346,7 +346,6 @@ namespace StandInServer
 			Dictionary<string, int> prices = new Dictionary<string, int>();
 			foreach (object[] item in ITEMS)
 				if (item[2] != null) prices[(string)item[0]] = (int)item[3];
-			prices[TRANSFORM_ITEM] = TRANSFORM_PRICE;
 			return prices;
 		}
 
@@ -377,13 +376,14 @@ namespace StandInServer
 			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", PlayerJson() } } } });
 		}
 
-		// Buys quantity of a shop item for its price; an item the shop doesn't sell, or rubies that
-		// don't reach, are refused.
+		// Buys quantity of an item the items manifest sells, for its price there; an item it doesn't
+		// sell, or rubies that don't reach, are refused.
 		bool Buy(string item, int quantity, out string refusal)
 		{
-			int price;
 			refusal = null;
-			if (item == null || !SHOP_ITEMS.TryGetValue(item, out price) || quantity < 1) {
+			ManifestItem sold = ItemsDiff().store.Find(i => i.name == item && i.buyable);
+			int price = sold == null ? 0 : sold.price;
+			if (sold == null || quantity < 1) {
 				refusal = "no such item";
 				return false;
 			}

@@ -105,6 +105,12 @@ namespace StandInServer
 		// The items diff, read by the client as a protobuf ProtoItemsManifest.
 		Reply ItemsManifest(Request request)
 		{
+			return Reply.Bytes(Serialize(ItemsDiff()));
+		}
+
+		// The items the manifest holds, from each route's part; what it sells is bought at its price.
+		ItemsManifestDiff ItemsDiff()
+		{
 			ItemsManifestDiff diff = new ItemsManifestDiff();
 			diff.store.Add(new ManifestItem { name = "BeginnerChestOne", icon = "BeginnerChestOne", type = "chest", price = 0, sale_price = 0, player_level = 1, buyable = false, usable = true, visible = true });
 			// The shop's order lists, one per tab (the client merges "production" into "resource").
@@ -112,7 +118,7 @@ namespace StandInServer
 				diff.sorted_items.Add(new ItemOrder { order_type = order });
 			diff.sorted_items.Find(o => o.order_type == "chest").order_list.Add("BeginnerChestOne");
 			foreach (System.Action<ItemsManifestDiff> part in ItemsParts) part(diff);
-			return Reply.Bytes(Serialize(diff));
+			return diff;
 		}
 
 		// No sale events and no sale counts (both read as item name -> value).
