@@ -284,14 +284,16 @@ namespace StandInServer
 			};
 		}
 
-		// The chat rotator's banners and their version: a welcome, and the alliances' (which takes
-		// the player to them).
+		// The chat rotator's banners and their version: a welcome, the alliances' (which takes the
+		// player to them) and the sign-up's (which opens the pop-up login).
 		const string CHAT_ROTATORS_VERSION = "1";
 		static readonly object[] CHAT_ROTATORS = {
 			new Dictionary<string, object> { { "title", "Welcome" }, { "img_file", "welcome" }, { "detail", "Welcome to the realm." },
 				{ "destination", "none" }, { "roll_seconds", 10 }, { "sort", 1 }, { "active", 1 }, { "urgent", 0 } },
 			new Dictionary<string, object> { { "title", "Alliances" }, { "img_file", "alliance" }, { "detail", "Join an alliance." },
-				{ "destination", "alliance" }, { "roll_seconds", 10 }, { "sort", 2 }, { "active", 1 }, { "urgent", 0 } } };
+				{ "destination", "alliance" }, { "roll_seconds", 10 }, { "sort", 2 }, { "active", 1 }, { "urgent", 0 } },
+			new Dictionary<string, object> { { "title", "Sign up" }, { "img_file", "signup" }, { "detail", "Sign up to keep your realm." },
+				{ "destination", "signup" }, { "roll_seconds", 10 }, { "sort", 3 }, { "active", 1 }, { "urgent", 0 } } };
 
 		// ---- the alliance ----
 

@@ -648,18 +648,57 @@ public class AllianceTests : GameTest
 	}
 
 	// Job 35: the chrome's chat rotator lists the realm's news; the alliances' banner takes the
-	// player, outside any alliance, to the no-alliance panel.
+	// player, outside any alliance, to the no-alliance panel. The sign-up banner opens the pop-up
+	// login (job 2): from its account page, a wrong password's login is refused by the server; the
+	// login page's forgot-password has the server mail the account's password; back to the account
+	// page, a sign-up whose passwords differ is refused before anything is sent, the right one binds
+	// the e-mail at the server and closes the pop-up.
 	[Fact]
 	public void TheChatRotatorShowsTheNewsAndTakesThePlayerOn()
 	{
 		Chrome.SendMessage("ClickChatRotator");
 		ChatRotatorDialog news = Open<ChatRotatorDialog>("chatrotators");
 		Func<ChatRotatorListItem[]> banners = () => news.chatRotatorList.GetComponentsInChildren<ChatRotatorListItem>();
-		Until(() => banners().Length == 2, "no news");
-		Assert.Equal(new[] { "Welcome to the realm.", "Join an alliance." }, banners().Select(b => b.detail.text));
+		Until(() => banners().Length == 3, "no news");
+		Assert.Equal(new[] { "Welcome to the realm.", "Join an alliance.", "Sign up to keep your realm." }, banners().Select(b => b.detail.text));
 		Assert.True(Requested("GET api/v8.3/chat_rotators/1/" + (int)Application.platform + "/1_8.3.0.json 200"));
 		Press(banners()[1]);
 		Wait("noAlliancePanel");
+		Chrome.SendMessage("ClickChatRotator");
+		news = Open<ChatRotatorDialog>("chatrotators");
+		Until(() => banners().Length == 3, "no news");
+		Press(banners()[2]);
+		PrivetorPopLoginDialog pop = Open<PrivetorPopLoginDialog>("privetor_pop_login_panel");
+		PrivetorLoginPanel login = pop.PrivetorLoginPanel;
+		// The pages shown, first and after each press that turns them.
+		List<string> pages = new List<string> { pop.CurrentPageID };
+		Action<Component> turn = button => { Press(button); pages.Add(pop.CurrentPageID); };
+		turn(pop.PrivetorAccountPanel.BtnLogin);
+		Type(login.txtEmail, GameServer.ACCOUNT_EMAIL);
+		Type(login.txtPwd, "wrong-12");
+		Press(login.btnLogin);
+		Until(() => Requested("POST api/login_by_email 422"), "no refusal");
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		turn(login.lblForgot);
+		Type(pop.PrivetorForgotPwdPanel.input, GameServer.ACCOUNT_EMAIL);
+		Press(pop.PrivetorForgotPwdPanel.transform.Find("BtnSend"));
+		Assert.Equal(DI18n.T("dialogs.settings.send_password_email"), Confirmation());
+		Assert.Equal(new[] { GameServer.ACCOUNT_EMAIL }, server.PasswordMails);
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		turn(pop.PrivetorForgotPwdPanel.transform.Find("BackHome"));
+		turn(login.btnBackHome);
+		turn(pop.PrivetorAccountPanel.BtnCreate);
+		Assert.Equal(new[] { "privetorAccountPanel", "PrivetorAccountLoginPanel", "PrivetorAccountForgotPwdPanel", "PrivetorAccountLoginPanel", "privetorAccountPanel", "PrivetorAccountLoginPanel" }, pages);
+		Type(login.txtEmail, "me@example.com");
+		Type(login.txtPwd, "mine-123");
+		Type(login.txtRepwd, "mine-124");
+		Press(login.btnLogin);
+		Assert.Equal(DI18n.T("dialogs.settings.warning-pwd-not-equal"), Confirmation());
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		Type(login.txtRepwd, "mine-123");
+		Press(login.btnLogin);
+		Until(() => !IsOpen("privetor_pop_login_panel") && GameSettings.GetEmail() == "me@example.com", "no sign-up");
+		Assert.Equal(new[] { "POST api/signup 200" }, requests.Where(line => line.StartsWith("POST api/signup")));
 		Assert.Empty(Host.Exceptions);
 	}
 
