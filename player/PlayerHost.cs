@@ -47,15 +47,16 @@ public static class PlayerHost
 		// The speed-up dialog's progress bar grows its foreground.
 		Host.Holds<JobSpeedupDialog>(d => d.GetComponentInChildren<UISlider>().foreground = Part(d, "Foreground"));
 		// The login page's forgot-password label (shown on logging in) opens the forgot-password page,
-		// whose send button sends the e-mail typed.
-		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin, "OnForgotPwd", p.lblForgot));
-		Host.Holds<PrivetorAccountForgotPanel>(p => Sends(p.gameObject, "SendMail", Part(p, "BtnSend")));
-		// In the pop-up login, the account page's guest button closes it, the login page's back
-		// button returns to the account page and the forgot-password page's (hidden until the
-		// pop-up shows it) to the login page.
+		// whose send button sends the e-mail typed. In the pop-up login, the account page's guest
+		// button closes it, the login page's back button returns to the account page and the
+		// forgot-password page's (hidden until the pop-up shows it) to the login page.
+		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnLogin", p.btnLogin, "OnForgotPwd", p.lblForgot, "OnGoBackButtonPressed", p.btnBackHome));
+		Host.Holds<PrivetorAccountForgotPanel>(p => {
+			Transform back = Part(p, "BackHome");
+			back.gameObject.SetActive(false);
+			Sends(p.gameObject, "SendMail", Part(p, "BtnSend"), "OnGoBackButtonPressed", back);
+		});
 		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnGuest", p.BtnGuest));
-		Host.Holds<PrivetorLoginPanel>(p => Sends(p.gameObject, "OnGoBackButtonPressed", p.btnBackHome));
-		Host.Holds<PrivetorAccountForgotPanel>(p => { Transform back = Part(p, "BackHome"); back.gameObject.SetActive(false); Sends(p.gameObject, "OnGoBackButtonPressed", back); });
 		// The gift code button waits hidden until the feature flags open it; it opens the gift code page,
 		// the account button the account page, whose buttons open its login and sign-up pages and,
 		// signed in, its change-password (in its group) and change-account pages; the change-account
