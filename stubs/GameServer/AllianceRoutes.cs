@@ -438,16 +438,7 @@ namespace StandInServer
 			case "walls":
 				return Walls(request, alliance, parts);
 			case "reports":
-				// The list, or with reports/{id}.json one report and its battle.
-				Dictionary<string, object> report = new Dictionary<string, object> {
-						{ "id", 1 }, { "from_name", RAIDER_NAME }, { "to_name", "Player" }, { "message", "won a battle" },
-						{ "category", 1 }, { "created_at", (Now() - 60).ToString() }, { "type", "BattleReport" }, { "report_id", BATTLE_REPORT_ID } };
-				if (parts.Length > 2)
-					return parts[2] == "1.json"
-						? Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "alliance_report", report }, { "details", BattleReport(false) } } } })
-						: Reply.Error(404, "no such report");
-				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "reports",
-					new Dictionary<string, object> { { "list", new[] { report } }, { "count", 1 }, { "current_page", 1 } } } } } });
+				return AllianceReports(request, alliance, parts);
 			case "diplomacy":
 				return Diplomacy(request, alliance);
 			case "alliance_requests":
@@ -751,16 +742,17 @@ namespace StandInServer
 		readonly List<Dictionary<string, object>> m_Reports = new List<Dictionary<string, object>>();
 
 		// A battle's report, or a report of another type (a spy's), as the client reads it, from
-		// the side named, in the player's mail.
+		// the side named, in the player's mail; the report and the mail carry the time it is written.
 		void AddReport(string from, Dictionary<string, object> report, string type = "BattleReport")
 		{
-			int id = BATTLE_REPORT_ID + 1 + m_Reports.Count;
+			int id = BATTLE_REPORT_ID + 1 + m_Reports.Count, now = Now();
 			report["id"] = id;
+			report["created_at"] = DateTimeOffset.FromUnixTimeSeconds(now).UtcDateTime;
 			m_Reports.Add(new Dictionary<string, object> {
 				{ "id", id }, { "to_player_id", PLAYER_ID }, { "to_player_name", City.PlayerName }, { "message_type", type },
 				{ "message_category", 1 }, { "from_player_name", from }, { "message_subject", type.Replace("Report", string.Empty) },
 				{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(report) }, { "realm_id", REALM_ID }, { "read_at", 0 },
-				{ "created_at", Now() }, { "troop_recovery_state", 2 } });
+				{ "created_at", now }, { "troop_recovery_state", 2 } });
 		}
 
 		// The player's mails past the ids they hold: one mail from the leader, one report, and the
@@ -778,11 +770,7 @@ namespace StandInServer
 					{ "message_detail", "{\"id\":1,\"from_player_id\":" + LEADER_ID + ",\"from_player_name\":\"" + LEADER_NAME + "\",\"subject\":\"Hello\",\"message\":\"Welcome to the alliance.\"}" },
 					{ "realm_id", REALM_ID }, { "read_at", 0 }, { "created_at", now - 120 }, { "troop_recovery_state", 0 } });
 			if (after < 2)
-				mails.Add(new Dictionary<string, object> {
-					{ "id", BATTLE_REPORT_ID }, { "to_player_id", PLAYER_ID }, { "to_player_name", "Player" }, { "message_type", "BattleReport" },
-					{ "message_category", 1 }, { "from_player_name", RAIDER_NAME }, { "message_subject", "Battle" },
-					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(BattleReport(false)) }, { "realm_id", REALM_ID }, { "read_at", 0 },
-					{ "created_at", now - 60 }, { "troop_recovery_state", RecoveryState() } });
+				mails.Add(RaidMail());
 			// The ids settle the city first.
 			Dictionary<string, object> ids = MessageIds();
 			lock (City.Lock) mails.AddRange(m_Reports.Where(r => (int)r["id"] > after));
@@ -1200,12 +1188,17 @@ namespace StandInServer
 
 		// ---- battle reports ----
 
+		// When the raider attacked the player's city: a minute before the stand-in started.
+		public readonly int RaidedAt = Now() - 60;
+		// The alliance's reports a page.
+		const int REPORTS_A_PAGE = 10;
+
 		// The raid on the player's city: the player defended and lost troops, with (once) the
 		// battle's rounds.
 		Dictionary<string, object> BattleReport(bool rounds)
 		{
 			Dictionary<string, object> report = new Dictionary<string, object> {
-				{ "id", BATTLE_REPORT_ID }, { "winner", "attacker" },
+				{ "id", BATTLE_REPORT_ID }, { "winner", "attacker" }, { "created_at", DateTimeOffset.FromUnixTimeSeconds(RaidedAt).UtcDateTime },
 				{ "attacker", new Dictionary<string, object> { { "player_id", RAIDER_ID }, { "name", RAIDER_NAME }, { "player_level", 5 }, { "x", 120 }, { "y", 100 },
 					{ "location", new Dictionary<string, object> { { "x", 120 }, { "y", 100 }, { "name", RAIDER_NAME } } },
 					{ "units", Units(rounds, 1, new[] { 60, 10, 0 }) } } },
@@ -1214,10 +1207,58 @@ namespace StandInServer
 					{ "units", Units(rounds, 2, new[] { 50, 30, 0 }) } } },
 			};
 			if (rounds) {
-				report["create_at"] = Now() - 60;
+				report["create_at"] = RaidedAt;
 				report["rounds"] = new[] { new Dictionary<string, object> { { "round", 1 }, { "actions", new object[0] } } };
 			}
 			return report;
+		}
+
+		// The raid's mail, its report without the rounds.
+		Dictionary<string, object> RaidMail()
+		{
+			return new Dictionary<string, object> {
+				{ "id", BATTLE_REPORT_ID }, { "to_player_id", PLAYER_ID }, { "to_player_name", "Player" }, { "message_type", "BattleReport" },
+				{ "message_category", 1 }, { "from_player_name", RAIDER_NAME }, { "message_subject", "Battle" },
+				{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(BattleReport(false)) }, { "realm_id", REALM_ID }, { "read_at", 0 },
+				{ "created_at", RaidedAt }, { "troop_recovery_state", RecoveryState() } };
+		}
+
+		// alliances/{id}/reports: the battles of the alliance's members in the player's mail (the
+		// raid and his marches'), the newest first, each with its result for the alliance (1 won,
+		// -1 lost); the page asked for, of those its members fought in (category 1 attacking, 0
+		// attacked, else all) and the pages there are (count). With reports/{id}.json (the mail's
+		// id), that one and its battle.
+		Reply AllianceReports(Request request, AllianceRecord alliance, string[] parts)
+		{
+			List<int> members;
+			lock (m_AllianceLock) members = new List<int>(alliance.Members);
+			List<Dictionary<string, object>> mails = new List<Dictionary<string, object>> { RaidMail() };
+			lock (City.Lock) mails.AddRange(m_Reports.Where(r => (string)r["message_type"] == "BattleReport"));
+			List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
+			Dictionary<int, JObject> battles = new Dictionary<int, JObject>();
+			foreach (Dictionary<string, object> mail in Enumerable.Reverse(mails)) {
+				JObject battle = JObject.Parse((string)mail["message_detail"]);
+				bool attacking = members.Contains((int)battle["attacker"]["player_id"]);
+				if (!attacking && !members.Contains((int)battle["defender"]["player_id"])) continue;
+				int id = (int)mail["id"];
+				battles[id] = battle;
+				rows.Add(new Dictionary<string, object> {
+					{ "id", id }, { "from_name", (string)battle["attacker"]["name"] }, { "to_name", (string)battle["defender"]["name"] },
+					{ "category", attacking ? 1 : 0 }, { "created_at", mail["created_at"].ToString() }, { "type", "BattleReport" }, { "report_id", id },
+					{ "result", (string)battle["winner"] == (attacking ? "attacker" : "defender") ? 1 : -1 } });
+			}
+			if (parts.Length > 2) {
+				Dictionary<string, object> row = rows.Find(r => r["id"] + ".json" == parts[2]);
+				return row == null ? Reply.Error(404, "no such report") : Reply.Json(new Dictionary<string, object> { { "result",
+					new Dictionary<string, object> { { "alliance_report", row }, { "details", battles[(int)row["id"]] } } } });
+			}
+			int category, page;
+			if (int.TryParse(request.Param("category"), out category) && category >= 0)
+				rows = rows.FindAll(r => (int)r["category"] == category);
+			if (!int.TryParse(request.Param("page"), out page) || page < 1) page = 1;
+			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "reports", new Dictionary<string, object> {
+				{ "list", rows.Skip((page - 1) * REPORTS_A_PAGE).Take(REPORTS_A_PAGE).ToList() },
+				{ "count", Math.Max(1, (rows.Count + REPORTS_A_PAGE - 1) / REPORTS_A_PAGE) }, { "current_page", page } } } } } });
 		}
 
 		// A side's conscripts: in the report, [count, survivors, wounded]; in the details, by unit id.

@@ -317,7 +317,7 @@ public class AllianceTests : GameTest
 
 	// Job 28: a member writes two messages on the alliance wall from the reports tab, each shown
 	// with its time; with nothing written the send button stays off. The tab's reports list the
-	// alliance's battle with its time, and a row opens its report.
+	// alliance's battle with its time and result, and a row opens its report.
 	[Fact]
 	public void AMemberWritesOnTheAllianceWall()
 	{
@@ -337,16 +337,25 @@ public class AllianceTests : GameTest
 		Assert.Equal(DateTime.UtcNow.ToString("yy-MM-dd"), first.lblDate.text.Substring(0, 8));
 		Assert.False(wall.btnSend.isEnabled);
 
-		// The reports tab lists the raider's battle, a minute ago (the time of day), and opens it.
+		// The reports tab lists the raider's battle, lost, at the time it was fought (the time of
+		// day), the same when the tab is opened again; the row opens it.
 		Press(dialog.reportswapPanel.tabPanel.Navigation.GetButtonAt(1));
 		TableView reports = dialog.reportswapPanel.allianceReportsTab.tableView;
 		Until(() => reports.DataCount == 1, "no report");
 		AllianceReportItem row = (AllianceReportItem)reports.CellForRowAtIndexPath(0);
-		TimeSpan ago = DateTime.UtcNow.TimeOfDay - TimeSpan.Parse(row.lblDate.text.Replace(" : ", ":"));
-		Assert.InRange((ago.TotalSeconds + 86400) % 86400, 60, 120);
+		string raided = DateTimeOffset.FromUnixTimeSeconds(server.RaidedAt).ToString("HH' : 'mm' : 'ss");
+		Assert.Equal(raided, row.lblDate.text);
+		Assert.True(row.failIco.gameObject.activeSelf && !row.winIco.gameObject.activeSelf);
+		Press(dialog.reportswapPanel.tabPanel.Navigation.GetButtonAt(0));
+		Press(dialog.reportswapPanel.tabPanel.Navigation.GetButtonAt(1));
+		Until(() => requests.Count(r => r == "GET api/alliances/2/reports 200") == 2 && reports.DataCount == 1, "not listed again");
+		row = (AllianceReportItem)reports.CellForRowAtIndexPath(0);
+		Assert.Equal(raided, row.lblDate.text);
 		Press(row);
 		Until(() => IsOpen("battlereportDialog"), "no battle report");
-		Until(() => Open<ReportDialog>("battlereportDialog").reportView.attackerArmy != null, "the report is not shown");
+		ReportArmy raider = null;
+		Until(() => (raider = Open<ReportDialog>("battlereportDialog").reportView.defenderArmy) != null, "the report is not shown");
+		Assert.StartsWith(GameServer.RAIDER_NAME + " (", raider.lblPlayerName.text);
 		Assert.Empty(Host.Exceptions);
 	}
 

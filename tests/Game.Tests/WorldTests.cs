@@ -213,7 +213,7 @@ public class WorldTests : GameTest
 	}
 
 	// #41: spies scout a wild: sped to its end, their report (#45) opens from the mail on the wild
-	// they saw; the general and troops reinforce the player's own wild.
+	// they saw, at the time they saw it; the general and troops reinforce the player's own wild.
 	[Fact]
 	public void SpiesScoutAWildAndTroopsReinforceTheOwnWild()
 	{
@@ -229,6 +229,7 @@ public class WorldTests : GameTest
 		Assert.Equal("Mountain (common.level-abbreviation 5)", report.reportSpy.lblTargetName.text);
 		Assert.Equal("[103,101]", report.reportSpy.lblTargetCoord.text);
 		Assert.Equal("5", report.reportSpy.SpyHead.lblFought.text);
+		Assert.InRange(DateTime.ParseExact(report.Head.lblTime.text, "MMM d, HH:mm", null), DateTime.UtcNow.AddMinutes(-10), DateTime.UtcNow);
 		PressClose("messageDialog");
 
 		march = MarchFrom(101, 102, pop => pop.btnSpy);
