@@ -701,8 +701,11 @@ public static class PlayerHost
 		Host.Saves(typeof(UpgradeGeneralPage), "subSlotGroups", UpgradeGeneralPage.SLOT_COUNT);
 		// The assistant page's four assistant slots' places.
 		Host.Saves(typeof(AssistantGeneralPage), "subSlotGroups", 4);
-		// The march dialog's general page's four assistant slots.
+		// The march dialog's general page's four assistant slots, each taking its click; the
+		// assistant choice's OK button (its label's parent) sends the general chosen.
 		Host.Saves(typeof(SelectAssistantGeneralList), "SlotsList", 4);
+		Host.Holds<SelectAssistantGeneralList>(l => l.SlotsList.ForEach(s => Sends(s.gameObject, "ClickGeneral", s)));
+		Host.Holds<AssistantGeneralPanel>(p => { Group(p.transform, "okButton", p.okLabel); Sends(p.gameObject, "OnOkClick", p.okLabel.transform.parent); });
 		Host.Holds<UpgradeGeneralPage>(p => {
 			Sends(p.gameObject, "ClickUpgrade", p.btnUpgradeGeneral, "AutoSelect", p.btnAutoSelect, "GoBackHome", p.backButton);
 			p.aniScript = p.slotAni.gameObject.AddComponent<UpgradeGeneralAni>();
@@ -724,8 +727,11 @@ public static class PlayerHost
 		Host.Holds<RecruitGeneralResultPage>(p => Sends(p.gameObject, "Back", p.BackButton));
 		// A draw's effect: its animation ends in the script that tells the result page.
 		Host.Holds<GachaEffect>(e => { Animation a = e.AnimCallback.gameObject.AddComponent<Animation>(); a.clip = Clips(a, 1f, "Callback", "gacha"); });
-		// A general's icon: the six circles of its assistant slots.
+		// A general's icon: the six circles of its assistant slots, in their group, which waits
+		// hidden until the icon shows a general that takes assistants.
 		Host.Saves(typeof(GeneralIcon), "AssistantCircleList", 6);
+		Host.StartInactive(typeof(GeneralIcon), "assistantCircle");
+		Host.Holds<GeneralIcon>(i => i.AssistantCircleList.ForEach(c => c.transform.parent = i.assistantCircle.transform));
 		// The recruit page makes its draw rows from its templates when the gacha list comes.
 		Host.NotSaved(typeof(RecruitGeneralPage), "time_1_item", "time_10_item", "free_item");
 		// The main resource carries the timer the general dialog's ad summary ticks on.

@@ -128,6 +128,10 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 1 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/gacha 200"));
 		Assert.Equal(0, GeneralProxy.Instance.free_times);
+		// The quality 1 general, shown once the draw's effect ends, takes no assistants: its icon
+		// shows no assistant circles.
+		RunUntil(() => dialog.recruitGeneralResultPage.resultOne.gameObject.activeInHierarchy);
+		Assert.DoesNotContain(dialog.recruitGeneralResultPage.resultOne.generalIcon.AssistantCircleList, c => c.gameObject.activeInHierarchy);
 
 		BackFromDraw(dialog);
 		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_10).buyButton);
@@ -372,34 +376,48 @@ public class PlayerTests : PlayerPartTest
 	// stage's report (the battle fought there); a quest's claim brings the player (his stage and
 	// its report), and the campaign map shows the stage's report, which its tap opens, and the
 	// next stage open, in the same session. The settings' refresh then starts the game again with
-	// the march (and its general) coming home. The march's general is a paid draw's, of quality 3
-	// (one assistant slot open, one locked), which tops the march dialog's general list.
+	// the march (and its general) coming home. The march's general is one of two paid draws', of
+	// quality 3 (one assistant slot open, one locked), which tops the march dialog's general list;
+	// its open slot, pressed there, offers the other, which the march takes as its assistant.
 	[Fact]
 	public void TheCampaignMapAttacksThePlayersStage()
 	{
 		Host.Exceptions.Clear();
-		PaidDraw(OpenOfficerQuarter());
+		GeneralDialog generalDialog = OpenOfficerQuarter();
+		PaidDraw(generalDialog);
+		PaidDraw(generalDialog);
 		PressClose("generalDlg");
-		GeneralVO drawn = GeneralProxy.Instance.generals.Values.Single(g => g.quality == 3);
-		Assert.Equal(new[] { 0, -1 }, drawn.assistantGeneralList);
 		OpenCampaignMap();
 		Press(StageTile(1).building);
 		RunUntil(() => IsOpen("campaign"));
 		Press(Shown<CampaignDialog>().transform.Find("AttackButton"));
 		RunUntil(() => IsOpen("marchDialog"));
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		SelectAssistantGeneralList generals = (SelectAssistantGeneralList)march.selectGeneralList;
+		GeneralVO drawn = null, assistant = null;
 		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
 		{
-			bool general = march.CurrentPageID == "selectGeneralList";
+			if (march.CurrentPageID == "selectGeneralList")
+			{
+				drawn = generals.General;
+				Press(generals.SlotsList[0]);
+				RunUntil(() => IsOpen("GENERAL_ASSISTANT"));
+				AssistantGeneralPanel choice = Shown<AssistantGeneralPanel>();
+				SelectGeneralListItem row = (SelectGeneralListItem)choice.tableView.CellForRowAtIndexPath(0);
+				assistant = row.vo.vo;
+				Press(row);
+				Press(choice.okLabel.transform.parent);
+				RunUntil(() => !IsOpen("GENERAL_ASSISTANT"));
+				Assert.Equal(assistant, generals.SlotsList[0].GeneralVO);
+			}
 			Press(march.nextButton);
-			// Past the general page, the drawn general's open assistant slot, left empty, is warned of.
-			if (general) Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
 		}
 		march.selectTroopsList.GetItem(2).GetComponent<TroopUnitListItem>().inputTroopNum.text = "40";
 		Press(march.marchButton);
 		Press(march.marchButton);
 		RunUntil(() => Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/marches.json 200"));
 		Assert.Equal(drawn.id, server.City.Marches.Last()["general_id"]);
+		Assert.Equal(new[] { assistant.id, -1 }, ((List<Dictionary<string, object>>)server.City.GeneralSlots()).Single(g => (int)g["id"] == drawn.id)["slot"]);
 		long arrives = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.CAMPAIGN_MARCH_SECONDS;
 		Assert.Equal(CampaignProxy.kCampaignStatus.ATTACKING, CampaignProxy.Instance.CurCampaignStatus);
 		PressClose("quests");
