@@ -185,9 +185,10 @@ public static class PlayerHost
 		Host.Holds<DeploymentDetail>(d => Sends(d.gameObject, "Recall", d.recallButton, "Reinforce", d.reinforceButton, "SendHome", d.sendHomeButton));
 		// The troop upgrade building's unlock popup: its button unlocks the building.
 		Host.Holds<TroopUngradeBuildingUnLockPopup>(p => Sends(p.gameObject, "OnOKButtonPressed", p.btnOK));
-		// The troop upgrade dialog: a troop's row shows its page, whose button upgrades it.
+		// The troop upgrade dialog: a troop's row shows its page, whose button upgrades it (with the
+		// luck charm or hit charm whose icon is chosen).
 		Host.Holds<TroopUpgradeItem>(i => Sends(i.gameObject, "OnTroop", i.btnBG));
-		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton));
+		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton, "OnItemA", u.ItemAIco, "OnItemB", u.ItemBIco, "OnItemC", u.ItemCIco));
 		// Its level-up animation, in its group, plays when the group shows and ends in the script
 		// that hides the group and tells the page.
 		Host.Holds<TroopUpgradeUnLock>(u => {

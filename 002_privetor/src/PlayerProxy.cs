@@ -1633,15 +1633,14 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
     }
 
     /// <summary>
-    /// Uses a troop upgrade item: only the item count changes here, TroopUpgradeProxy reads the
-    /// upgrade from the reply.
+    /// Uses a troop upgrade item: the reply's player and city are taken (the items, the troop's
+    /// level, the gold), TroopUpgradeProxy reads the upgrade from the reply.
     /// </summary>
     public void UseItemForTroopUpgrade(string name, Dictionary<string, string> args, Action<ItemResponse> onComplete, Action onError = null)
     {
         SendUseItem(name, args, delegate(ItemResponse vo)
         {
-            TakeItems(name, Quantity(args));
-            SendNotification("ITEM_UPDATED");
+            ApplyItemResponse(vo, name, Quantity(args));
             onComplete(vo);
         }, onError == null ? null : (ErrorCallBack)delegate(ErrorVO error) { onError(); }, true);
     }

@@ -11,7 +11,8 @@
 // back for blue stones in a revive job, stones bought for rubies or exchanged for resources), the
 // cancel and speed-up of those socket jobs (with a general speed-up or the altar's own), and troop
 // evolution (attributes drawn, kept and levelled up). The officer quarter offers generals to hire
-// for gold. A refused socket request answers with the socket's generic error and the reason.
+// for gold. A troop goes up a level by its free upgrade or with upgrade manuals, whose tries gather
+// luck towards it. A refused socket request answers with the socket's generic error and the reason.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -121,6 +122,8 @@ namespace StandInServer
 			// left.
 			public readonly Dictionary<string, int> UnitLevels = new Dictionary<string, int> { { "Porter", 0 }, { "Conscript", 1 } };
 			public readonly HashSet<string> FreeUpgrades = new HashSet<string> { "Porter", "Conscript" };
+			// The luck each troop's upgrade has gathered towards its next level.
+			public readonly Dictionary<string, int> UnitLuck = new Dictionary<string, int>();
 			public readonly Dictionary<string, int> HospitalUnits = new Dictionary<string, int> { { "Conscript", 40 } };
 			public readonly Dictionary<string, int> Research = new Dictionary<string, int>();
 			// Troops the altar can bring back.
@@ -390,6 +393,7 @@ namespace StandInServer
 			Routes[CityPath("/units/dismiss_hospital_units.json")] = DismissHospitalUnits;
 			Routes[CityPath("/units/upgrade_info")] = TroopUpgradeInfo;
 			Routes[CityPath("/units/upgrade")] = UpgradeTroop;
+			Routes["api/player_items/" + UPGRADE_MANUAL + ".json"] = UpgradeTroopWithManual;
 			Routes["api/troop_upgrade_sale_events"] = TroopUpgradeSaleEvents;
 			Routes[CityPath("/set_defense_troop")] = SetDefenseTroop;
 			Routes[CityPath("/dismiss_defense_troop")] = DismissDefenseTroop;
@@ -455,6 +459,7 @@ namespace StandInServer
 
 		public const int TROOP_MAX_LEVEL = 10;
 		public const int ADV_MAX_LEVEL = 3;
+		public const string UPGRADE_MANUAL = "UpgradeManual";
 		// The evolution's stones (the client's Data/Troopadv tables name them): a refresh takes a
 		// refresh stone, a level up the upgrade stone; the guarantee stone keeps a draw from going
 		// down.
@@ -474,7 +479,7 @@ namespace StandInServer
 					manifest.unit_levels.Add(new ManifestUnitLevel {
 						name = level + "-" + troop, level = level,
 						stats = new ManifestLevelStats { life = 10 * level, melee = 2 * level, defense = 2 * level, speed = 100, load = 10, might = level },
-						upgrade = new ManifestUpgrade { quantity = level, gold = LEVEL_COST * level, lucky_value_capacity = 100, hit_item_quantity = 1, lucky_values = { 5, 10, 15, 20, 25, 30 } },
+						upgrade = TroopUpgradeCost(level),
 					});
 				}
 			}
@@ -482,6 +487,13 @@ namespace StandInServer
 			ManifestSwitch evolution = new ManifestSwitch { type = "unit_property_upgrade" };
 			evolution.values.Add(new ManifestValue { key = "Conscript", value_bool = true, value_int = ADV_MAX_LEVEL });
 			manifest.switchs.Add(evolution);
+		}
+
+		// What a troop's upgrade to this level takes: half as many manuals as the level (one at
+		// least), the gold, the luck that fills it and the luck a try draws, or a hit charm.
+		static ManifestUpgrade TroopUpgradeCost(int level)
+		{
+			return new ManifestUpgrade { quantity = Math.Max(1, level / 2), gold = LEVEL_COST * level, lucky_value_capacity = 100, hit_item_quantity = 1, lucky_values = { 5, 10, 15, 20, 25, 30 } };
 		}
 
 		static void TroopUpgradeItems(ItemsManifestDiff diff)
@@ -493,8 +505,8 @@ namespace StandInServer
 			diff.store.Add(TroopItem("HitCharm", "UpgradeUnitHit", new ItemArgs { floor = 1, ceil = TROOP_MAX_LEVEL, level = 1 }));
 			ItemArgs manual = new ItemArgs();
 			manual.units.AddRange(UPGRADED_TROOPS);
-			manual.related_items.Add("UpgradeManual");
-			diff.store.Add(TroopItem("UpgradeManual", "UpgradeUnit", manual));
+			manual.related_items.Add(UPGRADE_MANUAL);
+			diff.store.Add(TroopItem(UPGRADE_MANUAL, "UpgradeUnit", manual));
 			foreach (string stone in new[] { ADV_REFRESH_ITEM, ADV_UPGRADE_ITEM, ADV_GUARANTEE_ITEM }) diff.store.Add(TroopItem(stone, "TroopAdv", new ItemArgs()));
 			ManifestItem altarSpeedUp = TroopItem(ALTAR_SPEEDUP, "AltarSpeedUp", new ItemArgs { value = ALTAR_SPEEDUP_SECONDS, value_type = "absolute" });
 			altarSpeedUp.price = altarSpeedUp.sale_price = ALTAR_SPEEDUP_PRICE;
@@ -837,12 +849,12 @@ namespace StandInServer
 			}
 		}
 
-		// The free upgrades waiting; no troop has luck stored.
+		// The free upgrades waiting and the luck each troop has stored (it doesn't run out).
 		Dictionary<string, object> UpgradeInfo()
 		{
 			return new Dictionary<string, object> {
 				{ "free_unit_upgrade", City.FreeUpgrades.ToList() },
-				{ "unit_upgrade", new Dictionary<string, int[]>() },
+				{ "unit_upgrade", City.UnitLuck.ToDictionary(l => l.Key, l => new[] { 0, l.Value }) },
 				{ "item_drop_counts", new Dictionary<string, int>() },
 			};
 		}
@@ -870,6 +882,66 @@ namespace StandInServer
 					} },
 				});
 			}
+		}
+
+		const string LUCK_CHARM = "Items::Types::UpgradeUnitLuck", HIT_CHARM = "Items::Types::UpgradeUnitHit";
+		static readonly Random LuckDraw = new Random();
+
+		// DELETE player_items/UpgradeManual.json: a troop's upgrade with the manual, tried
+		// upgrade_times times, each try taking the manuals and gold the next level's upgrade takes
+		// (fewer sent or held are refused) and the charm named, bought at its price when not held. A
+		// try draws one of the level's lucky values (the wheel's place), times a luck charm's luck,
+		// into the troop's luck; luck that reaches the level's capacity, or a hit charm, takes the
+		// troop up a level (each troop's might is its level's) and ends the tries.
+		Reply UpgradeTroopWithManual(Request request)
+		{
+			string type = request.Param("unit_type") ?? string.Empty, charmName = request.Param("bonus_item_name");
+			int times = Math.Max(1, CityIntParam(request, "upgrade_times"));
+			ManifestItem charm = charmName == null ? null : ItemsDiff().store.Find(i => i.name == charmName && (i.type == LUCK_CHARM || i.type == HIT_CHARM));
+			List<Dictionary<string, int>> tries = new List<Dictionary<string, int>>();
+			int might = 0;
+			bool success = false;
+			lock (m_CommerceLock) lock (City.Lock) {
+				int level, manuals, charms = 0, luck;
+				if (!City.UnitLevels.TryGetValue(type, out level)) return Refused("the troop is locked");
+				if (level >= TROOP_MAX_LEVEL) return Refused("the troop is at its highest level");
+				if (charmName != null && charm == null) return Refused("no such charm");
+				ManifestUpgrade cost = TroopUpgradeCost(level + 1);
+				PlayerItems.TryGetValue(UPGRADE_MANUAL, out manuals);
+				if (CityIntParam(request, "quantity") < cost.quantity * times || manuals < cost.quantity * times) return Refused("not enough upgrade manuals");
+				if (City.Resources["gold"] < cost.gold * times) return Refused("not enough gold");
+				if (charm != null) PlayerItems.TryGetValue(charm.name, out charms);
+				int bought = charm == null ? 0 : Math.Max(0, times - charms);
+				if (bought > 0 && City.Rubies < bought * charm.price) return Refused("not enough rubies");
+				if (bought > 0) {
+					City.Rubies -= bought * charm.price;
+					Add(PlayerItems, charm.name, bought);
+				}
+				City.UnitLuck.TryGetValue(type, out luck);
+				while (tries.Count < times && !success) {
+					Add(PlayerItems, UPGRADE_MANUAL, -cost.quantity);
+					City.Resources["gold"] -= cost.gold;
+					if (charm != null) Add(PlayerItems, charm.name, -1);
+					int place = LuckDraw.Next(cost.lucky_values.Count);
+					int inc = cost.lucky_values[place] * (charm == null ? 1 : Math.Max(1, charm.ext_args.luck));
+					luck += inc;
+					success = luck >= cost.lucky_value_capacity || (charm != null && charm.type == HIT_CHARM);
+					tries.Add(new Dictionary<string, int> { { "level", place }, { "value", luck }, { "inc", inc } });
+				}
+				if (success) {
+					City.UnitLuck.Remove(type);
+					City.UnitLevels[type] = level + 1;
+					City.Units.TryGetValue(type, out might);
+				} else City.UnitLuck[type] = luck;
+			}
+			Dictionary<string, object> used = new Dictionary<string, object> {
+				{ "player", PlayerJson() }, { "batch_upgrade_infos", tries }, { "might", might }, { "success", success },
+			};
+			lock (City.Lock) {
+				used["cities"] = new[] { City.Json() };
+				used["upgrade_info"] = UpgradeInfo();
+			}
+			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", used["player"] }, { "item_response", used } } } });
 		}
 
 		// No troop upgrade sale runs.

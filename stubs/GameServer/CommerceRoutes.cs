@@ -416,10 +416,12 @@ namespace StandInServer
 				string refusal;
 				if (!Buy(item, Math.Max(1, IntParam(request, "quantity")), out refusal)) return Refused(refusal);
 				int used = Math.Max(1, IntParam(request, "use_quantity"));
+				// The upgrade manual is used on a troop's upgrade (a request of its own): bought from
+				// the upgrade's dialog, it is kept for it.
 				if (request.Param("job_id") != null) {
 					Reply refused = UseSpeedUp(request, item, used);
 					if (refused != null) return refused;
-				} else {
+				} else if (item != UPGRADE_MANUAL) {
 					Add(PlayerItems, item, -used);
 					Apply(item, used);
 				}

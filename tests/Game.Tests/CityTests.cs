@@ -488,7 +488,7 @@ public class CityTests : GameTest
 	// Job #12: the stand-in's manifest turns the troop upgrade on (the Minotaur's switch): the
 	// closed building is tapped and its popup answered, the open one opens the troop dialog; a
 	// Conscript's free upgrade takes it up a level, the next one (no manual held) offers the manual
-	// to buy; its evolution draws new attributes and keeps them (module 16 on the socket).
+	// to buy, and the manual bought takes it up with a luck charm; its evolution draws new attributes and keeps them (module 16 on the socket).
 	[Fact]
 	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
 	{
@@ -511,7 +511,22 @@ public class CityTests : GameTest
 		TroopupgradeBuyItemDialog buy = Opened<TroopupgradeBuyItemDialog>("TROOP_UPGRADE_BUY_ITEM_DIALOG");
 		Assert.Equal("UpgradeManual", ((ShopItemVO)buy.tableView.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(r => r != buy.itemTemplate).Data).name);
 		Assert.DoesNotContain(requests.Skip(asked), r => r.Contains("/units/upgrade"));
+		// The manual bought there (10 rubies) upgrades it with the luck totem chosen (30 times a
+		// lucky value fills the level's luck; bought for 10 rubies with the upgrade): level 3, the
+		// manual and the level's 300 gold taken.
+		int rubies = server.City.Rubies;
+		long gold = server.City.Resources["gold"];
+		Press(buy.tableView.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(r => r != buy.itemTemplate).buyAndUseButton);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.UPGRADE_MANUAL) == 1, 300), "the manual was not bought");
 		PressClose("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+		Press(dialog.upgradeDialog.troopUnLock.ItemBIco);
+		Press(dialog.upgradeDialog.troopUnLock.UpgradeButton);
+		Assert.True(Host.RunUntil(() => dialog.upgradeDialog.troopUnLock.lblLevel.text.EndsWith("3"), 300), "not upgraded with the manual");
+		Assert.Equal(3, server.City.UnitLevels["Conscript"]);
+		Assert.Equal(0, server.PlayerItems[GameServer.UPGRADE_MANUAL]);
+		Assert.Equal(gold - 300, server.City.Resources["gold"]);
+		Assert.Equal(rubies - 20, server.City.Rubies);
+		Assert.True(Host.RunUntil(() => dialog.upgradeDialog.troopUnLock.UpgradeButton.isEnabled, 300), "the upgrade button stays off");
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		NewTroopAdvItem evolving = null;
 		Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
