@@ -224,8 +224,16 @@ public static class PlayerHost
 		// A keep's scene ("scn_<dragon>dk", "_low" on low-spec settings) holds its camera, "_camera".
 		foreach (string dragon in DragonConstants.DRAGONS) foreach (string low in new[] { "", "_low" }) Host.RegisterScene("scn_" + DragonConstants.DragonType2SceneShorthand(dragon) + low, typeof(DragonKeepCamera));
 		Host.Holds<DragonKeepCamera>(c => c.name = GIGDragonKeep.DragonKeepScene.CameraName);
-		// The keep's chrome shows a dragon's two actions (its breath and its roar).
+		// The keep's chrome shows a dragon's two actions (its breath and its roar); an action's
+		// button buys it (none held) or uses it.
 		Host.Saves(typeof(DragonKeepRight), "actionItems", 2);
+		Host.Holds<DragonActionItem>(i => Sends(i.gameObject, "BuyUse", i.btnUse));
+		// Its four tabs (profile, feed, caves, arena), each with its icon and name; a tab takes
+		// its own click.
+		Host.Holds<CustomizeButtonsListNavigation>(n => { Parts<UITabButton>(n, 4); n.tabButtons = n.GetComponentsInChildren<UITabButton>(true); });
+		Host.Holds<UITabButton>(t => t.gameObject.AddComponent<TabDragonFeedImageButton>().tabButton = t);
+		// A dragon's model plays its breath and its roar.
+		Host.Holds<DragonModel>(m => Clips(m.GetComponent<Animation>(), 1f, null, "breathe_fire", "roar"));
 		// The keep chrome's close button leaves the keep for the city (the dragon frame's, the
 		// training caves', only closes its dialog).
 		Host.Holds<MainContainer>(m => Sends(m.dragonKeepChrome.gameObject, "OnClickClose", m.dragonKeepChrome.CloseButton));

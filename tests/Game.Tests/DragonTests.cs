@@ -72,7 +72,7 @@ public class DragonTests : GameTest
 	}
 
 	[Fact]
-	public void KeepFeedsTwoFoodsLevelsUpUpgradesASkillDressesTheDragonChangesItsFormAndItsSceneIsEnteredAndLeft()
+	public void KeepFeedsTwoFoodsLevelsUpUpgradesASkillDressesTheDragonChangesItsFormAndItsSceneIsEnteredItsActionsAndTabsUsedAndLeft()
 	{
 		Tap("DragonKeep");
 		DragonKeepDialogX keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
@@ -133,19 +133,52 @@ public class DragonTests : GameTest
 		Until(() => string.IsNullOrEmpty(Dragon("GreatDragon").Helmet.id), "the helmet stays on");
 		PressClose("dragonArmorPack");
 
-		// The keep's scene, entered from the keep: the dragon in it and the keep's chrome; the
-		// chrome's close leads back to the city, where the dragon stands again.
-		Tap("DragonKeep");
-		Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnEnterDragonKeep);
+		// The keep's scene, entered from the keep: the dragon in it and the keep's chrome.
 		DragonDialog keepChrome = MainContainer.Instance.dragonKeepChrome;
-		Until(() => SyveNia.GIGRoot.Instance.Fsm.GetCurrentState() is GIGDragonKeep.DragonKeepState && keepChrome.gameObject.activeInHierarchy, "no keep scene");
+		Action enterKeep = () => {
+			Tap("DragonKeep");
+			Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnEnterDragonKeep);
+			Until(() => SyveNia.GIGRoot.Instance.Fsm.GetCurrentState() is GIGDragonKeep.DragonKeepState && keepChrome.gameObject.activeInHierarchy, "no keep scene");
+		};
+		enterKeep();
 		Assert.Equal("feed", KeptDragon().scene);
 		Assert.True(KeptDragon().DragonGo.activeInHierarchy);
+
+		// The chrome's breath, bought from the item dialog, is breathed; held, it is breathed again.
+		DragonActionItem breath = keepChrome.dragonKeep.Right.actionItems[0];
+		Press(breath.btnUse);
+		Press(Open<SingleItemUsage>("singleItemUsage").BuyAndUseButton.transform);
+		Animation acts = KeptDragon().DragonGo.GetComponent<Animation>();
+		Until(() => server.PlayerItems["BreatheFire"] == 1 && server.City.Rubies == 30 && acts["breathe_fire"].time > 0 && !IsOpen("singleItemUsage"), "no breath bought");
+		Until(() => acts["breathe_fire"].time == 0, "the breath goes on");
+		Press(breath.btnUse);
+		Until(() => acts["breathe_fire"].time > 0, "no breath");
+		Assert.False(IsOpen("singleItemUsage"));
+
+		// Its tabs: the profile's page and the feed's; the chrome's close leads back to the city,
+		// where the dragon stands again.
+		DragonKeepBottom tabs = keepChrome.dragonKeep.Bottom;
+		Press(tabs.buttonList.tabButtons[0]);
+		Until(() => tabs.dragonProfile.lblTitle.text.EndsWith("9 " + Dragon("GreatDragon").name) && keepChrome.button_back.gameObject.activeInHierarchy, "no profile");
+		Press(tabs.buttonList.tabButtons[1]);
+		Until(() => tabs.tabPanel.CurrentPageIndex == 1 && tabs.dragonFeed.feedList.GetComponentsInChildren<DragonFeedItem>().Any() && !keepChrome.button_back.gameObject.activeInHierarchy, "no feed");
 		Press(keepChrome.CloseButton.transform);
 		Until(PlayerHost.CityViewUp, "no city again");
 		Assert.False(keepChrome.gameObject.activeInHierarchy);
 		Assert.Equal("city", KeptDragon().scene);
 		Assert.True(KeptDragon().DragonGo.activeInHierarchy);
+
+		// The caves' tab and the arena's leave the keep for the city, with the caves or the arena.
+		enterKeep();
+		Press(keepChrome.dragonKeep.Bottom.buttonList.tabButtons[2]);
+		Open<DragonQuestDialog>("dragon_quest_dialog");
+		Until(() => PlayerHost.CityViewUp() && !keepChrome.gameObject.activeInHierarchy, "the caves' tab stays in the keep");
+		PressClose("dragon_quest_dialog");
+		Until(() => !IsOpen("dragon_quest_dialog"), "the caves stay open");
+		enterKeep();
+		Press(keepChrome.dragonKeep.Bottom.buttonList.tabButtons[3]);
+		Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
+		Until(() => PlayerHost.CityViewUp() && !keepChrome.gameObject.activeInHierarchy, "the arena's tab stays in the keep");
 	}
 
 	// The great dragon's model, where its mediator (the city's or the keep scene's) placed it.
