@@ -238,8 +238,11 @@ public static class PlayerHost
 		Host.Holds<DragonActionItem>(i => Sends(i.gameObject, "BuyUse", i.btnUse));
 		// Its four tabs (profile, feed, caves, arena), each with its icon and name; a tab takes
 		// its own click.
-		Host.Holds<CustomizeButtonsListNavigation>(n => { Parts<UITabButton>(n, 4); n.tabButtons = n.GetComponentsInChildren<UITabButton>(true); });
-		Host.Holds<UITabButton>(t => t.gameObject.AddComponent<TabDragonFeedImageButton>().tabButton = t);
+		Host.Holds<CustomizeButtonsListNavigation>(n => {
+			Parts<UITabButton>(n, 4);
+			n.tabButtons = n.GetComponentsInChildren<UITabButton>(true);
+			foreach (UITabButton t in n.tabButtons) t.gameObject.AddComponent<TabDragonFeedImageButton>().tabButton = t;
+		});
 		// A dragon's model plays its breath and its roar.
 		Host.Holds<DragonModel>(m => Clips(m.GetComponent<Animation>(), 1f, null, "breathe_fire", "roar"));
 		// The keep chrome's close button leaves the keep for the city (the dragon frame's, the
