@@ -750,6 +750,25 @@ public static class PlayerHost
 			c.btnBeginnerProtection.transform.parent = c.lblBeginnerProtection.transform.parent = c.beginnerProtectionGroup.transform;
 			Sends(c.gameObject, "ClickBeginerProtection", c.btnBeginnerProtection);
 		});
+		// The job bar's tab buttons and tabs stand in their scene's groups (the AvA, alliance base and
+		// world boss ones hidden until their scene shows them); a tab waits hidden until it is chosen
+		// (the build tab is, on waking). A tab button switches to its tab (the shown one's collapses
+		// or expands the bar), the arrow collapses or expands it.
+		Host.StartInactive(typeof(JobView), "Tab_groupAvA", "Tab_groupAlliancebase", "Tab_groupWorldBoss", "Bar_groupAvA", "Bar_groupAlliancebase", "Bar_groupWorldBoss",
+			"researchTab", "trainTab", "dragonTab", "marchTab", "troopAvATab", "avadragonTab", "alliancebaseBuildTab", "alliancebaseResearchTab", "worldbossMarchTab");
+		Host.Holds<JobView>(v => {
+			foreach (Component b in new Component[] { v.btnBuild, v.btnResearch, v.btnTrain, v.btnDragon, v.btnMarch }) Under(b, "Tab_groupCity");
+			foreach (Component b in new Component[] { v.btnTroopAvA, v.avabtnDragon }) Under(b, "Tab_groupAvA");
+			foreach (Component b in new Component[] { v.btnAlliancebaseBuild, v.btnAlliancebaseResearch }) Under(b, "Tab_groupAlliancebase");
+			Under(v.btnWorldBossMarch, "Tab_groupWorldBoss");
+			foreach (GameObject t in new[] { v.buildTab, v.researchTab, v.trainTab, v.dragonTab, v.marchTab }) Under(t.transform, "Bar_groupCity");
+			foreach (GameObject t in new[] { v.troopAvATab, v.avadragonTab }) Under(t.transform, "Bar_groupAvA");
+			foreach (GameObject t in new[] { v.alliancebaseBuildTab, v.alliancebaseResearchTab }) Under(t.transform, "Bar_groupAlliancebase");
+			Under(v.worldbossMarchTab.transform, "Bar_groupWorldBoss");
+			Sends(v.gameObject, "SwitchToBuild", v.btnBuild, "SwitchToResearch", v.btnResearch, "SwitchToTrain", v.btnTrain, "SwitchToDragon", v.btnDragon,
+				"SwitchToMarch", v.btnMarch, "SwitchToTroopAvA", v.btnTroopAvA, "SwitchToAvaDragon", v.avabtnDragon, "SwitchToAlliancebaseBuild", v.btnAlliancebaseBuild,
+				"SwitchToAlliancebaseResearch", v.btnAlliancebaseResearch, "SwitchToWorldBossMarch", v.btnWorldBossMarch, "Toggle", v.toggle);
+		});
 		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
 		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
 		// A campaign map tile takes clicks; the campaign dialog's attack button attacks its stage.

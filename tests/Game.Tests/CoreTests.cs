@@ -250,11 +250,20 @@ public class CoreTests : GameTest
 		RunUntil(() => CityProxy.GetInstance().City.GetJob("building", false) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
 		Assert.Equal(rubies - price, PlayerProxy.Instance.PlayerVO.rubies);
 		Assert.Equal(2, CityProxy.GetInstance().City.GetBuildingByType("Farm").level);
-		// The farm's dialog gone, the job bar's spy march 7.
+		// The farm's dialog gone, the job bar's spy march 7, on its march tab (the build tab shows no
+		// march); the shown tab pressed again collapses the bar, its arrow expands it.
 		RunUntil(() => Object.FindObjectOfType<JobSpeedupDialog>() == null);
-		JobVO march = Chrome.jobView.marchJobTabs.Keys.Single(j => j.march_id == 7);
+		JobView bar = Chrome.jobView;
+		JobVO march = bar.marchJobTabs.Keys.Single(j => j.march_id == 7);
 		Assert.True(march.RemainingTime() > 15 * 60);
-		Press(Chrome.jobView.marchJobTabs[march].transform.FindChild("SpeedupButton"));
+		Assert.False(bar.marchTab.activeInHierarchy);
+		Press(bar.btnMarch);
+		Assert.True(bar.marchJobTabs[march].activeInHierarchy && !bar.buildTab.activeInHierarchy);
+		Press(bar.btnMarch);
+		Assert.False(bar.IsExpanded || bar.marchTab.activeInHierarchy);
+		Press(bar.toggle);
+		Assert.True(bar.IsExpanded && bar.marchTab.activeInHierarchy);
+		Press(bar.marchJobTabs[march].transform.FindChild("SpeedupButton"));
 		RunUntil(() => System.Array.Exists(Object.FindObjectsOfType<BasicDialog>(), d => d.ID == JobSpeedupDialogMediator.NAME && d.TransitionComplete));
 		Press(System.Array.FindLast(Object.FindObjectsOfType<JobSpeedupDialog>(), d => d.gameObject.activeInHierarchy).btnInstant);
 		RunUntil(() => CityProxy.GetInstance().City.GetJob(march.id) == null && !IsOpen(JobSpeedupDialogMediator.NAME));

@@ -158,6 +158,13 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Any(l => l.marchVO != null && l.marchVO.x == 100 && l.marchVO.y == 99), 120), "no march line");
 		Assert.Equal("AttackMarch 100,99 Porter=4,Conscript=30", LastMarch());
 		Assert.Equal(70, CityProxy.GetInstance().City.units["Conscript"]);
+		// A tile's pop-up collapses the job bar; its arrow expands it, to the march's speed-up.
+		TapTile(103, 101);
+		PressClose("mapPopDialog");
+		JobView bar = Chrome.jobView;
+		Assert.False(bar.IsExpanded || bar.marchTab.activeInHierarchy);
+		Press(bar.toggle);
+		AssertPressable(bar.marchJobTabs.OrderBy(t => t.Key.id).Last().Value.transform.Find("SpeedupButton").gameObject);
 
 		// Sped to its end, the attack takes the wild and holds it: the map, still shown, offers to
 		// abandon or reinforce it; the fortress lists it; its report, opened from the mail, shows
