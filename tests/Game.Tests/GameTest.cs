@@ -198,6 +198,13 @@ public abstract class GameTest : IDisposable
 			&& (collider == null || collider.enabled), button.name + " can't be pressed");
 	}
 
+	// The player presses a button (shown and enabled).
+	static void PressButton(GameObject button)
+	{
+		AssertPressable(button);
+		button.SendMessage("OnClick");
+	}
+
 	// The player presses the close button of the open dialog with this id.
 	protected static void PressClose(string id)
 	{
@@ -233,9 +240,11 @@ public abstract class GameTest : IDisposable
 	{
 		JobVO job = null;
 		RunUntil(() => (job = Chrome.jobView.marchJobTabs.Keys.Where(j => CityProxy.GetInstance().City.GetJob(j.id) != null).OrderBy(j => j.id).LastOrDefault()) != null);
-		Chrome.jobView.marchJobTabs[job].transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		// The job bar shows the march tab (expanded) when its button is pressed.
+		if (!Chrome.jobView.marchTab.activeInHierarchy) PressButton(Chrome.jobView.btnMarch.gameObject);
+		PressButton(Chrome.jobView.marchJobTabs[job].transform.FindChild("SpeedupButton").gameObject);
 		RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<BasicDialog>(), d => d.ID == JobSpeedupDialogMediator.NAME && d.TransitionComplete));
-		Array.FindLast(UnityEngine.Object.FindObjectsOfType<JobSpeedupDialog>(), d => d.gameObject.activeInHierarchy).btnInstant.SendMessage("OnClick");
+		PressButton(Array.FindLast(UnityEngine.Object.FindObjectsOfType<JobSpeedupDialog>(), d => d.gameObject.activeInHierarchy).btnInstant.gameObject);
 		RunUntil(() => CityProxy.GetInstance().City.GetJob(job.id) == null && !Array.Exists(UnityEngine.Object.FindObjectsOfType<BasicDialog>(), d => d.ID == JobSpeedupDialogMediator.NAME && d.gameObject.activeInHierarchy));
 	}
 
