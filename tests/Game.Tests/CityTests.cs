@@ -488,7 +488,8 @@ public class CityTests : GameTest
 	// Job #12: the stand-in's manifest turns the troop upgrade on (the Minotaur's switch): the
 	// closed building is tapped and its popup answered, the open one opens the troop dialog; a
 	// Conscript's free upgrade takes it up a level, the next one (no manual held) offers the manual
-	// to buy, and the manual bought takes it up with a luck charm; its evolution draws new attributes and keeps them (module 16 on the socket).
+	// to buy, and the manual bought takes it up with a luck charm; its evolution draws new
+	// attributes and keeps them (module 16 on the socket).
 	[Fact]
 	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
 	{
