@@ -912,11 +912,8 @@ namespace StandInServer
 				if (City.Resources["gold"] < cost.gold * times) return Refused("not enough gold");
 				if (charm != null) PlayerItems.TryGetValue(charm.name, out charms);
 				int bought = charm == null ? 0 : Math.Max(0, times - charms);
-				if (bought > 0 && City.Rubies < bought * charm.price) return Refused("not enough rubies");
-				if (bought > 0) {
-					City.Rubies -= bought * charm.price;
-					Add(PlayerItems, charm.name, bought);
-				}
+				string refusal;
+				if (bought > 0 && !Buy(charm.name, bought, out refusal)) return Refused(refusal);
 				City.UnitLuck.TryGetValue(type, out luck);
 				while (tries.Count < times && !success) {
 					Add(PlayerItems, UPGRADE_MANUAL, -cost.quantity);

@@ -1,7 +1,8 @@
 // Stand-in for the game server (not the real server): the answers of the commerce part's jobs.
 // The player's items are kept here (the rubies are the capital's, City.Rubies); an item is sold
 // where the items manifest sells it (the shop's SHOP_ITEMS, the dragons' keep's, the troop upgrade's
-// ...), at its price there. The store's part of a payment answers unpaid: the ruby packages are listed, but a receipt is never verified ("false"). Each event runs with small data:
+// ...), at its price there. The store's part of a payment answers unpaid: the ruby packages are
+// listed, but a receipt is never verified ("false"). Each event runs with small data:
 // the first ruby mine bought for ever, a seven-day login calendar, the daily treasure's first claim
 // open, a countdown chest, a prize draw and a link game, a dummy-item event with one trade-in,
 // leaderboards (each type's figures of two players, or of the player's alliance's members) and a tournament, an offer, a server merge
