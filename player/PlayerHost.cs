@@ -246,14 +246,16 @@ public static class PlayerHost
 		// A dragon's model plays its breath and its roar.
 		Host.Holds<DragonModel>(m => Clips(m.GetComponent<Animation>(), 1f, null, "breathe_fire", "roar"));
 		// The keep chrome's close button leaves the keep for the city (the dragon frame's, the
-		// training caves', only closes its dialog).
-		Host.Holds<MainContainer>(m => Sends(m.dragonKeepChrome.gameObject, "OnClickClose", m.dragonKeepChrome.CloseButton));
+		// training caves', only closes its dialog); its go-back (a page's) closes the page.
+		Host.Holds<MainContainer>(m => Sends(m.dragonKeepChrome.gameObject, "OnClickClose", m.dragonKeepChrome.CloseButton, "BackCustomizeList", m.dragonKeepChrome.button_back));
 		// The keep's page is the keep chrome's, which the keep's scene shows: the dragon frame (the
 		// training caves') holds none.
 		Host.NotSaved(typeof(DragonDialog), "dragonKeep");
 		Host.Holds<MainContainer>(m => m.dragonKeepChrome.dragonKeep = Part(m.dragonKeepChrome, "dragonKeep").gameObject.AddComponent<DragonKeepDialog>());
 		// The keep's rename, enter-the-keep and training buttons.
 		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
+		// A food row of the keep scene's feed page holds no drag copy until a drag makes one.
+		Host.NotSaved(typeof(DragonFeedItem), "proxyItem");
 		// A food row's buttons feed, buy, fold it open and go for more.
 		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
 		// The keep's stats tab: the upgrade and the arrows through the levels.

@@ -218,25 +218,23 @@ public class MainContainer : MonoBehaviour
     #region main scene
 
     /// <summary>
-    /// Back from another scene (dragon keep, dragon arena): the chrome and the UI camera show
-    /// again.
+    /// Back from another scene (dragon keep, dragon arena): the chrome shows again.
     /// </summary>
     public void LoadMainScene()
     {
         mainchrome.gameObject.SetActive(true);
-        cam.gameObject.SetActive(true);
         MouseEnabled = true;
     }
 
     /// <summary>
-    /// Leaving the main scene: the chrome and the UI camera are hidden, and the city's dragons,
-    /// which go with the scene, give up their mediators (the dragon keep's scene registers its own
-    /// under the dragon's type; the city registers them again when it is rebuilt).
+    /// Leaving the main scene: the chrome is hidden, and the city's dragons, which go with the
+    /// scene, give up their mediators (the dragon keep's scene registers its own under the dragon's
+    /// type; the city registers them again when it is rebuilt). The UI camera stays: the keep's
+    /// scene camera leaves the UI layer to it, and it takes the keep chrome's presses.
     /// </summary>
     public void UnloadMainScene()
     {
         mainchrome.gameObject.SetActive(false);
-        cam.gameObject.SetActive(false);
         foreach (GreatDragon dragon in CityProxy.GetInstance().City.Dragons)
         {
             ApplicationFacade.Instance.RemoveMediator(dragon.type);
@@ -258,9 +256,13 @@ public class MainContainer : MonoBehaviour
         mediator.Show(vo);
     }
 
+    /// <summary>
+    /// The chrome is kept for the next entry, which starts with no tab chosen as a new one would.
+    /// </summary>
     public void UnLoadDragonKeepChrome()
     {
         ApplicationFacade.Instance.RemoveMediator(DragonKeepDialogMediator.NAME);
+        dragonKeepChrome.dragonKeep.Bottom.CloseTabPanel();
         dragonKeepChrome.gameObject.SetActive(false);
     }
 

@@ -32,8 +32,9 @@ namespace StandInServer
 		// Dragon ids 1..10, as the client's DragonConstants.DRAGON_IDS.
 		public static readonly string[] DragonTypes = { null, "GreatDragon", "WaterDragon", "NightshadeDragon", "EarthDragon", "FireDragon", "ToxicDragon", "FrostDragon", "DarkDragon", "SilverDragon", "VoidDragon" };
 
-		public const int DRAGON_MAX_LEVEL = 10;
-		// Every third level is reached with an upgrade and this item, not by feeding.
+		public const int DRAGON_MAX_LEVEL = 12;
+		// Every third level (the top one too) is reached with an upgrade and this item, not by
+		// feeding; the keep's feed counts the food up to the next such level.
 		public const int GATE_EVERY = 3;
 		public const string DRAGON_UPGRADE_ITEM = "DragonHeart";
 		// The water dragon's egg, which hatches it.
@@ -59,7 +60,7 @@ namespace StandInServer
 		// is an egg.
 		public readonly Dictionary<int, int> DragonExp = new Dictionary<int, int> { { 1, 600 }, { 2, 0 } };
 		public readonly Dictionary<int, int> DragonLevel = new Dictionary<int, int> { { 1, 8 }, { 2, 1 } };
-		public readonly Dictionary<int, int> DragonFeed = new Dictionary<int, int> { { 1, 20 }, { 2, 1 } };
+		public readonly Dictionary<int, int> DragonFeed = new Dictionary<int, int> { { 1, 20 }, { 2, 2 } };
 		public readonly Dictionary<int, int> DragonFeedBoughtTime = new Dictionary<int, int> { { 1, 0 }, { 2, 0 } };
 		public readonly Dictionary<int, int[]> DragonSkills = new Dictionary<int, int[]> { { 1, new[] { 1, 0, 0, 0 } } };
 		public readonly Dictionary<int, int[]> DragonSkillExp = new Dictionary<int, int[]> { { 1, new int[4] } };

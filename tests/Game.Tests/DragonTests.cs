@@ -155,30 +155,51 @@ public class DragonTests : GameTest
 		Until(() => acts["breathe_fire"].time > 0, "no breath");
 		Assert.False(IsOpen("singleItemUsage"));
 
-		// Its tabs: the profile's page and the feed's; the chrome's close leads back to the city,
-		// where the dragon stands again.
+		// Its tabs: the profile's page, left by its go-back, and the feed's, where the meat's row
+		// is let go off the dragon, then the fish's and the meat's are dragged onto it: the rows
+		// of the foods held stay. The chrome's close leads back to the city, where the dragon
+		// stands again.
 		DragonKeepBottom tabs = keepChrome.dragonKeep.Bottom;
 		Press(tabs.buttonList.tabButtons[0]);
 		Until(() => tabs.dragonProfile.lblTitle.text.EndsWith("9 " + Dragon("GreatDragon").name) && keepChrome.button_back.gameObject.activeInHierarchy, "no profile");
+		Press(keepChrome.button_back);
+		Until(() => tabs.tabPanel.CurrentPageIndex == -1 && keepChrome.CloseButton.activeInHierarchy, "the profile stays");
 		Press(tabs.buttonList.tabButtons[1]);
 		Until(() => tabs.tabPanel.CurrentPageIndex == 1 && tabs.dragonFeed.feedList.GetComponentsInChildren<DragonFeedItem>().Any() && !keepChrome.button_back.gameObject.activeInHierarchy, "no feed");
+		Func<string> rows = () => string.Join(",", tabs.dragonFeed.feedList.GetComponentsInChildren<DragonFeedItem>().Select(r => r.food.template.name + r.foodNum.text));
+		string[] foods = { "Meat", "Fish", "Meat" }, left = { "FishX1,MeatX11", "MeatX11", "" };
+		RaycastHit hit;
+		for (int i = 0; i < 3; i++)
+		{
+			DragonFeedItem row = tabs.dragonFeed.feedList.GetComponentsInChildren<DragonFeedItem>().First(r => r.food.template.name == foods[i]);
+			row.SendMessage("OnPress", true);
+			row.SendMessage("OnDrag", new Vector2(0f, 10f));
+			// The UI camera's ray at the release: the row itself, then the dragon.
+			Host.Tap(i == 0 ? row.gameObject : tabs.dragDropContainer.gameObject);
+			Host.Run(1);
+			UICamera.Raycast(Vector3.zero, out hit);
+			row.SendMessage("OnPress", false);
+			// A feed ends when the dragon has eaten (at the latest in 18 s).
+			RunUntil(() => rows() == left[i] && tabs.dragonFeed.isEnabled);
+		}
+		Assert.True(server.DragonFeed[1] + server.DragonFeed[2] == 0 && tabs.dragonFeed.lblNoFood.gameObject.activeSelf);
 		Press(keepChrome.CloseButton.transform);
 		Until(PlayerHost.CityViewUp, "no city again");
 		Assert.False(keepChrome.gameObject.activeInHierarchy);
 		Assert.Equal("city", KeptDragon().scene);
 		Assert.True(KeptDragon().DragonGo.activeInHierarchy);
 
-		// The caves' tab and the arena's leave the keep for the city, with the caves or the arena.
-		enterKeep();
-		Press(keepChrome.dragonKeep.Bottom.buttonList.tabButtons[2]);
-		Open<DragonQuestDialog>("dragon_quest_dialog");
-		Until(() => PlayerHost.CityViewUp() && !keepChrome.gameObject.activeInHierarchy, "the caves' tab stays in the keep");
-		PressClose("dragon_quest_dialog");
-		Until(() => !IsOpen("dragon_quest_dialog"), "the caves stay open");
-		enterKeep();
-		Press(keepChrome.dragonKeep.Bottom.buttonList.tabButtons[3]);
-		Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
-		Until(() => PlayerHost.CityViewUp() && !keepChrome.gameObject.activeInHierarchy, "the arena's tab stays in the keep");
+		// The caves' tab (twice: each entry starts with no tab chosen) and the arena's leave the
+		// keep for the city, with the caves or the arena.
+		foreach (int tab in new[] { 2, 2, 3 })
+		{
+			enterKeep();
+			Press(keepChrome.dragonKeep.Bottom.buttonList.tabButtons[tab]);
+			if (tab == 2) Open<DragonQuestDialog>("dragon_quest_dialog"); else Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
+			Until(() => PlayerHost.CityViewUp() && !keepChrome.gameObject.activeInHierarchy, "the tab stays in the keep");
+			if (tab == 2) PressClose("dragon_quest_dialog");
+			Until(() => !IsOpen("dragon_quest_dialog"), "the caves stay open");
+		}
 	}
 
 	// The great dragon's model, where its mediator (the city's or the keep scene's) placed it.
