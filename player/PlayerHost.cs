@@ -155,10 +155,12 @@ public static class PlayerHost
 		Host.Holds<TweenPosition>(t => t.enabled = false);
 		// The building details page scrolls: its root is a scroll view too.
 		Host.Holds<BuildingDetails>(d => d.gameObject.AddComponent<ScrollView>());
-		// The troop and research lists' row templates are their own rows.
+		// The troop and research lists' row templates are their own rows, prefabs (they don't wake).
 		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
 		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
+		Host.SavesPrefab(typeof(TroopList), "itemTemplate", "foldableitemTemplate");
+		Host.SavesPrefab(typeof(ResearchList), "itemTemplate");
 		// The more-information page's list has its scroll bar.
 		Host.Holds<MoreInfoPanel>(p => p.infoListScrollBar.AddComponent<UIScrollBar>());
 		// The research dialog's researches tab is a research swap panel (its list and research page);
@@ -778,7 +780,8 @@ public static class PlayerHost
 		// The job bar's tab buttons and tabs stand in their scene's groups (the AvA, alliance base and
 		// world boss ones hidden until their scene shows them); a tab waits hidden until it is chosen
 		// (the build tab is, on waking). A tab button switches to its tab (the shown one's collapses
-		// or expands the bar), the arrow collapses or expands it.
+		// or expands the bar), the arrow collapses or expands it; the research tabs' speed-up (start
+		// with none running) goes to the bar.
 		Host.StartInactive(typeof(JobView), "Tab_groupAvA", "Tab_groupAlliancebase", "Tab_groupWorldBoss", "Bar_groupAvA", "Bar_groupAlliancebase", "Bar_groupWorldBoss",
 			"researchTab", "trainTab", "dragonTab", "marchTab", "troopAvATab", "avadragonTab", "alliancebaseBuildTab", "alliancebaseResearchTab", "worldbossMarchTab");
 		Host.Holds<JobView>(v => {
@@ -793,6 +796,8 @@ public static class PlayerHost
 			Sends(v.gameObject, "SwitchToBuild", v.btnBuild, "SwitchToResearch", v.btnResearch, "SwitchToTrain", v.btnTrain, "SwitchToDragon", v.btnDragon,
 				"SwitchToMarch", v.btnMarch, "SwitchToTroopAvA", v.btnTroopAvA, "SwitchToAvaDragon", v.avabtnDragon, "SwitchToAlliancebaseBuild", v.btnAlliancebaseBuild,
 				"SwitchToAlliancebaseResearch", v.btnAlliancebaseResearch, "SwitchToWorldBossMarch", v.btnWorldBossMarch, "Toggle", v.toggle);
+			Sends(v.gameObject, "OnResearchJobSpeedupButtonClicked", v.researchTab.transform.Find("SpeedupButton"),
+				"OnAlliancebaseResearchJobSpeedupButtonClicked", v.alliancebaseResearchTab.transform.Find("SpeedupButton"));
 		});
 		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
 		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));

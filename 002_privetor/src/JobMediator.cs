@@ -249,7 +249,7 @@ public class JobMediator : Mediator
             if (buildingVO != null)
             {
                 buildingVO.jumpTab = true;
-                dialogProxy.OpenDialog(ResearchDialogMediator.NAME, buildingVO);
+                dialogProxy.OpenDialog("researchDialog", buildingVO);
             }
         }
         else

@@ -171,7 +171,11 @@ public class ResearchDialogMediator : DialogMediator<ResearchDialog>
                         SoundManager.Instance.PlaySound("FEMALE/research_complete");
                         if (DialogContentComponent != null && DialogContentComponent.researchSwapPanel != null)
                         {
-                            DialogContentComponent.researchSwapPanel.GetComponent<ResearchSwapPanel>().researchList.GetComponent<ResearchList>().UpdateLevel(completeJob);
+                            // The list reads the level from the player now held (a player a reply
+                            // brings replaces the one the list was made with).
+                            ResearchList list = DialogContentComponent.researchSwapPanel.GetComponent<ResearchSwapPanel>().researchList.GetComponent<ResearchList>();
+                            list.playerVO = PlayerProxy.Instance.PlayerVO;
+                            list.UpdateLevel(completeJob);
                         }
                     }
                     break;

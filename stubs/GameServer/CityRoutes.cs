@@ -932,12 +932,13 @@ namespace StandInServer
 				} else City.UnitLuck[type] = luck;
 			}
 			Dictionary<string, object> used = new Dictionary<string, object> {
-				{ "player", PlayerJson() }, { "batch_upgrade_infos", tries }, { "might", might }, { "success", success },
+				{ "batch_upgrade_infos", tries }, { "might", might }, { "success", success },
 			};
 			lock (City.Lock) {
 				used["cities"] = new[] { City.Json() };
 				used["upgrade_info"] = UpgradeInfo();
 			}
+			used["player"] = PlayerJson();
 			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", used["player"] }, { "item_response", used } } } });
 		}
 

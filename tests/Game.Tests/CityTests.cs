@@ -186,26 +186,53 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The science center's researches tab, then the page of a research pressed in its list.
-	static ResearchDetail ResearchPage(string type)
+	// The job bar's research tab's button (speed-up, or start with no research), the tab shown.
+	static Transform ResearchJobButton()
 	{
-		Tap("ScienceCenter");
+		if (!Chrome.jobView.researchTab.activeInHierarchy) Press(Chrome.jobView.btnResearch);
+		return Chrome.jobView.researchTab.transform.Find("SpeedupButton");
+	}
+
+	// The science center's researches tab (or the job bar's research start's).
+	static ResearchSwapPanel Researches(bool start = false)
+	{
+		if (start) Press(ResearchJobButton()); else Tap("ScienceCenter");
 		ResearchDialog dialog = Opened<ResearchDialog>("researchDialog");
-		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
-		ResearchSwapPanel panel = dialog.researchSwapPanel.GetComponent<ResearchSwapPanel>();
+		if (!start) Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		return dialog.researchSwapPanel.GetComponent<ResearchSwapPanel>();
+	}
+
+	// The researches tab, then the page of a research pressed in its list.
+	static ResearchDetail ResearchPage(string type, bool start = false)
+	{
+		ResearchSwapPanel panel = Researches(start);
 		Press(panel.researchList.GetComponent<ResearchList>().itemsDic[type].bgButton);
 		return panel.researchDetail.GetComponent<ResearchDetail>();
 	}
 
-	// Job #10: the science center's researches tab lists the researches; agriculture is researched
-	// over time (its job), then woodcraft at once for rubies.
+	// Job #10: the science center's researches tab (opened by the job bar's research start) lists
+	// the researches; agriculture is researched over time (its job: the job bar's research speed-up
+	// and the research's row open its speed-up, once; a held minute's speed-up ends it, its level the
+	// client's as the server's), then woodcraft at once for rubies.
 	[Fact]
 	public void TheScienceCenterResearchesAndResearchesAtOnce()
 	{
-		Press(ResearchPage("Agriculture").researchButton);
+		Press(ResearchPage("Agriculture", true).researchButton);
 		Served("POST " + CityPath("/researches.json") + " 200");
 		Assert.True(Host.RunUntil(() => City.GetJob("research", false) != null, 300));
 		Assert.Equal("Agriculture", City.GetJob("research", false).research_type);
+		Press(ResearchJobButton());
+		Opened<JobSpeedupDialog>(JobSpeedupDialogMediator.NAME);
+		PressClose(JobSpeedupDialogMediator.NAME);
+		ResearchListItem row = Researches().researchList.GetComponent<ResearchList>().itemsDic["Agriculture"];
+		Press(row.speedButton);
+		JobSpeedupDialog speedUp = Opened<JobSpeedupDialog>(JobSpeedupDialogMediator.NAME);
+		Host.Run(30);
+		Assert.Single(Dialogs.OpenedDialogIdentifiers, JobSpeedupDialogMediator.NAME);
+		Press(speedUp.tableView.VisibleItems.Cast<ShopListItem>().First(r => (r.Data as ShopItemVO).name == GameServer.SPEEDUP_ITEM).useButton);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetResearchLevel("Agriculture") == 1, 300));
+		Assert.Equal(new object[] { 1, "common.level 1" }, new object[] { server.City.Research["Agriculture"], row.levelLabel.text });
+		PressClose("researchDialog");
 		Press(ResearchPage("Woodcraft").instantResearchButton);
 		Served("POST " + CityPath("/researches/update_by_ruby.json") + " 200");
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetResearchLevel("Woodcraft") == 1, 300));
