@@ -264,6 +264,13 @@ public class WorldTests : GameTest
 		Assert.Equal(100, PlayerProxy.Instance.PlayerVO.rubies);
 		Press(info.imageBtnEnter);
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WorldBossMainDialog>().Length > 0 && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss");
+		// The header's city button leaves the boss scene; the player enters it again.
+		Press(Shown<WorldBossHeader>().btnCity.transform);
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 300), "not back in the city");
+		Chrome.SendMessage("ClickWorldBoss");
+		Assert.True(Host.RunUntil(() => IsOpen("WorldBossInfoDialog"), 120), "no world boss info");
+		Press(Shown<WorldBossInfoPanel>().imageBtnEnter);
+		Assert.True(Host.RunUntil(() => SceneSwitch.IsInWorldBoss() && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss again");
 
 		Press(Shown<WorldBossMainDialog>().btnAttack.transform);
 		Assert.True(Host.RunUntil(() => IsOpen("worldbossMarchDialog"), 120), "no march dialog");
