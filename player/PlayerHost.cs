@@ -57,6 +57,8 @@ public static class PlayerHost
 			Sends(p.gameObject, "SendMail", Part(p, "BtnSend"), "OnGoBackButtonPressed", back);
 		});
 		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnGuest", p.BtnGuest));
+		// The account page's login, sign-up and guest buttons stand in its group (hidden when signed in).
+		Host.Holds<PrivetorAccountPanel>(p => { foreach (UIButton b in new[] { p.BtnLogin, p.BtnCreate, p.BtnGuest }) b.transform.parent = p.group.transform; });
 		// The gift code button waits hidden until the feature flags open it; it opens the gift code page,
 		// the account button the account page, whose buttons open its login and sign-up pages and,
 		// signed in, its change-password (in its group) and change-account pages; the change-account
@@ -393,6 +395,8 @@ public static class PlayerHost
 		// A row of the alliance's reports opens its report.
 		Host.Holds<AllianceReportItem>(i => Sends(i.gameObject, "ClickItem", i));
 		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
+		// The chat's rotator tells the chat it is pressed (the chat sets its target).
+		Host.Holds<ChatMainPage>(p => Sends(p.gameObject, "ClickChatRotator", p.ChatRotator));
 		// The chat's private page and its compose page are made from prefabs.
 		Host.SavesPrefab(typeof(ChatPanelMessagesFeeds), "PrivateDiscussionsPageTemplate");
 		Host.SavesPrefab(typeof(ChatPanel), "ComposePrivateMessagePageTemplate");

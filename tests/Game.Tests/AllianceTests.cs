@@ -656,7 +656,7 @@ public class AllianceTests : GameTest
 			send.GetComponentsInChildren<TroopUnitListItem>().First(r => r != send.itemTemplate && r.type == (string)typesAndCounts[i]).inputTroopNum.text = typesAndCounts[i + 1].ToString();
 	}
 
-	// Job 35: the chrome's chat rotator lists the realm's news; the alliances' banner takes the
+	// Job 35: the chat's rotator lists the realm's news; the alliances' banner takes the
 	// player, outside any alliance, to the no-alliance panel. The sign-up banner opens the pop-up
 	// login (job 2): from its account page, a wrong password's login is refused by the server; the
 	// login page's forgot-password has the server mail the account's password; back to the account
@@ -665,7 +665,9 @@ public class AllianceTests : GameTest
 	[Fact]
 	public void TheChatRotatorShowsTheNewsAndTakesThePlayerOn()
 	{
-		Chrome.SendMessage("ClickChatRotator");
+		// The chat's rotator opens the news.
+		Action rotator = () => { Host.Tap(MainContainer.BackgroundButton); Press(Open<ChatPanel>("chat").MainSwapPanel.GetComponentInChildren<ChatMainPage>().ChatRotator.transform); };
+		rotator();
 		ChatRotatorDialog news = Open<ChatRotatorDialog>("chatrotators");
 		Func<ChatRotatorListItem[]> banners = () => news.chatRotatorList.GetComponentsInChildren<ChatRotatorListItem>();
 		Until(() => banners().Length == 3, "no news");
@@ -673,7 +675,8 @@ public class AllianceTests : GameTest
 		Assert.True(Requested("GET api/v8.3/chat_rotators/1/" + (int)Application.platform + "/1_8.3.0.json 200"));
 		Press(banners()[1]);
 		Wait("noAlliancePanel");
-		Chrome.SendMessage("ClickChatRotator");
+		PressClose("noAlliancePanel");
+		rotator();
 		news = Open<ChatRotatorDialog>("chatrotators");
 		Until(() => banners().Length == 3, "no news");
 		Press(banners()[2]);

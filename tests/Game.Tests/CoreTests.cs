@@ -145,6 +145,7 @@ public class CoreTests : GameTest
 		RunUntil(() => Object.FindObjectOfType<SettingsDialog>() == null);
 		PrivetorAccountPanel account = OpenAccountPage();
 		Assert.Equal(email, account.lblAccount.text);
+		Assert.DoesNotContain(new Component[] { account.BtnLogin, account.BtnCreate, account.BtnGuest }, b => b.gameObject.activeInHierarchy);
 		// A wrong old password on the change-password page (sent without retries): the server's
 		// refusal shows.
 		GameObject changePassword = account.changePwdGroup.transform.FindChild("ChangePwdButton").gameObject;
