@@ -57,6 +57,8 @@ public static class PlayerHost
 			Sends(p.gameObject, "SendMail", Part(p, "BtnSend"), "OnGoBackButtonPressed", back);
 		});
 		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnGuest", p.BtnGuest));
+		// The account page's login, sign-up and guest buttons stand in its group (hidden when signed in).
+		Host.Holds<PrivetorAccountPanel>(p => { foreach (UIButton b in new[] { p.BtnLogin, p.BtnCreate, p.BtnGuest }) b.transform.parent = p.group.transform; });
 		// The gift code button waits hidden until the feature flags open it; it opens the gift code page,
 		// the account button the account page, whose buttons open its login and sign-up pages and,
 		// signed in, its change-password (in its group) and change-account pages; the change-account
@@ -397,6 +399,8 @@ public static class PlayerHost
 		// A row of the alliance's reports opens its report.
 		Host.Holds<AllianceReportItem>(i => Sends(i.gameObject, "ClickItem", i));
 		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
+		// The chat's rotator tells the chat it is pressed (the chat sets its target).
+		Host.Holds<ChatMainPage>(p => Sends(p.gameObject, "ClickChatRotator", p.ChatRotator));
 		// The chat's private page and its compose page are made from prefabs.
 		Host.SavesPrefab(typeof(ChatPanelMessagesFeeds), "PrivateDiscussionsPageTemplate");
 		Host.SavesPrefab(typeof(ChatPanel), "ComposePrivateMessagePageTemplate");
@@ -523,14 +527,15 @@ public static class PlayerHost
 	static void World()
 	{
 		// The world boss info's ten rank rows and its enter and buff buttons; the world boss scene
-		// (its home) and its main panel (with its header), that panel's attack and speed-up buttons
-		// and its board's five rank rows.
+		// (its home) and its main panel (with its header), that panel's attack and speed-up buttons,
+		// its header's city button (back to the city) and its board's five rank rows.
 		Host.Saves(typeof(WorldBossInfoPanel), "rankItems", 10);
 		Host.Holds<WorldBossInfoPanel>(p => Sends(p.gameObject, "OnEnter", p.imageBtnEnter, "IncreaseBuffer", p.btnBuyBuff));
 		Host.RegisterPrefab("Scenes/WorldBoss/WorldBoss", typeof(WorldBossHome));
 		Host.Saves(typeof(WorldBossMainBoardsPanel), "rankItemList", 5);
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/WorldBoss/WorldBossMainPanel", typeof(WorldBossMainDialog), typeof(WorldBossHeader));
 		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
+		Host.Holds<WorldBossHeader>(h => Sends(h.gameObject, "SwitchToCityFromWorldBoss", h.btnCity));
 		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
 			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
