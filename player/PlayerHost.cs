@@ -390,8 +390,13 @@ public static class PlayerHost
 		// The alliance wall's and the chat's send buttons, on while their text field holds text.
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
 		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
-		// A row of the alliance's reports opens its report.
+		// A row of the alliance's reports opens its report; the reports' boxes (all, incoming,
+		// outgoing) are a radio group, "all" checked at the start, each telling the tab it is pressed.
 		Host.Holds<AllianceReportItem>(i => Sends(i.gameObject, "ClickItem", i));
+		Host.Holds<AllianceReportsTabPanel>(t => {
+			foreach (UICheckbox c in new[] { t.cbxAll, t.cbxIncoming, t.cbxOutGoing }) { c.radioButtonRoot = t.transform; c.startsChecked = c == t.cbxAll; }
+			Sends(t.gameObject, "OnRadioSelected", t.cbxAll, "OnRadioSelected", t.cbxIncoming, "OnRadioSelected", t.cbxOutGoing);
+		});
 		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
 		// The chat's private page and its compose page are made from prefabs.
 		Host.SavesPrefab(typeof(ChatPanelMessagesFeeds), "PrivateDiscussionsPageTemplate");
@@ -640,6 +645,8 @@ public static class PlayerHost
 		// treasure and a countdown chest.
 		Host.Holds<DailyLoginPanel>(p => Sends(p.gameObject, "OnClaim", p.btnClaim));
 		Host.Holds<SevenLoginRewardItem>(d => Sends(d.gameObject, "GetCurrentDailyReward", d.receiveButton));
+		// A seven-day sign-in day's received label waits hidden (a day after today leaves it so).
+		Host.StartInactive(typeof(SevenLoginRewardItem), "receivedLabel");
 		Host.Holds<DailyActiveRewardListItem>(r => Sends(r.gameObject, "OnClaim", r.btnClaim));
 		Host.Holds<DailyTreasurePanel>(p => Sends(p.gameObject, "OnClaim", p.claimBtn));
 		Host.Holds<CountdownGiftChest>(c => Sends(c.gameObject, "OpenChest", c.btnOpen));

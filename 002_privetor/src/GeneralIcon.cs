@@ -120,6 +120,8 @@ public class GeneralIcon : MonoBehaviour {
                 }
             }
         }
+        else if (assistantCircle != null)
+            assistantCircle.SetActive(false);
 	}
 	
 	void OnGeneralClicked()

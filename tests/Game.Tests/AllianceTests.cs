@@ -317,7 +317,7 @@ public class AllianceTests : GameTest
 
 	// Job 28: a member writes two messages on the alliance wall from the reports tab, each shown
 	// with its time; with nothing written the send button stays off. The tab's reports list the
-	// alliance's battle with its time and result, and a row opens its report.
+	// alliance's battle with its time and result, by category, and a row opens its report.
 	[Fact]
 	public void AMemberWritesOnTheAllianceWall()
 	{
@@ -351,6 +351,16 @@ public class AllianceTests : GameTest
 		Until(() => requests.Count(r => r == "GET api/alliances/2/reports 200") == 2 && reports.DataCount == 1, "not listed again");
 		row = (AllianceReportItem)reports.CellForRowAtIndexPath(0);
 		Assert.Equal(raided, row.lblDate.text);
+		// Its boxes list the battles where the alliance was attacked (the raid), its attacks (none), all.
+		AllianceReportsTabPanel tab = dialog.reportswapPanel.allianceReportsTab;
+		int asked = 2;
+		foreach (UICheckbox box in new[] { tab.cbxIncoming, tab.cbxOutGoing, tab.cbxAll })
+		{
+			Press(box);
+			asked++;
+			Until(() => requests.Count(r => r == "GET api/alliances/2/reports 200") == asked && reports.DataCount == (box == tab.cbxOutGoing ? 0 : 1), box.name + " lists otherwise");
+		}
+		row = (AllianceReportItem)reports.CellForRowAtIndexPath(0);
 		Press(row);
 		Until(() => IsOpen("battlereportDialog"), "no battle report");
 		ReportArmy raider = null;

@@ -218,6 +218,7 @@ public class CommerceTests : GameTest
 		Until(() => (days = Open<SevenLoginRewardDialog>().grid.GetComponentsInChildren<SevenLoginRewardItem>()).Length == 7, "the week is not listed");
 		SevenLoginRewardItem today = days[(int)GameServer.SEVEN_DAY_TODAY];
 		Assert.False(days[(int)GameServer.SEVEN_DAY_TODAY + 1].receiveButton.isEnabled);
+		Assert.False(days[(int)GameServer.SEVEN_DAY_TODAY + 1].receivedLabel.gameObject.activeSelf);
 		Press(today.receiveButton);
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + (int)GameServer.SEVEN_DAY_TODAY + 1 && today.receivedLabel.gameObject.activeSelf, "today's reward was not claimed");
 		Assert.Empty(Host.Exceptions);

@@ -122,6 +122,7 @@ public class PlayerTests : PlayerPartTest
 	{
 		Host.Exceptions.Clear();
 		GeneralDialog dialog = OpenOfficerQuarter();
+		PaidDraw(dialog);
 		Listen("requestPaymentList");
 		int generals = GeneralProxy.Instance.generals.Count;
 		Press(dialog.recruitGeneralPage.free_item.buyButton);
@@ -129,14 +130,14 @@ public class PlayerTests : PlayerPartTest
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/gacha 200"));
 		Assert.Equal(0, GeneralProxy.Instance.free_times);
 		// The quality 1 general, shown once the draw's effect ends, takes no assistants: its icon
-		// shows no assistant circles.
+		// (the paid draw's quality 3 general's before) shows no assistant circles.
 		RunUntil(() => dialog.recruitGeneralResultPage.resultOne.gameObject.activeInHierarchy);
 		Assert.DoesNotContain(dialog.recruitGeneralResultPage.resultOne.generalIcon.AssistantCircleList, c => c.gameObject.activeInHierarchy);
 
 		BackFromDraw(dialog);
 		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_10).buyButton);
 		RunUntil(() => listener.HasHeard("requestPaymentList"));
-		Assert.Equal(1, requests.Count(r => r.Contains("/generals/gacha ")));
+		Assert.Equal(2, requests.Count(r => r.Contains("/generals/gacha ")));
 		Assert.Empty(Host.Exceptions);
 	}
 
