@@ -406,9 +406,9 @@ public static class PlayerHost
 		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
 		// The chat's rotator tells the chat it is pressed (the chat sets its target).
 		Host.Holds<ChatMainPage>(p => Sends(p.gameObject, "ClickChatRotator", p.ChatRotator));
-		// The chat's private page and its compose page are made from prefabs.
+		// The chat's main, private and compose pages are made from prefabs.
 		Host.SavesPrefab(typeof(ChatPanelMessagesFeeds), "PrivateDiscussionsPageTemplate");
-		Host.SavesPrefab(typeof(ChatPanel), "ComposePrivateMessagePageTemplate");
+		Host.SavesPrefab(typeof(ChatPanel), "MainPageTemplate", "ComposePrivateMessagePageTemplate");
 		// The chat player card's buttons tell the card which was pressed.
 		Host.Holds<ChatPlayerDetails>(c => Sends(c.gameObject, "OnButtonClicked", c.ViewAllianceButton, "OnButtonClicked", c.PrivateChatButton,
 			"OnButtonClicked", c.SendMessageButton, "OnButtonClicked", c.ReportAbuseButton, "OnButtonClicked", c.MuteButton));
@@ -441,9 +441,10 @@ public static class PlayerHost
 		Host.Saves(typeof(UIPopupList), "textLabel", typeof(UILabel));
 		Host.StartInactive(typeof(AllianceDonatePanel), "itemTemplate");
 		// The alliance research dialog's research tab is its research pages (list and detail): the
-		// list's row template is a research row, the detail scrolls and researches by its button.
+		// list's row template is a research row (a prefab), the detail scrolls and researches by its button.
 		Host.Holds<AllianceResearchPanel>(p => { p.ConquestListPrefab = p.researchSwapPanel; p.researchSwapPanel.AddComponent<AllianceResearchSwappanel>(); });
 		Host.Saves(typeof(AllianceResearchListPanel), "itemTemplate", typeof(AllianceResearchListItem));
+		Host.SavesPrefab(typeof(AllianceResearchListPanel), "itemTemplate");
 		Host.Holds<AllianceResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AllianceResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton));
 		// The base shop's rows buy, or show an item's exchange; the exchange's button stocks it.
@@ -686,8 +687,9 @@ public static class PlayerHost
 		Host.Holds<JumpToListItem>(i => Sends(i.gameObject, "JumpTo", i));
 		// The retention reward's claim button.
 		Host.Holds<RetentionDialog>(d => Sends(d.gameObject, "OnClaim", d.btnClaim));
-		// A shop list (the quick shop's) makes its rows from a shop row.
+		// A shop list (the quick shop's) makes its rows from a shop row, a prefab.
 		Host.Saves(typeof(ShopList), "itemTemplate", typeof(ShopListItem));
+		Host.SavesPrefab(typeof(ShopList), "itemTemplate");
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 	}
