@@ -56,9 +56,11 @@ public static class PlayerHost
 			back.gameObject.SetActive(false);
 			Sends(p.gameObject, "SendMail", Part(p, "BtnSend"), "OnGoBackButtonPressed", back);
 		});
-		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnGuest", p.BtnGuest));
 		// The account page's login, sign-up and guest buttons stand in its group (hidden when signed in).
-		Host.Holds<PrivetorAccountPanel>(p => { foreach (UIButton b in new[] { p.BtnLogin, p.BtnCreate, p.BtnGuest }) b.transform.parent = p.group.transform; });
+		Host.Holds<PrivetorAccountPanel>(p => {
+			Sends(p.gameObject, "OnGuest", p.BtnGuest);
+			foreach (UIButton b in new[] { p.BtnLogin, p.BtnCreate, p.BtnGuest }) b.transform.parent = p.group.transform;
+		});
 		// The gift code button waits hidden until the feature flags open it; it opens the gift code page,
 		// the account button the account page, whose buttons open its login and sign-up pages and,
 		// signed in, its change-password (in its group) and change-account pages; the change-account

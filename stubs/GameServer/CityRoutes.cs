@@ -899,6 +899,7 @@ namespace StandInServer
 			int times = Math.Max(1, CityIntParam(request, "upgrade_times"));
 			ManifestItem charm = charmName == null ? null : ItemsDiff().store.Find(i => i.name == charmName && (i.type == LUCK_CHARM || i.type == HIT_CHARM));
 			List<Dictionary<string, int>> tries = new List<Dictionary<string, int>>();
+			Dictionary<string, object> upgradeInfo;
 			int might = 0;
 			bool success = false;
 			lock (m_CommerceLock) lock (City.Lock) {
@@ -930,16 +931,10 @@ namespace StandInServer
 					City.UnitLevels[type] = level + 1;
 					City.Units.TryGetValue(type, out might);
 				} else City.UnitLuck[type] = luck;
+				upgradeInfo = UpgradeInfo();
 			}
-			Dictionary<string, object> used = new Dictionary<string, object> {
-				{ "batch_upgrade_infos", tries }, { "might", might }, { "success", success },
-			};
-			lock (City.Lock) {
-				used["cities"] = new[] { City.Json() };
-				used["upgrade_info"] = UpgradeInfo();
-			}
-			used["player"] = PlayerJson();
-			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", used["player"] }, { "item_response", used } } } });
+			return UsedItemReply(new Dictionary<string, object> {
+				{ "batch_upgrade_infos", tries }, { "might", might }, { "success", success }, { "upgrade_info", upgradeInfo } });
 		}
 
 		// No troop upgrade sale runs.

@@ -466,11 +466,12 @@ namespace StandInServer
 			return UsedItemReply();
 		}
 
-		// The answer to items used: the player, and in the item's response the city they changed
-		// (written first: it does the jobs whose time is up, a research's level the player's).
-		Reply UsedItemReply()
+		// The answer to items used: the player, and in the item's response (beside what it tells of
+		// the use) the city they changed (written first: it does the jobs whose time is up, a
+		// research's level the player's).
+		Reply UsedItemReply(Dictionary<string, object> used = null)
 		{
-			Dictionary<string, object> used = new Dictionary<string, object>();
+			used = used ?? new Dictionary<string, object>();
 			lock (City.Lock) used["cities"] = new[] { City.Json() };
 			used["player"] = PlayerJson();
 			return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", used["player"] }, { "item_response", used } } } });
