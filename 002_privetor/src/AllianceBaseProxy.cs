@@ -592,10 +592,9 @@ public class AllianceBaseProxy : Proxy
 		List<JobVO> jobs=AllianceBaseInstanceVO.jobs;
 		if(jobs!=null && jobs.Count>0)
 		{
-			// Jobs are removed inside this ForEach through RemoveJob. If that call changes this
-			// same list while it is being walked, List.ForEach throws, so any change here needs
-			// care.
-			jobs.ForEach(delegate(JobVO job)
+			// Jobs are removed inside this ForEach through RemoveJob, so a copy of the list is
+			// walked.
+			new List<JobVO>(jobs).ForEach(delegate(JobVO job)
 			{
 				if(job.IsComplete(time))
 				{

@@ -1044,9 +1044,19 @@ namespace StandInServer
 				if ((string)job["queue"] == JOB_BASE_BUILDING)
 					m_BaseBuildings.Find(b => (string)b["type"] == (string)job["building_type"])["level"] = job["level"];
 				else
-					m_BaseResearch[(string)job["alliance_research_type"]] = (int)job["level"];
+					m_BaseResearch[(string)job["research_type"]] = (int)job["level"];
 				TellBaseJob("finish_alliance_job", job);
 			}
+		}
+
+		// The timer that ends the base's jobs by themselves, set for the first to end (kept, so
+		// it is not collected before it fires).
+		System.Threading.Timer m_BaseJobTimer;
+
+		void TimeBaseJobs()
+		{
+			if (m_BaseJobs.Count > 0)
+				m_BaseJobTimer.Change(Math.Max(0, (m_BaseJobs.Min(j => (int)j["run_at"]) + 1 - Now()) * 1000), System.Threading.Timeout.Infinite);
 		}
 
 		// A base job started or done, with the base after it, to the players on the socket.
@@ -1081,13 +1091,14 @@ namespace StandInServer
 					job["building_type"] = type;
 					job["slot"] = target["slot"];
 				} else {
-					job["alliance_research_type"] = type;
 					job["research_type"] = type;
+					job["args"] = new Dictionary<string, object> { { "research_name", type }, { "research_level", level } };
 				}
 				m_BaseJobs.Add(job);
 				LogBase(building ? "upgrade_building" : "upgrade_research", level, type);
 				TellBaseJob("create_alliance_job", job);
-				new System.Threading.Timer(state => { lock (m_AllianceLock) FinishBaseJobs(); }, null, (BASE_LEVEL_SECONDS * level + 1) * 1000, System.Threading.Timeout.Infinite);
+				if (m_BaseJobTimer == null) m_BaseJobTimer = new System.Threading.Timer(state => { lock (m_AllianceLock) { FinishBaseJobs(); TimeBaseJobs(); } });
+				TimeBaseJobs();
 				return Reply.Json(new Dictionary<string, object> { { "status", true }, { "job_id", job["id"] }, { "details", AllianceBaseJson() }, { "result", AllianceBaseJson() } });
 			}
 		}

@@ -936,14 +936,16 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 32: in the base, the overlord researches from the science center, stocks the shop with a
-	// chest from the base's resources, and buys it with the token a donation earned (not before),
+	// Job 32: in the base, the overlord researches from the job bar's start (the bar names it, the
+	// science center's row shows it running, it ends by itself), stocks the shop with a chest
+	// from the base's resources, and buys it with the token a donation earned (not before),
 	// kept after an item bought from the chrome's shop.
 	[Fact]
 	public void TheBaseResearchesAndSells()
 	{
 		SlotBuildComponent home = FoundAndEnterTheBase();
-		Host.Tap(home.GetSlot(2));
+		Press(Chrome.jobView.btnAlliancebaseResearch);
+		Press(Chrome.jobView.alliancebaseResearchTab.transform.Find("SpeedupButton"));
 		AllianceResearchPanel research = Open<AllianceResearchPanel>("allianceResearchDialog");
 		Press(research.tabPanel.Navigation.GetButtonAt(1));
 		AllianceResearchSwappanel pages = research.researchSwapPanel.GetComponent<AllianceResearchSwappanel>();
@@ -954,6 +956,18 @@ public class AllianceTests : GameTest
 		Press(detail.researchButton);
 		Until(() => AllianceBaseProxy.Instance.GetResearchJobs().Count == 1, "not researched");
 		Assert.True(Requested("POST api/alliance_bases/upgrade_research 200"));
+		Until(() => Chrome.jobView.alliancebaseResearchTab.transform.Find("info").GetComponent<UILabel>().text.StartsWith("allianceresearch.AllianceFarming.name (common.level-abbreviation1)"), "the bar doesn't name it");
+		Host.Tap(home.GetSlot(2));
+		research = Open<AllianceResearchPanel>("allianceResearchDialog");
+		Assert.True(research.researchSwapPanel.GetComponent<AllianceResearchSwappanel>().researchList.GetComponent<AllianceResearchListPanel>().itemsDic["AllianceFarming"].inProgress);
+		PressClose("allianceResearchDialog");
+		// It ends by itself, on the client and on the server (whose details the socket brings).
+		AllianceBaseProxy bases = AllianceBaseProxy.Instance;
+		AllianceBaseInfoVO running = bases.AllianceBaseInstanceVO;
+		int details = Count("GET api/alliance_bases/details 200");
+		Assert.True(Host.RunUntil(() => bases.AllianceBaseInstanceVO != running && bases.GetAllianceResearchlevel("AllianceFarming") == 1 && bases.GetResearchJobs().Count == 0,
+			(int)((GameServer.BASE_LEVEL_SECONDS + 5) / Host.FrameStep)), "the research doesn't end");
+		Assert.Equal(details, Count("GET api/alliance_bases/details 200"));
 
 		Host.Tap(home.GetSlot(1));
 		AllianceShopDialog shop = Open<AllianceShopDialog>("allianceShopDialog");
