@@ -449,9 +449,11 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(AllianceResearchListPanel), "itemTemplate");
 		Host.Holds<AllianceResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AllianceResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton));
-		// The base shop's rows buy, or show an item's exchange; the exchange's button stocks it.
+		// The base shop's rows buy, or show an item's exchange; the exchange's button stocks it and its
+		// go-back (its own Awake skips the page's wiring) returns to the list. The lists' row template is a prefab.
 		Host.Holds<AllianceShopListItem>(i => Sends(i.gameObject, "BuyItem", i.buyButton.transform, "ItemPressed", i.btnBg));
-		Host.Holds<AllianceShopListItemInfoPanel>(p => Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform));
+		Host.Holds<AllianceShopListItemInfoPanel>(p => Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform, "RaiseGoBackEvent", p.GoBackButton));
+		Host.SavesPrefab(typeof(AllianceShopListEx), "itemTemplate");
 		// The alliance info page and the warehouse's details page scroll.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AllianceStoreInfoDialog>(d => d.gameObject.AddComponent<ScrollView>());

@@ -2056,6 +2056,8 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
         DServerConnection.instance.Post<CreateAllianceResponse>("alliances.json", body, delegate(CreateAllianceResponse vo)
         {
             playerVO.alliance = vo.result.alliance;
+            // The founder is the alliance's overlord as soon as it is made.
+            playerVO.alliance_role = "overlord";
             if (vo.result.completed_quests != null)
             {
                 playerVO.completed_quests = vo.result.completed_quests;

@@ -64,8 +64,8 @@ public class AllianceTests : GameTest
 	}
 
 	// The player founds an alliance of this name from the chrome's alliance button, and opens the
-	// alliance dialog.
-	static AllianceDialog Found(string name)
+	// alliance dialog (unless not asked to).
+	static AllianceDialog Found(string name, bool open = true)
 	{
 		Chrome.SendMessage("OpenAlliance");
 		Press(Open<NoAlliancePanel>("noAlliancePanel").btnCreateAlliance);
@@ -73,6 +73,7 @@ public class AllianceTests : GameTest
 		Type(form.txtName, name);
 		Press(form.btnCreateAlliance);
 		Until(() => Player.alliance != null && Dialogs.OpenedDialogIdentifiers.Count == 0, "not founded");
+		if (!open) return null;
 		Chrome.SendMessage("OpenAlliance");
 		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
 		Until(() => Player.alliance_role != null, "no role");
@@ -858,17 +859,17 @@ public class AllianceTests : GameTest
 	// A plain tile near the capital.
 	const int BASE_X = 103, BASE_Y = 102;
 
-	// The overlord of a new alliance (who first lets its first applicant in, when asked) founds
-	// its base on the plain tile from the map (the first map visit's guidance tapped through) and
-	// enters it from the alliance dialog's base row; the base's view.
+	// The overlord of a new alliance (who first lets its first applicant in, when asked; else
+	// right after founding it) founds its base on the plain tile from the map (the first map
+	// visit's guidance tapped through) and enters it from the alliance dialog's base row; the base's view.
 	static SlotBuildComponent FoundAndEnterTheBase(bool letTheApplicantIn = false)
 	{
-		AllianceDialog founded = Found("Second");
+		AllianceDialog founded = Found("Second", letTheApplicantIn);
 		if (letTheApplicantIn)
 		{
 			ApproveTheFirstApplicant(founded);
+			PressClose("allianceDialog");
 		}
-		PressClose("allianceDialog");
 		Chrome.SwitchToMap();
 		Func<MapTile> plain = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == BASE_X && t.coord.y == BASE_Y);
 		Until(() => plain() != null, "no map");
@@ -960,14 +961,20 @@ public class AllianceTests : GameTest
 		Press(shop.TopTabPanel.Navigation.GetButtonAt(2));
 		AllianceShopSwapPanel exchange = shop.TopTabPanel.GetPageAt(2).Content.GetComponent<AllianceShopSwapPanel>();
 		Func<TableView, AllianceShopListItem> chest = table => table.VisibleItems.OfType<AllianceShopListItem>().FirstOrDefault();
+		// A list shows its items' rows only (no blank row); the detail's go-back returns to the list.
+		Func<AllianceShopListEx, IEnumerable<object>> shown = list => list.GetComponentsInChildren<AllianceShopListItem>().Select(r => r.Data);
 		Until(() => chest(exchange.AllianceShopList.tableView) != null, "nothing to stock");
+		Assert.Equal(exchange.AllianceShopList.currentShoplist, shown(exchange.AllianceShopList));
 		Press(chest(exchange.AllianceShopList.tableView).btnBg);
 		Press(exchange.AllianceShopDetail.exchangeItemBtn.transform);
 		Until(() => AllianceBaseProxy.Instance.AllianceBaseInstanceVO.items.ContainsKey(GameServer.GIFT_ITEM), "the shop is not stocked");
+		Press(exchange.AllianceShopDetail.GoBackButton.transform);
+		Until(() => exchange.CurrentPageID == "allianceShopList", "the detail stays");
 
 		Press(shop.TopTabPanel.Navigation.GetButtonAt(1));
 		AllianceShopListEx store = shop.TopTabPanel.GetPageAt(1).Content.GetComponent<AllianceShopListEx>();
 		Until(() => store.objlist.Count == 1, "the stock is not on sale");
+		Assert.Equal(store.currentShoplist, shown(store));
 		Assert.False(store.objlist[0].GetComponent<AllianceShopListItem>().buyButton.GetComponent<UIImageButton>().isEnabled);
 
 		Press(shop.TopTabPanel.Navigation.GetButtonAt(0));
