@@ -46,6 +46,8 @@ public static class PlayerHost
 		Host.Holds<JobSpeedupDialog>(d => Sends(d.gameObject, "OnInstant", d.btnInstant));
 		// The speed-up dialog's progress bar grows its foreground.
 		Host.Holds<JobSpeedupDialog>(d => d.GetComponentInChildren<UISlider>().foreground = Part(d, "Foreground"));
+		// Its row template is a shop row, a prefab (it doesn't wake).
+		Host.SavesPrefab(typeof(JobSpeedupDialog), "itemTemplate");
 		// The login page's forgot-password label (shown on logging in) opens the forgot-password page,
 		// whose send button sends the e-mail typed. In the pop-up login, the account page's guest
 		// button closes it, the login page's back button returns to the account page and the
@@ -188,6 +190,10 @@ public static class PlayerHost
 		Host.Holds<SanctuaryExchangePopuDialog>(d => Sends(d.gameObject, "Exchange", d.btnExchange));
 		// A revival's row at the altar: its buttons speed it up and cancel it.
 		Host.Holds<SanctuaryTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton));
+		// A training's row in the garrison's in-training tab (its template a prefab): its buttons speed
+		// it up and cancel it.
+		Host.SavesPrefab(typeof(InTrainingList), "itemTemplate");
+		Host.Holds<InTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton));
 		// The altar's exchange tab: its buttons buy blue or purple stones, exchange resources for blue
 		// ones and go for more.
 		Host.Holds<SanctuaryExchange>(e => Sends(e.gameObject, "BuyBlue", e.transform.Find("BuyBlueButton"), "BuyPurple", e.transform.Find("BuyPurpleButton"),

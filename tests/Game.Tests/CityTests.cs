@@ -250,6 +250,15 @@ public class CityTests : GameTest
 		return dialog.troopSwapPanel.troopDetail;
 	}
 
+	// The in-training tab's row of a training (each row shows a training: none stands blank, and
+	// its click message is one).
+	static InTrainingListItem TrainingRow(TroopDialog dialog, long job)
+	{
+		InTrainingListItem[] rows = dialog.inTrainingList.tableView.GetComponentsInChildren<InTrainingListItem>();
+		Assert.All(rows, r => Assert.Single(r.bgButton.GetComponents<UIButtonMessage>()));
+		return rows.SingleOrDefault(r => r.vo.id == job);
+	}
+
 	// The player types a count on a troop page and presses its train button.
 	static void Train(TroopDetail page, string count)
 	{
@@ -260,7 +269,9 @@ public class CityTests : GameTest
 	// Job #11: the Conscripts' page tells of their troop type; the garrison trains Conscripts (none
 	// asked first: a warning, nothing sent), then Porters in the queue after them; with the queue
 	// full it offers the training boost, bought and used, and a Porter trains at once beside the
-	// Conscripts. It trains two Porters at once for rubies and dismisses ten Conscripts.
+	// Conscripts. In the in-training tab the Porters waiting are cancelled (the confirmation answered)
+	// for their food back and the Conscripts sped up by a held minute. It trains two Porters at once
+	// for rubies and dismisses ten Conscripts.
 	[Fact]
 	public void TheGarrisonTrainsTwoTroopTypesTrainsAtOnceAndDismisses()
 	{
@@ -286,6 +297,18 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey(BuffConstants.TROOP_TRAINING) && City.queue_lengths["units"] == GameServer.UNITS_QUEUE + 1, 300), "the training boost did not run");
 		PressClose("singleItemUsage");
 		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 3 && City.GetIsRunningJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 2, 300), "the third training did not run");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
+		JobVO waiting = City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Single(j => !j.IsRunning());
+		long food = server.City.Resources["food"];
+		Press(TrainingRow(dialog, waiting.id).cancelButton);
+		Confirm();
+		Assert.True(Host.RunUntil(() => TrainingRow(dialog, waiting.id) == null && !server.City.Jobs.Exists(j => (long)j["id"] == waiting.id), 300), "not cancelled");
+		Assert.Equal(food + 3 * GameServer.TROOP_FOOD, server.City.Resources["food"]);
+		Press(TrainingRow(dialog, City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).First(j => j.unit_type == "Conscript").id).speedButton);
+		JobSpeedupDialog speedUp = Opened<JobSpeedupDialog>(JobSpeedupDialogMediator.NAME);
+		Assert.All(speedUp.GetComponentsInChildren<ShopListItem>(), r => Assert.True(r.Data is ShopItemVO && r.bgButton.GetComponents<UIButtonMessage>().Length == 1, r.name));
+		Press(speedUp.tableView.VisibleItems.Cast<ShopListItem>().First(r => (r.Data as ShopItemVO).name == GameServer.SPEEDUP_ITEM).useButton);
+		Assert.True(Host.RunUntil(() => server.City.Units["Conscript"] == 145 && !IsOpen(JobSpeedupDialogMediator.NAME), 300), "not sped up");
 		porters = TroopPage(dialog, "Porter");
 		porters.inputText.text = "2";
 		Press(porters.instantTroopButton);
@@ -298,7 +321,7 @@ public class CityTests : GameTest
 		DismissTroopsDialog dismiss = Opened<DismissTroopsDialog>("dismissTroopsDialog");
 		dismiss.item.inputTroopNum.text = "10";
 		Press(dismiss.dismissButton);
-		Assert.True(Host.RunUntil(() => server.City.Units["Conscript"] == 90, 300), "not dismissed");
+		Assert.True(Host.RunUntil(() => server.City.Units["Conscript"] == 135, 300), "not dismissed");
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -225,6 +225,8 @@ public class CoreTests : GameTest
 	{
 		JobSpeedupDialog dialog = OpenSpeedUpDialogOfAnUpgrade("Home");
 		ShopListItem[] rows = dialog.tableView.VisibleItems.Cast<ShopListItem>().ToArray();
+		// No blank row stands shown beside them.
+		Assert.Equal(rows.Length, dialog.GetComponentsInChildren<ShopListItem>().Length);
 		Assert.Equal(new[] { true, false, false }, rows.Select(r => (r.Data as ShopItemVO).isFreeItem));
 		Assert.Equal(new[] { "SpeedUp5m", GameServer.SPEEDUP_ITEM }, rows.Skip(1).Select(r => (r.Data as ShopItemVO).name));
 		JobVO job = CityProxy.GetInstance().City.GetJob("building", false);
