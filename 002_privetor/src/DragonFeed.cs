@@ -169,9 +169,9 @@ public class DragonFeed : MonoBehaviour {
 		DragDropContainer container = collider != null?collider.gameObject.GetComponent<DragDropContainer>() : null;
 		if (container != null)
 		{
-			if (FeedToDragonHandler != null) FeedToDragonHandler(item.food, callback);
 			// Disables every row until the feed result comes back or UpdateFoodStatus runs, so a
-			// second feed cannot start meanwhile.
+			// second feed cannot start meanwhile; locked before the handler, so a refusal's
+			// callback unlocks them again.
 			if (this.isEnabled == true)
 			{					
 				feedList.dragPanel.enabled = false;
@@ -179,6 +179,7 @@ public class DragonFeed : MonoBehaviour {
 				feedList.ResetPosition();
 				feedList.ReloadData();
 			}
+			if (FeedToDragonHandler != null) FeedToDragonHandler(item.food, callback);
 		}
 		else{
 			callback(false);

@@ -157,8 +157,10 @@ public class DragonTests : GameTest
 
 		// Its tabs: the profile's page, left by its go-back, and the feed's, where the meat's row
 		// is let go off the dragon, then the fish's and the meat's are dragged onto it: the rows
-		// of the foods held stay. The chrome's close leads back to the city, where the dragon
-		// stands again.
+		// of the foods held stay. With the experience the server adds, the fish brings the dragon
+		// to level 11 and five meats fill it up to its gated level: then a meat is refused with
+		// the toaster, and the list takes a later drag. The chrome's close leads back to the city,
+		// where the dragon stands again.
 		DragonKeepBottom tabs = keepChrome.dragonKeep.Bottom;
 		Press(tabs.buttonList.tabButtons[0]);
 		Until(() => tabs.dragonProfile.lblTitle.text.EndsWith("9 " + Dragon("GreatDragon").name) && keepChrome.button_back.gameObject.activeInHierarchy, "no profile");
@@ -167,22 +169,25 @@ public class DragonTests : GameTest
 		Press(tabs.buttonList.tabButtons[1]);
 		Until(() => tabs.tabPanel.CurrentPageIndex == 1 && tabs.dragonFeed.feedList.GetComponentsInChildren<DragonFeedItem>().Any() && !keepChrome.button_back.gameObject.activeInHierarchy, "no feed");
 		Func<string> rows = () => string.Join(",", tabs.dragonFeed.feedList.GetComponentsInChildren<DragonFeedItem>().Select(r => r.food.template.name + r.foodNum.text));
-		string[] foods = { "Meat", "Fish", "Meat" }, left = { "FishX1,MeatX11", "MeatX11", "" };
+		string[] foods = { "Meat", "Fish", "Meat", "Meat", "Meat" }, left = { "FishX1,MeatX11", "MeatX11", "MeatX6", "MeatX6", "MeatX6" };
+		server.DragonExp[1] = GameServer.LevelNeed(10) + GameServer.LevelNeed(11) + GameServer.LevelNeed(12) - 150;
 		RaycastHit hit;
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < 5; i++)
 		{
 			DragonFeedItem row = tabs.dragonFeed.feedList.GetComponentsInChildren<DragonFeedItem>().First(r => r.food.template.name == foods[i]);
 			row.SendMessage("OnPress", true);
 			row.SendMessage("OnDrag", new Vector2(0f, 10f));
+			Assert.NotNull(row.proxyItem);
 			// The UI camera's ray at the release: the row itself, then the dragon.
-			Host.Tap(i == 0 ? row.gameObject : tabs.dragDropContainer.gameObject);
+			Host.Tap(i % 4 == 0 ? row.gameObject : tabs.dragDropContainer.gameObject);
 			Host.Run(1);
 			UICamera.Raycast(Vector3.zero, out hit);
 			row.SendMessage("OnPress", false);
 			// A feed ends when the dragon has eaten (at the latest in 18 s).
-			RunUntil(() => rows() == left[i] && tabs.dragonFeed.isEnabled);
+			RunUntil(() => rows() == left[i] && tabs.dragonFeed.isEnabled && row.proxyItem == null);
+			if (i == 3) Assert.Equal(PrivetorUtilities.DI18n.T("toaster.dragongatinglevel"), MainContainer.Instance.Toaster.LabelField.text);
 		}
-		Assert.True(server.DragonFeed[1] + server.DragonFeed[2] == 0 && tabs.dragonFeed.lblNoFood.gameObject.activeSelf);
+		Assert.True(server.DragonFeed[1] == 6 && server.DragonFeed[2] == 0 && server.DragonExp[1] == GameServer.LevelNeed(12) && Dragon("GreatDragon").level == 11);
 		Press(keepChrome.CloseButton.transform);
 		Until(PlayerHost.CityViewUp, "no city again");
 		Assert.False(keepChrome.gameObject.activeInHierarchy);
