@@ -69,6 +69,9 @@ public static class PlayerHost
 		Host.Holds<ServicesSettings>(s => Sends(s.gameObject, "OnGiftGodeArea", s.btnGiftGode.transform, "OnLoginAccount", s.btnAccount));
 		Host.Holds<PrivetorAccountPanel>(p => Sends(p.gameObject, "OnLogin", p.BtnLogin, "OnCreate", p.BtnCreate,
 			"OnChangePwd", Part(p.changePwdGroup.transform, "ChangePwdButton"), "OnChangeAccount", Part(p.createGroup.transform, "ChangeAccountButton")));
+		// The pop-up login's account page saves its change-password and change-account buttons hidden
+		// (its mediator holds no page for them).
+		Host.Holds<PrivetorPopLoginDialog>(d => { d.PrivetorAccountPanelPrefab.changePwdGroup.transform.Find("ChangePwdButton").gameObject.SetActive(false); d.PrivetorAccountPanelPrefab.createGroup.transform.Find("ChangeAccountButton").gameObject.SetActive(false); });
 		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnChangeAccount", Part(p, "ConfirmButton")));
 		// The change-password page's button sends the passwords; its forgot-password button opens
 		// the forgot-password page.

@@ -671,7 +671,8 @@ public class AllianceTests : GameTest
 	// login (job 2): from its account page, a wrong password's login is refused by the server; the
 	// login page's forgot-password has the server mail the account's password; back to the account
 	// page, a sign-up whose passwords differ is refused before anything is sent, the right one binds
-	// the e-mail at the server and closes the pop-up.
+	// the e-mail at the server and closes the pop-up; opened again, signed in, it offers no
+	// change-password or change-account.
 	[Fact]
 	public void TheChatRotatorShowsTheNewsAndTakesThePlayerOn()
 	{
@@ -721,6 +722,13 @@ public class AllianceTests : GameTest
 		Press(login.btnLogin);
 		Until(() => !IsOpen("privetor_pop_login_panel") && GameSettings.GetEmail() == "me@example.com", "no sign-up");
 		Assert.Equal(new[] { "POST api/signup 200" }, requests.Where(line => line.StartsWith("POST api/signup")));
+		rotator();
+		news = Open<ChatRotatorDialog>("chatrotators");
+		Until(() => banners().Length == 3, "no news");
+		Press(banners()[2]);
+		PrivetorAccountPanel account = Open<PrivetorPopLoginDialog>("privetor_pop_login_panel").PrivetorAccountPanel;
+		Assert.True(account.lblAccount.text == "me@example.com" && account.createGroup.activeInHierarchy && account.changePwdGroup.activeInHierarchy);
+		Assert.False(account.changePwdGroup.transform.Find("ChangePwdButton").gameObject.activeInHierarchy || account.createGroup.transform.Find("ChangeAccountButton").gameObject.activeInHierarchy);
 		Assert.Empty(Host.Exceptions);
 	}
 
