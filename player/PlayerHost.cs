@@ -716,8 +716,21 @@ public static class PlayerHost
 		Host.Holds<SignInView>(v => v.skipFTECheckbox.startsChecked = false);
 		// The general dialog's tabs are general tab buttons (with the assign tab's counter).
 		Host.Saves(typeof(TabButtonList), "tabButtonTemplate", typeof(TabGeneralImageButton));
-		// A draw row's buy button, the free row's ten-draw button.
-		Host.Holds<GachaListItem>(i => Sends(i.gameObject, "ClickBuy", i.buyButton));
+		// A draw row's buy button and its picture (which opens the draw's detail), the free row's
+		// ten-draw button; a picture of the recruit page's ads carousel opens its draw's detail.
+		Host.Holds<GachaListItem>(i => Sends(i.gameObject, "ClickBuy", i.buyButton, "ClickAdvertisementImage", i.bgTexture));
+		Host.Holds<AdsPic>(p => Sends(p.gameObject, "ClickAds", p.image));
+		// The carousel makes its pictures from a picture, a prefab (not one shown in the carousel).
+		Host.SavesPrefab(typeof(AdsSummary), "adsTemp");
+		// A draw's detail: its draw and back buttons; its generals' icons, copies of its slot
+		// template, take their clicks and are laid out by the template's width.
+		Host.Holds<GachaDetail>(d => {
+			Sends(d.gameObject, "OnGachaClicked", d.btnGacha, "OnBackClicked", Part(d, "BackButton"));
+			Sends(d.generalSlotTemplate.gameObject, "OnGeneralClicked", d.generalSlotTemplate);
+			d.generalSlotTemplate.gameObject.AddComponent<ReportLayout>();
+		});
+		// A draw button's count and its image stand in their group (hidden for a draw paid in rubies).
+		Host.Holds<GachaButton>(b => Group(b.transform, "countGroup", b.count, b.countImage));
 		Host.Holds<GachaFreeListItem>(i => Sends(i.gameObject, "OnFreeClick", i.buyTenButton));
 		// The general dialog's tab buttons press themselves; a general's icon and a general list
 		// row take clicks; the list's back, sort and confirm buttons; an assigned general's dismiss.

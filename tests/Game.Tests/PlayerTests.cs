@@ -135,10 +135,44 @@ public class PlayerTests : PlayerPartTest
 		Assert.DoesNotContain(dialog.recruitGeneralResultPage.resultOne.generalIcon.AssistantCircleList, c => c.gameObject.activeInHierarchy);
 
 		BackFromDraw(dialog);
-		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_10).buyButton);
+		// #57: a draw row's picture opens the single draw's detail, with its general; its draw draws
+		// as the row's buy does (back to the detail), a general's icon shows that general, its back
+		// returns to the recruit page. The ads carousel's picture opens the ten draw's detail.
+		GachaDetail detail = OpenGachaDetail(dialog, () => Press(Draw(GameServer.GACHA_TIME_1).bgTexture), GameServer.GACHA_TIME_1);
+		Press(detail.btnGacha);
+		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 2 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
+		Assert.Equal(100 - 2 * GameServer.GACHA_TIME_1_RUBIES, server.City.Rubies);
+		Assert.Equal(server.City.Rubies, PlayerProxy.Instance.PlayerVO.rubies);
+		BackFromDraw(dialog);
+		Assert.Equal(GeneralDialog.GACHA_DETAIL_ID, dialog.CurrentPageID);
+		GeneralIcon icon = detail.tabGanerals.GetComponentsInChildren<GeneralIcon>().First(i => i.general != null);
+		Press(icon);
+		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<GeneralDetail>(), d => d.gameObject.activeInHierarchy && d.Data == icon.general);
+		PressClose("GNEERAL_DETAIL");
+		Press(detail.transform.Find("BackButton"));
+		Assert.Equal(GeneralDialog.RECRUIT_GENERAL_ID, dialog.CurrentPageID);
+		OpenGachaDetail(dialog, () => Press(Shown<AdsPic>().image), GameServer.GACHA_TIME_10);
+		Press(detail.transform.Find("BackButton"));
+		Press(Draw(GameServer.GACHA_TIME_10).buyButton);
 		RunUntil(() => listener.HasHeard("requestPaymentList"));
-		Assert.Equal(2, requests.Count(r => r.Contains("/generals/gacha ")));
+		Assert.Equal(3, requests.Count(r => r.Contains("/generals/gacha ")));
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The recruit page's row of a draw.
+	static GachaListItem Draw(int id) { return UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == id); }
+
+	// The player opens a draw's detail (from its row's or the carousel's picture): it shows the
+	// draw's generals.
+	static GachaDetail OpenGachaDetail(GeneralDialog dialog, Action open, int id)
+	{
+		open();
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GACHA_DETAIL_ID);
+		GachaDetail detail = dialog.gachaDetail;
+		Assert.Equal(id, ((GachaDetail.OpenRequest)detail.Data).gacha.id);
+		Assert.Equal(new[] { GameServer.GENERAL_TEMPLATE_RARE }, detail.tabGanerals.GetComponentsInChildren<GeneralIcon>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.general.template.id));
+		return detail;
 	}
 
 	// #19: in the officer quarter's general dialog, the assign tab's defense slot takes the player's
@@ -182,7 +216,7 @@ public class PlayerTests : PlayerPartTest
 	void PaidDraw(GeneralDialog dialog)
 	{
 		int generals = GeneralProxy.Instance.generals.Count;
-		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_1).buyButton);
+		Press(Draw(GameServer.GACHA_TIME_1).buyButton);
 		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 1 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
 		BackFromDraw(dialog);
 	}
