@@ -692,6 +692,8 @@ public static class PlayerHost
 		// A shop list (the quick shop's) makes its rows from a shop row, a prefab.
 		Host.Saves(typeof(ShopList), "itemTemplate", typeof(ShopListItem));
 		Host.SavesPrefab(typeof(ShopList), "itemTemplate");
+		// The item shop makes its rows (and its "more" row) from prefabs.
+		Host.SavesPrefab(typeof(ShopDialog), "itemTemplate", "LeaderBoardListItemMoreTemplate");
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 	}

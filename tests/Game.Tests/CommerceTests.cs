@@ -63,6 +63,10 @@ public class CommerceTests : GameTest
 		ShopDialog shop = Open<ShopDialog>();
 		Press(shop.Navigation.GetButtonAt(1));
 		ShopListItemEx food = Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.FOOD_ITEM);
+		// The rows shown are the tab's items only (no blank template row), each pressed by one message.
+		ListItem[] shown = shop.GetComponentsInChildren<ListItem>();
+		Assert.Equal(shop.tableView.VisibleItems.Count, shown.Length);
+		Assert.All(shown, r => Assert.Single(((DListItem)r).bgButton.GetComponents<UIButtonMessage>()));
 		Press(food.buyButton);
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the food pack was not bought");
 		Press(shop.Navigation.GetButtonAt(2));
