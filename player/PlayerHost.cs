@@ -229,6 +229,11 @@ public static class PlayerHost
 		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton")));
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
+		// The city's lists (more information, boosts, resources, troops, sanctuary, deployment, hospital)
+		// make their rows from row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(MoreInfoPanel), typeof(BuffinfoSwapPanel), typeof(BuffinfoDetails), typeof(ResourceDetail), typeof(TroopRecoverPanel), typeof(TroopupgradeBuyItemDialog), typeof(TroopUpgradeDetailContainer), typeof(SanctuaryRevival), typeof(SanctuarySpeedDialog), typeof(DeploymentDetail) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(HospitalTroopsPage), "troopItemTemplate");
+		Host.SavesPrefab(typeof(SanctuaryTroopsList), "ListItemTemplate");
 	}
 
 	static void Dragon()
@@ -343,6 +348,15 @@ public static class PlayerHost
 		Host.Holds<SoulUpgradePopu>(p => Sends(p.gameObject, "OnAutoUpgrade", p.btnUpgradeTran, "OnComposite", p.btnCompositeTran));
 		Host.Holds<SoulEquipExPopu>(p => Sends(p.gameObject, "OnClickOK", p.btnListTran.Find("btnOK"), "OnClickCancel", p.btnListTran.Find("btnCancel")));
 		Host.Holds<SoulEquipExItem>(i => { UICheckbox check = i.gameObject.AddComponent<UICheckbox>(); check.startsChecked = false; check.eventReceiver = i.gameObject; check.functionName = "OnSelecteItem"; });
+		// The dragon's lists (eggs, keep, arena, actions, gear, armor, drops) make their rows from
+		// row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(DragonEgg), typeof(DragonEggKeep), typeof(DragonArenaFightListPage), typeof(DragonArenaMainPage), typeof(DropItemAndArmor) }) Host.SavesPrefab(list, "itemTemplate");
+		foreach (Type list in new[] { typeof(DragonArenaRewardPointsPage), typeof(DragonArenaRewardRankPage) }) Host.SavesPrefab(list, "ListItemTemplate");
+		Host.SavesPrefab(typeof(DragonKeepTop), "go_s_templete");
+		Host.SavesPrefab(typeof(DragonAction), "actionTemplate");
+		Host.SavesPrefab(typeof(DragonGear), "gearTemplate");
+		Host.SavesPrefab(typeof(ArmorPack), "gearChest", "loadMoreTemplate", "setArmorPartTemplate", "unequipedTemplate");
+		Host.SavesPrefab(typeof(DropItemAndArmor), "armorTemplate");
 	}
 
 	static void Alliance()
@@ -501,6 +515,14 @@ public static class PlayerHost
 		Host.Holds<GrottoExploreReady>(r => InScrollView(r.relicGrids.transform));
 		Host.Holds<GrottoHelpPanel>(p => InScrollView(p.grid.transform));
 		Host.Holds<GrottoExploringFinish>(f => InScrollView(f.draggablePanel.transform, true));
+		// The alliance's lists (gifts, officers, requests, reports, wall, store, members, search, mail,
+		// block list) make their rows (and "more" rows) from row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(AllianceGift), typeof(AllianceOfficersMemberList), typeof(AllianceReportsTabPanel), typeof(AllianceRequestTabPanel), typeof(AllianceStoreListPanel), typeof(AllianceWallTabPanel), typeof(AvAAllianceMembersPanel), typeof(AvAAllianceReportsTabPanel), typeof(BrowseAlliance), typeof(SearchResultAlliancePanel), typeof(DefaultMessageDetails), typeof(MessageContentItem) }) Host.SavesPrefab(list, "itemTemplate");
+		foreach (Type list in new[] { typeof(AllianceReportsTabPanel), typeof(AllianceWallTabPanel), typeof(AvAAllianceReportsTabPanel), typeof(BrowseAlliance) }) Host.SavesPrefab(list, "itemMoreTemplate");
+		Host.SavesPrefab(typeof(AllianceGift), "TipItemTemplate", "ItemMoreTemplate");
+		Host.SavesPrefab(typeof(AlliancePendingRequest), "pendingRequestListItemTemplate", "ItemMoreTemplate");
+		Host.SavesPrefab(typeof(MessageListDialog), "messageListItemTemplate", "messageListItemMoreTemplate");
+		Host.SavesPrefab(typeof(BlockListDialog), "blockListItemTemplate", "blockListItemMoreTemplate");
 	}
 
 	// Puts content in a scroll view where it was: in the view's draggable panel, or (being the
@@ -594,6 +616,17 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
+		// The AvA's, the arena's, the reports' and the march's lists make their rows (and "more" rows)
+		// from row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(AvALeaderTop), typeof(AvALeaderboardDialog), typeof(AvAOverviewDialog) }) Host.SavesPrefab(list, "itemTemplate", "LeaderBoardListItemMoreTemplate");
+		Host.SavesPrefab(typeof(AvAOverviewDialog), "itemTemplate2", "itemTemplate3");
+		Host.SavesPrefab(typeof(AvAMailListDialog), "mailListItemTemplate", "mailListItemMoreTemplate");
+		foreach (Type list in new[] { typeof(AvAMailDetail), typeof(AvABattleRewardDialog), typeof(ArenaFightList), typeof(ArenaFightListTroopDetail), typeof(ArenaStoreDetail), typeof(ArenaSubRankPage), typeof(ArenaSubRewardPage), typeof(ChallengeSwapPanel), typeof(ChallengeFriendsDialog), typeof(SelectCustomTroopsList), typeof(SendResourcesContent) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(SelectGeneralList), "generalItemTemplate");
+		Host.SavesPrefab(typeof(ArenaHistoryPage), "historyItemTemplate");
+		Host.SavesPrefab(typeof(ReportRoundDetailsDialog), "RoundItem_T");
+		Host.SavesPrefab(typeof(MapPop), "droplistitems");
+		Host.SavesPrefab(typeof(DropListItem), "dropitem");
 	}
 
 	static void Commerce()
@@ -696,6 +729,19 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(ShopDialog), "itemTemplate", "LeaderBoardListItemMoreTemplate");
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
+		// The offers', events' and rewards' lists make their rows from row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(BlueLightDialog), typeof(FestivalDialog), typeof(UpsellModalDialog), typeof(ChestRewardsList), typeof(RetentionDialog), typeof(DailyActiveReward), typeof(ShopItemDetails), typeof(InfoBarEventPage), typeof(InfoBarOfferPage), typeof(InfoBarVersionDetail), typeof(InfoBarVersionPage), typeof(DummyItemEventInfoPage) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(ShopItemDetails), "armorTemplate", "setArmorTemplate");
+		Host.SavesPrefab(typeof(DailyLoginPanel), "dayTemplate");
+		Host.SavesPrefab(typeof(CountdownGiftDialog), "chestTemplate");
+		Host.SavesPrefab(typeof(BaseOffer), "doubleItem");
+		Host.SavesPrefab(typeof(ServerMergeDialog), "bonusItemTemplate", "userItemTemplate");
+		Host.SavesPrefab(typeof(ServerMergedPopup), "bonusTemplate", "compensationTemplate");
+		foreach (Type list in new[] { typeof(LeaderBoardMightPage), typeof(LeaderBoardMightGainedPage) }) Host.SavesPrefab(list, "LeaderBoardListItemTemplate");
+		Host.SavesPrefab(typeof(TournamentAlliancePower), "tournamentAlliancePowerListItemTemplate");
+		Host.SavesPrefab(typeof(DummyItemEventsPage), "ItemTemplate");
+		foreach (Type list in new[] { typeof(DummyItemRankPage), typeof(DummyRealmRank) }) Host.SavesPrefab(list, "rankItemTemplate");
+		Host.SavesPrefab(typeof(SevenLoginRewardItem), "listitems");
 	}
 
 	// A part of a prefab saved under a path of the object it belongs to.
@@ -831,6 +877,11 @@ public static class PlayerHost
 		// A quest's and a general's details scroll.
 		Host.Holds<QuestDetails>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<GeneralDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		// The generals' lists, the skills', the realms' and the languages' make their rows from row
+		// prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(GeneralList), typeof(UnemployedGeneral), typeof(AssignGeneralPage), typeof(AssignGeneralInfo), typeof(SkillDetails), typeof(SettingsLanguagePanel) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(AssistantGeneralPanel), "generalItemTemplate");
+		Host.SavesPrefab(typeof(RealmSelection), "RealmItemTemplate");
 	}
 
 	// The Loading scene is gone, the city view shows, and the main chrome and the scene switch
