@@ -229,11 +229,14 @@ public static class PlayerHost
 		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton")));
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
-		// The city's lists (more information, boosts, resources, troops, sanctuary, deployment, hospital)
-		// make their rows from row prefabs, out of the lists.
+		// The city's lists (more information, boosts, resources, troops, sanctuary, deployment, hospital,
+		// wall, grotto) make their rows from row prefabs, out of the lists.
 		foreach (Type list in new[] { typeof(MoreInfoPanel), typeof(BuffinfoSwapPanel), typeof(BuffinfoDetails), typeof(ResourceDetail), typeof(TroopRecoverPanel), typeof(TroopupgradeBuyItemDialog), typeof(TroopUpgradeDetailContainer), typeof(SanctuaryRevival), typeof(SanctuarySpeedDialog), typeof(DeploymentDetail) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(HospitalTroopsPage), "troopItemTemplate");
 		Host.SavesPrefab(typeof(SanctuaryTroopsList), "ListItemTemplate");
+		Host.SavesPrefab(typeof(DeploymentList), "itemTemplate");
+		foreach (Type list in new[] { typeof(WallDragonSelectDetail), typeof(GrottoExchangePanel) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(GrottoHelpPanel), "grottoItemTemplate");
 	}
 
 	static void Dragon()
@@ -357,6 +360,8 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(DragonGear), "gearTemplate");
 		Host.SavesPrefab(typeof(ArmorPack), "gearChest", "loadMoreTemplate", "setArmorPartTemplate", "unequipedTemplate");
 		Host.SavesPrefab(typeof(DropItemAndArmor), "armorTemplate");
+		Host.SavesPrefab(typeof(DragonArenaRewardPrizesList), "PrizeItemTemplate");
+		Host.SavesPrefab(typeof(DragonArenaRankPage), "ListItemTemplate");
 	}
 
 	static void Alliance()
@@ -516,13 +521,20 @@ public static class PlayerHost
 		Host.Holds<GrottoHelpPanel>(p => InScrollView(p.grid.transform));
 		Host.Holds<GrottoExploringFinish>(f => InScrollView(f.draggablePanel.transform, true));
 		// The alliance's lists (gifts, officers, requests, reports, wall, store, members, search, mail,
-		// block list) make their rows (and "more" rows) from row prefabs, out of the lists.
+		// block list, info, sign-in rewards, flags, chats, members) make their rows (and "more" rows) from row
+		// prefabs, out of the lists.
 		foreach (Type list in new[] { typeof(AllianceGift), typeof(AllianceOfficersMemberList), typeof(AllianceReportsTabPanel), typeof(AllianceRequestTabPanel), typeof(AllianceStoreListPanel), typeof(AllianceWallTabPanel), typeof(AvAAllianceMembersPanel), typeof(AvAAllianceReportsTabPanel), typeof(BrowseAlliance), typeof(SearchResultAlliancePanel), typeof(DefaultMessageDetails), typeof(MessageContentItem) }) Host.SavesPrefab(list, "itemTemplate");
 		foreach (Type list in new[] { typeof(AllianceReportsTabPanel), typeof(AllianceWallTabPanel), typeof(AvAAllianceReportsTabPanel), typeof(BrowseAlliance) }) Host.SavesPrefab(list, "itemMoreTemplate");
 		Host.SavesPrefab(typeof(AllianceGift), "TipItemTemplate", "ItemMoreTemplate");
 		Host.SavesPrefab(typeof(AlliancePendingRequest), "pendingRequestListItemTemplate", "ItemMoreTemplate");
 		Host.SavesPrefab(typeof(MessageListDialog), "messageListItemTemplate", "messageListItemMoreTemplate");
 		Host.SavesPrefab(typeof(BlockListDialog), "blockListItemTemplate", "blockListItemMoreTemplate");
+		foreach (Type list in new[] { typeof(AllianceAssignLeaderList), typeof(AllianceOfficers), typeof(AllianceInfoContent), typeof(AvAAllianceInfoContent), typeof(AllianceSignInRewardDialog), typeof(AllianceCustomFlagIconAutoSort) }) Host.SavesPrefab(list, "itemTemplate");
+		foreach (Type list in new[] { typeof(AllianceSignInDialog), typeof(AllianceSignInRewardItemDialog) }) Host.SavesPrefab(list, "rewardItem");
+		Host.SavesPrefab(typeof(PrivateChatDiscussionsList), "ItemTemplate");
+		Host.SavesPrefab(typeof(ChatBarMessagesContainer), "MessageItemTemplate");
+		Host.SavesPrefab(typeof(AllianceMembersPanel), "itemTemplate");
+		Host.SavesPrefab(typeof(AllianceSearchAllPanel), "itemTemplate", "itemMoreTemplate");
 	}
 
 	// Puts content in a scroll view where it was: in the view's draggable panel, or (being the
@@ -616,8 +628,8 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
-		// The AvA's, the arena's, the reports' and the march's lists make their rows (and "more" rows)
-		// from row prefabs, out of the lists.
+		// The AvA's, the arena's, the reports', the rewards', the bookmarks' and the march's lists make
+		// their rows (and "more" rows) from row prefabs, out of the lists.
 		foreach (Type list in new[] { typeof(AvALeaderTop), typeof(AvALeaderboardDialog), typeof(AvAOverviewDialog) }) Host.SavesPrefab(list, "itemTemplate", "LeaderBoardListItemMoreTemplate");
 		Host.SavesPrefab(typeof(AvAOverviewDialog), "itemTemplate2", "itemTemplate3");
 		Host.SavesPrefab(typeof(AvAMailListDialog), "mailListItemTemplate", "mailListItemMoreTemplate");
@@ -627,6 +639,11 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(ReportRoundDetailsDialog), "RoundItem_T");
 		Host.SavesPrefab(typeof(MapPop), "droplistitems");
 		Host.SavesPrefab(typeof(DropListItem), "dropitem");
+		foreach (Type list in new[] { typeof(WorldBossRewardPanel), typeof(WorldBossRewardDetail), typeof(AvASeasonRewardPanel), typeof(AvASeasonRewardDetail), typeof(AvABattleRewardGroup) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(SelectBoostList), "boostItemTemplate");
+		Host.SavesPrefab(typeof(SelectDragonList), "dragonItemTemplate");
+		Host.SavesPrefab(typeof(PVERecommendedTroopsList), "ListItemTemplate");
+		Host.SavesPrefab(typeof(BookmarkContent), "bookmarkTemplate", "presetBookmarkTemplate");
 	}
 
 	static void Commerce()
@@ -737,11 +754,17 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(BaseOffer), "doubleItem");
 		Host.SavesPrefab(typeof(ServerMergeDialog), "bonusItemTemplate", "userItemTemplate");
 		Host.SavesPrefab(typeof(ServerMergedPopup), "bonusTemplate", "compensationTemplate");
-		foreach (Type list in new[] { typeof(LeaderBoardMightPage), typeof(LeaderBoardMightGainedPage) }) Host.SavesPrefab(list, "LeaderBoardListItemTemplate");
+		foreach (Type list in new[] { typeof(LeaderBoardMightPage), typeof(LeaderBoardMightGainedPage) }) Host.SavesPrefab(list, "LeaderBoardListItemTemplate", "LeaderBoardListItemMoreTemplate");
+		Host.SavesPrefab(typeof(LeaderBoardResultsList), "LeaderBoardResultsListItemTemplate", "LeaderBoardListItemMoreTemplate");
 		Host.SavesPrefab(typeof(TournamentAlliancePower), "tournamentAlliancePowerListItemTemplate");
 		Host.SavesPrefab(typeof(DummyItemEventsPage), "ItemTemplate");
 		foreach (Type list in new[] { typeof(DummyItemRankPage), typeof(DummyRealmRank) }) Host.SavesPrefab(list, "rankItemTemplate");
 		Host.SavesPrefab(typeof(SevenLoginRewardItem), "listitems");
+		foreach (Type list in new[] { typeof(SevenLoginRewardDialog), typeof(CountdownGiftChest), typeof(FiveRewardPanel), typeof(FiveRewardInfoPanel), typeof(FiveRewardDetail), typeof(TournamentRewardGroup), typeof(LeaderBoardMightGainedDetail), typeof(LinkGameRewardPanel) }) Host.SavesPrefab(list, "itemTemplate");
+		foreach (Type list in new[] { typeof(TournamentRewardDetail), typeof(DummyItemRewardPage) }) Host.SavesPrefab(list, "rewardGroupTemplate");
+		Host.SavesPrefab(typeof(DummyItemRankPage), "dummyItemTemplate");
+		Host.SavesPrefab(typeof(OfferToolDialog), "ItemRowTemplate");
+		Host.SavesPrefab(typeof(PaymentDialog), "blueLightTemplate", "bigOfferTemplate", "normalOfferTemplate", "paymentOfferTemplate", "freeRubyTemplate");
 	}
 
 	// A part of a prefab saved under a path of the object it belongs to.
@@ -877,11 +900,14 @@ public static class PlayerHost
 		// A quest's and a general's details scroll.
 		Host.Holds<QuestDetails>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<GeneralDetail>(d => d.gameObject.AddComponent<ScrollView>());
-		// The generals' lists, the skills', the realms' and the languages' make their rows from row
-		// prefabs, out of the lists.
+		// The generals' lists, the skills', the realms', the languages', the quests' and the level-up's
+		// make their rows from row prefabs, out of the lists.
 		foreach (Type list in new[] { typeof(GeneralList), typeof(UnemployedGeneral), typeof(AssignGeneralPage), typeof(AssignGeneralInfo), typeof(SkillDetails), typeof(SettingsLanguagePanel) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(AssistantGeneralPanel), "generalItemTemplate");
 		Host.SavesPrefab(typeof(RealmSelection), "RealmItemTemplate");
+		Host.SavesPrefab(typeof(QuestsSummary), "questItemTemplate");
+		Host.SavesPrefab(typeof(QuestRewardsTable), "ItemTemplate");
+		Host.SavesPrefab(typeof(LevelUp), "itemTemplate");
 	}
 
 	// The Loading scene is gone, the city view shows, and the main chrome and the scene switch

@@ -301,7 +301,7 @@ public class AllianceTests : GameTest
 		Assert.Equal(0, members.tableView.DataCount);
 		Press(members.addButton);
 		AllianceAssignLeaderList candidates = Open<AllianceAssignLeaderList>(AllianceAssignLeaderMediator.DIALOG_ID);
-		AllianceAssignLeaderListItem applicant = candidates.GetComponentsInChildren<AllianceAssignLeaderListItem>().Single(i => i != candidates.itemTemplate);
+		AllianceAssignLeaderListItem applicant = candidates.GetComponentsInChildren<AllianceAssignLeaderListItem>().Single();
 		Assert.Equal(GameServer.APPLICANT_NAME, applicant.memberName.text);
 		Press(applicant.assignButton);
 		Until(() => members.tableView.DataCount == 1 && !IsOpen(AllianceAssignLeaderMediator.DIALOG_ID), "no lord");
@@ -663,7 +663,7 @@ public class AllianceTests : GameTest
 	static void Choose(SendResourcesContent send, params object[] typesAndCounts)
 	{
 		for (int i = 0; i < typesAndCounts.Length; i += 2)
-			send.GetComponentsInChildren<TroopUnitListItem>().First(r => r != send.itemTemplate && r.type == (string)typesAndCounts[i]).inputTroopNum.text = typesAndCounts[i + 1].ToString();
+			send.GetComponentsInChildren<TroopUnitListItem>().First(r => r.type == (string)typesAndCounts[i]).inputTroopNum.text = typesAndCounts[i + 1].ToString();
 	}
 
 	// Job 35: the chat's rotator lists the realm's news; the alliances' banner takes the

@@ -86,7 +86,7 @@ public class CityTests : GameTest
 		Tap("Home");
 		Press(Opened<BuildingDetails>("buildingDetails").MoreInfoButton);
 		MoreInfoPanel info = Opened<MoreInfoPanel>("moreinformationDialog");
-		Assert.Equal(GameServer.MAX_LEVEL, info.tableView.GetComponentsInChildren<MoreInfoItem>().Count(row => row != info.itemTemplate));
+		Assert.Equal(GameServer.MAX_LEVEL, info.GetComponentsInChildren<MoreInfoItem>().Length);
 		PressClose("moreinformationDialog");
 		Tap("Home");
 		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
@@ -537,14 +537,14 @@ public class CityTests : GameTest
 		int asked = requests.Count;
 		Press(dialog.upgradeDialog.troopUnLock.UpgradeButton);
 		TroopupgradeBuyItemDialog buy = Opened<TroopupgradeBuyItemDialog>("TROOP_UPGRADE_BUY_ITEM_DIALOG");
-		Assert.Equal("UpgradeManual", ((ShopItemVO)buy.tableView.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(r => r != buy.itemTemplate).Data).name);
+		Assert.Equal("UpgradeManual", ((ShopItemVO)buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Single().Data).name);
 		Assert.DoesNotContain(requests.Skip(asked), r => r.Contains("/units/upgrade"));
 		// The manual bought there (10 rubies) upgrades it with the luck totem chosen (30 times a
 		// lucky value fills the level's luck; bought for 10 rubies with the upgrade): level 3, the
 		// manual and the level's 300 gold taken.
 		int rubies = server.City.Rubies;
 		long gold = server.City.Resources["gold"];
-		Press(buy.tableView.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(r => r != buy.itemTemplate).buyAndUseButton);
+		Press(buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Single().buyAndUseButton);
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.UPGRADE_MANUAL) == 1, 300), "the manual was not bought");
 		PressClose("TROOP_UPGRADE_BUY_ITEM_DIALOG");
 		Press(dialog.upgradeDialog.troopUnLock.ItemBIco);

@@ -403,6 +403,7 @@ public class CommerceTests : GameTest
 		Wait("festival_dialog");
 		FestivalDialog sale = Open<FestivalDialog>();
 		Assert.Equal(2, sale.tableView.DataCount);
+		Assert.Equal(2, sale.GetComponentsInChildren<ShopListItem>().Length);
 		Press(Row<ShopListItem>(sale.tableView, r => ((ShopItemVO)r.Data).name == GameServer.FOOD_ITEM).buyButton);
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2, "the food pack was not bought");
 		Assert.Empty(Host.Exceptions);
