@@ -238,6 +238,14 @@ public static class PlayerHost
 		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton")));
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
+		// The city's lists (more information, boosts, resources, troops, sanctuary, deployment, hospital,
+		// wall, grotto) make their rows from row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(MoreInfoPanel), typeof(BuffinfoSwapPanel), typeof(BuffinfoDetails), typeof(ResourceDetail), typeof(TroopRecoverPanel), typeof(TroopupgradeBuyItemDialog), typeof(TroopUpgradeDetailContainer), typeof(SanctuaryRevival), typeof(SanctuarySpeedDialog), typeof(DeploymentDetail) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(HospitalTroopsPage), "troopItemTemplate");
+		Host.SavesPrefab(typeof(SanctuaryTroopsList), "ListItemTemplate");
+		Host.SavesPrefab(typeof(DeploymentList), "itemTemplate");
+		foreach (Type list in new[] { typeof(WallDragonSelectDetail), typeof(GrottoExchangePanel) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(GrottoHelpPanel), "grottoItemTemplate");
 	}
 
 	static void Dragon()
@@ -352,6 +360,17 @@ public static class PlayerHost
 		Host.Holds<SoulUpgradePopu>(p => Sends(p.gameObject, "OnAutoUpgrade", p.btnUpgradeTran, "OnComposite", p.btnCompositeTran));
 		Host.Holds<SoulEquipExPopu>(p => Sends(p.gameObject, "OnClickOK", p.btnListTran.Find("btnOK"), "OnClickCancel", p.btnListTran.Find("btnCancel")));
 		Host.Holds<SoulEquipExItem>(i => { UICheckbox check = i.gameObject.AddComponent<UICheckbox>(); check.startsChecked = false; check.eventReceiver = i.gameObject; check.functionName = "OnSelecteItem"; });
+		// The dragon's lists (eggs, keep, arena, actions, gear, armor, drops) make their rows from
+		// row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(DragonEgg), typeof(DragonEggKeep), typeof(DragonArenaFightListPage), typeof(DragonArenaMainPage), typeof(DropItemAndArmor) }) Host.SavesPrefab(list, "itemTemplate");
+		foreach (Type list in new[] { typeof(DragonArenaRewardPointsPage), typeof(DragonArenaRewardRankPage) }) Host.SavesPrefab(list, "ListItemTemplate");
+		Host.SavesPrefab(typeof(DragonKeepTop), "go_s_templete");
+		Host.SavesPrefab(typeof(DragonAction), "actionTemplate");
+		Host.SavesPrefab(typeof(DragonGear), "gearTemplate");
+		Host.SavesPrefab(typeof(ArmorPack), "gearChest", "loadMoreTemplate", "setArmorPartTemplate", "unequipedTemplate");
+		Host.SavesPrefab(typeof(DropItemAndArmor), "armorTemplate");
+		Host.SavesPrefab(typeof(DragonArenaRewardPrizesList), "PrizeItemTemplate");
+		Host.SavesPrefab(typeof(DragonArenaRankPage), "ListItemTemplate");
 	}
 
 	static void Alliance()
@@ -512,6 +531,21 @@ public static class PlayerHost
 		Host.Holds<GrottoExploreReady>(r => InScrollView(r.relicGrids.transform));
 		Host.Holds<GrottoHelpPanel>(p => InScrollView(p.grid.transform));
 		Host.Holds<GrottoExploringFinish>(f => InScrollView(f.draggablePanel.transform, true));
+		// The alliance's lists (gifts, officers, requests, reports, wall, store, members, search, mail,
+		// block list, info, sign-in rewards, flags, chats, members) make their rows (and "more" rows) from row
+		// prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(AllianceGift), typeof(AllianceOfficersMemberList), typeof(AllianceReportsTabPanel), typeof(AllianceRequestTabPanel), typeof(AllianceStoreListPanel), typeof(AllianceWallTabPanel), typeof(AvAAllianceMembersPanel), typeof(AvAAllianceReportsTabPanel), typeof(BrowseAlliance), typeof(SearchResultAlliancePanel), typeof(DefaultMessageDetails), typeof(MessageContentItem) }) Host.SavesPrefab(list, "itemTemplate");
+		foreach (Type list in new[] { typeof(AllianceReportsTabPanel), typeof(AllianceWallTabPanel), typeof(AvAAllianceReportsTabPanel), typeof(BrowseAlliance) }) Host.SavesPrefab(list, "itemMoreTemplate");
+		Host.SavesPrefab(typeof(AllianceGift), "TipItemTemplate", "ItemMoreTemplate");
+		Host.SavesPrefab(typeof(AlliancePendingRequest), "pendingRequestListItemTemplate", "ItemMoreTemplate");
+		Host.SavesPrefab(typeof(MessageListDialog), "messageListItemTemplate", "messageListItemMoreTemplate");
+		Host.SavesPrefab(typeof(BlockListDialog), "blockListItemTemplate", "blockListItemMoreTemplate");
+		foreach (Type list in new[] { typeof(AllianceAssignLeaderList), typeof(AllianceOfficers), typeof(AllianceInfoContent), typeof(AvAAllianceInfoContent), typeof(AllianceSignInRewardDialog), typeof(AllianceCustomFlagIconAutoSort) }) Host.SavesPrefab(list, "itemTemplate");
+		foreach (Type list in new[] { typeof(AllianceSignInDialog), typeof(AllianceSignInRewardItemDialog) }) Host.SavesPrefab(list, "rewardItem");
+		Host.SavesPrefab(typeof(PrivateChatDiscussionsList), "ItemTemplate");
+		Host.SavesPrefab(typeof(ChatBarMessagesContainer), "MessageItemTemplate");
+		Host.SavesPrefab(typeof(AllianceMembersPanel), "itemTemplate");
+		Host.SavesPrefab(typeof(AllianceSearchAllPanel), "itemTemplate", "itemMoreTemplate");
 	}
 
 	// Puts content in a scroll view where it was: in the view's draggable panel, or (being the
@@ -605,6 +639,22 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
+		// The AvA's, the arena's, the reports', the rewards', the bookmarks' and the march's lists make
+		// their rows (and "more" rows) from row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(AvALeaderTop), typeof(AvALeaderboardDialog), typeof(AvAOverviewDialog) }) Host.SavesPrefab(list, "itemTemplate", "LeaderBoardListItemMoreTemplate");
+		Host.SavesPrefab(typeof(AvAOverviewDialog), "itemTemplate2", "itemTemplate3");
+		Host.SavesPrefab(typeof(AvAMailListDialog), "mailListItemTemplate", "mailListItemMoreTemplate");
+		foreach (Type list in new[] { typeof(AvAMailDetail), typeof(AvABattleRewardDialog), typeof(ArenaFightList), typeof(ArenaFightListTroopDetail), typeof(ArenaStoreDetail), typeof(ArenaSubRankPage), typeof(ArenaSubRewardPage), typeof(ChallengeSwapPanel), typeof(ChallengeFriendsDialog), typeof(SelectCustomTroopsList), typeof(SendResourcesContent) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(SelectGeneralList), "generalItemTemplate");
+		Host.SavesPrefab(typeof(ArenaHistoryPage), "historyItemTemplate");
+		Host.SavesPrefab(typeof(ReportRoundDetailsDialog), "RoundItem_T");
+		Host.SavesPrefab(typeof(MapPop), "droplistitems");
+		Host.SavesPrefab(typeof(DropListItem), "dropitem");
+		foreach (Type list in new[] { typeof(WorldBossRewardPanel), typeof(WorldBossRewardDetail), typeof(AvASeasonRewardPanel), typeof(AvASeasonRewardDetail), typeof(AvABattleRewardGroup) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(SelectBoostList), "boostItemTemplate");
+		Host.SavesPrefab(typeof(SelectDragonList), "dragonItemTemplate");
+		Host.SavesPrefab(typeof(PVERecommendedTroopsList), "ListItemTemplate");
+		Host.SavesPrefab(typeof(BookmarkContent), "bookmarkTemplate", "presetBookmarkTemplate");
 	}
 
 	static void Commerce()
@@ -703,8 +753,29 @@ public static class PlayerHost
 		// A shop list (the quick shop's) makes its rows from a shop row, a prefab.
 		Host.Saves(typeof(ShopList), "itemTemplate", typeof(ShopListItem));
 		Host.SavesPrefab(typeof(ShopList), "itemTemplate");
+		// The item shop makes its rows (and its "more" row) from prefabs.
+		Host.SavesPrefab(typeof(ShopDialog), "itemTemplate", "LeaderBoardListItemMoreTemplate");
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
+		// The offers', events' and rewards' lists make their rows from row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(BlueLightDialog), typeof(FestivalDialog), typeof(UpsellModalDialog), typeof(ChestRewardsList), typeof(RetentionDialog), typeof(DailyActiveReward), typeof(ShopItemDetails), typeof(InfoBarEventPage), typeof(InfoBarOfferPage), typeof(InfoBarVersionDetail), typeof(InfoBarVersionPage), typeof(DummyItemEventInfoPage) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(ShopItemDetails), "armorTemplate", "setArmorTemplate");
+		Host.SavesPrefab(typeof(DailyLoginPanel), "dayTemplate");
+		Host.SavesPrefab(typeof(CountdownGiftDialog), "chestTemplate");
+		Host.SavesPrefab(typeof(BaseOffer), "doubleItem");
+		Host.SavesPrefab(typeof(ServerMergeDialog), "bonusItemTemplate", "userItemTemplate");
+		Host.SavesPrefab(typeof(ServerMergedPopup), "bonusTemplate", "compensationTemplate");
+		foreach (Type list in new[] { typeof(LeaderBoardMightPage), typeof(LeaderBoardMightGainedPage) }) Host.SavesPrefab(list, "LeaderBoardListItemTemplate", "LeaderBoardListItemMoreTemplate");
+		Host.SavesPrefab(typeof(LeaderBoardResultsList), "LeaderBoardResultsListItemTemplate", "LeaderBoardListItemMoreTemplate");
+		Host.SavesPrefab(typeof(TournamentAlliancePower), "tournamentAlliancePowerListItemTemplate");
+		Host.SavesPrefab(typeof(DummyItemEventsPage), "ItemTemplate");
+		foreach (Type list in new[] { typeof(DummyItemRankPage), typeof(DummyRealmRank) }) Host.SavesPrefab(list, "rankItemTemplate");
+		Host.SavesPrefab(typeof(SevenLoginRewardItem), "listitems");
+		foreach (Type list in new[] { typeof(SevenLoginRewardDialog), typeof(CountdownGiftChest), typeof(FiveRewardPanel), typeof(FiveRewardInfoPanel), typeof(FiveRewardDetail), typeof(TournamentRewardGroup), typeof(LeaderBoardMightGainedDetail), typeof(LinkGameRewardPanel) }) Host.SavesPrefab(list, "itemTemplate");
+		foreach (Type list in new[] { typeof(TournamentRewardDetail), typeof(DummyItemRewardPage) }) Host.SavesPrefab(list, "rewardGroupTemplate");
+		Host.SavesPrefab(typeof(DummyItemRankPage), "dummyItemTemplate");
+		Host.SavesPrefab(typeof(OfferToolDialog), "ItemRowTemplate");
+		Host.SavesPrefab(typeof(PaymentDialog), "blueLightTemplate", "bigOfferTemplate", "normalOfferTemplate", "paymentOfferTemplate", "freeRubyTemplate");
 	}
 
 	// A part of a prefab saved under a path of the object it belongs to.
@@ -853,6 +924,14 @@ public static class PlayerHost
 		// A quest's and a general's details scroll.
 		Host.Holds<QuestDetails>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<GeneralDetail>(d => d.gameObject.AddComponent<ScrollView>());
+		// The generals' lists, the skills', the realms', the languages', the quests' and the level-up's
+		// make their rows from row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(GeneralList), typeof(UnemployedGeneral), typeof(AssignGeneralPage), typeof(AssignGeneralInfo), typeof(SkillDetails), typeof(SettingsLanguagePanel) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(AssistantGeneralPanel), "generalItemTemplate");
+		Host.SavesPrefab(typeof(RealmSelection), "RealmItemTemplate");
+		Host.SavesPrefab(typeof(QuestsSummary), "questItemTemplate");
+		Host.SavesPrefab(typeof(QuestRewardsTable), "ItemTemplate");
+		Host.SavesPrefab(typeof(LevelUp), "itemTemplate");
 	}
 
 	// The Loading scene is gone, the city view shows, and the main chrome and the scene switch
