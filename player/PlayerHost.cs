@@ -73,7 +73,11 @@ public static class PlayerHost
 			"OnChangePwd", Part(p.changePwdGroup.transform, "ChangePwdButton"), "OnChangeAccount", Part(p.createGroup.transform, "ChangeAccountButton")));
 		// The pop-up login's account page saves its change-password and change-account buttons hidden
 		// (its mediator holds no page for them).
-		Host.Holds<PrivetorPopLoginDialog>(d => { d.PrivetorAccountPanelPrefab.changePwdGroup.transform.Find("ChangePwdButton").gameObject.SetActive(false); d.PrivetorAccountPanelPrefab.createGroup.transform.Find("ChangeAccountButton").gameObject.SetActive(false); });
+		Host.Holds<PrivetorPopLoginDialog>(d => {
+			PrivetorAccountPanel account = d.PrivetorAccountPanelPrefab;
+			account.changePwdGroup.transform.Find("ChangePwdButton").gameObject.SetActive(false);
+			account.createGroup.transform.Find("ChangeAccountButton").gameObject.SetActive(false);
+		});
 		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnChangeAccount", Part(p, "ConfirmButton")));
 		// The change-password page's button sends the passwords; its forgot-password button opens
 		// the forgot-password page.
