@@ -243,9 +243,12 @@ public static class PlayerHost
 		foreach (Type list in new[] { typeof(MoreInfoPanel), typeof(BuffinfoSwapPanel), typeof(BuffinfoDetails), typeof(ResourceDetail), typeof(TroopRecoverPanel), typeof(TroopupgradeBuyItemDialog), typeof(TroopUpgradeDetailContainer), typeof(SanctuaryRevival), typeof(SanctuarySpeedDialog), typeof(DeploymentDetail) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(HospitalTroopsPage), "troopItemTemplate");
 		Host.SavesPrefab(typeof(SanctuaryTroopsList), "ListItemTemplate");
-		Host.SavesPrefab(typeof(DeploymentList), "itemTemplate");
+		Host.SavesPrefab(typeof(DeploymentList), "itemTemplate", "titleBar");
 		foreach (Type list in new[] { typeof(WallDragonSelectDetail), typeof(GrottoExchangePanel) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(GrottoHelpPanel), "grottoItemTemplate");
+		// The conquests' rows too; each row's owner is the list that made it (it sets it).
+		Host.SavesPrefab(typeof(Conquest), "itemTemplate");
+		Host.NotSaved(typeof(Conquest.Item), "owner");
 	}
 
 	static void Dragon()
@@ -371,6 +374,8 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(DropItemAndArmor), "armorTemplate");
 		Host.SavesPrefab(typeof(DragonArenaRewardPrizesList), "PrizeItemTemplate");
 		Host.SavesPrefab(typeof(DragonArenaRankPage), "ListItemTemplate");
+		// The dragons' (and the alliance requests') cover tables make their covers from a prefab.
+		Host.SavesPrefab(typeof(CoverTable), "ItemTemplate");
 	}
 
 	static void Alliance()
@@ -546,6 +551,9 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(ChatBarMessagesContainer), "MessageItemTemplate");
 		Host.SavesPrefab(typeof(AllianceMembersPanel), "itemTemplate");
 		Host.SavesPrefab(typeof(AllianceSearchAllPanel), "itemTemplate", "itemMoreTemplate");
+		Host.SavesPrefab(typeof(MessageContentItem), "rankTemplate");
+		Host.SavesPrefab(typeof(ChatRotatorDialog), "chatRotatorItemTemplate");
+		Host.SavesPrefab(typeof(AllianceRequirementsTable), "resourceListItem");
 	}
 
 	// Puts content in a scroll view where it was: in the view's draggable panel, or (being the
@@ -655,6 +663,12 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(SelectDragonList), "dragonItemTemplate");
 		Host.SavesPrefab(typeof(PVERecommendedTroopsList), "ListItemTemplate");
 		Host.SavesPrefab(typeof(BookmarkContent), "bookmarkTemplate", "presetBookmarkTemplate");
+		// The march's troops list makes its title, troop and warning rows from row prefabs; a troop
+		// row's owner is the troops list that made it (it sets it), none in other lists.
+		Host.SavesPrefab(typeof(SelectTroopsList), "itemTemplate", "titleBar", "warningItem");
+		Host.NotSaved(typeof(TroopUnitListItem), "owner");
+		Host.SavesPrefab(typeof(SelectGeneralList), "warningItem");
+		Host.SavesPrefab(typeof(PVERecommendedTroopsDialogContent), "dropListItem");
 	}
 
 	static void Commerce()
@@ -771,7 +785,8 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(DummyItemEventsPage), "ItemTemplate");
 		foreach (Type list in new[] { typeof(DummyItemRankPage), typeof(DummyRealmRank) }) Host.SavesPrefab(list, "rankItemTemplate");
 		Host.SavesPrefab(typeof(SevenLoginRewardItem), "listitems");
-		foreach (Type list in new[] { typeof(SevenLoginRewardDialog), typeof(CountdownGiftChest), typeof(FiveRewardPanel), typeof(FiveRewardInfoPanel), typeof(FiveRewardDetail), typeof(TournamentRewardGroup), typeof(LeaderBoardMightGainedDetail), typeof(LinkGameRewardPanel) }) Host.SavesPrefab(list, "itemTemplate");
+		foreach (Type list in new[] { typeof(SevenLoginRewardDialog), typeof(CountdownGiftChest), typeof(FiveRewardPanel), typeof(FiveRewardInfoPanel), typeof(FiveRewardDetail), typeof(TournamentRewardGroup), typeof(LeaderBoardMightGainedDetail), typeof(LinkGameRewardPanel), typeof(LoginRewardGetDialog) }) Host.SavesPrefab(list, "itemTemplate");
+		Host.SavesPrefab(typeof(LinkGameDialog), "rewardItem");
 		foreach (Type list in new[] { typeof(TournamentRewardDetail), typeof(DummyItemRewardPage) }) Host.SavesPrefab(list, "rewardGroupTemplate");
 		Host.SavesPrefab(typeof(DummyItemRankPage), "dummyItemTemplate");
 		Host.SavesPrefab(typeof(OfferToolDialog), "ItemRowTemplate");
@@ -932,6 +947,8 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(QuestsSummary), "questItemTemplate");
 		Host.SavesPrefab(typeof(QuestRewardsTable), "ItemTemplate");
 		Host.SavesPrefab(typeof(LevelUp), "itemTemplate");
+		// The recruit page makes its draw rows from row prefabs, out of its draw list.
+		Host.SavesPrefab(typeof(RecruitGeneralPage), "gachaListItemTemplate", "gachaListFreeItemTemplate");
 	}
 
 	// The Loading scene is gone, the city view shows, and the main chrome and the scene switch

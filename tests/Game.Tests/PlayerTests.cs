@@ -123,6 +123,8 @@ public class PlayerTests : PlayerPartTest
 		Host.Exceptions.Clear();
 		GeneralDialog dialog = OpenOfficerQuarter();
 		PaidDraw(dialog);
+		// The recruit page's rows are its draws, no blank row (its row templates are prefabs).
+		Assert.DoesNotContain(dialog.recruitGeneralPage.GetComponentsInChildren<GachaListItem>(), i => i.vo == null);
 		Listen("requestPaymentList");
 		int generals = GeneralProxy.Instance.generals.Count;
 		Press(dialog.recruitGeneralPage.free_item.buyButton);
