@@ -656,7 +656,7 @@ public static class PlayerHost
 		foreach (Type list in new[] { typeof(AvALeaderTop), typeof(AvALeaderboardDialog), typeof(AvAOverviewDialog) }) Host.SavesPrefab(list, "itemTemplate", "LeaderBoardListItemMoreTemplate");
 		Host.SavesPrefab(typeof(AvAOverviewDialog), "itemTemplate2", "itemTemplate3");
 		Host.SavesPrefab(typeof(AvAMailListDialog), "mailListItemTemplate", "mailListItemMoreTemplate");
-		foreach (Type list in new[] { typeof(AvAMailDetail), typeof(AvABattleRewardDialog), typeof(ArenaFightList), typeof(ArenaFightListTroopDetail), typeof(ArenaStoreDetail), typeof(ArenaSubRankPage), typeof(ArenaSubRewardPage), typeof(ChallengeSwapPanel), typeof(ChallengeFriendsDialog), typeof(SelectCustomTroopsList), typeof(SendResourcesContent) }) Host.SavesPrefab(list, "itemTemplate");
+		foreach (Type list in new[] { typeof(AvAMailDetail), typeof(AvABattleRewardDialog), typeof(ArenaFightList), typeof(ArenaFightListTroopDetail), typeof(ArenaStoreDetail), typeof(ArenaSubRewardPage), typeof(ChallengeSwapPanel), typeof(ChallengeFriendsDialog), typeof(SelectCustomTroopsList), typeof(SendResourcesContent) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(SelectGeneralList), "generalItemTemplate");
 		Host.SavesPrefab(typeof(ArenaHistoryPage), "historyItemTemplate");
 		Host.SavesPrefab(typeof(ReportRoundDetailsDialog), "RoundItem_T");
