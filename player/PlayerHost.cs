@@ -762,6 +762,8 @@ public static class PlayerHost
 		foreach (Type shows in new[] { typeof(ArenaFightListPage), typeof(AvABattleResultDialog) }) Host.StartInactive(shows, "winAnimation", "failAnimation");
 		Host.Holds<ArenaFightAnimation>(a => { Animation clip = a.GetComponent<Animation>(); clip.clip = Clips(clip, 1f, "AnimationComplete", "result"); clip.clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "AnimationPause" }); });
 		Host.Holds<ArenaStoreDetailItem>(i => Sends(i.gameObject, "OnBuy", i.transform.Find("BuyButton")));
+		// A reward row's first tier is its own badge (the row clones it for the other two).
+		Host.SavesPart(typeof(ArenaSubRewardItem), "badgePrefab");
 		// The ruby mines' buttons (claim, or buy a mine not bought).
 		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton));
 		// A jump-to card is tapped.

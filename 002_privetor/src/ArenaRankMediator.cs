@@ -57,6 +57,11 @@ public class ArenaRankMediator : Mediator
 			{
 				if (!(name == "heartBeatCmd"))
 				{
+					// The rank list and competitors may come after the dialog closed: no page to fill.
+					if (null == this.rankPage)
+					{
+						return;
+					}
 					if (!(name == "arenarefreshranklist"))
 					{
 						if (!(name == "arenarefreshcompetitor"))

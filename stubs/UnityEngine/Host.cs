@@ -87,6 +87,13 @@ namespace UnityEngine {
 			foreach (string f in fields) Placeholders.s_PrefabFields.Add(component.FullName + "/" + f);
 		}
 
+		// Which serialized fields named "...Prefab" of a component class hold a part of its own in the
+		// scene, no prefab (the code uses it in place), e.g. SavesPart(typeof(ArenaSubRewardItem),
+		// "badgePrefab").
+		public static void SavesPart(Type component, params string[] fields) {
+			foreach (string f in fields) Placeholders.s_PartFields.Add(component.FullName + "/" + f);
+		}
+
 		// How many parts an array or list field of a component class holds (blank ones on
 		// placeholders), e.g. Saves(typeof(MinigameDialog), "ItemSlots", 9).
 		public static void Saves(Type component, string field, int count) {

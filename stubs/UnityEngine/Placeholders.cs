@@ -6,7 +6,7 @@
 // of component or GameObject type filled with blank children (inactive where the host says the
 // prefab saves them so; none where it says the prefab leaves the field empty); a field of a game
 // component class that an object above already carries refers to that one (as a prefab's part
-// refers back to its owner), which ends the filling; a field named after a prefab ("...Prefab"), or
+// refers back to its owner), which ends the filling; a field named after a prefab ("...Prefab", unless the host says it holds a part), or
 // that the host says holds one, holds a blank prefab outside the scene, as Resources' prefabs are. Arrays and lists become empty. The host may say
 // more of what a prefab holds: a field's subclass, an array's count of parts, and what it sets on a
 // class's part (Host.Saves, Host.Holds). An abstract class asked of a placeholder is made as its
@@ -27,6 +27,8 @@ namespace UnityEngine {
 		internal static readonly Dictionary<string, Type> s_SavedClass = new Dictionary<string, Type>();
 		// "Class/field" of the fields the host says hold a prefab.
 		internal static readonly HashSet<string> s_PrefabFields = new HashSet<string>();
+		// "Class/field" of the fields named "...Prefab" the host says hold a part in the scene.
+		internal static readonly HashSet<string> s_PartFields = new HashSet<string>();
 		// "Class/field" of the array and list fields the host says hold so many parts.
 		internal static readonly Dictionary<string, int> s_SavedCount = new Dictionary<string, int>();
 		// What the host says a class's prefab part holds beyond its fields, set on each one made.
@@ -50,6 +52,7 @@ namespace UnityEngine {
 			s_SavedClass.Clear();
 			s_SavedCount.Clear();
 			s_PrefabFields.Clear();
+			s_PartFields.Clear();
 			s_Holds.Clear();
 			s_NamedFolders.Clear();
 		}
@@ -139,7 +142,7 @@ namespace UnityEngine {
 					Type saved;
 					int count;
 					object value = s_SavedCount.TryGetValue(key, out count) ? Parts(f.FieldType, f.Name, go, count, inactive)
-						: Blank(s_SavedClass.TryGetValue(key, out saved) ? saved : f.FieldType, f.Name, go, inactive, s_PrefabFields.Contains(key));
+						: Blank(s_SavedClass.TryGetValue(key, out saved) ? saved : f.FieldType, f.Name, go, inactive, s_PrefabFields.Contains(key), s_PartFields.Contains(key));
 					if (value != null) f.SetValue(c, value);
 				}
 			}
@@ -170,7 +173,7 @@ namespace UnityEngine {
 			return parts;
 		}
 
-		static object Blank(Type ft, string name, GameObject owner, bool inactive, bool savesPrefab = false) {
+		static object Blank(Type ft, string name, GameObject owner, bool inactive, bool savesPrefab = false, bool savesPart = false) {
 			if (ft.IsArray) {
 				Type e = ft.GetElementType();
 				return typeof(Object).IsAssignableFrom(e) ? Array.CreateInstance(e, 0) : null;
@@ -181,8 +184,9 @@ namespace UnityEngine {
 			if (ft.IsAbstract) ft = ConcreteOf(ft);
 			if (ft != typeof(GameObject) && ft != typeof(Transform) && !CanMake(ft)) return null;
 			// A field named after a prefab ("buildingDetailsPrefab"), or that the host says holds one,
-			// holds a blank asset, out of the scene and the owner's tree, until the code instantiates it.
-			if (savesPrefab || name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase)) {
+			// holds a blank asset, out of the scene and the owner's tree, until the code instantiates it
+			// (unless the host says it holds a part in the scene).
+			if (savesPrefab || !savesPart && name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase)) {
 				GameObject prefab = new GameObject(name, true);
 				prefab.m_Placeholder = true;
 				if (ft == typeof(GameObject)) return prefab;

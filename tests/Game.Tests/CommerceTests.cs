@@ -629,6 +629,11 @@ public class CommerceTests : GameTest
 		PressClose("battlereportDialog");
 
 		arena = OpenArena(arena, out rival);
+		Press(arena.tabPanel.Navigation.GetButtonAt(1));
+		Press(arena.rankPage.tabpanel.Navigation.GetButtonAt(1));
+		ArenaSubRewardBadge first = arena.rankPage.subRewardPage.subRewardItem[0].badgePrefab;
+		Assert.True(first.gameObject.activeInHierarchy, "the first tier is not shown");
+		Assert.Equal("dialogs.arena.reward.1st", first.lblRank.text);
 		Press(arena.tabPanel.Navigation.GetButtonAt(3));
 		Press(Row<ArenaStoreDetailItem>(arena.storePage.storeDetail.tableView, r => true).transform.Find("BuyButton"));
 		Until(() => Player.GetItemQuantity(GameServer.ARENA_STORE_ITEM) == 1, "the store item was not bought");
