@@ -705,6 +705,10 @@ public static class PlayerHost
 		// The type list's row template is a prefab of its own, out of the list.
 		Host.SavesPrefab(typeof(LeaderBoardTypeList), "itemTemplate");
 		Host.Holds<LeaderBoardResultsListItem>(i => Sends(i.gameObject, "ClickItem", i));
+		// The tournament tab makes its standings and rewards pages from their prefabs; the standings'
+		// rewards button opens the rewards.
+		Host.NotSaved(typeof(TournamentSwapPanel), "tournamentPanel", "tournamentRewardDetail");
+		Host.Holds<TournamentPanel>(p => Sends(p.gameObject, "OnRewardsClicked", p.transform.Find("RewardsButton")));
 		// The point event's tier chests (three), its donate button, and the donation's three rows
 		// (hidden, each count at 0) and button.
 		Host.Saves(typeof(FiveRewardScoreGroup), "rewardScores", 3);
@@ -721,6 +725,8 @@ public static class PlayerHost
 		// The dummy-item rank page's five prize slots; it makes its own rank row.
 		Host.Saves(typeof(DummyItemRankPage), "items", 5);
 		Host.NotSaved(typeof(DummyItemRankPage), "selfRankItem");
+		// The ranking's rewards button opens the rewards.
+		Host.Holds<DummyItemRankSwapPanel>(p => Sends(p.gameObject, "OnOpenReward", p.rankContent.transform.Find("RewardButton")));
 		// The payment dialog's frame is a main dialog (its content is the PaymentDialog).
 		Host.RegisterPrefab("Prefabs/Dialogs/Types/PaymentDialog", typeof(MainDialog));
 		// An offer's buy button.
@@ -787,7 +793,7 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(ServerMergedPopup), "bonusTemplate", "compensationTemplate");
 		foreach (Type list in new[] { typeof(LeaderBoardMightPage), typeof(LeaderBoardMightGainedPage) }) Host.SavesPrefab(list, "LeaderBoardListItemTemplate", "LeaderBoardListItemMoreTemplate");
 		Host.SavesPrefab(typeof(LeaderBoardResultsList), "LeaderBoardResultsListItemTemplate", "LeaderBoardListItemMoreTemplate");
-		Host.SavesPrefab(typeof(TournamentAlliancePower), "tournamentAlliancePowerListItemTemplate");
+		Host.SavesPrefab(typeof(TournamentAlliancePower), "tournamentAlliancePowerListItemTemplate", "tournamentAlliancePowerListItemMoreTemplate");
 		Host.SavesPrefab(typeof(DummyItemEventsPage), "ItemTemplate");
 		foreach (Type list in new[] { typeof(DummyItemRankPage), typeof(DummyRealmRank) }) Host.SavesPrefab(list, "rankItemTemplate");
 		Host.SavesPrefab(typeof(SevenLoginRewardItem), "listitems");

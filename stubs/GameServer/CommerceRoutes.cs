@@ -5,7 +5,8 @@
 // listed, but a receipt is never verified ("false"). Each event runs with small data:
 // the first ruby mine bought for ever, a seven-day login calendar, the daily treasure's first claim
 // open, a countdown chest, a prize draw and a link game, a dummy-item event with one trade-in,
-// leaderboards (each type's figures of two players, or of the player's alliance's members) and a tournament, an offer, a server merge
+// leaderboards (each type's figures of two players, or of the player's alliance's members), a running
+// alliance tournament and a past one, an offer, a server merge
 // the player answers once, a point event, a growth event, an offer event, two level-up chests,
 // two daily tasks, a prize draw and a wheel paid
 // with tickets or rubies, and a troop arena: a ladder with one rival, three troop slots taken from
@@ -108,7 +109,7 @@ namespace StandInServer
 		public static readonly int[] POINT_TIERS = { 20, 100, 300 };
 		static readonly string[] POINT_TIER_ITEMS = { SPEEDUP_5M, FOOD_ITEM, CHEST_ITEM };
 		int m_PointScore;
-		public const int TOURNAMENT_ID = 4;
+		public const int TOURNAMENT_ID = 4, ALLIANCE_TOURNAMENT_ID = 5;
 		public const string SET_ARMOR_CHEST = "SetArmorChest";
 		static readonly int[] LEVELUP_CHEST_LEVELS = { 5, 10 };
 		public const int LEVELUP_CHEST_RUBIES = 10;
@@ -230,11 +231,11 @@ namespace StandInServer
 			Routes["api/link_games/*"] = LinkGame;
 			// dummy-item event, leaderboards, arena
 			Routes["api/dummy_items.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "event_list", new[] { DummyEvent() } } } } }); };
-			Routes["api/dummy_items/exclusive_realm_rank_list"] = request => Stamped(RankList(new object[0]));
+			Routes["api/dummy_items/exclusive_realm_rank_list"] = request => { lock (m_CommerceLock) return Stamped(RankList(new object[0])); };
 			Routes["api/dummy_items/trade_in.json"] = TradeIn;
 			Routes["api/dummy_items/*"] = DummyItemsOfEvent;
 			Routes["api/leaderboards.json"] = Leaderboard;
-			Routes["api/tournaments"] = request => Stamped(new Dictionary<string, object> { { "tournament", Tournament(request) } });
+			Routes["api/tournaments"] = request => Stamped(new Dictionary<string, object> { { "tournament", Tournament(request, ALLIANCE_TOURNAMENT_ID) } });
 			Routes["api/tournaments/results"] = request => Stamped(new Dictionary<string, object> { { "tournaments", new Dictionary<string, object> {
 				{ "list", new[] { new Dictionary<string, object> { { "id", "4" }, { "title", "Past tournament" }, { "times", new Dictionary<string, object> { { "start_time", Now() - 864000 }, { "end_time", Now() - 432000 } } } } } },
 				{ "tournament_params", new Dictionary<string, object> { { "page", 1 }, { "total_page", 1 } } },
@@ -252,7 +253,11 @@ namespace StandInServer
 				{ "special", new object[0] }, { "end_at", 0 },
 			});
 
-			Routes["api/tournaments/*"] = request => request.Path == "api/tournaments/" + TOURNAMENT_ID ? Stamped(new Dictionary<string, object> { { "tournament", Tournament(request) } }) : Refused("no such tournament");
+			Routes["api/tournaments/*"] = request => {
+				int id;
+				return int.TryParse(request.Path.Substring("api/tournaments/".Length), out id) && (id == TOURNAMENT_ID || id == ALLIANCE_TOURNAMENT_ID)
+					? Stamped(new Dictionary<string, object> { { "tournament", Tournament(request, id) } }) : Refused("no such tournament");
+			};
 			Routes["api/chest/items"] = ChestItems;
 			Routes["api/levelup_chests.json"] = request => { lock (m_CommerceLock) return Stamped(LevelUpChests()); };
 			Routes["api/levelup_chests/claim_levelup"] = ClaimLevelUpChest;
@@ -855,11 +860,11 @@ namespace StandInServer
 			};
 		}
 
-		static Dictionary<string, object> RankList(object[] ranks)
+		// A ranking, with the player's own rank and points.
+		Dictionary<string, object> RankList(object[] ranks)
 		{
 			return new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-				{ "success", true }, { "rank_list", ranks },
-				{ "dummy_item_player_info", new Dictionary<string, object> { { "remain_times", new Dictionary<string, int>() }, { "rank", 0 }, { "point", 0 } } },
+				{ "success", true }, { "rank_list", ranks }, { "dummy_item_player_info", DummyPlayerInfo() },
 			} } };
 		}
 
@@ -952,25 +957,35 @@ namespace StandInServer
 		}
 
 		// The champion and the player ranked by their figures (figures[0], figures[1]); filtered by
-		// alliance, the members of the player's alliance (by their might where might is ranked).
-		List<Dictionary<string, object>> Ranking(Request request, long[] figures, bool might)
+		// alliance (unless the realm's is asked), the members of the player's alliance (by their
+		// might where might is ranked).
+		List<Dictionary<string, object>> Ranking(Request request, long[] figures, bool might, bool realm = false)
 		{
 			string alliance;
 			lock (m_AllianceLock) alliance = InAlliance ? PlayersAlliance().Name : string.Empty;
 			var rows = new[] { new { id = 2, name = "Champion", alliance = "Allies", figure = figures[0] }, new { id = PLAYER_ID, name = "Player", alliance, figure = figures[1] } };
-			if (request.Param("filter_by") == "2")
+			if (!realm && request.Param("filter_by") == "2")
 				lock (m_AllianceLock) rows = (InAlliance ? PlayersAlliance().Members : new List<int>()).Select(id => id == PLAYER_ID ? rows[1]
 					: new { id, name = PLAYER_NAMES[id], alliance, figure = might ? PLAYER_MIGHT[id] : 0 }).ToArray();
 			return rows.OrderByDescending(r => r.figure).Select((r, i) => Ranked(r.id, (i + 1).ToString(), r.name, r.figure, r.alliance)).ToList();
 		}
 
-		// The might tournament ranks the might gained this week (the leaderboard's), by its filter.
-		Dictionary<string, object> Tournament(Request request)
+		// The tournaments rank the might gained this week (the leaderboard's), by their filter: the
+		// past one the players' (a might tournament), the running one the alliances' too (an alliance
+		// might tournament, its self_alliance the player's alliance, which gains what its members
+		// gained: the player's figure, none being kept for the others, ranked beside the champion's).
+		// A player in no alliance asking its alliance's ranking has its realm's row as its own.
+		Dictionary<string, object> Tournament(Request request, int id)
 		{
-			List<Dictionary<string, object>> list = Ranking(request, LEADERBOARD_WEEKS["1"][0], false);
+			long[] figures = LEADERBOARD_WEEKS["1"][0];
+			List<Dictionary<string, object>> list = Ranking(request, figures, false);
+			bool alliance = id == ALLIANCE_TOURNAMENT_ID;
+			Dictionary<string, object> selfAlliance = null;
+			lock (m_AllianceLock)
+				if (alliance && InAlliance) selfAlliance = Ranked(m_PlayerAlliance, figures[1] > figures[0] ? "1" : "2", PlayersAlliance().Name, figures[1], PlayersAlliance().Name);
 			return new Dictionary<string, object> {
-				{ "id", 4 }, { "title", "Might tournament" }, { "description", "Gain might" }, { "tournament_type", 1 }, { "cross_realm", false },
-				{ "list", list }, { "self", list.Find(r => (int)r["id"] == PLAYER_ID) },
+				{ "id", id }, { "title", alliance ? "Alliance might tournament" : "Might tournament" }, { "description", "Gain might" }, { "tournament_type", alliance ? 4 : 1 }, { "cross_realm", false },
+				{ "list", list }, { "self", (list.Find(r => (int)r["id"] == PLAYER_ID) ?? Ranking(request, figures, false, true).Find(r => (int)r["id"] == PLAYER_ID)) }, { "self_alliance", selfAlliance },
 				{ "rewards", new[] { new Dictionary<string, object> { { "min_rank", 1 }, { "max_rank", 3 }, { "rewards", new Dictionary<string, object> { { "items", new Dictionary<string, int> { { FOOD_ITEM, 5 } } } } } } } },
 				{ "tournament_params", new Dictionary<string, object> { { "page", 1 }, { "total_page", 1 }, { "times", Times() } } },
 				{ "progress_enable", false },

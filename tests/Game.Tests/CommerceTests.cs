@@ -428,6 +428,10 @@ public class CommerceTests : GameTest
 		DummyItemRankPage ranks = dummy.rankPage.dummyItemRankPage;
 		DummyItemRankItem self = Row<DummyItemRankItem>(ranks.tvRanks, r => r.lblName.text == "Player");
 		Assert.Equal((40 + GameServer.DUMMY_TRADE_IN_POINTS).ToString(), self.lblPoint.text);
+		Until(() => ranks.selfRankItem != null && ranks.selfRankItem.lblPoint.text == self.lblPoint.text, "no own rank");
+		Assert.Equal("2", ranks.selfRankItem.lblRank.text);
+		Press(dummy.rankPage.rankContent.transform.Find("RewardButton"));
+		Until(() => dummy.rankPage.dummyItemRewardPage.gameObject.activeInHierarchy && dummy.rankPage.dummyItemRewardPage.grid.GetComponentsInChildren<TournamentRewardGroup>().Length == 1, "the rewards did not open");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -445,7 +449,11 @@ public class CommerceTests : GameTest
 		Wait("leaderboard_dialog");
 		LeaderBoardDialog boards = Open<LeaderBoardDialog>();
 		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == "Champion");
-		Assert.Equal("Might tournament", boards.tournamentSwapPanel.tournamentPanel.title.text);
+		Assert.Equal("Alliance might tournament", boards.tournamentSwapPanel.tournamentPanel.title.text);
+		TournamentRewardDetail rewards = OpenTournamentRewards(boards);
+		Assert.Single(rewards.grid.GetComponentsInChildren<TournamentRewardGroup>());
+		Assert.Equal(new[] { 1, 1 }, new[] { boards.GetComponentsInChildren<TournamentPanel>(true).Length, boards.GetComponentsInChildren<TournamentRewardDetail>(true).Length });
+		Assert.Equal("Player", rewards.tournamentAlliancePower.self.contributors.text);
 
 		Press(boards.tab.Navigation.GetButtonAt(0));
 		LeaderBoardTypeSwapPanel types = boards.leaderBoardTypeSwapPanel;
@@ -473,6 +481,10 @@ public class CommerceTests : GameTest
 		AllianceTests.JoinAllianceOne();
 		Chrome.SendMessage("OpenLeaderBoard");
 		Wait("leaderboard_dialog");
+		TournamentAlliancePower power = OpenTournamentRewards(Open<LeaderBoardDialog>()).tournamentAlliancePower;
+		Until(() => power.allianceName.text == GameServer.ALLIANCE_NAME, "no alliance power");
+		Assert.Equal(new[] { GameServer.LEADER_NAME, "Player" }, power.tableView.VisibleItems.OfType<TournamentAlliancePowerListItem>().Select(r => r.contributors.text).OrderBy(n => n));
+		Assert.Empty(power.GetComponentsInChildren<TableViewItemMore>(true));
 		Press(Open<LeaderBoardDialog>().tab.Navigation.GetButtonAt(0));
 		types = Open<LeaderBoardDialog>().leaderBoardTypeSwapPanel;
 		Press(TypeRow(types, LeaderBoardResponse.MIGHT_TYPE));
@@ -494,6 +506,16 @@ public class CommerceTests : GameTest
 		Assert.Equal(PrivetorUtilities.DI18n.T("common.player"), results.mightPage.combox.selection);
 		byAlliance(results.mightPage);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The tournament's rewards, opened from its standings: an alliance tournament's show its power.
+	TournamentRewardDetail OpenTournamentRewards(LeaderBoardDialog boards)
+	{
+		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == "Champion");
+		Press(boards.tournamentSwapPanel.tournamentPanel.transform.Find("RewardsButton"));
+		TournamentRewardDetail rewards = boards.tournamentSwapPanel.tournamentRewardDetail;
+		Until(() => rewards.gameObject.activeInHierarchy && rewards.tournamentAlliancePower.gameObject.activeInHierarchy && !string.IsNullOrEmpty(rewards.tournamentAlliancePower.self.contributors.text), "the rewards did not open");
+		return rewards;
 	}
 
 	// The row of a leaderboard type on the types page.
