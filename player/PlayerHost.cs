@@ -709,10 +709,13 @@ public static class PlayerHost
 		// rewards button opens the rewards.
 		Host.NotSaved(typeof(TournamentSwapPanel), "tournamentPanel", "tournamentRewardDetail");
 		Host.Holds<TournamentPanel>(p => Sends(p.gameObject, "OnRewardsClicked", p.transform.Find("RewardsButton")));
-		// The point event's tier chests (three), its donate button, and the donation's three rows
-		// (hidden, each count at 0) and button.
+		// The point event's tier chests (three), its donate and rewards buttons, and the donation's
+		// three rows (hidden, each count at 0) and button.
 		Host.Saves(typeof(FiveRewardScoreGroup), "rewardScores", 3);
-		Host.Holds<FivePanel>(p => Sends(p.gameObject, "OnDonateCilck", p.transform.Find("DonateButton")));
+		Host.Holds<FivePanel>(p => Sends(p.gameObject, "OnDonateCilck", p.transform.Find("DonateButton"), "OnRewardClick", p.transform.Find("RewardButton")));
+		// A tier chest opens its rewards, whose OK button (its label's parent) closes them.
+		Host.Holds<FiveRewardScore>(s => Sends(s.gameObject, "OpenDetails", s));
+		Host.Holds<FiveRewardInfoPanel>(p => { Group(p.transform, "okButton", p.btnOkLabel); Sends(p.gameObject, "OnOkClick", p.btnOkLabel.transform.parent); });
 		Host.Saves(typeof(FiveDonatePanel), "fiveDonateItems", 3);
 		Host.StartInactive(typeof(FiveDonatePanel), "fiveDonateItems");
 		Host.Holds<FiveDonateItem>(i => { i.inputText.useLabelTextAtStart = true; i.inputText.label.text = "0"; });

@@ -389,6 +389,17 @@ public class CommerceTests : GameTest
 		Assert.True(points.yourRewardGroup.rewardScores[0].texOpen.gameObject.activeSelf);
 		Assert.Equal(1, server.PlayerItems[GameServer.SPEEDUP_5M]);
 		Assert.Equal(1, Player.GetItemQuantity(GameServer.SPEEDUP_5M));
+		Press(points.transform.Find("RewardButton"));
+		Wait("five_reward_dialog");
+		Assert.Equal(2 * GameServer.POINT_TIERS.Length, Open<FiveRewardPanel>().GetComponentsInChildren<FiveRewardDetail>().Length);
+		PressClose("five_reward_dialog");
+		Until(() => !IsOpen("five_reward_dialog"), "the rewards did not close");
+		Press(points.yourRewardGroup.rewardScores[1]);
+		Wait("five_reward_single");
+		FiveRewardInfoPanel tier = Open<FiveRewardInfoPanel>();
+		Assert.EndsWith(GameServer.POINT_TIERS[1].ToString(), tier.GetComponentsInChildren<FiveRewardDetail>().Single().lblRankTitle.text);
+		Press(tier.btnOkLabel.transform.parent);
+		Until(() => !IsOpen("five_reward_single"), "the tier's rewards did not close");
 		Assert.Empty(Host.Exceptions);
 	}
 
