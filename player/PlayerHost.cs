@@ -690,6 +690,8 @@ public static class PlayerHost
 		// The link game's eight boxes, Item0 to Item7, its animation, and its main button (play, then
 		// open all).
 		Host.Holds<LinkGameDialog>(d => { Children<LinkGameItem>(d.transform, "Item", 8, 0); d.gameObject.AddComponent<LinkgameAnimation>(); Sends(d.gameObject, "ShowAllLinkGameReward", d.transform.Find("PlayButton")); });
+		// Its prizes button shows the board's prizes; its refresh button (free once a day) deals a new board.
+		Host.Holds<LinkGameDialog>(d => Sends(d.gameObject, "OnPlayButtonMessageClicked", d.transform.Find("PrizesButton"), "RefreshLinkGameClicked", d.freeButton));
 		// The purchase event's day row (its four reward slots, its claim and more buttons) in a
 		// scroll view.
 		Host.Holds<OfferEventDialog>(d => { d.rowItemPrefab.AddComponent<OfferEventRowItem>(); Under(d.table, "ScrollView/Panel"); d.transform.Find("ScrollView").gameObject.AddComponent<ScrollView>(); });

@@ -367,6 +367,16 @@ public class CommerceTests : GameTest
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2 && game.currentTokens == 3, "the pair's prize did not come");
 		Press(game.ItemSlots[0]);
 		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/open.json 422"), "an open box was not refused");
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Until(() => !IsOpen("confirmation"), "the refusal stays");
+		Press(game.transform.Find("PrizesButton"));
+		Wait("linkGameRewardInfoPanel");
+		Assert.Equal(4, Open<LinkGameRewardPanel>().GetComponentsInChildren<LinkGameRewardItem>().Length);
+		PressClose("linkGameRewardInfoPanel");
+		Until(() => !IsOpen("linkGameRewardInfoPanel"), "the prizes did not close");
+		Press(game.freeButton);
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/refresh.json 200"), "the board was not refreshed");
 		Assert.Empty(Host.Exceptions);
 	}
 
