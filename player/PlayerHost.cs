@@ -775,6 +775,10 @@ public static class PlayerHost
 		Host.Holds<ArenaStoreDetailItem>(i => Sends(i.gameObject, "OnBuy", i.transform.Find("BuyButton")));
 		// A reward row's first tier is its own badge (the row clones it for the other two).
 		Host.SavesPart(typeof(ArenaSubRewardItem), "badgePrefab");
+		// The rival list's help button shows its help, whose OK hides it; the troop's team button
+		// makes the next team the active one.
+		Host.Holds<ArenaFightListPage>(p => Sends(p.gameObject, "OnHelpClicked", p.transform.Find("HelpButton"), "OnHelpOKClicked", p.arenaDetailHelp.transform.Find("OKButton")));
+		Host.Holds<ArenaFightListTroopSetting>(s => Sends(s.gameObject, "OnSetTroopIndex", s.sprSetTeam));
 		// The ruby mines' buttons (claim, or buy a mine not bought).
 		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton));
 		// A jump-to card is tapped.

@@ -672,6 +672,11 @@ public class CommerceTests : GameTest
 		PressClose("battlereportDialog");
 
 		arena = OpenArena(arena, out rival);
+		Press(arena.fightListPage.transform.Find("HelpButton"));
+		Press(arena.fightListPage.arenaDetailHelp.transform.Find("OKButton"));
+		Assert.False(arena.fightListPage.arenaDetailHelp.gameObject.activeSelf);
+		Press(arena.fightListPage.troopSetting.sprSetTeam);
+		Until(() => arena.fightListPage.troopSetting.lblCurTeam.text.EndsWith("2"), "the next team is not active");
 		Press(arena.tabPanel.Navigation.GetButtonAt(1));
 		Press(arena.rankPage.tabpanel.Navigation.GetButtonAt(1));
 		ArenaSubRewardBadge first = arena.rankPage.subRewardPage.subRewardItem[0].badgePrefab;
