@@ -725,6 +725,8 @@ public static class PlayerHost
 		// A dummy-item event's row opens it; a trade-in row shows three materials, its claim and
 		// speed-up buttons.
 		Host.Holds<DummyItemEventEntry>(e => Sends(e.gameObject, "OnClickItem", e));
+		// The events page's production button shows the trade-ins under way.
+		Host.Holds<DummyItemEventsPage>(p => Sends(p.gameObject, "OnCheckProduce", p.btnCheckProduce));
 		Host.Saves(typeof(DummyItemEventCom), "materials", 3);
 		Host.Holds<DummyItemEventCom>(c => Sends(c.gameObject, "OnClickClaim", c.btnClaim, "OnClickSpeed", c.speedButton));
 		// The dummy-item rank page's five prize slots; it makes its own rank row.

@@ -439,6 +439,9 @@ public class CommerceTests : GameTest
 		Chrome.SendMessage("OnDummyItemClicked");
 		Wait("DUMMY_ITEM_DIALOG");
 		DummyItemDialog dummy = Open<DummyItemDialog>();
+		Press(dummy.eventsPage.btnCheckProduce);
+		Assert.True(dummy.jobsPage.gameObject.activeInHierarchy && !dummy.eventsPage.gameObject.activeSelf, "no trade-ins under way shown");
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "DUMMY_ITEM_DIALOG").GoBackButton);
 		Press(Row<DummyItemEventEntry>(dummy.eventsPage.tableView, e => true));
 		DummyItemEventCom tradeIn = Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true);
 		Press(tradeIn.btnClaim);
