@@ -685,6 +685,8 @@ public static class PlayerHost
 		// wheel's chest has three key slots.
 		Host.Holds<MinigameDialog>(d => { Children<MinigameItem>(d.itemG.transform, "Item", 9); d.gameObject.AddComponent<MinigameAnimation>(); });
 		Host.Saves(typeof(WheelGame), "chestKeys", 3);
+		// The wheel's info button shows its help.
+		Host.Holds<WheelGame>(w => Sends(w.gameObject, "OnInfoButtonClicked", w.transform.Find("InfoButton")));
 		// The item details' claim button (a chest's, a multiplay's prizes).
 		Host.Holds<ShopItemDetails>(d => Sends(d.gameObject, "UseItem", d.useButton));
 		// The link game's eight boxes, Item0 to Item7, its animation, and its main button (play, then
@@ -738,6 +740,8 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/Types/PaymentDialog", typeof(MainDialog));
 		// An offer's buy button.
 		Host.Holds<PromotionsDialog>(d => Sends(d.gameObject, "OnPayMent", d.btnPayment));
+		// The blue-light bar's chest shows the tier's rewards.
+		Host.Holds<BlueLightBar>(b => Sends(b.gameObject, "OnChest", b.transform.Find("ChestButton")));
 		// A ruby button sends itself OnClicked (its Awake leaves a button that has its message).
 		Host.Holds<BuyRubiesButton>(b => Sends(b.gameObject, "OnClicked", b));
 		// A payment dialog's offer row: four bonus items, its buy and more buttons.

@@ -341,6 +341,8 @@ public class CommerceTests : GameTest
 		Until(() => wheel.MultiplayButton.activeSelf, "the wheel did not start again");
 		Press(wheel.MultiplayButton);
 		Wait("paymentDialog");
+		Press(Row<BlueLightItem>(Open<PaymentDialog>().tableView, r => true).bar.transform.Find("ChestButton"));
+		Wait("blueLightDialog");
 		Host.Run(30);
 		Assert.DoesNotContain(requests, r => r.StartsWith("POST api/wheel_games/play_game 422"));
 		Assert.Empty(Host.Exceptions);
