@@ -694,6 +694,8 @@ public static class PlayerHost
 		// scroll view.
 		Host.Holds<OfferEventDialog>(d => { d.rowItemPrefab.AddComponent<OfferEventRowItem>(); Under(d.table, "ScrollView/Panel"); d.transform.Find("ScrollView").gameObject.AddComponent<ScrollView>(); });
 		Host.Holds<OfferEventRowItem>(r => { Children<OfferEventItem>(r.table.transform, "Item", 4); Sends(r.gameObject, "OnClickReceive", r.btnReceive, "OpenMore", r.btnMore); });
+		// Its banner (buy more rubies) opens the ruby packages.
+		Host.Holds<OfferEventDialog>(d => Sends(d.gameObject, "OpenRubyShop", d.banner));
 		// The leaderboard's page has its help button, and (the tournament's standings aside) its
 		// filter's drop-down (player or alliance) chooses its filter; the swap panels make their
 		// pages from the page's prefab. A leaderboard type and a past tournament are chosen by their
@@ -738,6 +740,8 @@ public static class PlayerHost
 		Host.Holds<SevenLoginRewardItem>(d => Sends(d.gameObject, "GetCurrentDailyReward", d.receiveButton));
 		// A seven-day sign-in day's received label waits hidden (a day after today leaves it so).
 		Host.StartInactive(typeof(SevenLoginRewardItem), "receivedLabel");
+		// The sign-in's coming rewards pop-up closes by its button.
+		Host.Holds<LoginRewardGetDialog>(d => Sends(d.gameObject, "OnClickCloseDialog", d.transform.Find("CloseButton")));
 		Host.Holds<DailyActiveRewardListItem>(r => Sends(r.gameObject, "OnClaim", r.btnClaim));
 		Host.Holds<DailyTreasurePanel>(p => Sends(p.gameObject, "OnClaim", p.claimBtn));
 		Host.Holds<CountdownGiftChest>(c => Sends(c.gameObject, "OpenChest", c.btnOpen));
@@ -750,6 +754,9 @@ public static class PlayerHost
 		Host.Holds<InfoBarEventItem>(r => Sends(r.gameObject, "OpenDetails", r.btnMore, "Goto", r.btnGoTo));
 		Host.Holds<InfoBarVersionItem>(r => Sends(r.gameObject, "OpenDetails", r.btnDetail));
 		Host.Holds<ServerMergeDialog>(d => Sends(d.gameObject, "JoinNewRealm", d.transform.Find("AgreeButton"), "DonnotJoinNewRealm", d.transform.Find("DisagreeButton")));
+		// An event's details go to the event; the server merge's help button shows its help.
+		Host.Holds<InfoBarEventDetail>(d => Sends(d.gameObject, "GoTo", d.btnGoTo));
+		Host.Holds<ServerMergeDialog>(d => Sends(d.gameObject, "OnHelpClicked", d.transform.Find("HelpButton")));
 		// The merge's bonus pop-up's button.
 		Host.Holds<ServerMergedPopup>(p => Sends(p.gameObject, "OnLoginOK", p.btnOK));
 		// The troop arena's rival rows (battle), history rows (the report) and store rows (buy).
@@ -762,17 +769,25 @@ public static class PlayerHost
 		foreach (Type shows in new[] { typeof(ArenaFightListPage), typeof(AvABattleResultDialog) }) Host.StartInactive(shows, "winAnimation", "failAnimation");
 		Host.Holds<ArenaFightAnimation>(a => { Animation clip = a.GetComponent<Animation>(); clip.clip = Clips(clip, 1f, "AnimationComplete", "result"); clip.clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "AnimationPause" }); });
 		Host.Holds<ArenaStoreDetailItem>(i => Sends(i.gameObject, "OnBuy", i.transform.Find("BuyButton")));
-		// The ruby mines' buttons (claim, or buy a mine not bought).
-		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton));
+		// The ruby mines' buttons (claim, or buy a mine not bought) and their later button (closes).
+		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton, "OnCloseButtonPressed", d.waitButton));
 		// A jump-to card is tapped.
 		Host.Holds<JumpToListItem>(i => Sends(i.gameObject, "JumpTo", i));
 		// The retention reward's claim button.
 		Host.Holds<RetentionDialog>(d => Sends(d.gameObject, "OnClaim", d.btnClaim));
+		// An armor pack's go-to button leads to the campaign (where armor drops); a drop box's
+		// confirm button closes it; the soul pieces' pop-up's buttons go where they are won, or not.
+		Host.Holds<ArmorPack>(p => Sends(p.gameObject, "go2Campaign", p.btnGoTo));
+		Host.Holds<DropItemAndArmor>(p => Sends(p.gameObject, "OnConfirmButtonClick", p.btnConfirm));
+		Host.Holds<ItemJumpPop>(p => Sends(p.gameObject, "OnConfirmClick", p.transform.Find("ConfirmButton"), "OnCancelClick", p.transform.Find("CancelButton")));
 		// A shop list (the quick shop's) makes its rows from a shop row, a prefab.
 		Host.Saves(typeof(ShopList), "itemTemplate", typeof(ShopListItem));
 		Host.SavesPrefab(typeof(ShopList), "itemTemplate");
 		// The item shop makes its rows (and its "more" row) from prefabs.
 		Host.SavesPrefab(typeof(ShopDialog), "itemTemplate", "LeaderBoardListItemMoreTemplate");
+		// Its all and owned boxes, one checked in their group (owned saved unchecked), tell it the one chosen.
+		Host.Holds<ShopDialog>(d => { Group(d.transform, "showGroup", d.AllCheckBox, d.OwnedCheckBox); d.OwnedCheckBox.startsChecked = false;
+			foreach (UICheckbox box in new[] { d.AllCheckBox, d.OwnedCheckBox }) { box.radioButtonRoot = box.transform.parent; box.eventReceiver = d.gameObject; box.functionName = "OnSelectAll"; } });
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
 		// The offers', events' and rewards' lists make their rows from row prefabs, out of the lists.

@@ -61,8 +61,8 @@ public class OfferToolDialog : PromotionsDialog
 		Debuger.LogWarning ("items count~~~~~ " + items.Count);
 
 		Transform t = this.SubContainer.transform;
-		// Only the first entry of items gets a row; an empty list throws here.
-		for (var i = 0; i < 1; ++i)
+		// Each entry of items gets a row, below the rows before it.
+		for (var i = 0; i < items.Count; ++i)
 		{
 			OfferToolItemRow row = Instantiate(this.ItemRowTemplate) as OfferToolItemRow;
 				

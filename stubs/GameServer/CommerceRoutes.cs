@@ -24,6 +24,8 @@ namespace StandInServer
 		public const string FOOD_ITEM = "ResourcePackFood";
 		public const string SPEEDUP_5M = "SpeedUp5m";
 		public const string CHEST_ITEM = "BronzeChest";
+		// The great dragon's armor chest, sold in its armor packs (the items manifest lists it as armor).
+		public const string GREAT_DRAGON_CHEST = "GreatDragonChest";
 		public const string MINIGAME_TICKET = "MiniGameTicket";
 		// The boosts that the city status's rows list, each of its target: a day of a quarter more
 		// of a resource's production (the food's and the wood's are named), of attack, defense, or
@@ -45,6 +47,7 @@ namespace StandInServer
 			new object[] { "SpeedUp8h", "Items::Types::SpeedUp", "speedup", 480, null },
 			new object[] { "SpeedUp24h", "Items::Types::SpeedUp", "speedup", 1440, null },
 			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 500, null },
+			new object[] { GREAT_DRAGON_CHEST, "Items::Types::Chest", "armor", 300, null },
 			new object[] { MINIGAME_TICKET, "Items::Types::DoNothing", null, 0, null },
 			new object[] { FOOD_BOOST, RESOURCE_BOOST, "production", 20, "food" },
 			new object[] { WOOD_BOOST, RESOURCE_BOOST, "production", 20, "wood" },
@@ -66,7 +69,7 @@ namespace StandInServer
 		public const int TRADE_IN_ID = 51;
 		public const int POINT_EVENT_ID = 8;
 		public const int OFFER_EVENT_ID = 9;
-		public const string OFFER_ID = "offer-1", BEGINNER_OFFER_ID = "offer-beginner";
+		public const string OFFER_ID = "offer-1", BEGINNER_OFFER_ID = "offer-beginner", BONUS_OFFER_ID = "offer-bonus";
 		// The ruby packages the store sells.
 		public static readonly int[] PAYOUTS = { 500, 1200 };
 		public const int FC_SEVEN_LOGIN = 5;
@@ -529,10 +532,12 @@ namespace StandInServer
 		// ---- offers and events ----
 
 		// The offers, the current one first: the beginner offer (shown on the chrome) on the first
-		// package, a live-ops offer on the second; each brings its bonus items and rubies.
+		// package, a live-ops offer on the second, and a persistent one (theme 2: shown in the bonus
+		// dialog) on the first; each brings its bonus items and rubies.
 		static Dictionary<string, object>[] Offers()
 		{
-			return new[] { Offer(BEGINNER_OFFER_ID, "beginner", "1", "big", PAYOUTS[0], true), Offer(OFFER_ID, "live_ops", "0", "normal", PAYOUTS[1], false) };
+			return new[] { Offer(BEGINNER_OFFER_ID, "beginner", "1", "big", PAYOUTS[0], true), Offer(OFFER_ID, "live_ops", "0", "normal", PAYOUTS[1], false),
+				Offer(BONUS_OFFER_ID, "persistent", "2", "big", PAYOUTS[0], false) };
 		}
 
 		static Dictionary<string, object> Offer(string id, string type, string theme, string display, int rubies, bool chrome)

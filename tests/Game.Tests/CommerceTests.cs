@@ -44,6 +44,14 @@ public class CommerceTests : GameTest
 			+ (Host.Exceptions.Count > 0 ? "; threw " + Host.Exceptions[0] : ""));
 	}
 
+	// The player closes, each by its close button, the dialogs open over this one (the packages').
+	void CloseOver(string id)
+	{
+		Host.Run(30);
+		foreach (string over in Dialogs.OpenedDialogIdentifiers.Where(d => d != id).ToList()) PressClose(over);
+		Until(() => Dialogs.OpenedDialogIdentifiers.SequenceEqual(new[] { id }) && UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID == id), "the dialogs over " + id + " did not close");
+	}
+
 	// The row of a table that shows this item.
 	T Row<T>(TableView table, Func<T, bool> shows) where T : class
 	{
@@ -52,7 +60,8 @@ public class CommerceTests : GameTest
 		return row;
 	}
 
-	// Job 47: the chrome's shop: a food pack bought on the resources tab and a speed-up on its tab,
+	// Job 47: the chrome's shop: a food pack bought on the resources tab and a speed-up on its tab
+	// (the owned box then shows only the speed-ups held, the all box all again),
 	// the food pack used (its food reaches the city), a chest's contents shown, and a chest that
 	// costs more rubies than the player has refused at once (the payment list is asked instead).
 	[Fact]
@@ -73,6 +82,11 @@ public class CommerceTests : GameTest
 		Press(Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.SPEEDUP_5M).buyButton);
 		Until(() => Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1, "the speed-up was not bought");
 		Assert.Equal(100 - GameServer.SHOP_ITEMS[GameServer.FOOD_ITEM] - GameServer.SHOP_ITEMS[GameServer.SPEEDUP_5M], Player.rubies);
+		Func<string[]> shownNames = () => shop.tableView.VisibleItems.OfType<ShopListItemEx>().Select(r => ((ShopItemVO)r.Data).name).ToArray();
+		Press(shop.OwnedCheckBox);
+		Until(() => shownNames().Contains(GameServer.SPEEDUP_5M) && shownNames().All(n => Player.GetItemQuantity(n) > 0), "not only the owned speed-ups are shown");
+		Press(shop.AllCheckBox);
+		Until(() => shownNames().Any(n => Player.GetItemQuantity(n) == 0), "not all speed-ups are shown");
 
 		long food0 = CityProxy.GetInstance().City.resources["food"];
 		Press(shop.Navigation.GetButtonAt(1));
@@ -120,7 +134,8 @@ public class CommerceTests : GameTest
 	// hidden with its group); then the chrome
 	// shows the current offer, the beginner offer, which opens with its promotion at the store's
 	// price; buying it stays unpaid. The payment dialog's live-ops offer opens the offer tool with
-	// its own promotion (no protection offer over it).
+	// its own promotion (no protection offer over it), a row for each of its items; its persistent
+	// offer (theme 2) opens the bonus dialog at the store's price.
 	[Fact]
 	public void OffersOpenWithTheirPromotionAndStayUnpaid()
 	{
@@ -151,18 +166,30 @@ public class CommerceTests : GameTest
 		PaymentOfferItem liveOps = Row<PaymentOfferItem>(Open<PaymentDialog>().tableView, r => ((PromotionVO)r.Data).id == GameServer.OFFER_ID);
 		Press(liveOps.transform.Find("MoreButton"));
 		Wait("offer_tool");
-		Assert.Equal(GameServer.OFFER_ID, Open<OfferToolDialog>().Promotion.id);
+		OfferToolDialog tool = Open<OfferToolDialog>();
+		Assert.Equal(GameServer.OFFER_ID, tool.Promotion.id);
+		Assert.Equal(new[] { "ruby_item", GameServer.FOOD_ITEM }, tool.SubContainer.GetComponentsInChildren<OfferToolItemRow>().Select(r => r.Item.name));
+		PressClose("offer_tool");
+		Press(Row<PaymentOfferItem>(Open<PaymentDialog>().tableView, r => ((PromotionVO)r.Data).id == GameServer.BONUS_OFFER_ID).transform.Find("MoreButton"));
+		Wait("beginnerOfferBonusDialog");
+		BeginnerOfferBonusDialog bonus = Open<BeginnerOfferBonusDialog>();
+		Assert.Equal(StoreKitPayment.PRICE, bonus.lblPrice.text);
+		Assert.Equal(1, bonus.tableView.DataCount);
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 51: the purchase event: the first day's reward (a day the player bought rubies) is
-	// claimed, its button then off; the second day, not joined, leads to the ruby packages.
+	// Job 51: the purchase event: its banner leads to the ruby packages; the first day's reward (a
+	// day the player bought rubies) is claimed, its button then off; the second day, not joined,
+	// leads to the ruby packages.
 	[Fact]
 	public void PurchaseEventDayIsClaimedAndAnUnjoinedDayLeadsToThePackages()
 	{
 		Chrome.SendMessage("ClickOfferEvent");
 		Wait("offer_event_dialog");
 		OfferEventDialog dialog = Open<OfferEventDialog>();
+		Press(dialog.banner);
+		Wait("paymentDialog");
+		CloseOver("offer_event_dialog");
 		OfferEventRowItem[] days = null;
 		Until(() => (days = dialog.table.GetComponentsInChildren<OfferEventRowItem>().OrderBy(d => d.Index).ToArray()).Length == 2, "no days");
 		Press(days[0].btnReceive);
@@ -637,7 +664,7 @@ public class CommerceTests : GameTest
 
 	// Job 18: the ruby mine in the city opens the mines: the first, bought for ever, gives its
 	// rubies once a day (then its button is off and the city's mine closed); the second, not
-	// bought, leads to the packages.
+	// bought, leads to the packages; back from them, the later button closes the mines.
 	[Fact]
 	public void RubyMineGivesItsRubiesOnceADay()
 	{
@@ -650,6 +677,9 @@ public class CommerceTests : GameTest
 		Until(() => Player.rubies == 100 + GameServer.RUBY_MINE_RUBIES && !mines.mine0.getButton.isEnabled && !mine.activeSelf && GameObject.Find("rubymineClose") != null, "the mine's rubies did not come");
 		Press(mines.mine1.getButton);
 		Wait("paymentDialog");
+		CloseOver("rubymine_dialog");
+		Press(mines.waitButton);
+		Until(() => !IsOpen("rubymine_dialog"), "the mines' later button did not close them");
 		Assert.Empty(Host.Exceptions);
 	}
 
