@@ -239,7 +239,8 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 54: the chrome's seven-day sign-in lists the week's rewards from its table; today's (the
-	// third day's three food packs) is claimed, a later day's can't be yet.
+	// third day's three food packs) is claimed, a later day's can't be yet. The first two days'
+	// claimed too, it shows on closing the rewards to come, closed by their button.
 	[Fact]
 	public void SevenDaySignInClaimsTodaysReward()
 	{
@@ -252,6 +253,13 @@ public class CommerceTests : GameTest
 		Assert.False(days[(int)GameServer.SEVEN_DAY_TODAY + 1].receivedLabel.gameObject.activeSelf);
 		Press(today.receiveButton);
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + (int)GameServer.SEVEN_DAY_TODAY + 1 && today.receivedLabel.gameObject.activeSelf, "today's reward was not claimed");
+		Press(days[0].receiveButton);
+		Press(days[1].receiveButton);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + 3 + 1 + 2, "the first days' rewards were not claimed");
+		PressClose("sevenloginrewarddialog");
+		Wait("loginrewardgetdialog");
+		Press(Open<LoginRewardGetDialog>().transform.Find("CloseButton"));
+		Until(() => !IsOpen("loginrewardgetdialog"), "the coming rewards did not close");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -532,7 +540,8 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 63: the chrome's info bar lists the running events: an event's details open, and its
-	// "go to" opens the event itself (the prize draw); the versions tab lists the version's notes.
+	// "go to" opens the event itself (the prize draw), as the details' "go to" does; the versions
+	// tab lists the version's notes.
 	[Fact]
 	public void InfoBarEventsLeadToThemAndVersionsShowTheirNotes()
 	{
@@ -547,6 +556,13 @@ public class CommerceTests : GameTest
 		Press(draw.btnGoTo);
 		Wait(MinigameMediator.NAME);
 		PressClose(MinigameMediator.NAME);
+		Chrome.SendMessage("OpenOfferDialog");
+		Wait("infoBarDlg");
+		Press(Row<InfoBarEventItem>(Open<InfoBarDialog>().eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.MINI_GAME).btnMore);
+		Wait("INFOBAR_EVENT_DETAIL");
+		Press(Open<InfoBarEventDetail>().btnGoTo);
+		Wait(MinigameMediator.NAME);
+		PressClose(MinigameMediator.NAME);
 
 		Chrome.SendMessage("OpenOfferDialog");
 		Wait("infoBarDlg");
@@ -558,14 +574,17 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 69: the info bar's server merge leads to the merge dialog; the player agrees (and
-	// confirms), and the game starts again, with the merge's bonus pop-up: it shows the merge's
-	// reward (the food packs, which the player holds), and its button claims it. The server keeps
-	// the answer: disagreeing afterwards is refused.
+	// Job 69: the info bar's server merge leads to the merge dialog (its help button shows its
+	// help); the player agrees (and confirms), and the game starts again, with the merge's bonus
+	// pop-up: it shows the merge's reward (the food packs, which the player holds), and its button
+	// claims it. The server keeps the answer: disagreeing afterwards is refused.
 	[Fact]
 	public void ServerMergeIsAnsweredOnce()
 	{
-		Press(OpenMerge().transform.Find("AgreeButton"));
+		ServerMergeDialog merge = OpenMerge();
+		Press(merge.transform.Find("HelpButton"));
+		Assert.True(merge.help.gameObject.activeInHierarchy, "the merge's help is not shown");
+		Press(merge.transform.Find("AgreeButton"));
 		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
 		Until(() => Requested("POST api/merge_servers/agree.json 200") && (MainContainer.Instance == null || !PlayerHost.CityViewUp()), "the game did not start again");
 		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the city did not come again");

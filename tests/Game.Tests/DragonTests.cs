@@ -131,7 +131,13 @@ public class DragonTests : GameTest
 		Until(() => Dragon("GreatDragon").Helmet.id == "1", "no helmet on");
 		Press(pack.equipedArmor.btnEquip);
 		Until(() => string.IsNullOrEmpty(Dragon("GreatDragon").Helmet.id), "the helmet stays on");
-		PressClose("dragonArmorPack");
+		// Its chest row sells the dragon's chest; its go-to button leads to the campaign.
+		ShopListItem chest = pack.armorList.VisibleItems.OfType<ShopListItem>().Single();
+		Assert.True(((ShopItemVO)chest.Data).name == GameServer.GREAT_DRAGON_CHEST && chest.buyButton.gameObject.activeInHierarchy, "no chest row");
+		Press(pack.btnGoTo);
+		Open<QuestsDialog>("quests");
+		PressClose("quests");
+		Until(() => !Dialogs.HasOpenedDialog, "the campaign stays");
 
 		// The keep's scene, entered from the keep: the dragon in it and the keep's chrome.
 		DragonDialog keepChrome = MainContainer.Instance.dragonKeepChrome;
@@ -427,6 +433,18 @@ public class DragonTests : GameTest
 		Press(Open<SoulItemPopu>("soul_item_popu").equipBtnList.Find("btnDrop"));
 		Until(() => !server.SoulSlots.ContainsKey(0) && SoulProxy.Instance.IsSlotEmpty(0), "no soul taken off");
 		Assert.Equal(4, server.SoulWare[attack1]);
+
+		// The store's soul pieces tell where they are won: the pop-up's cancel lets it go; its
+		// confirm leaves the Basilica for the grotto (none without an alliance).
+		Func<SoulWareItem> pieces = () => { Press(basilica.tabPanel.Navigation.GetButtonAt(2)); SoulWareItem p = null; Until(() => (p = basilica.GetComponentsInChildren<SoulWareItem>().FirstOrDefault(i => i.texture.spriteName == "soulpiece")) != null, "no soul pieces"); return p; };
+		Press(pieces());
+		Press(Open<ItemJumpPop>("itemJumpPop").transform.Find("CancelButton"));
+		Until(() => !IsOpen("itemJumpPop") && IsOpen("soul_dialog"), "the pieces' pop-up stays");
+		Press(pieces());
+		Press(Open<ItemJumpPop>("itemJumpPop").transform.Find("ConfirmButton"));
+		Until(() => !Dialogs.HasOpenedDialog, "the Basilica stays");
+		Tap("Basilica");
+		basilica = Open<SoulDialog>("soul_dialog");
 
 		// In the store, three of the four level-1 souls make a level-2 one (five asked: one).
 		Press(basilica.tabPanel.Navigation.GetButtonAt(2));

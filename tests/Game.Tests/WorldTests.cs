@@ -187,8 +187,10 @@ public class WorldTests : GameTest
 		TableView drops = Shown<DropItemAndArmor>().tableView;
 		Assert.Equal(forest.Select(item => "items." + item + ".name"), drops.VisibleItems.Cast<DropItem>().Select(i => i.ItemName.text));
 
-		// Abandoned from its popup (confirmed), the wild is offered to attack or spy on again.
-		PressClose("GENERIC_POP_DIALOG");
+		// The box closes by its confirm button. Abandoned from its popup (confirmed), the wild is
+		// offered to attack or spy on again.
+		Press(Shown<DropItemAndArmor>().btnConfirm);
+		Assert.True(Host.RunUntil(() => !IsOpen("GENERIC_POP_DIALOG"), 120), "the drops' confirm did not close them");
 		PressClose("messageDialog");
 		ShowMap();
 		Press(TapTile(100, 99).btnAttack);
