@@ -436,7 +436,12 @@ public class DragonTests : GameTest
 
 		// The store's soul pieces tell where they are won: the pop-up's cancel lets it go; its
 		// confirm leaves the Basilica for the grotto (none without an alliance).
-		Func<SoulWareItem> pieces = () => { Press(basilica.tabPanel.Navigation.GetButtonAt(2)); SoulWareItem p = null; Until(() => (p = basilica.GetComponentsInChildren<SoulWareItem>().FirstOrDefault(i => i.texture.spriteName == "soulpiece")) != null, "no soul pieces"); return p; };
+		Func<SoulWareItem> pieces = () => {
+			Press(basilica.tabPanel.Navigation.GetButtonAt(2));
+			SoulWareItem piece = null;
+			Until(() => (piece = basilica.GetComponentsInChildren<SoulWareItem>().FirstOrDefault(i => i.texture.spriteName == "soulpiece")) != null, "no soul pieces");
+			return piece;
+		};
 		Press(pieces());
 		Press(Open<ItemJumpPop>("itemJumpPop").transform.Find("CancelButton"));
 		Until(() => !IsOpen("itemJumpPop") && IsOpen("soul_dialog"), "the pieces' pop-up stays");
