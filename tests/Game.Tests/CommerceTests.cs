@@ -44,6 +44,14 @@ public class CommerceTests : GameTest
 			+ (Host.Exceptions.Count > 0 ? "; threw " + Host.Exceptions[0] : ""));
 	}
 
+	// The player closes, each by its close button, the dialogs open over this one (the packages').
+	void CloseOver(string id)
+	{
+		Host.Run(30);
+		foreach (string over in Dialogs.OpenedDialogIdentifiers.Where(d => d != id).ToList()) PressClose(over);
+		Until(() => Dialogs.OpenedDialogIdentifiers.SequenceEqual(new[] { id }) && UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID == id), "the dialogs over " + id + " did not close");
+	}
+
 	// The row of a table that shows this item.
 	T Row<T>(TableView table, Func<T, bool> shows) where T : class
 	{
@@ -52,7 +60,8 @@ public class CommerceTests : GameTest
 		return row;
 	}
 
-	// Job 47: the chrome's shop: a food pack bought on the resources tab and a speed-up on its tab,
+	// Job 47: the chrome's shop: a food pack bought on the resources tab and a speed-up on its tab
+	// (the owned box then shows only the speed-ups held, the all box all again),
 	// the food pack used (its food reaches the city), a chest's contents shown, and a chest that
 	// costs more rubies than the player has refused at once (the payment list is asked instead).
 	[Fact]
@@ -73,6 +82,11 @@ public class CommerceTests : GameTest
 		Press(Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.SPEEDUP_5M).buyButton);
 		Until(() => Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1, "the speed-up was not bought");
 		Assert.Equal(100 - GameServer.SHOP_ITEMS[GameServer.FOOD_ITEM] - GameServer.SHOP_ITEMS[GameServer.SPEEDUP_5M], Player.rubies);
+		Func<string[]> shownNames = () => shop.tableView.VisibleItems.OfType<ShopListItemEx>().Select(r => ((ShopItemVO)r.Data).name).ToArray();
+		Press(shop.OwnedCheckBox);
+		Until(() => shownNames().Contains(GameServer.SPEEDUP_5M) && shownNames().All(n => Player.GetItemQuantity(n) > 0), "not only the owned speed-ups are shown");
+		Press(shop.AllCheckBox);
+		Until(() => shownNames().Any(n => Player.GetItemQuantity(n) == 0), "not all speed-ups are shown");
 
 		long food0 = CityProxy.GetInstance().City.resources["food"];
 		Press(shop.Navigation.GetButtonAt(1));
@@ -120,7 +134,8 @@ public class CommerceTests : GameTest
 	// hidden with its group); then the chrome
 	// shows the current offer, the beginner offer, which opens with its promotion at the store's
 	// price; buying it stays unpaid. The payment dialog's live-ops offer opens the offer tool with
-	// its own promotion (no protection offer over it).
+	// its own promotion (no protection offer over it), a row for each of its items; its persistent
+	// offer (theme 2) opens the bonus dialog at the store's price.
 	[Fact]
 	public void OffersOpenWithTheirPromotionAndStayUnpaid()
 	{
@@ -151,18 +166,30 @@ public class CommerceTests : GameTest
 		PaymentOfferItem liveOps = Row<PaymentOfferItem>(Open<PaymentDialog>().tableView, r => ((PromotionVO)r.Data).id == GameServer.OFFER_ID);
 		Press(liveOps.transform.Find("MoreButton"));
 		Wait("offer_tool");
-		Assert.Equal(GameServer.OFFER_ID, Open<OfferToolDialog>().Promotion.id);
+		OfferToolDialog tool = Open<OfferToolDialog>();
+		Assert.Equal(GameServer.OFFER_ID, tool.Promotion.id);
+		Assert.Equal(new[] { "ruby_item", GameServer.FOOD_ITEM }, tool.SubContainer.GetComponentsInChildren<OfferToolItemRow>().Select(r => r.Item.name));
+		PressClose("offer_tool");
+		Press(Row<PaymentOfferItem>(Open<PaymentDialog>().tableView, r => ((PromotionVO)r.Data).id == GameServer.BONUS_OFFER_ID).transform.Find("MoreButton"));
+		Wait("beginnerOfferBonusDialog");
+		BeginnerOfferBonusDialog bonus = Open<BeginnerOfferBonusDialog>();
+		Assert.Equal(StoreKitPayment.PRICE, bonus.lblPrice.text);
+		Assert.Equal(1, bonus.tableView.DataCount);
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 51: the purchase event: the first day's reward (a day the player bought rubies) is
-	// claimed, its button then off; the second day, not joined, leads to the ruby packages.
+	// Job 51: the purchase event: its banner leads to the ruby packages; the first day's reward (a
+	// day the player bought rubies) is claimed, its button then off; the second day, not joined,
+	// leads to the ruby packages.
 	[Fact]
 	public void PurchaseEventDayIsClaimedAndAnUnjoinedDayLeadsToThePackages()
 	{
 		Chrome.SendMessage("ClickOfferEvent");
 		Wait("offer_event_dialog");
 		OfferEventDialog dialog = Open<OfferEventDialog>();
+		Press(dialog.banner);
+		Wait("paymentDialog");
+		CloseOver("offer_event_dialog");
 		OfferEventRowItem[] days = null;
 		Until(() => (days = dialog.table.GetComponentsInChildren<OfferEventRowItem>().OrderBy(d => d.Index).ToArray()).Length == 2, "no days");
 		Press(days[0].btnReceive);
@@ -212,7 +239,8 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 54: the chrome's seven-day sign-in lists the week's rewards from its table; today's (the
-	// third day's three food packs) is claimed, a later day's can't be yet.
+	// third day's three food packs) is claimed, a later day's can't be yet. The first two days'
+	// claimed too, it shows on closing the rewards to come, closed by their button.
 	[Fact]
 	public void SevenDaySignInClaimsTodaysReward()
 	{
@@ -225,6 +253,13 @@ public class CommerceTests : GameTest
 		Assert.False(days[(int)GameServer.SEVEN_DAY_TODAY + 1].receivedLabel.gameObject.activeSelf);
 		Press(today.receiveButton);
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + (int)GameServer.SEVEN_DAY_TODAY + 1 && today.receivedLabel.gameObject.activeSelf, "today's reward was not claimed");
+		Press(days[0].receiveButton);
+		Press(days[1].receiveButton);
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + 3 + 1 + 2, "the first days' rewards were not claimed");
+		PressClose("sevenloginrewarddialog");
+		Wait("loginrewardgetdialog");
+		Press(Open<LoginRewardGetDialog>().transform.Find("CloseButton"));
+		Until(() => !IsOpen("loginrewardgetdialog"), "the coming rewards did not close");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -553,7 +588,8 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 63: the chrome's info bar lists the running events: an event's details open, and its
-	// "go to" opens the event itself (the prize draw); the versions tab lists the version's notes.
+	// "go to" opens the event itself (the prize draw), as the details' "go to" does; the versions
+	// tab lists the version's notes.
 	[Fact]
 	public void InfoBarEventsLeadToThemAndVersionsShowTheirNotes()
 	{
@@ -568,6 +604,13 @@ public class CommerceTests : GameTest
 		Press(draw.btnGoTo);
 		Wait(MinigameMediator.NAME);
 		PressClose(MinigameMediator.NAME);
+		Chrome.SendMessage("OpenOfferDialog");
+		Wait("infoBarDlg");
+		Press(Row<InfoBarEventItem>(Open<InfoBarDialog>().eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.MINI_GAME).btnMore);
+		Wait("INFOBAR_EVENT_DETAIL");
+		Press(Open<InfoBarEventDetail>().btnGoTo);
+		Wait(MinigameMediator.NAME);
+		PressClose(MinigameMediator.NAME);
 
 		Chrome.SendMessage("OpenOfferDialog");
 		Wait("infoBarDlg");
@@ -579,14 +622,17 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 69: the info bar's server merge leads to the merge dialog; the player agrees (and
-	// confirms), and the game starts again, with the merge's bonus pop-up: it shows the merge's
-	// reward (the food packs, which the player holds), and its button claims it. The server keeps
-	// the answer: disagreeing afterwards is refused.
+	// Job 69: the info bar's server merge leads to the merge dialog (its help button shows its
+	// help); the player agrees (and confirms), and the game starts again, with the merge's bonus
+	// pop-up: it shows the merge's reward (the food packs, which the player holds), and its button
+	// claims it. The server keeps the answer: disagreeing afterwards is refused.
 	[Fact]
 	public void ServerMergeIsAnsweredOnce()
 	{
-		Press(OpenMerge().transform.Find("AgreeButton"));
+		ServerMergeDialog merge = OpenMerge();
+		Press(merge.transform.Find("HelpButton"));
+		Assert.True(merge.help.gameObject.activeInHierarchy, "the merge's help is not shown");
+		Press(merge.transform.Find("AgreeButton"));
 		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
 		Until(() => Requested("POST api/merge_servers/agree.json 200") && (MainContainer.Instance == null || !PlayerHost.CityViewUp()), "the game did not start again");
 		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the city did not come again");
@@ -695,7 +741,7 @@ public class CommerceTests : GameTest
 
 	// Job 18: the ruby mine in the city opens the mines: the first, bought for ever, gives its
 	// rubies once a day (then its button is off and the city's mine closed); the second, not
-	// bought, leads to the packages.
+	// bought, leads to the packages; back from them, the later button closes the mines.
 	[Fact]
 	public void RubyMineGivesItsRubiesOnceADay()
 	{
@@ -708,6 +754,9 @@ public class CommerceTests : GameTest
 		Until(() => Player.rubies == 100 + GameServer.RUBY_MINE_RUBIES && !mines.mine0.getButton.isEnabled && !mine.activeSelf && GameObject.Find("rubymineClose") != null, "the mine's rubies did not come");
 		Press(mines.mine1.getButton);
 		Wait("paymentDialog");
+		CloseOver("rubymine_dialog");
+		Press(mines.waitButton);
+		Until(() => !IsOpen("rubymine_dialog"), "the mines' later button did not close them");
 		Assert.Empty(Host.Exceptions);
 	}
 
