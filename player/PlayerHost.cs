@@ -609,6 +609,14 @@ public static class PlayerHost
 		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "OnClickEditButton", c.btnEdit, "OnClickQuitEditButton", c.btnQuitEdit, "OnClickSubmitButton", c.btnDone));
 		Host.Holds<BookmarkItem>(i => Sends(i.gameObject, "OnClickDelete", i.btnDelete, "OnClickDetail", i.btnDetail));
 		Host.Holds<BookmarkItem>(i => i.checkDelete.eventReceiver = i.gameObject);
+		// The bookmarks' preset page: its rows of the wilds, the marches on the player and the
+		// marches' origins open their list, whose back button returns to it; a preset row's add
+		// button adds it to the player's own.
+		Host.Holds<BookmarkContent>(c => { Button(c.presetTypes, "wildsButton", "OpenWildList", c.gameObject); Button(c.presetTypes, "targetsButton", "OpenTargetList", c.gameObject);
+			Button(c.presetTypes, "attackersButton", "OpenAttackerList", c.gameObject); Button(c.presetListPage, "backButton", "BackToPresetType", c.gameObject); });
+		Host.Holds<PresetBookmarkItem>(i => Sends(i.gameObject, "OnClickAdd", i.btnAdd));
+		// A drop's icon (the map pop-up's, the seven-day rewards') shows the item.
+		Host.Holds<DropItempanel>(p => Sends(p.gameObject, "OnClickItem", p));
 		// A march's troop row shows its advancement badge (level and quality) as a part of its own.
 		Host.Holds<TroopUnitListItem>(i => Group(i.transform, "advBadge", i.troopAdvLv, i.troopAdvSprite));
 		// A march line's army (on the map, at the world boss) has twelve places for soldiers.
@@ -651,6 +659,8 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
+		// The AvA march's troops list is the AvA's (it lists the troops given to the AvA).
+		Host.Saves(typeof(AvAMarchSwapPanel), "selectTroopsListPrefab", typeof(AvASelectTroopsList));
 		// The AvA's, the arena's, the reports', the rewards', the bookmarks' and the march's lists make
 		// their rows (and "more" rows) from row prefabs, out of the lists.
 		foreach (Type list in new[] { typeof(AvALeaderTop), typeof(AvALeaderboardDialog), typeof(AvAOverviewDialog) }) Host.SavesPrefab(list, "itemTemplate", "LeaderBoardListItemMoreTemplate");

@@ -178,9 +178,9 @@ public class BookmarksMediator : DialogMediator<BookmarkContent>
                 break;
         }
 
-        BookmarkContent.emptyPresetListMark.SetActive(BookmarkContent.presetList.IsEmpty);
-
         BookmarkContent.presetList.ReloadData();
+
+        BookmarkContent.emptyPresetListMark.SetActive(BookmarkContent.presetList.IsEmpty);
     }
 	
 	private void SetBookMarkBtnEdit (bool flag)

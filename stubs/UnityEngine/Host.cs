@@ -75,7 +75,8 @@ namespace UnityEngine {
 		}
 
 		// Which serialized field of a component class holds a subclass of its declared class, e.g.
-		// Saves(typeof(ButtonsListNavigation), "ButtonTemplate1", typeof(NavigationListButton)).
+		// Saves(typeof(ButtonsListNavigation), "ButtonTemplate1", typeof(NavigationListButton)); said of
+		// a subclass, for the field it inherits, it holds for that subclass's parts.
 		public static void Saves(Type component, string field, Type held) {
 			Placeholders.s_SavedClass[component.FullName + "/" + field] = held;
 		}

@@ -139,7 +139,7 @@ namespace UnityEngine {
 					Type saved;
 					int count;
 					object value = s_SavedCount.TryGetValue(key, out count) ? Parts(f.FieldType, f.Name, go, count, inactive)
-						: Blank(s_SavedClass.TryGetValue(key, out saved) ? saved : f.FieldType, f.Name, go, inactive, s_PrefabFields.Contains(key));
+						: Blank(s_SavedClass.TryGetValue(c.GetType().FullName + "/" + f.Name, out saved) || s_SavedClass.TryGetValue(key, out saved) ? saved : f.FieldType, f.Name, go, inactive, s_PrefabFields.Contains(key));
 					if (value != null) f.SetValue(c, value);
 				}
 			}

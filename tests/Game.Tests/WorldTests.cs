@@ -100,6 +100,22 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => bookmarks.customizeList.DataCount == 1, 120));
 		Assert.Equal("Mark 202", ((BookmarkItem)bookmarks.customizeList.CellForRowAtIndexPath(0)).title.text);
 		Assert.Equal(2, requests.Count(r => r == "POST api/bookmarks.json 200"));
+		// The preset page lists the player's wilds, one of which he adds to his own; no march
+		// comes at him.
+		Press(bookmarks.TopTabPanel.Navigation.GetButtonAt(0));
+		Press(bookmarks.presetTypes.transform.Find("wildsButton"));
+		Assert.True(Host.RunUntil(() => bookmarks.presetList.DataCount == 1 && !bookmarks.emptyPresetListMark.activeSelf, 120), "no wilds");
+		PresetBookmarkItem wild = (PresetBookmarkItem)bookmarks.presetList.CellForRowAtIndexPath(0);
+		Assert.Equal("[101, 102] Grassland", wild.coordinate.text);
+		Press(wild.btnAdd);
+		Assert.True(Host.RunUntil(() => Proxy<BookmarkProxy>("BookmarkProxy").Bookmarks.customs.Count == 2, 120), "not added");
+		Press(bookmarks.presetListPage.transform.Find("backButton"));
+		foreach (string marches in new[] { "targetsButton", "attackersButton" })
+		{
+			Press(bookmarks.presetTypes.transform.Find(marches));
+			Assert.True(bookmarks.presetListPage.gameObject.activeInHierarchy && bookmarks.emptyPresetListMark.activeInHierarchy, "marches listed");
+			Press(bookmarks.presetListPage.transform.Find("backButton"));
+		}
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -142,7 +158,12 @@ public class WorldTests : GameTest
 	{
 		ShowMap();
 		Func<MapPop, string[]> dropsListed = pop => pop.droplistitem.grid.GetComponentsInChildren<DropItempanel>().Select(d => d.itemspr.spriteName).ToArray();
-		Assert.Equal(new[] { GameServer.FOOD_BOOST, GameServer.SPEEDUP_5M }, dropsListed(TapTile(103, 101)));
+		MapPop mountain = TapTile(103, 101);
+		Assert.Equal(new[] { GameServer.FOOD_BOOST, GameServer.SPEEDUP_5M }, dropsListed(mountain));
+		// A drop's icon shows the item.
+		Press(mountain.droplistitem.grid.GetComponentInChildren<DropItempanel>());
+		ItemPopuPanel shown = Shown<ItemPopuPanel>();
+		Assert.Equal("items." + GameServer.FOOD_BOOST + ".name", shown.ItemNameLbl.text);
 		PressClose("mapPopDialog");
 		string[] forest = null;
 		MarchSwapPanel march = MarchFrom(100, 99, pop => { forest = dropsListed(pop); return pop.btnAttack; });
@@ -395,7 +416,7 @@ public class WorldTests : GameTest
 		Assert.Equal(5, CityProxy.GetInstance().City.freeze_units["Porter"]);
 		PressClose("AvA_troops");
 
-		AvAMarchTo("Conscript", 40);
+		Assert.Equal("Conscript=60 Porter=5", AvAMarchTo("Conscript", 40));
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Length == 1, 120), "no march line");
 		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1, 900), "the march holds no tile");
 		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
@@ -435,16 +456,19 @@ public class WorldTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it.
-	static void AvAMarchTo(string type, int count)
+	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it; the
+	// troops the march listed.
+	static string AvAMarchTo(string type, int count)
 	{
 		Press(TapTile(5, 5, "AvA_Tile").btnAttack);
 		Assert.True(Host.RunUntil(() => IsOpen("avaMarchDialog"), 120), "no AvA march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
 		ChooseTroops(march, type, count);
+		string listed = string.Join(" ", march.selectTroopsList.GetComponentsInChildren<TroopUnitListItem>().Select(r => r.type + "=" + r.maxNum).OrderBy(r => r));
 		Press(march.marchButton);
 		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => !IsOpen("avaMarchDialog"), 120), "no " + type + " sent");
+		return listed;
 	}
 
 	// The rows the AvA mailbox lists.
