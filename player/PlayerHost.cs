@@ -683,6 +683,10 @@ public static class PlayerHost
 		Host.NotSaved(typeof(TroopUnitListItem), "owner");
 		Host.SavesPrefab(typeof(SelectGeneralList), "warningItem");
 		Host.SavesPrefab(typeof(PVERecommendedTroopsDialogContent), "dropListItem");
+		// The map pop-up's drop list is the row it makes from that prefab (it sets it); the
+		// send-resources dialog makes its title and warning rows from row prefabs.
+		Host.NotSaved(typeof(PVERecommendedTroopsDialogContent), "droplistitem");
+		Host.SavesPrefab(typeof(SendResourcesContent), "titleBar", "warningItem");
 	}
 
 	static void Commerce()

@@ -157,7 +157,7 @@ public class WorldTests : GameTest
 	public void AnAttackOnAWildMarchesTwoTroopTypesAndDrawsItsLine()
 	{
 		ShowMap();
-		Func<MapPop, string[]> dropsListed = pop => pop.droplistitem.grid.GetComponentsInChildren<DropItempanel>().Select(d => d.itemspr.spriteName).ToArray();
+		Func<MapPop, string[]> dropsListed = pop => { Assert.Single(pop.GetComponentsInChildren<DropListItem>()); return pop.droplistitem.grid.GetComponentsInChildren<DropItempanel>().Select(d => d.itemspr.spriteName).ToArray(); };
 		MapPop mountain = TapTile(103, 101);
 		Assert.Equal(new[] { GameServer.FOOD_BOOST, GameServer.SPEEDUP_5M }, dropsListed(mountain));
 		// A drop's icon shows the item.
