@@ -629,6 +629,14 @@ public static class PlayerHost
 		Host.Holds<AvALeaderboardDialog>(d => { Group(d.transform, "goButton", d.LABEL_GO2AVA); Group(d.transform, "rewardsButton", d.LABEL_REWARDS); });
 		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent, "OnOpenRewardDialog", d.LABEL_REWARDS.transform.parent));
 		Host.Holds<AvASeasonRewardPanel>(p => p.gameObject.AddComponent<ScrollView>());
+		// Its detail button shows the event's help, hidden until then.
+		Host.StartInactive(typeof(AvALeaderboardDialog), "DetailHelpDialog");
+		Host.Holds<AvALeaderboardDialog>(d => Button(d, "detailButton", "OnOpenDetailDialog"));
+		// The AvA overview's tile and alliance filters (shown on its tiles' page) filter the tiles; a
+		// tile's coordinates (the row's button) locate it on the map.
+		Host.Holds<AvAOverviewDialog>(d => { d.cbxTile.transform.parent = d.cbxAlliance.transform.parent = d.tileFilters.transform; d.cbxTile.eventReceiver = d.cbxAlliance.eventReceiver = d.gameObject;
+			d.cbxTile.functionName = "OnTileOptChange"; d.cbxAlliance.functionName = "OnAllianceOptChange"; });
+		Host.Holds<AvAOverviewListItemTile>(i => { Group(i.transform, "coordinateButton", i.Coordinate); Sends(i.gameObject, "OnLocateTile", i.Coordinate.transform.parent); });
 		// The AvA troops' detail page (it scrolls, its advanced attributes' list is a part of its
 		// own) assigns a troop; the assignment's reinforce button (its label the button's part).
 		Host.Holds<AvATroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
@@ -646,8 +654,8 @@ public static class PlayerHost
 		// an AvA army.
 		Host.Holds<AvAAllianceReportItem>(i => Sends(i.gameObject, "ClickItem", i));
 		Host.Holds<AvAReportView>(v => { v.ArmyPrefab.AddComponent<AvAReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
-		// An AvA army's coordinates button is a link to the map.
-		Host.Holds<AvAReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
+		// An AvA army's coordinates button is a link to the map, where it goes.
+		Host.Holds<AvAReportArmy>(a => { a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>(); Sends(a.gameObject, "OnLinkButtonClicked", a.btnAttackerCoord); });
 		// The AvA mailbox: its list's buttons, a row opens its mail (its check box checks it), a
 		// mail's delete and neighbour buttons, a report's delete button.
 		Host.Holds<AvAMailListDialog>(d => Sends(d.gameObject, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,

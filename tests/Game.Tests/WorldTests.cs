@@ -453,6 +453,9 @@ public class WorldTests : GameTest
 		Assert.StartsWith("Raider (", report.defenderArmy.lblPlayerName.text);
 		Assert.Equal("report_win_icon", report.attackerArmy.icoResult.spriteName);
 		Assert.Contains("GET api/ava/alliances/report 200", requests);
+		// The attacker's coordinates go to his place on the map.
+		Press(report.attackerArmy.btnAttackerCoord);
+		Assert.True(Host.RunUntil(() => Dialogs.OpenedDialogIdentifiers.Count == 0, 120), "the report stays");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -469,6 +472,13 @@ public class WorldTests : GameTest
 		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => !IsOpen("avaMarchDialog"), 120), "no " + type + " sent");
 		return listed;
+	}
+
+	// The player opens a popup list and picks one of its items.
+	static void Pick(UIPopupList list, string item)
+	{
+		Press(list);
+		Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item));
 	}
 
 	// The rows the AvA mailbox lists.
@@ -494,6 +504,8 @@ public class WorldTests : GameTest
 		EnterAvA();
 		AvALeaderboardDialog board = OpenFromChrome<AvALeaderboardDialog>("ClickAvAEntry", "AvA_Leaderboard");
 		Assert.Equal("Allies", ((AvALeaderboardListItem)board.tableView.CellForRowAtIndexPath(0)).LABEL_NAME.text);
+		Press(board.transform.Find("detailButton"));
+		Assert.True(board.DetailHelpDialog.activeInHierarchy, "no help");
 		Press(board.LABEL_REWARDS.transform.parent);
 		Assert.True(Host.RunUntil(() => IsOpen("AvA_season_rewards"), 120), "no season rewards");
 		Host.Run(10);
@@ -506,7 +518,17 @@ public class WorldTests : GameTest
 		PressClose("AvA_AllianceDialog");
 		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
 		Assert.Equal(1, overview.tableView.DataCount);
-		PressClose("AvA_Overview");
+		// Its tiles' page: the filters to the wonders and to the player's own; a tile located on the map.
+		Press(overview.Navigation.GetButtonAt(1));
+		Assert.True(Host.RunUntil(() => overview.tableView2.DataCount > 1, 120), "no tiles");
+		Pick(overview.cbxTile, PrivetorUtilities.DI18n.T("ava.map.wonder.name"));
+		Assert.True(Host.RunUntil(() => overview.tableView2.DataCount == 5, 120), "not the five wonders");
+		Pick(overview.cbxAlliance, PrivetorUtilities.DI18n.T("common.mine"));
+		Assert.True(Host.RunUntil(() => overview.tableView2.DataCount == 0, 120), "the wonders are not the player's");
+		Pick(overview.cbxAlliance, PrivetorUtilities.DI18n.T("common.all"));
+		Assert.True(Host.RunUntil(() => overview.tableView2.DataCount == 5, 120), "no wonders");
+		Press(((AvAOverviewListItemTile)overview.tableView2.CellForRowAtIndexPath(0)).Coordinate.transform.parent);
+		Assert.True(Host.RunUntil(() => !IsOpen("AvA_Overview"), 120), "the overview stays");
 		Assert.Equal(2, OpenFromChrome<AvABattleRewardDialog>("OpenAvARewards", "AvA_battle_rewards").tableView.DataCount);
 		PressClose("AvA_battle_rewards");
 		AvAShopDialog shop = OpenFromChrome<AvAShopDialog>("OpenAvAShop", "AvA_shop");
