@@ -667,6 +667,8 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
+		// A march's general row's picture shows the general.
+		Host.Holds<SelectGeneralListItem>(i => Sends(i.gameObject, "OnCLickIcon", i.image));
 		// The AvA march's troops list is the AvA's (it lists the troops given to the AvA).
 		Host.Saves(typeof(AvAMarchSwapPanel), "selectTroopsListPrefab", typeof(AvASelectTroopsList));
 		// The AvA's, the arena's, the reports', the rewards', the bookmarks' and the march's lists make

@@ -262,6 +262,11 @@ public class WorldTests : GameTest
 
 		march = MarchFrom(101, 102, pop => pop.btnSpy);
 		Assert.Equal("selectGeneralList", march.CurrentPageID);
+		// A general's picture shows him.
+		Press(march.selectGeneralList.GetComponentInChildren<SelectGeneralListItem>().image);
+		Assert.True(Host.RunUntil(() => IsOpen("GNEERAL_DETAIL"), 120), "no general shown");
+		PressClose("GNEERAL_DETAIL");
+		Assert.True(Host.RunUntil(() => !IsOpen("GNEERAL_DETAIL"), 120), "the general stays");
 		ChooseTroops(march, "Conscript", 20);
 		Press(march.marchButton);
 		Press(march.marchButton);
