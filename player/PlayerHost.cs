@@ -601,9 +601,10 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/WorldBoss/WorldBossMainPanel", typeof(WorldBossMainDialog), typeof(WorldBossHeader));
 		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
 		Host.Holds<WorldBossHeader>(h => Sends(h.gameObject, "SwitchToCityFromWorldBoss", h.btnCity));
-		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
+		// The map tile popup's buttons (ShowButtons renames the three action buttons' function); its
+		// alliance button opens the tile's alliance.
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
-			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
+			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail, "OpenAlliance", p.btnAlliance));
 		// The bookmark dialog's edit buttons, a bookmark row's delete and detail buttons and its
 		// delete check box.
 		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "OnClickEditButton", c.btnEdit, "OnClickQuitEditButton", c.btnQuitEdit, "OnClickSubmitButton", c.btnDone));

@@ -76,6 +76,11 @@ public class WorldTests : GameTest
 	public void SearchedTilesAreBookmarkedAndOneBookmarkIsDeleted()
 	{
 		ShowMap();
+		// The leader's city's pop-up opens his alliance's details.
+		Press(TapTile(102, 100).btnAlliance);
+		Assert.True(Host.RunUntil(() => IsOpen("allianceDetailsInfo"), 120), "no alliance details");
+		PressClose("allianceDetailsInfo");
+		PressClose("mapPopDialog");
 		Search(200, 210);
 		foreach (int x in new[] { 201, 202 })
 		{
