@@ -668,6 +668,13 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
+		// The muster point's march button opens the march (its first page the march's type and
+		// target, whose bookmark button opens the bookmarks); a march row's general shows him.
+		Host.Holds<DeploymentSwapPanel>(p => Sends(p.gameObject, "OpenMarchDialog", p.marchTroopsButton));
+		Host.Holds<SelectMarchTypeContent>(c => Sends(c.gameObject, "OpenBookMark", c.bookMarkButton));
+		Host.Holds<DeploymentListItem>(i => Sends(i.gameObject, "OnDetails", i.icoGroup));
+		// The city status's tax rate, typed and entered, is set within its bounds.
+		Host.Holds<FortressOverview>(o => { o.inputTax.eventReceiver = o.gameObject; o.inputTax.functionName = "OnTaxRateSubmit"; });
 		// A march's general row's picture shows the general.
 		Host.Holds<SelectGeneralListItem>(i => Sends(i.gameObject, "OnCLickIcon", i.image));
 		// The AvA march's troops list is the AvA's (it lists the troops given to the AvA).

@@ -208,6 +208,16 @@ public class WorldTests : GameTest
 		Press(fortress.TopTabPanel.Navigation.GetButtonAt(1));
 		Assert.Equal(new[] { "[101, 102]", "[100, 99]" }, fortress.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Where(i => i.Terrain != null).Select(i => i.lblCoord.text));
 		PressClose("fortressDlg");
+		// The city status's tax rate entered above its bounds is set to the highest.
+		Chrome.SendMessage("OnResource");
+		Assert.True(Host.RunUntil(() => IsOpen("cityStatusDialog"), 120), "no city status");
+		CityStatusDialog status = Shown<CityStatusDialog>();
+		Press(status.TopTabPanel.Navigation.GetButtonAt(1));
+		FortressOverview taxes = status.Taxes;
+		taxes.inputTax.text = string.Empty;
+		taxes.inputTax.SendMessage("OnInput", "150\r");
+		Assert.Equal("100", taxes.inputTax.text);
+		PressClose("cityStatusDialog");
 		OpenReport("Forest");
 		Assert.True(Host.RunUntil(() => IsOpen("GENERIC_POP_DIALOG"), 300), "no drops shown");
 		TableView drops = Shown<DropItemAndArmor>().tableView;
@@ -277,6 +287,23 @@ public class WorldTests : GameTest
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackMarch 101,102"), 120), "no reinforcement sent");
 		Assert.Equal(80, CityProxy.GetInstance().City.units["Conscript"]);
+		// The muster point lists it: its general shows him; its march button opens a march, whose
+		// bookmark button opens the bookmarks.
+		Chrome.SwitchToCity();
+		Assert.True(Host.RunUntil(() => PlayerHost.CityViewUp() && MainContainer.Instance.MouseEnabled && !Dialogs.HasOpenedDialog, 300), "no city");
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("MusterPoint").slot);
+		Assert.True(Host.RunUntil(() => IsOpen("musterPointDialog"), 120), "no muster point");
+		MusterPointDialog muster = Shown<MusterPointDialog>();
+		Press(muster.tabPanel.Navigation.GetButtonAt(1));
+		DeploymentListItem row = null;
+		Assert.True(Host.RunUntil(() => (row = muster.GetComponentsInChildren<DeploymentListItem>().FirstOrDefault(r => r.march?.x == 101)) != null, 120), "not listed");
+		Press(row.icoGroup);
+		Assert.True(Host.RunUntil(() => IsOpen("GNEERAL_DETAIL"), 120), "no general shown");
+		PressClose("GNEERAL_DETAIL");
+		Press(muster.deploymentSwapPanel.marchTroopsButton);
+		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march");
+		Press(Shown<MarchSwapPanel>().selectMarchType.bookMarkButton);
+		Assert.True(Host.RunUntil(() => IsOpen("bookmark") && !IsOpen("marchDialog"), 120), "no bookmarks");
 		Assert.Empty(Host.Exceptions);
 	}
 
