@@ -675,6 +675,9 @@ public static class PlayerHost
 		Host.Holds<DeploymentListItem>(i => Sends(i.gameObject, "OnDetails", i.icoGroup));
 		// The city status's tax rate, typed and entered, is set within its bounds.
 		Host.Holds<FortressOverview>(o => { o.inputTax.eventReceiver = o.gameObject; o.inputTax.functionName = "OnTaxRateSubmit"; });
+		// A saved troop's row of the march: an empty one's new button makes one, a saved one's
+		// select button marches with it.
+		Host.Holds<SelectCustomTroopsListItem>(i => Sends(i.gameObject, "OnNewTroop", i.btnNew, "OnSelectTroop", i.btnSelect));
 		// A march's general row's picture shows the general.
 		Host.Holds<SelectGeneralListItem>(i => Sends(i.gameObject, "OnCLickIcon", i.image));
 		// The AvA march's troops list is the AvA's (it lists the troops given to the AvA).

@@ -168,10 +168,6 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 			}
 		}; // end of DialogContentComponent.selectTroopsList.initHandler = () =>
 
-		// Presets are offered for marching only outside campaigns; DismissTroop and
-		// TroopSavingHandler refresh with the same rule through campaign == null.
-		DialogContentComponent.selectCustomTroopsList.SetData(tsProxy.Troops, !(request.Data is CampaignTaskVO));
-
 		DialogContentComponent.selectGeneralList.clickWarningHandler = OpenGeneralDialog;
 		DialogContentComponent.selectTroopsList.clickWarningHandler = OpenTroopDialog;
 
@@ -179,6 +175,10 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 		DialogContentComponent.selectCustomTroopsList.dismissTroopHandler = DismissTroop;
 		DialogContentComponent.selectCustomTroopsList.selectTroopHandler = SelectTroop;
 		DialogContentComponent.selectCustomTroopsList.updateTroopHandler = UpdateTroop;
+
+		// Presets are offered for marching only outside campaigns; DismissTroop and
+		// TroopSavingHandler refresh with the same rule through campaign == null.
+		DialogContentComponent.selectCustomTroopsList.SetData(tsProxy.Troops, !(request.Data is CampaignTaskVO));
 
 		// Openings aimed at a specific target or team skip the march-type page. The flag is
 		// static, so the last opening decides it.

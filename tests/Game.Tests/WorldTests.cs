@@ -366,6 +366,16 @@ public class WorldTests : GameTest
 		Press(pop.btnAttack);
 		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		// The first saved troop's row: a new troop of 50 Conscripts is saved; selected, it is
+		// refused (its dragon, chosen on the dragon page, can't march).
+		SelectCustomTroopsListItem saved = march.selectCustomTroopsList.GetComponentInChildren<SelectCustomTroopsListItem>();
+		Press(saved.btnNew.transform);
+		ChooseTroops(march, "Conscript", 50);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => march.CurrentPageID == "selectCustomTroopsList" && saved.btnSelect.activeSelf, 120), "no troop saved");
+		Press(saved.btnSelect.transform);
+		Assert.Equal("dialogs.notmeettheconditions.popupnotic", Shown<LoadingSceneConfirmationDialog>().description.text);
+		PressClose(ConfirmationMediator.DIALOG_ID);
 		ChooseTroops(march, "Conscript", 50);
 		Press(march.marchButton);
 		Press(march.marchButton);
