@@ -601,14 +601,23 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/WorldBoss/WorldBossMainPanel", typeof(WorldBossMainDialog), typeof(WorldBossHeader));
 		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
 		Host.Holds<WorldBossHeader>(h => Sends(h.gameObject, "SwitchToCityFromWorldBoss", h.btnCity));
-		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
+		// The map tile popup's buttons (ShowButtons renames the three action buttons' function); its
+		// alliance button opens the tile's alliance.
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
-			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
+			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail, "OpenAlliance", p.btnAlliance));
 		// The bookmark dialog's edit buttons, a bookmark row's delete and detail buttons and its
 		// delete check box.
 		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "OnClickEditButton", c.btnEdit, "OnClickQuitEditButton", c.btnQuitEdit, "OnClickSubmitButton", c.btnDone));
 		Host.Holds<BookmarkItem>(i => Sends(i.gameObject, "OnClickDelete", i.btnDelete, "OnClickDetail", i.btnDetail));
 		Host.Holds<BookmarkItem>(i => i.checkDelete.eventReceiver = i.gameObject);
+		// The bookmarks' preset page: its rows of the wilds, the marches on the player and the
+		// marches' origins open their list, whose back button returns to it; a preset row's add
+		// button adds it to the player's own.
+		Host.Holds<BookmarkContent>(c => { Button(c.presetTypes, "wildsButton", "OpenWildList", c.gameObject); Button(c.presetTypes, "targetsButton", "OpenTargetList", c.gameObject);
+			Button(c.presetTypes, "attackersButton", "OpenAttackerList", c.gameObject); Button(c.presetListPage, "backButton", "BackToPresetType", c.gameObject); });
+		Host.Holds<PresetBookmarkItem>(i => Sends(i.gameObject, "OnClickAdd", i.btnAdd));
+		// A drop's icon (the map pop-up's, the seven-day rewards') shows the item.
+		Host.Holds<DropItempanel>(p => Sends(p.gameObject, "OnClickItem", p));
 		// A march's troop row shows its advancement badge (level and quality) as a part of its own.
 		Host.Holds<TroopUnitListItem>(i => Group(i.transform, "advBadge", i.troopAdvLv, i.troopAdvSprite));
 		// A march line's army (on the map, at the world boss) has twelve places for soldiers.
@@ -621,6 +630,14 @@ public static class PlayerHost
 		Host.Holds<AvALeaderboardDialog>(d => { Group(d.transform, "goButton", d.LABEL_GO2AVA); Group(d.transform, "rewardsButton", d.LABEL_REWARDS); });
 		Host.Holds<AvALeaderboardDialog>(d => Sends(d.gameObject, "OnGotoView", d.LABEL_GO2AVA.transform.parent, "OnOpenRewardDialog", d.LABEL_REWARDS.transform.parent));
 		Host.Holds<AvASeasonRewardPanel>(p => p.gameObject.AddComponent<ScrollView>());
+		// Its detail button shows the event's help, hidden until then.
+		Host.StartInactive(typeof(AvALeaderboardDialog), "DetailHelpDialog");
+		Host.Holds<AvALeaderboardDialog>(d => Button(d, "detailButton", "OnOpenDetailDialog"));
+		// The AvA overview's tile and alliance filters (shown on its tiles' page) filter the tiles; a
+		// tile's coordinates (the row's button) locate it on the map.
+		Host.Holds<AvAOverviewDialog>(d => { d.cbxTile.transform.parent = d.cbxAlliance.transform.parent = d.tileFilters.transform; d.cbxTile.eventReceiver = d.cbxAlliance.eventReceiver = d.gameObject;
+			d.cbxTile.functionName = "OnTileOptChange"; d.cbxAlliance.functionName = "OnAllianceOptChange"; });
+		Host.Holds<AvAOverviewListItemTile>(i => { Group(i.transform, "coordinateButton", i.Coordinate); Sends(i.gameObject, "OnLocateTile", i.Coordinate.transform.parent); });
 		// The AvA troops' detail page (it scrolls, its advanced attributes' list is a part of its
 		// own) assigns a troop; the assignment's reinforce button (its label the button's part).
 		Host.Holds<AvATroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
@@ -638,8 +655,8 @@ public static class PlayerHost
 		// an AvA army.
 		Host.Holds<AvAAllianceReportItem>(i => Sends(i.gameObject, "ClickItem", i));
 		Host.Holds<AvAReportView>(v => { v.ArmyPrefab.AddComponent<AvAReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
-		// An AvA army's coordinates button is a link to the map.
-		Host.Holds<AvAReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
+		// An AvA army's coordinates button is a link to the map, where it goes.
+		Host.Holds<AvAReportArmy>(a => { a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>(); Sends(a.gameObject, "OnLinkButtonClicked", a.btnAttackerCoord); });
 		// The AvA mailbox: its list's buttons, a row opens its mail (its check box checks it), a
 		// mail's delete and neighbour buttons, a report's delete button.
 		Host.Holds<AvAMailListDialog>(d => Sends(d.gameObject, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
@@ -651,6 +668,20 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons.
 		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
+		// The muster point's march button opens the march (its first page the march's type and
+		// target, whose bookmark button opens the bookmarks); a march row's general shows him.
+		Host.Holds<DeploymentSwapPanel>(p => Sends(p.gameObject, "OpenMarchDialog", p.marchTroopsButton));
+		Host.Holds<SelectMarchTypeContent>(c => Sends(c.gameObject, "OpenBookMark", c.bookMarkButton));
+		Host.Holds<DeploymentListItem>(i => Sends(i.gameObject, "OnDetails", i.icoGroup));
+		// The city status's tax rate, typed and entered, is set within its bounds.
+		Host.Holds<FortressOverview>(o => { o.inputTax.eventReceiver = o.gameObject; o.inputTax.functionName = "OnTaxRateSubmit"; });
+		// A saved troop's row of the march: an empty one's new button makes one, a saved one's
+		// select button marches with it.
+		Host.Holds<SelectCustomTroopsListItem>(i => Sends(i.gameObject, "OnNewTroop", i.btnNew, "OnSelectTroop", i.btnSelect));
+		// A march's general row's picture shows the general.
+		Host.Holds<SelectGeneralListItem>(i => Sends(i.gameObject, "OnCLickIcon", i.image));
+		// The AvA march's troops list is the AvA's (it lists the troops given to the AvA).
+		Host.Saves(typeof(AvAMarchSwapPanel), "selectTroopsListPrefab", typeof(AvASelectTroopsList));
 		// The AvA's, the arena's, the reports', the rewards', the bookmarks' and the march's lists make
 		// their rows (and "more" rows) from row prefabs, out of the lists.
 		foreach (Type list in new[] { typeof(AvALeaderTop), typeof(AvALeaderboardDialog), typeof(AvAOverviewDialog) }) Host.SavesPrefab(list, "itemTemplate", "LeaderBoardListItemMoreTemplate");
@@ -673,6 +704,10 @@ public static class PlayerHost
 		Host.NotSaved(typeof(TroopUnitListItem), "owner");
 		Host.SavesPrefab(typeof(SelectGeneralList), "warningItem");
 		Host.SavesPrefab(typeof(PVERecommendedTroopsDialogContent), "dropListItem");
+		// The map pop-up's drop list is the row it makes from that prefab (it sets it); the
+		// send-resources dialog makes its title and warning rows from row prefabs.
+		Host.NotSaved(typeof(PVERecommendedTroopsDialogContent), "droplistitem");
+		Host.SavesPrefab(typeof(SendResourcesContent), "titleBar", "warningItem");
 	}
 
 	static void Commerce()

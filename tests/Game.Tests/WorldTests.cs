@@ -76,6 +76,11 @@ public class WorldTests : GameTest
 	public void SearchedTilesAreBookmarkedAndOneBookmarkIsDeleted()
 	{
 		ShowMap();
+		// The leader's city's pop-up opens his alliance's details.
+		Press(TapTile(102, 100).btnAlliance);
+		Assert.True(Host.RunUntil(() => IsOpen("allianceDetailsInfo"), 120), "no alliance details");
+		PressClose("allianceDetailsInfo");
+		PressClose("mapPopDialog");
 		Search(200, 210);
 		foreach (int x in new[] { 201, 202 })
 		{
@@ -100,6 +105,22 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => bookmarks.customizeList.DataCount == 1, 120));
 		Assert.Equal("Mark 202", ((BookmarkItem)bookmarks.customizeList.CellForRowAtIndexPath(0)).title.text);
 		Assert.Equal(2, requests.Count(r => r == "POST api/bookmarks.json 200"));
+		// The preset page lists the player's wilds, one of which he adds to his own; no march
+		// comes at him.
+		Press(bookmarks.TopTabPanel.Navigation.GetButtonAt(0));
+		Press(bookmarks.presetTypes.transform.Find("wildsButton"));
+		Assert.True(Host.RunUntil(() => bookmarks.presetList.DataCount == 1 && !bookmarks.emptyPresetListMark.activeSelf, 120), "no wilds");
+		PresetBookmarkItem wild = (PresetBookmarkItem)bookmarks.presetList.CellForRowAtIndexPath(0);
+		Assert.Equal("[101, 102] Grassland", wild.coordinate.text);
+		Press(wild.btnAdd);
+		Assert.True(Host.RunUntil(() => Proxy<BookmarkProxy>("BookmarkProxy").Bookmarks.customs.Count == 2, 120), "not added");
+		Press(bookmarks.presetListPage.transform.Find("backButton"));
+		foreach (string marches in new[] { "targetsButton", "attackersButton" })
+		{
+			Press(bookmarks.presetTypes.transform.Find(marches));
+			Assert.True(bookmarks.presetListPage.gameObject.activeInHierarchy && bookmarks.emptyPresetListMark.activeInHierarchy, "marches listed");
+			Press(bookmarks.presetListPage.transform.Find("backButton"));
+		}
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -141,8 +162,13 @@ public class WorldTests : GameTest
 	public void AnAttackOnAWildMarchesTwoTroopTypesAndDrawsItsLine()
 	{
 		ShowMap();
-		Func<MapPop, string[]> dropsListed = pop => pop.droplistitem.grid.GetComponentsInChildren<DropItempanel>().Select(d => d.itemspr.spriteName).ToArray();
-		Assert.Equal(new[] { GameServer.FOOD_BOOST, GameServer.SPEEDUP_5M }, dropsListed(TapTile(103, 101)));
+		Func<MapPop, string[]> dropsListed = pop => { Assert.Single(pop.GetComponentsInChildren<DropListItem>()); return pop.droplistitem.grid.GetComponentsInChildren<DropItempanel>().Select(d => d.itemspr.spriteName).ToArray(); };
+		MapPop mountain = TapTile(103, 101);
+		Assert.Equal(new[] { GameServer.FOOD_BOOST, GameServer.SPEEDUP_5M }, dropsListed(mountain));
+		// A drop's icon shows the item.
+		Press(mountain.droplistitem.grid.GetComponentInChildren<DropItempanel>());
+		ItemPopuPanel shown = Shown<ItemPopuPanel>();
+		Assert.Equal("items." + GameServer.FOOD_BOOST + ".name", shown.ItemNameLbl.text);
 		PressClose("mapPopDialog");
 		string[] forest = null;
 		MarchSwapPanel march = MarchFrom(100, 99, pop => { forest = dropsListed(pop); return pop.btnAttack; });
@@ -182,6 +208,16 @@ public class WorldTests : GameTest
 		Press(fortress.TopTabPanel.Navigation.GetButtonAt(1));
 		Assert.Equal(new[] { "[101, 102]", "[100, 99]" }, fortress.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Where(i => i.Terrain != null).Select(i => i.lblCoord.text));
 		PressClose("fortressDlg");
+		// The city status's tax rate entered above its bounds is set to the highest.
+		Chrome.SendMessage("OnResource");
+		Assert.True(Host.RunUntil(() => IsOpen("cityStatusDialog"), 120), "no city status");
+		CityStatusDialog status = Shown<CityStatusDialog>();
+		Press(status.TopTabPanel.Navigation.GetButtonAt(1));
+		FortressOverview taxes = status.Taxes;
+		taxes.inputTax.text = string.Empty;
+		taxes.inputTax.SendMessage("OnInput", "150\r");
+		Assert.Equal("100", taxes.inputTax.text);
+		PressClose("cityStatusDialog");
 		OpenReport("Forest");
 		Assert.True(Host.RunUntil(() => IsOpen("GENERIC_POP_DIALOG"), 300), "no drops shown");
 		TableView drops = Shown<DropItemAndArmor>().tableView;
@@ -243,11 +279,33 @@ public class WorldTests : GameTest
 
 		march = MarchFrom(101, 102, pop => pop.btnSpy);
 		Assert.Equal("selectGeneralList", march.CurrentPageID);
+		// A general's picture shows him.
+		Press(march.selectGeneralList.GetComponentInChildren<SelectGeneralListItem>().image);
+		Assert.True(Host.RunUntil(() => IsOpen("GNEERAL_DETAIL"), 120), "no general shown");
+		PressClose("GNEERAL_DETAIL");
+		Assert.True(Host.RunUntil(() => !IsOpen("GNEERAL_DETAIL"), 120), "the general stays");
 		ChooseTroops(march, "Conscript", 20);
 		Press(march.marchButton);
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackMarch 101,102"), 120), "no reinforcement sent");
 		Assert.Equal(80, CityProxy.GetInstance().City.units["Conscript"]);
+		// The muster point lists it: its general shows him; its march button opens a march, whose
+		// bookmark button opens the bookmarks.
+		Chrome.SwitchToCity();
+		Assert.True(Host.RunUntil(() => PlayerHost.CityViewUp() && MainContainer.Instance.MouseEnabled && !Dialogs.HasOpenedDialog, 300), "no city");
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("MusterPoint").slot);
+		Assert.True(Host.RunUntil(() => IsOpen("musterPointDialog"), 120), "no muster point");
+		MusterPointDialog muster = Shown<MusterPointDialog>();
+		Press(muster.tabPanel.Navigation.GetButtonAt(1));
+		DeploymentListItem row = null;
+		Assert.True(Host.RunUntil(() => (row = muster.GetComponentsInChildren<DeploymentListItem>().FirstOrDefault(r => r.march?.x == 101)) != null, 120), "not listed");
+		Press(row.icoGroup);
+		Assert.True(Host.RunUntil(() => IsOpen("GNEERAL_DETAIL"), 120), "no general shown");
+		PressClose("GNEERAL_DETAIL");
+		Press(muster.deploymentSwapPanel.marchTroopsButton);
+		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march");
+		Press(Shown<MarchSwapPanel>().selectMarchType.bookMarkButton);
+		Assert.True(Host.RunUntil(() => IsOpen("bookmark") && !IsOpen("marchDialog"), 120), "no bookmarks");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -310,6 +368,16 @@ public class WorldTests : GameTest
 		Press(pop.btnAttack);
 		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		// The first saved troop's row: a new troop of 50 Conscripts is saved; selected, it is
+		// refused (its dragon, chosen on the dragon page, can't march).
+		SelectCustomTroopsListItem saved = march.selectCustomTroopsList.GetComponentInChildren<SelectCustomTroopsListItem>();
+		Press(saved.btnNew.transform);
+		ChooseTroops(march, "Conscript", 50);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => march.CurrentPageID == "selectCustomTroopsList" && saved.btnSelect.activeSelf, 120), "no troop saved");
+		Press(saved.btnSelect.transform);
+		Assert.Equal("dialogs.notmeettheconditions.popupnotic", Shown<LoadingSceneConfirmationDialog>().description.text);
+		PressClose(ConfirmationMediator.DIALOG_ID);
 		ChooseTroops(march, "Conscript", 50);
 		Press(march.marchButton);
 		Press(march.marchButton);
@@ -397,7 +465,7 @@ public class WorldTests : GameTest
 		Assert.Equal(5, CityProxy.GetInstance().City.freeze_units["Porter"]);
 		PressClose("AvA_troops");
 
-		AvAMarchTo("Conscript", 40);
+		Assert.Equal("Conscript=60 Porter=5", AvAMarchTo("Conscript", 40));
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Length == 1, 120), "no march line");
 		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1, 900), "the march holds no tile");
 		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
@@ -434,19 +502,32 @@ public class WorldTests : GameTest
 		Assert.StartsWith("Raider (", report.defenderArmy.lblPlayerName.text);
 		Assert.Equal("report_win_icon", report.attackerArmy.icoResult.spriteName);
 		Assert.Contains("GET api/ava/alliances/report 200", requests);
+		// The attacker's coordinates go to his place on the map.
+		Press(report.attackerArmy.btnAttackerCoord);
+		Assert.True(Host.RunUntil(() => Dialogs.OpenedDialogIdentifiers.Count == 0, 120), "the report stays");
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it.
-	static void AvAMarchTo(string type, int count)
+	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it; the
+	// troops the march listed.
+	static string AvAMarchTo(string type, int count)
 	{
 		Press(TapTile(5, 5, "AvA_Tile").btnAttack);
 		Assert.True(Host.RunUntil(() => IsOpen("avaMarchDialog"), 120), "no AvA march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
 		ChooseTroops(march, type, count);
+		string listed = string.Join(" ", march.selectTroopsList.GetComponentsInChildren<TroopUnitListItem>().Select(r => r.type + "=" + r.maxNum).OrderBy(r => r));
 		Press(march.marchButton);
 		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => !IsOpen("avaMarchDialog"), 120), "no " + type + " sent");
+		return listed;
+	}
+
+	// The player opens a popup list and picks one of its items.
+	static void Pick(UIPopupList list, string item)
+	{
+		Press(list);
+		Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item));
 	}
 
 	// The rows the AvA mailbox lists.
@@ -472,6 +553,8 @@ public class WorldTests : GameTest
 		EnterAvA();
 		AvALeaderboardDialog board = OpenFromChrome<AvALeaderboardDialog>("ClickAvAEntry", "AvA_Leaderboard");
 		Assert.Equal("Allies", ((AvALeaderboardListItem)board.tableView.CellForRowAtIndexPath(0)).LABEL_NAME.text);
+		Press(board.transform.Find("detailButton"));
+		Assert.True(board.DetailHelpDialog.activeInHierarchy, "no help");
 		Press(board.LABEL_REWARDS.transform.parent);
 		Assert.True(Host.RunUntil(() => IsOpen("AvA_season_rewards"), 120), "no season rewards");
 		Host.Run(10);
@@ -484,7 +567,17 @@ public class WorldTests : GameTest
 		PressClose("AvA_AllianceDialog");
 		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
 		Assert.Equal(1, overview.tableView.DataCount);
-		PressClose("AvA_Overview");
+		// Its tiles' page: the filters to the wonders and to the player's own; a tile located on the map.
+		Press(overview.Navigation.GetButtonAt(1));
+		Assert.True(Host.RunUntil(() => overview.tableView2.DataCount > 1, 120), "no tiles");
+		Pick(overview.cbxTile, PrivetorUtilities.DI18n.T("ava.map.wonder.name"));
+		Assert.True(Host.RunUntil(() => overview.tableView2.DataCount == 5, 120), "not the five wonders");
+		Pick(overview.cbxAlliance, PrivetorUtilities.DI18n.T("common.mine"));
+		Assert.True(Host.RunUntil(() => overview.tableView2.DataCount == 0, 120), "the wonders are not the player's");
+		Pick(overview.cbxAlliance, PrivetorUtilities.DI18n.T("common.all"));
+		Assert.True(Host.RunUntil(() => overview.tableView2.DataCount == 5, 120), "no wonders");
+		Press(((AvAOverviewListItemTile)overview.tableView2.CellForRowAtIndexPath(0)).Coordinate.transform.parent);
+		Assert.True(Host.RunUntil(() => !IsOpen("AvA_Overview"), 120), "the overview stays");
 		Assert.Equal(2, OpenFromChrome<AvABattleRewardDialog>("OpenAvARewards", "AvA_battle_rewards").tableView.DataCount);
 		PressClose("AvA_battle_rewards");
 		AvAShopDialog shop = OpenFromChrome<AvAShopDialog>("OpenAvAShop", "AvA_shop");
