@@ -470,6 +470,8 @@ public static class PlayerHost
 		// Founding the alliance base: the tile's create button, the requirements' create button.
 		Host.Holds<AllianceBaseCreateStepFirst>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
 		Host.Holds<AllianceBaseCreateStepSecond>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
+		// A base's map pop-up: its enter button.
+		Host.Holds<AllianceBaseInfoPanel>(p => Sends(p.gameObject, "OnClickEnterAlliancebase", p.btnEnter));
 		// The alliance base's scene (an asset bundle) holds its home view; a building's model is
 		// set as it loads (the building prefab leaves it empty).
 		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));

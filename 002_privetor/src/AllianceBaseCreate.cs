@@ -65,6 +65,9 @@ public class AllianceBaseCreate : DialogContent
 	{
 		AllianceBaseProxy.Instance.BuildAllianceBase(PlayerProxy.Instance.PlayerVO.alliance.id, terrain.x, terrain.y, response =>
 		{
+			// The map asks again for what stands on the tile: the base now.
+			MapProxy map = ApplicationFacade.Instance.RetrieveProxy(MapProxy.NAME) as MapProxy;
+			map.LoadMapJson(new Vector4(terrain.x, terrain.y, terrain.x + 1, terrain.y + 1));
 			DialogsProxy dialogsProxy = ApplicationFacade.Instance.RetrieveProxy("dialogs") as DialogsProxy;
 			dialogsProxy.CloseCurrentDialog();
 		});

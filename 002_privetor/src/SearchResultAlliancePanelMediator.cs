@@ -134,8 +134,8 @@ public class SearchResultAlliancePanelMediator: DialogMediator<SearchResultAllia
 			Dictionary<string, object> data = new Dictionary<string, object>();
 			data["alliancelist"] = notification.Body as List<AllianceVO>;
 
-			// No content means the panel is closed, so it is opened with the results.
-			if(DialogContentComponent == null)
+			// A closed panel is opened with the results.
+			if(!DialogOpened)
 			{
 				dialogProxy.OpenDialog("searchAllianceResultPanel",data);
 			}

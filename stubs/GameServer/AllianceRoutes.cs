@@ -69,6 +69,8 @@ namespace StandInServer
 			LeadersRequest(100, 1, "food", 500, 200, "Food, please."), LeadersRequest(101, 0, "Conscript", 50, 0, "Conscripts, please.") };
 		int? m_RequestEndAt;
 		bool m_HasAllianceBase;
+		// The base's alliance (the one that founded it) and its tile.
+		int m_BaseAlliance;
 		int m_BaseX, m_BaseY;
 		public const int BASE_MIGHT = 1000;
 		// The players the player blocked, by kind (1 chat, 2 mail), with when (Unix seconds).
@@ -328,7 +330,8 @@ namespace StandInServer
 					{ "min_level", alliance.Recruitment["min_level"] }, { "max_level", alliance.Recruitment["max_level"] }, { "open_enrollment", alliance.Recruitment["open_enrollment"] },
 					{ "open_application", alliance.Recruitment["open_application"] }, { "period_list", alliance.Recruitment["period_list"] }, { "tag_list", alliance.Recruitment["tag_list"] },
 					{ "gift_level", m_GiftLevel }, { "gift_points", m_GiftPoints },
-					{ "distance_level", 1 }, { "has_alliance_base", alliance.Id == m_PlayerAlliance && m_HasAllianceBase }, { "flag", new Dictionary<string, string>(alliance.Flag) },
+					{ "distance_level", 1 }, { "has_alliance_base", alliance.Id == m_BaseAlliance }, { "flag", new Dictionary<string, string>(alliance.Flag) },
+					{ "alliance_base_coordinates", alliance.Id == m_BaseAlliance ? new Dictionary<string, int> { { "x", m_BaseX }, { "y", m_BaseY } } : null },
 					{ "overlord", members[0] }, { "alliance_memberships", members }, { "signed_memberships", new int[0] },
 					{ "friend", PlayersAlliance() != null && PlayersAlliance().Diplomacy.ContainsKey(alliance.Id) ? PlayersAlliance().Diplomacy[alliance.Id] : null },
 				};
@@ -619,10 +622,28 @@ namespace StandInServer
 				if ((long)AllianceJson(PlayersAlliance())["might"] < BASE_MIGHT)
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance is too weak for a base." } });
 				m_HasAllianceBase = true;
+				m_BaseAlliance = m_PlayerAlliance;
 				int.TryParse(request.Param("x"), out m_BaseX);
 				int.TryParse(request.Param("y"), out m_BaseY);
 			}
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "status", true }, { "result", AllianceBaseJson() } });
+		}
+
+		// The alliance bases on the tiles of the area [minX, maxX) x [minY, maxY) (the map wraps),
+		// as the map names them: the one the player's alliance founded.
+		List<object> AllianceBaseInfos(int minX, int minY, int maxX, int maxY)
+		{
+			List<object> bases = new List<object>();
+			lock (m_AllianceLock) {
+				if (m_BaseAlliance == 0 || !Enumerable.Range(minX, Math.Max(0, maxX - minX)).Any(x => Wrap(x) == m_BaseX)
+					|| !Enumerable.Range(minY, Math.Max(0, maxY - minY)).Any(y => Wrap(y) == m_BaseY))
+					return bases;
+				Dictionary<string, object> alliance = AllianceJson(AllianceById(m_BaseAlliance));
+				bases.Add(new Dictionary<string, object> {
+					{ "alliance_id", m_BaseAlliance }, { "fortress_level", m_BaseBuildings.Find(b => (string)b["type"] == "Fortress")["level"] }, { "x", m_BaseX }, { "y", m_BaseY },
+					{ "flag", alliance["flag"] }, { "name", alliance["name"] }, { "overlord", ((Dictionary<string, object>)alliance["overlord"])["name"] }, { "power", alliance["might"] } });
+			}
+			return bases;
 		}
 
 		// ---- block list ----
@@ -904,7 +925,7 @@ namespace StandInServer
 		public const int GIFT_POINTS = 10;
 		public const string GIFT_ITEM = "AllianceGiftChest";
 		public static readonly Dictionary<int, int> GIFT_LEVELS = new Dictionary<int, int> { { 1, 100 }, { 2, 200 } };
-		// The base: each resource a level costs, seconds a level, resources a token, tokens an item
+		// The base: each resource a level costs, seconds a level (a research's, as its table gives them), resources a token, tokens an item
 		// donated, tokens a shop item, each resource an exchanged item costs, tokens a kind a player
 		// may earn.
 		public const int BASE_LEVEL_COST = 100;

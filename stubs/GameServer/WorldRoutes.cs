@@ -225,7 +225,7 @@ namespace StandInServer
 						city_name = p.Value + "'s City", player_name = p.Value, might = PLAYER_MIGHT[p.Key], arena_title = "" }).Concat(new[] { me })
 						.ToDictionary(p => p.Key, p => p.Value),
 					alliance_infos = AllianceNames(),
-					alliance_base_infos = new object[0],
+					alliance_base_infos = AllianceBaseInfos(WorldParam(request, "min_x"), WorldParam(request, "min_y"), WorldParam(request, "max_x"), WorldParam(request, "max_y")),
 				}
 			});
 		}

@@ -186,6 +186,14 @@ public class AllianceTests : GameTest
 	[Fact]
 	public void FindingAnAllianceAndJoiningIt()
 	{
+		// #61: a recommended alliance's row opens its details; closed once shown, the join lists them again.
+		Chrome.SendMessage("OpenAlliance");
+		Press(Open<NoAlliancePanel>("noAlliancePanel").btnJoinAlliance);
+		SearchResultAlliancePanel recommended = Open<SearchResultAlliancePanel>("searchAllianceResultPanel");
+		Until(() => recommended.tableView.DataCount == 1, "nothing recommended");
+		Press(((SearchAllianceResultItem)recommended.tableView.CellForRowAtIndexPath(0)).bgButton);
+		Until(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>().Any(d => d.ID == "allianceDetailsInfo" && d.TransitionComplete), "no details");
+		PressClose("allianceDetailsInfo");
 		BrowseAlliance list = Browse();
 		Find(list, "nothing");
 		Assert.Equal(0, list.tableView.DataCount);
@@ -889,10 +897,16 @@ public class AllianceTests : GameTest
 		Until(() => create.createStepSecondGroup.btnCreate.isEnabled, "the base can't be founded");
 		Press(create.createStepSecondGroup.btnCreate);
 		Until(() => Player.alliance.has_alliance_base && !IsOpen("AllianceBaseCreateDialog"), "not founded");
+		Until(() => Proxy<MapProxy>(MapProxy.NAME).GetTerrainVO(BASE_X, BASE_Y).allianceBaseInfo != null, "the map doesn't know the base");
+		Host.Run(31);
+		Host.Tap(plain().bg);
+		Assert.Equal("Second", Open<AllianceBaseInfoPopu>("AllianceBaseInfoPopuDialog").allianceBaseInfoPanel.labelNameValue.text);
+		PressClose("AllianceBaseInfoPopuDialog");
 
 		Chrome.SendMessage("OpenAlliance");
 		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
 		Until(() => dialog.infoSwapPanel.infoContent.itemsList.Any(i => i.GetComponent<AllianceInfoListItem>().id == AllianceInfoListItemType.ALLIANCEBASE), "no base row");
+		Until(() => InfoRow(dialog, AllianceInfoListItemType.ALLIANCEBASE).label.text.EndsWith(" [" + BASE_X + ", " + BASE_Y + "]"), "the base row gives no tile");
 		Press(InfoRow(dialog, AllianceInfoListItemType.ALLIANCEBASE).btnBg);
 		Func<SlotBuildComponent> home = () => Facade.HasMediator(AllianceBaseSceneMediator.NAME) ? ((AllianceBaseSceneMediator)Facade.RetrieveMediator(AllianceBaseSceneMediator.NAME)).GetCityView() : null;
 		Until(() => home() != null && home().gameObject.activeInHierarchy && home().GetSlot(0) != null, "the base is not shown");
@@ -942,6 +956,16 @@ public class AllianceTests : GameTest
 		PressClose("allianceStoreDialog");
 		Host.Tap(home.GetSlot(4));
 		Wait("allianceHospitalDialog");
+		PressClose("allianceHospitalDialog");
+
+		// #61: back on the map, the base's tile opens its pop-up, whose enter leads into the base.
+		Chrome.SwitchToMap();
+		Func<MapTile> tile = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == BASE_X && t.coord.y == BASE_Y);
+		Until(() => tile() != null && MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP, "no map");
+		Host.Run(31);
+		Host.Tap(tile().bg);
+		Press(Open<AllianceBaseInfoPopu>("AllianceBaseInfoPopuDialog").allianceBaseInfoPanel.btnEnter.transform);
+		Until(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.ALLIANCEBASE && !IsOpen("AllianceBaseInfoPopuDialog"), "not in the base");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -962,6 +986,7 @@ public class AllianceTests : GameTest
 		Press(farming.bgButton);
 		AllianceResearchDetail detail = pages.researchDetail.GetComponent<AllianceResearchDetail>();
 		Until(() => detail.title.text == "allianceresearch.alliancefarming.name", "the research is not shown");
+		Assert.Equal("00:01:00", detail.timer.label.text);
 		Press(detail.researchButton);
 		Until(() => AllianceBaseProxy.Instance.GetResearchJobs().Count == 1, "not researched");
 		Assert.True(Requested("POST api/alliance_bases/upgrade_research 200"));
