@@ -467,6 +467,9 @@ public static class PlayerHost
 		Host.Holds<ReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
 		Host.Holds<ReportHead>(h => { h.btnLink.gameObject.AddComponent<UIButtonLink>(); h.btnLinkTitle.gameObject.AddComponent<UIButtonLink>(); });
 		Host.Holds<ReportSpy>(s => s.btnTargetCoord.gameObject.AddComponent<UIButtonLink>());
+		// A report's details button and its title's and head's map links tell the report.
+		Host.Holds<ReportView>(v => Sends(v.gameObject, "MoreDetailClick", v.Title.btnDetail, "OnLinkMyInfoLinkButtonClicked", v.Title.myInfo.link, "OnLinkEnemyInfoLinkButtonClicked", v.Title.enemyInfo.link,
+			"OnLinkTitleButtonClicked", v.Head.btnLinkTitle, "OnLinkTimeButtonClicked", v.Head.btnLink));
 		// Founding the alliance base: the tile's create button, the requirements' create button.
 		Host.Holds<AllianceBaseCreateStepFirst>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
 		Host.Holds<AllianceBaseCreateStepSecond>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));

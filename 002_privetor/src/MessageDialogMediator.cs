@@ -48,6 +48,8 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		notifications.Add("MESSAGE_DELETE");
 		notifications.Add("MESSAGE_READ");
 		notifications.Add("MESSAGE_UPDATED");
+		notifications.Add("MESSAGE_MOREDETAIL_DOWNLOAD");
+		notifications.Add("MOREDETAIL_CLOSED");
 		return notifications;
 	}
 
@@ -64,6 +66,17 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		case "MESSAGE_UPDATED":
 			// The shown tab is read again from its first page.
 			Messages.SetContent(Messages.currentIndex);
+			break;
+		case "MESSAGE_MOREDETAIL_DOWNLOAD":
+			// A report's details: the battle's rounds (or, with none, a tip).
+			if (notification.Body is MoreDetailReportVO)
+				DialogsProxy.OpenDialog("battlereportrounddetailsDialog", notification.Body, false);
+			else
+				SendNotification("showConfirmation", new ConfirmationVO(DI18n.T("battlereport.nodetail"), string.Empty, true,
+					(uint)TableConst.CONSTStringTable.GoHome.ShortDescription.CONFIRM_BUTTON_TEXT, string.Empty, null, null));
+			break;
+		case "MOREDETAIL_CLOSED":
+			DialogContentComponent.ReportView.battleHead.btnDetail.isEnabled = true;
 			break;
 		}
 	}

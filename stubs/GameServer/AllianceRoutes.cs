@@ -1231,18 +1231,20 @@ namespace StandInServer
 		// battle's rounds.
 		Dictionary<string, object> BattleReport(bool rounds)
 		{
+			int[] raiders = { 60, 10, 0 }, defenders = { 50, 30, 0 };
 			Dictionary<string, object> report = new Dictionary<string, object> {
 				{ "id", BATTLE_REPORT_ID }, { "winner", "attacker" }, { "created_at", DateTimeOffset.FromUnixTimeSeconds(RaidedAt).UtcDateTime },
 				{ "attacker", new Dictionary<string, object> { { "player_id", RAIDER_ID }, { "name", RAIDER_NAME }, { "player_level", 5 }, { "x", 120 }, { "y", 100 },
 					{ "location", new Dictionary<string, object> { { "x", 120 }, { "y", 100 }, { "name", RAIDER_NAME } } },
-					{ "units", Units(rounds, 1, new[] { 60, 10, 0 }) } } },
+					{ "units", Units(rounds, 1, raiders) } } },
 				{ "defender", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", "Player" }, { "player_level", 5 }, { "x", 100 }, { "y", 100 },
 					{ "location", new Dictionary<string, object> { { "x", 100 }, { "y", 100 }, { "name", "Capital" } } },
-					{ "units", Units(rounds, 2, new[] { 50, 30, 0 }) } } },
+					{ "units", Units(rounds, 2, defenders) } } },
 			};
 			if (rounds) {
 				report["create_at"] = RaidedAt;
-				report["rounds"] = new[] { new Dictionary<string, object> { { "round", 1 }, { "actions", new object[0] } } };
+				report["rounds"] = new[] { new Dictionary<string, object> { { "round", 1 }, { "actions", new object[0] }, { "settle_up", new Dictionary<string, object> {
+					{ "attacker", SettleUp(1, raiders, defenders[0] - defenders[1]) }, { "defender", SettleUp(2, defenders, raiders[0] - raiders[1]) } } } } };
 			}
 			return report;
 		}
@@ -1301,6 +1303,14 @@ namespace StandInServer
 			if (details)
 				return new Dictionary<string, object> { { uid.ToString(), new Dictionary<string, object> { { "unit_type", "Conscript" }, { "level", 1 }, { "battle_type", "melee" } } } };
 			return new Dictionary<string, object> { { "Conscript", counts } };
+		}
+
+		// A side's end of a round: the troops it killed, its survivors of those that fought, its
+		// conscripts (by unit id) and their dead.
+		static Dictionary<string, object> SettleUp(int uid, int[] counts, int killed)
+		{
+			return new Dictionary<string, object> { { "troop_killed", killed }, { "dragon_killed", 0 }, { "survived", counts[1] }, { "fought", counts[0] }, { "dragon_skills", 0 },
+				{ "dragons", new object[0] }, { "troops", new[] { new Dictionary<string, object> { { "unit_uid", uid }, { "quantity", counts[0] }, { "dead_quantity", counts[0] - counts[1] } } } } };
 		}
 
 		Reply BattleDetail(Request request)

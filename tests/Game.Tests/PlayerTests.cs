@@ -103,6 +103,24 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => Requested("POST api/player/realm 200") && ApplicationVO.realmId == "2" && PlayerHost.CityViewUp());
 		Assert.Equal("Realm 2", PlayerProxy.Instance.PlayerVO.realm_name);
 		RunUntil(() => Requested("GET api/wildness_drops/2 200"));
+
+		// #60: there the profile shows the experience apart from might, and a battle report offers
+		// its details, the battle's rounds.
+		RunUntil(() => requests.Count(r => r == "GET api/activities 200") == 2);
+		CloseStartDialogs();
+		Chrome.SendMessage("OnPlayerInfo");
+		RunUntil(() => IsOpen("playerInfo") && Shown<PlayerInfoDialog>().playerInfoDetail.ExpGO.activeSelf);
+		PressClose("playerInfo");
+		Chrome.SendMessage("OpenMessageListDialog");
+		RunUntil(() => IsOpen("messageDialog"));
+		MessageDialog mail = Shown<MessageDialog>();
+		Press(mail.Messages.Navigation.GetButtonAt(1));
+		RunUntil(() => mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().Any(r => r.messageVo.message_type == "BattleReport"));
+		Press(mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().First(r => r.messageVo.message_type == "BattleReport").bgButton);
+		RunUntil(() => mail.ReportView.attackerArmy != null);
+		Press(mail.ReportView.Title.btnDetail);
+		RunUntil(() => IsOpen("battlereportrounddetailsDialog") && Requested("GET api/battle_detail_reports/" + GameServer.BATTLE_REPORT_ID + " 200"));
+		Assert.Empty(Host.Exceptions);
 	}
 
 	// The officer quarter's building opens the general dialog (on its recruit page).
