@@ -473,6 +473,10 @@ public static class PlayerHost
 		// Founding the alliance base: the tile's create button, the requirements' create button.
 		Host.Holds<AllianceBaseCreateStepFirst>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
 		Host.Holds<AllianceBaseCreateStepSecond>(f => Sends(f.gameObject, "CreateAllianceBase", f.btnCreate));
+		// The tile's bookmark button; the warehouse's donate button; the shop's description's ok.
+		Host.Holds<AllianceBaseCreateStepFirst>(f => Button(f, "bookmark", "GoToBookMark"));
+		Host.Holds<AllianceStoreInfoDialog>(d => Button(d, "donate", "GoToDonatePanel"));
+		Host.Holds<AllianceInfoPanel>(p => Button(p, "ok", "OnOKButtonBACK"));
 		// A base's map pop-up: its enter button.
 		Host.Holds<AllianceBaseInfoPanel>(p => Sends(p.gameObject, "OnClickEnterAlliancebase", p.btnEnter));
 		// The alliance base's scene (an asset bundle) holds its home view; a building's model is
@@ -491,6 +495,11 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(AllianceResearchListPanel), "itemTemplate");
 		Host.Holds<AllianceResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<AllianceResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton));
+		// The research list's categories are a radio group, the first checked at the start.
+		Host.Holds<AllianceResearchListPanel>(p => {
+			foreach (UICheckbox c in new[] { p.GeneralCheckBox, p.DragonCheckBox, p.TroopCheckBox, p.WofReCheckBox }) { c.radioButtonRoot = p.transform; c.startsChecked = c == p.GeneralCheckBox; }
+			Sends(p.gameObject, "OnSelectGeneral", p.GeneralCheckBox, "OnSelectDragon", p.DragonCheckBox, "OnSelectTroop", p.TroopCheckBox, "OnSelectWofRe", p.WofReCheckBox);
+		});
 		// The base shop's rows buy, or show an item's exchange; the exchange's button stocks it and its
 		// go-back (its own Awake skips the page's wiring) returns to the list. The lists' row template is a prefab.
 		Host.Holds<AllianceShopListItem>(i => Sends(i.gameObject, "BuyItem", i.buyButton.transform, "ItemPressed", i.btnBg));
@@ -540,6 +549,8 @@ public static class PlayerHost
 		Host.Holds<GrottoExploreRewardPanel>(p => Button(p.bottom.transform, "ConfirmButton", "ManuConfirmOnclick", p.gameObject));
 		Host.Holds<GrottoHelpItem>(i => Sends(i.gameObject, "HelpOneOnclick", i.helpButton));
 		Host.Holds<GrottoHelpPanel>(p => Sends(p.gameObject, "HelpAllOnclick", p.helpAllButton));
+		// The relics' refresh button (its label's).
+		Host.Holds<GrottoExploreReady>(r => Sends(r.gameObject, "ManuRefresh", r.freshBtn.xlblFresh.transform.parent));
 		// The relics' and the helps' grids are the content of scroll views' panels, the running
 		// exploration's panel is a scroll view's.
 		Host.Holds<GrottoExploreReady>(r => InScrollView(r.relicGrids.transform));
@@ -559,6 +570,9 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(PrivateChatDiscussionsList), "ItemTemplate");
 		Host.SavesPrefab(typeof(ChatBarMessagesContainer), "MessageItemTemplate");
 		Host.SavesPrefab(typeof(AllianceMembersPanel), "itemTemplate");
+		// The members' sort direction; a help request's request button.
+		Host.Holds<AllianceMembersPanel>(p => Sends(p.gameObject, "OnSort", p.btnSort));
+		Host.Holds<AllianceRequest>(r => Button(r, "request", "OnRequest"));
 		Host.SavesPrefab(typeof(AllianceSearchAllPanel), "itemTemplate", "itemMoreTemplate");
 		Host.SavesPrefab(typeof(MessageContentItem), "rankTemplate");
 		Host.SavesPrefab(typeof(ChatRotatorDialog), "chatRotatorItemTemplate");

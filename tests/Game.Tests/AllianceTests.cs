@@ -270,6 +270,10 @@ public class AllianceTests : GameTest
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		TableView members = dialog.allianceMember.tableView;
 		Until(() => members.DataCount == 2, "the applicant is no member");
+		Func<string> first = () => ((AllianceMembersItem)members.CellForRowAtIndexPath(0)).lblName.text;
+		string strongest = first();
+		Press(dialog.allianceMember.btnSort);
+		Until(() => first() != strongest, "the sort is not turned");
 
 		// #41: from the new member's page he is promoted (not demoted below a vassal), demoted
 		// again from his page, and removed.
@@ -857,6 +861,19 @@ public class AllianceTests : GameTest
 		Until(() => (mine = mail.ReportView.attackerArmy) != null, "the report is not shown");
 		Assert.True(mine.RecoverTemplate.activeSelf && !mine.RecoverTemplate.transform.Find("BtnRecover").gameObject.activeSelf);
 		GoBack(mail, 1);
+
+		// #60: the report's own and enemy places link to the map, which shows with no dialog over it.
+		foreach (Func<ReportTitle, UIButtonLink> place in new Func<ReportTitle, UIButtonLink>[] { t => t.myInfo.link, t => t.enemyInfo.link })
+		{
+			Until(() => rows().Length == 1, "no report");
+			Press(rows()[0].bgButton);
+			Until(() => place(mail.ReportView.Title).gameObject.activeInHierarchy && mail.swapPanel.CurrentPageIndex == (int)MessageSwapPanel.Type.Open_Report, "the report is not shown");
+			Press(place(mail.ReportView.Title));
+			Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0 && MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP, "the map is not shown");
+			Chrome.SendMessage("OpenMessageListDialog");
+			mail = Open<MessageDialog>("messageDialog");
+			Press(mail.Messages.Navigation.GetButtonAt(1));
+		}
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -893,6 +910,12 @@ public class AllianceTests : GameTest
 		Host.Run(31);
 		Host.Tap(plain().bg);
 		AllianceBaseCreate create = Open<AllianceBaseCreate>("AllianceBaseCreateDialog");
+		Press(create.createStepFirstGroup.transform.Find("bookmark"));
+		Until(() => create.swapPanel.CurrentPageIndex == 2, "no bookmark page");
+		PressClose("AllianceBaseCreateDialog");
+		Host.Run(31);
+		Host.Tap(plain().bg);
+		create = Open<AllianceBaseCreate>("AllianceBaseCreateDialog");
 		Press(create.createStepFirstGroup.btnCreate);
 		Until(() => create.createStepSecondGroup.btnCreate.isEnabled, "the base can't be founded");
 		Press(create.createStepSecondGroup.btnCreate);
@@ -953,7 +976,11 @@ public class AllianceTests : GameTest
 		AllianceStoreListPanel log = store.TopTabPanel.GetPageAt(1).Content.GetComponent<AllianceStoreListPanel>();
 		Until(() => log.tableView.DataCount == 3, "no log");
 		Assert.Equal("dialogs.alliancebase.store-log.donate", ((AllianceStoreListItem)log.tableView.CellForRowAtIndexPath(0)).storeDesLab.text);
-		PressClose("allianceStoreDialog");
+		Press(store.TopTabPanel.Navigation.GetButtonAt(0));
+		Press(store.GetComponentInChildren<AllianceStoreInfoDialog>().transform.Find("donate"));
+		Wait("allianceDonatePanel");
+		Until(() => !IsOpen("allianceStoreDialog"), "the warehouse stays open");
+		PressClose("allianceDonatePanel");
 		Host.Tap(home.GetSlot(4));
 		Wait("allianceHospitalDialog");
 		PressClose("allianceHospitalDialog");
@@ -982,7 +1009,9 @@ public class AllianceTests : GameTest
 		AllianceResearchPanel research = Open<AllianceResearchPanel>("allianceResearchDialog");
 		Press(research.tabPanel.Navigation.GetButtonAt(1));
 		AllianceResearchSwappanel pages = research.researchSwapPanel.GetComponent<AllianceResearchSwappanel>();
-		AllianceResearchListItem farming = pages.researchList.GetComponent<AllianceResearchListPanel>().itemsDic["AllianceFarming"];
+		AllianceResearchListPanel list = pages.researchList.GetComponent<AllianceResearchListPanel>();
+		foreach (UICheckbox category in new[] { list.DragonCheckBox, list.WofReCheckBox, list.GeneralCheckBox }) Press(category);
+		AllianceResearchListItem farming = list.itemsDic["AllianceFarming"];
 		Press(farming.bgButton);
 		AllianceResearchDetail detail = pages.researchDetail.GetComponent<AllianceResearchDetail>();
 		Until(() => detail.title.text == "allianceresearch.alliancefarming.name", "the research is not shown");
@@ -1005,6 +1034,9 @@ public class AllianceTests : GameTest
 
 		Host.Tap(home.GetSlot(1));
 		AllianceShopDialog shop = Open<AllianceShopDialog>("allianceShopDialog");
+		Press(shop.BuildingDetails.DisplayDescButton.transform);
+		Press(Open<AllianceInfoPanel>("allianceShopInfo").transform.Find("ok"));
+		Until(() => !IsOpen("allianceShopInfo"), "the shop's description stays open");
 		Press(shop.TopTabPanel.Navigation.GetButtonAt(2));
 		AllianceShopSwapPanel exchange = shop.TopTabPanel.GetPageAt(2).Content.GetComponent<AllianceShopSwapPanel>();
 		Func<TableView, AllianceShopListItem> chest = table => table.VisibleItems.OfType<AllianceShopListItem>().FirstOrDefault();
@@ -1092,6 +1124,12 @@ public class AllianceTests : GameTest
 		Until(() => GrottoProxy.Instance.SoulPieceQuantity == pieces + GameServer.HELP_PIECES, "not helped");
 		Assert.False(allies()[0].helpButton.isEnabled);
 		Assert.False(grotto.helpPanel.helpAllButton.isEnabled);
+
+		// The free refresh (confirmed over a rare relic) offers other relics.
+		Press(grotto.tabPanel.Navigation.GetButtonAt(0));
+		Press(grotto.explorePanel.exploreReady.freshBtn.xlblFresh.transform.parent);
+		Press(Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().confirmButton);
+		Until(() => GrottoProxy.Instance.RelicList.freeTimes == 0 && relics().Length == 3 && relics().All(r => r.exploreBtn.isEnabled), "not refreshed");
 		Assert.Empty(Host.Exceptions);
 	}
 }
