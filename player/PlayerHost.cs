@@ -174,6 +174,14 @@ public static class PlayerHost
 		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
 		Host.SavesPrefab(typeof(TroopList), "itemTemplate", "foldableitemTemplate");
 		Host.SavesPrefab(typeof(ResearchList), "itemTemplate");
+		// The troop list's general and AvA tabs are a pair of checkboxes in their group, the AvA one
+		// unchecked; each tells the list when clicked.
+		Host.Holds<TroopList>(l => {
+			Group(l.transform, "tabs", l.GeneralCheckBox, l.TacticsCheckBox);
+			l.GeneralCheckBox.radioButtonRoot = l.TacticsCheckBox.radioButtonRoot = l.GeneralCheckBox.transform.parent;
+			l.TacticsCheckBox.startsChecked = false;
+			Sends(l.gameObject, "OnSelectGeneral", l.GeneralCheckBox, "OnSelectGeneral", l.TacticsCheckBox);
+		});
 		// The more-information page's list has its scroll bar.
 		Host.Holds<MoreInfoPanel>(p => p.infoListScrollBar.AddComponent<UIScrollBar>());
 		// The research dialog's researches tab is a research swap panel (its list and research page);
@@ -212,9 +220,11 @@ public static class PlayerHost
 		// The troop upgrade building's unlock popup: its button unlocks the building.
 		Host.Holds<TroopUngradeBuildingUnLockPopup>(p => Sends(p.gameObject, "OnOKButtonPressed", p.btnOK));
 		// The troop upgrade dialog: a troop's row shows its page, whose button upgrades it (with the
-		// luck charm or hit charm whose icon is chosen).
+		// luck charm or hit charm whose icon is chosen); the upgrade manual's icon tells of it.
 		Host.Holds<TroopUpgradeItem>(i => Sends(i.gameObject, "OnTroop", i.btnBG));
-		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton, "OnItemA", u.ItemAIco, "OnItemB", u.ItemBIco, "OnItemC", u.ItemCIco));
+		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton, "OnItemA", u.ItemAIco, "OnItemB", u.ItemBIco, "OnItemC", u.ItemCIco, "OnUpgradeItemInfo", u.upgradeItemIco));
+		// Its levels' comparison pages turn by the arrows.
+		Host.Holds<TroopUpgradeDetailContainer>(c => Sends(c.gameObject, "OnLeft", c.btnLeft, "OnRight", c.btnRight));
 		// Its level-up animation, in its group, plays when the group shows and ends in the script
 		// that hides the group and tells the page.
 		Host.Holds<TroopUpgradeUnLock>(u => {
@@ -240,13 +250,21 @@ public static class PlayerHost
 		Host.Holds<NewTroopEvolutionPanel>(p => Parts<NewTroopAttrItem>(p.attriGrid, 8));
 		Host.Saves(typeof(NewTroopEvolutionPanel), "progressEffectList", 4);
 		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton")));
+		// The refresh stone's icon stands in the refresh part and tells of the stone.
+		Host.Holds<NewTroopEvolutionPanel>(p => { p.advNeedItem.transform.parent = p.advObj.transform; Sends(p.gameObject, "OnClickFreshItem", p.advNeedItem); });
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 		// The city's lists (more information, boosts, resources, troops, sanctuary, deployment, hospital,
 		// wall, grotto) make their rows from row prefabs, out of the lists.
-		foreach (Type list in new[] { typeof(MoreInfoPanel), typeof(BuffinfoSwapPanel), typeof(BuffinfoDetails), typeof(ResourceDetail), typeof(TroopRecoverPanel), typeof(TroopupgradeBuyItemDialog), typeof(TroopUpgradeDetailContainer), typeof(SanctuaryRevival), typeof(SanctuarySpeedDialog), typeof(DeploymentDetail) }) Host.SavesPrefab(list, "itemTemplate");
-		Host.SavesPrefab(typeof(HospitalTroopsPage), "troopItemTemplate");
+		foreach (Type list in new[] { typeof(MoreInfoPanel), typeof(BuffinfoSwapPanel), typeof(BuffinfoDetails), typeof(ResourceDetail), typeof(TroopRecoverPanel), typeof(TroopupgradeBuyItemDialog), typeof(TroopUpgradeDetailContainer), typeof(SanctuaryRevival), typeof(SanctuarySpeedDialog), typeof(DeploymentDetail), typeof(BoostSwapPanel) }) Host.SavesPrefab(list, "itemTemplate");
+		// The hospital's troops tab makes its rows and its details page from prefabs.
+		Host.SavesPrefab(typeof(HospitalTroopsPage), "troopItemTemplate", "troopDetailsTemplate");
 		Host.SavesPrefab(typeof(SanctuaryTroopsList), "ListItemTemplate");
+		// The altar's troops tab makes its list and details pages from page prefabs; the altar
+		// dialog and its troops tab set their pages themselves (their fields hidden, unsaved).
+		Host.SavesPrefab(typeof(SanctuaryTroops), "troopListTemplate", "troopdetailTemplate");
+		Host.NotSaved(typeof(SanctuaryTroops), "troopList", "troopDetail");
+		Host.NotSaved(typeof(SanctuaryDialog), "troops", "exchange");
 		Host.SavesPrefab(typeof(DeploymentList), "itemTemplate", "titleBar");
 		foreach (Type list in new[] { typeof(WallDragonSelectDetail), typeof(GrottoExchangePanel) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(GrottoHelpPanel), "grottoItemTemplate");

@@ -26,6 +26,8 @@ public class SliderSwapPanel : UIPageDataContainer
 	private readonly List<IUIPage> goBackPages = new List<IUIPage>();
 	// The pages shown, the current one last.
 	private readonly List<UIPageData> shownPages = new List<UIPageData>();
+	// Set while going back: the page opened slides in from the left.
+	private bool goingBack;
 
 	public virtual void Awake()
 	{
@@ -69,7 +71,7 @@ public class SliderSwapPanel : UIPageDataContainer
 
 	public new virtual void OpenPageAt(int index, object data, bool playAnimation)
 	{
-		OpenPageAt(index, data, playAnimation, index >= currentPageIndex);
+		OpenPageAt(index, data, playAnimation, !goingBack && index >= currentPageIndex);
 	}
 
 	/// <summary>
@@ -147,7 +149,11 @@ public class SliderSwapPanel : UIPageDataContainer
 		shownPages.RemoveAll(shown => !pages.Contains(shown));
 		if (currentPageIndex >= 0 && shownPages.Count > 1)
 		{
-			OpenPageAt(pages.IndexOf(shownPages[shownPages.Count - 2]), null, true, false);
+			// Through the three-argument OpenPageAt, which subclasses override (BoostSwapPanel
+			// keeps the index it shows).
+			goingBack = true;
+			OpenPageAt(pages.IndexOf(shownPages[shownPages.Count - 2]), null, true);
+			goingBack = false;
 		}
 	}
 

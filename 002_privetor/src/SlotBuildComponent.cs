@@ -328,12 +328,16 @@ public class SlotBuildComponent : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The slot hit has finished its flash.
+	/// The slot hit has finished its flash; a slot with an id is reported (a dynamic slot's, -1,
+	/// handles its own tap).
 	/// </summary>
 	public void OnHitSlot()
 	{
 		hittedSlot = null;
-		AddSlotClickedHandler();
+		if (hitSlotId >= 0)
+		{
+			AddSlotClickedHandler();
+		}
 	}
 
 	/// <summary>

@@ -183,6 +183,18 @@ public class CityTests : GameTest
 		Press(status.TopTabPanel.Navigation.GetButtonAt(2));
 		Assert.True(Host.RunUntil(() => status.Buffs.tableView.GetComponentsInChildren<BuffinfoListItem>()
 			.Any(row => ((BuffInfoVO)row.Data).type == "safety"), 300), "no boosts listed");
+		// A resource row's boosts (each row shown once, its click sent once), back, another row's.
+		Press(status.TopTabPanel.Navigation.GetButtonAt(0));
+		BoostSwapPanel boosts = status.Resources.swapPanel;
+		foreach (string[] type in new[] { new[] { "food", GameServer.FOOD_BOOST }, new[] { "wood", GameServer.WOOD_BOOST } })
+		{
+			Press(status.Resources.tableView.GetComponentsInChildren<ResourceItem>().Single(r => ((ResourceItem.ResourceInfo)r.Data).type == type[0]).bgButton);
+			Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), type[0] + "'s boosts did not open");
+			ShopListItem row = Assert.Single(boosts.GetComponentsInChildren<ShopListItem>());
+			Assert.Equal(new object[] { type[1], 1 }, new object[] { ((ShopItemVO)row.Data).name, row.bgButton.GetComponents<UIButtonMessage>().Length });
+			Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "cityStatusDialog").GoBackButton);
+			Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back");
+		}
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -277,6 +289,13 @@ public class CityTests : GameTest
 	{
 		Tap("Garrison");
 		TroopDialog dialog = Opened<TroopDialog>(TroopDialog.NAME);
+		// The troop list's AvA tab lists the AvA troops (none), its general tab the city's again.
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		TroopList list = dialog.troopSwapPanel.troopList;
+		Assert.True(Host.RunUntil(() => list.tableView.GetComponentsInChildren<TroopListItem>().Any(), 300), "no troops listed");
+		Press(list.TacticsCheckBox);
+		Assert.Empty(list.tableView.GetComponentsInChildren<TroopListItem>());
+		Press(list.GeneralCheckBox);
 		TroopDetail conscripts = TroopPage(dialog, "Conscript");
 		Press(conscripts.troopType.transform.Find("InfoBtn"));
 		Opened<TroopTypeInfoDialog>("troop_type_info_dialog");
@@ -333,7 +352,7 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => (row = dialog.TroopsPage.troopsTable.GetComponentsInChildren<DListItem>()
 			.FirstOrDefault(r => ((HospitalVO.HospitalTroopVO)r.Data).Manifest.type == type)) != null, 300), "no wounded listed");
 		Press(row.bgButton);
-		HospitalTroopDetails details = dialog.TroopsPage.GetComponentsInChildren<HospitalTroopDetails>().First(d => d.TroopData != null);
+		HospitalTroopDetails details = Assert.Single(dialog.TroopsPage.GetComponentsInChildren<HospitalTroopDetails>());
 		details.TroopUnitListItem.inputTroopNum.text = chosen.ToString();
 		return details;
 	}
@@ -362,14 +381,17 @@ public class CityTests : GameTest
 
 	// Job #14: at the player's level the altar opens (its tables read, its base info asked over the
 	// socket); five of its 20 Conscripts are brought back for blue stones (a revive job), ten blue
-	// stones are bought for rubies and two thousand food exchanged for two more; the revival tab,
-	// opened by the revive, shows the revival's row, sped up from there with the altar's
+	// stones are bought for rubies and two thousand food exchanged for two more; the revive opens
+	// the revival tab, whose row (the altar reopened) is sped up from there with the altar's
 	// speed-up, bought, and the five are back.
 	[Fact]
 	public void TheAltarRevivesBuysStonesExchangesAndSpeedsUpTheRevival()
 	{
 		Tap("Altar");
 		SanctuaryDialog dialog = Opened<SanctuaryDialog>("sanctuary_dialog");
+		// One troops page (its list, its details) and one exchange page.
+		Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { dialog.GetComponentsInChildren<SanctuaryTroops>().Length, dialog.GetComponentsInChildren<SanctuaryTroopsList>().Length,
+			dialog.GetComponentsInChildren<SanctuaryTroopsDetail>().Length, dialog.GetComponentsInChildren<SanctuaryExchange>().Length });
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		SanctuaryTroopsListItem row = null;
 		Assert.True(Host.RunUntil(() => (row = dialog.troops.troopList.tableView.GetComponentsInChildren<SanctuaryTroopsListItem>()
@@ -381,10 +403,18 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => server.City.RustJobs.Count == 1, 300), "no revive job");
 		Assert.Equal(15, server.City.AltarTroops["Conscript"]);
 		Assert.Equal(45, server.City.Stones[GameServer.BLUE_STONE]);
+		Assert.True(Host.RunUntil(() => dialog.tabPanel.CurrentPageIndex == 2, 300), "no revival tab");
+		// The tab lists the revivals running by the client's clock, which may stand a second behind
+		// the stand-in's (whole seconds), at the revival's start: the altar, reopened once the
+		// revival runs by it, lists it.
+		PressClose("sanctuary_dialog");
+		Assert.True(Host.RunUntil(() => RustProxy.Instance.GetRunningJobByType(job.JobType.JOB_TYPE_REVIVE).Count == 1, 300), "the revival does not run");
+		Tap("Altar");
+		dialog = Opened<SanctuaryDialog>("sanctuary_dialog");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
 		SanctuaryRevival revival = dialog.tabPanel.GetPageAt(2).Content.GetComponent<SanctuaryRevival>();
 		SanctuaryTrainingListItem revived = null;
 		Assert.True(Host.RunUntil(() => (revived = revival.grids.GetComponentsInChildren<SanctuaryTrainingListItem>().SingleOrDefault()) != null, 300), "no revival row");
-		Assert.Equal(2, dialog.tabPanel.CurrentPageIndex);
 		Press(dialog.tabPanel.Navigation.GetButtonAt(3));
 		Press(dialog.exchange.transform.Find("BuyBlueButton"));
 		BuyItemsListItem pack = Opened<BuyItemsDialog>("buyitems_dialog").GetComponentsInChildren<BuyItemsListItem>().First(p => p.ID == 2);
@@ -543,14 +573,28 @@ public class CityTests : GameTest
 	[Fact]
 	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
 	{
+		// Each tap opens its dialog alone (no buildings list).
 		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_CLOSE));
-		Press(Opened<TroopUngradeBuildingUnLockPopup>("troop_upgradebuilding_unlock_popup").btnOK);
+		TroopUngradeBuildingUnLockPopup popup = Opened<TroopUngradeBuildingUnLockPopup>("troop_upgradebuilding_unlock_popup");
+		Assert.Equal(new[] { "troop_upgradebuilding_unlock_popup" }, Dialogs.OpenedDialogIdentifiers);
+		Press(popup.btnOK);
 		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_OPEN));
 		NewTroopDialog dialog = Opened<NewTroopDialog>("new_troop_dialog");
+		Assert.Equal(new[] { "new_troop_dialog" }, Dialogs.OpenedDialogIdentifiers);
 		TroopUpgradeItem conscript = null;
 		Assert.True(Host.RunUntil(() => (conscript = dialog.upgradeDialog.troopList.tableView.GetComponentsInChildren<TroopUpgradeItem>()
 			.FirstOrDefault(r => r.vo != null && r.vo.troopType == "Conscript")) != null, 300), "no troops to upgrade");
 		Press(conscript.btnBG);
+		// The upgrade manual's icon tells of it; the levels' arrows turn the comparison a level on
+		// and back.
+		TroopUpgradeUnLock page = dialog.upgradeDialog.troopUnLock;
+		Press(page.upgradeItemIco);
+		Confirm();
+		int level = page.detailContainer.tableView.FocusedItemIndex();
+		Press(page.detailContainer.btnRight);
+		Assert.True(Host.RunUntil(() => page.detailContainer.tableView.FocusedItemIndex() == level + 1, 300), "no next level");
+		Press(page.detailContainer.btnLeft);
+		Assert.True(Host.RunUntil(() => page.detailContainer.tableView.FocusedItemIndex() == level, 300), "no level back");
 		Press(dialog.upgradeDialog.troopUnLock.UpgradeButton);
 		Served("POST " + CityPath("/units/upgrade") + " 200");
 		Assert.True(Host.RunUntil(() => City.unit_levels["Conscript"] == 2, 300), "not upgraded");
@@ -584,6 +628,8 @@ public class CityTests : GameTest
 		Press(evolving);
 		NewTroopEvolutionPanel evolution = dialog.evolutionSwapPanel.evolutionPanel;
 		Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
+		Press(evolution.advNeedItem);
+		Confirm();
 		Press(evolution.advObj.transform.Find("RefreshButton"));
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 4, 300), "not refreshed");
 		Assert.Equal(4, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
