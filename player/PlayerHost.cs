@@ -220,9 +220,17 @@ public static class PlayerHost
 		// The troop upgrade building's unlock popup: its button unlocks the building.
 		Host.Holds<TroopUngradeBuildingUnLockPopup>(p => Sends(p.gameObject, "OnOKButtonPressed", p.btnOK));
 		// The troop upgrade dialog: a troop's row shows its page, whose button upgrades it (with the
-		// luck charm or hit charm whose icon is chosen); the upgrade manual's icon tells of it.
+		// luck charm or hit charm whose icon is chosen); the upgrade manual's icon tells of it, the
+		// back button returns to the list.
 		Host.Holds<TroopUpgradeItem>(i => Sends(i.gameObject, "OnTroop", i.btnBG));
-		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton, "OnItemA", u.ItemAIco, "OnItemB", u.ItemBIco, "OnItemC", u.ItemCIco, "OnUpgradeItemInfo", u.upgradeItemIco));
+		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton, "OnItemA", u.ItemAIco, "OnItemB", u.ItemBIco, "OnItemC", u.ItemCIco, "OnUpgradeItemInfo", u.upgradeItemIco, "GoBackHome", u.backButton));
+		// A locked troop's page: its buttons unlock it with the unlock item, buy the item and combine
+		// its fragments (in their groups).
+		Host.Holds<TroopUpgradeLock>(p => {
+			p.btnBuy.transform.parent = p.itemBuyGroup.transform;
+			p.btnCombine.transform.parent = p.fragmentGroup.transform;
+			Sends(p.gameObject, "OnUnlock", p.btnLock, "OnBuy", p.btnBuy, "OnCombine", p.btnCombine);
+		});
 		// Its levels' comparison pages turn by the arrows.
 		Host.Holds<TroopUpgradeDetailContainer>(c => Sends(c.gameObject, "OnLeft", c.btnLeft, "OnRight", c.btnRight));
 		// Its level-up animation, in its group, plays when the group shows and ends in the script
@@ -265,6 +273,14 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(SanctuaryTroops), "troopListTemplate", "troopdetailTemplate");
 		Host.NotSaved(typeof(SanctuaryTroops), "troopList", "troopDetail");
 		Host.NotSaved(typeof(SanctuaryDialog), "troops", "exchange");
+		// So do the garrison's, the troop upgrade's and the research's pages; the details pages
+		// clone their requirements table from a prefab.
+		Host.NotSaved(typeof(TroopDialog), "inTrainingList");
+		Host.NotSaved(typeof(TroopSwapPanel), "troopList", "troopDetail");
+		Host.NotSaved(typeof(TroopUpgradeDialog), "troopList", "troopLock", "troopUnLock");
+		Host.NotSaved(typeof(ResearchSwapPanel), "researchList", "researchDetail");
+		Host.SavesPrefab(typeof(BuildingDetails), "RequirementsTable");
+		foreach (Type page in new[] { typeof(ResearchDetail), typeof(TroopDetail) }) Host.SavesPrefab(page, "reqTable");
 		Host.SavesPrefab(typeof(DeploymentList), "itemTemplate", "titleBar");
 		foreach (Type list in new[] { typeof(WallDragonSelectDetail), typeof(GrottoExchangePanel) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(GrottoHelpPanel), "grottoItemTemplate");

@@ -394,6 +394,7 @@ namespace StandInServer
 			Routes[CityPath("/units/upgrade_info")] = TroopUpgradeInfo;
 			Routes[CityPath("/units/upgrade")] = UpgradeTroop;
 			Routes["api/player_items/" + UPGRADE_MANUAL + ".json"] = UpgradeTroopWithManual;
+			Routes["api/player_items/" + MINOTAUR_UNLOCK + ".json"] = UnlockTroop;
 			Routes["api/troop_upgrade_sale_events"] = TroopUpgradeSaleEvents;
 			Routes[CityPath("/set_defense_troop")] = SetDefenseTroop;
 			Routes[CityPath("/dismiss_defense_troop")] = DismissDefenseTroop;
@@ -459,7 +460,7 @@ namespace StandInServer
 
 		public const int TROOP_MAX_LEVEL = 10;
 		public const int ADV_MAX_LEVEL = 3;
-		public const string UPGRADE_MANUAL = "UpgradeManual";
+		public const string UPGRADE_MANUAL = "UpgradeManual", MINOTAUR_UNLOCK = "MinotaurUnlock";
 		// The evolution's stones (the client's Data/Troopadv tables name them): a refresh takes a
 		// refresh stone, a level up the upgrade stone; the guarantee stone keeps a draw from going
 		// down.
@@ -498,8 +499,8 @@ namespace StandInServer
 
 		static void TroopUpgradeItems(ItemsManifestDiff diff)
 		{
-			diff.store.Add(TroopItem("MinotaurUnlock", "UnlockUnit", new ItemArgs { units = { "Minotaur" } }));
-			diff.store.Add(TroopItem("MinotaurFragment", "UnlockUnitFragment", new ItemArgs { units = { "Minotaur" }, new_item = "MinotaurUnlock" }));
+			diff.store.Add(TroopItem(MINOTAUR_UNLOCK, "UnlockUnit", new ItemArgs { units = { "Minotaur" } }));
+			diff.store.Add(TroopItem("MinotaurFragment", "UnlockUnitFragment", new ItemArgs { units = { "Minotaur" }, new_item = MINOTAUR_UNLOCK }));
 			diff.store.Add(TroopItem("LuckCharm", "UpgradeUnitLuck", new ItemArgs { luck = 10 }));
 			diff.store.Add(TroopItem("LuckTotem", "UpgradeUnitLuck", new ItemArgs { luck = 30 }));
 			diff.store.Add(TroopItem("HitCharm", "UpgradeUnitHit", new ItemArgs { floor = 1, ceil = TROOP_MAX_LEVEL, level = 1 }));
@@ -935,6 +936,23 @@ namespace StandInServer
 			}
 			return UsedItemReply(new Dictionary<string, object> {
 				{ "batch_upgrade_infos", tries }, { "might", might }, { "success", success }, { "upgrade_info", upgradeInfo } });
+		}
+
+		// DELETE player_items/MinotaurUnlock.json: the unlock item held unlocks the troop it names
+		// (unit), at level 0.
+		Reply UnlockTroop(Request request)
+		{
+			string unit = request.Param("unit") ?? string.Empty;
+			if (request.Method != "DELETE") return Refused("no such request");
+			lock (m_CommerceLock) lock (City.Lock) {
+				int held;
+				PlayerItems.TryGetValue(MINOTAUR_UNLOCK, out held);
+				if (held < 1) return Refused("not enough items");
+				if (!ItemsDiff().store.Find(i => i.name == MINOTAUR_UNLOCK).ext_args.units.Contains(unit) || City.UnitLevels.ContainsKey(unit)) return Refused("no troop to unlock");
+				Add(PlayerItems, MINOTAUR_UNLOCK, -1);
+				City.UnitLevels[unit] = 0;
+			}
+			return UsedItemReply();
 		}
 
 		// No troop upgrade sale runs.

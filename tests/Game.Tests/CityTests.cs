@@ -581,9 +581,21 @@ public class CityTests : GameTest
 		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_OPEN));
 		NewTroopDialog dialog = Opened<NewTroopDialog>("new_troop_dialog");
 		Assert.Equal(new[] { "new_troop_dialog" }, Dialogs.OpenedDialogIdentifiers);
+		// The locked Minotaur's page buys its unlock item and unlocks it (at level 0), then shows
+		// its upgrade page, whose back button returns to the list.
+		Func<string, TroopUpgradeItem> row = type => dialog.upgradeDialog.troopList.tableView.GetComponentsInChildren<TroopUpgradeItem>().FirstOrDefault(r => r.vo != null && r.vo.troopType == type);
+		Assert.True(Host.RunUntil(() => row("Minotaur") != null, 300), "no troops to upgrade");
+		Press(row("Minotaur").btnBG);
+		TroopUpgradeLock locked = dialog.upgradeDialog.troopLock;
+		Assert.False(locked.btnLock.isEnabled);
+		Press(locked.btnBuy);
+		Assert.True(Host.RunUntil(() => locked.btnLock.isEnabled, 300), "the unlock item was not bought");
+		Press(locked.btnLock);
+		Assert.True(Host.RunUntil(() => City.unit_levels.ContainsKey("Minotaur") && dialog.upgradeDialog.swap.CurrentPageID == "unlock", 300), "not unlocked");
+		Assert.Equal(0, server.City.UnitLevels["Minotaur"]);
+		Press(dialog.upgradeDialog.troopUnLock.backButton);
 		TroopUpgradeItem conscript = null;
-		Assert.True(Host.RunUntil(() => (conscript = dialog.upgradeDialog.troopList.tableView.GetComponentsInChildren<TroopUpgradeItem>()
-			.FirstOrDefault(r => r.vo != null && r.vo.troopType == "Conscript")) != null, 300), "no troops to upgrade");
+		Assert.True(Host.RunUntil(() => dialog.upgradeDialog.swap.CurrentPageID == "list" && (conscript = row("Conscript")) != null, 300), "no list");
 		Press(conscript.btnBG);
 		// The upgrade manual's icon tells of it; the levels' arrows turn the comparison a level on
 		// and back.
