@@ -459,6 +459,7 @@ public class CommerceTests : GameTest
 		Until(() => (festival = UnityEngine.Object.FindObjectsOfType<BuildingSlotDynamic>().FirstOrDefault(b => b.doHit != null && b.doHit.Method.Name == "OnFestivalUI")) != null, "no festival in the city");
 		Host.Tap(festival.gameObject);
 		Wait("festival_dialog");
+		Assert.Equal(new[] { "festival_dialog" }, Dialogs.OpenedDialogIdentifiers);
 		FestivalDialog sale = Open<FestivalDialog>();
 		Assert.Equal(2, sale.tableView.DataCount);
 		Assert.Equal(2, sale.GetComponentsInChildren<ShopListItem>().Length);
