@@ -284,6 +284,17 @@ public static class PlayerHost
 		Host.Holds<MainContainer>(m => m.dragonKeepChrome.dragonKeep = Part(m.dragonKeepChrome, "dragonKeep").gameObject.AddComponent<DragonKeepDialog>());
 		// The keep's rename, enter-the-keep and training buttons.
 		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
+		// Its arrows beside the dragons' covers pick the dragon before and after.
+		Host.Holds<DragonKeepDialogX>(k => { Button(k.dragonCoverTable, "PrevButton", "OnPrevDragon", k.gameObject); Button(k.dragonCoverTable, "NextButton", "OnNextDragon", k.gameObject); });
+		// The keep scene's profile page: its rename, its arrows through the levels and its upgrade;
+		// its feed page's food button opens the feed shop.
+		Host.Holds<DragonProfile>(p => Sends(p.gameObject, "OnEditName", p.btnEdit, "OnClickLeft", p.btnLeft, "OnClickRight", p.btnRight, "OnClickUpgrade", p.btnUpgrade));
+		Host.Holds<DragonFeed>(f => Sends(f.gameObject, "OnClickFood", f.btnFood));
+		// The keep scene's tab panel slides these pages by a tween of each that tells the panel when
+		// done (its code gives that receiver to a tween it adds: a placeholder's is made on demand).
+		Host.Holds<DragonKeepBottom>(b => { foreach (Component page in new Component[] { b.dragonProfile, b.dragonFeed }) page.gameObject.AddComponent<TweenPosition>().eventReceiver = b.tabPanel.gameObject; });
+		// The keep scene's top: the button holding its two arrows slides its dragons' list in and out.
+		Host.Holds<DragonKeepTop>(t => { Group(t.transform, "toggleButton", t.sprArrow1, t.sprArrow2); Sends(t.gameObject, "OnToggleTable", t.sprArrow1.transform.parent); });
 		// A food row of the keep scene's feed page holds no drag copy until a drag makes one.
 		Host.NotSaved(typeof(DragonFeedItem), "proxyItem");
 		// A food row's buttons feed, buy, fold it open and go for more.
@@ -348,14 +359,17 @@ public static class PlayerHost
 		Host.Saves(typeof(DragonArenaFightListItem), "dragonList", 6);
 		Host.Saves(typeof(DragonBattleFormationPage), "slots", 6);
 		// The UI camera holds NGUI's camera, which casts the rays of a drag (a dragon dragged into
-		// a formation slot).
-		Host.Holds<MainContainer>(m => m.cam.gameObject.AddComponent<UICamera>());
+		// a formation slot) and of a tap (a dragon's cover picked); it is orthographic, as NGUI's
+		// are, its view as high as the UI (whose root the stand-in doesn't scale).
+		Host.Holds<MainContainer>(m => { m.cam.isOrthoGraphic = true; m.cam.orthographicSize = 480f; m.cam.gameObject.AddComponent<UICamera>(); });
 		// The Basilica's dialog: its tabs' buttons are its tab panel's navigation, its store tab's
 		// prefab holds the store; the souls' four rings of six slots.
 		Host.Holds<SoulDialog>(d => d.btnListNavigation = d.tabPanel.Navigation);
 		Host.Holds<SoulDialog>(d => d.soulWarePrefab.AddComponent<SoulWareDialog>());
 		Host.Saves(typeof(SoulEquipDialog), "soulCircles", 4);
 		Host.Saves(typeof(SoulEquipCircle), "slots", 6);
+		// A ring's centre shows the ring's bonus.
+		Host.Holds<SoulEquipCircle>(c => Button(c, "Center", "OnClickCenter"));
 		// A soul slot opens its soul; a soul's pop-up upgrades, exchanges, combines, drops it or
 		// closes; the upgrade's buttons; the soul list's OK and cancel, each row a checkbox (the code
 		// checks the first).
@@ -367,9 +381,9 @@ public static class PlayerHost
 		Host.Holds<SoulUpgradePopu>(p => Sends(p.gameObject, "OnAutoUpgrade", p.btnUpgradeTran, "OnComposite", p.btnCompositeTran));
 		Host.Holds<SoulEquipExPopu>(p => Sends(p.gameObject, "OnClickOK", p.btnListTran.Find("btnOK"), "OnClickCancel", p.btnListTran.Find("btnCancel")));
 		Host.Holds<SoulEquipExItem>(i => { UICheckbox check = i.gameObject.AddComponent<UICheckbox>(); check.startsChecked = false; check.eventReceiver = i.gameObject; check.functionName = "OnSelecteItem"; });
-		// The dragon's lists (eggs, keep, arena, actions, gear, armor, drops) make their rows from
-		// row prefabs, out of the lists.
-		foreach (Type list in new[] { typeof(DragonEgg), typeof(DragonEggKeep), typeof(DragonArenaFightListPage), typeof(DragonArenaMainPage), typeof(DropItemAndArmor) }) Host.SavesPrefab(list, "itemTemplate");
+		// The dragon's lists (eggs, keep, feeds, feed shop, arena, actions, gear, armor, drops) make
+		// their rows from row prefabs, out of the lists.
+		foreach (Type list in new[] { typeof(DragonEgg), typeof(DragonEggKeep), typeof(DragonFeed), typeof(DragonKeepFeed), typeof(FeedShopDialog), typeof(DragonArenaFightListPage), typeof(DragonArenaMainPage), typeof(DropItemAndArmor) }) Host.SavesPrefab(list, "itemTemplate");
 		foreach (Type list in new[] { typeof(DragonArenaRewardPointsPage), typeof(DragonArenaRewardRankPage) }) Host.SavesPrefab(list, "ListItemTemplate");
 		Host.SavesPrefab(typeof(DragonKeepTop), "go_s_templete");
 		Host.SavesPrefab(typeof(DragonAction), "actionTemplate");
@@ -378,8 +392,26 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(DropItemAndArmor), "armorTemplate");
 		Host.SavesPrefab(typeof(DragonArenaRewardPrizesList), "PrizeItemTemplate");
 		Host.SavesPrefab(typeof(DragonArenaRankPage), "ListItemTemplate");
-		// The dragons' (and the alliance requests') cover tables make their covers from a prefab.
+		// The dragons' (and the alliance requests') cover tables make their covers from a prefab:
+		// the keep's and the caves' covers are dragon cards, the alliance request's its own item.
 		Host.SavesPrefab(typeof(CoverTable), "ItemTemplate");
+		Host.Holds<DragonKeepDialogX>(k => k.dragonCoverTable.ItemTemplate = Holding<DragonQuestDialogItem>(k.dragonCoverTable.ItemTemplate));
+		Host.Holds<DragonQuestDialog>(d => d.coverTable.ItemTemplate = Holding<DragonQuestDialogItem>(d.coverTable.ItemTemplate));
+		Host.SavesPrefab(typeof(AllianceRequest), "ItemTemplate");
+		Host.Holds<AllianceRequest>(r => r.table.ItemTemplate = r.ItemTemplate);
+		// The arena's reward page makes its points and rank pages from prefabs; the march's dragon
+		// choice holds no title bar (its code makes none).
+		Host.SavesPrefab(typeof(DragonArenaRewardPage), "PointsPageTemplate", "RankPageTemplate");
+		Host.SavesPrefab(typeof(SelectDragonList), "titleBar");
+	}
+
+	// A prefab's part, made blank as its field's class, that holds a subclass of it (the field's
+	// class is shared by owners whose prefabs differ): the subclass in its place.
+	static T Holding<T>(Component blank) where T : Component
+	{
+		GameObject part = blank.gameObject;
+		UnityEngine.Object.DestroyImmediate(blank);
+		return part.AddComponent<T>();
 	}
 
 	static void Alliance()

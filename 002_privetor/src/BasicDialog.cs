@@ -6,8 +6,9 @@ using UnityEngine;
 /// IUIPage gets the data and is opened), then plays the opening transition; Close closes the page
 /// and plays the closing transition. Without a transition of their own (subclasses tween), both
 /// complete at once. The close button raises CloseButtonClicked and a go-back button GoBack.
+/// A dialog shown as another's content (the caves in the dragon frame) is that one's page.
 /// </summary>
-public class BasicDialog : MonoBehaviour, IDialog
+public class BasicDialog : MonoBehaviour, IDialog, IUIPage
 {
 	public GameObject CloseButton;
 	public UILabel TitleLabel;

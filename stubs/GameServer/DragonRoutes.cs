@@ -136,9 +136,9 @@ namespace StandInServer
 			PostLoginParts.Add(DragonPostLogin);
 			ManifestParts.Add(DragonManifest);
 			ItemsParts.Add(DragonItems);
-			// The player holds an upgrade item, the water dragon's egg, two skill books and the growth
+			// The player holds two upgrade items, the water dragon's egg, two skill books and the growth
 			// form's item (the commerce routes keep the items).
-			PlayerItems[DRAGON_UPGRADE_ITEM] = 1;
+			PlayerItems[DRAGON_UPGRADE_ITEM] = 2;
 			PlayerItems[WATER_DRAGON_EGG] = 1;
 			PlayerItems[SKILL_BOOK] = 2;
 			PlayerItems[TRANSFORM_ITEM] = 1;

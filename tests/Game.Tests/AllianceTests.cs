@@ -177,6 +177,16 @@ public class AllianceTests : GameTest
 		Chrome.SendMessage("OpenAlliance");
 		Wait("allianceDialog");
 		Until(() => Player.alliance_role == "overlord", "not the overlord");
+		// The info page's resources request: its covers are the resources, the third picked; a tap
+		// on the first picks it.
+		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
+		Press(InfoRow(dialog, AllianceInfoListItemType.RESOURCES).btnBg);
+		AllianceRequest ask = dialog.infoSwapPanel.allianceRequest;
+		Until(() => ask.table.covers.Count == 5 && ask.table.covers[1].transform.position.x > ask.table.covers[0].transform.position.x, "no resources");
+		Assert.Equal(ResourceType.RESOURCE_BASE_LIST[2], ask.sub_type);
+		UICamera.lastTouchPosition = UICamera.currentCamera.WorldToScreenPoint(ask.table.covers[0].transform.position);
+		Press(ask.table);
+		Until(() => ask.sub_type == ResourceType.RESOURCE_BASE_LIST[0] && ((AllianceRequestItem)ask.table.covers[0]).lblOwend.text == PrivetorUtilities.DI18n.T("common." + ask.sub_type), "no resource picked");
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -78,9 +78,19 @@ public class DragonTests : GameTest
 		DragonKeepDialogX keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
 		Assert.EndsWith("8", keep.lblDragonLevel.text);
 
+		// Its covers are the dragons' cards: the arrows pick the water dragon (its egg), then the
+		// great dragon again.
+		Func<string> picked = () => string.Join(",", keep.dragonCoverTable.covers.Cast<DragonQuestDialogItem>().Select(c => c.vo.dragon + (c.border.enabled ? "*" : "")));
+		Assert.Equal("GreatDragon*,WaterDragon", picked());
+		Press(keep.dragonCoverTable.transform.Find("NextButton"));
+		Until(() => picked() == "GreatDragon,WaterDragon*" && keep.dragonEggKeep.gameObject.activeSelf, "no egg picked");
+		Press(keep.dragonCoverTable.transform.Find("PrevButton"));
+		Until(() => picked() == "GreatDragon*,WaterDragon" && !keep.dragonEggKeep.gameObject.activeSelf && keep.tabPanel.gameObject.activeSelf, "the great dragon not picked again");
+
 		// Meat: fifty is more than the twenty held, ten are fed. Then fish up to the level that
 		// takes an upgrade: the game tells so and shows the stats tab, whose upgrade takes the item.
 		Press(keep.tabPanel.Navigation.GetButtonAt(2));
+		Assert.DoesNotContain(keep.dragonKeepFeed.GetComponentsInChildren<DragonKeepShopListItemEx>(), r => r.food == null);
 		Press(FoodRow(keep, "Meat").fold_bt);
 		Until(() => FoodRow(keep, "Meat").popupUse.gameObject.activeInHierarchy, "the meat row does not open");
 		Pick(FoodRow(keep, "Meat").popupUse, "x50");
@@ -144,6 +154,11 @@ public class DragonTests : GameTest
 		Assert.Equal("feed", KeptDragon().scene);
 		Assert.True(KeptDragon().DragonGo.activeInHierarchy);
 
+		// The top's toggle slides its dragons' list in.
+		DragonKeepTop top = keepChrome.dragonKeep.Top;
+		Press(top.sprArrow1.transform.parent);
+		Until(() => top.dragon_selection.transform.localPosition.x == 0 && top.sprArrow1.gameObject.activeSelf && !top.sprArrow2.gameObject.activeSelf, "the dragons' list stays");
+
 		// The chrome's breath, bought from the item dialog, is breathed; held, it is breathed again.
 		DragonActionItem breath = keepChrome.dragonKeep.Right.actionItems[0];
 		Press(breath.btnUse);
@@ -168,6 +183,14 @@ public class DragonTests : GameTest
 		Until(() => tabs.tabPanel.CurrentPageIndex == -1 && keepChrome.CloseButton.activeInHierarchy, "the profile stays");
 		Press(tabs.buttonList.tabButtons[1]);
 		Until(() => tabs.tabPanel.CurrentPageIndex == 1 && tabs.dragonFeed.feedList.GetComponentsInChildren<DragonFeedItem>().Any() && !keepChrome.button_back.gameObject.activeInHierarchy, "no feed");
+		Assert.DoesNotContain(tabs.dragonFeed.GetComponentsInChildren<DragonFeedItem>(), r => r.food == null);
+		// Its food button opens the feed shop, which lists the foods.
+		Press(tabs.dragonFeed.btnFood);
+		FeedShopDialog shop = Open<FeedShopDialog>("feedShopDialog");
+		Until(() => shop.GetComponentsInChildren<FeedShopListItemEx>().Any(), "no food in the shop");
+		Assert.DoesNotContain(shop.GetComponentsInChildren<FeedShopListItemEx>(), r => r.food == null);
+		PressClose("feedShopDialog");
+		Until(() => !IsOpen("feedShopDialog"), "the shop stays open");
 		Func<string> rows = () => string.Join(",", tabs.dragonFeed.feedList.GetComponentsInChildren<DragonFeedItem>().Select(r => r.food.template.name + r.foodNum.text));
 		string[] foods = { "Meat", "Fish", "Meat", "Meat", "Meat" }, left = { "FishX1,MeatX11", "MeatX11", "MeatX6", "MeatX6", "MeatX6" };
 		server.DragonExp[1] = GameServer.LevelNeed(10) + GameServer.LevelNeed(11) + GameServer.LevelNeed(12) - 150;
@@ -188,6 +211,19 @@ public class DragonTests : GameTest
 			if (i == 3) Assert.Equal(PrivetorUtilities.DI18n.T("toaster.dragongatinglevel"), MainContainer.Instance.Toaster.LabelField.text);
 		}
 		Assert.True(server.DragonFeed[1] == 6 && server.DragonFeed[2] == 0 && server.DragonExp[1] == GameServer.LevelNeed(12) && Dragon("GreatDragon").level == 11);
+		// The profile's arrows show level 12 and back; its upgrade takes the dragon there with the
+		// second upgrade item.
+		DragonProfile profile = tabs.dragonProfile;
+		Press(tabs.buttonList.tabButtons[0]);
+		Until(() => profile.gameObject.activeInHierarchy && profile.btnUpgrade.isEnabled, "no upgrade offered");
+		Press(profile.btnRight);
+		Assert.StartsWith(PrivetorUtilities.DI18n.T("common.level-abbreviation") + "12 ", profile.lblTitle.text);
+		Press(profile.btnLeft);
+		Press(profile.btnEdit);
+		Open<GeneralRenameDialog>("generalRenameDialog");
+		PressClose("generalRenameDialog");
+		Press(profile.btnUpgrade);
+		Until(() => Dragon("GreatDragon").level == 12 && server.DragonLevel[1] == 12 && server.PlayerItems[GameServer.DRAGON_UPGRADE_ITEM] == 0 && tabs.tabPanel.CurrentPageIndex == -1 && keepChrome.CloseButton.activeInHierarchy, "no upgrade");
 		Press(keepChrome.CloseButton.transform);
 		Until(PlayerHost.CityViewUp, "no city again");
 		Assert.False(keepChrome.gameObject.activeInHierarchy);
@@ -283,6 +319,20 @@ public class DragonTests : GameTest
 		Assert.Equal(2, server.DragonLevel[2]);
 		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.WATER_DRAGON_EGG));
 		Assert.False(IsOpen("dragon_keep_dialog"));
+
+		// A march's dragon choice (the wall's custom troop's) offers both dragons, under no title bar.
+		Tap("Wall");
+		Press(Open<WallDialog>("wallDialog").TopTabPanel.Navigation.GetButtonAt(1));
+		WallDefensePanel defence = Open<WallDefensePanel>("wallDialog");
+		Press(defence.customButton);
+		Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
+		Until(() => defence.customTroopGroup.activeInHierarchy, "no custom mode");
+		Press(defence.setTroopButton);
+		MarchSwapPanel march = Open<MarchSwapPanel>("marchDialog");
+		Press(march.nextButton);
+		Until(() => march.CurrentPageID == "selectDragonList", "no dragon choice");
+		Assert.Equal("GreatDragon,WaterDragon", string.Join(",", march.selectDragonList.GetComponentsInChildren<SelectDragonListItem>().Select(i => i.vo.type)));
+		Assert.Empty(march.selectDragonList.GetComponentsInChildren<SelectTitleBar>(true));
 	}
 
 	[Fact]
@@ -302,6 +352,7 @@ public class DragonTests : GameTest
 	[Fact]
 	public void CavesTrainTheDragonOpenACaveForRubiesAndKeepOneLockedByLevel()
 	{
+		HatchWaterDragon();
 		Tap("DragonKeep");
 		Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnTrain);
 		DragonQuestDialog caves = Open<DragonQuestDialog>("dragon_quest_dialog");
@@ -317,6 +368,18 @@ public class DragonTests : GameTest
 		Tap("DragonKeep");
 		Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnTrain);
 		caves = Open<DragonQuestDialog>("dragon_quest_dialog");
+
+		// The covers are the two dragons' cards, laid out in a row: a tap on the water dragon's
+		// picks it, then one on the great dragon's it again.
+		Func<CoverItem[]> cards = () => caves.coverTable.covers.ToArray();
+		Until(() => cards().Length == 2 && cards()[1].transform.position.x > cards()[0].transform.position.x, "no covers");
+		Assert.Equal("GreatDragon,WaterDragon", string.Join(",", cards().Cast<DragonQuestDialogItem>().Select(c => c.vo.dragon)));
+		foreach (int card in new[] { 1, 0 })
+		{
+			UICamera.lastTouchPosition = UICamera.currentCamera.WorldToScreenPoint(cards()[card].transform.position);
+			Press(caves.coverTable);
+			Until(() => ((DragonQuestDialogItem)cards()[card]).border.enabled && !((DragonQuestDialogItem)cards()[1 - card]).border.enabled && caves.btnStart.isEnabled, "no dragon picked");
+		}
 
 		// The great dragon trains in the first cave, for rubies, then its reward is claimed.
 		Press(caves.btnStart);
@@ -398,6 +461,9 @@ public class DragonTests : GameTest
 		Until(() => arena.rankPage.tbRankListView.GetComponentsInChildren<DragonArenaRankPageListItem>().Length == 4, "no ranks");
 		Press(arena.tabPanel.Navigation.GetButtonAt(2));
 		Until(() => arena.rewardPage.GetComponentsInChildren<DragonArenaRewardPageListItem>().Any(), "no rewards");
+		// Its points and rank pages, once each (their templates are prefabs).
+		Assert.Single(arena.rewardPage.GetComponentsInChildren<DragonArenaRewardPointsPage>(true));
+		Assert.Single(arena.rewardPage.GetComponentsInChildren<DragonArenaRewardRankPage>(true));
 	}
 
 	// ---- souls (#27) ----
@@ -410,6 +476,12 @@ public class DragonTests : GameTest
 		Press(basilica.tabPanel.Navigation.GetButtonAt(1));
 		SoulEquipSlotItem slot = basilica.GetComponentInChildren<SoulEquipDialog>().soulCircles[0].slots[0];
 		uint attack1 = SoulProxy.CreateSoul(0, 1), attack2 = SoulProxy.CreateSoul(0, 2);
+
+		// The first ring's centre shows its bonus.
+		Press(basilica.GetComponentInChildren<SoulEquipDialog>().soulCircles[0].transform.Find("Center"));
+		Open<SoulBuffPopuPanel>("soul_buff_popu");
+		PressClose("soul_buff_popu");
+		Until(() => !IsOpen("soul_buff_popu"), "the bonus stays open");
 
 		// The first slot's attack soul, raised a level with two more from the store.
 		Press(slot);
