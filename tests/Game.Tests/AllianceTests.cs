@@ -653,6 +653,11 @@ public class AllianceTests : GameTest
 		Press(send.sendButton);
 		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0 && Count("POST api/cities/1/marches.json 200") == 3, "no food sent");
 		Assert.Equal("100%", TheLeadersHelpRequest("Food, please.").lblPercent.text);
+		AllianceDialog asking = Open<AllianceDialog>("allianceDialog");
+		Press(asking.tabPanel.Navigation.GetButtonAt(0));
+		Press(InfoRow(asking, AllianceInfoListItemType.RESOURCES).btnBg);
+		Press(asking.infoSwapPanel.allianceRequest.transform.Find("request"));
+		Until(() => Requested("POST api/alliances/1/alliance_requests 200") && asking.infoSwapPanel.CurrentPageID == "info", "no help asked");
 		PressClose("allianceDialog");
 
 		Chrome.SwitchToMap();
