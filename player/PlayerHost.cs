@@ -834,12 +834,36 @@ public static class PlayerHost
 		Host.Holds<GachaButton>(b => Group(b.transform, "countGroup", b.count, b.countImage));
 		Host.Holds<GachaFreeListItem>(i => Sends(i.gameObject, "OnFreeClick", i.buyTenButton));
 		// The general dialog's tab buttons press themselves; a general's icon and a general list
-		// row take clicks; the list's back, sort and confirm buttons; an assigned general's dismiss.
+		// row (the whole row, as the general dialog's tutorial points at it; its general's picture
+		// opens the general) take clicks; the list's back, sort and confirm buttons; an assigned
+		// general's dismiss.
 		Host.Holds<TabImageButton>(b => Sends(b.gameObject, "SetPress", b));
 		Host.Holds<UpgradeGeneralSlot>(s => Sends(s.gameObject, "ClickGeneral", s));
-		Host.Holds<GeneralListItem>(i => Sends(i.gameObject, "Click", i.ui_bg, "OnClickPopGeneral", i.ui_icon));
+		Host.Holds<GeneralListItem>(i => Sends(i.gameObject, "Click", i, "OnClickPopGeneral", i.ui_icon));
 		Host.Holds<GeneralList>(l => Sends(l.gameObject, "OnClickBack", l.btBack, "OnClickSort", l.btSort, "OnClickConfirm", l.btConfirm));
 		Host.Holds<AssignGeneralItem>(i => Sends(i.gameObject, "OnDismissClicked", i.dismissBtn));
+		// The assign page's info button shows its info page (made from a prefab), whose close
+		// button hides it.
+		Host.Holds<AssignGeneralPage>(p => Sends(p.gameObject, "OnInfoBtnClicked", Part(p, "InfoButton")));
+		Host.SavesPrefab(typeof(AssignGeneralPage), "infoTemplate");
+		Host.Holds<AssignGeneralInfo>(i => Sends(i.gameObject, "HideInfoDialog", Part(i, "CloseButton")));
+		// The general list's filter: its four race buttons (each with its background), four skill
+		// buttons (each with its icon and name), each with its selected mark and description; its
+		// rarity and time sort buttons and its confirm.
+		foreach (string parts in new[] { "ui_races", "ui_race_selected", "ui_skills", "ui_skill_selected", "ui_skill_desc", "ui_skill_desc_selected" }) Host.Saves(typeof(GeneralFilterDialog), parts, 4);
+		Host.Holds<GeneralFilterDialog>(d => {
+			for (int i = 0; i < 4; i++) {
+				Part(d.ui_races[i], "Background").gameObject.AddComponent<UISprite>();
+				Part(d.ui_skills[i].transform, "icon").gameObject.AddComponent<UISprite>();
+				Part(d.ui_skills[i].transform, "name").gameObject.AddComponent<UILabel>();
+				Sends(d.gameObject, "OnClickRace" + (i + 1), d.ui_races[i], "OnClickSkill" + (i + 1), d.ui_skills[i]);
+			}
+			Sends(d.gameObject, "OnClickRare", d.ui_rare_bt, "OnClickTime", d.ui_time_bt, "OnClickConfirm", d.ui_btConfirm);
+		});
+		// A general's details: its back, upgrade and merge buttons; its help button shows its help,
+		// whose OK button (its label's parent) hides it.
+		Host.Holds<GeneralDetail>(d => Sends(d.gameObject, "OnHelp", Part(d, "HelpButton"), "OnClickBack", d.btnBack, "OnClickUpgrade", d.btnUpgrade, "OnClickMerge", d.btnMerge));
+		Host.Holds<GeneralDetailHelp>(h => { Group(h.transform, "OKButton", h.lblOK); Sends(h.gameObject, "OnClickHelpOK", h.lblOK.transform.parent); });
 		// A general list row shows its general's skills, four icons.
 		Host.Saves(typeof(GeneralListItem), "ui_skills", 4);
 		// An assign slot shows its general's skills, three rows.
@@ -848,9 +872,14 @@ public static class PlayerHost
 		Host.Holds<GeneralDialog>(d => d.generalBG.material = new Material(Shader.Find("ZSL/SimpleBlurShader")));
 		// The general dialog's frame is the main dialog it opens in (its mediator sets it).
 		Host.NotSaved(typeof(GeneralDialog), "mainDialog");
+		// It makes its pages (and its ads) from their prefabs when it wakes.
+		Host.NotSaved(typeof(GeneralDialog), "recruitGeneralPage", "recruitGeneralResultPage", "gachaDetail", "generalList", "generalDetail", "upgradeAndMergeBasicPage",
+			"upgradeGeneralPage", "mergeGeneralPage", "assignGeneralPage", "assistantGeneralPage", "ads");
 		// The upgrade tab's upgrade, evolve and assistant buttons; the upgrade page's buttons, its
 		// slots' animation ending in the script that tells the page it played.
 		Host.Holds<UpgradeAndMergeBasicPage>(p => Sends(p.gameObject, "OnUpgrade", p.UpgradeButton, "OnMerge", p.lblMerge.transform.parent, "OnAssistant", p.Assistant));
+		// The upgrade button is drawn (the general dialog's tutorial points at it).
+		Host.Holds<UpgradeAndMergeBasicPage>(p => p.UpgradeButton.AddComponent<UISprite>());
 		Host.Saves(typeof(UpgradeGeneralPage), "subSlotGroups", UpgradeGeneralPage.SLOT_COUNT);
 		// The assistant page's four assistant slots' places.
 		Host.Saves(typeof(AssistantGeneralPage), "subSlotGroups", 4);
@@ -876,8 +905,12 @@ public static class PlayerHost
 		});
 		// The level-up dialog's claim button.
 		Host.Holds<LevelUp>(d => Sends(d.gameObject, "Claim", d.btnClaim));
-		// The draw result page's back button.
-		Host.Holds<RecruitGeneralResultPage>(p => Sends(p.gameObject, "Back", p.BackButton));
+		// The draw result page's back button (drawn: the general dialog's tutorial points at it), its
+		// draw button, and its mask, which takes the clicks while the draw's effect plays.
+		Host.Holds<RecruitGeneralResultPage>(p => {
+			Sends(p.gameObject, "Back", p.BackButton, "OnGachaButtonClicked", p.GachaButton, "OnMaskClicked", p.Mask);
+			p.BackButton.AddComponent<UISprite>();
+		});
 		// A draw's effect: its animation ends in the script that tells the result page.
 		Host.Holds<GachaEffect>(e => { Animation a = e.AnimCallback.gameObject.AddComponent<Animation>(); a.clip = Clips(a, 1f, "Callback", "gacha"); });
 		// A general's icon: the six circles of its assistant slots, in their group, which waits

@@ -10,7 +10,8 @@
 // player's exp reaches (LEVEL_EXP a level beyond PLAYER_LEVEL) and their claims (their resources go
 // to the capital), renaming the player or the capital with a GeneralRename item (the player holds
 // RENAME_ITEMS, and buys one for RENAME_PRICE where it is used), the campaign (its stages' battles
-// and their reports), a new account's tutorial (from its first sign-in to its end), the beginner
+// and their reports), a new account's tutorial (from its first sign-in to its end) and the general
+// dialog's (over as the client's general requests say; a new account's is not), the beginner
 // protection's extension among the store's packages and the BI log. A refused request answers with
 // an error status and a title.
 using System;
@@ -74,6 +75,9 @@ namespace StandInServer
 		string m_RealmId = REALM_ID.ToString();
 		// A new account's tutorial runs (from its first sign-in to its end).
 		bool m_InTutorial;
+		// The general dialog's tutorial is over, as the client's general requests last said (a new
+		// account starts without it).
+		public bool GeneralFteComplete = true;
 		// The start path's sign-in.
 		HttpHandler m_Login;
 		// The quests the player has claimed (the completed ones follow from the capital's buildings).
@@ -201,9 +205,17 @@ namespace StandInServer
 			};
 		}
 
+		// A general request carries the client's general_fte_complete, which the player keeps.
+		void KeepGeneralFte(Request request)
+		{
+			string complete = request.Param("general_fte_complete");
+			if (complete != null) GeneralFteComplete = complete == "true";
+		}
+
 		Reply GachaList(Request request)
 		{
 			lock (m_PlayerLock) {
+				KeepGeneralFte(request);
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 					{ "success", true }, { "gacha_list", GachaListData() }, { "free_times", m_FreeDraws },
 				} } });
@@ -217,6 +229,7 @@ namespace StandInServer
 		{
 			Dictionary<string, object> result;
 			lock (City.Lock) lock (m_PlayerLock) {
+				KeepGeneralFte(request);
 				int id = IntParam(request, "gacha_id");
 				int draws;
 				if (id == GACHA_FREE) {
@@ -248,6 +261,7 @@ namespace StandInServer
 		Reply UpdateGeneral(Request request, bool evolve)
 		{
 			lock (m_PlayerLock) {
+				KeepGeneralFte(request);
 				List<List<int>> target;
 				if (!m_Generals.TryGetValue(IntParam(request, "target"), out target)) return Reply.Error(404, "no such general");
 				List<int> feeders = new List<int>();
@@ -410,6 +424,7 @@ namespace StandInServer
 			player["realm_id"] = int.Parse(m_RealmId);
 			player["realm_name"] = REALMS.First(r => r[0] == m_RealmId)[1];
 			player["assigned_generals"] = m_Assigned.ToArray();
+			player["general_fte_complete"] = GeneralFteComplete;
 			player["levelup_message"] = LevelUpMessages();
 			// The campaign's stage the player is at and the reports of the stages attacked, and the
 			// beginner protection's extension the player may buy.
@@ -630,6 +645,9 @@ namespace StandInServer
 			lock (m_PlayerLock) {
 				if (!(bool)signIn["fte_complete"]) m_InTutorial = true;
 				signIn["fte_complete"] = !m_InTutorial;
+				// A new account has not had the general dialog's tutorial.
+				if (m_InTutorial) GeneralFteComplete = false;
+				signIn["player"]["general_fte_complete"] = GeneralFteComplete;
 			}
 			JObject resources = signIn["capital"]["resources"] as JObject;
 			if (!(bool)signIn["fte_complete"] && resources != null)

@@ -143,7 +143,15 @@ public class PlayerTests : PlayerPartTest
 		GachaDetail detail = OpenGachaDetail(dialog, () => Press(Draw(GameServer.GACHA_TIME_1).bgTexture), GameServer.GACHA_TIME_1);
 		Press(detail.btnGacha);
 		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 2 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
-		Assert.Equal(100 - 2 * GameServer.GACHA_TIME_1_RUBIES, server.City.Rubies);
+		// #60: the result page's draw button draws the same again; its mask, shown while the draw's
+		// effect plays, takes the player's click and does nothing.
+		RecruitGeneralResultPage result = dialog.recruitGeneralResultPage;
+		RunUntil(() => result.GachaButton.gameObject.activeInHierarchy);
+		Press(result.GachaButton);
+		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 3 && result.Mask.activeInHierarchy);
+		Press(result.Mask.transform);
+		Assert.Equal(GeneralDialog.RECRUIT_GENERAL_RESULT_ID, dialog.CurrentPageID);
+		Assert.Equal(100 - 3 * GameServer.GACHA_TIME_1_RUBIES, server.City.Rubies);
 		Assert.Equal(server.City.Rubies, PlayerProxy.Instance.PlayerVO.rubies);
 		BackFromDraw(dialog);
 		Assert.Equal(GeneralDialog.GACHA_DETAIL_ID, dialog.CurrentPageID);
@@ -158,7 +166,7 @@ public class PlayerTests : PlayerPartTest
 		Press(detail.transform.Find("BackButton"));
 		Press(Draw(GameServer.GACHA_TIME_10).buyButton);
 		RunUntil(() => listener.HasHeard("requestPaymentList"));
-		Assert.Equal(3, requests.Count(r => r.Contains("/generals/gacha ")));
+		Assert.Equal(4, requests.Count(r => r.Contains("/generals/gacha ")));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -186,10 +194,20 @@ public class PlayerTests : PlayerPartTest
 		GeneralDialog dialog = OpenOfficerQuarter();
 		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.ASSIGNGENERAL]);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSIGN_GENERAL_ID && dialog.assignGeneralPage.assignItem.Count == 4);
+		// #60: the info button shows the assign info (its four rows, the one info), its close hides it.
+		Press(dialog.assignGeneralPage.transform.Find("InfoButton"));
+		AssignGeneralInfo info = dialog.assignGeneralPage.GetComponentsInChildren<AssignGeneralInfo>(true).Single();
+		Assert.True(info.gameObject.activeInHierarchy && info.infoItem.Length == 4 && info.infoItem.All(r => r != null));
+		Press(info.transform.Find("CloseButton"));
+		Assert.False(info.gameObject.activeInHierarchy);
 		AssignGeneralItem slot = dialog.assignGeneralPage.assignItem[1];
 		Press(slot.mainSlot);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GENERAL_LIST_ID && dialog.generalList.tableView.CellForRowAtIndexPath(0) != null);
-		Press(((GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(0)).ui_bg);
+		// #60: a returning player's general list row opens its general (no tutorial).
+		Press(((GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(0)).ui_icon);
+		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
+		PressClose("GNEERAL_DETAIL");
+		Press((GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(0));
 
 		RunUntil(() => slot.GVO != null && Requested("POST api/player/assign_general 200"));
 		Assert.Equal(GameServer.FIRST_GENERAL, PlayerProxy.Instance.PlayerVO.assigned_generals[1]);
@@ -237,6 +255,20 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_AND_MERGE_ID);
 	}
 
+	// The general list's sort button opens its filter; its confirm filters the list.
+	static GeneralFilterDialog Filter(GeneralDialog dialog)
+	{
+		Press(dialog.generalList.btSort);
+		RunUntil(() => IsOpen("GENERAL_FILTER_DIALOG"));
+		return Shown<GeneralFilterDialog>();
+	}
+
+	static void Confirm(GeneralFilterDialog filter)
+	{
+		Press(filter.ui_btConfirm);
+		RunUntil(() => !IsOpen("GENERAL_FILTER_DIALOG"));
+	}
+
 	// The general list's row (on the general dialog's list page).
 	static GeneralListItem Row(GeneralDialog dialog, int row)
 	{
@@ -256,13 +288,34 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID);
 		UpgradeGeneralPage page = dialog.upgradeGeneralPage;
 		Press(page.mainSlotGroup.GetComponentInChildren<UpgradeGeneralSlot>());
-		Press(Row(dialog, 0).ui_bg);
+		// #60: the list's filter: all races but the generals' (the second) off and the time sort,
+		// the list keeps them; that race off too, it shows none; on again, with the rarity sort.
+		GeneralFilterDialog filter = Filter(dialog);
+		foreach (int race in new[] { 0, 2, 3 }) Press(filter.ui_races[race]);
+		Press(filter.ui_time_bt);
+		Assert.Equal(new[] { false, true, false, false }, filter.ui_race_selected.Select(r => r.gameObject.activeSelf));
+		Confirm(filter);
+		Assert.NotNull(Row(dialog, 2));
+		filter = Filter(dialog);
+		Press(filter.ui_races[1]);
+		Confirm(filter);
+		Assert.True(dialog.generalList.ui_nogeneral.gameObject.activeInHierarchy);
+		filter = Filter(dialog);
+		Press(filter.ui_races[1]);
+		Press(filter.ui_rare_bt);
+		Confirm(filter);
+		Press(Row(dialog, 0));
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID && page.SelectMainGeneral != null);
 		int main = page.SelectMainGeneral.id;
 
 		Press(page.subSlotGroups[0].GetComponentInChildren<UpgradeGeneralSlot>());
-		Press(Row(dialog, 1).ui_bg);
-		Press(Row(dialog, 0).ui_bg);
+		// The feeders' filter shows the lead general's skill, which keeps its race.
+		filter = Filter(dialog);
+		Press(filter.ui_skills[0].transform);
+		Assert.Equal(new[] { false, true, false, false }, filter.ui_race_selected.Select(r => r.gameObject.activeSelf));
+		Confirm(filter);
+		Press(Row(dialog, 1));
+		Press(Row(dialog, 0));
 		Press(dialog.generalList.btConfirm);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID && page.SelectSource.Count == 2);
 		Assert.EndsWith("[00FF00]" + 2 * GameServer.BASE_XP_FOR_ABSORB + "[-]", page.lblExp.text);
@@ -286,15 +339,30 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.MERGE_GENERAL_ID);
 		MergeGeneralPage page = dialog.mergeGeneralPage;
 		Press(page.baseSlot);
-		Press(Row(dialog, 0).ui_bg);
+		Press(Row(dialog, 0));
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.MERGE_GENERAL_ID);
 		Press(page.otherSlot);
-		Press(Row(dialog, 0).ui_bg);
+		Press(Row(dialog, 0));
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.MERGE_GENERAL_ID && page.mergeButton.isEnabled);
 		Press(page.mergeButton);
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/evolve 200"));
 		Assert.Equal(new[] { 0, 0, 1 }, GeneralProxy.Instance.generals.Values.Select(g => g.merged_times).OrderBy(t => t));
+		// #60: the list tab's row opens its general's details, whose help shows and hides, and
+		// whose merge opens the evolve page on that general.
+		PressClose("GNEERAL_DETAIL");
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST]);
+		Press(Row(dialog, 0).ui_icon);
+		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
+		GeneralDetail detail = UnityEngine.Object.FindObjectsOfType<GeneralDetail>().Single(d => d.gameObject.activeInHierarchy && d.Data != null);
+		GeneralVO general = (GeneralVO)detail.Data;
+		Press(detail.transform.Find("HelpButton"));
+		GeneralDetailHelp help = Shown<GeneralDetailHelp>();
+		Press(help.lblOK.transform.parent);
+		Assert.False(help.gameObject.activeInHierarchy);
+		Press(detail.btnMerge);
+		RunUntil(() => !IsOpen("GNEERAL_DETAIL") && dialog.CurrentPageID == GeneralDialog.MERGE_GENERAL_ID);
+		Assert.Equal(general.name, page.baseSlot.generalName.text);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -313,12 +381,12 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSISTANT_GENERAL_ID);
 		AssistantGeneralPage page = dialog.assistantGeneralPage;
 		Press(page.mainSlotGroup.GetComponentInChildren<UpgradeGeneralSlot>());
-		Press(Row(dialog, 0).ui_bg);
+		Press(Row(dialog, 0));
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSISTANT_GENERAL_ID && page.SelectMainGeneral != null);
 		GeneralVO lead = page.SelectMainGeneral;
 
 		Press(page.subSlotGroups[0].GetComponentInChildren<UpgradeGeneralSlot>());
-		Press(Row(dialog, 0).ui_bg);
+		Press(Row(dialog, 0));
 		RunUntil(() => Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/" + lead.id + "/slot_swap 200")
 			&& page.subSlotGroups[0].GetComponentInChildren<UpgradeGeneralSlot>().GeneralVO != null);
 		int assistant = GeneralProxy.Instance.generals.Values.Single(g => g.quality == 3 && g.id != lead.id).id;
@@ -528,16 +596,13 @@ public class TutorialTests : PlayerPartTest
 	{
 	}
 
-	// #67: a new device's account starts with the tutorial: its storyboards, then the guidance's
-	// steps, each done as the player does (a tap through its text, a press or a tap on what it
-	// highlights), the home built and its quest claimed by the offline answers, to its end
-	// (fteComplete), when the server ends the account's tutorial.
-	[Fact]
-	public void ANewAccountPlaysTheTutorialToItsEnd()
+	static void Press(Component button) { AssertPressable(button.gameObject); button.SendMessage("OnClick"); Host.Run(10); }
+
+	// The player follows the guidance until done: a storyboard's next, a press or a tap on what a
+	// step highlights, a tap through a step's text.
+	static void FollowGuidance(Func<bool> done, List<string> storyboards, List<string> highlights)
 	{
-		Host.Exceptions.Clear();
-		List<string> storyboards = new List<string>(), highlights = new List<string>();
-		for (int i = 0; i < 150 && !listener.HasHeard("fteComplete"); i++)
+		for (int i = 0; i < 150 && !done(); i++)
 		{
 			Storyboard storyboard = MainContainer.Instance.Storyboard;
 			GuidanceFrame frame = MainContainer.Instance.GuidanceFrame;
@@ -563,7 +628,18 @@ public class TutorialTests : PlayerPartTest
 			}
 			Host.Run(30);
 		}
+	}
 
+	// #67: a new device's account starts with the tutorial: its storyboards, then the guidance's
+	// steps, each done as the player does (a tap through its text, a press or a tap on what it
+	// highlights), the home built and its quest claimed by the offline answers, to its end
+	// (fteComplete), when the server ends the account's tutorial.
+	[Fact]
+	public void ANewAccountPlaysTheTutorialToItsEnd()
+	{
+		Host.Exceptions.Clear();
+		List<string> storyboards = new List<string>(), highlights = new List<string>();
+		FollowGuidance(() => listener.HasHeard("fteComplete"), storyboards, highlights);
 		Assert.True(listener.HasHeard("fteComplete"));
 		Assert.Equal(new[] { "fte.storyboard.a", "fte.storyboard.b", "fte.storyboard.c", "fte.storyboard.d" }, storyboards);
 		Assert.Equal(new[] { "dragonKeepBuilding", "dragonkeepsummonbutton", "ftetaskquesta", "questsPanelCloseButton", "cityEmptySlot",
@@ -571,6 +647,30 @@ public class TutorialTests : PlayerPartTest
 			"questsPanelCloseButton", "chestDetailsUseButton" }, highlights);
 		Assert.DoesNotContain(requests, r => r.Contains("/buildings") || r.Contains("player_quests/claim"));
 		Assert.True(Requested("POST api/player/fte_complete 200") && ApplicationVO.fte_complete);
+
+		// #60: the officer quarter's general dialog starts its tutorial (two draws, an enhance),
+		// followed to its end; then a general list row opens its general, and the dialog opened
+		// again tells the stand-in, which keeps it for the player.
+		Assert.False(server.GeneralFteComplete);
+		CloseStartDialogs();
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("OfficerQuarter").slot);
+		RunUntil(() => IsOpen("generalDlg"));
+		highlights.Clear();
+		FollowGuidance(() => PlayerProxy.Instance.PlayerVO.general_fte_complete, storyboards, highlights);
+		Assert.Equal(new[] { "generalGetFree", "generalGetFreeBackButton", "generalGetTime1", "generalGetFreeBackButton", "generalUpgradeTabButton", "generalUpgradeButton",
+			"generalUpgradeMainSlot", "generalListItem", "generalUpgradeSmallSlot", "generalListItem", "generalListConfirmButton", "generalUpgradeConfirmButton" }, highlights);
+		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/enhance 200"));
+		PressClose("GNEERAL_DETAIL");
+		GeneralDialog dialog = UnityEngine.Object.FindObjectsOfType<GeneralDialog>().First(d => d.gameObject.activeInHierarchy);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST]);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GENERAL_LIST_ID && dialog.generalList.tableView.CellForRowAtIndexPath(0) != null);
+		Press(((GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(0)).ui_icon);
+		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
+		PressClose("GNEERAL_DETAIL");
+		PressClose("generalDlg");
+		RunUntil(() => !IsOpen("generalDlg"));
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("OfficerQuarter").slot);
+		RunUntil(() => server.GeneralFteComplete);
 		Assert.Empty(Host.Exceptions);
 	}
 }
