@@ -125,6 +125,10 @@ public class PlayerTests : PlayerPartTest
 		PaidDraw(dialog);
 		// The recruit page's rows are its draws, no blank row (its row templates are prefabs).
 		Assert.DoesNotContain(dialog.recruitGeneralPage.GetComponentsInChildren<GachaListItem>(), i => i.vo == null);
+		// #61: the dialog holds each of its pages once (made from their prefabs, no blank one beside).
+		Assert.All(new Component[] { dialog.recruitGeneralPage, dialog.recruitGeneralResultPage, dialog.gachaDetail, dialog.generalList, dialog.generalDetail,
+			dialog.upgradeAndMergeBasicPage, dialog.upgradeGeneralPage, dialog.mergeGeneralPage, dialog.assignGeneralPage, dialog.assistantGeneralPage },
+			p => Assert.Single(dialog.GetComponentsInChildren<MonoBehaviour>(true), c => c.GetType() == p.GetType()));
 		Listen("requestPaymentList");
 		int generals = GeneralProxy.Instance.generals.Count;
 		Press(dialog.recruitGeneralPage.free_item.buyButton);
