@@ -93,6 +93,12 @@ public static class PlayerHost
 		Host.Holds<SettingLanguageItem>(i => Sends(i.gameObject, "OnCheck", i.cbxSettings));
 		// The settings' sound effects and music boxes tell the general settings when they change.
 		Host.Holds<GeneralSettings>(s => { s.cbxSfx.eventReceiver = s.cbxMusic.eventReceiver = s.gameObject; s.cbxSfx.functionName = "OnActivateSFX"; s.cbxMusic.functionName = "OnActivateMusic"; });
+		// The help dialog's row template is a question row, a prefab; its OK button closes it.
+		Host.Saves(typeof(HelpContentDialog), "itemTemplate", typeof(AskQuestionItem));
+		Host.SavesPrefab(typeof(HelpContentDialog), "itemTemplate");
+		Host.Holds<HelpContentDialog>(d => Sends(d.gameObject, "OnClose", d.btnOk));
+		// A page's help button (made by its help button manager) opens the page's help.
+		Host.Holds<HelpButton>(b => Sends(b.gameObject, "OnHelp", b));
 		// The scene switch's curtain clips end by telling the curtain (its listener's OnSubmit).
 		Host.Holds<SceneSwitch>(s => Clips(s.curtain, 1f, "OnSubmit", "CloudGather", "CloudSpread"));
 	}
@@ -601,6 +607,13 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/WorldBoss/WorldBossMainPanel", typeof(WorldBossMainDialog), typeof(WorldBossHeader));
 		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
 		Host.Holds<WorldBossHeader>(h => Sends(h.gameObject, "SwitchToCityFromWorldBoss", h.btnCity));
+		// The info's and the board's three chests open the rewards; the info's instruction button its help.
+		Host.Holds<WorldBossInfoPanel>(p => Sends(p.gameObject, "OnClickChest", p.chest1, "OnClickChest", p.chest2, "OnClickChest", p.chest3, "DisplayInstruction", Part(p, "InstructionButton")));
+		Host.Holds<WorldBossMainBoardsPanel>(p => Sends(p.gameObject, "OnClickChest", p.chest1, "OnClickChest", p.chest2, "OnClickChest", p.chest3));
+		// The rewards' page scrolls.
+		Host.Holds<WorldBossRewardPanel>(p => p.gameObject.AddComponent<ScrollView>());
+		// The main panel's tabs make their boards and history pages from their prefabs.
+		Host.NotSaved(typeof(WorldBossMainSwapPanel), "leaderBoardPanel", "historyPanel");
 		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
 			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
@@ -938,8 +951,12 @@ public static class PlayerHost
 		Host.Holds<CampaignDialog>(d => Sends(d.gameObject, "OnAttackClick", Part(d, "AttackButton")));
 		// The chrome's quest avatar opens the quests.
 		Host.Holds<ChromeQuest>(q => Sends(q.gameObject, "OnQuestClick", q.AvatarTexture));
-		// The quests panel makes its summary and details pages from prefabs.
+		// The quests panel makes its summary and details pages from prefabs, the quests dialog its
+		// quests and campaign pages.
 		Host.SavesPrefab(typeof(QuestsPanel), "QuestsSummary", "QuestDetails");
+		Host.NotSaved(typeof(QuestsDialog), "questsPanel", "campaignMap");
+		// A leaderboard page makes its own row from its row template.
+		Host.NotSaved(typeof(LeaderBoardMightPage), "selfItem");
 		// A quest's and a general's details scroll.
 		Host.Holds<QuestDetails>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<GeneralDetail>(d => d.gameObject.AddComponent<ScrollView>());

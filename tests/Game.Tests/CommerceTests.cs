@@ -453,6 +453,10 @@ public class CommerceTests : GameTest
 		Assert.All(types.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>(true), i => Assert.NotNull(i.type));
 		Assert.Equal(PrivetorUtilities.Utils.FormattedNumber(Player.might), Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player").gainLabel.text);
 		Assert.Equal(new[] { PrivetorUtilities.DI18n.T("common.player") }, types.mightPage.combox.items);
+		// #61: the page's own row stands once beside the table; #60: its help shows and closes.
+		Assert.Single(types.mightPage.GetComponentsInChildren<LeaderBoardListItem>(), i => i.transform.parent == types.mightPage.transform);
+		Press(types.mightPage.GetComponentInChildren<HelpButton>());
+		PlayerTests.AssertHelpShownAndClosed("info.leaderboard.might.desc");
 		Press(types.mightPage.GoBackButton);
 		Press(TypeRow(types, LeaderBoardResponse.TROOP_KILLED_TYPE));
 		Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player" && r.numberLabel.text == "1");

@@ -98,11 +98,24 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => UnityEngine.Object.FindObjectsOfType<RealmItem>().Count(r => r.Realm != null) == 3);
 		RealmItem[] rows = UnityEngine.Object.FindObjectsOfType<RealmItem>().Where(r => r.Realm != null).OrderBy(r => r.Realm.ID).ToArray();
 		Assert.Equal(new[] { true, false, false }, rows.Select(r => r.currentMark.activeSelf));
+		// #60: the exclusive realm's description shows its help, one row; its OK closes it.
+		Press(rows[2].descriptionButton.transform);
+		AssertHelpShownAndClosed("exclusive.description");
 
 		Press(rows[1]);
 		RunUntil(() => Requested("POST api/player/realm 200") && ApplicationVO.realmId == "2" && PlayerHost.CityViewUp());
 		Assert.Equal("Realm 2", PlayerProxy.Instance.PlayerVO.realm_name);
 		RunUntil(() => Requested("GET api/wildness_drops/2 200"));
+	}
+
+	// The help dialog shows one row, its text (from this key) and closes by its OK.
+	public static void AssertHelpShownAndClosed(string key)
+	{
+		RunUntil(() => IsOpen("helpContentDialog"));
+		AskQuestionItem row = UnityEngine.Object.FindObjectsOfType<AskQuestionItem>().Single(i => i.gameObject.activeInHierarchy);
+		Assert.Contains(key, row.description.text);
+		Press(Shown<HelpContentDialog>().btnOk);
+		RunUntil(() => !IsOpen("helpContentDialog"));
 	}
 
 	// The officer quarter's building opens the general dialog (on its recruit page).
@@ -498,6 +511,8 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => IsOpen("quests"));
 		QuestsSummary summary = Shown<QuestsSummary>();
 		Assert.Equal("home_build_1", summary.RecommendedQuestID);
+		// #61: the dialog shows its one quests page (no blank one beside it).
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<QuestsPanel>());
 
 		Press(summary.RecommendedQuestItem.ClaimButton);
 		RunUntil(() => summary.RecommendedQuestID == "farm_build_1");

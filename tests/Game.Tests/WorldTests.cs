@@ -262,6 +262,13 @@ public class WorldTests : GameTest
 		Press(info.btnBuyBuff);
 		Assert.True(Host.RunUntil(() => info.lblFinalBuff.text == "5%", 120), "no buff");
 		Assert.Equal(100, PlayerProxy.Instance.PlayerVO.rubies);
+		// #60: a chest shows the four rewards, the instruction its help.
+		Press(info.chest2);
+		Assert.True(Host.RunUntil(() => IsOpen("WorldBossRewardDialog"), 120), "no rewards");
+		Assert.Equal(4, Shown<WorldBossRewardPanel>().GetComponentsInChildren<WorldBossRewardDetail>().Length);
+		PressClose("WorldBossRewardDialog");
+		Press(info.transform.Find("InstructionButton"));
+		PlayerTests.AssertHelpShownAndClosed("worldboss.introduce");
 		Press(info.imageBtnEnter);
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WorldBossMainDialog>().Length > 0 && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss");
 		// The header's city button leaves the boss scene; the player enters it again.
@@ -272,6 +279,10 @@ public class WorldTests : GameTest
 		Press(Shown<WorldBossInfoPanel>().imageBtnEnter);
 		Assert.True(Host.RunUntil(() => SceneSwitch.IsInWorldBoss() && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss again");
 
+		// Its board (one, made by its tab) has the chests too.
+		Press(UnityEngine.Object.FindObjectsOfType<WorldBossMainBoardsPanel>().Single().chest3);
+		Assert.True(Host.RunUntil(() => IsOpen("WorldBossRewardDialog"), 120), "no rewards");
+		PressClose("WorldBossRewardDialog");
 		Press(Shown<WorldBossMainDialog>().btnAttack.transform);
 		Assert.True(Host.RunUntil(() => IsOpen("worldbossMarchDialog"), 120), "no march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
