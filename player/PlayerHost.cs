@@ -99,6 +99,16 @@ public static class PlayerHost
 		Host.Holds<HelpContentDialog>(d => Sends(d.gameObject, "OnClose", d.btnOk));
 		// A page's help button (made by its help button manager) opens the page's help.
 		Host.Holds<HelpButton>(b => Sends(b.gameObject, "OnHelp", b));
+		// The settings' rows: the services' push notifications and Facebook (its title label the
+		// button's part), the general device row, the help's bug, forums and suggestions, the about's
+		// privacy, terms and version; the notifications page's city box tells the page when it
+		// changes; the Facebook page's button (its label's parent) logs in.
+		Host.Holds<ServicesSettings>(s => { Group(s.transform, "facebookButton", s.lblFBSNS); Sends(s.gameObject, "OnPushNotification", s.btnPushNotification, "OnFaceBookLogin", s.lblFBSNS.transform.parent); });
+		Host.Holds<GeneralSettings>(s => Sends(s.gameObject, "OnSetDevice", s.deviceObj));
+		Host.Holds<HelpSettings>(h => Sends(h.gameObject, "OnBug", h.btnBug, "OnForums", h.btnForums, "OnSuggest", h.btnSuggest));
+		Host.Holds<AboutSettings>(a => Sends(a.gameObject, "OnPrivacy", a.btnPrivacy, "OnService", a.btnService, "OnVersion", a.btnVersion));
+		Host.Holds<NotificationSettingDetails>(d => { d.cbx0.eventReceiver = d.gameObject; d.cbx0.functionName = "OnActivateCity"; });
+		Host.Holds<FaceBookSettingDetails>(d => { Group(d.transform, "facebookButton", d.lblBtn); Sends(d.gameObject, "OnFacebook", d.lblBtn.transform.parent); });
 		// The scene switch's curtain clips end by telling the curtain (its listener's OnSubmit).
 		Host.Holds<SceneSwitch>(s => Clips(s.curtain, 1f, "OnSubmit", "CloudGather", "CloudSpread"));
 	}
@@ -910,6 +920,8 @@ public static class PlayerHost
 		// The profile's rename buttons and its level-up rewards box; the rename dialog's buttons.
 		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OnRenamePlayer", d.renamePlayer, "OnRenameCity", d.renameCity, "OpenRewardsList", d.levelUpRewards));
 		Host.Holds<GeneralRenameDialog>(d => Sends(d.gameObject, "OnUseOrBuyAndUseButtonPressed", d.btnUse, "OnUseOrBuyAndUseButtonPressed", d.btnBuyAndUse, "OnCancelButtonPressed", d.btnCancel));
+		// The profile's Google sign-in button (its label the button's part) stands in its sign-in group.
+		Host.Holds<PlayerInfoDetail>(d => { Group(d.gsSignInRoot.transform, "signInButton", d.gsSignInLabel); Sends(d.gameObject, "OnGoogleServicesSignIn", d.gsSignInLabel.transform.parent); });
 		// The profile's challenge page waits hidden: the dialog opens only its details and realms.
 		Host.StartInactive(typeof(PlayerInfoDialog), "goChallengeSwapPanel");
 		// A dialog's close button is drawn (the guidance tells an interface object by its widgets).
@@ -944,6 +956,8 @@ public static class PlayerHost
 			Sends(v.gameObject, "OnResearchJobSpeedupButtonClicked", v.researchTab.transform.Find("SpeedupButton"),
 				"OnAlliancebaseResearchJobSpeedupButtonClicked", v.alliancebaseResearchTab.transform.Find("SpeedupButton"));
 		});
+		// The train tab's bar with no training running: its speed-up goes to the job bar.
+		Host.Holds<JobView>(v => Sends(v.gameObject, "OnTrainJobSpeedupButtonClicked", v.emptyTrainBar.transform.Find("SpeedupButton")));
 		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
 		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
 		// A campaign map tile takes clicks; the campaign dialog's attack button attacks its stage.
@@ -955,6 +969,8 @@ public static class PlayerHost
 		// quests and campaign pages.
 		Host.SavesPrefab(typeof(QuestsPanel), "QuestsSummary", "QuestDetails");
 		Host.NotSaved(typeof(QuestsDialog), "questsPanel", "campaignMap");
+		// A quest's details' go-to button.
+		Host.Holds<QuestDetails>(d => Sends(d.gameObject, "OnGotoButtonClicked", d.GotoButton));
 		// A leaderboard page makes its own row from its row template.
 		Host.NotSaved(typeof(LeaderBoardMightPage), "selfItem");
 		// A quest's and a general's details scroll.

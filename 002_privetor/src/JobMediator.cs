@@ -275,7 +275,7 @@ public class JobMediator : Mediator
             if (buildingVO != null)
             {
                 buildingVO.jumpTab = true;
-                dialogProxy.OpenDialog(TroopDialogMediator.NAME, buildingVO);
+                dialogProxy.OpenDialog(TroopDialog.NAME, buildingVO);
             }
             else
             {

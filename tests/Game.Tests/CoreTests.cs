@@ -271,6 +271,10 @@ public class CoreTests : GameTest
 		Press(System.Array.FindLast(Object.FindObjectsOfType<JobSpeedupDialog>(), d => d.gameObject.activeInHierarchy).btnInstant);
 		RunUntil(() => CityProxy.GetInstance().City.GetJob(march.id) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
 		Assert.Equal("retreating", server.City.Marches.Single(m => (long)m["id"] == 7)["status"]);
+		// #60: with no training, the train tab's bar's speed-up opens the garrison's training.
+		Press(bar.btnTrain);
+		Press(bar.trainTab.GetComponentsInChildren<Transform>().Single(t => t.name == "SpeedupButton"));
+		RunUntil(() => IsOpen(TroopDialog.NAME));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -334,6 +338,24 @@ public class CoreTests : GameTest
 		RunUntil(() => Object.FindObjectOfType<SettingsDialog>() == null);
 		SettingsDialog settings = OpenSettings();
 		TapSoundBoxes(settings.SettingsPanel.list.GeneralSettings, false);
+		// #60: the push notifications' page (its city box turns them off), the device's and the
+		// Facebook's (its login refused here), each back; the help's and about's links.
+		SettingsList list = settings.SettingsPanel.list;
+		Press(list.ServicesSettings.btnPushNotification);
+		Host.Run(10);
+		Press(settings.NotificationDetails.cbx0);
+		Assert.False(GameSettings.GetCityNotification());
+		Assert.Equal("settingsPanel", PressGoBack());
+		Press(list.GeneralSettings.deviceObj);
+		Host.Run(10);
+		Assert.Equal("deviceDetailsPanel", settings.CurrentPageID);
+		PressGoBack();
+		Press(list.ServicesSettings.lblFBSNS.transform.parent);
+		Host.Run(10);
+		Press(settings.FaceBookSettings.lblBtn.transform.parent);
+		Assert.False(ApplicationVO.facebook_connected);
+		PressGoBack();
+		foreach (UIButton link in new[] { list.HelpSettings.btnBug, list.HelpSettings.btnForums, list.HelpSettings.btnSuggest, list.AboutSettings.btnPrivacy, list.AboutSettings.btnService }) Press(link);
 		Transform language = settings.SettingsPanel.list.GeneralSettings.lblLanguage.transform.parent;
 		Press(language);
 		Host.Run(10);
@@ -348,6 +370,9 @@ public class CoreTests : GameTest
 		Assert.False(general.cbxSfx.isChecked || general.cbxMusic.isChecked);
 		Assert.True(Proxy<SoundProxy>("sound").GetChannelMuteStatus(SoundChannel.BGM));
 		TapSoundBoxes(general, true);
+		// The about's version shows the versions' notes.
+		Press(Object.FindObjectOfType<SettingsDialog>().SettingsPanel.list.AboutSettings.btnVersion);
+		RunUntil(() => IsOpen("infoBarDlg"));
 		Assert.Empty(Host.Exceptions);
 	}
 
