@@ -79,6 +79,8 @@ public static class PlayerHost
 			account.createGroup.transform.Find("ChangeAccountButton").gameObject.SetActive(false);
 		});
 		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnChangeAccount", Part(p, "ConfirmButton")));
+		// A tap on its e-mail, to type another, clears the password a saved account filled in.
+		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnStartInputAndPopupHide", p.emailInput));
 		// The change-password page's button sends the passwords; its forgot-password button opens
 		// the forgot-password page.
 		Host.Holds<PrivetorChangePasswordPanel>(p => Sends(p.gameObject, "OnChangePassword", Part(p, "BtnChangePwd"), "OnForgotPwd", Part(p, "BtnForgotPwd")));
@@ -624,6 +626,11 @@ public static class PlayerHost
 		Host.Holds<WorldBossRewardPanel>(p => p.gameObject.AddComponent<ScrollView>());
 		// The main panel's tabs make their boards and history pages from their prefabs.
 		Host.NotSaved(typeof(WorldBossMainSwapPanel), "leaderBoardPanel", "historyPanel");
+		// The speed-up game waits hidden until the speed-up shows it; its clock (its main panel, with
+		// eight circles) takes the taps.
+		Host.StartInactive(typeof(WorldBossMainDialog), "gamePanel");
+		Host.Saves(typeof(WorldBossWasteTimeGamePanel), "spriteShapes", 8);
+		Host.Holds<WorldBossWasteTimeGamePanel>(p => Sends(p.gameObject, "OnClickCircleClock", p.mainPanel));
 		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
 			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
@@ -981,6 +988,8 @@ public static class PlayerHost
 		foreach (Type list in new[] { typeof(GeneralList), typeof(UnemployedGeneral), typeof(AssignGeneralPage), typeof(AssignGeneralInfo), typeof(SkillDetails), typeof(SettingsLanguagePanel) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(AssistantGeneralPanel), "generalItemTemplate");
 		Host.SavesPrefab(typeof(RealmSelection), "RealmItemTemplate");
+		// The realms' language and type lists tell the realms page when their choice changes.
+		Host.Holds<RealmSelection>(r => { r.cbxLocale.eventReceiver = r.cbxPVP.eventReceiver = r.gameObject; r.cbxLocale.functionName = "Locale_OnSelectionChanged"; r.cbxPVP.functionName = "PVPType_OnSelectionChanged"; });
 		Host.SavesPrefab(typeof(QuestsSummary), "questItemTemplate");
 		Host.SavesPrefab(typeof(QuestRewardsTable), "ItemTemplate");
 		Host.SavesPrefab(typeof(LevelUp), "itemTemplate");

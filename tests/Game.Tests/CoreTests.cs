@@ -187,6 +187,10 @@ public class CoreTests : GameTest
 		Press(changeAccount);
 		Host.Run(10);
 		PrivetorChangeAccountPanel change = Object.FindObjectOfType<SettingsDialog>().PrivetorChangeAccountPanel;
+		// A tap on the e-mail (to type another) clears the password.
+		Type(change.passwordInput, "typed-123");
+		Press(change.emailInput);
+		Assert.Equal(string.Empty, change.passwordInput.text);
 		Transform confirm = change.transform.Find("ConfirmButton");
 		string naid = GameSettings.GetNaID();
 		foreach (string typed in wrong == null ? new[] { password } : new[] { wrong, password })

@@ -47,6 +47,9 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => IsOpen("playerInfo"));
 		PlayerInfoDetail profile = Shown<PlayerInfoDialog>().playerInfoDetail;
 		Assert.Contains(GameServer.PLAYER_LEVEL.ToString(), profile.lblLevel.text);
+		// #60: the Google sign-in, tried, finds no platform here: it stays shown.
+		Press(profile.gsSignInLabel.transform.parent);
+		Assert.True(profile.gsSignInRoot.activeInHierarchy);
 		Assert.False(Shown<PlayerInfoDialog>().goChallengeSwapPanel.activeInHierarchy);
 
 		Press(profile.renamePlayer);
@@ -101,6 +104,15 @@ public class PlayerTests : PlayerPartTest
 		// #60: the exclusive realm's description shows its help, one row; its OK closes it.
 		Press(rows[2].descriptionButton.transform);
 		AssertHelpShownAndClosed("exclusive.description");
+		// The type list shows only the PvP realm, the language list (French) none, then all again.
+		RealmSelection realms = Shown<RealmSelection>();
+		Action<UIPopupList, string> choose = (list, item) => { Press(list); Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item)); };
+		choose(realms.cbxPVP, PrivetorUtilities.DI18n.T("common.pvp"));
+		Assert.Equal(new[] { "2" }, realms.tableView.VisibleItems.Cast<RealmItem>().Select(r => r.Realm.ID));
+		choose(realms.cbxLocale, PrivetorUtilities.HardCodeString.instance().GetLanguageList("fr"));
+		Assert.Empty(realms.tableView.VisibleItems);
+		choose(realms.cbxPVP, realms.cbxPVP.items[0]);
+		choose(realms.cbxLocale, realms.cbxLocale.items[0]);
 
 		Press(rows[1]);
 		RunUntil(() => Requested("POST api/player/realm 200") && ApplicationVO.realmId == "2" && PlayerHost.CityViewUp());
@@ -523,7 +535,9 @@ public class PlayerTests : PlayerPartTest
 		Assert.DoesNotContain(summary.Quests, q => server.ClaimedQuests.Contains(q.name));
 
 		Listen("opendialog_guidance_task");
-		Press(summary.RecommendedQuestItem.gotoButton);
+		// #60: the go-to of the recommended quest's details.
+		Press(summary.RecommendedQuestItem.BackgroundButton.transform);
+		Press(Shown<QuestDetails>().GotoButton.transform);
 		RunUntil(() => listener.HasHeard("opendialog_guidance_task"));
 		Assert.False(IsOpen("quests"));
 		Assert.True(MainContainer.Instance.GuidanceMaskFrame.gameObject.activeInHierarchy);

@@ -289,6 +289,13 @@ public class WorldTests : GameTest
 		ChooseTroops(march, "Porter", 10, "Conscript", 100);
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => Chrome.jobView.worldBossMarchTabs.Count == 1, 120), "no march on the job bar");
+		// #60: the speed-up's game: eight taps on its clock, a third of a second apart, speed the march up.
+		job.Job boss = WorldBossProxy.Instance.rustJobs.Single();
+		long runAt = boss.run_at;
+		Press(Shown<WorldBossMainDialog>().btnSpeedUp.transform);
+		WorldBossWasteTimeGamePanel game = Shown<WorldBossWasteTimeGamePanel>();
+		for (int i = 0; i < 8; i++) { System.Threading.Thread.Sleep(350); Press(game.mainPanel.transform); }
+		Assert.True(Host.RunUntil(() => boss.run_at == runAt - 5, 120), "no speed-up");
 		Chrome.jobView.worldBossMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
 		Host.Run(2);
 		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
