@@ -101,6 +101,8 @@ public static class PlayerHost
 		Host.Holds<HelpContentDialog>(d => Sends(d.gameObject, "OnClose", d.btnOk));
 		// A page's help button (made by its help button manager) opens the page's help.
 		Host.Holds<HelpButton>(b => Sends(b.gameObject, "OnHelp", b));
+		// The settings list makes its sections from their prefabs.
+		Host.SavesPrefab(typeof(SettingsList), "GeneralSettings", "ServicesSettings", "AboutSettings", "HelpSettings", "HelpSettings_Android");
 		// The settings' rows: the services' push notifications and Facebook (its title label the
 		// button's part), the general device row, the help's bug, forums and suggestions, the about's
 		// privacy, terms and version; the notifications page's city box tells the page when it

@@ -342,9 +342,11 @@ public class CoreTests : GameTest
 		RunUntil(() => Object.FindObjectOfType<SettingsDialog>() == null);
 		SettingsDialog settings = OpenSettings();
 		TapSoundBoxes(settings.SettingsPanel.list.GeneralSettings, false);
+		SettingsList list = settings.SettingsPanel.list;
+		// #61: its four sections, no blank one beside them.
+		Assert.Equal(4, list.GetComponentsInChildren<MonoBehaviour>().Count(m => m is GeneralSettings || m is ServicesSettings || m is AboutSettings || m is HelpSettings));
 		// #60: the push notifications' page (its city box turns them off), the device's and the
 		// Facebook's (its login refused here), each back; the help's and about's links.
-		SettingsList list = settings.SettingsPanel.list;
 		Press(list.ServicesSettings.btnPushNotification);
 		Host.Run(10);
 		Press(settings.NotificationDetails.cbx0);

@@ -356,7 +356,8 @@ public class PlayerTests : PlayerPartTest
 	void RefreshFromSettings()
 	{
 		Chrome.OpenSettings();
-		RunUntil(() => IsOpen("settingsDialog"));
+		// The settings shown, once the dialog closed before them has gone.
+		RunUntil(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID == "settingsDialog" && d.TransitionComplete));
 		UIButton refresh = Shown<SettingsDialog>().SettingsPanel.list.HelpSettings.btnRefresh;
 		AssertPressable(refresh.gameObject);
 		refresh.SendMessage("OnClick");
