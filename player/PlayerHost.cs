@@ -611,16 +611,6 @@ public static class PlayerHost
 
 	static void World()
 	{
-		// The world boss info's ten rank rows and its enter and buff buttons; the world boss scene
-		// (its home) and its main panel (with its header), that panel's attack and speed-up buttons,
-		// its header's city button (back to the city) and its board's five rank rows.
-		Host.Saves(typeof(WorldBossInfoPanel), "rankItems", 10);
-		Host.Holds<WorldBossInfoPanel>(p => Sends(p.gameObject, "OnEnter", p.imageBtnEnter, "IncreaseBuffer", p.btnBuyBuff));
-		Host.RegisterPrefab("Scenes/WorldBoss/WorldBoss", typeof(WorldBossHome));
-		Host.Saves(typeof(WorldBossMainBoardsPanel), "rankItemList", 5);
-		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/WorldBoss/WorldBossMainPanel", typeof(WorldBossMainDialog), typeof(WorldBossHeader));
-		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
-		Host.Holds<WorldBossHeader>(h => Sends(h.gameObject, "SwitchToCityFromWorldBoss", h.btnCity));
 		// The info's and the board's three chests open the rewards; the info's instruction button its help.
 		Host.Holds<WorldBossInfoPanel>(p => Sends(p.gameObject, "OnClickChest", p.chest1, "OnClickChest", p.chest2, "OnClickChest", p.chest3, "DisplayInstruction", Part(p, "InstructionButton")));
 		Host.Holds<WorldBossMainBoardsPanel>(p => Sends(p.gameObject, "OnClickChest", p.chest1, "OnClickChest", p.chest2, "OnClickChest", p.chest3));
@@ -633,6 +623,16 @@ public static class PlayerHost
 		Host.StartInactive(typeof(WorldBossMainDialog), "gamePanel");
 		Host.Saves(typeof(WorldBossWasteTimeGamePanel), "spriteShapes", 8);
 		Host.Holds<WorldBossWasteTimeGamePanel>(p => Sends(p.gameObject, "OnClickCircleClock", p.mainPanel));
+		// The world boss info's ten rank rows and its enter and buff buttons; the world boss scene
+		// (its home) and its main panel (with its header), that panel's attack and speed-up buttons,
+		// its header's city button (back to the city) and its board's five rank rows.
+		Host.Saves(typeof(WorldBossInfoPanel), "rankItems", 10);
+		Host.Holds<WorldBossInfoPanel>(p => Sends(p.gameObject, "OnEnter", p.imageBtnEnter, "IncreaseBuffer", p.btnBuyBuff));
+		Host.RegisterPrefab("Scenes/WorldBoss/WorldBoss", typeof(WorldBossHome));
+		Host.Saves(typeof(WorldBossMainBoardsPanel), "rankItemList", 5);
+		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/WorldBoss/WorldBossMainPanel", typeof(WorldBossMainDialog), typeof(WorldBossHeader));
+		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
+		Host.Holds<WorldBossHeader>(h => Sends(h.gameObject, "SwitchToCityFromWorldBoss", h.btnCity));
 		// The map tile popup's buttons (ShowButtons renames the three action buttons' function).
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,
 			"OnBookMarks", p.btnBookMark, "OnSaveBookMark", p.btnSave, "OnGoBackButtonPressed", p.btnBackHome, "OnEmail", p.btnEmail));
