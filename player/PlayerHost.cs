@@ -79,6 +79,8 @@ public static class PlayerHost
 			account.createGroup.transform.Find("ChangeAccountButton").gameObject.SetActive(false);
 		});
 		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnChangeAccount", Part(p, "ConfirmButton")));
+		// A tap on its e-mail, to type another, clears the password a saved account filled in.
+		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnStartInputAndPopupHide", p.emailInput));
 		// The change-password page's button sends the passwords; its forgot-password button opens
 		// the forgot-password page.
 		Host.Holds<PrivetorChangePasswordPanel>(p => Sends(p.gameObject, "OnChangePassword", Part(p, "BtnChangePwd"), "OnForgotPwd", Part(p, "BtnForgotPwd")));
@@ -93,6 +95,24 @@ public static class PlayerHost
 		Host.Holds<SettingLanguageItem>(i => Sends(i.gameObject, "OnCheck", i.cbxSettings));
 		// The settings' sound effects and music boxes tell the general settings when they change.
 		Host.Holds<GeneralSettings>(s => { s.cbxSfx.eventReceiver = s.cbxMusic.eventReceiver = s.gameObject; s.cbxSfx.functionName = "OnActivateSFX"; s.cbxMusic.functionName = "OnActivateMusic"; });
+		// The help dialog's row template is a question row, a prefab; its OK button closes it.
+		Host.Saves(typeof(HelpContentDialog), "itemTemplate", typeof(AskQuestionItem));
+		Host.SavesPrefab(typeof(HelpContentDialog), "itemTemplate");
+		Host.Holds<HelpContentDialog>(d => Sends(d.gameObject, "OnClose", d.btnOk));
+		// A page's help button (made by its help button manager) opens the page's help.
+		Host.Holds<HelpButton>(b => Sends(b.gameObject, "OnHelp", b));
+		// The settings list makes its sections from their prefabs.
+		Host.SavesPrefab(typeof(SettingsList), "GeneralSettings", "ServicesSettings", "AboutSettings", "HelpSettings", "HelpSettings_Android");
+		// The settings' rows: the services' push notifications and Facebook (its title label the
+		// button's part), the general device row, the help's bug, forums and suggestions, the about's
+		// privacy, terms and version; the notifications page's city box tells the page when it
+		// changes; the Facebook page's button (its label's parent) logs in.
+		Host.Holds<ServicesSettings>(s => { Group(s.transform, "facebookButton", s.lblFBSNS); Sends(s.gameObject, "OnPushNotification", s.btnPushNotification, "OnFaceBookLogin", s.lblFBSNS.transform.parent); });
+		Host.Holds<GeneralSettings>(s => Sends(s.gameObject, "OnSetDevice", s.deviceObj));
+		Host.Holds<HelpSettings>(h => Sends(h.gameObject, "OnBug", h.btnBug, "OnForums", h.btnForums, "OnSuggest", h.btnSuggest));
+		Host.Holds<AboutSettings>(a => Sends(a.gameObject, "OnPrivacy", a.btnPrivacy, "OnService", a.btnService, "OnVersion", a.btnVersion));
+		Host.Holds<NotificationSettingDetails>(d => { d.cbx0.eventReceiver = d.gameObject; d.cbx0.functionName = "OnActivateCity"; });
+		Host.Holds<FaceBookSettingDetails>(d => { Group(d.transform, "facebookButton", d.lblBtn); Sends(d.gameObject, "OnFacebook", d.lblBtn.transform.parent); });
 		// The scene switch's curtain clips end by telling the curtain (its listener's OnSubmit).
 		Host.Holds<SceneSwitch>(s => Clips(s.curtain, 1f, "OnSubmit", "CloudGather", "CloudSpread"));
 	}
@@ -676,6 +696,18 @@ public static class PlayerHost
 
 	static void World()
 	{
+		// The info's and the board's three chests open the rewards; the info's instruction button its help.
+		Host.Holds<WorldBossInfoPanel>(p => Sends(p.gameObject, "OnClickChest", p.chest1, "OnClickChest", p.chest2, "OnClickChest", p.chest3, "DisplayInstruction", Part(p, "InstructionButton")));
+		Host.Holds<WorldBossMainBoardsPanel>(p => Sends(p.gameObject, "OnClickChest", p.chest1, "OnClickChest", p.chest2, "OnClickChest", p.chest3));
+		// The rewards' page scrolls.
+		Host.Holds<WorldBossRewardPanel>(p => p.gameObject.AddComponent<ScrollView>());
+		// The main panel's tabs make their boards and history pages from their prefabs.
+		Host.NotSaved(typeof(WorldBossMainSwapPanel), "leaderBoardPanel", "historyPanel");
+		// The speed-up game waits hidden until the speed-up shows it; its clock (its main panel, with
+		// eight circles) takes the taps.
+		Host.StartInactive(typeof(WorldBossMainDialog), "gamePanel");
+		Host.Saves(typeof(WorldBossWasteTimeGamePanel), "spriteShapes", 8);
+		Host.Holds<WorldBossWasteTimeGamePanel>(p => Sends(p.gameObject, "OnClickCircleClock", p.mainPanel));
 		// The world boss info's ten rank rows and its enter and buff buttons; the world boss scene
 		// (its home) and its main panel (with its header), that panel's attack and speed-up buttons,
 		// its header's city button (back to the city) and its board's five rank rows.
@@ -1088,6 +1120,8 @@ public static class PlayerHost
 		// The profile's rename buttons and its level-up rewards box; the rename dialog's buttons.
 		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OnRenamePlayer", d.renamePlayer, "OnRenameCity", d.renameCity, "OpenRewardsList", d.levelUpRewards));
 		Host.Holds<GeneralRenameDialog>(d => Sends(d.gameObject, "OnUseOrBuyAndUseButtonPressed", d.btnUse, "OnUseOrBuyAndUseButtonPressed", d.btnBuyAndUse, "OnCancelButtonPressed", d.btnCancel));
+		// The profile's Google sign-in button (its label the button's part) stands in its sign-in group.
+		Host.Holds<PlayerInfoDetail>(d => { Group(d.gsSignInRoot.transform, "signInButton", d.gsSignInLabel); Sends(d.gameObject, "OnGoogleServicesSignIn", d.gsSignInLabel.transform.parent); });
 		// The profile's challenge page waits hidden: the dialog opens only its details and realms.
 		Host.StartInactive(typeof(PlayerInfoDialog), "goChallengeSwapPanel");
 		// A dialog's close button is drawn (the guidance tells an interface object by its widgets).
@@ -1122,6 +1156,8 @@ public static class PlayerHost
 			Sends(v.gameObject, "OnResearchJobSpeedupButtonClicked", v.researchTab.transform.Find("SpeedupButton"),
 				"OnAlliancebaseResearchJobSpeedupButtonClicked", v.alliancebaseResearchTab.transform.Find("SpeedupButton"));
 		});
+		// The train tab's bar with no training running: its speed-up goes to the job bar.
+		Host.Holds<JobView>(v => Sends(v.gameObject, "OnTrainJobSpeedupButtonClicked", v.emptyTrainBar.transform.Find("SpeedupButton")));
 		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
 		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
 		// A campaign map tile takes clicks; the campaign dialog's attack button attacks its stage.
@@ -1129,8 +1165,14 @@ public static class PlayerHost
 		Host.Holds<CampaignDialog>(d => Sends(d.gameObject, "OnAttackClick", Part(d, "AttackButton")));
 		// The chrome's quest avatar opens the quests.
 		Host.Holds<ChromeQuest>(q => Sends(q.gameObject, "OnQuestClick", q.AvatarTexture));
-		// The quests panel makes its summary and details pages from prefabs.
+		// The quests panel makes its summary and details pages from prefabs, the quests dialog its
+		// quests and campaign pages.
 		Host.SavesPrefab(typeof(QuestsPanel), "QuestsSummary", "QuestDetails");
+		Host.NotSaved(typeof(QuestsDialog), "questsPanel", "campaignMap");
+		// A quest's details' go-to button.
+		Host.Holds<QuestDetails>(d => Sends(d.gameObject, "OnGotoButtonClicked", d.GotoButton));
+		// A leaderboard page makes its own row from its row template.
+		Host.NotSaved(typeof(LeaderBoardMightPage), "selfItem");
 		// A quest's and a general's details scroll.
 		Host.Holds<QuestDetails>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<GeneralDetail>(d => d.gameObject.AddComponent<ScrollView>());
@@ -1139,6 +1181,8 @@ public static class PlayerHost
 		foreach (Type list in new[] { typeof(GeneralList), typeof(UnemployedGeneral), typeof(AssignGeneralPage), typeof(AssignGeneralInfo), typeof(SkillDetails), typeof(SettingsLanguagePanel) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(AssistantGeneralPanel), "generalItemTemplate");
 		Host.SavesPrefab(typeof(RealmSelection), "RealmItemTemplate");
+		// The realms' language and type lists tell the realms page when their choice changes.
+		Host.Holds<RealmSelection>(r => { r.cbxLocale.eventReceiver = r.cbxPVP.eventReceiver = r.gameObject; r.cbxLocale.functionName = "Locale_OnSelectionChanged"; r.cbxPVP.functionName = "PVPType_OnSelectionChanged"; });
 		Host.SavesPrefab(typeof(QuestsSummary), "questItemTemplate");
 		Host.SavesPrefab(typeof(QuestRewardsTable), "ItemTemplate");
 		Host.SavesPrefab(typeof(LevelUp), "itemTemplate");

@@ -47,6 +47,9 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => IsOpen("playerInfo"));
 		PlayerInfoDetail profile = Shown<PlayerInfoDialog>().playerInfoDetail;
 		Assert.Contains(GameServer.PLAYER_LEVEL.ToString(), profile.lblLevel.text);
+		// #60: the Google sign-in, tried, finds no platform here: it stays shown.
+		Press(profile.gsSignInLabel.transform.parent);
+		Assert.True(profile.gsSignInRoot.activeInHierarchy);
 		Assert.False(Shown<PlayerInfoDialog>().goChallengeSwapPanel.activeInHierarchy);
 
 		Press(profile.renamePlayer);
@@ -98,6 +101,18 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => UnityEngine.Object.FindObjectsOfType<RealmItem>().Count(r => r.Realm != null) == 3);
 		RealmItem[] rows = UnityEngine.Object.FindObjectsOfType<RealmItem>().Where(r => r.Realm != null).OrderBy(r => r.Realm.ID).ToArray();
 		Assert.Equal(new[] { true, false, false }, rows.Select(r => r.currentMark.activeSelf));
+		// #60: the exclusive realm's description shows its help, one row; its OK closes it.
+		Press(rows[2].descriptionButton.transform);
+		AssertHelpShownAndClosed("exclusive.description");
+		// The type list shows only the PvP realm, the language list (French) none, then all again.
+		RealmSelection realms = Shown<RealmSelection>();
+		Action<UIPopupList, string> choose = (list, item) => { Press(list); Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item)); };
+		choose(realms.cbxPVP, PrivetorUtilities.DI18n.T("common.pvp"));
+		Assert.Equal(new[] { "2" }, realms.tableView.VisibleItems.Cast<RealmItem>().Select(r => r.Realm.ID));
+		choose(realms.cbxLocale, PrivetorUtilities.HardCodeString.instance().GetLanguageList("fr"));
+		Assert.Empty(realms.tableView.VisibleItems);
+		choose(realms.cbxPVP, realms.cbxPVP.items[0]);
+		choose(realms.cbxLocale, realms.cbxLocale.items[0]);
 
 		Press(rows[1]);
 		RunUntil(() => Requested("POST api/player/realm 200") && ApplicationVO.realmId == "2" && PlayerHost.CityViewUp());
@@ -121,6 +136,16 @@ public class PlayerTests : PlayerPartTest
 		Press(mail.ReportView.Title.btnDetail);
 		RunUntil(() => IsOpen("battlereportrounddetailsDialog") && Requested("GET api/battle_detail_reports/" + GameServer.BATTLE_REPORT_ID + " 200"));
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The help dialog shows one row, its text (from this key) and closes by its OK.
+	public static void AssertHelpShownAndClosed(string key)
+	{
+		RunUntil(() => IsOpen("helpContentDialog"));
+		AskQuestionItem row = UnityEngine.Object.FindObjectsOfType<AskQuestionItem>().Single(i => i.gameObject.activeInHierarchy);
+		Assert.Contains(key, row.description.text);
+		Press(Shown<HelpContentDialog>().btnOk);
+		RunUntil(() => !IsOpen("helpContentDialog"));
 	}
 
 	// The officer quarter's building opens the general dialog (on its recruit page).
@@ -421,7 +446,8 @@ public class PlayerTests : PlayerPartTest
 	void RefreshFromSettings()
 	{
 		Chrome.OpenSettings();
-		RunUntil(() => IsOpen("settingsDialog"));
+		// The settings shown, once the dialog closed before them has gone.
+		RunUntil(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID == "settingsDialog" && d.TransitionComplete));
 		UIButton refresh = Shown<SettingsDialog>().SettingsPanel.list.HelpSettings.btnRefresh;
 		AssertPressable(refresh.gameObject);
 		refresh.SendMessage("OnClick");
@@ -588,6 +614,8 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => IsOpen("quests"));
 		QuestsSummary summary = Shown<QuestsSummary>();
 		Assert.Equal("home_build_1", summary.RecommendedQuestID);
+		// #61: the dialog shows its one quests page (no blank one beside it).
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<QuestsPanel>());
 
 		Press(summary.RecommendedQuestItem.ClaimButton);
 		RunUntil(() => summary.RecommendedQuestID == "farm_build_1");
@@ -598,7 +626,9 @@ public class PlayerTests : PlayerPartTest
 		Assert.DoesNotContain(summary.Quests, q => server.ClaimedQuests.Contains(q.name));
 
 		Listen("opendialog_guidance_task");
-		Press(summary.RecommendedQuestItem.gotoButton);
+		// #60: the go-to of the recommended quest's details.
+		Press(summary.RecommendedQuestItem.BackgroundButton.transform);
+		Press(Shown<QuestDetails>().GotoButton.transform);
 		RunUntil(() => listener.HasHeard("opendialog_guidance_task"));
 		Assert.False(IsOpen("quests"));
 		Assert.True(MainContainer.Instance.GuidanceMaskFrame.gameObject.activeInHierarchy);

@@ -322,6 +322,13 @@ public class WorldTests : GameTest
 		Press(info.btnBuyBuff);
 		Assert.True(Host.RunUntil(() => info.lblFinalBuff.text == "5%", 120), "no buff");
 		Assert.Equal(100, PlayerProxy.Instance.PlayerVO.rubies);
+		// #60: a chest shows the four rewards, the instruction its help.
+		Press(info.chest2);
+		Assert.True(Host.RunUntil(() => IsOpen("WorldBossRewardDialog"), 120), "no rewards");
+		Assert.Equal(4, Shown<WorldBossRewardPanel>().GetComponentsInChildren<WorldBossRewardDetail>().Length);
+		PressClose("WorldBossRewardDialog");
+		Press(info.transform.Find("InstructionButton"));
+		PlayerTests.AssertHelpShownAndClosed("worldboss.introduce");
 		Press(info.imageBtnEnter);
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WorldBossMainDialog>().Length > 0 && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss");
 		// The header's city button leaves the boss scene; the player enters it again.
@@ -332,12 +339,23 @@ public class WorldTests : GameTest
 		Press(Shown<WorldBossInfoPanel>().imageBtnEnter);
 		Assert.True(Host.RunUntil(() => SceneSwitch.IsInWorldBoss() && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss again");
 
+		// Its board (one, made by its tab) has the chests too.
+		Press(UnityEngine.Object.FindObjectsOfType<WorldBossMainBoardsPanel>().Single().chest3);
+		Assert.True(Host.RunUntil(() => IsOpen("WorldBossRewardDialog"), 120), "no rewards");
+		PressClose("WorldBossRewardDialog");
 		Press(Shown<WorldBossMainDialog>().btnAttack.transform);
 		Assert.True(Host.RunUntil(() => IsOpen("worldbossMarchDialog"), 120), "no march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
 		ChooseTroops(march, "Porter", 10, "Conscript", 100);
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => Chrome.jobView.worldBossMarchTabs.Count == 1, 120), "no march on the job bar");
+		// #60: the speed-up's game: eight taps on its clock, a third of a second apart, speed the march up.
+		job.Job boss = WorldBossProxy.Instance.rustJobs.Single();
+		long runAt = boss.run_at;
+		Press(Shown<WorldBossMainDialog>().btnSpeedUp.transform);
+		WorldBossWasteTimeGamePanel game = Shown<WorldBossWasteTimeGamePanel>();
+		for (int i = 0; i < 8; i++) { System.Threading.Thread.Sleep(350); Press(game.mainPanel.transform); }
+		Assert.True(Host.RunUntil(() => boss.run_at == runAt - 5, 120), "no speed-up");
 		Chrome.jobView.worldBossMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
 		Host.Run(2);
 		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
