@@ -361,6 +361,8 @@ public class CommerceTests : GameTest
 		Wait("wheelGame");
 		WheelGame wheel = Open<WheelGame>();
 		Until(() => wheel.EventData != null, "the wheel is not shown");
+		Press(wheel.transform.Find("InfoButton"));
+		PlayerTests.AssertHelpShownAndClosed("wheelgame.info");
 		foreach (int[] won in new[] { new[] { 2, 0 }, new[] { 2, 2 }, new[] { 5, 2 } })
 		{
 			Play(wheel, "wheel_games");
