@@ -68,8 +68,7 @@ namespace StandInServer
 		readonly List<Dictionary<string, object>> m_Requests = new List<Dictionary<string, object>> {
 			LeadersRequest(100, 1, "food", 500, 200, "Food, please."), LeadersRequest(101, 0, "Conscript", 50, 0, "Conscripts, please.") };
 		int? m_RequestEndAt;
-		bool m_HasAllianceBase;
-		// The base's alliance (the one that founded it) and its tile.
+		// The base's alliance (the one that founded it; 0 before) and its tile.
 		int m_BaseAlliance;
 		int m_BaseX, m_BaseY;
 		public const int BASE_MIGHT = 1000;
@@ -604,7 +603,7 @@ namespace StandInServer
 		Reply AllianceBaseDetails(Request request)
 		{
 			lock (m_AllianceLock) {
-				if (!m_HasAllianceBase)
+				if (m_BaseAlliance == 0)
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance has no base." } });
 			}
 			return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "status", true }, { "result", AllianceBaseJson() } });
@@ -617,11 +616,10 @@ namespace StandInServer
 			lock (m_AllianceLock) {
 				if (PlayerRole != "overlord")
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "Only the overlord can found the alliance base." } });
-				if (m_HasAllianceBase)
+				if (m_BaseAlliance != 0)
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance already has a base." } });
 				if ((long)AllianceJson(PlayersAlliance())["might"] < BASE_MIGHT)
 					return Reply.Json(new Dictionary<string, object> { { "status", false }, { "error_msg", "The alliance is too weak for a base." } });
-				m_HasAllianceBase = true;
 				m_BaseAlliance = m_PlayerAlliance;
 				int.TryParse(request.Param("x"), out m_BaseX);
 				int.TryParse(request.Param("y"), out m_BaseY);
@@ -1093,7 +1091,7 @@ namespace StandInServer
 		Reply StartBaseJob(Request request, string queue)
 		{
 			lock (m_AllianceLock) {
-				if (!InAlliance || !m_HasAllianceBase) return BaseRefused("The alliance has no base.");
+				if (!InAlliance || m_BaseAlliance == 0) return BaseRefused("The alliance has no base.");
 				FinishBaseJobs();
 				if (m_BaseJobs.Exists(j => (string)j["queue"] == queue)) return BaseRefused("Another upgrade is under way.");
 				bool building = queue == JOB_BASE_BUILDING;
@@ -1152,7 +1150,7 @@ namespace StandInServer
 			int amount;
 			int.TryParse(request.Param("amount"), out amount);
 			lock (m_AllianceLock) {
-				if (!InAlliance || !m_HasAllianceBase) return BaseRefused("The alliance has no base.");
+				if (!InAlliance || m_BaseAlliance == 0) return BaseRefused("The alliance has no base.");
 				if (amount < 1) return BaseRefused("Nothing to donate.");
 				bool resource = m_BaseResources.ContainsKey(thing);
 				string kind = resource ? "normal" : "items";
@@ -1208,7 +1206,7 @@ namespace StandInServer
 		{
 			string thing = request.Param("thing") ?? string.Empty;
 			lock (m_AllianceLock) {
-				if (!InAlliance || !m_HasAllianceBase || PlayerRole != "overlord") return BaseRefused("Only the overlord can stock the shop.");
+				if (!InAlliance || m_BaseAlliance == 0 || PlayerRole != "overlord") return BaseRefused("Only the overlord can stock the shop.");
 				if (BASE_RESOURCES.Any(r => m_BaseResources[r] < EXCHANGE_COST)) return BaseRefused("The alliance lacks resources.");
 				foreach (string r in BASE_RESOURCES) m_BaseResources[r] -= EXCHANGE_COST;
 				int stocked;
