@@ -72,7 +72,7 @@ namespace StandInServer
 		// A new realm's features (the client's NEW_DRAGON_SKILL): each dragon's battle skills (the
 		// skill levels above, by position) and the wall's dragon formation, its slots by dragon type;
 		// and (SEPARATE_POWER_FROM_PLAYER_LEVEL) experience apart from might, a battle report's details.
-		public const int NEW_DRAGON_SKILL = 6, SEPARATE_POWER_FROM_PLAYER_LEVEL = 1;
+		public const int NEW_DRAGON_SKILL = 6, SEPARATE_POWER_FROM_PLAYER_LEVEL = 1, LAST_FEATURE = 12;
 		public const int BATTLE_SKILLS = 2;
 		public readonly List<string> WallFormation = new List<string> { "GreatDragon", string.Empty, string.Empty };
 
@@ -214,8 +214,9 @@ namespace StandInServer
 			// The keeps: each city has them and nobody builds them.
 			foreach (string keep in new[] { "DragonKeep", "WaterDragonKeep" }) manifest.buildings.Add(ManifestBuilding(keep, "city", false, 1));
 			manifest.switchs.Add(DragonSwitch("dragons", "GreatDragon", "WaterDragon"));
-			manifest.feature_flag.Add(new ManifestFeature { feature_id = NEW_DRAGON_SKILL, enable = OnNewRealm() });
-			manifest.feature_flag.Add(new ManifestFeature { feature_id = SEPARATE_POWER_FROM_PLAYER_LEVEL, enable = OnNewRealm() });
+			// Every feature of the client's ApplicationVO.EFeatureID (1 to 12) is on on a new realm.
+			for (int feature = SEPARATE_POWER_FROM_PLAYER_LEVEL; feature <= LAST_FEATURE; feature++)
+				manifest.feature_flag.Add(new ManifestFeature { feature_id = feature, enable = OnNewRealm() });
 			BattleSkillTables(manifest);
 			manifest.switchs.Add(DragonSwitch("obtain_dragon_egg", "WaterDragon"));
 			for (int dragon = 1; dragon < DragonTypes.Length; dragon++) {
