@@ -260,14 +260,7 @@ public class DragonTests : GameTest
 	[Fact]
 	public void OnANewRealmBattleSkillsUnlockAndRiseAndTheWallPlacesTheDragon()
 	{
-		// The profile's realm tab moves the player to realm 2, where the game starts again.
-		Chrome.SendMessage("OnPlayerInfo");
-		PlayerInfoDialog profile = Open<PlayerInfoDialog>("playerInfo");
-		Press(profile.topTabPanel.Navigation.GetButtonAt(1));
-		Until(() => UnityEngine.Object.FindObjectsOfType<RealmItem>().Any(r => r.Realm != null && r.Realm.ID == "2"), "no realms listed");
-		Press(UnityEngine.Object.FindObjectsOfType<RealmItem>().First(r => r.Realm != null && r.Realm.ID == "2"));
-		Until(() => requests.Count(r => r == "GET api/activities 200") == 2 && PlayerHost.CityViewUp(), "no game on realm 2");
-		CloseStartDialogs();
+		MoveToNewRealm();
 
 		// The keep's skill tab shows the battle skills: the second, locked, opens with a skill book
 		// (the great dragon has its level 8); the first rises a level with the other book, up to

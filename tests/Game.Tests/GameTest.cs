@@ -228,6 +228,20 @@ public abstract class GameTest : IDisposable
 		Assert.Empty(Dialogs.OpenedDialogIdentifiers);
 	}
 
+	// The profile's realm tab moves the player to realm 2, a new realm (every feature on), where the
+	// game starts again; its start pop-ups closed.
+	protected void MoveToNewRealm()
+	{
+		Chrome.SendMessage("OnPlayerInfo");
+		RunUntil(() => IsOpen("playerInfo") && MainContainer.Instance.MouseEnabled);
+		PressButton(UnityEngine.Object.FindObjectsOfType<PlayerInfoDialog>().Last(d => d.gameObject.activeInHierarchy).topTabPanel.Navigation.GetButtonAt(1).gameObject);
+		Host.Run(5);
+		RunUntil(() => UnityEngine.Object.FindObjectsOfType<RealmItem>().Any(r => r.Realm != null && r.Realm.ID == "2"));
+		PressButton(UnityEngine.Object.FindObjectsOfType<RealmItem>().First(r => r.Realm != null && r.Realm.ID == "2").gameObject);
+		RunUntil(() => requests.Count(r => r == "GET api/activities 200") == 2 && PlayerHost.CityViewUp());
+		CloseStartDialogs();
+	}
+
 	// The player taps the building (or empty slot) at a slot of the city view.
 	protected static void TapSlot(int slot)
 	{
