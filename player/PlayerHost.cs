@@ -857,8 +857,8 @@ public static class PlayerHost
 		// pages from the page's prefab. A leaderboard type and a past tournament are chosen by their
 		// rows.
 		Host.Holds<LeaderBoardMightPage>(p => { p.gameObject.AddComponent<HelpButtonManager>(); if (!(p is TournamentPanel)) { p.combox.eventReceiver = p.gameObject; p.combox.functionName = "SelectFilter"; } });
-		Host.NotSaved(typeof(LeaderBoardTypeSwapPanel), "mightPage");
-		Host.NotSaved(typeof(LeaderBoardResultsSwapPanel), "mightPage");
+		Host.NotSaved(typeof(LeaderBoardTypeSwapPanel), "mightPage", "typeList");
+		Host.NotSaved(typeof(LeaderBoardResultsSwapPanel), "mightPage", "resultsList");
 		Host.Holds<LeaderBoardTypeListItem>(i => Sends(i.gameObject, "ClickItem", i));
 		// The type list's row template is a prefab of its own, out of the list.
 		Host.SavesPrefab(typeof(LeaderBoardTypeList), "itemTemplate");
@@ -885,6 +885,8 @@ public static class PlayerHost
 		Host.Holds<DummyItemEventsPage>(p => Sends(p.gameObject, "OnCheckProduce", p.btnCheckProduce));
 		Host.Saves(typeof(DummyItemEventCom), "materials", 3);
 		Host.Holds<DummyItemEventCom>(c => Sends(c.gameObject, "OnClickClaim", c.btnClaim, "OnClickSpeed", c.speedButton));
+		// The dummy-item dialog makes its event and ranking pages from their prefabs.
+		Host.NotSaved(typeof(DummyItemDialog), "eventInfoPage", "rankPage");
 		// The dummy-item rank page's five prize slots; it makes its own rank row.
 		Host.Saves(typeof(DummyItemRankPage), "items", 5);
 		Host.NotSaved(typeof(DummyItemRankPage), "selfRankItem");
@@ -1122,6 +1124,14 @@ public static class PlayerHost
 		Host.Holds<GeneralRenameDialog>(d => Sends(d.gameObject, "OnUseOrBuyAndUseButtonPressed", d.btnUse, "OnUseOrBuyAndUseButtonPressed", d.btnBuyAndUse, "OnCancelButtonPressed", d.btnCancel));
 		// The profile's Google sign-in button (its label the button's part) stands in its sign-in group.
 		Host.Holds<PlayerInfoDetail>(d => { Group(d.gsSignInRoot.transform, "signInButton", d.gsSignInLabel); Sends(d.gameObject, "OnGoogleServicesSignIn", d.gsSignInLabel.transform.parent); });
+		// The profile's Game Center part (the challenge button, its background, the labels) stands in
+		// its root (shown after a Game Center sign-in); the challenge button sends the challenge. The
+		// Google player's name and labels stand in the Google signed-in root.
+		Host.Holds<PlayerInfoDetail>(d => {
+			foreach (Component c in new Component[] { d.btnChallenge, d.bgChallenge, d.lblChallenge, d.lblLeaderboard, d.lblAchievements }) c.transform.parent = d.challengeRoot.transform;
+			foreach (Component c in new Component[] { d.gsPlayerName, d.gsAchievements, d.gsLeaderboard }) c.transform.parent = d.gsAuthenticatedRoot.transform;
+			Sends(d.gameObject, "OnChallenge", d.btnChallenge);
+		});
 		// The profile's challenge page waits hidden: the dialog opens only its details and realms.
 		Host.StartInactive(typeof(PlayerInfoDialog), "goChallengeSwapPanel");
 		// A dialog's close button is drawn (the guidance tells an interface object by its widgets).

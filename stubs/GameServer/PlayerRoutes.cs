@@ -378,11 +378,12 @@ namespace StandInServer
 
 		// ---- realms ----
 
-		// The realms: the player's (a PvE realm), a PvP realm and an exclusive one from level 10.
+		// The realms: the player's (a PvE realm), a PvP realm and an exclusive one from level 10; each
+		// one's language by its name, as the realm's row shows it and the language filter picks it.
 		static readonly string[][] REALMS = {
-			new[] { REALM_ID.ToString(), "Realm 1", "en", "0", "0" },
-			new[] { "2", "Realm 2", "en", "1", "1" },
-			new[] { "3", "Realm 3", "en", "1", "3" },
+			new[] { REALM_ID.ToString(), "Realm 1", "English", "0", "0" },
+			new[] { "2", "Realm 2", "English", "1", "1" },
+			new[] { "3", "Realm 3", "English", "1", "3" },
 		};
 
 		Reply Realms(Request request)

@@ -479,6 +479,8 @@ public class CommerceTests : GameTest
 		Chrome.SendMessage("OnDummyItemClicked");
 		Wait("DUMMY_ITEM_DIALOG");
 		DummyItemDialog dummy = Open<DummyItemDialog>();
+		// #64: its event and ranking pages stand once.
+		Assert.Equal(new[] { 1, 1 }, new[] { dummy.GetComponentsInChildren<DummyItemEventInfoPage>(true).Length, dummy.GetComponentsInChildren<DummyItemRankSwapPanel>(true).Length });
 		Press(dummy.eventsPage.btnCheckProduce);
 		Assert.True(dummy.jobsPage.gameObject.activeInHierarchy && !dummy.eventsPage.gameObject.activeSelf, "no trade-ins under way shown");
 		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "DUMMY_ITEM_DIALOG").GoBackButton);
@@ -516,13 +518,16 @@ public class CommerceTests : GameTest
 		Assert.Equal("Alliance might tournament", boards.tournamentSwapPanel.tournamentPanel.title.text);
 		TournamentRewardDetail rewards = OpenTournamentRewards(boards);
 		Assert.Single(rewards.grid.GetComponentsInChildren<TournamentRewardGroup>());
-		Assert.Equal(new[] { 1, 1 }, new[] { boards.GetComponentsInChildren<TournamentPanel>(true).Length, boards.GetComponentsInChildren<TournamentRewardDetail>(true).Length });
+		Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { boards.GetComponentsInChildren<TournamentPanel>(true).Length, boards.GetComponentsInChildren<TournamentRewardDetail>(true).Length,
+			boards.GetComponentsInChildren<LeaderBoardTypeList>(true).Length, boards.GetComponentsInChildren<LeaderBoardResultsList>(true).Length });
 		Assert.Equal("Player", rewards.tournamentAlliancePower.self.contributors.text);
 
 		Press(boards.tab.Navigation.GetButtonAt(0));
 		LeaderBoardTypeSwapPanel types = boards.leaderBoardTypeSwapPanel;
 		Press(TypeRow(types, LeaderBoardResponse.MIGHT_TYPE));
 		Assert.All(types.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>(true), i => Assert.NotNull(i.type));
+		// #64: each type is listed once.
+		Assert.Equal(3, types.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>(true).Length);
 		Assert.Equal(PrivetorUtilities.Utils.FormattedNumber(Player.might), Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player").gainLabel.text);
 		Assert.Equal(new[] { PrivetorUtilities.DI18n.T("common.player") }, types.mightPage.combox.items);
 		// #61: the page's own row stands once beside the table; #60: its help shows and closes.
@@ -543,6 +548,7 @@ public class CommerceTests : GameTest
 		Chrome.SendMessage("OpenGloryEntry");
 		Wait("glory_leaderboard_dialog");
 		Until(() => Open<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Length > 0, "no glory leaderboards");
+		Assert.Single(Open<GloryLeaderBoardDialog>().GetComponentsInChildren<LeaderBoardTypeList>(true));
 		PressClose("glory_leaderboard_dialog");
 		Until(() => UnityEngine.Object.FindObjectsOfType<GloryLeaderBoardDialog>().Length == 0, "the glory leaderboards did not close");
 

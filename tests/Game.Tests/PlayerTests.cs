@@ -51,6 +51,8 @@ public class PlayerTests : PlayerPartTest
 		Press(profile.gsSignInLabel.transform.parent);
 		Assert.True(profile.gsSignInRoot.activeInHierarchy);
 		Assert.False(Shown<PlayerInfoDialog>().goChallengeSwapPanel.activeInHierarchy);
+		// #64: unsigned, neither the Game Center's challenge nor the Google player's labels show.
+		Assert.False(profile.btnChallenge.gameObject.activeInHierarchy || profile.lblLeaderboard.gameObject.activeInHierarchy || profile.gsAchievements.gameObject.activeInHierarchy);
 
 		Press(profile.renamePlayer);
 		RunUntil(() => IsOpen("generalRenameDialog"));
@@ -111,6 +113,9 @@ public class PlayerTests : PlayerPartTest
 		Assert.Equal(new[] { "2" }, realms.tableView.VisibleItems.Cast<RealmItem>().Select(r => r.Realm.ID));
 		choose(realms.cbxLocale, PrivetorUtilities.HardCodeString.instance().GetLanguageList("fr"));
 		Assert.Empty(realms.tableView.VisibleItems);
+		// #64: English shows the (English) PvP realm.
+		choose(realms.cbxLocale, PrivetorUtilities.HardCodeString.instance().GetLanguageList("en"));
+		Assert.Equal(new[] { "2" }, realms.tableView.VisibleItems.Cast<RealmItem>().Select(r => r.Realm.ID));
 		choose(realms.cbxPVP, realms.cbxPVP.items[0]);
 		choose(realms.cbxLocale, realms.cbxLocale.items[0]);
 
