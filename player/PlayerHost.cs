@@ -1132,6 +1132,8 @@ public static class PlayerHost
 			foreach (Component c in new Component[] { d.gsPlayerName, d.gsAchievements, d.gsLeaderboard }) c.transform.parent = d.gsAuthenticatedRoot.transform;
 			Sends(d.gameObject, "OnChallenge", d.btnChallenge);
 		});
+		// The profile's glory entry (shown where glory counts) opens the glory leaderboards.
+		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OpenGloryEntryClicked", d.GloryGO));
 		// The profile's challenge page waits hidden: the dialog opens only its details and realms.
 		Host.StartInactive(typeof(PlayerInfoDialog), "goChallengeSwapPanel");
 		// A dialog's close button is drawn (the guidance tells an interface object by its widgets).

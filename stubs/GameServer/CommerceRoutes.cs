@@ -946,6 +946,7 @@ namespace StandInServer
 			{ "5", new[] { new long[] { 300, 100 }, new long[] { 200, 50 } } },
 		};
 		const long CHAMPION_MIGHT = 5000;
+		public const string GLORY_LEADERBOARD = "5";
 
 		Reply Leaderboard(Request request)
 		{

@@ -417,10 +417,12 @@ namespace StandInServer
 
 		// This part's fields of the player (the caller holds City.Lock and m_PlayerLock): the name,
 		// the level its exp reaches, the realm, the assigned generals, the level-ups to claim, the
-		// campaign's stage and the protection extension.
+		// campaign's stage and the protection extension; the glory the glory leaderboard ranks the
+		// player by (its two weeks').
 		void PlayerFields(Dictionary<string, object> player)
 		{
 			player["name"] = City.PlayerName;
+			player["glory"] = LEADERBOARD_WEEKS[GLORY_LEADERBOARD][0][1] + LEADERBOARD_WEEKS[GLORY_LEADERBOARD][1][1];
 			player["level"] = City.Level;
 			player["realm_id"] = int.Parse(m_RealmId);
 			player["realm_name"] = REALMS.First(r => r[0] == m_RealmId)[1];

@@ -130,7 +130,27 @@ public class PlayerTests : PlayerPartTest
 		CloseStartDialogs();
 		Chrome.SendMessage("OnPlayerInfo");
 		RunUntil(() => IsOpen("playerInfo") && Shown<PlayerInfoDialog>().playerInfoDetail.ExpGO.activeSelf);
+		// #65: and the player's glory; its entry opens the glory leaderboards, whose glory type
+		// ranks the player by this week's glory.
+		PlayerInfoDetail profile = Shown<PlayerInfoDialog>().playerInfoDetail;
+		Assert.Equal("150", profile.gloryCount.text);
+		Press(profile.GloryGO.transform);
+		RunUntil(() => IsOpen("glory_leaderboard_dialog"));
+		LeaderBoardTypeSwapPanel glory = Shown<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel;
+		RunUntil(() => glory.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Any(i => i.type == LeaderBoardResponse.GLORY_TYPE));
+		Press(glory.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().First(i => i.type == LeaderBoardResponse.GLORY_TYPE));
+		RunUntil(() => glory.mightPage.tableView.VisibleItems.OfType<LeaderBoardListItem>().Any(r => r.nameLabel.text == "Player" && r.gainLabel.text == "100"));
+		PressClose("glory_leaderboard_dialog");
+		RunUntil(() => !IsOpen("glory_leaderboard_dialog"));
 		PressClose("playerInfo");
+		// The leaderboards open on the running tournament (no types page).
+		Chrome.SendMessage("OpenLeaderBoard");
+		RunUntil(() => IsOpen("leaderboard_dialog"));
+		LeaderBoardDialog boards = Shown<LeaderBoardDialog>();
+		RunUntil(() => boards.tournamentSwapPanel.tournamentPanel.tableView.VisibleItems.OfType<LeaderBoardListItem>().Any(r => r.nameLabel.text == "Champion"));
+		Assert.False(boards.leaderBoardTypeSwapPanel.gameObject.activeInHierarchy);
+		PressClose("leaderboard_dialog");
+		RunUntil(() => !IsOpen("leaderboard_dialog"));
 		Chrome.SendMessage("OpenMessageListDialog");
 		RunUntil(() => IsOpen("messageDialog"));
 		MessageDialog mail = Shown<MessageDialog>();
