@@ -142,6 +142,8 @@ namespace StandInServer
 			public int UnitsQueue { get { return UNITS_QUEUE + (BoostPercent(TRAIN_BOOST_TARGET) > 0 ? 1 : 0); } }
 			// What a march does where it arrives (the world routes' own).
 			public Action<Dictionary<string, object>> MarchArrives = march => { };
+			// What a dummy-item trade-in gives when it is made (the commerce routes' own).
+			public Action<Dictionary<string, object>> TradeInMade = job => { };
 
 			public StandInCity()
 			{
@@ -269,6 +271,9 @@ namespace StandInServer
 							Marches.Remove(march);
 							foreach (KeyValuePair<string, int> unit in (Dictionary<string, int>)march["units"]) Add(Units, unit.Key, unit.Value);
 						}
+						break;
+					case "dummy_items":
+						TradeInMade(job);
 						break;
 				}
 			}

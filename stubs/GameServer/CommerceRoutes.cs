@@ -67,7 +67,7 @@ namespace StandInServer
 		public const int RUBY_MINE_RUBIES = 20;
 		public const int LINK_GAME_ID = 3;
 		public const int DUMMY_EVENT_ID = 5, DUMMY_TRADE_IN_POINTS = 10, DUMMY_CHAMPION_POINTS = 90;
-		public const int TRADE_IN_ID = 51;
+		public const int TRADE_IN_ID = 51, TRADE_IN_SECONDS = 600;
 		public const int POINT_EVENT_ID = 8;
 		public const int OFFER_EVENT_ID = 9;
 		public const string OFFER_ID = "offer-1", BEGINNER_OFFER_ID = "offer-beginner", BONUS_OFFER_ID = "offer-bonus";
@@ -236,6 +236,7 @@ namespace StandInServer
 			Routes["api/dummy_items.json"] = request => { lock (m_CommerceLock) return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "event_list", new[] { DummyEvent() } } } } }); };
 			Routes["api/dummy_items/exclusive_realm_rank_list"] = request => { lock (m_CommerceLock) return Stamped(RankList(new object[0])); };
 			Routes["api/dummy_items/trade_in.json"] = TradeIn;
+			City.TradeInMade = TradeInMade;
 			Routes["api/dummy_items/*"] = DummyItemsOfEvent;
 			Routes["api/leaderboards.json"] = Leaderboard;
 			Routes["api/tournaments"] = request => Stamped(new Dictionary<string, object> { { "tournament", Tournament(request, ALLIANCE_TOURNAMENT_ID) } });
@@ -857,7 +858,7 @@ namespace StandInServer
 				{ "id", DUMMY_EVENT_ID }, { "begin_at", Now() - 3600 }, { "end_at", Now() + 86400 }, { "title", "dummyevent.title" }, { "desc", "dummyevent.desc" }, { "icon", "dummy_normal" },
 				{ "dummy_list", new[] { new Dictionary<string, object> { { "ext_type", "item" }, { "item_name", FOOD_ITEM }, { "desc", "food" }, { "points", 10 } } } },
 				{ "trade_in_list", new[] { new Dictionary<string, object> {
-					{ "id", TRADE_IN_ID }, { "duration", 0 }, { "times", 3 },
+					{ "id", TRADE_IN_ID }, { "duration", TRADE_IN_SECONDS }, { "times", 3 },
 					{ "request_items", new[] { new Dictionary<string, object> { { "type", "item" }, { "name", FOOD_ITEM }, { "amount", 1 } } } },
 					{ "target_items", new[] { new Dictionary<string, object> { { "type", "item" }, { "name", SPEEDUP_5M }, { "amount", 1 } } } },
 				} } },
@@ -876,11 +877,13 @@ namespace StandInServer
 		Reply DummyItemsOfEvent(Request request)
 		{
 			string root = "api/dummy_items/" + DUMMY_EVENT_ID + "/";
+			string alliance;
+			lock (m_AllianceLock) alliance = InAlliance ? PlayersAlliance().Name : string.Empty;
 			if (request.Path == root + "rank_list.json")
 				lock (m_CommerceLock) {
 					int rank = DummyRank();
 					Dictionary<string, object> champion = new Dictionary<string, object> { { "id", 2 }, { "name", "Champion" }, { "alliance_name", "Allies" }, { "rank", 3 - rank }, { "point", DUMMY_CHAMPION_POINTS } };
-					Dictionary<string, object> player = new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "alliance_name", string.Empty }, { "rank", rank }, { "point", m_DummyPoints } };
+					Dictionary<string, object> player = new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "alliance_name", alliance }, { "rank", rank }, { "point", m_DummyPoints } };
 					return Stamped(RankList(rank == 1 ? new object[] { player, champion } : new object[] { champion, player }));
 				}
 			if (request.Path == root + "rewards.json")
@@ -890,23 +893,35 @@ namespace StandInServer
 			return Refused("no such event");
 		}
 
-		// A trade-in takes the food pack it asks from the player and gives its speed-up and points,
-		// as often as its times allow.
+		// A trade-in takes the food pack it asks from the player and gives its points, as often as its
+		// times allow; its speed-up comes when it is made, a job of the city's "dummy_items" queue
+		// (its args name what it makes).
 		Reply TradeIn(Request request)
 		{
 			if (IntParam(request, "event_id") != DUMMY_EVENT_ID || IntParam(request, "trade_in_id") != TRADE_IN_ID) return Refused("no such trade-in");
-			lock (m_CommerceLock) {
+			lock (m_CommerceLock) lock (City.Lock) {
 				int held;
 				if (m_TradeInsLeft < 1) return Refused("no trade-ins left");
 				if (!PlayerItems.TryGetValue(FOOD_ITEM, out held) || held < 1) return Refused("not enough items");
 				PlayerItems[FOOD_ITEM] = held - 1;
-				Add(PlayerItems, SPEEDUP_5M, 1);
+				City.AddJob("dummy_items", TRADE_IN_SECONDS, new Dictionary<string, object> { { "args", new Dictionary<string, object> {
+					{ "trade_in_id", TRADE_IN_ID }, { "event_id", DUMMY_EVENT_ID }, { "name", SPEEDUP_5M }, { "type", "item" }, { "amount", 1 },
+				} } });
 				m_TradeInsLeft--;
 				m_DummyPoints += DUMMY_TRADE_IN_POINTS;
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 					{ "success", true }, { "items", new Dictionary<string, int>(PlayerItems) }, { "dummy_item_player_info", DummyPlayerInfo() },
+					{ "jobs", City.Jobs.Select(j => new Dictionary<string, object>(j)).ToList() },
 				} } });
 			}
+		}
+
+		// A trade-in made gives what its args name (the city's lock held, as the city reads the
+		// player's items).
+		void TradeInMade(Dictionary<string, object> job)
+		{
+			Dictionary<string, object> made = (Dictionary<string, object>)job["args"];
+			Add(PlayerItems, (string)made["name"], (int)made["amount"]);
 		}
 
 		// The player's trade-ins left, rank and points.

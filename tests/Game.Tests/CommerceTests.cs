@@ -470,12 +470,13 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 61: the chrome's dummy-item event: its trade-in takes the player's food pack for a
-	// speed-up and points (then, no pack left, it can't be claimed); its ranking shows the
-	// player's rank with the points.
+	// Job 61: the chrome's dummy-item event: its trade-in takes the player's food pack for points
+	// and a speed-up, made over time (then, no pack left, it can't be claimed); its ranking shows
+	// the member's rank with the points and its alliance.
 	[Fact]
 	public void DummyItemTradeInAndRanks()
 	{
+		AllianceTests.JoinAllianceOne();
 		Chrome.SendMessage("OnDummyItemClicked");
 		Wait("DUMMY_ITEM_DIALOG");
 		DummyItemDialog dummy = Open<DummyItemDialog>();
@@ -487,7 +488,19 @@ public class CommerceTests : GameTest
 		Press(Row<DummyItemEventEntry>(dummy.eventsPage.tableView, e => true));
 		DummyItemEventCom tradeIn = Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true);
 		Press(tradeIn.btnClaim);
-		Until(() => Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1 && Player.GetItemQuantity(GameServer.FOOD_ITEM) == 0, "the trade-in did not happen");
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 0 && Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true).jobGO.activeInHierarchy, "the trade-in did not start");
+		// #65: the trade-in takes time: the production page lists it; its speed-up (for rubies) makes it.
+		MainDialog frame = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "DUMMY_ITEM_DIALOG");
+		Press(frame.GoBackButton);
+		Press(dummy.eventsPage.btnCheckProduce);
+		InTrainingListItem making = null;
+		Until(() => (making = dummy.jobsPage.GetComponentsInChildren<InTrainingListItem>().FirstOrDefault(r => r.vo != null && r.vo.queue == "dummy_items")) != null, "the production page lists no trade-in");
+		Press(making.speedButton);
+		Wait(JobSpeedupDialogMediator.NAME);
+		Press(Open<JobSpeedupDialog>().btnInstant);
+		Until(() => Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1 && !IsOpen(JobSpeedupDialogMediator.NAME), "the trade-in was not made");
+		Press(frame.GoBackButton);
+		Press(Row<DummyItemEventEntry>(dummy.eventsPage.tableView, e => true));
 		Until(() => !Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true).btnClaim.isEnabled, "a trade-in without its pack can be claimed");
 
 		Press(dummy.tabPanel.Navigation.GetButtonAt(1));
@@ -496,6 +509,9 @@ public class CommerceTests : GameTest
 		Assert.Equal((40 + GameServer.DUMMY_TRADE_IN_POINTS).ToString(), self.lblPoint.text);
 		Until(() => ranks.selfRankItem != null && ranks.selfRankItem.lblPoint.text == self.lblPoint.text, "no own rank");
 		Assert.Equal("2", ranks.selfRankItem.lblRank.text);
+		// #65: a member's row names its alliance, as its own row does.
+		Assert.Equal(GameServer.ALLIANCE_NAME, self.lblAlliance.text);
+		Assert.Equal(self.lblAlliance.text, ranks.selfRankItem.lblAlliance.text);
 		Press(dummy.rankPage.rankContent.transform.Find("RewardButton"));
 		Until(() => dummy.rankPage.dummyItemRewardPage.gameObject.activeInHierarchy && dummy.rankPage.dummyItemRewardPage.grid.GetComponentsInChildren<TournamentRewardGroup>().Length == 1, "the rewards did not open");
 		Assert.Empty(Host.Exceptions);
