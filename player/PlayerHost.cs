@@ -79,6 +79,8 @@ public static class PlayerHost
 			account.createGroup.transform.Find("ChangeAccountButton").gameObject.SetActive(false);
 		});
 		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnChangeAccount", Part(p, "ConfirmButton")));
+		// Its save-password box (the box's sprite) turns the saving of the password on and off.
+		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "SavePassword", p.saveCheckBox));
 		// A tap on its e-mail, to type another, clears the password a saved account filled in.
 		Host.Holds<PrivetorChangeAccountPanel>(p => Sends(p.gameObject, "OnStartInputAndPopupHide", p.emailInput));
 		// The change-password page's button sends the passwords; its forgot-password button opens
@@ -112,9 +114,15 @@ public static class PlayerHost
 		Host.Holds<HelpSettings>(h => Sends(h.gameObject, "OnBug", h.btnBug, "OnForums", h.btnForums, "OnSuggest", h.btnSuggest));
 		Host.Holds<AboutSettings>(a => Sends(a.gameObject, "OnPrivacy", a.btnPrivacy, "OnService", a.btnService, "OnVersion", a.btnVersion));
 		Host.Holds<NotificationSettingDetails>(d => { d.cbx0.eventReceiver = d.gameObject; d.cbx0.functionName = "OnActivateCity"; });
+		// The device page's HD box tells the page when it changes.
+		Host.Holds<DeviceSettingsDetail>(d => { d.cbx.eventReceiver = d.gameObject; d.cbx.functionName = "OnCheck"; });
 		Host.Holds<FaceBookSettingDetails>(d => { Group(d.transform, "facebookButton", d.lblBtn); Sends(d.gameObject, "OnFacebook", d.lblBtn.transform.parent); });
 		// The scene switch's curtain clips end by telling the curtain (its listener's OnSubmit).
 		Host.Holds<SceneSwitch>(s => Clips(s.curtain, 1f, "OnSubmit", "CloudGather", "CloudSpread"));
+		// The loading scene's emergency panel waits hidden until EmergencyPanel.Show shows it.
+		Host.StartInactive(typeof(LoadingContainer), "emergencyPanel");
+		// A mail's content row's link button (a system mail's) follows the link.
+		Host.Holds<MessageContentItem>(i => Sends(i.gameObject, "ClickLink", i.linkButton));
 	}
 
 	// Buttons that send a message to a target when clicked (a prefab's UIButtonMessage): pairs of

@@ -50,6 +50,7 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		notifications.Add("MESSAGE_UPDATED");
 		notifications.Add("MESSAGE_MOREDETAIL_DOWNLOAD");
 		notifications.Add("MOREDETAIL_CLOSED");
+		notifications.Add("MOREDETAIL_FAILED");
 		return notifications;
 	}
 
@@ -77,6 +78,10 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 			break;
 		case "MOREDETAIL_CLOSED":
 			DialogContentComponent.ReportView.battleHead.btnDetail.isEnabled = true;
+			break;
+		case "MOREDETAIL_FAILED":
+			// The details may be asked for again.
+			DialogContentComponent.ReportView.download = 0;
 			break;
 		}
 	}
@@ -240,6 +245,50 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		};
 		Details.OpenNextMessageButtonClicked += delegate { OpenNeighbour(1); };
 		Details.OpenPrevMessageButtonClicked += delegate { OpenNeighbour(-1); };
+		Details.OnClickLinkHandler += (sender, e) => FollowLink(e.body as SystemMessageVO);
+	}
+
+	/// <summary>
+	/// A system mail's link takes the player to its destination, as the chat rotator's do.
+	/// </summary>
+	private void FollowLink(SystemMessageVO message)
+	{
+		switch (message.destination)
+		{
+		case SystemMessageVO.DESTINATION_INVENTORY:
+		case SystemMessageVO.DESTINATION_SHOP:
+			DialogsProxy.CloseAllDialogs();
+			DialogsProxy.OpenDialog("shopDialog");
+			break;
+		case SystemMessageVO.DESTINATION_ALLIANCE:
+			DialogsProxy.CloseAllDialogs();
+			if (PlayerProxy.Instance.PlayerVO.alliance != null)
+			{
+				DialogsProxy.OpenDialog("allianceDialog");
+			}
+			else
+			{
+				AllianceProxy alliances = (AllianceProxy)Facade.RetrieveProxy("AllianceProxy");
+				alliances.OpenNoAllianceUI();
+			}
+			break;
+		case SystemMessageVO.DESTINATION_QUEST:
+			DialogsProxy.CloseAllDialogs();
+			DialogsProxy.OpenDialog("quests");
+			break;
+		case SystemMessageVO.DESTINATION_GETGEMS:
+			DialogsProxy.CloseCurrentDialog();
+			SendNotification("requestPaymentList", StoreKitManager.TYPE_QUICK_SHOP);
+			break;
+		case SystemMessageVO.DESTINATION_SIGNUP:
+			DialogsProxy.CloseAllDialogs();
+			if (!DialogsProxy.IsDialogOpened("privetor_pop_login_panel"))
+				DialogsProxy.OpenDialog("privetor_pop_login_panel");
+			break;
+		case SystemMessageVO.DESTINATION_URL:
+			UnityEngine.Application.OpenURL(message.link_url);
+			break;
+		}
 	}
 
 	/// <summary>

@@ -776,12 +776,18 @@ namespace StandInServer
 				{ "created_at", now }, { "troop_recovery_state", 2 } });
 		}
 
-		// The player's mails past the ids they hold: one mail from the leader, one report, and the
-		// reports of his battles (the marches that have arrived fight theirs first).
+		// The system's mail (its ids apart from the others': the client finds a mail by id alone),
+		// which links to a destination of the game (SystemMessageVO's) with its link's text.
+		public const int SYSTEM_MAIL_ID = 1000;
+		public const string SYSTEM_MAIL_DESTINATION = "quest", SYSTEM_MAIL_LINK = "To the quests";
+
+		// The player's mails past the ids they hold: one mail from the leader, one from the system,
+		// one report, and the reports of his battles (the marches that have arrived fight theirs first).
 		Reply Mails(Request request)
 		{
-			int after;
+			int after, systemAfter;
 			int.TryParse(request.Param("max_msg_id"), out after);
+			int.TryParse(request.Param("max_sys_msg_id"), out systemAfter);
 			List<Dictionary<string, object>> mails = new List<Dictionary<string, object>>();
 			int now = Now();
 			if (after < 1)
@@ -790,6 +796,13 @@ namespace StandInServer
 					{ "message_category", 2 }, { "from_player_name", LEADER_NAME }, { "message_subject", "Hello" },
 					{ "message_detail", "{\"id\":1,\"from_player_id\":" + LEADER_ID + ",\"from_player_name\":\"" + LEADER_NAME + "\",\"subject\":\"Hello\",\"message\":\"Welcome to the alliance.\"}" },
 					{ "realm_id", REALM_ID }, { "read_at", 0 }, { "created_at", now - 120 }, { "troop_recovery_state", 0 } });
+			if (systemAfter < SYSTEM_MAIL_ID)
+				mails.Add(new Dictionary<string, object> {
+					{ "id", SYSTEM_MAIL_ID }, { "to_player_id", PLAYER_ID }, { "to_player_name", "Player" }, { "message_type", "SystemMessage" },
+					{ "message_category", 3 }, { "from_player_name", string.Empty }, { "message_subject", "Quests" },
+					{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, object> { { "id", SYSTEM_MAIL_ID },
+						{ "message", "New quests wait for you." }, { "destination", SYSTEM_MAIL_DESTINATION }, { "link_text", SYSTEM_MAIL_LINK } }) },
+					{ "realm_id", REALM_ID }, { "read_at", 0 }, { "created_at", now - 180 }, { "troop_recovery_state", 0 } });
 			if (after < 2)
 				mails.Add(RaidMail());
 			// The ids settle the city first.
@@ -803,7 +816,7 @@ namespace StandInServer
 		{
 			lock (City.Lock) {
 				City.Settle();
-				return new Dictionary<string, object> { { "max_msg_id", BATTLE_REPORT_ID + m_Reports.Count }, { "max_sys_msg_id", 0 } };
+				return new Dictionary<string, object> { { "max_msg_id", BATTLE_REPORT_ID + m_Reports.Count }, { "max_sys_msg_id", SYSTEM_MAIL_ID } };
 			}
 		}
 

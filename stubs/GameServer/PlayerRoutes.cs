@@ -569,13 +569,15 @@ namespace StandInServer
 		}
 
 		// The sign-in of the start path with this part's state (the player's fields come as a part of
-		// the login's player): the realm, the quests, and the generals (and the Great Dragon) in the
+		// the login's player): the realm and its type, the quests, and the generals (and the Great Dragon) in the
 		// capital.
 		JObject SignIn(HttpHandler login, Request request)
 		{
 			JObject signIn = JObject.Parse(Encoding.UTF8.GetString(login(request).Body));
 			lock (City.Lock) lock (m_PlayerLock) {
 				signIn["realm_id"] = int.Parse(m_RealmId);
+				// The realm's type (an exclusive realm's welcome shows on its first start).
+				signIn["server_type"] = int.Parse(REALMS.First(r => r[0] == m_RealmId)[4]);
 				// The quests' go-to guidance is on.
 				signIn["guidance_task_switch"] = true;
 				signIn["player_quests_on_login"] = JToken.FromObject(PlayerQuests());

@@ -843,13 +843,14 @@ public class AllianceTests : GameTest
 		Chrome.SendMessage("OpenMessageListDialog");
 		MessageDialog mail = Open<MessageDialog>("messageDialog");
 		Func<MessageListItem[]> rows = () => mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().ToArray();
-		Until(() => rows().Length == 1, "no mail");
-		Press(rows()[0].bgButton);
+		Func<string, MessageListItem> row = type => rows().Single(r => r.messageVo.message_type == type);
+		Until(() => rows().Length == 2, "no mail");
+		Press(row("PlayerMessage").bgButton);
 		DefaultMessageDetails read = mail.MessageDetails;
 		Until(() => read.Subject.text.EndsWith(": Hello"), "the mail is not shown");
 		Assert.True(read.SenderName.text.EndsWith(": " + GameServer.LEADER_NAME));
 		GoBack(mail, 0);
-		Press(rows()[0].bgButton);
+		Press(row("PlayerMessage").bgButton);
 
 		Press(read.ReplyButton);
 		ComposeMessageDialog reply = Open<ComposeMessageDialog>("composeMessageDialog");
@@ -889,6 +890,15 @@ public class AllianceTests : GameTest
 			mail = Open<MessageDialog>("messageDialog");
 			Press(mail.Messages.Navigation.GetButtonAt(1));
 		}
+		// The system's mail shows its link, which takes the player to its destination, the quests.
+		Press(mail.Messages.Navigation.GetButtonAt(0));
+		Until(() => rows().Length == 2, "no mail");
+		Press(row("SystemMessage").bgButton);
+		UIButton link = null;
+		Until(() => (link = mail.MessageDetails.GetComponentsInChildren<MessageContentItem>().Select(i => i.linkButton).FirstOrDefault(b => b.gameObject.activeInHierarchy)) != null, "no link");
+		Assert.Equal(GameServer.SYSTEM_MAIL_LINK, link.GetComponentInChildren<UILabel>().text);
+		Press(link);
+		Until(() => IsOpen("quests") && !IsOpen("messageDialog"), "the link leads nowhere");
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -54,6 +54,8 @@ public class CoreTests : GameTest
 		LoadingSceneConfirmationDialog retry = null;
 		RunUntil(() => (retry = ShownConfirmation()) != null);
 		Assert.Contains("refused", retry.description.text);
+		// The emergency panel waits hidden.
+		Assert.False(Facade.LoadingContainer.emergencyPanel.activeInHierarchy);
 		server.Start(port);
 		Press(retry.confirmButton);
 		StartsAgain("the retry");
@@ -168,9 +170,21 @@ public class CoreTests : GameTest
 		Assert.Equal(new[] { "PrivetorChangePassWord", "privetorAccountPanel" }, new[] { PressGoBack(), PressGoBack() });
 		Press(account.createGroup.transform.Find("ChangeAccountButton"));
 		Host.Run(10);
+		// Its save-password box turned on, the next sign-in's password is kept.
+		UISprite save = Object.FindObjectOfType<SettingsDialog>().PrivetorChangeAccountPanel.saveCheckBox;
+		Press(save);
+		Assert.Equal("check_box_1", save.spriteName);
 		Assert.Equal("privetorAccountPanel", PressGoBack());
 		account = SwitchTo(account, GameServer.ACCOUNT_EMAIL, GameServer.ACCOUNT_PASSWORD);
 		Assert.Equal(GameServer.ACCOUNT_NAID.ToString(), GameSettings.GetNaID());
+		// That account picked from the page's list of saved e-mails fills in its password.
+		Press(account.createGroup.transform.Find("ChangeAccountButton"));
+		Host.Run(10);
+		PrivetorChangeAccountPanel saved = Object.FindObjectOfType<SettingsDialog>().PrivetorChangeAccountPanel;
+		Press(saved.inputPopupList.arrow);
+		Press(saved.inputPopupList.grid.GetComponentsInChildren<UILabel>().Single(l => l.text == GameServer.ACCOUNT_EMAIL));
+		Assert.Equal(new[] { GameServer.ACCOUNT_EMAIL, GameServer.ACCOUNT_PASSWORD }, new[] { saved.emailInput.text, saved.passwordInput.text });
+		Assert.Equal("privetorAccountPanel", PressGoBack());
 		SwitchTo(account, email, password, "wrong-123");
 		Assert.Equal(GameServer.NAID.ToString(), GameSettings.GetNaID());
 		Assert.Empty(Host.Exceptions);
@@ -355,6 +369,14 @@ public class CoreTests : GameTest
 		Press(list.GeneralSettings.deviceObj);
 		Host.Run(10);
 		Assert.Equal("deviceDetailsPanel", settings.CurrentPageID);
+		// Its HD box (on) turned off asks first; cancelled, HD stays on.
+		Press(settings.DeviceSettings.cbx);
+		LoadingSceneConfirmationDialog ask = null;
+		RunUntil(() => (ask = ShownConfirmation()) != null);
+		Assert.Equal(PrivetorUtilities.DI18n.T("confirm.change-sd.description"), ask.description.text);
+		Press(ask.cancelButton);
+		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
+		Assert.True(settings.DeviceSettings.cbx.isChecked && GameSettings.HdSetting);
 		PressGoBack();
 		Press(list.ServicesSettings.lblFBSNS.transform.parent);
 		Host.Run(10);
@@ -379,6 +401,31 @@ public class CoreTests : GameTest
 		// The about's version shows the versions' notes.
 		Press(Object.FindObjectOfType<SettingsDialog>().SettingsPanel.list.AboutSettings.btnVersion);
 		RunUntil(() => IsOpen("infoBarDlg"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// A move to the exclusive realm (realm 3, from the profile's realms tab, confirmed) starts the
+	// game there with the realm's welcome, whose OK closes it.
+	[Fact]
+	public void TheExclusiveRealmWelcomesThePlayerWhoMovesThere()
+	{
+		Chrome.SendMessage("OnPlayerInfo");
+		RunUntil(() => IsOpen("playerInfo") && MainContainer.Instance.MouseEnabled);
+		Press(Object.FindObjectsOfType<PlayerInfoDialog>().Last(d => d.gameObject.activeInHierarchy).topTabPanel.Navigation.GetButtonAt(1));
+		RealmItem exclusive = null;
+		RunUntil(() => (exclusive = Object.FindObjectsOfType<RealmItem>().FirstOrDefault(r => r.Realm != null && r.Realm.ID == "3")) != null);
+		Press(exclusive);
+		LoadingSceneConfirmationDialog ask = null;
+		RunUntil(() => (ask = ShownConfirmation()) != null);
+		Assert.Equal(PrivetorUtilities.DI18n.T("exclusive.confirm.tips"), ask.description.text);
+		Press(ask.confirmButton);
+		StartsAgain("the move");
+		RunUntil(() => IsOpen("helpContentDialog"));
+		Assert.True(ApplicationVO.IsEsServer());
+		HelpContentDialog welcome = Object.FindObjectsOfType<HelpContentDialog>().Single(d => d.gameObject.activeInHierarchy);
+		Assert.Equal(PrivetorUtilities.DI18n.T("exclusive.welcome.content"), welcome.GetComponentsInChildren<AskQuestionItem>().Single().description.text);
+		Press(welcome.btnOk);
+		RunUntil(() => !IsOpen("helpContentDialog"));
 		Assert.Empty(Host.Exceptions);
 	}
 
