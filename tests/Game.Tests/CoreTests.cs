@@ -369,15 +369,23 @@ public class CoreTests : GameTest
 		Press(list.GeneralSettings.deviceObj);
 		Host.Run(10);
 		Assert.Equal("deviceDetailsPanel", settings.CurrentPageID);
-		// Its HD box (on) turned off asks first; cancelled, HD stays on.
-		Press(settings.DeviceSettings.cbx);
-		LoadingSceneConfirmationDialog ask = null;
-		RunUntil(() => (ask = ShownConfirmation()) != null);
-		Assert.Equal(PrivetorUtilities.DI18n.T("confirm.change-sd.description"), ask.description.text);
-		Press(ask.cancelButton);
-		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
-		Assert.True(settings.DeviceSettings.cbx.isChecked && GameSettings.HdSetting);
-		PressGoBack();
+		// Its HD box (on) turned off asks first: cancelled, HD stays on; confirmed, the game starts
+		// again in SD.
+		foreach (bool confirmed in new[] { false, true })
+		{
+			Press(settings.DeviceSettings.cbx);
+			LoadingSceneConfirmationDialog ask = null;
+			RunUntil(() => (ask = ShownConfirmation()) != null);
+			Assert.Equal(PrivetorUtilities.DI18n.T("confirm.change-sd.description"), ask.description.text);
+			Press(confirmed ? ask.confirmButton : ask.cancelButton);
+			if (confirmed) break;
+			RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
+			Assert.True(settings.DeviceSettings.cbx.isChecked && GameSettings.HdSetting);
+		}
+		StartsAgain("the change to SD");
+		Assert.False(GameSettings.HdSetting);
+		settings = OpenSettings();
+		list = settings.SettingsPanel.list;
 		Press(list.ServicesSettings.lblFBSNS.transform.parent);
 		Host.Run(10);
 		Press(settings.FaceBookSettings.lblBtn.transform.parent);
