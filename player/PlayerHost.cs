@@ -451,11 +451,15 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(CoverTable), "ItemTemplate");
 		Host.Holds<DragonKeepDialogX>(k => k.dragonCoverTable.ItemTemplate = Holding<DragonQuestDialogItem>(k.dragonCoverTable.ItemTemplate));
 		Host.Holds<DragonQuestDialog>(d => d.coverTable.ItemTemplate = Holding<DragonQuestDialogItem>(d.coverTable.ItemTemplate));
+		// A dragon card's level stands in its badge, which the card hides below level 1.
+		Host.Holds<DragonQuestDialogItem>(i => i.lblLevel.transform.parent = i.lvl.transform);
 		Host.SavesPrefab(typeof(AllianceRequest), "ItemTemplate");
 		Host.Holds<AllianceRequest>(r => r.table.ItemTemplate = r.ItemTemplate);
 		// The arena's reward page makes its points and rank pages from prefabs; the march's dragon
 		// choice holds no title bar (its code makes none).
 		Host.SavesPrefab(typeof(DragonArenaRewardPage), "PointsPageTemplate", "RankPageTemplate");
+		// The arena dialog makes its fight list, rank and reward pages from their prefabs (in Awake).
+		Host.NotSaved(typeof(DragonArenaDialog), "fightlistPage", "rankPage", "rewardPage");
 		Host.SavesPrefab(typeof(SelectDragonList), "titleBar");
 	}
 

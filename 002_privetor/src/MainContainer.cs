@@ -218,12 +218,19 @@ public class MainContainer : MonoBehaviour
     #region main scene
 
     /// <summary>
-    /// Back from another scene (dragon keep, dragon arena): the chrome shows again.
+    /// Back from another scene (dragon keep, dragon arena): the chrome shows again, and runs the
+    /// special action the other scene left for the main one (the armour pack's go-to), once.
     /// </summary>
     public void LoadMainScene()
     {
         mainchrome.gameObject.SetActive(true);
         MouseEnabled = true;
+        MainchromeMediator chrome = ApplicationFacade.Instance.RetrieveMediator(MainchromeMediator.NAME) as MainchromeMediator;
+        if (chrome != null)
+        {
+            chrome.doSpecialAction();
+        }
+        specialAction = SpecialActionInMain.NONE;
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ namespace StandInServer
 		public const int FOOD_PACK_FOOD = 1000;
 		// The items of the items manifest (the speed-ups are the core routes'): name, type, the shop
 		// tab that sells it (none: not sold), its price in rubies and its target (the resource a pack
-		// brings, what a boost raises). A chest holds CHEST_CONTENTS.
+		// brings, what a boost raises). A chest holds CHEST_CONTENTS, the great dragon's its own.
 		static readonly object[][] ITEMS = {
 			new object[] { FOOD_ITEM, RESOURCE_PACK, "resource", 10, "food" },
 			new object[] { SPEEDUP_5M, "Items::Types::SpeedUp", "speedup", 5, null },
@@ -62,6 +62,8 @@ namespace StandInServer
 			new object[] { TRAIN_BOOST, "Items::Types::TroopTrain", "production", 30, TRAIN_BOOST_TARGET },
 		};
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
+		// The great dragon's chest holds a dragon heart (its upgrade item) and a skill book.
+		static readonly Dictionary<string, int> GREAT_DRAGON_CHEST_CONTENTS = new Dictionary<string, int> { { DRAGON_UPGRADE_ITEM, 1 }, { SKILL_BOOK, 2 } };
 		// The shop's items and their price in rubies.
 		public static readonly Dictionary<string, int> SHOP_ITEMS = ShopItems();
 		public const int RUBY_MINE_RUBIES = 20;
@@ -371,8 +373,8 @@ namespace StandInServer
 				if (target != null)
 					entry.ext_args = entry.type == RESOURCE_PACK ? new ItemArgs { target = target, value = FOOD_PACK_FOOD, value_type = "absolute" }
 						: new ItemArgs { target = target, value = BOOST_PERCENT, value_type = "by_percent", duration = BOOST_SECONDS };
-				if (name == CHEST_ITEM)
-					foreach (KeyValuePair<string, int> held in CHEST_CONTENTS) entry.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
+				if (name == CHEST_ITEM || name == GREAT_DRAGON_CHEST)
+					foreach (KeyValuePair<string, int> held in name == CHEST_ITEM ? CHEST_CONTENTS : GREAT_DRAGON_CHEST_CONTENTS) entry.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
 				diff.store.Add(entry);
 				if (tab != null) diff.sorted_items.Find(o => o.order_type == tab).order_list.Add(name);
 			}

@@ -66,6 +66,8 @@ namespace StandInServer
 		public readonly Dictionary<int, int[]> DragonSkillExp = new Dictionary<int, int[]> { { 1, new int[4] } };
 		// dragon id -> the growth form the player chose (else its level's).
 		public readonly Dictionary<int, int> DragonForms = new Dictionary<int, int>();
+		// dragon id -> the name the player gave it with the rename item (PlayerRoutes.cs; else its type).
+		public readonly Dictionary<int, string> DragonNames = new Dictionary<int, string>();
 		// A training lasts a few seconds.
 		public const int CAVE_TRAIN_SECONDS = 3;
 		public string DragonFormation = "1,,,,,";
@@ -320,7 +322,7 @@ namespace StandInServer
 		{
 			return DragonLevel.OrderBy(kv => kv.Key).Select(kv => new Dictionary<string, object> {
 				{ "type", DragonTypes[kv.Key] }, { "level", kv.Value }, { "life", 100 * kv.Value }, { "maximum_life", 100 * kv.Value },
-				{ "recovery_rate", 3600 }, { "is_in_city", true }, { "is_in_defense", false }, { "transform", DragonForms.ContainsKey(kv.Key) ? DragonForms[kv.Key] : DragonForm(kv.Value) }, { "name", DragonTypes[kv.Key] },
+				{ "recovery_rate", 3600 }, { "is_in_city", true }, { "is_in_defense", false }, { "transform", DragonForms.ContainsKey(kv.Key) ? DragonForms[kv.Key] : DragonForm(kv.Value) }, { "name", DragonNames.ContainsKey(kv.Key) ? DragonNames[kv.Key] : DragonTypes[kv.Key] },
 				{ "armors", ArmorKinds.ToDictionary(k => k, k => DragonArmorWorn.ContainsKey(WornKey(DragonTypes[kv.Key], k)) ? DragonArmorWorn[WornKey(DragonTypes[kv.Key], k)] : null) },
 			}).ToList();
 		}
@@ -863,8 +865,9 @@ namespace StandInServer
 					rounds.Add(new Dictionary<string, object> { { "round", round }, { "turn_list", turns }, { "force_status_list", status } });
 				}
 				bool win = alive(true) && !alive(false);
-				// The player's dragons that fought take skill experience.
-				int[] fought = own.Where(d => d > 0).ToArray();
+				// The player's dragons that fought take skill experience, their arena skill's (a new
+				// realm's dragons hold battle skills instead, which a fight doesn't raise).
+				int[] fought = OnNewRealm() ? new int[0] : own.Where(d => d > 0).ToArray();
 				var oldSkills = fought.ToDictionary(d => d, d => (int[])SkillsOf(d).Clone());
 				foreach (int d in fought) RaiseSkill(d, 1, ARENA_SKILL_EXP);
 				var fights = (Dictionary<string, int>)DragonArena["fight_info"];

@@ -607,21 +607,25 @@ namespace StandInServer
 			return Reply.Json(PlayerJson());
 		}
 
-		// DELETE player_items/GeneralRename.json uses a held rename item on the player or the capital.
+		// DELETE player_items/GeneralRename.json uses a held rename item on the player, the capital or a dragon.
 		Reply RenameByItem(Request request)
 		{
 			if (request.Method != "DELETE") return Reply.Error(422, "cannot rename");
 			return Rename(request, 0);
 		}
 
-		// A rename item used on the player or the capital (target "player" or "city"; a name of 2 to
-		// 16 characters, as the client's input allows): a held one, or one bought for price rubies
-		// (player_items/buy_and_use.json, CommerceRoutes.cs).
+		// A rename item used on the player, the capital or a dragon the player has (target "player",
+		// "city" or "dragon" with its dragon_type; a name of 2 to 16 characters, as the client's input
+		// allows): a held one, or one bought for price rubies (player_items/buy_and_use.json,
+		// CommerceRoutes.cs). A dragon's rename answers the city with its dragons.
 		Reply Rename(Request request, int price)
 		{
 			string name = (request.Param("name") ?? string.Empty).Trim();
 			string target = request.Param("target");
-			if (target != "player" && target != "city") return Reply.Error(422, "cannot rename " + target);
+			int dragon = target == "dragon" ? DragonId(request.Param("dragon_type")) : -1;
+			bool hasDragon;
+			lock (m_Dragons) hasDragon = dragon > 0 && DragonLevel.ContainsKey(dragon);
+			if (target != "player" && target != "city" && !hasDragon) return Reply.Error(422, "cannot rename " + target);
 			if (name.Length < 2 || name.Length > 16) return Reply.Error(422, "name must be 2 to 16 characters");
 			if (price > 0) lock (City.Lock) {
 				if (City.Rubies < price) return Reply.Error(422, "not enough rubies");
@@ -630,6 +634,10 @@ namespace StandInServer
 				int held;
 				if (!PlayerItems.TryGetValue(RENAME_ITEM, out held) || held < 1) return Reply.Error(422, "not enough items");
 				PlayerItems[RENAME_ITEM] = held - 1;
+			}
+			if (hasDragon) {
+				lock (m_Dragons) DragonNames[dragon] = name;
+				return ItemsAndCity();
 			}
 			lock (City.Lock) {
 				if (target == "player") City.PlayerName = name; else City.Name = name;

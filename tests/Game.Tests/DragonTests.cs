@@ -82,6 +82,8 @@ public class DragonTests : GameTest
 		// great dragon again.
 		Func<string> picked = () => string.Join(",", keep.dragonCoverTable.covers.Cast<DragonQuestDialogItem>().Select(c => c.vo.dragon + (c.border.enabled ? "*" : "")));
 		Assert.Equal("GreatDragon*,WaterDragon", picked());
+		// The keep gives its cards no level: their badges, and the levels in them, stay hidden.
+		Assert.DoesNotContain(keep.dragonCoverTable.covers.Cast<DragonQuestDialogItem>(), c => c.lblLevel.gameObject.activeInHierarchy);
 		Press(keep.dragonCoverTable.transform.Find("NextButton"));
 		Until(() => picked() == "GreatDragon,WaterDragon*" && keep.dragonEggKeep.gameObject.activeSelf, "no egg picked");
 		Press(keep.dragonCoverTable.transform.Find("PrevButton"));
@@ -144,6 +146,13 @@ public class DragonTests : GameTest
 		// Its chest row sells the dragon's chest; its go-to button leads to the campaign.
 		ShopListItem chest = pack.armorList.VisibleItems.OfType<ShopListItem>().Single();
 		Assert.True(((ShopItemVO)chest.Data).name == GameServer.GREAT_DRAGON_CHEST && chest.buyButton.gameObject.activeInHierarchy, "no chest row");
+		// Its details list what the chest holds.
+		Press(chest.detailIco);
+		ShopItemDetails details = Open<ShopItemDetails>("shopItemDetails");
+		Until(() => details.GetComponentsInChildren<ShopItemDetailsItem>().Any(), "the chest's details list nothing");
+		Assert.Equal("dragonheartx1,dragonskillupgradex2", string.Join(",", details.GetComponentsInChildren<ShopItemDetailsItem>().Select(i => i.image.spriteName + i.lblnum.text)));
+		PressClose("shopItemDetails");
+		Until(() => !IsOpen("shopItemDetails"), "the details stay");
 		Press(pack.btnGoTo);
 		Open<QuestsDialog>("quests");
 		PressClose("quests");
@@ -225,9 +234,13 @@ public class DragonTests : GameTest
 		Press(profile.btnRight);
 		Assert.StartsWith(PrivetorUtilities.DI18n.T("common.level-abbreviation") + "12 ", profile.lblTitle.text);
 		Press(profile.btnLeft);
+		// Its rename renames the dragon with the rename item.
 		Press(profile.btnEdit);
-		Open<GeneralRenameDialog>("generalRenameDialog");
-		PressClose("generalRenameDialog");
+		GeneralRenameDialog rename = Open<GeneralRenameDialog>("generalRenameDialog");
+		rename.inputName.text = "Ember";
+		Press(rename.btnUse);
+		Until(() => !IsOpen("generalRenameDialog") && Dragon("GreatDragon").name == "Ember", "no dragon renamed");
+		Assert.True(server.DragonNames[1] == "Ember" && server.PlayerItems[GameServer.RENAME_ITEM] == GameServer.RENAME_ITEMS - 1);
 		Press(profile.btnUpgrade);
 		Until(() => Dragon("GreatDragon").level == 12 && server.DragonLevel[1] == 12 && server.PlayerItems[GameServer.DRAGON_UPGRADE_ITEM] == 0 && tabs.tabPanel.CurrentPageIndex == -1 && keepChrome.CloseButton.activeInHierarchy, "no upgrade");
 		Press(keepChrome.CloseButton.transform);
@@ -247,6 +260,20 @@ public class DragonTests : GameTest
 			if (tab == 2) PressClose("dragon_quest_dialog");
 			Until(() => !IsOpen("dragon_quest_dialog"), "the caves stay open");
 		}
+
+		// The profile's armour slot opens the pack, whose go-to leaves the keep for the city and
+		// the campaign.
+		PressClose("DRAGON_ARENA_DIALOG");
+		Until(() => !Dialogs.HasOpenedDialog, "the arena stays");
+		enterKeep();
+		Press(keepChrome.dragonKeep.Bottom.buttonList.tabButtons[0]);
+		Until(() => profile.gameObject.activeInHierarchy && profile.helmet.btnBuy.gameObject.activeInHierarchy, "no profile");
+		Press(profile.helmet.btnBuy);
+		Press(Open<ArmorPack>("dragonArmorPack").btnGoTo);
+		QuestsDialog quests = Open<QuestsDialog>("quests");
+		Until(() => PlayerHost.CityViewUp() && quests.campaignMap.gameObject.activeInHierarchy, "no campaign");
+		PressClose("quests");
+		Until(() => !Dialogs.HasOpenedDialog, "the campaign stays");
 	}
 
 	// The great dragon's model, where its mediator (the city's or the keep scene's) placed it.
@@ -281,7 +308,20 @@ public class DragonTests : GameTest
 		Assert.True(pop.lblCannotUpgradeDesc.gameObject.activeInHierarchy);
 		Assert.Equal(0, server.PlayerItems[GameServer.SKILL_BOOK]);
 		PressClose("dragon_battle_skill_pop");
-		PressClose("dragon_keep_dialogx");
+
+		// With the dragon's shorter recovery, the keep holds no armour, nor its scene's profile.
+		Assert.False(keep.helmet.gameObject.activeSelf);
+		Press(keep.btnEnterDragonKeep);
+		DragonDialog keepChrome = MainContainer.Instance.dragonKeepChrome;
+		Until(() => SyveNia.GIGRoot.Instance.Fsm.GetCurrentState() is GIGDragonKeep.DragonKeepState && keepChrome.gameObject.activeInHierarchy, "no keep scene");
+		Press(keepChrome.dragonKeep.Bottom.buttonList.tabButtons[0]);
+		DragonProfile profile = keepChrome.dragonKeep.Bottom.dragonProfile;
+		Until(() => profile.gameObject.activeInHierarchy, "no profile");
+		Assert.False(profile.GearGroup.activeSelf);
+		Press(keepChrome.button_back);
+		Until(() => keepChrome.CloseButton.activeInHierarchy, "the profile stays");
+		Press(keepChrome.CloseButton.transform);
+		Until(() => PlayerHost.CityViewUp() && !Dialogs.HasOpenedDialog, "no city again");
 
 		// The wall's tab holds the dragons: the great dragon moved from the first slot to the third.
 		Tap("Wall");
@@ -297,6 +337,27 @@ public class DragonTests : GameTest
 		Press(formation.saveButton);
 		Until(() => string.Join(",", server.WallFormation) == ",,GreatDragon", "no formation saved");
 		Assert.Equal("greatdragon", slot(2).DragonType);
+		PressClose("wallDialog");
+
+		// The quests hold no campaign.
+		Chrome.SendMessage("OpenQuests");
+		QuestsDialog quests = Open<QuestsDialog>("quests");
+		Assert.True(quests.campaignMap == null && !quests.GetComponentsInChildren<CampaignMap>(true).Any());
+		PressClose("quests");
+
+		// The arena asks the player's level (30 reaches the 15 it takes) and opens; a fight's
+		// result shows its skill experience group (the arena skill's: the battle skills take none).
+		Chrome.SendMessage("OpenDragonArenaDialog");
+		DragonArenaDialog arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
+		Until(() => arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Any(), "no arena listed");
+		Press(arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().First().sprEnterButton);
+		DragonArenaFightListPage fights = arena.fightlistPage;
+		Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "not in the arena");
+		Press(fights.CbxSkipFight);
+		Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
+		DragonBattleResponseDialog result = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		Assert.True(result.expGroup.activeInHierarchy && !result.loseHint.activeSelf && result.lblMatchLeftValue.text == "2");
+		Assert.Equal(2, server.DragonSkills[1][0]);
 	}
 
 	// ---- eggs (#22) and the island (#23) ----
@@ -419,6 +480,10 @@ public class DragonTests : GameTest
 		Until(() => arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Any(), "no arena listed");
 		Press(arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().First().sprEnterButton);
 		DragonArenaFightListPage fights = arena.fightlistPage;
+		// Its pages are the ones its tabs show, once each.
+		Assert.Single(arena.GetComponentsInChildren<DragonArenaFightListPage>(true));
+		Assert.Single(arena.GetComponentsInChildren<DragonArenaRankPage>(true));
+		Assert.Single(arena.GetComponentsInChildren<DragonArenaRewardPage>(true));
 		Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "not in the arena");
 
 		// The great dragon dragged from the first slot of the formation to the third, and saved.
