@@ -234,9 +234,13 @@ public class DragonTests : GameTest
 		Press(profile.btnRight);
 		Assert.StartsWith(PrivetorUtilities.DI18n.T("common.level-abbreviation") + "12 ", profile.lblTitle.text);
 		Press(profile.btnLeft);
-		// Its rename renames the dragon with the rename item.
+		// Its rename renames the dragon with the rename item (a name of one letter is refused).
 		Press(profile.btnEdit);
 		GeneralRenameDialog rename = Open<GeneralRenameDialog>("generalRenameDialog");
+		rename.inputName.text = "E";
+		Press(rename.btnUse);
+		Until(() => Requested("POST api/player_items/GeneralRename.json 422") && IsOpen(ConfirmationMediator.DIALOG_ID), "no refusal");
+		PressClose(ConfirmationMediator.DIALOG_ID);
 		rename.inputName.text = "Ember";
 		Press(rename.btnUse);
 		Until(() => !IsOpen("generalRenameDialog") && Dragon("GreatDragon").name == "Ember", "no dragon renamed");
