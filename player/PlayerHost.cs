@@ -960,8 +960,9 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(ShopList), "itemTemplate");
 		// The item shop makes its rows (and its "more" row) from prefabs.
 		Host.SavesPrefab(typeof(ShopDialog), "itemTemplate", "LeaderBoardListItemMoreTemplate");
-		// Its all and owned boxes, one checked in their group (owned saved unchecked), tell it the one chosen.
-		Host.Holds<ShopDialog>(d => { Group(d.transform, "showGroup", d.AllCheckBox, d.OwnedCheckBox); d.OwnedCheckBox.startsChecked = false;
+		// Its all and owned boxes, one checked in their group (both saved unchecked: the shop checks the
+		// one it kept), tell it the one chosen.
+		Host.Holds<ShopDialog>(d => { Group(d.transform, "showGroup", d.AllCheckBox, d.OwnedCheckBox); d.AllCheckBox.startsChecked = d.OwnedCheckBox.startsChecked = false;
 			foreach (UICheckbox box in new[] { d.AllCheckBox, d.OwnedCheckBox }) { box.radioButtonRoot = box.transform.parent; box.eventReceiver = d.gameObject; box.functionName = "OnSelectAll"; } });
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
@@ -985,6 +986,16 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(DummyItemRankPage), "dummyItemTemplate");
 		Host.SavesPrefab(typeof(OfferToolDialog), "ItemRowTemplate");
 		Host.SavesPrefab(typeof(PaymentDialog), "blueLightTemplate", "bigOfferTemplate", "normalOfferTemplate", "paymentOfferTemplate", "freeRubyTemplate");
+		// The info bar's pages are made from their prefabs when it wakes (the offer page never): the
+		// prefab holds none.
+		Host.NotSaved(typeof(InfoBarDialog), "offerPage", "eventPage", "versionPage");
+		// An offer's header is a prefab (the bonus dialog clones it); the bonus dialog's buy button.
+		Host.SavesPrefab(typeof(BaseOffer), "offerHeader");
+		Host.Holds<BeginnerOfferBonusDialog>(d => Sends(d.gameObject, "OnPayment", d.btnButton));
+		// A shop row's free speed-up button waits hidden.
+		Host.StartInactive(typeof(ShopListItem), "btnFreeSpeedUp");
+		// The ruby mine's renewal pop-up's button buys the mine again.
+		Host.Holds<RubyminePopup>(p => Sends(p.gameObject, "OnGetButtonPressed", p.getButton));
 	}
 
 	// A part of a prefab saved under a path of the object it belongs to.

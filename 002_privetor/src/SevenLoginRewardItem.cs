@@ -80,7 +80,7 @@ public class SevenLoginRewardItem : MonoBehaviour
             tempItem.name = itemVO.title;
             tempItem.id = itemVO.name;
 
-            itemObj.SetClickParam(bounds, tempItem, itemObj.transform, itemVO.type == ItemType.chest); 
+            itemObj.SetClickParam(bounds, tempItem, itemObj.transform, itemVO.type == ItemConstants.TYPE_CHEST); 
         }
 
         // Days up to the server's current day can be claimed. A day counts as claimed when all

@@ -3,7 +3,7 @@
 // where the items manifest sells it (the shop's SHOP_ITEMS, the dragons' keep's, the troop upgrade's
 // ...), at its price there. The store's part of a payment answers unpaid: the ruby packages are
 // listed, but a receipt is never verified ("false"). Each event runs with small data:
-// the first ruby mine bought for ever, a seven-day login calendar, the daily treasure's first claim
+// the first ruby mine bought (its term ends in two days: it may be renewed), a seven-day login calendar, the daily treasure's first claim
 // open, a countdown chest, a prize draw and a link game, a dummy-item event with one trade-in,
 // leaderboards (each type's figures of two players, or of the player's alliance's members), a running
 // alliance tournament and a past one, an offer, a server merge
@@ -64,7 +64,7 @@ namespace StandInServer
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
 		// The shop's items and their price in rubies.
 		public static readonly Dictionary<string, int> SHOP_ITEMS = ShopItems();
-		public const int RUBY_MINE_RUBIES = 20;
+		public const int RUBY_MINE_RUBIES = 20, RUBY_MINE_DAYS_LEFT = 2;
 		public const int LINK_GAME_ID = 3;
 		public const int DUMMY_EVENT_ID = 5, DUMMY_TRADE_IN_POINTS = 10, DUMMY_CHAMPION_POINTS = 90;
 		public const int TRADE_IN_ID = 51;
@@ -87,8 +87,9 @@ namespace StandInServer
 		public readonly Dictionary<string, int> PlayerItems = new Dictionary<string, int> { { FOOD_ITEM, 1 } };
 		// The player's boosts running: what each boosts and when it ends.
 		public readonly Dictionary<string, long> Boosts = new Dictionary<string, long>();
-		// The ruby mines: mine 0 bought for ever, the others not bought.
+		// The ruby mines: mine 0 bought, its term ending in two days, the others not bought.
 		long m_MineCooldown;
+		readonly long m_MineEnd = Now() + RUBY_MINE_DAYS_LEFT * 86400;
 		int m_TreasureStatus = 0;
 		int m_TradeInsLeft = 3, m_DummyPoints = 40;
 		// The countdown chests' countdowns (seconds), the last one claimed and when.
@@ -129,7 +130,8 @@ namespace StandInServer
 		public const int ARENA_STORE_BREAK = 1, ARENA_STORE_POINTS = 20, ARENA_STORE_TIMES = 2;
 		public const string ARENA_STORE_ITEM = "SpeedUp5m";
 		// The arena's ranks: the first and last place of each and the points it gives.
-		static readonly int[][] ARENA_RANKS = { new[] { 1, 1, 100 }, new[] { 2, 2, 80 }, new[] { 3, 10, 50 } };
+		static readonly int[][] ARENA_RANKS = { new[] { 1, 1, 100 }, new[] { 2, 2, 80 }, new[] { 3, 3, 70 }, new[] { 4, 10, 60 }, new[] { 11, 20, 50 }, new[] { 21, 50, 40 },
+			new[] { 51, 100, 35 }, new[] { 101, 200, 30 }, new[] { 201, 500, 25 }, new[] { 501, 1000, 20 }, new[] { 1001, 2000, 15 }, new[] { 2001, 5000, 10 }, new[] { 5001, 10000, 5 } };
 		// The level-up chests' status: the player's level 5 has reached the first.
 		readonly List<int> m_LevelUpChests = new List<int> { 1, 0 };
 		readonly List<string> m_DailyTasksClaimed = new List<string>();
@@ -517,7 +519,7 @@ namespace StandInServer
 
 		List<object> RubyMineStatus()
 		{
-			return new List<object> { new Dictionary<string, object> { { "mine", 0 }, { "rubies", RUBY_MINE_RUBIES }, { "end_at", -1 }, { "cooldown_at", m_MineCooldown }, { "newbie_end_at", 0 } } };
+			return new List<object> { new Dictionary<string, object> { { "mine", 0 }, { "rubies", RUBY_MINE_RUBIES }, { "end_at", m_MineEnd }, { "cooldown_at", m_MineCooldown }, { "newbie_end_at", 0 } } };
 		}
 
 		// Only the first mine is bought; its rubies may be claimed once a day.
@@ -1213,9 +1215,15 @@ namespace StandInServer
 			return "rank" + rank;
 		}
 
+		// The player's level, as the login gives it.
+		int PlayerLevel()
+		{
+			lock (City.Lock) return City.Level;
+		}
+
 		Dictionary<string, object> TroopArenaSelf()
 		{
-			return new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "player_name", "Player" }, { "alliance_name", string.Empty }, { "rank", m_ArenaRank }, { "level", 5 }, { "arena_title", TroopArenaTitle(m_ArenaRank) }, { "power", TroopArenaPower(m_ArenaIndex) } };
+			return new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "player_name", "Player" }, { "alliance_name", string.Empty }, { "rank", m_ArenaRank }, { "level", PlayerLevel() }, { "arena_title", TroopArenaTitle(m_ArenaRank) }, { "power", TroopArenaPower(m_ArenaIndex) } };
 		}
 
 		Dictionary<string, object> TroopArenaRival()

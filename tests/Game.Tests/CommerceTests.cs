@@ -61,7 +61,8 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 47: the chrome's shop: a food pack bought on the resources tab and a speed-up on its tab
-	// (the owned box then shows only the speed-ups held, the all box all again),
+	// (the owned box then shows only the speed-ups held, and still does when the shop reopens; the
+	// all box all again),
 	// the food pack used (its food reaches the city), a chest's contents shown, and a chest that
 	// costs more rubies than the player has refused at once (the payment list is asked instead).
 	[Fact]
@@ -85,6 +86,14 @@ public class CommerceTests : GameTest
 		Func<string[]> shownNames = () => shop.tableView.VisibleItems.OfType<ShopListItemEx>().Select(r => ((ShopItemVO)r.Data).name).ToArray();
 		Press(shop.OwnedCheckBox);
 		Until(() => shownNames().Contains(GameServer.SPEEDUP_5M) && shownNames().All(n => Player.GetItemQuantity(n) > 0), "not only the owned speed-ups are shown");
+		// The shop reopened keeps the owned filter.
+		PressClose("shopDialog");
+		Until(() => shop == null, "the shop did not close");
+		Chrome.SendMessage("OpenShopItem");
+		Wait("shopDialog");
+		shop = Open<ShopDialog>();
+		Press(shop.Navigation.GetButtonAt(2));
+		Until(() => shop.OwnedCheckBox.isChecked && !shop.AllCheckBox.isChecked && shownNames().Contains(GameServer.SPEEDUP_5M) && shownNames().All(n => Player.GetItemQuantity(n) > 0), "the owned filter was not kept");
 		Press(shop.AllCheckBox);
 		Until(() => shownNames().Any(n => Player.GetItemQuantity(n) == 0), "not all speed-ups are shown");
 
@@ -135,7 +144,8 @@ public class CommerceTests : GameTest
 	// shows the current offer, the beginner offer, which opens with its promotion at the store's
 	// price; buying it stays unpaid. The payment dialog's live-ops offer opens the offer tool with
 	// its own promotion (no protection offer over it), a row for each of its items; its persistent
-	// offer (theme 2) opens the bonus dialog at the store's price.
+	// offer (theme 2) opens the bonus dialog at the store's price, with its one header, and its buy
+	// stays unpaid.
 	[Fact]
 	public void OffersOpenWithTheirPromotionAndStayUnpaid()
 	{
@@ -175,6 +185,10 @@ public class CommerceTests : GameTest
 		BeginnerOfferBonusDialog bonus = Open<BeginnerOfferBonusDialog>();
 		Assert.Equal(StoreKitPayment.PRICE, bonus.lblPrice.text);
 		Assert.Equal(1, bonus.tableView.DataCount);
+		Assert.Single(bonus.GetComponentsInChildren<OfferHeader>(true));
+		Press(bonus.btnButton);
+		Until(() => !IsOpen("beginnerOfferBonusDialog") && !IsOpen("paymentDialog") && !StoreKitManager.IsPaying, "the bonus offer's payment did not end");
+		Assert.Equal(100, Player.rubies);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -240,7 +254,8 @@ public class CommerceTests : GameTest
 
 	// Job 54: the chrome's seven-day sign-in lists the week's rewards from its table; today's (the
 	// third day's three food packs) is claimed, a later day's can't be yet. The first two days'
-	// claimed too, it shows on closing the rewards to come, closed by their button.
+	// claimed too, it shows on closing the rewards to come, closed by their button. The seventh
+	// day's chest shows its contents.
 	[Fact]
 	public void SevenDaySignInClaimsTodaysReward()
 	{
@@ -251,6 +266,12 @@ public class CommerceTests : GameTest
 		SevenLoginRewardItem today = days[(int)GameServer.SEVEN_DAY_TODAY];
 		Assert.False(days[(int)GameServer.SEVEN_DAY_TODAY + 1].receiveButton.isEnabled);
 		Assert.False(days[(int)GameServer.SEVEN_DAY_TODAY + 1].receivedLabel.gameObject.activeSelf);
+		// The seventh day's chest shows its contents.
+		Press(days[6].GetComponentsInChildren<DropItempanel>().Single());
+		Wait("shopItemDetails");
+		Assert.Equal(1, Open<ShopItemDetails>().tableView.DataCount);
+		PressClose("shopItemDetails");
+		Until(() => !IsOpen("shopItemDetails"), "the chest's contents did not close");
 		Press(today.receiveButton);
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 1 + (int)GameServer.SEVEN_DAY_TODAY + 1 && today.receivedLabel.gameObject.activeSelf, "today's reward was not claimed");
 		Press(days[0].receiveButton);
@@ -596,13 +617,16 @@ public class CommerceTests : GameTest
 
 	// Job 63: the chrome's info bar lists the running events: an event's details open, and its
 	// "go to" opens the event itself (the prize draw), as the details' "go to" does; the versions
-	// tab lists the version's notes.
+	// tab lists the version's notes. Its pages are the ones made from their prefabs (no offer page).
 	[Fact]
 	public void InfoBarEventsLeadToThemAndVersionsShowTheirNotes()
 	{
 		Chrome.SendMessage("OpenOfferDialog");
 		Wait("infoBarDlg");
 		InfoBarDialog info = Open<InfoBarDialog>();
+		Assert.Empty(info.GetComponentsInChildren<InfoBarOfferPage>(true));
+		Assert.Single(info.GetComponentsInChildren<InfoBarEventPage>(true));
+		Assert.Single(info.GetComponentsInChildren<InfoBarVersionPage>(true));
 		InfoBarEventItem draw = Row<InfoBarEventItem>(info.eventPage.tableView, r => r.Data.event_type == InfoBarEventItem.MINI_GAME);
 		Press(draw.btnMore);
 		Wait("INFOBAR_EVENT_DETAIL");
@@ -697,7 +721,8 @@ public class CommerceTests : GameTest
 	// Job 26: the chrome's troop arena lists the rival to fight; a battle without a general set
 	// is refused with the arena's warning, which leads to the troop: a general and 95 Conscripts
 	// (the march takes the arena's place). The fight is won (the rank counts up) and its report
-	// opens, then again from the history. The store sells the speed-up for the player's points.
+	// opens, then again from the history. The ranks list the player at his level; the rewards lay
+	// out the thirteen tiers. The store sells the speed-up for the player's points.
 	[Fact]
 	public void TroopArenaSetsATroopFightsShowsTheReportAndSellsForPoints()
 	{
@@ -736,19 +761,26 @@ public class CommerceTests : GameTest
 		Press(arena.fightListPage.troopSetting.sprSetTeam);
 		Until(() => arena.fightListPage.troopSetting.lblCurTeam.text.EndsWith("2"), "the next team is not active");
 		Press(arena.tabPanel.Navigation.GetButtonAt(1));
+		// The rank list gives the player his level.
+		ArenaSubRankItem self = Row<ArenaSubRankItem>(arena.rankPage.subRankPage.tableView, r => r.vo != null && r.vo.playername == "Player");
+		Assert.Equal("common.level-abbreviation" + Player.level, self.lblPlayerRank.text);
 		Press(arena.rankPage.tabpanel.Navigation.GetButtonAt(1));
-		ArenaSubRewardBadge first = arena.rankPage.subRewardPage.subRewardItem[0].badgePrefab;
+		var rows = arena.rankPage.subRewardPage.subRewardItem;
+		ArenaSubRewardBadge first = rows[0].badgePrefab;
 		Assert.True(first.gameObject.activeInHierarchy, "the first tier is not shown");
 		Assert.Equal("dialogs.arena.reward.1st", first.lblRank.text);
+		// Its thirteen tiers fill the rows, three a row.
+		Assert.Equal("2001-5000 5001-10000", rows[3].badges[1].lblRank.text + " " + rows[4].badgePrefab.lblRank.text);
 		Press(arena.tabPanel.Navigation.GetButtonAt(3));
 		Press(Row<ArenaStoreDetailItem>(arena.storePage.storeDetail.tableView, r => true).transform.Find("BuyButton"));
 		Until(() => Player.GetItemQuantity(GameServer.ARENA_STORE_ITEM) == 1, "the store item was not bought");
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 18: the ruby mine in the city opens the mines: the first, bought for ever, gives its
-	// rubies once a day (then its button is off and the city's mine closed); the second, not
-	// bought, leads to the packages; back from them, the later button closes the mines.
+	// Job 18: the ruby mine in the city opens the mines: the first, bought, gives its rubies once a
+	// day (then its button is off and the city's mine closed), and, its term near its end, offers
+	// its renewal (unpaid, by the packages); the second, not bought, leads to the packages; back
+	// from them, the later button closes the mines.
 	[Fact]
 	public void RubyMineGivesItsRubiesOnceADay()
 	{
@@ -759,11 +791,17 @@ public class CommerceTests : GameTest
 		RubymineDialog mines = Open<RubymineDialog>();
 		Press(mines.mine0.getButton);
 		Until(() => Player.rubies == 100 + GameServer.RUBY_MINE_RUBIES && !mines.mine0.getButton.isEnabled && !mine.activeSelf && GameObject.Find("rubymineClose") != null, "the mine's rubies did not come");
+		// Its term ends in two days: the claim offers its renewal, which leads to the packages.
+		Wait("rubymine_dialogpopup");
+		Press(Open<RubyminePopup>().getButton);
+		Wait("paymentDialog");
+		CloseOver("rubymine_dialog");
 		Press(mines.mine1.getButton);
 		Wait("paymentDialog");
 		CloseOver("rubymine_dialog");
 		Press(mines.waitButton);
 		Until(() => !IsOpen("rubymine_dialog"), "the mines' later button did not close them");
+		Assert.Equal(100 + GameServer.RUBY_MINE_RUBIES, Player.rubies);
 		Assert.Empty(Host.Exceptions);
 	}
 
