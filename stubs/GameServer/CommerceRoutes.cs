@@ -3,7 +3,8 @@
 // where the items manifest sells it (the shop's SHOP_ITEMS, the dragons' keep's, the troop upgrade's
 // ...), at its price there. The store's part of a payment answers unpaid: the ruby packages are
 // listed, but a receipt is never verified ("false"). Each event runs with small data:
-// the first ruby mine bought (its term ends in two days: it may be renewed), a seven-day login calendar, the daily treasure's first claim
+// the first ruby mine bought (its term ends in two days: it may be renewed), a seven-day login
+// calendar, the daily treasure's first claim
 // open, a countdown chest, a prize draw and a link game, a dummy-item event with one trade-in,
 // leaderboards (each type's figures of two players, or of the player's alliance's members), a running
 // alliance tournament and a past one, an offer, a server merge
