@@ -1023,11 +1023,12 @@ public static class PlayerHost
 		// A draw button's count and its image stand in their group (hidden for a draw paid in rubies).
 		Host.Holds<GachaButton>(b => Group(b.transform, "countGroup", b.count, b.countImage));
 		Host.Holds<GachaFreeListItem>(i => Sends(i.gameObject, "OnFreeClick", i.buyTenButton));
-		// The general dialog's tab buttons press themselves; a general's icon and a general list
-		// row (the whole row, as the general dialog's tutorial points at it; its general's picture
-		// opens the general) take clicks; the list's back, sort and confirm buttons; an assigned
-		// general's dismiss.
-		Host.Holds<TabImageButton>(b => Sends(b.gameObject, "SetPress", b));
+		// The general dialog's tab buttons are their pictures (the tab list turns their colliders on
+		// and off, the general dialog's tutorial points at the upgrade one); a general's icon and a
+		// general list row (the whole row, as the general dialog's tutorial points at it; its
+		// general's picture opens the general) take clicks; the list's back, sort and confirm
+		// buttons; an assigned general's dismiss.
+		Host.Holds<TabImageButton>(b => Sends(b.gameObject, "SetPress", b.target));
 		Host.Holds<UpgradeGeneralSlot>(s => Sends(s.gameObject, "ClickGeneral", s));
 		Host.Holds<GeneralListItem>(i => Sends(i.gameObject, "Click", i, "OnClickPopGeneral", i.ui_icon));
 		Host.Holds<GeneralList>(l => Sends(l.gameObject, "OnClickBack", l.btBack, "OnClickSort", l.btSort, "OnClickConfirm", l.btConfirm));
@@ -1188,6 +1189,9 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(LevelUp), "itemTemplate");
 		// The recruit page makes its draw rows from row prefabs, out of its draw list.
 		Host.SavesPrefab(typeof(RecruitGeneralPage), "gachaListItemTemplate", "gachaListFreeItemTemplate");
+		// An assign row makes its general's slot from the slot prefab when it is set up.
+		Host.SavesPrefab(typeof(AssignGeneralItem), "mainGeneralSlotTemplate");
+		Host.NotSaved(typeof(AssignGeneralItem), "mainSlot");
 	}
 
 	// The Loading scene is gone, the city view shows, and the main chrome and the scene switch

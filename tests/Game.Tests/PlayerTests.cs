@@ -239,8 +239,10 @@ public class PlayerTests : PlayerPartTest
 	{
 		Host.Exceptions.Clear();
 		GeneralDialog dialog = OpenOfficerQuarter();
-		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.ASSIGNGENERAL]);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.ASSIGNGENERAL].target);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSIGN_GENERAL_ID && dialog.assignGeneralPage.assignItem.Count == 4);
+		// #64: each row holds its one slot (made from the slot prefab), no blank one beside it.
+		Assert.All(dialog.assignGeneralPage.assignItem, r => Assert.Same(r.mainSlot, r.GetComponentsInChildren<UpgradeGeneralSlot>(true).Single()));
 		// #60: the info button shows the assign info (its four rows, the one info), its close hides it.
 		Press(dialog.assignGeneralPage.transform.Find("InfoButton"));
 		AssignGeneralInfo info = dialog.assignGeneralPage.GetComponentsInChildren<AssignGeneralInfo>(true).Single();
@@ -298,7 +300,7 @@ public class PlayerTests : PlayerPartTest
 	// The general dialog's upgrade tab.
 	void OpenUpgradeTab(GeneralDialog dialog)
 	{
-		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.UPGRADEANDMERGE]);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.UPGRADEANDMERGE].target);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_AND_MERGE_ID);
 	}
 
@@ -398,7 +400,7 @@ public class PlayerTests : PlayerPartTest
 		// #60: the list tab's row opens its general's details, whose help shows and hides, and
 		// whose merge opens the evolve page on that general.
 		PressClose("GNEERAL_DETAIL");
-		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST]);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST].target);
 		Press(Row(dialog, 0).ui_icon);
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
 		GeneralDetail detail = UnityEngine.Object.FindObjectsOfType<GeneralDetail>().Single(d => d.gameObject.activeInHierarchy && d.Data != null);
@@ -708,13 +710,18 @@ public class TutorialTests : PlayerPartTest
 		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("OfficerQuarter").slot);
 		RunUntil(() => IsOpen("generalDlg"));
 		highlights.Clear();
+		GeneralDialog dialog = UnityEngine.Object.FindObjectsOfType<GeneralDialog>().First(d => d.gameObject.activeInHierarchy);
+		List<string> pages = new List<string>();
+		dialog.PageOpened += (s, e) => pages.Add(e.PageID);
 		FollowGuidance(() => PlayerProxy.Instance.PlayerVO.general_fte_complete, storyboards, highlights);
+		// #64: the highlighted upgrade tab opens the upgrade tab, whose upgrade button the next
+		// highlight stands on.
+		Assert.Equal(GeneralDialog.UPGRADE_AND_MERGE_ID, pages[pages.IndexOf(GeneralDialog.UPGRADE_GENERAL_ID) - 1]);
 		Assert.Equal(new[] { "generalGetFree", "generalGetFreeBackButton", "generalGetTime1", "generalGetFreeBackButton", "generalUpgradeTabButton", "generalUpgradeButton",
 			"generalUpgradeMainSlot", "generalListItem", "generalUpgradeSmallSlot", "generalListItem", "generalListConfirmButton", "generalUpgradeConfirmButton" }, highlights);
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/enhance 200"));
 		PressClose("GNEERAL_DETAIL");
-		GeneralDialog dialog = UnityEngine.Object.FindObjectsOfType<GeneralDialog>().First(d => d.gameObject.activeInHierarchy);
-		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST]);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST].target);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GENERAL_LIST_ID && dialog.generalList.tableView.CellForRowAtIndexPath(0) != null);
 		Press(((GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(0)).ui_icon);
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
