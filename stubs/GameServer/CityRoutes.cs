@@ -1071,7 +1071,7 @@ namespace StandInServer
 			}
 			lock (m_PlayerLock) {
 				return new Dictionary<string, object> {
-					{ "slots", slots }, { "allowed_general_quantity", level + 1 }, { "owned_general_quanity", m_Generals.Count },
+					{ "slots", slots }, { "allowed_general_quantity", OfficerQuarterCapacity(level) }, { "owned_general_quanity", m_Generals.Count },
 					{ "free_play", m_FreeNpcRefresh }, { "completed_quests", new string[0] },
 				};
 			}

@@ -49,6 +49,9 @@ namespace StandInServer
 		public const int GENERAL_TEMPLATE_RARE = 102;
 		public const string UNLOCK_ITEM = "UnlockGeneral";
 		public const int GENERAL_SKILL = 201;
+		// A paid draw's general's skills (StartPath.cs's skill templates, all of its race and open
+		// from level 1); the other template's general has the first one.
+		public static readonly int[] RARE_GENERAL_SKILLS = { GENERAL_SKILL, 202, 203, 204 };
 		// The xp a general of either template gives the general it is absorbed into (StartPath.cs's
 		// general template).
 		public const int BASE_XP_FOR_ABSORB = 10;
@@ -156,8 +159,8 @@ namespace StandInServer
 			int id = m_NextGeneral++;
 			List<List<int>> general = new List<List<int>> {
 				new List<int> { id, template, 20, 0, 0, level, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 10 * level },
-				new List<int> { GENERAL_SKILL, 1, 8 },
 			};
+			foreach (int skill in template == GENERAL_TEMPLATE_RARE ? RARE_GENERAL_SKILLS : new[] { GENERAL_SKILL }) general.Add(new List<int> { skill, 1, 8 });
 			m_Generals[id] = general;
 			// An assistant slot: 0 empty, -1 locked, else the assistant's id.
 			if (template == GENERAL_TEMPLATE_RARE) m_Assistants[id] = new List<int> { 0, -1 };
@@ -371,7 +374,7 @@ namespace StandInServer
 				Dictionary<string, object> quarter = City.Buildings.Find(b => (string)b["type"] == "OfficerQuarter");
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
 					{ "generals", m_Generals.Values.Select(GeneralObject).ToList() },
-					{ "allowed_general_quantity", (quarter == null ? 0 : (int)quarter["level"]) + 1 }, { "owned_general_quanity", m_Generals.Count },
+					{ "allowed_general_quantity", OfficerQuarterCapacity(quarter == null ? 0 : (int)quarter["level"]) }, { "owned_general_quanity", m_Generals.Count },
 				} } });
 			}
 		}

@@ -127,6 +127,13 @@ namespace StandInServer
 			return Reply.Json(new Dictionary<string, object>());
 		}
 
+		// How many generals the officer quarter of a level holds (the manifest's table, and what the
+		// quarter's hire and dismiss answers allow).
+		static int OfficerQuarterCapacity(int level)
+		{
+			return 5 * (level + 1);
+		}
+
 		Reply GeneralManifest(Request request)
 		{
 			return Reply.Json(new Dictionary<string, object> {
@@ -134,13 +141,16 @@ namespace StandInServer
 					+ "base_defense,defense_growth,base_leadership,leadership_growth,initial_level,initial_max_level,skills,initial_power\n"
 					+ GENERAL_TEMPLATE + ",knight,knight,1,1," + BASE_XP_FOR_ABSORB + ",5,100,10,10,1,10,1,100,10,1,20," + GENERAL_SKILL + ":1:1:1,10\n"
 					// The paid draws' template, of quality 3 (PlayerRoutes.cs).
-					+ GENERAL_TEMPLATE_RARE + ",paladin,paladin,1,3," + BASE_XP_FOR_ABSORB + ",5,100,10,10,1,10,1,100,10,1,20," + GENERAL_SKILL + ":1:1:1,10\n" },
+					+ GENERAL_TEMPLATE_RARE + ",paladin,paladin,1,3," + BASE_XP_FOR_ABSORB + ",5,100,10,10,1,10,1,100,10,1,20," + string.Join(";", RARE_GENERAL_SKILLS.Select(k => k + ":3:1:1")) + ",10\n" },
 				{ "skill_template", "id,name,max_level_increase_for_merge,skill_type,category,target,boosts,rate_template\n"
-					+ GENERAL_SKILL + ",charge,1,1,attack,troop,5;10;15;20;25;30;35;40,0\n" },
+					+ GENERAL_SKILL + ",charge,1,1,attack,troop,5;10;15;20;25;30;35;40,0\n"
+					+ RARE_GENERAL_SKILLS[1] + ",guard,1,1,defense,troop,5;10;15;20;25;30;35;40,0\n"
+					+ RARE_GENERAL_SKILLS[2] + ",vigor,1,1,life,troop,5;10;15;20;25;30;35;40,0\n"
+					+ RARE_GENERAL_SKILLS[3] + ",haul,1,1,load,troop,5;10;15;20;25;30;35;40,0\n" },
 				// The xp of each level, a table a quality.
 				{ "general_xp_for_levelup", Enumerable.Range(0, 5).Select(q => Enumerable.Range(0, 21).Select(level => level < 2 ? 0 : (level - 1) * 100).ToArray()).ToList() },
 				{ "general_skill_levelup_rate", new object[0] },
-				{ "officer_quarter_capacity", new int[0] },
+				{ "officer_quarter_capacity", Enumerable.Range(0, MAX_LEVEL + 1).Select(OfficerQuarterCapacity).ToArray() },
 				{ "free_gacha_times", new int[0] },
 				{ "skill_initial_max_level", new int[0] },
 			});

@@ -358,10 +358,19 @@ public class PlayerTests : PlayerPartTest
 		int main = page.SelectMainGeneral.id;
 
 		Press(page.subSlotGroups[0].GetComponentInChildren<UpgradeGeneralSlot>());
-		// The feeders' filter shows the lead general's skill, which keeps its race.
+		// #65: the list counts the generals against the officer quarter's capacity, in white.
+		Row(dialog, 0);
+		Assert.Matches(@"\[ffffff\]\d+/10$", dialog.generalList.ui_card.text);
+		// The feeders' filter shows the lead general's four skills, which keep its race; no
+		// feeder has all four; the first alone.
 		filter = Filter(dialog);
-		Press(filter.ui_skills[0].transform);
+		foreach (GameObject skill in filter.ui_skills) Press(skill.transform);
+		Assert.All(filter.ui_skill_selected, s => Assert.True(s.gameObject.activeInHierarchy));
 		Assert.Equal(new[] { false, true, false, false }, filter.ui_race_selected.Select(r => r.gameObject.activeSelf));
+		Confirm(filter);
+		Assert.True(dialog.generalList.ui_nogeneral.gameObject.activeInHierarchy);
+		filter = Filter(dialog);
+		foreach (int skill in new[] { 1, 2, 3 }) Press(filter.ui_skills[skill].transform);
 		Confirm(filter);
 		Press(Row(dialog, 1));
 		Press(Row(dialog, 0));
@@ -373,6 +382,9 @@ public class PlayerTests : PlayerPartTest
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/enhance 200"));
 		Assert.Equal(new[] { main }, GeneralProxy.Instance.generals.Keys.Where(id => id != CityProxy.GetInstance().City.GetMarchById(9).general_id));
 		Assert.Equal(2 * GameServer.BASE_XP_FOR_ABSORB, GeneralProxy.Instance.generals[main].xp);
+		// Its details list its four skills, each open.
+		GeneralDetail detail = UnityEngine.Object.FindObjectsOfType<GeneralDetail>().Single(d => d.gameObject.activeInHierarchy && d.Data != null);
+		Assert.Equal(new[] { "+", "+", "+", "+" }, detail.GetComponentsInChildren<SkillDetailItem>().Select(r => r.skillValue.text.Substring(0, 1)));
 		Assert.Empty(Host.Exceptions);
 	}
 
