@@ -264,8 +264,10 @@ public class PlayerTests : PlayerPartTest
 	{
 		Host.Exceptions.Clear();
 		GeneralDialog dialog = OpenOfficerQuarter();
-		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.ASSIGNGENERAL]);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.ASSIGNGENERAL].target);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSIGN_GENERAL_ID && dialog.assignGeneralPage.assignItem.Count == 4);
+		// #64: each row holds its one slot (made from the slot prefab), no blank one beside it.
+		Assert.All(dialog.assignGeneralPage.assignItem, r => Assert.Same(r.mainSlot, r.GetComponentsInChildren<UpgradeGeneralSlot>(true).Single()));
 		// #60: the info button shows the assign info (its four rows, the one info), its close hides it.
 		Press(dialog.assignGeneralPage.transform.Find("InfoButton"));
 		AssignGeneralInfo info = dialog.assignGeneralPage.GetComponentsInChildren<AssignGeneralInfo>(true).Single();
@@ -323,7 +325,7 @@ public class PlayerTests : PlayerPartTest
 	// The general dialog's upgrade tab.
 	void OpenUpgradeTab(GeneralDialog dialog)
 	{
-		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.UPGRADEANDMERGE]);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.UPGRADEANDMERGE].target);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_AND_MERGE_ID);
 	}
 
@@ -381,10 +383,19 @@ public class PlayerTests : PlayerPartTest
 		int main = page.SelectMainGeneral.id;
 
 		Press(page.subSlotGroups[0].GetComponentInChildren<UpgradeGeneralSlot>());
-		// The feeders' filter shows the lead general's skill, which keeps its race.
+		// #65: the list counts the generals against the officer quarter's capacity, in white.
+		Row(dialog, 0);
+		Assert.Matches(@"\[ffffff\]\d+/10$", dialog.generalList.ui_card.text);
+		// The feeders' filter shows the lead general's four skills, which keep its race; no
+		// feeder has all four; the first alone.
 		filter = Filter(dialog);
-		Press(filter.ui_skills[0].transform);
+		foreach (GameObject skill in filter.ui_skills) Press(skill.transform);
+		Assert.All(filter.ui_skill_selected, s => Assert.True(s.gameObject.activeInHierarchy));
 		Assert.Equal(new[] { false, true, false, false }, filter.ui_race_selected.Select(r => r.gameObject.activeSelf));
+		Confirm(filter);
+		Assert.True(dialog.generalList.ui_nogeneral.gameObject.activeInHierarchy);
+		filter = Filter(dialog);
+		foreach (int skill in new[] { 1, 2, 3 }) Press(filter.ui_skills[skill].transform);
 		Confirm(filter);
 		Press(Row(dialog, 1));
 		Press(Row(dialog, 0));
@@ -396,6 +407,9 @@ public class PlayerTests : PlayerPartTest
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/enhance 200"));
 		Assert.Equal(new[] { main }, GeneralProxy.Instance.generals.Keys.Where(id => id != CityProxy.GetInstance().City.GetMarchById(9).general_id));
 		Assert.Equal(2 * GameServer.BASE_XP_FOR_ABSORB, GeneralProxy.Instance.generals[main].xp);
+		// Its details list its four skills, each open.
+		GeneralDetail detail = UnityEngine.Object.FindObjectsOfType<GeneralDetail>().Single(d => d.gameObject.activeInHierarchy && d.Data != null);
+		Assert.Equal(new[] { "+", "+", "+", "+" }, detail.GetComponentsInChildren<SkillDetailItem>().Select(r => r.skillValue.text.Substring(0, 1)));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -423,7 +437,7 @@ public class PlayerTests : PlayerPartTest
 		// #60: the list tab's row opens its general's details, whose help shows and hides, and
 		// whose merge opens the evolve page on that general.
 		PressClose("GNEERAL_DETAIL");
-		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST]);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST].target);
 		Press(Row(dialog, 0).ui_icon);
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
 		GeneralDetail detail = UnityEngine.Object.FindObjectsOfType<GeneralDetail>().Single(d => d.gameObject.activeInHierarchy && d.Data != null);
@@ -733,13 +747,18 @@ public class TutorialTests : PlayerPartTest
 		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("OfficerQuarter").slot);
 		RunUntil(() => IsOpen("generalDlg"));
 		highlights.Clear();
+		GeneralDialog dialog = UnityEngine.Object.FindObjectsOfType<GeneralDialog>().First(d => d.gameObject.activeInHierarchy);
+		List<string> pages = new List<string>();
+		dialog.PageOpened += (s, e) => pages.Add(e.PageID);
 		FollowGuidance(() => PlayerProxy.Instance.PlayerVO.general_fte_complete, storyboards, highlights);
+		// #64: the highlighted upgrade tab opens the upgrade tab, whose upgrade button the next
+		// highlight stands on.
+		Assert.Equal(GeneralDialog.UPGRADE_AND_MERGE_ID, pages[pages.IndexOf(GeneralDialog.UPGRADE_GENERAL_ID) - 1]);
 		Assert.Equal(new[] { "generalGetFree", "generalGetFreeBackButton", "generalGetTime1", "generalGetFreeBackButton", "generalUpgradeTabButton", "generalUpgradeButton",
 			"generalUpgradeMainSlot", "generalListItem", "generalUpgradeSmallSlot", "generalListItem", "generalListConfirmButton", "generalUpgradeConfirmButton" }, highlights);
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/enhance 200"));
 		PressClose("GNEERAL_DETAIL");
-		GeneralDialog dialog = UnityEngine.Object.FindObjectsOfType<GeneralDialog>().First(d => d.gameObject.activeInHierarchy);
-		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST]);
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST].target);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GENERAL_LIST_ID && dialog.generalList.tableView.CellForRowAtIndexPath(0) != null);
 		Press(((GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(0)).ui_icon);
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
