@@ -226,9 +226,9 @@ public static class PlayerHost
 		// A revival's row at the altar: its buttons speed it up and cancel it.
 		Host.Holds<SanctuaryTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton));
 		// A training's row in the garrison's in-training tab (its template a prefab): its buttons speed
-		// it up and cancel it.
+		// it up, cancel it and (a waiting one's) open a queue at the ruby mine.
 		Host.SavesPrefab(typeof(InTrainingList), "itemTemplate");
-		Host.Holds<InTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton));
+		Host.Holds<InTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton, "OpenQueue", r.openQueueButton));
 		// The altar's exchange tab: its buttons buy blue or purple stones, exchange resources for blue
 		// ones and go for more.
 		Host.Holds<SanctuaryExchange>(e => Sends(e.gameObject, "BuyBlue", e.transform.Find("BuyBlueButton"), "BuyPurple", e.transform.Find("BuyPurpleButton"),
@@ -244,6 +244,13 @@ public static class PlayerHost
 		// back button returns to the list.
 		Host.Holds<TroopUpgradeItem>(i => Sends(i.gameObject, "OnTroop", i.btnBG));
 		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton, "OnItemA", u.ItemAIco, "OnItemB", u.ItemBIco, "OnItemC", u.ItemCIco, "OnUpgradeItemInfo", u.upgradeItemIco, "GoBackHome", u.backButton));
+		// The list's row template is a row prefab. The page's help button shows its info panel (a
+		// part of the page), which its mask closes.
+		Host.SavesPrefab(typeof(TroopUpgradeList), "itemTemplate");
+		Host.SavesPart(typeof(TroopUpgradeUnLock), "infoPrefab");
+		Host.SavesPart(typeof(TroopUpgradeInfo), "MaskPrefab");
+		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "OnHelp", u.helpButton));
+		Host.Holds<TroopUpgradeInfo>(i => Sends(i.gameObject, "OnMaskClick", i.MaskPrefab));
 		// A locked troop's page: its buttons unlock it with the unlock item, buy the item and combine
 		// its fragments (in their groups).
 		Host.Holds<TroopUpgradeLock>(p => {

@@ -7,8 +7,9 @@ using UnityEngine;
 /// The main scene's confirmations ("showConfirmation" with a ConfirmationVO): each opens the
 /// "confirmation" dialog, on top of the others when the VO says so and held back while the dialog
 /// queue waits when it says so. Confirm and cancel run the VO's callbacks; the close button acts as
-/// cancel and is also told as "confirmationDialogCloseButtonClicked". The confirmations that are
-/// open or waiting can be asked for by their confirmationType.
+/// cancel and is also told as "confirmationDialogCloseButtonClicked". An item's confirmation shows
+/// its icon and count. The confirmations that are open or waiting can be asked for by their
+/// confirmationType.
 /// </summary>
 public class ConfirmationMediator : Mediator
 {
@@ -63,6 +64,7 @@ public class ConfirmationMediator : Mediator
 	{
 		LoadingSceneConfirmationDialog dialog = content.GetComponentInChildren<LoadingSceneConfirmationDialog>();
 		dialog.Init(vo);
+		ShowItem(dialog.transform, vo);
 		dialog.confirmHandler = delegate
 		{
 			Close(vo);
@@ -88,6 +90,19 @@ public class ConfirmationMediator : Mediator
 				vo.cancelCallBack();
 			}
 		};
+	}
+
+	// An item's confirmation (its info) shows the item's icon with its count, and the line the VO
+	// holds under its text; the others hide them.
+	private static void ShowItem(Transform content, ConfirmationVO vo)
+	{
+		Transform item = content.Find("Item");
+		item.gameObject.SetActive(!string.IsNullOrEmpty(vo.spriteName));
+		item.Find("Icon").GetComponent<UISprite>().spriteName = vo.spriteName;
+		item.Find("Count").GetComponent<UILabel>().text = vo.spriteDescription;
+		UILabel sub = content.Find("SubDescription").GetComponent<UILabel>();
+		sub.gameObject.SetActive(!string.IsNullOrEmpty(vo.sub_description));
+		sub.text = vo.sub_description;
 	}
 
 	private void Close(ConfirmationVO vo)

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The "in training" tab of the troop dialog: one InTrainingListItem row a training job, with the
-/// rows' cancel and speed-up buttons handed on through cancelHandler and speedUpHandler.
+/// rows' cancel, speed-up and open-queue buttons handed on through cancelHandler, speedUpHandler
+/// and openQueueHandler.
 /// </summary>
 public class InTrainingList : MonoBehaviour
 {
@@ -13,6 +14,7 @@ public class InTrainingList : MonoBehaviour
 
 	public event EventHandler<ListItem.ItemEventArgs> cancelHandler;
 	public event EventHandler<ListItem.ItemEventArgs> speedUpHandler;
+	public event EventHandler<ListItem.ItemEventArgs> openQueueHandler;
 
 	private List<JobVO> jobs = new List<JobVO>();
 
@@ -65,6 +67,7 @@ public class InTrainingList : MonoBehaviour
 			item = tableView.CreatNewItem(itemTemplate) as InTrainingListItem;
 			item.cancelHandler += (sender, e) => { if (cancelHandler != null) cancelHandler(sender, e); };
 			item.speedUpHandler += (sender, e) => { if (speedUpHandler != null) speedUpHandler(sender, e); };
+			item.OpenQueueHandler += (sender, e) => { if (openQueueHandler != null) openQueueHandler(sender, e); };
 		}
 		item.Data = jobs[index];
 		item.UpdateContent();

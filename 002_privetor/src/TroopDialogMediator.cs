@@ -78,6 +78,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 		
 		inTrainingList.cancelHandler += CancelTrain;
 		inTrainingList.speedUpHandler += SpeedUpTrain;
+		inTrainingList.openQueueHandler += OpenQueue;
 		inTrainingList.CreateContent(cityProxy.City.GetJobs(CityProxy.WHERE_TRAIN_UNITS));
 			
 		BuildingVO buildingRequestVO = (BuildingVO)request.Data;
@@ -355,6 +356,17 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 	private void SpeedUpTrain( object sender, ListItem.ItemEventArgs e)
 	{
 		dialogProxy.OpenDialog("jobSpeedupDialog", e.body);
+	}
+	
+	// A waiting training's open-queue button: the ruby mine (which opens more queues) in place of
+	// the garrison, as the city status opens it.
+	private void OpenQueue(object sender, ListItem.ItemEventArgs e)
+	{
+		CloseCurrentDialog();
+		if (!dialogProxy.OpenedDialogIdentifiers.Contains("rubymine_dialog"))
+		{
+			dialogProxy.OpenDialog("rubymine_dialog");
+		}
 	}
 	
 	private void DismissTroops(string type)

@@ -281,9 +281,9 @@ public class CityTests : GameTest
 	// Job #11: the Conscripts' page tells of their troop type; the garrison trains Conscripts (none
 	// asked first: a warning, nothing sent), then Porters in the queue after them; with the queue
 	// full it offers the training boost, bought and used, and a Porter trains at once beside the
-	// Conscripts. In the in-training tab the Porters waiting are cancelled (the confirmation answered)
-	// for their food back and the Conscripts sped up by a held minute. It trains two Porters at once
-	// for rubies and dismisses ten Conscripts.
+	// Conscripts. In the in-training tab the Porters' waiting row opens the ruby mine; they are
+	// cancelled (the confirmation answered) for their food back and the Conscripts sped up by a held
+	// minute. It trains two Porters at once for rubies and dismisses ten Conscripts.
 	[Fact]
 	public void TheGarrisonTrainsTwoTroopTypesTrainsAtOnceAndDismisses()
 	{
@@ -318,6 +318,14 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 3 && City.GetIsRunningJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 2, 300), "the third training did not run");
 		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
 		JobVO waiting = City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Single(j => !j.IsRunning());
+		// The waiting row's open-queue button opens the ruby mine in place of the garrison.
+		Press(TrainingRow(dialog, waiting.id).openQueueButton);
+		Opened<RubymineDialog>("rubymine_dialog");
+		Assert.False(IsOpen(TroopDialog.NAME));
+		PressClose("rubymine_dialog");
+		Tap("Garrison");
+		dialog = Opened<TroopDialog>(TroopDialog.NAME);
+		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
 		long food = server.City.Resources["food"];
 		Press(TrainingRow(dialog, waiting.id).cancelButton);
 		Confirm();
@@ -557,6 +565,14 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// The item the open confirmation tells of: its icon shows; its count.
+	static string ItemCount()
+	{
+		Transform item = Opened<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).transform.Find("Item");
+		Assert.True(item.gameObject.activeInHierarchy && item.Find("Icon").GetComponent<UISprite>().spriteName.Length > 0, "no item shown");
+		return item.Find("Count").GetComponent<UILabel>().text;
+	}
+
 	// The troop upgrade building of the city view (closed or open).
 	static GameObject TroopUpgradeBuilding(CityView.SpecialBuildingType type)
 	{
@@ -585,6 +601,7 @@ public class CityTests : GameTest
 		// its upgrade page, whose back button returns to the list.
 		Func<string, TroopUpgradeItem> row = type => dialog.upgradeDialog.troopList.tableView.GetComponentsInChildren<TroopUpgradeItem>().FirstOrDefault(r => r.vo != null && r.vo.troopType == type);
 		Assert.True(Host.RunUntil(() => row("Minotaur") != null, 300), "no troops to upgrade");
+		Assert.All(dialog.upgradeDialog.troopList.GetComponentsInChildren<TroopUpgradeItem>(), r => Assert.NotNull(r.vo));
 		Press(row("Minotaur").btnBG);
 		TroopUpgradeLock locked = dialog.upgradeDialog.troopLock;
 		Assert.False(locked.btnLock.isEnabled);
@@ -597,10 +614,14 @@ public class CityTests : GameTest
 		TroopUpgradeItem conscript = null;
 		Assert.True(Host.RunUntil(() => dialog.upgradeDialog.swap.CurrentPageID == "list" && (conscript = row("Conscript")) != null, 300), "no list");
 		Press(conscript.btnBG);
-		// The upgrade manual's icon tells of it; the levels' arrows turn the comparison a level on
-		// and back.
+		// The help button shows the page's info, which its mask closes. The upgrade manual's icon
+		// tells of it (none held); the levels' arrows turn the comparison a level on and back.
 		TroopUpgradeUnLock page = dialog.upgradeDialog.troopUnLock;
+		Press(page.helpButton);
+		Press(page.infoPrefab.MaskPrefab);
+		Assert.False(page.infoPrefab.gameObject.activeSelf);
 		Press(page.upgradeItemIco);
+		Assert.EndsWith(": 0", ItemCount());
 		Confirm();
 		int level = page.detailContainer.tableView.FocusedItemIndex();
 		Press(page.detailContainer.btnRight);
@@ -641,6 +662,7 @@ public class CityTests : GameTest
 		NewTroopEvolutionPanel evolution = dialog.evolutionSwapPanel.evolutionPanel;
 		Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
 		Press(evolution.advNeedItem);
+		Assert.EndsWith(": 5", ItemCount());
 		Confirm();
 		Press(evolution.advObj.transform.Find("RefreshButton"));
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 4, 300), "not refreshed");
