@@ -124,10 +124,10 @@ namespace StandInServer
 			public readonly HashSet<string> FreeUpgrades = new HashSet<string> { "Porter", "Conscript" };
 			// The luck each troop's upgrade has gathered towards its next level.
 			public readonly Dictionary<string, int> UnitLuck = new Dictionary<string, int>();
-			public readonly Dictionary<string, int> HospitalUnits = new Dictionary<string, int> { { "Conscript", 40 } };
+			public readonly Dictionary<string, int> HospitalUnits = new Dictionary<string, int> { { "Conscript", 40 }, { "Porter", 12 } };
 			public readonly Dictionary<string, int> Research = new Dictionary<string, int>();
 			// Troops the altar can bring back.
-			public readonly Dictionary<string, long> AltarTroops = new Dictionary<string, long> { { "Conscript", 20 } };
+			public readonly Dictionary<string, long> AltarTroops = new Dictionary<string, long> { { "Conscript", 20 }, { "Porter", 8 } };
 			// The player's generals in the city and their assistant slots (the player routes' own).
 			public Func<object> Generals = () => new object[0];
 			public Func<object> GeneralSlots = () => new object[0];
@@ -833,7 +833,7 @@ namespace StandInServer
 				City.Rubies -= quantity;
 				City.HospitalUnits[type] = wounded - quantity;
 				Add(City.Units, type, quantity);
-				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "city", City.Json() } } } });
+				return Stamped(new Dictionary<string, object> { { "player_rubies", City.Rubies }, { "result", new Dictionary<string, object> { { "city", City.Json() } } } });
 			}
 		}
 

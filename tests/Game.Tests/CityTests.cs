@@ -8,8 +8,8 @@ using Xunit;
 // The city's jobs (#5-#17) as the player does them: the game started as player/ starts it, a
 // building tapped in the city view, the dialog's buttons pressed, and what the dialog shows and
 // the stand-in server (CityRoutes) got read back. The stand-in's capital: Fortress (slot 0), Wall
-// (1), Garrison (3, level 2), ScienceCenter (4), Hospital (5, 40 wounded Conscripts), OfficerQuarter
-// (7), MusterPoint (8, two marches out and one holding the wild), Altar (9: 20 Conscripts to bring back, 50 blue stones),
+// (1), Garrison (3, level 2), ScienceCenter (4), Hospital (5, 40 wounded Conscripts, 12 Porters), OfficerQuarter
+// (7), MusterPoint (8, two marches out and one holding the wild), Altar (9: 20 Conscripts and 8 Porters to bring back, 50 blue stones),
 // Home (10), the fields Farm (0) and Lumbermill (1, level 7: its next level costs more than the city
 // holds); 10000 of each resource, 100 rubies, 100 Conscripts; the troop upgrade and the Conscripts'
 // evolution switched on.
@@ -366,7 +366,8 @@ public class CityTests : GameTest
 	}
 
 	// Job #13: the hospital lists the 40 wounded Conscripts; ten are dismissed (the confirmation
-	// answered), then ten are healed in a recovery job and five at once for rubies.
+	// answered), then ten are healed in a recovery job and five at once for rubies, and four of
+	// its 12 Porters at once.
 	[Fact]
 	public void TheHospitalDismissesAndHealsTheWounded()
 	{
@@ -384,6 +385,12 @@ public class CityTests : GameTest
 		Served("POST " + CityPath("/units/recover_by_ruby.json") + " 200");
 		Assert.True(Host.RunUntil(() => City.GetTroopNum("Conscript") == 105, 300), "not healed at once");
 		Assert.Equal(15, server.City.HospitalUnits["Conscript"]);
+		// The wounded Porters, a second kind, healed at once too; the rubies left shown.
+		int porters = City.GetTroopNum("Porter");
+		Press(Wounded(dialog, "Porter", 4).InstantRecoverButton);
+		Assert.True(Host.RunUntil(() => City.GetTroopNum("Porter") == porters + 4, 300), "no Porters healed");
+		Assert.Equal(8, server.City.HospitalUnits["Porter"]);
+		Assert.Equal(91, PlayerProxy.Instance.PlayerVO.rubies);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -391,7 +398,7 @@ public class CityTests : GameTest
 	// socket); five of its 20 Conscripts are brought back for blue stones (a revive job), ten blue
 	// stones are bought for rubies and two thousand food exchanged for two more; the revive opens
 	// the revival tab, whose row (the altar reopened) is sped up from there with the altar's
-	// speed-up, bought, and the five are back.
+	// speed-up, bought, and the five are back; three of its 8 Porters are brought back next.
 	[Fact]
 	public void TheAltarRevivesBuysStonesExchangesAndSpeedsUpTheRevival()
 	{
@@ -448,6 +455,17 @@ public class CityTests : GameTest
 		Press(item.buyAndUseButton);
 		Assert.True(Host.RunUntil(() => server.City.Units["Conscript"] == 105, 300), "the revival was not sped up");
 		Assert.Equal(90 - GameServer.ALTAR_SPEEDUP_PRICE, server.City.Rubies);
+		// The Porters, a second kind, are brought back too, once the revival ends.
+		Assert.True(Host.RunUntil(() => RustProxy.Instance.GetRunningJobByType(job.JobType.JOB_TYPE_REVIVE).Count == 0, 300), "the revival runs on");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		Assert.True(Host.RunUntil(() => (row = dialog.troops.troopList.tableView.GetComponentsInChildren<SanctuaryTroopsListItem>()
+			.FirstOrDefault(r => r.TroopData.troop == "Porter")) != null, 300), "no Porters to bring back");
+		Assert.Equal(8, row.TroopData.qty);
+		Press(row.BackgroundButton);
+		dialog.troops.troopDetail.TroopUnitListItem.inputTroopNum.text = "3";
+		Press(dialog.troops.troopDetail.RecoverButton);
+		Assert.True(Host.RunUntil(() => server.City.RustJobs.Exists(j => j.Troop == "Porter" && j.Qty == 3), 300), "no Porters revived");
+		Assert.Equal(5, server.City.AltarTroops["Porter"]);
 		Assert.Empty(Host.Exceptions);
 	}
 
