@@ -287,6 +287,14 @@ public static class PlayerHost
 		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton")));
 		// The refresh stone's icon stands in the refresh part and tells of the stone.
 		Host.Holds<NewTroopEvolutionPanel>(p => { p.advNeedItem.transform.parent = p.advObj.transform; Sends(p.gameObject, "OnClickFreshItem", p.advNeedItem); });
+		// The guarantee stone's box (the tick's parent, its collider on while a stone is held)
+		// chooses to refresh with the stone.
+		Host.Holds<NewTroopEvolutionPanel>(p => {
+			Transform box = Part(p, "UseItemBox");
+			box.gameObject.AddComponent<BoxCollider>();
+			p.useItemCheck.transform.parent = box;
+			Sends(p.gameObject, "SelectItem", box);
+		});
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 		// The city's lists (more information, boosts, resources, troops, sanctuary, deployment, hospital,

@@ -370,8 +370,8 @@ namespace StandInServer
 			ManifestParts.Add(CityManifest);
 			ManifestParts.Add(TroopUpgradeManifest);
 			ItemsParts.Add(TroopUpgradeItems);
-			// The player holds five refresh stones and an upgrade stone.
-			PlayerItems[ADV_REFRESH_ITEM] = 5;
+			// The player holds a refresh stone and an upgrade stone.
+			PlayerItems[ADV_REFRESH_ITEM] = 1;
 			PlayerItems[ADV_UPGRADE_ITEM] = 1;
 			// The player's wilds, which the fortress lists.
 			PlayerParts.Add(player => player["player_wildernesses"] = OwnWilds());

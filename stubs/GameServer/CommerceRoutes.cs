@@ -425,12 +425,12 @@ namespace StandInServer
 				string refusal;
 				if (!Buy(item, Math.Max(1, IntParam(request, "quantity")), out refusal)) return Refused(refusal);
 				int used = Math.Max(1, IntParam(request, "use_quantity"));
-				// The upgrade manual is used on a troop's upgrade (a request of its own): bought from
-				// the upgrade's dialog, it is kept for it.
+				// The upgrade manual and the evolution's stones are used on a troop's upgrade or
+				// evolution (a request of its own): bought from its dialog, they are kept for it.
 				if (request.Param("job_id") != null) {
 					Reply refused = UseSpeedUp(request, item, used);
 					if (refused != null) return refused;
-				} else if (item != UPGRADE_MANUAL) {
+				} else if (Array.IndexOf(new[] { UPGRADE_MANUAL, ADV_REFRESH_ITEM, ADV_UPGRADE_ITEM, ADV_GUARANTEE_ITEM }, item) < 0) {
 					Add(PlayerItems, item, -used);
 					Apply(item, used);
 				}

@@ -603,7 +603,7 @@ public class CityTests : GameTest
 	// closed building is tapped and its popup answered, the open one opens the troop dialog; a
 	// Conscript's free upgrade takes it up a level, the next one (no manual held) offers the manual
 	// to buy, and the manual bought takes it up with a luck charm; its evolution draws new
-	// attributes and keeps them (module 16 on the socket).
+	// attributes and keeps them (module 16 on the socket), and buys the guarantee stone to use.
 	[Fact]
 	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
 	{
@@ -673,21 +673,40 @@ public class CityTests : GameTest
 		Assert.Equal(gold - 300, server.City.Resources["gold"]);
 		Assert.Equal(rubies - 20, server.City.Rubies);
 		Assert.True(Host.RunUntil(() => dialog.upgradeDialog.troopUnLock.UpgradeButton.isEnabled, 300), "the upgrade button stays off");
-		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
-		NewTroopAdvItem evolving = null;
-		Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
-		Press(evolving);
-		NewTroopEvolutionPanel evolution = dialog.evolutionSwapPanel.evolutionPanel;
-		Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
+		// The evolution tab's troop opens its evolution page.
+		Func<NewTroopEvolutionPanel> evolve = () => {
+			Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+			NewTroopAdvItem evolving = null;
+			Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
+			Press(evolving);
+			Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
+			return dialog.evolutionSwapPanel.evolutionPanel;
+		};
+		NewTroopEvolutionPanel evolution = evolve();
 		Press(evolution.advNeedItem);
-		Assert.EndsWith(": 5", ItemCount());
+		Assert.EndsWith(": 1", ItemCount());
 		Confirm();
 		Press(evolution.advObj.transform.Find("RefreshButton"));
-		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 4, 300), "not refreshed");
-		Assert.Equal(4, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 0, 300), "not refreshed");
+		Assert.Equal(0, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
 		Press(evolution.saveBtn);
 		GameServer.TroopAdvState adv = server.City.Advs["Conscript"];
 		Assert.True(Host.RunUntil(() => adv.Curr.SequenceEqual(adv.Draft), 300), "the draw was not kept");
+		// Out of refresh stones, the refresh offers the guarantee stone: bought, it is kept, and on
+		// the evolution page opened again its box ticks.
+		Press(evolution.advObj.transform.Find("RefreshButton"));
+		buy = Opened<TroopupgradeBuyItemDialog>("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+		Press(buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(i => ((ShopItemVO)i.Data).name == GameServer.ADV_GUARANTEE_ITEM).buyAndUseButton);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_GUARANTEE_ITEM) == 1, 300), "the guarantee stone was not kept");
+		Assert.Equal(1, server.PlayerItems[GameServer.ADV_GUARANTEE_ITEM]);
+		PressClose("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+		PressClose("new_troop_dialog");
+		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "a dialog stays open");
+		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_OPEN));
+		dialog = Opened<NewTroopDialog>("new_troop_dialog");
+		evolution = evolve();
+		Press(evolution.useItemCheck.transform.parent);
+		Assert.True(evolution.useItemCheck.gameObject.activeSelf, "the guarantee stone's box does not tick");
 		Assert.Empty(Host.Exceptions);
 	}
 }
