@@ -193,10 +193,14 @@ public static class PlayerHost
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
 		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
 		Host.SavesPrefab(typeof(TroopList), "itemTemplate", "foldableitemTemplate");
+		// A tier's row (a new realm's troop list) folds and unfolds by its buttons.
+		Host.Holds<TroopFoldableListItem>(t => Sends(t.gameObject, "OnFold", t.buttonFold, "OnFold", t.buttonUnfold));
 		Host.SavesPrefab(typeof(ResearchList), "itemTemplate");
 		// The troop list's general and AvA tabs are a pair of checkboxes in their group, the AvA one
-		// unchecked; each tells the list when clicked.
+		// unchecked, over their background (hidden by the list by tier); each tells the list when
+		// clicked.
 		Host.Holds<TroopList>(l => {
+			Part(l, "tabBg");
 			Group(l.transform, "tabs", l.GeneralCheckBox, l.TacticsCheckBox);
 			l.GeneralCheckBox.radioButtonRoot = l.TacticsCheckBox.radioButtonRoot = l.GeneralCheckBox.transform.parent;
 			l.TacticsCheckBox.startsChecked = false;

@@ -78,6 +78,10 @@ namespace StandInServer
 		public const int TROOP_FOOD = 10;
 		// Two trainings may wait in the garrison's queue, one after the other.
 		public const int UNITS_QUEUE = 2;
+		// A new realm's troop features: a training takes at most so many troops a garrison level
+		// (GARRISON_LIMIT), a wounded troop's recovery costs its own food and seconds
+		// (TROOP_RECOVERY_FLAG).
+		public const int GARRISON_LIMIT = 20, RECOVERY_FOOD = 4, RECOVERY_SECONDS = 2;
 		public const int RUBIES_A_LEVEL = 10;
 		// A job with this many seconds or fewer left may be finished for free (under the shortest
 		// upgrade of a built building, so a longer job opens the speed-up dialog).
@@ -439,6 +443,9 @@ namespace StandInServer
 				unit.ruby = 1;
 				unit.battle_type = unit.type == "Porter" ? "normal" : "melee";
 			}
+			// The garrison's limit at each level, a troop's recovery (read on a new realm only).
+			for (int level = 1; level <= MAX_LEVEL; level++) manifest.garrison_limit.Add(GARRISON_LIMIT * level);
+			foreach (ManifestUnit unit in manifest.units) manifest.unit_recovery.Add(new ManifestUnitRecovery { unit = unit.type, food = RECOVERY_FOOD, recovery_time = RECOVERY_SECONDS });
 			foreach (KeyValuePair<string, int> building in CITY_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building.Key, "city", true, building.Value));
 			foreach (string building in FIELD_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building, "field", true, 0));
 			foreach (string building in FIXED_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building, "city", false, 1));
@@ -469,9 +476,10 @@ namespace StandInServer
 
 		void TroopUpgradeManifest(ManifestReply manifest)
 		{
-			// The troop whose upgrade opens the troop upgrade building.
+			// The troop whose upgrade opens the troop upgrade building (a tier above the others).
 			ManifestUnit minotaur = Unit("Minotaur", 30, 200, new ManifestUnitStats { life = 300, melee = 50, defense = 40, speed = 150, load = 50, might = 5 });
 			minotaur.battle_type = "melee";
+			minotaur.tier = 2;
 			manifest.units.Add(minotaur);
 			ManifestSwitch upgrades = new ManifestSwitch { type = "unit_upgrade" };
 			foreach (string troop in UPGRADED_TROOPS) {
@@ -748,14 +756,23 @@ namespace StandInServer
 			return null;
 		}
 
+		// On a new realm, the most troops a training takes (by the garrison's level), or none.
+		int? GarrisonLimit(bool newRealm)
+		{
+			if (!newRealm) return null;
+			return GARRISON_LIMIT * City.Buildings.Where(b => (string)b["type"] == "Garrison").Select(b => (int)b["level"]).DefaultIfEmpty(0).Max();
+		}
+
 		Reply TrainTroops(Request request)
 		{
 			Dictionary<string, object> result;
+			bool newRealm = OnNewRealm();
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
 				int quantity = CityIntParam(request, "units[quantity]");
 				if (quantity < 1) return Refused("nothing to train");
+				if (quantity > GarrisonLimit(newRealm)) return Refused("more troops than the garrison trains");
 				// A training beside the one running runs at once while the training boost runs.
 				int running = City.Jobs.Count(j => (string)j["queue"] == "units" && (int)j["run_at"] - (int)j["duration"] <= Now());
 				if (City.Jobs.Count(j => (string)j["queue"] == "units") >= City.UnitsQueue) return Refused("training queue is full");
@@ -775,10 +792,12 @@ namespace StandInServer
 
 		Reply InstantTrainTroops(Request request)
 		{
+			bool newRealm = OnNewRealm();
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
 				int quantity = CityIntParam(request, "units[quantity]");
+				if (quantity > GarrisonLimit(newRealm)) return Refused("more troops than the garrison trains");
 				if (City.Rubies < quantity) return Refused("not enough rubies");
 				City.Rubies -= quantity;
 				Add(City.Units, type, quantity);
@@ -801,9 +820,11 @@ namespace StandInServer
 			}
 		}
 
-		// The wounded chosen leave the hospital for a recovery job.
+		// The wounded chosen leave the hospital for a recovery job (on a new realm, for the
+		// recovery's food and seconds).
 		Reply RecoverTroops(Request request)
 		{
+			bool newRealm = OnNewRealm();
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("unit_type");
@@ -812,8 +833,10 @@ namespace StandInServer
 				City.HospitalUnits.TryGetValue(type, out wounded);
 				if (quantity < 1 || quantity > wounded) return Refused("not so many wounded");
 				if (City.Job("recover_units") != null) return Refused("recovery queue is full");
+				string shortOf = newRealm ? City.Pay(new Dictionary<string, long> { { "food", RECOVERY_FOOD * quantity } }) : null;
+				if (shortOf != null) return Refused(shortOf);
 				City.HospitalUnits[type] = wounded - quantity;
-				Dictionary<string, object> job = City.AddJob("recover_units", quantity, new Dictionary<string, object> {
+				Dictionary<string, object> job = City.AddJob("recover_units", (newRealm ? RECOVERY_SECONDS : 1) * quantity, new Dictionary<string, object> {
 					{ "unit_type", type }, { "quantity", quantity },
 				});
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "job", job }, { "city", City.Json() } } } });
@@ -1464,6 +1487,25 @@ namespace StandInServer
 	{
 		[ProtoMember(6, DataFormat = DataFormat.FixedSize)] public float ruby;
 		[ProtoMember(11)] public string battle_type;
+	}
+
+	public partial class ManifestReply
+	{
+		[ProtoMember(39)] public List<int> garrison_limit = new List<int>();
+		[ProtoMember(41)] public List<ManifestUnitRecovery> unit_recovery = new List<ManifestUnitRecovery>();
+	}
+
+	// What a wounded troop's recovery costs and takes (the client's UnitRecoveryVO).
+	[ProtoContract]
+	public class ManifestUnitRecovery
+	{
+		[ProtoMember(1, IsRequired = true)] public string unit;
+		[ProtoMember(2, IsRequired = true)] public int food;
+		[ProtoMember(3, IsRequired = true)] public int gold;
+		[ProtoMember(4, IsRequired = true)] public int metal;
+		[ProtoMember(5, IsRequired = true)] public int stone;
+		[ProtoMember(6, IsRequired = true)] public int wood;
+		[ProtoMember(7, IsRequired = true)] public int recovery_time;
 	}
 
 	public partial class ManifestReply

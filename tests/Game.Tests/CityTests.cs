@@ -391,6 +391,40 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.GetTroopNum("Porter") == porters + 4, 300), "no Porters healed");
 		Assert.Equal(8, server.City.HospitalUnits["Porter"]);
 		Assert.Equal(91, PlayerProxy.Instance.PlayerVO.rubies);
+		// On a new realm the garrison lists the troops by tier, the Minotaur's above the others'
+		// (its fold folds and unfolds it); the Porters' page tells their tier and the garrison's
+		// limit (40 at level 2), above which the train button is off.
+		MoveToNewRealm();
+		Tap("Garrison");
+		TroopDialog garrison = Opened<TroopDialog>(TroopDialog.NAME);
+		Press(garrison.tabPanel.Navigation.GetButtonAt(1));
+		TroopList list = garrison.troopSwapPanel.troopList;
+		Func<TroopFoldableListItem> minotaurs = () => list.tableView.GetComponentsInChildren<TroopFoldableListItem>().FirstOrDefault(t => t.Id == 2);
+		Assert.True(Host.RunUntil(() => minotaurs() != null, 300), "no tiers listed");
+		Assert.Equal(new[] { 2, 1 }, list.tableView.GetComponentsInChildren<TroopFoldableListItem>().Select(t => t.Id));
+		foreach (bool folded in new[] { !minotaurs().Folded, minotaurs().Folded }) {
+			Press(folded ? minotaurs().buttonUnfold : minotaurs().buttonFold);
+			Assert.True(Host.RunUntil(() => minotaurs().Folded == folded, 300), "the tier does not fold");
+			Assert.Equal(!folded, minotaurs().GetComponentsInChildren<TroopListItem>().Any(r => ((TroopManifestVO)r.Data).type == "Minotaur"));
+		}
+		TroopDetail page = TroopPage(garrison, "Porter");
+		Assert.True(page.tier.gameObject.activeInHierarchy && page.maxCount.gameObject.activeInHierarchy);
+		Assert.EndsWith(": 40", page.maxCount.text);
+		page.inputText.text = "41";
+		Assert.False(page.trainButton.isEnabled);
+		Train(page, "30");
+		Assert.True(Host.RunUntil(() => server.City.Jobs.Exists(j => (string)j["queue"] == "units" && (int)j["quantity"] == 30), 300), "no Porters trained");
+		// The wounded Porters' row tells their tier; their recovery costs the realm's food and time.
+		PressClose(TroopDialog.NAME);
+		Tap("Hospital");
+		dialog = Opened<HospitalDialog>("hospitalDialog");
+		HospitalTroopDetails wounded = Wounded(dialog, "Porter", 4);
+		Assert.True(wounded.TroopUnitListItem.lblTier.gameObject.activeInHierarchy);
+		long food = server.City.Resources["food"];
+		Press(wounded.RecoverButton);
+		Assert.True(Host.RunUntil(() => City.GetJob("recover_units", false) != null, 300), "no recovery");
+		Assert.Equal(food - 4 * GameServer.RECOVERY_FOOD, server.City.Resources["food"]);
+		Assert.Equal(4 * GameServer.RECOVERY_SECONDS, City.GetJob("recover_units", false).duration);
 		Assert.Empty(Host.Exceptions);
 	}
 
