@@ -367,7 +367,8 @@ public class CityTests : GameTest
 
 	// Job #13: the hospital lists the 40 wounded Conscripts; ten are dismissed (the confirmation
 	// answered), then ten are healed in a recovery job and five at once for rubies, and four of
-	// its 12 Porters at once.
+	// its 12 Porters at once. On a new realm the troops' views show their tiers, the garrison's
+	// limit and the recovery's own costs.
 	[Fact]
 	public void TheHospitalDismissesAndHealsTheWounded()
 	{
@@ -425,6 +426,17 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.GetJob("recover_units", false) != null, 300), "no recovery");
 		Assert.Equal(food - 4 * GameServer.RECOVERY_FOOD, server.City.Resources["food"]);
 		Assert.Equal(4 * GameServer.RECOVERY_SECONDS, City.GetJob("recover_units", false).duration);
+		// The troop upgrade's rows tell each troop's tier, the Minotaur's last.
+		PressClose("hospitalDialog");
+		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "a dialog stays open");
+		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_CLOSE));
+		Press(Opened<TroopUngradeBuildingUnLockPopup>("troop_upgradebuilding_unlock_popup").btnOK);
+		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_OPEN));
+		TroopUpgradeList upgrades = Opened<NewTroopDialog>("new_troop_dialog").upgradeDialog.troopList;
+		TroopUpgradeItem[] rows = null;
+		Assert.True(Host.RunUntil(() => (rows = upgrades.tableView.GetComponentsInChildren<TroopUpgradeItem>().Where(r => r.vo != null).ToArray()).Length == 3, 300), "no troops to upgrade");
+		Assert.All(rows, r => Assert.True(r.lblTier.gameObject.activeInHierarchy && r.lblTier.text.EndsWith(r.vo.troopManifest.tier.ToString())));
+		Assert.Equal("Minotaur", rows.Last().vo.troopType);
 		Assert.Empty(Host.Exceptions);
 	}
 
