@@ -421,6 +421,7 @@ public class CityTests : GameTest
 		dialog = Opened<HospitalDialog>("hospitalDialog");
 		HospitalTroopDetails wounded = Wounded(dialog, "Porter", 4);
 		Assert.True(wounded.TroopUnitListItem.lblTier.gameObject.activeInHierarchy);
+		Assert.Equal(new Dictionary<string, int> { { "food", 4 * GameServer.RECOVERY_FOOD } }, wounded.RequirementsTable.Requirements.resources);
 		long food = server.City.Resources["food"];
 		Press(wounded.RecoverButton);
 		Assert.True(Host.RunUntil(() => City.GetJob("recover_units", false) != null, 300), "no recovery");
