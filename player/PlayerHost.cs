@@ -201,10 +201,14 @@ public static class PlayerHost
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
 		Host.Saves(typeof(ResearchList), "itemTemplate", typeof(ResearchListItem));
 		Host.SavesPrefab(typeof(TroopList), "itemTemplate", "foldableitemTemplate");
+		// A tier's row (a new realm's troop list) folds and unfolds by its buttons.
+		Host.Holds<TroopFoldableListItem>(t => Sends(t.gameObject, "OnFold", t.buttonFold, "OnFold", t.buttonUnfold));
 		Host.SavesPrefab(typeof(ResearchList), "itemTemplate");
 		// The troop list's general and AvA tabs are a pair of checkboxes in their group, the AvA one
-		// unchecked; each tells the list when clicked.
+		// unchecked, over their background (hidden by the list by tier); each tells the list when
+		// clicked.
 		Host.Holds<TroopList>(l => {
+			Part(l, "tabBg");
 			Group(l.transform, "tabs", l.GeneralCheckBox, l.TacticsCheckBox);
 			l.GeneralCheckBox.radioButtonRoot = l.TacticsCheckBox.radioButtonRoot = l.GeneralCheckBox.transform.parent;
 			l.TacticsCheckBox.startsChecked = false;
@@ -234,9 +238,9 @@ public static class PlayerHost
 		// A revival's row at the altar: its buttons speed it up and cancel it.
 		Host.Holds<SanctuaryTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton));
 		// A training's row in the garrison's in-training tab (its template a prefab): its buttons speed
-		// it up and cancel it.
+		// it up, cancel it and (a waiting one's) open a queue at the ruby mine.
 		Host.SavesPrefab(typeof(InTrainingList), "itemTemplate");
-		Host.Holds<InTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton));
+		Host.Holds<InTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton, "OpenQueue", r.openQueueButton));
 		// The altar's exchange tab: its buttons buy blue or purple stones, exchange resources for blue
 		// ones and go for more.
 		Host.Holds<SanctuaryExchange>(e => Sends(e.gameObject, "BuyBlue", e.transform.Find("BuyBlueButton"), "BuyPurple", e.transform.Find("BuyPurpleButton"),
@@ -252,6 +256,13 @@ public static class PlayerHost
 		// back button returns to the list.
 		Host.Holds<TroopUpgradeItem>(i => Sends(i.gameObject, "OnTroop", i.btnBG));
 		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "ClickUpdate", u.UpgradeButton, "OnItemA", u.ItemAIco, "OnItemB", u.ItemBIco, "OnItemC", u.ItemCIco, "OnUpgradeItemInfo", u.upgradeItemIco, "GoBackHome", u.backButton));
+		// The list's row template is a row prefab. The page's help button shows its info panel (a
+		// part of the page), which its mask closes.
+		Host.SavesPrefab(typeof(TroopUpgradeList), "itemTemplate");
+		Host.SavesPart(typeof(TroopUpgradeUnLock), "infoPrefab");
+		Host.SavesPart(typeof(TroopUpgradeInfo), "MaskPrefab");
+		Host.Holds<TroopUpgradeUnLock>(u => Sends(u.gameObject, "OnHelp", u.helpButton));
+		Host.Holds<TroopUpgradeInfo>(i => Sends(i.gameObject, "OnMaskClick", i.MaskPrefab));
 		// A locked troop's page: its buttons unlock it with the unlock item, buy the item and combine
 		// its fragments (in their groups).
 		Host.Holds<TroopUpgradeLock>(p => {
@@ -288,6 +299,14 @@ public static class PlayerHost
 		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton")));
 		// The refresh stone's icon stands in the refresh part and tells of the stone.
 		Host.Holds<NewTroopEvolutionPanel>(p => { p.advNeedItem.transform.parent = p.advObj.transform; Sends(p.gameObject, "OnClickFreshItem", p.advNeedItem); });
+		// The guarantee stone's box (the tick's parent, its collider on while a stone is held)
+		// chooses to refresh with the stone.
+		Host.Holds<NewTroopEvolutionPanel>(p => {
+			Transform box = Part(p, "UseItemBox");
+			box.gameObject.AddComponent<BoxCollider>();
+			p.useItemCheck.transform.parent = box;
+			Sends(p.gameObject, "SelectItem", box);
+		});
 		// The city status's taxes tab: its button changes the tax rate.
 		Host.Holds<FortressOverview>(o => Sends(o.gameObject, "OnPressChangeTaxBtn", o.btnChangeTaxRate));
 		// The city's lists (more information, boosts, resources, troops, sanctuary, deployment, hospital,

@@ -8,8 +8,8 @@ using Xunit;
 // The city's jobs (#5-#17) as the player does them: the game started as player/ starts it, a
 // building tapped in the city view, the dialog's buttons pressed, and what the dialog shows and
 // the stand-in server (CityRoutes) got read back. The stand-in's capital: Fortress (slot 0), Wall
-// (1), Garrison (3, level 2), ScienceCenter (4), Hospital (5, 40 wounded Conscripts), OfficerQuarter
-// (7), MusterPoint (8, two marches out and one holding the wild), Altar (9: 20 Conscripts to bring back, 50 blue stones),
+// (1), Garrison (3, level 2), ScienceCenter (4), Hospital (5, 40 wounded Conscripts, 12 Porters), OfficerQuarter
+// (7), MusterPoint (8, two marches out and one holding the wild), Altar (9: 20 Conscripts and 8 Porters to bring back, 50 blue stones),
 // Home (10), the fields Farm (0) and Lumbermill (1, level 7: its next level costs more than the city
 // holds); 10000 of each resource, 100 rubies, 100 Conscripts; the troop upgrade and the Conscripts'
 // evolution switched on.
@@ -281,9 +281,9 @@ public class CityTests : GameTest
 	// Job #11: the Conscripts' page tells of their troop type; the garrison trains Conscripts (none
 	// asked first: a warning, nothing sent), then Porters in the queue after them; with the queue
 	// full it offers the training boost, bought and used, and a Porter trains at once beside the
-	// Conscripts. In the in-training tab the Porters waiting are cancelled (the confirmation answered)
-	// for their food back and the Conscripts sped up by a held minute. It trains two Porters at once
-	// for rubies and dismisses ten Conscripts.
+	// Conscripts. In the in-training tab the Porters' waiting row opens the ruby mine; they are
+	// cancelled (the confirmation answered) for their food back and the Conscripts sped up by a held
+	// minute. It trains two Porters at once for rubies and dismisses ten Conscripts.
 	[Fact]
 	public void TheGarrisonTrainsTwoTroopTypesTrainsAtOnceAndDismisses()
 	{
@@ -318,6 +318,14 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 3 && City.GetIsRunningJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 2, 300), "the third training did not run");
 		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
 		JobVO waiting = City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Single(j => !j.IsRunning());
+		// The waiting row's open-queue button opens the ruby mine in place of the garrison.
+		Press(TrainingRow(dialog, waiting.id).openQueueButton);
+		Opened<RubymineDialog>("rubymine_dialog");
+		Assert.False(IsOpen(TroopDialog.NAME));
+		PressClose("rubymine_dialog");
+		Tap("Garrison");
+		dialog = Opened<TroopDialog>(TroopDialog.NAME);
+		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
 		long food = server.City.Resources["food"];
 		Press(TrainingRow(dialog, waiting.id).cancelButton);
 		Confirm();
@@ -358,7 +366,9 @@ public class CityTests : GameTest
 	}
 
 	// Job #13: the hospital lists the 40 wounded Conscripts; ten are dismissed (the confirmation
-	// answered), then ten are healed in a recovery job and five at once for rubies.
+	// answered), then ten are healed in a recovery job and five at once for rubies, and four of
+	// its 12 Porters at once. On a new realm the troops' views show their tiers, the garrison's
+	// limit and the recovery's own costs.
 	[Fact]
 	public void TheHospitalDismissesAndHealsTheWounded()
 	{
@@ -376,6 +386,58 @@ public class CityTests : GameTest
 		Served("POST " + CityPath("/units/recover_by_ruby.json") + " 200");
 		Assert.True(Host.RunUntil(() => City.GetTroopNum("Conscript") == 105, 300), "not healed at once");
 		Assert.Equal(15, server.City.HospitalUnits["Conscript"]);
+		// The wounded Porters, a second kind, healed at once too; the rubies left shown.
+		int porters = City.GetTroopNum("Porter");
+		Press(Wounded(dialog, "Porter", 4).InstantRecoverButton);
+		Assert.True(Host.RunUntil(() => City.GetTroopNum("Porter") == porters + 4, 300), "no Porters healed");
+		Assert.Equal(8, server.City.HospitalUnits["Porter"]);
+		Assert.Equal(91, PlayerProxy.Instance.PlayerVO.rubies);
+		// On a new realm the garrison lists the troops by tier, the Minotaur's above the others'
+		// (its fold folds and unfolds it); the Porters' page tells their tier and the garrison's
+		// limit (40 at level 2), above which the train button is off.
+		MoveToNewRealm();
+		Tap("Garrison");
+		TroopDialog garrison = Opened<TroopDialog>(TroopDialog.NAME);
+		Press(garrison.tabPanel.Navigation.GetButtonAt(1));
+		TroopList list = garrison.troopSwapPanel.troopList;
+		Func<TroopFoldableListItem> minotaurs = () => list.tableView.GetComponentsInChildren<TroopFoldableListItem>().FirstOrDefault(t => t.Id == 2);
+		Assert.True(Host.RunUntil(() => minotaurs() != null, 300), "no tiers listed");
+		Assert.Equal(new[] { 2, 1 }, list.tableView.GetComponentsInChildren<TroopFoldableListItem>().Select(t => t.Id));
+		foreach (bool folded in new[] { !minotaurs().Folded, minotaurs().Folded }) {
+			Press(folded ? minotaurs().buttonUnfold : minotaurs().buttonFold);
+			Assert.True(Host.RunUntil(() => minotaurs().Folded == folded, 300), "the tier does not fold");
+			Assert.Equal(!folded, minotaurs().GetComponentsInChildren<TroopListItem>().Any(r => ((TroopManifestVO)r.Data).type == "Minotaur"));
+		}
+		TroopDetail page = TroopPage(garrison, "Porter");
+		Assert.True(page.tier.gameObject.activeInHierarchy && page.maxCount.gameObject.activeInHierarchy);
+		Assert.EndsWith(": 40", page.maxCount.text);
+		page.inputText.text = "41";
+		Assert.False(page.trainButton.isEnabled);
+		Train(page, "30");
+		Assert.True(Host.RunUntil(() => server.City.Jobs.Exists(j => (string)j["queue"] == "units" && (int)j["quantity"] == 30), 300), "no Porters trained");
+		// The wounded Porters' row tells their tier; their recovery costs the realm's food and time.
+		PressClose(TroopDialog.NAME);
+		Tap("Hospital");
+		dialog = Opened<HospitalDialog>("hospitalDialog");
+		HospitalTroopDetails wounded = Wounded(dialog, "Porter", 4);
+		Assert.True(wounded.TroopUnitListItem.lblTier.gameObject.activeInHierarchy);
+		Assert.Equal(new Dictionary<string, int> { { "food", 4 * GameServer.RECOVERY_FOOD } }, wounded.RequirementsTable.Requirements.resources);
+		long food = server.City.Resources["food"];
+		Press(wounded.RecoverButton);
+		Assert.True(Host.RunUntil(() => City.GetJob("recover_units", false) != null, 300), "no recovery");
+		Assert.Equal(food - 4 * GameServer.RECOVERY_FOOD, server.City.Resources["food"]);
+		Assert.Equal(4 * GameServer.RECOVERY_SECONDS, City.GetJob("recover_units", false).duration);
+		// The troop upgrade's rows tell each troop's tier, the Minotaur's last.
+		PressClose("hospitalDialog");
+		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "a dialog stays open");
+		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_CLOSE));
+		Press(Opened<TroopUngradeBuildingUnLockPopup>("troop_upgradebuilding_unlock_popup").btnOK);
+		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_OPEN));
+		TroopUpgradeList upgrades = Opened<NewTroopDialog>("new_troop_dialog").upgradeDialog.troopList;
+		TroopUpgradeItem[] rows = null;
+		Assert.True(Host.RunUntil(() => (rows = upgrades.tableView.GetComponentsInChildren<TroopUpgradeItem>().Where(r => r.vo != null).ToArray()).Length == 3, 300), "no troops to upgrade");
+		Assert.All(rows, r => Assert.True(r.lblTier.gameObject.activeInHierarchy && r.lblTier.text.EndsWith(r.vo.troopManifest.tier.ToString())));
+		Assert.Equal("Minotaur", rows.Last().vo.troopType);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -383,7 +445,7 @@ public class CityTests : GameTest
 	// socket); five of its 20 Conscripts are brought back for blue stones (a revive job), ten blue
 	// stones are bought for rubies and two thousand food exchanged for two more; the revive opens
 	// the revival tab, whose row (the altar reopened) is sped up from there with the altar's
-	// speed-up, bought, and the five are back.
+	// speed-up, bought, and the five are back; three of its 8 Porters are brought back next.
 	[Fact]
 	public void TheAltarRevivesBuysStonesExchangesAndSpeedsUpTheRevival()
 	{
@@ -440,6 +502,17 @@ public class CityTests : GameTest
 		Press(item.buyAndUseButton);
 		Assert.True(Host.RunUntil(() => server.City.Units["Conscript"] == 105, 300), "the revival was not sped up");
 		Assert.Equal(90 - GameServer.ALTAR_SPEEDUP_PRICE, server.City.Rubies);
+		// The Porters, a second kind, are brought back too, once the revival ends.
+		Assert.True(Host.RunUntil(() => RustProxy.Instance.GetRunningJobByType(job.JobType.JOB_TYPE_REVIVE).Count == 0, 300), "the revival runs on");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+		Assert.True(Host.RunUntil(() => (row = dialog.troops.troopList.tableView.GetComponentsInChildren<SanctuaryTroopsListItem>()
+			.FirstOrDefault(r => r.TroopData.troop == "Porter")) != null, 300), "no Porters to bring back");
+		Assert.Equal(8, row.TroopData.qty);
+		Press(row.BackgroundButton);
+		dialog.troops.troopDetail.TroopUnitListItem.inputTroopNum.text = "3";
+		Press(dialog.troops.troopDetail.RecoverButton);
+		Assert.True(Host.RunUntil(() => server.City.RustJobs.Exists(j => j.Troop == "Porter" && j.Qty == 3), 300), "no Porters revived");
+		Assert.Equal(5, server.City.AltarTroops["Porter"]);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -557,6 +630,14 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// The item the open confirmation tells of: its icon shows; its count.
+	static string ItemCount()
+	{
+		Transform item = Opened<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).transform.Find("Item");
+		Assert.True(item.gameObject.activeInHierarchy && item.Find("Icon").GetComponent<UISprite>().spriteName.Length > 0, "no item shown");
+		return item.Find("Count").GetComponent<UILabel>().text;
+	}
+
 	// The troop upgrade building of the city view (closed or open).
 	static GameObject TroopUpgradeBuilding(CityView.SpecialBuildingType type)
 	{
@@ -569,7 +650,7 @@ public class CityTests : GameTest
 	// closed building is tapped and its popup answered, the open one opens the troop dialog; a
 	// Conscript's free upgrade takes it up a level, the next one (no manual held) offers the manual
 	// to buy, and the manual bought takes it up with a luck charm; its evolution draws new
-	// attributes and keeps them (module 16 on the socket).
+	// attributes and keeps them (module 16 on the socket), and buys the guarantee stone to use.
 	[Fact]
 	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
 	{
@@ -585,6 +666,7 @@ public class CityTests : GameTest
 		// its upgrade page, whose back button returns to the list.
 		Func<string, TroopUpgradeItem> row = type => dialog.upgradeDialog.troopList.tableView.GetComponentsInChildren<TroopUpgradeItem>().FirstOrDefault(r => r.vo != null && r.vo.troopType == type);
 		Assert.True(Host.RunUntil(() => row("Minotaur") != null, 300), "no troops to upgrade");
+		Assert.All(dialog.upgradeDialog.troopList.GetComponentsInChildren<TroopUpgradeItem>(), r => Assert.NotNull(r.vo));
 		Press(row("Minotaur").btnBG);
 		TroopUpgradeLock locked = dialog.upgradeDialog.troopLock;
 		Assert.False(locked.btnLock.isEnabled);
@@ -597,10 +679,14 @@ public class CityTests : GameTest
 		TroopUpgradeItem conscript = null;
 		Assert.True(Host.RunUntil(() => dialog.upgradeDialog.swap.CurrentPageID == "list" && (conscript = row("Conscript")) != null, 300), "no list");
 		Press(conscript.btnBG);
-		// The upgrade manual's icon tells of it; the levels' arrows turn the comparison a level on
-		// and back.
+		// The help button shows the page's info, which its mask closes. The upgrade manual's icon
+		// tells of it (none held); the levels' arrows turn the comparison a level on and back.
 		TroopUpgradeUnLock page = dialog.upgradeDialog.troopUnLock;
+		Press(page.helpButton);
+		Press(page.infoPrefab.MaskPrefab);
+		Assert.False(page.infoPrefab.gameObject.activeSelf);
 		Press(page.upgradeItemIco);
+		Assert.EndsWith(": 0", ItemCount());
 		Confirm();
 		int level = page.detailContainer.tableView.FocusedItemIndex();
 		Press(page.detailContainer.btnRight);
@@ -634,20 +720,40 @@ public class CityTests : GameTest
 		Assert.Equal(gold - 300, server.City.Resources["gold"]);
 		Assert.Equal(rubies - 20, server.City.Rubies);
 		Assert.True(Host.RunUntil(() => dialog.upgradeDialog.troopUnLock.UpgradeButton.isEnabled, 300), "the upgrade button stays off");
-		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
-		NewTroopAdvItem evolving = null;
-		Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
-		Press(evolving);
-		NewTroopEvolutionPanel evolution = dialog.evolutionSwapPanel.evolutionPanel;
-		Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
+		// The evolution tab's troop opens its evolution page.
+		Func<NewTroopEvolutionPanel> evolve = () => {
+			Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+			NewTroopAdvItem evolving = null;
+			Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
+			Press(evolving);
+			Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
+			return dialog.evolutionSwapPanel.evolutionPanel;
+		};
+		NewTroopEvolutionPanel evolution = evolve();
 		Press(evolution.advNeedItem);
+		Assert.EndsWith(": 1", ItemCount());
 		Confirm();
 		Press(evolution.advObj.transform.Find("RefreshButton"));
-		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 4, 300), "not refreshed");
-		Assert.Equal(4, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 0, 300), "not refreshed");
+		Assert.Equal(0, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
 		Press(evolution.saveBtn);
 		GameServer.TroopAdvState adv = server.City.Advs["Conscript"];
 		Assert.True(Host.RunUntil(() => adv.Curr.SequenceEqual(adv.Draft), 300), "the draw was not kept");
+		// Out of refresh stones, the refresh offers the guarantee stone: bought, it is kept, and on
+		// the evolution page opened again its box ticks.
+		Press(evolution.advObj.transform.Find("RefreshButton"));
+		buy = Opened<TroopupgradeBuyItemDialog>("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+		Press(buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(i => ((ShopItemVO)i.Data).name == GameServer.ADV_GUARANTEE_ITEM).buyAndUseButton);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_GUARANTEE_ITEM) == 1, 300), "the guarantee stone was not kept");
+		Assert.Equal(1, server.PlayerItems[GameServer.ADV_GUARANTEE_ITEM]);
+		PressClose("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+		PressClose("new_troop_dialog");
+		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "a dialog stays open");
+		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_OPEN));
+		dialog = Opened<NewTroopDialog>("new_troop_dialog");
+		evolution = evolve();
+		Press(evolution.useItemCheck.transform.parent);
+		Assert.True(evolution.useItemCheck.gameObject.activeSelf, "the guarantee stone's box does not tick");
 		Assert.Empty(Host.Exceptions);
 	}
 }
