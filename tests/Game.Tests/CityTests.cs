@@ -124,6 +124,7 @@ public class CityTests : GameTest
 		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
 		ShopList shop = Opened<QuickShopDialog>("quick_shop_dialog").table;
 		ShopListItem pack = Assert.Single(shop.GetComponentsInChildren<ShopListItem>());
+		Assert.False(pack.btnFreeSpeedUp.gameObject.activeSelf);
 		Assert.DoesNotContain(requests.Skip(asked), r => r.Contains("/buildings/"));
 		Assert.Equal(7, City.GetBuildingByType("Lumbermill").level);
 		// The held food pack is used, then another is bought and used: each brings its food.
