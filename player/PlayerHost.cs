@@ -733,6 +733,9 @@ public static class PlayerHost
 		Host.Holds<BookmarkContent>(c => { Button(c.presetTypes, "wildsButton", "OpenWildList", c.gameObject); Button(c.presetTypes, "targetsButton", "OpenTargetList", c.gameObject);
 			Button(c.presetTypes, "attackersButton", "OpenAttackerList", c.gameObject); Button(c.presetListPage, "backButton", "BackToPresetType", c.gameObject); });
 		Host.Holds<PresetBookmarkItem>(i => Sends(i.gameObject, "OnClickAdd", i.btnAdd));
+		// Each "empty list" mark (with its label) stands on its list's page.
+		Host.Holds<BookmarkContent>(c => { c.emptyPresetListMark.transform.parent = c.presetListPage.transform; c.emptyPresetListMarkLabel.transform.parent = c.emptyPresetListMark.transform;
+			c.emptyCustomizeListMark.transform.parent = c.customizeListPage.transform; c.emptyCustomizeListMarkLabel.transform.parent = c.emptyCustomizeListMark.transform; });
 		// A drop's icon (the map pop-up's, the seven-day rewards') shows the item.
 		Host.Holds<DropItempanel>(p => Sends(p.gameObject, "OnClickItem", p));
 		// A march's troop row shows its advancement badge (level and quality) as a part of its own.
@@ -750,6 +753,9 @@ public static class PlayerHost
 		// Its detail button shows the event's help, hidden until then.
 		Host.StartInactive(typeof(AvALeaderboardDialog), "DetailHelpDialog");
 		Host.Holds<AvALeaderboardDialog>(d => Button(d, "detailButton", "OnOpenDetailDialog"));
+		// The help holds the event's description and a close button that hides it again.
+		Host.Holds<AvALeaderboardDialog>(d => { d.LABEL_UPPER_TIP1.transform.parent = d.DetailHelpDialog.transform;
+			UIButtonActivate close = Part(d.DetailHelpDialog.transform, "closeButton").gameObject.AddComponent<UIButtonActivate>(); close.target = d.DetailHelpDialog; close.state = false; });
 		// The AvA overview's tile and alliance filters (shown on its tiles' page) filter the tiles; a
 		// tile's coordinates (the row's button) locate it on the map.
 		Host.Holds<AvAOverviewDialog>(d => { d.cbxTile.transform.parent = d.cbxAlliance.transform.parent = d.tileFilters.transform; d.cbxTile.eventReceiver = d.cbxAlliance.eventReceiver = d.gameObject;
@@ -762,8 +768,9 @@ public static class PlayerHost
 		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "OnAssignTroop", d.assignButton));
 		Host.Holds<AvATroopReinforce>(r => Group(r.transform, "reinforceButton", r.assignLabel));
 		Host.Holds<AvATroopReinforce>(r => Sends(r.gameObject, "OnReinforce", r.assignLabel.transform.parent));
-		// The AvA alliance's info page scrolls.
+		// The AvA alliance's info page scrolls; its message edit button edits the message of the day.
 		Host.Holds<AvAAllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
+		Host.Holds<AvAAllianceInfoContent>(c => Sends(c.gameObject, "EditMessage", c.messageEditButton));
 		// The AvA map's view is the AvA one, its march lines (the player's and the others') AvA ones.
 		Host.RegisterPrefab("Scenes/Map/AvAView/Map", typeof(AvAMapView));
 		Host.Holds<AvAMapView>(v => v.marchLineContainer = Part(v, "marchLines").gameObject.AddComponent<AvAMarchLineContainer>());
@@ -813,6 +820,8 @@ public static class PlayerHost
 		foreach (Type list in new[] { typeof(WorldBossRewardPanel), typeof(WorldBossRewardDetail), typeof(AvASeasonRewardPanel), typeof(AvASeasonRewardDetail), typeof(AvABattleRewardGroup) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(SelectBoostList), "boostItemTemplate");
 		Host.SavesPrefab(typeof(SelectDragonList), "dragonItemTemplate");
+		// A dragon's box on the march's dragon page starts unticked.
+		Host.Holds<SelectDragonListItem>(i => i.checkBox.startsChecked = false);
 		Host.SavesPrefab(typeof(PVERecommendedTroopsList), "ListItemTemplate");
 		Host.SavesPrefab(typeof(BookmarkContent), "bookmarkTemplate", "presetBookmarkTemplate");
 		// The march's troops list makes its title, troop and warning rows from row prefabs; a troop

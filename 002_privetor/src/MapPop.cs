@@ -566,7 +566,7 @@ public class MapPop : PVERecommendedTroopsDialogContent
                 item.name = itemVO.title;
                 item.id = itemVO.name;
                 // Chest items are flagged so the click popup can treat them apart.
-                dropitem.SetClickParam(GetItemPopuBounds(), item, dropitem.transform, itemVO.type == ItemType.chest);
+                dropitem.SetClickParam(GetItemPopuBounds(), item, dropitem.transform, itemVO.type == ItemConstants.TYPE_CHEST);
             }
             else
             {

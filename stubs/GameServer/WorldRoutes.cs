@@ -559,7 +559,7 @@ namespace StandInServer
 					name = "snowman", picture = "WildBossSnowman", times = attacks, max_times = FIELD_BOSS_ATTACKS,
 					roundtime = "00:00", lasttime = 3600, colddowntime = 0,
 					map = new Dictionary<string, int[]> { { FIELD_BOSS_X.ToString(), new[] { FIELD_BOSS_Y } } },
-					items = new string[0], begin_at = Now() - 60, end_at = Now() + 3600, in_round = true,
+					items = new[] { CHEST_ITEM, FOOD_ITEM }, begin_at = Now() - 60, end_at = Now() + 3600, in_round = true,
 				}
 			});
 		}

@@ -120,6 +120,7 @@ public class WorldTests : GameTest
 			Press(bookmarks.presetTypes.transform.Find(marches));
 			Assert.True(bookmarks.presetListPage.gameObject.activeInHierarchy && bookmarks.emptyPresetListMark.activeInHierarchy, "marches listed");
 			Press(bookmarks.presetListPage.transform.Find("backButton"));
+			Assert.True(bookmarks.emptyPresetListMark.transform.parent == bookmarks.presetListPage.transform && bookmarks.presetListPage.transform.localPosition.x == SliderSwapPanel.PARKED_X, "\"empty list\" on the categories");
 		}
 		Assert.Empty(Host.Exceptions);
 	}
@@ -382,22 +383,23 @@ public class WorldTests : GameTest
 		Search(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
 		MapPop pop = TapTile(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
 		Assert.True(Host.RunUntil(() => pop.AttTimesLbl.text == "3", 120), "no attacks shown");
+		// Its drops: the chest's icon shows the chest's contents.
+		Press(pop.dropGrid.GetComponentsInChildren<DropItempanel>().First(d => d.itemspr.spriteName == ItemsManifestProxy.itemsManifestVO.GetItemManifestByName(GameServer.CHEST_ITEM).icon));
+		Assert.True(Host.RunUntil(() => IsOpen("shopItemDetails"), 120), "no chest contents");
+		PressClose("shopItemDetails");
 
 		Press(pop.btnAttack);
 		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
-		// The first saved troop's row: a new troop of 50 Conscripts is saved; selected, it is
-		// refused (its dragon, chosen on the dragon page, can't march).
+		// The first saved troop's row: a new troop of 50 Conscripts is saved (no dragon ticked:
+		// the level-1 dragon can't march); selected, it marches.
 		SelectCustomTroopsListItem saved = march.selectCustomTroopsList.GetComponentInChildren<SelectCustomTroopsListItem>();
 		Press(saved.btnNew.transform);
 		ChooseTroops(march, "Conscript", 50);
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => march.CurrentPageID == "selectCustomTroopsList" && saved.btnSelect.activeSelf, 120), "no troop saved");
 		Press(saved.btnSelect.transform);
-		Assert.Equal("dialogs.notmeettheconditions.popupnotic", Shown<LoadingSceneConfirmationDialog>().description.text);
-		PressClose(ConfirmationMediator.DIALOG_ID);
-		ChooseTroops(march, "Conscript", 50);
-		Press(march.marchButton);
+		Assert.Equal("selectBoostList", march.CurrentPageID);
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackWildBossMarch"), 120), "no attack on the boss");
 		Assert.Equal("AttackWildBossMarch 105,105 Conscript=50", LastMarch());
@@ -572,7 +574,10 @@ public class WorldTests : GameTest
 		AvALeaderboardDialog board = OpenFromChrome<AvALeaderboardDialog>("ClickAvAEntry", "AvA_Leaderboard");
 		Assert.Equal("Allies", ((AvALeaderboardListItem)board.tableView.CellForRowAtIndexPath(0)).LABEL_NAME.text);
 		Press(board.transform.Find("detailButton"));
-		Assert.True(board.DetailHelpDialog.activeInHierarchy, "no help");
+		Assert.True(board.DetailHelpDialog.activeInHierarchy && board.LABEL_UPPER_TIP1.gameObject.activeInHierarchy, "no help");
+		Assert.Equal(PrivetorUtilities.DI18n.T("ava.event1.description"), board.LABEL_UPPER_TIP1.text);
+		Press(board.DetailHelpDialog.transform.Find("closeButton"));
+		Assert.False(board.DetailHelpDialog.activeInHierarchy, "the help stays");
 		Press(board.LABEL_REWARDS.transform.parent);
 		Assert.True(Host.RunUntil(() => IsOpen("AvA_season_rewards"), 120), "no season rewards");
 		Host.Run(10);
@@ -580,8 +585,17 @@ public class WorldTests : GameTest
 		PressClose("AvA_season_rewards");
 		PressClose("AvA_Leaderboard");
 
-		OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
-		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<AvAAllianceInfoContent>().Any(c => c.allianceName.text.EndsWith(": Allies")), 120), "no AvA alliance info");
+		AvAAllianceInfoContent info = OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog").infoSwapPanel.infoContent;
+		Assert.True(Host.RunUntil(() => info.allianceName.text.EndsWith(": Allies"), 120), "no AvA alliance info");
+		// Its founder edits the message of the day.
+		Press(info.messageEditButton);
+		Assert.True(Host.RunUntil(() => IsOpen("allianceMessageOfDay"), 120), "no message editor");
+		AllianceMessageOfDay editor = Shown<AllianceMessageOfDay>();
+		editor.input.selected = true;
+		editor.input.text = "Hold the wonders.";
+		editor.input.selected = false;
+		Press(editor.doneButton);
+		Assert.True(Host.RunUntil(() => info.allianceMessage.text == "Hold the wonders." && info.allianceMessage.gameObject.activeInHierarchy, 120), "the message is not shown");
 		PressClose("AvA_AllianceDialog");
 		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
 		Assert.Equal(1, overview.tableView.DataCount);
