@@ -237,13 +237,30 @@ namespace StandInServer
 				last_updated = Now(),
 				presets = new {
 					cities = new[] { new { id = 1, name = "Capital", x = CAPITAL_X, y = CAPITAL_Y, type = "City", level = 1 } },
-					defenders = new object[0],
+					defenders = BattlePlayers(true),
 					wilds = OwnWilds(),
-					attackers = new object[0],
+					attackers = BattlePlayers(false),
 				},
 				customs = m_Bookmarks,
 				completed_quests = new string[0],
 			};
+		}
+
+		// The other players the player's battles name (the raid on his city, then his reports'),
+		// once each, at their cities: those he attacked (attacking) or those that attacked him.
+		List<object> BattlePlayers(bool attacking)
+		{
+			List<Dictionary<string, object>> mails = new List<Dictionary<string, object>> { RaidMail() };
+			lock (City.Lock) mails.AddRange(m_Reports.Where(r => (string)r["message_type"] == "BattleReport"));
+			HashSet<int> named = new HashSet<int> { 0, PLAYER_ID };
+			List<object> players = new List<object>();
+			foreach (Dictionary<string, object> mail in mails) {
+				JObject battle = JObject.Parse((string)mail["message_detail"]);
+				JToken me = battle[attacking ? "attacker" : "defender"], other = battle[attacking ? "defender" : "attacker"];
+				if ((int)me["player_id"] != PLAYER_ID || !named.Add((int)other["player_id"])) continue;
+				players.Add(new { id = (int)other["player_id"], name = (string)other["name"], x = (int)other["location"]["x"], y = (int)other["location"]["y"], type = "City", level = (int)other["player_level"] });
+			}
+			return players;
 		}
 
 		// The capital's wilds as preset bookmarks and the player's wilds (the client names them by

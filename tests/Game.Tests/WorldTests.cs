@@ -105,8 +105,7 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => bookmarks.customizeList.DataCount == 1, 120));
 		Assert.Equal("Mark 202", ((BookmarkItem)bookmarks.customizeList.CellForRowAtIndexPath(0)).title.text);
 		Assert.Equal(2, requests.Count(r => r == "POST api/bookmarks.json 200"));
-		// The preset page lists the player's wilds, one of which he adds to his own; no march
-		// comes at him.
+		// The preset page lists the player's wilds, one of which he adds to his own.
 		Press(bookmarks.TopTabPanel.Navigation.GetButtonAt(0));
 		Press(bookmarks.presetTypes.transform.Find("wildsButton"));
 		Assert.True(Host.RunUntil(() => bookmarks.presetList.DataCount == 1 && !bookmarks.emptyPresetListMark.activeSelf, 120), "no wilds");
@@ -115,13 +114,15 @@ public class WorldTests : GameTest
 		Press(wild.btnAdd);
 		Assert.True(Host.RunUntil(() => Proxy<BookmarkProxy>("BookmarkProxy").Bookmarks.customs.Count == 2, 120), "not added");
 		Press(bookmarks.presetListPage.transform.Find("backButton"));
-		foreach (string marches in new[] { "targetsButton", "attackersButton" })
-		{
-			Press(bookmarks.presetTypes.transform.Find(marches));
-			Assert.True(bookmarks.presetListPage.gameObject.activeInHierarchy && bookmarks.emptyPresetListMark.activeInHierarchy, "marches listed");
-			Press(bookmarks.presetListPage.transform.Find("backButton"));
-			Assert.True(bookmarks.emptyPresetListMark.transform.parent == bookmarks.presetListPage.transform && bookmarks.presetListPage.transform.localPosition.x == SliderSwapPanel.PARKED_X, "\"empty list\" on the categories");
-		}
+		// His battles name no player he attacked; the attackers' list names the raider of his city.
+		Press(bookmarks.presetTypes.transform.Find("targetsButton"));
+		Assert.True(bookmarks.presetListPage.gameObject.activeInHierarchy && bookmarks.emptyPresetListMark.activeInHierarchy, "targets listed");
+		Press(bookmarks.presetListPage.transform.Find("backButton"));
+		Assert.True(bookmarks.emptyPresetListMark.transform.parent == bookmarks.presetListPage.transform && bookmarks.presetListPage.transform.localPosition.x == SliderSwapPanel.PARKED_X, "\"empty list\" on the categories");
+		Press(bookmarks.presetTypes.transform.Find("attackersButton"));
+		Assert.True(Host.RunUntil(() => bookmarks.presetList.DataCount == 1 && !bookmarks.emptyPresetListMark.activeSelf, 120), "no attackers");
+		PresetBookmarkItem raider = (PresetBookmarkItem)bookmarks.presetList.CellForRowAtIndexPath(0);
+		Assert.Equal(GameServer.RAIDER_NAME + " [120, 100] City", raider.title.text + " " + raider.coordinate.text);
 		Assert.Empty(Host.Exceptions);
 	}
 
