@@ -718,6 +718,11 @@ public static class PlayerHost
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/WorldBoss/WorldBossMainPanel", typeof(WorldBossMainDialog), typeof(WorldBossHeader));
 		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
 		Host.Holds<WorldBossHeader>(h => Sends(h.gameObject, "SwitchToCityFromWorldBoss", h.btnCity));
+		// A world boss report (the mail's, the boss scene's pop-up) lays out its title and an army: its general's
+		// fold, its recovery and OK buttons and its recovery row's button.
+		Host.Holds<ReportView>(v => { v.worldBossArmyPrefab.AddComponent<WorldBossReportArmy>(); v.worldBossArmyPrefab.AddComponent<ReportLayout>(); v.WorldBossTitle.AddComponent<ReportWorldBossTitle>(); v.WorldBossTitle.AddComponent<ReportLayout>(); });
+		Host.Holds<WorldBossReportArmy>(a => Sends(a.gameObject, "FoldGeneral", a.btnGeneralFold, "OnPressShowTroopRecoverPanelButton", a.btnRecover,
+			"OnPressOkButton", a.btnOk, "OnPressShowTroopRecoverPanelButton", a.recoverTemplate.transform.Find("BtnRecover")));
 		// The map tile popup's buttons (ShowButtons renames the three action buttons' function); its
 		// alliance button opens the tile's alliance.
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,

@@ -778,6 +778,8 @@ namespace StandInServer
 
 		// The march hits: the boss loses its damage, the troops come home, and the client is told
 		// the job is done (feature 12), the boss's life (14) and, when it dies, the end of the fight.
+		public const string WORLD_BOSS_NAME = "World Boss";
+
 		void BossMarchArrived()
 		{
 			WbJobCompleted completed;
@@ -789,9 +791,15 @@ namespace StandInServer
 				if (march == null || march.job.run_at + 1 > Now()) return;
 				long troops = 0;
 				foreach (TroopCount troop in march.troops) troops += troop.qty;
-				long damage = Math.Min(BossLife, troops * TROOP_DAMAGE * (100 + m_BossBuff) / 100);
+				long damage = Math.Min(BossLife, troops * TROOP_DAMAGE * (100 + m_BossBuff) / 100), rankBefore = BossRank();
 				BossLife -= damage;
 				m_BossDamage += damage;
+				// Its report in the player's mail: his troops (all home), the boss's loss and his rank.
+				AddReport(WORLD_BOSS_NAME, new Dictionary<string, object> {
+					{ "winner", "attacker" }, { "attacker", PlayerSide(march.troops.ToDictionary(t => t.troop, t => (int)t.qty), true) },
+					{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", WORLD_BOSS_NAME }, { "player_level", BossLevel }, { "units", new Dictionary<string, int[]>() } } },
+					{ "world_boss_data", new Dictionary<string, object> { { "world_boss_lose_hp", damage }, { "last_world_boss_rank", rankBefore }, { "current_world_boss_rank", BossRank() } } },
+				}, "WorldBossReport");
 				m_BossLogs.Add(new WbLog { created_at = Now(), damage = damage, player_name = "Player" });
 				m_BossMarch = null;
 				completed = new WbJobCompleted { id = march.job.id, world_boss_job_complete = new WbJobComplete {

@@ -368,6 +368,13 @@ public class WorldTests : GameTest
 		Assert.Equal(80, PlayerProxy.Instance.PlayerVO.rubies);
 		PressClose("WordBossResultDialog");
 		Assert.True(Host.RunUntil(() => !SceneSwitch.IsInWorldBoss() && IsOpen("WorldBossInfoDialog"), 600), "not back in the city");
+		// The attack's report, opened from the mail: its army's troops (all home, none to recover).
+		PressClose("WorldBossInfoDialog");
+		ReportView report = OpenReport(GameServer.WORLD_BOSS_NAME).ReportView;
+		Assert.True(Host.RunUntil(() => report.worldBossArmy != null && report.worldBossArmy.gameObject.activeInHierarchy, 300), "no world boss report");
+		Assert.Equal(new[] { "10", "100" }, report.worldBossArmy.GetComponentsInChildren<UILabel>().Where(l => l.name == "survived").Select(l => l.text).OrderBy(t => t.Length));
+		Assert.False(report.worldBossArmy.recoverTemplate.activeSelf, "troops to recover");
+		PressClose("messageDialog");
 		Assert.Empty(Host.Exceptions);
 	}
 
