@@ -71,10 +71,12 @@ public class WorldTests : GameTest
 	}
 
 	// #40: the search takes the map to typed coordinates; two tiles tapped there are bookmarked
-	// from their popups; the bookmarks dialog lists both and deletes one.
+	// from their popups; the bookmarks dialog lists both and deletes one. On a new realm (wild
+	// production changed), a bog shows as a plain, without a level, on the map, its pop-up and its bookmark.
 	[Fact]
 	public void SearchedTilesAreBookmarkedAndOneBookmarkIsDeleted()
 	{
+		MoveToNewRealm();
 		ShowMap();
 		// The leader's city's pop-up opens his alliance's details.
 		Press(TapTile(102, 100).btnAlliance);
@@ -82,9 +84,10 @@ public class WorldTests : GameTest
 		PressClose("allianceDetailsInfo");
 		PressClose("mapPopDialog");
 		Search(200, 210);
-		foreach (int x in new[] { 201, 202 })
+		foreach (int x in new[] { 201, 199 })
 		{
 			MapPop pop = TapTile(x, 211);
+			if (x == 199) Assert.Equal("map.plain.name False", pop.txtMapTypeName.text + " " + Tile(x, 211).level.activeSelf);
 			Press(pop.btnBookMark);
 			pop.txtMapTypeName.text = "Mark " + x;
 			Press(pop.btnSave);
@@ -103,7 +106,8 @@ public class WorldTests : GameTest
 		Press(first.checkDelete);
 		Press(first.btnDelete);
 		Assert.True(Host.RunUntil(() => bookmarks.customizeList.DataCount == 1, 120));
-		Assert.Equal("Mark 202", ((BookmarkItem)bookmarks.customizeList.CellForRowAtIndexPath(0)).title.text);
+		BookmarkItem bog = (BookmarkItem)bookmarks.customizeList.CellForRowAtIndexPath(0);
+		Assert.Equal("Mark 199 [199, 211] map.plain.name", bog.title.text + " " + bog.coordinate.text);
 		Assert.Equal(2, requests.Count(r => r == "POST api/bookmarks.json 200"));
 		// The preset page lists the player's wilds, one of which he adds to his own.
 		Press(bookmarks.TopTabPanel.Navigation.GetButtonAt(0));
