@@ -723,6 +723,9 @@ public static class PlayerHost
 		Host.Holds<ReportView>(v => { v.worldBossArmyPrefab.AddComponent<WorldBossReportArmy>(); v.worldBossArmyPrefab.AddComponent<ReportLayout>(); v.WorldBossTitle.AddComponent<ReportWorldBossTitle>(); v.WorldBossTitle.AddComponent<ReportLayout>(); });
 		Host.Holds<WorldBossReportArmy>(a => Sends(a.gameObject, "FoldGeneral", a.btnGeneralFold, "OnPressShowTroopRecoverPanelButton", a.btnRecover,
 			"OnPressOkButton", a.btnOk, "OnPressShowTroopRecoverPanelButton", a.recoverTemplate.transform.Find("BtnRecover")));
+		// The speed-up dialog's instant finish (its button, its price and ruby icon) stands in a
+		// group of its own, which a march's speed-up hides on a new realm.
+		Host.Holds<JobSpeedupDialog>(d => Group(d.transform, "instantGroup", d.btnInstant, d.lblInstantRuby, d.instantGemIco, d.lblInstantBtn));
 		// The map tile popup's buttons (ShowButtons renames the three action buttons' function); its
 		// alliance button opens the tile's alliance.
 		Host.Holds<MapPop>(p => Sends(p.gameObject, "Attack", p.btnAttack, "Spy", p.btnSpy, "Abondan", p.btnCurse,

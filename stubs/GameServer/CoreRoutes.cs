@@ -116,12 +116,17 @@ namespace StandInServer
 		Reply UseSpeedUp(Request request, string item, int quantity)
 		{
 			int seconds;
-			if (!SPEEDUP_SECONDS.TryGetValue(item, out seconds)) return Refused("not a speed-up");
+			if (!SPEEDUP_SECONDS.TryGetValue(item, out seconds) && item != MARCH_SPEEDUP) return Refused("not a speed-up");
 			lock (City.Lock) {
 				City.Settle();
 				Dictionary<string, object> job = SpedUpJob(request);
 				if (job == null) return Refused("no such job");
-				job["run_at"] = (int)job["run_at"] - seconds * quantity;
+				// The march speed-up takes its share of what is left of a march, each one.
+				if (item == MARCH_SPEEDUP) {
+					if ((string)job["queue"] != "march") return Refused("not a march");
+					for (int i = 0; i < quantity; i++) job["run_at"] = (int)job["run_at"] - ((int)job["run_at"] - Now()) * MARCH_SPEEDUP_PERCENT / 100;
+				} else
+					job["run_at"] = (int)job["run_at"] - seconds * quantity;
 			}
 			Add(PlayerItems, item, -quantity);
 			return null;

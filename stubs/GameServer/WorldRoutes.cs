@@ -64,6 +64,7 @@ namespace StandInServer
 			PlayerParts.Add(player => player["might"] = PlayerMight());
 			PostLoginParts.Add(result => result["ava_cb"] = AVA_EVENT);
 			ItemsParts.Add(AddAvAItems);
+			ItemsParts.Add(AddMarchSpeedUp);
 			PlayerParts.Add(player => { lock (m_WorldLock) player["bookmarks"] = BookmarkSet(); });
 			Routes["api/map/simple.json"] = MapSimple;
 			Routes["api/map.json"] = MapNames;
@@ -548,6 +549,19 @@ namespace StandInServer
 		const int AVA_EVENT = 1;
 		static readonly int[] AVA_TIERS = { 0, 1, 2 };
 		const string AVA_SPEEDUP = "SpeedUp15m_AvA", AVA_BOOST = "AttackBoost_AvA", AVA_GENERAL = "GeneralExp_AvA";
+
+		// The march speed-up: a new realm's speed-up dialog of a march offers only speed-ups by
+		// percent (feature MARCH_SPEED_UP); this one, sold there, takes half of what is left of a march.
+		public const string MARCH_SPEEDUP = "MarchSpeedUp50";
+		public const int MARCH_SPEEDUP_PERCENT = 50, MARCH_SPEEDUP_PRICE = 10;
+
+		void AddMarchSpeedUp(ItemsManifestDiff diff)
+		{
+			bool sold = OnNewRealm();
+			diff.store.Add(new ManifestItem { name = MARCH_SPEEDUP, icon = MARCH_SPEEDUP, type = "Items::Types::SpeedUp", price = MARCH_SPEEDUP_PRICE, player_level = 1,
+				buyable = sold, usable = true, visible = sold, ext_args = new ItemArgs { target = "all", value = MARCH_SPEEDUP_PERCENT, value_type = "by_percent" } });
+			if (sold) diff.sorted_items.Find(o => o.order_type == "speedup").order_list.Add(MARCH_SPEEDUP);
+		}
 
 		static void AddAvAItems(ItemsManifestDiff diff)
 		{

@@ -127,6 +127,32 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => bookmarks.presetList.DataCount == 1 && !bookmarks.emptyPresetListMark.activeSelf, 120), "no attackers");
 		PresetBookmarkItem raider = (PresetBookmarkItem)bookmarks.presetList.CellForRowAtIndexPath(0);
 		Assert.Equal(GameServer.RAIDER_NAME + " [120, 100] City", raider.title.text + " " + raider.coordinate.text);
+
+		// A march's speed-up (march speed-ups on the new realm) offers no instant finish, only the
+		// speed-up by percent: bought and used, it takes half of what is left of the march.
+		PressClose("bookmark");
+		MarchSwapPanel march = MarchFrom(201, 211, pop => pop.btnAttack);
+		ChooseTroops(march, "Conscript", 30);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		if (IsOpen(ConfirmationMediator.DIALOG_ID)) Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		JobVO job = null;
+		Assert.True(Host.RunUntil(() => (job = Chrome.jobView.marchJobTabs.Keys.Where(j => CityProxy.GetInstance().City.GetJob(j.id) != null).OrderBy(j => j.id).LastOrDefault()) != null, 120), "no march");
+		if (!Chrome.jobView.marchTab.activeInHierarchy) Press(Chrome.jobView.btnMarch);
+		if (!Chrome.jobView.IsExpanded) Press(Chrome.jobView.toggle);
+		Press(Chrome.jobView.marchJobTabs.First(t => t.Key.id == job.id).Value.transform.FindChild("SpeedupButton"));
+		Assert.True(Host.RunUntil(() => IsOpen(JobSpeedupDialogMediator.NAME), 120), "no speed-up");
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<JobSpeedupDialog>().Any(d => d.gameObject.activeInHierarchy), 120), "no speed-up shown " + string.Join("\n", Host.Exceptions));
+		Host.Run(5);
+		JobSpeedupDialog speedUp = Shown<JobSpeedupDialog>();
+		Assert.False(speedUp.btnInstant.gameObject.activeInHierarchy, "an instant finish");
+		ShopListItem row = speedUp.tableView.VisibleItems.Cast<ShopListItem>().Single();
+		Assert.Equal(GameServer.MARCH_SPEEDUP, ((ShopItemVO)row.Data).name);
+		Func<int> left = () => { lock (server.City.Lock) return (int)server.City.Jobs.Find(j => (long)j["id"] == job.id)["run_at"] - (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); };
+		int before = left(), rubies = server.City.Rubies;
+		Press(row.buyAndUseButton);
+		Assert.True(Host.RunUntil(() => left() <= before / 2 + 2, 120), "the march is not sped up");
+		Assert.Equal(rubies - GameServer.MARCH_SPEEDUP_PRICE, server.City.Rubies);
 		Assert.Empty(Host.Exceptions);
 	}
 
