@@ -64,6 +64,7 @@ namespace StandInServer
 			PlayerParts.Add(player => player["might"] = PlayerMight());
 			PostLoginParts.Add(result => result["ava_cb"] = AVA_EVENT);
 			ItemsParts.Add(AddAvAItems);
+			ItemsParts.Add(AddMarchSpeedUp);
 			PlayerParts.Add(player => { lock (m_WorldLock) player["bookmarks"] = BookmarkSet(); });
 			Routes["api/map/simple.json"] = MapSimple;
 			Routes["api/map.json"] = MapNames;
@@ -237,13 +238,30 @@ namespace StandInServer
 				last_updated = Now(),
 				presets = new {
 					cities = new[] { new { id = 1, name = "Capital", x = CAPITAL_X, y = CAPITAL_Y, type = "City", level = 1 } },
-					defenders = new object[0],
+					defenders = BattlePlayers(true),
 					wilds = OwnWilds(),
-					attackers = new object[0],
+					attackers = BattlePlayers(false),
 				},
 				customs = m_Bookmarks,
 				completed_quests = new string[0],
 			};
+		}
+
+		// The other players the player's battles name (the raid on his city, then his reports'),
+		// once each, at their cities: those he attacked (attacking) or those that attacked him.
+		List<object> BattlePlayers(bool attacking)
+		{
+			List<Dictionary<string, object>> mails = new List<Dictionary<string, object>> { RaidMail() };
+			lock (City.Lock) mails.AddRange(m_Reports.Where(r => (string)r["message_type"] == "BattleReport"));
+			HashSet<int> named = new HashSet<int> { 0, PLAYER_ID };
+			List<object> players = new List<object>();
+			foreach (Dictionary<string, object> mail in mails) {
+				JObject battle = JObject.Parse((string)mail["message_detail"]);
+				JToken me = battle[attacking ? "attacker" : "defender"], other = battle[attacking ? "defender" : "attacker"];
+				if ((int)me["player_id"] != PLAYER_ID || !named.Add((int)other["player_id"])) continue;
+				players.Add(new { id = (int)other["player_id"], name = (string)other["name"], x = (int)other["location"]["x"], y = (int)other["location"]["y"], type = "City", level = (int)other["player_level"] });
+			}
+			return players;
 		}
 
 		// The capital's wilds as preset bookmarks and the player's wilds (the client names them by
@@ -532,6 +550,19 @@ namespace StandInServer
 		static readonly int[] AVA_TIERS = { 0, 1, 2 };
 		const string AVA_SPEEDUP = "SpeedUp15m_AvA", AVA_BOOST = "AttackBoost_AvA", AVA_GENERAL = "GeneralExp_AvA";
 
+		// The march speed-up: a new realm's speed-up dialog of a march offers only speed-ups by
+		// percent (feature MARCH_SPEED_UP); this one, sold there, takes half of what is left of a march.
+		public const string MARCH_SPEEDUP = "MarchSpeedUp50";
+		public const int MARCH_SPEEDUP_PERCENT = 50, MARCH_SPEEDUP_PRICE = 10;
+
+		void AddMarchSpeedUp(ItemsManifestDiff diff)
+		{
+			bool sold = OnNewRealm();
+			diff.store.Add(new ManifestItem { name = MARCH_SPEEDUP, icon = MARCH_SPEEDUP, type = "Items::Types::SpeedUp", price = MARCH_SPEEDUP_PRICE, player_level = 1,
+				buyable = sold, usable = true, visible = sold, ext_args = new ItemArgs { target = "all", value = MARCH_SPEEDUP_PERCENT, value_type = "by_percent" } });
+			if (sold) diff.sorted_items.Find(o => o.order_type == "speedup").order_list.Add(MARCH_SPEEDUP);
+		}
+
 		static void AddAvAItems(ItemsManifestDiff diff)
 		{
 			foreach (string[] item in new[] { new[] { AVA_SPEEDUP, "speedup_AvA", "Items::Types::AvaSpeedUp", "30" },
@@ -559,7 +590,7 @@ namespace StandInServer
 					name = "snowman", picture = "WildBossSnowman", times = attacks, max_times = FIELD_BOSS_ATTACKS,
 					roundtime = "00:00", lasttime = 3600, colddowntime = 0,
 					map = new Dictionary<string, int[]> { { FIELD_BOSS_X.ToString(), new[] { FIELD_BOSS_Y } } },
-					items = new string[0], begin_at = Now() - 60, end_at = Now() + 3600, in_round = true,
+					items = new[] { CHEST_ITEM, FOOD_ITEM }, begin_at = Now() - 60, end_at = Now() + 3600, in_round = true,
 				}
 			});
 		}
@@ -761,6 +792,8 @@ namespace StandInServer
 
 		// The march hits: the boss loses its damage, the troops come home, and the client is told
 		// the job is done (feature 12), the boss's life (14) and, when it dies, the end of the fight.
+		public const string WORLD_BOSS_NAME = "World Boss";
+
 		void BossMarchArrived()
 		{
 			WbJobCompleted completed;
@@ -772,9 +805,15 @@ namespace StandInServer
 				if (march == null || march.job.run_at + 1 > Now()) return;
 				long troops = 0;
 				foreach (TroopCount troop in march.troops) troops += troop.qty;
-				long damage = Math.Min(BossLife, troops * TROOP_DAMAGE * (100 + m_BossBuff) / 100);
+				long damage = Math.Min(BossLife, troops * TROOP_DAMAGE * (100 + m_BossBuff) / 100), rankBefore = BossRank();
 				BossLife -= damage;
 				m_BossDamage += damage;
+				// Its report in the player's mail: his troops (all home), the boss's loss and his rank.
+				AddReport(WORLD_BOSS_NAME, new Dictionary<string, object> {
+					{ "winner", "attacker" }, { "attacker", PlayerSide(march.troops.ToDictionary(t => t.troop, t => (int)t.qty), true) },
+					{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", WORLD_BOSS_NAME }, { "player_level", BossLevel }, { "units", new Dictionary<string, int[]>() } } },
+					{ "world_boss_data", new Dictionary<string, object> { { "world_boss_lose_hp", damage }, { "last_world_boss_rank", rankBefore }, { "current_world_boss_rank", BossRank() } } },
+				}, "WorldBossReport");
 				m_BossLogs.Add(new WbLog { created_at = Now(), damage = damage, player_name = "Player" });
 				m_BossMarch = null;
 				completed = new WbJobCompleted { id = march.job.id, world_boss_job_complete = new WbJobComplete {

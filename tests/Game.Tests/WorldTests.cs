@@ -71,10 +71,12 @@ public class WorldTests : GameTest
 	}
 
 	// #40: the search takes the map to typed coordinates; two tiles tapped there are bookmarked
-	// from their popups; the bookmarks dialog lists both and deletes one.
+	// from their popups; the bookmarks dialog lists both and deletes one. On a new realm (wild
+	// production changed), a bog shows as a plain, without a level, on the map, its pop-up and its bookmark.
 	[Fact]
 	public void SearchedTilesAreBookmarkedAndOneBookmarkIsDeleted()
 	{
+		MoveToNewRealm();
 		ShowMap();
 		// The leader's city's pop-up opens his alliance's details.
 		Press(TapTile(102, 100).btnAlliance);
@@ -82,9 +84,10 @@ public class WorldTests : GameTest
 		PressClose("allianceDetailsInfo");
 		PressClose("mapPopDialog");
 		Search(200, 210);
-		foreach (int x in new[] { 201, 202 })
+		foreach (int x in new[] { 201, 199 })
 		{
 			MapPop pop = TapTile(x, 211);
+			if (x == 199) Assert.Equal("map.plain.name False", pop.txtMapTypeName.text + " " + Tile(x, 211).level.activeSelf);
 			Press(pop.btnBookMark);
 			pop.txtMapTypeName.text = "Mark " + x;
 			Press(pop.btnSave);
@@ -103,10 +106,10 @@ public class WorldTests : GameTest
 		Press(first.checkDelete);
 		Press(first.btnDelete);
 		Assert.True(Host.RunUntil(() => bookmarks.customizeList.DataCount == 1, 120));
-		Assert.Equal("Mark 202", ((BookmarkItem)bookmarks.customizeList.CellForRowAtIndexPath(0)).title.text);
+		BookmarkItem bog = (BookmarkItem)bookmarks.customizeList.CellForRowAtIndexPath(0);
+		Assert.Equal("Mark 199 [199, 211] map.plain.name", bog.title.text + " " + bog.coordinate.text);
 		Assert.Equal(2, requests.Count(r => r == "POST api/bookmarks.json 200"));
-		// The preset page lists the player's wilds, one of which he adds to his own; no march
-		// comes at him.
+		// The preset page lists the player's wilds, one of which he adds to his own.
 		Press(bookmarks.TopTabPanel.Navigation.GetButtonAt(0));
 		Press(bookmarks.presetTypes.transform.Find("wildsButton"));
 		Assert.True(Host.RunUntil(() => bookmarks.presetList.DataCount == 1 && !bookmarks.emptyPresetListMark.activeSelf, 120), "no wilds");
@@ -115,12 +118,41 @@ public class WorldTests : GameTest
 		Press(wild.btnAdd);
 		Assert.True(Host.RunUntil(() => Proxy<BookmarkProxy>("BookmarkProxy").Bookmarks.customs.Count == 2, 120), "not added");
 		Press(bookmarks.presetListPage.transform.Find("backButton"));
-		foreach (string marches in new[] { "targetsButton", "attackersButton" })
-		{
-			Press(bookmarks.presetTypes.transform.Find(marches));
-			Assert.True(bookmarks.presetListPage.gameObject.activeInHierarchy && bookmarks.emptyPresetListMark.activeInHierarchy, "marches listed");
-			Press(bookmarks.presetListPage.transform.Find("backButton"));
-		}
+		// His battles name no player he attacked; the attackers' list names the raider of his city.
+		Press(bookmarks.presetTypes.transform.Find("targetsButton"));
+		Assert.True(bookmarks.presetListPage.gameObject.activeInHierarchy && bookmarks.emptyPresetListMark.activeInHierarchy, "targets listed");
+		Press(bookmarks.presetListPage.transform.Find("backButton"));
+		Assert.True(bookmarks.emptyPresetListMark.transform.parent == bookmarks.presetListPage.transform && bookmarks.presetListPage.transform.localPosition.x == SliderSwapPanel.PARKED_X, "\"empty list\" on the categories");
+		Press(bookmarks.presetTypes.transform.Find("attackersButton"));
+		Assert.True(Host.RunUntil(() => bookmarks.presetList.DataCount == 1 && !bookmarks.emptyPresetListMark.activeSelf, 120), "no attackers");
+		PresetBookmarkItem raider = (PresetBookmarkItem)bookmarks.presetList.CellForRowAtIndexPath(0);
+		Assert.Equal(GameServer.RAIDER_NAME + " [120, 100] City", raider.title.text + " " + raider.coordinate.text);
+
+		// A march's speed-up (march speed-ups on the new realm) offers no instant finish, only the
+		// speed-up by percent: bought and used, it takes half of what is left of the march.
+		PressClose("bookmark");
+		MarchSwapPanel march = MarchFrom(201, 211, pop => pop.btnAttack);
+		ChooseTroops(march, "Conscript", 30);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		if (IsOpen(ConfirmationMediator.DIALOG_ID)) Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		JobVO job = null;
+		Assert.True(Host.RunUntil(() => (job = Chrome.jobView.marchJobTabs.Keys.Where(j => CityProxy.GetInstance().City.GetJob(j.id) != null).OrderBy(j => j.id).LastOrDefault()) != null, 120), "no march");
+		if (!Chrome.jobView.marchTab.activeInHierarchy) Press(Chrome.jobView.btnMarch);
+		if (!Chrome.jobView.IsExpanded) Press(Chrome.jobView.toggle);
+		Press(Chrome.jobView.marchJobTabs.First(t => t.Key.id == job.id).Value.transform.FindChild("SpeedupButton"));
+		Assert.True(Host.RunUntil(() => IsOpen(JobSpeedupDialogMediator.NAME), 120), "no speed-up");
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<JobSpeedupDialog>().Any(d => d.gameObject.activeInHierarchy), 120), "no speed-up shown " + string.Join("\n", Host.Exceptions));
+		Host.Run(5);
+		JobSpeedupDialog speedUp = Shown<JobSpeedupDialog>();
+		Assert.False(speedUp.btnInstant.gameObject.activeInHierarchy, "an instant finish");
+		ShopListItem row = speedUp.tableView.VisibleItems.Cast<ShopListItem>().Single();
+		Assert.Equal(GameServer.MARCH_SPEEDUP, ((ShopItemVO)row.Data).name);
+		Func<int> left = () => { lock (server.City.Lock) return (int)server.City.Jobs.Find(j => (long)j["id"] == job.id)["run_at"] - (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); };
+		int before = left(), rubies = server.City.Rubies;
+		Press(row.buyAndUseButton);
+		Assert.True(Host.RunUntil(() => left() <= before / 2 + 2, 120), "the march is not sped up");
+		Assert.Equal(rubies - GameServer.MARCH_SPEEDUP_PRICE, server.City.Rubies);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -366,6 +398,13 @@ public class WorldTests : GameTest
 		Assert.Equal(80, PlayerProxy.Instance.PlayerVO.rubies);
 		PressClose("WordBossResultDialog");
 		Assert.True(Host.RunUntil(() => !SceneSwitch.IsInWorldBoss() && IsOpen("WorldBossInfoDialog"), 600), "not back in the city");
+		// The attack's report, opened from the mail: its army's troops (all home, none to recover).
+		PressClose("WorldBossInfoDialog");
+		ReportView report = OpenReport(GameServer.WORLD_BOSS_NAME).ReportView;
+		Assert.True(Host.RunUntil(() => report.worldBossArmy != null && report.worldBossArmy.gameObject.activeInHierarchy, 300), "no world boss report");
+		Assert.Equal(new[] { "10", "100" }, report.worldBossArmy.GetComponentsInChildren<UILabel>().Where(l => l.name == "survived").Select(l => l.text).OrderBy(t => t.Length));
+		Assert.False(report.worldBossArmy.recoverTemplate.activeSelf, "troops to recover");
+		PressClose("messageDialog");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -382,22 +421,23 @@ public class WorldTests : GameTest
 		Search(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
 		MapPop pop = TapTile(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
 		Assert.True(Host.RunUntil(() => pop.AttTimesLbl.text == "3", 120), "no attacks shown");
+		// Its drops: the chest's icon shows the chest's contents.
+		Press(pop.dropGrid.GetComponentsInChildren<DropItempanel>().First(d => d.itemspr.spriteName == ItemsManifestProxy.itemsManifestVO.GetItemManifestByName(GameServer.CHEST_ITEM).icon));
+		Assert.True(Host.RunUntil(() => IsOpen("shopItemDetails"), 120), "no chest contents");
+		PressClose("shopItemDetails");
 
 		Press(pop.btnAttack);
 		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
-		// The first saved troop's row: a new troop of 50 Conscripts is saved; selected, it is
-		// refused (its dragon, chosen on the dragon page, can't march).
+		// The first saved troop's row: a new troop of 50 Conscripts is saved (no dragon ticked:
+		// the level-1 dragon can't march); selected, it marches.
 		SelectCustomTroopsListItem saved = march.selectCustomTroopsList.GetComponentInChildren<SelectCustomTroopsListItem>();
 		Press(saved.btnNew.transform);
 		ChooseTroops(march, "Conscript", 50);
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => march.CurrentPageID == "selectCustomTroopsList" && saved.btnSelect.activeSelf, 120), "no troop saved");
 		Press(saved.btnSelect.transform);
-		Assert.Equal("dialogs.notmeettheconditions.popupnotic", Shown<LoadingSceneConfirmationDialog>().description.text);
-		PressClose(ConfirmationMediator.DIALOG_ID);
-		ChooseTroops(march, "Conscript", 50);
-		Press(march.marchButton);
+		Assert.Equal("selectBoostList", march.CurrentPageID);
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackWildBossMarch"), 120), "no attack on the boss");
 		Assert.Equal("AttackWildBossMarch 105,105 Conscript=50", LastMarch());
@@ -572,7 +612,10 @@ public class WorldTests : GameTest
 		AvALeaderboardDialog board = OpenFromChrome<AvALeaderboardDialog>("ClickAvAEntry", "AvA_Leaderboard");
 		Assert.Equal("Allies", ((AvALeaderboardListItem)board.tableView.CellForRowAtIndexPath(0)).LABEL_NAME.text);
 		Press(board.transform.Find("detailButton"));
-		Assert.True(board.DetailHelpDialog.activeInHierarchy, "no help");
+		Assert.True(board.DetailHelpDialog.activeInHierarchy && board.LABEL_UPPER_TIP1.gameObject.activeInHierarchy, "no help");
+		Assert.Equal(PrivetorUtilities.DI18n.T("ava.event1.description"), board.LABEL_UPPER_TIP1.text);
+		Press(board.DetailHelpDialog.transform.Find("closeButton"));
+		Assert.False(board.DetailHelpDialog.activeInHierarchy, "the help stays");
 		Press(board.LABEL_REWARDS.transform.parent);
 		Assert.True(Host.RunUntil(() => IsOpen("AvA_season_rewards"), 120), "no season rewards");
 		Host.Run(10);
@@ -580,8 +623,17 @@ public class WorldTests : GameTest
 		PressClose("AvA_season_rewards");
 		PressClose("AvA_Leaderboard");
 
-		OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
-		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<AvAAllianceInfoContent>().Any(c => c.allianceName.text.EndsWith(": Allies")), 120), "no AvA alliance info");
+		AvAAllianceInfoContent info = OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog").infoSwapPanel.infoContent;
+		Assert.True(Host.RunUntil(() => info.allianceName.text.EndsWith(": Allies"), 120), "no AvA alliance info");
+		// Its founder edits the message of the day.
+		Press(info.messageEditButton);
+		Assert.True(Host.RunUntil(() => IsOpen("allianceMessageOfDay"), 120), "no message editor");
+		AllianceMessageOfDay editor = Shown<AllianceMessageOfDay>();
+		editor.input.selected = true;
+		editor.input.text = "Hold the wonders.";
+		editor.input.selected = false;
+		Press(editor.doneButton);
+		Assert.True(Host.RunUntil(() => info.allianceMessage.text == "Hold the wonders." && info.allianceMessage.gameObject.activeInHierarchy, 120), "the message is not shown");
 		PressClose("AvA_AllianceDialog");
 		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
 		Assert.Equal(1, overview.tableView.DataCount);
