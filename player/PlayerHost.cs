@@ -565,6 +565,9 @@ public static class PlayerHost
 		Host.Holds<AllianceInfoPanel>(p => Button(p, "ok", "OnOKButtonBACK"));
 		// A base's map pop-up: its enter button.
 		Host.Holds<AllianceBaseInfoPanel>(p => Sends(p.gameObject, "OnClickEnterAlliancebase", p.btnEnter));
+		// Its donate and bookmark buttons; the bookmark page's save button.
+		Host.Holds<AllianceBaseInfoPanel>(p => { Sends(p.gameObject, "OnClickDonateBtn", p.btnDonate); Button(p, "bookmark", "OnClickBookMarkBtn"); });
+		Host.Holds<BookMarkSinglePanel>(p => Sends(p.gameObject, "OnSaveBookMark", p.btnSave));
 		// The alliance base's scene (an asset bundle) holds its home view; a building's model is
 		// set as it loads (the building prefab leaves it empty).
 		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));

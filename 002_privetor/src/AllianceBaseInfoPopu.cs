@@ -42,9 +42,8 @@ public class AllianceBaseInfoPopu : MonoBehaviour {
         allianceBaseInfoPanel.OnEnterAlliancebase = OnClickEnterAllianceBaseBtn;
 
         bookMarkPanel.OnClickGoBackBtn = OnClickBackBtn;
-        // Copies the OnSaveMark delegate as it is during Awake; a handler assigned to this popup
-        // later does not reach the bookmark panel.
-        bookMarkPanel.OnSaveMark = OnSaveMark;
+        // The bookmark panel saves through this popup, so the handler the mediator sets later is used.
+        bookMarkPanel.OnSaveMark = e => { if (OnSaveMark != null) OnSaveMark(e); };
     }
 
     void OnEnable() {

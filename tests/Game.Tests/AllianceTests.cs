@@ -187,6 +187,15 @@ public class AllianceTests : GameTest
 		UICamera.lastTouchPosition = UICamera.currentCamera.WorldToScreenPoint(ask.table.covers[0].transform.position);
 		Press(ask.table);
 		Until(() => ask.sub_type == ResourceType.RESOURCE_BASE_LIST[0] && ((AllianceRequestItem)ask.table.covers[0]).lblOwend.text == PrivetorUtilities.DI18n.T("common." + ask.sub_type), "no resource picked");
+		// Back on the info page, the reinforcement request's covers (a second page of covers) are the
+		// troops, the only ones laid out; a tap on the first picks it.
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "allianceDialog").GoBackButton.transform);
+		Press(InfoRow(dialog, AllianceInfoListItemType.REINFORCEMENT).btnBg);
+		List<TroopManifestVO> troops = ManifestProxy.manifestVO.city_troops_list["capital"];
+		Until(() => ask.table.covers.Count == troops.Count && ask.table.covers[1].transform.position.x > ask.table.covers[0].transform.position.x, "no troops");
+		UICamera.lastTouchPosition = UICamera.currentCamera.WorldToScreenPoint(ask.table.covers[0].transform.position);
+		Press(ask.table);
+		Until(() => ask.sub_type == troops[0].type, "no troop picked");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -1004,6 +1013,21 @@ public class AllianceTests : GameTest
 		Chrome.SwitchToMap();
 		Func<MapTile> tile = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == BASE_X && t.coord.y == BASE_Y);
 		Until(() => tile() != null && MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP, "no map");
+		Host.Run(31);
+		Host.Tap(tile().bg);
+		// Its bookmark page saves the tile (named as typed) and returns; its donate opens the donations.
+		AllianceBaseInfoPopu popup = Open<AllianceBaseInfoPopu>("AllianceBaseInfoPopuDialog");
+		Press(popup.allianceBaseInfoPanel.transform.Find("bookmark"));
+		Until(() => popup.swapPanel.CurrentPageIndex == 1, "no bookmark page");
+		Type(popup.bookMarkPanel.txtMapTypeName, "Our base");
+		Press(popup.bookMarkPanel.btnSave);
+		Until(() => popup.swapPanel.CurrentPageIndex == 0, "the bookmark page stays");
+		Assert.Equal("Our base", Proxy<BookmarkProxy>("BookmarkProxy").GetCustomizeBookmark(BASE_X, BASE_Y).name);
+		Assert.True(Requested("POST api/bookmarks.json 200"));
+		Press(popup.allianceBaseInfoPanel.btnDonate.transform);
+		Wait("allianceDonatePanel");
+		Until(() => !IsOpen("AllianceBaseInfoPopuDialog"), "the pop-up stays open");
+		PressClose("allianceDonatePanel");
 		Host.Run(31);
 		Host.Tap(tile().bg);
 		Press(Open<AllianceBaseInfoPopu>("AllianceBaseInfoPopuDialog").allianceBaseInfoPanel.btnEnter.transform);
