@@ -662,6 +662,8 @@ public static class PlayerHost
 		// The members' sort direction; a help request's request button.
 		Host.Holds<AllianceMembersPanel>(p => Sends(p.gameObject, "OnSort", p.btnSort));
 		Host.Holds<AllianceRequest>(r => Button(r, "request", "OnRequest"));
+		// The help request's back button returns to the info page.
+		Host.Holds<AllianceRequest>(r => Button(r, "back", "Back"));
 		Host.SavesPrefab(typeof(AllianceSearchAllPanel), "itemTemplate", "itemMoreTemplate");
 		Host.SavesPrefab(typeof(MessageContentItem), "rankTemplate");
 		Host.SavesPrefab(typeof(ChatRotatorDialog), "chatRotatorItemTemplate");

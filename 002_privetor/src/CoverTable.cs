@@ -141,6 +141,7 @@ public class CoverTable : MonoBehaviour
 		{
 			DestroyObject(uigrid.transform.GetChild(i).gameObject);
 		}
+		uigrid.transform.DetachChildren();
 
 		covers = new List<CoverItem>();
 		int datasLength = datas.Count;

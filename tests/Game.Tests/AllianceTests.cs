@@ -189,7 +189,7 @@ public class AllianceTests : GameTest
 		Until(() => ask.sub_type == ResourceType.RESOURCE_BASE_LIST[0] && ((AllianceRequestItem)ask.table.covers[0]).lblOwend.text == PrivetorUtilities.DI18n.T("common." + ask.sub_type), "no resource picked");
 		// Back on the info page, the reinforcement request's covers (a second page of covers) are the
 		// troops, the only ones laid out; a tap on the first picks it.
-		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "allianceDialog").GoBackButton.transform);
+		Press(ask.transform.Find("back"));
 		Press(InfoRow(dialog, AllianceInfoListItemType.REINFORCEMENT).btnBg);
 		List<TroopManifestVO> troops = ManifestProxy.manifestVO.city_troops_list["capital"];
 		Until(() => ask.table.covers.Count == troops.Count && ask.table.covers[1].transform.position.x > ask.table.covers[0].transform.position.x, "no troops");
