@@ -1042,6 +1042,18 @@ public class AllianceTests : GameTest
 	[Fact]
 	public void TheBaseResearchesAndSells()
 	{
+		// #65: on the new realm the descriptions take their other form: a building's next level and
+		// its more information, the base shop's, a research's (row and page; its tutorial starts).
+		MoveToNewRealm();
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("Home").slot);
+		BuildingDetails house = Open<BuildingDetails>("buildingDetails");
+		Assert.StartsWith("buildings.classic.Home.level", house.NextLevelDescription);
+		Press(house.MoreInfoButton.transform);
+		Wait("moreinformationDialog");
+		Assert.All(UnityEngine.Object.FindObjectsOfType<MoreInfoItem>(), i => Assert.StartsWith("buildings.classic.Home.level", i.uiDesc.text));
+		PressClose("moreinformationDialog");
+		PressClose("buildingDetails");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the home stays open");
 		SlotBuildComponent home = FoundAndEnterTheBase();
 		Press(Chrome.jobView.btnAlliancebaseResearch);
 		Press(Chrome.jobView.alliancebaseResearchTab.transform.Find("SpeedupButton"));
@@ -1049,7 +1061,14 @@ public class AllianceTests : GameTest
 		Press(research.tabPanel.Navigation.GetButtonAt(1));
 		AllianceResearchSwappanel pages = research.researchSwapPanel.GetComponent<AllianceResearchSwappanel>();
 		AllianceResearchListPanel list = pages.researchList.GetComponent<AllianceResearchListPanel>();
-		foreach (UICheckbox category in new[] { list.DragonCheckBox, list.WofReCheckBox, list.GeneralCheckBox }) Press(category);
+		// #65: each category's tab lists its research.
+		foreach (KeyValuePair<UICheckbox, string> tab in new Dictionary<UICheckbox, string> { { list.DragonCheckBox, "AllianceDragonMight" },
+			{ list.TroopCheckBox, "AllianceConscriptDrill" }, { list.WofReCheckBox, "AllianceAvAMarch" }, { list.GeneralCheckBox, "AllianceFarming" } })
+		{
+			Press(tab.Key);
+			Assert.Equal(new[] { tab.Value }, list.itemsDic.Keys);
+			Assert.Equal("allianceresearch." + tab.Value.ToLower() + ".description", list.itemsDic[tab.Value].description.text);
+		}
 		AllianceResearchListItem farming = list.itemsDic["AllianceFarming"];
 		Press(farming.bgButton);
 		AllianceResearchDetail detail = pages.researchDetail.GetComponent<AllianceResearchDetail>();
@@ -1074,7 +1093,9 @@ public class AllianceTests : GameTest
 		Host.Tap(home.GetSlot(1));
 		AllianceShopDialog shop = Open<AllianceShopDialog>("allianceShopDialog");
 		Press(shop.BuildingDetails.DisplayDescButton.transform);
-		Press(Open<AllianceInfoPanel>("allianceShopInfo").transform.Find("ok"));
+		AllianceInfoPanel about = Open<AllianceInfoPanel>("allianceShopInfo");
+		Assert.Equal("allianceshop.introduce_f", about.info.text);
+		Press(about.transform.Find("ok"));
 		Until(() => !IsOpen("allianceShopInfo"), "the shop's description stays open");
 		Press(shop.TopTabPanel.Navigation.GetButtonAt(2));
 		AllianceShopSwapPanel exchange = shop.TopTabPanel.GetPageAt(2).Content.GetComponent<AllianceShopSwapPanel>();
@@ -1121,6 +1142,18 @@ public class AllianceTests : GameTest
 		Press(store.objlist[0].GetComponent<AllianceShopListItem>().buyButton.transform);
 		Until(() => Player.GetItemQuantity(GameServer.GIFT_ITEM) == 1, "not bought");
 		Assert.True(Requested("POST api/alliance_bases/shop_buy 200"));
+		PressClose("allianceShopDialog");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the shop stays open");
+		Chrome.SwitchToCityFromAllianceBaseHome();
+		Until(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.CITY && Chrome.jobView.btnResearch.gameObject.activeInHierarchy, "not in the city");
+		Press(Chrome.jobView.btnResearch);
+		Press(Chrome.jobView.researchTab.transform.Find("SpeedupButton"));
+		ResearchSwapPanel researches = Open<ResearchDialog>("researchDialog").researchSwapPanel.GetComponent<ResearchSwapPanel>();
+		Until(() => researches.researchList.GetComponent<ResearchList>().itemsDic.ContainsKey("Agriculture"), "no researches");
+		ResearchListItem agriculture = researches.researchList.GetComponent<ResearchList>().itemsDic["Agriculture"];
+		Assert.Equal("research.classic.agriculture.description", agriculture.description.text);
+		Press(agriculture.bgButton);
+		Until(() => researches.researchDetail.GetComponent<ResearchDetail>().description.text == "research.classic.agriculture.description", "the research's page");
 		Assert.Empty(Host.Exceptions);
 	}
 
