@@ -551,6 +551,10 @@ public static class PlayerHost
 		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); v.SpyPrefab.AddComponent<ReportSpy>(); v.SpyPrefab.AddComponent<ReportLayout>(); });
 		// A report's coordinates are buttons that link to the map.
 		Host.Holds<ReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
+		// An army's general fold button (the general part's) folds the general part, whose head (the
+		// general's icon, name and stats) is a row of its own height.
+		Host.Holds<ReportArmy>(a => { a.generalDetail.btnGeneralFold = a.btnGeneralFold; Sends(a.generalDetail.gameObject, "SwapFold", a.btnGeneralFold); });
+		Host.Holds<ReportGeneralDetail>(d => d.head.AddComponent<ReportLayout>().height = 120);
 		Host.Holds<ReportHead>(h => { h.btnLink.gameObject.AddComponent<UIButtonLink>(); h.btnLinkTitle.gameObject.AddComponent<UIButtonLink>(); });
 		Host.Holds<ReportSpy>(s => s.btnTargetCoord.gameObject.AddComponent<UIButtonLink>());
 		// A report's details button and its title's and head's map links tell the report.

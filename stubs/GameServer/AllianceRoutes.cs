@@ -761,6 +761,8 @@ namespace StandInServer
 		// and of his spies, each a mail past the leader's mail and the raider's report (under the
 		// city's lock).
 		readonly List<Dictionary<string, object>> m_Reports = new List<Dictionary<string, object>>();
+		// The battles of those reports, by id, whose details the client asks for.
+		readonly Dictionary<int, Dictionary<string, object>> m_Battles = new Dictionary<int, Dictionary<string, object>>();
 
 		// A battle's report, or a report of another type (a spy's), as the client reads it, from
 		// the side named, in the player's mail; the report and the mail carry the time it is written.
@@ -769,6 +771,7 @@ namespace StandInServer
 			int id = BATTLE_REPORT_ID + 1 + m_Reports.Count, now = Now();
 			report["id"] = id;
 			report["created_at"] = DateTimeOffset.FromUnixTimeSeconds(now).UtcDateTime;
+			if (type == "BattleReport") m_Battles[id] = report;
 			m_Reports.Add(new Dictionary<string, object> {
 				{ "id", id }, { "to_player_id", PLAYER_ID }, { "to_player_name", City.PlayerName }, { "message_type", type },
 				{ "message_category", 1 }, { "from_player_name", from }, { "message_subject", type.Replace("Report", string.Empty) },
@@ -1311,11 +1314,49 @@ namespace StandInServer
 				{ "dragons", new object[0] }, { "troops", new[] { new Dictionary<string, object> { { "unit_uid", uid }, { "quantity", counts[0] }, { "dead_quantity", counts[0] - counts[1] } } } } };
 		}
 
+		// battle_detail_reports/{id}: the raid's battle or one of the player's, with its rounds.
 		Reply BattleDetail(Request request)
 		{
-			if (request.Path != "api/battle_detail_reports/" + BATTLE_REPORT_ID)
+			int id;
+			Dictionary<string, object> battle = null;
+			if (int.TryParse(request.Path.Substring("api/battle_detail_reports/".Length), out id) && id != BATTLE_REPORT_ID)
+				lock (City.Lock) if (m_Battles.TryGetValue(id, out battle)) battle = BattleRounds(battle);
+			if (id == BATTLE_REPORT_ID)
+				battle = BattleReport(true);
+			if (battle == null)
 				return Reply.Error(404, "no such report");
-			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "report", BattleReport(true) } } } });
+			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "report", battle } } } });
+		}
+
+		// A battle's details: each side's troop types by unit id at its place, and one round whose
+		// end tells each side's troops, those that fought and survived, and the troops it killed.
+		static Dictionary<string, object> BattleRounds(Dictionary<string, object> report)
+		{
+			Dictionary<string, object> details = new Dictionary<string, object>(report), settleUp = new Dictionary<string, object>();
+			details["create_at"] = new DateTimeOffset((DateTime)report["created_at"]).ToUnixTimeSeconds();
+			int uid = 0;
+			Dictionary<string, int> dead = new Dictionary<string, int>();
+			foreach (string side in new[] { "attacker", "defender" }) {
+				Dictionary<string, object> army = new Dictionary<string, object>((Dictionary<string, object>)report[side]);
+				Dictionary<string, int[]> units = (Dictionary<string, int[]>)army["units"];
+				Dictionary<string, object> location = (Dictionary<string, object>)army["location"], byUid = new Dictionary<string, object>();
+				List<object> troops = new List<object>();
+				foreach (KeyValuePair<string, int[]> unit in units) {
+					byUid[(++uid).ToString()] = new Dictionary<string, object> { { "unit_type", unit.Key }, { "level", 1 }, { "battle_type", "melee" } };
+					troops.Add(new Dictionary<string, object> { { "unit_uid", uid }, { "quantity", unit.Value[0] }, { "dead_quantity", unit.Value[0] - unit.Value[1] } });
+				}
+				army["units"] = byUid;
+				army["x"] = location["x"];
+				army["y"] = location["y"];
+				details[side] = army;
+				dead[side] = units.Values.Sum(u => u[0] - u[1]);
+				settleUp[side] = new Dictionary<string, object> { { "dragon_killed", 0 }, { "survived", units.Values.Sum(u => u[1]) }, { "fought", units.Values.Sum(u => u[0]) },
+					{ "dragon_skills", 0 }, { "dragons", new object[0] }, { "troops", troops } };
+			}
+			((Dictionary<string, object>)settleUp["attacker"])["troop_killed"] = dead["defender"];
+			((Dictionary<string, object>)settleUp["defender"])["troop_killed"] = dead["attacker"];
+			details["rounds"] = new[] { new Dictionary<string, object> { { "round", 1 }, { "actions", new object[0] }, { "settle_up", settleUp } } };
+			return details;
 		}
 
 		int RecoveryState()

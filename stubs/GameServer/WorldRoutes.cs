@@ -432,12 +432,23 @@ namespace StandInServer
 		}
 
 		// The player's side of a battle his march fought from the capital: each troop type's
-		// [count, survivors, wounded], all surviving or none.
-		Dictionary<string, object> PlayerSide(Dictionary<string, int> units, bool survived)
+		// [count, survivors, wounded], all surviving or none; the march's general (as the general
+		// list holds him), his assistants' slot and the assistants in it.
+		Dictionary<string, object> PlayerSide(Dictionary<string, object> march, bool survived)
 		{
-			return new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", City.PlayerName }, { "player_level", City.Level },
+			Dictionary<string, int> units = (Dictionary<string, int>)march["units"];
+			Dictionary<string, object> side = new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", City.PlayerName }, { "player_level", City.Level },
 				{ "location", new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } } },
 				{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, survived ? u.Value : 0, 0 }) } };
+			int general = march.ContainsKey("general_id") ? (int)march["general_id"] : 0;
+			List<List<int>> led = ((IEnumerable<List<List<int>>>)City.Generals()).FirstOrDefault(g => g[0][0] == general);
+			if (led != null) {
+				List<int> slot = ((IEnumerable<Dictionary<string, object>>)City.GeneralSlots()).Where(g => (int)g["id"] == general).Select(g => (List<int>)g["slot"]).FirstOrDefault() ?? new List<int>();
+				side["new_general"] = led;
+				side["g_slot"] = slot;
+				side["assistant_general"] = ((IEnumerable<List<List<int>>>)City.Generals()).Where(g => slot.Contains(g[0][0])).ToList();
+			}
+			return side;
 		}
 
 		const string ATTACK_MARCH = "AttackMarch", TRANSPORT_MARCH = "TransportMarch", SPY_MARCH = "SpyMarch";
@@ -474,7 +485,7 @@ namespace StandInServer
 			Dictionary<string, object> wild = new Dictionary<string, object> { { "x", x }, { "y", y }, { "terrain", TILE_TYPES[type] }, { "level", level }, { "name", TILE_TYPES[type] } };
 			AddReport(TILE_TYPES[type], new Dictionary<string, object> {
 				{ "winner", "attacker" }, { "dropped_items", drops },
-				{ "attacker", PlayerSide((Dictionary<string, int>)march["units"], true) },
+				{ "attacker", PlayerSide(march, true) },
 				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", TILE_TYPES[type] }, { "player_level", level }, { "location", wild },
 					{ "units", new Dictionary<string, int[]>() } } },
 			});
@@ -493,7 +504,7 @@ namespace StandInServer
 			if (!Delivered.TryGetValue(holder, out resources)) resources = new Dictionary<string, long>();
 			Dictionary<string, object> tile = new Dictionary<string, object> { { "x", x }, { "y", y }, { "terrain", TILE_TYPES[type] }, { "level", level }, { "name", name } };
 			AddReport(name, new Dictionary<string, object> {
-				{ "winner", "attacker" }, { "attacker", PlayerSide((Dictionary<string, int>)march["units"], true) },
+				{ "winner", "attacker" }, { "attacker", PlayerSide(march, true) },
 				{ "defender", new Dictionary<string, object> { { "player_id", holder }, { "name", name }, { "player_level", holder == 0 ? level : holder == PLAYER_ID ? City.Level : 5 },
 					{ "location", tile }, { "units", new Dictionary<string, int[]>() } } },
 				{ "intel", new Dictionary<string, object> { { "defenders", troops }, { "resources", new Dictionary<string, long>(resources) } } },

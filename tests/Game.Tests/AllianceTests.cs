@@ -1144,7 +1144,42 @@ public class AllianceTests : GameTest
 		Assert.True(Requested("POST api/alliance_bases/shop_buy 200"));
 		PressClose("allianceShopDialog");
 		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the shop stays open");
-		Chrome.SwitchToCityFromAllianceBaseHome();
+
+		// #65: the player's attack on a wild, led by a general: its report shows the general, whose
+		// part folds, and its details the battle's round.
+		Chrome.SwitchToMapFromAllianceBase();
+		Func<MapTile> forest = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == 100 && t.coord.y == 99);
+		Until(() => forest() != null && MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP, "no map");
+		Host.Run(31);
+		Host.Tap(forest().bg);
+		Press(Open<MapPop>("mapPopDialog").btnAttack);
+		MarchSwapPanel march = Open<MarchSwapPanel>("marchDialog");
+		WorldTests.ChooseTroops(march, "Conscript", 30);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		Press(Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().confirmButton);
+		// It reaches the wild in two minutes.
+		Until(() => CityProxy.GetInstance().City.marches.Any(m => m.x == 100 && m.y == 99), "no march");
+		Host.Run((int)(125 / Host.FrameStep));
+		Chrome.SendMessage("OpenMessageListDialog");
+		MessageDialog mail = Open<MessageDialog>("messageDialog");
+		Press(mail.Messages.Navigation.GetButtonAt(1));
+		MessageListItem battle = null;
+		Until(() => (battle = mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().FirstOrDefault(r => r.messageVo.from_player_name == "Forest")) != null, "no report");
+		Press(battle.bgButton);
+		Press(Open<DropItemAndArmor>("GENERIC_POP_DIALOG").btnConfirm);
+		ReportArmy mine = null;
+		Until(() => (mine = mail.ReportView.attackerArmy) != null && mine.generalDetail.gameObject.activeInHierarchy, "no general");
+		Assert.False(mine.generalDetail.fold);
+		Press(mine.btnGeneralFold);
+		Until(() => mine.generalDetail.fold, "the general doesn't fold");
+		Press(mail.ReportView.Title.btnDetail);
+		Wait("battlereportrounddetailsDialog");
+		Assert.True(Requested("GET api/battle_detail_reports/" + battle.messageVo.id + " 200"));
+		PressClose("battlereportrounddetailsDialog");
+		PressClose("messageDialog");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the mail stays open");
+		Chrome.SwitchToCity();
 		Until(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.CITY && Chrome.jobView.btnResearch.gameObject.activeInHierarchy, "not in the city");
 		Press(Chrome.jobView.btnResearch);
 		Press(Chrome.jobView.researchTab.transform.Find("SpeedupButton"));
