@@ -582,6 +582,10 @@ public static class PlayerHost
 		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); v.SpyPrefab.AddComponent<ReportSpy>(); v.SpyPrefab.AddComponent<ReportLayout>(); });
 		// A report's coordinates are buttons that link to the map.
 		Host.Holds<ReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
+		// An army's general fold button (the general part's) folds the general part, whose head (the
+		// general's icon, name and stats) is a row of its own height.
+		Host.Holds<ReportArmy>(a => { a.generalDetail.btnGeneralFold = a.btnGeneralFold; Sends(a.generalDetail.gameObject, "SwapFold", a.btnGeneralFold); });
+		Host.Holds<ReportGeneralDetail>(d => d.head.AddComponent<ReportLayout>().height = 120);
 		Host.Holds<ReportHead>(h => { h.btnLink.gameObject.AddComponent<UIButtonLink>(); h.btnLinkTitle.gameObject.AddComponent<UIButtonLink>(); });
 		Host.Holds<ReportSpy>(s => s.btnTargetCoord.gameObject.AddComponent<UIButtonLink>());
 		// A report's details button and its title's and head's map links tell the report.
@@ -596,6 +600,9 @@ public static class PlayerHost
 		Host.Holds<AllianceInfoPanel>(p => Button(p, "ok", "OnOKButtonBACK"));
 		// A base's map pop-up: its enter button.
 		Host.Holds<AllianceBaseInfoPanel>(p => Sends(p.gameObject, "OnClickEnterAlliancebase", p.btnEnter));
+		// Its donate and bookmark buttons; the bookmark page's save button.
+		Host.Holds<AllianceBaseInfoPanel>(p => { Sends(p.gameObject, "OnClickDonateBtn", p.btnDonate); Button(p, "bookmark", "OnClickBookMarkBtn"); });
+		Host.Holds<BookMarkSinglePanel>(p => Sends(p.gameObject, "OnSaveBookMark", p.btnSave));
 		// The alliance base's scene (an asset bundle) holds its home view; a building's model is
 		// set as it loads (the building prefab leaves it empty).
 		Host.RegisterPrefab("alliancebase_home", typeof(AllianceBaseHome));
@@ -690,6 +697,8 @@ public static class PlayerHost
 		// The members' sort direction; a help request's request button.
 		Host.Holds<AllianceMembersPanel>(p => Sends(p.gameObject, "OnSort", p.btnSort));
 		Host.Holds<AllianceRequest>(r => Button(r, "request", "OnRequest"));
+		// The help request's back button returns to the info page.
+		Host.Holds<AllianceRequest>(r => Button(r, "back", "Back"));
 		Host.SavesPrefab(typeof(AllianceSearchAllPanel), "itemTemplate", "itemMoreTemplate");
 		Host.SavesPrefab(typeof(MessageContentItem), "rankTemplate");
 		Host.SavesPrefab(typeof(ChatRotatorDialog), "chatRotatorItemTemplate");

@@ -187,6 +187,15 @@ public class AllianceTests : GameTest
 		UICamera.lastTouchPosition = UICamera.currentCamera.WorldToScreenPoint(ask.table.covers[0].transform.position);
 		Press(ask.table);
 		Until(() => ask.sub_type == ResourceType.RESOURCE_BASE_LIST[0] && ((AllianceRequestItem)ask.table.covers[0]).lblOwend.text == PrivetorUtilities.DI18n.T("common." + ask.sub_type), "no resource picked");
+		// Back on the info page, the reinforcement request's covers (a second page of covers) are the
+		// troops, the only ones laid out; a tap on the first picks it.
+		Press(ask.transform.Find("back"));
+		Press(InfoRow(dialog, AllianceInfoListItemType.REINFORCEMENT).btnBg);
+		List<TroopManifestVO> troops = ManifestProxy.manifestVO.city_troops_list["capital"];
+		Until(() => ask.table.covers.Count == troops.Count && ask.table.covers[1].transform.position.x > ask.table.covers[0].transform.position.x, "no troops");
+		UICamera.lastTouchPosition = UICamera.currentCamera.WorldToScreenPoint(ask.table.covers[0].transform.position);
+		Press(ask.table);
+		Until(() => ask.sub_type == troops[0].type, "no troop picked");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -1016,6 +1025,21 @@ public class AllianceTests : GameTest
 		Until(() => tile() != null && MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP, "no map");
 		Host.Run(31);
 		Host.Tap(tile().bg);
+		// Its bookmark page saves the tile (named as typed) and returns; its donate opens the donations.
+		AllianceBaseInfoPopu popup = Open<AllianceBaseInfoPopu>("AllianceBaseInfoPopuDialog");
+		Press(popup.allianceBaseInfoPanel.transform.Find("bookmark"));
+		Until(() => popup.swapPanel.CurrentPageIndex == 1, "no bookmark page");
+		Type(popup.bookMarkPanel.txtMapTypeName, "Our base");
+		Press(popup.bookMarkPanel.btnSave);
+		Until(() => popup.swapPanel.CurrentPageIndex == 0, "the bookmark page stays");
+		Assert.Equal("Our base", Proxy<BookmarkProxy>("BookmarkProxy").GetCustomizeBookmark(BASE_X, BASE_Y).name);
+		Assert.True(Requested("POST api/bookmarks.json 200"));
+		Press(popup.allianceBaseInfoPanel.btnDonate.transform);
+		Wait("allianceDonatePanel");
+		Until(() => !IsOpen("AllianceBaseInfoPopuDialog"), "the pop-up stays open");
+		PressClose("allianceDonatePanel");
+		Host.Run(31);
+		Host.Tap(tile().bg);
 		Press(Open<AllianceBaseInfoPopu>("AllianceBaseInfoPopuDialog").allianceBaseInfoPanel.btnEnter.transform);
 		Until(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.ALLIANCEBASE && !IsOpen("AllianceBaseInfoPopuDialog"), "not in the base");
 		Assert.Empty(Host.Exceptions);
@@ -1028,6 +1052,18 @@ public class AllianceTests : GameTest
 	[Fact]
 	public void TheBaseResearchesAndSells()
 	{
+		// #65: on the new realm the descriptions take their other form: a building's next level and
+		// its more information, the base shop's, a research's (row and page; its tutorial starts).
+		MoveToNewRealm();
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("Home").slot);
+		BuildingDetails house = Open<BuildingDetails>("buildingDetails");
+		Assert.StartsWith("buildings.classic.Home.level", house.NextLevelDescription);
+		Press(house.MoreInfoButton.transform);
+		Wait("moreinformationDialog");
+		Assert.All(UnityEngine.Object.FindObjectsOfType<MoreInfoItem>(), i => Assert.StartsWith("buildings.classic.Home.level", i.uiDesc.text));
+		PressClose("moreinformationDialog");
+		PressClose("buildingDetails");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the home stays open");
 		SlotBuildComponent home = FoundAndEnterTheBase();
 		Press(Chrome.jobView.btnAlliancebaseResearch);
 		Press(Chrome.jobView.alliancebaseResearchTab.transform.Find("SpeedupButton"));
@@ -1035,7 +1071,14 @@ public class AllianceTests : GameTest
 		Press(research.tabPanel.Navigation.GetButtonAt(1));
 		AllianceResearchSwappanel pages = research.researchSwapPanel.GetComponent<AllianceResearchSwappanel>();
 		AllianceResearchListPanel list = pages.researchList.GetComponent<AllianceResearchListPanel>();
-		foreach (UICheckbox category in new[] { list.DragonCheckBox, list.WofReCheckBox, list.GeneralCheckBox }) Press(category);
+		// #65: each category's tab lists its research.
+		foreach (KeyValuePair<UICheckbox, string> tab in new Dictionary<UICheckbox, string> { { list.DragonCheckBox, "AllianceDragonMight" },
+			{ list.TroopCheckBox, "AllianceConscriptDrill" }, { list.WofReCheckBox, "AllianceAvAMarch" }, { list.GeneralCheckBox, "AllianceFarming" } })
+		{
+			Press(tab.Key);
+			Assert.Equal(new[] { tab.Value }, list.itemsDic.Keys);
+			Assert.Equal("allianceresearch." + tab.Value.ToLower() + ".description", list.itemsDic[tab.Value].description.text);
+		}
 		AllianceResearchListItem farming = list.itemsDic["AllianceFarming"];
 		Press(farming.bgButton);
 		AllianceResearchDetail detail = pages.researchDetail.GetComponent<AllianceResearchDetail>();
@@ -1060,7 +1103,9 @@ public class AllianceTests : GameTest
 		Host.Tap(home.GetSlot(1));
 		AllianceShopDialog shop = Open<AllianceShopDialog>("allianceShopDialog");
 		Press(shop.BuildingDetails.DisplayDescButton.transform);
-		Press(Open<AllianceInfoPanel>("allianceShopInfo").transform.Find("ok"));
+		AllianceInfoPanel about = Open<AllianceInfoPanel>("allianceShopInfo");
+		Assert.Equal("allianceshop.introduce_f", about.info.text);
+		Press(about.transform.Find("ok"));
 		Until(() => !IsOpen("allianceShopInfo"), "the shop's description stays open");
 		Press(shop.TopTabPanel.Navigation.GetButtonAt(2));
 		AllianceShopSwapPanel exchange = shop.TopTabPanel.GetPageAt(2).Content.GetComponent<AllianceShopSwapPanel>();
@@ -1107,6 +1152,53 @@ public class AllianceTests : GameTest
 		Press(store.objlist[0].GetComponent<AllianceShopListItem>().buyButton.transform);
 		Until(() => Player.GetItemQuantity(GameServer.GIFT_ITEM) == 1, "not bought");
 		Assert.True(Requested("POST api/alliance_bases/shop_buy 200"));
+		PressClose("allianceShopDialog");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the shop stays open");
+
+		// #65: the player's attack on a wild, led by a general: its report shows the general, whose
+		// part folds, and its details the battle's round.
+		Chrome.SwitchToMapFromAllianceBase();
+		Func<MapTile> forest = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == 100 && t.coord.y == 99);
+		Until(() => forest() != null && MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP, "no map");
+		Host.Run(31);
+		Host.Tap(forest().bg);
+		Press(Open<MapPop>("mapPopDialog").btnAttack);
+		MarchSwapPanel march = Open<MarchSwapPanel>("marchDialog");
+		WorldTests.ChooseTroops(march, "Conscript", 30);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		Press(Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().confirmButton);
+		// It reaches the wild in two minutes.
+		Until(() => CityProxy.GetInstance().City.marches.Any(m => m.x == 100 && m.y == 99), "no march");
+		Host.Run((int)(125 / Host.FrameStep));
+		Chrome.SendMessage("OpenMessageListDialog");
+		MessageDialog mail = Open<MessageDialog>("messageDialog");
+		Press(mail.Messages.Navigation.GetButtonAt(1));
+		MessageListItem battle = null;
+		Until(() => (battle = mail.Messages.tableView.VisibleItems.OfType<MessageListItem>().FirstOrDefault(r => r.messageVo.from_player_name == "Forest")) != null, "no report");
+		Press(battle.bgButton);
+		Press(Open<DropItemAndArmor>("GENERIC_POP_DIALOG").btnConfirm);
+		ReportArmy mine = null;
+		Until(() => (mine = mail.ReportView.attackerArmy) != null && mine.generalDetail.gameObject.activeInHierarchy, "no general");
+		Assert.False(mine.generalDetail.fold);
+		Press(mine.btnGeneralFold);
+		Until(() => mine.generalDetail.fold, "the general doesn't fold");
+		Press(mail.ReportView.Title.btnDetail);
+		Wait("battlereportrounddetailsDialog");
+		Assert.True(Requested("GET api/battle_detail_reports/" + battle.messageVo.id + " 200"));
+		PressClose("battlereportrounddetailsDialog");
+		PressClose("messageDialog");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the mail stays open");
+		Chrome.SwitchToCity();
+		Until(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.CITY && Chrome.jobView.btnResearch.gameObject.activeInHierarchy, "not in the city");
+		Press(Chrome.jobView.btnResearch);
+		Press(Chrome.jobView.researchTab.transform.Find("SpeedupButton"));
+		ResearchSwapPanel researches = Open<ResearchDialog>("researchDialog").researchSwapPanel.GetComponent<ResearchSwapPanel>();
+		Until(() => researches.researchList.GetComponent<ResearchList>().itemsDic.ContainsKey("Agriculture"), "no researches");
+		ResearchListItem agriculture = researches.researchList.GetComponent<ResearchList>().itemsDic["Agriculture"];
+		Assert.Equal("research.classic.agriculture.description", agriculture.description.text);
+		Press(agriculture.bgButton);
+		Until(() => researches.researchDetail.GetComponent<ResearchDetail>().description.text == "research.classic.agriculture.description", "the research's page");
 		Assert.Empty(Host.Exceptions);
 	}
 
