@@ -83,6 +83,16 @@ namespace StandInServer
 		// (TROOP_RECOVERY_FLAG).
 		public const int GARRISON_LIMIT = 20, RECOVERY_FOOD = 4, RECOVERY_SECONDS = 2;
 		public const int RUBIES_A_LEVEL = 10;
+		// A held wild adds to the hourly production of its land's resource this much a level of
+		// the wild (Bog and Plain give none).
+		public const int WILD_RATE_A_LEVEL = 100;
+		static readonly Dictionary<string, string> WILD_RESOURCES = new Dictionary<string, string> {
+			{ "Grassland", "food" }, { "Lake", "food" }, { "Forest", "wood" }, { "Hill", "stone" }, { "Mountain", "ore" },
+		};
+		// A building level that needs another building's level first: the hospital's second level
+		// needs the fortress's second.
+		public const string NEEDING_BUILDING = "Hospital", NEEDED_BUILDING = "Fortress";
+		public const int NEEDING_LEVEL = 2, NEEDED_LEVEL = 2;
 		// A job with this many seconds or fewer left may be finished for free (under the shortest
 		// upgrade of a built building, so a longer job opens the speed-up dialog).
 		public const int FREE_SPEEDUP_SECONDS = 60;
@@ -282,6 +292,19 @@ namespace StandInServer
 				}
 			}
 
+			// The hourly production of a resource the wilds held add.
+			public long WildProduction(string resource)
+			{
+				long production = 0;
+				foreach (int[] wild in Wilds) {
+					int type, level;
+					LandAt(wild[0], wild[1], out type, out level);
+					string produced;
+					if (WILD_RESOURCES.TryGetValue(TILE_TYPES[type], out produced) && produced == resource) production += WILD_RATE_A_LEVEL * level;
+				}
+				return production;
+			}
+
 			public Dictionary<string, object> Json()
 			{
 				Settle();
@@ -289,7 +312,7 @@ namespace StandInServer
 				foreach (string resource in Resources.Keys) {
 					rates[resource] = new Dictionary<string, long> {
 						{ "base_rate", 3600 }, { "production", 3600 }, { "rate", 3600 }, { "capacity", 50000 },
-						{ "unit_consumption", 0 }, { "stationed_consumption", 0 }, { "research", 0 }, { "wilderness", 0 }, { "boosts", BoostPercent(resource) },
+						{ "unit_consumption", 0 }, { "stationed_consumption", 0 }, { "research", 0 }, { "wilderness", WildProduction(resource) }, { "boosts", BoostPercent(resource) },
 						{ "alliance_base_research", 0 },
 					};
 				}
@@ -452,6 +475,7 @@ namespace StandInServer
 			for (int level = 1; level <= MAX_LEVEL; level++) manifest.garrison_limit.Add(GARRISON_LIMIT * level);
 			foreach (ManifestUnit unit in manifest.units) manifest.unit_recovery.Add(new ManifestUnitRecovery { unit = unit.type, food = RECOVERY_FOOD, recovery_time = RECOVERY_SECONDS });
 			foreach (KeyValuePair<string, int> building in CITY_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building.Key, "city", true, building.Value));
+			manifest.buildings.Find(b => b.type == NEEDING_BUILDING).buildinglevels[NEEDING_LEVEL].buildings.Add(new ManifestPair { key = NEEDED_BUILDING, value = NEEDED_LEVEL });
 			foreach (string building in FIELD_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building, "field", true, 0));
 			foreach (string building in FIXED_BUILDINGS) manifest.buildings.Add(ManifestBuilding(building, "city", false, 1));
 			foreach (string research in RESEARCHES) {
@@ -619,6 +643,8 @@ namespace StandInServer
 				if (City.Jobs.Exists(j => (string)j["queue"] == "building" && (int)j["slot"] == slot && (string)j["location"] == location)) return Refused("building is being built");
 				int level = (int)building["level"] + 1;
 				if (level > MAX_LEVEL) return Refused("the building is at its highest level");
+				if ((string)building["type"] == NEEDING_BUILDING && level == NEEDING_LEVEL && !City.Buildings.Exists(b => (string)b["type"] == NEEDED_BUILDING && (int)b["level"] >= NEEDED_LEVEL))
+					return Refused("requirements not met");
 				if (byRuby) {
 					if (City.Rubies < RUBIES_A_LEVEL * level) return Refused("not enough rubies");
 					City.Rubies -= RUBIES_A_LEVEL * level;

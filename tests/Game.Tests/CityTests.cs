@@ -368,13 +368,20 @@ public class CityTests : GameTest
 
 	// Job #13: the hospital lists the 40 wounded Conscripts; ten are dismissed (the confirmation
 	// answered), then ten are healed in a recovery job and five at once for rubies, and four of
-	// its 12 Porters at once. On a new realm the troops' views show their tiers, the garrison's
-	// limit and the recovery's own costs.
+	// its 12 Porters at once. Its details show the time and button of its next level, which needs
+	// a fortress the player lacks; on a new realm they show that the requirements are not met in
+	// their place. On a new realm the city status takes the food boost of the wild's food too, and
+	// the troops' views show their tiers, the garrison's limit and the recovery's own costs.
 	[Fact]
 	public void TheHospitalDismissesAndHealsTheWounded()
 	{
 		Tap("Hospital");
 		HospitalDialog dialog = Opened<HospitalDialog>("hospitalDialog");
+		Func<BuildingDetails> details = () => {
+			Press(dialog.TabPanel.Navigation.GetButtonAt(0));
+			return Assert.Single(dialog.GetComponentsInChildren<BuildingDetails>(), d => d != dialog.BuildingDetailsTemplate);
+		};
+		Assert.Equal(new object[] { true, true, null }, new object[] { details().ConstructionTimerVisible, details().ConstructButton.activeSelf, details().ConstructionImpossibleMessage });
 		Press(Wounded(dialog, "Conscript", 10).DismissButton);
 		Confirm();
 		Assert.True(Host.RunUntil(() => server.City.HospitalUnits["Conscript"] == 30, 300), "not dismissed");
@@ -397,6 +404,22 @@ public class CityTests : GameTest
 		// (its fold folds and unfolds it); the Porters' page tells their tier and the garrison's
 		// limit (40 at level 2), above which the train button is off.
 		MoveToNewRealm();
+		// The wild (a level-4 grassland) adds 400 food an hour to the base's 7,200; the food
+		// boost, bought and used, adds a quarter of both (the first realm: of the base alone, 1,800).
+		Chrome.SendMessage("OnResource");
+		CityStatusDialog status = Opened<CityStatusDialog>("cityStatusDialog");
+		Func<ResourceDetail> foodRates = () => {
+			Press(status.Resources.tableView.GetComponentsInChildren<ResourceItem>().Single(r => ((ResourceItem.ResourceInfo)r.Data).type == "food").bgButton);
+			Assert.True(Host.RunUntil(() => status.Resources.swapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "food's boosts did not open");
+			return status.Resources;
+		};
+		Press(Assert.Single(foodRates().swapPanel.GetComponentsInChildren<ShopListItem>()).buyAndUseButton);
+		Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey("food"), 300), "the boost did not run");
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "cityStatusDialog").GoBackButton);
+		Assert.True(Host.RunUntil(() => status.Resources.swapPanel.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back");
+		ResourceDetail rates = foodRates();
+		Assert.Equal(new[] { "7,200", "400", "1,900", "9,500" }, new[] { rates.lPopulation, rates.lPopulationCap, rates.happy, rates.protections }.Select(l => l.text.Split(' ', ']').Last()));
+		PressClose("cityStatusDialog");
 		Tap("Garrison");
 		TroopDialog garrison = Opened<TroopDialog>(TroopDialog.NAME);
 		Press(garrison.tabPanel.Navigation.GetButtonAt(1));
@@ -420,6 +443,7 @@ public class CityTests : GameTest
 		PressClose(TroopDialog.NAME);
 		Tap("Hospital");
 		dialog = Opened<HospitalDialog>("hospitalDialog");
+		Assert.Equal(new object[] { false, false, "common.requirements-not-met" }, new object[] { details().ConstructionTimerVisible, details().ConstructButton.activeSelf, details().ConstructionImpossibleMessage });
 		HospitalTroopDetails wounded = Wounded(dialog, "Porter", 4);
 		Assert.True(wounded.TroopUnitListItem.lblTier.gameObject.activeInHierarchy);
 		Assert.Equal(new Dictionary<string, int> { { "food", 4 * GameServer.RECOVERY_FOOD } }, wounded.RequirementsTable.Requirements.resources);
