@@ -168,7 +168,8 @@ public class CityTests : GameTest
 	}
 
 	// Job #8: the resource bar opens the city status; its taxes tab changes the tax rate at the
-	// server (the rate typed in); its boosts tab lists the boosts.
+	// server (the rate typed in); its boosts tab lists the boosts; the food boost, bought, is
+	// added to the food rates shown.
 	[Fact]
 	public void TheCityStatusChangesTheTaxRateAndListsTheBoosts()
 	{
@@ -196,6 +197,19 @@ public class CityTests : GameTest
 			Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "cityStatusDialog").GoBackButton);
 			Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back");
 		}
+		// The food boost, bought and used, adds a quarter of the base's 7,200 food an hour, not of
+		// the wild's 400 (a level-4 grassland) too (as on a new realm).
+		Action food = () => {
+			Press(status.Resources.tableView.GetComponentsInChildren<ResourceItem>().Single(r => ((ResourceItem.ResourceInfo)r.Data).type == "food").bgButton);
+			Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "food's boosts did not open");
+		};
+		food();
+		Press(Assert.Single(boosts.GetComponentsInChildren<ShopListItem>()).buyAndUseButton);
+		Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey("food"), 300), "the boost did not run");
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "cityStatusDialog").GoBackButton);
+		Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back");
+		food();
+		Assert.Equal(new[] { "7,200", "400", "1,800", "9,400" }, new[] { status.Resources.lPopulation, status.Resources.lPopulationCap, status.Resources.happy, status.Resources.protections }.Select(l => l.text.Split(' ', ']').Last()));
 		Assert.Empty(Host.Exceptions);
 	}
 
