@@ -759,9 +759,11 @@ public static class PlayerHost
 		Host.Holds<WorldBossMainDialog>(d => Sends(d.gameObject, "OnClickAttack", d.btnAttack.transform, "OnClickSpeedUp", d.btnSpeedUp.transform));
 		Host.Holds<WorldBossHeader>(h => Sends(h.gameObject, "SwitchToCityFromWorldBoss", h.btnCity));
 		// A world boss report (the mail's, the boss scene's pop-up) lays out its title and an army: its general's
-		// fold, its recovery and OK buttons and its recovery row's button.
+		// fold (which folds the general part, as a battle report's does), its recovery and OK buttons and its
+		// recovery row's button.
 		Host.Holds<ReportView>(v => { v.worldBossArmyPrefab.AddComponent<WorldBossReportArmy>(); v.worldBossArmyPrefab.AddComponent<ReportLayout>(); v.WorldBossTitle.AddComponent<ReportWorldBossTitle>(); v.WorldBossTitle.AddComponent<ReportLayout>(); });
-		Host.Holds<WorldBossReportArmy>(a => Sends(a.gameObject, "FoldGeneral", a.btnGeneralFold, "OnPressShowTroopRecoverPanelButton", a.btnRecover,
+		Host.Holds<WorldBossReportArmy>(a => { a.generalDetail.btnGeneralFold = a.btnGeneralFold; Sends(a.generalDetail.gameObject, "SwapFold", a.btnGeneralFold); });
+		Host.Holds<WorldBossReportArmy>(a => Sends(a.gameObject, "OnPressShowTroopRecoverPanelButton", a.btnRecover,
 			"OnPressOkButton", a.btnOk, "OnPressShowTroopRecoverPanelButton", a.recoverTemplate.transform.Find("BtnRecover")));
 		// The speed-up dialog's instant finish (its button, its price and ruby icon) stands in a
 		// group of its own, which a march's speed-up hides on a new realm.

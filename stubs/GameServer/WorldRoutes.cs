@@ -819,18 +819,31 @@ namespace StandInServer
 				long damage = Math.Min(BossLife, troops * TROOP_DAMAGE * (100 + m_BossBuff) / 100), rankBefore = BossRank();
 				BossLife -= damage;
 				m_BossDamage += damage;
-				// Its report in the player's mail: his troops (all home), the boss's loss and his rank.
+				// A tenth of each troop type falls to the boss; the half of them the manifest's recovery
+				// rate allows wait at the altar (the city's sanctuary) to be brought back. Its report in
+				// the player's mail: his troops and those that survived, his general, the boss's loss
+				// and his rank; it offers the recovery (at the sanctuary, the city having an altar).
+				Dictionary<string, int> fallen = march.troops.ToDictionary(t => t.troop, t => (int)t.qty / 10);
+				Dictionary<string, object> attacker = PlayerSide(new Dictionary<string, object> {
+					{ "units", march.troops.ToDictionary(t => t.troop, t => (int)t.qty) }, { "general_id", (int)march.general_id } }, true);
+				attacker["units"] = march.troops.ToDictionary(t => t.troop, t => new[] { (int)t.qty, (int)t.qty - fallen[t.troop], 0 });
 				AddReport(WORLD_BOSS_NAME, new Dictionary<string, object> {
-					{ "winner", "attacker" }, { "attacker", PlayerSide(march.troops.ToDictionary(t => t.troop, t => (int)t.qty), true) },
+					{ "winner", "attacker" }, { "attacker", attacker },
 					{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", WORLD_BOSS_NAME }, { "player_level", BossLevel }, { "units", new Dictionary<string, int[]>() } } },
 					{ "world_boss_data", new Dictionary<string, object> { { "world_boss_lose_hp", damage }, { "last_world_boss_rank", rankBefore }, { "current_world_boss_rank", BossRank() } } },
 				}, "WorldBossReport");
+				m_Reports[m_Reports.Count - 1]["troop_recovery_state"] = 0;
+				foreach (KeyValuePair<string, int> troop in fallen.Where(f => f.Value / 2 > 0)) {
+					long waiting;
+					City.AltarTroops.TryGetValue(troop.Key, out waiting);
+					City.AltarTroops[troop.Key] = waiting + troop.Value / 2;
+				}
 				m_BossLogs.Add(new WbLog { created_at = Now(), damage = damage, player_name = "Player" });
 				m_BossMarch = null;
 				completed = new WbJobCompleted { id = march.job.id, world_boss_job_complete = new WbJobComplete {
 					march_id = march.id, my_rank = new WbMyRank { rank = BossRank(), damage = m_BossDamage }, dragon_type = march.dragon_type } };
 				foreach (TroopCount troop in march.troops) {
-					City.Units[troop.troop] += (int)troop.qty;
+					City.Units[troop.troop] += (int)troop.qty - fallen[troop.troop];
 					completed.world_boss_job_complete.city_troop.Add(new TroopCount { troop = troop.troop, qty = City.Units[troop.troop] });
 				}
 				updated = new WbUpdated { world_boss_life = BossLife };

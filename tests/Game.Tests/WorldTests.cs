@@ -379,6 +379,7 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => IsOpen("worldbossMarchDialog"), 120), "no march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
 		ChooseTroops(march, "Porter", 10, "Conscript", 100);
+		long altar = server.City.AltarTroops["Conscript"];
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => Chrome.jobView.worldBossMarchTabs.Count == 1, 120), "no march on the job bar");
 		// #60: the speed-up's game: eight taps on its clock, a third of a second apart, speed the march up.
@@ -398,12 +399,19 @@ public class WorldTests : GameTest
 		Assert.Equal(80, PlayerProxy.Instance.PlayerVO.rubies);
 		PressClose("WordBossResultDialog");
 		Assert.True(Host.RunUntil(() => !SceneSwitch.IsInWorldBoss() && IsOpen("WorldBossInfoDialog"), 600), "not back in the city");
-		// The attack's report, opened from the mail: its army's troops (all home, none to recover).
+		// The attack's report, opened from the mail: its general, whose part folds, its army's troops
+		// (a tenth fallen) and their recovery, which the city's altar offers (the row without its
+		// button): half the fallen wait there.
 		PressClose("WorldBossInfoDialog");
 		ReportView report = OpenReport(GameServer.WORLD_BOSS_NAME).ReportView;
 		Assert.True(Host.RunUntil(() => report.worldBossArmy != null && report.worldBossArmy.gameObject.activeInHierarchy, 300), "no world boss report");
-		Assert.Equal(new[] { "10", "100" }, report.worldBossArmy.GetComponentsInChildren<UILabel>().Where(l => l.name == "survived").Select(l => l.text).OrderBy(t => t.Length));
-		Assert.False(report.worldBossArmy.recoverTemplate.activeSelf, "troops to recover");
+		WorldBossReportArmy army = report.worldBossArmy;
+		Assert.True(army.generalDetail.gameObject.activeSelf, "no general");
+		Press(army.btnGeneralFold);
+		Assert.True(Host.RunUntil(() => army.generalDetail.fold, 120), "the general doesn't fold");
+		Assert.Equal(new[] { "9", "90" }, army.GetComponentsInChildren<UILabel>().Where(l => l.name == "survived").Select(l => l.text).OrderBy(t => t.Length));
+		Assert.True(army.recoverTemplate.activeSelf && !army.recoverTemplate.transform.Find("BtnRecover").gameObject.activeSelf, "no recovery at the altar");
+		Assert.Equal(altar + 5, server.City.AltarTroops["Conscript"]);
 		PressClose("messageDialog");
 		Assert.Empty(Host.Exceptions);
 	}
