@@ -616,7 +616,8 @@ namespace StandInServer
 		// The world boss event: one boss of BossLevel with BossLife left, fought for an hour by the
 		// player and a rival, who has worn it down to its last life. The player sends one march at a time (socket
 		// feature 14); it hits when its job ends, ATTACK_TIME later, for TROOP_DAMAGE a troop raised
-		// by his bought buff, and its troops come home. A march may be sped up by SPEED_UP_SECONDS
+		// by his bought buff, and its troops come home but a tenth, who fall; the next march waits out
+		// ATTACK_COOL_DOWN from the last one's start. A march may be sped up by SPEED_UP_SECONDS
 		// up to MAX_SPEED_UP_TIME in all, or finished for INSTANT_FINISH_COST rubies (the capital's).
 		public const int FC_WORLD_BOSS = 14;
 		public const int BOSS_ENTER = 0, BOSS_ATTACK = 2, BOSS_SPEED_UP = 4, BOSS_INSTANT_FINISH = 6;
@@ -624,7 +625,7 @@ namespace StandInServer
 		public const int RUST_JOB_COMPLETED = 0;
 		const int ATTACK_OK = 0, ATTACK_TOO_MANY_TROOP = 1, ATTACK_TOO_MANY_MARCH = 2, ATTACK_COLD_DOWN = 5, ATTACK_BOSS_DIED = 6, ATTACK_BOSS_END = 7;
 		const int SPEED_UP_MAX = 1, SPEED_UP_NO_JOB = 3, INSTANT_FINISH_NOT_ENOUGH_RUBY = 1, INSTANT_FINISH_NO_JOB = 2;
-		public const int ATTACK_TIME = 120, ATTACK_COOL_DOWN = 60, SPEED_UP_SECONDS = 5, MAX_SPEED_UP_TIME = 30;
+		public const int ATTACK_TIME = 120, ATTACK_COOL_DOWN = 10, SPEED_UP_SECONDS = 5, MAX_SPEED_UP_TIME = 30;
 		public const int INSTANT_FINISH_COST = 20, BUFF_COST = 50, BUFF_STEP = 5, MAX_BUFF = 20, TROOP_DAMAGE = 10;
 		// Damage that earns the damage chest; ranks 1 to 3 earn the rank chest.
 		public const long DAMAGE_REWARD_LIMIT = 1000;

@@ -363,6 +363,22 @@ public class WorldTests : GameTest
 		PlayerTests.AssertHelpShownAndClosed("worldboss.introduce");
 		Press(info.imageBtnEnter);
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WorldBossMainDialog>().Length > 0 && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss");
+		// #65: an attack that leaves the boss alive (finished at once, for rubies): the chrome's mail
+		// downloads its report, which pops up in the boss scene; the attack's general shows, his
+		// part folds by its button, and OK closes the pop-up.
+		Attack("Conscript", 10);
+		Finish();
+		Assert.True(Host.RunUntil(() => Chrome.jobView.worldBossMarchTabs.Count == 0, 300), "the march stays");
+		Assert.True(Chrome.footer.gameObject.activeInHierarchy, "no chrome");
+		Chrome.SendMessage("OpenMessageListDialog");
+		Assert.True(Host.RunUntil(() => IsOpen("WorldBossReportPopu"), 300), "no report pop-up");
+		WorldBossReportArmy army = Shown<WorldBossBattleReportPanel>().army;
+		Assert.True(army.generalDetail.gameObject.activeSelf, "no general");
+		Press(army.btnGeneralFold);
+		Assert.True(Host.RunUntil(() => army.generalDetail.fold, 120), "the general doesn't fold");
+		Press(army.btnOk.transform);
+		Assert.True(Host.RunUntil(() => !IsOpen("WorldBossReportPopu"), 120), "the pop-up stays");
+		PressClose("messageDialog");
 		// The header's city button leaves the boss scene; the player enters it again.
 		Press(Shown<WorldBossHeader>().btnCity.transform);
 		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 300), "not back in the city");
@@ -375,13 +391,10 @@ public class WorldTests : GameTest
 		Press(UnityEngine.Object.FindObjectsOfType<WorldBossMainBoardsPanel>().Single().chest3);
 		Assert.True(Host.RunUntil(() => IsOpen("WorldBossRewardDialog"), 120), "no rewards");
 		PressClose("WorldBossRewardDialog");
-		Press(Shown<WorldBossMainDialog>().btnAttack.transform);
-		Assert.True(Host.RunUntil(() => IsOpen("worldbossMarchDialog"), 120), "no march dialog");
-		MarchSwapPanel march = Shown<MarchSwapPanel>();
-		ChooseTroops(march, "Porter", 10, "Conscript", 100);
+		// Its cool-down over, the attack that kills it.
+		Assert.True(Host.RunUntil(() => !Shown<WorldBossMainDialog>().lblCoolDown.gameObject.activeSelf && WorldBossProxy.Instance.bAbleAttack, 900), "no end to the cool-down");
 		long altar = server.City.AltarTroops["Conscript"];
-		Press(march.marchButton);
-		Assert.True(Host.RunUntil(() => Chrome.jobView.worldBossMarchTabs.Count == 1, 120), "no march on the job bar");
+		Attack("Porter", 10, "Conscript", 90);
 		// #60: the speed-up's game: eight taps on its clock, a third of a second apart, speed the march up.
 		job.Job boss = WorldBossProxy.Instance.rustJobs.Single();
 		long runAt = boss.run_at;
@@ -389,31 +402,45 @@ public class WorldTests : GameTest
 		WorldBossWasteTimeGamePanel game = Shown<WorldBossWasteTimeGamePanel>();
 		for (int i = 0; i < 8; i++) { System.Threading.Thread.Sleep(350); Press(game.mainPanel.transform); }
 		Assert.True(Host.RunUntil(() => boss.run_at == runAt - 5, 120), "no speed-up");
-		Chrome.jobView.worldBossMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
-		Host.Run(2);
-		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		Finish();
 		Assert.True(Host.RunUntil(() => IsOpen("WordBossResultDialog"), 300), "no result");
 		WorldBossResultPanel result = Shown<WorldBossResultPanel>();
 		Assert.Equal("2", result.lblRank.text);
 		Assert.Equal("1K", result.lbltotalDamage.text);
-		Assert.Equal(80, PlayerProxy.Instance.PlayerVO.rubies);
+		Assert.Equal(60, PlayerProxy.Instance.PlayerVO.rubies);
 		PressClose("WordBossResultDialog");
 		Assert.True(Host.RunUntil(() => !SceneSwitch.IsInWorldBoss() && IsOpen("WorldBossInfoDialog"), 600), "not back in the city");
-		// The attack's report, opened from the mail: its general, whose part folds, its army's troops
-		// (a tenth fallen) and their recovery, which the city's altar offers (the row without its
-		// button): half the fallen wait there.
+		// The attack's report, opened from the mail: its army's troops (a tenth fallen) and their
+		// recovery, which the city's altar offers (the row without its button): half the fallen
+		// wait there.
 		PressClose("WorldBossInfoDialog");
 		ReportView report = OpenReport(GameServer.WORLD_BOSS_NAME).ReportView;
 		Assert.True(Host.RunUntil(() => report.worldBossArmy != null && report.worldBossArmy.gameObject.activeInHierarchy, 300), "no world boss report");
-		WorldBossReportArmy army = report.worldBossArmy;
-		Assert.True(army.generalDetail.gameObject.activeSelf, "no general");
-		Press(army.btnGeneralFold);
-		Assert.True(Host.RunUntil(() => army.generalDetail.fold, 120), "the general doesn't fold");
-		Assert.Equal(new[] { "9", "90" }, army.GetComponentsInChildren<UILabel>().Where(l => l.name == "survived").Select(l => l.text).OrderBy(t => t.Length));
+		army = report.worldBossArmy;
+		Assert.Equal(new[] { "9", "81" }, army.GetComponentsInChildren<UILabel>().Where(l => l.name == "survived").Select(l => l.text).OrderBy(t => t.Length));
 		Assert.True(army.recoverTemplate.activeSelf && !army.recoverTemplate.transform.Find("BtnRecover").gameObject.activeSelf, "no recovery at the altar");
-		Assert.Equal(altar + 5, server.City.AltarTroops["Conscript"]);
+		Assert.Equal(altar + 4, server.City.AltarTroops["Conscript"]);
 		PressClose("messageDialog");
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The boss scene's attack button sends a march of these troops.
+	static void Attack(params object[] typesAndCounts)
+	{
+		Press(Shown<WorldBossMainDialog>().btnAttack.transform);
+		Assert.True(Host.RunUntil(() => IsOpen("worldbossMarchDialog"), 120), "no march dialog");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		ChooseTroops(march, typesAndCounts);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => Chrome.jobView.worldBossMarchTabs.Count == 1, 120), "no march on the job bar");
+	}
+
+	// The boss march's job bar speed-up finishes it at once (confirmed).
+	static void Finish()
+	{
+		Chrome.jobView.worldBossMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
+		Host.Run(2);
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
 	}
 
 	// #43: the chrome's field boss panel goes to the map; the boss's tile there shows the attacks
