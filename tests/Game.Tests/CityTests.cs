@@ -493,14 +493,18 @@ public class CityTests : GameTest
 		// One troops page (its list, its details) and one exchange page.
 		Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { dialog.GetComponentsInChildren<SanctuaryTroops>().Length, dialog.GetComponentsInChildren<SanctuaryTroopsList>().Length,
 			dialog.GetComponentsInChildren<SanctuaryTroopsDetail>().Length, dialog.GetComponentsInChildren<SanctuaryExchange>().Length });
-		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
-		SanctuaryTroopsListItem row = null;
-		Assert.True(Host.RunUntil(() => (row = dialog.troops.troopList.tableView.GetComponentsInChildren<SanctuaryTroopsListItem>()
-			.FirstOrDefault(r => r.TroopData.troop == "Conscript")) != null, 300), "no troops to bring back");
-		Assert.Equal(20, row.TroopData.qty);
-		Press(row.BackgroundButton);
-		dialog.troops.troopDetail.TroopUnitListItem.inputTroopNum.text = "5";
-		Press(dialog.troops.troopDetail.RecoverButton);
+		// The troops tab lists a troop the altar holds, so many; the player brings some of them back.
+		Action<string, int, string> revive = (troop, held, count) => {
+			Press(dialog.tabPanel.Navigation.GetButtonAt(1));
+			SanctuaryTroopsListItem row = null;
+			Assert.True(Host.RunUntil(() => (row = dialog.troops.troopList.tableView.GetComponentsInChildren<SanctuaryTroopsListItem>()
+				.FirstOrDefault(r => r.TroopData.troop == troop)) != null, 300), "no " + troop + " to bring back");
+			Assert.Equal(held, row.TroopData.qty);
+			Press(row.BackgroundButton);
+			dialog.troops.troopDetail.TroopUnitListItem.inputTroopNum.text = count;
+			Press(dialog.troops.troopDetail.RecoverButton);
+		};
+		revive("Conscript", 20, "5");
 		Assert.True(Host.RunUntil(() => server.City.RustJobs.Count == 1, 300), "no revive job");
 		Assert.Equal(15, server.City.AltarTroops["Conscript"]);
 		Assert.Equal(45, server.City.Stones[GameServer.BLUE_STONE]);
@@ -543,13 +547,7 @@ public class CityTests : GameTest
 		Assert.Equal(90 - GameServer.ALTAR_SPEEDUP_PRICE, server.City.Rubies);
 		// The Porters, a second kind, are brought back too, once the revival ends.
 		Assert.True(Host.RunUntil(() => RustProxy.Instance.GetRunningJobByType(job.JobType.JOB_TYPE_REVIVE).Count == 0, 300), "the revival runs on");
-		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
-		Assert.True(Host.RunUntil(() => (row = dialog.troops.troopList.tableView.GetComponentsInChildren<SanctuaryTroopsListItem>()
-			.FirstOrDefault(r => r.TroopData.troop == "Porter")) != null, 300), "no Porters to bring back");
-		Assert.Equal(8, row.TroopData.qty);
-		Press(row.BackgroundButton);
-		dialog.troops.troopDetail.TroopUnitListItem.inputTroopNum.text = "3";
-		Press(dialog.troops.troopDetail.RecoverButton);
+		revive("Porter", 8, "3");
 		Assert.True(Host.RunUntil(() => server.City.RustJobs.Exists(j => j.Troop == "Porter" && j.Qty == 3), 300), "no Porters revived");
 		Assert.Equal(5, server.City.AltarTroops["Porter"]);
 		Assert.Empty(Host.Exceptions);

@@ -417,12 +417,7 @@ public class CoreTests : GameTest
 	[Fact]
 	public void TheExclusiveRealmWelcomesThePlayerWhoMovesThere()
 	{
-		Chrome.SendMessage("OnPlayerInfo");
-		RunUntil(() => IsOpen("playerInfo") && MainContainer.Instance.MouseEnabled);
-		Press(Object.FindObjectsOfType<PlayerInfoDialog>().Last(d => d.gameObject.activeInHierarchy).topTabPanel.Navigation.GetButtonAt(1));
-		RealmItem exclusive = null;
-		RunUntil(() => (exclusive = Object.FindObjectsOfType<RealmItem>().FirstOrDefault(r => r.Realm != null && r.Realm.ID == "3")) != null);
-		Press(exclusive);
+		ChooseRealm("3");
 		LoadingSceneConfirmationDialog ask = null;
 		RunUntil(() => (ask = ShownConfirmation()) != null);
 		Assert.Equal(PrivetorUtilities.DI18n.T("exclusive.confirm.tips"), ask.description.text);

@@ -228,16 +228,22 @@ public abstract class GameTest : IDisposable
 		Assert.Empty(Dialogs.OpenedDialogIdentifiers);
 	}
 
-	// The profile's realm tab moves the player to realm 2, a new realm (every feature on), where the
-	// game starts again; its start pop-ups closed.
-	protected void MoveToNewRealm()
+	// The player picks a realm on the profile's realm tab.
+	protected static void ChooseRealm(string id)
 	{
 		Chrome.SendMessage("OnPlayerInfo");
 		RunUntil(() => IsOpen("playerInfo") && MainContainer.Instance.MouseEnabled);
 		PressButton(UnityEngine.Object.FindObjectsOfType<PlayerInfoDialog>().Last(d => d.gameObject.activeInHierarchy).topTabPanel.Navigation.GetButtonAt(1).gameObject);
 		Host.Run(5);
-		RunUntil(() => UnityEngine.Object.FindObjectsOfType<RealmItem>().Any(r => r.Realm != null && r.Realm.ID == "2"));
-		PressButton(UnityEngine.Object.FindObjectsOfType<RealmItem>().First(r => r.Realm != null && r.Realm.ID == "2").gameObject);
+		RunUntil(() => UnityEngine.Object.FindObjectsOfType<RealmItem>().Any(r => r.Realm != null && r.Realm.ID == id));
+		PressButton(UnityEngine.Object.FindObjectsOfType<RealmItem>().First(r => r.Realm != null && r.Realm.ID == id).gameObject);
+	}
+
+	// The profile's realm tab moves the player to realm 2, a new realm (every feature on), where the
+	// game starts again; its start pop-ups closed.
+	protected void MoveToNewRealm()
+	{
+		ChooseRealm("2");
 		RunUntil(() => requests.Count(r => r == "GET api/activities 200") == 2 && PlayerHost.CityViewUp());
 		CloseStartDialogs();
 	}
