@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll): WWW (real HTTP GET and form POST through
-// HttpClient, run in the background; isDone flips when it completes), Caching and Network.player.
+// HttpClient, run in the background; isDone flips when it completes, a server's answer no earlier than
+// the frame after the request), Caching and Network.player.
 using System;
 using System.Net;
 using System.Net.Http;
@@ -11,6 +12,7 @@ namespace UnityEngine {
 		static readonly HttpClient s_Http = new HttpClient();
 		readonly string m_Url;
 		volatile bool m_Done;
+		readonly int m_Frame = int.MinValue;
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
 		long m_Received, m_Length;
@@ -33,6 +35,9 @@ namespace UnityEngine {
 				req.Content = new ByteArrayContent(postData);
 				req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 			}
+			// A server's answer comes over the network, later than the code that follows the request
+			// (a local file may be read at once).
+			if (!req.RequestUri.IsFile) m_Frame = Loop.s_Frame;
 			Task.Run(() => Run(req));
 		}
 
@@ -74,11 +79,11 @@ namespace UnityEngine {
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
 		public string url { get { return m_Url; } }
-		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : m_Length > 0 ? (float)m_Received / m_Length : 0f; } }
+		public bool isDone { get { return m_Done && Loop.s_Frame > m_Frame; } }
+		public float progress { get { return isDone ? 1f : m_Length > 0 ? (float)m_Received / m_Length : 0f; } }
 		public int bytesDownloaded { get { return (int)m_Received; } }
-		public string error { get { return m_Done ? m_Error : null; } }
-		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
+		public string error { get { return isDone ? m_Error : null; } }
+		public byte[] bytes { get { return isDone ? m_Bytes : new byte[0]; } }
 		public AssetBundle assetBundle { get { return null; } }
 		public void Dispose() { }
 	}
