@@ -138,6 +138,14 @@ public static class PlayerHost
 		}
 	}
 
+	// A report army's general fold button (the general part's, a battle's or a world boss's report)
+	// folds the general part.
+	static void FoldsGeneral(ReportGeneralDetail general, UIButton fold)
+	{
+		general.btnGeneralFold = fold;
+		Sends(general.gameObject, "SwapFold", fold);
+	}
+
 	// So many blank children of a part.
 	static void Children(Transform parent, int count)
 	{
@@ -584,7 +592,7 @@ public static class PlayerHost
 		Host.Holds<ReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
 		// An army's general fold button (the general part's) folds the general part, whose head (the
 		// general's icon, name and stats) is a row of its own height.
-		Host.Holds<ReportArmy>(a => { a.generalDetail.btnGeneralFold = a.btnGeneralFold; Sends(a.generalDetail.gameObject, "SwapFold", a.btnGeneralFold); });
+		Host.Holds<ReportArmy>(a => FoldsGeneral(a.generalDetail, a.btnGeneralFold));
 		Host.Holds<ReportGeneralDetail>(d => d.head.AddComponent<ReportLayout>().height = 120);
 		Host.Holds<ReportHead>(h => { h.btnLink.gameObject.AddComponent<UIButtonLink>(); h.btnLinkTitle.gameObject.AddComponent<UIButtonLink>(); });
 		Host.Holds<ReportSpy>(s => s.btnTargetCoord.gameObject.AddComponent<UIButtonLink>());
@@ -762,7 +770,7 @@ public static class PlayerHost
 		// fold (which folds the general part, as a battle report's does), its recovery and OK buttons and its
 		// recovery row's button.
 		Host.Holds<ReportView>(v => { v.worldBossArmyPrefab.AddComponent<WorldBossReportArmy>(); v.worldBossArmyPrefab.AddComponent<ReportLayout>(); v.WorldBossTitle.AddComponent<ReportWorldBossTitle>(); v.WorldBossTitle.AddComponent<ReportLayout>(); });
-		Host.Holds<WorldBossReportArmy>(a => { a.generalDetail.btnGeneralFold = a.btnGeneralFold; Sends(a.generalDetail.gameObject, "SwapFold", a.btnGeneralFold); });
+		Host.Holds<WorldBossReportArmy>(a => FoldsGeneral(a.generalDetail, a.btnGeneralFold));
 		Host.Holds<WorldBossReportArmy>(a => Sends(a.gameObject, "OnPressShowTroopRecoverPanelButton", a.btnRecover,
 			"OnPressOkButton", a.btnOk, "OnPressShowTroopRecoverPanelButton", a.recoverTemplate.transform.Find("BtnRecover")));
 		// The speed-up dialog's instant finish (its button, its price and ruby icon) stands in a

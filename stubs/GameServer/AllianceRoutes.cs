@@ -1241,26 +1241,18 @@ namespace StandInServer
 		// The alliance's reports a page.
 		const int REPORTS_A_PAGE = 10;
 
-		// The raid on the player's city: the player defended and lost troops, with (once) the
-		// battle's rounds.
-		Dictionary<string, object> BattleReport(bool rounds)
+		// The raid on the player's city: the player defended and lost conscripts.
+		Dictionary<string, object> BattleReport()
 		{
-			int[] raiders = { 60, 10, 0 }, defenders = { 50, 30, 0 };
-			Dictionary<string, object> report = new Dictionary<string, object> {
+			return new Dictionary<string, object> {
 				{ "id", BATTLE_REPORT_ID }, { "winner", "attacker" }, { "created_at", DateTimeOffset.FromUnixTimeSeconds(RaidedAt).UtcDateTime },
 				{ "attacker", new Dictionary<string, object> { { "player_id", RAIDER_ID }, { "name", RAIDER_NAME }, { "player_level", 5 }, { "x", 120 }, { "y", 100 },
 					{ "location", new Dictionary<string, object> { { "x", 120 }, { "y", 100 }, { "name", RAIDER_NAME } } },
-					{ "units", Units(rounds, 1, raiders) } } },
+					{ "units", new Dictionary<string, int[]> { { "Conscript", new[] { 60, 10, 0 } } } } } },
 				{ "defender", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", "Player" }, { "player_level", 5 }, { "x", 100 }, { "y", 100 },
 					{ "location", new Dictionary<string, object> { { "x", 100 }, { "y", 100 }, { "name", "Capital" } } },
-					{ "units", Units(rounds, 2, defenders) } } },
+					{ "units", new Dictionary<string, int[]> { { "Conscript", new[] { 50, 30, 0 } } } } } },
 			};
-			if (rounds) {
-				report["create_at"] = RaidedAt;
-				report["rounds"] = new[] { new Dictionary<string, object> { { "round", 1 }, { "actions", new object[0] }, { "settle_up", new Dictionary<string, object> {
-					{ "attacker", SettleUp(1, raiders, defenders[0] - defenders[1]) }, { "defender", SettleUp(2, defenders, raiders[0] - raiders[1]) } } } } };
-			}
-			return report;
 		}
 
 		// The raid's mail, its report without the rounds.
@@ -1269,7 +1261,7 @@ namespace StandInServer
 			return new Dictionary<string, object> {
 				{ "id", BATTLE_REPORT_ID }, { "to_player_id", PLAYER_ID }, { "to_player_name", "Player" }, { "message_type", "BattleReport" },
 				{ "message_category", 1 }, { "from_player_name", RAIDER_NAME }, { "message_subject", "Battle" },
-				{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(BattleReport(false)) }, { "realm_id", REALM_ID }, { "read_at", 0 },
+				{ "message_detail", Newtonsoft.Json.JsonConvert.SerializeObject(BattleReport()) }, { "realm_id", REALM_ID }, { "read_at", 0 },
 				{ "created_at", RaidedAt }, { "troop_recovery_state", RecoveryState() } };
 		}
 
@@ -1311,34 +1303,16 @@ namespace StandInServer
 				{ "count", Math.Max(1, (rows.Count + REPORTS_A_PAGE - 1) / REPORTS_A_PAGE) }, { "current_page", page } } } } } });
 		}
 
-		// A side's conscripts: in the report, [count, survivors, wounded]; in the details, by unit id.
-		static Dictionary<string, object> Units(bool details, int uid, int[] counts)
-		{
-			if (details)
-				return new Dictionary<string, object> { { uid.ToString(), new Dictionary<string, object> { { "unit_type", "Conscript" }, { "level", 1 }, { "battle_type", "melee" } } } };
-			return new Dictionary<string, object> { { "Conscript", counts } };
-		}
-
-		// A side's end of a round: the troops it killed, its survivors of those that fought, its
-		// conscripts (by unit id) and their dead.
-		static Dictionary<string, object> SettleUp(int uid, int[] counts, int killed)
-		{
-			return new Dictionary<string, object> { { "troop_killed", killed }, { "dragon_killed", 0 }, { "survived", counts[1] }, { "fought", counts[0] }, { "dragon_skills", 0 },
-				{ "dragons", new object[0] }, { "troops", new[] { new Dictionary<string, object> { { "unit_uid", uid }, { "quantity", counts[0] }, { "dead_quantity", counts[0] - counts[1] } } } } };
-		}
-
 		// battle_detail_reports/{id}: the raid's battle or one of the player's, with its rounds.
 		Reply BattleDetail(Request request)
 		{
 			int id;
 			Dictionary<string, object> battle = null;
-			if (int.TryParse(request.Path.Substring("api/battle_detail_reports/".Length), out id) && id != BATTLE_REPORT_ID)
-				lock (City.Lock) if (m_Battles.TryGetValue(id, out battle)) battle = BattleRounds(battle);
-			if (id == BATTLE_REPORT_ID)
-				battle = BattleReport(true);
+			if (int.TryParse(request.Path.Substring("api/battle_detail_reports/".Length), out id))
+				lock (City.Lock) if (id == BATTLE_REPORT_ID) battle = BattleReport(); else m_Battles.TryGetValue(id, out battle);
 			if (battle == null)
 				return Reply.Error(404, "no such report");
-			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "report", battle } } } });
+			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", true }, { "report", BattleRounds(battle) } } } });
 		}
 
 		// A battle's details: each side's troop types by unit id at its place, and one round whose

@@ -470,7 +470,7 @@ namespace StandInServer
 			bool won = units.Values.Sum() >= troops;
 			Dictionary<string, object> report = new Dictionary<string, object> {
 				{ "winner", won ? "attacker" : "defender" },
-				{ "attacker", PlayerSide(march, won) },
+				{ "attacker", PlayerSide(march, (troop, count) => won ? count : 0) },
 				// The stage's troops, at no place of the map.
 				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", "stage " + stage }, { "player_level", stage },
 					{ "location", new Dictionary<string, object> { { "x", -1 }, { "y", -1 }, { "name", "stage " + stage } } },

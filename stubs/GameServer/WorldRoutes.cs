@@ -450,14 +450,14 @@ namespace StandInServer
 		}
 
 		// The player's side of a battle his march fought from the capital: each troop type's
-		// [count, survivors, wounded], all surviving or none; the march's general (as the general
+		// [count, survivors (of the type and count), wounded]; the march's general (as the general
 		// list holds him), his assistants' slot and the assistants in it.
-		Dictionary<string, object> PlayerSide(Dictionary<string, object> march, bool survived)
+		Dictionary<string, object> PlayerSide(Dictionary<string, object> march, Func<string, int, int> survivors)
 		{
 			Dictionary<string, int> units = (Dictionary<string, int>)march["units"];
 			Dictionary<string, object> side = new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", City.PlayerName }, { "player_level", City.Level },
 				{ "location", new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } } },
-				{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, survived ? u.Value : 0, 0 }) } };
+				{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, survivors(u.Key, u.Value), 0 }) } };
 			int general = march.ContainsKey("general_id") ? (int)march["general_id"] : 0;
 			List<List<int>> led = ((IEnumerable<List<List<int>>>)City.Generals()).FirstOrDefault(g => g[0][0] == general);
 			if (led != null) {
@@ -503,7 +503,7 @@ namespace StandInServer
 			Dictionary<string, object> wild = new Dictionary<string, object> { { "x", x }, { "y", y }, { "terrain", TILE_TYPES[type] }, { "level", level }, { "name", TILE_TYPES[type] } };
 			AddReport(TILE_TYPES[type], new Dictionary<string, object> {
 				{ "winner", "attacker" }, { "dropped_items", drops },
-				{ "attacker", PlayerSide(march, true) },
+				{ "attacker", PlayerSide(march, (troop, count) => count) },
 				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", TILE_TYPES[type] }, { "player_level", level }, { "location", wild },
 					{ "units", new Dictionary<string, int[]>() } } },
 			});
@@ -522,7 +522,7 @@ namespace StandInServer
 			if (!Delivered.TryGetValue(holder, out resources)) resources = new Dictionary<string, long>();
 			Dictionary<string, object> tile = new Dictionary<string, object> { { "x", x }, { "y", y }, { "terrain", TILE_TYPES[type] }, { "level", level }, { "name", name } };
 			AddReport(name, new Dictionary<string, object> {
-				{ "winner", "attacker" }, { "attacker", PlayerSide(march, true) },
+				{ "winner", "attacker" }, { "attacker", PlayerSide(march, (troop, count) => count) },
 				{ "defender", new Dictionary<string, object> { { "player_id", holder }, { "name", name }, { "player_level", holder == 0 ? level : holder == PLAYER_ID ? City.Level : 5 },
 					{ "location", tile }, { "units", new Dictionary<string, int[]>() } } },
 				{ "intel", new Dictionary<string, object> { { "defenders", troops }, { "resources", new Dictionary<string, long>(resources) } } },
@@ -825,11 +825,9 @@ namespace StandInServer
 				// the player's mail: his troops and those that survived, his general, the boss's loss
 				// and his rank; it offers the recovery (at the sanctuary, the city having an altar).
 				Dictionary<string, int> fallen = march.troops.ToDictionary(t => t.troop, t => (int)t.qty / 10);
-				Dictionary<string, object> attacker = PlayerSide(new Dictionary<string, object> {
-					{ "units", march.troops.ToDictionary(t => t.troop, t => (int)t.qty) }, { "general_id", (int)march.general_id } }, true);
-				attacker["units"] = march.troops.ToDictionary(t => t.troop, t => new[] { (int)t.qty, (int)t.qty - fallen[t.troop], 0 });
 				AddReport(WORLD_BOSS_NAME, new Dictionary<string, object> {
-					{ "winner", "attacker" }, { "attacker", attacker },
+					{ "winner", "attacker" }, { "attacker", PlayerSide(new Dictionary<string, object> { { "units", march.troops.ToDictionary(t => t.troop, t => (int)t.qty) },
+						{ "general_id", (int)march.general_id } }, (troop, count) => count - fallen[troop]) },
 					{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", WORLD_BOSS_NAME }, { "player_level", BossLevel }, { "units", new Dictionary<string, int[]>() } } },
 					{ "world_boss_data", new Dictionary<string, object> { { "world_boss_lose_hp", damage }, { "last_world_boss_rank", rankBefore }, { "current_world_boss_rank", BossRank() } } },
 				}, "WorldBossReport");

@@ -199,6 +199,15 @@ public class CityTests : GameTest
 		}
 		// The food boost, bought and used, adds a quarter of the base's 7,200 food an hour, not of
 		// the wild's 400 (a level-4 grassland) too (as on a new realm).
+		Assert.Equal(new[] { "7,200", "400", "1,800", "9,400" }, FoodRatesBoosted(status));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The city status's food row: its boosts page buys and uses the food boost; back, the row's
+	// page again, its base, wild, boosts' and total food an hour.
+	string[] FoodRatesBoosted(CityStatusDialog status)
+	{
+		BoostSwapPanel boosts = status.Resources.swapPanel;
 		Action food = () => {
 			Press(status.Resources.tableView.GetComponentsInChildren<ResourceItem>().Single(r => ((ResourceItem.ResourceInfo)r.Data).type == "food").bgButton);
 			Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "food's boosts did not open");
@@ -209,8 +218,7 @@ public class CityTests : GameTest
 		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "cityStatusDialog").GoBackButton);
 		Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back");
 		food();
-		Assert.Equal(new[] { "7,200", "400", "1,800", "9,400" }, new[] { status.Resources.lPopulation, status.Resources.lPopulationCap, status.Resources.happy, status.Resources.protections }.Select(l => l.text.Split(' ', ']').Last()));
-		Assert.Empty(Host.Exceptions);
+		return new[] { status.Resources.lPopulation, status.Resources.lPopulationCap, status.Resources.happy, status.Resources.protections }.Select(l => l.text.Split(' ', ']').Last()).ToArray();
 	}
 
 	// The job bar's research tab's button (speed-up, or start with no research), the tab shown.
@@ -421,18 +429,7 @@ public class CityTests : GameTest
 		// The wild (a level-4 grassland) adds 400 food an hour to the base's 7,200; the food
 		// boost, bought and used, adds a quarter of both (the first realm: of the base alone, 1,800).
 		Chrome.SendMessage("OnResource");
-		CityStatusDialog status = Opened<CityStatusDialog>("cityStatusDialog");
-		Func<ResourceDetail> foodRates = () => {
-			Press(status.Resources.tableView.GetComponentsInChildren<ResourceItem>().Single(r => ((ResourceItem.ResourceInfo)r.Data).type == "food").bgButton);
-			Assert.True(Host.RunUntil(() => status.Resources.swapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "food's boosts did not open");
-			return status.Resources;
-		};
-		Press(Assert.Single(foodRates().swapPanel.GetComponentsInChildren<ShopListItem>()).buyAndUseButton);
-		Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey("food"), 300), "the boost did not run");
-		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "cityStatusDialog").GoBackButton);
-		Assert.True(Host.RunUntil(() => status.Resources.swapPanel.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back");
-		ResourceDetail rates = foodRates();
-		Assert.Equal(new[] { "7,200", "400", "1,900", "9,500" }, new[] { rates.lPopulation, rates.lPopulationCap, rates.happy, rates.protections }.Select(l => l.text.Split(' ', ']').Last()));
+		Assert.Equal(new[] { "7,200", "400", "1,900", "9,500" }, FoodRatesBoosted(Opened<CityStatusDialog>("cityStatusDialog")));
 		PressClose("cityStatusDialog");
 		Tap("Garrison");
 		TroopDialog garrison = Opened<TroopDialog>(TroopDialog.NAME);
