@@ -29,8 +29,11 @@ public static class PlayerHost
 
 	static void Core()
 	{
-		// The dragon keep's chrome waits hidden until MainContainer.LoadDragonKeepChrome shows it.
-		Host.StartInactive(typeof(MainContainer), "dragonKeepChrome");
+		// The dragon keep's chrome waits hidden until MainContainer.LoadDragonKeepChrome shows it, the
+		// item info pop-up until ItemPopuFrame.OpenReward shows it.
+		Host.StartInactive(typeof(MainContainer), "dragonKeepChrome", "itemPopuFrame");
+		// A list row's check box waits hidden until its edit mode (ListItem.EnterEditMod) shows it.
+		Host.StartInactive(typeof(ListItem), "checkBox");
 		// The guidance mask makes its squares, a map tile its effect.
 		Host.NotSaved(typeof(GuidanceMaskFill), "Square");
 		Host.NotSaved(typeof(MapTile), "effect");
@@ -121,8 +124,27 @@ public static class PlayerHost
 		Host.Holds<SceneSwitch>(s => Clips(s.curtain, 1f, "OnSubmit", "CloudGather", "CloudSpread"));
 		// The loading scene's emergency panel waits hidden until EmergencyPanel.Show shows it.
 		Host.StartInactive(typeof(LoadingContainer), "emergencyPanel");
+		// The terms of service that a sign-in asks for, over the loading scene's anchor: its accept
+		// button accepts them.
+		Host.RegisterPrefab(TermsOfServicePrefab, typeof(TermsOfService));
+		Host.Holds<TermsOfService>(t => Sends(t.gameObject, "OnAcceptClicked", Part(t, "AcceptButton").gameObject.AddComponent<UIButton>()));
 		// A mail's content row's link button (a system mail's) follows the link.
 		Host.Holds<MessageContentItem>(i => Sends(i.gameObject, "ClickLink", i.linkButton));
+	}
+
+	const string TermsOfServicePrefab = "Prefabs/LoadingScene/TermsOfService";
+
+	// The terms of service shown over the loading scene (null: none), and their accept button.
+	public static TermsOfService TermsShown()
+	{
+		foreach (TermsOfService terms in UnityEngine.Object.FindObjectsOfType<TermsOfService>())
+			if (terms.gameObject.activeInHierarchy) return terms;
+		return null;
+	}
+
+	public static GameObject AcceptButton(TermsOfService terms)
+	{
+		return terms.transform.Find("AcceptButton").gameObject;
 	}
 
 	// Buttons that send a message to a target when clicked (a prefab's UIButtonMessage): pairs of

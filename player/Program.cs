@@ -1,7 +1,8 @@
 // The stand-in Unity player (not Unity): it does the host's part and no more. It declares what the
 // scenes and prefabs hold (PlayerHost.cs), starts the stand-in game server on 127.0.0.1 (unless the setting
 // GAME_SERVER names a server), loads the "Loading" scene and runs frames until the city view is up
-// with the main chrome. Debug.Log writes what the game logs to the console.
+// with the main chrome (accepting the terms of service if the sign-in shows them). Debug.Log writes
+// what the game logs to the console.
 using System;
 using System.IO;
 using StandInServer;
@@ -28,7 +29,15 @@ static class Program
 		Console.WriteLine("player: game server " + Environment.GetEnvironmentVariable(DefaultServerConnection.SERVER_SETTING));
 
 		Host.LoadScene("Loading", false);
-		bool up = Host.RunUntil(PlayerHost.CityViewUp, MaxFrames);
+		bool up = Host.RunUntil(() => PlayerHost.CityViewUp() || PlayerHost.TermsShown() != null, MaxFrames) && PlayerHost.CityViewUp();
+		// A new account's first sign-in shows the terms of service over the loading scene: the
+		// player reads them and presses their accept button, and the start goes on.
+		TermsOfService terms = PlayerHost.TermsShown();
+		if (terms != null) {
+			Console.WriteLine("player: the terms of service:\n" + terms.contentLabel.text + "\nplayer: accepts them");
+			PlayerHost.AcceptButton(terms).SendMessage("OnClick");
+			up = Host.RunUntil(PlayerHost.CityViewUp, MaxFrames - Host.FrameCount);
+		}
 		// One more second, for the answers to the start's last requests.
 		if (up) Host.Run(30);
 		Console.WriteLine(up ? "player: the city view is up with the main chrome (frame " + Host.FrameCount + ")"

@@ -29,6 +29,14 @@ namespace StandInServer
 		// arena and point event at 10, the dragon arena at 15, the souls at 25, the altar and the
 		// world boss at 30).
 		public const int PLAYER_LEVEL = 30;
+		// The terms of service a new account's first sign-in asks the player to accept (SignInVO.tos,
+		// one text each; the client shows them a blank line apart).
+		public static readonly string[] TERMS_OF_SERVICE = {
+			"Terms of Service: by playing you agree to play fair and to keep your account to yourself.",
+			"Privacy Policy: the game keeps your device's id and your account's progress on its server.",
+		};
+		// The accounts whose sign-in carried the terms of service (their naid), in order.
+		public readonly List<long> TermsSent = new List<long>();
 
 		void AddStartPathRoutes()
 		{
@@ -55,7 +63,11 @@ namespace StandInServer
 
 		Reply Login(Request request)
 		{
-			// The device's account (naid) and its own player.
+			// The device's account (naid) and its own player. A device the stand-in has not seen (it
+			// sends no account yet) is a new account, which starts with the tutorial and whose first
+			// sign-in asks for the terms of service (accepting them sends nothing: the next sign-in
+			// names the account and gets none).
+			bool newAccount = string.IsNullOrEmpty(request.Param("naid"));
 			long naid = PlayAs(request.Param("naid"));
 			Dictionary<string, object> capital;
 			int playerId;
@@ -67,7 +79,7 @@ namespace StandInServer
 			}
 			Dictionary<string, object> player = PlayerJson();
 			Language = request.Param("language");
-			return Reply.Json(new Dictionary<string, object> {
+			Dictionary<string, object> answer = new Dictionary<string, object> {
 				{ "timestamp", System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
 				{ "_session_id", session },
 				{ "player_id", playerId.ToString() },
@@ -80,9 +92,7 @@ namespace StandInServer
 				{ "login_token", LOGIN_TOKEN },
 				{ "socket_server", "127.0.0.1" },
 				{ "socket_port", SocketPort },
-				// A device the stand-in has not seen (it sends no account yet) is a new account, which
-				// starts with the tutorial.
-				{ "fte_complete", !string.IsNullOrEmpty(request.Param("naid")) },
+				{ "fte_complete", !newAccount },
 				{ "feature_turn_off", new string[0] },
 				{ "client_cachebreaker", "1" },
 				{ "locale_cachebreaker", "1" },
@@ -99,7 +109,12 @@ namespace StandInServer
 				{ "player", player },
 				// The capital as the city routes hold it.
 				{ "capital", capital },
-			});
+			};
+			if (newAccount) {
+				answer["tos"] = TERMS_OF_SERVICE;
+				lock (m_CoreLock) TermsSent.Add(naid);
+			}
+			return Reply.Json(answer);
 		}
 
 		// The items diff, read by the client as a protobuf ProtoItemsManifest.

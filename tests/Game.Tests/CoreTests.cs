@@ -32,13 +32,16 @@ public class CoreTests : GameTest
 
 	// The start of a process: no proxy of an earlier test's game.
 	// #1: get_server -> login -> loading data -> "Main" -> the city view (the constructor): the
-	// Loading scene is gone and the common gameplay init asked for the post-login data.
+	// Loading scene is gone and the common gameplay init asked for the post-login data. #68: the
+	// returning player's sign-in asked for no terms of service; the item info pop-up waits hidden.
 	[Fact]
 	public void TheStartReachesTheCityViewWithTheChrome()
 	{
 		Assert.Equal(GameServer.NAID, ApplicationVO.naid);
 		Assert.Null(GameObject.Find("Loading"));
 		Assert.True(Requested("GET api/player/post_login 200"));
+		Assert.Empty(server.TermsSent);
+		Assert.False(MainContainer.Instance.itemPopuFrame.gameObject.activeSelf);
 		Assert.Empty(thrownAtStart);
 	}
 
@@ -420,6 +423,10 @@ public class CoreTests : GameTest
 		ChooseRealm("3");
 		LoadingSceneConfirmationDialog ask = null;
 		RunUntil(() => (ask = ShownConfirmation()) != null);
+		// #68: the realm rows show no edit-mode check box.
+		RealmItem[] rows = Object.FindObjectsOfType<RealmItem>().Where(r => r.gameObject.activeInHierarchy).ToArray();
+		Assert.NotEmpty(rows);
+		Assert.All(rows, r => Assert.False(r.checkBox.gameObject.activeSelf));
 		Assert.Equal(PrivetorUtilities.DI18n.T("exclusive.confirm.tips"), ask.description.text);
 		Press(ask.confirmButton);
 		StartsAgain("the move");

@@ -16,8 +16,9 @@ public abstract class GameTest : IDisposable
 {
 	// How far the constructor starts things: Player starts the game as player/ does, with the
 	// player's declarations (PlayerHost), to the city view with the main chrome; NewDevice likewise
-	// on a device the stand-in has not seen, whose new account starts with the tutorial (the others
-	// hold the returning player's account).
+	// on a device the stand-in has not seen, whose new account's sign-in stops at the terms of
+	// service over the Loading scene (its test accepts them) and whose game starts with the tutorial
+	// (the others hold the returning player's account).
 	protected enum Start { Server, Api, Model, Player, NewDevice }
 
 	protected readonly GameServer server = new GameServer();
@@ -59,8 +60,12 @@ public abstract class GameTest : IDisposable
 		if (start >= Start.Player)
 		{
 			Host.LoadScene("Loading", false);
-			Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the start did not reach the city view");
-			if (start == Start.Player) CloseStartDialogs();
+			if (start == Start.NewDevice)
+				Assert.True(Host.RunUntil(() => PlayerHost.TermsShown() != null, 900), "the new account's sign-in showed no terms of service");
+			else {
+				Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the start did not reach the city view");
+				CloseStartDialogs();
+			}
 		}
 		if (heard.Length > 0)
 			Listen(heard);

@@ -721,13 +721,24 @@ public class TutorialTests : PlayerPartTest
 		}
 	}
 
-	// #67: a new device's account starts with the tutorial: its storyboards, then the guidance's
+	// #68: a new device's account's first sign-in shows the terms of service over the Loading
+	// scene, and the start waits for them; their accept button hides them and the start goes on to
+	// the city. #67: the account starts with the tutorial: its storyboards, then the guidance's
 	// steps, each done as the player does (a tap through its text, a press or a tap on what it
 	// highlights), the home built and its quest claimed by the offline answers, to its end
 	// (fteComplete), when the server ends the account's tutorial.
 	[Fact]
 	public void ANewAccountPlaysTheTutorialToItsEnd()
 	{
+		TermsOfService terms = PlayerHost.TermsShown();
+		Assert.Equal(string.Join("\n\n", GameServer.TERMS_OF_SERVICE), terms.contentLabel.text);
+		Host.Run(60);
+		Assert.True(terms.gameObject.activeInHierarchy && GameObject.Find("Loading") != null);
+		Assert.False(Requested("GET api/player/post_login 200"));
+		Press(PlayerHost.AcceptButton(terms).GetComponent<UIButton>());
+		Assert.Null(PlayerHost.TermsShown());
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the start did not go on to the city view");
+		Assert.Equal(new[] { GameServer.NAID }, server.TermsSent);
 		Host.Exceptions.Clear();
 		List<string> storyboards = new List<string>(), highlights = new List<string>();
 		FollowGuidance(() => listener.HasHeard("fteComplete"), storyboards, highlights);

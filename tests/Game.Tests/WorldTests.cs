@@ -197,8 +197,10 @@ public class WorldTests : GameTest
 		Func<MapPop, string[]> dropsListed = pop => { Assert.Single(pop.GetComponentsInChildren<DropListItem>()); return pop.droplistitem.grid.GetComponentsInChildren<DropItempanel>().Select(d => d.itemspr.spriteName).ToArray(); };
 		MapPop mountain = TapTile(103, 101);
 		Assert.Equal(new[] { GameServer.FOOD_BOOST, GameServer.SPEEDUP_5M }, dropsListed(mountain));
-		// A drop's icon shows the item.
+		// A drop's icon shows the item in the item info pop-up (#68: hidden until then).
+		Assert.False(MainContainer.Instance.itemPopuFrame.gameObject.activeSelf);
 		Press(mountain.droplistitem.grid.GetComponentInChildren<DropItempanel>());
+		Assert.True(MainContainer.Instance.itemPopuFrame.gameObject.activeInHierarchy);
 		ItemPopuPanel shown = Shown<ItemPopuPanel>();
 		Assert.Equal("items." + GameServer.FOOD_BOOST + ".name", shown.ItemNameLbl.text);
 		PressClose("mapPopDialog");
