@@ -1131,14 +1131,25 @@ public static class PlayerHost
 			}
 			Sends(d.gameObject, "OnClickRare", d.ui_rare_bt, "OnClickTime", d.ui_time_bt, "OnClickConfirm", d.ui_btConfirm);
 		});
+		// A skill row of a general's details: its description and the block below it (the next and
+		// max level) stand in its details part, shown while the row is open; the row's level part
+		// (a prefab) has its expand and fold buttons, one shown at a time (fold waiting hidden), each
+		// opening or closing the row.
+		Host.Holds<SkillDetailItem>(i => {
+			i.detailDesc.transform.parent = i.detailsBelowDesc.transform.parent = i.skillDetailsEx.transform;
+			foreach (Component c in new Component[] { i.nextLv, i.nextLvlVal, i.maxLv, i.maxLvVal }) c.transform.parent = i.detailsBelowDesc.transform;
+		});
+		Host.StartInactive(typeof(SkillDetailDetailsSubItem), "foldButton");
+		Host.Holds<SkillDetailDetailsSubItem>(s => Sends(s.gameObject, "OnBtnFoldClick", s.expandButton, "OnBtnFoldClick", s.foldButton));
 		// A general's details: its back, upgrade and merge buttons; its help button shows its help,
 		// whose OK button (its label's parent) hides it.
 		Host.Holds<GeneralDetail>(d => Sends(d.gameObject, "OnHelp", Part(d, "HelpButton"), "OnClickBack", d.btnBack, "OnClickUpgrade", d.btnUpgrade, "OnClickMerge", d.btnMerge));
 		Host.Holds<GeneralDetailHelp>(h => { Group(h.transform, "OKButton", h.lblOK); Sends(h.gameObject, "OnClickHelpOK", h.lblOK.transform.parent); });
 		// A general list row shows its general's skills, four icons.
 		Host.Saves(typeof(GeneralListItem), "ui_skills", 4);
-		// An assign slot shows its general's skills, three rows.
-		Host.Saves(typeof(AssignGeneralItem), "propertygroup", 3);
+		// An assign slot shows its general's skills, a row for each of the most a general has (four:
+		// the list row's icons and the filter's skill buttons).
+		Host.Saves(typeof(AssignGeneralItem), "propertygroup", 4);
 		// The general dialog's background blurs (its material's shader).
 		Host.Holds<GeneralDialog>(d => d.generalBG.material = new Material(Shader.Find("ZSL/SimpleBlurShader")));
 		// The general dialog's frame is the main dialog it opens in (its mediator sets it).

@@ -264,8 +264,8 @@ public class PlayerTests : PlayerPartTest
 	{
 		Host.Exceptions.Clear();
 		GeneralDialog dialog = OpenOfficerQuarter();
-		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.ASSIGNGENERAL].target);
-		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSIGN_GENERAL_ID && dialog.assignGeneralPage.assignItem.Count == 4);
+		PaidDraw(dialog);
+		OpenAssignTab(dialog);
 		// #64: each row holds its one slot (made from the slot prefab), no blank one beside it.
 		Assert.All(dialog.assignGeneralPage.assignItem, r => Assert.Same(r.mainSlot, r.GetComponentsInChildren<UpgradeGeneralSlot>(true).Single()));
 		// #60: the info button shows the assign info (its four rows, the one info), its close hides it.
@@ -281,7 +281,7 @@ public class PlayerTests : PlayerPartTest
 		Press(((GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(0)).ui_icon);
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
 		PressClose("GNEERAL_DETAIL");
-		Press((GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(0));
+		Press(RowOf(dialog, GeneralProxy.Instance.generals[GameServer.FIRST_GENERAL]));
 
 		RunUntil(() => slot.GVO != null && Requested("POST api/player/assign_general 200"));
 		Assert.Equal(GameServer.FIRST_GENERAL, PlayerProxy.Instance.PlayerVO.assigned_generals[1]);
@@ -289,7 +289,30 @@ public class PlayerTests : PlayerPartTest
 		Press(slot.dismissBtn.transform);
 		RunUntil(() => slot.GVO == null && Requested("POST api/player/unassign_general 200"));
 		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.assigned_generals[1]);
+
+		// #68: the paid draw's general, of four skills, takes the slot: his four skills show, a row
+		// each; the page opened again shows them still, and his dismiss takes him off.
+		GeneralVO paid = GeneralProxy.Instance.generals.Values.Single(g => g.template.id == GameServer.GENERAL_TEMPLATE_RARE);
+		Assert.Equal(4, paid.skills.Count);
+		Press(slot.mainSlot);
+		Press(RowOf(dialog, paid));
+		RunUntil(() => slot.GVO != null && slot.GVO.id == paid.id && Requested("POST api/player/assign_general 200"));
+		Func<IEnumerable<string>> skills = () => slot.propertygroup.Where(g => g.activeInHierarchy).Select(g => g.transform.Find("propertyInfo").GetComponentInChildren<UILabel>().text);
+		Assert.Equal(paid.skills.Select(k => k.name), skills());
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST].target);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GENERAL_LIST_ID);
+		OpenAssignTab(dialog);
+		Assert.Equal(paid.skills.Select(k => k.name), skills());
+		Press(slot.dismissBtn.transform);
+		RunUntil(() => slot.GVO == null && requests.Count(r => r == "POST api/player/unassign_general 200") == 2);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The general dialog's assign tab, its four slots.
+	static void OpenAssignTab(GeneralDialog dialog)
+	{
+		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.ASSIGNGENERAL].target);
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.ASSIGN_GENERAL_ID && dialog.assignGeneralPage.assignItem.Count == 4);
 	}
 
 	// The officer quarter's general dialog on its upgrade tab, with two generals drawn (the free
@@ -348,6 +371,12 @@ public class PlayerTests : PlayerPartTest
 	{
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GENERAL_LIST_ID && dialog.generalList.tableView.CellForRowAtIndexPath(row) != null);
 		return (GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(row);
+	}
+
+	// The general list's row of a general not marching (no mark after his name).
+	static GeneralListItem RowOf(GeneralDialog dialog, GeneralVO general)
+	{
+		return Enumerable.Range(0, GeneralProxy.Instance.generals.Count).Select(r => Row(dialog, r)).First(r => r.ui_name.text.EndsWith(general.name));
 	}
 
 	// #19: the upgrade tab enhances the general list's first general with the two others, chosen
@@ -410,6 +439,23 @@ public class PlayerTests : PlayerPartTest
 		// Its details list its four skills, each open.
 		GeneralDetail detail = UnityEngine.Object.FindObjectsOfType<GeneralDetail>().Single(d => d.gameObject.activeInHierarchy && d.Data != null);
 		Assert.Equal(new[] { "+", "+", "+", "+" }, detail.GetComponentsInChildren<SkillDetailItem>().Select(r => r.skillValue.text.Substring(0, 1)));
+		// #68: a skill row shows its expand button, not its fold; the expand unfolds the row (its
+		// skill's description, next and max level show, the fold in the expand's place), the fold
+		// folds it again.
+		SkillDetailItem row = detail.GetComponentsInChildren<SkillDetailItem>().First();
+		SkillDetailDetailsSubItem level = row.GetComponentInChildren<SkillDetailDetailsSubItem>();
+		GeneralVO.GeneralSkill shown = GeneralProxy.Instance.generals[main].skills[row.itemIdx];
+		Func<bool> open = () => new Component[] { row.detailDesc, row.nextLv, row.nextLvlVal, row.maxLv, row.maxLvVal }.All(c => c.gameObject.activeInHierarchy);
+		Assert.True(level.expandButton.activeInHierarchy && !level.foldButton.activeInHierarchy && !open());
+		Press(level.expandButton.transform);
+		RunUntil(() => open());
+		Assert.Equal(shown.desc, row.detailDesc.text);
+		Assert.Equal("+" + SkillDetails.GetSkillValueDesc(shown.next), row.nextLvlVal.text);
+		Assert.Equal("+" + SkillDetails.GetSkillValueDesc(shown.max), row.maxLvVal.text);
+		Assert.True(level.foldButton.activeInHierarchy && !level.expandButton.activeInHierarchy);
+		Press(level.foldButton.transform);
+		RunUntil(() => !row.skillDetailsEx.activeInHierarchy);
+		Assert.True(level.expandButton.activeInHierarchy && !level.foldButton.activeInHierarchy && !open());
 		Assert.Empty(Host.Exceptions);
 	}
 
