@@ -28,7 +28,7 @@ namespace StandInServer
 		public const string CHEST_ITEM = "BronzeChest";
 		// The great dragon's armor chest, sold in its armor packs (the items manifest lists it as armor).
 		public const string GREAT_DRAGON_CHEST = "GreatDragonChest";
-		public const string MINIGAME_TICKET = "MiniGameTicket";
+		public const string MINIGAME_TICKET = "MiniGameTicket", LINK_GAME_TICKET = "LinkGameTicket";
 		// The boosts that the city status's rows list, each of its target: a day of a quarter more
 		// of a resource's production (the food's and the wood's are named), of attack, defense, or
 		// the city's safety, or a day of a training beside the queue's (the training's, named).
@@ -377,8 +377,7 @@ namespace StandInServer
 				if (target != null)
 					entry.ext_args = entry.type == RESOURCE_PACK ? new ItemArgs { target = target, value = FOOD_PACK_FOOD, value_type = "absolute" }
 						: new ItemArgs { target = target, value = BOOST_PERCENT, value_type = "by_percent", duration = BOOST_SECONDS };
-				if (name == CHEST_ITEM || name == GREAT_DRAGON_CHEST)
-					foreach (KeyValuePair<string, int> held in name == CHEST_ITEM ? CHEST_CONTENTS : GREAT_DRAGON_CHEST_CONTENTS) entry.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
+				foreach (KeyValuePair<string, int> held in ChestContents(name) ?? new Dictionary<string, int>()) entry.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
 				diff.store.Add(entry);
 				if (tab != null) diff.sorted_items.Find(o => o.order_type == tab).order_list.Add(name);
 			}
@@ -426,6 +425,7 @@ namespace StandInServer
 		{
 			// The rename item is the items manifest's, not the shop's: bought where it is used.
 			if (request.Param("item_name") == RENAME_ITEM) return Rename(request, RENAME_PRICE);
+			Dictionary<string, object> applied = null;
 			lock (m_CommerceLock) {
 				string item = request.Param("item_name");
 				string refusal;
@@ -438,25 +438,41 @@ namespace StandInServer
 					if (refused != null) return refused;
 				} else if (Array.IndexOf(new[] { UPGRADE_MANUAL, ADV_REFRESH_ITEM, ADV_UPGRADE_ITEM, ADV_GUARANTEE_ITEM }, item) < 0) {
 					Add(PlayerItems, item, -used);
-					Apply(item, used);
+					applied = Apply(item, used);
 				}
 			}
-			return UsedItemReply();
+			return UsedItemReply(applied);
 		}
 
-		// What items used do, on their target: a resource pack brings its resource to the city, a
-		// boost runs (longer); a resource's raises its production in the city's answer.
-		void Apply(string item, int quantity)
+		// A chest's contents (null for an item that is no chest).
+		static Dictionary<string, int> ChestContents(string item)
 		{
+			return item == CHEST_ITEM ? CHEST_CONTENTS : item == GREAT_DRAGON_CHEST ? GREAT_DRAGON_CHEST_CONTENTS : null;
+		}
+
+		// What items used do, on their target: a chest gives its contents (to the player's items, a
+		// resource to the city), told in the item's response; a resource pack brings its resource to
+		// the city, a boost runs (longer); a resource's raises its production in the city's answer.
+		Dictionary<string, object> Apply(string item, int quantity)
+		{
+			Dictionary<string, int> contents = ChestContents(item);
+			if (contents != null) {
+				Dictionary<string, int> given = contents.ToDictionary(held => held.Key, held => held.Value * quantity);
+				foreach (KeyValuePair<string, int> held in given)
+					lock (City.Lock) if (City.Resources.ContainsKey(held.Key)) City.Resources[held.Key] += held.Value;
+						else Add(PlayerItems, held.Key, held.Value);
+				return new Dictionary<string, object> { { "type", item }, { "chest_items", given } };
+			}
 			object[] row = Array.Find(ITEMS, i => (string)i[0] == item);
 			string target = row == null ? null : (string)row[4];
-			if (target == null) return;
+			if (target == null) return null;
 			if ((string)row[1] == RESOURCE_PACK) {
 				lock (City.Lock) City.Resources[target] += FOOD_PACK_FOOD * quantity;
-				return;
+				return null;
 			}
 			long end;
 			Boosts[target] = Math.Max(Now(), Boosts.TryGetValue(target, out end) ? end : 0) + BOOST_SECONDS * quantity;
+			return null;
 		}
 
 		// DELETE player_items/<name>.json uses quantity of an item the player holds.
@@ -466,6 +482,7 @@ namespace StandInServer
 			string item = request.Path.Substring("api/player_items/".Length);
 			item = item.Substring(0, item.Length - ".json".Length);
 			int quantity = Math.Max(1, IntParam(request, "quantity"));
+			Dictionary<string, object> applied = null;
 			lock (m_CommerceLock) {
 				int held;
 				if (!PlayerItems.TryGetValue(item, out held) || held < quantity) return Refused("not enough items");
@@ -474,10 +491,10 @@ namespace StandInServer
 					if (refused != null) return refused;
 				} else {
 					PlayerItems[item] = held - quantity;
-					Apply(item, quantity);
+					applied = Apply(item, quantity);
 				}
 			}
-			return UsedItemReply();
+			return UsedItemReply(applied);
 		}
 
 		// The answer to items used: the player, and in the item's response (beside what it tells of
@@ -769,8 +786,9 @@ namespace StandInServer
 
 		// The link game's board: three common prizes and a special one, each twice on it, hidden
 		// until opened. A slot opens for a token (or LINK_GAME_RUBIES without one); the second of a
-		// pair gives its prize. Opening every closed slot costs LINK_GAME_RUBIES a slot; a new board
-		// is free once a day, else costs LINK_GAME_RUBIES.
+		// pair gives its prize. Opening every closed slot takes the tokens held, one a slot, and
+		// LINK_GAME_RUBIES for each slot left; a new board is free once a day, else costs
+		// LINK_GAME_RUBIES.
 		static Dictionary<string, object> LinkPrize(string item)
 		{
 			return new Dictionary<string, object> { { "item_name", item }, { "quantity", 1 } };
@@ -803,6 +821,12 @@ namespace StandInServer
 			return false;
 		}
 
+		// The player's items with the tokens, which the client reads there as the ticket item.
+		Dictionary<string, int> LinkItems()
+		{
+			return new Dictionary<string, int>(PlayerItems) { { LINK_GAME_TICKET, m_LinkGameTokens } };
+		}
+
 		bool LinkPay(int rubies)
 		{
 			lock (City.Lock) {
@@ -829,14 +853,16 @@ namespace StandInServer
 					else if (!LinkPay(LINK_GAME_RUBIES)) return Refused("not enough tokens");
 					result["is_pair"] = LinkOpen(index);
 					result["open_item"] = LinkPrize(LINK_GAME_BOARD[index]);
-					result["items"] = new Dictionary<string, int>(PlayerItems);
+					result["items"] = LinkItems();
 					result["tokens"] = m_LinkGameTokens;
 				} else if (request.Path == root + "open_all.json") {
 					int closed = Array.FindAll(m_LinkOpened, open => !open).Length;
 					if (closed == 0) return Refused("nothing to open");
-					if (!LinkPay(closed * LINK_GAME_RUBIES)) return Refused("not enough rubies");
+					int tokens = Math.Min(m_LinkGameTokens, closed);
+					if (!LinkPay((closed - tokens) * LINK_GAME_RUBIES)) return Refused("not enough rubies");
+					m_LinkGameTokens -= tokens;
 					for (int i = 0; i < LINK_GAME_BOARD.Length; i++) if (!m_LinkOpened[i]) LinkOpen(i);
-					result["items"] = new Dictionary<string, int>(PlayerItems);
+					result["items"] = LinkItems();
 				} else if (request.Path == root + "refresh.json") {
 					bool free = request.Param("pay_type") == "free";
 					if (free && Now() - m_LinkFreeRefresh < 86400) return Refused("free refresh not due");

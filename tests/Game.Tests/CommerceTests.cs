@@ -407,8 +407,10 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 58: the chrome's link game: its board first shows face up (with the first-time panel);
-	// played, the boxes close; two boxes of a pair opened with tokens give the pair's prize. A box
-	// already open is refused with the server's reason.
+	// played, the boxes close; two boxes of a pair opened with tokens give the pair's prize (a
+	// chest). A box already open is refused with the server's reason. On a new board, open-all
+	// takes the tokens held and rubies for the other boxes, as its confirmation names; the two
+	// chests used from the shop give their food packs and speed-ups.
 	[Fact]
 	public void LinkGamePairOpenedGivesItsPrize()
 	{
@@ -420,12 +422,12 @@ public class CommerceTests : GameTest
 		Until(() => game.ItemSlots != null && game.ItemSlots.Length == GameServer.LINK_GAME_BOARD.Length && game.ItemSlots[0].Manifest != null, "the board is not shown");
 		Press(game.transform.Find("PlayButton"));
 		Until(() => game.btnLabel.activeSelf, "the game did not start");
-		int second = Array.IndexOf(GameServer.LINK_GAME_BOARD, GameServer.LINK_GAME_BOARD[0], 1);
-		Press(game.ItemSlots[0]);
+		int first = Array.IndexOf(GameServer.LINK_GAME_BOARD, GameServer.CHEST_ITEM), second = Array.IndexOf(GameServer.LINK_GAME_BOARD, GameServer.CHEST_ITEM, first + 1);
+		Press(game.ItemSlots[first]);
 		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/open.json 200") && game.currentTokens == 4, "the first box was not opened");
 		Press(game.ItemSlots[second]);
-		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2 && game.currentTokens == 3, "the pair's prize did not come");
-		Press(game.ItemSlots[0]);
+		Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == 1 && game.currentTokens == 3, "the pair's prize did not come");
+		Press(game.ItemSlots[first]);
 		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/open.json 422"), "an open box was not refused");
 		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
 		Until(() => !IsOpen("confirmation"), "the refusal stays");
@@ -436,7 +438,25 @@ public class CommerceTests : GameTest
 		Until(() => !IsOpen("linkGameRewardInfoPanel"), "the prizes did not close");
 		Press(game.freeButton);
 		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
-		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/refresh.json 200"), "the board was not refreshed");
+		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/refresh.json 200") && game.hideCount == GameServer.LINK_GAME_BOARD.Length, "the board was not refreshed");
+		Press(game.transform.Find("PlayButton"));
+		Until(() => game.btnLabel.activeSelf, "the game did not start again");
+		int rubies = 100 - (game.hideCount - game.currentTokens) * GameServer.LINK_GAME_RUBIES;
+		Press(game.transform.Find("PlayButton"));
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Until(() => game.currentTokens == 0 && Player.rubies == rubies && server.City.Rubies == rubies && Player.GetItemQuantity(GameServer.CHEST_ITEM) == 2, "open-all did not take the tokens and rubies it named");
+		Wait("linkGameRewardPanel");
+		PressClose("linkGameRewardPanel");
+		Chrome.SendMessage("OpenShopItem");
+		Wait("shopDialog");
+		ShopDialog shop = Open<ShopDialog>();
+		Press(shop.Navigation.GetButtonAt(4));
+		for (int held = 1; held >= 0; held--) {
+			Press(Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.CHEST_ITEM).useButton);
+			Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == held, "the chest was not used");
+		}
+		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2 + 10 && Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1 + 4, "the chests gave nothing");
+		Assert.Equal(new[] { 0, 12, 5 }, new[] { GameServer.CHEST_ITEM, GameServer.FOOD_ITEM, GameServer.SPEEDUP_5M }.Select(i => server.PlayerItems[i]));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -523,6 +543,9 @@ public class CommerceTests : GameTest
 		Press(frame.GoBackButton);
 		Press(Row<DummyItemEventEntry>(dummy.eventsPage.tableView, e => true));
 		Until(() => !Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true).btnClaim.isEnabled, "a trade-in without its pack can be claimed");
+		// #68: its job ended, the row's speed-up, progress, time and price are hidden.
+		tradeIn = Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true);
+		Assert.DoesNotContain(new Component[] { tradeIn.speedButton, tradeIn.progressBar, tradeIn.remiantime, tradeIn.lblSpeedRuby }, c => c.gameObject.activeInHierarchy);
 
 		Press(dummy.tabPanel.Navigation.GetButtonAt(1));
 		DummyItemRankPage ranks = dummy.rankPage.dummyItemRankPage;
