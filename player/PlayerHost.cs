@@ -920,10 +920,11 @@ public static class PlayerHost
 		// Its banner (buy more rubies) opens the ruby packages.
 		Host.Holds<OfferEventDialog>(d => Sends(d.gameObject, "OpenRubyShop", d.banner));
 		// The leaderboard's page has its help button, and (the tournament's standings aside) its
-		// filter's drop-down (player or alliance) chooses its filter; the swap panels make their
+		// filter's drop-down (player or alliance) chooses its filter and its back (its own Awake skips
+		// the page's wiring) returns to the list; the swap panels make their
 		// pages from the page's prefab. A leaderboard type and a past tournament are chosen by their
 		// rows.
-		Host.Holds<LeaderBoardMightPage>(p => { p.gameObject.AddComponent<HelpButtonManager>(); if (!(p is TournamentPanel)) { p.combox.eventReceiver = p.gameObject; p.combox.functionName = "SelectFilter"; } });
+		Host.Holds<LeaderBoardMightPage>(p => { p.gameObject.AddComponent<HelpButtonManager>(); if (!(p is TournamentPanel)) { p.combox.eventReceiver = p.gameObject; p.combox.functionName = "SelectFilter"; Sends(p.gameObject, "RaiseGoBackEvent", p.GoBackButton); } });
 		Host.NotSaved(typeof(LeaderBoardTypeSwapPanel), "mightPage", "typeList");
 		Host.NotSaved(typeof(LeaderBoardResultsSwapPanel), "mightPage", "resultsList");
 		Host.Holds<LeaderBoardTypeListItem>(i => Sends(i.gameObject, "ClickItem", i));

@@ -572,6 +572,7 @@ public class CommerceTests : GameTest
 		Press(types.mightPage.GetComponentInChildren<HelpButton>());
 		PlayerTests.AssertHelpShownAndClosed("info.leaderboard.might.desc");
 		Press(types.mightPage.GoBackButton);
+		Until(() => types.CurrentPageIndex == 0, "the back stays on the ranking");
 		Press(TypeRow(types, LeaderBoardResponse.TROOP_KILLED_TYPE));
 		Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player" && r.numberLabel.text == "1");
 

@@ -140,17 +140,28 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => glory.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Any(i => i.type == LeaderBoardResponse.GLORY_TYPE));
 		Press(glory.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().First(i => i.type == LeaderBoardResponse.GLORY_TYPE));
 		RunUntil(() => glory.mightPage.tableView.VisibleItems.OfType<LeaderBoardListItem>().Any(r => r.nameLabel.text == "Player" && r.gainLabel.text == "100"));
+		// #68: its back returns to the types, where another is picked.
+		Press(glory.mightPage.GoBackButton.transform);
+		RunUntil(() => glory.CurrentPageIndex == 0);
+		Press(glory.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().First(i => i.type == LeaderBoardResponse.TROOP_KILLED_TYPE));
+		RunUntil(() => glory.mightPage.tableView.VisibleItems.OfType<LeaderBoardListItem>().Any(r => r.nameLabel.text == "Player" && r.gainLabel.text == "90"));
 		PressClose("glory_leaderboard_dialog");
 		RunUntil(() => !IsOpen("glory_leaderboard_dialog"));
 		PressClose("playerInfo");
-		// The leaderboards open on the running tournament (no types page).
-		Chrome.SendMessage("OpenLeaderBoard");
-		RunUntil(() => IsOpen("leaderboard_dialog"));
-		LeaderBoardDialog boards = Shown<LeaderBoardDialog>();
-		RunUntil(() => boards.tournamentSwapPanel.tournamentPanel.tableView.VisibleItems.OfType<LeaderBoardListItem>().Any(r => r.nameLabel.text == "Champion"));
-		Assert.False(boards.leaderBoardTypeSwapPanel.gameObject.activeInHierarchy);
-		PressClose("leaderboard_dialog");
-		RunUntil(() => !IsOpen("leaderboard_dialog"));
+		// The leaderboards open on the running tournament (no types page), its standings listed
+		// once, reopened too (#68).
+		for (int open = 0; open < 2; open++)
+		{
+			Chrome.SendMessage("OpenLeaderBoard");
+			RunUntil(() => IsOpen("leaderboard_dialog"));
+			LeaderBoardDialog boards = Shown<LeaderBoardDialog>();
+			RunUntil(() => boards.tournamentSwapPanel.tournamentPanel.tableView.VisibleItems.OfType<LeaderBoardListItem>().Any(r => r.nameLabel.text == "Champion"));
+			Host.Run(60);
+			Assert.Equal(2, boards.tournamentSwapPanel.tournamentPanel.tableView.VisibleItems.OfType<LeaderBoardListItem>().Count());
+			Assert.False(boards.leaderBoardTypeSwapPanel.gameObject.activeInHierarchy);
+			PressClose("leaderboard_dialog");
+			RunUntil(() => !IsOpen("leaderboard_dialog"));
+		}
 		Chrome.SendMessage("OpenMessageListDialog");
 		RunUntil(() => IsOpen("messageDialog"));
 		MessageDialog mail = Shown<MessageDialog>();
