@@ -440,6 +440,10 @@ public static class PlayerHost
 		Host.Holds<DragonArenaFightListItem>(i => Sends(i.gameObject, "OnBattle", i.sprBattle));
 		Host.Holds<DragonBattleFormationPage>(p => Sends(p.gameObject, "Save", p.btnSave.transform));
 		Host.Holds<DragonBattleResponseDialog>(d => Sends(d.gameObject, "OnReplay", d.btnReplay.transform, "OnNext", d.lblNext.transform.parent));
+		// Its skill experience group holds a row for each of the six dragons a side fields
+		// ("exp1" to "exp6", each with its dragon's icon, skill, experience and level-up), saved
+		// hidden: the result shows one for each dragon that fought.
+		Host.Holds<DragonBattleResponseDialog>(d => { for (int i = 1; i <= 6; i++) Part(d.expGroup.transform, "exp" + i).gameObject.SetActive(false); });
 		// A dragon of the arena's fight (its model "<dragon>_<age>_lod1") holds its animation's callback;
 		// its attack reaches the target halfway and ends the skill.
 		foreach (string dragon in DragonConstants.DRAGONS) foreach (string age in new[] { "_baby", "_adult" }) Host.RegisterPrefab(dragon.ToLower() + age + "_lod1", typeof(DragonAnimCallback));

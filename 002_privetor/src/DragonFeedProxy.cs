@@ -99,11 +99,15 @@ public class DragonFeedProxy : Proxy
 	}
 	
 	/// <summary>
-	/// Only replaces skill arrays for dragon ids already present, so DragonSkillLevels must be
-	/// seeded first.
+	/// Only replaces skill arrays for dragon ids already present. On a new realm the login seeds
+	/// no DragonSkillLevels (the battle skills go to DragonSkillProxy), and there is none to replace.
 	/// </summary>
 	public void SeedArenaSkillLevels(Dictionary<int, int[]> dragon_skills)
 	{
+		if (DragonExtVO.DragonSkillLevels == null)
+		{
+			return;
+		}
 		foreach (var kv in dragon_skills)
 		{
 			if (DragonExtVO.DragonSkillLevels.ContainsKey(kv.Key))

@@ -1683,8 +1683,16 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
         }
         if (vo.result != null && vo.result.item_response != null && vo.result.item_response.cities != null)
         {
+            string dragonNames = DragonNames();
             CityProxy.GetInstance().Seed(vo.result.item_response.cities);
             SendNotification("RESOURCE_CHANGED");
+            // A rename item used on a dragon: the keep's profile (on the city's update) and the
+            // keep's top and dialog (on the dragon's properties) show its new name.
+            if (DragonNames() != dragonNames)
+            {
+                SendNotification("CITY_UPDATED");
+                SendNotification("dragonproperties");
+            }
         }
         SendNotification("ITEM_UPDATED");
         if (!SameBoosts(boosts, playerVO.boosts))
@@ -1692,6 +1700,17 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
             BuffInfoProxy.Instance.UpdateBoosts();
             SendNotification("buffinfoupdate");
         }
+    }
+
+    // The capital's dragons' names, by type.
+    private static string DragonNames()
+    {
+        CityDetail city = CityProxy.GetInstance().City;
+        if (city == null || city.Dragons == null)
+        {
+            return string.Empty;
+        }
+        return string.Join("\n", city.Dragons.ConvertAll(dragon => dragon.type + "=" + dragon.name).ToArray());
     }
 
     private static bool SameBoosts(Dictionary<string, long> before, Dictionary<string, long> after)

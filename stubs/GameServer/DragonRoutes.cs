@@ -113,9 +113,9 @@ namespace StandInServer
 			DragonArena["desc"] = "Three fights a day";
 			DragonArena["best_rewards"] = new Dictionary<string, int> { { ARENA_PRIZE, 1 } };
 			DragonArena["times"] = 3;
-			// The player has fought once, and lost: last of four.
+			// The player has fought once, and lost: last of four (his rank is his points' place,
+			// ArenaRankRows).
 			DragonArena["fight_info"] = new Dictionary<string, int> { { "win", 0 }, { "lose", 1 }, { "left_time", 3 } };
-			DragonArena["rank"] = 4;
 			DragonArena["point"] = 1;
 			DragonArena["chain"] = 0;
 			DragonArena["win_streak"] = 0;
@@ -123,7 +123,7 @@ namespace StandInServer
 			string[] names = { "Ilsa", "Borin", "Maro" };
 			for (int i = 0; i < names.Length; i++)
 				DragonArenaEnemies.Add(new Dictionary<string, object> {
-					{ "name", names[i] }, { "alliance_name", string.Empty }, { "rank", i + 1 },
+					{ "name", names[i] }, { "alliance_name", string.Empty },
 					{ "dragon_arrange", new[] { 1, i + 2, 0, 0, 0, 0 } },
 					{ "dragon_level", new Dictionary<string, int> { { "1", 2 + 2 * i }, { (i + 2).ToString(), 1 + 2 * i } } },
 				});
@@ -471,13 +471,18 @@ namespace StandInServer
 			}
 		}
 
-		// A skill of a dragon takes experience, a level for each SKILL_BOOK_EXP, up to the
-		// dragon's level.
+		// A skill of a dragon takes experience, a level for each SKILL_BOOK_EXP (the skill values'
+		// exp a level), up to the dragon's level; on a new realm, where the skill is a battle skill,
+		// an open one, up to where its book's upgrade stops (the dragon standing above the level's
+		// dragon level). Experience past where it stops waits for the dragon's level.
 		void RaiseSkill(int dragon, int position, int exp)
 		{
 			int[] skills = SkillsOf(dragon), exps = DragonSkillExp[dragon];
+			bool newRealm = OnNewRealm();
+			Func<int, bool> rises = level => newRealm ? level >= 1 && level < SKILL_MAX_LEVEL && DragonLevel[dragon] > BattleSkillDragonLevel(position, level)
+				: level < Math.Min(SKILL_MAX_LEVEL, DragonLevel[dragon]);
 			exps[position - 1] += exp;
-			while (exps[position - 1] >= SKILL_BOOK_EXP && skills[position - 1] < Math.Min(SKILL_MAX_LEVEL, DragonLevel[dragon])) {
+			while (exps[position - 1] >= SKILL_BOOK_EXP && rises(skills[position - 1])) {
 				exps[position - 1] -= SKILL_BOOK_EXP;
 				skills[position - 1]++;
 			}
@@ -739,7 +744,29 @@ namespace StandInServer
 
 		List<object> ArenaList()
 		{
-			return (int)DragonArena["times"] > 0 ? new List<object> { DragonArena } : new List<object>();
+			return (int)DragonArena["times"] > 0 ? new List<object> { new Dictionary<string, object>(DragonArena) { { "rank", ArenaRank(-1) } } } : new List<object>();
+		}
+
+		// The arena's rank rows: the opponents' (30, 20 and 10 points, the first the most), then the
+		// player's, each ranked by its place in the order of points (the player below those he
+		// ties). The rank list is these rows by rank; wherever else the arena shows the player's
+		// rank or an opponent's, it is its row's.
+		List<Dictionary<string, object>> ArenaRankRows()
+		{
+			string playerName;
+			lock (City.Lock) playerName = City.PlayerName;
+			var rows = DragonArenaEnemies.Select((e, i) => new Dictionary<string, object> { { "id", 0 }, { "name", e["name"] }, { "point", 10 * (DragonArenaEnemies.Count - i) }, { "alliance_name", e["alliance_name"] } }).ToList();
+			rows.Add(new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", playerName }, { "point", DragonArena["point"] }, { "alliance_name", string.Empty } });
+			var ranked = rows.OrderByDescending(r => (int)r["point"]).ToList();
+			for (int i = 0; i < ranked.Count; i++) ranked[i]["rank"] = i + 1;
+			return rows;
+		}
+
+		// The rank of the opponent of this index, or the player's (-1).
+		int ArenaRank(int enemy)
+		{
+			var rows = ArenaRankRows();
+			return (int)rows[enemy < 0 ? rows.Count - 1 : enemy]["rank"];
 		}
 
 		static int[] ArenaArrange(string formation)
@@ -770,9 +797,9 @@ namespace StandInServer
 		Dictionary<string, object> ArenaInfo()
 		{
 			int[] own = ArenaArrange(DragonFormation);
-			var enemies = DragonArenaEnemies.Select(e => new Dictionary<string, object>(e) { { "power", ArenaPower((int[])e["dragon_arrange"], d => EnemyLevel(e, d)) } }).ToList();
+			var enemies = DragonArenaEnemies.Select((e, i) => new Dictionary<string, object>(e) { ["rank"] = ArenaRank(i), ["power"] = ArenaPower((int[])e["dragon_arrange"], d => EnemyLevel(e, d)) }).ToList();
 			return new Dictionary<string, object> {
-				{ "rank", DragonArena["rank"] }, { "point", DragonArena["point"] }, { "power", ArenaPower(own, OwnLevel) },
+				{ "rank", ArenaRank(-1) }, { "point", DragonArena["point"] }, { "power", ArenaPower(own, OwnLevel) },
 				{ "fight_info", DragonArena["fight_info"] }, { "win_streak", DragonArena["win_streak"] }, { "arrange", own },
 				{ "enemies", enemies }, { "enemy_fighted", new object[0] }, { "chain", DragonArena["chain"] }, { "times", DragonArena["times"] },
 			};
@@ -793,11 +820,7 @@ namespace StandInServer
 						{ "rank", new[] { new Dictionary<string, object> { { "min_rank", 1 }, { "max_rank", 3 }, { "items", new Dictionary<string, int> { { ARENA_PRIZE, 2 } } } } } },
 					} } });
 				case "rank_list.json":
-					var ranks = DragonArenaEnemies.Select(e => new Dictionary<string, object> { { "id", 0 }, { "name", e["name"] }, { "point", 10 * (4 - (int)e["rank"]) }, { "alliance_name", e["alliance_name"] } }).ToList();
-					ranks.Add(new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "point", point }, { "alliance_name", string.Empty } });
-					ranks = ranks.OrderByDescending(r => (int)r["point"]).ToList();
-					for (int i = 0; i < ranks.Count; i++) ranks[i]["rank"] = i + 1;
-					return DragonResult(new Dictionary<string, object> { { "rank_list", ranks } });
+					return DragonResult(new Dictionary<string, object> { { "rank_list", ArenaRankRows().OrderBy(r => (int)r["rank"]).ToList() } });
 				case "enter_arena.json":
 					if ((int)DragonArena["times"] <= 0 || (int)DragonArena["end_at"] <= Now()) return DragonResult(new Dictionary<string, object>(), false);
 					return DragonResult(new Dictionary<string, object> { { "arena_info", ArenaInfo() }, { "items", TakeItems(ARENA_PRIZE, 0) } });
@@ -865,9 +888,10 @@ namespace StandInServer
 					rounds.Add(new Dictionary<string, object> { { "round", round }, { "turn_list", turns }, { "force_status_list", status } });
 				}
 				bool win = alive(true) && !alive(false);
-				// The player's dragons that fought take skill experience, their arena skill's (a new
-				// realm's dragons hold battle skills instead, which a fight doesn't raise).
-				int[] fought = OnNewRealm() ? new int[0] : own.Where(d => d > 0).ToArray();
+				// The player's dragons that fought take skill experience, their first skill's: the arena
+				// skill's, on a new realm the first battle skill's (the skill whose level and
+				// experience the login's single skill tables read there).
+				int[] fought = own.Where(d => d > 0).ToArray();
 				var oldSkills = fought.ToDictionary(d => d, d => (int[])SkillsOf(d).Clone());
 				foreach (int d in fought) RaiseSkill(d, 1, ARENA_SKILL_EXP);
 				var fights = (Dictionary<string, int>)DragonArena["fight_info"];

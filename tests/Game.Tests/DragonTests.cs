@@ -245,6 +245,8 @@ public class DragonTests : GameTest
 		Press(rename.btnUse);
 		Until(() => !IsOpen("generalRenameDialog") && Dragon("GreatDragon").name == "Ember", "no dragon renamed");
 		Assert.True(server.DragonNames[1] == "Ember" && server.PlayerItems[GameServer.RENAME_ITEM] == GameServer.RENAME_ITEMS - 1);
+		// Still in the keep, the profile's title and the top's dragon show the new name.
+		Until(() => profile.lblTitle.text == PrivetorUtilities.DI18n.T("common.level-abbreviation") + "11 Ember" && top.go_big.lblName.text == "Ember", "the keep shows the old name: " + profile.lblTitle.text + ", " + top.go_big.lblName.text);
 		Press(profile.btnUpgrade);
 		Until(() => Dragon("GreatDragon").level == 12 && server.DragonLevel[1] == 12 && server.PlayerItems[GameServer.DRAGON_UPGRADE_ITEM] == 0 && tabs.tabPanel.CurrentPageIndex == -1 && keepChrome.CloseButton.activeInHierarchy, "no upgrade");
 		Press(keepChrome.CloseButton.transform);
@@ -350,18 +352,52 @@ public class DragonTests : GameTest
 		PressClose("quests");
 
 		// The arena asks the player's level (30 reaches the 15 it takes) and opens; a fight's
-		// result shows its skill experience group (the arena skill's: the battle skills take none).
-		Chrome.SendMessage("OpenDragonArenaDialog");
-		DragonArenaDialog arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
-		Until(() => arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Any(), "no arena listed");
-		Press(arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().First().sprEnterButton);
-		DragonArenaFightListPage fights = arena.fightlistPage;
-		Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "not in the arena");
-		Press(fights.CbxSkipFight);
-		Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
-		DragonBattleResponseDialog result = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		// result shows its skill experience group: a row for the great dragon, the one dragon that
+		// fought, with the experience the fight gave its first skill (a hundred a level). The
+		// skill, five short of its level's hundred, fills it, but stays at 2, where the dragon's
+		// level 8 stops it (as it stops the skill book): its experience waits.
+		server.DragonSkillExp[1][0] = GameServer.SKILL_BOOK_EXP - GameServer.ARENA_SKILL_EXP / 2;
+		Func<DragonBattleResponseDialog> fight = () => {
+			Chrome.SendMessage("OpenDragonArenaDialog");
+			DragonArenaDialog arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
+			Until(() => arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Any(), "no arena listed");
+			Press(arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().First().sprEnterButton);
+			DragonArenaFightListPage fights = arena.fightlistPage;
+			Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "not in the arena");
+			if (!fights.CbxSkipFight.isChecked) Press(fights.CbxSkipFight);
+			Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
+			return Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		};
+		Func<DragonBattleResponseDialog, string> rows = shown => string.Join(",", Enumerable.Range(1, 6).Select(i => shown.expGroup.transform.Find("exp" + i)).Where(r => r.gameObject.activeSelf)
+			.Select(r => r.name + ":" + r.Find("lblSkill").GetComponent<UILabel>().text + " " + r.Find("lblExp").GetComponent<UILabel>().text + " " + r.Find("lblLvUp").GetComponent<UILabel>().text));
+		string skill = PrivetorUtilities.DI18n.T(DragonConstants.GetSkillName(1)), exp = "+ " + GameServer.ARENA_SKILL_EXP + " " + PrivetorUtilities.DI18n.T("common.exp");
+		DragonBattleResponseDialog result = fight();
 		Assert.True(result.expGroup.activeInHierarchy && !result.loseHint.activeSelf && result.lblMatchLeftValue.text == "2");
-		Assert.Equal(2, server.DragonSkills[1][0]);
+		Assert.Equal("exp1:" + skill + " " + exp + " ", rows(result));
+		Assert.True(server.DragonSkills[1][0] == 2 && server.DragonSkillExp[1][0] == GameServer.SKILL_BOOK_EXP + GameServer.ARENA_SKILL_EXP / 2);
+		PressClose(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		PressClose("DRAGON_ARENA_DIALOG");
+		Until(() => !Dialogs.HasOpenedDialog, "the arena stays");
+
+		// Fed its two fish (the second, which fills the level, past the keep's warning) and raised
+		// to level 9 in its keep, the dragon lets the skill rise: the next fight takes it to 3, the
+		// fifteen over kept, and its row says so.
+		Tap("DragonKeep");
+		keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Press(keep.tabPanel.Navigation.GetButtonAt(2));
+		for (int fish = 0; fish < 2; fish++)
+		{
+			Press(FoodRow(keep, "Fish").useButton);
+			if (fish == 1) Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
+			Until(() => server.DragonFeed[2] == 1 - fish && !IsOpen(ConfirmationMediator.DIALOG_ID), "no fish fed");
+		}
+		Press(keep.dragonKeepStats.btnUpgrade);
+		Until(() => Dragon("GreatDragon").level == 9 && server.DragonLevel[1] == 9 && MainContainer.Instance.MouseEnabled, "no level up");
+		PressClose("dragon_keep_dialogx");
+		Until(() => !Dialogs.HasOpenedDialog, "the keep stays");
+		result = fight();
+		Assert.Equal("exp1:" + skill + " " + exp + " " + PrivetorUtilities.DI18n.T("common.levelupsuccess"), rows(result));
+		Assert.True(server.DragonSkills[1][0] == 3 && server.DragonSkillExp[1][0] == GameServer.ARENA_SKILL_EXP + GameServer.ARENA_SKILL_EXP / 2);
 	}
 
 	// ---- eggs (#22) and the island (#23) ----
@@ -516,6 +552,11 @@ public class DragonTests : GameTest
 		arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
 		fights = arena.fightlistPage;
 		Until(() => PlayerHost.CityViewUp() && fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "not back in the fight list");
+		// The win's ten points (1 -> 11) take the player past the third opponent's ten: he is
+		// third, the opponent fourth.
+		Func<UILabel, string> rank = l => l.text.Substring(l.text.LastIndexOf(' ') + 1);
+		Assert.Equal("3", fights.lblRankValue.text);
+		Assert.Equal("1,2,4", string.Join(",", fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Select(e => rank(e.lblRank))));
 
 		// A fight without its animation: the result shows at once.
 		Press(fights.CbxSkipFight);
@@ -523,12 +564,18 @@ public class DragonTests : GameTest
 		DragonBattleResponseDialog result = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
 		Assert.Equal("1", result.lblMatchLeftValue.text);
 
-		// The ranks and the rewards.
+		// The ranks and the rewards: with 21 points the player is second in the list, and so on
+		// his own row and the reward page.
 		PressClose(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
 		Press(arena.tabPanel.Navigation.GetButtonAt(1));
 		Until(() => arena.rankPage.tbRankListView.GetComponentsInChildren<DragonArenaRankPageListItem>().Length == 4, "no ranks");
+		Assert.Equal("30,21,20,10", string.Join(",", arena.rankPage.tbRankListView.GetComponentsInChildren<DragonArenaRankPageListItem>().Select(r => r.lblPoints.text)));
+		DragonArenaRankPageListItem listed = arena.rankPage.tbRankListView.GetComponentsInChildren<DragonArenaRankPageListItem>().Single(r => r.lblPoints.text == "21");
+		Assert.True(listed.lblRank.text == "2" && listed.lblPlayerName.text == PlayerProxy.Instance.PlayerVO.name, "the player's row in the list: " + listed.lblRank.text + " " + listed.lblPlayerName.text);
+		Assert.Equal("2 21", arena.rankPage.goPlayerRankItem.lblRank.text + " " + arena.rankPage.goPlayerRankItem.lblPoints.text);
 		Press(arena.tabPanel.Navigation.GetButtonAt(2));
 		Until(() => arena.rewardPage.GetComponentsInChildren<DragonArenaRewardPageListItem>().Any(), "no rewards");
+		Assert.Equal("2", rank(arena.rewardPage.GetComponentsInChildren<DragonArenaRewardRankPage>(true).Single().lblMyRank));
 		// Its points and rank pages, once each (their templates are prefabs).
 		Assert.Single(arena.rewardPage.GetComponentsInChildren<DragonArenaRewardPointsPage>(true));
 		Assert.Single(arena.rewardPage.GetComponentsInChildren<DragonArenaRewardRankPage>(true));
