@@ -1246,11 +1246,9 @@ namespace StandInServer
 		{
 			return new Dictionary<string, object> {
 				{ "id", BATTLE_REPORT_ID }, { "winner", "attacker" }, { "created_at", DateTimeOffset.FromUnixTimeSeconds(RaidedAt).UtcDateTime },
-				{ "attacker", new Dictionary<string, object> { { "player_id", RAIDER_ID }, { "name", RAIDER_NAME }, { "player_level", 5 }, { "x", 120 }, { "y", 100 },
-					{ "location", new Dictionary<string, object> { { "x", 120 }, { "y", 100 }, { "name", RAIDER_NAME } } },
-					{ "units", new Dictionary<string, int[]> { { "Conscript", new[] { 60, 10, 0 } } } } } },
-				{ "defender", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", "Player" }, { "player_level", 5 }, { "x", 100 }, { "y", 100 },
-					{ "location", new Dictionary<string, object> { { "x", 100 }, { "y", 100 }, { "name", "Capital" } } },
+				{ "attacker", CitySide(RAIDER_ID, new Dictionary<string, int[]> { { "Conscript", new[] { 60, 10, 0 } } }) },
+				{ "defender", new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", "Player" }, { "player_level", 5 },
+					{ "location", new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", "Capital" } } },
 					{ "units", new Dictionary<string, int[]> { { "Conscript", new[] { 50, 30, 0 } } } } } },
 			};
 		}

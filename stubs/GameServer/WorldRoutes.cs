@@ -165,18 +165,29 @@ namespace StandInServer
 			level = (x + y) % 10 + 1;
 		}
 
-		// The realm's player whose city stands at (x, y), or 0: the capital, and the others' cities
-		// in a row beside it, each at its player's id east of it.
+		// The realm's player whose city stands at (x, y) (CityOf), or 0.
 		static int CityOwner(int x, int y)
 		{
-			if (x == CAPITAL_X && y == CAPITAL_Y) return PLAYER_ID;
-			int id = x - CAPITAL_X;
-			return y == CAPITAL_Y && id != PLAYER_ID && PLAYER_NAMES.ContainsKey(id) ? id : 0;
+			return PLAYER_NAMES.Keys.FirstOrDefault(id => CityOf(id)[0] == x && CityOf(id)[1] == y);
 		}
 
+		// Where a player's city stands, the one place the map, the reports and the members read: the
+		// capital, and the others' cities in a row beside it, each at its player's id east of it.
 		static int[] CityOf(int playerId)
 		{
 			return playerId == PLAYER_ID ? new[] { CAPITAL_X, CAPITAL_Y } : new[] { CAPITAL_X + playerId, CAPITAL_Y };
+		}
+
+		static string CityName(int playerId)
+		{
+			return PLAYER_NAMES[playerId] + "'s City";
+		}
+
+		// Another player's side of a battle at his city: his troops as a report reads them.
+		static Dictionary<string, object> CitySide(int playerId, Dictionary<string, int[]> units)
+		{
+			return new Dictionary<string, object> { { "player_id", playerId }, { "name", PLAYER_NAMES[playerId] }, { "player_level", 5 },
+				{ "location", new Dictionary<string, object> { { "x", CityOf(playerId)[0] }, { "y", CityOf(playerId)[1] }, { "name", CityName(playerId) } } }, { "units", units } };
 		}
 
 		// The terrain of the area [min_x, max_x) x [min_y, max_y), 9 bytes a tile, x by x.
@@ -223,7 +234,7 @@ namespace StandInServer
 					min_x = WorldParam(request, "min_x"), min_y = WorldParam(request, "min_y"),
 					max_x = WorldParam(request, "max_x"), max_y = WorldParam(request, "max_y"),
 					player_infos = PLAYER_NAMES.Where(p => p.Key != PLAYER_ID).ToDictionary(p => p.Key.ToString(), p => (object)new {
-						city_name = p.Value + "'s City", player_name = p.Value, might = PLAYER_MIGHT[p.Key], arena_title = "" }).Concat(new[] { me })
+						city_name = CityName(p.Key), player_name = p.Value, might = PLAYER_MIGHT[p.Key], arena_title = "" }).Concat(new[] { me })
 						.ToDictionary(p => p.Key, p => p.Value),
 					alliance_infos = AllianceNames(),
 					alliance_base_infos = AllianceBaseInfos(WorldParam(request, "min_x"), WorldParam(request, "min_y"), WorldParam(request, "max_x"), WorldParam(request, "max_y")),
@@ -398,7 +409,8 @@ namespace StandInServer
 		// A march where it arrives: an attack takes a wild no one holds, which it holds while the
 		// capital holds fewer than MAX_WILDS (and reinforces a wild of the player's), its report in
 		// the player's mail with what the wild dropped; a reinforcement stays in the fellow member's
-		// city it reaches (encamped) until recalled; a transport gives what it carries to the
+		// city it reaches (encamped) until recalled; an attack on another player's city fights his
+		// troops there (CityBattle); a transport gives what it carries to the
 		// player whose city it reaches; a spy march reports what it saw there; a campaign march
 		// fights its stage (PlayerRoutes.cs), and falls there or turns home. Any other march, and
 		// any that holds nothing, turns home. A wild taken is told to the map (TellTile).
@@ -426,6 +438,10 @@ namespace StandInServer
 			}
 			if ((int)march["new_march_type"] == 1) {
 				march["status"] = "encamped";
+				return;
+			}
+			if ((string)march["march_type"] == ATTACK_MARCH && owner != 0 && owner != PLAYER_ID && !CityBattle(march, owner)) {
+				City.Marches.Remove(march);
 				return;
 			}
 			if ((string)march["march_type"] == TRANSPORT_MARCH && owner != 0 && owner != PLAYER_ID) {
@@ -509,13 +525,59 @@ namespace StandInServer
 			});
 		}
 
+		// The troops each of the realm's other players keeps in his city (under the city's lock).
+		public readonly Dictionary<int, Dictionary<string, int>> CityTroops = PLAYER_NAMES.Keys.Where(id => id != PLAYER_ID)
+			.ToDictionary(id => id, id => new Dictionary<string, int> { { "Conscript", CITY_GUARDS } });
+		public const int CITY_GUARDS = 20;
+
+		// An attack fights the troops of the player whose city it reaches (Battle), its report in
+		// the mail; the march comes home with its survivors (true), or falls there.
+		bool CityBattle(Dictionary<string, object> march, int owner)
+		{
+			Dictionary<string, int[]> attacking, defending;
+			bool won = Battle(new Dictionary<string, int>((Dictionary<string, int>)march["units"]), CityTroops[owner], out attacking, out defending);
+			AddReport(PLAYER_NAMES[owner], new Dictionary<string, object> {
+				{ "winner", won ? "attacker" : "defender" },
+				{ "attacker", PlayerSide(march, (troop, count) => attacking[troop][1]) },
+				{ "defender", CitySide(owner, defending) },
+			});
+			march["units"] = attacking.Where(u => u.Value[1] > 0).ToDictionary(u => u.Key, u => u.Value[1]);
+			return won;
+		}
+
+		// A battle of two forces (their troops by type): the larger wins, the attacker only when he
+		// outnumbers the defender; the loser loses all his troops, the winner half as many as the
+		// loser had. Each force is left with its survivors; each side's troops as a report reads them
+		// ([count, survivors, wounded]); true when the attacker won.
+		static bool Battle(Dictionary<string, int> attackers, Dictionary<string, int> defenders, out Dictionary<string, int[]> attacking, out Dictionary<string, int[]> defending)
+		{
+			int a = attackers.Values.Sum(), d = defenders.Values.Sum();
+			attacking = Losses(attackers, a > d ? d / 2 : a);
+			defending = Losses(defenders, a > d ? d : a / 2);
+			return a > d;
+		}
+
+		// Takes the dead from the troops, type by type.
+		static Dictionary<string, int[]> Losses(Dictionary<string, int> units, int dead)
+		{
+			Dictionary<string, int[]> losses = new Dictionary<string, int[]>();
+			foreach (string type in units.Keys.ToArray()) {
+				int lost = Math.Min(dead, units[type]);
+				losses[type] = new[] { units[type], units[type] - lost, 0 };
+				units[type] -= lost;
+				dead -= lost;
+			}
+			return losses;
+		}
+
 		// Spies see the tile they reach, and report it in the player's mail: its holder (a city's
 		// player, the player on his own wild, or none: the wild by its type and level), the troops
-		// of the player's marches that stand there and what his transports gave its holder.
+		// of the player's marches that stand there and those another player keeps in his city, and
+		// what his transports gave its holder.
 		void SpyReport(Dictionary<string, object> march, int x, int y, int holder, int type, int level)
 		{
 			string name = holder == PLAYER_ID ? City.PlayerName : holder != 0 ? PLAYER_NAMES[holder] : TILE_TYPES[type];
-			Dictionary<string, int> troops = new Dictionary<string, int>();
+			Dictionary<string, int> troops = CityTroops.ContainsKey(holder) ? new Dictionary<string, int>(CityTroops[holder]) : new Dictionary<string, int>();
 			foreach (Dictionary<string, object> there in City.Marches.Where(m => (int)m["x"] == x && (int)m["y"] == y && (string)m["status"] == "encamped"))
 				foreach (KeyValuePair<string, int> unit in (Dictionary<string, int>)there["units"]) AddTo(troops, unit.Key, unit.Value);
 			Dictionary<string, long> resources;
@@ -985,8 +1047,7 @@ namespace StandInServer
 		}
 
 		// The rival alliance's player holds a tile of the battle's map with a garrison. A march of
-		// the player's that attacks it fights the garrison there: the larger force wins, the loser
-		// loses all his troops, the winner half as many as the loser had. The winner holds the
+		// the player's that attacks it fights the garrison there (Battle). The winner holds the
 		// tile (the rival's is lost to him either way: the garrison is spent); both alliances keep
 		// the battle's report, listed newest last, and the player finds it in his AvA mailbox.
 		const int AVA_RIVAL = 10, AVA_RIVAL_ALLIANCE = 2, AVA_RIVAL_X = 5, AVA_RIVAL_Y = 5;
@@ -996,13 +1057,12 @@ namespace StandInServer
 		// Under m_WorldLock: the march's fight at the rival's tile; true when the march won.
 		bool AvAFight(Dictionary<string, object> march, long now)
 		{
-			Dictionary<string, int> attackers = (Dictionary<string, int>)march["units"];
-			int attacking = attackers.Values.Sum(), defending = m_AvARivalGarrison.Values.Sum();
-			bool won = attacking > defending;
+			Dictionary<string, int[]> attacking, defending;
+			bool won = Battle((Dictionary<string, int>)march["units"], m_AvARivalGarrison, out attacking, out defending);
 			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies",
-				location = new { x = AVA_CAMP_X, y = AVA_CAMP_Y }, units = AvALosses(attackers, won ? defending / 2 : attacking) };
+				location = new { x = AVA_CAMP_X, y = AVA_CAMP_Y }, units = attacking };
 			var defender = new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders",
-				location = new { x = (int)march["to_x"], y = (int)march["to_y"] }, units = AvALosses(m_AvARivalGarrison, won ? defending : attacking / 2) };
+				location = new { x = (int)march["to_x"], y = (int)march["to_y"] }, units = defending };
 			int id = m_AvAReports.Count + 1;
 			object report = new { id = id, winner = won ? "attacker" : "defender", attacker = attacker, defender = defender };
 			m_AvAReports.Add(new KeyValuePair<object, object>(
@@ -1011,20 +1071,6 @@ namespace StandInServer
 				report));
 			AddAvANotification("Ava::Report::Attack", JsonConvert.SerializeObject(report));
 			return won;
-		}
-
-		// Takes the dead from the troops, type by type; each type's count before, its dead and
-		// none wounded, as a report reads them.
-		static Dictionary<string, int[]> AvALosses(Dictionary<string, int> units, int dead)
-		{
-			Dictionary<string, int[]> losses = new Dictionary<string, int[]>();
-			foreach (string type in units.Keys.ToArray()) {
-				int lost = Math.Min(dead, units[type]);
-				losses[type] = new[] { units[type], lost, 0 };
-				units[type] -= lost;
-				dead -= lost;
-			}
-			return losses;
 		}
 
 		// The alliance's reports after from_report_id, and one report by its report_id.

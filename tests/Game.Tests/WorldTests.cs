@@ -111,26 +111,26 @@ public class WorldTests : GameTest
 		Assert.Equal(2, requests.Count(r => r == "POST api/bookmarks.json 200"));
 		// The preset page lists the player's wilds, one of which he adds to his own.
 		Press(bookmarks.TopTabPanel.Navigation.GetButtonAt(0));
-		Press(bookmarks.presetTypes.transform.Find("wildsButton"));
-		Assert.True(Host.RunUntil(() => bookmarks.presetList.DataCount == 1 && !bookmarks.emptyPresetListMark.activeSelf, 120), "no wilds");
-		PresetBookmarkItem wild = (PresetBookmarkItem)bookmarks.presetList.CellForRowAtIndexPath(0);
+		PresetBookmarkItem wild = OnlyPreset(bookmarks, "wildsButton");
 		Assert.Equal("[101, 102] Grassland", wild.coordinate.text);
 		Press(wild.btnAdd);
 		Assert.True(Host.RunUntil(() => Proxy<BookmarkProxy>("BookmarkProxy").Bookmarks.customs.Count == 2, 120), "not added");
 		Press(bookmarks.presetListPage.transform.Find("backButton"));
-		// His battles name no player he attacked; the attackers' list names the raider of his city.
+		// His battles name no player he attacked; the attackers' list names the raider of his city,
+		// to which the row takes the map.
 		Press(bookmarks.presetTypes.transform.Find("targetsButton"));
 		Assert.True(bookmarks.presetListPage.gameObject.activeInHierarchy && bookmarks.emptyPresetListMark.activeInHierarchy, "targets listed");
 		Press(bookmarks.presetListPage.transform.Find("backButton"));
 		Assert.True(bookmarks.emptyPresetListMark.transform.parent == bookmarks.presetListPage.transform && bookmarks.presetListPage.transform.localPosition.x == SliderSwapPanel.PARKED_X, "\"empty list\" on the categories");
-		Press(bookmarks.presetTypes.transform.Find("attackersButton"));
-		Assert.True(Host.RunUntil(() => bookmarks.presetList.DataCount == 1 && !bookmarks.emptyPresetListMark.activeSelf, 120), "no attackers");
-		PresetBookmarkItem raider = (PresetBookmarkItem)bookmarks.presetList.CellForRowAtIndexPath(0);
-		Assert.Equal(GameServer.RAIDER_NAME + " [120, 100] City", raider.title.text + " " + raider.coordinate.text);
+		PresetBookmarkItem raider = OnlyPreset(bookmarks, "attackersButton");
+		Assert.Equal(GameServer.RAIDER_NAME + " [104, 100] City", raider.title.text + " " + raider.coordinate.text);
+		Press(raider.bgButton);
+		Assert.Equal(GameServer.RAIDER_NAME, TapTile(104, 100).txtName.text);
+		PressClose("mapPopDialog");
 
 		// A march's speed-up (march speed-ups on the new realm) offers no instant finish, only the
 		// speed-up by percent: bought and used, it takes half of what is left of the march.
-		PressClose("bookmark");
+		Search(200, 210);
 		MarchSwapPanel march = MarchFrom(201, 211, pop => pop.btnAttack);
 		ChooseTroops(march, "Conscript", 30);
 		Press(march.marchButton);
@@ -154,6 +154,14 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => left() <= before / 2 + 2, 120), "the march is not sped up");
 		Assert.Equal(rubies - GameServer.MARCH_SPEEDUP_PRICE, server.City.Rubies);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The player opens a kind of the bookmarks' presets, which lists one row: the row.
+	static PresetBookmarkItem OnlyPreset(BookmarkContent bookmarks, string kind)
+	{
+		Press(bookmarks.presetTypes.transform.Find(kind));
+		Assert.True(Host.RunUntil(() => bookmarks.presetList.DataCount == 1 && !bookmarks.emptyPresetListMark.activeSelf, 120), "not one of " + kind);
+		return (PresetBookmarkItem)bookmarks.presetList.CellForRowAtIndexPath(0);
 	}
 
 	// The player taps a tile and presses one of its popup's buttons: the march dialog opens.
@@ -266,6 +274,29 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => server.City.Wilds.Count == 1, 120), "the wild was not let go");
 		held = TapTile(100, 99);
 		Assert.True(Host.RunUntil(() => Offers(held) == "common.attack common.spy", 120), "the map offers " + Offers(held));
+		PressClose("mapPopDialog");
+
+		// #69: the wild's march home, the raider's city is attacked from its tile: 30 troops beat his
+		// 20, losing 10, and come home; the report names him, and the bookmarks' targets list him.
+		FinishTheMarch();
+		march = MarchFrom(104, 100, pop => pop.btnAttack);
+		ChooseTroops(march, "Porter", 4, "Conscript", GameServer.CITY_GUARDS + 6);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		if (IsOpen(ConfirmationMediator.DIALOG_ID)) Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		FinishTheMarch();
+		Func<March> raid = () => CityProxy.GetInstance().City.marches.LastOrDefault(m => m.x == 104);
+		Assert.True(Host.RunUntil(() => raid()?.status == "retreating" && raid().units.Values.Sum() == GameServer.CITY_GUARDS, 120), "no survivors on their way home");
+		Assert.Equal(0, server.CityTroops[GameServer.RAIDER_ID]["Conscript"]);
+		FinishTheMarch();
+		Assert.True(Host.RunUntil(() => raid() == null, 120), "the march is not home");
+		MessageDialog mail = OpenReport(GameServer.RAIDER_NAME);
+		Assert.True(Host.RunUntil(() => mail.ReportView.defenderArmy?.lblPlayerName.text.StartsWith(GameServer.RAIDER_NAME + " (") == true, 120), "no report names him");
+		PressClose("messageDialog");
+		Chrome.OpenBookmarks();
+		Assert.True(Host.RunUntil(() => IsOpen("bookmark") && Proxy<BookmarkProxy>("BookmarkProxy").Bookmarks != null, 120), "no bookmarks");
+		PresetBookmarkItem target = OnlyPreset(Shown<BookmarkContent>(), "targetsButton");
+		Assert.Equal(GameServer.RAIDER_NAME + " [104, 100] City", target.title.text + " " + target.coordinate.text);
 		Assert.Empty(Host.Exceptions);
 	}
 
