@@ -527,11 +527,11 @@ public static class PlayerHost
 		// The alliance dialog: the info page's rows, the card of a player asking to join.
 		Host.Holds<AllianceInfoListItem>(i => Sends(i.gameObject, "ClickHandler", i.btnBg));
 		Host.Holds<AllianceRequestMemberInfo>(c => Sends(c.gameObject, "Reject", c.rejectButton, "Approve", c.approveButton, "Mabey", c.mabeyButton, "Forward", c.forwardButton));
-		// The alliance info page's sign-in, flag, message and description buttons; the message
+		// The alliance info page's sign-in, flag, message, rename and description buttons; the message
 		// editor's done button; the details dialog's description and ok buttons; the sign-in
 		// dialog's button and chests.
 		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
-			"EditMessage", c.messageEditButton, "DisplayDescription", c.descriptionDisplayButton));
+			"EditMessage", c.messageEditButton, "EditAllianceNameMessage", c.btnEditAllianceName, "DisplayDescription", c.descriptionDisplayButton));
 		// The requests page's back, edit, approve and reject buttons, a request's (unchecked) check box; the
 		// officers page: a role's row, its members' add, edit and back buttons, a member's (unchecked) mark and
 		// dismiss button; the assign list's assign buttons.

@@ -89,6 +89,10 @@ public class GeneralRenameDialogMediator : DialogMediator<GeneralRenameDialog>
             // Runs for every target and refreshes the player and city names on the player's own
             // map tile.
             this.UpdateMapCity ();
+            if (target == "alliance")
+            {
+                SendNotification("updateAllianceName");
+            }
 
             DialogsProxy dialogsProxy = Facade.RetrieveProxy ("dialogs") as DialogsProxy;
             // The dialog is closed only if it is still the one in front.

@@ -253,7 +253,10 @@ namespace StandInServer
 			ItemsParts.Add(diff => {
 				diff.store.Add(new ManifestItem { name = GIFT_ITEM, icon = GIFT_ITEM, type = "chest", player_level = 1, usable = true, visible = true });
 				diff.store.Add(new ManifestItem { name = "RelicTicket", icon = "RelicTicket", type = "general", player_level = 1, usable = false, visible = true });
+				diff.store.Add(new ManifestItem { name = ALLIANCE_RENAME_ITEM, icon = ALLIANCE_RENAME_ITEM, type = "alliance", price = ALLIANCE_RENAME_PRICE, sale_price = ALLIANCE_RENAME_PRICE,
+					player_level = 1, buyable = true, usable = true, visible = true });
 			});
+			Routes["api/player_items/" + ALLIANCE_RENAME_ITEM + ".json"] = request => request.Method == "DELETE" ? RenameAlliance(request, 0) : Reply.Error(422, "cannot rename");
 			// The login names the player's gang (the chat rotator loads for a named one) and turns
 			// the alliance bases on; the post-login tells the version of the chat rotator's banners.
 			AddToStartAnswer("api/login", login => { login["gangster"] = "Player"; login["alliance_base_switch"] = true; });
@@ -356,6 +359,35 @@ namespace StandInServer
 			lock (m_AllianceLock)
 				found = m_Alliances.Where(a => a.Name.IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0).Select(AllianceJson).ToList();
 			return Reply.Json(new Dictionary<string, object> { { "alliances", found }, { "page", 1 }, { "total", 1 } });
+		}
+
+		// The alliance rename item, bought for its price where it is used.
+		public const string ALLIANCE_RENAME_ITEM = "AllianceRename";
+		public const int ALLIANCE_RENAME_PRICE = 50;
+
+		// The overlord renames his alliance with a rename item (a held one, or one bought for price
+		// rubies: player_items/buy_and_use.json, CommerceRoutes.cs): a name of 2 to 16 characters, as
+		// the client's input allows, that no other alliance bears. The answer carries the player
+		// with his alliance.
+		Reply RenameAlliance(Request request, int price)
+		{
+			string name = (request.Param("name") ?? string.Empty).Trim();
+			lock (m_AllianceLock) {
+				AllianceRecord mine = PlayersAlliance();
+				if (mine == null || PlayerRole != "overlord") return Reply.Error(403, "Only the overlord renames the alliance.");
+				if (name.Length < 2 || name.Length > 16) return Reply.Error(422, "The name takes 2 to 16 characters.");
+				if (m_Alliances.Exists(a => a != mine && string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase))) return Reply.Error(422, "That name is taken.");
+				if (price > 0) lock (City.Lock) {
+					if (City.Rubies < price) return Reply.Error(422, "not enough rubies");
+					City.Rubies -= price;
+				} else lock (m_CommerceLock) {
+					int held;
+					if (!PlayerItems.TryGetValue(ALLIANCE_RENAME_ITEM, out held) || held < 1) return Reply.Error(422, "not enough items");
+					PlayerItems[ALLIANCE_RENAME_ITEM] = held - 1;
+				}
+				mine.Name = name;
+			}
+			return UsedItemReply();
 		}
 
 		// alliances.json: a new alliance the player founds and leads, with a name of its own, by a

@@ -424,8 +424,9 @@ namespace StandInServer
 
 		Reply BuyAndUseItem(Request request)
 		{
-			// The rename item is the items manifest's, not the shop's: bought where it is used.
+			// The rename items are the items manifest's, not the shop's: bought where they are used.
 			if (request.Param("item_name") == RENAME_ITEM) return Rename(request, RENAME_PRICE);
+			if (request.Param("item_name") == ALLIANCE_RENAME_ITEM) return RenameAlliance(request, ALLIANCE_RENAME_PRICE);
 			lock (m_CommerceLock) {
 				string item = request.Param("item_name");
 				string refusal;

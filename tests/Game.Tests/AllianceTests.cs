@@ -403,6 +403,7 @@ public class AllianceTests : GameTest
 
 	// Job 28: the overlord writes the message of the day from the info page, then the alliance's
 	// description from its details (shown there at once); the details' ok button closes them.
+	// He renames the alliance there.
 	[Fact]
 	public void TheOverlordWritesTheMessageOfTheDayAndTheDescription()
 	{
@@ -424,6 +425,20 @@ public class AllianceTests : GameTest
 		Assert.Equal(2, Count("POST api/alliances/2 200"));
 		Press(details.transform.Find("ok"));
 		Until(() => !IsOpen(AllianceInfoEditorMediator.DIALOG_ID), "the details stay open");
+
+		// #68: the overlord renames the alliance from the info page, for rubies: a one-letter name is
+		// refused; the new one shows there at once, and is still the stand-in's after the recruitment's save.
+		int rubies = Player.rubies;
+		Press(info.btnEditAllianceName.transform);
+		GeneralRenameDialog rename = Open<GeneralRenameDialog>("generalRenameDialog");
+		Type(rename.inputName, "N");
+		Press(rename.btnBuyAndUse);
+		Assert.Equal("The name takes 2 to 16 characters.", Confirmation());
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		Type(rename.inputName, "Northmen");
+		Press(rename.btnBuyAndUse);
+		Until(() => !rename.gameObject.activeInHierarchy && info.allianceName.text.EndsWith(": Northmen"), "not renamed");
+		Assert.Equal(rubies - GameServer.ALLIANCE_RENAME_PRICE, Player.rubies);
 
 		// #36: from the info list's recruitment page the overlord closes the alliance to all and
 		// marks the evening as its time; a level that is no number is refused; saved, the page
@@ -451,6 +466,7 @@ public class AllianceTests : GameTest
 		page = recruitment();
 		Assert.True(!page.enrollment.isChecked && page.time4.isChecked && page.accept.isChecked && !page.time1.isChecked);
 		Assert.Equal("3", page.minLevel.text);
+		Assert.EndsWith(": Northmen", dialog.infoSwapPanel.infoContent.allianceName.text);
 		Assert.Empty(Host.Exceptions);
 	}
 
