@@ -126,7 +126,7 @@ public class AllianceMediator : DialogMediator<AllianceDialog>
 		DialogContentComponent.tabPanel.PageOpened += OnTabOpened;
 
 		first = request.Data is string && (request.Data as string) == "first";
-		DialogContentComponent.tabPanel.OpenPage(AllianceDialog.ALLIANCEINFO_TAB_NAME);
+		SendNotification("openAllianceInfoTab", DialogContentComponent.infoSwapPanel);
 		first = false;
 	}
 

@@ -86,8 +86,8 @@ public class AvAAllianceReportsMediator : Mediator
 					reportsTabPanel.allianceReportsTab.tableView.numOfRows = GetReportTotalNum;
 				}
 				
-				// Opening the page raises PageOpened, which asks for the reports.
 				reportsTabPanel.tabPanel.OpenPage("allianceReport");
+				SendNotification("open_alliance_reports_report_tab");
 				
 			}
 			break;

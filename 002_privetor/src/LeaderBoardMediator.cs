@@ -46,7 +46,7 @@ public class LeaderBoardMediator : DialogMediator<LeaderBoardDialog> {
         currentTab = null;
         DialogContentComponent.tab.PageOpened += changeTabHandler;
         // With GLORY_POINT off, the weekly leaderboard page opens first. With it on, the
-        // tournament page opens; either way the tab's handler requests the tournament's first page.
+        // tournament page opens and its first page is requested right away.
         if (!ApplicationVO.CheckFeatureFlag(ApplicationVO.EFeatureID.GLORY_POINT))
         {
             DialogContentComponent.tab.OpenPageAt(1, null);
@@ -54,6 +54,7 @@ public class LeaderBoardMediator : DialogMediator<LeaderBoardDialog> {
         else
         {
             DialogContentComponent.tab.OpenPageAt(0, null);
+            leaderBoardProxy.LoadTournamentList(1, LeaderBoardResponse.PER_PAGE, true);
         }
 
         // "Player" is always the first entry, and "Alliance" is added only for players in an

@@ -4,9 +4,10 @@ using UnityEngine;
 /// <summary>
 /// Shows one page at a time: opening a page closes and hides the page shown before, then shows
 /// the new one, gives it the data (when there is some) and opens it. The first page added to an
-/// empty panel is the one shown until another opens. A page is hidden by parking it out of view
-/// (as SliderSwapPanel parks it), not by deactivating it: callers fill hidden pages through
-/// coroutines (SanctuaryRevival) and BoundSwapPanel slides out the page it leaves.
+/// empty panel is the one shown (PageOpened raised) until another opens. A page is hidden by
+/// parking it out of view (as SliderSwapPanel parks it), not by deactivating it: callers fill
+/// hidden pages through coroutines (SanctuaryRevival) and BoundSwapPanel slides out the page it
+/// leaves.
 /// </summary>
 public class SwapPanel : UIPageDataContainer
 {
@@ -28,6 +29,7 @@ public class SwapPanel : UIPageDataContainer
 			{
 				currentContent = content;
 				currentPageIndex = index;
+				RaisePageOpenedEvent();
 			}
 			if (content == currentContent)
 			{

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// An ordered list of pages (id, title, content) with one current page. Opening a page makes it
-/// current and raises PageOpened; subclasses show the pages.
+/// current and raises PageOpened (not when it was current already); subclasses show the pages.
 /// </summary>
 public class UIPageDataContainer : UIPanel
 {
@@ -122,6 +122,10 @@ public class UIPageDataContainer : UIPanel
 
 	public virtual void OpenPageAt(int index, object data = null)
 	{
+		if (currentPageIndex == index)
+		{
+			return;
+		}
 		currentPageIndex = index;
 		RaisePageOpenedEvent();
 	}
