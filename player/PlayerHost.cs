@@ -307,6 +307,13 @@ public static class PlayerHost
 		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton")));
 		// The refresh stone's icon stands in the refresh part and tells of the stone.
 		Host.Holds<NewTroopEvolutionPanel>(p => { p.advNeedItem.transform.parent = p.advObj.transform; Sends(p.gameObject, "OnClickFreshItem", p.advNeedItem); });
+		// The upgrade part (shown once the kept attributes are at their most) holds the upgrade
+		// button and the upgrade stone's icon, which tells of the stone.
+		Host.Holds<NewTroopEvolutionPanel>(p => {
+			p.upgradeBtn.transform.parent = p.upgradeToNextLevelObj.transform;
+			p.upgradeNeedItem.transform.parent = p.upgradeToNextLevelObj.transform;
+			Sends(p.gameObject, "OnClickUpgradeItem", p.upgradeNeedItem);
+		});
 		// The guarantee stone's box (the tick's parent, its collider on while a stone is held)
 		// chooses to refresh with the stone.
 		Host.Holds<NewTroopEvolutionPanel>(p => {

@@ -1362,7 +1362,9 @@ namespace StandInServer
 		// ones near the current (never below them with the guarantee), a save keeps the draw, and
 		// a troop whose attributes are all at their most goes up a level for the level's cost ----
 
-		static readonly Random AdvDraw = new Random();
+		// What a refresh adds to each kept attribute, drawn from -2 to 5 (0 to 5 with the guarantee
+		// stone); a test can give a draw of its own.
+		public Random AdvDraw = new Random();
 		static readonly long[] ADV_WEIGHTS = { 50, 500, 400, 400, 300, 300, 200, 200 };
 
 		static long[] AdvMax(int level)

@@ -672,6 +672,22 @@ public class CityTests : GameTest
 		return item.Find("Count").GetComponent<UILabel>().text;
 	}
 
+	// The stand-in's draw that always gives the same value.
+	sealed class FixedDraw : System.Random
+	{
+		readonly int value;
+
+		public FixedDraw(int value)
+		{
+			this.value = value;
+		}
+
+		public override int Next(int minValue, int maxValue)
+		{
+			return value;
+		}
+	}
+
 	// The troop upgrade building of the city view (closed or open).
 	static GameObject TroopUpgradeBuilding(CityView.SpecialBuildingType type)
 	{
@@ -684,7 +700,8 @@ public class CityTests : GameTest
 	// closed building is tapped and its popup answered, the open one opens the troop dialog; a
 	// Conscript's free upgrade takes it up a level, the next one (no manual held) offers the manual
 	// to buy, and the manual bought takes it up with a luck charm; its evolution draws new
-	// attributes and keeps them (module 16 on the socket), and buys the guarantee stone to use.
+	// attributes and keeps them (module 16 on the socket), buys refresh stones and the guarantee
+	// stone to refresh again, and with the attributes at their most goes up a level.
 	[Fact]
 	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
 	{
@@ -754,7 +771,9 @@ public class CityTests : GameTest
 		Assert.Equal(gold - 300, server.City.Resources["gold"]);
 		Assert.Equal(rubies - 20, server.City.Rubies);
 		Assert.True(Host.RunUntil(() => dialog.upgradeDialog.troopUnLock.UpgradeButton.isEnabled, 300), "the upgrade button stays off");
-		// The evolution tab's troop opens its evolution page.
+		// The evolution tab's troop opens its evolution page. The stand-in's refreshes here add 4 to
+		// each kept attribute (10 at most at the first level).
+		server.AdvDraw = new FixedDraw(4);
 		Func<NewTroopEvolutionPanel> evolve = () => {
 			Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 			NewTroopAdvItem evolving = null;
@@ -764,23 +783,43 @@ public class CityTests : GameTest
 			return dialog.evolutionSwapPanel.evolutionPanel;
 		};
 		NewTroopEvolutionPanel evolution = evolve();
+		GameServer.TroopAdvState adv = server.City.Advs["Conscript"];
+		// A refresh takes a refresh stone (so many left) and its draw is kept (the save button goes
+		// off).
+		Action<int, long> refreshAndKeep = (left, kept) => {
+			Press(evolution.advObj.transform.Find("RefreshButton"));
+			Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == left, 300), "not refreshed");
+			Assert.Equal(left, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
+			Press(evolution.saveBtn);
+			Assert.True(Host.RunUntil(() => adv.Curr.SequenceEqual(adv.Draft) && !evolution.saveBtn.isEnabled, 300), "the draw was not kept");
+			Assert.All(adv.Curr, a => Assert.Equal(kept, a));
+		};
 		Press(evolution.advNeedItem);
 		Assert.EndsWith(": 1", ItemCount());
 		Confirm();
-		Press(evolution.advObj.transform.Find("RefreshButton"));
-		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 0, 300), "not refreshed");
-		Assert.Equal(0, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
-		Press(evolution.saveBtn);
-		GameServer.TroopAdvState adv = server.City.Advs["Conscript"];
-		Assert.True(Host.RunUntil(() => adv.Curr.SequenceEqual(adv.Draft), 300), "the draw was not kept");
-		// Out of refresh stones, the refresh offers the guarantee stone: bought, it is kept, and on
-		// the evolution page opened again its box ticks.
-		Press(evolution.advObj.transform.Find("RefreshButton"));
-		buy = Opened<TroopupgradeBuyItemDialog>("TROOP_UPGRADE_BUY_ITEM_DIALOG");
-		Press(buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(i => ((ShopItemVO)i.Data).name == GameServer.ADV_GUARANTEE_ITEM).buyAndUseButton);
-		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_GUARANTEE_ITEM) == 1, 300), "the guarantee stone was not kept");
-		Assert.Equal(1, server.PlayerItems[GameServer.ADV_GUARANTEE_ITEM]);
-		PressClose("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+		refreshAndKeep(0, 4);
+		// Out of refresh stones, the refresh offers the refresh stone and the guarantee stone (10
+		// rubies each) to buy: each bought there is kept, and the refresh part counts the refresh
+		// stones. The refresh stone bought refreshes, and out of stones again, the refresh offers
+		// them again: the refresh stone bought there refreshes (on the evolution page opened again)
+		// with the guarantee stone, whose box ticks.
+		Action<string[]> buyStones = stones => {
+			Press(evolution.advObj.transform.Find("RefreshButton"));
+			buy = Opened<TroopupgradeBuyItemDialog>("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+			Assert.Equal(new[] { GameServer.ADV_REFRESH_ITEM, GameServer.ADV_GUARANTEE_ITEM }, buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Select(i => ((ShopItemVO)i.Data).name));
+			rubies = server.City.Rubies;
+			foreach (string stone in stones) {
+				Press(buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(i => ((ShopItemVO)i.Data).name == stone).buyAndUseButton);
+				Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(stone) == 1, 300), stone + " was not kept");
+				Assert.Equal(1, server.PlayerItems[stone]);
+			}
+			Assert.Equal(rubies - 10 * stones.Length, server.City.Rubies);
+			Assert.Equal("1/1", evolution.lblAdvNeedItemOwned.text);
+			PressClose("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+		};
+		buyStones(new[] { GameServer.ADV_REFRESH_ITEM, GameServer.ADV_GUARANTEE_ITEM });
+		refreshAndKeep(0, 8);
+		buyStones(new[] { GameServer.ADV_REFRESH_ITEM });
 		PressClose("new_troop_dialog");
 		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "a dialog stays open");
 		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_OPEN));
@@ -788,6 +827,21 @@ public class CityTests : GameTest
 		evolution = evolve();
 		Press(evolution.useItemCheck.transform.parent);
 		Assert.True(evolution.useItemCheck.gameObject.activeSelf, "the guarantee stone's box does not tick");
+		refreshAndKeep(0, 10);
+		Assert.Equal(0, server.PlayerItems[GameServer.ADV_GUARANTEE_ITEM]);
+		// The kept attributes at their most, the upgrade part shows instead of the refresh part: its
+		// upgrade stone's icon tells of the stone held, and its button takes the stone and the troop
+		// up a level, whose attributes start again from the refresh part.
+		Assert.True(Host.RunUntil(() => evolution.upgradeToNextLevelObj.activeInHierarchy && !evolution.advObj.activeSelf, 300), "no upgrade part");
+		Press(evolution.upgradeNeedItem);
+		Assert.EndsWith(": 1", ItemCount());
+		Assert.Equal("advupgradestone", Opened<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).transform.Find("Item/Icon").GetComponent<UISprite>().spriteName);
+		Confirm();
+		Press(evolution.upgradeBtn);
+		Assert.True(Host.RunUntil(() => adv.Level == 1 && evolution.advObj.activeInHierarchy && !evolution.upgradeToNextLevelObj.activeSelf, 300), "not upgraded");
+		Assert.Equal(0, server.PlayerItems[GameServer.ADV_UPGRADE_ITEM]);
+		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_UPGRADE_ITEM));
+		Assert.All(adv.Curr, a => Assert.Equal(0, a));
 		Assert.Empty(Host.Exceptions);
 	}
 }
