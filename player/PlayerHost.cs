@@ -249,6 +249,8 @@ public static class PlayerHost
 		// it up, cancel it and (a waiting one's) open a queue at the ruby mine.
 		Host.SavesPrefab(typeof(InTrainingList), "itemTemplate");
 		Host.Holds<InTrainingListItem>(r => Sends(r.gameObject, "SpeedUp", r.speedButton, "Cancel", r.cancelButton, "OpenQueue", r.openQueueButton));
+		// Each button's label is its part (hidden with it).
+		Host.Holds<InTrainingListItem>(r => { r.speedLabel.transform.parent = r.speedButton.transform; r.cancellabel.transform.parent = r.cancelButton.transform; });
 		// The altar's exchange tab: its buttons buy blue or purple stones, exchange resources for blue
 		// ones and go for more.
 		Host.Holds<SanctuaryExchange>(e => Sends(e.gameObject, "BuyBlue", e.transform.Find("BuyBlueButton"), "BuyPurple", e.transform.Find("BuyPurpleButton"),
@@ -320,8 +322,13 @@ public static class PlayerHost
 		// The city's lists (more information, boosts, resources, troops, sanctuary, deployment, hospital,
 		// wall, grotto) make their rows from row prefabs, out of the lists.
 		foreach (Type list in new[] { typeof(MoreInfoPanel), typeof(BuffinfoSwapPanel), typeof(BuffinfoDetails), typeof(ResourceDetail), typeof(TroopRecoverPanel), typeof(TroopupgradeBuyItemDialog), typeof(TroopUpgradeDetailContainer), typeof(SanctuaryRevival), typeof(SanctuarySpeedDialog), typeof(DeploymentDetail), typeof(BoostSwapPanel) }) Host.SavesPrefab(list, "itemTemplate");
-		// The hospital's troops tab makes its rows and its details page from prefabs.
+		// The hospital's troops tab makes its rows and its details page from prefabs; the hospital
+		// its two pages. The fortress and the muster point make their pages themselves (their
+		// fields unsaved).
 		Host.SavesPrefab(typeof(HospitalTroopsPage), "troopItemTemplate", "troopDetailsTemplate");
+		Host.SavesPrefab(typeof(HospitalDialog), "BuildingDetailsTemplate", "TroopsPageTemplate");
+		Host.NotSaved(typeof(FortressDialog), "DetailsPanel", "ConquestsPanel");
+		Host.NotSaved(typeof(MusterPointDialog), "buildingDetail", "deploymentSwapPanel");
 		Host.SavesPrefab(typeof(SanctuaryTroopsList), "ListItemTemplate");
 		// The altar's troops tab makes its list and details pages from page prefabs; the altar
 		// dialog and its troops tab set their pages themselves (their fields hidden, unsaved).

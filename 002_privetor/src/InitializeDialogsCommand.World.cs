@@ -19,8 +19,8 @@ public partial class InitializeDialogsCommand
 		RegisterContent(dialogs, "bookmark", "BookmarkContent", MAIN_DIALOG, typeof(BookmarksMediator));
 		RegisterContent(dialogs, "marchDialog", "MarchSwapPanel", MAIN_DIALOG);
 		RegisterContent(dialogs, "sendResourcesDialog", "SendResourcesContent", MAIN_DIALOG);
-		RegisterContent(dialogs, "fortressDlg", "FortressDialog", MAIN_DIALOG, typeof(FortressDialogMediator));
-		RegisterContent(dialogs, "musterPointDialog", "MusterPointDialog", MAIN_DIALOG, typeof(MusterPointMediator));
+		RegisterContent(dialogs, "fortressDlg", "FortressDialog", MAIN_DIALOG, typeof(FortressDialogMediator), typeof(BuildingDetailsMediator));
+		RegisterContent(dialogs, "musterPointDialog", "MusterPointDialog", MAIN_DIALOG, typeof(MusterPointMediator), typeof(BuildingDetailsMediator));
 
 		// Field boss and world boss.
 		RegisterContent(dialogs, EnumDialogType.fieldBossPanel, "FieldBossPanel", POPUP_DIALOG, typeof(FieldBossMediator));

@@ -82,6 +82,11 @@ namespace StandInServer
 		// (GARRISON_LIMIT), a wounded troop's recovery costs its own food and seconds
 		// (TROOP_RECOVERY_FLAG).
 		public const int GARRISON_LIMIT = 20, RECOVERY_FOOD = 4, RECOVERY_SECONDS = 2;
+		// On the first realm a wounded troop's recovery takes its training seconds times its
+		// recover time multiplier (the manifest's troop stats: a twentieth, a second a Conscript).
+		// On either realm the hospital's multiplier, its level, divides the recovery's seconds:
+		// each level heals as fast as the first (the client's CityProxy.Get_RecoverTroopsTime).
+		public const float RECOVER_TIME_MULTIPLIER = 0.05f;
 		public const int RUBIES_A_LEVEL = 10;
 		// A held wild adds to the hourly production of its land's resource this much a level of
 		// the wild (Bog and Plain give none).
@@ -89,6 +94,15 @@ namespace StandInServer
 		static readonly Dictionary<string, string> WILD_RESOURCES = new Dictionary<string, string> {
 			{ "Grassland", "food" }, { "Lake", "food" }, { "Forest", "wood" }, { "Hill", "stone" }, { "Mountain", "ore" },
 		};
+		// The resource each research done raises, by RESEARCH_PERCENT a level of the base production
+		// (the city status counts its share); the alliance base's research, by the value a level its
+		// table gives (Data/Alliancebase/alliancebase_research.csv: AllianceFarming, resource food,
+		// 5 a level), the city's rates give as an hourly amount, counted on the same production.
+		public const int RESEARCH_PERCENT = 10, ALLIANCE_RESEARCH_PERCENT = 5;
+		static readonly Dictionary<string, string> RESEARCH_RESOURCES = new Dictionary<string, string> {
+			{ "Agriculture", "food" }, { "Woodcraft", "wood" }, { "Masonry", "stone" }, { "Mining", "ore" },
+		};
+		static readonly Dictionary<string, string> ALLIANCE_RESEARCH_RESOURCES = new Dictionary<string, string> { { "AllianceFarming", "food" } };
 		// A building level that needs another building's level first: the hospital's second level
 		// needs the fortress's second.
 		public const string NEEDING_BUILDING = "Hospital", NEEDED_BUILDING = "Fortress";
@@ -151,9 +165,17 @@ namespace StandInServer
 			public Func<object> Boosts = () => new Dictionary<string, long>();
 			// A resource's production boost in percent (the commerce routes' own).
 			public Func<string, long> BoostPercent = resource => 0;
+			// The levels of the alliance base's researches that the player's alliance has done.
+			public Func<string, int> AllianceResearch = research => 0;
+			// Whether the player plays on a new realm, where the shares of the production count the
+			// wilds' too.
+			public Func<bool> NewRealm = () => false;
 			// The trainings the queue takes: one more while the training boost (the commerce routes'
 			// item) runs.
 			public int UnitsQueue { get { return UNITS_QUEUE + (BoostPercent(TRAIN_BOOST_TARGET) > 0 ? 1 : 0); } }
+			// How many times as fast as the first level the hospital heals: its level (1 while it
+			// goes up).
+			public float HospitalMultiplier { get { return Math.Max(1, Buildings.Where(b => (string)b["type"] == "Hospital").Select(b => (int)b["level"]).DefaultIfEmpty(0).Max()); } }
 			// What a march does where it arrives (the world routes' own).
 			public Action<Dictionary<string, object>> MarchArrives = march => { };
 			// What a dummy-item trade-in gives when it is made (the commerce routes' own).
@@ -305,15 +327,25 @@ namespace StandInServer
 				return production;
 			}
 
+			// The percent of a resource's production that the researches done of a table add.
+			static long ResearchPercent(Dictionary<string, string> researches, Func<string, int> level, int percent, string resource)
+			{
+				return researches.Where(r => r.Value == resource).Sum(r => (long)level(r.Key)) * percent;
+			}
+
 			public Dictionary<string, object> Json()
 			{
 				Settle();
 				Dictionary<string, object> rates = new Dictionary<string, object>();
+				bool newRealm = NewRealm();
 				foreach (string resource in Resources.Keys) {
+					// The production the shares count on (the client's base rate: production and base rate).
+					long produced = 3600 + 3600 + (newRealm ? WildProduction(resource) : 0);
 					rates[resource] = new Dictionary<string, long> {
 						{ "base_rate", 3600 }, { "production", 3600 }, { "rate", 3600 }, { "capacity", 50000 },
-						{ "unit_consumption", 0 }, { "stationed_consumption", 0 }, { "research", 0 }, { "wilderness", WildProduction(resource) }, { "boosts", BoostPercent(resource) },
-						{ "alliance_base_research", 0 },
+						{ "unit_consumption", 0 }, { "stationed_consumption", 0 }, { "wilderness", WildProduction(resource) }, { "boosts", BoostPercent(resource) },
+						{ "research", ResearchPercent(RESEARCH_RESOURCES, r => { int level; Research.TryGetValue(r, out level); return level; }, RESEARCH_PERCENT, resource) },
+						{ "alliance_base_research", ResearchPercent(ALLIANCE_RESEARCH_RESOURCES, AllianceResearch, ALLIANCE_RESEARCH_PERCENT, resource) * produced / 100 },
 					};
 				}
 				return new Dictionary<string, object> {
@@ -339,7 +371,7 @@ namespace StandInServer
 					{ "defense_troop", new Dictionary<string, object>(DefenseTroop) },
 					{ "max_wildernesses", MAX_WILDS }, { "maximum_marches", 3 }, { "maximum_troops", 10000 },
 					{ "march_speed_multiplier", 1.0 }, { "building_speed_multiplier", 1.0 },
-					{ "tax_rate", TaxRate }, { "happiness", 90 }, { "recover_capacity", 1000 },
+					{ "tax_rate", TaxRate }, { "happiness", 90 }, { "recover_capacity", 1000 }, { "recover_hospital_multiplier", HospitalMultiplier },
 				};
 			}
 
@@ -409,6 +441,13 @@ namespace StandInServer
 			PlayerParts.Add(player => player["player_wildernesses"] = OwnWilds());
 			// The player of every answer keeps his boosts; read as the items are (CoreRoutes.cs).
 			City.Boosts = () => new Dictionary<string, long>(Boosts);
+			// The researches of the alliance base, while the player is of the alliance that holds it
+			// (AllianceRoutes.cs; read as the boosts are); the realm the player is on.
+			City.AllianceResearch = research => {
+				int level;
+				return InAlliance && m_PlayerAlliance == m_BaseAlliance && m_BaseResearch.TryGetValue(research, out level) ? level : 0;
+			};
+			City.NewRealm = OnNewRealm;
 			Routes[CityPath(".json")] = CityRequest;
 			Routes[CityPath("/buildings.json")] = CreateBuilding;
 			Routes[CityPath("/buildings/*")] = request => UpgradeBuilding(request) ?? SpedUp();
@@ -470,6 +509,7 @@ namespace StandInServer
 			foreach (ManifestUnit unit in manifest.units) {
 				unit.ruby = 1;
 				unit.battle_type = unit.type == "Porter" ? "normal" : "melee";
+				unit.stats.recover_time_multiplier = RECOVER_TIME_MULTIPLIER;
 			}
 			// The garrison's limit at each level, a troop's recovery (read on a new realm only).
 			for (int level = 1; level <= MAX_LEVEL; level++) manifest.garrison_limit.Add(GARRISON_LIMIT * level);
@@ -509,6 +549,7 @@ namespace StandInServer
 			ManifestUnit minotaur = Unit("Minotaur", 30, 200, new ManifestUnitStats { life = 300, melee = 50, defense = 40, speed = 150, load = 50, might = 5 });
 			minotaur.battle_type = "melee";
 			minotaur.tier = 2;
+			minotaur.stats.recover_time_multiplier = RECOVER_TIME_MULTIPLIER;
 			manifest.units.Add(minotaur);
 			ManifestSwitch upgrades = new ManifestSwitch { type = "unit_upgrade" };
 			foreach (string troop in UPGRADED_TROOPS) {
@@ -852,26 +893,37 @@ namespace StandInServer
 		}
 
 		// The wounded chosen leave the hospital for a recovery job (on a new realm, for the
-		// recovery's food and seconds).
+		// recovery's food), which takes the seconds the hospital's page shows.
 		Reply RecoverTroops(Request request)
 		{
 			bool newRealm = OnNewRealm();
+			ManifestUnit troop = GameManifest().units.Find(u => u.type == request.Param("unit_type"));
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("unit_type");
 				int quantity = CityIntParam(request, "quantity");
 				int wounded;
 				City.HospitalUnits.TryGetValue(type, out wounded);
-				if (quantity < 1 || quantity > wounded) return Refused("not so many wounded");
+				if (quantity < 1 || quantity > wounded || troop == null) return Refused("not so many wounded");
 				if (City.Job("recover_units") != null) return Refused("recovery queue is full");
 				string shortOf = newRealm ? City.Pay(new Dictionary<string, long> { { "food", RECOVERY_FOOD * quantity } }) : null;
 				if (shortOf != null) return Refused(shortOf);
 				City.HospitalUnits[type] = wounded - quantity;
-				Dictionary<string, object> job = City.AddJob("recover_units", (newRealm ? RECOVERY_SECONDS : 1) * quantity, new Dictionary<string, object> {
+				Dictionary<string, object> job = City.AddJob("recover_units", RecoverySeconds(troop, quantity, newRealm), new Dictionary<string, object> {
 					{ "unit_type", type }, { "quantity", quantity },
 				});
 				return Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "job", job }, { "city", City.Json() } } } });
 			}
+		}
+
+		// The seconds a recovery of so many of a troop takes, counted in floats as the client counts
+		// them (on a new realm the manifest's recovery seconds a troop, on the first its training
+		// seconds times its recover time multiplier; divided by the hospital's multiplier).
+		int RecoverySeconds(ManifestUnit troop, int quantity, bool newRealm)
+		{
+			float hospital = City.HospitalMultiplier;
+			float seconds = newRealm ? RECOVERY_SECONDS * quantity / hospital : troop.stats.recover_time_multiplier / hospital * troop.time * quantity;
+			return (int)Math.Ceiling(seconds);
 		}
 
 		Reply RecoverTroopsByRuby(Request request)
@@ -1518,6 +1570,11 @@ namespace StandInServer
 	{
 		[ProtoMember(6, DataFormat = DataFormat.FixedSize)] public float ruby;
 		[ProtoMember(11)] public string battle_type;
+	}
+
+	public partial class ManifestUnitStats
+	{
+		[ProtoMember(11, DataFormat = DataFormat.FixedSize)] public float recover_time_multiplier;
 	}
 
 	public partial class ManifestReply

@@ -18,6 +18,12 @@ namespace StandInServer
 
 		Reply Manifest(Request request)
 		{
+			return Reply.Bytes(Serialize(GameManifest()));
+		}
+
+		// The manifest, each part's data added.
+		ManifestReply GameManifest()
+		{
 			ManifestReply manifest = new ManifestReply();
 			manifest.units.Add(Unit("Porter", 10, 50, new ManifestUnitStats { life = 45, melee = 5, defense = 10, speed = 100, load = 200, might = 1 }));
 			manifest.units.Add(Unit("Conscript", 20, 80, new ManifestUnitStats { life = 75, melee = 10, defense = 10, speed = 200, load = 20, might = 2 }));
@@ -34,7 +40,7 @@ namespace StandInServer
 				manifest.recommended_troops.Add(recommended);
 			}
 			foreach (Action<ManifestReply> part in ManifestParts) part(manifest);
-			return Reply.Bytes(Serialize(manifest));
+			return manifest;
 		}
 
 		// A troop trained with food and one population each.
@@ -74,7 +80,7 @@ namespace StandInServer
 	}
 
 	[ProtoContract]
-	public class ManifestUnitStats
+	public partial class ManifestUnitStats
 	{
 		[ProtoMember(2)] public int melee;
 		[ProtoMember(3)] public int defense;

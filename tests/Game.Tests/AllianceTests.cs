@@ -929,7 +929,7 @@ public class AllianceTests : GameTest
 	// The overlord of a new alliance (who first lets its first applicant in, when asked; else
 	// right after founding it) founds its base on the plain tile from the map (the first map
 	// visit's guidance tapped through) and enters it from the alliance dialog's base row; the base's view.
-	static SlotBuildComponent FoundAndEnterTheBase(bool letTheApplicantIn = false)
+	internal static SlotBuildComponent FoundAndEnterTheBase(bool letTheApplicantIn = false)
 	{
 		AllianceDialog founded = Found("Second", letTheApplicantIn);
 		if (letTheApplicantIn)

@@ -169,7 +169,8 @@ public class CityTests : GameTest
 
 	// Job #8: the resource bar opens the city status; its taxes tab changes the tax rate at the
 	// server (the rate typed in); its boosts tab lists the boosts; the food boost, bought, is
-	// added to the food rates shown.
+	// added to the food rates shown, and so are, once researched, Agriculture and the alliance
+	// base's AllianceFarming.
 	[Fact]
 	public void TheCityStatusChangesTheTaxRateAndListsTheBoosts()
 	{
@@ -199,13 +200,35 @@ public class CityTests : GameTest
 		}
 		// The food boost, bought and used, adds a quarter of the base's 7,200 food an hour, not of
 		// the wild's 400 (a level-4 grassland) too (as on a new realm).
-		Assert.Equal(new[] { "7,200", "400", "1,800", "9,400" }, FoodRatesBoosted(status));
+		Assert.Equal(new[] { "7,200", "0", "400", "1,800", "0", "9,400" }, FoodRates(status, true));
+		PressClose("cityStatusDialog");
+		// #69: the alliance base's AllianceFarming (the player's new alliance founds a base and
+		// researches it there) adds a twentieth of the base's food, as its table's 5 a level says;
+		// Agriculture researched (at once, for rubies: its answer brings the city's rates) a tenth.
+		AllianceTests.FoundAndEnterTheBase();
+		Press(Chrome.jobView.btnAlliancebaseResearch);
+		Press(Chrome.jobView.alliancebaseResearchTab.transform.Find("SpeedupButton"));
+		AllianceResearchPanel research = Opened<AllianceResearchPanel>("allianceResearchDialog");
+		Press(research.tabPanel.Navigation.GetButtonAt(1));
+		AllianceResearchSwappanel pages = research.researchSwapPanel.GetComponent<AllianceResearchSwappanel>();
+		Press(pages.researchList.GetComponent<AllianceResearchListPanel>().itemsDic["AllianceFarming"].bgButton);
+		Press(pages.researchDetail.GetComponent<AllianceResearchDetail>().researchButton);
+		PressClose("allianceResearchDialog");
+		Assert.True(Host.RunUntil(() => AllianceBaseProxy.Instance.GetAllianceResearchlevel("AllianceFarming") == 1, (int)((GameServer.BASE_LEVEL_SECONDS + 10) / Host.FrameStep)), "AllianceFarming was not researched");
+		Chrome.SwitchToCityFromAllianceBaseHome();
+		Assert.True(Host.RunUntil(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.CITY && PlayerHost.CityViewUp(), 300), "no city");
+		Press(ResearchPage("Agriculture").instantResearchButton);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetResearchLevel("Agriculture") == 1, 300), "Agriculture was not researched");
+		PressClose("researchDialog");
+		Chrome.SendMessage("OnResource");
+		Assert.Equal(new[] { "7,200", "720", "400", "1,800", "360", "10,480" }, FoodRates(Opened<CityStatusDialog>("cityStatusDialog")));
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The city status's food row: its boosts page buys and uses the food boost; back, the row's
-	// page again, its base, wild, boosts' and total food an hour.
-	string[] FoodRatesBoosted(CityStatusDialog status)
+	// The city status's food row's page (its boosts page, opened by the row): its base, research,
+	// wild, boosts', alliance research's and total food an hour. boost: the page buys and uses the
+	// food boost first (back, the row's page again).
+	string[] FoodRates(CityStatusDialog status, bool boost = false)
 	{
 		BoostSwapPanel boosts = status.Resources.swapPanel;
 		Action food = () => {
@@ -213,12 +236,16 @@ public class CityTests : GameTest
 			Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "food's boosts did not open");
 		};
 		food();
-		Press(Assert.Single(boosts.GetComponentsInChildren<ShopListItem>()).buyAndUseButton);
-		Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey("food"), 300), "the boost did not run");
-		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "cityStatusDialog").GoBackButton);
-		Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back");
-		food();
-		return new[] { status.Resources.lPopulation, status.Resources.lPopulationCap, status.Resources.happy, status.Resources.protections }.Select(l => l.text.Split(' ', ']').Last()).ToArray();
+		if (boost)
+		{
+			Press(Assert.Single(boosts.GetComponentsInChildren<ShopListItem>()).buyAndUseButton);
+			Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey("food"), 300), "the boost did not run");
+			Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "cityStatusDialog").GoBackButton);
+			Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back");
+			food();
+		}
+		ResourceDetail page = status.Resources;
+		return new[] { page.lPopulation, page.lIdlePopulation, page.lPopulationCap, page.happy, page.lblAllianceBonus, page.protections }.Select(l => l.text.Split(' ', ']').Last()).ToArray();
 	}
 
 	// The job bar's research tab's button (speed-up, or start with no research), the tab shown.
@@ -285,12 +312,14 @@ public class CityTests : GameTest
 		return dialog.troopSwapPanel.troopDetail;
 	}
 
-	// The in-training tab's row of a training (each row shows a training: none stands blank, and
-	// its click message is one).
+	// The in-training tab's row of a training (each row shows a training: none stands blank, its
+	// click message is one, and its buttons' labels show with them).
 	static InTrainingListItem TrainingRow(TroopDialog dialog, long job)
 	{
 		InTrainingListItem[] rows = dialog.inTrainingList.tableView.GetComponentsInChildren<InTrainingListItem>();
 		Assert.All(rows, r => Assert.Single(r.bgButton.GetComponents<UIButtonMessage>()));
+		Assert.All(rows, r => Assert.Equal(new[] { r.speedButton.gameObject.activeInHierarchy, r.cancelButton.gameObject.activeInHierarchy },
+			new[] { r.speedLabel.gameObject.activeInHierarchy, r.cancellabel.gameObject.activeInHierarchy }));
 		return rows.SingleOrDefault(r => r.vo.id == job);
 	}
 
@@ -341,7 +370,9 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 3 && City.GetIsRunningJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 2, 300), "the third training did not run");
 		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
 		JobVO waiting = City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Single(j => !j.IsRunning());
-		// The waiting row's open-queue button opens the ruby mine in place of the garrison.
+		// The waiting row's open-queue button opens the ruby mine in place of the garrison; it
+		// can't be sped up (its button and label hidden), only cancelled.
+		Assert.Equal(new[] { false, true }, new[] { TrainingRow(dialog, waiting.id).speedLabel.gameObject.activeInHierarchy, TrainingRow(dialog, waiting.id).cancellabel.gameObject.activeInHierarchy });
 		Press(TrainingRow(dialog, waiting.id).openQueueButton);
 		Opened<RubymineDialog>("rubymine_dialog");
 		Assert.False(IsOpen(TroopDialog.NAME));
@@ -388,8 +419,21 @@ public class CityTests : GameTest
 		return details;
 	}
 
+	// The recovery the hospital's troop details show (its time), started by their button: the
+	// seconds its job (of the troops chosen) takes.
+	int Healing(HospitalTroopDetails wounded, string time)
+	{
+		Assert.True(Host.RunUntil(() => wounded.RecoverTimer.label.text == time, 300), "the recovery shows " + wounded.RecoverTimer.label.text);
+		int chosen = wounded.TroopUnitListItem.CurrentNum;
+		Press(wounded.RecoverButton);
+		Served("POST " + CityPath("/units/recover.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetJob("recover_units", false) != null, 300), "no recovery");
+		Assert.Equal(chosen, City.GetJob("recover_units", false).quantity);
+		return City.GetJob("recover_units", false).duration;
+	}
+
 	// Job #13: the hospital lists the 40 wounded Conscripts; ten are dismissed (the confirmation
-	// answered), then ten are healed in a recovery job and five at once for rubies, and four of
+	// answered), then ten are healed in a recovery job (of the time shown) and five at once for rubies, and four of
 	// its 12 Porters at once. Its details show the time and button of its next level, which needs
 	// a fortress the player lacks; on a new realm they show that the requirements are not met in
 	// their place. On a new realm the city status takes the food boost of the wild's food too, and
@@ -399,18 +443,19 @@ public class CityTests : GameTest
 	{
 		Tap("Hospital");
 		HospitalDialog dialog = Opened<HospitalDialog>("hospitalDialog");
+		// Its two pages alone stand (the details, the troops), no blank template beside them.
+		Assert.Equal(new[] { 1, 1 }, new[] { dialog.GetComponentsInChildren<BuildingDetails>(true).Length, dialog.GetComponentsInChildren<HospitalTroopsPage>(true).Length });
 		Func<BuildingDetails> details = () => {
 			Press(dialog.TabPanel.Navigation.GetButtonAt(0));
-			return Assert.Single(dialog.GetComponentsInChildren<BuildingDetails>(), d => d != dialog.BuildingDetailsTemplate);
+			return Assert.Single(dialog.GetComponentsInChildren<BuildingDetails>());
 		};
 		Assert.Equal(new object[] { true, true, null }, new object[] { details().ConstructionTimerVisible, details().ConstructButton.activeSelf, details().ConstructionImpossibleMessage });
 		Press(Wounded(dialog, "Conscript", 10).DismissButton);
 		Confirm();
 		Assert.True(Host.RunUntil(() => server.City.HospitalUnits["Conscript"] == 30, 300), "not dismissed");
-		Press(Wounded(dialog, "Conscript", 10).RecoverButton);
-		Served("POST " + CityPath("/units/recover.json") + " 200");
-		Assert.True(Host.RunUntil(() => City.GetJob("recover_units", false) != null, 300));
-		Assert.Equal(10, City.GetJob("recover_units", false).quantity);
+		// #69: ten Conscripts' recovery takes a twentieth of their training's 20 seconds each (the
+		// level-1 hospital's pace), shown before and taken by the job.
+		Assert.Equal(10, Healing(Wounded(dialog, "Conscript", 10), "00:00:10"));
 		Assert.Equal(20, server.City.HospitalUnits["Conscript"]);
 		Press(Wounded(dialog, "Conscript", 5).InstantRecoverButton);
 		Served("POST " + CityPath("/units/recover_by_ruby.json") + " 200");
@@ -429,7 +474,7 @@ public class CityTests : GameTest
 		// The wild (a level-4 grassland) adds 400 food an hour to the base's 7,200; the food
 		// boost, bought and used, adds a quarter of both (the first realm: of the base alone, 1,800).
 		Chrome.SendMessage("OnResource");
-		Assert.Equal(new[] { "7,200", "400", "1,900", "9,500" }, FoodRatesBoosted(Opened<CityStatusDialog>("cityStatusDialog")));
+		Assert.Equal(new[] { "7,200", "0", "400", "1,900", "0", "9,500" }, FoodRates(Opened<CityStatusDialog>("cityStatusDialog"), true));
 		PressClose("cityStatusDialog");
 		Tap("Garrison");
 		TroopDialog garrison = Opened<TroopDialog>(TroopDialog.NAME);
@@ -459,10 +504,8 @@ public class CityTests : GameTest
 		Assert.True(wounded.TroopUnitListItem.lblTier.gameObject.activeInHierarchy);
 		Assert.Equal(new Dictionary<string, int> { { "food", 4 * GameServer.RECOVERY_FOOD } }, wounded.RequirementsTable.Requirements.resources);
 		long food = server.City.Resources["food"];
-		Press(wounded.RecoverButton);
-		Assert.True(Host.RunUntil(() => City.GetJob("recover_units", false) != null, 300), "no recovery");
+		Assert.Equal(4 * GameServer.RECOVERY_SECONDS, Healing(wounded, "00:00:08"));
 		Assert.Equal(food - 4 * GameServer.RECOVERY_FOOD, server.City.Resources["food"]);
-		Assert.Equal(4 * GameServer.RECOVERY_SECONDS, City.GetJob("recover_units", false).duration);
 		// The troop upgrade's rows tell each troop's tier, the Minotaur's last.
 		PressClose("hospitalDialog");
 		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "a dialog stays open");
@@ -593,7 +636,8 @@ public class CityTests : GameTest
 	// Job #16: the fortress's conquests tab lists the player's wild; its abandon button lets it go
 	// at the server, and off the list (the reopened fortress lists it no more); the march that held
 	// it turns home (the map, shown before, draws its line), and its 15 Conscripts are back in the
-	// city when it arrives.
+	// city when it arrives. Its details tab upgrades it (refused first, short of stone), which
+	// lets the hospital go up a level.
 	[Fact]
 	public void TheFortressListsTheWildsAndAbandonsOne()
 	{
@@ -623,6 +667,38 @@ public class CityTests : GameTest
 		FinishTheMarch();
 		Assert.Equal(115, server.City.Units["Conscript"]);
 		Assert.True(Host.RunUntil(() => City.GetMarchById(9) == null && City.units["Conscript"] == 115, 300), "the troops are not home");
+		// #68: the fortress's details tab upgrades it. Its stone spent meanwhile (at the server),
+		// the server refuses and the refusal shows; then it goes up (its job finished at once for
+		// rubies) to level 2, which the hospital's second level needs: bought at once, the
+		// hospital heals twice as fast.
+		Chrome.SwitchToCity();
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 300), "no city");
+		Func<BuildingDetails> fortress = () => {
+			Tap("Fortress");
+			FortressDialog opened = Opened<FortressDialog>("fortressDlg");
+			Press(opened.TopTabPanel.Navigation.GetButtonAt(0));
+			return Assert.Single(opened.GetComponentsInChildren<BuildingDetails>(true));
+		};
+		lock (server.City.Lock) server.City.Resources["stone"] = GameServer.LEVEL_COST;
+		Press(fortress().ConstructButton);
+		Served("POST " + CityPath("/buildings/0.json") + " 422");
+		Assert.Equal("not enough stone", Opened<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).description.text);
+		Confirm();
+		Assert.Equal(1, City.GetBuildingByType("Fortress").level);
+		lock (server.City.Lock) server.City.Resources["stone"] = 10000;
+		Press(fortress().ConstructButton);
+		Served("POST " + CityPath("/buildings/0.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetJob("building", false) != null, 300), "no upgrade");
+		Press(fortress().SpeedupConstructionButton);
+		Press(Opened<JobSpeedupDialog>(JobSpeedupDialogMediator.NAME).btnInstant);
+		Assert.True(Host.RunUntil(() => City.GetBuildingByType("Fortress").level == 2 && !IsOpen(JobSpeedupDialogMediator.NAME), 300), "the fortress is not at level 2");
+		PressClose("fortressDlg");
+		Tap("Hospital");
+		HospitalDialog hospital = Opened<HospitalDialog>("hospitalDialog");
+		Press(Assert.Single(hospital.GetComponentsInChildren<BuildingDetails>()).InstantUpgradeButton);
+		Served("POST " + CityPath("/buildings/5/update_by_ruby.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetBuildingByType("Hospital").level == 2, 300), "the hospital is not at level 2");
+		Assert.Equal(5, Healing(Wounded(hospital, "Conscript", 10), "00:00:05"));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -637,6 +713,8 @@ public class CityTests : GameTest
 			long way = City.GetJobs("march").Single(j => j.march_id == march).id;
 			Tap("MusterPoint");
 			MusterPointDialog dialog = Opened<MusterPointDialog>("musterPointDialog");
+			// #68: its details tab alone stands, filled (the upgrade offered).
+			Assert.True(Assert.Single(dialog.GetComponentsInChildren<BuildingDetails>(true)).ConstructButton.activeInHierarchy, "no upgrade offered");
 			Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 			DeploymentListItem row = null;
 			Assert.True(Host.RunUntil(() => (row = dialog.deploymentSwapPanel.deploymentList.GetComponentsInChildren<DeploymentListItem>()
