@@ -762,10 +762,11 @@ namespace StandInServer
 			return rows;
 		}
 
-		// The rank of the opponent of this index, or the player's (-1).
-		int ArenaRank(int enemy)
+		// The rank of the opponent of this index, or the player's (-1), in the rank rows given (or
+		// made anew).
+		int ArenaRank(int enemy, List<Dictionary<string, object>> rows = null)
 		{
-			var rows = ArenaRankRows();
+			rows = rows ?? ArenaRankRows();
 			return (int)rows[enemy < 0 ? rows.Count - 1 : enemy]["rank"];
 		}
 
@@ -797,9 +798,10 @@ namespace StandInServer
 		Dictionary<string, object> ArenaInfo()
 		{
 			int[] own = ArenaArrange(DragonFormation);
-			var enemies = DragonArenaEnemies.Select((e, i) => new Dictionary<string, object>(e) { ["rank"] = ArenaRank(i), ["power"] = ArenaPower((int[])e["dragon_arrange"], d => EnemyLevel(e, d)) }).ToList();
+			var ranks = ArenaRankRows();
+			var enemies = DragonArenaEnemies.Select((e, i) => new Dictionary<string, object>(e) { ["rank"] = ArenaRank(i, ranks), ["power"] = ArenaPower((int[])e["dragon_arrange"], d => EnemyLevel(e, d)) }).ToList();
 			return new Dictionary<string, object> {
-				{ "rank", ArenaRank(-1) }, { "point", DragonArena["point"] }, { "power", ArenaPower(own, OwnLevel) },
+				{ "rank", ArenaRank(-1, ranks) }, { "point", DragonArena["point"] }, { "power", ArenaPower(own, OwnLevel) },
 				{ "fight_info", DragonArena["fight_info"] }, { "win_streak", DragonArena["win_streak"] }, { "arrange", own },
 				{ "enemies", enemies }, { "enemy_fighted", new object[0] }, { "chain", DragonArena["chain"] }, { "times", DragonArena["times"] },
 			};
