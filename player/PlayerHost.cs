@@ -784,6 +784,15 @@ public static class PlayerHost
 
 	static void World()
 	{
+		// The bookmark detail page's back button returns the dialog to the list; a bookmark row
+		// (its background) takes the map to it.
+		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "BackCustomizeList", c.bookmarkDetail.btnBack));
+		Host.Holds<BookmarkItem>(i => Sends(i.gameObject, "Go", i.bgButton));
+		// A march's details show its general by his picture.
+		Host.Holds<DeploymentDetail>(d => Sends(d.gameObject, "OnDetails", d.generalItem.icoGroup));
+		// The world boss board's arrow folds and unfolds it; the result's OK button closes it.
+		Host.Holds<WorldBossMainSwapPanel>(p => Sends(p.gameObject, "OnFold", p.arrow));
+		Host.Holds<WorldBossResultPanel>(p => Button(p, "okButton", "OnClickOK"));
 		// The info's and the board's three chests open the rewards; the info's instruction button its help.
 		Host.Holds<WorldBossInfoPanel>(p => Sends(p.gameObject, "OnClickChest", p.chest1, "OnClickChest", p.chest2, "OnClickChest", p.chest3, "DisplayInstruction", Part(p, "InstructionButton")));
 		Host.Holds<WorldBossMainBoardsPanel>(p => Sends(p.gameObject, "OnClickChest", p.chest1, "OnClickChest", p.chest2, "OnClickChest", p.chest3));
@@ -824,7 +833,7 @@ public static class PlayerHost
 		// delete check box.
 		Host.Holds<BookmarkContent>(c => Sends(c.gameObject, "OnClickEditButton", c.btnEdit, "OnClickQuitEditButton", c.btnQuitEdit, "OnClickSubmitButton", c.btnDone));
 		Host.Holds<BookmarkItem>(i => Sends(i.gameObject, "OnClickDelete", i.btnDelete, "OnClickDetail", i.btnDetail));
-		Host.Holds<BookmarkItem>(i => i.checkDelete.eventReceiver = i.gameObject);
+		Host.Holds<BookmarkItem>(i => { i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActivate"; });
 		// The bookmarks' preset page: its rows of the wilds, the marches on the player and the
 		// marches' origins open their list, whose back button returns to it; a preset row's add
 		// button adds it to the player's own.

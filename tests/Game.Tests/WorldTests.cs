@@ -109,6 +109,12 @@ public class WorldTests : GameTest
 		BookmarkItem bog = (BookmarkItem)bookmarks.customizeList.CellForRowAtIndexPath(0);
 		Assert.Equal("Mark 199 [199, 211] map.plain.name", bog.title.text + " " + bog.coordinate.text);
 		Assert.Equal(2, requests.Count(r => r == "POST api/bookmarks.json 200"));
+		// Out of the edit, its detail shows it; the detail's back returns to the list.
+		Press(bookmarks.btnQuitEdit);
+		Press(bog.btnDetail);
+		Assert.Equal("[199, 211]", bookmarks.bookmarkDetail.lCoordinate.text);
+		Press(bookmarks.bookmarkDetail.btnBack);
+		Assert.True(bookmarks.customizeTab.CurrentPageIndex == 0 && bookmarks.btnEdit.gameObject.activeInHierarchy, "not back on the list");
 		// The preset page lists the player's wilds, one of which he adds to his own.
 		Press(bookmarks.TopTabPanel.Navigation.GetButtonAt(0));
 		PresetBookmarkItem wild = OnlyPreset(bookmarks, "wildsButton");
@@ -127,10 +133,18 @@ public class WorldTests : GameTest
 		Press(raider.bgButton);
 		Assert.Equal(GameServer.RAIDER_NAME, TapTile(104, 100).txtName.text);
 		PressClose("mapPopDialog");
+		// His own bookmark of the bog takes the map there.
+		Chrome.OpenBookmarks();
+		Assert.True(Host.RunUntil(() => IsOpen("bookmark"), 120));
+		bookmarks = Shown<BookmarkContent>();
+		Press(bookmarks.TopTabPanel.Navigation.GetButtonAt(1));
+		BookmarkItem mark = null;
+		Assert.True(Host.RunUntil(() => (mark = bookmarks.customizeList.VisibleItems.OfType<BookmarkItem>().FirstOrDefault(i => i.title.text == "Mark 199")) != null, 120), "no bookmark");
+		Press(mark.bgButton);
+		Assert.True(Host.RunUntil(() => !IsOpen("bookmark") && Tile(199, 211) != null, 300), "the map is not at the bookmark");
 
 		// A march's speed-up (march speed-ups on the new realm) offers no instant finish, only the
 		// speed-up by percent: bought and used, it takes half of what is left of the march.
-		Search(200, 210);
 		MarchSwapPanel march = MarchFrom(201, 211, pop => pop.btnAttack);
 		ChooseTroops(march, "Conscript", 30);
 		Press(march.marchButton);
@@ -367,6 +381,12 @@ public class WorldTests : GameTest
 		Press(row.icoGroup);
 		Assert.True(Host.RunUntil(() => IsOpen("GNEERAL_DETAIL"), 120), "no general shown");
 		PressClose("GNEERAL_DETAIL");
+		// Its details' general shows him too; their back returns to the list.
+		Press(row.bgButton);
+		Press(muster.deploymentSwapPanel.deploymentDetail.generalItem.icoGroup);
+		Assert.True(Host.RunUntil(() => IsOpen("GNEERAL_DETAIL"), 120), "no general shown in the details");
+		PressClose("GNEERAL_DETAIL");
+		Press(muster.deploymentSwapPanel.deploymentDetail.backButton);
 		Press(muster.deploymentSwapPanel.marchTroopsButton);
 		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march");
 		Press(Shown<MarchSwapPanel>().selectMarchType.bookMarkButton);
@@ -420,7 +440,12 @@ public class WorldTests : GameTest
 		Press(Shown<WorldBossInfoPanel>().imageBtnEnter);
 		Assert.True(Host.RunUntil(() => SceneSwitch.IsInWorldBoss() && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss again");
 
-		// Its board (one, made by its tab) has the chests too.
+		// Its board (one, made by its tab) folds up by its arrow and unfolds, and has the chests too.
+		WorldBossMainSwapPanel tabs = Shown<WorldBossMainDialog>().mainSwapPanel;
+		Press(tabs.arrow);
+		Assert.True(Host.RunUntil(() => tabs.swapPanel.transform.parent.localPosition.y == 312 && tabs.bg.transform.localScale.y == 100, 120), "not folded");
+		Press(tabs.arrow);
+		Assert.True(Host.RunUntil(() => tabs.swapPanel.transform.parent.localPosition.y == 0 && tabs.bg.transform.localScale.y == 412, 120), "not unfolded");
 		Press(UnityEngine.Object.FindObjectsOfType<WorldBossMainBoardsPanel>().Single().chest3);
 		Assert.True(Host.RunUntil(() => IsOpen("WorldBossRewardDialog"), 120), "no rewards");
 		PressClose("WorldBossRewardDialog");
@@ -441,7 +466,7 @@ public class WorldTests : GameTest
 		Assert.Equal("2", result.lblRank.text);
 		Assert.Equal("1K", result.lbltotalDamage.text);
 		Assert.Equal(60, PlayerProxy.Instance.PlayerVO.rubies);
-		PressClose("WordBossResultDialog");
+		Press(result.transform.Find("okButton"));
 		Assert.True(Host.RunUntil(() => !SceneSwitch.IsInWorldBoss() && IsOpen("WorldBossInfoDialog"), 600), "not back in the city");
 		// The attack's report, opened from the mail: its army's troops (a tenth fallen) and their
 		// recovery, which the city's altar offers (the row without its button): half the fallen
