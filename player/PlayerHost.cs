@@ -226,6 +226,12 @@ public static class PlayerHost
 		Host.Holds<TweenPosition>(t => t.enabled = false);
 		// The building details page scrolls: its root is a scroll view too.
 		Host.Holds<BuildingDetails>(d => d.gameObject.AddComponent<ScrollView>());
+		// Its "at once" part holds its button (the button's label its part) and its price: hidden
+		// with the part (no upgrade at once: requirements not met, a job running), they hide too.
+		Host.Holds<BuildingDetails>(d => {
+			d.InstantUpgradeButton.transform.parent = d.InstantUpgradeLabel.transform.parent = d.InstantUpgradePanel.transform;
+			d.InstantUpgradeButtonLabel.transform.parent = d.InstantUpgradeButton.transform;
+		});
 		// The troop and research lists' row templates are their own rows, prefabs (they don't wake).
 		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
@@ -251,6 +257,12 @@ public static class PlayerHost
 		Host.Holds<ResearchDialog>(d => d.researchSwapPanel.AddComponent<ResearchSwapPanel>());
 		Host.Holds<ResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<ResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton, "InstantResearch", d.instantResearchButton));
+		// Its "research at once" part holds that button (the button's label its part) and its price,
+		// hidden with the part.
+		Host.Holds<ResearchDetail>(d => {
+			d.instantResearchButton.transform.parent = d.instantResearchLabel.transform.parent = d.instantResearchPanel.transform;
+			d.instantResearchButtonLabel.transform.parent = d.instantResearchButton.transform;
+		});
 		// The troop page scrolls (its advanced attributes' list is a part of its own); its buttons
 		// train, train at once and dismiss; the dismissal's button dismisses.
 		Host.Holds<TroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
@@ -322,13 +334,14 @@ public static class PlayerHost
 		Host.Saves(typeof(NewTroopAdvItem), "lblAttrValue", 8);
 		Host.Holds<NewTroopAdvItem>(i => Sends(i.gameObject, "OnTroop", i));
 		// The evolution page's troop photo is drawn with its own (masked) material; its buttons keep
-		// the drawn attributes, level the troop up and draw new attributes.
+		// the drawn attributes, level the troop up and draw new attributes; its back button returns
+		// to the troops.
 		Host.Holds<NewTroopEvolutionPanel>(p => p.troopPhoto.material = new Material((Shader)null));
 		// Its attribute grid holds a row for each of the eight attributes, and a progress effect for
 		// each pair of them.
 		Host.Holds<NewTroopEvolutionPanel>(p => Parts<NewTroopAttrItem>(p.attriGrid, 8));
 		Host.Saves(typeof(NewTroopEvolutionPanel), "progressEffectList", 4);
-		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton")));
+		Host.Holds<NewTroopEvolutionPanel>(p => Sends(p.gameObject, "ClickSave", p.saveBtn, "ClickUpgrade", p.upgradeBtn, "ClickRefresh", p.advObj.transform.Find("RefreshButton"), "GoBackHome", Part(p, "BackButton")));
 		// The refresh stone's icon stands in the refresh part and tells of the stone.
 		Host.Holds<NewTroopEvolutionPanel>(p => { p.advNeedItem.transform.parent = p.advObj.transform; Sends(p.gameObject, "OnClickFreshItem", p.advNeedItem); });
 		// The upgrade part (shown once the kept attributes are at their most) holds the upgrade

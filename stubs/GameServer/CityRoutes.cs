@@ -1419,9 +1419,17 @@ namespace StandInServer
 		public Random AdvDraw = new Random();
 		static readonly long[] ADV_WEIGHTS = { 50, 500, 400, 400, 300, 300, 200, 200 };
 
+		// The attributes a level's stage has (the client shows and weighs the first four in the
+		// first five levels, six in the next five, then all eight); the others stay at their most,
+		// 0 of 0.
+		static int AdvShown(int level)
+		{
+			return level < 5 ? 4 : level < 10 ? 6 : 8;
+		}
+
 		static long[] AdvMax(int level)
 		{
-			return Enumerable.Repeat(10L * (level + 1), 8).ToArray();
+			return Enumerable.Range(0, 8).Select(i => i < AdvShown(level) ? 10L * (level + 1) : 0L).ToArray();
 		}
 
 		static long AdvPower(long[] attrs)
@@ -1488,7 +1496,7 @@ namespace StandInServer
 					return;
 				}
 				long[] max = AdvMax(adv.Level);
-				for (int i = 0; i < 8; i++) adv.Draft[i] = Math.Max(0, Math.Min(max[i], adv.Curr[i] + AdvDraw.Next(request.use_guarantee_item ? 0 : -2, 6)));
+				for (int i = 0; i < AdvShown(adv.Level); i++) adv.Draft[i] = Math.Max(0, Math.Min(max[i], adv.Curr[i] + AdvDraw.Next(request.use_guarantee_item ? 0 : -2, 6)));
 				Answer(session, frame, new AdvRefreshReply {
 					draft_adv_attrs = AdvAttrs.Of(adv.Draft), curr_adv_attrs = AdvAttrs.Of(adv.Curr), draft_adv_attr_power = AdvPower(adv.Draft),
 					refresh_item = Held(ADV_REFRESH_ITEM), guarantee_item = request.use_guarantee_item ? Held(ADV_GUARANTEE_ITEM) : null,

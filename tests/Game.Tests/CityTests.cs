@@ -77,8 +77,8 @@ public class CityTests : GameTest
 	}
 
 	// Job #5 on a city building: the home's more information lists its levels; its upgrade is
-	// queued for its cost, cancelled (the confirmation answered) for its cost back, then finished
-	// at once for rubies.
+	// queued for its cost (no upgrade at once offered meanwhile), cancelled (the confirmation
+	// answered) for its cost back, then finished at once for rubies.
 	[Fact]
 	public void TheHomeIsUpgradedCancelledAndUpgradedWithRubies()
 	{
@@ -94,8 +94,11 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => City.GetJob("building", false) != null, 300));
 		Assert.Equal(2, City.GetJob("building", false).level);
 		Assert.True(City.resources["food"] <= food - 2 * GameServer.LEVEL_COST);
+		// While the job runs, the details offer no upgrade at once.
 		Tap("Home");
-		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
+		BuildingDetails details = Opened<BuildingDetails>("buildingDetails");
+		Assert.False(details.InstantUpgradeButton.gameObject.activeInHierarchy, "the upgrade at once shows while the job runs");
+		Press(details.ConstructButton);
 		Confirm();
 		Assert.True(Host.RunUntil(() => City.GetJob("building", false) == null, 300), "the job was not cancelled");
 		Assert.Contains(requests, r => r.StartsWith("POST api/jobs/") && r.EndsWith(" 200"));
@@ -275,7 +278,8 @@ public class CityTests : GameTest
 	// Job #10: the science center's researches tab (opened by the job bar's research start) lists
 	// the researches; agriculture is researched over time (its job: the job bar's research speed-up
 	// and the research's row open its speed-up, once; a held minute's speed-up ends it, its level the
-	// client's as the server's), then woodcraft at once for rubies.
+	// client's as the server's; its next level's unmet requirement leaves no research at once), then
+	// woodcraft at once for rubies.
 	[Fact]
 	public void TheScienceCenterResearchesAndResearchesAtOnce()
 	{
@@ -286,7 +290,8 @@ public class CityTests : GameTest
 		Press(ResearchJobButton());
 		Opened<JobSpeedupDialog>(JobSpeedupDialogMediator.NAME);
 		PressClose(JobSpeedupDialogMediator.NAME);
-		ResearchListItem row = Researches().researchList.GetComponent<ResearchList>().itemsDic["Agriculture"];
+		ResearchSwapPanel researches = Researches();
+		ResearchListItem row = researches.researchList.GetComponent<ResearchList>().itemsDic["Agriculture"];
 		Press(row.speedButton);
 		JobSpeedupDialog speedUp = Opened<JobSpeedupDialog>(JobSpeedupDialogMediator.NAME);
 		Host.Run(30);
@@ -294,6 +299,12 @@ public class CityTests : GameTest
 		Press(speedUp.tableView.VisibleItems.Cast<ShopListItem>().First(r => (r.Data as ShopItemVO).name == GameServer.SPEEDUP_ITEM).useButton);
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetResearchLevel("Agriculture") == 1, 300));
 		Assert.Equal(new object[] { 1, "common.level 1" }, new object[] { server.City.Research["Agriculture"], row.levelLabel.text });
+		// Its next level needs the science center at level 2: its page tells so and offers no
+		// research at once.
+		Press(row.bgButton);
+		ResearchDetail page = researches.researchDetail.GetComponent<ResearchDetail>();
+		Assert.True(Host.RunUntil(() => page.tip.gameObject.activeInHierarchy, 300), "the unmet requirements are not told");
+		Assert.False(page.instantResearchButton.gameObject.activeInHierarchy, "the research at once shows with its requirements unmet");
 		PressClose("researchDialog");
 		Press(ResearchPage("Woodcraft").instantResearchButton);
 		Served("POST " + CityPath("/researches/update_by_ruby.json") + " 200");
@@ -750,22 +761,6 @@ public class CityTests : GameTest
 		return item.Find("Count").GetComponent<UILabel>().text;
 	}
 
-	// The stand-in's draw that always gives the same value.
-	sealed class FixedDraw : System.Random
-	{
-		readonly int value;
-
-		public FixedDraw(int value)
-		{
-			this.value = value;
-		}
-
-		public override int Next(int minValue, int maxValue)
-		{
-			return value;
-		}
-	}
-
 	// The troop upgrade building of the city view (closed or open).
 	static GameObject TroopUpgradeBuilding(CityView.SpecialBuildingType type)
 	{
@@ -778,8 +773,9 @@ public class CityTests : GameTest
 	// closed building is tapped and its popup answered, the open one opens the troop dialog; a
 	// Conscript's free upgrade takes it up a level, the next one (no manual held) offers the manual
 	// to buy, and the manual bought takes it up with a luck charm; its evolution draws new
-	// attributes and keeps them (module 16 on the socket), buys refresh stones and the guarantee
-	// stone to refresh again, and with the attributes at their most goes up a level.
+	// attributes (the first stage's four) and keeps them (module 16 on the socket), buys refresh
+	// stones and the guarantee stone in its buy dialog to refresh again (its back button returns to
+	// the troops) until, the attributes at their most, it goes up a level.
 	[Fact]
 	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
 	{
@@ -849,11 +845,12 @@ public class CityTests : GameTest
 		Assert.Equal(gold - 300, server.City.Resources["gold"]);
 		Assert.Equal(rubies - 20, server.City.Rubies);
 		Assert.True(Host.RunUntil(() => dialog.upgradeDialog.troopUnLock.UpgradeButton.isEnabled, 300), "the upgrade button stays off");
-		// The evolution tab's troop opens its evolution page. The stand-in's refreshes here add 4 to
-		// each kept attribute (10 at most at the first level).
-		server.AdvDraw = new FixedDraw(4);
+		// The evolution tab's troop opens its evolution page, its first stage's four attributes
+		// shown. The stand-in's refreshes add -2 to 5 to each of them (0 to 5 with the guarantee
+		// stone; 10 at most at the first level, the other four 0 of 0), drawn here from a seeded draw.
+		server.AdvDraw = new System.Random(6);
+		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 		Func<NewTroopEvolutionPanel> evolve = () => {
-			Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 			NewTroopAdvItem evolving = null;
 			Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
 			Press(evolving);
@@ -862,51 +859,53 @@ public class CityTests : GameTest
 		};
 		NewTroopEvolutionPanel evolution = evolve();
 		GameServer.TroopAdvState adv = server.City.Advs["Conscript"];
-		// A refresh takes a refresh stone (so many left) and its draw is kept (the save button goes
-		// off).
-		Action<int, long> refreshAndKeep = (left, kept) => {
-			Press(evolution.advObj.transform.Find("RefreshButton"));
-			Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == left, 300), "not refreshed");
-			Assert.Equal(left, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
-			Press(evolution.saveBtn);
-			Assert.True(Host.RunUntil(() => adv.Curr.SequenceEqual(adv.Draft) && !evolution.saveBtn.isEnabled, 300), "the draw was not kept");
-			Assert.All(adv.Curr, a => Assert.Equal(kept, a));
-		};
+		Assert.Equal(4, evolution.troopAttrItemList.Count(i => i.gameObject.activeSelf));
 		Press(evolution.advNeedItem);
 		Assert.EndsWith(": 1", ItemCount());
 		Confirm();
-		refreshAndKeep(0, 4);
-		// Out of refresh stones, the refresh offers the refresh stone and the guarantee stone (10
-		// rubies each) to buy: each bought there is kept, and the refresh part counts the refresh
-		// stones. The refresh stone bought refreshes, and out of stones again, the refresh offers
-		// them again: the refresh stone bought there refreshes (on the evolution page opened again)
-		// with the guarantee stone, whose box ticks.
-		Action<string[]> buyStones = stones => {
+		// A refresh takes the refresh stone held. Out of stones, it offers the refresh stone and the
+		// guarantee stone (10 rubies each) to buy instead: each bought there is kept, the refresh
+		// part counts the refresh stones, and (the refresh stone alone bought) the refresh is pressed
+		// again. A draw that doesn't lower the power (shown red) is kept (the save button goes off).
+		Action<string[]> refresh = stones => {
 			Press(evolution.advObj.transform.Find("RefreshButton"));
-			buy = Opened<TroopupgradeBuyItemDialog>("TROOP_UPGRADE_BUY_ITEM_DIALOG");
-			Assert.Equal(new[] { GameServer.ADV_REFRESH_ITEM, GameServer.ADV_GUARANTEE_ITEM }, buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Select(i => ((ShopItemVO)i.Data).name));
-			rubies = server.City.Rubies;
-			foreach (string stone in stones) {
-				Press(buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(i => ((ShopItemVO)i.Data).name == stone).buyAndUseButton);
-				Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(stone) == 1, 300), stone + " was not kept");
-				Assert.Equal(1, server.PlayerItems[stone]);
+			if (stones.Length > 0) {
+				buy = Opened<TroopupgradeBuyItemDialog>("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+				Assert.Equal(new[] { GameServer.ADV_REFRESH_ITEM, GameServer.ADV_GUARANTEE_ITEM }, buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Select(i => ((ShopItemVO)i.Data).name));
+				rubies = server.City.Rubies;
+				foreach (string stone in stones) {
+					Press(buy.GetComponentsInChildren<TroopUpgradeBuyItem>().Single(i => ((ShopItemVO)i.Data).name == stone).buyAndUseButton);
+					Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(stone) == 1, 300), stone + " was not kept");
+					Assert.Equal(1, server.PlayerItems[stone]);
+				}
+				Assert.Equal(rubies - 10 * stones.Length, server.City.Rubies);
+				Assert.Equal("1/1", evolution.lblAdvNeedItemOwned.text);
+				PressClose("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+				if (stones.Length > 1) return;
+				Press(evolution.advObj.transform.Find("RefreshButton"));
 			}
-			Assert.Equal(rubies - 10 * stones.Length, server.City.Rubies);
-			Assert.Equal("1/1", evolution.lblAdvNeedItemOwned.text);
-			PressClose("TROOP_UPGRADE_BUY_ITEM_DIALOG");
+			Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_REFRESH_ITEM) == 0, 300), "not refreshed");
+			Assert.Equal(0, server.PlayerItems[GameServer.ADV_REFRESH_ITEM]);
+			Host.Run(5);
+			if (!evolution.saveBtn.isEnabled || evolution.troopPower.GetComponentsInChildren<UILabel>().Any(l => l.text.Contains("[ff0000]"))) return;
+			Press(evolution.saveBtn);
+			Assert.True(Host.RunUntil(() => adv.Curr.SequenceEqual(adv.Draft) && !evolution.saveBtn.isEnabled, 300), "the draw was not kept");
 		};
-		buyStones(new[] { GameServer.ADV_REFRESH_ITEM, GameServer.ADV_GUARANTEE_ITEM });
-		refreshAndKeep(0, 8);
-		buyStones(new[] { GameServer.ADV_REFRESH_ITEM });
-		PressClose("new_troop_dialog");
-		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "a dialog stays open");
-		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_OPEN));
-		dialog = Opened<NewTroopDialog>("new_troop_dialog");
+		refresh(new string[0]);
+		Assert.True(adv.Curr.Take(4).Any(a => a > 0) && adv.Curr.Skip(4).All(a => a == 0), "the first draw was not kept");
+		// The guarantee stone bought with the refresh stone, the back button returns to the list and
+		// the troop's page opened again ticks the stone's box: its refresh takes the stone too.
+		refresh(new[] { GameServer.ADV_REFRESH_ITEM, GameServer.ADV_GUARANTEE_ITEM });
+		Press(evolution.transform.Find("BackButton"));
+		Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back to the list");
 		evolution = evolve();
 		Press(evolution.useItemCheck.transform.parent);
 		Assert.True(evolution.useItemCheck.gameObject.activeSelf, "the guarantee stone's box does not tick");
-		refreshAndKeep(0, 10);
+		refresh(new string[0]);
 		Assert.Equal(0, server.PlayerItems[GameServer.ADV_GUARANTEE_ITEM]);
+		// Refreshed with a stone bought each time, the four reach 10.
+		for (int i = 0; i < 5 && !evolution.upgradeToNextLevelObj.activeInHierarchy; i++) refresh(new[] { GameServer.ADV_REFRESH_ITEM });
+		Assert.Equal(new long[] { 10, 10, 10, 10, 0, 0, 0, 0 }, adv.Curr);
 		// The kept attributes at their most, the upgrade part shows instead of the refresh part: its
 		// upgrade stone's icon tells of the stone held, and its button takes the stone and the troop
 		// up a level, whose attributes start again from the refresh part.
