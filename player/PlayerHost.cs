@@ -578,6 +578,7 @@ public static class PlayerHost
 		Host.Holds<AlliancePendingRequest>(p => { Button(p, "back", "Back"); Sends(p.gameObject, "Edit", p.editButton, "Approve", p.approveButton, "Reject", p.rejectButton); });
 		Host.Holds<AlliancePendingRequestListItem>(i => { i.checkBox.eventReceiver = i.gameObject; i.checkBox.startsChecked = false; });
 		Host.Holds<AllianceOfficersItem>(i => Sends(i.gameObject, "ClickHandler", i.gameObject));
+		Host.Holds<AllianceOfficers>(o => Sends(o.gameObject, "Back", o.backButton));
 		Host.Holds<AllianceOfficersMemberList>(l => Sends(l.gameObject, "AddHandler", l.addButton, "Edit", l.editButton, "Back", l.backButton));
 		Host.Holds<AllianceOfficersMemberListItem>(i => { Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton); i.checkBox.startsChecked = false; });
 		Host.Holds<AllianceAssignLeaderListItem>(i => Sends(i.gameObject, "Assign", i.assignButton));
@@ -594,8 +595,8 @@ public static class PlayerHost
 			"PromoteMember", d.btnPromote, "DemoteMember", d.btnDemote, "RemoveMember", d.btnRemove));
 		Host.Holds<AllianceDonateItem>(i => Sends(i.gameObject, "OnDonate", i.btnDonate, "OnReinforce", i.btnReinforce));
 		Host.Holds<SendResourcesContent>(c => Sends(c.gameObject, "Send", c.sendButton));
-		// The alliance list tab's search, the diplomacy choices and their save.
-		Host.Holds<AllianceSearchAllPanel>(p => Sends(p.gameObject, "SearchAlliance", p.lblSearch));
+		// The alliance list tab's search, its name column's sort and its sort direction; the diplomacy choices and their save.
+		Host.Holds<AllianceSearchAllPanel>(p => Sends(p.gameObject, "SearchAlliance", p.lblSearch, "SortByName", p.lblAllianceName, "OnSort", p.btnSort));
 		Host.Holds<SetDiplomaticPanel>(p => Sends(p.gameObject, "OnFriendly", p.lblFriendly, "OnNeutral", p.lblNeutral, "OnHottile", p.lblHottile, "OnSave", p.lblSave));
 		// The alliance wall's and the chat's send buttons, on while their text field holds text.
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
@@ -623,19 +624,21 @@ public static class PlayerHost
 		Host.Holds<MessageListDialog>(d => Sends(d.gameObject, "OnComposeButtonPressed", d.ComposeButton, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
 			"OnDeleteSelectButtonPressed", d.DeleteButton, "OnDeleteAllPressed", d.DeleteAllButton, "OnMarkAsReadButtonPressed", d.MarkButton));
 		Host.Holds<MessageListItem>(i => Sends(i.gameObject, "OpenDetails", i.bgButton));
+		// A mail's check box (in the list's edit mode) checks it.
+		Host.Holds<MessageListItem>(i => { i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActive"; });
 		// A report's table, its title, its armies and its spies' part are laid out; the army prefab
 		// holds an army, the spy prefab a spy report's part.
 		Host.Holds<ReportTitle>(t => t.gameObject.AddComponent<ReportLayout>());
 		Host.Holds<ReportTable>(t => t.gameObject.AddComponent<ReportLayout>());
 		Host.Holds<ReportView>(v => { v.ArmyPrefab.AddComponent<ReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); v.SpyPrefab.AddComponent<ReportSpy>(); v.SpyPrefab.AddComponent<ReportLayout>(); });
-		// A report's coordinates are buttons that link to the map.
-		Host.Holds<ReportArmy>(a => a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>());
+		// A report's coordinates are buttons that link to the map (an army's and a spy report's tell their part).
+		Host.Holds<ReportArmy>(a => { a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>(); Sends(a.gameObject, "OnLinkButtonClicked", a.btnAttackerCoord); });
 		// An army's general fold button (the general part's) folds the general part, whose head (the
 		// general's icon, name and stats) is a row of its own height.
 		Host.Holds<ReportArmy>(a => FoldsGeneral(a.generalDetail, a.btnGeneralFold));
 		Host.Holds<ReportGeneralDetail>(d => d.head.AddComponent<ReportLayout>().height = 120);
 		Host.Holds<ReportHead>(h => { h.btnLink.gameObject.AddComponent<UIButtonLink>(); h.btnLinkTitle.gameObject.AddComponent<UIButtonLink>(); });
-		Host.Holds<ReportSpy>(s => s.btnTargetCoord.gameObject.AddComponent<UIButtonLink>());
+		Host.Holds<ReportSpy>(s => { s.btnTargetCoord.gameObject.AddComponent<UIButtonLink>(); Sends(s.gameObject, "OnLinkButtonClicked", s.btnTargetCoord); });
 		// A report's details button and its title's and head's map links tell the report.
 		Host.Holds<ReportView>(v => Sends(v.gameObject, "MoreDetailClick", v.Title.btnDetail, "OnLinkMyInfoLinkButtonClicked", v.Title.myInfo.link, "OnLinkEnemyInfoLinkButtonClicked", v.Title.enemyInfo.link,
 			"OnLinkTitleButtonClicked", v.Head.btnLinkTitle, "OnLinkTimeButtonClicked", v.Head.btnLink));
@@ -673,9 +676,9 @@ public static class PlayerHost
 			Sends(p.gameObject, "OnSelectGeneral", p.GeneralCheckBox, "OnSelectDragon", p.DragonCheckBox, "OnSelectTroop", p.TroopCheckBox, "OnSelectWofRe", p.WofReCheckBox);
 		});
 		// The base shop's rows buy, or show an item's exchange; the exchange's button stocks it and its
-		// go-back (its own Awake skips the page's wiring) returns to the list. The lists' row template is a prefab.
+		// go-back (its own Awake skips the page's wiring) returns to the list, its donate opens the donations. The lists' row template is a prefab.
 		Host.Holds<AllianceShopListItem>(i => Sends(i.gameObject, "BuyItem", i.buyButton.transform, "ItemPressed", i.btnBg));
-		Host.Holds<AllianceShopListItemInfoPanel>(p => Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform, "RaiseGoBackEvent", p.GoBackButton));
+		Host.Holds<AllianceShopListItemInfoPanel>(p => { Sends(p.gameObject, "ExchangeShopItem", p.exchangeItemBtn.transform, "RaiseGoBackEvent", p.GoBackButton); Button(p, "donate", "GoToDonatePanel"); });
 		Host.SavesPrefab(typeof(AllianceShopListEx), "itemTemplate");
 		// The alliance info page and the warehouse's details page scroll.
 		Host.Holds<AllianceInfoContent>(c => c.gameObject.AddComponent<ScrollView>());
@@ -721,6 +724,12 @@ public static class PlayerHost
 		Host.Holds<GrottoExploreRewardPanel>(p => Button(p.bottom.transform, "ConfirmButton", "ManuConfirmOnclick", p.gameObject));
 		Host.Holds<GrottoHelpItem>(i => Sends(i.gameObject, "HelpOneOnclick", i.helpButton));
 		Host.Holds<GrottoHelpPanel>(p => Sends(p.gameObject, "HelpAllOnclick", p.helpAllButton));
+		// The explore, help and exchange pages' instruction buttons; the exchange's button; its soul rows'
+		// check boxes tell the row it is chosen.
+		Host.Holds<GrottoExplorePanel>(p => Sends(p.gameObject, "DisplayInstruction", Part(p, "InstructionButton")));
+		Host.Holds<GrottoHelpPanel>(p => Sends(p.gameObject, "DisplayInstruction", Part(p, "InstructionButton")));
+		Host.Holds<GrottoExchangePanel>(p => Sends(p.gameObject, "DisplayInstruction", Part(p, "InstructionButton"), "ExchangeSoul", p.exchangeButton));
+		Host.Holds<GrottoExchangePanelItem>(i => i.GetComponent<UICheckbox>().functionName = "OnSelecteItem");
 		// The relics' refresh button (its label's).
 		Host.Holds<GrottoExploreReady>(r => Sends(r.gameObject, "ManuRefresh", r.freshBtn.xlblFresh.transform.parent));
 		// The relics' and the helps' grids are the content of scroll views' panels, the running
@@ -742,8 +751,8 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(PrivateChatDiscussionsList), "ItemTemplate");
 		Host.SavesPrefab(typeof(ChatBarMessagesContainer), "MessageItemTemplate");
 		Host.SavesPrefab(typeof(AllianceMembersPanel), "itemTemplate");
-		// The members' sort direction; a help request's request button.
-		Host.Holds<AllianceMembersPanel>(p => Sends(p.gameObject, "OnSort", p.btnSort));
+		// The members' sort direction and name column; a help request's request button.
+		Host.Holds<AllianceMembersPanel>(p => Sends(p.gameObject, "OnSort", p.btnSort, "SortByName", p.btnName));
 		Host.Holds<AllianceRequest>(r => Button(r, "request", "OnRequest"));
 		// The help request's back button returns to the info page.
 		Host.Holds<AllianceRequest>(r => Button(r, "back", "Back"));

@@ -351,13 +351,16 @@ namespace StandInServer
 			return player;
 		}
 
-		// alliances: the search by name.
+		// alliances: the search by name, sorted by the field asked (an alliance's, or its overlord's
+		// name), in the order asked ("asc", else descending).
 		Reply SearchAlliances(Request request)
 		{
-			string q = request.Param("q") ?? string.Empty;
+			string q = request.Param("q") ?? string.Empty, sort = request.Param("sort") ?? "name";
+			Func<Dictionary<string, object>, object> key = a => sort == "overlord_name" ? ((Dictionary<string, object>)a["overlord"])["name"] : a.ContainsKey(sort) ? a[sort] : null;
 			List<Dictionary<string, object>> found;
 			lock (m_AllianceLock)
 				found = m_Alliances.Where(a => a.Name.IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0).Select(AllianceJson).ToList();
+			found = (request.Param("order") == "asc" ? found.OrderBy(key, Comparer<object>.Default) : found.OrderByDescending(key, Comparer<object>.Default)).ToList();
 			return Reply.Json(new Dictionary<string, object> { { "alliances", found }, { "page", 1 }, { "total", 1 } });
 		}
 

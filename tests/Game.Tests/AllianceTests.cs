@@ -293,6 +293,12 @@ public class AllianceTests : GameTest
 		string strongest = first();
 		Press(dialog.allianceMember.btnSort);
 		Until(() => first() != strongest, "the sort is not turned");
+		// #72: the name column sorts them by name (in the order turned), its second press the other way.
+		foreach (string top in new[] { GameServer.APPLICANT_NAME, "Player" })
+		{
+			Press(dialog.allianceMember.btnName);
+			Until(() => first() == top && dialog.allianceMember.bg0.gameObject.activeSelf, "not sorted by name");
+		}
 
 		// #41: from the new member's page he is promoted (not demoted below a vassal), demoted
 		// again from his page, and removed.
@@ -318,7 +324,8 @@ public class AllianceTests : GameTest
 	}
 
 	// Job 28: the overlord makes an approved applicant a lord from the officers page (the lords'
-	// add button, the assign list), then dismisses him from the lords' edit mode.
+	// add button, the assign list), then dismisses him from the lords' edit mode; the lords' back
+	// and the officers' back lead to the info page.
 	[Fact]
 	public void TheOverlordAppointsALordAndDismissesHim()
 	{
@@ -344,6 +351,10 @@ public class AllianceTests : GameTest
 		Press(lord.checkBox);
 		Press(lord.removeButton);
 		Until(() => members.tableView.DataCount == 0, "the lord stays");
+		Press(members.backButton);
+		Until(() => dialog.infoSwapPanel.CurrentPageID == "officers", "not back on the officers");
+		Press(dialog.infoSwapPanel.officers.backButton);
+		Until(() => dialog.infoSwapPanel.CurrentPageID == "info" && InfoRow(dialog, AllianceInfoListItemType.OFFICER).gameObject.activeInHierarchy, "not back on the info page");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -496,12 +507,21 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 28: the overlord finds Alliance One in the alliances tab and calls it hostile from its
+	// Job 28: the overlord finds Alliance One in the alliances tab (whose name column sorts the
+	// alliances by name, and its sort button turns the order) and calls it hostile from its
 	// details; its details say so after.
 	[Fact]
 	public void TheOverlordCallsAnotherAllianceHostile()
 	{
 		AllianceDialog dialog = Found("Second");
+		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
+		AllianceSearchAllPanel tab = dialog.searchAlliance;
+		Func<string> listed = () => string.Join(", ", Enumerable.Range(0, tab.tableView.DataCount).Select(i => (tab.tableView.CellForRowAtIndexPath(i) as BrowseAllianceItem)?.allianceVO.name));
+		Until(() => listed() == "Alliance One, Second, Raiders", "not listed by might");
+		Press(tab.lblAllianceName);
+		Until(() => listed() == "Second, Raiders, Alliance One", "not listed by name");
+		Press(tab.btnSort);
+		Until(() => listed() == "Raiders, Second, Alliance One", "not listed by might, the weakest first");
 		Func<AllianceDetailsInfo> allianceOne = () =>
 		{
 			Press(dialog.tabPanel.Navigation.GetButtonAt(2));
@@ -859,7 +879,7 @@ public class AllianceTests : GameTest
 	}
 
 	// Job 37: the chrome's mail button lists the leader's mail; the player reads it and replies
-	// (refused while the reply names no one), finds the reply in the sent tab, and opens the battle
+	// (refused while the reply names no one), finds the reply in the sent tab (and deletes it), and opens the battle
 	// report, whose lost troops the built sanctuary revives (the report offers no recovery); the
 	// go-back leads from the mail and from the report back to their tab's list.
 	[Fact]
@@ -895,6 +915,12 @@ public class AllianceTests : GameTest
 		mail = Open<MessageDialog>("messageDialog");
 		Press(mail.Messages.Navigation.GetButtonAt(2));
 		Until(() => rows().Length == 1 && rows()[0].messageVo.message_subject == "Re: Hello", "no sent mail");
+		// #72: checked in the edit mode, the reply is deleted.
+		Press(mail.Messages.EditButton);
+		Until(() => rows()[0].checkDelete.gameObject.activeInHierarchy, "no check box");
+		Press(rows()[0].checkDelete);
+		Press(mail.Messages.DeleteButton);
+		Until(() => mail.Messages.lblNoMessage.gameObject.activeInHierarchy && !mail.Messages.DeleteButton.gameObject.activeInHierarchy, "not deleted");
 		Press(mail.Messages.Navigation.GetButtonAt(1));
 		Until(() => rows().Length == 1 && rows()[0].messageVo.message_type == "BattleReport", "no report");
 		Press(rows()[0].bgButton);
@@ -903,14 +929,17 @@ public class AllianceTests : GameTest
 		Assert.True(mine.RecoverTemplate.activeSelf && !mine.RecoverTemplate.transform.Find("BtnRecover").gameObject.activeSelf);
 		GoBack(mail, 1);
 
-		// #60: the report's own and enemy places link to the map, which shows with no dialog over it.
-		foreach (Func<ReportTitle, UIButtonLink> place in new Func<ReportTitle, UIButtonLink>[] { t => t.myInfo.link, t => t.enemyInfo.link })
+		// #60: the report's own and enemy places link to the map, which shows with no dialog over it;
+		// #72: so do the raider's coordinates in his army, the map going to them.
+		foreach (Func<ReportView, Component> place in new Func<ReportView, Component>[] { v => v.Title.myInfo.link, v => v.defenderArmy.btnAttackerCoord, v => v.Title.enemyInfo.link })
 		{
 			Until(() => rows().Length == 1, "no report");
 			Press(rows()[0].bgButton);
-			Until(() => place(mail.ReportView.Title).gameObject.activeInHierarchy && mail.swapPanel.CurrentPageIndex == (int)MessageSwapPanel.Type.Open_Report, "the report is not shown");
-			Press(place(mail.ReportView.Title));
-			Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0 && MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP, "the map is not shown");
+			Until(() => mail.ReportView.defenderArmy != null && place(mail.ReportView).gameObject.activeInHierarchy && mail.swapPanel.CurrentPageIndex == (int)MessageSwapPanel.Type.Open_Report, "the report is not shown");
+			UIButtonLink to = place(mail.ReportView).GetComponent<UIButtonLink>();
+			Press(place(mail.ReportView));
+			Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0 && MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP
+				&& Chrome.mapheader.inputX.text == to.x.ToString() && Chrome.mapheader.inputY.text == to.y.ToString(), "the map is not shown there");
 			Chrome.SendMessage("OpenMessageListDialog");
 			mail = Open<MessageDialog>("messageDialog");
 			Press(mail.Messages.Navigation.GetButtonAt(1));
@@ -1168,8 +1197,16 @@ public class AllianceTests : GameTest
 		Press(store.objlist[0].GetComponent<AllianceShopListItem>().buyButton.transform);
 		Until(() => Player.GetItemQuantity(GameServer.GIFT_ITEM) == 1, "not bought");
 		Assert.True(Requested("POST api/alliance_bases/shop_buy 200"));
-		PressClose("allianceShopDialog");
-		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the shop stays open");
+		// #72: an exchange's detail offers the donations, in the shop's place.
+		Press(shop.TopTabPanel.Navigation.GetButtonAt(2));
+		exchange = shop.TopTabPanel.GetPageAt(2).Content.GetComponent<AllianceShopSwapPanel>();
+		Until(() => chest(exchange.AllianceShopList.tableView) != null, "nothing to stock");
+		Press(chest(exchange.AllianceShopList.tableView).btnBg);
+		Press(exchange.AllianceShopDetail.transform.Find("donate"));
+		Wait("allianceDonatePanel");
+		Until(() => !IsOpen("allianceShopDialog"), "the shop stays open");
+		PressClose("allianceDonatePanel");
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the donations stay open");
 
 		// #65: the player's attack on a wild, led by a general: its report shows the general, whose
 		// part folds, and its details the battle's round.
@@ -1220,7 +1257,8 @@ public class AllianceTests : GameTest
 
 	// Job 33: with the base founded the chrome shows the grotto; the overlord explores a relic
 	// (confirming the reminder), shares the exploration, claims its soul pieces and relic ticket
-	// once it ends, and helps the member exploring (once).
+	// once it ends, and helps the member exploring (once); he buys two level-1 souls with the pieces
+	// (more than the pieces buy is not taken). Each page's instruction shows the grotto's help.
 	[Fact]
 	public void TheOverlordExploresARelicInTheGrotto()
 	{
@@ -1263,6 +1301,29 @@ public class AllianceTests : GameTest
 		Press(grotto.explorePanel.exploreReady.freshBtn.xlblFresh.transform.parent);
 		Press(Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().confirmButton);
 		Until(() => GrottoProxy.Instance.RelicList.freeTimes == 0 && relics().Length == 3 && relics().All(r => r.exploreBtn.isEnabled), "not refreshed");
+
+		Action<Component> instruction = page =>
+		{
+			Press(page.transform.Find("InstructionButton"));
+			Wait("helpContentDialog");
+			PressClose("helpContentDialog");
+			Until(() => !IsOpen("helpContentDialog"), "the help stays open");
+		};
+		instruction(grotto.explorePanel);
+		Press(grotto.tabPanel.Navigation.GetButtonAt(2));
+		instruction(grotto.helpPanel);
+		Press(grotto.tabPanel.Navigation.GetButtonAt(3));
+		GrottoExchangePanel exchange = grotto.exchangePanel;
+		instruction(exchange);
+		Until(() => GrottoProxy.Instance.SoulLv1List != null && exchange.grid.GetComponentsInChildren<GrottoExchangePanelItem>().Length == 6, "no souls on offer");
+		ulong held = GrottoProxy.Instance.SoulLv1List[0];
+		pieces = GrottoProxy.Instance.SoulPieceQuantity;
+		Type(exchange.exchangeInput, "999");
+		Assert.Equal((pieces / GameServer.SOUL_PIECE_PRICE).ToString(), exchange.exchangeInput.text);
+		Type(exchange.exchangeInput, "2");
+		Press(exchange.exchangeButton);
+		Until(() => GrottoProxy.Instance.SoulLv1List[0] == held + 2 && GrottoProxy.Instance.SoulPieceQuantity == pieces - 2 * GameServer.SOUL_PIECE_PRICE, "no souls bought");
+		Until(() => exchange.grid.GetComponentsInChildren<GrottoExchangePanelItem>().Any(i => i.ownQuanlityLabel.text.EndsWith(":" + (held + 2))), "the souls are not shown");
 		Assert.Empty(Host.Exceptions);
 	}
 }

@@ -340,7 +340,9 @@ public class WorldTests : GameTest
 		Assert.Equal("[103,101]", report.reportSpy.lblTargetCoord.text);
 		Assert.Equal("5", report.reportSpy.SpyHead.lblFought.text);
 		Assert.InRange(DateTime.ParseExact(report.Head.lblTime.text, "MMM d, HH:mm", null), DateTime.UtcNow.AddMinutes(-10), DateTime.UtcNow);
-		PressClose("messageDialog");
+		// #72: the target's coordinates take the map there.
+		Press(report.reportSpy.btnTargetCoord);
+		Assert.True(Host.RunUntil(() => !IsOpen("messageDialog") && Chrome.mapheader.inputX.text == "103" && Chrome.mapheader.inputY.text == "101", 300), "the map is not at the target");
 
 		march = MarchFrom(101, 102, pop => pop.btnSpy);
 		Assert.Equal("selectGeneralList", march.CurrentPageID);
