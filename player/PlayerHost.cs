@@ -1140,10 +1140,9 @@ public static class PlayerHost
 		// The carousel makes its pictures from a picture, a prefab (not one shown in the carousel).
 		Host.SavesPrefab(typeof(AdsSummary), "adsTemp");
 		// A draw's detail: its draw and back buttons; its generals' icons, copies of its slot
-		// template, take their clicks and are laid out by the template's width.
+		// template, are laid out by the template's width.
 		Host.Holds<GachaDetail>(d => {
 			Sends(d.gameObject, "OnGachaClicked", d.btnGacha, "OnBackClicked", Part(d, "BackButton"));
-			Sends(d.generalSlotTemplate.gameObject, "OnGeneralClicked", d.generalSlotTemplate);
 			d.generalSlotTemplate.gameObject.AddComponent<ReportLayout>();
 		});
 		// A draw button's count and its image stand in their group (hidden for a draw paid in rubies).
@@ -1209,12 +1208,14 @@ public static class PlayerHost
 		// The upgrade button is drawn (the general dialog's tutorial points at it).
 		Host.Holds<UpgradeAndMergeBasicPage>(p => p.UpgradeButton.AddComponent<UISprite>());
 		Host.Saves(typeof(UpgradeGeneralPage), "subSlotGroups", UpgradeGeneralPage.SLOT_COUNT);
-		// The assistant page's four assistant slots' places.
+		// The assistant page's four assistant slots' places; its back button.
 		Host.Saves(typeof(AssistantGeneralPage), "subSlotGroups", 4);
-		// The march dialog's general page's four assistant slots, each taking its click; the
-		// assistant choice's OK button (its label's parent) sends the general chosen.
+		Host.Holds<AssistantGeneralPage>(p => Sends(p.gameObject, "GoBackHome", Part(p, "BackButton")));
+		// The march dialog's general page's four assistant slots, each taking its click (the lead
+		// general's slot shows him only); the assistant choice's OK button (its label's parent) sends
+		// the general chosen.
 		Host.Saves(typeof(SelectAssistantGeneralList), "SlotsList", 4);
-		Host.Holds<SelectAssistantGeneralList>(l => l.SlotsList.ForEach(s => Sends(s.gameObject, "ClickGeneral", s)));
+		Host.Holds<AssistantGeneralSlot>(s => { if (s.name != "mainSlot") Sends(s.gameObject, "ClickGeneral", s); });
 		Host.Holds<AssistantGeneralPanel>(p => { Group(p.transform, "okButton", p.okLabel); Sends(p.gameObject, "OnOkClick", p.okLabel.transform.parent); });
 		Host.Holds<UpgradeGeneralPage>(p => {
 			Sends(p.gameObject, "ClickUpgrade", p.btnUpgradeGeneral, "AutoSelect", p.btnAutoSelect, "GoBackHome", p.backButton);
@@ -1246,6 +1247,8 @@ public static class PlayerHost
 		Host.Saves(typeof(GeneralIcon), "AssistantCircleList", 6);
 		Host.StartInactive(typeof(GeneralIcon), "assistantCircle");
 		Host.Holds<GeneralIcon>(i => i.AssistantCircleList.ForEach(c => c.transform.parent = i.assistantCircle.transform));
+		// A general's icon takes its click (a draw's detail opens the general).
+		Host.Holds<GeneralIcon>(i => Sends(i.gameObject, "OnGeneralClicked", i));
 		// The recruit page makes its draw rows from its templates when the gacha list comes.
 		Host.NotSaved(typeof(RecruitGeneralPage), "time_1_item", "time_10_item", "free_item");
 		// The main resource carries the timer the general dialog's ad summary ticks on.
@@ -1258,6 +1261,8 @@ public static class PlayerHost
 		// The profile's rename buttons and its level-up rewards box; the rename dialog's buttons.
 		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OnRenamePlayer", d.renamePlayer, "OnRenameCity", d.renameCity, "OpenRewardsList", d.levelUpRewards));
 		Host.Holds<GeneralRenameDialog>(d => Sends(d.gameObject, "OnUseOrBuyAndUseButtonPressed", d.btnUse, "OnUseOrBuyAndUseButtonPressed", d.btnBuyAndUse, "OnCancelButtonPressed", d.btnCancel));
+		// The PvP info (a PvP realm's profile's info button opens it): its OK button closes it.
+		Host.Holds<PvPInfoPanel>(p => Sends(p.gameObject, "OnOK", p.btnOK));
 		// The profile's Google sign-in button (its label the button's part) stands in its sign-in group.
 		Host.Holds<PlayerInfoDetail>(d => { Group(d.gsSignInRoot.transform, "signInButton", d.gsSignInLabel); Sends(d.gameObject, "OnGoogleServicesSignIn", d.gsSignInLabel.transform.parent); });
 		// The profile's Game Center part (the challenge button, its background, the labels) stands in

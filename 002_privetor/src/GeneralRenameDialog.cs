@@ -69,7 +69,7 @@ public class GeneralRenameDialog : MonoBehaviour
                 inputName.label.text = PrivetorUtilities.DI18n.T("dialogs.general.newname") + ": " + PrivetorUtilities.DI18n.T("common.inputlimit-2-10");
                 inputName.maxChars = 10;
                 break;
-            case "AllianceRename":
+            case "alliance":
                 inputName.label.text = PrivetorUtilities.DI18n.T("dialogs.general.newname") + ": " + PrivetorUtilities.DI18n.T("common.inputlimit-2-16");
                 inputName.maxChars = 16;
                 break;

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Pages with a row of tab buttons (Navigation): each page gets a tab with its title, a tab click
-/// opens its page, and opening a page checks its tab; the first page added opens.
+/// opens its page (again, when it stands), and opening a page checks its tab; the first page added
+/// opens.
 /// </summary>
 public class TabPanel : SwapPanel
 {
@@ -13,7 +14,17 @@ public class TabPanel : SwapPanel
 		base.Awake();
 		if (Navigation != null)
 		{
-			Navigation.ButtonSelected += (sender, e) => OpenPageAt(e.SelectedButtonIndex);
+			Navigation.ButtonSelected += (sender, e) =>
+			{
+				// The player's press of the tab that stands opens its page again: OpenPageAt raises
+				// no PageOpened for the current page (the code's own opening of it), the press does.
+				bool stands = e.SelectedButtonIndex == CurrentPageIndex;
+				OpenPageAt(e.SelectedButtonIndex);
+				if (stands)
+				{
+					RaisePageOpenedEvent();
+				}
+			};
 		}
 	}
 

@@ -125,7 +125,8 @@ namespace StandInServer
 		}
 
 		// The quests (one type, "building", each rewarding its gold), the troops the campaign's
-		// stages recommend and the might each level needs (level 1 first), beyond the player's level.
+		// stages recommend and the might each level needs (level 1 first), beyond the player's level;
+		// the realm's type.
 		void PlayerManifest(ManifestReply manifest)
 		{
 			ManifestQuests building = new ManifestQuests { type = "building" };
@@ -150,6 +151,8 @@ namespace StandInServer
 			ManifestSwitch general = new ManifestSwitch { type = "general" };
 			general.values.Add(new ManifestValue { key = "assistant_general", value_bool = true });
 			manifest.switchs.Add(general);
+			// The realm's type, as its sign-in tells it (a PvP realm's profile shows its PvP info).
+			lock (m_PlayerLock) manifest.server_type = int.Parse(REALMS.First(r => r[0] == m_RealmId)[4]);
 		}
 
 		// ---- generals ----
@@ -702,6 +705,7 @@ namespace StandInServer
 		[ProtoMember(18)] public List<ManifestQuests> quests = new List<ManifestQuests>();
 		[ProtoMember(19)] public List<string> recommended_quests = new List<string>();
 		[ProtoMember(22)] public List<long> level_for_mights = new List<long>();
+		[ProtoMember(47)] public int server_type;
 	}
 
 	[ProtoContract]

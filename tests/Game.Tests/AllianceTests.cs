@@ -431,6 +431,10 @@ public class AllianceTests : GameTest
 		int rubies = Player.rubies;
 		Press(info.btnEditAllianceName.transform);
 		GeneralRenameDialog rename = Open<GeneralRenameDialog>("generalRenameDialog");
+		// #72: its field tells the name's limit and keeps to it: a 23-letter name is cut to 16.
+		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.general.newname") + ": " + PrivetorUtilities.DI18n.T("common.inputlimit-2-16"), rename.inputName.label.text);
+		Type(rename.inputName, "NorthmenOfTheColdCoasts");
+		Assert.Equal("NorthmenOfTheCol", rename.inputName.text);
 		Type(rename.inputName, "N");
 		Press(rename.btnBuyAndUse);
 		Assert.Equal("The name takes 2 to 16 characters.", Confirmation());
@@ -555,6 +559,9 @@ public class AllianceTests : GameTest
 			Press(gift(0).btnClear);
 			Until(() => gifts.tableView.VisibleItems.OfType<AllianceGiftItem>().Count() == left, "not cleared");
 		}
+		// #72: the info tab, where it stands, brings the info page back.
+		Press(dialog.tabPanel.Navigation.GetButtonAt(0));
+		Until(() => dialog.infoSwapPanel.CurrentPageID == "info", "the info page did not come back");
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -581,6 +581,10 @@ public class CommerceTests : GameTest
 		Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { boards.GetComponentsInChildren<TournamentPanel>(true).Length, boards.GetComponentsInChildren<TournamentRewardDetail>(true).Length,
 			boards.GetComponentsInChildren<LeaderBoardTypeList>(true).Length, boards.GetComponentsInChildren<LeaderBoardResultsList>(true).Length });
 		Assert.Equal("Player", rewards.tournamentAlliancePower.self.contributors.text);
+		// #72: the Tournament tab, where it stands, brings the standings back.
+		Press(boards.tab.Navigation.GetButtonAt(boards.tab.GetPageIndex(LeaderBoardDialog.TOURNAMENT_TAB)));
+		Until(() => boards.tournamentSwapPanel.CurrentPageIndex == 0, "the standings did not come back");
+		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == "Champion");
 
 		Press(boards.tab.Navigation.GetButtonAt(0));
 		LeaderBoardTypeSwapPanel types = boards.leaderBoardTypeSwapPanel;

@@ -134,6 +134,12 @@ public class PlayerTests : PlayerPartTest
 		// ranks the player by this week's glory.
 		PlayerInfoDetail profile = Shown<PlayerInfoDialog>().playerInfoDetail;
 		Assert.Equal("150", profile.gloryCount.text);
+		// #72: the PvP realm's profile shows its PvP info button: the info's OK closes it.
+		Press(profile.pvoInfoBtn);
+		RunUntil(() => IsOpen("PVPInfoPanel"));
+		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.pvp.desc"), Shown<PvPInfoPanel>().lblDesc.text);
+		Press(Shown<PvPInfoPanel>().btnOK);
+		RunUntil(() => !IsOpen("PVPInfoPanel"));
 		Press(profile.GloryGO.transform);
 		RunUntil(() => IsOpen("glory_leaderboard_dialog"));
 		LeaderBoardTypeSwapPanel glory = Shown<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel;
@@ -535,6 +541,9 @@ public class PlayerTests : PlayerPartTest
 		int assistant = GeneralProxy.Instance.generals.Values.Single(g => g.quality == 3 && g.id != lead.id).id;
 		Assert.Equal(new[] { assistant, -1 }, lead.assistantGeneralList);
 		Assert.False(page.subSlotGroups[1].GetComponentInChildren<UpgradeGeneralSlot>().canClick);
+		// #72: its back returns to the upgrade tab.
+		Press(page.transform.Find("BackButton"));
+		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_AND_MERGE_ID);
 		Assert.Empty(Host.Exceptions);
 	}
 
