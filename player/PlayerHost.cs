@@ -932,6 +932,20 @@ public static class PlayerHost
 		// send-resources dialog makes its title and warning rows from row prefabs.
 		Host.NotSaved(typeof(PVERecommendedTroopsDialogContent), "droplistitem");
 		Host.SavesPrefab(typeof(SendResourcesContent), "titleBar", "warningItem");
+		// The AvA alliance's info page: its sign-in, flag and name edit buttons (as the alliance's).
+		Host.Holds<AvAAllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton, "EditAllianceNameMessage", c.btnEditAllianceName));
+		// The AvA members' name header and sort direction; a member's page's send-message button.
+		Host.Holds<AvAAllianceMembersPanel>(p => Sends(p.gameObject, "SortByName", p.btnName, "OnSort", p.btnSort));
+		Host.Holds<AvAAllianceMemberDetailsInfo>(d => Sends(d.gameObject, "SendMsgMember", d.btnSendMsg));
+		// The AvA reports' boxes (all, incoming, outgoing) are a radio group, "all" checked at the
+		// start, each telling the tab it is pressed.
+		Host.Holds<AvAAllianceReportsTabPanel>(t => {
+			foreach (UICheckbox c in new[] { t.cbxAll, t.cbxIncoming, t.cbxOutGoing }) { c.radioButtonRoot = t.transform; c.startsChecked = c == t.cbxAll; }
+			Sends(t.gameObject, "OnRadioSelected", t.cbxAll, "OnRadioSelected", t.cbxIncoming, "OnRadioSelected", t.cbxOutGoing);
+		});
+		// An AvA report's title's and head's map links tell the report.
+		Host.Holds<AvAReportView>(v => Sends(v.gameObject, "OnLinkMyInfoLinkButtonClicked", v.Title.myInfo.link, "OnLinkEnemyInfoLinkButtonClicked", v.Title.enemyInfo.link,
+			"OnLinkTitleButtonClicked", v.Head.btnLinkTitle, "OnLinkTimeButtonClicked", v.Head.btnLink));
 	}
 
 	static void Commerce()

@@ -98,7 +98,7 @@ namespace StandInServer
 			Routes["api/ava/march/durations"] = AvAMarchDurations;
 			Routes["api/ava/march/*"] = AvAMarch;
 			Routes["api/ava/alliances"] = request => Reply.Json(new { alliances = new[] { AvAAlliance() } });
-			Routes["api/ava/alliances/members"] = request => Reply.Json(new { players = new object[0], signed_memberships = new[] { PLAYER_ID } });
+			Routes["api/ava/alliances/members"] = AvAMembers;
 			Routes["api/ava/alliances/reports"] = AvAReports;
 			Routes["api/ava/alliances/report"] = AvAReport;
 			m_AvAWilds.Add(new Dictionary<string, object> { { "x", AVA_RIVAL_X }, { "y", AVA_RIVAL_Y }, { "ava_player_id", AVA_RIVAL }, { "ava_alliance_id", AVA_RIVAL_ALLIANCE }, { "last_update_at", 0L } });
@@ -993,6 +993,22 @@ namespace StandInServer
 		object AvAAlliance()
 		{
 			return new { id = 1, name = "Allies", might = 10000, flag = (object)null, boost = new { attack_at = 0, defense_at = 0, speed_at = 0, life_at = 0 }, init_score = 0 };
+		}
+
+		// The AvA alliance's players: the members of the player's alliance (their AvA id their
+		// player id, as the player's is), those signed up for the battle marked.
+		Reply AvAMembers(Request request)
+		{
+			List<Dictionary<string, object>> players = new List<Dictionary<string, object>>();
+			lock (m_AllianceLock)
+				if (PlayersAlliance() != null)
+					foreach (Dictionary<string, object> member in Members(PlayersAlliance())) {
+						member["id"] = member["player_id"];
+						players.Add(member);
+					}
+			bool signedUp;
+			lock (m_WorldLock) signedUp = m_AvASignedUp;
+			return Reply.Json(new { players = players, signed_memberships = signedUp ? new[] { PLAYER_ID } : new int[0] });
 		}
 
 		// The player's AvA troops: the pool his marches take from, and the city's troops he has

@@ -561,7 +561,7 @@ public class WorldTests : GameTest
 	// for the second), sends them against a tile from its popup (the march's line drawn) and, once
 	// they hold it, recalls them from the job bar; his second troops take it again and he abandons
 	// it from its popup. The tile was the rival alliance's: the battle's report is opened from his
-	// AvA mailbox and from the AvA alliance's reports.
+	// AvA mailbox (its title's links go to the map) and from the AvA alliance's reports.
 	[Fact]
 	public void AvASignUpTroopsAMarchAndItsRecall()
 	{
@@ -607,20 +607,29 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3 && ava.BattleDelegate.TilesTiles.GetWild(5, 5) == null, 120), "not abandoned");
 		Assert.Contains(requests, r => r.EndsWith(" api/ava/maps/abandon_wild 200"));
 
-		// The player's AvA mailbox holds the battle's report.
-		AvAMailBoxDialog box = OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
-		Press(box.swapPanel.mailListDialog.Navigation.GetButtonAt(1));
-		Assert.True(Host.RunUntil(() => MailRows(box).Length == 1, 120), "no report in the mailbox");
-		Press(MailRows(box)[0].bgButton);
-		Assert.True(Host.RunUntil(() => box.swapPanel.reportView.attackerArmy != null, 120), "the mailbox's report is not shown");
-		Assert.StartsWith("Raider (", box.swapPanel.reportView.defenderArmy.lblPlayerName.text);
-		PressClose("AvAMailDialog");
-		Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
+		// The player's AvA mailbox holds the battle's report; its title's enemy, then (the mailbox
+		// opened again) its title's own troops go to the map.
+		foreach (Func<ReportTitle, UIButtonLink> link in new Func<ReportTitle, UIButtonLink>[] { t => t.enemyInfo.link, t => t.myInfo.link })
+		{
+			AvAMailBoxDialog box = OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+			Press(box.swapPanel.mailListDialog.Navigation.GetButtonAt(1));
+			Assert.True(Host.RunUntil(() => MailRows(box).Length == 1, 120), "no report in the mailbox");
+			Press(MailRows(box)[0].bgButton);
+			Assert.True(Host.RunUntil(() => box.swapPanel.reportView.attackerArmy != null, 120), "the mailbox's report is not shown");
+			Assert.StartsWith("Raider (", box.swapPanel.reportView.defenderArmy.lblPlayerName.text);
+			Press(link(box.swapPanel.reportView.Title));
+			Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
+		}
 
 		AvAAllianceDialog alliance = OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
 		Press(alliance.tabPanel.Navigation.GetButtonAt(2));
 		TableView reports = alliance.reportswapPanel.allianceReportsTab.tableView;
 		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "no report");
+		// The outgoing box lists none of them, all lists it again.
+		Press(alliance.reportswapPanel.allianceReportsTab.cbxOutGoing);
+		Assert.True(Host.RunUntil(() => reports.DataCount == 0, 120), "outgoing lists the report");
+		Press(alliance.reportswapPanel.allianceReportsTab.cbxAll);
+		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "all lists no report");
 		Press((Component)reports.CellForRowAtIndexPath(0));
 		Assert.True(Host.RunUntil(() => IsOpen("AVA_BattlereportDialog"), 120), "no battle report");
 		AvAReportView report = Shown<AvAReportDialog>().reportView;
@@ -672,7 +681,7 @@ public class WorldTests : GameTest
 	}
 
 	// #45: in the AvA battle, the leaderboard's rows and its season rewards, the AvA alliance's
-	// info, the overview's tiles, the round's rewards and the AvA shop's items.
+	// info and members, the overview's tiles, the round's rewards and the AvA shop's items.
 	[Fact]
 	public void AvAAllianceOverviewLeaderboardRewardsAndShop()
 	{
@@ -702,6 +711,26 @@ public class WorldTests : GameTest
 		editor.input.selected = false;
 		Press(editor.doneButton);
 		Assert.True(Host.RunUntil(() => info.allianceMessage.text == "Hold the wonders." && info.allianceMessage.gameObject.activeInHierarchy, 120), "the message is not shown");
+		// Its sign-in and flag buttons open the alliance's sign-in and flag design.
+		foreach (KeyValuePair<UIImageButton, string> opens in new Dictionary<UIImageButton, string> { { info.allianceSignInBtn, "alliancesignindialog" }, { info.flagButton, AllianceCustomFlagMediator.DIALOG_ID } })
+		{
+			Press(opens.Key);
+			Assert.True(Host.RunUntil(() => IsOpen(opens.Value), 120), "no " + opens.Value);
+			PressClose(opens.Value);
+			Assert.True(Host.RunUntil(() => !IsOpen(opens.Value), 120), opens.Value + " stays");
+		}
+		// Its members (the player, signed up) turn their sort and sort by name; the player's page
+		// shows him.
+		AvAAllianceMembersPanel members = Shown<AvAAllianceDialog>().allianceMember;
+		Press(Shown<AvAAllianceDialog>().tabPanel.Navigation.GetButtonAt(1));
+		Assert.True(Host.RunUntil(() => members.tableView.DataCount == 1 && ((AllianceMembersItem)members.tableView.CellForRowAtIndexPath(0)).lblName.text == "Player", 120), "no members");
+		Press(members.btnSort);
+		Assert.Equal("Sort_arrow_2", members.btnSort.GetComponentInChildren<UISlicedSprite>().spriteName);
+		Press(members.btnName);
+		Assert.True(members.bg0.gameObject.activeSelf && members.currentField == "name", "not by name");
+		Press(((AllianceMembersItem)members.tableView.CellForRowAtIndexPath(0)).bgButton);
+		Assert.True(Host.RunUntil(() => members.swapPanel.MemberDetails.txtName.text == "Player", 120), "no member's page");
+		Assert.False(members.swapPanel.MemberDetails.btnSendMsg.gameObject.activeSelf);
 		PressClose("AvA_AllianceDialog");
 		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
 		Assert.Equal(1, overview.tableView.DataCount);
