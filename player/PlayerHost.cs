@@ -943,6 +943,10 @@ public static class PlayerHost
 			foreach (UICheckbox c in new[] { t.cbxAll, t.cbxIncoming, t.cbxOutGoing }) { c.radioButtonRoot = t.transform; c.startsChecked = c == t.cbxAll; }
 			Sends(t.gameObject, "OnRadioSelected", t.cbxAll, "OnRadioSelected", t.cbxIncoming, "OnRadioSelected", t.cbxOutGoing);
 		});
+		// The AvA report's spy prefab holds an AvA spy report's part, whose target's coordinates are
+		// a link to the map, where it goes.
+		Host.Holds<AvAReportView>(v => { v.SpyPrefab.AddComponent<AvAReportSpy>(); v.SpyPrefab.AddComponent<ReportLayout>(); });
+		Host.Holds<AvAReportSpy>(s => { s.btnTargetCoord.gameObject.AddComponent<UIButtonLink>(); Sends(s.gameObject, "OnLinkButtonClicked", s.btnTargetCoord); });
 		// An AvA report's title's and head's map links tell the report.
 		Host.Holds<AvAReportView>(v => Sends(v.gameObject, "OnLinkMyInfoLinkButtonClicked", v.Title.myInfo.link, "OnLinkEnemyInfoLinkButtonClicked", v.Title.enemyInfo.link,
 			"OnLinkTitleButtonClicked", v.Head.btnLinkTitle, "OnLinkTimeButtonClicked", v.Head.btnLink));

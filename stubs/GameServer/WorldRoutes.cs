@@ -1044,6 +1044,7 @@ namespace StandInServer
 					foreach (KeyValuePair<string, int> unit in (Dictionary<string, int>)march["units"]) AddTo(m_AvAPool, unit.Key, unit.Value);
 					if (told != null) told.Add(new KeyValuePair<string, object>("ava_march_to_city", new { march = march, player = new { units = m_AvAPool } }));
 				} else if ((string)march["type"] == "Ava::March::Spy") {
+					AvASpy(march);
 					march["status"] = AVA_RETREATING;
 					march["run_at"] = (long)march["run_at"] + (long)march["duration"];
 				} else if ((string)march["type"] == "Ava::March::Attack" && m_AvAWilds.RemoveAll(w => (int)w["ava_player_id"] == AVA_RIVAL && (int)w["x"] == (int)march["to_x"] && (int)w["y"] == (int)march["to_y"]) > 0 && !AvAFight(march, now)) {
@@ -1087,6 +1088,20 @@ namespace StandInServer
 				report));
 			AddAvANotification("Ava::Report::Attack", JsonConvert.SerializeObject(report));
 			return won;
+		}
+
+		// Under m_WorldLock: the spies of the march see the rival's garrison on the tile they reach
+		// (none where he holds no tile; the tile named by its kind) and report it to the player.
+		void AvASpy(Dictionary<string, object> march)
+		{
+			int x = (int)march["to_x"], y = (int)march["to_y"];
+			bool rivals = m_AvAWilds.Exists(w => (int)w["ava_player_id"] == AVA_RIVAL && (int)w["x"] == x && (int)w["y"] == y);
+			Dictionary<string, int[]> spies = ((Dictionary<string, int>)march["units"]).ToDictionary(u => u.Key, u => new[] { u.Value, u.Value });
+			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies", location = new { x = AVA_CAMP_X, y = AVA_CAMP_Y }, units = spies };
+			var defender = rivals ? (object)new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders", location = new { x = x, y = y, name = "Plain" } }
+				: new { player_id = 0, player_level = 0, name = "plain", ava_alliance_id = 0, location = new { x = x, y = y, name = "Plain" } };
+			AddAvANotification("Ava::Report::Spy", JsonConvert.SerializeObject(new { winner = "attacker", attacker = attacker, defender = defender,
+				intel = new { defenders = rivals ? new Dictionary<string, int>(m_AvARivalGarrison) : new Dictionary<string, int>() } }));
 		}
 
 		// The alliance's reports after from_report_id, and one report by its report_id.

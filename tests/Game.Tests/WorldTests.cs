@@ -557,11 +557,12 @@ public class WorldTests : GameTest
 	}
 
 	// #44: with an alliance, the chrome's AvA entry signs the player up; when the battle begins he
-	// enters its map, gives troops of two types of his city to the AvA (back on the troops' list
-	// for the second), sends them against a tile from its popup (the march's line drawn) and, once
-	// they hold it, recalls them from the job bar; his second troops take it again and he abandons
-	// it from its popup. The tile was the rival alliance's: the battle's report is opened from his
-	// AvA mailbox (its title's links go to the map) and from the AvA alliance's reports.
+	// enters its map, gives troops of three types of his city to the AvA (back on the troops' list
+	// for each), scouts a tile with his spies, sends troops against it from its popup (the march's
+	// line drawn) and, once they hold it, recalls them from the job bar; his second troops take it
+	// again and he abandons it from its popup. The tile was the rival alliance's: the battle's and
+	// the spies' reports are opened from his AvA mailbox (their links go to the map), the battle's
+	// from the AvA alliance's reports.
 	[Fact]
 	public void AvASignUpTroopsAMarchAndItsRecall()
 	{
@@ -571,27 +572,25 @@ public class WorldTests : GameTest
 		Chrome.OpenAvATroopsDialog();
 		Assert.True(Host.RunUntil(() => IsOpen("AvA_troops"), 120), "no AvA troops");
 		AvATroopSwapPanel troops = Shown<AvATroopDialog>().troopSwapPanel;
-		Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == "Conscript").bgButton);
-		Press(troops.troopDetail.assignButton);
-		Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no assignment");
-		AvATroopReinforce assignment = Shown<AvATroopReinforce>();
-		assignment.inputTroopNum.text = "60";
-		Press(assignment.assignLabel.transform.parent);
-		Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned");
-		Assert.Equal(60, CityProxy.GetInstance().City.freeze_units["Conscript"]);
-		Press(troops.troopDetail.GoBackButton.transform);
-		Host.Run(10);
-		Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == "Porter").bgButton);
-		Press(troops.troopDetail.assignButton);
-		Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no second assignment");
-		assignment = Shown<AvATroopReinforce>();
-		assignment.inputTroopNum.text = "5";
-		Press(assignment.assignLabel.transform.parent);
-		Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned twice");
-		Assert.Equal(5, CityProxy.GetInstance().City.freeze_units["Porter"]);
+		foreach (KeyValuePair<string, int> given in new Dictionary<string, int> { { "Conscript", 60 }, { "Porter", 5 }, { "Spy", 5 } })
+		{
+			Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == given.Key).bgButton);
+			Press(troops.troopDetail.assignButton);
+			Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no assignment");
+			AvATroopReinforce assignment = Shown<AvATroopReinforce>();
+			assignment.inputTroopNum.text = given.Value.ToString();
+			Press(assignment.assignLabel.transform.parent);
+			Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned");
+			Assert.Equal(given.Value, CityProxy.GetInstance().City.freeze_units[given.Key]);
+			Press(troops.troopDetail.GoBackButton.transform);
+			Host.Run(10);
+		}
 		PressClose("AvA_troops");
 
-		Assert.Equal("Conscript=60 Porter=5", AvAMarchTo("Conscript", 40));
+		// His spies scout the rival's tile and come back.
+		AvAMarchTo("Spy", 5, true);
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches.Count == 0, 900), "the spies are not home");
+		Assert.Equal("Conscript=60 Porter=5 Spy=5", AvAMarchTo("Conscript", 40));
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Length == 1, 120), "no march line");
 		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1, 900), "the march holds no tile");
 		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
@@ -607,17 +606,20 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3 && ava.BattleDelegate.TilesTiles.GetWild(5, 5) == null, 120), "not abandoned");
 		Assert.Contains(requests, r => r.EndsWith(" api/ava/maps/abandon_wild 200"));
 
-		// The player's AvA mailbox holds the battle's report; its title's enemy, then (the mailbox
-		// opened again) its title's own troops go to the map.
-		foreach (Func<ReportTitle, UIButtonLink> link in new Func<ReportTitle, UIButtonLink>[] { t => t.enemyInfo.link, t => t.myInfo.link })
+		// The player's AvA mailbox holds the battle's and the spies' reports; the battle's title's
+		// enemy and own troops and the spies' target and head go to the map (the mailbox opened
+		// again for each).
+		foreach ((string type, Func<AvAReportView, Component> link) in new (string, Func<AvAReportView, Component>)[] { ("Attack", v => v.Title.enemyInfo.link),
+			("Attack", v => v.Title.myInfo.link), ("Spy", v => v.reportSpy.btnTargetCoord), ("Spy", v => v.Head.btnLink) })
 		{
 			AvAMailBoxDialog box = OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+			AvAReportView view = box.swapPanel.reportView;
 			Press(box.swapPanel.mailListDialog.Navigation.GetButtonAt(1));
-			Assert.True(Host.RunUntil(() => MailRows(box).Length == 1, 120), "no report in the mailbox");
-			Press(MailRows(box)[0].bgButton);
-			Assert.True(Host.RunUntil(() => box.swapPanel.reportView.attackerArmy != null, 120), "the mailbox's report is not shown");
-			Assert.StartsWith("Raider (", box.swapPanel.reportView.defenderArmy.lblPlayerName.text);
-			Press(link(box.swapPanel.reportView.Title));
+			Assert.True(Host.RunUntil(() => MailRows(box).Length == 2, 120), "no reports in the mailbox");
+			Press(MailRows(box).First(r => r.mailVo.report_type == "Ava::Report::" + type).bgButton);
+			Assert.True(Host.RunUntil(() => type == "Spy" ? view.reportSpy != null && view.reportSpy.gameObject.activeInHierarchy : view.attackerArmy != null, 120), "the mailbox's report is not shown");
+			Assert.StartsWith("Raider", type == "Spy" ? view.reportSpy.lblTargetName.text : view.defenderArmy.lblPlayerName.text);
+			Press(link(view));
 			Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
 		}
 
@@ -643,14 +645,17 @@ public class WorldTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it; the
-	// troops the march listed.
-	static string AvAMarchTo(string type, int count)
+	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it (or
+	// spies to scout it); the troops the march listed.
+	static string AvAMarchTo(string type, int count, bool spy = false)
 	{
-		Press(TapTile(5, 5, "AvA_Tile").btnAttack);
+		MapPop popup = TapTile(5, 5, "AvA_Tile");
+		Press(spy ? popup.btnSpy : popup.btnAttack);
 		Assert.True(Host.RunUntil(() => IsOpen("avaMarchDialog"), 120), "no AvA march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
 		ChooseTroops(march, type, count);
+		// A spy march lists the spies alone, with no title row.
+		if (spy) march.selectTroopsList.GetComponentsInChildren<TroopUnitListItem>().Single(r => r.type == type).inputTroopNum.text = count.ToString();
 		string listed = string.Join(" ", march.selectTroopsList.GetComponentsInChildren<TroopUnitListItem>().Select(r => r.type + "=" + r.maxNum).OrderBy(r => r));
 		Press(march.marchButton);
 		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
