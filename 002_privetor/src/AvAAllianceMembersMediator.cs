@@ -311,7 +311,7 @@ public class AvAAllianceMembersMediator : Mediator
 	
 	private void HandleDialogContentComponentallianceMemberOnSearchAllianceHandler(object sender, EventArgs e)
 	{
-		SendNotification("updateAllianceMemberList", PlayerProxy.Instance.PlayerVO.alliance.alliance_memberships);
+		SendNotification("updateAllianceAVAMemberList");
 	}
 	
 	private void HandleDialogContentComponentallianceMembermemberListclickItemHandler(object sender,  ListItem.ItemEventArgs e)

@@ -517,8 +517,8 @@ public class WorldTests : GameTest
 	}
 
 	// The player founds an alliance from the chrome's alliance button (the AvA event is the
-	// alliances').
-	static void FoundAlliance()
+	// alliances'); with a member, he takes the first player asking to join into it.
+	static void FoundAlliance(bool member = false)
 	{
 		Chrome.SendMessage("OpenAlliance");
 		Assert.True(Host.RunUntil(() => IsOpen("noAlliancePanel"), 120), "no alliance panel");
@@ -530,15 +530,24 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.alliance != null && Dialogs.OpenedDialogIdentifiers.Count == 0, 300), "no alliance founded");
 		Chrome.SendMessage("OpenAlliance");
 		Assert.True(Host.RunUntil(() => IsOpen("allianceDialog") && AvAProxy.Instance.HasAvAActivity, 300), "no AvA event");
+		AllianceInfoSwapPanel info = Shown<AllianceDialog>().infoSwapPanel;
+		if (member)
+		{
+			Press(info.infoContent.itemsList.Select(o => o.GetComponent<AllianceInfoListItem>()).First(i => i.id == AllianceInfoListItemType.REQUEST).btnBg);
+			Assert.True(Host.RunUntil(() => info.pendingRequest.tableView.DataCount == 2, 120), "no applicants");
+			Press((AlliancePendingRequestListItem)info.pendingRequest.tableView.CellForRowAtIndexPath(0));
+			Press(info.requestMemberInfo.approveButton);
+			Assert.True(Host.RunUntil(() => info.pendingRequest.tableView.DataCount == 1, 120), "not approved");
+		}
 		PressClose("allianceDialog");
 		Host.Run(10);
 	}
 
-	// The player founds an alliance, signs it up from the chrome's AvA entry and, once the battle
-	// begins, enters its map from there.
-	static void EnterAvA()
+	// The player founds an alliance (with a member), signs it up from the chrome's AvA entry and,
+	// once the battle begins, enters its map from there.
+	static void EnterAvA(bool member = false)
 	{
-		FoundAlliance();
+		FoundAlliance(member);
 		AvAProxy ava = AvAProxy.Instance;
 		Chrome.ClickAvAEntry();
 		Assert.True(Host.RunUntil(() => IsOpen("AvA_Leaderboard"), 120), "no AvA leaderboard");
@@ -690,7 +699,7 @@ public class WorldTests : GameTest
 	[Fact]
 	public void AvAAllianceOverviewLeaderboardRewardsAndShop()
 	{
-		EnterAvA();
+		EnterAvA(true);
 		AvALeaderboardDialog board = OpenFromChrome<AvALeaderboardDialog>("ClickAvAEntry", "AvA_Leaderboard");
 		Assert.Equal("Allies", ((AvALeaderboardListItem)board.tableView.CellForRowAtIndexPath(0)).LABEL_NAME.text);
 		Press(board.transform.Find("detailButton"));
@@ -724,18 +733,28 @@ public class WorldTests : GameTest
 			PressClose(opens.Value);
 			Assert.True(Host.RunUntil(() => !IsOpen(opens.Value), 120), opens.Value + " stays");
 		}
-		// Its members (the player, signed up) turn their sort and sort by name; the player's page
-		// shows him.
+		// Its members (the player, signed up, and the one he took in) turn their sort (by might) and
+		// sort by name, turned again by a second press; from the new member's page he writes to him.
 		AvAAllianceMembersPanel members = Shown<AvAAllianceDialog>().allianceMember;
+		Func<string> first = () => ((AllianceMembersItem)members.tableView.CellForRowAtIndexPath(0)).lblName.text;
 		Press(Shown<AvAAllianceDialog>().tabPanel.Navigation.GetButtonAt(1));
-		Assert.True(Host.RunUntil(() => members.tableView.DataCount == 1 && ((AllianceMembersItem)members.tableView.CellForRowAtIndexPath(0)).lblName.text == "Player", 120), "no members");
+		Assert.True(Host.RunUntil(() => members.tableView.DataCount == 2 && first() == "Player", 120), "no members");
 		Press(members.btnSort);
-		Assert.Equal("Sort_arrow_2", members.btnSort.GetComponentInChildren<UISlicedSprite>().spriteName);
+		Assert.True(Host.RunUntil(() => first() == GameServer.APPLICANT_NAME, 120), "the sort is not turned");
 		Press(members.btnName);
-		Assert.True(members.bg0.gameObject.activeSelf && members.currentField == "name", "not by name");
-		Press(((AllianceMembersItem)members.tableView.CellForRowAtIndexPath(0)).bgButton);
-		Assert.True(Host.RunUntil(() => members.swapPanel.MemberDetails.txtName.text == "Player", 120), "no member's page");
-		Assert.False(members.swapPanel.MemberDetails.btnSendMsg.gameObject.activeSelf);
+		Assert.True(members.bg0.gameObject.activeSelf && first() == GameServer.APPLICANT_NAME, "not by name");
+		Press(members.btnName);
+		Assert.True(Host.RunUntil(() => first() == "Player", 120), "the name sort is not turned");
+		Press(members.tableView.VisibleItems.Cast<AllianceMembersItem>().First(m => m.lblName.text == GameServer.APPLICANT_NAME).bgButton);
+		Assert.True(Host.RunUntil(() => members.swapPanel.MemberDetails.txtName.text == GameServer.APPLICANT_NAME, 120), "no member's page");
+		Press(members.swapPanel.MemberDetails.btnSendMsg);
+		Assert.True(Host.RunUntil(() => IsOpen("composeMessageDialog"), 120), "no mail to write");
+		ComposeMessageDialog mail = Shown<ComposeMessageDialog>();
+		Assert.Equal(GameServer.APPLICANT_NAME, mail.ToInput.text);
+		mail.BodyInput.text = "Hold the east.";
+		Press(mail.SendButton);
+		Assert.True(Host.RunUntil(() => !IsOpen("composeMessageDialog"), 120), "not sent");
+		Assert.Contains(server.AvANotifications.ToList(), n => ((string)n["detail"]).Contains("Hold the east."));
 		PressClose("AvA_AllianceDialog");
 		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
 		Assert.Equal(1, overview.tableView.DataCount);
