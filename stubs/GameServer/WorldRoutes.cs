@@ -98,7 +98,7 @@ namespace StandInServer
 			Routes["api/ava/march/durations"] = AvAMarchDurations;
 			Routes["api/ava/march/*"] = AvAMarch;
 			Routes["api/ava/alliances"] = request => Reply.Json(new { alliances = new[] { AvAAlliance() } });
-			Routes["api/ava/alliances/members"] = request => Reply.Json(new { players = new object[0], signed_memberships = new[] { PLAYER_ID } });
+			Routes["api/ava/alliances/members"] = AvAMembers;
 			Routes["api/ava/alliances/reports"] = AvAReports;
 			Routes["api/ava/alliances/report"] = AvAReport;
 			m_AvAWilds.Add(new Dictionary<string, object> { { "x", AVA_RIVAL_X }, { "y", AVA_RIVAL_Y }, { "ava_player_id", AVA_RIVAL }, { "ava_alliance_id", AVA_RIVAL_ALLIANCE }, { "last_update_at", 0L } });
@@ -995,6 +995,22 @@ namespace StandInServer
 			return new { id = 1, name = "Allies", might = 10000, flag = (object)null, boost = new { attack_at = 0, defense_at = 0, speed_at = 0, life_at = 0 }, init_score = 0 };
 		}
 
+		// The AvA alliance's players: the members of the player's alliance (their AvA id their
+		// player id, as the player's is), those signed up for the battle marked.
+		Reply AvAMembers(Request request)
+		{
+			List<Dictionary<string, object>> players = new List<Dictionary<string, object>>();
+			lock (m_AllianceLock)
+				if (PlayersAlliance() != null)
+					foreach (Dictionary<string, object> member in Members(PlayersAlliance())) {
+						member["id"] = member["player_id"];
+						players.Add(member);
+					}
+			bool signedUp;
+			lock (m_WorldLock) signedUp = m_AvASignedUp;
+			return Reply.Json(new { players = players, signed_memberships = signedUp ? new[] { PLAYER_ID } : new int[0] });
+		}
+
 		// The player's AvA troops: the pool his marches take from, and the city's troops he has
 		// given to it (frozen in the city). A march goes from his camp, AVA_SECONDS_A_TILE a tile;
 		// an attack or reinforcement then holds its tile (encamped) until recalled or the tile is
@@ -1028,6 +1044,7 @@ namespace StandInServer
 					foreach (KeyValuePair<string, int> unit in (Dictionary<string, int>)march["units"]) AddTo(m_AvAPool, unit.Key, unit.Value);
 					if (told != null) told.Add(new KeyValuePair<string, object>("ava_march_to_city", new { march = march, player = new { units = m_AvAPool } }));
 				} else if ((string)march["type"] == "Ava::March::Spy") {
+					AvASpy(march);
 					march["status"] = AVA_RETREATING;
 					march["run_at"] = (long)march["run_at"] + (long)march["duration"];
 				} else if ((string)march["type"] == "Ava::March::Attack" && m_AvAWilds.RemoveAll(w => (int)w["ava_player_id"] == AVA_RIVAL && (int)w["x"] == (int)march["to_x"] && (int)w["y"] == (int)march["to_y"]) > 0 && !AvAFight(march, now)) {
@@ -1071,6 +1088,20 @@ namespace StandInServer
 				report));
 			AddAvANotification("Ava::Report::Attack", JsonConvert.SerializeObject(report));
 			return won;
+		}
+
+		// Under m_WorldLock: the spies of the march see the rival's garrison on the tile they reach
+		// (none where he holds no tile; the tile named by its kind) and report it to the player.
+		void AvASpy(Dictionary<string, object> march)
+		{
+			int x = (int)march["to_x"], y = (int)march["to_y"];
+			bool rivals = m_AvAWilds.Exists(w => (int)w["ava_player_id"] == AVA_RIVAL && (int)w["x"] == x && (int)w["y"] == y);
+			Dictionary<string, int[]> spies = ((Dictionary<string, int>)march["units"]).ToDictionary(u => u.Key, u => new[] { u.Value, u.Value });
+			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies", location = new { x = AVA_CAMP_X, y = AVA_CAMP_Y }, units = spies };
+			var defender = rivals ? (object)new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders", location = new { x = x, y = y, name = "Plain" } }
+				: new { player_id = 0, player_level = 0, name = "plain", ava_alliance_id = 0, location = new { x = x, y = y, name = "Plain" } };
+			AddAvANotification("Ava::Report::Spy", JsonConvert.SerializeObject(new { winner = "attacker", attacker = attacker, defender = defender,
+				intel = new { defenders = rivals ? new Dictionary<string, int>(m_AvARivalGarrison) : new Dictionary<string, int>() } }));
 		}
 
 		// The alliance's reports after from_report_id, and one report by its report_id.

@@ -544,8 +544,8 @@ public class WorldTests : GameTest
 	}
 
 	// The player founds an alliance from the chrome's alliance button (the AvA event is the
-	// alliances').
-	static void FoundAlliance()
+	// alliances'); with a member, he takes the first player asking to join into it.
+	static void FoundAlliance(bool member = false)
 	{
 		Chrome.SendMessage("OpenAlliance");
 		Assert.True(Host.RunUntil(() => IsOpen("noAlliancePanel"), 120), "no alliance panel");
@@ -557,15 +557,24 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.alliance != null && Dialogs.OpenedDialogIdentifiers.Count == 0, 300), "no alliance founded");
 		Chrome.SendMessage("OpenAlliance");
 		Assert.True(Host.RunUntil(() => IsOpen("allianceDialog") && AvAProxy.Instance.HasAvAActivity, 300), "no AvA event");
+		AllianceInfoSwapPanel info = Shown<AllianceDialog>().infoSwapPanel;
+		if (member)
+		{
+			Press(info.infoContent.itemsList.Select(o => o.GetComponent<AllianceInfoListItem>()).First(i => i.id == AllianceInfoListItemType.REQUEST).btnBg);
+			Assert.True(Host.RunUntil(() => info.pendingRequest.tableView.DataCount == 2, 120), "no applicants");
+			Press((AlliancePendingRequestListItem)info.pendingRequest.tableView.CellForRowAtIndexPath(0));
+			Press(info.requestMemberInfo.approveButton);
+			Assert.True(Host.RunUntil(() => info.pendingRequest.tableView.DataCount == 1, 120), "not approved");
+		}
 		PressClose("allianceDialog");
 		Host.Run(10);
 	}
 
-	// The player founds an alliance, signs it up from the chrome's AvA entry and, once the battle
-	// begins, enters its map from there.
-	static void EnterAvA()
+	// The player founds an alliance (with a member), signs it up from the chrome's AvA entry and,
+	// once the battle begins, enters its map from there.
+	static void EnterAvA(bool member = false)
 	{
-		FoundAlliance();
+		FoundAlliance(member);
 		AvAProxy ava = AvAProxy.Instance;
 		Chrome.ClickAvAEntry();
 		Assert.True(Host.RunUntil(() => IsOpen("AvA_Leaderboard"), 120), "no AvA leaderboard");
@@ -584,11 +593,12 @@ public class WorldTests : GameTest
 	}
 
 	// #44: with an alliance, the chrome's AvA entry signs the player up; when the battle begins he
-	// enters its map, gives troops of two types of his city to the AvA (back on the troops' list
-	// for the second), sends them against a tile from its popup (the march's line drawn) and, once
-	// they hold it, recalls them from the job bar; his second troops take it again and he abandons
-	// it from its popup. The tile was the rival alliance's: the battle's report is opened from his
-	// AvA mailbox and from the AvA alliance's reports.
+	// enters its map, gives troops of three types of his city to the AvA (back on the troops' list
+	// for each), scouts a tile with his spies, sends troops against it from its popup (the march's
+	// line drawn) and, once they hold it, recalls them from the job bar; his second troops take it
+	// again and he abandons it from its popup. The tile was the rival alliance's: the battle's and
+	// the spies' reports are opened from his AvA mailbox (their links go to the map), the battle's
+	// from the AvA alliance's reports.
 	[Fact]
 	public void AvASignUpTroopsAMarchAndItsRecall()
 	{
@@ -598,27 +608,25 @@ public class WorldTests : GameTest
 		Chrome.OpenAvATroopsDialog();
 		Assert.True(Host.RunUntil(() => IsOpen("AvA_troops"), 120), "no AvA troops");
 		AvATroopSwapPanel troops = Shown<AvATroopDialog>().troopSwapPanel;
-		Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == "Conscript").bgButton);
-		Press(troops.troopDetail.assignButton);
-		Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no assignment");
-		AvATroopReinforce assignment = Shown<AvATroopReinforce>();
-		assignment.inputTroopNum.text = "60";
-		Press(assignment.assignLabel.transform.parent);
-		Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned");
-		Assert.Equal(60, CityProxy.GetInstance().City.freeze_units["Conscript"]);
-		Press(troops.troopDetail.GoBackButton.transform);
-		Host.Run(10);
-		Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == "Porter").bgButton);
-		Press(troops.troopDetail.assignButton);
-		Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no second assignment");
-		assignment = Shown<AvATroopReinforce>();
-		assignment.inputTroopNum.text = "5";
-		Press(assignment.assignLabel.transform.parent);
-		Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned twice");
-		Assert.Equal(5, CityProxy.GetInstance().City.freeze_units["Porter"]);
+		foreach (KeyValuePair<string, int> given in new Dictionary<string, int> { { "Conscript", 60 }, { "Porter", 5 }, { "Spy", 5 } })
+		{
+			Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == given.Key).bgButton);
+			Press(troops.troopDetail.assignButton);
+			Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no assignment");
+			AvATroopReinforce assignment = Shown<AvATroopReinforce>();
+			assignment.inputTroopNum.text = given.Value.ToString();
+			Press(assignment.assignLabel.transform.parent);
+			Assert.True(Host.RunUntil(() => !IsOpen("AvA_troop_assignment"), 120), "not assigned");
+			Assert.Equal(given.Value, CityProxy.GetInstance().City.freeze_units[given.Key]);
+			Press(troops.troopDetail.GoBackButton.transform);
+			Host.Run(10);
+		}
 		PressClose("AvA_troops");
 
-		Assert.Equal("Conscript=60 Porter=5", AvAMarchTo("Conscript", 40));
+		// His spies scout the rival's tile and come back.
+		AvAMarchTo("Spy", 5, true);
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches.Count == 0, 900), "the spies are not home");
+		Assert.Equal("Conscript=60 Porter=5 Spy=5", AvAMarchTo("Conscript", 40));
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Length == 1, 120), "no march line");
 		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1, 900), "the march holds no tile");
 		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
@@ -634,20 +642,32 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3 && ava.BattleDelegate.TilesTiles.GetWild(5, 5) == null, 120), "not abandoned");
 		Assert.Contains(requests, r => r.EndsWith(" api/ava/maps/abandon_wild 200"));
 
-		// The player's AvA mailbox holds the battle's report.
-		AvAMailBoxDialog box = OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
-		Press(box.swapPanel.mailListDialog.Navigation.GetButtonAt(1));
-		Assert.True(Host.RunUntil(() => MailRows(box).Length == 1, 120), "no report in the mailbox");
-		Press(MailRows(box)[0].bgButton);
-		Assert.True(Host.RunUntil(() => box.swapPanel.reportView.attackerArmy != null, 120), "the mailbox's report is not shown");
-		Assert.StartsWith("Raider (", box.swapPanel.reportView.defenderArmy.lblPlayerName.text);
-		PressClose("AvAMailDialog");
-		Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
+		// The player's AvA mailbox holds the battle's and the spies' reports; the battle's title's
+		// enemy and own troops and the spies' target and head go to the map (the mailbox opened
+		// again for each).
+		foreach ((string type, Func<AvAReportView, Component> link) in new (string, Func<AvAReportView, Component>)[] { ("Attack", v => v.Title.enemyInfo.link),
+			("Attack", v => v.Title.myInfo.link), ("Spy", v => v.reportSpy.btnTargetCoord), ("Spy", v => v.Head.btnLink) })
+		{
+			AvAMailBoxDialog box = OpenFromChrome<AvAMailBoxDialog>("OpenAvAMailBox", "AvAMailDialog");
+			AvAReportView view = box.swapPanel.reportView;
+			Press(box.swapPanel.mailListDialog.Navigation.GetButtonAt(1));
+			Assert.True(Host.RunUntil(() => MailRows(box).Length == 2, 120), "no reports in the mailbox");
+			Press(MailRows(box).First(r => r.mailVo.report_type == "Ava::Report::" + type).bgButton);
+			Assert.True(Host.RunUntil(() => type == "Spy" ? view.reportSpy != null && view.reportSpy.gameObject.activeInHierarchy : view.attackerArmy != null, 120), "the mailbox's report is not shown");
+			Assert.StartsWith("Raider", type == "Spy" ? view.reportSpy.lblTargetName.text : view.defenderArmy.lblPlayerName.text);
+			Press(link(view));
+			Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
+		}
 
 		AvAAllianceDialog alliance = OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
 		Press(alliance.tabPanel.Navigation.GetButtonAt(2));
 		TableView reports = alliance.reportswapPanel.allianceReportsTab.tableView;
 		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "no report");
+		// The outgoing box lists none of them, all lists it again.
+		Press(alliance.reportswapPanel.allianceReportsTab.cbxOutGoing);
+		Assert.True(Host.RunUntil(() => reports.DataCount == 0, 120), "outgoing lists the report");
+		Press(alliance.reportswapPanel.allianceReportsTab.cbxAll);
+		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "all lists no report");
 		Press((Component)reports.CellForRowAtIndexPath(0));
 		Assert.True(Host.RunUntil(() => IsOpen("AVA_BattlereportDialog"), 120), "no battle report");
 		AvAReportView report = Shown<AvAReportDialog>().reportView;
@@ -661,14 +681,17 @@ public class WorldTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it; the
-	// troops the march listed.
-	static string AvAMarchTo(string type, int count)
+	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it (or
+	// spies to scout it); the troops the march listed.
+	static string AvAMarchTo(string type, int count, bool spy = false)
 	{
-		Press(TapTile(5, 5, "AvA_Tile").btnAttack);
+		MapPop popup = TapTile(5, 5, "AvA_Tile");
+		Press(spy ? popup.btnSpy : popup.btnAttack);
 		Assert.True(Host.RunUntil(() => IsOpen("avaMarchDialog"), 120), "no AvA march dialog");
 		MarchSwapPanel march = Shown<MarchSwapPanel>();
 		ChooseTroops(march, type, count);
+		// A spy march lists the spies alone, with no title row.
+		if (spy) march.selectTroopsList.GetComponentsInChildren<TroopUnitListItem>().Single(r => r.type == type).inputTroopNum.text = count.ToString();
 		string listed = string.Join(" ", march.selectTroopsList.GetComponentsInChildren<TroopUnitListItem>().Select(r => r.type + "=" + r.maxNum).OrderBy(r => r));
 		Press(march.marchButton);
 		if (IsOpen("avaMarchDialog")) Press(march.marchButton);
@@ -699,11 +722,11 @@ public class WorldTests : GameTest
 	}
 
 	// #45: in the AvA battle, the leaderboard's rows and its season rewards, the AvA alliance's
-	// info, the overview's tiles, the round's rewards and the AvA shop's items.
+	// info and members, the overview's tiles, the round's rewards and the AvA shop's items.
 	[Fact]
 	public void AvAAllianceOverviewLeaderboardRewardsAndShop()
 	{
-		EnterAvA();
+		EnterAvA(true);
 		AvALeaderboardDialog board = OpenFromChrome<AvALeaderboardDialog>("ClickAvAEntry", "AvA_Leaderboard");
 		Assert.Equal("Allies", ((AvALeaderboardListItem)board.tableView.CellForRowAtIndexPath(0)).LABEL_NAME.text);
 		Press(board.transform.Find("detailButton"));
@@ -729,6 +752,36 @@ public class WorldTests : GameTest
 		editor.input.selected = false;
 		Press(editor.doneButton);
 		Assert.True(Host.RunUntil(() => info.allianceMessage.text == "Hold the wonders." && info.allianceMessage.gameObject.activeInHierarchy, 120), "the message is not shown");
+		// Its sign-in and flag buttons open the alliance's sign-in and flag design.
+		foreach (KeyValuePair<UIImageButton, string> opens in new Dictionary<UIImageButton, string> { { info.allianceSignInBtn, "alliancesignindialog" }, { info.flagButton, AllianceCustomFlagMediator.DIALOG_ID } })
+		{
+			Press(opens.Key);
+			Assert.True(Host.RunUntil(() => IsOpen(opens.Value), 120), "no " + opens.Value);
+			PressClose(opens.Value);
+			Assert.True(Host.RunUntil(() => !IsOpen(opens.Value), 120), opens.Value + " stays");
+		}
+		// Its members (the player, signed up, and the one he took in) turn their sort (by might) and
+		// sort by name, turned again by a second press; from the new member's page he writes to him.
+		AvAAllianceMembersPanel members = Shown<AvAAllianceDialog>().allianceMember;
+		Func<string> first = () => ((AllianceMembersItem)members.tableView.CellForRowAtIndexPath(0)).lblName.text;
+		Press(Shown<AvAAllianceDialog>().tabPanel.Navigation.GetButtonAt(1));
+		Assert.True(Host.RunUntil(() => members.tableView.DataCount == 2 && first() == "Player", 120), "no members");
+		Press(members.btnSort);
+		Assert.True(Host.RunUntil(() => first() == GameServer.APPLICANT_NAME, 120), "the sort is not turned");
+		Press(members.btnName);
+		Assert.True(members.bg0.gameObject.activeSelf && first() == GameServer.APPLICANT_NAME, "not by name");
+		Press(members.btnName);
+		Assert.True(Host.RunUntil(() => first() == "Player", 120), "the name sort is not turned");
+		Press(members.tableView.VisibleItems.Cast<AllianceMembersItem>().First(m => m.lblName.text == GameServer.APPLICANT_NAME).bgButton);
+		Assert.True(Host.RunUntil(() => members.swapPanel.MemberDetails.txtName.text == GameServer.APPLICANT_NAME, 120), "no member's page");
+		Press(members.swapPanel.MemberDetails.btnSendMsg);
+		Assert.True(Host.RunUntil(() => IsOpen("composeMessageDialog"), 120), "no mail to write");
+		ComposeMessageDialog mail = Shown<ComposeMessageDialog>();
+		Assert.Equal(GameServer.APPLICANT_NAME, mail.ToInput.text);
+		mail.BodyInput.text = "Hold the east.";
+		Press(mail.SendButton);
+		Assert.True(Host.RunUntil(() => !IsOpen("composeMessageDialog"), 120), "not sent");
+		Assert.Contains(server.AvANotifications.ToList(), n => ((string)n["detail"]).Contains("Hold the east."));
 		PressClose("AvA_AllianceDialog");
 		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
 		Assert.Equal(1, overview.tableView.DataCount);
