@@ -401,8 +401,10 @@ public static class PlayerHost
 		// A dragon's model plays its breath and its roar.
 		Host.Holds<DragonModel>(m => Clips(m.GetComponent<Animation>(), 1f, null, "breathe_fire", "roar"));
 		// The keep chrome's close button leaves the keep for the city (the dragon frame's, the
-		// training caves', only closes its dialog); its go-back (a page's) closes the page.
-		Host.Holds<MainContainer>(m => Sends(m.dragonKeepChrome.gameObject, "OnClickClose", m.dragonKeepChrome.CloseButton, "BackCustomizeList", m.dragonKeepChrome.button_back));
+		// training caves', only closes its dialog); a dragon frame's go-back (the keep chrome's: a
+		// page's) closes the page.
+		Host.Holds<MainContainer>(m => Sends(m.dragonKeepChrome.gameObject, "OnClickClose", m.dragonKeepChrome.CloseButton));
+		Host.Holds<DragonDialog>(d => Sends(d.gameObject, "BackCustomizeList", d.button_back));
 		// The keep's page is the keep chrome's, which the keep's scene shows: the dragon frame (the
 		// training caves') holds none.
 		Host.NotSaved(typeof(DragonDialog), "dragonKeep");
@@ -422,8 +424,12 @@ public static class PlayerHost
 		Host.Holds<DragonKeepTop>(t => { Group(t.transform, "toggleButton", t.sprArrow1, t.sprArrow2); Sends(t.gameObject, "OnToggleTable", t.sprArrow1.transform.parent); });
 		// A food row of the keep scene's feed page holds no drag copy until a drag makes one.
 		Host.NotSaved(typeof(DragonFeedItem), "proxyItem");
-		// A food row's buttons feed, buy, fold it open and go for more.
-		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt, "GotoOnClick", r.gotoButton));
+		// A food row's buttons feed, buy and fold it open.
+		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt));
+		// The keep's food row (none held) goes for more on the map.
+		Host.Holds<DragonKeepShopListItemEx>(r => Sends(r.gameObject, "GotoOnClick", r.gotoButton));
+		// The level-up's OK button holds its label.
+		Host.Holds<DragonKeepLevelUp>(l => { Group(l.transform, "btnOK", l.lblOk); Sends(l.gameObject, "OnClickOK", l.lblOk.transform.parent); });
 		// The keep's stats tab: the upgrade and the arrows through the levels.
 		Host.Holds<DragonKeepStats>(t => Sends(t.gameObject, "OnClickUpgrade", t.btnUpgrade, "OnClickLeft", t.btnLeft, "OnClickRight", t.btnRight));
 		// The keep's skill rows: a common skill's buy, the arena skill's row, its pop-up's upgrades;
@@ -472,10 +478,14 @@ public static class PlayerHost
 		// formation dialog's).
 		Host.Holds<DragonArenaEntryItem>(i => Sends(i.gameObject, "EnterArena", i.sprEnterButton));
 		Host.Holds<DragonArenaFightListPage>(p => Sends(p.gameObject, "OnChangeFormation", p.btnChangeFormation));
-		Host.Holds<DragonArenaFightListPage>(p => p.CbxSkipFight.eventReceiver = p.gameObject);
+		Host.Holds<DragonArenaFightListPage>(p => { p.CbxSkipFight.eventReceiver = p.gameObject; p.CbxSkipFight.functionName = "OnActivate"; });
 		Host.Holds<DragonArenaFightListItem>(i => Sends(i.gameObject, "OnBattle", i.sprBattle));
 		Host.Holds<DragonBattleFormationPage>(p => Sends(p.gameObject, "Save", p.btnSave.transform));
-		Host.Holds<DragonBattleResponseDialog>(d => Sends(d.gameObject, "OnReplay", d.btnReplay.transform, "OnNext", d.lblNext.transform.parent));
+		Host.Holds<DragonBattleResponseDialog>(d => { Group(d.buttons.transform, "btnNext", d.lblNext); Sends(d.gameObject, "OnReplay", d.btnReplay.transform, "OnNext", d.lblNext.transform.parent); });
+		// The arena's reward (after the last fight) goes on with its next; the fight's skip button
+		// (shown once a dragon falls, at once in a replay) holds its label.
+		Host.Holds<DragonBattleRewardDialog>(d => Sends(d.gameObject, "OnNext", d.btnNext));
+		Host.Holds<DragonArenaPvpDialog>(d => { Group(d.buttons.transform, "btnSkip", d.lblSkip); Sends(d.gameObject, "OnSkip", d.lblSkip.transform.parent); });
 		// Its skill experience group holds a row for each of the six dragons a side fields
 		// ("exp1" to "exp6", each with its dragon's icon, skill, experience and level-up), saved
 		// hidden: the result shows one for each dragon that fought.
@@ -499,6 +509,8 @@ public static class PlayerHost
 		Host.Saves(typeof(SoulEquipCircle), "slots", 6);
 		// A ring's centre shows the ring's bonus.
 		Host.Holds<SoulEquipCircle>(c => Button(c, "Center", "OnClickCenter"));
+		// The bonus pop-up's OK.
+		Host.Holds<SoulBuffPopuPanel>(p => Button(p, "OkButton", "OnClickOK"));
 		// A soul slot opens its soul; a soul's pop-up upgrades, exchanges, combines, drops it or
 		// closes; the upgrade's buttons; the soul list's OK and cancel, each row a checkbox (the code
 		// checks the first).

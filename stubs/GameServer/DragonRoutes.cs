@@ -48,8 +48,10 @@ namespace StandInServer
 		public const int TRANSFORM_LEVEL = 4, TRANSFORM_PRICE = 50;
 		public const int CAVE_FREE_PLAYS = 5;
 		public const string ARENA_PRIZE = "BeginnerChestOne";
-		// The skill experience a fight gives each dragon that fought.
-		public const int ARENA_SKILL_EXP = 10;
+		// The skill experience a fight gives each dragon that fought (two fights a level).
+		public const int ARENA_SKILL_EXP = 50;
+		// The rubies a further fight takes once the day's free fights are fought.
+		public const int ARENA_FIGHT_PRICE = 60;
 
 		// One lock for the whole dragon state; the routes run on the thread pool.
 		readonly object m_Dragons = new object();
@@ -119,7 +121,6 @@ namespace StandInServer
 			DragonArena["point"] = 1;
 			DragonArena["chain"] = 0;
 			DragonArena["win_streak"] = 0;
-			DragonArena["rubies_needed"] = 0;
 			string[] names = { "Ilsa", "Borin", "Maro" };
 			for (int i = 0; i < names.Length; i++)
 				DragonArenaEnemies.Add(new Dictionary<string, object> {
@@ -742,9 +743,11 @@ namespace StandInServer
 
 		// ---- arena ----
 
+		// The arena while it runs, with the rubies a fight takes once its free fights are fought.
 		List<object> ArenaList()
 		{
-			return (int)DragonArena["times"] > 0 ? new List<object> { new Dictionary<string, object>(DragonArena) { { "rank", ArenaRank(-1) } } } : new List<object>();
+			if ((int)DragonArena["end_at"] <= Now()) return new List<object>();
+			return new List<object> { new Dictionary<string, object>(DragonArena) { { "rank", ArenaRank(-1) }, { "rubies_needed", (int)DragonArena["times"] > 0 ? 0 : ARENA_FIGHT_PRICE } } };
 		}
 
 		// The arena's rank rows: the opponents' (30, 20 and 10 points, the first the most), then the
@@ -824,7 +827,16 @@ namespace StandInServer
 				case "rank_list.json":
 					return DragonResult(new Dictionary<string, object> { { "rank_list", ArenaRankRows().OrderBy(r => (int)r["rank"]).ToList() } });
 				case "enter_arena.json":
-					if ((int)DragonArena["times"] <= 0 || (int)DragonArena["end_at"] <= Now()) return DragonResult(new Dictionary<string, object>(), false);
+					if ((int)DragonArena["end_at"] <= Now()) return DragonResult(new Dictionary<string, object>(), false);
+					// With no free fight left, the entry buys one.
+					if ((int)DragonArena["times"] <= 0) {
+						lock (City.Lock) {
+							if (City.Rubies < ARENA_FIGHT_PRICE) return DragonResult(new Dictionary<string, object>(), false);
+							City.Rubies -= ARENA_FIGHT_PRICE;
+						}
+						DragonArena["times"] = 1;
+						((Dictionary<string, int>)DragonArena["fight_info"])["left_time"] = 1;
+					}
 					return DragonResult(new Dictionary<string, object> { { "arena_info", ArenaInfo() }, { "items", TakeItems(ARENA_PRIZE, 0) } });
 				}
 				return Reply.Error(404, "no route for " + request.Path);

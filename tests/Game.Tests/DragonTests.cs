@@ -280,6 +280,14 @@ public class DragonTests : GameTest
 		Until(() => PlayerHost.CityViewUp() && quests.campaignMap.gameObject.activeInHierarchy, "no campaign");
 		PressClose("quests");
 		Until(() => !Dialogs.HasOpenedDialog, "the campaign stays");
+
+		// In the keep's feed tab the fish, none left, goes for more: its confirmation tells of the map.
+		Tap("DragonKeep");
+		keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Press(keep.tabPanel.Navigation.GetButtonAt(2));
+		Assert.False(FoodRow(keep, "Fish").useButton.isEnabled);
+		Press(FoodRow(keep, "Fish").gotoButton);
+		Assert.Equal(PrivetorUtilities.DI18n.T("goto.dragontips"), Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).description.text);
 	}
 
 	// The great dragon's model, where its mediator (the city's or the keep scene's) placed it.
@@ -353,10 +361,7 @@ public class DragonTests : GameTest
 
 		// The arena asks the player's level (30 reaches the 15 it takes) and opens; a fight's
 		// result shows its skill experience group: a row for the great dragon, the one dragon that
-		// fought, with the experience the fight gave its first skill (a hundred a level). The
-		// skill, five short of its level's hundred, fills it, but stays at 2, where the dragon's
-		// level 8 stops it (as it stops the skill book): its experience waits.
-		server.DragonSkillExp[1][0] = GameServer.SKILL_BOOK_EXP - GameServer.ARENA_SKILL_EXP / 2;
+		// fought, with the experience the fight gave its first skill (a hundred a level, half of it).
 		Func<DragonBattleResponseDialog> fight = () => {
 			Chrome.SendMessage("OpenDragonArenaDialog");
 			DragonArenaDialog arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
@@ -374,14 +379,15 @@ public class DragonTests : GameTest
 		DragonBattleResponseDialog result = fight();
 		Assert.True(result.expGroup.activeInHierarchy && !result.loseHint.activeSelf && result.lblMatchLeftValue.text == "2");
 		Assert.Equal("exp1:" + skill + " " + exp + " ", rows(result));
-		Assert.True(server.DragonSkills[1][0] == 2 && server.DragonSkillExp[1][0] == GameServer.SKILL_BOOK_EXP + GameServer.ARENA_SKILL_EXP / 2);
+		Assert.True(server.DragonSkills[1][0] == 2 && server.DragonSkillExp[1][0] == GameServer.ARENA_SKILL_EXP);
 		PressClose(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
 		PressClose("DRAGON_ARENA_DIALOG");
 		Until(() => !Dialogs.HasOpenedDialog, "the arena stays");
 
 		// Fed its two fish (the second, which fills the level, past the keep's warning) and raised
-		// to level 9 in its keep, the dragon lets the skill rise: the next fight takes it to 3, the
-		// fifteen over kept, and its row says so.
+		// to level 9 in its keep (at 8 it stops the skill at 2, as it stops the skill book), the
+		// dragon lets the skill rise: the next fight fills its hundred and takes it to 3, and its
+		// row says so.
 		Tap("DragonKeep");
 		keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
 		Press(keep.tabPanel.Navigation.GetButtonAt(2));
@@ -393,11 +399,17 @@ public class DragonTests : GameTest
 		}
 		Press(keep.dragonKeepStats.btnUpgrade);
 		Until(() => Dragon("GreatDragon").level == 9 && server.DragonLevel[1] == 9 && MainContainer.Instance.MouseEnabled, "no level up");
+		// A meat fed after it: once the experience bar has filled, the level-up shows, closed by its OK.
+		Press(FoodRow(keep, "Meat").useButton);
+		DragonKeepLevelUp levelUp = Open<DragonKeepLevelUp>("dragon_keep_levelup");
+		Assert.Equal(PrivetorUtilities.DI18n.T("common.level-abbreviation") + "9", levelUp.lblCurrentLevel.text);
+		Press(levelUp.lblOk.transform.parent);
+		Until(() => !IsOpen("dragon_keep_levelup") && server.DragonFeed[1] == 19, "the level-up stays");
 		PressClose("dragon_keep_dialogx");
 		Until(() => !Dialogs.HasOpenedDialog, "the keep stays");
 		result = fight();
 		Assert.Equal("exp1:" + skill + " " + exp + " " + PrivetorUtilities.DI18n.T("common.levelupsuccess"), rows(result));
-		Assert.True(server.DragonSkills[1][0] == 3 && server.DragonSkillExp[1][0] == GameServer.ARENA_SKILL_EXP + GameServer.ARENA_SKILL_EXP / 2);
+		Assert.True(server.DragonSkills[1][0] == 3 && server.DragonSkillExp[1][0] == 2 * GameServer.ARENA_SKILL_EXP - GameServer.SKILL_BOOK_EXP);
 	}
 
 	// ---- eggs (#22) and the island (#23) ----
@@ -548,6 +560,12 @@ public class DragonTests : GameTest
 		Assert.True(standing.lblDragonName.text == "GreatDragon" && standing.sprLife.transform.localScale.x < 1f);
 		Assert.Equal("2", replayed.lblMatchLeftValue.text);
 		Until(() => replayed.dialogBody.activeInHierarchy, "the result's body stays hidden");
+		// Its replay offers the skip at once: skipped, the result shows again.
+		Press(replayed.btnReplay.transform);
+		Until(() => !IsOpen(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG) && hud.buttons.activeInHierarchy, "no skip in the replay");
+		Press(hud.lblSkip.transform.parent);
+		replayed = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		Until(() => replayed.dialogBody.activeInHierarchy, "the result's body stays hidden");
 		Press(replayed.lblNext.transform.parent);
 		arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
 		fights = arena.fightlistPage;
@@ -579,6 +597,30 @@ public class DragonTests : GameTest
 		// Its points and rank pages, once each (their templates are prefabs).
 		Assert.Single(arena.rewardPage.GetComponentsInChildren<DragonArenaRewardPointsPage>(true));
 		Assert.Single(arena.rewardPage.GetComponentsInChildren<DragonArenaRewardRankPage>(true));
+
+		// The last free fight: its result's next shows the arena's reward, whose next leads to the
+		// arena list, where the arena stays (it runs seven days) with no free fight left; its entry
+		// asks rubies for a further fight.
+		Press(arena.tabPanel.Navigation.GetButtonAt(0));
+		Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "no fight list");
+		Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
+		result = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		Assert.Equal("0", result.lblMatchLeftValue.text);
+		Until(() => result.dialogBody.activeInHierarchy, "the result's body stays hidden");
+		// A tap beside its buttons goes nowhere.
+		result.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Host.Run(5);
+		Assert.True(IsOpen(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG));
+		Press(result.lblNext.transform.parent);
+		DragonBattleRewardDialog reward = Open<DragonBattleRewardDialog>(DialogsProxy.DRAGON_BATTLEREWARD_DIALOG);
+		Assert.Equal("3 10", reward.lblWinValue.text + " " + reward.lblTotalPointValue.text);
+		Press(reward.btnNext.transform);
+		Until(() => !IsOpen(DialogsProxy.DRAGON_BATTLEREWARD_DIALOG) && arena.mainPage.gameObject.activeInHierarchy, "no arena list");
+		DragonArenaEntryItem entry = arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Single();
+		Assert.Equal("0", entry.lblArenaFreeLeft.text);
+		Press(entry.sprEnterButton);
+		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.arena.fightlist.no-times.tip"), Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).description.text);
+		Assert.True(IsOpen("DRAGON_ARENA_DIALOG"));
 	}
 
 	// ---- souls (#27) ----
@@ -594,8 +636,7 @@ public class DragonTests : GameTest
 
 		// The first ring's centre shows its bonus.
 		Press(basilica.GetComponentInChildren<SoulEquipDialog>().soulCircles[0].transform.Find("Center"));
-		Open<SoulBuffPopuPanel>("soul_buff_popu");
-		PressClose("soul_buff_popu");
+		Press(Open<SoulBuffPopuPanel>("soul_buff_popu").transform.Find("OkButton"));
 		Until(() => !IsOpen("soul_buff_popu"), "the bonus stays open");
 
 		// The first slot's attack soul, raised a level with two more from the store.
