@@ -63,6 +63,12 @@ public class ConfirmationMediator : Mediator
 	private void Show(GameObject content, ConfirmationVO vo)
 	{
 		LoadingSceneConfirmationDialog dialog = content.GetComponentInChildren<LoadingSceneConfirmationDialog>();
+		// A purchase's and a go-to's confirmation confirm by the confirm button, which reads the price
+		// or the "go to".
+		if ((vo.flag & (ConfirmationVO.BUY_BUTTON_BIT | ConfirmationVO.OPEN_QUEUE_BIT)) != 0)
+		{
+			vo.flag |= ConfirmationVO.CONFIRM_BIT;
+		}
 		dialog.Init(vo);
 		ShowItem(dialog.transform, vo);
 		dialog.confirmHandler = delegate

@@ -287,7 +287,11 @@ public class DragonTests : GameTest
 		Press(keep.tabPanel.Navigation.GetButtonAt(2));
 		Assert.False(FoodRow(keep, "Fish").useButton.isEnabled);
 		Press(FoodRow(keep, "Fish").gotoButton);
-		Assert.Equal(PrivetorUtilities.DI18n.T("goto.dragontips"), Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).description.text);
+		LoadingSceneConfirmationDialog go = Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID);
+		Assert.Equal(PrivetorUtilities.DI18n.T("goto.dragontips"), go.description.text);
+		// Its "go to" closes the keep and shows the map.
+		Press(go.confirmButton);
+		Until(() => !IsOpen("dragon_keep_dialogx") && SceneSwitch.IsInWorldMap(), "the go-to showed no map");
 	}
 
 	// The great dragon's model, where its mediator (the city's or the keep scene's) placed it.
@@ -619,8 +623,25 @@ public class DragonTests : GameTest
 		DragonArenaEntryItem entry = arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Single();
 		Assert.Equal("0", entry.lblArenaFreeLeft.text);
 		Press(entry.sprEnterButton);
-		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.arena.fightlist.no-times.tip"), Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).description.text);
+		LoadingSceneConfirmationDialog buy = Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID);
+		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.arena.fightlist.no-times.tip"), buy.description.text);
 		Assert.True(IsOpen("DRAGON_ARENA_DIALOG"));
+		// Bought (100 rubies held), the fight is fought; the next one, for 60 with 40 left, is
+		// refused: the payment list opens.
+		Assert.Equal(GameServer.ARENA_FIGHT_PRICE.ToString(), buy.confirmButton.transform.Find("Label").GetComponent<UILabel>().text);
+		Press(buy.confirmButton);
+		Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3 && server.City.Rubies == 100 - GameServer.ARENA_FIGHT_PRICE, "no fight bought");
+		Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
+		result = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+		Assert.Equal("0", result.lblMatchLeftValue.text);
+		Until(() => result.dialogBody.activeInHierarchy, "the result's body stays hidden");
+		Press(result.lblNext.transform.parent);
+		Press(Open<DragonBattleRewardDialog>(DialogsProxy.DRAGON_BATTLEREWARD_DIALOG).btnNext.transform);
+		Until(() => !IsOpen(DialogsProxy.DRAGON_BATTLEREWARD_DIALOG) && arena.mainPage.gameObject.activeInHierarchy, "no arena list");
+		Press(arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Single().sprEnterButton);
+		Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
+		Until(() => IsOpen("paymentDialog"), "no payment list");
+		Assert.Equal(100 - GameServer.ARENA_FIGHT_PRICE, server.City.Rubies);
 	}
 
 	// ---- souls (#27) ----
