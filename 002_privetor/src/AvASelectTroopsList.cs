@@ -109,8 +109,12 @@ public class AvASelectTroopsList : SelectTroopsList
         {
             if (troops.ContainsKey(TroopConstants.SPY) && troops[TroopConstants.SPY] > 0)
             {
-                int spyRows = 0;
-                AddTroopItem(tItem, TroopConstants.SPY, troops[TroopConstants.SPY], ref spyRows);
+                tItem = (TroopUnitListItem)UnityEngine.Object.Instantiate(itemTemplate);
+                tItem.owner = this;
+                AddItem(tItem.gameObject);
+                tItem.UpdateContent(TroopConstants.SPY, DI18n.T("troops." + TroopConstants.SPY.ToLower() + ".name"), troops[TroopConstants.SPY]);
+                tItem.sliderChange += new EventHandler<EventArgs>(this.SliderChangeHandler);
+                troopsList.Add(tItem);
             }
             else
             {

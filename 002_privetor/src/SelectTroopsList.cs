@@ -33,7 +33,7 @@ public class SelectTroopsList : DScrollList, ISwapPanelSubPage
 	protected CityDetail city;
 	protected AllianceRequestVO requestVO;
 
-	private List<TroopUnitListItem> troopsList = new List<TroopUnitListItem>();
+	protected List<TroopUnitListItem> troopsList = new List<TroopUnitListItem>();
 	private bool inited;
 	// Troops asked for before the rows existed; they are set once initHandler has built them.
 	private Dictionary<string, int> lateInitTroops;
