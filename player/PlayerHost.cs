@@ -1081,6 +1081,9 @@ public static class PlayerHost
 			foreach (UICheckbox box in new[] { d.AllCheckBox, d.OwnedCheckBox }) { box.radioButtonRoot = box.transform.parent; box.eventReceiver = d.gameObject; box.functionName = "OnSelectAll"; } });
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
+		// The item shop's row folds open its quantity choices (buy and use, saved on x1) by its fold
+		// button.
+		Host.Holds<ShopListItemEx>(r => { r.popupBuy.selection = r.popupUse.selection = "x1"; Sends(r.gameObject, "Fold", r.fold_bt); });
 		// The offers', events' and rewards' lists make their rows from row prefabs, out of the lists.
 		foreach (Type list in new[] { typeof(BlueLightDialog), typeof(FestivalDialog), typeof(UpsellModalDialog), typeof(ChestRewardsList), typeof(RetentionDialog), typeof(DailyActiveReward), typeof(ShopItemDetails), typeof(InfoBarEventPage), typeof(InfoBarOfferPage), typeof(InfoBarVersionDetail), typeof(InfoBarVersionPage), typeof(DummyItemEventInfoPage) }) Host.SavesPrefab(list, "itemTemplate");
 		Host.SavesPrefab(typeof(ShopItemDetails), "armorTemplate", "setArmorTemplate");

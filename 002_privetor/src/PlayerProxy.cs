@@ -1594,13 +1594,19 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
     #region items
 
     /// <summary>
-    /// Uses quantity of the item; onComplete runs after the player and city are updated.
+    /// Uses quantity of the item; onComplete runs after the player and city are updated. A chest
+    /// used is told with its item (use_chest_item: its box opens with what it holds).
     /// </summary>
     public void UseItem(string name, Action onComplete = null, int quantity = 1)
     {
         Dictionary<string, string> args = new Dictionary<string, string> { { "quantity", quantity.ToString() } };
         UseItem(name, args, delegate(ItemResponse vo)
         {
+            ItemManifestVO used = ItemsManifestProxy.itemsManifestVO.GetItemManifestByName(name);
+            if (used != null && used.type == ItemConstants.TYPE_CHEST)
+            {
+                SendNotification("use_chest_item", ItemProxy.getInstance().GetShopItemByName(name));
+            }
             if (onComplete != null)
             {
                 onComplete();

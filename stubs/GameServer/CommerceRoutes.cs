@@ -48,9 +48,14 @@ namespace StandInServer
 			new object[] { "SpeedUp1h", "Items::Types::SpeedUp", "speedup", 60, null },
 			new object[] { "SpeedUp8h", "Items::Types::SpeedUp", "speedup", 480, null },
 			new object[] { "SpeedUp24h", "Items::Types::SpeedUp", "speedup", 1440, null },
-			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 500, null },
+			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 5, null },
 			new object[] { GREAT_DRAGON_CHEST, "Items::Types::Chest", "armor", 300, null },
 			new object[] { MINIGAME_TICKET, "Items::Types::DoNothing", null, 0, null },
+			// The beginner chest's short speed-ups, kept as plain items (as speed-ups beside the
+			// SPEEDUP_SECONDS ones they would change the client's instant-finish prices).
+			new object[] { "Blink", "Items::Types::DoNothing", null, 0, null },
+			new object[] { "Hop", "Items::Types::DoNothing", null, 0, null },
+			new object[] { "Skip", "Items::Types::DoNothing", null, 0, null },
 			new object[] { FOOD_BOOST, RESOURCE_BOOST, "production", 20, "food" },
 			new object[] { WOOD_BOOST, RESOURCE_BOOST, "production", 20, "wood" },
 			new object[] { "OreadStoneNanosDay", RESOURCE_BOOST, "production", 20, "stone" },
@@ -63,6 +68,10 @@ namespace StandInServer
 			new object[] { TRAIN_BOOST, "Items::Types::TroopTrain", "production", 30, TRAIN_BOOST_TARGET },
 		};
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
+		// The beginner chest (the gift code's) holds what the game's own offline answer gives: three
+		// short speed-ups (Blink, Hop, Skip), a day of four resources' production and two rename items.
+		static readonly Dictionary<string, int> BEGINNER_CHEST_CONTENTS = new Dictionary<string, int> { { "Blink", 1 }, { "Hop", 1 }, { "Skip", 1 },
+			{ FOOD_BOOST, 1 }, { WOOD_BOOST, 1 }, { "OreadStoneNanosDay", 1 }, { "EpeoradMetalsNanosDay", 1 }, { RENAME_ITEM, 2 } };
 		// The great dragon's chest holds a dragon heart (its upgrade item) and a skill book.
 		static readonly Dictionary<string, int> GREAT_DRAGON_CHEST_CONTENTS = new Dictionary<string, int> { { DRAGON_UPGRADE_ITEM, 1 }, { SKILL_BOOK, 2 } };
 		// The shop's items and their price in rubies.
@@ -448,7 +457,7 @@ namespace StandInServer
 		// A chest's contents (null for an item that is no chest).
 		static Dictionary<string, int> ChestContents(string item)
 		{
-			return item == CHEST_ITEM ? CHEST_CONTENTS : item == GREAT_DRAGON_CHEST ? GREAT_DRAGON_CHEST_CONTENTS : null;
+			return item == CHEST_ITEM ? CHEST_CONTENTS : item == GREAT_DRAGON_CHEST ? GREAT_DRAGON_CHEST_CONTENTS : item == GIFT_CODE_ITEM ? BEGINNER_CHEST_CONTENTS : null;
 		}
 
 		// What items used do, on their target: a chest gives its contents (to the player's items, a

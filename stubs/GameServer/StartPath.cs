@@ -127,11 +127,13 @@ namespace StandInServer
 		ItemsManifestDiff ItemsDiff()
 		{
 			ItemsManifestDiff diff = new ItemsManifestDiff();
-			diff.store.Add(new ManifestItem { name = "BeginnerChestOne", icon = "BeginnerChestOne", type = "chest", price = 0, sale_price = 0, player_level = 1, buyable = false, usable = true, visible = true });
+			ManifestItem beginnerChest = new ManifestItem { name = GIFT_CODE_ITEM, icon = GIFT_CODE_ITEM, type = "Items::Types::Chest", price = 0, sale_price = 0, player_level = 1, buyable = false, usable = true, visible = true };
+			foreach (KeyValuePair<string, int> held in ChestContents(GIFT_CODE_ITEM)) beginnerChest.contained_items.Add(new ManifestContainedItem { item_name = held.Key, quantity = held.Value });
+			diff.store.Add(beginnerChest);
 			// The shop's order lists, one per tab (the client merges "production" into "resource").
 			foreach (string order in new[] { "featured", "resource", "production", "speedup", "general", "chest", "armor", "dragon_actions", "speedup_AvA", "general_AvA", "boost_AvA" })
 				diff.sorted_items.Add(new ItemOrder { order_type = order });
-			diff.sorted_items.Find(o => o.order_type == "chest").order_list.Add("BeginnerChestOne");
+			diff.sorted_items.Find(o => o.order_type == "chest").order_list.Add(GIFT_CODE_ITEM);
 			foreach (System.Action<ItemsManifestDiff> part in ItemsParts) part(diff);
 			return diff;
 		}

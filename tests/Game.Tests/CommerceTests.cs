@@ -52,6 +52,13 @@ public class CommerceTests : GameTest
 		Until(() => Dialogs.OpenedDialogIdentifiers.SequenceEqual(new[] { id }) && UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID == id), "the dialogs over " + id + " did not close");
 	}
 
+	// The player opens a popup list and picks one of its items.
+	static void Pick(UIPopupList list, string item)
+	{
+		Press(list);
+		Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item));
+	}
+
 	// The row of a table that shows this item.
 	T Row<T>(TableView table, Func<T, bool> shows) where T : class
 	{
@@ -63,8 +70,9 @@ public class CommerceTests : GameTest
 	// Job 47: the chrome's shop: a food pack bought on the resources tab and a speed-up on its tab
 	// (the owned box then shows only the speed-ups held, and still does when the shop reopens; the
 	// all box all again),
-	// the food pack used (its food reaches the city), a chest's contents shown, and a chest that
-	// costs more rubies than the player has refused at once (the payment list is asked instead).
+	// the food pack used (its food reaches the city), a chest's contents shown, ten chests bought
+	// by the row's quantity choice, and a hundred, more rubies than the player has, refused at once
+	// (the payment list is asked instead).
 	[Fact]
 	public void ShopBuysTwoItemsUsesOneAndRefusesADearOne()
 	{
@@ -112,8 +120,21 @@ public class CommerceTests : GameTest
 		ShopItemDetails details = Open<ShopItemDetails>();
 		Assert.Equal(1, details.tableView.DataCount);
 		PressClose("shopItemDetails");
+		// The row's fold opens its quantity choices, ten to buy chosen: ten chests bought at once.
+		Func<ShopListItemEx> chestRow = () => Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.CHEST_ITEM);
+		Press(chestRow().fold_bt);
+		Until(() => chestRow().popupBuy.gameObject.activeInHierarchy && chestRow().popupBuy.enabled, "the chest's row does not fold open");
+		Assert.Equal(new[] { "x1", "x10", "x100", "x1000" }, chestRow().popupBuy.items);
+		Assert.Equal(new[] { "x10", (10 * GameServer.SHOP_ITEMS[GameServer.CHEST_ITEM]).ToString() }, new[] { chestRow().popupBuy.selection, chestRow().saleGemLabel.text });
+		Press(chestRow().buyButton);
+		Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == 10 && server.PlayerItems[GameServer.CHEST_ITEM] == 10, "ten chests were not bought");
+		// Held, they show their use choice too.
+		Until(() => chestRow().popupUse.gameObject.activeInHierarchy, "no use choice");
+		Assert.Equal(new[] { "x1", "x10", "x100" }, chestRow().popupUse.items.Take(3));
+		// A hundred cost more rubies than the player has: refused at once.
+		Pick(chestRow().popupBuy, "x100");
 		int asked = requests.Count(r => r.StartsWith("POST api/player_items.json"));
-		Press(chest.buyButton);
+		Press(chestRow().buyButton);
 		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
 		Wait("paymentDialog");
 		Assert.Equal(asked, requests.Count(r => r.StartsWith("POST api/player_items.json")));
