@@ -431,7 +431,9 @@ public class CommerceTests : GameTest
 	// played, the boxes close; two boxes of a pair opened with tokens give the pair's prize (a
 	// chest). A box already open is refused with the server's reason. On a new board, open-all
 	// takes the tokens held and rubies for the other boxes, as its confirmation names; the two
-	// chests used from the shop give their food packs and speed-ups.
+	// chests used from the shop each open their box and give their food packs and speed-ups; the
+	// gift code's beginner chest (its details and its box list them) gives its speed-ups, boosts and
+	// rename items.
 	[Fact]
 	public void LinkGamePairOpenedGivesItsPrize()
 	{
@@ -468,16 +470,47 @@ public class CommerceTests : GameTest
 		Until(() => game.currentTokens == 0 && Player.rubies == rubies && server.City.Rubies == rubies && Player.GetItemQuantity(GameServer.CHEST_ITEM) == 2, "open-all did not take the tokens and rubies it named");
 		Wait("linkGameRewardPanel");
 		PressClose("linkGameRewardPanel");
+		// The settings' gift code gives the beginner chest (the player's items tell of it with the
+		// next item answer).
+		Chrome.OpenSettings();
+		Wait("settingsDialog");
+		Host.Run(10);
+		Press(Open<SettingsDialog>().SettingsPanel.list.ServicesSettings.btnGiftGode);
+		GiftGodePanel gift = Open<SettingsDialog>().GiftGodePanel;
+		gift.CurrentGiftGode.SendMessage("OnSelect", true);
+		gift.CurrentGiftGode.SendMessage("OnInput", GameServer.GIFT_CODE);
+		Press(gift.transform.Find("SendButton"));
+		Until(() => server.PlayerItems.ContainsKey(GameServer.GIFT_CODE_ITEM), "no beginner chest given");
+		PressClose("settingsDialog");
 		Chrome.SendMessage("OpenShopItem");
 		Wait("shopDialog");
 		ShopDialog shop = Open<ShopDialog>();
 		Press(shop.Navigation.GetButtonAt(4));
+		// Each chest used opens its box, which shows what the chest holds.
+		Func<string> shown = () => string.Join(",", Open<ShopItemDetails>().GetComponentsInChildren<ShopItemDetailsItem>().Select(i => i.image.spriteName + i.lblnum.text));
 		for (int held = 1; held >= 0; held--) {
 			Press(Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.CHEST_ITEM).useButton);
-			Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == held, "the chest was not used");
+			Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == held && IsOpen("shopItemDetailsBoxAnim"), "the chest was not used or its box not opened");
+			Until(() => shown() == GameServer.FOOD_ITEM + "x5," + GameServer.SPEEDUP_5M + "x2", "the box shows " + shown());
+			PressClose("shopItemDetailsBoxAnim");
+			Until(() => !IsOpen("shopItemDetailsBoxAnim"), "the box stays");
 		}
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2 + 10 && Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1 + 4, "the chests gave nothing");
 		Assert.Equal(new[] { 0, 12, 5 }, new[] { GameServer.CHEST_ITEM, GameServer.FOOD_ITEM, GameServer.SPEEDUP_5M }.Select(i => server.PlayerItems[i]));
+		// The beginner chest's details list what it holds; used, its box shows them and they come.
+		const string beginnerChest = "Blinkx1,Hopx1,Skipx1,AtlagenHarvestNanosDayx1,DryadForestNanosDayx1,OreadStoneNanosDayx1,EpeoradMetalsNanosDayx1,GeneralRenamex2";
+		ShopListItemEx beginner = Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.GIFT_CODE_ITEM);
+		Press(beginner.detailIco);
+		Wait("shopItemDetails");
+		Until(() => shown() == beginnerChest, "the details show " + shown());
+		PressClose("shopItemDetails");
+		Until(() => !IsOpen("shopItemDetails"), "the details stay");
+		int renames = server.PlayerItems[GameServer.RENAME_ITEM];
+		Press(beginner.useButton);
+		Wait("shopItemDetailsBoxAnim");
+		Until(() => shown() == beginnerChest, "the box shows " + shown());
+		Until(() => server.PlayerItems[GameServer.GIFT_CODE_ITEM] == 0 && server.PlayerItems["Blink"] == 1 && server.PlayerItems[GameServer.FOOD_BOOST] == 1 && server.PlayerItems[GameServer.RENAME_ITEM] == renames + 2
+			&& Player.GetItemQuantity("Skip") == 1, "the beginner chest gave nothing");
 		Assert.Empty(Host.Exceptions);
 	}
 
