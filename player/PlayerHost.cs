@@ -953,6 +953,8 @@ public static class PlayerHost
 		Host.Holds<LinkGameDialog>(d => { Children<LinkGameItem>(d.transform, "Item", 8, 0); d.gameObject.AddComponent<LinkgameAnimation>(); Sends(d.gameObject, "ShowAllLinkGameReward", d.transform.Find("PlayButton")); });
 		// Its prizes button shows the board's prizes; its refresh button (free once a day) deals a new board.
 		Host.Holds<LinkGameDialog>(d => Sends(d.gameObject, "OnPlayButtonMessageClicked", d.transform.Find("PrizesButton"), "RefreshLinkGameClicked", d.freeButton));
+		// Its help button shows its first-time panel again.
+		Host.Holds<LinkGameDialog>(d => Sends(d.gameObject, "OnHelp", d.transform.Find("HelpButton")));
 		// The purchase event's day row (its four reward slots, its claim and more buttons) in a
 		// scroll view.
 		Host.Holds<OfferEventDialog>(d => { d.rowItemPrefab.AddComponent<OfferEventRowItem>(); Under(d.table, "ScrollView/Panel"); d.transform.Find("ScrollView").gameObject.AddComponent<ScrollView>(); });
@@ -1011,6 +1013,9 @@ public static class PlayerHost
 		Host.Holds<PromotionsDialog>(d => Sends(d.gameObject, "OnPayMent", d.btnPayment));
 		// The blue-light bar's chest shows the tier's rewards.
 		Host.Holds<BlueLightBar>(b => Sends(b.gameObject, "OnChest", b.transform.Find("ChestButton")));
+		// The tier's rewards: a reward's details icon, and the claim (combine) button.
+		Host.Holds<BlueLightListItem>(i => Sends(i.gameObject, "OpenDetails", i.detailIco));
+		Host.Holds<BlueLightDialog>(d => Sends(d.gameObject, "OnClaim", d.btnCombine));
 		// A ruby button sends itself OnClicked (its Awake leaves a button that has its message).
 		Host.Holds<BuyRubiesButton>(b => Sends(b.gameObject, "OnClicked", b));
 		// A payment dialog's offer row: four bonus items, its buy and more buttons.
@@ -1059,8 +1064,16 @@ public static class PlayerHost
 		// makes the next team the active one.
 		Host.Holds<ArenaFightListPage>(p => Sends(p.gameObject, "OnHelpClicked", p.transform.Find("HelpButton"), "OnHelpOKClicked", p.arenaDetailHelp.transform.Find("OKButton")));
 		Host.Holds<ArenaFightListTroopSetting>(s => Sends(s.gameObject, "OnSetTroopIndex", s.sprSetTeam));
+		// Its dismiss button dismisses the active team's troop; a troop row (tapped) sets the troop.
+		Host.Holds<ArenaFightListTroopSetting>(s => Sends(s.gameObject, "OnDismissTroop", s.sprDismiss));
+		Host.Holds<ArenaFightListTroopDetailItem>(i => Sends(i.gameObject, "OnItemClick", i));
 		// The ruby mines' buttons (claim, or buy a mine not bought) and their later button (closes).
 		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnGet1ButtonPressed", d.mine0.getButton, "OnGet2ButtonPressed", d.mine1.getButton, "OnGet3ButtonPressed", d.mine2.getButton, "OnCloseButtonPressed", d.waitButton));
+		// Their info button shows their help, whose OK button hides it.
+		Host.Holds<RubymineDialog>(d => Sends(d.gameObject, "OnInfoBtnClicked", d.transform.Find("InfoButton")));
+		Host.Holds<RubyMineHelp>(h => Sends(h.gameObject, "OnOKButtonPressed", h.transform.Find("OKButton")));
+		// A single reward's claim button (its label's parent).
+		Host.Holds<SingleItemReward>(r => { Group(r.transform, "ClaimButton", r.lblClaim); Sends(r.gameObject, "Claim", r.lblClaim.transform.parent); });
 		// A jump-to card is tapped.
 		Host.Holds<JumpToListItem>(i => Sends(i.gameObject, "JumpTo", i));
 		// The retention reward's claim button.

@@ -210,8 +210,8 @@ namespace StandInServer
 			Routes["api/pay"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "success", "false" } } } });
 			Routes["api/ruby_mines/claim.json"] = ClaimRubyMine;
 			Routes["api/blue_light"] = request => Stamped(new Dictionary<string, object> {
-				{ "blue_light", new Dictionary<string, object> { { "status", true }, { "tiers", new[] { new Dictionary<string, object> { { "threshold_rubies", 500 }, { "rubies", 50 }, { "reward_item", FOOD_ITEM } } } } } },
-				{ "player_blue_light", new Dictionary<string, object> { { "total_rubies", 0 }, { "tier_level", 1 }, { "tier_rubies", 500 }, { "threshold_rubies", 500 }, { "reward_item", FOOD_ITEM } } },
+				{ "blue_light", new Dictionary<string, object> { { "status", true }, { "tiers", new[] { new Dictionary<string, object> { { "threshold_rubies", 500 }, { "rubies", 50 }, { "reward_item", CHEST_ITEM } } } } } },
+				{ "player_blue_light", new Dictionary<string, object> { { "total_rubies", 0 }, { "tier_level", 1 }, { "tier_rubies", 500 }, { "threshold_rubies", 500 }, { "reward_item", CHEST_ITEM } } },
 			});
 			// offers and events
 			Routes["api/offers/list.json"] = request => Stamped(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "offers", Offers() } } } });

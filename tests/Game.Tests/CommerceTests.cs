@@ -394,8 +394,9 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 58: the chrome's wheel: each play gives the prize its turn stops at, shown in the reward
-	// pop-up; the fourth, a key, opens the chest's first key slot. A multiplay that the rubies left
-	// don't pay for leads to the payment list instead.
+	// pop-up (the first claimed by its claim button); the fourth, a key, opens the chest's first key
+	// slot. A multiplay that the rubies left don't pay for leads to the payment list instead, whose
+	// blue-light chest shows the tier's reward (a chest: its details) and its claim closes it.
 	[Fact]
 	public void WheelGivesItsPrizesAndAKeyOpensAChestSlot()
 	{
@@ -410,7 +411,9 @@ public class CommerceTests : GameTest
 			Play(wheel, "wheel_games");
 			Wait("single_item_reward_dialog");
 			Assert.Equal(won, new[] { Player.GetItemQuantity(GameServer.FOOD_ITEM), Player.GetItemQuantity(GameServer.SPEEDUP_5M) });
-			PressClose("single_item_reward_dialog");
+			// The first reward is claimed by its claim button, the others closed.
+			if (won[1] == 0) Press(Open<SingleItemReward>().lblClaim.transform.parent);
+			else PressClose("single_item_reward_dialog");
 			Until(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID != "single_item_reward_dialog"), "the reward did not close");
 		}
 		Assert.False(wheel.chestKeys[0].activeSelf);
@@ -423,6 +426,17 @@ public class CommerceTests : GameTest
 		Press(Row<BlueLightItem>(Open<PaymentDialog>().tableView, r => true).bar.transform.Find("ChestButton"));
 		Wait("blueLightDialog");
 		Host.Run(30);
+		// The tier's reward, a chest, shows its contents; the claim button (the packages open) closes
+		// the rewards.
+		// (The payment dialog's first opening popped them up too: they show twice.)
+		Func<BlueLightDialog> rewards = () => UnityEngine.Object.FindObjectsOfType<BasicDialog>().Last(d => d.ID == "blueLightDialog" && d.gameObject.activeInHierarchy).Content.GetComponent<BlueLightDialog>();
+		Press(Row<BlueLightListItem>(rewards().tableView, r => ((ShopItemVO)r.Data).name == GameServer.CHEST_ITEM).detailIco);
+		Wait("shopItemDetails");
+		PressClose("shopItemDetails");
+		Until(() => !IsOpen("shopItemDetails"), "the chest's details stay");
+		Press(rewards().btnCombine);
+		Press(rewards().btnCombine);
+		Until(() => !IsOpen("blueLightDialog") && IsOpen("paymentDialog"), "the rewards stay: " + string.Join(",", Dialogs.OpenedDialogIdentifiers));
 		Assert.DoesNotContain(requests, r => r.StartsWith("POST api/wheel_games/play_game 422"));
 		Assert.Empty(Host.Exceptions);
 	}
@@ -470,6 +484,12 @@ public class CommerceTests : GameTest
 		Until(() => game.currentTokens == 0 && Player.rubies == rubies && server.City.Rubies == rubies && Player.GetItemQuantity(GameServer.CHEST_ITEM) == 2, "open-all did not take the tokens and rubies it named");
 		Wait("linkGameRewardPanel");
 		PressClose("linkGameRewardPanel");
+		Until(() => !IsOpen("linkGameRewardPanel"), "the prizes stay");
+		// Its help button shows the first-time panel again.
+		Press(game.transform.Find("HelpButton"));
+		Wait("linkGameFirstPanel");
+		PressClose("linkGameFirstPanel");
+		Until(() => !IsOpen("linkGameFirstPanel"), "the help stays");
 		// The settings' gift code gives the beginner chest (the player's items tell of it with the
 		// next item answer).
 		Chrome.OpenSettings();
@@ -821,7 +841,8 @@ public class CommerceTests : GameTest
 	// Job 26: the chrome's troop arena lists the rival to fight; a battle without a general set
 	// is refused with the arena's warning, which leads to the troop: a general and 95 Conscripts
 	// (the march takes the arena's place). The fight is won (the rank counts up) and its report
-	// opens, then again from the history. The ranks list the player at his level; the rewards lay
+	// opens, then again from the history. A troop row leads to the troop's setting again, and the
+	// troop is dismissed (confirmed). The ranks list the player at his level; the rewards lay
 	// out the thirteen tiers. The store sells the speed-up for the player's points.
 	[Fact]
 	public void TroopArenaSetsATroopFightsShowsTheReportAndSellsForPoints()
@@ -858,6 +879,15 @@ public class CommerceTests : GameTest
 		Press(arena.fightListPage.transform.Find("HelpButton"));
 		Press(arena.fightListPage.arenaDetailHelp.transform.Find("OKButton"));
 		Assert.False(arena.fightListPage.arenaDetailHelp.gameObject.activeSelf);
+		// A troop row leads to the troop's setting (the march); the dismiss button, confirmed,
+		// dismisses the troop.
+		Press(arena.fightListPage.troopSetting.GetComponentsInChildren<ArenaFightListTroopDetailItem>().First());
+		Wait("marchDialog");
+		PressClose("marchDialog");
+		arena = OpenArena(arena, out rival);
+		Press(arena.fightListPage.troopSetting.sprDismiss);
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Until(() => Requested("POST api/arena/dismiss_troops 200") && ArenaProxy.Instance.GetBaseInfoVO().troops[ArenaProxy.Instance.GetBaseInfoVO().troop_index.ToString()].general == 0, "the troop was not dismissed");
 		Press(arena.fightListPage.troopSetting.sprSetTeam);
 		Until(() => arena.fightListPage.troopSetting.lblCurTeam.text.EndsWith("2"), "the next team is not active");
 		Press(arena.tabPanel.Navigation.GetButtonAt(1));
@@ -889,6 +919,11 @@ public class CommerceTests : GameTest
 		Host.Tap(mine.transform.Find("rubymine").gameObject);
 		Wait("rubymine_dialog");
 		RubymineDialog mines = Open<RubymineDialog>();
+		// The info button shows the mines' help; its OK button hides it.
+		Press(mines.transform.Find("InfoButton"));
+		Assert.True(mines.help.gameObject.activeSelf);
+		Press(mines.help.transform.Find("OKButton"));
+		Assert.False(mines.help.gameObject.activeSelf);
 		Press(mines.mine0.getButton);
 		Until(() => Player.rubies == 100 + GameServer.RUBY_MINE_RUBIES && !mines.mine0.getButton.isEnabled && !mine.activeSelf && GameObject.Find("rubymineClose") != null, "the mine's rubies did not come");
 		// Its term ends in two days: the claim offers its renewal, which leads to the packages.
