@@ -1094,8 +1094,6 @@ public static class PlayerHost
 			foreach (UICheckbox box in new[] { d.AllCheckBox, d.OwnedCheckBox }) { box.radioButtonRoot = box.transform.parent; box.eventReceiver = d.gameObject; box.functionName = "OnSelectAll"; } });
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
-		// A chest's box (the chest dialog) closes by its pop-up's close button.
-		Host.Holds<ChestDialog>(d => d.CloseButton = d.Popup.CloseButton);
 		// The item shop's row folds open its quantity choices (buy and use, saved on x1) by its fold
 		// button.
 		Host.Holds<ShopListItemEx>(r => { r.popupBuy.selection = r.popupUse.selection = "x1"; Sends(r.gameObject, "Fold", r.fold_bt); });

@@ -59,6 +59,13 @@ public class CommerceTests : GameTest
 		Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item));
 	}
 
+	// The player closes a chest's box (the chest dialog) by its pop-up's close button.
+	void CloseBox()
+	{
+		Press(UnityEngine.Object.FindObjectsOfType<ChestDialog>().Last(d => d.ID == "shopItemDetailsBoxAnim" && d.gameObject.activeInHierarchy).Popup.CloseButton);
+		Until(() => !IsOpen("shopItemDetailsBoxAnim"), "the box stays");
+	}
+
 	// The row of a table that shows this item.
 	T Row<T>(TableView table, Func<T, bool> shows) where T : class
 	{
@@ -512,8 +519,7 @@ public class CommerceTests : GameTest
 			Press(Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.CHEST_ITEM).useButton);
 			Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == held && IsOpen("shopItemDetailsBoxAnim"), "the chest was not used or its box not opened");
 			Until(() => shown() == GameServer.FOOD_ITEM + "x5," + GameServer.SPEEDUP_5M + "x2", "the box shows " + shown());
-			PressClose("shopItemDetailsBoxAnim");
-			Until(() => !IsOpen("shopItemDetailsBoxAnim"), "the box stays");
+			CloseBox();
 		}
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2 + 10 && Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1 + 4, "the chests gave nothing");
 		Assert.Equal(new[] { 0, 12, 5 }, new[] { GameServer.CHEST_ITEM, GameServer.FOOD_ITEM, GameServer.SPEEDUP_5M }.Select(i => server.PlayerItems[i]));
