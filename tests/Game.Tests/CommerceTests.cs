@@ -52,6 +52,20 @@ public class CommerceTests : GameTest
 		Until(() => Dialogs.OpenedDialogIdentifiers.SequenceEqual(new[] { id }) && UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID == id), "the dialogs over " + id + " did not close");
 	}
 
+	// The player opens a popup list and picks one of its items.
+	static void Pick(UIPopupList list, string item)
+	{
+		Press(list);
+		Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item));
+	}
+
+	// The player closes a chest's box (the chest dialog) by its pop-up's close button.
+	void CloseBox()
+	{
+		Press(UnityEngine.Object.FindObjectsOfType<ChestDialog>().Last(d => d.ID == "shopItemDetailsBoxAnim" && d.gameObject.activeInHierarchy).Popup.CloseButton);
+		Until(() => !IsOpen("shopItemDetailsBoxAnim"), "the box stays");
+	}
+
 	// The row of a table that shows this item.
 	T Row<T>(TableView table, Func<T, bool> shows) where T : class
 	{
@@ -63,8 +77,9 @@ public class CommerceTests : GameTest
 	// Job 47: the chrome's shop: a food pack bought on the resources tab and a speed-up on its tab
 	// (the owned box then shows only the speed-ups held, and still does when the shop reopens; the
 	// all box all again),
-	// the food pack used (its food reaches the city), a chest's contents shown, and a chest that
-	// costs more rubies than the player has refused at once (the payment list is asked instead).
+	// the food pack used (its food reaches the city), a chest's contents shown, ten chests bought
+	// by the row's quantity choice, and a hundred, more rubies than the player has, refused at once
+	// (the payment list is asked instead).
 	[Fact]
 	public void ShopBuysTwoItemsUsesOneAndRefusesADearOne()
 	{
@@ -112,8 +127,21 @@ public class CommerceTests : GameTest
 		ShopItemDetails details = Open<ShopItemDetails>();
 		Assert.Equal(1, details.tableView.DataCount);
 		PressClose("shopItemDetails");
+		// The row's fold opens its quantity choices, ten to buy chosen: ten chests bought at once.
+		Func<ShopListItemEx> chestRow = () => Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.CHEST_ITEM);
+		Press(chestRow().fold_bt);
+		Until(() => chestRow().popupBuy.gameObject.activeInHierarchy && chestRow().popupBuy.enabled, "the chest's row does not fold open");
+		Assert.Equal(new[] { "x1", "x10", "x100", "x1000" }, chestRow().popupBuy.items);
+		Assert.Equal(new[] { "x10", (10 * GameServer.SHOP_ITEMS[GameServer.CHEST_ITEM]).ToString() }, new[] { chestRow().popupBuy.selection, chestRow().saleGemLabel.text });
+		Press(chestRow().buyButton);
+		Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == 10 && server.PlayerItems[GameServer.CHEST_ITEM] == 10, "ten chests were not bought");
+		// Held, they show their use choice too.
+		Until(() => chestRow().popupUse.gameObject.activeInHierarchy, "no use choice");
+		Assert.Equal(new[] { "x1", "x10", "x100" }, chestRow().popupUse.items.Take(3));
+		// A hundred cost more rubies than the player has: refused at once.
+		Pick(chestRow().popupBuy, "x100");
 		int asked = requests.Count(r => r.StartsWith("POST api/player_items.json"));
-		Press(chest.buyButton);
+		Press(chestRow().buyButton);
 		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
 		Wait("paymentDialog");
 		Assert.Equal(asked, requests.Count(r => r.StartsWith("POST api/player_items.json")));
@@ -373,8 +401,9 @@ public class CommerceTests : GameTest
 	}
 
 	// Job 58: the chrome's wheel: each play gives the prize its turn stops at, shown in the reward
-	// pop-up; the fourth, a key, opens the chest's first key slot. A multiplay that the rubies left
-	// don't pay for leads to the payment list instead.
+	// pop-up (the first claimed by its claim button); the fourth, a key, opens the chest's first key
+	// slot. A multiplay that the rubies left don't pay for leads to the payment list instead, whose
+	// blue-light chest shows the tier's reward (a chest: its details) and its claim closes it.
 	[Fact]
 	public void WheelGivesItsPrizesAndAKeyOpensAChestSlot()
 	{
@@ -389,7 +418,9 @@ public class CommerceTests : GameTest
 			Play(wheel, "wheel_games");
 			Wait("single_item_reward_dialog");
 			Assert.Equal(won, new[] { Player.GetItemQuantity(GameServer.FOOD_ITEM), Player.GetItemQuantity(GameServer.SPEEDUP_5M) });
-			PressClose("single_item_reward_dialog");
+			// The first reward is claimed by its claim button, the others closed.
+			if (won[1] == 0) Press(Open<SingleItemReward>().lblClaim.transform.parent);
+			else PressClose("single_item_reward_dialog");
 			Until(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID != "single_item_reward_dialog"), "the reward did not close");
 		}
 		Assert.False(wheel.chestKeys[0].activeSelf);
@@ -402,6 +433,17 @@ public class CommerceTests : GameTest
 		Press(Row<BlueLightItem>(Open<PaymentDialog>().tableView, r => true).bar.transform.Find("ChestButton"));
 		Wait("blueLightDialog");
 		Host.Run(30);
+		// The tier's reward, a chest, shows its contents; the claim button (the packages open) closes
+		// the rewards.
+		// (The payment dialog's first opening popped them up too: they show twice.)
+		Func<BlueLightDialog> rewards = () => UnityEngine.Object.FindObjectsOfType<BasicDialog>().Last(d => d.ID == "blueLightDialog" && d.gameObject.activeInHierarchy).Content.GetComponent<BlueLightDialog>();
+		Press(Row<BlueLightListItem>(rewards().tableView, r => ((ShopItemVO)r.Data).name == GameServer.CHEST_ITEM).detailIco);
+		Wait("shopItemDetails");
+		PressClose("shopItemDetails");
+		Until(() => !IsOpen("shopItemDetails"), "the chest's details stay");
+		Press(rewards().btnCombine);
+		Press(rewards().btnCombine);
+		Until(() => !IsOpen("blueLightDialog") && IsOpen("paymentDialog"), "the rewards stay: " + string.Join(",", Dialogs.OpenedDialogIdentifiers));
 		Assert.DoesNotContain(requests, r => r.StartsWith("POST api/wheel_games/play_game 422"));
 		Assert.Empty(Host.Exceptions);
 	}
@@ -410,7 +452,9 @@ public class CommerceTests : GameTest
 	// played, the boxes close; two boxes of a pair opened with tokens give the pair's prize (a
 	// chest). A box already open is refused with the server's reason. On a new board, open-all
 	// takes the tokens held and rubies for the other boxes, as its confirmation names; the two
-	// chests used from the shop give their food packs and speed-ups.
+	// chests used from the shop each open their box and give their food packs and speed-ups; the
+	// gift code's beginner chest (its details and its box list them) gives its speed-ups, boosts and
+	// rename items.
 	[Fact]
 	public void LinkGamePairOpenedGivesItsPrize()
 	{
@@ -447,16 +491,52 @@ public class CommerceTests : GameTest
 		Until(() => game.currentTokens == 0 && Player.rubies == rubies && server.City.Rubies == rubies && Player.GetItemQuantity(GameServer.CHEST_ITEM) == 2, "open-all did not take the tokens and rubies it named");
 		Wait("linkGameRewardPanel");
 		PressClose("linkGameRewardPanel");
+		Until(() => !IsOpen("linkGameRewardPanel"), "the prizes stay");
+		// Its help button shows the first-time panel again.
+		Press(game.transform.Find("HelpButton"));
+		Wait("linkGameFirstPanel");
+		PressClose("linkGameFirstPanel");
+		Until(() => !IsOpen("linkGameFirstPanel"), "the help stays");
+		// The settings' gift code gives the beginner chest (the player's items tell of it with the
+		// next item answer).
+		Chrome.OpenSettings();
+		Wait("settingsDialog");
+		Host.Run(10);
+		Press(Open<SettingsDialog>().SettingsPanel.list.ServicesSettings.btnGiftGode);
+		GiftGodePanel gift = Open<SettingsDialog>().GiftGodePanel;
+		gift.CurrentGiftGode.SendMessage("OnSelect", true);
+		gift.CurrentGiftGode.SendMessage("OnInput", GameServer.GIFT_CODE);
+		Press(gift.transform.Find("SendButton"));
+		Until(() => server.PlayerItems.ContainsKey(GameServer.GIFT_CODE_ITEM), "no beginner chest given");
+		PressClose("settingsDialog");
 		Chrome.SendMessage("OpenShopItem");
 		Wait("shopDialog");
 		ShopDialog shop = Open<ShopDialog>();
 		Press(shop.Navigation.GetButtonAt(4));
+		// Each chest used opens its box, which shows what the chest holds.
+		Func<string> shown = () => string.Join(",", Open<ShopItemDetails>().GetComponentsInChildren<ShopItemDetailsItem>().Select(i => i.image.spriteName + i.lblnum.text));
 		for (int held = 1; held >= 0; held--) {
 			Press(Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.CHEST_ITEM).useButton);
-			Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == held, "the chest was not used");
+			Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == held && IsOpen("shopItemDetailsBoxAnim"), "the chest was not used or its box not opened");
+			Until(() => shown() == GameServer.FOOD_ITEM + "x5," + GameServer.SPEEDUP_5M + "x2", "the box shows " + shown());
+			CloseBox();
 		}
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 2 + 10 && Player.GetItemQuantity(GameServer.SPEEDUP_5M) == 1 + 4, "the chests gave nothing");
 		Assert.Equal(new[] { 0, 12, 5 }, new[] { GameServer.CHEST_ITEM, GameServer.FOOD_ITEM, GameServer.SPEEDUP_5M }.Select(i => server.PlayerItems[i]));
+		// The beginner chest's details list what it holds; used, its box shows them and they come.
+		const string beginnerChest = "Blinkx1,Hopx1,Skipx1,AtlagenHarvestNanosDayx1,DryadForestNanosDayx1,OreadStoneNanosDayx1,EpeoradMetalsNanosDayx1,GeneralRenamex2";
+		ShopListItemEx beginner = Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.GIFT_CODE_ITEM);
+		Press(beginner.detailIco);
+		Wait("shopItemDetails");
+		Until(() => shown() == beginnerChest, "the details show " + shown());
+		PressClose("shopItemDetails");
+		Until(() => !IsOpen("shopItemDetails"), "the details stay");
+		int renames = server.PlayerItems[GameServer.RENAME_ITEM];
+		Press(beginner.useButton);
+		Wait("shopItemDetailsBoxAnim");
+		Until(() => shown() == beginnerChest, "the box shows " + shown());
+		Until(() => server.PlayerItems[GameServer.GIFT_CODE_ITEM] == 0 && server.PlayerItems["Blink"] == 1 && server.PlayerItems[GameServer.FOOD_BOOST] == 1 && server.PlayerItems[GameServer.RENAME_ITEM] == renames + 2
+			&& Player.GetItemQuantity("Skip") == 1, "the beginner chest gave nothing");
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -771,7 +851,8 @@ public class CommerceTests : GameTest
 	// Job 26: the chrome's troop arena lists the rival to fight; a battle without a general set
 	// is refused with the arena's warning, which leads to the troop: a general and 95 Conscripts
 	// (the march takes the arena's place). The fight is won (the rank counts up) and its report
-	// opens, then again from the history. The ranks list the player at his level; the rewards lay
+	// opens, then again from the history. A troop row leads to the troop's setting again, and the
+	// troop is dismissed (confirmed). The ranks list the player at his level; the rewards lay
 	// out the thirteen tiers. The store sells the speed-up for the player's points.
 	[Fact]
 	public void TroopArenaSetsATroopFightsShowsTheReportAndSellsForPoints()
@@ -808,6 +889,15 @@ public class CommerceTests : GameTest
 		Press(arena.fightListPage.transform.Find("HelpButton"));
 		Press(arena.fightListPage.arenaDetailHelp.transform.Find("OKButton"));
 		Assert.False(arena.fightListPage.arenaDetailHelp.gameObject.activeSelf);
+		// A troop row leads to the troop's setting (the march); the dismiss button, confirmed,
+		// dismisses the troop.
+		Press(arena.fightListPage.troopSetting.GetComponentsInChildren<ArenaFightListTroopDetailItem>().First());
+		Wait("marchDialog");
+		PressClose("marchDialog");
+		arena = OpenArena(arena, out rival);
+		Press(arena.fightListPage.troopSetting.sprDismiss);
+		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
+		Until(() => Requested("POST api/arena/dismiss_troops 200") && ArenaProxy.Instance.GetBaseInfoVO().troops[ArenaProxy.Instance.GetBaseInfoVO().troop_index.ToString()].general == 0, "the troop was not dismissed");
 		Press(arena.fightListPage.troopSetting.sprSetTeam);
 		Until(() => arena.fightListPage.troopSetting.lblCurTeam.text.EndsWith("2"), "the next team is not active");
 		Press(arena.tabPanel.Navigation.GetButtonAt(1));
@@ -839,6 +929,11 @@ public class CommerceTests : GameTest
 		Host.Tap(mine.transform.Find("rubymine").gameObject);
 		Wait("rubymine_dialog");
 		RubymineDialog mines = Open<RubymineDialog>();
+		// The info button shows the mines' help; its OK button hides it.
+		Press(mines.transform.Find("InfoButton"));
+		Assert.True(mines.help.gameObject.activeSelf);
+		Press(mines.help.transform.Find("OKButton"));
+		Assert.False(mines.help.gameObject.activeSelf);
 		Press(mines.mine0.getButton);
 		Until(() => Player.rubies == 100 + GameServer.RUBY_MINE_RUBIES && !mines.mine0.getButton.isEnabled && !mine.activeSelf && GameObject.Find("rubymineClose") != null, "the mine's rubies did not come");
 		// Its term ends in two days: the claim offers its renewal, which leads to the packages.
