@@ -1602,10 +1602,10 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
         Dictionary<string, string> args = new Dictionary<string, string> { { "quantity", quantity.ToString() } };
         UseItem(name, args, delegate(ItemResponse vo)
         {
-            ItemManifestVO used = ItemsManifestProxy.itemsManifestVO.GetItemManifestByName(name);
+            ShopItemVO used = ItemProxy.getInstance().GetShopItemByName(name);
             if (used != null && used.type == ItemConstants.TYPE_CHEST)
             {
-                SendNotification("use_chest_item", ItemProxy.getInstance().GetShopItemByName(name));
+                SendNotification("use_chest_item", used);
             }
             if (onComplete != null)
             {

@@ -606,11 +606,16 @@ public class DragonTests : GameTest
 		// arena list, where the arena stays (it runs seven days) with no free fight left; its entry
 		// asks rubies for a further fight.
 		Press(arena.tabPanel.Navigation.GetButtonAt(0));
-		Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "no fight list");
-		Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
-		result = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
-		Assert.Equal("0", result.lblMatchLeftValue.text);
-		Until(() => result.dialogBody.activeInHierarchy, "the result's body stays hidden");
+		// A fight from the list of three, none left after it: its result.
+		Func<DragonBattleResponseDialog> lastFight = () => {
+			Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "no fight list");
+			Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
+			DragonBattleResponseDialog fought = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
+			Assert.Equal("0", fought.lblMatchLeftValue.text);
+			Until(() => fought.dialogBody.activeInHierarchy, "the result's body stays hidden");
+			return fought;
+		};
+		result = lastFight();
 		// A tap beside its buttons goes nowhere.
 		result.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Host.Run(5);
@@ -630,12 +635,8 @@ public class DragonTests : GameTest
 		// refused: the payment list opens.
 		Assert.Equal(GameServer.ARENA_FIGHT_PRICE.ToString(), buy.confirmButton.transform.Find("Label").GetComponent<UILabel>().text);
 		Press(buy.confirmButton);
-		Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3 && server.City.Rubies == 100 - GameServer.ARENA_FIGHT_PRICE, "no fight bought");
-		Press(fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().First().sprBattle);
-		result = Open<DragonBattleResponseDialog>(DialogsProxy.DRAGON_BATTLERESPONSE_DIALOG);
-		Assert.Equal("0", result.lblMatchLeftValue.text);
-		Until(() => result.dialogBody.activeInHierarchy, "the result's body stays hidden");
-		Press(result.lblNext.transform.parent);
+		Until(() => server.City.Rubies == 100 - GameServer.ARENA_FIGHT_PRICE, "no fight bought");
+		Press(lastFight().lblNext.transform.parent);
 		Press(Open<DragonBattleRewardDialog>(DialogsProxy.DRAGON_BATTLEREWARD_DIALOG).btnNext.transform);
 		Until(() => !IsOpen(DialogsProxy.DRAGON_BATTLEREWARD_DIALOG) && arena.mainPage.gameObject.activeInHierarchy, "no arena list");
 		Press(arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Single().sprEnterButton);
