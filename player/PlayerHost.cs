@@ -130,6 +130,8 @@ public static class PlayerHost
 		Host.Holds<TermsOfService>(t => Sends(t.gameObject, "OnAcceptClicked", Part(t, "AcceptButton").gameObject.AddComponent<UIButton>()));
 		// A mail's content row's link button (a system mail's) follows the link.
 		Host.Holds<MessageContentItem>(i => Sends(i.gameObject, "ClickLink", i.linkButton));
+		// The help dialog's OK label is its OK button's.
+		Host.Holds<HelpContentDialog>(d => d.lblOK.transform.parent = d.btnOk.transform);
 	}
 
 	const string TermsOfServicePrefab = "Prefabs/LoadingScene/TermsOfService";
@@ -1421,6 +1423,16 @@ public static class PlayerHost
 		// An assign row makes its general's slot from the slot prefab when it is set up.
 		Host.SavesPrefab(typeof(AssignGeneralItem), "mainGeneralSlotTemplate");
 		Host.NotSaved(typeof(AssignGeneralItem), "mainSlot");
+		// The PvP info's OK label is its OK button's; its join and create alliance buttons (each its
+		// label's, sending its press) and its go-back stand in its button group, which its mediator
+		// hides.
+		Host.Holds<PvPInfoPanel>(p => {
+			p.lblOK.transform.parent = p.btnOK.transform;
+			p.joinAllianceLabel.transform.parent = p.btnJoinAlliance.transform;
+			p.createAllianceLabel.transform.parent = p.btnCreateAlliance.transform;
+			foreach (Component c in new Component[] { p.btnJoinAlliance, p.btnCreateAlliance, p.GoBackButton.transform }) c.transform.parent = p.buttonGroup.transform;
+			Sends(p.gameObject, "JoinAlliance", p.btnJoinAlliance, "CreateAlliance", p.btnCreateAlliance);
+		});
 	}
 
 	// The Loading scene is gone, the city view shows, and the main chrome and the scene switch

@@ -127,6 +127,9 @@ public class PlayerTests : PlayerPartTest
 		// #60: there the profile shows the experience apart from might, and a battle report offers
 		// its details, the battle's rounds.
 		RunUntil(() => requests.Count(r => r == "GET api/activities 200") == 2);
+		// #76: the PvP realm's first start shows its PvP notice: its OK (its label on it) alone.
+		RunUntil(() => IsOpen("PVPInfoPanel"));
+		AssertPvPNoticeShowsItsOK();
 		CloseStartDialogs();
 		Chrome.SendMessage("OnPlayerInfo");
 		RunUntil(() => IsOpen("playerInfo") && Shown<PlayerInfoDialog>().playerInfoDetail.ExpGO.activeSelf);
@@ -138,6 +141,7 @@ public class PlayerTests : PlayerPartTest
 		Press(profile.pvoInfoBtn);
 		RunUntil(() => IsOpen("PVPInfoPanel"));
 		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.pvp.desc"), Shown<PvPInfoPanel>().lblDesc.text);
+		AssertPvPNoticeShowsItsOK();
 		Press(Shown<PvPInfoPanel>().btnOK);
 		RunUntil(() => !IsOpen("PVPInfoPanel"));
 		Press(profile.GloryGO.transform);
@@ -180,12 +184,24 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// The help dialog shows one row, its text (from this key) and closes by its OK.
+	// The PvP notice shows its OK, labelled on it, and not the join, create and go-back buttons of
+	// the group its mediator hides (#76).
+	static void AssertPvPNoticeShowsItsOK()
+	{
+		PvPInfoPanel notice = Shown<PvPInfoPanel>();
+		Assert.True(notice.lblOK.transform.parent == notice.btnOK.transform && notice.lblOK.gameObject.activeInHierarchy && notice.lblOK.text == PrivetorUtilities.DI18n.T("common.ok"), "the OK's label is not on it");
+		Assert.False(notice.btnJoinAlliance.gameObject.activeInHierarchy || notice.btnCreateAlliance.gameObject.activeInHierarchy || notice.GoBackButton.activeInHierarchy, "a hidden button shows");
+	}
+
+	// The help dialog shows one row, its text (from this key) and closes by its OK (its label on
+	// it, #76).
 	public static void AssertHelpShownAndClosed(string key)
 	{
 		RunUntil(() => IsOpen("helpContentDialog"));
 		AskQuestionItem row = UnityEngine.Object.FindObjectsOfType<AskQuestionItem>().Single(i => i.gameObject.activeInHierarchy);
 		Assert.Contains(key, row.description.text);
+		HelpContentDialog help = Shown<HelpContentDialog>();
+		Assert.True(help.lblOK.transform.parent == help.btnOk.transform && help.lblOK.text == PrivetorUtilities.DI18n.T("common.ok"), "the OK's label is not on it");
 		Press(Shown<HelpContentDialog>().btnOk);
 		RunUntil(() => !IsOpen("helpContentDialog"));
 	}
