@@ -1188,6 +1188,9 @@ public static class PlayerHost
 		Host.StartInactive(typeof(ShopListItem), "btnFreeSpeedUp");
 		// The ruby mine's renewal pop-up's button buys the mine again.
 		Host.Holds<RubyminePopup>(p => Sends(p.gameObject, "OnGetButtonPressed", p.getButton));
+		// The tournament rewards' score bar has three milestone markers; a marker tapped shows its prize.
+		Host.Saves(typeof(TournamentRewardScoreGroup), "rewardScores", 3);
+		Host.Holds<TournamentRewardScore>(s => Sends(s.gameObject, "OpenDetails", s));
 	}
 
 	// A part of a prefab saved under a path of the object it belongs to.

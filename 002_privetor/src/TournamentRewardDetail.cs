@@ -16,6 +16,8 @@ public class TournamentRewardDetail : MonoBehaviour
 	public TournamentAlliancePower tournamentAlliancePower;
 
 	private readonly List<GameObject> groups = new List<GameObject>();
+	private TournamentResponseVO shown;
+	private TournamentRewardGroup scorePrize;
 
 	/// <summary>
 	/// index picks one reward band; -1 shows them all.
@@ -27,11 +29,13 @@ public class TournamentRewardDetail : MonoBehaviour
 			Destroy(group);
 		}
 		groups.Clear();
+		scorePrize = null;
 		if (vo == null || vo.tournament == null)
 		{
 			return;
 		}
 		TournamentResponseVO tournament = vo.tournament;
+		shown = tournament;
 		titleLabel.text = tournament.title;
 		descriptionLabel.text = tournament.description;
 
@@ -54,12 +58,34 @@ public class TournamentRewardDetail : MonoBehaviour
 
 		bool hasScore = tournament.progress_enable && tournament.self != null && tournament.progress_prize != null && tournament.progress_prize.Count > 0;
 		scoreGroup.gameObject.SetActive(hasScore);
-		if (hasScore)
+		// The bar and its markers are filled once an opening (each fill adds the markers' handlers);
+		// a marker tapped shows its milestone's prize.
+		if (hasScore && scoreGroup.OpenDetailsHandler == null)
 		{
+			scoreGroup.OpenDetailsHandler = ShowScorePrize;
 			scoreGroup.UpdateData(vo);
 		}
 
 		tournamentAlliancePower.gameObject.SetActive(tournament.tournament_type == TournamentResponseVO.TOURNAMENT_TYPE_ALLIANCE_MIGHT_GROWTH
 			|| tournament.tournament_type == TournamentResponseVO.TOURNAMENT_TYPE_ALLIANCE_TROOP_TRAINING);
+	}
+
+	/// <summary>
+	/// The prize of the milestone needing needPoint (of the tournament shown), after the reward bands
+	/// in place of the one shown before.
+	/// </summary>
+	private void ShowScorePrize(int needPoint)
+	{
+		if (scorePrize != null)
+		{
+			groups.Remove(scorePrize.gameObject);
+			Destroy(scorePrize.gameObject);
+		}
+		scorePrize = Instantiate(rewardGroupTemplate) as TournamentRewardGroup;
+		scorePrize.transform.parent = grid.transform;
+		scorePrize.transform.localScale = Vector3.one;
+		scorePrize.UpdateContentScore(shown.progress_prize.Find(prize => prize.need_point == needPoint));
+		groups.Add(scorePrize.gameObject);
+		grid.Reposition();
 	}
 }

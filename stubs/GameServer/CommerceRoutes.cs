@@ -126,6 +126,11 @@ namespace StandInServer
 		static readonly string[] POINT_TIER_ITEMS = { SPEEDUP_5M, FOOD_ITEM, CHEST_ITEM };
 		int m_PointScore;
 		public const int TOURNAMENT_ID = 4, ALLIANCE_TOURNAMENT_ID = 5;
+		// The running tournament's progress prizes: the points each milestone needs and what it gives.
+		public static readonly int[] TOURNAMENT_MILESTONES = { 1000, 1300, 2000 };
+		public static readonly string[] TOURNAMENT_MILESTONE_ITEMS = { FOOD_ITEM, SPEEDUP_5M, CHEST_ITEM };
+		// The player's might when the tournaments were first asked (the start path asks them).
+		long m_TournamentMightFrom = -1;
 		public const string SET_ARMOR_CHEST = "SetArmorChest";
 		static readonly int[] LEVELUP_CHEST_LEVELS = { 5, 10 };
 		public const int LEVELUP_CHEST_RUBIES = 10;
@@ -1036,12 +1041,19 @@ namespace StandInServer
 		// past one the players' (a might tournament), the running one the alliances' too (an alliance
 		// might tournament, its self_alliance the player's alliance, which gains what its members
 		// gained: the player's figure, none being kept for the others, ranked beside the champion's).
-		// A player in no alliance asking its alliance's ranking has its realm's row as its own.
+		// A player in no alliance asking its alliance's ranking has its realm's row as its own. In the
+		// running one the player's figure grows by the might it gains in play, and is its score against
+		// the milestones of its progress prizes.
 		Dictionary<string, object> Tournament(Request request, int id)
 		{
-			long[] figures = LEADERBOARD_WEEKS["1"][0];
-			List<Dictionary<string, object>> list = Ranking(request, figures, false);
+			long[] figures = (long[])LEADERBOARD_WEEKS["1"][0].Clone();
 			bool alliance = id == ALLIANCE_TOURNAMENT_ID;
+			long might = PlayerMight();
+			lock (City.Lock) {
+				if (m_TournamentMightFrom < 0) m_TournamentMightFrom = might;
+				if (alliance) figures[1] += might - m_TournamentMightFrom;
+			}
+			List<Dictionary<string, object>> list = Ranking(request, figures, false);
 			Dictionary<string, object> selfAlliance = null;
 			lock (m_AllianceLock)
 				if (alliance && InAlliance) selfAlliance = Ranked(m_PlayerAlliance, figures[1] > figures[0] ? "1" : "2", PlayersAlliance().Name, figures[1], PlayersAlliance().Name);
@@ -1050,7 +1062,9 @@ namespace StandInServer
 				{ "list", list }, { "self", (list.Find(r => (int)r["id"] == PLAYER_ID) ?? Ranking(request, figures, false, true).Find(r => (int)r["id"] == PLAYER_ID)) }, { "self_alliance", selfAlliance },
 				{ "rewards", new[] { new Dictionary<string, object> { { "min_rank", 1 }, { "max_rank", 3 }, { "rewards", new Dictionary<string, object> { { "items", new Dictionary<string, int> { { FOOD_ITEM, 5 } } } } } } } },
 				{ "tournament_params", new Dictionary<string, object> { { "page", 1 }, { "total_page", 1 }, { "times", Times() } } },
-				{ "progress_enable", false },
+				{ "progress_enable", alliance },
+				{ "progress_prize", TOURNAMENT_MILESTONES.Select((points, i) => new Dictionary<string, object> {
+					{ "reward_name", "Milestone " + (i + 1) }, { "index", i + 1 }, { "need_point", points }, { "items", new Dictionary<string, int> { { TOURNAMENT_MILESTONE_ITEMS[i], 1 } } } }).ToArray() },
 			};
 		}
 

@@ -648,6 +648,8 @@ public class CommerceTests : GameTest
 	// member is offered the might leaderboard's alliance filter, which ranks the alliance's players;
 	// the past tournament's filter does the same, and names the member's alliance; reopened, the
 	// past tournament ranks the realm again, its filter back on the players, and filters once more.
+	// #76, #77: the rewards' score bar shows the player's might gained against the milestones, and a
+	// marker tapped its prize; the player trains troops at once, and the bar has gone on.
 	[Fact]
 	public void LeaderboardsTournamentsAndGlory()
 	{
@@ -661,6 +663,12 @@ public class CommerceTests : GameTest
 		Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { boards.GetComponentsInChildren<TournamentPanel>(true).Length, boards.GetComponentsInChildren<TournamentRewardDetail>(true).Length,
 			boards.GetComponentsInChildren<LeaderBoardTypeList>(true).Length, boards.GetComponentsInChildren<LeaderBoardResultsList>(true).Length });
 		Assert.Equal("Player", rewards.tournamentAlliancePower.self.contributors.text);
+		// 1200 past the first milestone (1000), two thirds of the way to the second (1300).
+		Assert.Equal(new[] { true, false, false }, rewards.scoreGroup.rewardScores.Select(s => s.texOpen.gameObject.activeSelf));
+		Assert.Equal((115 + 196 * 2 / 3f) / 514, rewards.scoreGroup.progressBar.sliderValue, 3);
+		Assert.EndsWith(PrivetorUtilities.Utils.FormattedNumber(1200), rewards.scoreGroup.lblScore.text);
+		ScorePrize(rewards, 1);
+		ScorePrize(rewards, 2);
 		// #72: the Tournament tab, where it stands, brings the standings back.
 		Press(boards.tab.Navigation.GetButtonAt(boards.tab.GetPageIndex(LeaderBoardDialog.TOURNAMENT_TAB)));
 		Until(() => boards.tournamentSwapPanel.CurrentPageIndex == 0, "the standings did not come back");
@@ -697,10 +705,27 @@ public class CommerceTests : GameTest
 		PressClose("glory_leaderboard_dialog");
 		Until(() => UnityEngine.Object.FindObjectsOfType<GloryLeaderBoardDialog>().Length == 0, "the glory leaderboards did not close");
 
+		// Fifty Conscripts (2 might each) trained at once bring the player to the second milestone.
+		int conscripts = server.City.Units["Conscript"];
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("Garrison").slot);
+		Wait(TroopDialog.NAME);
+		TroopDialog garrison = Open<TroopDialog>();
+		Press(garrison.tabPanel.Navigation.GetButtonAt(1));
+		Press(Row<TroopListItem>(garrison.troopSwapPanel.troopList.tableView, r => ((TroopManifestVO)r.Data).type == "Conscript").bgButton);
+		garrison.troopSwapPanel.troopDetail.inputText.text = "50";
+		Press(garrison.troopSwapPanel.troopDetail.instantTroopButton);
+		Until(() => server.City.Units["Conscript"] == conscripts + 50, "no Conscripts trained");
+		PressClose(TroopDialog.NAME);
+		Until(() => !IsOpen(TroopDialog.NAME), "the garrison stays");
+
 		AllianceTests.JoinAllianceOne();
 		Chrome.SendMessage("OpenLeaderBoard");
 		Wait("leaderboard_dialog");
-		TournamentAlliancePower power = OpenTournamentRewards(Open<LeaderBoardDialog>()).tournamentAlliancePower;
+		rewards = OpenTournamentRewards(Open<LeaderBoardDialog>());
+		Assert.Equal(new[] { true, true, false }, rewards.scoreGroup.rewardScores.Select(s => s.texOpen.gameObject.activeSelf));
+		Assert.Equal(311f / 514, rewards.scoreGroup.progressBar.sliderValue, 3);
+		ScorePrize(rewards, 0);
+		TournamentAlliancePower power = rewards.tournamentAlliancePower;
 		Until(() => power.allianceName.text == GameServer.ALLIANCE_NAME, "no alliance power");
 		Assert.Equal(new[] { GameServer.LEADER_NAME, "Player" }, power.tableView.VisibleItems.OfType<TournamentAlliancePowerListItem>().Select(r => r.contributors.text).OrderBy(n => n));
 		Assert.Empty(power.GetComponentsInChildren<TableViewItemMore>(true));
@@ -735,6 +760,17 @@ public class CommerceTests : GameTest
 		TournamentRewardDetail rewards = boards.tournamentSwapPanel.tournamentRewardDetail;
 		Until(() => rewards.gameObject.activeInHierarchy && rewards.tournamentAlliancePower.gameObject.activeInHierarchy && !string.IsNullOrEmpty(rewards.tournamentAlliancePower.self.contributors.text), "the rewards did not open");
 		return rewards;
+	}
+
+	// A marker of the rewards' score bar tapped: its milestone's prize shows after the rank rewards,
+	// in place of the one shown before.
+	void ScorePrize(TournamentRewardDetail rewards, int milestone)
+	{
+		Press(rewards.scoreGroup.rewardScores[milestone]);
+		TournamentRewardGroup[] groups = null;
+		Until(() => (groups = rewards.grid.GetComponentsInChildren<TournamentRewardGroup>()).Length == 2
+			&& groups[1].titleLabel.text.StartsWith(GameServer.TOURNAMENT_MILESTONES[milestone].ToString()), "the milestone's prize is not shown");
+		Assert.Equal(ItemProxy.getInstance().GetShopItemByName(GameServer.TOURNAMENT_MILESTONE_ITEMS[milestone]).title, groups[1].GetComponentInChildren<LeaderBoardRewardsItem>().name.text);
 	}
 
 	// The row of a leaderboard type on the types page.
