@@ -755,6 +755,8 @@ public static class PlayerHost
 		Host.Holds<GrottoHelpPanel>(p => Sends(p.gameObject, "DisplayInstruction", Part(p, "InstructionButton")));
 		Host.Holds<GrottoExchangePanel>(p => Sends(p.gameObject, "DisplayInstruction", Part(p, "InstructionButton"), "ExchangeSoul", p.exchangeButton));
 		Host.Holds<GrottoExchangePanelItem>(i => i.GetComponent<UICheckbox>().functionName = "OnSelecteItem");
+		// Its soul rows' boxes are one radio group, the grid's.
+		Host.Holds<GrottoExchangePanel>(p => p.itemTemplate.GetComponent<UICheckbox>().radioButtonRoot = p.grid.transform);
 		// The relics' refresh button (its label's).
 		Host.Holds<GrottoExploreReady>(r => Sends(r.gameObject, "ManuRefresh", r.freshBtn.xlblFresh.transform.parent));
 		// The relics' and the helps' grids are the content of scroll views' panels, the running
@@ -785,6 +787,13 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(MessageContentItem), "rankTemplate");
 		Host.SavesPrefab(typeof(ChatRotatorDialog), "chatRotatorItemTemplate");
 		Host.SavesPrefab(typeof(AllianceRequirementsTable), "resourceListItem");
+		// The recommended alliances' filter page: its search button, and its boxes tell it when they change.
+		Host.Holds<SearchAlliancePanel>(p => {
+			Sends(p.gameObject, "SearchAlliance", p.btnSearch);
+			foreach (UICheckbox c in new[] { p.chkNewBie, p.chkRaiding, p.chkCasual, p.chkGrowth, p.chkRolePlaying, p.chkEnrollement, p.chkTime1, p.chkTime2, p.chkTime3, p.chkTime4 }) c.eventReceiver = p.gameObject;
+		});
+		// A report's spy part and armies are made by the report as it is shown (not saved in its prefab).
+		Host.NotSaved(typeof(ReportView), "reportSpy", "attackerArmy", "defenderArmy", "worldBossArmy");
 	}
 
 	// Puts content in a scroll view where it was: in the view's draggable panel, or (being the

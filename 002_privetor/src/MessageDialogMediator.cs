@@ -293,7 +293,7 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 
 	/// <summary>
 	/// A battle report's coordinate links (its own and its armies', made as it is shown) show the
-	/// map there; its details button asks for the battle's rounds.
+	/// map there, its armies' generals show the general; its details button asks for the battle's rounds.
 	/// </summary>
 	private void InitReport()
 	{
@@ -308,7 +308,10 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		{
 			foreach (ReportArmy army in new[] { report.attackerArmy, report.defenderArmy })
 				if (army != null)
+				{
 					army.LinkButtonCLicked += ShowOnMap;
+					army.GeneralDetailClickHandler += ShowGeneral;
+				}
 		};
 		report.MoreDetaiClickHandler = (id, stamp) => MessageProxy.LoadMoreDetailReport(id, stamp);
 	}
@@ -318,6 +321,11 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		UIButtonLink link = e.body as UIButtonLink;
 		SendNotification("mapcommand", new Dictionary<string, int> { { "x", link.x }, { "y", link.y } });
 		DialogsProxy.CloseAllDialogs();
+	}
+
+	private void ShowGeneral(object sender, ListItem.ItemEventArgs e)
+	{
+		DialogsProxy.OpenDialog("GNEERAL_DETAIL", new GeneralDetail.OpenRequest { general = e.body as GeneralVO }, false);
 	}
 
 	private static MessageVO MessageOf(ListItem.ItemEventArgs e)

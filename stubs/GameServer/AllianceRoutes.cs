@@ -129,10 +129,13 @@ namespace StandInServer
 			}
 		}
 
-		// Alliance One: led by another player, one player asking to join.
+		// Alliance One: led by another player, one player asking to join; for newbies, playing
+		// from midnight to noon.
 		static AllianceRecord AllianceOne()
 		{
 			AllianceRecord one = new AllianceRecord { Id = ALLIANCE_ID, Name = ALLIANCE_NAME, Description = "The first alliance." };
+			one.Recruitment["period_list"] = new[] { 1, 1, 0, 0 };
+			one.Recruitment["tag_list"] = new[] { 1, 0, 0, 0, 0 };
 			one.Add(LEADER_ID, "overlord");
 			one.Ask(APPLICANT_ID, Application(APPLICANT_NAME, "Let me in."));
 			return one;
@@ -205,7 +208,7 @@ namespace StandInServer
 			Routes["api/alliances"] = SearchAlliances;
 			Routes["api/alliances.json"] = FoundAlliance;
 			Routes["api/alliances/top_recommended_alliance"] = request => Reply.Json(new Dictionary<string, object> { { "alliance", Recommended() } });
-			Routes["api/recommended_alliances"] = request => Reply.Json(new Dictionary<string, object> { { "alliances", new[] { Recommended() } } });
+			Routes["api/recommended_alliances"] = RecommendedAlliances;
 			Routes["api/alliances/flags"] = request => Reply.Json(new Dictionary<string, object> { { "flags", new[] {
 				new Dictionary<string, object> { { "name", "shape1" }, { "position", "shape" } },
 				new Dictionary<string, object> { { "name", "pattern1" }, { "position", "pattern" } },
@@ -418,6 +421,40 @@ namespace StandInServer
 		Dictionary<string, object> Recommended()
 		{
 			lock (m_AllianceLock) return AllianceJson(m_Alliances.Find(a => (bool)a.Recruitment["open_enrollment"]) ?? m_Alliances[0]);
+		}
+
+		// The alliances for the interests and play times the player checked (dash-joined 0/1 lists,
+		// in the order of the alliances' tag_list and period_list): those that keep one of the
+		// choices, the best match first, each matching by the share of the choices it keeps (in
+		// percent); with nothing checked, the one recommended.
+		Reply RecommendedAlliances(Request request)
+		{
+			int[] tags = Checks(request.Param("tags")), times = Checks(request.Param("availablities"));
+			int asked = tags.Sum() + times.Sum();
+			if (asked == 0)
+				return Reply.Json(new Dictionary<string, object> { { "alliances", new[] { Recommended() } } });
+			List<Dictionary<string, object>> matching = new List<Dictionary<string, object>>();
+			lock (m_AllianceLock) {
+				foreach (AllianceRecord alliance in m_Alliances) {
+					int kept = Kept(tags, (int[])alliance.Recruitment["tag_list"]) + Kept(times, (int[])alliance.Recruitment["period_list"]);
+					if (kept == 0) continue;
+					Dictionary<string, object> json = AllianceJson(alliance);
+					json["matching_score"] = 100f * kept / asked;
+					matching.Add(json);
+				}
+			}
+			return Reply.Json(new Dictionary<string, object> { { "alliances", matching.OrderByDescending(a => (float)a["matching_score"]).ToList() } });
+		}
+
+		static int[] Checks(string list)
+		{
+			return string.IsNullOrEmpty(list) ? new int[0] : list.Split('-').Select(c => c == "1" ? 1 : 0).ToArray();
+		}
+
+		// How many of the checked choices an alliance keeps.
+		static int Kept(int[] checks, int[] kept)
+		{
+			return checks.Where((c, i) => c == 1 && i < kept.Length && kept[i] == 1).Count();
 		}
 
 		Reply ChangeFlag(Request request)

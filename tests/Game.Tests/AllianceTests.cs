@@ -213,6 +213,36 @@ public class AllianceTests : GameTest
 		Press(((SearchAllianceResultItem)recommended.tableView.CellForRowAtIndexPath(0)).bgButton);
 		Until(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>().Any(d => d.ID == "allianceDetailsInfo" && d.TransitionComplete), "no details");
 		PressClose("allianceDetailsInfo");
+		// #76, #77: the list's filter page (newbie checked at first) searches by the interests and
+		// times checked, which it keeps: raiding alone finds the Raiders; newbie with the night and
+		// the evening finds Alliance One (two of three) before the Raiders (one).
+		Until(() => !IsOpen("allianceDetailsInfo"), "the details stay open");
+		Func<Func<SearchAlliancePanel, UICheckbox>[], string[]> filter = boxes =>
+		{
+			if (!IsOpen("searchAllianceResultPanel"))
+			{
+				Chrome.SendMessage("OpenAlliance");
+				Press(Open<NoAlliancePanel>("noAlliancePanel").btnJoinAlliance);
+			}
+			Press(Open<SearchResultAlliancePanel>("searchAllianceResultPanel").lblFilter);
+			SearchAlliancePanel page = Open<SearchAlliancePanel>("joinAllianceSelectPanel");
+			foreach (Func<SearchAlliancePanel, UICheckbox> box in boxes) Press(box(page));
+			int searches = Count("GET api/recommended_alliances 200");
+			Press(page.btnSearch);
+			Until(() => Count("GET api/recommended_alliances 200") > searches && !IsOpen("joinAllianceSelectPanel"), "no search");
+			recommended = Open<SearchResultAlliancePanel>("searchAllianceResultPanel");
+			Host.Run(2);
+			return Enumerable.Range(0, recommended.tableView.DataCount).Select(i => (SearchAllianceResultItem)recommended.tableView.CellForRowAtIndexPath(i)).Select(r => r.lblName.text + " " + r.lblMatch.text).ToArray();
+		};
+		Assert.Equal(new[] { "Raiders 100%" }, filter(new Func<SearchAlliancePanel, UICheckbox>[] { p => p.chkNewBie, p => p.chkRaiding }));
+		Assert.Equal(new[] { GameServer.ALLIANCE_NAME + " 67%", "Raiders 34%" }, filter(new Func<SearchAlliancePanel, UICheckbox>[] { p => p.chkRaiding, p => p.chkNewBie, p => p.chkTime1, p => p.chkTime4 }));
+		Press(recommended.lblFilter);
+		SearchAlliancePanel kept = Open<SearchAlliancePanel>("joinAllianceSelectPanel");
+		Assert.True(kept.chkNewBie.isChecked && !kept.chkRaiding.isChecked && kept.chkTime1.isChecked && !kept.chkTime2.isChecked && kept.chkTime4.isChecked);
+		PressClose("joinAllianceSelectPanel");
+		// With nothing checked, the one recommended.
+		Assert.Equal(new[] { GameServer.ALLIANCE_NAME + " 0%" }, filter(new Func<SearchAlliancePanel, UICheckbox>[] { p => p.chkNewBie, p => p.chkTime1, p => p.chkTime4 }));
+		PressClose("searchAllianceResultPanel");
 		BrowseAlliance list = Browse();
 		Find(list, "nothing");
 		Assert.Equal(0, list.tableView.DataCount);
@@ -934,6 +964,8 @@ public class AllianceTests : GameTest
 		ReportArmy mine = null;
 		Until(() => (mine = mail.ReportView.attackerArmy) != null, "the report is not shown");
 		Assert.True(mine.RecoverTemplate.activeSelf && !mine.RecoverTemplate.transform.Find("BtnRecover").gameObject.activeSelf);
+		// #76: no blank spy part stands beside it.
+		Assert.Empty(mail.ReportView.GetComponentsInChildren<ReportSpy>(true));
 		GoBack(mail, 1);
 
 		// #60: the report's own and enemy places link to the map, which shows with no dialog over it;
@@ -1241,6 +1273,11 @@ public class AllianceTests : GameTest
 		ReportArmy mine = null;
 		Until(() => (mine = mail.ReportView.attackerArmy) != null && mine.generalDetail.gameObject.activeInHierarchy, "no general");
 		Assert.False(mine.generalDetail.fold);
+		// #76: its general's icon shows the general.
+		Press(mine.generalDetail.generalIcon);
+		Wait("GNEERAL_DETAIL");
+		PressClose("GNEERAL_DETAIL");
+		Until(() => !IsOpen("GNEERAL_DETAIL") && IsOpen("messageDialog"), "the general stays");
 		Press(mine.btnGeneralFold);
 		Until(() => mine.generalDetail.fold, "the general doesn't fold");
 		Press(mail.ReportView.Title.btnDetail);
@@ -1323,6 +1360,12 @@ public class AllianceTests : GameTest
 		GrottoExchangePanel exchange = grotto.exchangePanel;
 		instruction(exchange);
 		Until(() => GrottoProxy.Instance.SoulLv1List != null && exchange.grid.GetComponentsInChildren<GrottoExchangePanelItem>().Length == 6, "no souls on offer");
+		// #76: the rows' boxes are one group: one row ticked, the first, then the second alone.
+		Func<GrottoExchangePanelItem[]> souls = () => exchange.grid.GetComponentsInChildren<GrottoExchangePanelItem>();
+		Assert.Equal(new[] { 0 }, Enumerable.Range(0, 6).Where(i => souls()[i].checkSprite.gameObject.activeSelf));
+		Press(souls()[1]);
+		Assert.Equal(new[] { 1 }, Enumerable.Range(0, 6).Where(i => souls()[i].checkSprite.gameObject.activeSelf));
+		Press(souls()[0]);
 		ulong held = GrottoProxy.Instance.SoulLv1List[0];
 		pieces = GrottoProxy.Instance.SoulPieceQuantity;
 		Type(exchange.exchangeInput, "999");
