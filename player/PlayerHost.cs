@@ -993,6 +993,11 @@ public static class PlayerHost
 		// An AvA report's title's and head's map links tell the report.
 		Host.Holds<AvAReportView>(v => Sends(v.gameObject, "OnLinkMyInfoLinkButtonClicked", v.Title.myInfo.link, "OnLinkEnemyInfoLinkButtonClicked", v.Title.enemyInfo.link,
 			"OnLinkTitleButtonClicked", v.Head.btnLinkTitle, "OnLinkTimeButtonClicked", v.Head.btnLink));
+		// The AvA troops' detail page trains a troop in the city, as the city's troop page does.
+		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton));
+		// An AvA report's armies and spy report are made by the report from its prefabs, not saved
+		// in it.
+		Host.NotSaved(typeof(AvAReportView), "reportSpy", "attackerArmy", "defenderArmy");
 	}
 
 	static void Commerce()

@@ -31,6 +31,7 @@ public class DeploymentGeneralItem : MonoBehaviour {
 		{
 			image.spriteName = "empty_general";
 			name.text = PrivetorUtilities.DI18n.T("common.generalshow") + ": -";
+			level.text = string.Empty;
 		}
 	}
 	

@@ -370,6 +370,11 @@ public class WorldTests : GameTest
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackMarch 101,102"), 120), "no reinforcement sent");
 		Assert.Equal(80, CityProxy.GetInstance().City.units["Conscript"]);
+		// #76: spies go again, with no general.
+		march = MarchFrom(103, 101, pop => pop.btnSpy);
+		ChooseTroops(march, "Spy", 5);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => LastMarch() == "SpyMarch 103,101 Spy=5" && !IsOpen("marchDialog"), 120), "no scouts sent again");
 		// The muster point lists it: its general shows him; its march button opens a march, whose
 		// bookmark button opens the bookmarks.
 		Chrome.SwitchToCity();
@@ -388,6 +393,12 @@ public class WorldTests : GameTest
 		Press(muster.deploymentSwapPanel.deploymentDetail.generalItem.icoGroup);
 		Assert.True(Host.RunUntil(() => IsOpen("GNEERAL_DETAIL"), 120), "no general shown in the details");
 		PressClose("GNEERAL_DETAIL");
+		DeploymentGeneralItem general = muster.deploymentSwapPanel.deploymentDetail.generalItem;
+		Assert.StartsWith(" common.level-abbreviation", general.level.text);
+		Press(muster.deploymentSwapPanel.deploymentDetail.backButton);
+		// #76: the spies' details show no general, nor the previous one's level.
+		Press(muster.GetComponentsInChildren<DeploymentListItem>().First(r => r.march?.x == 103 && r.march.generalVO == null).bgButton);
+		Assert.Equal(new[] { "empty_general", "" }, new[] { general.image.spriteName, general.level.text });
 		Press(muster.deploymentSwapPanel.deploymentDetail.backButton);
 		Press(muster.deploymentSwapPanel.marchTroopsButton);
 		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march");
@@ -610,8 +621,7 @@ public class WorldTests : GameTest
 		AvATroopSwapPanel troops = Shown<AvATroopDialog>().troopSwapPanel;
 		foreach (KeyValuePair<string, int> given in new Dictionary<string, int> { { "Conscript", 60 }, { "Porter", 5 }, { "Spy", 5 } })
 		{
-			Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == given.Key).bgButton);
-			Press(troops.troopDetail.assignButton);
+			Press(AvATroopPage(troops, given.Key).assignButton);
 			Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no assignment");
 			AvATroopReinforce assignment = Shown<AvATroopReinforce>();
 			assignment.inputTroopNum.text = given.Value.ToString();
@@ -621,6 +631,24 @@ public class WorldTests : GameTest
 			Press(troops.troopDetail.GoBackButton.transform);
 			Host.Run(10);
 		}
+		// #76: the page trains in the city: none asked is warned of; ten Conscripts train, two
+		// Porters at once.
+		AvATroopDetail page = AvATroopPage(troops, "Conscript");
+		page.inputText.text = "0";
+		Press(page.trainButton);
+		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		Assert.True(Host.RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID), 120), "the warning stays");
+		page.inputText.text = "10";
+		Press(page.trainButton);
+		Assert.True(Host.RunUntil(() => CityProxy.GetInstance().City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 1, 120), "no training");
+		lock (server.City.Lock) Assert.Equal(new object[] { "Conscript", 10 }, server.City.Jobs.Where(j => (string)j["queue"] == "units").SelectMany(j => new[] { j["unit_type"], j["quantity"] }));
+		Press(troops.troopDetail.GoBackButton.transform);
+		Host.Run(10);
+		long porters = server.City.Units["Porter"];
+		page = AvATroopPage(troops, "Porter");
+		page.inputText.text = "2";
+		Press(page.instantTroopButton);
+		Assert.True(Host.RunUntil(() => server.City.Units["Porter"] == porters + 2 && CityProxy.GetInstance().City.GetTroopNum("Porter") == porters + 2, 300), "no Porters trained at once");
 		PressClose("AvA_troops");
 
 		// His spies scout the rival's tile and come back.
@@ -655,6 +683,8 @@ public class WorldTests : GameTest
 			Press(MailRows(box).First(r => r.mailVo.report_type == "Ava::Report::" + type).bgButton);
 			Assert.True(Host.RunUntil(() => type == "Spy" ? view.reportSpy != null && view.reportSpy.gameObject.activeInHierarchy : view.attackerArmy != null, 120), "the mailbox's report is not shown");
 			Assert.StartsWith("Raider", type == "Spy" ? view.reportSpy.lblTargetName.text : view.defenderArmy.lblPlayerName.text);
+			// #76: no blank spy part beside the battle, no blank armies beside the spies.
+			Assert.Equal(type == "Spy" ? new[] { 0, 1 } : new[] { 2, 0 }, new[] { view.GetComponentsInChildren<AvAReportArmy>().Length, view.GetComponentsInChildren<AvAReportSpy>().Length });
 			Press(link(view));
 			Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
 		}
@@ -663,9 +693,12 @@ public class WorldTests : GameTest
 		Press(alliance.tabPanel.Navigation.GetButtonAt(2));
 		TableView reports = alliance.reportswapPanel.allianceReportsTab.tableView;
 		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "no report");
-		// The outgoing box lists none of them, all lists it again.
+		// #76: the incoming box lists none of the alliance's own attacks, outgoing lists it, all
+		// lists it again.
+		Press(alliance.reportswapPanel.allianceReportsTab.cbxIncoming);
+		Assert.True(Host.RunUntil(() => reports.DataCount == 0, 120), "incoming lists the alliance's attack");
 		Press(alliance.reportswapPanel.allianceReportsTab.cbxOutGoing);
-		Assert.True(Host.RunUntil(() => reports.DataCount == 0, 120), "outgoing lists the report");
+		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "outgoing lists no attack");
 		Press(alliance.reportswapPanel.allianceReportsTab.cbxAll);
 		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "all lists no report");
 		Press((Component)reports.CellForRowAtIndexPath(0));
@@ -673,12 +706,20 @@ public class WorldTests : GameTest
 		AvAReportView report = Shown<AvAReportDialog>().reportView;
 		Assert.StartsWith("Player (", report.attackerArmy.lblPlayerName.text);
 		Assert.StartsWith("Raider (", report.defenderArmy.lblPlayerName.text);
+		Assert.Empty(report.GetComponentsInChildren<AvAReportSpy>());
 		Assert.Equal("report_win_icon", report.attackerArmy.icoResult.spriteName);
 		Assert.Contains("GET api/ava/alliances/report 200", requests);
 		// The attacker's coordinates go to his place on the map.
 		Press(report.attackerArmy.btnAttackerCoord);
 		Assert.True(Host.RunUntil(() => Dialogs.OpenedDialogIdentifiers.Count == 0, 120), "the report stays");
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The AvA troops' page of a troop type pressed in its list.
+	static AvATroopDetail AvATroopPage(AvATroopSwapPanel troops, string type)
+	{
+		Press(troops.troopList.tableView.VisibleItems.Select(i => ((Component)i).GetComponent<TroopListItem>()).First(r => ((TroopManifestVO)r.Data).type == type).bgButton);
+		return troops.troopDetail;
 	}
 
 	// The player taps the AvA map's tile at 5, 5 and sends troops of his AvA pool against it (or
