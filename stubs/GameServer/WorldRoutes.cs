@@ -102,6 +102,7 @@ namespace StandInServer
 			Routes["api/ava/alliances/reports"] = AvAReports;
 			Routes["api/ava/alliances/report"] = AvAReport;
 			m_AvAWilds.Add(new Dictionary<string, object> { { "x", AVA_RIVAL_X }, { "y", AVA_RIVAL_Y }, { "ava_player_id", AVA_RIVAL }, { "ava_alliance_id", AVA_RIVAL_ALLIANCE }, { "last_update_at", 0L } });
+			AvARaid();
 			Routes["api/ava/leaderboard/realms"] = request => Reply.Json(new { realms = new[] { new { id = REALM_ID, name = "Realm 1" } } });
 			Routes["api/ava/leaderboard/season"] = request => Reply.Json(new { list = new[] { new { ava_aid = 1, score = 120, rid = REALM_ID, name = "Allies", flag = (object)null } } });
 			Routes["api/ava_glory_towers/leaderboard"] = GloryTowers;
@@ -1088,6 +1089,22 @@ namespace StandInServer
 				report));
 			AddAvANotification("Ava::Report::Attack", JsonConvert.SerializeObject(report));
 			return won;
+		}
+
+		// Before the player comes, the rival's player attacked the alliance's camp, where none of
+		// its troops stood: the alliance's first report, an attack on it.
+		void AvARaid()
+		{
+			Dictionary<string, int[]> attacking, defending;
+			Battle(new Dictionary<string, int>(m_AvARivalGarrison), new Dictionary<string, int>(), out attacking, out defending);
+			var attacker = new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders",
+				location = new { x = AVA_RIVAL_X + 3, y = AVA_RIVAL_Y }, units = attacking };
+			var defender = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies",
+				location = new { x = AVA_CAMP_X, y = AVA_CAMP_Y }, units = defending };
+			m_AvAReports.Add(new KeyValuePair<object, object>(
+				new { id = 1, report_id = 1, created_at = (long)Now(), from_ava_alliance_id = AVA_RIVAL_ALLIANCE, to_ava_alliance_id = 1, from_ava_player_name = "Raider",
+					to_ava_player_name = "Player", winner = AVA_RIVAL_ALLIANCE },
+				new { id = 1, winner = "attacker", attacker = attacker, defender = defender }));
 		}
 
 		// Under m_WorldLock: the spies of the march see the rival's garrison on the tile they reach

@@ -609,7 +609,7 @@ public class WorldTests : GameTest
 	// line drawn) and, once they hold it, recalls them from the job bar; his second troops take it
 	// again and he abandons it from its popup. The tile was the rival alliance's: the battle's and
 	// the spies' reports are opened from his AvA mailbox (their links go to the map), the battle's
-	// from the AvA alliance's reports.
+	// from the AvA alliance's reports. #76: the troops' page trains troops in the city.
 	[Fact]
 	public void AvASignUpTroopsAMarchAndItsRecall()
 	{
@@ -692,15 +692,14 @@ public class WorldTests : GameTest
 		AvAAllianceDialog alliance = OpenFromChrome<AvAAllianceDialog>("OpenAvAAlliance", "AvA_AllianceDialog");
 		Press(alliance.tabPanel.Navigation.GetButtonAt(2));
 		TableView reports = alliance.reportswapPanel.allianceReportsTab.tableView;
-		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "no report");
-		// #76: the incoming box lists none of the alliance's own attacks, outgoing lists it, all
-		// lists it again.
-		Press(alliance.reportswapPanel.allianceReportsTab.cbxIncoming);
-		Assert.True(Host.RunUntil(() => reports.DataCount == 0, 120), "incoming lists the alliance's attack");
-		Press(alliance.reportswapPanel.allianceReportsTab.cbxOutGoing);
-		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "outgoing lists no attack");
-		Press(alliance.reportswapPanel.allianceReportsTab.cbxAll);
-		Assert.True(Host.RunUntil(() => reports.DataCount == 1, 120), "all lists no report");
+		Assert.True(Host.RunUntil(() => reports.DataCount == 2, 120), "no reports");
+		// #76: the incoming box lists the rival's attack on the alliance, outgoing its own, whose
+		// report shows the player's side and the rival's and no blank spy part.
+		foreach ((UICheckbox box, string from) in new[] { (alliance.reportswapPanel.allianceReportsTab.cbxIncoming, "Raider"), (alliance.reportswapPanel.allianceReportsTab.cbxOutGoing, "Player") })
+		{
+			Press(box);
+			Assert.True(Host.RunUntil(() => reports.DataCount == 1 && ((AvAAllianceReportItem)reports.CellForRowAtIndexPath(0)).lblFrom.text.EndsWith(from), 120), from + " is not listed alone");
+		}
 		Press((Component)reports.CellForRowAtIndexPath(0));
 		Assert.True(Host.RunUntil(() => IsOpen("AVA_BattlereportDialog"), 120), "no battle report");
 		AvAReportView report = Shown<AvAReportDialog>().reportView;
