@@ -391,6 +391,20 @@ public static class PlayerHost
 		// The conquests' rows too; each row's owner is the list that made it (it sets it).
 		Host.SavesPrefab(typeof(Conquest), "itemTemplate");
 		Host.NotSaved(typeof(Conquest.Item), "owner");
+		// The troop upgrade building's lock popup (the Minotaur's requirement unmet): its button
+		// closes it.
+		Host.Holds<TroopUngradeBuildingLockPopup>(p => Sends(p.gameObject, "OnOKButtonPressed", p.btnOK));
+		// The evolution page's stage-up animation (the new stage's sprite and label in its group,
+		// hidden) plays when its group shows and ends in the script that hides the group and tells
+		// the page.
+		Host.Holds<NewTroopEvolutionPanel>(p => {
+			Transform group = Part(p, "LevelUpGroup");
+			p.troopLevelUpAnimation.transform.parent = p.animStageSprite.transform.parent = p.animPromote.transform.parent = group;
+			p.troopLevelUpAnimation.parent = group;
+			Animation animation = p.troopLevelUpAnimation.gameObject.AddComponent<Animation>();
+			animation.clip = Clips(animation, 1f, "PlayOver", "levelup");
+			group.gameObject.SetActive(false);
+		});
 	}
 
 	static void Dragon()

@@ -132,8 +132,11 @@ namespace StandInServer
 			public readonly Dictionary<int, long> Stones = new Dictionary<int, long> { { BLUE_STONE, 50 }, { PURPLE_STONE, 0 } };
 			public readonly Dictionary<int, long> Exchanged = new Dictionary<int, long>();
 			public readonly List<RustJob> RustJobs = new List<RustJob>();
-			// The troops evolved: each one's level and attributes.
-			public readonly Dictionary<string, TroopAdvState> Advs = new Dictionary<string, TroopAdvState>();
+			// The troops evolved: each one's level and attributes (the Porters' kept at their most at
+			// the last level of the first stage, the Minotaur's at the last of the second).
+			public readonly Dictionary<string, TroopAdvState> Advs = new Dictionary<string, TroopAdvState> {
+				{ "Porter", TroopAdvState.AtTheMost(4) }, { "Minotaur", TroopAdvState.AtTheMost(9) },
+			};
 			public Dictionary<string, object> DefenseTroop = NoDefenseTroop();
 			public readonly List<Dictionary<string, object>> Buildings = new List<Dictionary<string, object>>();
 			public readonly List<Dictionary<string, object>> Jobs = new List<Dictionary<string, object>>();
@@ -176,6 +179,12 @@ namespace StandInServer
 			// How many times as fast as the first level the hospital heals: its level (1 while it
 			// goes up).
 			public float HospitalMultiplier { get { return Math.Max(1, Buildings.Where(b => (string)b["type"] == "Hospital").Select(b => (int)b["level"]).DefaultIfEmpty(0).Max()); } }
+			// Whether the city meets a troop's requirements: the Minotaur's research.
+			public bool Trains(string troop)
+			{
+				int level;
+				return troop != "Minotaur" || Research.TryGetValue(MINOTAUR_RESEARCH, out level) && level >= 1;
+			}
 			// What a march does where it arrives (the world routes' own).
 			public Action<Dictionary<string, object>> MarchArrives = march => { };
 			// What a dummy-item trade-in gives when it is made (the commerce routes' own).
@@ -434,9 +443,9 @@ namespace StandInServer
 			ManifestParts.Add(CityManifest);
 			ManifestParts.Add(TroopUpgradeManifest);
 			ItemsParts.Add(TroopUpgradeItems);
-			// The player holds a refresh stone and an upgrade stone.
+			// The player holds a refresh stone and an upgrade stone for each troop that evolves.
 			PlayerItems[ADV_REFRESH_ITEM] = 1;
-			PlayerItems[ADV_UPGRADE_ITEM] = 1;
+			PlayerItems[ADV_UPGRADE_ITEM] = UPGRADED_TROOPS.Length;
 			// The player's wilds, which the fortress lists.
 			PlayerParts.Add(player => player["player_wildernesses"] = OwnWilds());
 			// The player of every answer keeps his boosts; read as the items are (CoreRoutes.cs).
@@ -531,11 +540,13 @@ namespace StandInServer
 
 		// ---- the troop upgrades: each troop goes up to TROOP_MAX_LEVEL, a level's stats and what
 		// its upgrade takes in the manifest, the items the upgrade names (the Minotaur's unlock and
-		// fragment, two luck charms, a hit charm, the upgrade manual), and the Conscripts' evolution
-		// switched on up to ADV_MAX_LEVEL ----
+		// fragment, two luck charms, a hit charm, the upgrade manual), and the troops' evolution
+		// switched on up to ADV_MAX_LEVEL (its third stage from level 10). The Minotaur is trained
+		// once Metallurgy is researched, and its upgrade opens the troop upgrade building ----
 
 		public const int TROOP_MAX_LEVEL = 10;
-		public const int ADV_MAX_LEVEL = 3;
+		public const int ADV_MAX_LEVEL = 12;
+		public const string MINOTAUR_RESEARCH = "Metallurgy";
 		public const string UPGRADE_MANUAL = "UpgradeManual", MINOTAUR_UNLOCK = "MinotaurUnlock";
 		// The evolution's stones (the client's Data/Troopadv tables name them): a refresh takes a
 		// refresh stone, a level up the upgrade stone; the guarantee stone keeps a draw from going
@@ -550,6 +561,7 @@ namespace StandInServer
 			minotaur.battle_type = "melee";
 			minotaur.tier = 2;
 			minotaur.stats.recover_time_multiplier = RECOVER_TIME_MULTIPLIER;
+			minotaur.requirements.research.Add(new ManifestPair { key = MINOTAUR_RESEARCH, value = 1 });
 			manifest.units.Add(minotaur);
 			ManifestSwitch upgrades = new ManifestSwitch { type = "unit_upgrade" };
 			foreach (string troop in UPGRADED_TROOPS) {
@@ -564,7 +576,7 @@ namespace StandInServer
 			}
 			manifest.switchs.Add(upgrades);
 			ManifestSwitch evolution = new ManifestSwitch { type = "unit_property_upgrade" };
-			evolution.values.Add(new ManifestValue { key = "Conscript", value_bool = true, value_int = ADV_MAX_LEVEL });
+			foreach (string troop in UPGRADED_TROOPS) evolution.values.Add(new ManifestValue { key = troop, value_bool = true, value_int = ADV_MAX_LEVEL });
 			manifest.switchs.Add(evolution);
 		}
 
@@ -844,6 +856,7 @@ namespace StandInServer
 				string type = request.Param("units[unit_type]");
 				int quantity = CityIntParam(request, "units[quantity]");
 				if (quantity < 1) return Refused("nothing to train");
+				if (!City.Trains(type)) return Refused("requirements not met");
 				if (quantity > GarrisonLimit(newRealm)) return Refused("more troops than the garrison trains");
 				// A training beside the one running runs at once while the training boost runs.
 				int running = City.Jobs.Count(j => (string)j["queue"] == "units" && (int)j["run_at"] - (int)j["duration"] <= Now());
@@ -869,6 +882,7 @@ namespace StandInServer
 				City.Settle();
 				string type = request.Param("units[unit_type]");
 				int quantity = CityIntParam(request, "units[quantity]");
+				if (!City.Trains(type)) return Refused("requirements not met");
 				if (quantity > GarrisonLimit(newRealm)) return Refused("more troops than the garrison trains");
 				if (City.Rubies < quantity) return Refused("not enough rubies");
 				City.Rubies -= quantity;
@@ -1562,6 +1576,20 @@ namespace StandInServer
 			public readonly long[] Total = new long[8];
 			public readonly long[] Curr = new long[8];
 			public readonly long[] Draft = new long[8];
+
+			// A troop at this level whose attributes are kept at their most, those of the levels before
+			// done.
+			public static TroopAdvState AtTheMost(int level)
+			{
+				TroopAdvState adv = new TroopAdvState { Level = level };
+				for (int done = 0; done < level; done++) {
+					long[] max = AdvMax(done);
+					for (int i = 0; i < 8; i++) adv.Total[i] += max[i];
+				}
+				AdvMax(level).CopyTo(adv.Curr, 0);
+				AdvMax(level).CopyTo(adv.Draft, 0);
+				return adv;
+			}
 
 			public TroopAdvMessage Message(string troop)
 			{

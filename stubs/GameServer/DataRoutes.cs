@@ -96,6 +96,7 @@ namespace StandInServer
 		[ProtoMember(2)] public int time;
 		[ProtoMember(4)] public int population;
 		[ProtoMember(5)] public List<ManifestPair> resources = new List<ManifestPair>();
+		[ProtoMember(8)] public List<ManifestPair> research = new List<ManifestPair>();
 	}
 
 	[ProtoContract]

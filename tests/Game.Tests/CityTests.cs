@@ -275,6 +275,19 @@ public class CityTests : GameTest
 		return panel.researchDetail.GetComponent<ResearchDetail>();
 	}
 
+	// Metallurgy (the Minotaur's requirement) researched from the job bar, its minute ended by a
+	// held minute's speed-up, no dialog left open.
+	void ResearchMetallurgy()
+	{
+		Press(ResearchPage(GameServer.MINOTAUR_RESEARCH, true).researchButton);
+		Assert.True(Host.RunUntil(() => City.GetJob("research", false) != null, 300), "no research");
+		Press(ResearchJobButton());
+		JobSpeedupDialog speedUp = Opened<JobSpeedupDialog>(JobSpeedupDialogMediator.NAME);
+		Press(speedUp.tableView.VisibleItems.Cast<ShopListItem>().First(r => (r.Data as ShopItemVO).name == GameServer.SPEEDUP_ITEM).useButton);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetResearchLevel(GameServer.MINOTAUR_RESEARCH) == 1 && !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "not researched");
+		Assert.Equal(1, server.City.Research[GameServer.MINOTAUR_RESEARCH]);
+	}
+
 	// Job #10: the science center's researches tab (opened by the job bar's research start) lists
 	// the researches; agriculture is researched over time (its job: the job bar's research speed-up
 	// and the research's row open its speed-up, once; a held minute's speed-up ends it, its level the
@@ -479,8 +492,11 @@ public class CityTests : GameTest
 		Assert.Equal(8, server.City.HospitalUnits["Porter"]);
 		Assert.Equal(91, PlayerProxy.Instance.PlayerVO.rubies);
 		// On a new realm the garrison lists the troops by tier, the Minotaur's above the others'
-		// (its fold folds and unfolds it); the Porters' page tells their tier and the garrison's
+		// (its fold folds and unfolds it; Metallurgy, researched, meets its requirement, which also
+		// opens the troop upgrade building); the Porters' page tells their tier and the garrison's
 		// limit (40 at level 2), above which the train button is off.
+		PressClose("hospitalDialog");
+		ResearchMetallurgy();
 		MoveToNewRealm();
 		// The wild (a level-4 grassland) adds 400 food an hour to the base's 7,200; the food
 		// boost, bought and used, adds a quarter of both (the first realm: of the base alone, 1,800).
@@ -770,7 +786,8 @@ public class CityTests : GameTest
 	}
 
 	// Job #12: the stand-in's manifest turns the troop upgrade on (the Minotaur's switch): the
-	// closed building is tapped and its popup answered, the open one opens the troop dialog; a
+	// closed building, tapped, tells that the Minotaur's requirement is unmet; once Metallurgy is
+	// researched it congratulates, and the open one opens the troop dialog; a
 	// Conscript's free upgrade takes it up a level, the next one (no manual held) offers the manual
 	// to buy, and the manual bought takes it up with a luck charm; its evolution draws new
 	// attributes (the first stage's four) and keeps them (module 16 on the socket), buys refresh
@@ -779,10 +796,19 @@ public class CityTests : GameTest
 	[Fact]
 	public void TheTroopUpgradeBuildingUpgradesAndEvolvesATroop()
 	{
-		// Each tap opens its dialog alone (no buildings list).
+		// Each tap opens its dialog alone (no buildings list): first the lock popup naming the
+		// Minotaur, whose OK closes it.
+		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_CLOSE));
+		TroopUngradeBuildingLockPopup locking = Opened<TroopUngradeBuildingLockPopup>("troop_upgradebuilding_lock_popup");
+		Assert.Equal(new[] { "troop_upgradebuilding_lock_popup" }, Dialogs.OpenedDialogIdentifiers);
+		Assert.Equal("troops.minotaur.name", locking.troopName.text);
+		Press(locking.btnOK);
+		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "the lock popup stays open");
+		ResearchMetallurgy();
 		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_CLOSE));
 		TroopUngradeBuildingUnLockPopup popup = Opened<TroopUngradeBuildingUnLockPopup>("troop_upgradebuilding_unlock_popup");
 		Assert.Equal(new[] { "troop_upgradebuilding_unlock_popup" }, Dialogs.OpenedDialogIdentifiers);
+		Assert.Equal("popup.troop-upgrade-dialog.congratulation", popup.unlockMessage.text);
 		Press(popup.btnOK);
 		Host.Tap(TroopUpgradeBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_OPEN));
 		NewTroopDialog dialog = Opened<NewTroopDialog>("new_troop_dialog");
@@ -850,14 +876,14 @@ public class CityTests : GameTest
 		// stone; 10 at most at the first level, the other four 0 of 0), drawn here from a seeded draw.
 		server.AdvDraw = new System.Random(6);
 		Press(dialog.tabPanel.Navigation.GetButtonAt(1));
-		Func<NewTroopEvolutionPanel> evolve = () => {
+		Func<string, NewTroopEvolutionPanel> evolve = type => {
 			NewTroopAdvItem evolving = null;
-			Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault()) != null, 300), "no troops to evolve");
+			Assert.True(Host.RunUntil(() => (evolving = dialog.evolutionSwapPanel.troopAdvList.tableView.GetComponentsInChildren<NewTroopAdvItem>().FirstOrDefault(i => i.troopName.text == "troops." + type.ToLower() + ".name")) != null, 300), "no " + type + " to evolve");
 			Press(evolving);
 			Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "no evolution page");
 			return dialog.evolutionSwapPanel.evolutionPanel;
 		};
-		NewTroopEvolutionPanel evolution = evolve();
+		NewTroopEvolutionPanel evolution = evolve("Conscript");
 		GameServer.TroopAdvState adv = server.City.Advs["Conscript"];
 		Assert.Equal(4, evolution.troopAttrItemList.Count(i => i.gameObject.activeSelf));
 		Press(evolution.advNeedItem);
@@ -898,7 +924,7 @@ public class CityTests : GameTest
 		refresh(new[] { GameServer.ADV_REFRESH_ITEM, GameServer.ADV_GUARANTEE_ITEM });
 		Press(evolution.transform.Find("BackButton"));
 		Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back to the list");
-		evolution = evolve();
+		evolution = evolve("Conscript");
 		Press(evolution.useItemCheck.transform.parent);
 		Assert.True(evolution.useItemCheck.gameObject.activeSelf, "the guarantee stone's box does not tick");
 		refresh(new string[0]);
@@ -911,14 +937,28 @@ public class CityTests : GameTest
 		// up a level, whose attributes start again from the refresh part.
 		Assert.True(Host.RunUntil(() => evolution.upgradeToNextLevelObj.activeInHierarchy && !evolution.advObj.activeSelf, 300), "no upgrade part");
 		Press(evolution.upgradeNeedItem);
-		Assert.EndsWith(": 1", ItemCount());
+		Assert.EndsWith(": 3", ItemCount());
 		Assert.Equal("advupgradestone", Opened<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).transform.Find("Item/Icon").GetComponent<UISprite>().spriteName);
 		Confirm();
 		Press(evolution.upgradeBtn);
 		Assert.True(Host.RunUntil(() => adv.Level == 1 && evolution.advObj.activeInHierarchy && !evolution.upgradeToNextLevelObj.activeSelf, 300), "not upgraded");
-		Assert.Equal(0, server.PlayerItems[GameServer.ADV_UPGRADE_ITEM]);
-		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_UPGRADE_ITEM));
+		Assert.Equal(2, server.PlayerItems[GameServer.ADV_UPGRADE_ITEM]);
+		Assert.Equal(2, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.ADV_UPGRADE_ITEM));
 		Assert.All(adv.Curr, a => Assert.Equal(0, a));
+		// The Porters, kept at their most at level 5 (the first stage's last), go up to the second
+		// stage's six attributes (its stage-up animation played); the Minotaur, at level 10, to the
+		// third stage's eight.
+		foreach (var stage in new[] { new { troop = "Porter", level = 6, stage = 2, shown = 6 }, new { troop = "Minotaur", level = 11, stage = 3, shown = 8 } }) {
+			Press(evolution.transform.Find("BackButton"));
+			Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back to the list");
+			evolution = evolve(stage.troop);
+			Assert.Equal(new object[] { stage.shown - 2, (stage.level - 1).ToString() }, new object[] { evolution.troopAttrItemList.Count(i => i.gameObject.activeSelf), evolution.lblTroopLv.text });
+			Press(evolution.upgradeBtn);
+			Assert.True(Host.RunUntil(() => evolution.lblTroopLv.text == stage.level.ToString() && evolution.advObj.activeInHierarchy, 300), stage.troop + " not upgraded");
+			Assert.Equal(new object[] { stage.shown, "troop_quanlity_" + stage.stage }, new object[] { evolution.troopAttrItemList.Count(i => i.gameObject.activeSelf), evolution.troopLvStage.spriteName });
+			Assert.Equal(stage.level - 1, server.City.Advs[stage.troop].Level);
+		}
+		Assert.Equal(0, server.PlayerItems[GameServer.ADV_UPGRADE_ITEM]);
 		Assert.Empty(Host.Exceptions);
 	}
 }
