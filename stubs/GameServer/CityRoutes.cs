@@ -541,8 +541,9 @@ namespace StandInServer
 		// ---- the troop upgrades: each troop goes up to TROOP_MAX_LEVEL, a level's stats and what
 		// its upgrade takes in the manifest, the items the upgrade names (the Minotaur's unlock and
 		// fragment, two luck charms, a hit charm, the upgrade manual), and the troops' evolution
-		// switched on up to ADV_MAX_LEVEL (its third stage from level 10). The Minotaur is trained
-		// once Metallurgy is researched, and its upgrade opens the troop upgrade building ----
+		// switched on for ADV_MAX_LEVEL levels (five a stage, the third from the eleventh on). The
+		// Minotaur is trained once Metallurgy is researched, and its upgrade opens the troop upgrade
+		// building ----
 
 		public const int TROOP_MAX_LEVEL = 10;
 		public const int ADV_MAX_LEVEL = 12;
