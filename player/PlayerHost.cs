@@ -414,10 +414,12 @@ public static class PlayerHost
 		// A dragon's model plays its breath and its roar.
 		Host.Holds<DragonModel>(m => Clips(m.GetComponent<Animation>(), 1f, null, "breathe_fire", "roar"));
 		// The keep chrome's close button leaves the keep for the city (the dragon frame's, the
-		// training caves', only closes its dialog); a dragon frame's go-back (the keep chrome's: a
-		// page's) closes the page.
+		// training caves', only closes its dialog); the keep chrome's go-back closes its page, the
+		// dragon frame's (the dialog type's prefab, which the caves show with their content) goes
+		// back home to the city: it closes the caves as their close does.
 		Host.Holds<MainContainer>(m => Sends(m.dragonKeepChrome.gameObject, "OnClickClose", m.dragonKeepChrome.CloseButton));
-		Host.Holds<DragonDialog>(d => Sends(d.gameObject, "BackCustomizeList", d.button_back));
+		Host.Holds<MainContainer>(m => Sends(m.dragonKeepChrome.gameObject, "BackCustomizeList", m.dragonKeepChrome.button_back));
+		Host.Holds<DragonDialog>(d => { if (d.transform.parent == null) Sends(d.gameObject, "OnCloseButtonClicked", d.button_back); });
 		// The keep's page is the keep chrome's, which the keep's scene shows: the dragon frame (the
 		// training caves') holds none.
 		Host.NotSaved(typeof(DragonDialog), "dragonKeep");
@@ -437,8 +439,10 @@ public static class PlayerHost
 		Host.Holds<DragonKeepTop>(t => { Group(t.transform, "toggleButton", t.sprArrow1, t.sprArrow2); Sends(t.gameObject, "OnToggleTable", t.sprArrow1.transform.parent); });
 		// A food row of the keep scene's feed page holds no drag copy until a drag makes one.
 		Host.NotSaved(typeof(DragonFeedItem), "proxyItem");
-		// A food row's buttons feed, buy and fold it open.
+		// A food row's buttons feed, buy and fold it open; its go-to is saved hidden (only the
+		// keep's row shows it, by its code).
 		Host.Holds<FeedShopListItemEx>(r => Sends(r.gameObject, "UseItem", r.useButton, "BuyItem", r.BuyBtn, "Fold", r.fold_bt));
+		Host.Holds<FeedShopListItemEx>(r => r.gotoButton.gameObject.SetActive(false));
 		// The keep's food row (none held) goes for more on the map.
 		Host.Holds<DragonKeepShopListItemEx>(r => Sends(r.gameObject, "GotoOnClick", r.gotoButton));
 		// The level-up's OK button holds its label.
@@ -457,6 +461,10 @@ public static class PlayerHost
 		// A new realm's wall formation carries the cursor a dragged dragon follows.
 		Host.Holds<WallDragonSelectDetail>(d => Part(d, "Cursor").gameObject.AddComponent<KbUICursor>());
 		Host.Holds<DragonPVPSkillItem>(i => Sends(i.gameObject, "OnClickPvpSkill", i));
+		// Below the arena skill, the three later PvP skills' rows (levels 21, 31, 41); an open one's
+		// button shows its pop-up.
+		Host.Saves(typeof(DragonPVPSkills), "pvpSkillItemList", 3);
+		Host.Holds<DragonPVPSkillItemNew>(i => Sends(i.gameObject, "OnClickPvpSkill", i.btnBuy));
 		Host.Holds<DragonPVPSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgradeSkill", p.btnUpgrade, "OnClickEnhanceSkill", p.btnEnhance));
 		// The keep's armour slots, and in the armour pack a piece's equip (on the worn one: take
 		// off) and sell.

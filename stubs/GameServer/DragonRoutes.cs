@@ -32,9 +32,12 @@ namespace StandInServer
 		// Dragon ids 1..10, as the client's DragonConstants.DRAGON_IDS.
 		public static readonly string[] DragonTypes = { null, "GreatDragon", "WaterDragon", "NightshadeDragon", "EarthDragon", "FireDragon", "ToxicDragon", "FrostDragon", "DarkDragon", "SilverDragon", "VoidDragon" };
 
-		public const int DRAGON_MAX_LEVEL = 12;
-		// Every third level (the top one too) is reached with an upgrade and this item, not by
-		// feeding; the keep's feed counts the food up to the next such level.
+		// The dragons' top level (the client takes it from the level table served, and lays out
+		// skills up to level 100); their arena skills past the first open at these levels.
+		public const int DRAGON_MAX_LEVEL = 100;
+		public static readonly int[] PVP_SKILL_LEVELS = { 21, 31, 41 };
+		// Every third level is reached with an upgrade and this item, not by feeding; the keep's
+		// feed counts the food up to the next such level.
 		public const int GATE_EVERY = 3;
 		public const string DRAGON_UPGRADE_ITEM = "DragonHeart";
 		// The water dragon's egg, which hatches it.
@@ -140,9 +143,9 @@ namespace StandInServer
 			PostLoginParts.Add(DragonPostLogin);
 			ManifestParts.Add(DragonManifest);
 			ItemsParts.Add(DragonItems);
-			// The player holds two upgrade items, the water dragon's egg, two skill books and the growth
+			// The player holds five upgrade items, the water dragon's egg, two skill books and the growth
 			// form's item (the commerce routes keep the items).
-			PlayerItems[DRAGON_UPGRADE_ITEM] = 2;
+			PlayerItems[DRAGON_UPGRADE_ITEM] = 5;
 			PlayerItems[WATER_DRAGON_EGG] = 1;
 			PlayerItems[SKILL_BOOK] = 2;
 			PlayerItems[TRANSFORM_ITEM] = 1;
@@ -316,6 +319,17 @@ namespace StandInServer
 				DragonExp[dragon] -= LevelNeed(DragonLevel[dragon] + 1);
 				DragonLevel[dragon]++;
 			}
+			OpenPvpSkills(dragon);
+		}
+
+		// Off a new realm (where the first two positions are the battle skills), a dragon that has
+		// reached a PvP skill's level has that skill (positions 2 to 4) at level 1.
+		void OpenPvpSkills(int dragon)
+		{
+			if (OnNewRealm()) return;
+			int[] skills = SkillsOf(dragon);
+			for (int i = 0; i < PVP_SKILL_LEVELS.Length; i++)
+				if (DragonLevel[dragon] >= PVP_SKILL_LEVELS[i] && skills[i + 1] == 0) skills[i + 1] = 1;
 		}
 
 		// The player's dragons as the city lists them, each at home with full life.
@@ -402,6 +416,7 @@ namespace StandInServer
 				if (items == null) return Reply.Error(422, "no " + DRAGON_UPGRADE_ITEM);
 				DragonExp[dragon] -= LevelNeed(level + 1);
 				DragonLevel[dragon] = level + 1;
+				OpenPvpSkills(dragon);
 				return DragonResult(DragonReply(new Dictionary<string, object> { { "items", items } }));
 			}
 		}

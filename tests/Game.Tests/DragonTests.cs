@@ -203,7 +203,8 @@ public class DragonTests : GameTest
 		Press(tabs.dragonFeed.btnFood);
 		FeedShopDialog shop = Open<FeedShopDialog>("feedShopDialog");
 		Until(() => shop.GetComponentsInChildren<FeedShopListItemEx>().Any(), "no food in the shop");
-		Assert.DoesNotContain(shop.GetComponentsInChildren<FeedShopListItemEx>(), r => r.food == null);
+		// Its rows hold no go-to (only the keep's rows show one).
+		Assert.DoesNotContain(shop.GetComponentsInChildren<FeedShopListItemEx>(), r => r.food == null || r.gotoButton.gameObject.activeInHierarchy);
 		PressClose("feedShopDialog");
 		Until(() => !IsOpen("feedShopDialog"), "the shop stays open");
 		Func<string> rows = () => string.Join(",", tabs.dragonFeed.feedList.GetComponentsInChildren<DragonFeedItem>().Select(r => r.food.template.name + r.foodNum.text));
@@ -248,7 +249,7 @@ public class DragonTests : GameTest
 		// Still in the keep, the profile's title and the top's dragon show the new name.
 		Until(() => profile.lblTitle.text == PrivetorUtilities.DI18n.T("common.level-abbreviation") + "11 Ember" && top.go_big.lblName.text == "Ember", "the keep shows the old name: " + profile.lblTitle.text + ", " + top.go_big.lblName.text);
 		Press(profile.btnUpgrade);
-		Until(() => Dragon("GreatDragon").level == 12 && server.DragonLevel[1] == 12 && server.PlayerItems[GameServer.DRAGON_UPGRADE_ITEM] == 0 && tabs.tabPanel.CurrentPageIndex == -1 && keepChrome.CloseButton.activeInHierarchy, "no upgrade");
+		Until(() => Dragon("GreatDragon").level == 12 && server.DragonLevel[1] == 12 && server.PlayerItems[GameServer.DRAGON_UPGRADE_ITEM] == 3 && tabs.tabPanel.CurrentPageIndex == -1 && keepChrome.CloseButton.activeInHierarchy, "no upgrade");
 		Press(keepChrome.CloseButton.transform);
 		Until(PlayerHost.CityViewUp, "no city again");
 		Assert.False(keepChrome.gameObject.activeInHierarchy);
@@ -281,9 +282,40 @@ public class DragonTests : GameTest
 		PressClose("quests");
 		Until(() => !Dialogs.HasOpenedDialog, "the campaign stays");
 
-		// In the keep's feed tab the fish, none left, goes for more: its confirmation tells of the map.
+		// In the keep's feed tab a meat at a time (the stand-in adding the experience up to each
+		// gated level, as above), and an upgrade at levels 15, 18 and 21, take the dragon to 22.
 		Tap("DragonKeep");
 		keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Press(keep.tabPanel.Navigation.GetButtonAt(2));
+		Action levelUps = () => { Host.Run(60); while (IsOpen("dragon_keep_levelup")) Press(Open<DragonKeepLevelUp>("dragon_keep_levelup").lblOk.transform.parent); };
+		foreach (int gate in new[] { 15, 18, 21, 22 })
+		{
+			int from = Dragon("GreatDragon").level, to = gate == 22 ? 22 : gate - 1;
+			server.DragonExp[1] = Enumerable.Range(from + 1, gate - from).Sum(GameServer.LevelNeed) - 10;
+			Press(FoodRow(keep, "Meat").useButton);
+			Until(() => Dragon("GreatDragon").level == to && server.DragonLevel[1] == to, "not fed to " + to);
+			levelUps();
+			if (gate == 22) break;
+			Press(keep.dragonKeepStats.btnUpgrade);
+			Until(() => Dragon("GreatDragon").level == gate && server.DragonLevel[1] == gate, "no upgrade to " + gate);
+			levelUps();
+		}
+		// The skill tab's first PvP skill is open, the others ask their levels; its pop-up shows it,
+		// raised with the skill book left.
+		Press(keep.tabPanel.Navigation.GetButtonAt(1));
+		DragonPVPSkills pvp = keep.dragonKeepSkill.dragonPVPSkills;
+		string pvpName = PrivetorUtilities.DI18n.T("dialogs.dragonkeep.skill.greatdragonskillname02"), lv = PrivetorUtilities.DI18n.T("common.level-abbreviation");
+		Assert.True(pvp.pvpSkillItemList[0].btnBuy.gameObject.activeInHierarchy && pvp.pvpSkillItemList[0].lName.text == pvpName && pvp.pvpSkillItemList[0].lCount.text == lv + "1");
+		Assert.Equal(new[] { 31, 41 }.Select(l => PrivetorUtilities.DI18n.T("common.require-level") + " " + l), pvp.pvpSkillItemList.Skip(1).Where(r => !r.btnBuy.gameObject.activeInHierarchy).Select(r => r.lRequire.text));
+		Press(pvp.pvpSkillItemList[0].btnBuy);
+		DragonPVPSkillItemPop skillPop = Open<DragonPVPSkillItemPop>("dragon_pvp_skill_pop");
+		Assert.Equal(pvpName + " " + lv + "1", skillPop.lblpvpItemName.text + " " + skillPop.lblpvpLevel.text);
+		Press(skillPop.btnUpgrade);
+		Until(() => server.DragonSkills[1][1] == 2 && skillPop.lblpvpLevel.text == lv + "2", "no PvP skill raised");
+		Assert.Equal(new[] { 2, 2, 0, 0 }, server.DragonSkills[1]);
+		PressClose("dragon_pvp_skill_pop");
+
+		// The fish, none left, goes for more: its confirmation tells of the map.
 		Press(keep.tabPanel.Navigation.GetButtonAt(2));
 		Assert.False(FoodRow(keep, "Fish").useButton.isEnabled);
 		Press(FoodRow(keep, "Fish").gotoButton);
@@ -473,11 +505,13 @@ public class DragonTests : GameTest
 		Press(Open<DragonKeepDialogX>("dragon_keep_dialogx").btnTrain);
 		DragonQuestDialog caves = Open<DragonQuestDialog>("dragon_quest_dialog");
 
-		// The caves' frame's close closes them, in the city: the main scene doesn't load again (its
-		// start's requests aren't sent again). The keep's training opens them again.
+		// The caves' frame's back (beside its close) leads back home to the city: the main scene
+		// doesn't load again (its start's requests aren't sent again). The keep's training opens
+		// them again.
 		int treasures = requests.Count(r => r == "GET api/daily_treasures/show.json 200");
-		Assert.True(UnityEngine.Object.FindObjectsOfType<DragonDialog>().Single(d => d.ID == "dragon_quest_dialog").CloseButton.activeInHierarchy);
-		PressClose("dragon_quest_dialog");
+		DragonDialog frame = UnityEngine.Object.FindObjectsOfType<DragonDialog>().Single(d => d.ID == "dragon_quest_dialog");
+		Assert.True(frame.CloseButton.activeInHierarchy);
+		Press(frame.button_back);
 		Until(() => !IsOpen("dragon_quest_dialog") && PlayerHost.CityViewUp(), "the caves stay open");
 		Host.Run(60);
 		Assert.Equal(treasures, requests.Count(r => r == "GET api/daily_treasures/show.json 200"));
@@ -531,11 +565,15 @@ public class DragonTests : GameTest
 	[Fact]
 	public void ArenaIsEnteredItsFormationChangedAFightReplayedAnotherFoughtWithoutItAndItsRanksAndRewardsShown()
 	{
-		Chrome.SendMessage("OpenDragonArenaDialog");
-		DragonArenaDialog arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
-		Until(() => arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Any(), "no arena listed");
-		Press(arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().First().sprEnterButton);
-		DragonArenaFightListPage fights = arena.fightlistPage;
+		DragonArenaDialog arena = null;
+		Func<DragonArenaFightListPage> enter = () => {
+			Chrome.SendMessage("OpenDragonArenaDialog");
+			arena = Open<DragonArenaDialog>("DRAGON_ARENA_DIALOG");
+			Until(() => arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().Any(), "no arena listed");
+			Press(arena.mainPage.tvArenas.GetComponentsInChildren<DragonArenaEntryItem>().First().sprEnterButton);
+			return arena.fightlistPage;
+		};
+		DragonArenaFightListPage fights = enter();
 		// Its pages are the ones its tabs show, once each.
 		Assert.Single(arena.GetComponentsInChildren<DragonArenaFightListPage>(true));
 		Assert.Single(arena.GetComponentsInChildren<DragonArenaRankPage>(true));
@@ -602,10 +640,16 @@ public class DragonTests : GameTest
 		Assert.Single(arena.rewardPage.GetComponentsInChildren<DragonArenaRewardPointsPage>(true));
 		Assert.Single(arena.rewardPage.GetComponentsInChildren<DragonArenaRewardRankPage>(true));
 
+		// Closed and entered again, the arena's fight list (a new one) keeps its skip box ticked.
+		PressClose("DRAGON_ARENA_DIALOG");
+		Until(() => !Dialogs.HasOpenedDialog, "the arena stays");
+		DragonArenaFightListPage ticked = fights;
+		fights = enter();
+		Assert.True(fights != ticked && fights.CbxSkipFight.isChecked);
+
 		// The last free fight: its result's next shows the arena's reward, whose next leads to the
 		// arena list, where the arena stays (it runs seven days) with no free fight left; its entry
 		// asks rubies for a further fight.
-		Press(arena.tabPanel.Navigation.GetButtonAt(0));
 		// A fight from the list of three, none left after it: its result.
 		Func<DragonBattleResponseDialog> lastFight = () => {
 			Until(() => fights.gameObject.activeInHierarchy && fights.tvEnemies.GetComponentsInChildren<DragonArenaFightListItem>().Length == 3, "no fight list");

@@ -17,7 +17,8 @@ namespace PrivetorUtilities
 
         private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
-        private const string SkipFightKey = "skip_fight";
+        // The arena's fight list restores its skip box from the same key (DragonArenaFightListPage).
+        private const string SkipFightKey = "isskipfight";
         private const string FirstPlayLinkKey = "first_play_link";
 
         /// <summary>
