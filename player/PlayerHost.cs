@@ -1188,6 +1188,12 @@ public static class PlayerHost
 		Host.StartInactive(typeof(ShopListItem), "btnFreeSpeedUp");
 		// The ruby mine's renewal pop-up's button buys the mine again.
 		Host.Holds<RubyminePopup>(p => Sends(p.gameObject, "OnGetButtonPressed", p.getButton));
+		// A chest's box (the chest dialog) closes by its own close button, which tells its pop-up.
+		Host.Holds<ChestDialog>(d => Sends(d.Popup.gameObject, "OnCloseButtonClicked", d.CloseButton));
+		// The link game's first-play tip: its confirm and cancel buttons, and its box (saved
+		// unticked: ticked, the tip asks no more).
+		Host.Holds<IsFirstOnclickDialog>(d => { Sends(d.gameObject, "ComfirmOnclick", d.transform.Find("ConfirmButton"), "CancelOnclick", d.transform.Find("CancelButton"));
+			d.CbxSkipFight.startsChecked = false; d.CbxSkipFight.eventReceiver = d.gameObject; });
 	}
 
 	// A part of a prefab saved under a path of the object it belongs to.

@@ -1595,7 +1595,8 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
 
     /// <summary>
     /// Uses quantity of the item; onComplete runs after the player and city are updated. A chest
-    /// used is told with its item (use_chest_item: its box opens with what it holds).
+    /// used is told with its item (use_chest_item: its box opens with what the answer says came,
+    /// all the chests' contents).
     /// </summary>
     public void UseItem(string name, Action onComplete = null, int quantity = 1)
     {
@@ -1605,7 +1606,18 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
             ShopItemVO used = ItemProxy.getInstance().GetShopItemByName(name);
             if (used != null && used.type == ItemConstants.TYPE_CHEST)
             {
-                SendNotification("use_chest_item", used);
+                // The shop's item is shared with its lists: the box gets its own, which shows what came.
+                ItemResponse.ItemUsedResult came = vo.result.item_response;
+                ShopItemVO box = new ShopItemVO { name = used.name, type = used.type, title = used.title, desc = used.desc, icon = used.icon,
+                    show_items = new Dictionary<string, object>(), show_eqs = came.chest_equipments };
+                if (came.chest_items != null)
+                {
+                    foreach (KeyValuePair<string, int> item in came.chest_items)
+                    {
+                        box.show_items[item.Key] = item.Value;
+                    }
+                }
+                SendNotification("use_chest_item", box);
             }
             if (onComplete != null)
             {

@@ -59,11 +59,17 @@ public class CommerceTests : GameTest
 		Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item));
 	}
 
-	// The player closes a chest's box (the chest dialog) by its pop-up's close button.
+	// The player closes a chest's box (the chest dialog) by its close button.
 	void CloseBox()
 	{
-		Press(UnityEngine.Object.FindObjectsOfType<ChestDialog>().Last(d => d.ID == "shopItemDetailsBoxAnim" && d.gameObject.activeInHierarchy).Popup.CloseButton);
+		Press(UnityEngine.Object.FindObjectsOfType<ChestDialog>().Last(d => d.ID == "shopItemDetailsBoxAnim" && d.gameObject.activeInHierarchy).CloseButton);
 		Until(() => !IsOpen("shopItemDetailsBoxAnim"), "the box stays");
+	}
+
+	// What the item details (or a chest's box) list: each item's icon and count.
+	static string DetailsShown()
+	{
+		return string.Join(",", Open<ShopItemDetails>().GetComponentsInChildren<ShopItemDetailsItem>().Select(i => i.image.spriteName + i.lblnum.text));
 	}
 
 	// The row of a table that shows this item.
@@ -78,7 +84,7 @@ public class CommerceTests : GameTest
 	// (the owned box then shows only the speed-ups held, and still does when the shop reopens; the
 	// all box all again),
 	// the food pack used (its food reaches the city), a chest's contents shown, ten chests bought
-	// by the row's quantity choice, and a hundred, more rubies than the player has, refused at once
+	// by the row's quantity choice and used at once (their box shows all they gave), and a hundred, more rubies than the player has, refused at once
 	// (the payment list is asked instead).
 	[Fact]
 	public void ShopBuysTwoItemsUsesOneAndRefusesADearOne()
@@ -138,6 +144,13 @@ public class CommerceTests : GameTest
 		// Held, they show their use choice too.
 		Until(() => chestRow().popupUse.gameObject.activeInHierarchy, "no use choice");
 		Assert.Equal(new[] { "x1", "x10", "x100" }, chestRow().popupUse.items.Take(3));
+		// Ten used at once: their box shows all ten chests' contents, which come.
+		Pick(chestRow().popupUse, "x10");
+		Press(chestRow().useButton);
+		Wait("shopItemDetailsBoxAnim");
+		Until(() => DetailsShown() == GameServer.FOOD_ITEM + "x50," + GameServer.SPEEDUP_5M + "x20", "the box shows " + DetailsShown());
+		CloseBox();
+		Assert.Equal(new[] { 0, 51, 21 }, new[] { GameServer.CHEST_ITEM, GameServer.FOOD_ITEM, GameServer.SPEEDUP_5M }.Select(i => server.PlayerItems[i]));
 		// A hundred cost more rubies than the player has: refused at once.
 		Pick(chestRow().popupBuy, "x100");
 		int asked = requests.Count(r => r.StartsWith("POST api/player_items.json"));
@@ -450,11 +463,12 @@ public class CommerceTests : GameTest
 
 	// Job 58: the chrome's link game: its board first shows face up (with the first-time panel);
 	// played, the boxes close; two boxes of a pair opened with tokens give the pair's prize (a
-	// chest). A box already open is refused with the server's reason. On a new board, open-all
+	// chest; the second box asks by the first-play tip, cancelled once, then confirmed with its box
+	// ticked, so it asks no more). A box already open is refused with the server's reason. On a new board, open-all
 	// takes the tokens held and rubies for the other boxes, as its confirmation names; the two
 	// chests used from the shop each open their box and give their food packs and speed-ups; the
-	// gift code's beginner chest (its details and its box list them) gives its speed-ups, boosts and
-	// rename items.
+	// gift code's beginner chest (its details and its box list them) gives its speed-ups (held on the
+	// speed-up tab), boosts and rename items.
 	[Fact]
 	public void LinkGamePairOpenedGivesItsPrize()
 	{
@@ -469,9 +483,21 @@ public class CommerceTests : GameTest
 		int first = Array.IndexOf(GameServer.LINK_GAME_BOARD, GameServer.CHEST_ITEM), second = Array.IndexOf(GameServer.LINK_GAME_BOARD, GameServer.CHEST_ITEM, first + 1);
 		Press(game.ItemSlots[first]);
 		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/open.json 200") && game.currentTokens == 4, "the first box was not opened");
+		// The second box asks first (the first-play tip): cancelled, nothing opens; confirmed with
+		// its box ticked, the box opens, and the tip asks no more.
 		Press(game.ItemSlots[second]);
+		Wait("isfirstOnclickComfirm");
+		Press(Open<IsFirstOnclickDialog>().transform.Find("CancelButton"));
+		Until(() => !IsOpen("isfirstOnclickComfirm"), "the tip stays");
+		Assert.Equal(4, game.currentTokens);
+		Press(game.ItemSlots[second]);
+		Wait("isfirstOnclickComfirm");
+		IsFirstOnclickDialog tip = Open<IsFirstOnclickDialog>();
+		Press(tip.CbxSkipFight);
+		Press(tip.transform.Find("ConfirmButton"));
 		Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == 1 && game.currentTokens == 3, "the pair's prize did not come");
 		Press(game.ItemSlots[first]);
+		Assert.False(IsOpen("isfirstOnclickComfirm"));
 		Until(() => Requested("POST api/link_games/" + GameServer.LINK_GAME_ID + "/open.json 422"), "an open box was not refused");
 		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
 		Until(() => !IsOpen("confirmation"), "the refusal stays");
@@ -514,7 +540,7 @@ public class CommerceTests : GameTest
 		ShopDialog shop = Open<ShopDialog>();
 		Press(shop.Navigation.GetButtonAt(4));
 		// Each chest used opens its box, which shows what the chest holds.
-		Func<string> shown = () => string.Join(",", Open<ShopItemDetails>().GetComponentsInChildren<ShopItemDetailsItem>().Select(i => i.image.spriteName + i.lblnum.text));
+		Func<string> shown = DetailsShown;
 		for (int held = 1; held >= 0; held--) {
 			Press(Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == GameServer.CHEST_ITEM).useButton);
 			Until(() => Player.GetItemQuantity(GameServer.CHEST_ITEM) == held && IsOpen("shopItemDetailsBoxAnim"), "the chest was not used or its box not opened");
@@ -537,6 +563,11 @@ public class CommerceTests : GameTest
 		Until(() => shown() == beginnerChest, "the box shows " + shown());
 		Until(() => server.PlayerItems[GameServer.GIFT_CODE_ITEM] == 0 && server.PlayerItems["Blink"] == 1 && server.PlayerItems[GameServer.FOOD_BOOST] == 1 && server.PlayerItems[GameServer.RENAME_ITEM] == renames + 2
 			&& Player.GetItemQuantity("Skip") == 1, "the beginner chest gave nothing");
+		// Its short speed-ups are held on the speed-up tab.
+		CloseBox();
+		Press(shop.Navigation.GetButtonAt(2));
+		foreach (string speedUp in new[] { "Blink", "Hop", "Skip" })
+			Assert.EndsWith(": 1", Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == speedUp).ownedLabel.text);
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -381,12 +381,12 @@ namespace PrivetorUtilities
         }
 
         /// <summary>
-        /// Whether the link game still asks before spending rubies on a box (true until the player
-        /// turns the question off with IsFirstPlayLink(false)).
+        /// Whether the link game still asks before spending rubies on a box (true unless the tip's
+        /// box is ticked, IsFirstPlayLink(true); the board shown and the tip's cancel set false).
         /// </summary>
         public static bool IsFirstPlay
         {
-            get { return !PlayerPrefs.HasKey(FirstPlayLinkKey) || PlayerPrefs.GetInt(FirstPlayLinkKey) == 1; }
+            get { return PlayerPrefs.GetInt(FirstPlayLinkKey) != 1; }
         }
 
         public static void IsFirstPlayLink(bool firstPlay)
