@@ -1229,8 +1229,8 @@ public static class PlayerHost
 		// The tournament rewards' score bar has three milestone markers; a marker tapped shows its prize.
 		Host.Saves(typeof(TournamentRewardScoreGroup), "rewardScores", 3);
 		Host.Holds<TournamentRewardScore>(s => Sends(s.gameObject, "OpenDetails", s));
-		// A chest's box (the chest dialog) closes by its own close button, which tells its pop-up.
-		Host.Holds<ChestDialog>(d => Sends(d.Popup.gameObject, "OnCloseButtonClicked", d.CloseButton));
+		// A chest's box (the chest dialog) closes by its pop-up's close button, its own.
+		Host.Holds<ChestDialog>(d => d.CloseButton = d.Popup.CloseButton);
 		// The link game's first-play tip: its confirm and cancel buttons, and its box (saved
 		// unticked: ticked, the tip asks no more).
 		Host.Holds<IsFirstOnclickDialog>(d => { Sends(d.gameObject, "ComfirmOnclick", d.transform.Find("ConfirmButton"), "CancelOnclick", d.transform.Find("CancelButton"));

@@ -599,8 +599,9 @@ public class AllianceTests : GameTest
 			Until(() => gift(0) != null && gift(0).btnOpen.gameObject.activeSelf, "no gift to open");
 			Press(gift(0).btnOpen);
 			Open<SingleItemReward>("single_item_reward_dialog_with_chest_anim");
+			Until(() => UnityEngine.Object.FindObjectsOfType<ChestDialog>().Any(d => d.CloseButton.activeInHierarchy), "the chest did not open");
 			PressClose("single_item_reward_dialog_with_chest_anim");
-			Until(() => gifts.tableView.VisibleItems.OfType<AllianceGiftItem>().Count() == left, "not opened");
+			Until(() => UnityEngine.Object.FindObjectsOfType<ChestDialog>().Length == 0 && gifts.tableView.VisibleItems.OfType<AllianceGiftItem>().Count() == left, "not opened");
 		}
 		Assert.Equal(2 * GameServer.GIFT_POINTS, Player.alliance.gift_points);
 		for (int left = 1; left >= 0; left--)

@@ -59,10 +59,12 @@ public class CommerceTests : GameTest
 		Press(list.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == item));
 	}
 
-	// The player closes a chest's box (the chest dialog) by its close button.
+	// The player closes a chest's box (the chest dialog) by its close button, once its chest has opened.
 	void CloseBox()
 	{
-		Press(UnityEngine.Object.FindObjectsOfType<ChestDialog>().Last(d => d.ID == "shopItemDetailsBoxAnim" && d.gameObject.activeInHierarchy).CloseButton);
+		ChestDialog box = null;
+		Until(() => (box = UnityEngine.Object.FindObjectsOfType<ChestDialog>().LastOrDefault(d => d.ID == "shopItemDetailsBoxAnim" && d.CloseButton.activeInHierarchy)) != null, "the box is not shown");
+		Press(box.CloseButton);
 		Until(() => !IsOpen("shopItemDetailsBoxAnim"), "the box stays");
 	}
 
