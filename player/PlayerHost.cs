@@ -444,6 +444,8 @@ public static class PlayerHost
 		Host.Holds<DragonKeepDialogX>(k => Sends(k.gameObject, "OnEditName", k.btnEdit, "OnEnterDragonKeep", k.btnEnterDragonKeep, "OnTrainDragon", k.btnTrain));
 		// Its arrows beside the dragons' covers pick the dragon before and after.
 		Host.Holds<DragonKeepDialogX>(k => { Button(k.dragonCoverTable, "PrevButton", "OnPrevDragon", k.gameObject); Button(k.dragonCoverTable, "NextButton", "OnNextDragon", k.gameObject); });
+		// Its stats, skills and feed pages are made by the keep from their prefabs (not saved in its prefab).
+		Host.NotSaved(typeof(DragonKeepDialogX), "dragonKeepStats", "dragonKeepSkill", "dragonKeepFeed");
 		// The keep scene's profile page: its rename, its arrows through the levels and its upgrade;
 		// its feed page's food button opens the feed shop.
 		Host.Holds<DragonProfile>(p => Sends(p.gameObject, "OnEditName", p.btnEdit, "OnClickLeft", p.btnLeft, "OnClickRight", p.btnRight, "OnClickUpgrade", p.btnUpgrade));

@@ -91,7 +91,10 @@ public class DragonTests : GameTest
 
 		// Meat: fifty is more than the twenty held, ten are fed. Then fish up to the level that
 		// takes an upgrade: the game tells so and shows the stats tab, whose upgrade takes the item.
+		// One set of pages stands (the stats', the feed's, the skills').
+		Assert.Single(keep.GetComponentsInChildren<DragonKeepStats>());
 		Press(keep.tabPanel.Navigation.GetButtonAt(2));
+		Assert.Single(keep.GetComponentsInChildren<DragonKeepFeed>());
 		Assert.DoesNotContain(keep.dragonKeepFeed.GetComponentsInChildren<DragonKeepShopListItemEx>(), r => r.food == null);
 		Press(FoodRow(keep, "Meat").fold_bt);
 		Until(() => FoodRow(keep, "Meat").popupUse.gameObject.activeInHierarchy, "the meat row does not open");
@@ -117,7 +120,9 @@ public class DragonTests : GameTest
 		// The arena skill, raised a level with the skill book.
 		Press(keep.tabPanel.Navigation.GetButtonAt(1));
 		Press(keep.dragonKeepSkill.dragonPVPSkills.dragonPVPSkillItem);
-		Press(Open<DragonPVPSkillItemPop>("dragon_pvp_skill_pop").btnUpgrade);
+		DragonPVPSkillItemPop arenaPop = Open<DragonPVPSkillItemPop>("dragon_pvp_skill_pop");
+		string arenaDesc = arenaPop.lblDesc.text;
+		Press(arenaPop.btnUpgrade);
 		Until(() => server.DragonSkills[1][0] == 2, "no skill raised");
 		PressClose("dragon_pvp_skill_pop");
 
@@ -303,6 +308,7 @@ public class DragonTests : GameTest
 		// The skill tab's first PvP skill is open, the others ask their levels; its pop-up shows it,
 		// raised with the skill book left.
 		Press(keep.tabPanel.Navigation.GetButtonAt(1));
+		Assert.Single(keep.GetComponentsInChildren<DragonPVPSkills>());
 		DragonPVPSkills pvp = keep.dragonKeepSkill.dragonPVPSkills;
 		string pvpName = PrivetorUtilities.DI18n.T("dialogs.dragonkeep.skill.greatdragonskillname02"), lv = PrivetorUtilities.DI18n.T("common.level-abbreviation");
 		Assert.True(pvp.pvpSkillItemList[0].btnBuy.gameObject.activeInHierarchy && pvp.pvpSkillItemList[0].lName.text == pvpName && pvp.pvpSkillItemList[0].lCount.text == lv + "1");
@@ -312,6 +318,8 @@ public class DragonTests : GameTest
 		Assert.Equal(pvpName + " " + lv + "1", skillPop.lblpvpItemName.text + " " + skillPop.lblpvpLevel.text);
 		Press(skillPop.btnUpgrade);
 		Until(() => server.DragonSkills[1][1] == 2 && skillPop.lblpvpLevel.text == lv + "2", "no PvP skill raised");
+		// Its description is its own (from the skills' level table), not the arena skill's.
+		Assert.True(skillPop.lblDesc.text == PrivetorUtilities.DI18n.T("dialogs.dragonkeep.skill.greatdragonskilldesc02") && arenaDesc != skillPop.lblDesc.text, skillPop.lblDesc.text);
 		Assert.Equal(new[] { 2, 2, 0, 0 }, server.DragonSkills[1]);
 		PressClose("dragon_pvp_skill_pop");
 
