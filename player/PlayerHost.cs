@@ -1399,6 +1399,12 @@ public static class PlayerHost
 		});
 		// The profile's glory entry (shown where glory counts) opens the glory leaderboards.
 		Host.Holds<PlayerInfoDetail>(d => Sends(d.gameObject, "OpenGloryEntryClicked", d.GloryGO));
+		// The profile's experience and might stand in their group, its glory's label and count in the
+		// glory entry (each shown where the realm counts them).
+		Host.Holds<PlayerInfoDetail>(d => {
+			foreach (Component c in new Component[] { d.lblExp, d.powerLabel, d.powerCount }) c.transform.parent = d.ExpGO.transform;
+			foreach (Component c in new Component[] { d.gloryLabel, d.gloryCount }) c.transform.parent = d.GloryGO.transform;
+		});
 		// The profile's challenge page waits hidden: the dialog opens only its details and realms.
 		Host.StartInactive(typeof(PlayerInfoDialog), "goChallengeSwapPanel");
 		// A dialog's close button is drawn (the guidance tells an interface object by its widgets).

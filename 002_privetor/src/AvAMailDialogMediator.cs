@@ -101,6 +101,9 @@ public class AvAMailDialogMediator : DialogMediator<AvAMailBoxDialog>
 	{
 		ShowMailNavigation(false);
 		SwapPanel.OpenPageAt(LIST_PAGE);
+		MainDialog mainDialog = Dialog as MainDialog;
+		mainDialog.HasCloseButton = true;
+		mainDialog.ClearGoBackHandlers();
 	}
 
 	private void ShowMailNavigation(bool show)
@@ -253,6 +256,11 @@ public class AvAMailDialogMediator : DialogMediator<AvAMailBoxDialog>
 		if (!mail.IsRead())
 			MailProxy.ReadMail(mail);
 		ShowMailNavigation(true);
+		// The frame's go-back leads back to the list (a single handler, however many mails open).
+		MainDialog mainDialog = Dialog as MainDialog;
+		mainDialog.HasGoBackButton = true;
+		mainDialog.ClearGoBackHandlers();
+		mainDialog.GoBack += delegate { SwapPanel.BackHome(); };
 	}
 
 	/// <summary>

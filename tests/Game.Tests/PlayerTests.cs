@@ -53,6 +53,8 @@ public class PlayerTests : PlayerPartTest
 		Assert.False(Shown<PlayerInfoDialog>().goChallengeSwapPanel.activeInHierarchy);
 		// #64: unsigned, neither the Game Center's challenge nor the Google player's labels show.
 		Assert.False(profile.btnChallenge.gameObject.activeInHierarchy || profile.lblLeaderboard.gameObject.activeInHierarchy || profile.gsAchievements.gameObject.activeInHierarchy);
+		// #80: realm 1 counts neither experience nor glory apart: no empty label of theirs shows.
+		Assert.DoesNotContain(profile.GetComponentsInChildren<UILabel>(), l => l.text.EndsWith(": ") || l == profile.lblExp);
 
 		Press(profile.renamePlayer);
 		RunUntil(() => IsOpen("generalRenameDialog"));
@@ -137,6 +139,7 @@ public class PlayerTests : PlayerPartTest
 		// ranks the player by this week's glory.
 		PlayerInfoDetail profile = Shown<PlayerInfoDialog>().playerInfoDetail;
 		Assert.Equal("150", profile.gloryCount.text);
+		Assert.True(profile.lblExp.gameObject.activeInHierarchy && profile.lblExp.text.Contains("/") && profile.powerCount.gameObject.activeInHierarchy && profile.powerCount.text != "");
 		// #72: the PvP realm's profile shows its PvP info button: the info's OK closes it.
 		Press(profile.pvoInfoBtn);
 		RunUntil(() => IsOpen("PVPInfoPanel"));

@@ -886,6 +886,12 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => read.Subject.text.EndsWith(": The battle begins"), 120), "the mail is not shown");
 		Assert.EndsWith(": Herald", read.SenderName.text);
 		Assert.True(Host.RunUntil(() => !Chrome.footer.lblMailCnt_AvA.gameObject.activeSelf, 120), "the mail is not read");
+		// #80: the mail's go-back (in place of the close button) shows the list again.
+		MainDialog frame = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "AvAMailDialog");
+		Press(frame.GoBackButton.transform);
+		Assert.True(Host.RunUntil(() => box.swapPanel.CurrentPageIndex == 0 && frame.CloseButton.activeInHierarchy && MailRows(box).Length == 1, 120), "the list is not shown");
+		Press(MailRows(box)[0].bgButton);
+		Assert.True(Host.RunUntil(() => box.swapPanel.CurrentPageIndex == 1, 120), "the mail is not shown again");
 		Press(read.DeleteButton);
 		Assert.True(Host.RunUntil(() => (int)AvAMailProxy.GetInstance().QueryMailsByType("Mail")["totalCount"] == 0 && box.swapPanel.mailListDialog.lblNoMessage.gameObject.activeInHierarchy, 120), "the mail is not deleted");
 		PressClose("AvAMailDialog");
