@@ -270,6 +270,12 @@ public static class PlayerHost
 		Host.Holds<TroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<TroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
 		Host.Holds<TroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton, "Dismiss", d.dismissButton));
+		// Its "train at once" part holds that button (the button's label its part) and its price,
+		// hidden with the part.
+		Host.Holds<TroopDetail>(d => {
+			d.instantTroopButton.transform.parent = d.instantTroopLabel.transform.parent = d.instantTroopPanel.transform;
+			d.instantTroopButtonLabel.transform.parent = d.instantTroopButton.transform;
+		});
 		Host.Holds<DismissTroopsDialog>(d => Sends(d.gameObject, "Dismiss", d.dismissButton));
 		// A troop's type: its info button tells of the troop types.
 		Host.Holds<TroopType>(t => Sends(t.gameObject, "OnTroopInfoClicked", t.transform.Find("InfoBtn")));
@@ -1026,8 +1032,13 @@ public static class PlayerHost
 		// An AvA report's title's and head's map links tell the report.
 		Host.Holds<AvAReportView>(v => Sends(v.gameObject, "OnLinkMyInfoLinkButtonClicked", v.Title.myInfo.link, "OnLinkEnemyInfoLinkButtonClicked", v.Title.enemyInfo.link,
 			"OnLinkTitleButtonClicked", v.Head.btnLinkTitle, "OnLinkTimeButtonClicked", v.Head.btnLink));
-		// The AvA troops' detail page trains a troop in the city, as the city's troop page does.
+		// The AvA troops' detail page trains a troop in the city, as the city's troop page does (its
+		// "train at once" part holding that button and its price).
 		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton));
+		Host.Holds<AvATroopDetail>(d => {
+			d.instantTroopButton.transform.parent = d.instantTroopLabel.transform.parent = d.instantTroopPanel.transform;
+			d.instantTroopButtonLabel.transform.parent = d.instantTroopButton.transform;
+		});
 		// An AvA report's armies and spy report are made by the report from its prefabs, not saved
 		// in it.
 		Host.NotSaved(typeof(AvAReportView), "reportSpy", "attackerArmy", "defenderArmy");

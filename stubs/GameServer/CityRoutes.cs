@@ -4,8 +4,9 @@
 // reads (CityDetail). Each resource is made at 3600 an hour (the server does not add it up: the
 // client does, each second). Costs and times are small: a building level or a research level costs
 // 100 of each resource for level 1, twice the level before for each level after, and takes a minute
-// a level, up to level 10; a troop costs 10 food and takes a second, a ruby finish costs 10 rubies a
-// level (1 a troop). The game manifest's city part says the same: each building's and research's
+// a level, up to level 10; a troop costs its manifest's food and takes a second, a ruby finish costs
+// 10 rubies a level (a troop its manifest's ruby). The game manifest's city part says the same: each
+// building's and research's
 // levels, where each building stands, and the troop upgrade switches. A job whose time is up is done
 // the next time the city is asked for. Over the socket: the wall's mode, the altar (troops brought
 // back for blue stones in a revive job, stones bought for rubies or exchanged for resources), the
@@ -75,7 +76,6 @@ namespace StandInServer
 		public const int CITY_SLOTS = 36;
 		public const int FIELD_SLOTS = 11;
 		public const int LEVEL_SECONDS = 60;
-		public const int TROOP_FOOD = 10;
 		// Two trainings may wait in the garrison's queue, one after the other.
 		public const int UNITS_QUEUE = 2;
 		// A new realm's troop features: a training takes at most so many troops a garrison level
@@ -401,6 +401,13 @@ namespace StandInServer
 		}
 
 
+		// So many troops of a type cost its resources in the manifest so many times (null: no such troop).
+		static Dictionary<string, long> TrainingCost(List<ManifestUnit> units, string type, int quantity)
+		{
+			ManifestUnit troop = units.Find(u => u.type == type);
+			return troop == null ? null : troop.requirements.resources.ToDictionary(r => r.key, r => (long)r.value * quantity);
+		}
+
 		// A level costs twice the one before.
 		static Dictionary<string, long> LevelCost(int level)
 		{
@@ -513,10 +520,9 @@ namespace StandInServer
 
 		void CityManifest(ManifestReply manifest)
 		{
-			// A troop trained at once costs a ruby; a fighting troop fights in melee (the troop page
-			// shows its type, whose info button tells of the types), a porter is a plain troop.
+			// A fighting troop fights in melee (the troop page shows its type, whose info button tells
+			// of the types), a porter is a plain troop.
 			foreach (ManifestUnit unit in manifest.units) {
-				unit.ruby = 1;
 				unit.battle_type = unit.type == "Porter" ? "normal" : "melee";
 				unit.stats.recover_time_multiplier = RECOVER_TIME_MULTIPLIER;
 			}
@@ -722,6 +728,7 @@ namespace StandInServer
 		// going up goes away).
 		Reply CancelJob(Request request)
 		{
+			List<ManifestUnit> units = GameManifest().units;
 			lock (City.Lock) {
 				City.Settle();
 				long id;
@@ -738,7 +745,7 @@ namespace StandInServer
 						}
 						break;
 					case "units":
-						City.Refund(new Dictionary<string, long> { { "food", TROOP_FOOD * (int)job["quantity"] } });
+						City.Refund(TrainingCost(units, (string)job["unit_type"], (int)job["quantity"]));
 						break;
 					case "recover_units":
 						Add(City.HospitalUnits, (string)job["unit_type"], (int)job["quantity"]);
@@ -852,17 +859,19 @@ namespace StandInServer
 		{
 			Dictionary<string, object> result;
 			bool newRealm = OnNewRealm();
+			List<ManifestUnit> units = GameManifest().units;
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
 				int quantity = CityIntParam(request, "units[quantity]");
 				if (quantity < 1) return Refused("nothing to train");
+				if (TrainingCost(units, type, quantity) == null) return Refused("no such troop");
 				if (!City.Trains(type)) return Refused("requirements not met");
 				if (quantity > GarrisonLimit(newRealm)) return Refused("more troops than the garrison trains");
 				// A training beside the one running runs at once while the training boost runs.
 				int running = City.Jobs.Count(j => (string)j["queue"] == "units" && (int)j["run_at"] - (int)j["duration"] <= Now());
 				if (City.Jobs.Count(j => (string)j["queue"] == "units") >= City.UnitsQueue) return Refused("training queue is full");
-				string shortOf = City.Pay(new Dictionary<string, long> { { "food", TROOP_FOOD * quantity } });
+				string shortOf = City.Pay(TrainingCost(units, type, quantity));
 				if (shortOf != null) return Refused(shortOf);
 				Dictionary<string, object> job = City.AddJob("units", quantity, new Dictionary<string, object> {
 					{ "unit_type", type }, { "quantity", quantity },
@@ -879,14 +888,18 @@ namespace StandInServer
 		Reply InstantTrainTroops(Request request)
 		{
 			bool newRealm = OnNewRealm();
+			// A troop's rubies in the manifest, so many times, rounded up (as the troop page counts them).
+			ManifestUnit troop = GameManifest().units.Find(u => u.type == request.Param("units[unit_type]"));
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
 				int quantity = CityIntParam(request, "units[quantity]");
+				if (troop == null) return Refused("no such troop");
 				if (!City.Trains(type)) return Refused("requirements not met");
 				if (quantity > GarrisonLimit(newRealm)) return Refused("more troops than the garrison trains");
-				if (City.Rubies < quantity) return Refused("not enough rubies");
-				City.Rubies -= quantity;
+				int rubies = (int)Math.Ceiling(troop.ruby * quantity);
+				if (City.Rubies < rubies) return Refused("not enough rubies");
+				City.Rubies -= rubies;
 				Add(City.Units, type, quantity);
 				City.Exp += quantity;
 			}

@@ -43,10 +43,10 @@ namespace StandInServer
 			return manifest;
 		}
 
-		// A troop trained with food and one population each.
+		// A troop trained with food and one population each, or at once for a ruby each.
 		static ManifestUnit Unit(string type, int time, int food, ManifestUnitStats stats)
 		{
-			ManifestUnit unit = new ManifestUnit { type = type, time = time, upkeep = 1, tier = 1, training_able = true, stats = stats };
+			ManifestUnit unit = new ManifestUnit { type = type, time = time, upkeep = 1, tier = 1, training_able = true, stats = stats, ruby = 1 };
 			unit.requirements = new ManifestRequirements { time = time, population = 1 };
 			unit.requirements.resources.Add(new ManifestPair { key = "food", value = food });
 			return unit;

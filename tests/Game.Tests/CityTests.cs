@@ -354,12 +354,16 @@ public class CityTests : GameTest
 		Press(page.trainButton);
 	}
 
-	// Job #11: the Conscripts' page tells of their troop type; the garrison trains Conscripts (none
-	// asked first: a warning, nothing sent), then Porters in the queue after them; with the queue
+	// The food a troop page shows for the count chosen.
+	static long ShownFood(TroopDetail page) => page.reqTable.GetComponent<RequirementsTable>().Requirements.resources["food"];
+
+	// Job #11: the locked Minotaur's page trains none at once; the Conscripts' page tells of their
+	// troop type; the garrison trains Conscripts (none asked first: a warning, nothing sent), then
+	// Porters in the queue after them, each for the food its page shows; with the queue
 	// full it offers the training boost, bought and used, and a Porter trains at once beside the
 	// Conscripts. In the in-training tab the Porters' waiting row opens the ruby mine; they are
 	// cancelled (the confirmation answered) for their food back and the Conscripts sped up by a held
-	// minute. It trains two Porters at once for rubies and dismisses ten Conscripts.
+	// minute. It trains two Spies at once for the rubies shown and dismisses ten Conscripts.
 	[Fact]
 	public void TheGarrisonTrainsTwoTroopTypesTrainsAtOnceAndDismisses()
 	{
@@ -372,6 +376,8 @@ public class CityTests : GameTest
 		Press(list.TacticsCheckBox);
 		Assert.Empty(list.tableView.GetComponentsInChildren<TroopListItem>());
 		Press(list.GeneralCheckBox);
+		// The Minotaur's page (Metallurgy not researched) trains no troop at once.
+		Assert.False(TroopPage(dialog, "Minotaur").instantTroopButton.gameObject.activeInHierarchy);
 		TroopDetail conscripts = TroopPage(dialog, "Conscript");
 		Press(conscripts.troopType.transform.Find("InfoBtn"));
 		Opened<TroopTypeInfoDialog>("troop_type_info_dialog");
@@ -379,12 +385,17 @@ public class CityTests : GameTest
 		Train(conscripts, "0");
 		Confirm();
 		Assert.True(Host.RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID), 300), "the warning stays");
+		// Each training takes the food its page shows.
+		long food = server.City.Resources["food"];
 		Train(conscripts, "45");
+		long shown = ShownFood(conscripts);
 		Served("POST " + CityPath("/units.json") + " 200");
 		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 1, 300));
 		TroopDetail porters = TroopPage(dialog, "Porter");
 		Train(porters, "3");
+		long porterFood = ShownFood(porters);
 		Assert.True(Host.RunUntil(() => City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count == 2, 300), "the second training was not queued");
+		Assert.Equal(new[] { 45 * 80L, 3 * 50L, food - shown - porterFood }, new[] { shown, porterFood, server.City.Resources["food"] });
 		Assert.Equal(new[] { "Conscript", "Porter" }, City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Select(j => j.unit_type));
 		porters = TroopPage(dialog, "Porter");
 		Train(porters, "1");
@@ -404,23 +415,24 @@ public class CityTests : GameTest
 		Tap("Garrison");
 		dialog = Opened<TroopDialog>(TroopDialog.NAME);
 		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
-		long food = server.City.Resources["food"];
+		food = server.City.Resources["food"];
 		Press(TrainingRow(dialog, waiting.id).cancelButton);
 		Confirm();
 		Assert.True(Host.RunUntil(() => TrainingRow(dialog, waiting.id) == null && !server.City.Jobs.Exists(j => (long)j["id"] == waiting.id), 300), "not cancelled");
-		Assert.Equal(food + 3 * GameServer.TROOP_FOOD, server.City.Resources["food"]);
+		Assert.Equal(food + porterFood, server.City.Resources["food"]);
 		Press(TrainingRow(dialog, City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).First(j => j.unit_type == "Conscript").id).speedButton);
 		JobSpeedupDialog speedUp = Opened<JobSpeedupDialog>(JobSpeedupDialogMediator.NAME);
 		Assert.All(speedUp.GetComponentsInChildren<ShopListItem>(), r => Assert.True(r.Data is ShopItemVO && r.bgButton.GetComponents<UIButtonMessage>().Length == 1, r.name));
 		Press(speedUp.tableView.VisibleItems.Cast<ShopListItem>().First(r => (r.Data as ShopItemVO).name == GameServer.SPEEDUP_ITEM).useButton);
 		Assert.True(Host.RunUntil(() => server.City.Units["Conscript"] == 145 && !IsOpen(JobSpeedupDialogMediator.NAME), 300), "not sped up");
-		porters = TroopPage(dialog, "Porter");
-		porters.inputText.text = "2";
-		Press(porters.instantTroopButton);
+		// Two Spies at once take the rubies their page shows.
+		TroopDetail spies = TroopPage(dialog, "Spy");
+		spies.inputText.text = "2";
+		int rubies = server.City.Rubies - int.Parse(spies.instantTroopLabel.text);
+		Assert.Equal("2", spies.instantTroopLabel.text);
+		Press(spies.instantTroopButton);
 		Served("POST " + CityPath("/units/create_by_ruby.json") + " 200");
-		// Two more than the ten, and the Porter trained beside the Conscripts if it is done by then
-		// (those queued behind the Conscripts are not).
-		Assert.True(Host.RunUntil(() => City.GetTroopNum("Porter") >= 12, 300));
+		Assert.True(Host.RunUntil(() => City.GetTroopNum("Spy") == 22 && server.City.Rubies == rubies, 300));
 		conscripts = TroopPage(dialog, "Conscript");
 		Press(conscripts.dismissButton);
 		DismissTroopsDialog dismiss = Opened<DismissTroopsDialog>("dismissTroopsDialog");
