@@ -6,8 +6,7 @@
 // 100 of each resource for level 1, twice the level before for each level after, and takes a minute
 // a level, up to level 10; a troop costs its manifest's food and takes a second, a ruby finish costs
 // 10 rubies a level (a troop its manifest's ruby). The game manifest's city part says the same: each
-// building's and research's
-// levels, where each building stands, and the troop upgrade switches. A job whose time is up is done
+// building's and research's levels, where each building stands, and the troop upgrade switches. A job whose time is up is done
 // the next time the city is asked for. Over the socket: the wall's mode, the altar (troops brought
 // back for blue stones in a revive job, stones bought for rubies or exchanged for resources), the
 // cancel and speed-up of those socket jobs (with a general speed-up or the altar's own), and troop
