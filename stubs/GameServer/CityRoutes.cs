@@ -1447,9 +1447,11 @@ namespace StandInServer
 			return Enumerable.Range(0, 8).Select(i => i < AdvShown(level) ? 10L * (level + 1) : 0L).ToArray();
 		}
 
-		static long AdvPower(long[] attrs)
+		// The power of a troop's evolution attributes: those of the stages done (the troop keeps
+		// them after a stage-up, and the client its power) and these of the current stage.
+		static long AdvPower(TroopAdvState adv, long[] attrs)
 		{
-			return attrs.Select((a, i) => a * ADV_WEIGHTS[i]).Sum();
+			return attrs.Select((a, i) => (adv.Total[i] + a) * ADV_WEIGHTS[i]).Sum();
 		}
 
 		TroopAdvState Adv(string troop)
@@ -1474,7 +1476,7 @@ namespace StandInServer
 				TroopAdvState adv = Adv(Read<AdvRequest>(frame).troop_type);
 				Answer(session, frame, new AdvInfoReply {
 					draft_adv_attrs = AdvAttrs.Of(adv.Draft), curr_adv_attrs = AdvAttrs.Of(adv.Curr), max_adv_attrs = AdvAttrs.Of(AdvMax(adv.Level)),
-					curr_adv_attr_power = AdvPower(adv.Curr), draft_adv_attr_power = AdvPower(adv.Draft),
+					curr_adv_attr_power = AdvPower(adv, adv.Curr), draft_adv_attr_power = AdvPower(adv, adv.Draft),
 				});
 			}
 		}
@@ -1513,7 +1515,7 @@ namespace StandInServer
 				long[] max = AdvMax(adv.Level);
 				for (int i = 0; i < AdvShown(adv.Level); i++) adv.Draft[i] = Math.Max(0, Math.Min(max[i], adv.Curr[i] + AdvDraw.Next(request.use_guarantee_item ? 0 : -2, 6)));
 				Answer(session, frame, new AdvRefreshReply {
-					draft_adv_attrs = AdvAttrs.Of(adv.Draft), curr_adv_attrs = AdvAttrs.Of(adv.Curr), draft_adv_attr_power = AdvPower(adv.Draft),
+					draft_adv_attrs = AdvAttrs.Of(adv.Draft), curr_adv_attrs = AdvAttrs.Of(adv.Curr), draft_adv_attr_power = AdvPower(adv, adv.Draft),
 					refresh_item = Held(ADV_REFRESH_ITEM), guarantee_item = request.use_guarantee_item ? Held(ADV_GUARANTEE_ITEM) : null,
 				});
 			}

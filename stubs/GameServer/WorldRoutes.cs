@@ -112,11 +112,11 @@ namespace StandInServer
 		}
 
 
-		// The might of the player's troops (as the manifest rates a troop) and buildings
-		// (BUILDING_LEVEL_MIGHT a level).
+		// The might of the player's troops (as the manifest rates a troop, and their evolution's
+		// power) and buildings (BUILDING_LEVEL_MIGHT a level).
 		const int BUILDING_LEVEL_MIGHT = 20;
 
-		long PlayerMight()
+		public long PlayerMight()
 		{
 			ManifestReply manifest = Serializer.Deserialize<ManifestReply>(new MemoryStream(Manifest(null).Body));
 			lock (City.Lock) {
@@ -125,6 +125,7 @@ namespace StandInServer
 					int count;
 					if (City.Units.TryGetValue(unit.type, out count)) might += (long)count * unit.stats.might;
 				}
+				foreach (TroopAdvState adv in City.Advs.Values) might += AdvPower(adv, adv.Curr);
 				return might;
 			}
 		}

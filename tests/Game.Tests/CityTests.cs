@@ -947,17 +947,27 @@ public class CityTests : GameTest
 		Assert.All(adv.Curr, a => Assert.Equal(0, a));
 		// The Porters, kept at their most at level 5 (the first stage's last), go up to the second
 		// stage's six attributes (its stage-up animation played); the Minotaur, at level 10, to the
-		// third stage's eight.
+		// third stage's eight. The page's power (of the stages done too) stays.
+		Func<long> power = () => long.Parse(System.Text.RegularExpressions.Regex.Match(string.Concat(evolution.troopPower.GetComponentsInChildren<UILabel>().Select(l => l.text)), @": (\d+)").Groups[1].Value);
 		foreach (var stage in new[] { new { troop = "Porter", level = 6, stage = 2, shown = 6 }, new { troop = "Minotaur", level = 11, stage = 3, shown = 8 } }) {
 			Press(evolution.transform.Find("BackButton"));
 			Assert.True(Host.RunUntil(() => dialog.evolutionSwapPanel.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back to the list");
 			evolution = evolve(stage.troop);
 			Assert.Equal(new object[] { stage.shown - 2, (stage.level - 1).ToString() }, new object[] { evolution.troopAttrItemList.Count(i => i.gameObject.activeSelf), evolution.lblTroopLv.text });
+			long before = power();
 			Press(evolution.upgradeBtn);
 			Assert.True(Host.RunUntil(() => evolution.lblTroopLv.text == stage.level.ToString() && evolution.advObj.activeInHierarchy, 300), stage.troop + " not upgraded");
+			Assert.Equal(before, power());
 			Assert.Equal(new object[] { stage.shown, "troop_quanlity_" + stage.stage }, new object[] { evolution.troopAttrItemList.Count(i => i.gameObject.activeSelf), evolution.troopLvStage.spriteName });
 			Assert.Equal(stage.level - 1, server.City.Advs[stage.troop].Level);
 		}
+		// A draw then shows a gain, kept without the "power decreases" confirmation: the might
+		// moves by the power's difference.
+		adv = server.City.Advs["Minotaur"];
+		long shown = power(), might = PlayerProxy.Instance.PlayerVO.might;
+		refresh(new[] { GameServer.ADV_REFRESH_ITEM });
+		Assert.True(adv.Curr.Any(a => a > 0) && power() > shown, "the draw was not kept");
+		Assert.Equal(new[] { might + power() - shown, might + power() - shown }, new[] { PlayerProxy.Instance.PlayerVO.might, server.PlayerMight() });
 		Assert.Equal(0, server.PlayerItems[GameServer.ADV_UPGRADE_ITEM]);
 		Assert.Empty(Host.Exceptions);
 	}
