@@ -61,9 +61,10 @@ namespace StandInServer
 		public const int EXCHANGE_A_DAY = 10000;
 		// The speed-up items and the seconds each takes off a job, up to a day: longer than the
 		// farthest march (MarchSeconds, some 18 hours), as the client takes the largest for the
-		// effect of an instant finish.
+		// effect of an instant finish. Blink, Hop and Skip are the beginner chest's (not sold).
 		public static readonly Dictionary<string, int> SPEEDUP_SECONDS = new Dictionary<string, int> { { "SpeedUp1m", 60 }, { "SpeedUp5m", 300 },
-			{ "SpeedUp15m", 900 }, { "SpeedUp1h", 3600 }, { "SpeedUp8h", 28800 }, { "SpeedUp24h", 86400 } };
+			{ "SpeedUp15m", 900 }, { "SpeedUp1h", 3600 }, { "SpeedUp8h", 28800 }, { "SpeedUp24h", 86400 },
+			{ "Blink", 30 }, { "Hop", 180 }, { "Skip", 600 } };
 		// The altar's own speed-up (only its revivals take it): its seconds and price in rubies.
 		public const string ALTAR_SPEEDUP = "AltarSpeedUp5m";
 		public const int ALTAR_SPEEDUP_SECONDS = 300, ALTAR_SPEEDUP_PRICE = 5;

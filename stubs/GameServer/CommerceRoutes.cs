@@ -51,12 +51,6 @@ namespace StandInServer
 			new object[] { CHEST_ITEM, "Items::Types::Chest", "chest", 5, null },
 			new object[] { GREAT_DRAGON_CHEST, "Items::Types::Chest", "armor", 300, null },
 			new object[] { MINIGAME_TICKET, "Items::Types::DoNothing", null, 0, null },
-			// The beginner chest's short speed-ups, kept as plain items (as speed-ups beside the
-			// SPEEDUP_SECONDS ones they would change the client's instant-finish prices), not sold,
-			// listed with the speed-ups (SHORT_SPEEDUPS).
-			new object[] { "Blink", "Items::Types::DoNothing", null, 0, null },
-			new object[] { "Hop", "Items::Types::DoNothing", null, 0, null },
-			new object[] { "Skip", "Items::Types::DoNothing", null, 0, null },
 			new object[] { FOOD_BOOST, RESOURCE_BOOST, "production", 20, "food" },
 			new object[] { WOOD_BOOST, RESOURCE_BOOST, "production", 20, "wood" },
 			new object[] { "OreadStoneNanosDay", RESOURCE_BOOST, "production", 20, "stone" },
@@ -68,11 +62,9 @@ namespace StandInServer
 			new object[] { "CeaseFireTreaty", "Items::Types::SafetyBoost", "production", 50, "safety" },
 			new object[] { TRAIN_BOOST, "Items::Types::TroopTrain", "production", 30, TRAIN_BOOST_TARGET },
 		};
-		// The short speed-ups the speed-up tab lists (shown while held).
-		static readonly string[] SHORT_SPEEDUPS = { "Blink", "Hop", "Skip" };
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
 		// The beginner chest (the gift code's) holds what the game's own offline answer gives: three
-		// short speed-ups (Blink, Hop, Skip), a day of four resources' production and two rename items.
+		// speed-ups (Blink, Hop, Skip: SPEEDUP_SECONDS), a day of four resources' production and two rename items.
 		static readonly Dictionary<string, int> BEGINNER_CHEST_CONTENTS = new Dictionary<string, int> { { "Blink", 1 }, { "Hop", 1 }, { "Skip", 1 },
 			{ FOOD_BOOST, 1 }, { WOOD_BOOST, 1 }, { "OreadStoneNanosDay", 1 }, { "EpeoradMetalsNanosDay", 1 }, { RENAME_ITEM, 2 } };
 		// The great dragon's chest holds a dragon heart (its upgrade item) and a skill book.
@@ -381,7 +373,7 @@ namespace StandInServer
 			return prices;
 		}
 
-		// The items, each sold on its shop tab (the short speed-ups listed on theirs); the food pack
+		// The items, each sold on its shop tab (the speed-ups are the core routes'); the food pack
 		// is featured too.
 		static void ItemsManifest(ItemsManifestDiff diff)
 		{
@@ -399,7 +391,6 @@ namespace StandInServer
 				diff.store.Add(entry);
 				if (tab != null) diff.sorted_items.Find(o => o.order_type == tab).order_list.Add(name);
 			}
-			diff.sorted_items.Find(o => o.order_type == "speedup").order_list.AddRange(SHORT_SPEEDUPS);
 			diff.sorted_items.Find(o => o.order_type == "featured").order_list.Add(FOOD_ITEM);
 		}
 

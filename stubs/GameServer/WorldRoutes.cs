@@ -113,13 +113,14 @@ namespace StandInServer
 
 
 		// The might of the player's troops (as the manifest rates a troop) and buildings
-		// (BUILDING_LEVEL_MIGHT a level).
+		// (BUILDING_LEVEL_MIGHT a level), the jobs whose time is up done first.
 		const int BUILDING_LEVEL_MIGHT = 20;
 
 		long PlayerMight()
 		{
 			ManifestReply manifest = Serializer.Deserialize<ManifestReply>(new MemoryStream(Manifest(null).Body));
 			lock (City.Lock) {
+				City.Settle();
 				long might = City.Buildings.Sum(b => Convert.ToInt64(b["level"])) * BUILDING_LEVEL_MIGHT;
 				foreach (ManifestUnit unit in manifest.units) {
 					int count;

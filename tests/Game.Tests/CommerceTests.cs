@@ -470,7 +470,7 @@ public class CommerceTests : GameTest
 	// takes the tokens held and rubies for the other boxes, as its confirmation names; the two
 	// chests used from the shop each open their box and give their food packs and speed-ups; the
 	// gift code's beginner chest (its details and its box list them) gives its speed-ups (held on the
-	// speed-up tab), boosts and rename items.
+	// speed-up tab, offered by an upgrade's speed-up), boosts and rename items.
 	[Fact]
 	public void LinkGamePairOpenedGivesItsPrize()
 	{
@@ -570,6 +570,14 @@ public class CommerceTests : GameTest
 		Press(shop.Navigation.GetButtonAt(2));
 		foreach (string speedUp in new[] { "Blink", "Hop", "Skip" })
 			Assert.EndsWith(": 1", Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == speedUp).ownedLabel.text);
+		// #81: Blink, used on the home's upgrade, takes its half minute off it.
+		PressClose("shopDialog");
+		JobSpeedupDialog upgrade = CoreTests.OpenSpeedUpDialogOfAnUpgrade("Home");
+		JobVO job = CityProxy.GetInstance().City.GetJob("building", false);
+		int runAt = job.run_at;
+		Press(Row<ShopListItem>(upgrade.tableView, r => ((ShopItemVO)r.Data).name == "Blink").useButton);
+		Until(() => CityProxy.GetInstance().City.GetJob(job.id).run_at == runAt - 30 && server.PlayerItems["Blink"] == 0, "Blink did not speed the upgrade up");
+		lock (server.City.Lock) Assert.Equal(runAt - 30, (int)server.City.Jobs.Find(j => (long)j["id"] == job.id)["run_at"]);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -682,7 +690,7 @@ public class CommerceTests : GameTest
 	// the past tournament's filter does the same, and names the member's alliance; reopened, the
 	// past tournament ranks the realm again, its filter back on the players, and filters once more.
 	// #76, #77: the rewards' score bar shows the player's might gained against the milestones, and a
-	// marker tapped its prize; the player trains troops at once, and the bar has gone on.
+	// marker tapped its prize; the player trains troops at once and in time, and the bar has gone on.
 	[Fact]
 	public void LeaderboardsTournamentsAndGlory()
 	{
@@ -748,6 +756,12 @@ public class CommerceTests : GameTest
 		garrison.troopSwapPanel.troopDetail.inputText.text = "50";
 		Press(garrison.troopSwapPanel.troopDetail.instantTroopButton);
 		Until(() => server.City.Units["Conscript"] == conscripts + 50, "no Conscripts trained");
+		// #81: five more trained in time count once their time has passed.
+		garrison.troopSwapPanel.troopDetail.inputText.text = "5";
+		Press(garrison.troopSwapPanel.troopDetail.trainButton);
+		JobVO training = null;
+		Until(() => (training = CityProxy.GetInstance().City.GetJob("units", false)) != null, "no Conscripts in training");
+		Until(() => training.RemainingTime() == 0, "the training lasts");
 		PressClose(TroopDialog.NAME);
 		Until(() => !IsOpen(TroopDialog.NAME), "the garrison stays");
 
@@ -756,7 +770,8 @@ public class CommerceTests : GameTest
 		Wait("leaderboard_dialog");
 		rewards = OpenTournamentRewards(Open<LeaderBoardDialog>());
 		Assert.Equal(new[] { true, true, false }, rewards.scoreGroup.rewardScores.Select(s => s.texOpen.gameObject.activeSelf));
-		Assert.Equal(311f / 514, rewards.scoreGroup.progressBar.sliderValue, 3);
+		Assert.Equal((311 + 203 / 70f) / 514, rewards.scoreGroup.progressBar.sliderValue, 3);
+		Assert.EndsWith(PrivetorUtilities.Utils.FormattedNumber(1310), rewards.scoreGroup.lblScore.text);
 		ScorePrize(rewards, 0);
 		TournamentAlliancePower power = rewards.tournamentAlliancePower;
 		Until(() => power.allianceName.text == GameServer.ALLIANCE_NAME, "no alliance power");

@@ -540,7 +540,7 @@ public class CoreTests : GameTest
 
 	// The building tapped, its upgrade button pressed, then its job's speed-up button of the job
 	// bar: the speed-up dialog open.
-	static JobSpeedupDialog OpenSpeedUpDialogOfAnUpgrade(string building)
+	internal static JobSpeedupDialog OpenSpeedUpDialogOfAnUpgrade(string building)
 	{
 		// The free speed-up comes with the start's post-login data.
 		RunUntil(() => ApplicationVO.free_speedup_base >= 0);
