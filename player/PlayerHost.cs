@@ -208,6 +208,14 @@ public static class PlayerHost
 			part.transform.parent = group;
 	}
 
+	// A page's "at once" part: it holds its button (the button's label its part) and its price, which
+	// hide with it.
+	static void AtOncePart(GameObject part, UIImageButton button, UILabel buttonLabel, UILabel price)
+	{
+		button.transform.parent = price.transform.parent = part.transform;
+		buttonLabel.transform.parent = button.transform;
+	}
+
 	// An animation's clips of a length, each ending with an event; the last one.
 	static AnimationClip Clips(Animation animation, float length, string endEvent, params string[] names)
 	{
@@ -228,12 +236,8 @@ public static class PlayerHost
 		Host.Holds<TweenPosition>(t => t.enabled = false);
 		// The building details page scrolls: its root is a scroll view too.
 		Host.Holds<BuildingDetails>(d => d.gameObject.AddComponent<ScrollView>());
-		// Its "at once" part holds its button (the button's label its part) and its price: hidden
-		// with the part (no upgrade at once: requirements not met, a job running), they hide too.
-		Host.Holds<BuildingDetails>(d => {
-			d.InstantUpgradeButton.transform.parent = d.InstantUpgradeLabel.transform.parent = d.InstantUpgradePanel.transform;
-			d.InstantUpgradeButtonLabel.transform.parent = d.InstantUpgradeButton.transform;
-		});
+		// Its "at once" part (hidden with no upgrade at once: requirements not met, a job running).
+		Host.Holds<BuildingDetails>(d => AtOncePart(d.InstantUpgradePanel, d.InstantUpgradeButton, d.InstantUpgradeButtonLabel, d.InstantUpgradeLabel));
 		// The troop and research lists' row templates are their own rows, prefabs (they don't wake).
 		Host.Saves(typeof(TroopList), "itemTemplate", typeof(TroopListItem));
 		Host.Saves(typeof(TroopList), "foldableitemTemplate", typeof(TroopFoldableListItem));
@@ -259,23 +263,15 @@ public static class PlayerHost
 		Host.Holds<ResearchDialog>(d => d.researchSwapPanel.AddComponent<ResearchSwapPanel>());
 		Host.Holds<ResearchDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<ResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton, "InstantResearch", d.instantResearchButton));
-		// Its "research at once" part holds that button (the button's label its part) and its price,
-		// hidden with the part.
-		Host.Holds<ResearchDetail>(d => {
-			d.instantResearchButton.transform.parent = d.instantResearchLabel.transform.parent = d.instantResearchPanel.transform;
-			d.instantResearchButtonLabel.transform.parent = d.instantResearchButton.transform;
-		});
+		// Its "research at once" part.
+		Host.Holds<ResearchDetail>(d => AtOncePart(d.instantResearchPanel, d.instantResearchButton, d.instantResearchButtonLabel, d.instantResearchLabel));
 		// The troop page scrolls (its advanced attributes' list is a part of its own); its buttons
 		// train, train at once and dismiss; the dismissal's button dismisses.
 		Host.Holds<TroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
 		Host.Holds<TroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
 		Host.Holds<TroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton, "Dismiss", d.dismissButton));
-		// Its "train at once" part holds that button (the button's label its part) and its price,
-		// hidden with the part.
-		Host.Holds<TroopDetail>(d => {
-			d.instantTroopButton.transform.parent = d.instantTroopLabel.transform.parent = d.instantTroopPanel.transform;
-			d.instantTroopButtonLabel.transform.parent = d.instantTroopButton.transform;
-		});
+		// Its "train at once" part.
+		Host.Holds<TroopDetail>(d => AtOncePart(d.instantTroopPanel, d.instantTroopButton, d.instantTroopButtonLabel, d.instantTroopLabel));
 		Host.Holds<DismissTroopsDialog>(d => Sends(d.gameObject, "Dismiss", d.dismissButton));
 		// A troop's type: its info button tells of the troop types.
 		Host.Holds<TroopType>(t => Sends(t.gameObject, "OnTroopInfoClicked", t.transform.Find("InfoBtn")));
@@ -1035,12 +1031,9 @@ public static class PlayerHost
 		Host.Holds<AvAReportView>(v => Sends(v.gameObject, "OnLinkMyInfoLinkButtonClicked", v.Title.myInfo.link, "OnLinkEnemyInfoLinkButtonClicked", v.Title.enemyInfo.link,
 			"OnLinkTitleButtonClicked", v.Head.btnLinkTitle, "OnLinkTimeButtonClicked", v.Head.btnLink));
 		// The AvA troops' detail page trains a troop in the city, as the city's troop page does (its
-		// "train at once" part holding that button and its price).
+		// "train at once" part too).
 		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton));
-		Host.Holds<AvATroopDetail>(d => {
-			d.instantTroopButton.transform.parent = d.instantTroopLabel.transform.parent = d.instantTroopPanel.transform;
-			d.instantTroopButtonLabel.transform.parent = d.instantTroopButton.transform;
-		});
+		Host.Holds<AvATroopDetail>(d => AtOncePart(d.instantTroopPanel, d.instantTroopButton, d.instantTroopButtonLabel, d.instantTroopLabel));
 		// An AvA report's armies and spy report are made by the report from its prefabs, not saved
 		// in it.
 		Host.NotSaved(typeof(AvAReportView), "reportSpy", "attackerArmy", "defenderArmy");

@@ -865,13 +865,14 @@ namespace StandInServer
 				string type = request.Param("units[unit_type]");
 				int quantity = CityIntParam(request, "units[quantity]");
 				if (quantity < 1) return Refused("nothing to train");
-				if (TrainingCost(units, type, quantity) == null) return Refused("no such troop");
+				Dictionary<string, long> cost = TrainingCost(units, type, quantity);
+				if (cost == null) return Refused("no such troop");
 				if (!City.Trains(type)) return Refused("requirements not met");
 				if (quantity > GarrisonLimit(newRealm)) return Refused("more troops than the garrison trains");
 				// A training beside the one running runs at once while the training boost runs.
 				int running = City.Jobs.Count(j => (string)j["queue"] == "units" && (int)j["run_at"] - (int)j["duration"] <= Now());
 				if (City.Jobs.Count(j => (string)j["queue"] == "units") >= City.UnitsQueue) return Refused("training queue is full");
-				string shortOf = City.Pay(TrainingCost(units, type, quantity));
+				string shortOf = City.Pay(cost);
 				if (shortOf != null) return Refused(shortOf);
 				Dictionary<string, object> job = City.AddJob("units", quantity, new Dictionary<string, object> {
 					{ "unit_type", type }, { "quantity", quantity },
@@ -888,12 +889,13 @@ namespace StandInServer
 		Reply InstantTrainTroops(Request request)
 		{
 			bool newRealm = OnNewRealm();
-			// A troop's rubies in the manifest, so many times, rounded up (as the troop page counts them).
-			ManifestUnit troop = GameManifest().units.Find(u => u.type == request.Param("units[unit_type]"));
+			List<ManifestUnit> units = GameManifest().units;
 			lock (City.Lock) {
 				City.Settle();
 				string type = request.Param("units[unit_type]");
 				int quantity = CityIntParam(request, "units[quantity]");
+				// A troop's rubies in the manifest, so many times, rounded up (as the troop page counts them).
+				ManifestUnit troop = units.Find(u => u.type == type);
 				if (troop == null) return Refused("no such troop");
 				if (!City.Trains(type)) return Refused("requirements not met");
 				if (quantity > GarrisonLimit(newRealm)) return Refused("more troops than the garrison trains");
