@@ -664,8 +664,9 @@ public static class PlayerHost
 		Host.Holds<ChatMessageInput>(i => OnWithText(i.SendButton, i.InputField));
 		// The chat's rotator tells the chat it is pressed (the chat sets its target).
 		Host.Holds<ChatMainPage>(p => Sends(p.gameObject, "ClickChatRotator", p.ChatRotator));
-		// The chat's main, private and compose pages are made from prefabs.
-		Host.SavesPrefab(typeof(ChatPanelMessagesFeeds), "PrivateDiscussionsPageTemplate");
+		// The chat's main, private and compose pages, and a room's rows (a player's message, a help
+		// request, a system line), are made from prefabs.
+		Host.SavesPrefab(typeof(ChatPanelMessagesFeeds), "PrivateDiscussionsPageTemplate", "PlayerMessageItemTemplate", "AllianceRequestItemTemplate", "SystemMessageItemTemplate");
 		Host.SavesPrefab(typeof(ChatPanel), "MainPageTemplate", "ComposePrivateMessagePageTemplate");
 		// The chat player card's buttons tell the card which was pressed.
 		Host.Holds<ChatPlayerDetails>(c => Sends(c.gameObject, "OnButtonClicked", c.ViewAllianceButton, "OnButtonClicked", c.PrivateChatButton,

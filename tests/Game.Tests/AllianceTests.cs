@@ -641,7 +641,8 @@ public class AllianceTests : GameTest
 
 	// Job 34: once in Alliance One the player is in its chat room; the chrome's chat bar opens the
 	// chat in the realm's room and the alliance dialog's chat bar in the alliance's; two messages
-	// go to each, a blank one nowhere.
+	// go to each, a blank one nowhere; the alliance room shows the leader's help requests, no blank
+	// row (one is reinforced from there).
 	[Fact]
 	public void TheChatBarsOpenTheRealmAndAllianceRooms()
 	{
@@ -665,6 +666,12 @@ public class AllianceTests : GameTest
 		Say(chat, "Gather at noon.");
 		Until(() => Sent(ChatRoomType.RoomType.ALLIANCE).SequenceEqual(new[] { "Hello allies.", "Gather at noon." }), "not sent to the alliance");
 		Assert.Equal(new[] { "Hello realm.", "Anyone near 100,100?" }, Sent(ChatRoomType.RoomType.REALM));
+		// The room's rows are its messages and the leader's help requests, no blank one.
+		Until(() => chat.GetComponentsInChildren<AllianceDonateItem>().Count(i => i.Data != null) == 2, "no help requests");
+		Assert.Equal(new[] { "Conscripts, please.", "Food, please." }, chat.GetComponentsInChildren<AllianceDonateItem>().Select(i => i.lblMessage.text).OrderBy(t => t));
+		Assert.All(chat.GetComponentsInChildren<PlayerChatMessageItem>(), i => Assert.NotNull(i.Message));
+		Press(chat.GetComponentsInChildren<AllianceDonateItem>().First(i => i.lblMessage.text == "Conscripts, please.").btnReinforce);
+		Wait("marchDialog");
 		Assert.Empty(Host.Exceptions);
 	}
 
