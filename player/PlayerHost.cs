@@ -265,10 +265,11 @@ public static class PlayerHost
 		Host.Holds<ResearchDetail>(d => Sends(d.gameObject, "Research", d.researchButton, "InstantResearch", d.instantResearchButton));
 		// Its "research at once" part.
 		Host.Holds<ResearchDetail>(d => AtOncePart(d.instantResearchPanel, d.instantResearchButton, d.instantResearchButtonLabel, d.instantResearchLabel));
-		// The troop page scrolls (its advanced attributes' list is a part of its own); its buttons
-		// train, train at once and dismiss; the dismissal's button dismisses.
+		// The troop page scrolls (an evolved troop's part of its own holds its advanced attributes'
+		// list, its stats and attributes); its buttons train, train at once and dismiss; the
+		// dismissal's button dismisses.
 		Host.Holds<TroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
-		Host.Holds<TroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
+		Host.Holds<TroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView, d.troopProperties.transform, d.advItemList));
 		Host.Holds<TroopDetail>(d => Sends(d.gameObject, "Train", d.trainButton, "InstantTrain", d.instantTroopButton, "Dismiss", d.dismissButton));
 		// Its "train at once" part.
 		Host.Holds<TroopDetail>(d => AtOncePart(d.instantTroopPanel, d.instantTroopButton, d.instantTroopButtonLabel, d.instantTroopLabel));
@@ -939,10 +940,11 @@ public static class PlayerHost
 		Host.Holds<AvAOverviewDialog>(d => { d.cbxTile.transform.parent = d.cbxAlliance.transform.parent = d.tileFilters.transform; d.cbxTile.eventReceiver = d.cbxAlliance.eventReceiver = d.gameObject;
 			d.cbxTile.functionName = "OnTileOptChange"; d.cbxAlliance.functionName = "OnAllianceOptChange"; });
 		Host.Holds<AvAOverviewListItemTile>(i => { Group(i.transform, "coordinateButton", i.Coordinate); Sends(i.gameObject, "OnLocateTile", i.Coordinate.transform.parent); });
-		// The AvA troops' detail page (it scrolls, its advanced attributes' list is a part of its
-		// own) assigns a troop; the assignment's reinforce button (its label the button's part).
+		// The AvA troops' detail page (it scrolls, an evolved troop's part of its own holds its
+		// advanced attributes' list, its stats and attributes) assigns a troop; the assignment's
+		// reinforce button (its label the button's part).
 		Host.Holds<AvATroopDetail>(d => d.gameObject.AddComponent<ScrollView>());
-		Host.Holds<AvATroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView));
+		Host.Holds<AvATroopDetail>(d => Group(d.transform, "advGroup", d.advScrollView, d.troopProperties.transform, d.advItemList));
 		Host.Holds<AvATroopDetail>(d => Sends(d.gameObject, "OnAssignTroop", d.assignButton));
 		Host.Holds<AvATroopReinforce>(r => Group(r.transform, "reinforceButton", r.assignLabel));
 		Host.Holds<AvATroopReinforce>(r => Sends(r.gameObject, "OnReinforce", r.assignLabel.transform.parent));

@@ -398,6 +398,9 @@ public class CityTests : GameTest
 		Assert.Equal(new[] { 45 * 80L, 3 * 50L, food - shown - porterFood }, new[] { shown, porterFood, server.City.Resources["food"] });
 		Assert.Equal(new[] { "Conscript", "Porter" }, City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Select(j => j.unit_type));
 		porters = TroopPage(dialog, "Porter");
+		// The evolved Porters' page shows their evolved stats alone, the Spies' (no evolution) below
+		// their plain ones alone.
+		Assert.Equal(new[] { false, true }, new[] { porters.originTroopPro.gameObject.activeInHierarchy, porters.troopProperties.activeInHierarchy });
 		Train(porters, "1");
 		Press(Opened<SingleItemUsage>("singleItemUsage").BuyAndUseButton.transform);
 		Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey(BuffConstants.TROOP_TRAINING) && City.queue_lengths["units"] == GameServer.UNITS_QUEUE + 1, 300), "the training boost did not run");
@@ -427,6 +430,7 @@ public class CityTests : GameTest
 		Assert.True(Host.RunUntil(() => server.City.Units["Conscript"] == 145 && !IsOpen(JobSpeedupDialogMediator.NAME), 300), "not sped up");
 		// Two Spies at once take the rubies their page shows.
 		TroopDetail spies = TroopPage(dialog, "Spy");
+		Assert.Equal(new[] { true, false }, new[] { spies.originTroopPro.gameObject.activeInHierarchy, spies.troopProperties.activeInHierarchy });
 		spies.inputText.text = "2";
 		int rubies = server.City.Rubies - int.Parse(spies.instantTroopLabel.text);
 		Assert.Equal("2", spies.instantTroopLabel.text);

@@ -621,7 +621,11 @@ public class WorldTests : GameTest
 		AvATroopSwapPanel troops = Shown<AvATroopDialog>().troopSwapPanel;
 		foreach (KeyValuePair<string, int> given in new Dictionary<string, int> { { "Conscript", 60 }, { "Porter", 5 }, { "Spy", 5 } })
 		{
-			Press(AvATroopPage(troops, given.Key).assignButton);
+			AvATroopDetail shown = AvATroopPage(troops, given.Key);
+			// The Spies' page (no evolution) shows their plain stats alone, the others' their
+			// evolved ones.
+			Assert.True(Host.RunUntil(() => shown.troopProperties.activeInHierarchy == (given.Key != "Spy"), 120), given.Key + "'s stats");
+			Press(shown.assignButton);
 			Assert.True(Host.RunUntil(() => IsOpen("AvA_troop_assignment"), 120), "no assignment");
 			AvATroopReinforce assignment = Shown<AvATroopReinforce>();
 			assignment.inputTroopNum.text = given.Value.ToString();
