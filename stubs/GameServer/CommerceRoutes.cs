@@ -436,6 +436,9 @@ namespace StandInServer
 			// The rename items are the items manifest's, not the shop's: bought where they are used.
 			if (request.Param("item_name") == RENAME_ITEM) return Rename(request, RENAME_PRICE);
 			if (request.Param("item_name") == ALLIANCE_RENAME_ITEM) return RenameAlliance(request, ALLIANCE_RENAME_PRICE);
+			// The keep's common skills are used on a dragon (DragonRoutes.cs).
+			object[] skill = Array.Find(COMMON_SKILLS, s => (string)s[0] == request.Param("item_name"));
+			if (skill != null) return UseCommonSkill(request, skill, true);
 			Dictionary<string, object> applied = null;
 			lock (m_CommerceLock) {
 				string item = request.Param("item_name");

@@ -49,6 +49,16 @@ namespace StandInServer
 		// The item that changes a dragon's growth form, from this level on, and its price in rubies.
 		public const string TRANSFORM_ITEM = "DragonTransform";
 		public const int TRANSFORM_LEVEL = 4, TRANSFORM_PRICE = 50;
+		// The keep's other common skills (the client's DARGON_SKILLS): name, the boost it runs, the
+		// one dragon that has it (null: every dragon, each its own boost, after its type's prefix),
+		// the dragon level that opens it and its price in rubies. One runs COMMON_SKILL_SECONDS.
+		public static readonly object[][] COMMON_SKILLS = {
+			new object[] { "CrimsonBull", "dragon_attack", null, 2, 20 },
+			new object[] { "PurpleBones", "dragon_defense", null, 10, 20 },
+			new object[] { "NomadicRecruitsDay", "population", "GreatDragon", 8, 30 },
+			new object[] { "ArmisticeAgreement", "safety", "WaterDragon", 2, 30 },
+		};
+		public const int COMMON_SKILL_SECONDS = 300;
 		public const int CAVE_FREE_PLAYS = 5;
 		public const string ARENA_PRIZE = "BeginnerChestOne";
 		// The skill experience a fight gives each dragon that fought (two fights a level).
@@ -151,6 +161,7 @@ namespace StandInServer
 			PlayerItems[TRANSFORM_ITEM] = 1;
 			Routes["api/player_items/" + WATER_DRAGON_EGG + ".json"] = HatchEgg;
 			Routes["api/player_items/" + TRANSFORM_ITEM + ".json"] = ChangeForm;
+			foreach (object[] skill in COMMON_SKILLS) Routes["api/player_items/" + skill[0] + ".json"] = request => request.Method == "DELETE" ? UseCommonSkill(request, skill, false) : Refused("no such request");
 			Routes["api/dragon/buy_feed/*"] = BuyFeed;
 			Routes["api/dragon/feed/*"] = Feed;
 			Routes["api/dragon/upgrade/*"] = UpgradeDragon;
@@ -272,7 +283,7 @@ namespace StandInServer
 		}
 
 		// The dragons' items: the upgrade item of the gated levels, the water dragon's egg, the skill
-		// book and the growth form's item.
+		// book, the growth form's item and the other common skills.
 		static void DragonItems(ItemsManifestDiff diff)
 		{
 			diff.store.Add(new ManifestItem { name = SKILL_BOOK, icon = SKILL_BOOK.ToLower(), type = "Items::Types::DragonSkillUpgrade", player_level = 1, visible = true });
@@ -283,6 +294,12 @@ namespace StandInServer
 			diff.store.Add(new ManifestItem { name = DRAGON_UPGRADE_ITEM, icon = DRAGON_UPGRADE_ITEM.ToLower(), type = "Items::Types::DragonUpgrade", player_level = 1, visible = true });
 			diff.store.Add(new ManifestItem { name = WATER_DRAGON_EGG, icon = "waterdragonegg", type = "Items::Types::DragonEgg", player_level = 1, usable = true, visible = true,
 				ext_args = new ItemArgs { dragon_type = "WaterDragon" } });
+			foreach (object[] skill in COMMON_SKILLS) {
+				ManifestItem item = new ManifestItem { name = (string)skill[0], icon = ((string)skill[0]).ToLower(), type = "Items::Types::DragonSkill", price = (int)skill[4], player_level = 1, buyable = true, usable = true, visible = true,
+					requirements = new ManifestItemRequirements(), ext_args = new ItemArgs { target = (string)skill[1], duration = COMMON_SKILL_SECONDS } };
+				foreach (string dragon in DragonTypes.Skip(1).Where(d => skill[2] == null || (string)skill[2] == d)) item.requirements.dragon_levels.Add(new ManifestPair { key = dragon, value = (int)skill[3] });
+				diff.store.Add(item);
+			}
 			// The keep's actions of the player's dragons: each one's breath and roar.
 			foreach (string action in new[] { "BreatheFire", "DragonRoar", "SpitWater", "WaterDragonRoar" })
 				diff.store.Add(new ManifestItem { name = action, icon = action.ToLower(), type = "Items::Types::DragonAction", price = 10, player_level = 1, buyable = true, usable = true, visible = true });
@@ -444,6 +461,31 @@ namespace StandInServer
 					|| !int.TryParse(request.Param("dragon_transform"), out form) || form < 0 || form > 1 || TakeItems(TRANSFORM_ITEM, 1) == null)
 					return Refused("cannot change the form");
 				DragonForms[dragon] = form;
+			}
+			return ItemsAndCity();
+		}
+
+		// A common skill used (or bought at its price and used) on a dragon that has it at its level:
+		// its boost runs, or runs longer; the water dragon's safety is a job of the city's boosts
+		// too, which its keep reads.
+		Reply UseCommonSkill(Request request, object[] skill, bool buy)
+		{
+			string type = request.Param("dragon_type") ?? string.Empty, name = (string)skill[0];
+			int dragon = DragonId(type);
+			lock (m_Dragons)
+				if (!DragonLevel.ContainsKey(dragon) || DragonLevel[dragon] < (int)skill[3] || skill[2] != null && (string)skill[2] != type) return Refused("the dragon has no such skill");
+			string boost = (skill[2] == null ? type.ToLower().Substring(0, type.ToLower().IndexOf("dragon")) + "_" : string.Empty) + skill[1];
+			lock (m_CommerceLock) {
+				string refusal;
+				if (buy && !Buy(name, 1, out refusal)) return Refused(refusal);
+				if (TakeItems(name, 1) == null) return Refused("not enough items");
+				long end;
+				Boosts[boost] = Math.Max(Now(), Boosts.TryGetValue(boost, out end) ? end : 0) + COMMON_SKILL_SECONDS;
+				if (boost == "safety") lock (City.Lock) {
+					City.Jobs.RemoveAll(j => (string)j["queue"] == "boosts");
+					int left = (int)(Boosts[boost] - Now());
+					City.AddJob("boosts", left, new Dictionary<string, object> { { "args", boost }, { "second_point", left } });
+				}
 			}
 			return ItemsAndCity();
 		}

@@ -139,6 +139,14 @@ public class DragonTests : GameTest
 		Press(Open<ChooseTransformat>("dragonTransform").transform.Find("ConfirmButton"));
 		Until(() => Dragon("GreatDragon").transform == 1 && server.DragonForms[1] == 1, "the form not changed back");
 		Assert.Equal(90 - GameServer.TRANSFORM_PRICE, server.City.Rubies);
+		// The attack boost, bought and used from its row, runs: the row shows its time left. The
+		// defense's row, above the dragon's level, stays locked and tells its level.
+		DragonSkillItem[] common = keep.dragonKeepSkill.dragonCommonSkills.commonItems.ToArray();
+		Press(common[0].btnBuy);
+		Press(Open<SingleItemUsage>("singleItemUsage").BuyAndUseButton.transform);
+		Until(() => common[0].progressBar.gameObject.activeInHierarchy && common[0].elaspedtime.text.StartsWith("4m ") && !IsOpen("singleItemUsage"), "no attack boost");
+		Assert.True(server.City.Rubies == 20 && server.PlayerItems["CrimsonBull"] == 0 && PlayerProxy.Instance.PlayerVO.boosts.ContainsKey("great_dragon_attack"));
+		Assert.True(common[1].locked.gameObject.activeSelf && !common[1].btnBuy.gameObject.activeSelf && common[1].lRequire.text.EndsWith(" 10"));
 
 		// The helmet put on from the helmet slot's pack, then taken off.
 		Press(keep.helmet.btnBuy);
@@ -184,7 +192,7 @@ public class DragonTests : GameTest
 		Press(breath.btnUse);
 		Press(Open<SingleItemUsage>("singleItemUsage").BuyAndUseButton.transform);
 		Animation acts = KeptDragon().DragonGo.GetComponent<Animation>();
-		Until(() => server.PlayerItems["BreatheFire"] == 1 && server.City.Rubies == 30 && acts["breathe_fire"].time > 0 && !IsOpen("singleItemUsage"), "no breath bought");
+		Until(() => server.PlayerItems["BreatheFire"] == 1 && server.City.Rubies == 10 && acts["breathe_fire"].time > 0 && !IsOpen("singleItemUsage"), "no breath bought");
 		Until(() => acts["breathe_fire"].time == 0, "the breath goes on");
 		Press(breath.btnUse);
 		Until(() => acts["breathe_fire"].time > 0, "no breath");
