@@ -1199,6 +1199,11 @@ public static class PlayerHost
 			foreach (UICheckbox box in new[] { d.AllCheckBox, d.OwnedCheckBox }) { box.radioButtonRoot = box.transform.parent; box.eventReceiver = d.gameObject; box.functionName = "OnSelectAll"; } });
 		// A shop row's buttons: buy, use, buy and use, details.
 		Host.Holds<ShopListItem>(r => Sends(r.gameObject, "BuyItem", r.buyButton, "UseItem", r.useButton, "BuyAndUseItem", r.buyAndUseButton, "OpenDetails", r.detailIco));
+		// Its parts hide with what holds them: the buttons' captions, the price (its gem, sale price
+		// and strike line) in its gem group, the recommended mark and the boost's timer in theirs.
+		Host.Holds<ShopListItem>(r => { r.buyButtonlbl.transform.parent = r.buyButton.transform; r.useButtonlbl.transform.parent = r.useButton.transform; r.buyAndUseButtonlbl.transform.parent = r.buyAndUseButton.transform;
+			r.lblFreeButton.transform.parent = r.btnFreeSpeedUp.transform; r.lblRecommend.transform.parent = r.recommendGroup.transform; r.TimerLabel.transform.parent = r.TimerGroup.transform;
+			foreach (Component c in new Component[] { r.costLabel, r.costIco, r.GemBG, r.saleGemIco, r.saleGemLabel, r.saleLineIco }) c.transform.parent = r.gemGroup.transform; });
 		// The item shop's row folds open its quantity choices (buy and use, saved on x1) by its fold
 		// button.
 		Host.Holds<ShopListItemEx>(r => { r.popupBuy.selection = r.popupUse.selection = "x1"; Sends(r.gameObject, "Fold", r.fold_bt); });

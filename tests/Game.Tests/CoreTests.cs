@@ -250,6 +250,10 @@ public class CoreTests : GameTest
 		Assert.Equal(rows.Length, dialog.GetComponentsInChildren<ShopListItem>().Length);
 		Assert.Equal(new[] { true, false, false }, rows.Select(r => (r.Data as ShopItemVO).isFreeItem));
 		Assert.Equal(new[] { "SpeedUp5m", GameServer.SPEEDUP_ITEM }, rows.Skip(1).Select(r => (r.Data as ShopItemVO).name));
+		// The held item's row shows no buy caption, price or mark, nor the free row a price; the row
+		// to buy shows its caption and price.
+		Assert.DoesNotContain(new Component[] { rows[2].buyButtonlbl, rows[2].buyAndUseButtonlbl, rows[2].saleGemLabel, rows[2].lblRecommend, rows[0].saleGemLabel }, c => c.gameObject.activeInHierarchy);
+		Assert.True(rows[1].buyAndUseButtonlbl.gameObject.activeInHierarchy && rows[1].saleGemLabel.gameObject.activeInHierarchy);
 		JobVO job = CityProxy.GetInstance().City.GetJob("building", false);
 		int runAt = job.run_at;
 		Press(rows[2].useButton);
