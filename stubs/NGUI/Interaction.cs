@@ -22,7 +22,13 @@ public class UICamera : MonoBehaviour
 	}
 
 	public static Camera currentCamera;
-	public static RaycastHit lastHit;
+	// The last hit of the pointer's ray. NGUI's camera casts it each frame before the game reads it,
+	// so while a tap lasts it is the tapped collider.
+	static RaycastHit mLastHit;
+	public static RaycastHit lastHit {
+		get { RaycastHit hit; if (Physics.Raycast(new Ray(Vector3.zero, new Vector3(0f, 0f, 1f)), out hit, float.MaxValue, -1)) mLastHit = hit; return mLastHit; }
+		set { mLastHit = value; }
+	}
 	public static int currentTouchID = -1;
 	// The touch being handled (a blank one at first, so handlers can read it outside a dispatch).
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
