@@ -32,6 +32,8 @@ public static class PlayerHost
 		// The dragon keep's chrome waits hidden until MainContainer.LoadDragonKeepChrome shows it, the
 		// item info pop-up until ItemPopuFrame.OpenReward shows it.
 		Host.StartInactive(typeof(MainContainer), "dragonKeepChrome", "itemPopuFrame");
+		// The item info pop-up's background holds its collider: a tap on its name or text lands in it.
+		Host.Holds<ItemPopuPanel>(p => p.bg.gameObject.AddComponent<BoxCollider>());
 		// A list row's check box waits hidden until its edit mode (ListItem.EnterEditMod) shows it.
 		Host.StartInactive(typeof(ListItem), "checkBox");
 		// The guidance mask makes its squares, a map tile its effect.

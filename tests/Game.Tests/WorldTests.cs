@@ -225,6 +225,13 @@ public class WorldTests : GameTest
 		Assert.True(MainContainer.Instance.itemPopuFrame.gameObject.activeInHierarchy);
 		ItemPopuPanel shown = Shown<ItemPopuPanel>();
 		Assert.Equal("items." + GameServer.FOOD_BOOST + ".name", shown.ItemNameLbl.text);
+		// (#84) A tap on its name (on its background's collider) keeps it shown, one on the drop closes it.
+		Host.Tap(shown.bg.gameObject);
+		Host.Run(3);
+		Assert.True(shown.gameObject.activeInHierarchy);
+		Host.Tap(mountain.droplistitem.grid.GetComponentInChildren<DropItempanel>().gameObject);
+		Host.Run(3);
+		Assert.False(shown.gameObject.activeInHierarchy);
 		PressClose("mapPopDialog");
 		string[] forest = null;
 		MarchSwapPanel march = MarchFrom(100, 99, pop => { forest = dropsListed(pop); return pop.btnAttack; });
