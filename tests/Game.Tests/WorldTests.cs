@@ -225,7 +225,7 @@ public class WorldTests : GameTest
 		Assert.True(MainContainer.Instance.itemPopuFrame.gameObject.activeInHierarchy);
 		ItemPopuPanel shown = Shown<ItemPopuPanel>();
 		Assert.Equal("items." + GameServer.FOOD_BOOST + ".name", shown.ItemNameLbl.text);
-		// (#84) A tap on its name (on its background's collider) keeps it shown, one on the drop closes it.
+		// A tap on its name (on its background's collider) keeps it shown, one on the drop closes it.
 		Host.Tap(shown.bg.gameObject);
 		Host.Run(3);
 		Assert.True(shown.gameObject.activeInHierarchy);
