@@ -484,9 +484,15 @@ namespace StandInServer
 				lock (City.Lock) City.Resources[target] += FOOD_PACK_FOOD * quantity;
 				return null;
 			}
-			long end;
-			Boosts[target] = Math.Max(Now(), Boosts.TryGetValue(target, out end) ? end : 0) + BOOST_SECONDS * quantity;
+			RunBoost(target, BOOST_SECONDS * quantity);
 			return null;
+		}
+
+		// A boost runs so many seconds more (from now, or from its end while it runs); its new end.
+		long RunBoost(string target, long seconds)
+		{
+			long end;
+			return Boosts[target] = Math.Max(Now(), Boosts.TryGetValue(target, out end) ? end : 0) + seconds;
 		}
 
 		// DELETE player_items/<name>.json uses quantity of an item the player holds.

@@ -479,11 +479,10 @@ namespace StandInServer
 				string refusal;
 				if (buy && !Buy(name, 1, out refusal)) return Refused(refusal);
 				if (TakeItems(name, 1) == null) return Refused("not enough items");
-				long end;
-				Boosts[boost] = Math.Max(Now(), Boosts.TryGetValue(boost, out end) ? end : 0) + COMMON_SKILL_SECONDS;
+				long end = RunBoost(boost, COMMON_SKILL_SECONDS);
 				if (boost == "safety") lock (City.Lock) {
 					City.Jobs.RemoveAll(j => (string)j["queue"] == "boosts");
-					int left = (int)(Boosts[boost] - Now());
+					int left = (int)(end - Now());
 					City.AddJob("boosts", left, new Dictionary<string, object> { { "args", boost }, { "second_point", left } });
 				}
 			}
