@@ -489,6 +489,11 @@ public static class PlayerHost
 		Host.Saves(typeof(DragonPVPSkills), "pvpSkillItemList", 3);
 		Host.Holds<DragonPVPSkillItemNew>(i => Sends(i.gameObject, "OnClickPvpSkill", i.btnBuy));
 		Host.Holds<DragonPVPSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgradeSkill", p.btnUpgrade, "OnClickEnhanceSkill", p.btnEnhance));
+		// A skill row's bar holds its time left, its lock its level requirement; both are saved
+		// hidden: a row's code shows them (a common skill's bar while a boost runs), the arena
+		// skill's never.
+		Host.StartInactive(typeof(DragonSkillItemBase), "progressBar", "locked");
+		Host.Holds<DragonSkillItemBase>(i => { i.elaspedtime.transform.parent = i.progressBar.transform; i.lRequire.transform.parent = i.locked.transform; });
 		// The keep's armour slots, and in the armour pack a piece's equip (on the worn one: take
 		// off) and sell.
 		Host.Holds<GearItem>(g => Sends(g.gameObject, "Buy", g.btnBuy));

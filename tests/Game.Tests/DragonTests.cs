@@ -147,6 +147,20 @@ public class DragonTests : GameTest
 		Until(() => common[0].progressBar.gameObject.activeInHierarchy && common[0].elaspedtime.text.StartsWith("4m ") && !IsOpen("singleItemUsage"), "no attack boost");
 		Assert.True(server.City.Rubies == 20 && server.PlayerItems["CrimsonBull"] == 0 && PlayerProxy.Instance.PlayerVO.boosts.ContainsKey("great_dragon_attack"));
 		Assert.True(common[1].locked.gameObject.activeSelf && !common[1].btnBuy.gameObject.activeSelf && common[1].lRequire.text.EndsWith(" 10"));
+		// The rows without a boost show no time; the water dragon's, hatched and picked by the
+		// arrows, show none of the great dragon's.
+		Assert.DoesNotContain(common.Skip(1), r => r.elaspedtime.gameObject.activeInHierarchy);
+		PressClose("dragon_keep_dialogx");
+		HatchWaterDragon();
+		Tap("DragonKeep");
+		keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Press(keep.tabPanel.Navigation.GetButtonAt(1));
+		common = keep.dragonKeepSkill.dragonCommonSkills.commonItems.ToArray();
+		Until(() => common[0].elaspedtime.gameObject.activeInHierarchy, "no boost's time");
+		Press(keep.dragonCoverTable.transform.Find("NextButton"));
+		Until(() => picked() == "GreatDragon,WaterDragon*" && keep.dragonKeepSkill.dragonCommonSkills.dragonType == "WaterDragon" && keep.tabPanel.gameObject.activeSelf, "no water dragon picked");
+		Assert.DoesNotContain(common, r => r.elaspedtime.gameObject.activeInHierarchy);
+		Press(keep.dragonCoverTable.transform.Find("PrevButton"));
 
 		// The helmet put on from the helmet slot's pack, then taken off.
 		Press(keep.helmet.btnBuy);
@@ -321,6 +335,8 @@ public class DragonTests : GameTest
 		string pvpName = PrivetorUtilities.DI18n.T("dialogs.dragonkeep.skill.greatdragonskillname02"), lv = PrivetorUtilities.DI18n.T("common.level-abbreviation");
 		Assert.True(pvp.pvpSkillItemList[0].btnBuy.gameObject.activeInHierarchy && pvp.pvpSkillItemList[0].lName.text == pvpName && pvp.pvpSkillItemList[0].lCount.text == lv + "1");
 		Assert.Equal(new[] { 31, 41 }.Select(l => PrivetorUtilities.DI18n.T("common.require-level") + " " + l), pvp.pvpSkillItemList.Skip(1).Where(r => !r.btnBuy.gameObject.activeInHierarchy).Select(r => r.lRequire.text));
+		// No PvP row, nor the arena skill's, shows a blank time or requirement.
+		Assert.DoesNotContain(pvp.pvpSkillItemList.Cast<DragonSkillItemBase>().Append(pvp.dragonPVPSkillItem), r => new[] { r.elaspedtime, r.lRequire }.Any(l => l.gameObject.activeInHierarchy && string.IsNullOrEmpty(l.text)));
 		Press(pvp.pvpSkillItemList[0].btnBuy);
 		DragonPVPSkillItemPop skillPop = Open<DragonPVPSkillItemPop>("dragon_pvp_skill_pop");
 		Assert.Equal(pvpName + " " + lv + "1", skillPop.lblpvpItemName.text + " " + skillPop.lblpvpLevel.text);
