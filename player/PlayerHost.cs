@@ -1277,6 +1277,13 @@ public static class PlayerHost
 		// ten-draw button; a picture of the recruit page's ads carousel opens its draw's detail.
 		Host.Holds<GachaListItem>(i => Sends(i.gameObject, "ClickBuy", i.buyButton, "ClickAdvertisementImage", i.bgTexture));
 		Host.Holds<AdsPic>(p => Sends(p.gameObject, "ClickAds", p.image));
+		// A draw row's token price (its image and label) stands in its item group, the free row's
+		// ten-draw one in its own; the jackpot label and the lucky parts wait hidden until a jackpot
+		// row shows them. The free row has no price group of rubies.
+		Host.Holds<GachaListItem>(i => i.itemImage.transform.parent = i.itemLabel.transform.parent = i.itemGroup.transform);
+		Host.Holds<GachaFreeListItem>(i => i.itemTenImage.transform.parent = i.itemTenLabel.transform.parent = i.itemTenGroup.transform);
+		Host.StartInactive(typeof(GachaListItem), "LuckyLabel", "luckydes", "luckyGameObject");
+		Host.NotSaved(typeof(GachaFreeListItem), "saleGroup");
 		// The carousel makes its pictures from a picture, a prefab (not one shown in the carousel).
 		Host.SavesPrefab(typeof(AdsSummary), "adsTemp");
 		// A draw's detail: its draw and back buttons; its generals' icons, copies of its slot
@@ -1285,8 +1292,10 @@ public static class PlayerHost
 			Sends(d.gameObject, "OnGachaClicked", d.btnGacha, "OnBackClicked", Part(d, "BackButton"));
 			d.generalSlotTemplate.gameObject.AddComponent<ReportLayout>();
 		});
-		// A draw button's count and its image stand in their group (hidden for a draw paid in rubies).
+		// A draw button's count and its image stand in their group (hidden for a draw paid in rubies),
+		// its token price (its image and label) in its item group.
 		Host.Holds<GachaButton>(b => Group(b.transform, "countGroup", b.count, b.countImage));
+		Host.Holds<GachaButton>(b => b.itemImage.transform.parent = b.itemLabel.transform.parent = b.itemGroup.transform);
 		Host.Holds<GachaFreeListItem>(i => Sends(i.gameObject, "OnFreeClick", i.buyTenButton));
 		// The general dialog's tab buttons are their pictures (the tab list turns their colliders on
 		// and off, the general dialog's tutorial points at the upgrade one); a general's icon and a

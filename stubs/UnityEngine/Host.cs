@@ -69,7 +69,8 @@ namespace UnityEngine {
 		// What a component class's prefab part does not save: serialized fields it leaves empty and
 		// children it lacks (the code sets or makes them itself), e.g.
 		// NotSaved(typeof(GuidanceMaskFill), "Square"): on placeholders such fields stay null and
-		// Transform.Find does not make such children.
+		// Transform.Find does not make such children. Said of a subclass, for a field it inherits,
+		// it holds for that subclass's parts.
 		public static void NotSaved(Type component, params string[] names) {
 			foreach (string n in names) Placeholders.s_NotSaved.Add(component.FullName + "/" + n);
 		}

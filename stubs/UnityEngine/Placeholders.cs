@@ -137,7 +137,7 @@ namespace UnityEngine {
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					string key = t.FullName + "/" + f.Name;
 					if (library && !s_SavedClass.ContainsKey(key) && !s_SavedCount.ContainsKey(key)) continue;
-					if (f.GetValue(c) != null || s_NotSaved.Contains(key)) continue;
+					if (f.GetValue(c) != null || s_NotSaved.Contains(key) || s_NotSaved.Contains(c.GetType().FullName + "/" + f.Name)) continue;
 					bool inactive = s_Inactive.Contains(t.FullName + "." + f.Name);
 					Type saved;
 					int count;

@@ -229,13 +229,20 @@ public class PlayerTests : PlayerPartTest
 		PaidDraw(dialog);
 		// The recruit page's rows are its draws, no blank row (its row templates are prefabs).
 		Assert.DoesNotContain(dialog.recruitGeneralPage.GetComponentsInChildren<GachaListItem>(), i => i.vo == null);
+		// A row shows the jackpot label only if a jackpot row, no blank token price, and the free row
+		// no empty price group.
+		GachaFreeListItem free = dialog.recruitGeneralPage.free_item;
+		Assert.DoesNotContain(dialog.recruitGeneralPage.GetComponentsInChildren<GachaListItem>(), i => i.LuckyLabel.gameObject.activeInHierarchy && i.type != "jackpot_event");
+		Assert.All(dialog.recruitGeneralPage.GetComponentsInChildren<GachaListItem>(), i => NoBlankPrice(i.itemLabel, i.itemImage));
+		NoBlankPrice(free.itemTenLabel, free.itemTenImage);
+		Assert.DoesNotContain(free.GetComponentsInChildren<SaleGroup>(true), g => g.gameObject.activeInHierarchy);
 		// #61: the dialog holds each of its pages once (made from their prefabs, no blank one beside).
 		Assert.All(new Component[] { dialog.recruitGeneralPage, dialog.recruitGeneralResultPage, dialog.gachaDetail, dialog.generalList, dialog.generalDetail,
 			dialog.upgradeAndMergeBasicPage, dialog.upgradeGeneralPage, dialog.mergeGeneralPage, dialog.assignGeneralPage, dialog.assistantGeneralPage },
 			p => Assert.Single(dialog.GetComponentsInChildren<MonoBehaviour>(true), c => c.GetType() == p.GetType()));
 		Listen("requestPaymentList");
 		int generals = GeneralProxy.Instance.generals.Count;
-		Press(dialog.recruitGeneralPage.free_item.buyButton);
+		Press(free.buyButton);
 		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 1 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/gacha 200"));
 		Assert.Equal(0, GeneralProxy.Instance.free_times);
@@ -255,6 +262,7 @@ public class PlayerTests : PlayerPartTest
 		// effect plays, takes the player's click and does nothing.
 		RecruitGeneralResultPage result = dialog.recruitGeneralResultPage;
 		RunUntil(() => result.GachaButton.gameObject.activeInHierarchy);
+		NoBlankPrice(result.GachaButton.itemLabel, result.GachaButton.itemImage);
 		Press(result.GachaButton);
 		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 3 && result.Mask.activeInHierarchy);
 		Press(result.Mask.transform);
@@ -278,6 +286,12 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A draw's token price, if shown, is filled (its label and image).
+	static void NoBlankPrice(UILabel label, UISprite image)
+	{
+		Assert.False(label.gameObject.activeInHierarchy && string.IsNullOrEmpty(label.text) || image.gameObject.activeInHierarchy && string.IsNullOrEmpty(image.spriteName));
+	}
+
 	// The recruit page's row of a draw.
 	static GachaListItem Draw(int id) { return UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == id); }
 
@@ -290,6 +304,7 @@ public class PlayerTests : PlayerPartTest
 		GachaDetail detail = dialog.gachaDetail;
 		Assert.Equal(id, ((GachaDetail.OpenRequest)detail.Data).gacha.id);
 		Assert.Equal(new[] { GameServer.GENERAL_TEMPLATE_RARE }, detail.tabGanerals.GetComponentsInChildren<GeneralIcon>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.general.template.id));
+		NoBlankPrice(detail.btnGacha.itemLabel, detail.btnGacha.itemImage);
 		return detail;
 	}
 
