@@ -1098,9 +1098,9 @@ public static class PlayerHost
 		Host.StartInactive(typeof(FiveDonatePanel), "fiveDonateItems");
 		Host.Holds<FiveDonateItem>(i => { i.inputText.useLabelTextAtStart = true; i.inputText.label.text = "0"; });
 		Host.Holds<FiveDonatePanel>(p => Sends(p.gameObject, "OnDonateCilck", p.donateButton));
-		// A dummy-item event's row opens it; a trade-in row shows three materials, its claim and
-		// speed-up buttons; the speed-up (with its label), the progress, the time and the price
-		// stand in the part its job shows.
+		// A dummy-item event's row opens it; a trade-in row shows three materials, its claim (with
+		// its produce caption) and speed-up buttons; the speed-up (with its label), the progress, the
+		// time and the price stand in the part its job shows.
 		Host.Holds<DummyItemEventEntry>(e => Sends(e.gameObject, "OnClickItem", e));
 		// The events page's production button shows the trade-ins under way.
 		Host.Holds<DummyItemEventsPage>(p => Sends(p.gameObject, "OnCheckProduce", p.btnCheckProduce));
@@ -1108,6 +1108,7 @@ public static class PlayerHost
 		Host.Holds<DummyItemEventCom>(c => {
 			foreach (Component part in new Component[] { c.speedButton, c.progressBar, c.remiantime, c.lblSpeedRuby }) part.transform.parent = c.jobGO.transform;
 			c.lblSpeedup.transform.parent = c.speedButton.transform;
+			c.lblProduce.transform.parent = c.btnClaim.transform;
 			Sends(c.gameObject, "OnClickClaim", c.btnClaim, "OnClickSpeed", c.speedButton);
 		});
 		// The dummy-item dialog makes its event and ranking pages from their prefabs.

@@ -651,6 +651,8 @@ public class CommerceTests : GameTest
 		DummyItemEventCom tradeIn = Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true);
 		Press(tradeIn.btnClaim);
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 0 && Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true).jobGO.activeInHierarchy, "the trade-in did not start");
+		// Its claim button hidden, the produce caption goes with it.
+		Assert.False(Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true).lblProduce.gameObject.activeInHierarchy);
 		// #65: the trade-in takes time: the production page lists it; its speed-up (for rubies) makes it.
 		MainDialog frame = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "DUMMY_ITEM_DIALOG");
 		Press(frame.GoBackButton);
