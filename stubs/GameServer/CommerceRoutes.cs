@@ -192,6 +192,7 @@ namespace StandInServer
 					player["items"] = new Dictionary<string, int>(PlayerItems);
 					player["boosts"] = new Dictionary<string, long>(Boosts);
 					player["daily_activity_status"] = DailyTasks();
+					ChestMarks(player);
 				}
 				player["installed_timestamp"] = INSTALLED_AT;
 			});
@@ -1097,9 +1098,16 @@ namespace StandInServer
 					{ "description", "levelup_chest.description" }, { "prize_ruby", LEVELUP_CHEST_RUBIES }, { "display_icon", "levelup_chest" }, { "status", m_LevelUpChests[i] },
 					{ "prize_datas", new Dictionary<string, object> { { "contained_items", new Dictionary<string, object> { { FOOD_ITEM, 1 } } }, { "contained_rubies", LEVELUP_CHEST_RUBIES } } },
 				});
-			return new Dictionary<string, object> {
-				{ "levelup_chests", chests }, { "has_completed_chest", m_LevelUpChests.Contains(1) }, { "claimed_all_chest", !m_LevelUpChests.Exists(s => s != 2) },
-			};
+			Dictionary<string, object> list = new Dictionary<string, object> { { "levelup_chests", chests } };
+			ChestMarks(list);
+			return list;
+		}
+
+		// Whether a chest waits to be claimed, and whether all are claimed: the list and the player carry both.
+		void ChestMarks(Dictionary<string, object> into)
+		{
+			into["has_completed_chest"] = m_LevelUpChests.Contains(1);
+			into["claimed_all_chest"] = !m_LevelUpChests.Exists(s => s != 2);
 		}
 
 		// A chest the player's level has reached gives its rubies and items once.

@@ -47,6 +47,8 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => IsOpen("playerInfo"));
 		PlayerInfoDetail profile = Shown<PlayerInfoDialog>().playerInfoDetail;
 		Assert.Contains(GameServer.PLAYER_LEVEL.ToString(), profile.lblLevel.text);
+		// The player has a chest to claim from the start: the header's and the profile's chest marks are on.
+		Assert.True(Chrome.header.LevelUpChestAnimation.activeSelf && profile.chestIconAnimation.activeSelf);
 		// #60: the Google sign-in, tried, finds no platform here: it stays shown.
 		Press(profile.gsSignInLabel.transform.parent);
 		Assert.True(profile.gsSignInRoot.activeInHierarchy);
@@ -91,6 +93,21 @@ public class PlayerTests : PlayerPartTest
 
 		Press(profile.levelUpRewards.transform);
 		RunUntil(() => IsOpen("chestRewardsDialog") && Requested("GET api/levelup_chests.json 200"));
+		// The claimable chest's row opens its box, whose claim puts the marks off.
+		ChestRewardsListItem chest = null;
+		RunUntil(() => (chest = UnityEngine.Object.FindObjectsOfType<ChestRewardsListItem>().FirstOrDefault(r => r.gameObject.activeInHierarchy && ((LevelUpChestResponse.LevelUpChestItemVO)r.Data).status == 1)) != null);
+		Press(chest.bgButton);
+		RunUntil(() => UnityEngine.Object.FindObjectsOfType<ShopItemDetails>().Any(d => d.gameObject.activeInHierarchy));
+		Press(Shown<ShopItemDetails>().useButton);
+		RunUntil(() => Requested("POST api/levelup_chests/claim_levelup 200"));
+		Host.Run(10);
+		Assert.False(Chrome.header.LevelUpChestAnimation.activeSelf);
+		// Reopened, the profile's mark is off too.
+		PressClose("chestRewardsDialog");
+		RunUntil(() => !IsOpen("chestRewardsDialog"));
+		Chrome.SendMessage("OnPlayerInfo");
+		RunUntil(() => IsOpen("playerInfo"));
+		Assert.False(Shown<PlayerInfoDialog>().playerInfoDetail.chestIconAnimation.activeSelf);
 		Assert.Empty(Host.Exceptions);
 	}
 
