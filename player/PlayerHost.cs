@@ -34,6 +34,8 @@ public static class PlayerHost
 		Host.StartInactive(typeof(MainContainer), "dragonKeepChrome", "itemPopuFrame");
 		// The item info pop-up's background holds its collider: a tap on its name or text lands in it.
 		Host.Holds<ItemPopuPanel>(p => p.bg.gameObject.AddComponent<BoxCollider>());
+		// Its claim (unlock) button tells the pop-up, whose Init names the function.
+		Host.Holds<ItemPopuPanel>(p => Sends(p.gameObject, "OnClaimButtonClicked", p.ClaimButton));
 		// A list row's check box waits hidden until its edit mode (ListItem.EnterEditMod) shows it.
 		Host.StartInactive(typeof(ListItem), "checkBox");
 		// The guidance mask makes its squares, a map tile its effect.

@@ -1712,6 +1712,11 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
                 SendNotification("dragonproperties");
             }
         }
+        // An unlock item used on an assistant slot: the reply's slots are its general's.
+        if (vo.result != null && vo.result.item_response != null && vo.result.item_response.general_slot != null)
+        {
+            GeneralProxy.Instance.SeedAssistantGeneral(vo.result.item_response.general_slot);
+        }
         SendNotification("ITEM_UPDATED");
         if (!SameBoosts(boosts, playerVO.boosts))
         {

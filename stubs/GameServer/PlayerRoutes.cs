@@ -2,7 +2,8 @@
 // player's generals (each in the compact form the client reads: [[id, template, max level, times
 // merged, xp, level, created at, power], [skill id, level, max level]...]), the four assigned
 // generals and the assistants (switched on; a general of quality 3 has two assistant slots, the
-// second locked), dismissing a general, the realms (game servers) and the move to another one (the
+// second locked, which a held UnlockGeneral item opens), dismissing a general, the realms (game
+// servers) and the move to another one (the
 // sign-ins after it are on the new realm), the gacha (a free draw of a quality 1 general, a single
 // draw and a ten draw of quality 3 ones paid in the capital's rubies), the quests of the manifest (QUESTS: the capital's
 // buildings complete them, one bit a quest in the player's quest strings; a claim pays the quest's
@@ -45,9 +46,13 @@ namespace StandInServer
 		public const int GACHA_TIME_10_RUBIES = 180;
 		public const int GENERAL_TEMPLATE = 101;
 		// A paid draw's general: of quality 3, it takes assistants (two slots, the second locked;
-		// the assistant page offers UnlockGeneral items to open it, which the player holds none of).
+		// the assistant page and the march dialog offer UnlockGeneral items to open it, which the
+		// player holds none of until he buys one).
 		public const int GENERAL_TEMPLATE_RARE = 102;
 		public const string UNLOCK_ITEM = "UnlockGeneral";
+		// The unlock items a locked slot takes (the game's table general_unlock_slot_item_use: one
+		// for a quality 3 general's second slot).
+		public const int UNLOCK_ITEMS_A_SLOT = 1;
 		public const int GENERAL_SKILL = 201;
 		// A paid draw's general's skills (StartPath.cs's skill templates, all of its race and open
 		// from level 1); the other template's general has the first one.
@@ -111,6 +116,7 @@ namespace StandInServer
 			Routes["api/player/claim_levelup"] = ClaimLevelUp;
 			Routes["api/player.json"] = PlayerJson;
 			Routes["api/player_items/" + RENAME_ITEM + ".json"] = RenameByItem;
+			Routes["api/player_items/" + UNLOCK_ITEM + ".json"] = UnlockAssistantSlot;
 			Routes["api/player/fte_complete"] = FteComplete;
 			Routes["api/realms"] = Realms;
 			Routes["api/player/realm"] = ChangeRealm;
@@ -120,6 +126,8 @@ namespace StandInServer
 			ItemsParts.Add(diff => {
 				diff.store.Add(new ManifestItem { name = RENAME_ITEM, icon = RENAME_ITEM, type = "general", price = RENAME_PRICE, sale_price = RENAME_PRICE, player_level = 1, buyable = true, usable = true, visible = true });
 				diff.store.Add(new ManifestItem { name = UNLOCK_ITEM, icon = UNLOCK_ITEM, type = "general", price = 10, sale_price = 10, player_level = 1, buyable = true, usable = true, visible = true });
+				// The shop sells it on its general tab.
+				diff.sorted_items.Find(o => o.order_type == "general").order_list.Add(UNLOCK_ITEM);
 			});
 			lock (m_CommerceLock) PlayerItems[RENAME_ITEM] = RENAME_ITEMS;
 		}
@@ -330,8 +338,12 @@ namespace StandInServer
 				int index = IntParam(request, "index");
 				switch (parts[5]) {
 				case "save_slot":
+					// The locks stay as the server has them: a locked slot stays locked, an open one
+					// sent locked (the march dialog's copy from before its unlock) is empty.
+					List<int> sent = (request.Param("assistant_general_ids") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
+					for (int i = 0; i < sent.Count; i++) sent[i] = i < slot.Count && slot[i] == -1 ? -1 : Math.Max(0, sent[i]);
 					slot.Clear();
-					foreach (string id in (request.Param("assistant_general_ids") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) slot.Add(int.Parse(id));
+					slot.AddRange(sent);
 					return Reply.Json(new Dictionary<string, object> { { "slot", slot } });
 				case "slot_remove":
 					if (index < 0 || index >= slot.Count || slot[index] <= 0) return Reply.Error(422, "no assistant there");
@@ -347,6 +359,25 @@ namespace StandInServer
 				}
 				return Reply.Error(404, "no route for " + request.Path);
 			}
+		}
+
+		// DELETE player_items/UnlockGeneral.json: held unlock items open the general's (general_id)
+		// locked assistant slot (index), which becomes empty; the answer is an item's use, with the
+		// general's slots.
+		Reply UnlockAssistantSlot(Request request)
+		{
+			if (request.Method != "DELETE") return Refused("no such request");
+			int general = IntParam(request, "general_id"), index = IntParam(request, "index");
+			List<int> slot;
+			lock (m_CommerceLock) lock (m_PlayerLock) {
+				if (!m_Assistants.TryGetValue(general, out slot) || index < 0 || index >= slot.Count || slot[index] != -1) return Refused("no locked slot there");
+				int held;
+				if (!PlayerItems.TryGetValue(UNLOCK_ITEM, out held) || held < UNLOCK_ITEMS_A_SLOT) return Refused("not enough items");
+				PlayerItems[UNLOCK_ITEM] = held - UNLOCK_ITEMS_A_SLOT;
+				slot[index] = 0;
+				slot = new List<int>(slot);
+			}
+			return UsedItemReply(new Dictionary<string, object> { { "general_slot", new Dictionary<string, object> { { "id", general }, { "slot", slot } } } });
 		}
 
 		// A general in the form the officer quarter's answers carry.

@@ -655,7 +655,9 @@ public class PlayerTests : PlayerPartTest
 	// next stage open, in the same session. The settings' refresh then starts the game again with
 	// the march (and its general) coming home. The march's general is one of two paid draws', of
 	// quality 3 (one assistant slot open, one locked), which tops the march dialog's general list;
-	// its open slot, pressed there, offers the other, which the march takes as its assistant.
+	// its open slot, pressed there, offers the other, which the march takes as its assistant. Its
+	// locked slot shows the unlock item in the item pop-up, whose unlock, none held, is refused
+	// (the dialogs closed, one is bought in the shop); held, it opens the slot.
 	[Fact]
 	public void TheCampaignMapAttacksThePlayersStage()
 	{
@@ -664,13 +666,38 @@ public class PlayerTests : PlayerPartTest
 		PaidDraw(generalDialog);
 		PaidDraw(generalDialog);
 		PressClose("generalDlg");
-		OpenCampaignMap();
-		Press(StageTile(1).building);
-		RunUntil(() => IsOpen("campaign"));
-		Press(Shown<CampaignDialog>().transform.Find("AttackButton"));
-		RunUntil(() => IsOpen("marchDialog"));
-		MarchSwapPanel march = Shown<MarchSwapPanel>();
-		SelectAssistantGeneralList generals = (SelectAssistantGeneralList)march.selectGeneralList;
+		MarchSwapPanel march = null;
+		SelectAssistantGeneralList generals = null;
+		Action openMarch = () => {
+			OpenCampaignMap();
+			Press(StageTile(1).building);
+			RunUntil(() => IsOpen("campaign"));
+			Press(Shown<CampaignDialog>().transform.Find("AttackButton"));
+			RunUntil(() => IsOpen("marchDialog"));
+			march = Shown<MarchSwapPanel>();
+			generals = (SelectAssistantGeneralList)march.selectGeneralList;
+			while (march.CurrentPageID != "selectGeneralList") Press(march.nextButton);
+			Press(generals.SlotsList[1]);
+			Press(Shown<ItemPopuPanel>().ClaimButton);
+		};
+		openMarch();
+		RunUntil(() => Requested("POST api/player_items/" + GameServer.UNLOCK_ITEM + ".json 422") && IsOpen(ConfirmationMediator.DIALOG_ID));
+		PressClose(ConfirmationMediator.DIALOG_ID);
+		Assert.True(generals.SlotsList[1].canLock);
+		foreach (string id in Dialogs.OpenedDialogIdentifiers.ToArray()) PressClose(id);
+		RunUntil(() => !IsOpen("quests"));
+		Chrome.SendMessage("OpenShopItem");
+		RunUntil(() => IsOpen("shopDialog"));
+		Press(Shown<ShopDialog>().Navigation.GetButtonAt(3));
+		ShopListItemEx unlock = null;
+		RunUntil(() => (unlock = Shown<ShopDialog>().tableView.VisibleItems.OfType<ShopListItemEx>().FirstOrDefault(r => ((ShopItemVO)r.Data).name == GameServer.UNLOCK_ITEM)) != null);
+		Press(unlock.buyButton);
+		RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.UNLOCK_ITEM) == 1);
+		PressClose("shopDialog");
+		openMarch();
+		RunUntil(() => Requested("POST api/player_items/" + GameServer.UNLOCK_ITEM + ".json 200") && !generals.SlotsList[1].canLock);
+		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.UNLOCK_ITEM) + server.PlayerItems[GameServer.UNLOCK_ITEM]);
+		Assert.Equal(0, generals.General.assistantGeneralList[1]);
 		GeneralVO drawn = null, assistant = null;
 		for (int i = 0; i < 5 && march.CurrentPageID != "selectTroopList"; i++)
 		{
@@ -694,7 +721,7 @@ public class PlayerTests : PlayerPartTest
 		Press(march.marchButton);
 		RunUntil(() => Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/marches.json 200"));
 		Assert.Equal(drawn.id, server.City.Marches.Last()["general_id"]);
-		Assert.Equal(new[] { assistant.id, -1 }, ((List<Dictionary<string, object>>)server.City.GeneralSlots()).Single(g => (int)g["id"] == drawn.id)["slot"]);
+		Assert.Equal(new[] { assistant.id, 0 }, ((List<Dictionary<string, object>>)server.City.GeneralSlots()).Single(g => (int)g["id"] == drawn.id)["slot"]);
 		long arrives = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.CAMPAIGN_MARCH_SECONDS;
 		Assert.Equal(CampaignProxy.kCampaignStatus.ATTACKING, CampaignProxy.Instance.CurCampaignStatus);
 		PressClose("quests");
