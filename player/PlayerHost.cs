@@ -670,6 +670,8 @@ public static class PlayerHost
 		// The chat's main, private and compose pages, and a room's rows (a player's message, a help
 		// request, a system line), are made from prefabs.
 		Host.SavesPrefab(typeof(ChatPanelMessagesFeeds), "PrivateDiscussionsPageTemplate", "PlayerMessageItemTemplate", "AllianceRequestItemTemplate", "SystemMessageItemTemplate");
+		// A system line's row takes a tap (its collider); the row tells the chat panel.
+		Host.Holds<SystemChatMessageItem>(i => i.gameObject.AddComponent<BoxCollider>());
 		Host.SavesPrefab(typeof(ChatPanel), "MainPageTemplate", "ComposePrivateMessagePageTemplate");
 		// The chat player card's buttons tell the card which was pressed.
 		Host.Holds<ChatPlayerDetails>(c => Sends(c.gameObject, "OnButtonClicked", c.ViewAllianceButton, "OnButtonClicked", c.PrivateChatButton,

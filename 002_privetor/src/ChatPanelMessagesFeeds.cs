@@ -30,7 +30,7 @@ public class ChatPanelMessagesFeeds : SliderSwapPanel
 
 	public PlayerChatMessageItem PlayerMessageItemTemplate;
 	public AllianceDonateItem AllianceRequestItemTemplate;
-	public UILabel SystemMessageItemTemplate;
+	public SystemChatMessageItem SystemMessageItemTemplate;
 	public PrivateChatDiscussionsPage PrivateDiscussionsPageTemplate;
 	public GameObject NoAllianceNotice;
 	public UIImageButton ComposePrivateMessageButton;
@@ -403,7 +403,7 @@ public class ChatPanelMessagesFeeds : SliderSwapPanel
 			else if (message is PlayerChatMessageVO)
 				row.GetComponent<PlayerChatMessageItem>().Message = message as PlayerChatMessageVO;
 			else
-				row.GetComponent<UILabel>().text = message.Text;
+				row.GetComponent<SystemChatMessageItem>().Message = message as SystemChatMessageVO;
 		}
 
 		private static float RowHeight(GameObject row)

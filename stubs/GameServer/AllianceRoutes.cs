@@ -764,9 +764,20 @@ namespace StandInServer
 		}
 
 		// The public rooms' recent messages by room ("realm_1", "realm_1:alliance_2"): the realm's
-		// holds what two of its players said before the player came.
+		// holds what two of its players said before the player came, and the system's line of the
+		// paid draw's general the newcomer drew meanwhile.
 		readonly Dictionary<string, List<JObject>> m_ChatRooms = new Dictionary<string, List<JObject>> { { "realm_" + REALM_ID, new List<JObject> {
-			OthersMessage(LEADER_ID, "Welcome to the realm.", 120), OthersMessage(NEWCOMER_ID, "Anyone trading wood?", 60) } } };
+			OthersMessage(LEADER_ID, "Welcome to the realm.", 120), GeneralDrawn(NEWCOMER_ID, GENERAL_TEMPLATE_RARE, RARE_GENERAL_NAME, 90),
+			OthersMessage(NEWCOMER_ID, "Anyone trading wood?", 60) } } };
+
+		// A system line (player id -1) some seconds ago: a player drew a general of the manifest's
+		// template, whose id it carries for the client to show.
+		static JObject GeneralDrawn(int playerId, int template, string name, int ago)
+		{
+			return new JObject {
+				{ "message", PLAYER_NAMES[playerId] + " drew the general " + name + "." }, { "time", (Now() - ago).ToString() }, { "realm_id", REALM_ID.ToString() },
+				{ "player_id", "-1" }, { "type", "general" }, { "extra", new JObject { { "general_template_id", template } } } };
+		}
 
 		// A message another player's client sent to the realm some seconds ago, signed by it (the
 		// leader as Alliance One's overlord).

@@ -47,6 +47,7 @@ namespace StandInServer
 		// A paid draw's general: of quality 3, it takes assistants (two slots, the second locked;
 		// the assistant page offers UnlockGeneral items to open it, which the player holds none of).
 		public const int GENERAL_TEMPLATE_RARE = 102;
+		public const string RARE_GENERAL_NAME = "paladin";
 		public const string UNLOCK_ITEM = "UnlockGeneral";
 		public const int GENERAL_SKILL = 201;
 		// A paid draw's general's skills (StartPath.cs's skill templates, all of its race and open

@@ -158,7 +158,7 @@ namespace StandInServer
 					+ "base_defense,defense_growth,base_leadership,leadership_growth,initial_level,initial_max_level,skills,initial_power\n"
 					+ GENERAL_TEMPLATE + ",knight,knight,1,1," + BASE_XP_FOR_ABSORB + ",5,100,10,10,1,10,1,100,10,1,20," + GENERAL_SKILL + ":1:1:1,10\n"
 					// The paid draws' template, of quality 3 (PlayerRoutes.cs).
-					+ GENERAL_TEMPLATE_RARE + ",paladin,paladin,1,3," + BASE_XP_FOR_ABSORB + ",5,100,10,10,1,10,1,100,10,1,20," + string.Join(";", RARE_GENERAL_SKILLS.Select(k => k + ":3:1:1")) + ",10\n" },
+					+ GENERAL_TEMPLATE_RARE + "," + RARE_GENERAL_NAME + ",paladin,1,3," + BASE_XP_FOR_ABSORB + ",5,100,10,10,1,10,1,100,10,1,20," + string.Join(";", RARE_GENERAL_SKILLS.Select(k => k + ":3:1:1")) + ",10\n" },
 				{ "skill_template", "id,name,max_level_increase_for_merge,skill_type,category,target,boosts,rate_template\n"
 					+ GENERAL_SKILL + ",charge,1,1,attack,troop,5;10;15;20;25;30;35;40,0\n"
 					+ RARE_GENERAL_SKILLS[1] + ",guard,1,1,defense,troop,5;10;15;20;25;30;35;40,0\n"

@@ -641,8 +641,8 @@ public class AllianceTests : GameTest
 
 	// Job 34: once in Alliance One the player is in its chat room; the chrome's chat bar opens the
 	// chat in the realm's room and the alliance dialog's chat bar in the alliance's; two messages
-	// go to each, a blank one nowhere; the alliance room shows the leader's help requests, no blank
-	// row (one is reinforced from there).
+	// go to each, a blank one nowhere; the realm's system line of a general drawn opens the general;
+	// the alliance room shows the leader's help requests, no blank row (one is reinforced from there).
 	[Fact]
 	public void TheChatBarsOpenTheRealmAndAllianceRooms()
 	{
@@ -655,6 +655,18 @@ public class AllianceTests : GameTest
 		Say(chat, "Hello realm.");
 		Say(chat, "Anyone near 100,100?");
 		Until(() => Sent(ChatRoomType.RoomType.REALM).Count() == 2, "not sent to the realm");
+		// The realm's system lines: the welcome opens nothing, the general drawn its details.
+		Func<string, SystemChatMessageItem> line = type => chat.GetComponentsInChildren<SystemChatMessageItem>().SingleOrDefault(i => i.Message.Room == ChatRoomType.RoomType.REALM && i.Message.type == type);
+		Until(() => line("general") != null, "no general drawn");
+		Assert.Equal(GameServer.NEWCOMER_NAME + " drew the general " + GameServer.RARE_GENERAL_NAME + ".", line("general").TextLabel.text);
+		Press(line(string.Empty));
+		Host.Run(30);
+		Assert.False(IsOpen("GNEERAL_DETAIL"));
+		Press(line("general"));
+		Wait("GNEERAL_DETAIL");
+		Assert.Equal(GameServer.GENERAL_TEMPLATE_RARE, ((GeneralVO)UnityEngine.Object.FindObjectsOfType<GeneralDetail>().Single(d => d.gameObject.activeInHierarchy && d.Data != null).Data).template.id);
+		PressClose("GNEERAL_DETAIL");
+		Until(() => !IsOpen("GNEERAL_DETAIL"), "the general stays");
 		PressClose("chat");
 
 		Chrome.SendMessage("OpenAlliance");
