@@ -49,6 +49,7 @@ namespace StandInServer
 		// the assistant page and the march dialog offer UnlockGeneral items to open it, which the
 		// player holds none of until he buys one).
 		public const int GENERAL_TEMPLATE_RARE = 102;
+		public const string RARE_GENERAL_NAME = "paladin";
 		public const string UNLOCK_ITEM = "UnlockGeneral";
 		// The unlock items a locked slot takes (the game's table general_unlock_slot_item_use: one
 		// for a quality 3 general's second slot).
