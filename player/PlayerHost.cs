@@ -605,8 +605,13 @@ public static class PlayerHost
 
 	static void Alliance()
 	{
-		// The main scene's UI root (the chat bars lay out by its width).
+		// The main scene's UI root (the chat bars lay out by its width). It and all under it are on
+		// the UI layer, which the cameras of the map and of the city's (and the other homes')
+		// scenes don't see: their rays hit no UI.
 		Host.Holds<MainContainer>(m => m.gameObject.AddComponent<UIRoot>());
+		Host.Holds<MainContainer>(m => NGUITools.SetLayer(m.gameObject, LayerMask.NameToLayer("UI")));
+		Host.Holds<MapView>(v => v.curCamera.cullingMask = ~(1 << LayerMask.NameToLayer("UI")));
+		Host.Holds<SlotBuildComponent>(c => c.curCamera.cullingMask = ~(1 << LayerMask.NameToLayer("UI")));
 		// The main container's background button is the chrome chat bar's.
 		Host.Holds<MainContainer>(m => m.backgroundButton = m.mainchrome.chatBar.MainContainer.BackgroundButton);
 		// The no-alliance pages' buttons: create, the alliance list, the recommended alliance's join.

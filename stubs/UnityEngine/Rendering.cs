@@ -224,9 +224,11 @@ namespace UnityEngine {
 	public class TerrainCollider : Collider { }
 
 	public static class Physics {
-		// No physics scene: a ray hits the collider the player taps (Host.Tap) while the tap lasts, else nothing.
+		// No physics scene: a ray hits the collider the player taps (Host.Tap) while the tap lasts, if
+		// its object's layer is in the mask (a camera's ray: the layers the camera sees), else nothing.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) {
-			hitInfo = new RaycastHit { m_Collider = Host.Pointed };
+			Collider tapped = Host.Pointed;
+			hitInfo = new RaycastHit { m_Collider = tapped != null && (layerMask & (1 << tapped.gameObject.layer)) != 0 ? tapped : null };
 			return hitInfo.m_Collider != null;
 		}
 	}

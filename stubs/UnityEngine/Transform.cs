@@ -73,12 +73,19 @@ namespace UnityEngine {
 				if (t == this) { Debug.LogError("Cannot make a transform a child of itself or of its own children"); return; }
 			Vector3 wp = position, ws = lossyScale;
 			Quaternion wr = rotation;
+			// A prefab's copy (a placeholder, its saved layer unknown) first put in a tree is on
+			// the layer of the tree's root, as its prefab would be saved: a UI prefab on the UI's.
+			if (m_Parent == null && p != null && m_GameObject != null && m_GameObject.m_Placeholder && m_GameObject.layer == 0 && p.root.m_GameObject != null) SetLayer(p.root.m_GameObject.layer);
 			AttachTo(p);
 			position = wp;
 			rotation = wr;
 			Vector3 ps = p != null ? p.lossyScale : Vector3.one;
 			m_LocalScale = new Vector3(ps.x == 0 ? ws.x : ws.x / ps.x, ps.y == 0 ? ws.y : ws.y / ps.y, ps.z == 0 ? ws.z : ws.z / ps.z);
 			if (m_GameObject != null) Loop.RefreshTree(m_GameObject);
+		}
+		void SetLayer(int layer) {
+			m_GameObject.layer = layer;
+			foreach (Transform c in m_Children) c.SetLayer(layer);
 		}
 		// Plain re-link in the tree, no world-value keeping and no lifecycle.
 		internal void AttachTo(Transform p) {

@@ -303,6 +303,11 @@ public class CityTests : GameTest
 		Press(ResearchJobButton());
 		Opened<JobSpeedupDialog>(JobSpeedupDialogMediator.NAME);
 		PressClose(JobSpeedupDialogMediator.NAME);
+		// A tap on the job bar's tab over the city reaches only the UI: the city takes no slot of it.
+		Assert.True(Host.RunUntil(() => !Dialogs.HasOpenedDialog && MainContainer.Instance.MouseEnabled, 300), "a dialog stays open");
+		Host.Tap(Chrome.jobView.researchTab);
+		Host.Run(40);
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<BuildingSlot>(), s => s.transform.root == MainContainer.Instance.transform.root);
 		ResearchSwapPanel researches = Researches();
 		ResearchListItem row = researches.researchList.GetComponent<ResearchList>().itemsDic["Agriculture"];
 		Press(row.speedButton);

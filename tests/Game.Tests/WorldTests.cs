@@ -229,9 +229,17 @@ public class WorldTests : GameTest
 		Host.Tap(shown.bg.gameObject);
 		Host.Run(3);
 		Assert.True(shown.gameObject.activeInHierarchy);
+		// A second on (the map's tap waits a second), the tap on the drop reaches only the UI: no
+		// tile is taken of it (none blank), no second map pop-up asks for its drops' cooldown.
+		Func<int> cooldowns = () => requests.Count(r => r.StartsWith("GET api/wildness_drops/cd.json"));
+		int asked = cooldowns();
+		Host.Run(31);
 		Host.Tap(mountain.droplistitem.grid.GetComponentInChildren<DropItempanel>().gameObject);
-		Host.Run(3);
+		Host.Run(40);
 		Assert.False(shown.gameObject.activeInHierarchy);
+		Assert.Equal(asked, cooldowns());
+		Assert.Single(Dialogs.OpenedDialogIdentifiers, "mapPopDialog");
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<MapTile>(), t => t.transform.root == MainContainer.Instance.transform.root);
 		PressClose("mapPopDialog");
 		string[] forest = null;
 		MarchSwapPanel march = MarchFrom(100, 99, pop => { forest = dropsListed(pop); return pop.btnAttack; });
