@@ -126,7 +126,8 @@ namespace StandInServer
 			PlayerParts.Add(player => { lock (City.Lock) lock (m_PlayerLock) PlayerFields(player); });
 			ItemsParts.Add(diff => {
 				diff.store.Add(new ManifestItem { name = RENAME_ITEM, icon = RENAME_ITEM, type = "general", price = RENAME_PRICE, sale_price = RENAME_PRICE, player_level = 1, buyable = true, usable = true, visible = true });
-				diff.store.Add(new ManifestItem { name = UNLOCK_ITEM, icon = UNLOCK_ITEM, type = "general", price = 10, sale_price = 10, player_level = 1, buyable = true, usable = true, visible = true });
+				// It is used only by a general's locked slot (which names the general and the slot), never from the shop or the held items.
+				diff.store.Add(new ManifestItem { name = UNLOCK_ITEM, icon = UNLOCK_ITEM, type = "general", price = 10, sale_price = 10, player_level = 1, buyable = true, usable = false, visible = true });
 				// The shop sells it on its general tab.
 				diff.sorted_items.Find(o => o.order_type == "general").order_list.Add(UNLOCK_ITEM);
 			});

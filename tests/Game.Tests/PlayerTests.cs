@@ -689,7 +689,8 @@ public class PlayerTests : PlayerPartTest
 	// quality 3 (one assistant slot open, one locked), which tops the march dialog's general list;
 	// its open slot, pressed there, offers the other, which the march takes as its assistant. Its
 	// locked slot shows the unlock item in the item pop-up, whose unlock, none held, is refused
-	// (the dialogs closed, one is bought in the shop); held, it opens the slot.
+	// (the dialogs closed, one is bought in the shop, which, held, offers it only to buy, among
+	// all items and the held ones); held, it opens the slot.
 	[Fact]
 	public void TheCampaignMapAttacksThePlayersStage()
 	{
@@ -721,10 +722,17 @@ public class PlayerTests : PlayerPartTest
 		Chrome.SendMessage("OpenShopItem");
 		RunUntil(() => IsOpen("shopDialog"));
 		Press(Shown<ShopDialog>().Navigation.GetButtonAt(3));
-		ShopListItemEx unlock = null;
-		RunUntil(() => (unlock = Shown<ShopDialog>().tableView.VisibleItems.OfType<ShopListItemEx>().FirstOrDefault(r => ((ShopItemVO)r.Data).name == GameServer.UNLOCK_ITEM)) != null);
-		Press(unlock.buyButton);
+		ShopDialog shop = Shown<ShopDialog>();
+		Func<ShopListItemEx> unlock = () => shop.tableView.VisibleItems.OfType<ShopListItemEx>().FirstOrDefault(r => ((ShopItemVO)r.Data).name == GameServer.UNLOCK_ITEM);
+		RunUntil(() => unlock() != null);
+		Press(unlock().buyButton);
 		RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.UNLOCK_ITEM) == 1);
+		// Held, it is offered only to buy, in the shop and among the held items (its use needs a slot).
+		foreach (UICheckbox filter in new[] { shop.OwnedCheckBox, shop.AllCheckBox }) {
+			Press(filter);
+			RunUntil(() => unlock() != null && ((ShopItemVO)unlock().Data).ownedNum == 1);
+			Assert.Equal(new[] { true, false, false }, new[] { unlock().buyButton, unlock().useButton, unlock().buyAndUseButton }.Select(b => b.gameObject.activeInHierarchy));
+		}
 		PressClose("shopDialog");
 		openMarch();
 		RunUntil(() => Requested("POST api/player_items/" + GameServer.UNLOCK_ITEM + ".json 200") && !generals.SlotsList[1].canLock);
