@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.dll): blank placeholder objects. Scenes and prefabs
 // are not rebuilt, so a scene root or a prefab the code loads is a placeholder GameObject. Under a
 // placeholder, a missing component is made on demand (GetComponent; a game class only where the
-// object carries no other game behaviour, widget or button), a missing child is made on demand (Transform.Find; not
+// object carries no other game behaviour, widget or button, nor is a part one of that class above
+// holds in a field), a missing child is made on demand (Transform.Find; not
 // one the host says the part does not save), and a component added gets its null serialized fields
 // of component or GameObject type filled with blank children (inactive where the host says the
 // prefab saves them so; none where it says the prefab leaves the field empty); a field of a game
@@ -118,6 +119,23 @@ namespace UnityEngine {
 			if (IsLibrary(asked)) return false;
 			foreach (Component c in go.m_Components)
 				if (c is MonoBehaviour && (!IsLibrary(c.GetType()) || IsWidgetOrButton(c.GetType()))) return true;
+			// Nor a part that one of that class above holds in a field (or one under it): the
+			// script's own part (the dragon's model container) is not another of the script.
+			for (Transform t = go.m_Transform.m_Parent; !ReferenceEquals(t, null); t = t.m_Parent) {
+				Component owner = t.m_GameObject.FindComponent(asked);
+				if (owner != null && HoldsPartOnPath(owner, go.m_Transform, t)) return true;
+			}
+			return false;
+		}
+
+		static bool HoldsPartOnPath(Component owner, Transform from, Transform to) {
+			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					object v = f.GetValue(owner);
+					GameObject part = v as GameObject ?? (v is Component ? ((Component)v).m_GameObject : null);
+					for (Transform p = from; !ReferenceEquals(p, to) && !ReferenceEquals(part, null); p = p.m_Parent)
+						if (ReferenceEquals(p.m_GameObject, part)) return true;
+				}
 			return false;
 		}
 

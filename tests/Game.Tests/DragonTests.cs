@@ -151,6 +151,15 @@ public class DragonTests : GameTest
 		// arrows, show none of the great dragon's.
 		Assert.DoesNotContain(common.Skip(1), r => r.elaspedtime.gameObject.activeInHierarchy);
 		PressClose("dragon_keep_dialogx");
+		// A tap on the great dragon in the city opens its keep; closed, the city takes taps again.
+		Until(() => !IsOpen("dragon_keep_dialogx"), "the keep stays");
+		Host.Tap(KeptDragon().DragonGo);
+		Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		PressClose("dragon_keep_dialogx");
+		Until(() => !IsOpen("dragon_keep_dialogx"), "the keep stays");
+		Tap("Basilica");
+		Open<SoulDialog>("soul_dialog");
+		PressClose("soul_dialog");
 		HatchWaterDragon();
 		Tap("DragonKeep");
 		keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
@@ -282,6 +291,18 @@ public class DragonTests : GameTest
 		Assert.False(keepChrome.gameObject.activeInHierarchy);
 		Assert.Equal("city", KeptDragon().scene);
 		Assert.True(KeptDragon().DragonGo.activeInHierarchy);
+		// The water dragon, shown by now, leads to its island, as its keep's tap does; there a tap
+		// on it opens its keep.
+		var water = (Facade.RetrieveMediator("WaterDragon") as DragonMediator).Dragon;
+		Host.Tap(water.DragonGo);
+		SceneSwitch scenes = MainContainer.Instance.sceneSwitch;
+		Until(() => scenes.CurSceneName == "WaterDragon_island" && !scenes.gameObject.activeSelf, "no island");
+		Host.Tap(water.DragonGo);
+		keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Until(() => picked() == "GreatDragon,WaterDragon*", "not the water dragon's keep");
+		PressClose("dragon_keep_dialogx");
+		Chrome.SwitchToCityFromIsland();
+		Until(() => PlayerHost.CityViewUp() && !IsOpen("dragon_keep_dialogx"), "no city again");
 
 		// The caves' tab (twice: each entry starts with no tab chosen) and the arena's leave the
 		// keep for the city, with the caves or the arena.
