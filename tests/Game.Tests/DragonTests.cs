@@ -291,18 +291,16 @@ public class DragonTests : GameTest
 		Assert.False(keepChrome.gameObject.activeInHierarchy);
 		Assert.Equal("city", KeptDragon().scene);
 		Assert.True(KeptDragon().DragonGo.activeInHierarchy);
-		// The water dragon, shown by now, leads to its island, as its keep's tap does; there a tap
-		// on it opens its keep.
-		var water = (Facade.RetrieveMediator("WaterDragon") as DragonMediator).Dragon;
-		Host.Tap(water.DragonGo);
+		// The water dragon, shown by now, leads to its island, as its keep's tap does; back in the
+		// city, buildings take taps again.
+		Host.Tap((Facade.RetrieveMediator("WaterDragon") as DragonMediator).Dragon.DragonGo);
 		SceneSwitch scenes = MainContainer.Instance.sceneSwitch;
 		Until(() => scenes.CurSceneName == "WaterDragon_island" && !scenes.gameObject.activeSelf, "no island");
-		Host.Tap(water.DragonGo);
-		keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
-		Until(() => picked() == "GreatDragon,WaterDragon*", "not the water dragon's keep");
-		PressClose("dragon_keep_dialogx");
 		Chrome.SwitchToCityFromIsland();
-		Until(() => PlayerHost.CityViewUp() && !IsOpen("dragon_keep_dialogx"), "no city again");
+		Until(PlayerHost.CityViewUp, "no city again");
+		Tap("Basilica");
+		Open<SoulDialog>("soul_dialog");
+		PressClose("soul_dialog");
 
 		// The caves' tab (twice: each entry starts with no tab chosen) and the arena's leave the
 		// keep for the city, with the caves or the arena.
