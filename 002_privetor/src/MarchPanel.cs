@@ -162,6 +162,7 @@ public class SendResourcesContent : DScrollList
 				tmpNum++;
 				itemTE.onMaxValue += OnMaxButtonPressed;
 				itemTE.sliderChange += UnitChangeHandler;
+				troopsList.Add (itemTE);
 				if (d.Key == TroopConstants.ARMORED_TRANSPORT) {
 					// Unlike the porter branch, this has no zero check on maxNum. Entries are only
 					// created when the count is above 0.
@@ -170,7 +171,6 @@ public class SendResourcesContent : DScrollList
 				if (d.Key == TroopConstants.PORTER && itemTE.maxNum > 0) {
 					itemTE.sliderAdjuster.sliderValue = need_ported_num * 1f / itemTE.maxNum * 1f;
 				}
-				troopsList.Add (itemTE);
 			}
 			
 		}

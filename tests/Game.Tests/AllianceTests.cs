@@ -752,6 +752,10 @@ public class AllianceTests : GameTest
 		Assert.Equal("40%", food.lblPercent.text);
 		Press(food.btnDonate);
 		send = Open<SendResourcesContent>("sendResourcesDialog");
+		// The 300 food missing preset two porters: the dialog shows their count, load and time.
+		Until(() => send.timer.label.text == "00:03:00", "no march time");
+		Assert.Equal("common.selected common.troops: 2/10000", send.troopsNum.text);
+		Assert.Equal("common.load common.capacity: 400", send.loadCapacity.text);
 		Press(send.sendButton);
 		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0 && Count("POST api/cities/1/marches.json 200") == 3, "no food sent");
 		Assert.Equal("100%", TheLeadersHelpRequest("Food, please.").lblPercent.text);
