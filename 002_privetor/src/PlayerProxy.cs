@@ -1701,16 +1701,20 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
         }
         if (vo.result != null && vo.result.item_response != null && vo.result.item_response.cities != null)
         {
-            string dragonNames = DragonNames();
+            string dragons = Dragons();
             CityProxy.GetInstance().Seed(vo.result.item_response.cities);
             SendNotification("RESOURCE_CHANGED");
             // A rename item used on a dragon: the keep's profile (on the city's update) and the
-            // keep's top and dialog (on the dragon's properties) show its new name.
-            if (DragonNames() != dragonNames)
+            // keep's top and dialog (on the dragon's properties) show its new name. An egg used:
+            // the dragon's model follows its new level (on the city's update).
+            if (Dragons() != dragons)
             {
                 SendNotification("CITY_UPDATED");
                 SendNotification("dragonproperties");
             }
+            // An egg used: the city finds the dragon hatched since its record (the egg's use) and
+            // the hatch (its guidance, its birth) runs.
+            SendNotification("dragon_egg_compare");
         }
         // An unlock item used on an assistant slot: the reply's slots are its general's.
         if (vo.result != null && vo.result.item_response != null && vo.result.item_response.general_slot != null)
@@ -1725,15 +1729,15 @@ public class PlayerProxy : PureMVC.Patterns.Proxy
         }
     }
 
-    // The capital's dragons' names, by type.
-    private static string DragonNames()
+    // The capital's dragons' names and levels, by type.
+    private static string Dragons()
     {
         CityDetail city = CityProxy.GetInstance().City;
         if (city == null || city.Dragons == null)
         {
             return string.Empty;
         }
-        return string.Join("\n", city.Dragons.ConvertAll(dragon => dragon.type + "=" + dragon.name).ToArray());
+        return string.Join("\n", city.Dragons.ConvertAll(dragon => dragon.type + "=" + dragon.name + " " + dragon.level).ToArray());
     }
 
     private static bool SameBoosts(Dictionary<string, long> before, Dictionary<string, long> after)

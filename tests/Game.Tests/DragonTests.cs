@@ -501,7 +501,9 @@ public class DragonTests : GameTest
 
 	// ---- eggs (#22) and the island (#23) ----
 
-	// The player taps the water dragon's keep and hatches the egg held from its dialog.
+	// The player taps the water dragon's keep and hatches the egg held from its dialog; the hatch's
+	// guidance shows, its steps gone through by their next button, and the dragon is born in the
+	// city with its young (level 2) model.
 	void HatchWaterDragon()
 	{
 		Tap("WaterDragonKeep");
@@ -509,6 +511,23 @@ public class DragonTests : GameTest
 		Assert.True(keep.owned.activeSelf);
 		Press(keep.summon);
 		Until(() => Dragon("WaterDragon").level == 2, "no dragon hatched");
+		GuidanceProxy guidance = Proxy<GuidanceProxy>("guidance");
+		GuidanceFrame frame = MainContainer.Instance.GuidanceFrame;
+		Until(() => guidance.CurrentTaskID == "dragons_gotNewDragon_WaterDragon", "no hatch guidance");
+		var shown = new System.Collections.Generic.List<string>();
+		for (int i = 0; i < 60 && guidance.HasTaskRunning; i++, Host.Run(10))
+		{
+			if (!frame.gameObject.activeInHierarchy || !frame.Avatar.HasNextButton) continue;
+			// The first press shows the whole text, the second goes on.
+			AssertPressable(frame.Avatar.NextButton);
+			Host.Tap(frame.Avatar.NextButton);
+			Host.Run(3);
+			if (shown.LastOrDefault() != frame.Avatar.TextLabel.text) shown.Add(frame.Avatar.TextLabel.text);
+			Host.Tap(frame.Avatar.NextButton);
+		}
+		Assert.Equal(6, shown.Count);
+		Dragon water = (Facade.RetrieveMediator("WaterDragon") as DragonMediator).Dragon;
+		Until(() => water.gameObject.activeInHierarchy && water.DragonGo != null && water.DragonGo.name.StartsWith("waterdragon_baby") && water.DragonGo.layer == 10, "the dragon not born in the city");
 	}
 
 	[Fact]
@@ -518,6 +537,14 @@ public class DragonTests : GameTest
 		Assert.Equal(2, server.DragonLevel[2]);
 		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.WATER_DRAGON_EGG));
 		Assert.False(IsOpen("dragon_keep_dialog"));
+		// The great dragon's keep takes taps: its arrow picks the hatched dragon, shown with its tabs.
+		Tap("DragonKeep");
+		DragonKeepDialogX greatKeep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Press(greatKeep.dragonCoverTable.transform.Find("NextButton"));
+		Until(() => greatKeep.dragonCoverTable.covers.Cast<DragonQuestDialogItem>().Last().border.enabled && greatKeep.tabPanel.gameObject.activeSelf
+			&& !greatKeep.dragonEggKeep.gameObject.activeSelf, "no water dragon picked");
+		PressClose("dragon_keep_dialogx");
+		Until(() => !Dialogs.HasOpenedDialog, "the keep stays");
 
 		// A march's dragon choice (the wall's custom troop's) offers both dragons, under no title bar.
 		Tap("Wall");
