@@ -231,8 +231,6 @@ public class CityMeditor : CitySceneMediator
 				MainContainer.Instance.sceneSwitch.EnterScene(dragonType + "_island");
 				MainContainer.Instance.mainchrome.SetInIsland();
 				this.SendNotification("switchView", SceneSwitch.ViewType.ISLAND);
-				// A tap on the dragon itself turned the city's taps off for a dialog, and none opens here.
-				MainContainer.Instance.MouseEnabled = true;
 			};
 
 			DragonMediator dragonMed = ApplicationFacade.Instance.RetrieveMediator(dragonType) as DragonMediator;

@@ -408,6 +408,8 @@ public class CitySceneMediator : GuidanceDependantSlotsViewMediator, ISceneMedia
 		/// <Param name="slotId"></Param>
 		protected void OnClickSlot(int slotId) {
 				DialogsProxy dialogsProxy = Facade.RetrieveProxy("dialogs") as DialogsProxy;
+				// A dragon's tap turned the city's taps off (CityView.HitSlot): they come back, a dialog opened or not.
+				MainContainer.Instance.MouseEnabled = true;
 		
 			// Taps are ignored while any of these panels is open.
 			if (dialogsProxy.OpenedDialogIdentifiers.Contains("buildingsList") 

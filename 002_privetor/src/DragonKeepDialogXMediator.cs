@@ -80,6 +80,8 @@ public class DragonKeepDialogXMediator : DialogMediator<DragonKeepDialogX>
 		// Shows every city dragon's container again after HideDragon hid all but the selected one.
 		RecoveryDragonStatus();
 		
+		CityMeditor cityMeditor = Facade.RetrieveMediator("cityview") as CityMeditor;
+		cityMeditor.DisableRefreshDragonVisibility = false;
 		if (dialog.ID == "dragon_keep_dialogx")
 		{
 			SendNotification ("HIDE_DRAGON_KEEP_DIALOG");
@@ -89,8 +91,6 @@ public class DragonKeepDialogXMediator : DialogMediator<DragonKeepDialogX>
 			// selected dragon's camera.
 			updateCamera();
 		}
-		CityMeditor cityMeditor = Facade.RetrieveMediator("cityview") as CityMeditor;
-		cityMeditor.DisableRefreshDragonVisibility = false;
 
 		if (SceneSwitch.IsInWorldMap())
 		{

@@ -291,9 +291,24 @@ public class DragonTests : GameTest
 		Assert.False(keepChrome.gameObject.activeInHierarchy);
 		Assert.Equal("city", KeptDragon().scene);
 		Assert.True(KeptDragon().DragonGo.activeInHierarchy);
-		// The water dragon, shown by now, leads to its island, as its keep's tap does; back in the
-		// city, buildings take taps again.
-		Host.Tap((Facade.RetrieveMediator("WaterDragon") as DragonMediator).Dragon.DragonGo);
+		// With the keep open, a tap on the great dragon opens nothing; the keep closed, the city
+		// takes taps (the Wall's) and the water dragon stands in it.
+		Tap("DragonKeep");
+		Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Host.Tap(KeptDragon().DragonGo);
+		Host.Run(60);
+		Assert.Equal("dragon_keep_dialogx", string.Join(",", Dialogs.OpenedDialogIdentifiers));
+		PressClose("dragon_keep_dialogx");
+		Until(() => !IsOpen("dragon_keep_dialogx"), "the keep stays");
+		Tap("Wall");
+		Open<WallDialog>("wallDialog");
+		PressClose("wallDialog");
+		Until(() => !Dialogs.HasOpenedDialog, "the Wall stays");
+		GameObject water = (Facade.RetrieveMediator("WaterDragon") as DragonMediator).Dragon.DragonGo;
+		Assert.True(water.activeInHierarchy);
+		// The water dragon leads to its island, as its keep's tap does; back in the city, buildings
+		// take taps again.
+		Host.Tap(water);
 		SceneSwitch scenes = MainContainer.Instance.sceneSwitch;
 		Until(() => scenes.CurSceneName == "WaterDragon_island" && !scenes.gameObject.activeSelf, "no island");
 		Chrome.SwitchToCityFromIsland();
