@@ -38,8 +38,9 @@ public partial class InitializeDialogsCommand
 		dialogs.RegisterDialog(new List<System.Type> { typeof(GenericPopDialogMediator) }, "Prefabs/Dialogs/GenericPopDialog", "GENERIC_POP_DIALOG", "popup");
 		dialogs.RegisterDialog(new List<System.Type> { typeof(DevelopmentMediator) }, "Prefabs/Dialogs/DevelopmentDialog", "development_popu", "popup");
 		dialogs.RegisterDialog(new List<System.Type> { typeof(FataErrorMediator) }, "Prefabs/Dialogs/FataErrorPanel", "Error dialog for development", "popup");
-		// ConfirmationMediator stays registered for the whole main scene.
-		dialogs.RegisterDialog("Prefabs/Dialogs/Confirmation", ConfirmationMediator.DIALOG_ID, "popup");
+		// ConfirmationMediator stays registered for the whole main scene. A confirmation shows its own
+		// close (the question's cancel), not the frame's.
+		dialogs.RegisterDialog("Prefabs/Dialogs/Confirmation", ConfirmationMediator.DIALOG_ID, "popup", hasCloseButton: false);
 	}
 
 	private static T TypePrefab<T>(string name) where T : Component, IDialog

@@ -166,7 +166,7 @@ public class AllianceTests : GameTest
 		Press(form.btnCreateAlliance);
 		Assert.Equal("The alliance needs a name.", Confirmation());
 		Assert.Null(Player.alliance);
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 
 		Type(form.txtName, "Second");
 		Type(form.txtDesc, "Ours.");
@@ -311,7 +311,7 @@ public class AllianceTests : GameTest
 		Press(requests.editButton);
 		Press(requests.rejectButton);
 		Assert.Equal("common.no-selected", Confirmation());
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 		Press(second.checkBox);
 		Press(requests.rejectButton);
 		Until(() => requests.tableView.DataCount == 0, "not denied");
@@ -479,7 +479,7 @@ public class AllianceTests : GameTest
 		Type(rename.inputName, "N");
 		Press(rename.btnBuyAndUse);
 		Assert.Equal("The name takes 2 to 16 characters.", Confirmation());
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 		Type(rename.inputName, "Northmen");
 		Press(rename.btnBuyAndUse);
 		Until(() => !rename.gameObject.activeInHierarchy && info.allianceName.text.EndsWith(": Northmen"), "not renamed");
@@ -500,7 +500,7 @@ public class AllianceTests : GameTest
 		Type(page.minLevel, "ten");
 		Press(page.saveButton);
 		Assert.Equal("A level is a number.", Confirmation());
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 		Type(page.minLevel, "3");
 		Press(page.saveButton);
 		Until(() => dialog.infoSwapPanel.CurrentPageID == "info", "not saved");
@@ -715,7 +715,7 @@ public class AllianceTests : GameTest
 		SendResourcesContent send = Open<SendResourcesContent>("sendResourcesDialog");
 		Press(send.sendButton);
 		Assert.Equal("dialogs.send-resource-zero.tip", Confirmation());
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 		Choose(send, "Porter", 3, "wood", 350, "ore", 180);
 		Press(send.sendButton);
 		Until(() => Requested("POST api/cities/1/marches.json 200") && !IsOpen("sendResourcesDialog"), "not sent");
@@ -831,13 +831,13 @@ public class AllianceTests : GameTest
 		Type(login.txtPwd, "wrong-12");
 		Press(login.btnLogin);
 		Until(() => Requested("POST api/login_by_email 422"), "no refusal");
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 		turn(login.lblForgot);
 		Type(pop.PrivetorForgotPwdPanel.input, GameServer.ACCOUNT_EMAIL);
 		Press(pop.PrivetorForgotPwdPanel.transform.Find("BtnSend"));
 		Assert.Equal(DI18n.T("dialogs.settings.send_password_email"), Confirmation());
 		Assert.Equal(new[] { GameServer.ACCOUNT_EMAIL }, server.PasswordMails);
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 		turn(pop.PrivetorForgotPwdPanel.transform.Find("BackHome"));
 		turn(login.btnBackHome);
 		turn(pop.PrivetorAccountPanel.BtnCreate);
@@ -847,7 +847,7 @@ public class AllianceTests : GameTest
 		Type(login.txtRepwd, "mine-124");
 		Press(login.btnLogin);
 		Assert.Equal(DI18n.T("dialogs.settings.warning-pwd-not-equal"), Confirmation());
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 		Type(login.txtRepwd, "mine-123");
 		Press(login.btnLogin);
 		Until(() => !IsOpen("privetor_pop_login_panel") && GameSettings.GetEmail() == "me@example.com", "no sign-up");

@@ -144,7 +144,7 @@ public class CoreTests : GameTest
 			Press(signUp.btnLogin);
 			RunUntil(() => repeated == password ? GameSettings.GetEmail() == email : IsOpen(ConfirmationMediator.DIALOG_ID));
 			Assert.Equal(repeated == password, Requested("POST api/signup 200"));
-			PressClose(ConfirmationMediator.DIALOG_ID);
+			if (repeated != password) CloseConfirmation();
 		}
 		// The sign-up closes the settings.
 		RunUntil(() => Object.FindObjectOfType<SettingsDialog>() == null);
@@ -220,7 +220,7 @@ public class CoreTests : GameTest
 			Host.Run(10);
 			Assert.Equal(naid, GameSettings.GetNaID());
 			Assert.True(PlayerHost.CityViewUp());
-			PressClose(ConfirmationMediator.DIALOG_ID);
+			CloseConfirmation();
 		}
 		StartsAgain("the switch to " + email);
 		RunUntil(() => requests.Count(line => line == "GET api/activities 200") > started);
@@ -376,16 +376,17 @@ public class CoreTests : GameTest
 		Press(list.GeneralSettings.deviceObj);
 		Host.Run(10);
 		Assert.Equal("deviceDetailsPanel", settings.CurrentPageID);
-		// Its HD box (on) turned off asks first: cancelled, HD stays on; confirmed, the game starts
-		// again in SD.
-		foreach (bool confirmed in new[] { false, true })
+		// Its HD box (on) turned off asks first, with one close (its own, not its frame's): closed or
+		// cancelled, HD stays on; confirmed, the game starts again in SD.
+		foreach (int answer in new[] { 0, 1, 2 })
 		{
 			Press(settings.DeviceSettings.cbx);
 			LoadingSceneConfirmationDialog ask = null;
 			RunUntil(() => (ask = ShownConfirmation()) != null);
 			Assert.Equal(PrivetorUtilities.DI18n.T("confirm.change-sd.description"), ask.description.text);
-			Press(confirmed ? ask.confirmButton : ask.cancelButton);
-			if (confirmed) break;
+			Assert.DoesNotContain(Object.FindObjectsOfType<BasicDialog>(), d => d.ID == ConfirmationMediator.DIALOG_ID && d.CloseButton.activeInHierarchy);
+			Press(new UIImageButton[] { ask.closeButton, ask.cancelButton, ask.confirmButton }[answer]);
+			if (answer == 2) break;
 			RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
 			Assert.True(settings.DeviceSettings.cbx.isChecked && GameSettings.HdSetting);
 		}

@@ -277,7 +277,7 @@ public class DragonTests : GameTest
 		rename.inputName.text = "E";
 		Press(rename.btnUse);
 		Until(() => Requested("POST api/player_items/GeneralRename.json 422") && IsOpen(ConfirmationMediator.DIALOG_ID), "no refusal");
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 		rename.inputName.text = "Ember";
 		Press(rename.btnUse);
 		Until(() => !IsOpen("generalRenameDialog") && Dragon("GreatDragon").name == "Ember", "no dragon renamed");

@@ -218,6 +218,14 @@ public abstract class GameTest : IDisposable
 				dialog.CloseButton.SendMessage("OnClick");
 	}
 
+	// The player closes the open confirmation by its own close (its frame shows none), which
+	// declines it.
+	protected static void CloseConfirmation()
+	{
+		PressButton(UnityEngine.Object.FindObjectsOfType<LoadingSceneConfirmationDialog>().Last(d => d.vo != null && d.gameObject.activeInHierarchy).closeButton.gameObject);
+		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
+	}
+
 	// The player closes, each by its close button, the pop-ups the start opens (the day's
 	// rewards and sales), once they have all opened: the post-login's last step asks for the
 	// activities.

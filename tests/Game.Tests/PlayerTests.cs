@@ -65,7 +65,7 @@ public class PlayerTests : PlayerPartTest
 		Press(rename.btnUse);
 		RunUntil(() => Requested("POST api/player_items/GeneralRename.json 422") && IsOpen(ConfirmationMediator.DIALOG_ID));
 		// The refusal shows; the player closes it.
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 		rename.inputName.text = "Hero";
 		Press(rename.btnUse);
 		RunUntil(() => !IsOpen("generalRenameDialog"));
@@ -715,7 +715,7 @@ public class PlayerTests : PlayerPartTest
 		};
 		openMarch();
 		RunUntil(() => Requested("POST api/player_items/" + GameServer.UNLOCK_ITEM + ".json 422") && IsOpen(ConfirmationMediator.DIALOG_ID));
-		PressClose(ConfirmationMediator.DIALOG_ID);
+		CloseConfirmation();
 		Assert.True(generals.SlotsList[1].canLock);
 		foreach (string id in Dialogs.OpenedDialogIdentifiers.ToArray()) PressClose(id);
 		RunUntil(() => !IsOpen("quests"));
