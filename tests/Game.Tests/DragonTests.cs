@@ -160,9 +160,16 @@ public class DragonTests : GameTest
 		Tap("Basilica");
 		Open<SoulDialog>("soul_dialog");
 		PressClose("soul_dialog");
-		HatchWaterDragon();
+		// The egg hatched from the keep's egg page: once born, the keep's cards are unmasked and show
+		// the water dragon with its tabs.
 		Tap("DragonKeep");
 		keep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
+		Press(keep.dragonCoverTable.transform.Find("NextButton"));
+		Until(() => picked() == "GreatDragon,WaterDragon*" && keep.dragonEggKeep.gameObject.activeSelf, "no egg picked");
+		HatchWaterDragon(keep.dragonEggKeep);
+		Until(() => keep.dragonSelectionMask.localPosition.z > 0 && keep.tabPanel.gameObject.activeSelf && !keep.dragonEggKeep.gameObject.activeSelf, "the keep stays masked");
+		Press(keep.dragonCoverTable.transform.Find("PrevButton"));
+		Until(() => picked() == "GreatDragon*,WaterDragon", "the great dragon not picked again");
 		Press(keep.tabPanel.Navigation.GetButtonAt(1));
 		common = keep.dragonKeepSkill.dragonCommonSkills.commonItems.ToArray();
 		Until(() => common[0].elaspedtime.gameObject.activeInHierarchy, "no boost's time");
@@ -516,13 +523,16 @@ public class DragonTests : GameTest
 
 	// ---- eggs (#22) and the island (#23) ----
 
-	// The player taps the water dragon's keep and hatches the egg held from its dialog; the hatch's
-	// guidance shows, its steps gone through by their next button, and the dragon is born in the
-	// city with its young (level 2) model.
-	void HatchWaterDragon()
+	// The player hatches the egg held from an egg page (by default the water dragon keep's dialog,
+	// opened by its tap); the hatch's guidance shows, its steps gone through by their next button,
+	// and the dragon is born in the city with its young (level 2) model.
+	void HatchWaterDragon(DragonEggKeep keep = null)
 	{
-		Tap("WaterDragonKeep");
-		DragonEggKeep keep = Open<DragonEggKeep>("dragon_keep_dialog");
+		if (keep == null)
+		{
+			Tap("WaterDragonKeep");
+			keep = Open<DragonEggKeep>("dragon_keep_dialog");
+		}
 		Assert.True(keep.owned.activeSelf);
 		Press(keep.summon);
 		Until(() => Dragon("WaterDragon").level == 2, "no dragon hatched");
@@ -552,14 +562,6 @@ public class DragonTests : GameTest
 		Assert.Equal(2, server.DragonLevel[2]);
 		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.WATER_DRAGON_EGG));
 		Assert.False(IsOpen("dragon_keep_dialog"));
-		// The great dragon's keep takes taps: its arrow picks the hatched dragon, shown with its tabs.
-		Tap("DragonKeep");
-		DragonKeepDialogX greatKeep = Open<DragonKeepDialogX>("dragon_keep_dialogx");
-		Press(greatKeep.dragonCoverTable.transform.Find("NextButton"));
-		Until(() => greatKeep.dragonCoverTable.covers.Cast<DragonQuestDialogItem>().Last().border.enabled && greatKeep.tabPanel.gameObject.activeSelf
-			&& !greatKeep.dragonEggKeep.gameObject.activeSelf, "no water dragon picked");
-		PressClose("dragon_keep_dialogx");
-		Until(() => !Dialogs.HasOpenedDialog, "the keep stays");
 
 		// A march's dragon choice (the wall's custom troop's) offers both dragons, under no title bar.
 		Tap("Wall");
