@@ -520,12 +520,6 @@ public class CoreTests : GameTest
 		return Object.FindObjectOfType<SettingsDialog>().GiftGodePanel;
 	}
 
-	// The confirmation shown (the loading scene's or the main scene's).
-	static LoadingSceneConfirmationDialog ShownConfirmation()
-	{
-		return Object.FindObjectsOfType<LoadingSceneConfirmationDialog>().FirstOrDefault(d => d.vo != null && d.gameObject.activeInHierarchy);
-	}
-
 	static void SendGiftCode(GiftGodePanel gift, string code)
 	{
 		Type(gift.CurrentGiftGode, code);

@@ -218,11 +218,17 @@ public abstract class GameTest : IDisposable
 				dialog.CloseButton.SendMessage("OnClick");
 	}
 
+	// The confirmation shown (the loading scene's or the main scene's).
+	protected static LoadingSceneConfirmationDialog ShownConfirmation()
+	{
+		return UnityEngine.Object.FindObjectsOfType<LoadingSceneConfirmationDialog>().FirstOrDefault(d => d.vo != null && d.gameObject.activeInHierarchy);
+	}
+
 	// The player closes the open confirmation by its own close (its frame shows none), which
 	// declines it.
 	protected static void CloseConfirmation()
 	{
-		PressButton(UnityEngine.Object.FindObjectsOfType<LoadingSceneConfirmationDialog>().Last(d => d.vo != null && d.gameObject.activeInHierarchy).closeButton.gameObject);
+		PressButton(ShownConfirmation().closeButton.gameObject);
 		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
 	}
 
