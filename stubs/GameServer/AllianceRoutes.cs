@@ -83,8 +83,8 @@ namespace StandInServer
 		GrottoExplore m_Explore;
 		uint m_ExploredTimes;
 
-		// An alliance of the realm: its members (player ids, the leader first) and their roles, the
-		// players asking to join, what its officers write and set.
+		// An alliance of the realm: its members (player ids, the founder first) and their roles (one
+		// the overlord), the players asking to join, what its officers write and set.
 		class AllianceRecord
 		{
 			public int Id;
@@ -113,6 +113,9 @@ namespace StandInServer
 			public readonly Dictionary<string, string> Flag = new Dictionary<string, string> {
 				{ "shape", "shape1" }, { "shape_color", "ff0000" }, { "pattern", "pattern1" },
 				{ "pattern_color", "00ff00" }, { "emblem", "emblem1" }, { "emblem_color", "0000ff" } };
+
+			// The overlord's player id.
+			public int Overlord { get { return Members.Find(id => Roles[id] == "overlord"); } }
 
 			public void Ask(int playerId, string comment)
 			{
@@ -337,7 +340,9 @@ namespace StandInServer
 					{ "gift_level", m_GiftLevel }, { "gift_points", m_GiftPoints },
 					{ "distance_level", 1 }, { "has_alliance_base", alliance.Id == m_BaseAlliance }, { "flag", new Dictionary<string, string>(alliance.Flag) },
 					{ "alliance_base_coordinates", alliance.Id == m_BaseAlliance ? new Dictionary<string, int> { { "x", m_BaseX }, { "y", m_BaseY } } : null },
-					{ "overlord", members[0] }, { "alliance_memberships", members }, { "signed_memberships", new int[0] },
+					{ "overlord", new Dictionary<string, object> { { "id", alliance.Overlord }, { "name", PLAYER_NAMES[alliance.Overlord] },
+						{ "level", alliance.Overlord == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", PLAYER_MIGHT[alliance.Overlord] } } },
+					{ "alliance_memberships", members }, { "signed_memberships", new int[0] },
 					{ "friend", PlayersAlliance() != null && PlayersAlliance().Diplomacy.ContainsKey(alliance.Id) ? PlayersAlliance().Diplomacy[alliance.Id] : null },
 				};
 			}
@@ -577,6 +582,8 @@ namespace StandInServer
 				return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> { { "player", PlayerJson() }, { "success", true } } } });
 
 			// One membership, or the applicants in bulk (ids=13-15): approved, removed or given a role.
+			// The overlord leaves once he has handed the alliance over (his leaving alone disbands
+			// it); the member he makes overlord takes his place, and he steps down to lord.
 			Dictionary<string, object> membership = null;
 			lock (m_AllianceLock) {
 				bool remove = request.Method == "DELETE";
@@ -587,9 +594,15 @@ namespace StandInServer
 				foreach (int playerId in players) {
 					if (playerId == PLAYER_ID && alliance.Id == m_PlayerAlliance) {
 						// The player leaves, or is given a role.
-						if (remove) {
+						if (remove && PlayerRole == "overlord" && alliance.Members.Count > 1) {
+							return Reply.Error(422, "Hand the alliance over before leaving.");
+						} else if (remove) {
 							alliance.Members.Remove(PLAYER_ID);
 							alliance.Roles.Remove(PLAYER_ID);
+							if (alliance.Members.Count == 0) {
+								m_Alliances.Remove(alliance);
+								if (m_BaseAlliance == alliance.Id) m_BaseAlliance = 0;
+							}
 							m_PlayerAlliance = 0;
 						} else if (role != null) alliance.Roles[PLAYER_ID] = role;
 					} else if (!IsOfficer(alliance)) {
@@ -600,11 +613,16 @@ namespace StandInServer
 						if (remove) alliance.Applicants.Remove(playerId);
 						else if (request.Param("alliance_membership[approved]") == "-1") alliance.Maybe.Add(playerId);
 						else alliance.Add(playerId, "vassal");
-					} else if (alliance.Roles.ContainsKey(playerId) && playerId != alliance.Members[0]) {
-						if (remove) {
+					} else if (alliance.Roles.ContainsKey(playerId) && playerId != alliance.Overlord) {
+						if (role == "overlord" && PlayerRole != "overlord") {
+							return Reply.Error(403, "Only the overlord hands the alliance over.");
+						} else if (remove) {
 							alliance.Members.Remove(playerId);
 							alliance.Roles.Remove(playerId);
-						} else if (role != null) alliance.Roles[playerId] = role;
+						} else if (role != null) {
+							if (role == "overlord") alliance.Roles[PLAYER_ID] = "lord";
+							alliance.Roles[playerId] = role;
+						}
 					} else {
 						return Reply.Error(404, "no such membership");
 					}

@@ -147,6 +147,15 @@ public class AllianceTests : GameTest
 		return requests;
 	}
 
+	// The player presses the info page's leave (its last row) and confirms the question asked.
+	static string Leave(AllianceDialog dialog)
+	{
+		Press(dialog.infoSwapPanel.infoContent.itemsList.Last().GetComponent<AllianceInfoListItem>().btnBg);
+		string asked = Confirmation();
+		Press(ShownConfirmation().confirmButton);
+		return asked;
+	}
+
 	// How many times the stand-in server has answered this request.
 	int Count(string line)
 	{
@@ -196,6 +205,13 @@ public class AllianceTests : GameTest
 		UICamera.lastTouchPosition = UICamera.currentCamera.WorldToScreenPoint(ask.table.covers[0].transform.position);
 		Press(ask.table);
 		Until(() => ask.sub_type == troops[0].type, "no troop picked");
+		// #98: the overlord alone leaves at the plain question, which disbands the alliance.
+		Press(ask.transform.Find("back"));
+		Assert.Equal("dialogs.alliance.leave-alliance-tip", Leave(dialog));
+		Until(() => Player.alliance == null, "not left");
+		BrowseAlliance list = Browse();
+		Find(list, "Second");
+		Assert.Equal(0, list.tableView.DataCount);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -355,9 +371,9 @@ public class AllianceTests : GameTest
 
 	// Job 28: the overlord makes an approved applicant a lord from the officers page (the lords'
 	// add button, the assign list), then dismisses him from the lords' edit mode; the lords' back
-	// and the officers' back lead to the info page.
+	// and the officers' back lead to the info page. Then he hands the alliance over and leaves.
 	[Fact]
-	public void TheOverlordAppointsALordAndDismissesHim()
+	public void TheOverlordAppointsALordDismissesHimHandsOverAndLeaves()
 	{
 		AllianceDialog dialog = Found("Second");
 		Press(ApproveTheFirstApplicant(dialog).transform.Find("back"));
@@ -385,6 +401,25 @@ public class AllianceTests : GameTest
 		Until(() => dialog.infoSwapPanel.CurrentPageID == "officers", "not back on the officers");
 		Press(dialog.infoSwapPanel.officers.backButton);
 		Until(() => dialog.infoSwapPanel.CurrentPageID == "info" && InfoRow(dialog, AllianceInfoListItemType.OFFICER).gameObject.activeInHierarchy, "not back on the info page");
+
+		// #98: the overlord's leave (the info page's last row) asks him to hand over first: the
+		// assign list holds the other member, not him; the one picked is the overlord, the player a
+		// lord; his next leave asks the plain question and he leaves, the alliance keeping its new
+		// overlord.
+		Assert.Equal("dialogs.alliance.leave-alliance-tip2", Leave(dialog));
+		applicant = Open<AllianceAssignLeaderList>(AllianceAssignLeaderMediator.DIALOG_ID).GetComponentsInChildren<AllianceAssignLeaderListItem>().Single();
+		Assert.Equal(GameServer.APPLICANT_NAME, applicant.memberName.text);
+		Press(applicant.assignButton);
+		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the alliance stays open");
+		Chrome.SendMessage("OpenAlliance");
+		dialog = Open<AllianceDialog>("allianceDialog");
+		Until(() => Player.alliance_role == "lord" && Player.alliance.overlord.name == GameServer.APPLICANT_NAME, "not handed over");
+		Assert.Equal("dialogs.alliance.leave-alliance-tip", Leave(dialog));
+		Until(() => Player.alliance == null, "not left");
+		BrowseAlliance list = Browse();
+		Find(list, "Second");
+		Press((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0));
+		Assert.Equal(GameServer.APPLICANT_NAME, Open<AllianceDetailsInfo>("allianceDetailsInfo").txtChancellor.text);
 		Assert.Empty(Host.Exceptions);
 	}
 
