@@ -10,9 +10,10 @@ using UnityEngine;
 /// MapTerrainVO of the tiles around the view, which MapView shows.
 ///
 /// LoadNewTerrain asks the server for the tiles of an area (GET map/simple.json with min_x, min_y,
-/// max_x, max_y; the maxima excluded), answered as HttpMapResponse: map_simple is the Base64 of 9
-/// bytes a tile, x by x and within x y by y: the type and level byte, then the occupying player's id
-/// and his alliance's id (4 bytes each, big-endian; 0 for none). The server pushes changed tiles on
+/// max_x, max_y; the maxima excluded), answered as HttpMapResponse: map_simple is the Base64 of 13
+/// bytes a tile, x by x and within x y by y: the type and level byte, then the occupying player's id,
+/// his alliance's id and the tile's own id (the wild's, as the player's wilds name it) (4 bytes each,
+/// big-endian; 0 for none). The server pushes changed tiles on
 /// the socket the same way, as a JSON message of type "map_simple" whose data holds the area and
 /// map_simple. LoadMapJson asks for the names of the players, alliances and alliance bases of an
 /// area (GET map.json, answered as NewMapResponse; players and alliances keyed by their id). Once
@@ -22,7 +23,7 @@ public class MapProxy : Proxy
 {
 	public const string NAME = "mapProxy";
 	public const string MAP_SOCKET_TYPE = "map_simple";
-	private const int TILE_RECORD = 9;
+	private const int TILE_RECORD = 13;
 
 	private static readonly string[] TILE_TYPES = new string[]
 	{
@@ -331,6 +332,7 @@ public class MapProxy : Proxy
 				MapTerrainVO vo = UpdateTerrainCache(lx, ly);
 				vo.playerId = ReadInt(tiles, offset + 1);
 				vo.allianceId = ReadInt(tiles, offset + 5);
+				vo.id = ReadInt(tiles, offset + 9);
 				ApplyInfos(vo);
 			}
 		}

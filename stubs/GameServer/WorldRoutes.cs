@@ -168,6 +168,13 @@ namespace StandInServer
 			level = (x + y) % 10 + 1;
 		}
 
+		// Every land tile is a wild with its own id, its place's: the map's tiles and the player's
+		// wilds name it so.
+		static int WildId(int x, int y)
+		{
+			return 1 + x * MAP_SIZE + y;
+		}
+
 		// The realm's player whose city stands at (x, y) (CityOf), or 0.
 		static int CityOwner(int x, int y)
 		{
@@ -193,7 +200,8 @@ namespace StandInServer
 				{ "location", new Dictionary<string, object> { { "x", CityOf(playerId)[0] }, { "y", CityOf(playerId)[1] }, { "name", CityName(playerId) } } }, { "units", units } };
 		}
 
-		// The terrain of the area [min_x, max_x) x [min_y, max_y), 9 bytes a tile, x by x.
+		// The terrain of the area [min_x, max_x) x [min_y, max_y), 13 bytes a tile, x by x: type and
+		// level, player, alliance and the wild's id (none on a city).
 		Reply MapSimple(Request request)
 		{
 			int minX = WorldParam(request, "min_x"), minY = WorldParam(request, "min_y");
@@ -213,6 +221,7 @@ namespace StandInServer
 					bytes.Add((byte)(type << 4 | level));
 					AddInt(bytes, player);
 					AddInt(bytes, alliance);
+					AddInt(bytes, type == TILE_CITY ? 0 : WildId(Wrap(x), Wrap(y)));
 				}
 			}
 			return Convert.ToBase64String(bytes.ToArray());
@@ -279,14 +288,14 @@ namespace StandInServer
 		}
 
 		// The capital's wilds as preset bookmarks and the player's wilds (the client names them by
-		// their type).
+		// their type), each by its id, as the map's tiles name it.
 		List<object> OwnWilds()
 		{
 			lock (City.Lock)
-				return City.Wilds.Select((w, i) => {
+				return City.Wilds.Select(w => {
 					int type, level;
 					LandAt(w[0], w[1], out type, out level);
-					return (object)new { id = 2 + i, name = TILE_TYPES[type], x = w[0], y = w[1], type = TILE_TYPES[type], level = level };
+					return (object)new { id = WildId(w[0], w[1]), name = TILE_TYPES[type], x = w[0], y = w[1], type = TILE_TYPES[type], level = level };
 				}).ToList();
 		}
 

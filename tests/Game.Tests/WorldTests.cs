@@ -271,14 +271,7 @@ public class WorldTests : GameTest
 		MapPop held = TapTile(100, 99);
 		Assert.True(Host.RunUntil(() => Offers(held) == "common.abondan common.reinforce", 120), "the map offers " + Offers(held));
 		PressClose("mapPopDialog");
-		Chrome.SwitchToCity();
-		Assert.True(Host.RunUntil(() => PlayerHost.CityViewUp() && MainContainer.Instance.MouseEnabled && !Dialogs.HasOpenedDialog, 300), "no city");
-		TapSlot(0);
-		Assert.True(Host.RunUntil(() => IsOpen("fortressDlg"), 120), "no fortress");
-		FortressDialog fortress = Shown<FortressDialog>();
-		Press(fortress.TopTabPanel.Navigation.GetButtonAt(1));
-		Assert.Equal(new[] { "[101, 102]", "[100, 99]" }, fortress.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Where(i => i.Terrain != null).Select(i => i.lblCoord.text));
-		PressClose("fortressDlg");
+		Assert.Equal(new[] { "[101, 102]", "[100, 99]" }, FortressWilds());
 		// The city status's tax rate entered above its bounds is set to the highest.
 		Chrome.SendMessage("OnResource");
 		Assert.True(Host.RunUntil(() => IsOpen("cityStatusDialog"), 120), "no city status");
@@ -295,7 +288,7 @@ public class WorldTests : GameTest
 		Assert.Equal(forest.Select(item => "items." + item + ".name"), drops.VisibleItems.Cast<DropItem>().Select(i => i.ItemName.text));
 
 		// The box closes by its confirm button. Abandoned from its popup (confirmed), the wild is
-		// offered to attack or spy on again.
+		// offered to attack or spy on again, and (#98) the fortress no longer lists it.
 		Press(Shown<DropItemAndArmor>().btnConfirm);
 		Assert.True(Host.RunUntil(() => !IsOpen("GENERIC_POP_DIALOG"), 120), "the drops' confirm did not close them");
 		PressClose("messageDialog");
@@ -306,6 +299,8 @@ public class WorldTests : GameTest
 		held = TapTile(100, 99);
 		Assert.True(Host.RunUntil(() => Offers(held) == "common.attack common.spy", 120), "the map offers " + Offers(held));
 		PressClose("mapPopDialog");
+		Assert.Equal(new[] { "[101, 102]" }, FortressWilds());
+		ShowMap();
 
 		// #69: the wild's march home, the raider's city is attacked from its tile: 30 troops beat his
 		// 20, losing 10, and come home; the report names him, and the bookmarks' targets list him.
@@ -329,6 +324,20 @@ public class WorldTests : GameTest
 		PresetBookmarkItem target = OnlyPreset(Shown<BookmarkContent>(), "targetsButton");
 		Assert.Equal(GameServer.RAIDER_NAME + " [104, 100] City", target.title.text + " " + target.coordinate.text);
 		Assert.Empty(Host.Exceptions);
+	}
+
+	// The wilds the fortress's conquests tab lists, opened from the city.
+	static string[] FortressWilds()
+	{
+		Chrome.SwitchToCity();
+		Assert.True(Host.RunUntil(() => PlayerHost.CityViewUp() && MainContainer.Instance.MouseEnabled && !Dialogs.HasOpenedDialog, 300), "no city");
+		TapSlot(0);
+		Assert.True(Host.RunUntil(() => IsOpen("fortressDlg"), 120), "no fortress");
+		FortressDialog fortress = Shown<FortressDialog>();
+		Press(fortress.TopTabPanel.Navigation.GetButtonAt(1));
+		string[] wilds = fortress.ConquestsPanel.GetComponentsInChildren<Conquest.Item>().Where(i => i.Terrain != null).Select(i => i.lblCoord.text).ToArray();
+		PressClose("fortressDlg");
+		return wilds;
 	}
 
 	// What the tile's popup offers: its two action buttons' labels.
