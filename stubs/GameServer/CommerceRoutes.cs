@@ -92,6 +92,8 @@ namespace StandInServer
 
 		readonly object m_CommerceLock = new object();
 		public readonly Dictionary<string, int> PlayerItems = new Dictionary<string, int> { { FOOD_ITEM, 1 } };
+		// Items whose use is a part's own, by name: the use, held or bought (true) at once.
+		readonly Dictionary<string, Func<Request, bool, Reply>> ItemUses = new Dictionary<string, Func<Request, bool, Reply>>();
 		// The player's boosts running: what each boosts and when it ends.
 		public readonly Dictionary<string, long> Boosts = new Dictionary<string, long>();
 		// The ruby mines: mine 0 bought, its term ending in two days, the others not bought.
@@ -440,6 +442,7 @@ namespace StandInServer
 			// The keep's common skills are used on a dragon (DragonRoutes.cs).
 			object[] skill = Array.Find(COMMON_SKILLS, s => (string)s[0] == request.Param("item_name"));
 			if (skill != null) return UseCommonSkill(request, skill, true);
+			if (ItemUses.ContainsKey(request.Param("item_name") ?? string.Empty)) return ItemUses[request.Param("item_name")](request, true);
 			Dictionary<string, object> applied = null;
 			lock (m_CommerceLock) {
 				string item = request.Param("item_name");
@@ -502,6 +505,7 @@ namespace StandInServer
 			if (request.Method != "DELETE" || !request.Path.EndsWith(".json")) return Refused("no such request");
 			string item = request.Path.Substring("api/player_items/".Length);
 			item = item.Substring(0, item.Length - ".json".Length);
+			if (ItemUses.ContainsKey(item)) return ItemUses[item](request, false);
 			int quantity = Math.Max(1, IntParam(request, "quantity"));
 			Dictionary<string, object> applied = null;
 			lock (m_CommerceLock) {

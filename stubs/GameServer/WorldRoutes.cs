@@ -94,6 +94,7 @@ namespace StandInServer
 			Routes["api/ava/maps/player_and_wilds"] = AvAPlayersAndWilds;
 			Routes["api/ava/maps/wild_marches"] = AvAWildMarches;
 			Routes["api/ava/maps/abandon_wild"] = AvAAbandonWild;
+			ItemUses[AVA_WARP] = AvAWarp;
 			Routes["api/ava/march/marching"] = request => { lock (m_WorldLock) return Reply.Json(new { marches = AvAMarchesNow() }); };
 			Routes["api/ava/march/durations"] = AvAMarchDurations;
 			Routes["api/ava/march/*"] = AvAMarch;
@@ -625,6 +626,9 @@ namespace StandInServer
 		const int AVA_EVENT = 1;
 		static readonly int[] AVA_TIERS = { 0, 1, 2 };
 		const string AVA_SPEEDUP = "SpeedUp15m_AvA", AVA_BOOST = "AttackBoost_AvA", AVA_GENERAL = "GeneralExp_AvA";
+		// The AvA warp device (sold on the AvA shop's general tab) moves the player's camp (AvAWarp).
+		public const string AVA_WARP = "AvaChartedWarpDevice";
+		public const int AVA_WARP_PRICE = 20;
 
 		// The march speed-up: a new realm's speed-up dialog of a march offers only speed-ups by
 		// percent (feature MARCH_SPEED_UP); this one, sold there, takes half of what is left of a march.
@@ -642,7 +646,8 @@ namespace StandInServer
 		static void AddAvAItems(ItemsManifestDiff diff)
 		{
 			foreach (string[] item in new[] { new[] { AVA_SPEEDUP, "speedup_AvA", "Items::Types::AvaSpeedUp", "30" },
-					new[] { AVA_BOOST, "boost_AvA", "Items::Types::Boost", "50" }, new[] { AVA_GENERAL, "general_AvA", "Items::Types::General", "40" } }) {
+					new[] { AVA_BOOST, "boost_AvA", "Items::Types::Boost", "50" }, new[] { AVA_GENERAL, "general_AvA", "Items::Types::General", "40" },
+					new[] { AVA_WARP, "general_AvA", "Items::Types::WarpDevice", AVA_WARP_PRICE.ToString() } }) {
 				diff.store.Add(new ManifestItem { name = item[0], icon = item[0].ToLower(), type = item[2], price = int.Parse(item[3]), player_level = 1, buyable = true, usable = true, visible = true,
 					ext_args = item[0] == AVA_SPEEDUP ? new ItemArgs { target = "avamarch", value = 900, value_type = "by_time" } : null });
 				diff.sorted_items.Find(o => o.order_type == item[1]).order_list.Add(item[0]);
@@ -990,7 +995,7 @@ namespace StandInServer
 
 		object AvAPlayer()
 		{
-			return new { id = PLAYER_ID, name = "Player", x = AVA_CAMP_X, y = AVA_CAMP_Y, might = PlayerMight(), ava_alliance_id = 1, score = 0, ava_copy_id = 1, ava_copy_index = 1 };
+			return new { id = PLAYER_ID, name = "Player", x = m_AvACampX, y = m_AvACampY, might = PlayerMight(), ava_alliance_id = 1, score = 0, ava_copy_id = 1, ava_copy_index = 1 };
 		}
 
 		object AvAAlliance()
@@ -1015,12 +1020,14 @@ namespace StandInServer
 		}
 
 		// The player's AvA troops: the pool his marches take from, and the city's troops he has
-		// given to it (frozen in the city). A march goes from his camp, AVA_SECONDS_A_TILE a tile;
+		// given to it (frozen in the city). A march goes from his camp (at first at AVA_CAMP_X,
+		// AVA_CAMP_Y; the warp device moves it), AVA_SECONDS_A_TILE a tile;
 		// an attack or reinforcement then holds its tile (encamped) until recalled or the tile is
 		// abandoned, a scout comes straight back; back at the camp its troops rejoin the pool. The
 		// player's game socket is told when a march arrives (and holds its tile), when the tile is
 		// left and when the march is home.
 		public const int AVA_CAMP_X = 3, AVA_CAMP_Y = 5, AVA_SECONDS_A_TILE = 5;
+		int m_AvACampX = AVA_CAMP_X, m_AvACampY = AVA_CAMP_Y;
 		const int AVA_MARCHING = 1, AVA_ENCAMPED = 2, AVA_RETREATING = 3;
 		readonly Dictionary<string, int> m_AvAPool = new Dictionary<string, int>();
 		readonly Dictionary<string, int> m_AvAFrozen = new Dictionary<string, int>();
@@ -1029,9 +1036,9 @@ namespace StandInServer
 		readonly List<Dictionary<string, object>> m_AvAWilds = new List<Dictionary<string, object>>();
 		Timer m_AvATimer;
 
-		static long AvASeconds(int x, int y)
+		long AvASeconds(int x, int y)
 		{
-			double dx = x - AVA_CAMP_X, dy = y - AVA_CAMP_Y;
+			double dx = x - m_AvACampX, dy = y - m_AvACampY;
 			return Math.Max(1, (long)Math.Round(Math.Sqrt(dx * dx + dy * dy))) * AVA_SECONDS_A_TILE;
 		}
 
@@ -1080,7 +1087,7 @@ namespace StandInServer
 			Dictionary<string, int[]> attacking, defending;
 			bool won = Battle((Dictionary<string, int>)march["units"], m_AvARivalGarrison, out attacking, out defending);
 			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies",
-				location = new { x = AVA_CAMP_X, y = AVA_CAMP_Y }, units = attacking };
+				location = new { x = m_AvACampX, y = m_AvACampY }, units = attacking };
 			var defender = new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders",
 				location = new { x = (int)march["to_x"], y = (int)march["to_y"] }, units = defending };
 			int id = m_AvAReports.Count + 1;
@@ -1102,7 +1109,7 @@ namespace StandInServer
 			var attacker = new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders",
 				location = new { x = AVA_RIVAL_X + 3, y = AVA_RIVAL_Y }, units = attacking };
 			var defender = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies",
-				location = new { x = AVA_CAMP_X, y = AVA_CAMP_Y }, units = defending };
+				location = new { x = m_AvACampX, y = m_AvACampY }, units = defending };
 			m_AvAReports.Add(new KeyValuePair<object, object>(
 				new { id = 1, report_id = 1, created_at = (long)Now(), from_ava_alliance_id = AVA_RIVAL_ALLIANCE, to_ava_alliance_id = 1, from_ava_player_name = "Raider",
 					to_ava_player_name = "Player", winner = AVA_RIVAL_ALLIANCE },
@@ -1116,7 +1123,7 @@ namespace StandInServer
 			int x = (int)march["to_x"], y = (int)march["to_y"];
 			bool rivals = m_AvAWilds.Exists(w => (int)w["ava_player_id"] == AVA_RIVAL && (int)w["x"] == x && (int)w["y"] == y);
 			Dictionary<string, int[]> spies = ((Dictionary<string, int>)march["units"]).ToDictionary(u => u.Key, u => new[] { u.Value, u.Value });
-			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies", location = new { x = AVA_CAMP_X, y = AVA_CAMP_Y }, units = spies };
+			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies", location = new { x = m_AvACampX, y = m_AvACampY }, units = spies };
 			var defender = rivals ? (object)new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders", location = new { x = x, y = y, name = "Plain" } }
 				: new { player_id = 0, player_level = 0, name = "plain", ava_alliance_id = 0, location = new { x = x, y = y, name = "Plain" } };
 			AddAvANotification("Ava::Report::Spy", JsonConvert.SerializeObject(new { winner = "attacker", attacker = attacker, defender = defender,
@@ -1301,7 +1308,7 @@ namespace StandInServer
 					int id = m_NextAvAMarchId++, x = WorldParam(request, "to_x"), y = WorldParam(request, "to_y");
 					string api = request.Path.Substring("api/ava/march/".Length);
 					march = new Dictionary<string, object> {
-						{ "id", id }, { "type", "Ava::March::" + char.ToUpperInvariant(api[0]) + api.Substring(1) }, { "from_x", AVA_CAMP_X }, { "from_y", AVA_CAMP_Y },
+						{ "id", id }, { "type", "Ava::March::" + char.ToUpperInvariant(api[0]) + api.Substring(1) }, { "from_x", m_AvACampX }, { "from_y", m_AvACampY },
 						{ "to_x", x }, { "to_y", y }, { "general_id", WorldParam(request, "general_id") }, { "dragon_id", WorldParam(request, "dragon_id") },
 						{ "run_at", now + AvASeconds(x, y) }, { "duration", AvASeconds(x, y) }, { "status", AVA_MARCHING }, { "units", units }, { "job_id", id },
 						{ "ava_alliance_id", 1 }, { "ava_player_id", PLAYER_ID },
@@ -1356,6 +1363,30 @@ namespace StandInServer
 		object LeaveAvAWild(int x, int y)
 		{
 			return m_AvAWilds.RemoveAll(w => (int)w["x"] == x && (int)w["y"] == y && (int)w["ava_player_id"] == PLAYER_ID) > 0 ? new { wild = new { x = x, y = y } } : null;
+		}
+
+		// The AvA warp device, held or bought here (buy), moves the player's camp to x, y of the
+		// battle's map (the desert's, AVA_MAP_SIZE tiles a side): a tile no camp stands on and no
+		// march holds, while none of his marches is out.
+		const int AVA_MAP_SIZE = 60;
+
+		Reply AvAWarp(Request request, bool buy)
+		{
+			int x = WorldParam(request, "x", -1), y = WorldParam(request, "y", -1);
+			string refusal;
+			lock (m_WorldLock)
+				refusal = !m_AvASignedUp ? "ava.error.not_signed_up"
+					: AvAMarchesNow().Count > 0 ? "activerecord.errors.models.city.attributes.base.currently-marching"
+					: x < 0 || y < 0 || x >= AVA_MAP_SIZE || y >= AVA_MAP_SIZE || x == m_AvACampX && y == m_AvACampY || x == AVA_RIVAL_X + 3 && y == AVA_RIVAL_Y
+						|| m_AvAWilds.Exists(w => (int)w["x"] == x && (int)w["y"] == y) ? "ava.error.tile_taken" : null;
+			if (refusal != null) return Refused(refusal);
+			lock (m_CommerceLock)
+				if (buy && !Buy(AVA_WARP, 1, out refusal) || TakeItems(AVA_WARP, 1) == null) return Refused(refusal ?? "not enough items");
+			lock (m_WorldLock) {
+				m_AvACampX = x;
+				m_AvACampY = y;
+			}
+			return UsedItemReply();
 		}
 
 		// The glory towers' leaderboards: type "dominate" or "king".

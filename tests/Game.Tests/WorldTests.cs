@@ -624,7 +624,8 @@ public class WorldTests : GameTest
 	// line drawn) and, once they hold it, recalls them from the job bar; his second troops take it
 	// again and he abandons it from its popup. The tile was the rival alliance's: the battle's and
 	// the spies' reports are opened from his AvA mailbox (their links go to the map), the battle's
-	// from the AvA alliance's reports. #76: the troops' page trains troops in the city.
+	// from the AvA alliance's reports. #76: the troops' page trains troops in the city. #98: a
+	// plain tile's warp warns while a march is out; the warp device, held or bought, moves his camp.
 	[Fact]
 	public void AvASignUpTroopsAMarchAndItsRecall()
 	{
@@ -675,6 +676,12 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches.Count == 0, 900), "the spies are not home");
 		Assert.Equal("Conscript=60 Porter=5 Spy=5", AvAMarchTo("Conscript", 40));
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Length == 1, 120), "no march line");
+		// #98: with a march out, a plain tile's warp warns and the camp stays.
+		Press(TapTile(3, 7, "AvA_Tile").btnAttack);
+		Assert.Equal(PrivetorUtilities.DI18n.T("activerecord.errors.models.city.attributes.base.currently-marching"), ShownConfirmation().description.text);
+		Press(ShownConfirmation().confirmButton);
+		PressClose("AvA_Tile");
+		Assert.False(IsOpen("singleItemUsage") || Tile(3, 5).txtTileType != "Camp");
 		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1, 900), "the march holds no tile");
 		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3, 120), "not recalled");
@@ -682,7 +689,32 @@ public class WorldTests : GameTest
 		// Once his general is home, Porters take the tile again; it is the player's, and its
 		// popup abandons it (confirmed).
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches.Count == 0, 900), "not home");
+		// #98: the warp device, bought in the AvA shop and held, moves the camp to 3, 7; another,
+		// bought and used, to 2, 7, as the stand-in's player list (read again by the overview) says.
+		int rubies = server.City.Rubies;
+		AvAShopDialog shop = OpenFromChrome<AvAShopDialog>("OpenAvAShop", "AvA_shop");
+		Press(shop.Navigation.GetButtonAt(2));
+		Press(((ShopListItemEx)shop.tableView.CellForRowAtIndexPath(1)).buyButton);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.AVA_WARP) == 1, 120), "no warp device bought");
+		PressClose("AvA_shop");
+		foreach ((int x, bool held) in new[] { (3, true), (2, false) })
+		{
+			Press(TapTile(x, 7, "AvA_Tile").btnAttack);
+			SingleItemUsage warp = Shown<SingleItemUsage>();
+			Press((held ? warp.UseItemButton : warp.BuyAndUseButton).transform);
+			Assert.True(Host.RunUntil(() => !IsOpen("singleItemUsage") && Tile(x, 7).txtTileType == "Camp" && Tile(3, held ? 5 : 7).txtTileType == "Plain", 120), "the camp is not moved to " + x + ", 7");
+		}
+		int read = requests.Count(r => r.EndsWith("api/ava/maps/player_and_wilds 200"));
+		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
+		Press(overview.Navigation.GetButtonAt(1));
+		Assert.True(Host.RunUntil(() => requests.Count(r => r.EndsWith("api/ava/maps/player_and_wilds 200")) > read && overview.tableView2.DataCount > 1, 120), "the players are not read");
+		Assert.Equal(new[] { "Player", null, null }, new[] { (2, 7), (3, 7), (3, 5) }.Select(t => ava.BattleDelegate.TilesTiles.GetCamp(t.Item1, t.Item2)?.name));
+		Assert.Equal(rubies - 2 * GameServer.AVA_WARP_PRICE, server.City.Rubies);
+		Assert.Contains("POST api/player_items/buy_and_use.json 200", requests);
+		PressClose("AvA_Overview");
+		// The Porters go from the new camp.
 		AvAMarchTo("Porter", 5);
+		Assert.Equal(2, ava.BattleDelegate.AvAMarches[0].from_x);
 		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1 && ava.BattleDelegate.TilesTiles.GetWild(5, 5)?.ava_player_id == ava.BattleDelegate.PlayerPlayer.id, 900), "the Porters hold no tile");
 		Press(TapTile(5, 5, "AvA_Tile").btnCurse);
 		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
