@@ -26,18 +26,6 @@ public class AllianceVO
 		public int y = -1;
 	}
 
-	/// <summary>
-	/// The overlord as the server names a player (as a wall message's sender): id is the player's,
-	/// which the info page's leave compares with the signed-in player's.
-	/// </summary>
-	public class OverlordVO
-	{
-		public int id;
-		public string name;
-		public int level;
-		public long might;
-	}
-
 	public int id;
 	public int realm_id;
 	public string name;
@@ -62,7 +50,8 @@ public class AllianceVO
 	public bool has_alliance_base;
 	public Coordinates alliance_base_coordinates;
 	public FlagVO flag;
-	public OverlordVO overlord;
+	// The overlord as the server names a player (as a wall message's sender): its id is the player's.
+	public AllianceWallResponse.AlliancePlayer overlord;
 	public List<AllianceMemberVO> alliance_memberships;
 	public List<int> signed_memberships;
 	public List<AllianceFlagPartItemVO> unlocked_flags;
