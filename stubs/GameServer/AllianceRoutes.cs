@@ -158,7 +158,7 @@ namespace StandInServer
 		{
 			return new Dictionary<string, object> {
 				{ "id", id }, { "created_at", Now() - 60 }, { "end_at", Now() + REQUEST_DURATION }, { "alliance_id", ALLIANCE_ID },
-				{ "player_id", LEADER_ID }, { "player_name", LEADER_NAME }, { "x", CityOf(LEADER_ID)[0] }, { "y", CityOf(LEADER_ID)[1] }, { "request_type", type },
+				{ "player_id", LEADER_ID }, { "player_name", LEADER_NAME }, { "x", RowCity(LEADER_ID)[0] }, { "y", RowCity(LEADER_ID)[1] }, { "request_type", type },
 				{ "sub_type", what }, { "quantity", quantity }, { "donated_quantity", donated }, { "message", message } };
 		}
 
@@ -645,7 +645,7 @@ namespace StandInServer
 						return Reply.Error(422, "wait before asking again");
 					Dictionary<string, object> added = new Dictionary<string, object> {
 						{ "id", m_Requests.Count }, { "created_at", now }, { "end_at", now + REQUEST_DURATION }, { "alliance_id", ALLIANCE_ID },
-						{ "player_id", PLAYER_ID }, { "player_name", "Player" }, { "x", 100 }, { "y", 100 },
+						{ "player_id", PLAYER_ID }, { "player_name", "Player" }, { "x", City.Place[0] }, { "y", City.Place[1] },
 						{ "request_type", int.Parse(request.Param("request_type") ?? "1") }, { "sub_type", request.Param("sub_type") ?? "food" },
 						{ "quantity", int.Parse(request.Param("quantity") ?? "1") }, { "donated_quantity", 0 }, { "message", request.Param("message") ?? string.Empty } };
 					m_Requests.Add(added);

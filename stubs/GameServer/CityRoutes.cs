@@ -123,6 +123,9 @@ namespace StandInServer
 			public int PlayerId = PLAYER_ID;
 			public string PlayerName = "Player";
 			public int Rubies = 100;
+			// Where the capital stands, [x, y] (the warp device moves it, WorldRoutes.cs): set whole,
+			// so it is read without the lock.
+			public int[] Place = { CAPITAL_X, CAPITAL_Y };
 			public long Exp;
 			// The level the player's exp reaches: a level beyond PLAYER_LEVEL each LEVEL_EXP.
 			public int Level { get { return PLAYER_LEVEL + (int)(Exp / LEVEL_EXP); } }
@@ -358,7 +361,7 @@ namespace StandInServer
 					};
 				}
 				return new Dictionary<string, object> {
-					{ "type", "Capital" }, { "id", CAPITAL_ID }, { "name", Name }, { "realm_id", REALM_ID }, { "x", 100 }, { "y", 100 },
+					{ "type", "Capital" }, { "id", CAPITAL_ID }, { "name", Name }, { "realm_id", REALM_ID }, { "x", Place[0] }, { "y", Place[1] },
 					{ "buildings", Buildings.Select(b => new Dictionary<string, object>(b)).ToList() },
 					{ "jobs", Jobs.Select(j => new Dictionary<string, object>(j)).ToList() },
 					{ "marches", Marches.Select(m => new Dictionary<string, object>(m)).ToList() },

@@ -440,6 +440,7 @@ namespace StandInServer
 			// The keep's common skills are used on a dragon (DragonRoutes.cs).
 			object[] skill = Array.Find(COMMON_SKILLS, s => (string)s[0] == request.Param("item_name"));
 			if (skill != null) return UseCommonSkill(request, skill, true);
+			if (request.Param("item_name") == WARP_DEVICE) return Warp(request, true);
 			Dictionary<string, object> applied = null;
 			lock (m_CommerceLock) {
 				string item = request.Param("item_name");

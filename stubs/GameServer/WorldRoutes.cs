@@ -2,8 +2,9 @@
 // (terrain by area and the names on it), bookmarks, marches and their durations, the wild
 // respawn times, the field and world bosses, and the AvA event (status, sign-up and sign-in, the
 // battle map, marches, troops, alliances, leaderboards, mail and reports). The world is one fixed
-// map: the player's capital, his wilds, the cities of the realm's other players in a row beside it
-// (each of its alliance), wild land elsewhere. A march does its work where it arrives and comes home.
+// map: the player's capital (where the warp device takes it), his wilds, the cities of the realm's
+// other players in a row beside it (each of its alliance), wild land elsewhere. A march does its
+// work where it arrives and comes home.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +18,7 @@ namespace StandInServer
 {
 	public partial class GameServer
 	{
-		// The world map: 750 by 750 tiles; the player's capital at (100, 100), as the login says.
+		// The world map: 750 by 750 tiles; the player's capital first at (100, 100) (City.Place).
 		public const int MAP_SIZE = 750;
 		public const int CAPITAL_X = 100;
 		public const int CAPITAL_Y = 100;
@@ -65,6 +66,8 @@ namespace StandInServer
 			PostLoginParts.Add(result => result["ava_cb"] = AVA_EVENT);
 			ItemsParts.Add(AddAvAItems);
 			ItemsParts.Add(AddMarchSpeedUp);
+			ItemsParts.Add(AddWarpDevice);
+			Routes["api/player_items/" + WARP_DEVICE + ".json"] = request => request.Method == "DELETE" ? Warp(request, false) : Refused("no such request");
 			PlayerParts.Add(player => { lock (m_WorldLock) player["bookmarks"] = BookmarkSet(); });
 			Routes["api/map/simple.json"] = MapSimple;
 			Routes["api/map.json"] = MapNames;
@@ -169,16 +172,22 @@ namespace StandInServer
 		}
 
 		// The realm's player whose city stands at (x, y) (CityOf), or 0.
-		static int CityOwner(int x, int y)
+		int CityOwner(int x, int y)
 		{
 			return PLAYER_NAMES.Keys.FirstOrDefault(id => CityOf(id)[0] == x && CityOf(id)[1] == y);
 		}
 
 		// Where a player's city stands, the one place the map, the reports and the members read: the
-		// capital, and the others' cities in a row beside it, each at its player's id east of it.
-		static int[] CityOf(int playerId)
+		// capital where it stands (City.Place), and the others' cities in a row (RowCity).
+		int[] CityOf(int playerId)
 		{
-			return playerId == PLAYER_ID ? new[] { CAPITAL_X, CAPITAL_Y } : new[] { CAPITAL_X + playerId, CAPITAL_Y };
+			return playerId == PLAYER_ID ? City.Place : RowCity(playerId);
+		}
+
+		// Another player's city: in a row beside the capital's first place, at his player's id east of it.
+		static int[] RowCity(int playerId)
+		{
+			return new[] { CAPITAL_X + playerId, CAPITAL_Y };
 		}
 
 		static string CityName(int playerId)
@@ -187,7 +196,7 @@ namespace StandInServer
 		}
 
 		// Another player's side of a battle at his city: his troops as a report reads them.
-		static Dictionary<string, object> CitySide(int playerId, Dictionary<string, int[]> units)
+		Dictionary<string, object> CitySide(int playerId, Dictionary<string, int[]> units)
 		{
 			return new Dictionary<string, object> { { "player_id", playerId }, { "name", PLAYER_NAMES[playerId] }, { "player_level", 5 },
 				{ "location", new Dictionary<string, object> { { "x", CityOf(playerId)[0] }, { "y", CityOf(playerId)[1] }, { "name", CityName(playerId) } } }, { "units", units } };
@@ -251,7 +260,7 @@ namespace StandInServer
 			return new {
 				last_updated = Now(),
 				presets = new {
-					cities = new[] { new { id = 1, name = "Capital", x = CAPITAL_X, y = CAPITAL_Y, type = "City", level = 1 } },
+					cities = new[] { new { id = 1, name = "Capital", x = City.Place[0], y = City.Place[1], type = "City", level = 1 } },
 					defenders = BattlePlayers(true),
 					wilds = OwnWilds(),
 					attackers = BattlePlayers(false),
@@ -383,7 +392,7 @@ namespace StandInServer
 				foreach (KeyValuePair<string, int> unit in units) City.Units[unit.Key] -= unit.Value;
 				Dictionary<string, object> march = new Dictionary<string, object> {
 					{ "id", City.NextId++ }, { "player_id", PLAYER_ID }, { "city_id", CAPITAL_ID }, { "general_id", WorldParam(request, "march[general_id]") },
-					{ "x", x }, { "y", y }, { "start_x", CAPITAL_X }, { "start_y", CAPITAL_Y },
+					{ "x", x }, { "y", y }, { "start_x", City.Place[0] }, { "start_y", City.Place[1] },
 					{ "march_type", request.Param("march[type]") }, { "new_march_type", reinforces ? 1 : 0 }, { "status", "marching" }, { "units", units }, { "resources", resources },
 				};
 				if (stage != 0) march["instance_id"] = stage;
@@ -475,7 +484,7 @@ namespace StandInServer
 		{
 			Dictionary<string, int> units = (Dictionary<string, int>)march["units"];
 			Dictionary<string, object> side = new Dictionary<string, object> { { "player_id", PLAYER_ID }, { "name", City.PlayerName }, { "player_level", City.Level },
-				{ "location", new Dictionary<string, object> { { "x", CAPITAL_X }, { "y", CAPITAL_Y }, { "name", City.Name } } },
+				{ "location", new Dictionary<string, object> { { "x", City.Place[0] }, { "y", City.Place[1] }, { "name", City.Name } } },
 				{ "units", units.ToDictionary(u => u.Key, u => new[] { u.Value, survivors(u.Key, u.Value), 0 }) } };
 			int general = march.ContainsKey("general_id") ? (int)march["general_id"] : 0;
 			List<List<int>> led = ((IEnumerable<List<List<int>>>)City.Generals()).FirstOrDefault(g => g[0][0] == general);
@@ -604,10 +613,63 @@ namespace StandInServer
 					try { session.SendJson("map_simple", new { min_x = x, min_y = y, max_x = x + 1, max_y = y + 1, map_simple = tiles }); } catch (Exception) { }
 		}
 
-		// A minute a tile of distance from the capital.
-		static int MarchSeconds(int x, int y)
+		// The warp device, sold on the shop's general tab, moves the capital to a free plain or bog
+		// tile (x, y): a held one used (DELETE player_items/ChartedWarpDevice.json), or one bought
+		// and used at once (player_items/buy_and_use.json, CommerceRoutes.cs).
+		public const string WARP_DEVICE = "ChartedWarpDevice";
+		public const int WARP_PRICE = 40;
+
+		void AddWarpDevice(ItemsManifestDiff diff)
 		{
-			double dx = Math.Abs(x - CAPITAL_X), dy = Math.Abs(y - CAPITAL_Y);
+			diff.store.Add(new ManifestItem { name = WARP_DEVICE, icon = WARP_DEVICE, type = "Items::Types::WarpDevice", price = WARP_PRICE, sale_price = WARP_PRICE,
+				player_level = 1, buyable = true, usable = true, visible = true });
+			diff.sorted_items.Find(o => o.order_type == "general").order_list.Add(WARP_DEVICE);
+		}
+
+		// Why the capital can't go to (x, y), or null: a tile that is no plain or bog, or one held
+		// (a city, the player's wild, the alliance base).
+		string WarpRefusal(int x, int y)
+		{
+			if (x < 0 || y < 0 || x >= MAP_SIZE || y >= MAP_SIZE) return "no such tile";
+			int type, level, player, alliance;
+			TileAt(x, y, out type, out level, out player, out alliance);
+			bool based;
+			lock (m_AllianceLock) based = m_BaseAlliance != 0 && m_BaseX == x && m_BaseY == y;
+			if (player != 0 || type == TILE_CITY || based) return "the tile is not free";
+			return TILE_TYPES[type] == "Plain" || TILE_TYPES[type] == "Bog" ? null : "a city stands only on a plain or a bog";
+		}
+
+		// The warp: the tile checked before the item is bought or taken; the capital moves there,
+		// its marches set out from and come home to it, and the map is told of both tiles.
+		Reply Warp(Request request, bool buy)
+		{
+			int x = WorldParam(request, "x", -1), y = WorldParam(request, "y", -1);
+			string refusal = WarpRefusal(x, y);
+			if (refusal != null) return Refused(refusal);
+			lock (m_CommerceLock) {
+				if (buy && !Buy(WARP_DEVICE, 1, out refusal)) return Refused(refusal);
+				int held;
+				if (!PlayerItems.TryGetValue(WARP_DEVICE, out held) || held < 1) return Refused("not enough items");
+				PlayerItems[WARP_DEVICE] = held - 1;
+			}
+			int[] from;
+			lock (City.Lock) {
+				from = City.Place;
+				City.Place = new[] { x, y };
+				foreach (Dictionary<string, object> march in City.Marches) {
+					march["start_x"] = x;
+					march["start_y"] = y;
+				}
+			}
+			TellTile(from[0], from[1]);
+			TellTile(x, y);
+			return UsedItemReply();
+		}
+
+		// A minute a tile of distance from the capital.
+		int MarchSeconds(int x, int y)
+		{
+			double dx = Math.Abs(x - City.Place[0]), dy = Math.Abs(y - City.Place[1]);
 			return 60 + (int)(Math.Sqrt(dx * dx + dy * dy) * 60);
 		}
 
@@ -812,7 +874,7 @@ namespace StandInServer
 					}
 					long marchId = m_NextBossMarchId++;
 					m_BossMarch = new WbMarch {
-						id = marchId, player_id = PLAYER_ID, general_id = attack.general_id, start_x = CAPITAL_X, start_y = CAPITAL_Y,
+						id = marchId, player_id = PLAYER_ID, general_id = attack.general_id, start_x = City.Place[0], start_y = City.Place[1],
 						dragon_type = attack.dragon_id, troops = attack.troops,
 						job = new WbJob { id = marchId, run_at = now + ATTACK_TIME, duration = ATTACK_TIME, world_boss_job = new WbBossJob { march_id = marchId } },
 					};

@@ -351,17 +351,50 @@ public class WorldTests : GameTest
 		return mail;
 	}
 
+	// #98: the player taps a bog tile (a plain opens nothing on this realm) and presses its warp: the
+	// warp device's dialog opens.
+	static SingleItemUsage WarpDialog(int x, int y)
+	{
+		MapPop pop = TapTile(x, y);
+		Assert.Equal("common.warp", Offers(pop));
+		Press(pop.btnAttack);
+		Assert.True(Host.RunUntil(() => IsOpen("singleItemUsage"), 120), "no warp dialog");
+		return Shown<SingleItemUsage>();
+	}
+
+	// The city stands at (x, y) at client and server, the map centred on it shows it there and the
+	// bog at (oldX, oldY) it left, and its marches (out, and the last one sent) set out from and come home there.
+	void CityMoved(int x, int y, int oldX, int oldY)
+	{
+		Assert.True(Host.RunUntil(() => !IsOpen("singleItemUsage") && Tile(x, y)?.txtTileType == "City" && Tile(oldX, oldY)?.txtTileType == "Bog", 300), "the city did not move");
+		CityDetail city = CityProxy.GetInstance().City;
+		Assert.Equal(new[] { x, y, x, y }, new[] { city.x, city.y, Chrome.mapheader.xCoord, Chrome.mapheader.yCoord });
+		Assert.Equal(new[] { x, y }, server.City.Place);
+		Assert.All(city.marches, m => Assert.Equal(x + "," + y, m.start_x + "," + m.start_y));
+		lock (server.City.Lock) Assert.All(server.City.Marches, m => Assert.Equal(x + "," + y, m["start_x"] + "," + m["start_y"]));
+	}
+
 	// #41: spies scout a wild: sped to its end, their report (#45) opens from the mail on the wild
 	// they saw, at the time they saw it; the general and troops reinforce the player's own wild.
+	// #98: first a warp device bought and used at once (its price shown) takes the city to the bog
+	// at (99, 101), from where the spies set out; then one bought in the shop and held takes it on to
+	// the bog at (101, 99), where the marches out come home; a third, with too few rubies, is
+	// refused at once (the payment list opens).
 	[Fact]
 	public void SpiesScoutAWildAndTroopsReinforceTheOwnWild()
 	{
 		ShowMap();
+		SingleItemUsage warp = WarpDialog(99, 101);
+		Assert.Equal("items." + GameServer.WARP_DEVICE + ".name " + GameServer.WARP_PRICE, warp.lName.text + " " + warp.ItemPriceLabel.text);
+		Press(warp.BuyAndUseButton.transform);
+		CityMoved(99, 101, GameServer.CAPITAL_X, GameServer.CAPITAL_Y);
+		Assert.Equal(100 - GameServer.WARP_PRICE, PlayerProxy.Instance.PlayerVO.rubies);
 		MarchSwapPanel march = MarchFrom(103, 101, pop => pop.btnSpy);
 		ChooseTroops(march, "Spy", 5);
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("SpyMarch"), 120), "no scouts sent");
 		Assert.Equal("SpyMarch 103,101 Spy=5", LastMarch());
+		CityMoved(99, 101, GameServer.CAPITAL_X, GameServer.CAPITAL_Y);
 		FinishTheMarch();
 		ReportView report = OpenReport("Mountain").ReportView;
 		Assert.True(Host.RunUntil(() => report.reportSpy != null && report.reportSpy.gameObject.activeInHierarchy, 300), "no spy report");
@@ -372,6 +405,26 @@ public class WorldTests : GameTest
 		// #72: the target's coordinates take the map there.
 		Press(report.reportSpy.btnTargetCoord);
 		Assert.True(Host.RunUntil(() => !IsOpen("messageDialog") && Chrome.mapheader.inputX.text == "103" && Chrome.mapheader.inputY.text == "101", 300), "the map is not at the target");
+		Chrome.SendMessage("OpenShopItem");
+		Assert.True(Host.RunUntil(() => IsOpen("shopDialog"), 120), "no shop");
+		ShopDialog shop = Shown<ShopDialog>();
+		Press(shop.Navigation.GetButtonAt(3));
+		Press(shop.tableView.VisibleItems.OfType<ShopListItemEx>().First(r => ((ShopItemVO)r.Data).name == GameServer.WARP_DEVICE).buyButton);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.WARP_DEVICE) == 1, 120), "no device bought");
+		PressClose("shopDialog");
+		Press(WarpDialog(101, 99).UseItemButton.transform);
+		CityMoved(101, 99, 99, 101);
+		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.WARP_DEVICE));
+		Press(WarpDialog(102, 98).BuyAndUseButton.transform);
+		// The payment list opens (with the blue light's offer and, on its first list, the beginner
+		// protection's), nothing asked of the server; each closes, the warp's dialog last.
+		Assert.True(Host.RunUntil(() => IsOpen("blueLightDialog") && IsOpen("beginner_protection_dialog"), 300), "no payment list");
+		Assert.Single(requests, r => r.StartsWith("POST api/player_items/buy_and_use.json"));
+		foreach (string dialog in new[] { "blueLightDialog", "paymentDialog", "beginner_protection_dialog", "singleItemUsage" })
+		{
+			PressClose(dialog);
+			Assert.True(Host.RunUntil(() => !IsOpen(dialog), 120), dialog + " stays: " + string.Join(",", Dialogs.OpenedDialogIdentifiers));
+		}
 
 		march = MarchFrom(101, 102, pop => pop.btnSpy);
 		Assert.Equal("selectGeneralList", march.CurrentPageID);
