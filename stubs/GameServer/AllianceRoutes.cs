@@ -322,6 +322,13 @@ namespace StandInServer
 			};
 		}
 
+		// A player as the alliance names him: a wall message's sender, the overlord.
+		static Dictionary<string, object> PlayerRecord(int playerId)
+		{
+			return new Dictionary<string, object> { { "id", playerId }, { "name", PLAYER_NAMES[playerId] },
+				{ "level", playerId == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", PLAYER_MIGHT[playerId] } };
+		}
+
 		List<Dictionary<string, object>> Members(AllianceRecord alliance)
 		{
 			return alliance.Members.Select(id => Member(alliance, id)).ToList();
@@ -340,8 +347,7 @@ namespace StandInServer
 					{ "gift_level", m_GiftLevel }, { "gift_points", m_GiftPoints },
 					{ "distance_level", 1 }, { "has_alliance_base", alliance.Id == m_BaseAlliance }, { "flag", new Dictionary<string, string>(alliance.Flag) },
 					{ "alliance_base_coordinates", alliance.Id == m_BaseAlliance ? new Dictionary<string, int> { { "x", m_BaseX }, { "y", m_BaseY } } : null },
-					{ "overlord", new Dictionary<string, object> { { "id", alliance.Overlord }, { "name", PLAYER_NAMES[alliance.Overlord] },
-						{ "level", alliance.Overlord == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", PLAYER_MIGHT[alliance.Overlord] } } },
+					{ "overlord", PlayerRecord(alliance.Overlord) },
 					{ "alliance_memberships", members }, { "signed_memberships", new int[0] },
 					{ "friend", PlayersAlliance() != null && PlayersAlliance().Diplomacy.ContainsKey(alliance.Id) ? PlayersAlliance().Diplomacy[alliance.Id] : null },
 				};
@@ -643,7 +649,7 @@ namespace StandInServer
 				if (request.Method == "POST") {
 					alliance.Walls.Insert(0, new Dictionary<string, object> {
 						{ "id", alliance.NextWall++ }, { "message", request.Param("walls[message]") ?? string.Empty }, { "created_at", Now().ToString() },
-						{ "sender", new Dictionary<string, object> { { "id", PLAYER_ID }, { "level", PLAYER_LEVEL }, { "might", PLAYER_MIGHT[PLAYER_ID] }, { "name", "Player" } } } });
+						{ "sender", PlayerRecord(PLAYER_ID) } });
 				} else if (request.Method == "DELETE" && parts.Length > 2) {
 					int wallId = int.Parse(parts[2].Replace(".json", string.Empty));
 					alliance.Walls.RemoveAll(wall => (int)wall["id"] == wallId);

@@ -656,12 +656,8 @@ namespace StandInServer
 			int x = WorldParam(request, "x", -1), y = WorldParam(request, "y", -1);
 			string refusal = WarpRefusal(x, y);
 			if (refusal != null) return Refused(refusal);
-			lock (m_CommerceLock) {
-				if (buy && !Buy(WARP_DEVICE, 1, out refusal)) return Refused(refusal);
-				int held;
-				if (!PlayerItems.TryGetValue(WARP_DEVICE, out held) || held < 1) return Refused("not enough items");
-				PlayerItems[WARP_DEVICE] = held - 1;
-			}
+			lock (m_CommerceLock)
+				if (buy && !Buy(WARP_DEVICE, 1, out refusal) || TakeItems(WARP_DEVICE, 1) == null) return Refused(refusal ?? "not enough items");
 			int[] from;
 			lock (City.Lock) {
 				from = City.Place;
