@@ -371,11 +371,13 @@ public class WorldTests : GameTest
 		return Shown<SingleItemUsage>();
 	}
 
-	// The city stands at (x, y) at client and server, the map centred on it shows it there and the
-	// bog at (oldX, oldY) it left, and its marches (out, and the last one sent) set out from and come home there.
+	// The city stands at (x, y) at client and server, the map centred on it (once its tiles are
+	// loaded; the server's pushes of the two tiles may come first) shows it there and the bog at
+	// (oldX, oldY) it left, and its marches (out, and the last one sent) set out from and come home there.
 	void CityMoved(int x, int y, int oldX, int oldY)
 	{
-		Assert.True(Host.RunUntil(() => !IsOpen("singleItemUsage") && Tile(x, y)?.txtTileType == "City" && Tile(oldX, oldY)?.txtTileType == "Bog", 300), "the city did not move");
+		Assert.True(Host.RunUntil(() => !IsOpen("singleItemUsage") && Tile(x, y)?.txtTileType == "City" && Tile(oldX, oldY)?.txtTileType == "Bog"
+			&& Chrome.mapheader.inputX.text == x.ToString() && Chrome.mapheader.inputY.text == y.ToString(), 300), "the city did not move");
 		CityDetail city = CityProxy.GetInstance().City;
 		Assert.Equal(new[] { x, y, x, y }, new[] { city.x, city.y, Chrome.mapheader.xCoord, Chrome.mapheader.yCoord });
 		Assert.Equal(new[] { x, y }, server.City.Place);
