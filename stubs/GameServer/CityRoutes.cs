@@ -453,6 +453,7 @@ namespace StandInServer
 			ManifestParts.Add(CityManifest);
 			ManifestParts.Add(TroopUpgradeManifest);
 			ItemsParts.Add(TroopUpgradeItems);
+			ItemUses[MASS_NULLIFIER] = Demolish;
 			// The player holds a refresh stone and an upgrade stone for each troop that evolves.
 			PlayerItems[ADV_REFRESH_ITEM] = 1;
 			PlayerItems[ADV_UPGRADE_ITEM] = UPGRADED_TROOPS.Length;
@@ -725,6 +726,28 @@ namespace StandInServer
 					{ "job", job }, { "resources", new Dictionary<string, long>(City.Resources) }, { "city_building", new Dictionary<string, object>(building) }, { "items", City.Items() },
 				} } });
 			}
+		}
+
+		// The mass nullifier (sold on the shop's general tab, CommerceRoutes.cs), held or bought at
+		// once (buy), demolishes the capital's (city_id) building at slot, location: one the player
+		// may put up, not going up; the slot is empty again.
+		public const string MASS_NULLIFIER = "MassNullifier";
+
+		Reply Demolish(Request request, bool buy)
+		{
+			int slot = CityIntParam(request, "slot");
+			string location = request.Param("location"), refusal;
+			lock (City.Lock) {
+				City.Settle();
+				Dictionary<string, object> building = City.Building(slot, location);
+				refusal = CityIntParam(request, "city_id") != CAPITAL_ID || building == null || Array.IndexOf(FIXED_BUILDINGS, (string)building["type"]) >= 0 ? "no building to demolish"
+					: City.Jobs.Exists(j => (string)j["queue"] == "building" && (int)j["slot"] == slot && (string)j["location"] == location) ? "building is being built" : null;
+			}
+			if (refusal != null) return Refused(refusal);
+			lock (m_CommerceLock)
+				if (buy && !Buy(MASS_NULLIFIER, 1, out refusal) || TakeItems(MASS_NULLIFIER, 1) == null) return Refused(refusal ?? "not enough items");
+			lock (City.Lock) City.Buildings.Remove(City.Building(slot, location));
+			return UsedItemReply();
 		}
 
 		// DELETE jobs/{id}.json: the job stops and what it cost comes back (a building that was

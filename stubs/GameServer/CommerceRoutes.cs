@@ -61,6 +61,7 @@ namespace StandInServer
 			new object[] { "GlowingShields", RESOURCE_BOOST, "production", 20, "defense" },
 			new object[] { "CeaseFireTreaty", "Items::Types::SafetyBoost", "production", 50, "safety" },
 			new object[] { TRAIN_BOOST, "Items::Types::TroopTrain", "production", 30, TRAIN_BOOST_TARGET },
+			new object[] { MASS_NULLIFIER, "Items::Types::MassNullifier", "general", 40, null },
 		};
 		static readonly Dictionary<string, int> CHEST_CONTENTS = new Dictionary<string, int> { { FOOD_ITEM, 5 }, { SPEEDUP_5M, 2 } };
 		// The beginner chest (the gift code's) holds what the game's own offline answer gives: three

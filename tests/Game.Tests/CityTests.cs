@@ -170,6 +170,55 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// #101: the destroy button of the building of this type opens the mass nullifier's offer.
+	static SingleItemUsage DestroyOffer(string type)
+	{
+		Tap(type);
+		Press(Opened<BuildingDetails>("buildingDetails").DestroyButton);
+		return Opened<SingleItemUsage>("singleItemUsage");
+	}
+
+	// The building at the slot is gone at the client and the server.
+	void Demolished(int slot, string location)
+	{
+		Assert.True(Host.RunUntil(() => City.GetBuilding(slot, location) == null && !IsOpen("singleItemUsage"), 300), "the building stands");
+		lock (server.City.Lock) Assert.Null(server.City.Building(slot, location));
+	}
+
+	// #101: the home's destroy button offers the mass nullifier at its price; bought and used at once,
+	// it demolishes the home, whose empty slot takes a new home; one bought in the shop and held
+	// demolishes the farm; with too few rubies for a third, the payment list opens, nothing asked.
+	[Fact]
+	public void TheDestroyButtonDemolishesABuildingWhoseSlotIsBuiltOnAgain()
+	{
+		int price = GameServer.SHOP_ITEMS[GameServer.MASS_NULLIFIER];
+		SingleItemUsage offer = DestroyOffer("Home");
+		Assert.Equal("items." + GameServer.MASS_NULLIFIER + ".name " + price, offer.lName.text + " " + offer.ItemPriceLabel.text);
+		Press(offer.BuyAndUseButton);
+		Demolished(10, "city");
+		Assert.Equal(100 - price, PlayerProxy.Instance.PlayerVO.rubies);
+		TapSlot(10);
+		Press(Opened<BuildingsList>("buildingsList").GetComponentsInChildren<DListItem>().First(r => r.image.spriteName == "home").bgButton);
+		Press(Opened<BuildingDetails>("buildingDetails").ConstructButton);
+		Served("POST " + CityPath("/buildings.json") + " 200");
+		Assert.True(Host.RunUntil(() => City.GetBuilding(10, "city") != null, 300), "not built");
+		lock (server.City.Lock) Assert.Equal("Home", server.City.Building(10, "city")["type"]);
+		Chrome.SendMessage("OpenShopItem");
+		ShopDialog shop = Opened<ShopDialog>("shopDialog");
+		Press(shop.Navigation.GetButtonAt(3));
+		Press(shop.tableView.VisibleItems.OfType<ShopListItemEx>().First(r => ((ShopItemVO)r.Data).name == GameServer.MASS_NULLIFIER).buyButton);
+		Assert.True(Host.RunUntil(() => PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.MASS_NULLIFIER) == 1, 300), "none bought");
+		PressClose("shopDialog");
+		Press(DestroyOffer("Farm").UseItemButton);
+		Demolished(0, "field");
+		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.GetItemQuantity(GameServer.MASS_NULLIFIER));
+		Press(DestroyOffer("Lumbermill").BuyAndUseButton);
+		Assert.True(Host.RunUntil(() => IsOpen("paymentDialog"), 300), "no payment list");
+		Assert.Single(requests, r => r.StartsWith("POST api/player_items/buy_and_use.json"));
+		lock (server.City.Lock) Assert.NotNull(server.City.Building(1, "field"));
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// Job #8: the resource bar opens the city status; its taxes tab changes the tax rate at the
 	// server (the rate typed in); its boosts tab lists the boosts; the food boost, bought, is
 	// added to the food rates shown, and so are, once researched, Agriculture and the alliance
