@@ -340,7 +340,7 @@ namespace StandInServer
 				List<Dictionary<string, object>> members = Members(alliance);
 				return new Dictionary<string, object> {
 					{ "id", alliance.Id }, { "realm_id", REALM_ID }, { "name", alliance.Name }, { "description", alliance.Description },
-					{ "message", alliance.Message }, { "might", members.Sum(m => (long)m["might"]) }, { "rank", alliance.Id },
+					{ "message", alliance.Message }, { "might", members.Sum(m => (long)m["might"]) }, { "rank", 1 + m_Alliances.Count(a => a.Members.Sum(id => PLAYER_MIGHT[id]) > alliance.Members.Sum(id => PLAYER_MIGHT[id])) },
 					{ "member_count", members.Count }, { "unapproved_members_size", alliance.Applicants.Count },
 					{ "min_level", alliance.Recruitment["min_level"] }, { "max_level", alliance.Recruitment["max_level"] }, { "open_enrollment", alliance.Recruitment["open_enrollment"] },
 					{ "open_application", alliance.Recruitment["open_application"] }, { "period_list", alliance.Recruitment["period_list"] }, { "tag_list", alliance.Recruitment["tag_list"] },
@@ -781,10 +781,14 @@ namespace StandInServer
 			int id = PLAYER_NAMES.FirstOrDefault(p => p.Value == name).Key;
 			if (id == 0)
 				return Reply.Error(404, "no player named " + name);
-			AllianceRecord alliance;
-			lock (m_AllianceLock) alliance = AllianceById(AllianceOf(id));
 			return Reply.Json(new Dictionary<string, object> { { "result", new Dictionary<string, object> {
-				{ "to_player_id", id.ToString() }, { "to_player_alliance_name", alliance == null ? string.Empty : alliance.Name } } } });
+				{ "to_player_id", id.ToString() }, { "to_player_alliance_name", AllianceName(id) } } } });
+		}
+
+		// The name of a player's alliance, or empty when he is in none.
+		string AllianceName(int playerId)
+		{
+			lock (m_AllianceLock) { AllianceRecord alliance = AllianceById(AllianceOf(playerId)); return alliance == null ? string.Empty : alliance.Name; }
 		}
 
 		// The public rooms' recent messages by room ("realm_1", "realm_1:alliance_2"): the realm's

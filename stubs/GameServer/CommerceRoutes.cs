@@ -933,12 +933,12 @@ namespace StandInServer
 		Reply DummyItemsOfEvent(Request request)
 		{
 			string root = "api/dummy_items/" + DUMMY_EVENT_ID + "/";
-			string alliance;
+			string alliance, leaders = AllianceName(LEADER_ID);
 			lock (m_AllianceLock) alliance = InAlliance ? PlayersAlliance().Name : string.Empty;
 			if (request.Path == root + "rank_list.json")
 				lock (m_CommerceLock) {
 					int rank = DummyRank();
-					Dictionary<string, object> champion = new Dictionary<string, object> { { "id", 2 }, { "name", "Champion" }, { "alliance_name", "Allies" }, { "rank", 3 - rank }, { "point", DUMMY_CHAMPION_POINTS } };
+					Dictionary<string, object> champion = new Dictionary<string, object> { { "id", LEADER_ID }, { "name", LEADER_NAME }, { "alliance_name", leaders }, { "rank", 3 - rank }, { "point", DUMMY_CHAMPION_POINTS } };
 					Dictionary<string, object> player = new Dictionary<string, object> { { "id", PLAYER_ID }, { "name", "Player" }, { "alliance_name", alliance }, { "rank", rank }, { "point", m_DummyPoints } };
 					return Stamped(RankList(rank == 1 ? new object[] { player, champion } : new object[] { champion, player }));
 				}
@@ -1004,7 +1004,7 @@ namespace StandInServer
 			return new Dictionary<string, object> { { "start_time", Now() - 86400 }, { "end_time", Now() + 86400 }, { "last_update", 600 } };
 		}
 
-		// The leaderboards rank the champion (of the alliance "Allies") and the player by the type's
+		// The leaderboards rank the champion (Alliance One's leader) and the player by the type's
 		// figure: might gained, troops killed, exp and glory of this week and last week (all time:
 		// both: time_frame 2, 1, 3), keyed by LeaderBoardResponse's types; the might leaderboard (2)
 		// ranks their might (the player's from its city). Filtered by alliance (filter_by 2), it ranks
@@ -1040,7 +1040,7 @@ namespace StandInServer
 		{
 			string alliance;
 			lock (m_AllianceLock) alliance = InAlliance ? PlayersAlliance().Name : string.Empty;
-			var rows = new[] { new { id = 2, name = "Champion", alliance = "Allies", figure = figures[0] }, new { id = PLAYER_ID, name = "Player", alliance, figure = figures[1] } };
+			var rows = new[] { new { id = LEADER_ID, name = LEADER_NAME, alliance = AllianceName(LEADER_ID), figure = figures[0] }, new { id = PLAYER_ID, name = "Player", alliance, figure = figures[1] } };
 			if (!realm && request.Param("filter_by") == "2")
 				lock (m_AllianceLock) rows = (InAlliance ? PlayersAlliance().Members : new List<int>()).Select(id => id == PLAYER_ID ? rows[1]
 					: new { id, name = PLAYER_NAMES[id], alliance, figure = might ? PLAYER_MIGHT[id] : 0 }).ToArray();

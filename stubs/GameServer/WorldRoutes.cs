@@ -105,7 +105,6 @@ namespace StandInServer
 			Routes["api/ava/alliances/members"] = AvAMembers;
 			Routes["api/ava/alliances/reports"] = AvAReports;
 			Routes["api/ava/alliances/report"] = AvAReport;
-			m_AvAWilds.Add(new Dictionary<string, object> { { "x", AVA_RIVAL_X }, { "y", AVA_RIVAL_Y }, { "ava_player_id", AVA_RIVAL }, { "ava_alliance_id", AVA_RIVAL_ALLIANCE }, { "last_update_at", 0L } });
 			AvARaid();
 			Routes["api/ava/leaderboard/realms"] = request => Reply.Json(new { realms = new[] { new { id = REALM_ID, name = "Realm 1" } } });
 			Routes["api/ava/leaderboard/season"] = request => Reply.Json(new { list = new[] { new { ava_aid = 1, score = 120, rid = REALM_ID, name = "Allies", flag = (object)null } } });
@@ -1034,7 +1033,11 @@ namespace StandInServer
 		Reply AvAEvent(Request request)
 		{
 			long now;
-			lock (m_WorldLock) now = m_AvAEventAt = m_AvAEventAt == 0 ? Now() : m_AvAEventAt;
+			lock (m_WorldLock) {
+				// The round is fixed at the first ask; the rival takes his tile as its battle begins.
+				if (m_AvAEventAt == 0) m_AvAWilds.Add(new Dictionary<string, object> { { "x", AVA_RIVAL_X }, { "y", AVA_RIVAL_Y }, { "ava_player_id", AVA_RIVAL }, { "ava_alliance_id", AVA_RIVAL_ALLIANCE }, { "last_update_at", (m_AvAEventAt = Now()) + AvARound[2] } });
+				now = m_AvAEventAt;
+			}
 			return Reply.Json(new {
 				name = "ava_event", ava_map = "desert", gds_group = "", score_rate = 1,
 				begin_at = now + AvARound[0], end_at = now + AvARound[3],

@@ -587,6 +587,7 @@ public class AllianceTests : GameTest
 		AllianceSearchAllPanel tab = dialog.searchAlliance;
 		Func<string> listed = () => string.Join(", ", Enumerable.Range(0, tab.tableView.DataCount).Select(i => (tab.tableView.CellForRowAtIndexPath(i) as BrowseAllianceItem)?.allianceVO.name));
 		Until(() => listed() == "Alliance One, Second, Raiders", "not listed by might");
+		Assert.Equal("1, 2, 3", string.Join(", ", Enumerable.Range(0, 3).Select(i => ((BrowseAllianceItem)tab.tableView.CellForRowAtIndexPath(i)).lblNo.text)));
 		Press(tab.lblAllianceName);
 		Until(() => listed() == "Second, Raiders, Alliance One", "not listed by name");
 		Press(tab.btnSort);

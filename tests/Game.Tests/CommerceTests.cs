@@ -679,6 +679,7 @@ public class CommerceTests : GameTest
 		// #65: a member's row names its alliance, as its own row does.
 		Assert.Equal(GameServer.ALLIANCE_NAME, self.lblAlliance.text);
 		Assert.Equal(self.lblAlliance.text, ranks.selfRankItem.lblAlliance.text);
+		Assert.Equal(GameServer.ALLIANCE_NAME, Row<DummyItemRankItem>(ranks.tvRanks, r => r.lblName.text == GameServer.LEADER_NAME).lblAlliance.text);
 		Press(dummy.rankPage.rankContent.transform.Find("RewardButton"));
 		Until(() => dummy.rankPage.dummyItemRewardPage.gameObject.activeInHierarchy && dummy.rankPage.dummyItemRewardPage.grid.GetComponentsInChildren<TournamentRewardGroup>().Length == 1, "the rewards did not open");
 		Assert.Empty(Host.Exceptions);
@@ -699,7 +700,7 @@ public class CommerceTests : GameTest
 		Chrome.SendMessage("OpenLeaderBoard");
 		Wait("leaderboard_dialog");
 		LeaderBoardDialog boards = Open<LeaderBoardDialog>();
-		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == "Champion");
+		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == GameServer.LEADER_NAME);
 		Assert.Equal("Alliance might tournament", boards.tournamentSwapPanel.tournamentPanel.title.text);
 		TournamentRewardDetail rewards = OpenTournamentRewards(boards);
 		Assert.Single(rewards.grid.GetComponentsInChildren<TournamentRewardGroup>());
@@ -715,7 +716,7 @@ public class CommerceTests : GameTest
 		// #72: the Tournament tab, where it stands, brings the standings back.
 		Press(boards.tab.Navigation.GetButtonAt(boards.tab.GetPageIndex(LeaderBoardDialog.TOURNAMENT_TAB)));
 		Until(() => boards.tournamentSwapPanel.CurrentPageIndex == 0, "the standings did not come back");
-		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == "Champion");
+		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == GameServer.LEADER_NAME);
 
 		Press(boards.tab.Navigation.GetButtonAt(0));
 		LeaderBoardTypeSwapPanel types = boards.leaderBoardTypeSwapPanel;
@@ -737,7 +738,7 @@ public class CommerceTests : GameTest
 		Press(boards.tab.Navigation.GetButtonAt(2));
 		Press(Row<LeaderBoardResultsListItem>(boards.resultsSwapPanel.resultsList.tableView, r => r.description.text == "Past tournament"));
 		Until(() => Requested("GET api/tournaments/" + GameServer.TOURNAMENT_ID + " 200"), "the past tournament was not asked");
-		Row<LeaderBoardListItem>(boards.resultsSwapPanel.mightPage.tableView, r => r.nameLabel.text == "Champion");
+		Assert.Equal(GameServer.ALLIANCE_NAME, Row<LeaderBoardListItem>(boards.resultsSwapPanel.mightPage.tableView, r => r.nameLabel.text == GameServer.LEADER_NAME).allianceLabel.text);
 		PressClose("leaderboard_dialog");
 		Until(() => UnityEngine.Object.FindObjectsOfType<LeaderBoardDialog>().Length == 0, "the leaderboards did not close");
 
@@ -796,7 +797,7 @@ public class CommerceTests : GameTest
 		byAlliance(results.mightPage);
 		Press(results.mightPage.GoBackButton);
 		Press(Row<LeaderBoardResultsListItem>(results.resultsList.tableView, r => r.description.text == "Past tournament"));
-		Row<LeaderBoardListItem>(results.mightPage.tableView, r => r.nameLabel.text == "Champion");
+		Row<LeaderBoardListItem>(results.mightPage.tableView, r => r.nameLabel.text == GameServer.LEADER_NAME);
 		Assert.Equal(PrivetorUtilities.DI18n.T("common.player"), results.mightPage.combox.selection);
 		byAlliance(results.mightPage);
 		Assert.Empty(Host.Exceptions);
@@ -805,7 +806,7 @@ public class CommerceTests : GameTest
 	// The tournament's rewards, opened from its standings: an alliance tournament's show its power.
 	TournamentRewardDetail OpenTournamentRewards(LeaderBoardDialog boards)
 	{
-		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == "Champion");
+		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == GameServer.LEADER_NAME);
 		Press(boards.tournamentSwapPanel.tournamentPanel.transform.Find("RewardsButton"));
 		TournamentRewardDetail rewards = boards.tournamentSwapPanel.tournamentRewardDetail;
 		Until(() => rewards.gameObject.activeInHierarchy && rewards.tournamentAlliancePower.gameObject.activeInHierarchy && !string.IsNullOrEmpty(rewards.tournamentAlliancePower.self.contributors.text), "the rewards did not open");

@@ -185,7 +185,7 @@ public class PlayerTests : PlayerPartTest
 			Chrome.SendMessage("OpenLeaderBoard");
 			RunUntil(() => IsOpen("leaderboard_dialog"));
 			LeaderBoardDialog boards = Shown<LeaderBoardDialog>();
-			RunUntil(() => boards.tournamentSwapPanel.tournamentPanel.tableView.VisibleItems.OfType<LeaderBoardListItem>().Any(r => r.nameLabel.text == "Champion"));
+			RunUntil(() => boards.tournamentSwapPanel.tournamentPanel.tableView.VisibleItems.OfType<LeaderBoardListItem>().Any(r => r.nameLabel.text == GameServer.LEADER_NAME));
 			Host.Run(60);
 			Assert.Equal(2, boards.tournamentSwapPanel.tournamentPanel.tableView.VisibleItems.OfType<LeaderBoardListItem>().Count());
 			Assert.False(boards.leaderBoardTypeSwapPanel.gameObject.activeInHierarchy);

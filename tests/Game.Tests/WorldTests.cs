@@ -877,7 +877,8 @@ public class WorldTests : GameTest
 	}
 
 	// #45: in the AvA battle, the leaderboard's rows and its season rewards, the AvA alliance's
-	// info and members, the overview's tiles, the round's rewards and the AvA shop's items.
+	// info and members, the overview's rival's score (from the battle's start) and tiles, the
+	// round's rewards and the AvA shop's items.
 	[Fact]
 	public void AvAAllianceOverviewLeaderboardRewardsAndShop()
 	{
@@ -940,6 +941,8 @@ public class WorldTests : GameTest
 		PressClose("AvA_AllianceDialog");
 		AvAOverviewDialog overview = OpenFromChrome<AvAOverviewDialog>("OpenAvAOverview", "AvA_Overview");
 		Assert.Equal(1, overview.tableView.DataCount);
+		Press(overview.Navigation.GetButtonAt(2));
+		Assert.True(Host.RunUntil(() => overview.tableView3.VisibleItems.OfType<AvAOverviewListItemPlayerRank>().Any(r => r.Name.text == "Raider" && int.Parse(r.Score.text) is >= 0 and < 100000), 120), "the rival's score is not from the battle's start");
 		// Its tiles' page: the filters to the wonders and to the player's own; a tile located on the map.
 		Press(overview.Navigation.GetButtonAt(1));
 		Assert.True(Host.RunUntil(() => overview.tableView2.DataCount > 1, 120), "no tiles");
