@@ -987,12 +987,15 @@ public static class PlayerHost
 		Host.Holds<AvAReportView>(v => Sends(v.gameObject, "OnDeleteButtonPressed", v.FootBar.btDelete));
 		// The AvA chat's panel is the chat's.
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
-		// The march dialog's back, next and march buttons.
-		Host.Holds<MarchSwapPanel>(p => Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton));
-		// The muster point's march button opens the march (its first page the march's type and
-		// target, whose bookmark button opens the bookmarks); a march row's general shows him.
+		// The march dialog's back, next and march buttons; the march button's label is its "Label".
+		Host.Holds<MarchSwapPanel>(p => { Sends(p.gameObject, "Back", p.backButton, "Next", p.nextButton, "March", p.marchButton);
+			p.marchButtonLabel.name = "Label"; p.marchButtonLabel.transform.parent = p.marchButton.transform; });
+		// The muster point's march button opens the march (its first page the march's type, its
+		// radios one group, and target, whose bookmark button opens the bookmarks); a march row's
+		// general shows him.
 		Host.Holds<DeploymentSwapPanel>(p => Sends(p.gameObject, "OpenMarchDialog", p.marchTroopsButton));
-		Host.Holds<SelectMarchTypeContent>(c => Sends(c.gameObject, "OpenBookMark", c.bookMarkButton));
+		Host.Holds<SelectMarchTypeContent>(c => { Sends(c.gameObject, "OpenBookMark", c.bookMarkButton);
+			foreach (UICheckbox r in new[] { c.attackRadio, c.reinforceRadio, c.spyRadio }) { r.radioButtonRoot = c.transform; r.startsChecked = r == c.attackRadio; } });
 		Host.Holds<DeploymentListItem>(i => Sends(i.gameObject, "OnDetails", i.icoGroup));
 		// The city status's tax rate, typed and entered, is set within its bounds.
 		Host.Holds<FortressOverview>(o => { o.inputTax.eventReceiver = o.gameObject; o.inputTax.functionName = "OnTaxRateSubmit"; });

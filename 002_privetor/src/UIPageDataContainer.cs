@@ -79,12 +79,13 @@ public class UIPageDataContainer : UIPanel
 	}
 
 	/// <summary>
-	/// Inserts a page; the current page keeps being current.
+	/// Inserts a page; the current page keeps being current. An index that held no page (the list
+	/// emptied) stays.
 	/// </summary>
 	public virtual void AddPageAt(int index, string id, String title = null, GameObject content = null)
 	{
 		pages.Insert(index, new UIPageData(id, title, content));
-		if (currentPageIndex >= index)
+		if (currentPageIndex >= index && currentPageIndex < pages.Count - 1)
 		{
 			currentPageIndex++;
 		}

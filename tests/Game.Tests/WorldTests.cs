@@ -486,6 +486,30 @@ public class WorldTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// #101: the muster point's march troops, an attack on a typed place: Next leads on to the troop
+	// page, and the troops march there.
+	[Fact]
+	public void TheMusterPointAttacksATypedPlace()
+	{
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("MusterPoint").slot);
+		Assert.True(Host.RunUntil(() => IsOpen("musterPointDialog"), 120), "no muster point");
+		MusterPointDialog muster = Shown<MusterPointDialog>();
+		Press(muster.tabPanel.Navigation.GetButtonAt(1));
+		Press(muster.deploymentSwapPanel.marchTroopsButton);
+		Assert.True(Host.RunUntil(() => IsOpen("marchDialog"), 120), "no march");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		Press(march.selectMarchType.attackRadio);
+		march.selectMarchType.xInput.text = "97";
+		march.selectMarchType.yInput.text = "103";
+		ChooseTroops(march, "Conscript", 30);
+		Press(march.marchButton);
+		Press(march.marchButton);
+		if (IsOpen(ConfirmationMediator.DIALOG_ID)) Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
+		Assert.True(Host.RunUntil(() => CityProxy.GetInstance().City.marches.Any(m => m.x == 97 && m.y == 103), 120), "no march to 97,103");
+		Assert.Equal("AttackMarch 97,103 Conscript=30", LastMarch());
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// #42: the chrome's world boss button shows the event's ranks; the first buff is free; the
 	// player enters, attacks with his troops, finishes the march at once (its confirmation
 	// answered) and the last hit's result shows his damage and rank.
