@@ -531,6 +531,8 @@ public static class PlayerHost
 		Host.Holds<DragonArenaFightListPage>(p => Sends(p.gameObject, "OnChangeFormation", p.btnChangeFormation));
 		Host.Holds<DragonArenaFightListPage>(p => { p.CbxSkipFight.eventReceiver = p.gameObject; p.CbxSkipFight.functionName = "OnActivate"; });
 		Host.Holds<DragonArenaFightListItem>(i => Sends(i.gameObject, "OnBattle", i.sprBattle));
+		// The arena's requirement dialog's keep button opens the keep.
+		Host.Holds<DragonArenaRequirementDialog>(d => Sends(d.gameObject, "OnDragonKeep", d.sprDragonKeep));
 		Host.Holds<DragonBattleFormationPage>(p => Sends(p.gameObject, "Save", p.btnSave.transform));
 		Host.Holds<DragonBattleResponseDialog>(d => { Group(d.buttons.transform, "btnNext", d.lblNext); Sends(d.gameObject, "OnReplay", d.btnReplay.transform, "OnNext", d.lblNext.transform.parent); });
 		// The arena's reward (after the last fight) goes on with its next; the fight's skip button
@@ -663,12 +665,14 @@ public static class PlayerHost
 			"PromoteMember", d.btnPromote, "DemoteMember", d.btnDemote, "RemoveMember", d.btnRemove));
 		Host.Holds<AllianceDonateItem>(i => Sends(i.gameObject, "OnDonate", i.btnDonate, "OnReinforce", i.btnReinforce));
 		Host.Holds<SendResourcesContent>(c => Sends(c.gameObject, "Send", c.sendButton));
-		// The alliance list tab's search, its name column's sort and its sort direction; the diplomacy choices and their save.
-		Host.Holds<AllianceSearchAllPanel>(p => Sends(p.gameObject, "SearchAlliance", p.lblSearch, "SortByName", p.lblAllianceName, "OnSort", p.btnSort));
+		// The alliance list tab's search, its name column's sort, its sort direction and its sort drop-down; the diplomacy choices and their save.
+		Host.Holds<AllianceSearchAllPanel>(p => { Sends(p.gameObject, "SearchAlliance", p.lblSearch, "SortByName", p.lblAllianceName, "OnSort", p.btnSort); p.cbxSearch.eventReceiver = p.gameObject; });
 		Host.Holds<SetDiplomaticPanel>(p => Sends(p.gameObject, "OnFriendly", p.lblFriendly, "OnNeutral", p.lblNeutral, "OnHottile", p.lblHottile, "OnSave", p.lblSave));
 		// The alliance wall's and the chat's send buttons, on while their text field holds text.
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
 		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
+		// A wall row's delete label is its delete button's.
+		Host.Holds<AllianceWallItem>(i => i.lblRemove.transform.parent = i.removeButton.transform);
 		// A row of the alliance's reports opens its report; the reports' boxes (all, incoming,
 		// outgoing) are a radio group, "all" checked at the start, each telling the tab it is pressed.
 		Host.Holds<AllianceReportItem>(i => Sends(i.gameObject, "ClickItem", i));
@@ -1031,8 +1035,9 @@ public static class PlayerHost
 		// send-resources dialog makes its title and warning rows from row prefabs.
 		Host.NotSaved(typeof(PVERecommendedTroopsDialogContent), "droplistitem");
 		Host.SavesPrefab(typeof(SendResourcesContent), "titleBar", "warningItem");
-		// The AvA alliance's info page: its sign-in, flag and name edit buttons (as the alliance's).
-		Host.Holds<AvAAllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton, "EditAllianceNameMessage", c.btnEditAllianceName));
+		// The AvA alliance's info page: its sign-in, flag, name edit and description buttons (as the alliance's).
+		Host.Holds<AvAAllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton, "EditAllianceNameMessage", c.btnEditAllianceName,
+			"DisplayDescription", c.descriptionDisplayButton));
 		// The AvA members' name header and sort direction; a member's page's send-message button.
 		Host.Holds<AvAAllianceMembersPanel>(p => Sends(p.gameObject, "SortByName", p.btnName, "OnSort", p.btnSort));
 		Host.Holds<AvAAllianceMemberDetailsInfo>(d => Sends(d.gameObject, "SendMsgMember", d.btnSendMsg));
@@ -1445,8 +1450,10 @@ public static class PlayerHost
 			foreach (Component c in new Component[] { d.lblExp, d.powerLabel, d.powerCount }) c.transform.parent = d.ExpGO.transform;
 			foreach (Component c in new Component[] { d.gloryLabel, d.gloryCount }) c.transform.parent = d.GloryGO.transform;
 		});
-		// The profile's challenge page waits hidden: the dialog opens only its details and realms.
+		// The profile's challenge page waits hidden: the dialog opens only its details and realms,
+		// whose pages (and the details') it sets.
 		Host.StartInactive(typeof(PlayerInfoDialog), "goChallengeSwapPanel");
+		Host.NotSaved(typeof(PlayerInfoDialog), "playerInfoDetail", "goPlayerInfoDetail", "goRealmSwitcherList");
 		// A dialog's close button is drawn (the guidance tells an interface object by its widgets).
 		Host.Holds<BasicDialog>(d => d.CloseButton.AddComponent<UISprite>());
 		// The chrome's quests button (its label's parent) opens the quests.
@@ -1483,7 +1490,9 @@ public static class PlayerHost
 		Host.Holds<JobView>(v => Sends(v.gameObject, "OnTrainJobSpeedupButtonClicked", v.emptyTrainBar.transform.Find("SpeedupButton")));
 		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
 		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
-		// A campaign map tile takes clicks; the campaign dialog's attack button attacks its stage.
+		// A campaign map tile takes clicks; the campaign dialog's attack button attacks its stage. Its
+		// chat is told the dialog (it saves none).
+		Host.NotSaved(typeof(CampaignChat), "CampaignDialog");
 		Host.Holds<CampaignMapTile>(t => Sends(t.gameObject, "OnCampainTileClicked", t.building));
 		Host.Holds<CampaignDialog>(d => Sends(d.gameObject, "OnAttackClick", Part(d, "AttackButton")));
 		// The chrome's quest avatar opens the quests.

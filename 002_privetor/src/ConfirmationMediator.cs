@@ -70,6 +70,11 @@ public class ConfirmationMediator : Mediator
 			vo.flag |= ConfirmationVO.CONFIRM_BIT;
 		}
 		dialog.Init(vo);
+		// A question's own cancel label; the others keep the dialog's "common.cancel".
+		if (!string.IsNullOrEmpty(vo.cancelLabel))
+		{
+			dialog.cancelButton.transform.Find("Label").GetComponent<UILabel>().text = vo.cancelLabel;
+		}
 		ShowItem(dialog.transform, vo);
 		dialog.confirmHandler = delegate
 		{

@@ -591,6 +591,10 @@ public class AllianceTests : GameTest
 		Until(() => listed() == "Second, Raiders, Alliance One", "not listed by name");
 		Press(tab.btnSort);
 		Until(() => listed() == "Raiders, Second, Alliance One", "not listed by might, the weakest first");
+		// #101: its drop-down's creator sorts them by their overlords' names.
+		Press(tab.cbxSearch);
+		Press(tab.cbxSearch.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == PrivetorUtilities.DI18n.T("sort.alliance.creator")));
+		Until(() => listed() == "Alliance One, Second, Raiders", "not listed by creator");
 		Func<AllianceDetailsInfo> allianceOne = () =>
 		{
 			Press(dialog.tabPanel.Navigation.GetButtonAt(2));

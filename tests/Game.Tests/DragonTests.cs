@@ -648,7 +648,9 @@ public class DragonTests : GameTest
 		// rubies the 10 left don't reach: the caves close and the payment list opens (its sales come
 		// while the caves' frame closes).
 		Press(caves.btnStart);
-		Press(Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID).confirmButton);
+		LoadingSceneConfirmationDialog warning = Open<LoadingSceneConfirmationDialog>(ConfirmationMediator.DIALOG_ID);
+		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.general.detail.upgrade"), warning.cancelButton.transform.Find("Label").GetComponent<UILabel>().text);
+		Press(warning.confirmButton);
 		Until(() => caves.goTrainingModes.activeInHierarchy, "no training modes");
 		Press(caves.goTrainingModes.transform.Find("advanced/train_btn"));
 		Until(() => IsOpen("paymentDialog") && !IsOpen("dragon_quest_dialog"), "no payment list");

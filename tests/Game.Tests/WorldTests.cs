@@ -907,8 +907,9 @@ public class WorldTests : GameTest
 		editor.input.selected = false;
 		Press(editor.doneButton);
 		Assert.True(Host.RunUntil(() => info.allianceMessage.text == "Hold the wonders." && info.allianceMessage.gameObject.activeInHierarchy, 120), "the message is not shown");
-		// Its sign-in and flag buttons open the alliance's sign-in and flag design.
-		foreach (KeyValuePair<UIImageButton, string> opens in new Dictionary<UIImageButton, string> { { info.allianceSignInBtn, "alliancesignindialog" }, { info.flagButton, AllianceCustomFlagMediator.DIALOG_ID } })
+		// Its sign-in, flag and description buttons open the alliance's sign-in, flag design and details.
+		foreach (KeyValuePair<UIImageButton, string> opens in new Dictionary<UIImageButton, string> { { info.allianceSignInBtn, "alliancesignindialog" }, { info.flagButton, AllianceCustomFlagMediator.DIALOG_ID },
+			{ info.descriptionDisplayButton, AllianceInfoEditorMediator.DIALOG_ID } })
 		{
 			Press(opens.Key);
 			Assert.True(Host.RunUntil(() => IsOpen(opens.Value), 120), "no " + opens.Value);
