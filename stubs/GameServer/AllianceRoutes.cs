@@ -334,13 +334,20 @@ namespace StandInServer
 			return alliance.Members.Select(id => Member(alliance, id)).ToList();
 		}
 
+		// An alliance's might: its members'.
+		static long Might(AllianceRecord alliance)
+		{
+			return alliance.Members.Sum(id => PLAYER_MIGHT[id]);
+		}
+
 		Dictionary<string, object> AllianceJson(AllianceRecord alliance)
 		{
 			lock (m_AllianceLock) {
 				List<Dictionary<string, object>> members = Members(alliance);
+				long might = Might(alliance);
 				return new Dictionary<string, object> {
 					{ "id", alliance.Id }, { "realm_id", REALM_ID }, { "name", alliance.Name }, { "description", alliance.Description },
-					{ "message", alliance.Message }, { "might", members.Sum(m => (long)m["might"]) }, { "rank", 1 + m_Alliances.Count(a => a.Members.Sum(id => PLAYER_MIGHT[id]) > alliance.Members.Sum(id => PLAYER_MIGHT[id])) },
+					{ "message", alliance.Message }, { "might", might }, { "rank", 1 + m_Alliances.Count(a => Might(a) > might) },
 					{ "member_count", members.Count }, { "unapproved_members_size", alliance.Applicants.Count },
 					{ "min_level", alliance.Recruitment["min_level"] }, { "max_level", alliance.Recruitment["max_level"] }, { "open_enrollment", alliance.Recruitment["open_enrollment"] },
 					{ "open_application", alliance.Recruitment["open_application"] }, { "period_list", alliance.Recruitment["period_list"] }, { "tag_list", alliance.Recruitment["tag_list"] },

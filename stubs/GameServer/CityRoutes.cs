@@ -691,6 +691,12 @@ namespace StandInServer
 			return null;
 		}
 
+		// Whether the building at the slot is going up (a building job of its slot), under the city's lock.
+		bool BeingBuilt(int slot, string location)
+		{
+			return City.Jobs.Exists(j => (string)j["queue"] == "building" && (int)j["slot"] == slot && (string)j["location"] == location);
+		}
+
 		// PUT buildings/{slot}.json upgrades a level over time; PUT buildings/{slot}/update_by_ruby.json
 		// at once, for rubies (null: answered after the city's lock, SpedUp).
 		Reply UpgradeBuilding(Request request)
@@ -704,7 +710,7 @@ namespace StandInServer
 				string location = request.Param("location") ?? "city";
 				Dictionary<string, object> building = City.Building(slot, location);
 				if (building == null) return Refused("no building there");
-				if (City.Jobs.Exists(j => (string)j["queue"] == "building" && (int)j["slot"] == slot && (string)j["location"] == location)) return Refused("building is being built");
+				if (BeingBuilt(slot, location)) return Refused("building is being built");
 				int level = (int)building["level"] + 1;
 				if (level > MAX_LEVEL) return Refused("the building is at its highest level");
 				if ((string)building["type"] == NEEDING_BUILDING && level == NEEDING_LEVEL && !City.Buildings.Exists(b => (string)b["type"] == NEEDED_BUILDING && (int)b["level"] >= NEEDED_LEVEL))
@@ -741,7 +747,7 @@ namespace StandInServer
 				City.Settle();
 				Dictionary<string, object> building = City.Building(slot, location);
 				refusal = CityIntParam(request, "city_id") != CAPITAL_ID || building == null || Array.IndexOf(FIXED_BUILDINGS, (string)building["type"]) >= 0 ? "no building to demolish"
-					: City.Jobs.Exists(j => (string)j["queue"] == "building" && (int)j["slot"] == slot && (string)j["location"] == location) ? "building is being built" : null;
+					: BeingBuilt(slot, location) ? "building is being built" : null;
 			}
 			if (refusal != null) return Refused(refusal);
 			lock (m_CommerceLock)

@@ -1035,7 +1035,10 @@ namespace StandInServer
 			long now;
 			lock (m_WorldLock) {
 				// The round is fixed at the first ask; the rival takes his tile as its battle begins.
-				if (m_AvAEventAt == 0) m_AvAWilds.Add(new Dictionary<string, object> { { "x", AVA_RIVAL_X }, { "y", AVA_RIVAL_Y }, { "ava_player_id", AVA_RIVAL }, { "ava_alliance_id", AVA_RIVAL_ALLIANCE }, { "last_update_at", (m_AvAEventAt = Now()) + AvARound[2] } });
+				if (m_AvAEventAt == 0) {
+					m_AvAEventAt = Now();
+					m_AvAWilds.Add(new Dictionary<string, object> { { "x", AVA_RIVAL_X }, { "y", AVA_RIVAL_Y }, { "ava_player_id", AVA_RIVAL }, { "ava_alliance_id", AVA_RIVAL_ALLIANCE }, { "last_update_at", m_AvAEventAt + AvARound[2] } });
+				}
 				now = m_AvAEventAt;
 			}
 			return Reply.Json(new {
