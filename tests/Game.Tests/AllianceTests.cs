@@ -423,13 +423,10 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 28: a member writes two messages on the alliance wall from the reports tab, each shown
-	// with its time; with nothing written the send button stays off. The tab's reports list the
-	// alliance's battle with its time and result, by category, and a row opens its report.
-	[Fact]
-	public void AMemberWritesOnTheAllianceWall()
+	// The player opens the reports tab (its wall) and writes two messages there, each shown once
+	// written; with nothing written the send button stays off.
+	AllianceWallTabPanel Write(AllianceDialog dialog)
 	{
-		AllianceDialog dialog = Found("Second");
 		Press(dialog.tabPanel.Navigation.GetButtonAt(3));
 		AllianceWallTabPanel wall = dialog.reportswapPanel.allianceWallTab;
 		Until(() => Requested("GET api/alliances/2/walls 200"), "no wall");
@@ -440,6 +437,17 @@ public class AllianceTests : GameTest
 			Press(wall.btnSend);
 			Until(() => wall.tableView.VisibleItems.Any(w => ((AllianceWallItem)w).lblDesc.text == message), message + " not on the wall");
 		}
+		return wall;
+	}
+
+	// Job 28: a member writes two messages on the alliance wall from the reports tab, each shown
+	// with its time; with nothing written the send button stays off. The tab's reports list the
+	// alliance's battle with its time and result, by category, and a row opens its report.
+	[Fact]
+	public void AMemberWritesOnTheAllianceWall()
+	{
+		AllianceDialog dialog = Found("Second");
+		AllianceWallTabPanel wall = Write(dialog);
 		Assert.Equal(2, wall.tableView.DataCount);
 		AllianceWallItem first = (AllianceWallItem)wall.tableView.CellForRowAtIndexPath(0);
 		Assert.Equal(DateTime.UtcNow.ToString("yy-MM-dd"), first.lblDate.text.Substring(0, 8));
@@ -474,6 +482,34 @@ public class AllianceTests : GameTest
 		ReportArmy raider = null;
 		Until(() => (raider = Open<ReportDialog>("battlereportDialog").reportView.defenderArmy) != null, "the report is not shown");
 		Assert.StartsWith(GameServer.RAIDER_NAME + " (", raider.lblPlayerName.text);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Job 28: the overlord deletes one of two messages from the wall: its edit button (its label
+	// turns to cancel) shows the rows' check boxes, a ticked row its delete button; the other
+	// message stays, also when the wall is listed again; the edit button again leaves edit mode.
+	[Fact]
+	public void TheOverlordDeletesAMessageFromTheWall()
+	{
+		AllianceDialog dialog = Found("Second");
+		AllianceWallTabPanel wall = Write(dialog);
+		UIImageButton edit = dialog.reportswapPanel.EditButton;
+		Press(edit);
+		Assert.Equal(DI18n.T("common.cancel"), edit.GetComponentInChildren<UILabel>().text);
+		AllianceWallItem row = (AllianceWallItem)wall.tableView.CellForRowAtIndexPath(0);
+		Until(() => row.checkbox.gameObject.activeInHierarchy, "no check box");
+		Assert.False(row.removeButton.gameObject.activeInHierarchy);
+		Press(row.checkbox);
+		Press(row.removeButton);
+		Until(() => Requested("POST api/alliances/2/walls/2.json 200") && wall.tableView.DataCount == 1, "not deleted");
+		Assert.Equal("Hello all.", ((AllianceWallItem)wall.tableView.CellForRowAtIndexPath(0)).lblDesc.text);
+		Press(edit);
+		Assert.Equal(DI18n.T("common.edit"), edit.GetComponentInChildren<UILabel>().text);
+		Until(() => !wall.tableView.VisibleItems.Any(w => ((AllianceWallItem)w).checkbox.gameObject.activeInHierarchy), "still editing");
+		Press(dialog.reportswapPanel.tabPanel.Navigation.GetButtonAt(1));
+		Press(dialog.reportswapPanel.tabPanel.Navigation.GetButtonAt(0));
+		Until(() => Count("GET api/alliances/2/walls 200") == 2 && wall.tableView.DataCount == 1, "not listed again");
+		Assert.Equal("Hello all.", ((AllianceWallItem)wall.tableView.CellForRowAtIndexPath(0)).lblDesc.text);
 		Assert.Empty(Host.Exceptions);
 	}
 
