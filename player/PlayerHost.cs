@@ -126,8 +126,10 @@ public static class PlayerHost
 		Host.Holds<FaceBookSettingDetails>(d => { Group(d.transform, "facebookButton", d.lblBtn); Sends(d.gameObject, "OnFacebook", d.lblBtn.transform.parent); });
 		// The scene switch's curtain clips end by telling the curtain (its listener's OnSubmit).
 		Host.Holds<SceneSwitch>(s => Clips(s.curtain, 1f, "OnSubmit", "CloudGather", "CloudSpread"));
-		// The loading scene's emergency panel waits hidden until EmergencyPanel.Show shows it.
-		Host.StartInactive(typeof(LoadingContainer), "emergencyPanel");
+		// The loading scene's emergency panel waits hidden until EmergencyPanel.Show shows it, the
+		// re-login panel until a sign-in asks for a re-login; its question is a template (a prefab).
+		Host.StartInactive(typeof(LoadingContainer), "emergencyPanel", "loginPanel");
+		Host.SavesPrefab(typeof(LoadingContainer), "loadingSceneConfirmationDialog");
 		// The terms of service that a sign-in asks for, over the loading scene's anchor: its accept
 		// button accepts them.
 		Host.RegisterPrefab(TermsOfServicePrefab, typeof(TermsOfService));
@@ -1044,6 +1046,8 @@ public static class PlayerHost
 		// The AvA members' name header and sort direction; a member's page's send-message button.
 		Host.Holds<AvAAllianceMembersPanel>(p => Sends(p.gameObject, "SortByName", p.btnName, "OnSort", p.btnSort));
 		Host.Holds<AvAAllianceMemberDetailsInfo>(d => Sends(d.gameObject, "SendMsgMember", d.btnSendMsg));
+		// The AvA reports window holds no wall page, the only one its Edit button serves: it starts hidden.
+		Host.StartInactive(typeof(AvAAllianceReportsSwapPanel), "EditButton");
 		// The AvA reports' boxes (all, incoming, outgoing) are a radio group, "all" checked at the
 		// start, each telling the tab it is pressed.
 		Host.Holds<AvAAllianceReportsTabPanel>(t => {
@@ -1232,6 +1236,10 @@ public static class PlayerHost
 		Host.Holds<ShopListItem>(r => { r.buyButtonlbl.transform.parent = r.buyButton.transform; r.useButtonlbl.transform.parent = r.useButton.transform; r.buyAndUseButtonlbl.transform.parent = r.buyAndUseButton.transform;
 			r.lblFreeButton.transform.parent = r.btnFreeSpeedUp.transform; r.lblRecommend.transform.parent = r.recommendGroup.transform; r.TimerLabel.transform.parent = r.TimerGroup.transform;
 			foreach (Component c in new Component[] { r.costLabel, r.costIco, r.GemBG, r.saleGemIco, r.saleGemLabel, r.saleLineIco }) c.transform.parent = r.gemGroup.transform; });
+		// The item dialog's parts likewise: its buttons' captions, its price in its price box (the sale
+		// mark, shown alone, stays out).
+		Host.Holds<SingleItemUsage>(u => { u.lUse.transform.parent = u.UseItemButton.transform; u.lBuyAndUse.transform.parent = u.BuyAndUseButton.transform; u.lBuyLabel.transform.parent = u.BuyButton.transform;
+			foreach (Component c in new Component[] { u.ItemPriceLabel, u.costIco, u.GemBG, u.saleGemIco, u.saleGemLabel, u.saleLineIco }) c.transform.parent = u.ItemPriceBox.transform; });
 		// The item shop's row folds open its quantity choices (buy and use, saved on x1) by its fold
 		// button.
 		Host.Holds<ShopListItemEx>(r => { r.popupBuy.selection = r.popupUse.selection = "x1"; Sends(r.gameObject, "Fold", r.fold_bt); });

@@ -106,7 +106,6 @@ public class AllianceMediator : DialogMediator<AllianceDialog>
 					alliances.AddRange(response.alliances);
 				SearchPanel.currentPage = response.page;
 				SearchPanel.total = response.total;
-				SearchPanel.lblNo.gameObject.SetActive(alliances.Count == 0);
 				SearchPanel.tableView.ReloadData();
 			}
 			break;
@@ -296,6 +295,8 @@ public class AllianceMediator : DialogMediator<AllianceDialog>
 		SearchPanel.OnSearchAllianceHandler += delegate
 		{
 			SearchPanel.currentPage = 1;
+			if (SearchPanel.IsSelectList)
+				BrowseAllianceItem.searchState = SearchPanel.currentField;
 			SearchAlliances(1);
 		};
 	}

@@ -596,6 +596,7 @@ public class AllianceTests : GameTest
 		Press(tab.cbxSearch);
 		Press(tab.cbxSearch.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == PrivetorUtilities.DI18n.T("sort.alliance.creator")));
 		Until(() => listed() == "Alliance One, Second, Raiders", "not listed by creator");
+		Assert.Equal(Player.name, ((BrowseAllianceItem)tab.tableView.CellForRowAtIndexPath(1)).lblPower.text);
 		Func<AllianceDetailsInfo> allianceOne = () =>
 		{
 			Press(dialog.tabPanel.Navigation.GetButtonAt(2));
