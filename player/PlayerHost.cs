@@ -1493,11 +1493,12 @@ public static class PlayerHost
 		Host.Holds<JobView>(v => Sends(v.gameObject, "OnTrainJobSpeedupButtonClicked", v.emptyTrainBar.transform.Find("SpeedupButton")));
 		// A chest dialog's box opens (its default clip), then tells the dialog to show its popup.
 		Host.Holds<OpenBoxAnimation>(a => a.animation.clip = Clips(a.animation, 1f, "OpenDialog", "OpenBox"));
-		// A campaign map tile takes clicks; the campaign dialog's attack button attacks its stage. Its
-		// chat is told the dialog (it saves none).
+		// A campaign map tile takes clicks; the campaign dialog's attack and spy buttons attack and spy
+		// on its stage, its chat button plays the stage's chat again. Its chat is told the dialog (it
+		// saves none).
 		Host.NotSaved(typeof(CampaignChat), "CampaignDialog");
 		Host.Holds<CampaignMapTile>(t => Sends(t.gameObject, "OnCampainTileClicked", t.building));
-		Host.Holds<CampaignDialog>(d => Sends(d.gameObject, "OnAttackClick", Part(d, "AttackButton")));
+		Host.Holds<CampaignDialog>(d => Sends(d.gameObject, "OnAttackClick", Part(d, "AttackButton"), "OnSpyClick", Part(d, "SpyButton"), "OnChatClick", Part(d, "ChatButton")));
 		// The chrome's quest avatar opens the quests.
 		Host.Holds<ChromeQuest>(q => Sends(q.gameObject, "OnQuestClick", q.AvatarTexture));
 		// The quests panel makes its summary and details pages from prefabs, the quests dialog its

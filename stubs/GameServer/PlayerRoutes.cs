@@ -480,7 +480,7 @@ namespace StandInServer
 		// The campaign's stages are a short march away. A stage falls to a march of the troops it
 		// recommends (the manifest's), whose troops come home, and the player goes on to the next;
 		// either way the battle's report goes to the mailbox (AllianceRoutes.cs) and is the
-		// stage's in the player's npc_instance_reports.
+		// stage's in the player's npc_instance_reports. Spies sent there report its troops.
 		public const int CAMPAIGN_MARCH_SECONDS = 5;
 		const int CAMPAIGN_STAGES = 10;
 		int m_CampaignStage = 1;
@@ -491,8 +491,8 @@ namespace StandInServer
 			return 20 * (stage + 1);
 		}
 
-		// The stage a campaign march may attack (the last one stays open once reached).
-		int CampaignStage()
+		// The stage a campaign march may attack or spy on (the last one stays open once reached).
+		public int CampaignStage()
 		{
 			lock (m_PlayerLock) return Math.Min(m_CampaignStage, CAMPAIGN_STAGES);
 		}
@@ -507,10 +507,7 @@ namespace StandInServer
 			Dictionary<string, object> report = new Dictionary<string, object> {
 				{ "winner", won ? "attacker" : "defender" },
 				{ "attacker", PlayerSide(march, (troop, count) => won ? count : 0) },
-				// The stage's troops, at no place of the map.
-				{ "defender", new Dictionary<string, object> { { "player_id", 0 }, { "name", "stage " + stage }, { "player_level", stage },
-					{ "location", new Dictionary<string, object> { { "x", -1 }, { "y", -1 }, { "name", "stage " + stage } } },
-					{ "units", new Dictionary<string, int[]> { { "Conscript", new[] { troops, won ? 0 : troops, 0 } } } } } },
+				{ "defender", StageSide(stage, new Dictionary<string, int[]> { { "Conscript", new[] { troops, won ? 0 : troops, 0 } } }) },
 			};
 			AddReport("stage " + stage, report);
 			lock (m_PlayerLock) {
@@ -518,6 +515,27 @@ namespace StandInServer
 				m_StageReports[stage.ToString()] = report["id"].ToString();
 			}
 			return won;
+		}
+
+		// A campaign spy march's report where it arrives (the caller holds City.Lock): the stage's
+		// troops, as a tile's spy report holds its keepers'. It fights nothing and the player's stage
+		// stays; the report is the stage's.
+		void CampaignSpyReport(Dictionary<string, object> march)
+		{
+			int stage = (int)march["instance_id"];
+			Dictionary<string, object> report = new Dictionary<string, object> {
+				{ "winner", "attacker" }, { "attacker", PlayerSide(march, (troop, count) => count) }, { "defender", StageSide(stage, new Dictionary<string, int[]>()) },
+				{ "intel", new Dictionary<string, object> { { "defenders", new Dictionary<string, int> { { "Conscript", CampaignTroops(stage) } } }, { "resources", new Dictionary<string, long>() } } },
+			};
+			AddReport("stage " + stage, report, "SpyReport");
+			lock (m_PlayerLock) m_StageReports[stage.ToString()] = report["id"].ToString();
+		}
+
+		// A stage's side of a report: its troops, at no place of the map.
+		static Dictionary<string, object> StageSide(int stage, Dictionary<string, int[]> units)
+		{
+			return new Dictionary<string, object> { { "player_id", 0 }, { "name", "stage " + stage }, { "player_level", stage },
+				{ "location", new Dictionary<string, object> { { "x", -1 }, { "y", -1 }, { "name", "stage " + stage } } }, { "units", units } };
 		}
 
 		// The items the player holds (taken before this part's locks, as the shop takes the city's

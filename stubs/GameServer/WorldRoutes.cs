@@ -372,8 +372,8 @@ namespace StandInServer
 			if (units.Count == 0)
 				return Reply.Error(422, "no troops");
 			int x = WorldParam(request, "march[x]"), y = WorldParam(request, "march[y]");
-			// A campaign march attacks a stage of the campaign (march[instance_id]), the player's.
-			int stage = request.Param("march[type]") == ATTACK_CAMPAIGN ? WorldParam(request, "march[instance_id]") : 0;
+			// A campaign march attacks or spies on a stage of the campaign (march[instance_id]), the player's.
+			int stage = request.Param("march[type]") == ATTACK_CAMPAIGN || request.Param("march[type]") == SPY_CAMPAIGN ? WorldParam(request, "march[instance_id]") : 0;
 			if (stage != 0 && stage != CampaignStage()) return Reply.Error(422, "not the player's stage");
 			if (request.Param("march[type]") == ATTACK_WILD_BOSS) {
 				int left;
@@ -433,11 +433,13 @@ namespace StandInServer
 		// city it reaches (encamped) until recalled; an attack on another player's city fights his
 		// troops there (CityBattle); a transport gives what it carries to the
 		// player whose city it reaches; a spy march reports what it saw there; a campaign march
-		// fights its stage (PlayerRoutes.cs), and falls there or turns home. Any other march, and
-		// any that holds nothing, turns home. A wild taken is told to the map (TellTile).
+		// fights its stage (PlayerRoutes.cs), and falls there or turns home, a campaign spy march
+		// reports the stage's troops and turns home. Any other march, and any that holds nothing,
+		// turns home. A wild taken is told to the map (TellTile).
 		void MarchArrives(Dictionary<string, object> march)
 		{
-			if (march.ContainsKey("instance_id") && !CampaignBattle(march)) {
+			if (march.ContainsKey("instance_id") && (string)march["march_type"] == SPY_CAMPAIGN) CampaignSpyReport(march);
+			else if (march.ContainsKey("instance_id") && !CampaignBattle(march)) {
 				City.Marches.Remove(march);
 				return;
 			}
@@ -724,7 +726,7 @@ namespace StandInServer
 		// FIELD_BOSS_ATTACKS times; his game socket is told the attacks left after each.
 		public const int FIELD_BOSS_ATTACKS = 3;
 		const string ATTACK_WILD_BOSS = "AttackWildBossMarch";
-		const string ATTACK_CAMPAIGN = "AttackCampaignMarch";
+		const string ATTACK_CAMPAIGN = "AttackCampaignMarch", SPY_CAMPAIGN = "SpyCampaignMarch";
 		int m_FieldBossAttacks = FIELD_BOSS_ATTACKS;
 
 		Reply FieldBossInfo(Request request)

@@ -665,7 +665,7 @@ public class PlayerTests : PlayerPartTest
 	}
 
 	// The quests dialog's campaign tab, which shows the campaign map.
-	static void OpenCampaignMap()
+	internal static void OpenCampaignMap()
 	{
 		Chrome.SendMessage("OpenQuests");
 		RunUntil(() => IsOpen("quests"));
@@ -674,7 +674,7 @@ public class PlayerTests : PlayerPartTest
 	}
 
 	// The campaign map's tile of a stage.
-	static CampaignMapTile StageTile(int stage)
+	internal static CampaignMapTile StageTile(int stage)
 	{
 		return UnityEngine.Object.FindObjectsOfType<CampaignMapTile>().FirstOrDefault(t => t.npcid == stage);
 	}

@@ -486,6 +486,31 @@ public class WorldTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// #104: the campaign dialog's spy button sends spies to the player's stage: their report, from
+	// the mail, holds the stage's troops, and the player's stage stays.
+	[Fact]
+	public void SpiesScoutTheCampaignsStage()
+	{
+		PlayerTests.OpenCampaignMap();
+		Press(PlayerTests.StageTile(1).building);
+		Assert.True(Host.RunUntil(() => IsOpen("campaign"), 120), "no campaign dialog");
+		Press(Shown<CampaignDialog>().transform.Find("SpyButton"));
+		Assert.True(Host.RunUntil(() => IsOpen("marchDialog") && !IsOpen("campaign"), 120), "no march dialog");
+		MarchSwapPanel march = Shown<MarchSwapPanel>();
+		ChooseTroops(march, "Spy", 5);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => LastMarch() == "SpyCampaignMarch 0,0 Spy=5", 120), "no spies sent");
+		long arrives = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.CAMPAIGN_MARCH_SECONDS;
+		PressClose("quests");
+		RunUntil(() => DateTimeOffset.UtcNow.ToUnixTimeSeconds() > arrives);
+		ReportView report = OpenReport("stage 1").ReportView;
+		Assert.True(Host.RunUntil(() => report.reportSpy != null && report.reportSpy.gameObject.activeInHierarchy, 300), "no spy report");
+		Assert.Equal(new[] { "troops.conscript.name 40" }, report.reportSpy.detectedTable.GetComponentsInChildren<UILabel>().Where(l => l.name == "count")
+			.Select(l => l.transform.parent.Find("name").GetComponent<UILabel>().text + " " + l.text));
+		Assert.Equal(1, server.CampaignStage());
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// #101: the muster point's march troops, an attack on a typed place: Next leads on to the troop
 	// page, and the troops march there.
 	[Fact]
