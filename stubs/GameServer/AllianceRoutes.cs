@@ -176,7 +176,13 @@ namespace StandInServer
 		static readonly Dictionary<int, string> PLAYER_NAMES = new Dictionary<int, string> {
 			{ PLAYER_ID, "Player" }, { LEADER_ID, LEADER_NAME }, { APPLICANT_ID, APPLICANT_NAME }, { RAIDER_ID, RAIDER_NAME }, { NEWCOMER_ID, NEWCOMER_NAME } };
 		static readonly Dictionary<int, long> PLAYER_MIGHT = new Dictionary<int, long> {
-			{ PLAYER_ID, 1000 }, { LEADER_ID, 5000 }, { APPLICANT_ID, 800 }, { RAIDER_ID, 900 }, { NEWCOMER_ID, 600 } };
+			{ LEADER_ID, 5000 }, { APPLICANT_ID, 800 }, { RAIDER_ID, 900 }, { NEWCOMER_ID, 600 } };
+
+		// A player's might: the player's own (PlayerMight), the others' theirs.
+		long MightOf(int playerId)
+		{
+			return playerId == PLAYER_ID ? PlayerMight() : PLAYER_MIGHT[playerId];
+		}
 
 		AllianceRecord AllianceById(int id)
 		{
@@ -316,17 +322,17 @@ namespace StandInServer
 			bool approved = alliance.Roles.TryGetValue(playerId, out role);
 			return new Dictionary<string, object> {
 				{ "id", MEMBERSHIP_BASE + playerId }, { "player_id", playerId }, { "name", PLAYER_NAMES[playerId] }, { "role", role ?? "vassal" },
-				{ "level", playerId == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", PLAYER_MIGHT[playerId] }, { "x", CityOf(playerId)[0] }, { "y", CityOf(playerId)[1] },
+				{ "level", playerId == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", MightOf(playerId) }, { "x", CityOf(playerId)[0] }, { "y", CityOf(playerId)[1] },
 				{ "approved", approved ? 1 : alliance.Maybe.Contains(playerId) ? -1 : 0 }, { "comment", alliance.Comments.ContainsKey(playerId) ? alliance.Comments[playerId] : null }, { "created_at", "2020-01-01" }, { "created_at_i", 1577836800 + playerId },
 				{ "last_login_at", "2020-01-02" }, { "last_login_at_i", 1577923200 + playerId },
 			};
 		}
 
 		// A player as the alliance names him: a wall message's sender, the overlord.
-		static Dictionary<string, object> PlayerRecord(int playerId)
+		Dictionary<string, object> PlayerRecord(int playerId)
 		{
 			return new Dictionary<string, object> { { "id", playerId }, { "name", PLAYER_NAMES[playerId] },
-				{ "level", playerId == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", PLAYER_MIGHT[playerId] } };
+				{ "level", playerId == PLAYER_ID ? PLAYER_LEVEL : 5 }, { "might", MightOf(playerId) } };
 		}
 
 		List<Dictionary<string, object>> Members(AllianceRecord alliance)
@@ -335,9 +341,9 @@ namespace StandInServer
 		}
 
 		// An alliance's might: its members'.
-		static long Might(AllianceRecord alliance)
+		long Might(AllianceRecord alliance)
 		{
-			return alliance.Members.Sum(id => PLAYER_MIGHT[id]);
+			return alliance.Members.Sum(id => MightOf(id));
 		}
 
 		Dictionary<string, object> AllianceJson(AllianceRecord alliance)
@@ -426,8 +432,8 @@ namespace StandInServer
 				if (m_Alliances.Exists(a => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase))) return Reply.Error(422, "That name is taken.");
 				AllianceRecord founded = new AllianceRecord { Id = Enumerable.Range(1, m_Alliances.Count + 1).First(id => AllianceById(id) == null), Name = name, Description = request.Param("alliance[description]") ?? string.Empty };
 				founded.Add(PLAYER_ID, "overlord");
-				founded.Ask(APPLICANT_ID, Application(APPLICANT_NAME, "Let me in."));
-				founded.Ask(NEWCOMER_ID, Application(NEWCOMER_NAME, "New here."));
+				if (AllianceOf(APPLICANT_ID) == 0) founded.Ask(APPLICANT_ID, Application(APPLICANT_NAME, "Let me in."));
+				if (AllianceOf(NEWCOMER_ID) == 0) founded.Ask(NEWCOMER_ID, Application(NEWCOMER_NAME, "New here."));
 				m_Alliances.Add(founded);
 				m_PlayerAlliance = founded.Id;
 				return Reply.Json(new Dictionary<string, object> { { "timestamp", Now() }, { "result", new Dictionary<string, object> { { "alliance", AllianceJson(founded) } } } });
@@ -621,11 +627,11 @@ namespace StandInServer
 					} else if (!IsOfficer(alliance)) {
 						return Reply.Error(403, "Only the alliance's officers decide that.");
 					} else if (alliance.Applicants.Contains(playerId)) {
-						// Approved (or denied): in the alliance (or not), no longer asking; a maybe
-						// keeps them asking.
+						// Approved (or denied): in the alliance (or not), no longer asking, here or
+						// elsewhere; a maybe keeps them asking.
 						if (remove) alliance.Applicants.Remove(playerId);
 						else if (request.Param("alliance_membership[approved]") == "-1") alliance.Maybe.Add(playerId);
-						else alliance.Add(playerId, "vassal");
+						else { m_Alliances.ForEach(a => a.Applicants.Remove(playerId)); alliance.Add(playerId, "vassal"); }
 					} else if (alliance.Roles.ContainsKey(playerId) && playerId != alliance.Overlord) {
 						if (role == "overlord" && PlayerRole != "overlord") {
 							return Reply.Error(403, "Only the overlord hands the alliance over.");

@@ -249,7 +249,7 @@ namespace StandInServer
 		{
 			// The player that plays and its city (CoreRoutes.cs: each account's own).
 			KeyValuePair<string, object> me;
-			lock (City.Lock) me = new KeyValuePair<string, object>(City.PlayerId.ToString(), new { city_name = City.Name, player_name = City.PlayerName, might = PLAYER_MIGHT[PLAYER_ID], arena_title = "" });
+			lock (City.Lock) me = new KeyValuePair<string, object>(City.PlayerId.ToString(), new { city_name = City.Name, player_name = City.PlayerName, might = MightOf(PLAYER_ID), arena_title = "" });
 			return Reply.Json(new {
 				result = new {
 					min_x = WorldParam(request, "min_x"), min_y = WorldParam(request, "min_y"),
@@ -384,6 +384,8 @@ namespace StandInServer
 				}
 				TellPlayer("wild_boss_attack_times", new { times = left, max_times = FIELD_BOSS_ATTACKS, timestamp = Now() });
 			}
+			// A place off the map is none (as the warp's, WarpRefusal).
+			if (x < 0 || y < 0 || x >= MAP_SIZE || y >= MAP_SIZE) return Refused("no such tile");
 			// An attack on the city of a fellow member of the player's alliance reinforces it.
 			int owner = CityOwner(x, y);
 			bool reinforces;
@@ -1071,9 +1073,16 @@ namespace StandInServer
 			return new { id = PLAYER_ID, name = "Player", x = m_AvACampX, y = m_AvACampY, might = PlayerMight(), ava_alliance_id = 1, score = 0, ava_copy_id = 1, ava_copy_index = 1 };
 		}
 
+		// The player's AvA alliance: his alliance, its name and might.
 		object AvAAlliance()
 		{
-			return new { id = 1, name = "Allies", might = 10000, flag = (object)null, boost = new { attack_at = 0, defense_at = 0, speed_at = 0, life_at = 0 }, init_score = 0 };
+			string name;
+			long might;
+			lock (m_AllianceLock) {
+				name = PlayersAlliance().Name;
+				might = Might(PlayersAlliance());
+			}
+			return new { id = 1, name, might, flag = (object)null, boost = new { attack_at = 0, defense_at = 0, speed_at = 0, life_at = 0 }, init_score = 0 };
 		}
 
 		// The AvA alliance's players: the members of the player's alliance (their AvA id their

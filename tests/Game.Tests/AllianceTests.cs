@@ -586,12 +586,12 @@ public class AllianceTests : GameTest
 		Press(dialog.tabPanel.Navigation.GetButtonAt(2));
 		AllianceSearchAllPanel tab = dialog.searchAlliance;
 		Func<string> listed = () => string.Join(", ", Enumerable.Range(0, tab.tableView.DataCount).Select(i => (tab.tableView.CellForRowAtIndexPath(i) as BrowseAllianceItem)?.allianceVO.name));
-		Until(() => listed() == "Alliance One, Second, Raiders", "not listed by might");
+		Until(() => listed() == "Second, Alliance One, Raiders", "not listed by might");
 		Assert.Equal("1, 2, 3", string.Join(", ", Enumerable.Range(0, 3).Select(i => ((BrowseAllianceItem)tab.tableView.CellForRowAtIndexPath(i)).lblNo.text)));
 		Press(tab.lblAllianceName);
 		Until(() => listed() == "Second, Raiders, Alliance One", "not listed by name");
 		Press(tab.btnSort);
-		Until(() => listed() == "Raiders, Second, Alliance One", "not listed by might, the weakest first");
+		Until(() => listed() == "Raiders, Alliance One, Second", "not listed by might, the weakest first");
 		// #101: its drop-down's creator sorts them by their overlords' names.
 		Press(tab.cbxSearch);
 		Press(tab.cbxSearch.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == PrivetorUtilities.DI18n.T("sort.alliance.creator")));
