@@ -673,11 +673,11 @@ public static class PlayerHost
 		// The alliance wall's and the chat's send buttons, on while their text field holds text.
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
 		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
-		// A wall row's delete label is its delete button's.
-		Host.Holds<AllianceWallItem>(i => i.lblRemove.transform.parent = i.removeButton.transform);
-		// A wall row's (unchecked) check box and its delete button tell the row; the reports window's
-		// edit button (its label its "Label") enters and leaves the wall's edit mode.
-		Host.Holds<AllianceWallItem>(i => { Sends(i.gameObject, "ClickCheck", i.checkbox, "DeleteWall", i.removeButton); i.checkbox.startsChecked = false; });
+		// A wall row's (unchecked) check box and its delete button tell the row; its delete label is
+		// its delete button's. The reports window's edit button (its label its "Label") enters and
+		// leaves the wall's edit mode.
+		Host.Holds<AllianceWallItem>(i => { i.lblRemove.transform.parent = i.removeButton.transform;
+			Sends(i.gameObject, "ClickCheck", i.checkbox, "DeleteWall", i.removeButton); i.checkbox.startsChecked = false; });
 		Host.Holds<AllianceReportsSwapPanel>(p => { Sends(p.gameObject, "Edit", p.EditButton); Part(p.EditButton, "Label").gameObject.AddComponent<UILabel>(); });
 		// A row of the alliance's reports opens its report; the reports' boxes (all, incoming,
 		// outgoing) are a radio group, "all" checked at the start, each telling the tab it is pressed.

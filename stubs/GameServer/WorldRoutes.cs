@@ -121,7 +121,7 @@ namespace StandInServer
 
 		public long PlayerMight()
 		{
-			ManifestReply manifest = Serializer.Deserialize<ManifestReply>(new MemoryStream(Manifest(null).Body));
+			ManifestReply manifest = GameManifest();
 			lock (City.Lock) {
 				City.Settle();
 				long might = City.Buildings.Sum(b => Convert.ToInt64(b["level"])) * BUILDING_LEVEL_MIGHT;
@@ -372,6 +372,8 @@ namespace StandInServer
 			if (units.Count == 0)
 				return Reply.Error(422, "no troops");
 			int x = WorldParam(request, "march[x]"), y = WorldParam(request, "march[y]");
+			// A place off the map is none (as the warp's), refused before anything is taken.
+			if (!OnMap(x, y)) return Refused("no such tile");
 			// A campaign march attacks or spies on a stage of the campaign (march[instance_id]), the player's.
 			int stage = request.Param("march[type]") == ATTACK_CAMPAIGN || request.Param("march[type]") == SPY_CAMPAIGN ? WorldParam(request, "march[instance_id]") : 0;
 			if (stage != 0 && stage != CampaignStage()) return Reply.Error(422, "not the player's stage");
@@ -384,8 +386,6 @@ namespace StandInServer
 				}
 				TellPlayer("wild_boss_attack_times", new { times = left, max_times = FIELD_BOSS_ATTACKS, timestamp = Now() });
 			}
-			// A place off the map is none (as the warp's, WarpRefusal).
-			if (x < 0 || y < 0 || x >= MAP_SIZE || y >= MAP_SIZE) return Refused("no such tile");
 			// An attack on the city of a fellow member of the player's alliance reinforces it.
 			int owner = CityOwner(x, y);
 			bool reinforces;
@@ -639,11 +639,17 @@ namespace StandInServer
 			diff.sorted_items.Find(o => o.order_type == "general").order_list.Add(WARP_DEVICE);
 		}
 
+		// Whether (x, y) is a tile of the map.
+		static bool OnMap(int x, int y)
+		{
+			return x >= 0 && y >= 0 && x < MAP_SIZE && y < MAP_SIZE;
+		}
+
 		// Why the capital can't go to (x, y), or null: a tile that is no plain or bog, or one held
 		// (a city, the player's wild, the alliance base).
 		string WarpRefusal(int x, int y)
 		{
-			if (x < 0 || y < 0 || x >= MAP_SIZE || y >= MAP_SIZE) return "no such tile";
+			if (!OnMap(x, y)) return "no such tile";
 			int type, level, player, alliance;
 			TileAt(x, y, out type, out level, out player, out alliance);
 			bool based;
