@@ -504,11 +504,13 @@ public static class PlayerHost
 		Host.Holds<ArmorPackItem>(i => Sends(i.gameObject, "Equip", i.btnEquip, "Sell", i.btnSell));
 		// A piece's name takes the colour of its rarity, one of five.
 		Host.Saves(typeof(ArmorPackItem), "qualityColor", 5);
-		// The growth forms' dialog shows two forms, each with its icon and name.
+		// The growth forms' dialog shows two forms, each option holding its icon, name and check box.
 		Host.Saves(typeof(ChooseTransformat), "formatIcons", 2);
 		Host.Saves(typeof(ChooseTransformat), "formatLabel", 2);
 		// Its confirm button takes the form chosen.
-		Host.Holds<ChooseTransformat>(d => Sends(d.gameObject, "OnConfirm", Part(d, "ConfirmButton")));
+		Host.Holds<ChooseTransformat>(d => { Sends(d.gameObject, "OnConfirm", Part(d, "ConfirmButton"));
+			d.formatIcons[0].transform.parent = d.formatLabel[0].transform.parent = d.cbx1.transform.parent = d.transform1.transform;
+			d.formatIcons[1].transform.parent = d.formatLabel[1].transform.parent = d.cbx2.transform.parent = d.transform2.transform; });
 		// A slider (the keep's experience bar) holds its foreground.
 		Host.Saves(typeof(UISlider), "foreground", typeof(Transform));
 		// The keep's skill tab shows a dragon's four common skills.
