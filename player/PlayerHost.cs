@@ -644,10 +644,11 @@ public static class PlayerHost
 		// dialog's button and chests.
 		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
 			"EditMessage", c.messageEditButton, "EditAllianceNameMessage", c.btnEditAllianceName, "DisplayDescription", c.descriptionDisplayButton));
-		// The requests page's back, edit, approve and reject buttons, a request's (unchecked) check box; the
+		// The requests page's back, edit, approve and reject buttons (each its caption under it), a request's (unchecked) check box; the
 		// officers page: a role's row, its members' add, edit and back buttons, a member's (unchecked) mark and
 		// dismiss button; the assign list's assign buttons.
-		Host.Holds<AlliancePendingRequest>(p => { Button(p, "back", "Back"); Sends(p.gameObject, "Edit", p.editButton, "Approve", p.approveButton, "Reject", p.rejectButton); });
+		Host.Holds<AlliancePendingRequest>(p => { Button(p, "back", "Back"); Sends(p.gameObject, "Edit", p.editButton, "Approve", p.approveButton, "Reject", p.rejectButton);
+			p.approveButtonLabel.transform.parent = p.approveButton.transform; p.rejectButtonLabel.transform.parent = p.rejectButton.transform; });
 		Host.Holds<AlliancePendingRequestListItem>(i => { i.checkBox.eventReceiver = i.gameObject; i.checkBox.startsChecked = false; });
 		Host.Holds<AllianceOfficersItem>(i => Sends(i.gameObject, "ClickHandler", i.gameObject));
 		Host.Holds<AllianceOfficers>(o => Sends(o.gameObject, "Back", o.backButton));
