@@ -312,9 +312,11 @@ public class DefaultServerConnection : MonoBehaviour
 				ApplicationFacade.Instance.SendNotification("SERVER_RETRY_DIALOG_CLOSED");
 			});
 		confirmationVO.confirmationType = NETWORK_ERROR;
-		// The loading scene has its own retry dialog; the main scene uses the confirmation dialog.
+		// The loading scene has its own retry dialog, with no close (nothing there hears
+		// SERVER_RETRY_DIALOG_CLOSED): its OK is the way on. The main scene uses the confirmation dialog.
 		if (MainContainer.Instance == null)
 		{
+			confirmationVO.hasCloseButton = false;
 			ApplicationFacade.Instance.SendNotification(Constants.OpenRetryDialog, confirmationVO);
 		}
 		else
