@@ -90,7 +90,8 @@ namespace StandInServer
 			ProtobufRoutes[Key(FC_WORLD_BOSS, BOSS_SYNC_REWARD)] = BossSyncReward;
 
 			Routes["api/ava/events/" + AVA_EVENT] = AvAEvent;
-			Routes["api/ava/me"] = request => Reply.Json(SignUpResult(m_AvASignedUp));
+			// The sign-up is his alliance's: outside an alliance he is not signed up.
+			Routes["api/ava/me"] = request => Reply.Json(SignUpResult(m_AvASignedUp && AvAAllianceName() != null));
 			Routes["api/ava/me/sign_up"] = AvASignUp;
 			Routes["api/ava/me/sign_in"] = AvASignIn;
 			Routes["api/ava/me/assign_troops"] = AvAAssignTroops;
@@ -105,11 +106,10 @@ namespace StandInServer
 			Routes["api/ava/alliances/members"] = AvAMembers;
 			Routes["api/ava/alliances/reports"] = AvAReports;
 			Routes["api/ava/alliances/report"] = AvAReport;
-			AvARaid();
 			Routes["api/ava/leaderboard/realms"] = request => Reply.Json(new { realms = new[] { new { id = REALM_ID, name = "Realm 1" } } });
-			Routes["api/ava/leaderboard/season"] = request => Reply.Json(new { list = new[] { new { ava_aid = 1, score = 120, rid = REALM_ID, name = "Allies", flag = (object)null } } });
+			Routes["api/ava/leaderboard/season"] = request => Reply.Json(new { list = AvASeason() });
 			Routes["api/ava_glory_towers/leaderboard"] = GloryTowers;
-			Routes["api/ava_glory_towers/flagpole"] = request => Reply.Json(new { result = new { flagpole = new { alliance_name = "Allies", alliance_flag = (object)null } } });
+			Routes["api/ava_glory_towers/flagpole"] = request => Reply.Json(new { result = new { flagpole = new { alliance_name = AvAAllianceName(), alliance_flag = (object)null } } });
 			Routes["api/ava/notifications"] = AvAMail;
 			Routes["api/ava/notifications/send_mail"] = AvASendMail;
 		}
@@ -1065,15 +1065,34 @@ namespace StandInServer
 			});
 		}
 
-		object SignUpResult(bool signedUp)
+		// The sign-up's state, with the player's AvA alliance's place on the season's leaderboard
+		// (none outside an alliance).
+		object SignUpResult(bool signedUp, string refusal = "ava.error.not_signed_up")
 		{
-			return new { sign_up = signedUp, event_round_id = 1, tier = 2, err_msg = signedUp ? null : "ava.error.not_signed_up" };
+			List<Dictionary<string, object>> season = AvASeason();
+			int rank = season.FindIndex(row => (int)row["ava_aid"] == 1);
+			return new { sign_up = signedUp, event_round_id = 1, tier = 2, err_msg = signedUp ? null : refusal,
+				my_alliance_rank = rank < 0 ? null : new { rank, score = season[rank]["score"], realm_id = season[rank]["rid"], ava_alliance = new { id = 1, name = season[rank]["name"], flag = season[rank]["flag"] } } };
 		}
 
+		// An alliance signs up (a player in none is refused); as it first does, the rival raids it.
 		Reply AvASignUp(Request request)
 		{
-			lock (m_WorldLock) m_AvASignedUp = true;
+			if (AvAAllianceName() == null) return Reply.Json(SignUpResult(false, "ava.error.no_alliance"));
+			lock (m_WorldLock) {
+				if (m_AvAReports.Count == 0) AvARaid();
+				m_AvASignedUp = true;
+			}
 			return Reply.Json(SignUpResult(true));
+		}
+
+		// The season's leaderboard, best first: the player's AvA alliance, while he is in an alliance.
+		List<Dictionary<string, object>> AvASeason()
+		{
+			string name = AvAAllianceName();
+			List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+			if (name != null) list.Add(new Dictionary<string, object> { { "ava_aid", 1 }, { "score", 120 }, { "rid", REALM_ID }, { "name", name }, { "flag", null } });
+			return list;
 		}
 
 		object AvAPlayer()
@@ -1081,16 +1100,19 @@ namespace StandInServer
 			return new { id = PLAYER_ID, name = "Player", x = m_AvACampX, y = m_AvACampY, might = PlayerMight(), ava_alliance_id = 1, score = 0, ava_copy_id = 1, ava_copy_index = 1 };
 		}
 
-		// The player's AvA alliance: his alliance, its name and might.
+		// The player's AvA alliance: his alliance, its name and might (none outside an alliance).
 		object AvAAlliance()
 		{
-			string name;
+			string name = AvAAllianceName();
 			long might;
-			lock (m_AllianceLock) {
-				name = PlayersAlliance().Name;
-				might = Might(PlayersAlliance());
-			}
+			lock (m_AllianceLock) might = InAlliance ? Might(PlayersAlliance()) : 0;
 			return new { id = 1, name, might, flag = (object)null, boost = new { attack_at = 0, defense_at = 0, speed_at = 0, life_at = 0 }, init_score = 0 };
+		}
+
+		// The name of the player's AvA alliance: his alliance's, null (none) outside an alliance.
+		string AvAAllianceName()
+		{
+			lock (m_AllianceLock) return InAlliance ? PlayersAlliance().Name : null;
 		}
 
 		// The AvA alliance's players: the members of the player's alliance (their AvA id their
@@ -1176,7 +1198,7 @@ namespace StandInServer
 		{
 			Dictionary<string, int[]> attacking, defending;
 			bool won = Battle((Dictionary<string, int>)march["units"], m_AvARivalGarrison, out attacking, out defending);
-			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies",
+			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = AvAAllianceName(),
 				location = new { x = m_AvACampX, y = m_AvACampY }, units = attacking };
 			var defender = new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders",
 				location = new { x = (int)march["to_x"], y = (int)march["to_y"] }, units = defending };
@@ -1190,15 +1212,15 @@ namespace StandInServer
 			return won;
 		}
 
-		// Before the player comes, the rival's player attacked the alliance's camp, where none of
-		// its troops stood: the alliance's first report, an attack on it.
+		// As the alliance signs up, before the player comes, the rival's player attacks the
+		// alliance's camp, where none of its troops stand: the alliance's first report, an attack on it.
 		void AvARaid()
 		{
 			Dictionary<string, int[]> attacking, defending;
 			Battle(new Dictionary<string, int>(m_AvARivalGarrison), new Dictionary<string, int>(), out attacking, out defending);
 			var attacker = new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders",
 				location = new { x = AVA_RIVAL_X + 3, y = AVA_RIVAL_Y }, units = attacking };
-			var defender = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies",
+			var defender = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = AvAAllianceName(),
 				location = new { x = m_AvACampX, y = m_AvACampY }, units = defending };
 			m_AvAReports.Add(new KeyValuePair<object, object>(
 				new { id = 1, report_id = 1, created_at = (long)Now(), from_ava_alliance_id = AVA_RIVAL_ALLIANCE, to_ava_alliance_id = 1, from_ava_player_name = "Raider",
@@ -1213,7 +1235,7 @@ namespace StandInServer
 			int x = (int)march["to_x"], y = (int)march["to_y"];
 			bool rivals = m_AvAWilds.Exists(w => (int)w["ava_player_id"] == AVA_RIVAL && (int)w["x"] == x && (int)w["y"] == y);
 			Dictionary<string, int[]> spies = ((Dictionary<string, int>)march["units"]).ToDictionary(u => u.Key, u => new[] { u.Value, u.Value });
-			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = "Allies", location = new { x = m_AvACampX, y = m_AvACampY }, units = spies };
+			var attacker = new { player_id = PLAYER_ID, player_level = PLAYER_LEVEL, name = "Player", ava_alliance_id = 1, alliance = AvAAllianceName(), location = new { x = m_AvACampX, y = m_AvACampY }, units = spies };
 			var defender = rivals ? (object)new { player_id = AVA_RIVAL, player_level = PLAYER_LEVEL, name = "Raider", ava_alliance_id = AVA_RIVAL_ALLIANCE, alliance = "Raiders", location = new { x = x, y = y, name = "Plain" } }
 				: new { player_id = 0, player_level = 0, name = "plain", ava_alliance_id = 0, location = new { x = x, y = y, name = "Plain" } };
 			AddAvANotification("Ava::Report::Spy", JsonConvert.SerializeObject(new { winner = "attacker", attacker = attacker, defender = defender,
@@ -1483,8 +1505,8 @@ namespace StandInServer
 		Reply GloryTowers(Request request)
 		{
 			object record = request.Param("type") == "king"
-				? (object)new { id = 1, rank = 1, alliance_name = "Allies", alliance_flag = (object)null, times = 2, realm = "Realm 1" }
-				: new { id = 1, time = 3600, alliance_name = "Allies", alliance_flag = (object)null, realm = "Realm 1" };
+				? (object)new { id = 1, rank = 1, alliance_name = AvAAllianceName(), alliance_flag = (object)null, times = 2, realm = "Realm 1" }
+				: new { id = 1, time = 3600, alliance_name = AvAAllianceName(), alliance_flag = (object)null, realm = "Realm 1" };
 			return Reply.Json(new { result = new { page = WorldParam(request, "page"), records = new[] { record } } });
 		}
 
