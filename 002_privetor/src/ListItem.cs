@@ -149,12 +149,14 @@ public class ListItem : MonoBehaviour, IListItem
 	}
 
 	/// <summary>
-	/// Edit mode shows the check box.
+	/// Edit mode shows the check box, unchecked.
 	/// </summary>
 	public virtual void EnterEditMod(bool needAnimation = true)
 	{
+		isChecked = false;
 		if (checkBox != null)
 		{
+			checkBox.isChecked = false;
 			checkBox.gameObject.SetActive(true);
 		}
 	}
