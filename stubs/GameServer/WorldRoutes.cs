@@ -109,7 +109,7 @@ namespace StandInServer
 			Routes["api/ava/leaderboard/realms"] = request => Reply.Json(new { realms = new[] { new { id = REALM_ID, name = "Realm 1" } } });
 			Routes["api/ava/leaderboard/season"] = request => Reply.Json(new { list = AvASeason() });
 			Routes["api/ava_glory_towers/leaderboard"] = GloryTowers;
-			Routes["api/ava_glory_towers/flagpole"] = request => Reply.Json(new { result = new { flagpole = new { alliance_name = AvAAllianceName(), alliance_flag = (object)null } } });
+			Routes["api/ava_glory_towers/flagpole"] = request => Reply.Json(new { result = new { flagpole = new { alliance_name = AvAAllianceName(), alliance_flag = AvAAllianceFlag() } } });
 			Routes["api/ava/notifications"] = AvAMail;
 			Routes["api/ava/notifications/send_mail"] = AvASendMail;
 		}
@@ -1115,6 +1115,12 @@ namespace StandInServer
 			lock (m_AllianceLock) return InAlliance ? PlayersAlliance().Name : null;
 		}
 
+		// The flag of the player's AvA alliance: his alliance's, null (none) outside an alliance.
+		Dictionary<string, string> AvAAllianceFlag()
+		{
+			lock (m_AllianceLock) return InAlliance ? new Dictionary<string, string>(PlayersAlliance().Flag) : null;
+		}
+
 		// The AvA alliance's players: the members of the player's alliance (their AvA id their
 		// player id, as the player's is), those signed up for the battle marked.
 		Reply AvAMembers(Request request)
@@ -1501,13 +1507,17 @@ namespace StandInServer
 			return UsedItemReply();
 		}
 
-		// The glory towers' leaderboards: type "dominate" or "king".
+		// The glory towers' leaderboards: type "dominate" or "king". The player's AvA alliance is on
+		// them (dominating since the AvA round was fixed); outside an alliance none is.
 		Reply GloryTowers(Request request)
 		{
+			string name = AvAAllianceName();
+			long since;
+			lock (m_WorldLock) since = m_AvAEventAt;
 			object record = request.Param("type") == "king"
-				? (object)new { id = 1, rank = 1, alliance_name = AvAAllianceName(), alliance_flag = (object)null, times = 2, realm = "Realm 1" }
-				: new { id = 1, time = 3600, alliance_name = AvAAllianceName(), alliance_flag = (object)null, realm = "Realm 1" };
-			return Reply.Json(new { result = new { page = WorldParam(request, "page"), records = new[] { record } } });
+				? (object)new { id = 1, rank = 1, alliance_name = name, alliance_flag = AvAAllianceFlag(), times = 2, realm = "Realm 1" }
+				: new { id = 1, time = since, alliance_name = name, alliance_flag = AvAAllianceFlag(), realm = "Realm 1" };
+			return Reply.Json(new { result = new { page = WorldParam(request, "page"), records = name == null ? new object[0] : new[] { record } } });
 		}
 
 		// The AvA notifications above from_id.
