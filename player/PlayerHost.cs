@@ -16,6 +16,8 @@ public static class PlayerHost
 		Host.RegisterScene("Main", typeof(MainEnter));
 		Host.RegisterPrefab("Prefabs/MainScene/MainResource", typeof(MainResource), typeof(MainContainer));
 		Host.RegisterPrefab("Scenes/NCity/CityView", typeof(CityView));
+		// The glory flagpole's flag and name tag are prefabs the city copies under the flagpole.
+		Host.SavesPrefab(typeof(CityView), "allianflag", "tag");
 		// A dialog's prefab (its frame, its content) holds the class it is named after.
 		Host.PrefabsNamedAfterTheirRoot("Prefabs/Dialogs/");
 		Core();
