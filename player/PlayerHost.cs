@@ -455,6 +455,9 @@ public static class PlayerHost
 		Host.Holds<DragonKeepDialogX>(k => { Button(k.dragonCoverTable, "PrevButton", "OnPrevDragon", k.gameObject); Button(k.dragonCoverTable, "NextButton", "OnNextDragon", k.gameObject); });
 		// Its stats, skills and feed pages are made by the keep from their prefabs (not saved in its prefab).
 		Host.NotSaved(typeof(DragonKeepDialogX), "dragonKeepStats", "dragonKeepSkill", "dragonKeepFeed");
+		// The keep, its scene chrome's parts (its profile page), the armour pack, the growth forms' and
+		// the skills' pop-ups save no go-back: nothing hears theirs (a dialog's or the chrome's content).
+		foreach (Type page in new[] { typeof(DragonKeepDialogX), typeof(DragonKeepTop), typeof(DragonKeepRight), typeof(DragonKeepBottom), typeof(DragonKeepStage), typeof(DragonProfile), typeof(ArmorPack), typeof(ChooseTransformat), typeof(DragonBattleSkillItemPop), typeof(DragonPVPSkillItemPop) }) Host.NotSaved(page, "GoBackButton");
 		// The keep scene's profile page: its rename, its arrows through the levels and its upgrade;
 		// its feed page's food button opens the feed shop.
 		Host.Holds<DragonProfile>(p => Sends(p.gameObject, "OnEditName", p.btnEdit, "OnClickLeft", p.btnLeft, "OnClickRight", p.btnRight, "OnClickUpgrade", p.btnUpgrade));
@@ -1247,6 +1250,8 @@ public static class PlayerHost
 		// mark, shown alone, stays out).
 		Host.Holds<SingleItemUsage>(u => { u.lUse.transform.parent = u.UseItemButton.transform; u.lBuyAndUse.transform.parent = u.BuyAndUseButton.transform; u.lBuyLabel.transform.parent = u.BuyButton.transform;
 			foreach (Component c in new Component[] { u.ItemPriceLabel, u.costIco, u.GemBG, u.saleGemIco, u.saleGemLabel, u.saleLineIco }) c.transform.parent = u.ItemPriceBox.transform; });
+		// It saves no go-back: nothing hears it (a pop-up's content).
+		Host.NotSaved(typeof(SingleItemUsage), "GoBackButton");
 		// The item shop's row folds open its quantity choices (buy and use, saved on x1) by its fold
 		// button.
 		Host.Holds<ShopListItemEx>(r => { r.popupBuy.selection = r.popupUse.selection = "x1"; Sends(r.gameObject, "Fold", r.fold_bt); });
