@@ -96,7 +96,7 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		mainDialog.MenuB.AddButton(Messages.QuitEditButton.gameObject);
 		mainDialog.MenuB.AddButton(Details.nextMessageButton.gameObject);
 		mainDialog.MenuB.AddButton(Details.prevMessageButton.gameObject);
-		ShowMessageNavigation(false);
+		SetEditStatus(false);
 
 		DialogContentComponent.BlockListButtonClicked += delegate
 		{
@@ -142,21 +142,23 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		handlers["UpdateData"] = (sender, e) => { };
 		Messages.SetHandlers(handlers);
 
-		// A tab lists its mails.
-		Messages.Navigation.ButtonSelected += (sender, e) => Messages.SetContent(e.SelectedButtonIndex);
+		// A tab lists its mails, out of edit mode.
+		Messages.Navigation.ButtonSelected += (sender, e) =>
+		{
+			Messages.SetContent(e.SelectedButtonIndex);
+			SetEditStatus(false);
+		};
 		Messages.ComposeButtonPressed += delegate { DialogsProxy.OpenDialog("composeMessageDialog"); };
 		Messages.EditButtonPressed += delegate { SetEditStatus(true); };
 		Messages.QuitEditButtonPressed += delegate { SetEditStatus(false); };
 		Messages.DeleteSelectButtonPressed += delegate
 		{
 			MessageProxy.BulkDeleteMessages(SelectedMessages().ToArray(), true);
-			Messages.ClearSelectIds();
 			SetEditStatus(false);
 		};
 		Messages.MarkAsReadButtonPressed += delegate
 		{
 			MessageProxy.ReadMessage(SelectedMessages().ToArray());
-			Messages.ClearSelectIds();
 			SetEditStatus(false);
 		};
 		Messages.DeleteAllPressed += delegate
@@ -197,6 +199,7 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 
 	private void SetEditStatus(bool editing)
 	{
+		Messages.ClearSelectIds();
 		MessageListItem.IsEditStatus = editing;
 		if (editing)
 			Messages.tableView.EnterEditMod();
