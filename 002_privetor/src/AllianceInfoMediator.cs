@@ -144,6 +144,8 @@ public class AllianceInfoMediator : Mediator
 			selectedPendingRequestlist.Clear();
 			break;
 		case "updateAlliancePendingRequest":
+			// A decision on an applicant's own page: the reload shows every row unticked.
+			selectedPendingRequestlist.Clear();
 			if (infoSwapPanel != null)
 			{
 				infoSwapPanel.pendingRequest.UpdateContent(allianceProxy.cachedPendingRequestList);
