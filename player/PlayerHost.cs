@@ -652,15 +652,15 @@ public static class PlayerHost
 		Host.Holds<AllianceInfoContent>(c => Sends(c.gameObject, "DIYAllianceSignIn", c.allianceSignInBtn, "DIYAllianceFlag", c.flagButton,
 			"EditMessage", c.messageEditButton, "EditAllianceNameMessage", c.btnEditAllianceName, "DisplayDescription", c.descriptionDisplayButton));
 		// The requests page's back, edit, approve and reject buttons (each its caption under it), a request's (unchecked) check box; the
-		// officers page: a role's row, its members' add, edit and back buttons, a member's (unchecked) mark and
-		// dismiss button; the assign list's assign buttons.
+		// officers page: a role's row, its members' add, edit and back buttons, a member's (unchecked) mark (its change tells the row)
+		// and dismiss button; the assign list's assign buttons.
 		Host.Holds<AlliancePendingRequest>(p => { Button(p, "back", "Back"); Sends(p.gameObject, "Edit", p.editButton, "Approve", p.approveButton, "Reject", p.rejectButton);
 			p.approveButtonLabel.transform.parent = p.approveButton.transform; p.rejectButtonLabel.transform.parent = p.rejectButton.transform; });
 		Host.Holds<AlliancePendingRequestListItem>(i => { i.checkBox.eventReceiver = i.gameObject; i.checkBox.startsChecked = false; });
 		Host.Holds<AllianceOfficersItem>(i => Sends(i.gameObject, "ClickHandler", i.gameObject));
 		Host.Holds<AllianceOfficers>(o => Sends(o.gameObject, "Back", o.backButton));
 		Host.Holds<AllianceOfficersMemberList>(l => Sends(l.gameObject, "AddHandler", l.addButton, "Edit", l.editButton, "Back", l.backButton));
-		Host.Holds<AllianceOfficersMemberListItem>(i => { Sends(i.gameObject, "ClickCheck", i.checkBox, "Remove", i.removeButton); i.checkBox.startsChecked = false; });
+		Host.Holds<AllianceOfficersMemberListItem>(i => { Sends(i.gameObject, "Remove", i.removeButton); i.checkBox.eventReceiver = i.gameObject; i.checkBox.functionName = "ClickCheck"; i.checkBox.startsChecked = false; });
 		Host.Holds<AllianceAssignLeaderListItem>(i => Sends(i.gameObject, "Assign", i.assignButton));
 		Host.Holds<AllianceMessageOfDay>(m => Sends(m.gameObject, "ClickSaveButtonHandler", m.doneButton));
 		// The recruitment page's save button.
@@ -681,11 +681,11 @@ public static class PlayerHost
 		// The alliance wall's and the chat's send buttons, on while their text field holds text.
 		Host.Holds<AllianceWallTabPanel>(w => Sends(w.gameObject, "SendMessage", w.btnSend));
 		Host.Holds<AllianceWallTabPanel>(w => OnWithText(w.btnSend, w.txtInput));
-		// A wall row's (unchecked) check box and its delete button tell the row; its delete label is
-		// its delete button's. The reports window's edit button (its label its "Label") enters and
-		// leaves the wall's edit mode.
+		// A wall row's (unchecked) check box's change and its delete button tell the row; its delete
+		// label is its delete button's. The reports window's edit button (its label its "Label") enters
+		// and leaves the wall's edit mode.
 		Host.Holds<AllianceWallItem>(i => { i.lblRemove.transform.parent = i.removeButton.transform;
-			Sends(i.gameObject, "ClickCheck", i.checkbox, "DeleteWall", i.removeButton); i.checkbox.startsChecked = false; });
+			Sends(i.gameObject, "DeleteWall", i.removeButton); i.checkbox.eventReceiver = i.gameObject; i.checkbox.functionName = "ClickCheck"; i.checkbox.startsChecked = false; });
 		Host.Holds<AllianceReportsSwapPanel>(p => { Sends(p.gameObject, "Edit", p.EditButton); Part(p.EditButton, "Label").gameObject.AddComponent<UILabel>(); });
 		// A row of the alliance's reports opens its report; the reports' boxes (all, incoming,
 		// outgoing) are a radio group, "all" checked at the start, each telling the tab it is pressed.
