@@ -709,9 +709,10 @@ public static class PlayerHost
 		// The block list's edit, cancel and delete buttons; a row's check box checks it.
 		Host.Holds<BlockListDialog>(d => Sends(d.gameObject, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton, "OnDeleteSelectButtonPressed", d.DeleteButton));
 		Host.Holds<BlockListItem>(i => { i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActive"; });
-		// The mail list's buttons; a row opens its mail.
-		Host.Holds<MessageListDialog>(d => Sends(d.gameObject, "OnComposeButtonPressed", d.ComposeButton, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
-			"OnDeleteSelectButtonPressed", d.DeleteButton, "OnDeleteAllPressed", d.DeleteAllButton, "OnMarkAsReadButtonPressed", d.MarkButton));
+		// The mail list's buttons (the edit and cancel captions under theirs); a row opens its mail.
+		Host.Holds<MessageListDialog>(d => { Sends(d.gameObject, "OnComposeButtonPressed", d.ComposeButton, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
+			"OnDeleteSelectButtonPressed", d.DeleteButton, "OnDeleteAllPressed", d.DeleteAllButton, "OnMarkAsReadButtonPressed", d.MarkButton);
+			d.lblEdit.transform.parent = d.EditButton.transform; d.lblQuitEditButton.transform.parent = d.QuitEditButton.transform; });
 		Host.Holds<MessageListItem>(i => Sends(i.gameObject, "OpenDetails", i.bgButton));
 		// A mail's check box (in the list's edit mode) checks it.
 		Host.Holds<MessageListItem>(i => { i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActive"; });
@@ -996,10 +997,11 @@ public static class PlayerHost
 		Host.Holds<AvAReportView>(v => { v.ArmyPrefab.AddComponent<AvAReportArmy>(); v.ArmyPrefab.AddComponent<ReportLayout>(); });
 		// An AvA army's coordinates button is a link to the map, where it goes.
 		Host.Holds<AvAReportArmy>(a => { a.btnAttackerCoord.gameObject.AddComponent<UIButtonLink>(); Sends(a.gameObject, "OnLinkButtonClicked", a.btnAttackerCoord); });
-		// The AvA mailbox: its list's buttons, a row opens its mail (its check box checks it), a
-		// mail's delete and neighbour buttons, a report's delete button.
-		Host.Holds<AvAMailListDialog>(d => Sends(d.gameObject, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
-			"OnDeleteSelectButtonPressed", d.DeleteButton, "OnDeleteAllPressed", d.DeleteAllButton, "OnMarkAsReadButtonPressed", d.MarkButton));
+		// The AvA mailbox: its list's buttons (the edit and cancel captions under theirs), a row opens
+		// its mail (its check box checks it), a mail's delete and neighbour buttons, a report's delete button.
+		Host.Holds<AvAMailListDialog>(d => { Sends(d.gameObject, "OnEditButtonPressed", d.EditButton, "OnQuitEditButtonPressed", d.QuitEditButton,
+			"OnDeleteSelectButtonPressed", d.DeleteButton, "OnDeleteAllPressed", d.DeleteAllButton, "OnMarkAsReadButtonPressed", d.MarkButton);
+			d.lblEdit.transform.parent = d.EditButton.transform; d.lblQuitEditButton.transform.parent = d.QuitEditButton.transform; });
 		Host.Holds<AvAMailListItem>(i => { Sends(i.gameObject, "OpenDetails", i.bgButton); i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActive"; });
 		Host.Holds<AvAMailDetail>(d => Sends(d.gameObject, "OnDeleteButtonPressed", d.DeleteButton, "OnOpenNextMessageButtonClicked", d.nextMessageButton, "OnOpenPrevMessageButtonClicked", d.prevMessageButton));
 		Host.Holds<AvAReportView>(v => Sends(v.gameObject, "OnDeleteButtonPressed", v.FootBar.btDelete));
