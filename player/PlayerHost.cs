@@ -18,6 +18,9 @@ public static class PlayerHost
 		Host.RegisterPrefab("Scenes/NCity/CityView", typeof(CityView));
 		// The glory flagpole's flag and name tag are prefabs the city copies under the flagpole.
 		Host.SavesPrefab(typeof(CityView), "allianflag", "tag");
+		// So are the buildings it copies: the palace, the dragon keep and (every home's) other building.
+		Host.SavesPrefab(typeof(CityView), "palace", "dragonKeep");
+		Host.SavesPrefab(typeof(SlotBuildComponent), "normalBuilding");
 		// A dialog's prefab (its frame, its content) holds the class it is named after.
 		Host.PrefabsNamedAfterTheirRoot("Prefabs/Dialogs/");
 		Core();
