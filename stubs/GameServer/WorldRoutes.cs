@@ -43,6 +43,8 @@ namespace StandInServer
 		// battle lasts an hour. The round's times stay fixed from then on.
 		public int[] AvARound = new int[] { -60, 20, 25, 3625 };
 		long m_AvAEventAt;
+		// When the stand-in started.
+		readonly long m_StartedAt = Now();
 		// AvA notifications the player has (mail and reports), as the client reads them.
 		public readonly List<Dictionary<string, object>> AvANotifications = new List<Dictionary<string, object>>();
 		// The AvA event's herald, who writes to each player as the battle begins.
@@ -1508,12 +1510,13 @@ namespace StandInServer
 		}
 
 		// The glory towers' leaderboards: type "dominate" or "king". The player's AvA alliance is on
-		// them (dominating since the AvA round was fixed); outside an alliance none is.
+		// them (dominating since the AvA round was fixed, or till then since the stand-in started);
+		// outside an alliance none is.
 		Reply GloryTowers(Request request)
 		{
 			string name = AvAAllianceName();
 			long since;
-			lock (m_WorldLock) since = m_AvAEventAt;
+			lock (m_WorldLock) since = m_AvAEventAt != 0 ? m_AvAEventAt : m_StartedAt;
 			object record = request.Param("type") == "king"
 				? (object)new { id = 1, rank = 1, alliance_name = name, alliance_flag = AvAAllianceFlag(), times = 2, realm = "Realm 1" }
 				: new { id = 1, time = since, alliance_name = name, alliance_flag = AvAAllianceFlag(), realm = "Realm 1" };
