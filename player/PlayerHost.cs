@@ -464,9 +464,11 @@ public static class PlayerHost
 		// its feed page's food button opens the feed shop.
 		Host.Holds<DragonProfile>(p => Sends(p.gameObject, "OnEditName", p.btnEdit, "OnClickLeft", p.btnLeft, "OnClickRight", p.btnRight, "OnClickUpgrade", p.btnUpgrade));
 		Host.Holds<DragonFeed>(f => Sends(f.gameObject, "OnClickFood", f.btnFood));
-		// The keep scene's tab panel slides these pages by a tween of each that tells the panel when
-		// done (its code gives that receiver to a tween it adds: a placeholder's is made on demand).
-		Host.Holds<DragonKeepBottom>(b => { foreach (Component page in new Component[] { b.dragonProfile, b.dragonFeed }) page.gameObject.AddComponent<TweenPosition>().eventReceiver = b.tabPanel.gameObject; });
+		// The keep scene's bottom makes its profile and feed pages from their prefabs. Its tab panel
+		// slides them by a tween of each that tells the panel when done (its code gives that receiver
+		// to a tween it adds; a placeholder page's tween is made on demand when asked for).
+		Host.SavesPrefab(typeof(DragonKeepBottom), "dragonProfile", "dragonFeed");
+		Host.Holds<TweenPosition>(t => { Transform panel = t.transform.parent; if (panel != null && panel.parent != null && panel.GetComponents<BoundSwapPanel>().Length > 0 && panel.parent.GetComponents<DragonKeepBottom>().Length > 0) t.eventReceiver = panel.gameObject; });
 		// The keep scene's top: the button holding its two arrows slides its dragons' list in and out.
 		Host.Holds<DragonKeepTop>(t => { Group(t.transform, "toggleButton", t.sprArrow1, t.sprArrow2); Sends(t.gameObject, "OnToggleTable", t.sprArrow1.transform.parent); });
 		// A food row of the keep scene's feed page holds no drag copy until a drag makes one.
@@ -490,6 +492,15 @@ public static class PlayerHost
 		// Its pop-up's two effects (now and next level) and their two particle systems.
 		foreach (string two in new[] { "curDetailGroupList", "nextDetailGroupList", "paticalSysList" }) Host.Saves(typeof(DragonBattleSkillItemPop), two, 2);
 		Host.Holds<DragonBattleSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgrade", p.btnSkillUpgrade, "OnClickBuy", p.btnSkillBuy, "OnClickArena", p.btnSkillGetArena));
+		// Its upgrade group holds the upgrade, the books it takes and why it can't; its buy group the
+		// books needed, their price, the buy, "or" and the arena's button (a button's label its part);
+		// its next level's group its title, background and effects. The top level's label waits
+		// hidden until the code shows it.
+		Host.Holds<DragonBattleSkillItemPop>(p => { p.lblUpgrade.transform.parent = p.btnSkillUpgrade.transform; p.lblBuy.transform.parent = p.btnSkillBuy.transform; p.lblDragonArena.transform.parent = p.btnSkillGetArena.transform;
+			foreach (Component c in new Component[] { p.btnSkillUpgrade, p.skillUpgrateItemIcon, p.lblSkillUpgradeItemNum, p.lblSkillUpgradeItemNumHad, p.lblUpgradeNumOp, p.lblCannotUpgradeDesc }) c.transform.parent = p.skillUpgradeGroup.transform;
+			foreach (Component c in new Component[] { p.lblItemNotEnoughDesc, p.skillNeedItemIcon, p.lblSkillNeedItemNum, p.lblSkillNeedItemNumHad, p.lblNotEnoughNumOp, p.lblSkillNeedItemPrice, p.btnSkillBuy, p.lblOR, p.btnSkillGetArena }) c.transform.parent = p.skillGetGroup.transform;
+			foreach (Component c in new Component[] { p.lblNextSkillTitle, p.sprNextBg, p.nextDetailGroupList[0], p.nextDetailGroupList[1] }) c.transform.parent = p.nextSkillGroup.transform; });
+		Host.StartInactive(typeof(DragonBattleSkillItemPop), "lblMaxLevel");
 		// A new realm's wall formation carries the cursor a dragged dragon follows.
 		Host.Holds<WallDragonSelectDetail>(d => Part(d, "Cursor").gameObject.AddComponent<KbUICursor>());
 		Host.Holds<DragonPVPSkillItem>(i => Sends(i.gameObject, "OnClickPvpSkill", i));
@@ -498,6 +509,8 @@ public static class PlayerHost
 		Host.Saves(typeof(DragonPVPSkills), "pvpSkillItemList", 3);
 		Host.Holds<DragonPVPSkillItemNew>(i => Sends(i.gameObject, "OnClickPvpSkill", i.btnBuy));
 		Host.Holds<DragonPVPSkillItemPop>(p => Sends(p.gameObject, "OnClickUpgradeSkill", p.btnUpgrade, "OnClickEnhanceSkill", p.btnEnhance));
+		// Its skill's row shows the skill's icon only (its code sets no more of it).
+		Host.Holds<DragonPVPSkillItemPop>(p => { foreach (Component c in new Component[] { p.pvpItem.lName, p.pvpItem.lCount, p.pvpItem.btnBuy }) c.gameObject.SetActive(false); });
 		// A skill row's bar holds its time left, its lock its level requirement; both are saved
 		// hidden: a row's code shows them (a common skill's bar while a boost runs), the arena
 		// skill's never.
@@ -609,6 +622,8 @@ public static class PlayerHost
 		Host.SavesPrefab(typeof(DragonArenaRewardPage), "PointsPageTemplate", "RankPageTemplate");
 		// The arena dialog makes its fight list, rank and reward pages from their prefabs (in Awake).
 		Host.NotSaved(typeof(DragonArenaDialog), "fightlistPage", "rankPage", "rewardPage");
+		// Its rank page saves no go-back: nothing hears it (a page of the arena's tab panel).
+		Host.NotSaved(typeof(DragonArenaRankPage), "GoBackButton");
 		Host.SavesPrefab(typeof(SelectDragonList), "titleBar");
 	}
 
