@@ -302,6 +302,12 @@ public class TableView : ScrollView
 	public void EnterEditMod(bool needAnimation = true)
 	{
 		editing = true;
+		// A table its owner hid (an empty list) shows none of its rows: they are the last list's,
+		// to be filled again at the next reload, which puts them in edit mode.
+		if (!Visible)
+		{
+			return;
+		}
 		foreach (IListItem item in rows.Values)
 		{
 			item.EnterEditMod(needAnimation);
