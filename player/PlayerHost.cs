@@ -468,10 +468,11 @@ public static class PlayerHost
 		Host.Holds<DragonProfile>(p => Sends(p.gameObject, "OnEditName", p.btnEdit, "OnClickLeft", p.btnLeft, "OnClickRight", p.btnRight, "OnClickUpgrade", p.btnUpgrade));
 		Host.Holds<DragonFeed>(f => Sends(f.gameObject, "OnClickFood", f.btnFood));
 		// The keep scene's bottom makes its profile and feed pages from their prefabs. Its tab panel
-		// slides them by a tween of each that tells the panel when done (its code gives that receiver
+		// slides them by a tween of each, from out of view (where a swap panel parks a page) to the
+		// page's place, that tells the panel when done (its code gives ends and that receiver only
 		// to a tween it adds; a placeholder page's tween is made on demand when asked for).
 		Host.SavesPrefab(typeof(DragonKeepBottom), "dragonProfile", "dragonFeed");
-		Host.Holds<TweenPosition>(t => { Transform panel = t.transform.parent; if (panel != null && panel.parent != null && panel.GetComponents<BoundSwapPanel>().Length > 0 && panel.parent.GetComponents<DragonKeepBottom>().Length > 0) t.eventReceiver = panel.gameObject; });
+		Host.Holds<TweenPosition>(t => { Transform panel = t.transform.parent; if (panel != null && panel.parent != null && panel.GetComponents<BoundSwapPanel>().Length > 0 && panel.parent.GetComponents<DragonKeepBottom>().Length > 0) { t.eventReceiver = panel.gameObject; t.from = new Vector3(SliderSwapPanel.PARKED_X, 0f, 0f); } });
 		// The keep scene's top: the button holding its two arrows slides its dragons' list in and out.
 		Host.Holds<DragonKeepTop>(t => { Group(t.transform, "toggleButton", t.sprArrow1, t.sprArrow2); Sends(t.gameObject, "OnToggleTable", t.sprArrow1.transform.parent); });
 		// A food row of the keep scene's feed page holds no drag copy until a drag makes one.

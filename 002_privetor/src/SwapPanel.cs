@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Shows one page at a time: opening a page closes and hides the page shown before, then shows
 /// the new one, gives it the data (when there is some) and opens it. The first page added to an
-/// empty panel is the one shown (PageOpened raised) until another opens. A page is hidden by
+/// empty panel is the one shown (PageOpened raised) until another opens, unless the panel is a
+/// locked BoundSwapPanel (its owner adds its pages with none open). A page is hidden by
 /// parking it out of view (as SliderSwapPanel parks it), not by deactivating it: callers fill
 /// hidden pages through coroutines (SanctuaryRevival) and BoundSwapPanel slides out the page it
 /// leaves.
@@ -25,7 +26,7 @@ public class SwapPanel : UIPageDataContainer
 		if (content != null)
 		{
 			Adopt(content);
-			if (currentPageIndex < 0 && pages.Count == 1)
+			if (currentPageIndex < 0 && pages.Count == 1 && !(this is BoundSwapPanel && ((BoundSwapPanel)this).lockPage))
 			{
 				currentContent = content;
 				currentPageIndex = index;
