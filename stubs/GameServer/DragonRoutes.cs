@@ -43,9 +43,10 @@ namespace StandInServer
 		// The water dragon's egg, which hatches it.
 		public const string WATER_DRAGON_EGG = "WaterDragonEgg";
 		public const int SKILL_MAX_LEVEL = 10;
-		// The book that raises a dragon's skills, and the experience of one (a level's worth).
+		// The book that raises a dragon's skills, the experience of one (a level's worth) and its
+		// price in rubies.
 		public const string SKILL_BOOK = "DragonSkillUpgrade";
-		public const int SKILL_BOOK_EXP = 100;
+		public const int SKILL_BOOK_EXP = 100, SKILL_BOOK_PRICE = 30;
 		// The item that changes a dragon's growth form, from this level on, and its price in rubies.
 		public const string TRANSFORM_ITEM = "DragonTransform";
 		public const int TRANSFORM_LEVEL = 4, TRANSFORM_PRICE = 50;
@@ -286,7 +287,7 @@ namespace StandInServer
 		// book, the growth form's item and the other common skills.
 		static void DragonItems(ItemsManifestDiff diff)
 		{
-			diff.store.Add(new ManifestItem { name = SKILL_BOOK, icon = SKILL_BOOK.ToLower(), type = "Items::Types::DragonSkillUpgrade", player_level = 1, visible = true });
+			diff.store.Add(new ManifestItem { name = SKILL_BOOK, icon = SKILL_BOOK.ToLower(), type = "Items::Types::DragonSkillUpgrade", price = SKILL_BOOK_PRICE, player_level = 1, buyable = true, visible = true });
 			ManifestItem transform = new ManifestItem { name = TRANSFORM_ITEM, icon = TRANSFORM_ITEM.ToLower(), type = "Items::Types::DragonTransform", price = TRANSFORM_PRICE, player_level = 1, buyable = true, usable = true, visible = true,
 				requirements = new ManifestItemRequirements() };
 			foreach (string dragon in DragonTypes.Skip(1)) transform.requirements.dragon_levels.Add(new ManifestPair { key = dragon, value = TRANSFORM_LEVEL });
