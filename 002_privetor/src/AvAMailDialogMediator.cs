@@ -78,7 +78,7 @@ public class AvAMailDialogMediator : DialogMediator<AvAMailBoxDialog>
 		mainDialog.MenuB.AddButton(Mails.QuitEditButton.gameObject);
 		mainDialog.MenuB.AddButton(Details.nextMessageButton.gameObject);
 		mainDialog.MenuB.AddButton(Details.prevMessageButton.gameObject);
-		ShowMailNavigation(false);
+		SetEditStatus(false);
 
 		DialogContentComponent.BlockListButtonClicked += delegate
 		{
@@ -124,20 +124,22 @@ public class AvAMailDialogMediator : DialogMediator<AvAMailBoxDialog>
 		handlers["UpdateData"] = (sender, e) => { };
 		Mails.SetHandlers(handlers);
 
-		// A tab lists its mails.
-		Mails.Navigation.ButtonSelected += (sender, e) => Mails.SetContent(e.SelectedButtonIndex);
+		// A tab lists its mails, out of edit mode.
+		Mails.Navigation.ButtonSelected += (sender, e) =>
+		{
+			Mails.SetContent(e.SelectedButtonIndex);
+			SetEditStatus(false);
+		};
 		Mails.EditButtonPressed += delegate { SetEditStatus(true); };
 		Mails.QuitEditButtonPressed += delegate { SetEditStatus(false); };
 		Mails.DeleteSelectButtonPressed += delegate
 		{
 			MailProxy.DeleteMails(SelectedMails().ToArray());
-			Mails.ClearSelectIds();
 			SetEditStatus(false);
 		};
 		Mails.MarkAsReadButtonPressed += delegate
 		{
 			MailProxy.ReadMails(SelectedMails().ToArray());
-			Mails.ClearSelectIds();
 			SetEditStatus(false);
 		};
 		Mails.DeleteAllPressed += delegate
@@ -178,6 +180,7 @@ public class AvAMailDialogMediator : DialogMediator<AvAMailBoxDialog>
 
 	private void SetEditStatus(bool editing)
 	{
+		Mails.ClearSelectIds();
 		AvAMailListItem.IsEditStatus = editing;
 		if (editing)
 			Mails.tableView.EnterEditMod();
