@@ -1023,6 +1023,8 @@ public static class PlayerHost
 		Host.Holds<AvAMailListItem>(i => { Sends(i.gameObject, "OpenDetails", i.bgButton); i.checkDelete.eventReceiver = i.gameObject; i.checkDelete.functionName = "OnActive"; });
 		Host.Holds<AvAMailDetail>(d => Sends(d.gameObject, "OnDeleteButtonPressed", d.DeleteButton, "OnOpenNextMessageButtonClicked", d.nextMessageButton, "OnOpenPrevMessageButtonClicked", d.prevMessageButton));
 		Host.Holds<AvAReportView>(v => Sends(v.gameObject, "OnDeleteButtonPressed", v.FootBar.btDelete));
+		// Its swap panel makes its list, mail and report pages from their prefabs (in Awake).
+		Host.NotSaved(typeof(AvAMailSwapPanel), "mailListDialog", "mailDetail", "reportView");
 		// The AvA chat's panel is the chat's.
 		Host.RegisterPrefab("Prefabs/Dialogs/DialogContents/AvAChatPanel", typeof(ChatPanel));
 		// The march dialog's back, next and march buttons; the march button's label is its "Label".
