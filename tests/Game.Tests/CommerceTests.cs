@@ -885,11 +885,13 @@ public class CommerceTests : GameTest
 		Until(() => Requested("POST api/merge_servers/agree.json 200") && (MainContainer.Instance == null || !PlayerHost.CityViewUp()), "the game did not start again");
 		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the city did not come again");
 		Until(() => Requested("GET api/merge_servers/rewards.json 200") && Requested("GET api/activities 200"), "the merge's bonus was not asked");
-		for (int i = 0; i < 10 && !IsOpen("ServerMerged_POPUP"); i++)
+		// A dialog's close closes the top one, so only the pop-ups opened over the bonus are closed.
+		Until(() => IsOpen("ServerMerged_POPUP"), "the merge's bonus did not pop up");
+		Host.Run(30);
+		for (int i = 0; i < 10 && Dialogs.CurrentOpenedDialogID != "ServerMerged_POPUP"; i++)
 		{
+			PressClose(Dialogs.CurrentOpenedDialogID);
 			Host.Run(30);
-			foreach (string other in Dialogs.OpenedDialogIdentifiers.Where(id => id != "ServerMerged_POPUP").ToList())
-				PressClose(other);
 		}
 		ServerMergedPopup bonus = Open<ServerMergedPopup>();
 		Row<ShopItemDetailsDoubleItem>(bonus.tbvBonus, r => r.leftItem.lblnum.text == "x2");
