@@ -47,9 +47,20 @@ public class CommerceTests : GameTest
 	// The player closes, each by its close button, the dialogs open over this one (the packages').
 	void CloseOver(string id)
 	{
-		Host.Run(30);
-		foreach (string over in Dialogs.OpenedDialogIdentifiers.Where(d => d != id).ToList()) PressClose(over);
+		CloseTopUntil(id);
 		Until(() => Dialogs.OpenedDialogIdentifiers.SequenceEqual(new[] { id }) && UnityEngine.Object.FindObjectsOfType<BasicDialog>().All(d => d.ID == id), "the dialogs over " + id + " did not close");
+	}
+
+	// The player closes the top dialog by its close button until this one is on top (a dialog's
+	// close closes the top one, and a covered one can't be pressed).
+	void CloseTopUntil(string id)
+	{
+		Host.Run(30);
+		for (int i = 0; i < 10 && Dialogs.CurrentOpenedDialogID != id; i++)
+		{
+			PressClose(Dialogs.CurrentOpenedDialogID);
+			Host.Run(30);
+		}
 	}
 
 	// The player opens a popup list and picks one of its items.
@@ -885,14 +896,9 @@ public class CommerceTests : GameTest
 		Until(() => Requested("POST api/merge_servers/agree.json 200") && (MainContainer.Instance == null || !PlayerHost.CityViewUp()), "the game did not start again");
 		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the city did not come again");
 		Until(() => Requested("GET api/merge_servers/rewards.json 200") && Requested("GET api/activities 200"), "the merge's bonus was not asked");
-		// A dialog's close closes the top one, so only the pop-ups opened over the bonus are closed.
+		// The start's pop-ups under the bonus stay; those opened over it are closed.
 		Until(() => IsOpen("ServerMerged_POPUP"), "the merge's bonus did not pop up");
-		Host.Run(30);
-		for (int i = 0; i < 10 && Dialogs.CurrentOpenedDialogID != "ServerMerged_POPUP"; i++)
-		{
-			PressClose(Dialogs.CurrentOpenedDialogID);
-			Host.Run(30);
-		}
+		CloseTopUntil("ServerMerged_POPUP");
 		ServerMergedPopup bonus = Open<ServerMergedPopup>();
 		Row<ShopItemDetailsDoubleItem>(bonus.tbvBonus, r => r.leftItem.lblnum.text == "x2");
 		Assert.Equal(3, Player.GetItemQuantity(GameServer.FOOD_ITEM));
