@@ -182,7 +182,7 @@ public class BlockListMediator : DialogMediator<BlockListDialog>{
 		isEdit = false;
 		BlockList.ClearSelectIds ();
 		UpdateMessageCountLabel ();
-		BlockListItem.IsEditStatus = true;
+		BlockListItem.IsEditStatus = false;
 		BlockList.EditButton.gameObject.SetActive (true);
 		BlockList.QuitEditButton.gameObject.SetActive (false);
 		BlockList.DeleteButton.gameObject.SetActive (false);
