@@ -100,8 +100,10 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 
 		DialogContentComponent.BlockListButtonClicked += delegate
 		{
+			// The tab is read now: the block list takes the mail's place, so its content is gone by the go-back.
+			int shownTab = Messages.currentIndex;
 			BlockListDialog.DialogContentParams contentParams = new BlockListDialog.DialogContentParams();
-			contentParams.GoBackCallback = () => DialogsProxy.OpenDialog(DIALOG_ID, Messages.currentIndex, true);
+			contentParams.GoBackCallback = () => DialogsProxy.OpenDialog(DIALOG_ID, shownTab, true);
 			DialogsProxy.OpenDialog("blockListDialog", contentParams);
 		};
 		InitList();
@@ -112,6 +114,7 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		MessageProxy.DownloadMessages(true);
 		int tab = request.Data is int ? (int)request.Data : 0;
 		SwapPanel.OpenPageAt((int)MessageSwapPanel.Type.Open_List);
+		Messages.Navigation.OpenPageAt(tab);
 		Messages.SetContent(tab);
 	}
 
