@@ -82,8 +82,10 @@ public class AvAMailDialogMediator : DialogMediator<AvAMailBoxDialog>
 
 		DialogContentComponent.BlockListButtonClicked += delegate
 		{
+			// The tab is read now: the block list takes the mailbox's place, so its content is gone by the go-back.
+			int shownTab = Mails.currentIndex;
 			BlockListDialog.DialogContentParams contentParams = new BlockListDialog.DialogContentParams();
-			contentParams.GoBackCallback = () => DialogsProxy.OpenDialog(DIALOG_ID, Mails.currentIndex, true);
+			contentParams.GoBackCallback = () => DialogsProxy.OpenDialog(DIALOG_ID, shownTab, true);
 			DialogsProxy.OpenDialog("blockListDialog", contentParams);
 		};
 		InitList();
@@ -94,6 +96,7 @@ public class AvAMailDialogMediator : DialogMediator<AvAMailBoxDialog>
 		MailProxy.DownloadMails();
 		int tab = request.Data is int ? (int)request.Data : 0;
 		SwapPanel.OpenPageAt(LIST_PAGE);
+		Mails.Navigation.OpenPageAt(tab);
 		Mails.SetContent(tab);
 	}
 
