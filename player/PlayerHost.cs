@@ -380,6 +380,10 @@ public static class PlayerHost
 		// The city's lists (more information, boosts, resources, troops, sanctuary, deployment, hospital,
 		// wall, grotto) make their rows from row prefabs, out of the lists.
 		foreach (Type list in new[] { typeof(MoreInfoPanel), typeof(BuffinfoSwapPanel), typeof(BuffinfoDetails), typeof(ResourceDetail), typeof(TroopRecoverPanel), typeof(TroopupgradeBuyItemDialog), typeof(TroopUpgradeDetailContainer), typeof(SanctuaryRevival), typeof(SanctuarySpeedDialog), typeof(DeploymentDetail), typeof(BoostSwapPanel) }) Host.SavesPrefab(list, "itemTemplate");
+		// The city status's resources tab: the resources' table is on the boosts panel's first page,
+		// a resource's boosts' table on its second.
+		Host.Holds<BoostSwapPanel>(p => p.tableView.transform.parent = p.boostDetailsList.transform);
+		Host.Holds<ResourceDetail>(d => d.tableView.transform.parent = d.swapPanel.boostList.transform);
 		// The hospital's troops tab makes its rows and its details page from prefabs; the hospital
 		// its two pages. The fortress and the muster point make their pages themselves (their
 		// fields unsaved).
