@@ -539,6 +539,10 @@ public class TableView : ScrollView
 			{
 				item.EnterEditMod(false);
 			}
+			else
+			{
+				item.QuitEditMod(false);
+			}
 			rows[i] = item;
 		}
 	}
