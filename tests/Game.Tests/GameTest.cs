@@ -232,16 +232,16 @@ public abstract class GameTest : IDisposable
 		RunUntil(() => !IsOpen(ConfirmationMediator.DIALOG_ID));
 	}
 
-	// The player closes, each by its close button, the pop-ups the start opens (the day's
-	// rewards and sales), once they have all opened: the post-login's last step asks for the
-	// activities.
+	// The player closes, each by its close button from the top one down, the pop-ups the start
+	// opens (the day's rewards and sales), once they have all opened: the post-login's last step
+	// asks for the activities.
 	protected void CloseStartDialogs()
 	{
 		Assert.True(Host.RunUntil(() => Requested("GET api/activities 200"), 600), "the start did not ask for the activities");
 		Host.Run(30);
 		for (int i = 0; i < 10 && Dialogs.OpenedDialogIdentifiers.Count > 0; i++)
 		{
-			PressClose(Dialogs.OpenedDialogIdentifiers[0]);
+			PressClose(Dialogs.CurrentOpenedDialogID);
 			Host.Run(30);
 		}
 		Assert.Empty(Dialogs.OpenedDialogIdentifiers);
