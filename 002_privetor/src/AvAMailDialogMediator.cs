@@ -115,6 +115,8 @@ public class AvAMailDialogMediator : DialogMediator<AvAMailBoxDialog>
 		Details.prevMessageButton.gameObject.SetActive(show);
 		Mails.EditButton.gameObject.SetActive(!show && !AvAMailListItem.IsEditStatus);
 		Mails.QuitEditButton.gameObject.SetActive(!show && AvAMailListItem.IsEditStatus);
+		// The menu lays its shown buttons out only on an add, a remove or an alignment set.
+		(Dialog as MainDialog).MenuB.LeftAlign = false;
 	}
 
 	#region list

@@ -133,6 +133,8 @@ public class MessageDialogMediator : DialogMediator<MessageDialog>
 		Details.prevMessageButton.gameObject.SetActive(show);
 		Messages.EditButton.gameObject.SetActive(!show && !MessageListItem.IsEditStatus);
 		Messages.QuitEditButton.gameObject.SetActive(!show && MessageListItem.IsEditStatus);
+		// The menu lays its shown buttons out only on an add, a remove or an alignment set.
+		(Dialog as MainDialog).MenuB.LeftAlign = false;
 	}
 
 	#region list

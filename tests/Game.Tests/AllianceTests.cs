@@ -1055,10 +1055,21 @@ public class AllianceTests : GameTest
 		Until(() => rows().Length == 1 && rows()[0].messageVo.message_subject == "Re: Hello", "no sent mail");
 		// #72: checked in the edit mode, the reply is deleted.
 		Press(mail.Messages.EditButton);
+		float cancelAt = mail.Messages.QuitEditButton.transform.localPosition.x;
 		Until(() => rows()[0].checkDelete.gameObject.activeInHierarchy, "no check box");
 		Press(rows()[0].checkDelete);
 		Press(mail.Messages.DeleteButton);
 		Until(() => mail.Messages.lblNoMessage.gameObject.activeInHierarchy && !mail.Messages.DeleteButton.gameObject.activeInHierarchy, "not deleted");
+		// #122: after the block list's go-back, Edit shows Cancel where it stood before (not off to the left), and Cancel leaves edit mode.
+		Press(mail.blockListButton.transform);
+		Open<BlockListDialog>("blockListDialog");
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "blockListDialog").GoBackButton.transform);
+		Until(() => !IsOpen("blockListDialog"), "no go-back");
+		mail = Open<MessageDialog>("messageDialog");
+		Press(mail.Messages.EditButton);
+		Assert.Equal(cancelAt, mail.Messages.QuitEditButton.transform.localPosition.x);
+		Press(mail.Messages.QuitEditButton);
+		Assert.True(mail.Messages.EditButton.gameObject.activeInHierarchy && !MessageListItem.IsEditStatus);
 		Press(mail.Messages.Navigation.GetButtonAt(1));
 		Until(() => rows().Length == 1 && rows()[0].messageVo.message_type == "BattleReport", "no report");
 		Press(rows()[0].bgButton);

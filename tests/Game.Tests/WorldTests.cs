@@ -1062,6 +1062,19 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => box.swapPanel.CurrentPageIndex == 1, 120), "the mail is not shown again");
 		Press(read.DeleteButton);
 		Assert.True(Host.RunUntil(() => (int)AvAMailProxy.GetInstance().QueryMailsByType("Mail")["totalCount"] == 0 && box.swapPanel.mailListDialog.lblNoMessage.gameObject.activeInHierarchy, 120), "the mail is not deleted");
+		// #122: after the block list's go-back, Edit shows Cancel where it stood before (not off to the left), and Cancel leaves edit mode.
+		Press(box.swapPanel.mailListDialog.EditButton);
+		float cancelAt = box.swapPanel.mailListDialog.QuitEditButton.transform.localPosition.x;
+		Press(box.swapPanel.mailListDialog.QuitEditButton);
+		Press(box.blockListButton.transform);
+		Assert.True(Host.RunUntil(() => IsOpen("blockListDialog"), 120), "no block list");
+		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "blockListDialog").GoBackButton.transform);
+		Assert.True(Host.RunUntil(() => IsOpen("AvAMailDialog") && !IsOpen("blockListDialog"), 120), "no go-back");
+		box = Shown<AvAMailBoxDialog>();
+		Press(box.swapPanel.mailListDialog.EditButton);
+		Assert.Equal(cancelAt, box.swapPanel.mailListDialog.QuitEditButton.transform.localPosition.x);
+		Press(box.swapPanel.mailListDialog.QuitEditButton);
+		Assert.True(box.swapPanel.mailListDialog.EditButton.gameObject.activeInHierarchy && !AvAMailListItem.IsEditStatus);
 		PressClose("AvAMailDialog");
 		Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
 		Assert.Empty(Host.Exceptions);
