@@ -7,8 +7,9 @@ using UnityEngine;
 /// (the game socket, the loading screens, the scene switch, the chrome, the toaster, the dialog
 /// manager, the guidance masks, the dragon backgrounds and the UI camera), starts the main scene
 /// ("startup" with itself, which runs StartupCommand), beats the game's heart once a second
-/// ("heartBeatCmd", and "nextDayComeCmd" when the server's day changes) and reports the socket's
-/// connection changes ("socket_observe_cmd").
+/// ("heartBeatCmd", and "nextDayComeCmd" when the server's day changes), reports the socket's
+/// connection changes ("socket_observe_cmd") and hands the application's pauses to the
+/// application proxy.
 /// </summary>
 public class MainContainer : MonoBehaviour
 {
@@ -115,6 +116,15 @@ public class MainContainer : MonoBehaviour
         {
             touchDown = false;
         }
+    }
+
+    /// <summary>
+    /// The application goes to the background (true) or comes back (false): the application proxy
+    /// keeps the time or brings the game up to date.
+    /// </summary>
+    void OnApplicationPause(bool paused)
+    {
+        (ApplicationFacade.Instance.RetrieveProxy(ApplicationProxy.NAME) as ApplicationProxy).ApplicationPaused(paused);
     }
 
     void OnDestroy()

@@ -1,5 +1,6 @@
 // The stand-in player's host hook (not Unity API): the start program and the tests use it to
-// register scenes, load them, run frames and set the player's folders and time step.
+// register scenes, load them, run frames, pause the application and set the player's folders and
+// time step.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -151,6 +152,9 @@ namespace UnityEngine {
 			}
 			Loop.Frame(FrameStep);
 		}
+		// The player sends the application to the background (true) and brings it back (false), as
+		// Unity tells it: OnApplicationPause(paused) to the active behaviours, between frames.
+		public static void Pause(bool paused) { Loop.Pause(paused); }
 		public static void Run(int frames) { for (int i = 0; i < frames; i++) Frame(); }
 		// Runs frames until done() is true (checked before each frame); false if maxFrames ran out.
 		public static bool RunUntil(Func<bool> done, int maxFrames) {

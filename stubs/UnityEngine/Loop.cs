@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.dll): the player's frame loop. It keeps the live
-// objects and behaviours, calls Awake/OnEnable/Start/Update/LateUpdate/OnDisable/OnDestroy by
-// reflection, steps coroutines and Invokes, and carries out deferred destroys and scene loads.
+// objects and behaviours, calls Awake/OnEnable/Start/Update/LateUpdate/OnDisable/OnDestroy (and
+// OnApplicationPause when the host pauses) by reflection, steps coroutines and Invokes, and
+// carries out deferred destroys and scene loads.
 // Single-threaded: everything runs on the thread that calls Host.Frame.
 using System;
 using System.Collections;
@@ -281,6 +282,20 @@ namespace UnityEngine {
 
 			ProcessDestroys();
 			SceneLoader.ProcessPending();
+		}
+
+		// The application goes to the background (true) or comes back (false): the active behaviours
+		// that declare OnApplicationPause(bool) hear it.
+		internal static void Pause(bool paused) {
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray()) {
+				if (mb.m_Destroyed || !mb.m_EnableCalled) continue;
+				foreach (MethodInfo m in Messages.Find(mb.GetType(), "OnApplicationPause"))
+					if (m.GetParameters().Length == 1) {
+						try { m.Invoke(mb, new object[] { paused }); }
+						catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+						break;
+					}
+			}
 		}
 
 		static void CallAll(string name) {

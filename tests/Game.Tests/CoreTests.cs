@@ -80,6 +80,24 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// #122: back from the background after a short pause, the game is brought up to date with no
+	// reload; after a pause longer than MAX_PAUSED_TIME, the player and the city are loaded again.
+	[Fact]
+	public void AReturnFromTheBackgroundReloadsTheDataOnlyAfterALongPause()
+	{
+		Listen("applicationActive");
+		Host.Pause(true);
+		Host.Pause(false);
+		Assert.True(listener.HasHeard("applicationActive"));
+		Host.Run(30);
+		Host.Pause(true);
+		System.Threading.Thread.Sleep((ApplicationProxy.MAX_PAUSED_TIME + 1) * 1000 + 100);
+		Assert.False(Requested("GET api/player.json 200") || Requested("GET api/cities/1.json 200"));
+		Host.Pause(false);
+		RunUntil(() => Requested("GET api/player.json 200") && Requested("GET api/cities/1.json 200"));
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// A request of the main scene fails (the server gone when the player sends a gift code on the
 	// map, where the first visit's guidance runs): the confirmation tells of a network error, and
 	// closing it stops the guidance task.
