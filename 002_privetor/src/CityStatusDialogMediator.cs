@@ -102,8 +102,8 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
     protected void ResetData()
     {
         List<object> datalist = new List<object>();
-        // The list is cleared and rebuilt on every call, so ResourceInfo objects held from before
-        // are no longer in it.
+        // The list is cleared and rebuilt on every call; the chosen resource's info is replaced by
+        // its new one (ResetInfo), which rewrites the summary.
         ResourceInfolist.Clear();
         Dictionary<string, string> dic = ResourceType.DRAGON_RESOUCES;
         foreach(string key in ResourceType.RESOURCE_LIST)
@@ -138,6 +138,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
             datalist.Add(resInfo);
 
             ResourceInfolist.Add(resInfo); 
+            ResetInfo(resInfo);
         }
 
         ResourceDetail.SetResourceInfo(datalist);
