@@ -384,6 +384,10 @@ public static class PlayerHost
 		// a resource's boosts' table on its second.
 		Host.Holds<BoostSwapPanel>(p => p.tableView.transform.parent = p.boostDetailsList.transform);
 		Host.Holds<ResourceDetail>(d => d.tableView.transform.parent = d.swapPanel.boostList.transform);
+		// A resource's summary (its hourly rates' labels) is on its boosts' page too.
+		Host.Holds<ResourceDetail>(d => {
+			foreach (Component c in new Component[] { d.lblTitle, d.lPopulation, d.lIdlePopulation, d.lPopulationCap, d.happy, d.taxRate, d.protections, d.lblGeneralBonus, d.lblAllianceBonus }) c.transform.parent = d.summary.transform;
+			d.summary.transform.parent = d.swapPanel.boostDetailsList.transform; });
 		// The hospital's troops tab makes its rows and its details page from prefabs; the hospital
 		// its two pages. The fortress and the muster point make their pages themselves (their
 		// fields unsaved).

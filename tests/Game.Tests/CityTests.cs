@@ -279,24 +279,21 @@ public class CityTests : GameTest
 
 	// The city status's food row's page (its boosts page, opened by the row): its base, research,
 	// wild, boosts', alliance research's and total food an hour. boost: the page buys and uses the
-	// food boost first (back, the row's page again).
+	// food boost first (its rates read there, once its answer is taken). The summary stands on the
+	// page: out of view (parked with it) on the list.
 	string[] FoodRates(CityStatusDialog status, bool boost = false)
 	{
 		BoostSwapPanel boosts = status.Resources.swapPanel;
-		Action food = () => {
-			Press(status.Resources.tableView.GetComponentsInChildren<ResourceItem>().Single(r => ((ResourceItem.ResourceInfo)r.Data).type == "food").bgButton);
-			Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "food's boosts did not open");
-		};
-		food();
+		ResourceDetail page = status.Resources;
+		Assert.True(Host.RunUntil(() => page.protections.transform.position.x == SliderSwapPanel.PARKED_X, 300), "the summary is in view on the list");
+		Press(status.Resources.tableView.GetComponentsInChildren<ResourceItem>().Single(r => ((ResourceItem.ResourceInfo)r.Data).type == "food").bgButton);
+		Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 1 && MainContainer.Instance.MouseEnabled, 300), "food's boosts did not open");
 		if (boost)
 		{
+			int rubies = PlayerProxy.Instance.PlayerVO.rubies;
 			Press(Assert.Single(boosts.GetComponentsInChildren<ShopListItem>()).buyAndUseButton);
-			Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey("food"), 300), "the boost did not run");
-			Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Single(d => d.ID == "cityStatusDialog").GoBackButton);
-			Assert.True(Host.RunUntil(() => boosts.CurrentPageIndex == 0 && MainContainer.Instance.MouseEnabled, 300), "no way back");
-			food();
+			Assert.True(Host.RunUntil(() => server.Boosts.ContainsKey("food") && PlayerProxy.Instance.PlayerVO.rubies == rubies - GameServer.SHOP_ITEMS[GameServer.FOOD_BOOST], 300), "the boost did not run");
 		}
-		ResourceDetail page = status.Resources;
 		return new[] { page.lPopulation, page.lIdlePopulation, page.lPopulationCap, page.happy, page.lblAllianceBonus, page.protections }.Select(l => l.text.Split(' ', ']').Last()).ToArray();
 	}
 
