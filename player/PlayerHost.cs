@@ -971,6 +971,12 @@ public static class PlayerHost
 		Host.Holds<BookmarkContent>(c => { Button(c.presetTypes, "wildsButton", "OpenWildList", c.gameObject); Button(c.presetTypes, "targetsButton", "OpenTargetList", c.gameObject);
 			Button(c.presetTypes, "attackersButton", "OpenAttackerList", c.gameObject); Button(c.presetListPage, "backButton", "BackToPresetType", c.gameObject); });
 		Host.Holds<PresetBookmarkItem>(i => Sends(i.gameObject, "OnClickAdd", i.btnAdd));
+		// The own page's tag filter: its four boxes (all, star, sword, pigeon), one ticked at a time, tell
+		// the page their tick; none starts ticked (the list starts with all, before the bookmarks are
+		// loaded). The detail's tag boxes tell the detail theirs.
+		Host.Holds<BookmarkContent>(c => { Transform filter = Part(c.customizeListPage, "tagFilter"); foreach (string tag in new[] { "All", "Star", "Sword", "Pigeon" }) { UICheckbox box = Part(filter, tag).gameObject.AddComponent<UICheckbox>();
+			box.gameObject.AddComponent<BoxCollider>(); box.radioButtonRoot = filter; box.startsChecked = false; box.eventReceiver = c.customizeListPage.gameObject; box.functionName = "On" + tag; } });
+		Host.Holds<BookmarkDetail>(d => { d.cbStar.eventReceiver = d.cbSword.eventReceiver = d.cbPigeon.eventReceiver = d.gameObject; d.cbStar.functionName = "OnStar"; d.cbSword.functionName = "OnSword"; d.cbPigeon.functionName = "OnPigeon"; });
 		// Each "empty list" mark (with its label) stands on its list's page.
 		Host.Holds<BookmarkContent>(c => { c.emptyPresetListMark.transform.parent = c.presetListPage.transform; c.emptyPresetListMarkLabel.transform.parent = c.emptyPresetListMark.transform;
 			c.emptyCustomizeListMark.transform.parent = c.customizeListPage.transform; c.emptyCustomizeListMarkLabel.transform.parent = c.emptyCustomizeListMark.transform; });

@@ -113,8 +113,20 @@ public class WorldTests : GameTest
 		Press(bookmarks.btnQuitEdit);
 		Press(bog.btnDetail);
 		Assert.Equal("[199, 211]", bookmarks.bookmarkDetail.lCoordinate.text);
+		// Its edit's star box lights its star; saved starred, it is the star filter's one row, the sword's none.
+		Press(bookmarks.btnEdit);
+		Press(bookmarks.bookmarkDetail.cbStar);
+		Assert.Equal("Type_xingdi2", bookmarks.bookmarkDetail.spStar.spriteName);
+		Press(bookmarks.btnDone);
+		Assert.True(Host.RunUntil(() => Proxy<BookmarkProxy>("BookmarkProxy").Bookmarks.customs[0].tag_star, 120), "not starred");
 		Press(bookmarks.bookmarkDetail.btnBack);
 		Assert.True(bookmarks.customizeTab.CurrentPageIndex == 0 && bookmarks.btnEdit.gameObject.activeInHierarchy, "not back on the list");
+		Transform filter = bookmarks.customizeListPage.transform.Find("tagFilter");
+		Press(filter.Find("Star"));
+		Assert.Equal(1, bookmarks.customizeList.DataCount);
+		Press(filter.Find("Sword"));
+		Assert.True(bookmarks.customizeList.DataCount == 0 && !filter.Find("Star").GetComponent<UICheckbox>().isChecked, "sword lists a row");
+		Press(filter.Find("All"));
 		// The preset page lists the player's wilds, one of which he adds to his own.
 		Press(bookmarks.TopTabPanel.Navigation.GetButtonAt(0));
 		PresetBookmarkItem wild = OnlyPreset(bookmarks, "wildsButton");
