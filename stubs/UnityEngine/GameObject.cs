@@ -262,10 +262,10 @@ namespace UnityEngine {
 			return null;
 		}
 
-		// Calls a method with no parameter; returns its result. Exceptions are logged.
-		internal static object Call(object target, MethodInfo m) {
+		// Calls a method with no parameter (or with the given ones); returns its result. Exceptions are logged.
+		internal static object Call(object target, MethodInfo m, params object[] args) {
 			try {
-				return m.Invoke(target, null);
+				return m.Invoke(target, args.Length == 0 ? null : args);
 			} catch (TargetInvocationException e) {
 				Debug.LogException(e.InnerException ?? e);
 			}

@@ -290,11 +290,7 @@ namespace UnityEngine {
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray()) {
 				if (mb.m_Destroyed || !mb.m_EnableCalled) continue;
 				foreach (MethodInfo m in Messages.Find(mb.GetType(), "OnApplicationPause"))
-					if (m.GetParameters().Length == 1) {
-						try { m.Invoke(mb, new object[] { paused }); }
-						catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
-						break;
-					}
+					if (m.GetParameters().Length == 1) { Messages.Call(mb, m, paused); break; }
 			}
 		}
 
