@@ -20,12 +20,18 @@ public class AVABI
 		foreach (KeyValuePair<int, float> kp in marches) {
 			int marchId = kp.Key;
 			float marchStartTime = kp.Value;
-			if (UnityEngine.Time.realtimeSinceStartup > marchStartTime + 12.5f && !marchDieFor20.Contains(marchId)) {
-				marchDieFor20.Add(marchId);
-			} else if (UnityEngine.Time.realtimeSinceStartup > marchStartTime + 7.5f && !marchDieFor15.Contains(marchId)) {
-				marchDieFor15.Add(marchId);
-			} else if (UnityEngine.Time.realtimeSinceStartup > marchStartTime + 2.5f && !marchDieFor10.Contains(marchId)) {
-				marchDieFor10.Add(marchId);
+			if (UnityEngine.Time.realtimeSinceStartup > marchStartTime + 12.5f) {
+				if (!marchDieFor20.Contains(marchId)) {
+					marchDieFor20.Add(marchId);
+				}
+			} else if (UnityEngine.Time.realtimeSinceStartup > marchStartTime + 7.5f) {
+				if (!marchDieFor15.Contains(marchId)) {
+					marchDieFor15.Add(marchId);
+				}
+			} else if (UnityEngine.Time.realtimeSinceStartup > marchStartTime + 2.5f) {
+				if (!marchDieFor10.Contains(marchId)) {
+					marchDieFor10.Add(marchId);
+				}
 			}
 		}
 	}
