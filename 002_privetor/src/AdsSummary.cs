@@ -195,7 +195,7 @@ public class AdsSummary : MonoBehaviour
         }
         else
         {
-            for (int i = lights.Count - 1; i >= lights.Count - lightCount; i--)
+            for (int i = lights.Count - 1; i >= lightCount; i--)
             {
                 lights[i].SetActive(false);
             }
@@ -203,8 +203,8 @@ public class AdsSummary : MonoBehaviour
 
         // The dot row is centred on 320 in a 640-wide space. For example, 4 dots start at (640 -
         // 3*53)/2 = 240.5, then sit at 293.5, 346.5 and 399.5.
-        float positionX = (640 - (lights.Count - 1) * distance) / 2;
-        for (int i = 0; i < lights.Count; i++)
+        float positionX = (640 - (lightCount - 1) * distance) / 2;
+        for (int i = 0; i < lightCount; i++)
         {
             Transform light = lights[i].transform;
             light.gameObject.SetActive(true);
