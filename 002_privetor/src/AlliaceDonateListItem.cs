@@ -83,7 +83,7 @@ public class AlliaceDonateListItem : ListItem
 			break;
 		}
 		this.SetDonateButton (rate);
-		this.AddCurrentLab.text = this.SetAddCurrentla (1).ToString ();
+		this.AddCurrentLab.text = this.SetAddCurrentla (rate).ToString ();
 	}
 
 	/// <summary>
