@@ -14,6 +14,8 @@ public class AllianceBaseBuildingDetailsMediator : DialogMediator<BuildingDetail
 
 	protected BuildingVO buildingData;
 
+	private bool hospitalTitleShifted;
+
 	public AllianceBaseBuildingDetailsMediator()
 		: base("AllianceBaseBuildingDetailsMediator", new string[5] { "AllianceBaseBuildingDetailDialog", "allianceShopDialog", "allianceResearchDialog", "allianceHospitalDialog", "allianceGrotto" })
 	{
@@ -188,7 +190,7 @@ public class AllianceBaseBuildingDetailsMediator : DialogMediator<BuildingDetail
 		case "JOB_COMPLETED":
 		{
 			JobVO jobVO = notification.Body as JobVO;
-			if (jobVO != null && jobVO.queue == "alliance_upgrade_building")
+			if (jobVO != null && jobVO.queue == "alliance_upgrade_building" && jobVO.slot == buildingData.slot)
 			{
 				// Replaces the building data with the slot's current value so the level shown
 				// follows the finished or started job.
@@ -234,6 +236,7 @@ public class AllianceBaseBuildingDetailsMediator : DialogMediator<BuildingDetail
 		base.OnDialogCreated(dialogRequest);
 		object data = DialogContentComponent.Data;
 		buildingData = (data as BuildingVO);
+		hospitalTitleShifted = false;
 		UpdateDialog();
 		InitDialogHeadMenu();
 		InitButtonClickHandlers();
@@ -292,10 +295,10 @@ public class AllianceBaseBuildingDetailsMediator : DialogMediator<BuildingDetail
 		}
 		Dialog.Title = text;
 		MainDialog mainDialog = Dialog as MainDialog;
-		// Shifts the hospital title 30 units left; this runs on every update, so each refresh
-		// moves it again.
-		if (buildingType == "Hospital")
+		// Shifts the hospital title 30 units left, once per dialog opening.
+		if (buildingType == "Hospital" && !hospitalTitleShifted)
 		{
+			hospitalTitleShifted = true;
 			Vector3 localPosition = mainDialog.TitleLabel.transform.localPosition;
 			localPosition.x -= 30f;
 			mainDialog.TitleLabel.transform.localPosition = localPosition;
