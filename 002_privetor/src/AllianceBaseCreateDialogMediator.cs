@@ -46,7 +46,7 @@ public class AllianceBaseCreateDialogMediator : DialogMediator<AllianceBaseCreat
 		{
 			text = "Bog";
 		}
-		if (vo.type == "Bog" && ApplicationVO.CheckFeatureFlag(ApplicationVO.EFeatureID.WILD_PRODUCTION_CHANGE))
+		if (text == "Bog" && ApplicationVO.CheckFeatureFlag(ApplicationVO.EFeatureID.WILD_PRODUCTION_CHANGE))
 		{
 			text = "Plain";
 		}
