@@ -207,7 +207,7 @@ public class AllianceGiftProxy : Proxy
 		Dictionary<string, string> payload = new Dictionary<string, string>();
 		DServerConnection.instance.Post<OpenGiftResponse>("alliance_gifts/" + giftVO.id + "/open", payload, delegate(OpenGiftResponse response)
 		{
-			if (response != null && response.result == null)
+			if (response != null)
 			{
 				if (response.result == null || (response.result != null && response.result.success))
 				{
