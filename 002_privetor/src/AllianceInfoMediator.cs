@@ -115,7 +115,7 @@ public class AllianceInfoMediator : Mediator
 			// The notification type carries the name of the dialog that closed.
 			string empty = string.Empty;
 			empty = notification.Type;
-			if (empty == "alliancesignindialog")
+			if (empty == "alliancesignindialog" && infoSwapPanel != null)
 			{
 				// The sign-in mask box stays visible only while a reward is still claimable after
 				// the sign-in dialog closes.
@@ -218,7 +218,10 @@ public class AllianceInfoMediator : Mediator
 			break;
 		}
 		case "alliance_signin_btn":
-			infoSwapPanel.infoContent.UpdateAllianceSignInState();
+			if (infoSwapPanel != null)
+			{
+				infoSwapPanel.infoContent.UpdateAllianceSignInState();
+			}
 			break;
 		}
 	}
@@ -431,7 +434,7 @@ public class AllianceInfoMediator : Mediator
 		dialogProxy.CloseCurrentDialog();
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();
 		dictionary.Add("role", "overlord");
-		List<AllianceMemberVO> list = PlayerProxy.Instance.PlayerVO.alliance.alliance_memberships;
+		List<AllianceMemberVO> list = new List<AllianceMemberVO>(PlayerProxy.Instance.PlayerVO.alliance.alliance_memberships);
 		// The current player is removed so they cannot be offered as their own successor.
 		list.RemoveAll((AllianceMemberVO vo) => vo.player_id == PlayerProxy.Instance.PlayerVO.id);
 		dictionary.Add("list", list);
