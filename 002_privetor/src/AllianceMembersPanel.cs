@@ -111,9 +111,9 @@ public class AllianceMembersPanel : BasicUIPage {
   }
 
   public void SortByJoinDate() {
-    // Unlike the other popup sorts, this goes through SetSortState, so running it while join date
-    // is current flips its direction.
-    SetSortState ("joinDate");
+    // Like the other popup sorts, this only switches the field; the direction comes from the
+    // sort button.
+    currentField = "joinDate";
     OnSearchAllianceHandler(this, EventArgs.Empty);
   }
 
