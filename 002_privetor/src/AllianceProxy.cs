@@ -495,10 +495,10 @@ public class AllianceProxy : Proxy
 	{
 		// Page 1 starts a fresh list. Later pages are appended by
 		// HandleLoadAllianceApplicantsComplete.
-		if(page == 1) { cachedPendingRequestList.Clear(); }
+		if(page == 1) { cachedPendingRequestList.Clear(); latestPendRequest = null; }
 
 		// Stops once page exceeds the last response's total, e.g. with total 3, page 4 sends
-		// nothing. With total 0 even page 1 returns here, after the list was already cleared.
+		// nothing. Page 1 is always sent, because it also resets the last response.
 		if(latestPendRequest != null && page > latestPendRequest.total) {return;}
 			
 		IDictionary<string,string> obj = new Dictionary<string,string>();
@@ -734,7 +734,7 @@ public class AllianceProxy : Proxy
 			
 			AllianceMemberVO vo2 = cachedPendingRequestList.Find((AllianceMemberVO m) => { return m.id == vo.result.alliance_membership.id; } );
 			
-			if(!removeFlag)
+			if(!removeFlag && vo2 != null)
 			{
 				vo2.approved = vo.result.alliance_membership.approved;
 				// An approved value of -1 keeps the entry in the list. Any other value removes it.
