@@ -65,8 +65,7 @@ public class AllianceReportItem : ListItem
         }
         StringFormatter.FormatTextFieldString(this.lblFrom, PrivetorUtilities.DI18n.T("common.from") + " : [dc0100]" + reportItem.from_name);
         StringFormatter.FormatTextFieldString(this.lblTo, PrivetorUtilities.DI18n.T("common.to") + ": [00c300]" + reportItem.to_name);
-        // Results other than -1 or 1 leave both outcome icons in their previous state, which a
-        // reused row may still show.
+        // Results other than -1 or 1 hide both outcome icons.
         if (reportItem.result == -1)
         {
             winIco.gameObject.SetActive(false);
@@ -75,6 +74,11 @@ public class AllianceReportItem : ListItem
         else if (reportItem.result == 1)
         {
             winIco.gameObject.SetActive(true);
+            failIco.gameObject.SetActive(false);
+        }
+        else
+        {
+            winIco.gameObject.SetActive(false);
             failIco.gameObject.SetActive(false);
         }
     }
