@@ -121,6 +121,7 @@ public class AllianceResearchListItem : DListItem
 	{
 		this.progressBar.gameObject.SetActive(false);
 		this.progressTime.gameObject.SetActive(false);
+		this.timespr.gameObject.SetActive(false);
 		this.description.gameObject.SetActive(true);
 		this.inProgress = false;
 	}
