@@ -106,16 +106,15 @@ public class AllianceResearchListPanel : DScrollList, IUIPage
                             b = new Dictionary<string, object>();
                             b.Add(researchInfo.name.ToLower() + "_level", researchInfo.level);
                             string str2 = string.Empty;
-                            // Each name gets a leading comma, so two targets give ",A,B" with a
-                            // comma in front.
+                            // Names are joined with commas, so two targets give "A,B".
                             foreach (string str3 in researchInfo.target)
                             {
-                                str2 = str2 + "," + DI18n.T("troops." + str3.ToLower() + ".name");
+                                str2 = str2 + (str2.Length > 0 ? "," : "") + DI18n.T("troops." + str3.ToLower() + ".name");
                             }
                             b.Add(researchInfo.name.ToLower() + "_target", str2);
                             float num = 0;
                             // The first nonzero stat wins, in the order melee, ranged, life,
-                            // defense, speed, range. If all of them are zero, the loop never ends.
+                            // defense, speed, range. If all of them are zero, num stays 0.
                             do
                             {
                                 if (researchInfo.melee != 0)
@@ -149,7 +148,7 @@ public class AllianceResearchListPanel : DScrollList, IUIPage
                                     break;
                                 }
                             }
-                            while (num == 0);
+                            while (false);
                             // Same percentage rule as resource: 0.1 shows as 10.
                             num = num < 1 ? num * 100 : num;
                             b.Add(researchInfo.name.ToLower() + "_value", num.ToString());
@@ -158,8 +157,8 @@ public class AllianceResearchListPanel : DScrollList, IUIPage
                             b = new Dictionary<string, object>();
                             b.Add(researchInfo.name.ToLower() + "_level", researchInfo.level);
                             float val = 0;
-                            // Here value is checked first, then the combat stats. The loop never
-                            // ends if every checked field is zero.
+                            // Here value is checked first, then the combat stats. val stays 0
+                            // if every checked field is zero.
                             do
                             {
                                 if (researchInfo.value != 0)
@@ -193,7 +192,7 @@ public class AllianceResearchListPanel : DScrollList, IUIPage
                                     break;
                                 }
                             }
-                            while (val==0);
+                            while (false);
                             // Unlike the other categories, the value is always multiplied by 100:
                             // 0.1 shows 10, and 2 shows 200.
                             b.Add(researchInfo.name.ToLower() + "_value", (val*100).ToString());
