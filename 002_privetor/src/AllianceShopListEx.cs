@@ -61,6 +61,10 @@ public class AllianceShopListEx : MonoBehaviour, IUIPage
         {
             theDragPanel.customizeBounds = false;
         }
+        else
+        {
+            theDragPanel.customizeBounds = true;
+        }
         // Unlike the null check above, this throws if currentOwnToken is unassigned.
         currentOwnToken.text = PlayerProxy.Instance.PlayerVO.alliance_tokens.ToString();
         if (currentShoplist.Count == 0)
