@@ -17,6 +17,8 @@ public class AllianceShopListItem : DListItem
     public UISprite exchangeBtn;
     public UILabel ownLabel;
     public GameObject lockSprite;
+    private Vector3 lockBaseLocalPosition;
+    private bool lockBaseSaved;
 
 
 
@@ -93,12 +95,17 @@ public class AllianceShopListItem : DListItem
 
         lockSprite.SetActive(!AllianceBaseProxy.Instance.CheckAllianceInstantResearchRequirement(requirements));
 
-        // The lock offset for skillcard1 is computed from world position values but assigned to
-        // localPosition.
+        if (!lockBaseSaved)
+        {
+            lockBaseLocalPosition = lockSprite.transform.localPosition;
+            lockBaseSaved = true;
+        }
+
+        // The lock offset for skillcard1 is computed from the lock's original local position.
         if (shopItem.name == "skillcard1")
         {
 
-            lockSprite.transform.localPosition = new Vector3(31, lockSprite.transform.position.y + 13, lockSprite.transform.position.z);
+            lockSprite.transform.localPosition = new Vector3(31, lockBaseLocalPosition.y + 13, lockBaseLocalPosition.z);
         }
         else
         {
