@@ -75,8 +75,7 @@ private void setButton()
     requirements.items = AllianceBaseProxy.Instance.FormInfo.exchange_conditions[_data.name].req_items;
 
     SetRequirementsTableData(requirements, AllianceBaseProxy.Instance.AllianceBaseInstanceVO);
-    // Only this branch shows the notice label; the resources branch sets its text but leaves its
-    // visibility unchanged.
+    // Both the conditions branch and the resources branch show the notice label with their own text.
     if (AllianceBaseProxy.Instance.CheckAllianceInstantResearchRequirement(requirements) == false)
     {
         Norequirelbl.gameObject.SetActive(true);
@@ -86,6 +85,7 @@ private void setButton()
     }
     else if (AllianceBaseProxy.Instance.checkAllianceRequirement(requirements) == false)
     {
+        Norequirelbl.gameObject.SetActive(true);
         exchangeItemBtn.GetComponent<UIImageButton>().isEnabled = false;
         Norequirelbl.text = DI18n.T("common.resources-not-met");
     }
