@@ -23,7 +23,7 @@ public class AllianceSignInDialogMediator: DialogMediator<AllianceSignInDialog>
     {
         base.OnDialogCreated(request);
         // _panel stays null until the dialog is created. An update notification arriving before
-        // that throws in HandleNotification.
+        // that is only stored in signInfoVO by HandleNotification.
         _panel = DialogContentComponent;
         // Setting this triggers SetSignInInfo, which relies on Awake having already read
         // rewardLevel.
@@ -48,8 +48,11 @@ public class AllianceSignInDialogMediator: DialogMediator<AllianceSignInDialog>
                 // A body that is not a SignInInfoRes becomes null, and UpdateSignInBoxReward then
                 // throws.
                 signInfoVO = notification.Body as SignInInfoRes;
-                _panel.UpdateSignInBoxReward(signInfoVO);
-                _panel.UpdateSignInButtonState();
+                if (_panel != null)
+                {
+                    _panel.UpdateSignInBoxReward(signInfoVO);
+                    _panel.UpdateSignInButtonState();
+                }
                 break;
         }
     }
