@@ -61,7 +61,7 @@ public class AllianceSignInRewardItemDialog : MonoBehaviour
         else
         {
             allianceReward.transform.localPosition = new UnityEngine.Vector3(allianceReward.transform.localPosition.x,
-                                                                             -personReward.transform.localPosition.y -
+                                                                             personReward.transform.localPosition.y -
                                                                              +personBg.transform.localScale.y - 10,
                                                                              allianceReward.transform.localPosition.z);
         }
