@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using PureMVC.Patterns;
 
@@ -142,9 +143,9 @@ public class AllianceStoreInfoDialog : MonoBehaviour,IUIPage
                         requirementsTableItem.TypeNameSprite.MakePixelPerfect();
                 }
                 }
-                // Only one row is subtracted, however many entries are zero.
+                // One row is subtracted for each entry that is zero.
                 if (baseInfo.ContainsValue(0))
-                    viewIndex--;
+                    viewIndex -= baseInfo.Values.Count(v => v == 0);
                 // Frame height is 40 per row plus 80, e.g. 5 rows give 280.
                 RequirementsTable.FrameSprite.transform.localScale = new Vector3(586, 40 * viewIndex + 80, 0);
             }
