@@ -66,11 +66,11 @@ public class AllianceWallItem : ErasableItem
 
 		lblDesc.text = vo.message;
 	    // created_at holds Unix seconds; for example 86400 shows as 70-01-02 with the time of day
-	    // in a 12-hour clock and no AM/PM marker.
+	    // in a 24-hour clock.
 	    long number1 = Convert.ToInt64(vo.created_at);
 	    DateTime date1 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 		DateTime dt = date1.AddSeconds(number1);
-		lblDate.text = dt.ToString("yy-MM-dd hh:mm:ss");
+		lblDate.text = dt.ToString("yy-MM-dd HH:mm:ss");
 		// Restores the stored selection so a recycled row shows its own state, and ClickCheck then
 		// brings the remove button in line with it.
 		checkbox.isChecked = allianceMsg.selected;
