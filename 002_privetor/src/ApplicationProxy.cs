@@ -1019,13 +1019,14 @@ public class ApplicationProxy : Proxy
 
                 WorldBossProxy.Instance.Update(ApplicationVO.CurrentServerTime); //world boss activity
 
+                bool offerTimeElapsed = CheckOfferTimeSpan();
                 if (CheckPausedTimeSpan())
                 {
                     RefreshApplicationData();
 
                     ApplicationVO.lastPausedTimeStamp = 0;
                 }
-                if (CheckOfferTimeSpan()) {
+                if (offerTimeElapsed) {
                     PromotionsProxy proxy = (PromotionsProxy)Facade.RetrieveProxy("PromotionsProxy");
                     proxy.RequestPromotions();
                     ApplicationVO.lastPausedTimeStamp = 0;
