@@ -43,8 +43,8 @@ public class ArenaFightAnimation:MonoBehaviour
 	public void SetNeedRank(bool need)
 	{
 		bNeedRank = need;
-		rankLabel.gameObject.SetActive(false);
-		countLabel.gameObject.SetActive(false);
+		rankLabel.gameObject.SetActive(need);
+		countLabel.gameObject.SetActive(need);
 	}
 	
 	public void SetNumber(int prev,int current)
