@@ -94,7 +94,10 @@ public class ArenaFightListMediator : Mediator
 
                     // The animation goes from prevRank to rank as held by the proxy when the
                     // result arrives.
-                    _fightListPage.ShowAnimation(battleResult, baseInfo.prevRank, baseInfo.rank);
+                    if (_fightListPage != null)
+                    {
+                        _fightListPage.ShowAnimation(battleResult, baseInfo.prevRank, baseInfo.rank);
+                    }
                     string soundName = "BGM/" + (battleResult ? "victory" : "defeat");
                     SoundManager.Instance.PlaySound(soundName, null, 0, false);
 
