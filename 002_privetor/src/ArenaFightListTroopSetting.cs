@@ -215,6 +215,7 @@ public class ArenaFightListTroopSetting : MonoBehaviour
 		sprDismiss.spriteName = "pvp_cleartroop";
 		lblMaxPower.gameObject.SetActive(true);
 		lblPower.gameObject.SetActive(true);
+		lblPower.text = DI18n.T("dialogs.arena.rank.teampower") + ": ";
 		lblPowerValue.gameObject.SetActive(true);
 		lblGeneral.gameObject.SetActive(true);
 		lblDragon.gameObject.SetActive(true);
