@@ -535,6 +535,7 @@ public class ArenaProxy : Proxy
 		Dictionary<string, string> vars = new Dictionary<string, string>();
 		vars.Add("item_name", item_name);
 		DServerConnection.instance.Post<ArenaBuyItemResponse>(url, vars, (response) => {
+			if (!response.result.success) return;
 			Point = response.result.point;
 			AddItemUsedTimes(response.result.item_used_times);
 			PlayerProxy.Instance.PlayerVO.UpdateItems(response.result.items);
@@ -604,7 +605,6 @@ public class ArenaProxy : Proxy
 			Cache_break_arena_store = response.result.cache_break_arena_store;
 			SetBaseInfoVO(response.result.player_arena_info);
 			_CompetitorsVO = response.result.competitor_list;
-			DownloadReports();
 			SendNotification("arenarefreshcompetitor");
 		});
 	}
