@@ -68,7 +68,8 @@ public class ArenaRankMediator : Mediator
 						{
 							return;
 						}
-						this.rankData.rank = ArenaProxy.Instance.GetBaseInfoVO().rank;
+						ArenaProxy.ArenaBaseInfoVO competitorBaseInfo = ArenaProxy.Instance.GetBaseInfoVO();
+						this.rankData.rank = (competitorBaseInfo != null) ? competitorBaseInfo.rank : 0;
 						this.UpdateSelfRank();
 					}
 					else
