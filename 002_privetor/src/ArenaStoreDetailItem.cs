@@ -60,6 +60,7 @@ public class ArenaStoreDetailItem : ListItem
 			lblLeftItem.gameObject.SetActive(false);
 		}
 		texItem.spriteName = itemManifestByName.icon;
+		sprLine.gameObject.SetActive(!lastItem);
 		// Only the first two rows, index 0 and 1, show the hot badge.
 		if (idx < 2)
 		{
