@@ -333,19 +333,20 @@ public class ArmorPack : UIPageMediator
     private void Sell(object target, ListItem.ItemEventArgs args)
     {
         DragonArmor armor = (args.body as ArmorPackItem).Armor;
+        int itemIndex = (args.body as ArmorPackItem).ItemIndex;
 
         Dictionary<string, object> contentParams = new Dictionary<string, object>();
         contentParams.Add("armor_name", armor.Name);
         contentParams.Add("price", armor.sell_price);
-        // The sale runs only from the confirm callback, which reads the armor from the cell at the
-        // moment of confirmation.
+        // The sale runs only from the confirm callback, which uses the armor and index taken from
+        // the cell when sell was tapped.
         ConfirmationVO confirmationVO = new ConfirmationVO(
             PrivetorUtilities.DI18n.T("confirm.sell_armor.description", contentParams),
             PrivetorUtilities.DI18n.T("confirm.sell_armor.title"),
             true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT,
             PrivetorUtilities.DI18n.T("common.confirm"),
             delegate
-            {  dragonProxy.SellArmor(dragonType, (args.body as ArmorPackItem).Armor, (args.body as ArmorPackItem).ItemIndex);}, null, false, false, string.Empty, null, string.Empty);
+            {  dragonProxy.SellArmor(dragonType, armor, itemIndex);}, null, false, false, string.Empty, null, string.Empty);
 
         this.SendNotification("showConfirmation", confirmationVO);
     }
