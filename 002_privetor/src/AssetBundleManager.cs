@@ -67,7 +67,6 @@ public class AssetBundleManager : MonoBehaviour {
 			needLoadMemoryCaches.Remove(fileName);
 		}//刚加载过
         else{
-            currWWWCount = 0;
             AssetBundleRef refAsset = bundleDic[fileName];
             StartCoroutine(DownLoadAssetByName(new string[] { fileName }, type, refAsset, (assetDic, state, info) =>
             {
@@ -98,7 +97,6 @@ public class AssetBundleManager : MonoBehaviour {
     public void LoadToCache(List<AssetBundleRef> assetList, System.Action loadComplete, bool isQueue = true) {
         callBack = loadComplete;
         LoadToCache(assetList, new InnerAssetDelegate(), isQueue);
-        loadComplete();
     }
 
     /// <summary>
@@ -122,7 +120,11 @@ public class AssetBundleManager : MonoBehaviour {
         UpdateBundleDic(_assetList);
  
         if (isQueue) {
-            LoadAssetWithQueue(assetList[listIndex++]);
+            if (listIndex < totalLoaded) {
+                LoadAssetWithQueue(assetList[listIndex++]);
+            } else {
+                ThreadAssetCallBack(BundleState.LoadComplete, null, string.Empty);
+            }
         } else {
             LoadAssetWithThread(assetList);
         }
