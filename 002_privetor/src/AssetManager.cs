@@ -134,7 +134,7 @@ public class AssetManager
 
 	public void UnloadMapTileTexture(string tileType, int level, UnityEngine.Object handler)
 	{
-        // This rebuilds the name only with the generic and camp rules. The name has to equal the
+        // This rebuilds the name with the same rules as the loader. The name has to equal the
         // one the loader built for the release to find its cache entry.
         int imgIdx = TextureMgr.GetImgIndexByLevel(level, tileType != "City");
 		if (tileType == "AnthropusCamp"){
@@ -148,7 +148,20 @@ public class AssetManager
 				}
 			}
 		}
+        if (FieldBossProxy.Instance.WhetherFieldBossRunning() && tileType == FieldBossProxy.Instance.fieldBossVO.result.picture)
+        {
+            imgIdx = 1;
+        }
+        if (tileType == "AllianceBase")
+        {
+            imgIdx = level < 10 ? 1 : 2;
+        }
         string assetName = "map_" + tileType.ToLower() + "_" + imgIdx;
+        if (tileType == "WorldBoss")
+        {
+            imgIdx = 1;
+            assetName = tileType.ToLower() + "_" + imgIdx;
+        }
         if (Utils.UseSdSetting)
         {
             assetName += AssetManager.LowerResouceSuffix;
@@ -219,8 +232,10 @@ public class AssetManager
     {
         return !(buildingType == "Basilica" || buildingType == "Altar");
     }
-    public void GetBuildingByTypeAndLevel(CityType cType, string buildType, int level, Action<UnityEngine.Object, bool> callBack,
-        UnityEngine.Object handler, string suffix = "")
+    /// <summary>
+    /// The name the building's asset is loaded and released under, with its skin and low-res suffixes.
+    /// </summary>
+    private string GetBuildingAssetName(CityType cType, string buildType, int level)
     {
         string name = GetBuildingNameByTypeAndLevel(cType, buildType, level);
         if (BuildingConstants.IsDragonKeep(buildType) && NewFestivalProxy.Instance.IsEnjoyingDragonKeep())
@@ -247,6 +262,12 @@ public class AssetManager
         {
             name += AssetManager.LowerResouceSuffix;
         }
+        return name;
+    }
+    public void GetBuildingByTypeAndLevel(CityType cType, string buildType, int level, Action<UnityEngine.Object, bool> callBack,
+        UnityEngine.Object handler, string suffix = "")
+    {
+        string name = GetBuildingAssetName(cType, buildType, level);
         AssetManagerInternal.Instance.LoadAsset(handler, name, null, typeof(GameObject), (obj) =>
         {
             if (obj)
@@ -259,9 +280,8 @@ public class AssetManager
 
     public void UnloadBuildingByTypeAndLevel(CityType cType, string buildType, int level, UnityEngine.Object handler)
     {
-        string assetName = cType.ToString() + "_" + buildType.ToLower() + "_";
-        string name = assetName + level;
-        UnloadBuilding(name, handler);
+        string name = GetBuildingAssetName(cType, buildType, level);
+        AssetManagerInternal.Instance.UnloadAsset(name, typeof(GameObject), handler, true);
     }
 
     public void UnloadBuilding(string name, UnityEngine.Object handler)
@@ -448,7 +468,7 @@ public class AssetManager
     public void UnloadDragon(string dragonType, int transformat, UnityEngine.Object handler)
     {
         var phase = DragonConstants.DragonAge(transformat);
-        UnloadDragon(dragonType + "_" + phase, handler);
+        UnloadDragon((dragonType + "_" + phase).ToLower(), handler);
     }
 
     public void UnloadDragon(string name, UnityEngine.Object handler)
@@ -568,7 +588,7 @@ public class AssetManager
 
     public void UnloadDragonAnimator(string name, UnityEngine.Object handler)
     {
-        AssetManagerInternal.Instance.UnloadAsset(name, typeof(Animator), handler);
+        AssetManagerInternal.Instance.UnloadAsset(name, typeof(RuntimeAnimatorController), handler);
     }
 
     public void LoadMainResource(System.Action<UnityEngine.Object> callback)
