@@ -194,7 +194,7 @@ public class AssetManagerInternal
             // later through the callback.
             asset.location = AssetRef.Location.Local;
             asset.asset = Resources.Load(asset.name, asset.type);
-            asset.status = AssetRef.Status.Loaded;
+            asset.status = asset.asset != null ? AssetRef.Status.Loaded : AssetRef.Status.Error;
         }
     }
 
