@@ -75,8 +75,8 @@ public class AssetRef
 		{
 			AssetRef[] assetRefs = null;
 			HashSet<string> waitDeps = null;
-			// The callback can fire before waitDeps is built; with waitDeps still null any
-			// finished dependency moves straight to Loading.
+			// The callback can fire before waitDeps is built; with waitDeps still null the
+			// status check after LoadDeps decides when to move to Loading.
 			var depRefs = AssetManagerInternal.Instance.LoadDeps(asset, delegate (UnityEngine.Object o) 
 				{
 					if (o == null)
@@ -94,7 +94,7 @@ public class AssetRef
 					}
 					else
 					{
-						asset.status = Status.Loading;						
+						// Left to the status check after LoadDeps returns.
 					}
 				});
 			asset.DepAssets = depRefs;
@@ -180,6 +180,7 @@ public class AssetRef
 			if (asset._proxy != null)
 			{
 				asset._proxy.Release();
+				asset._proxy = null;
 			}
 			asset.CallBack();
 		}
@@ -466,7 +467,7 @@ public class AssetRef
 		
 		// Retrieving while unloading or unloaded restarts loading; during LoadingDeps it is left
 		// alone so dependency loading is not restarted.
-		if (status != Status.LoadingDeps)
+		if (status != Status.LoadingDeps && status != Status.Loading && status != Status.Loaded)
 		{
 			status = Status.LoadingDeps;
 		}
