@@ -25,8 +25,8 @@ public class AssignGeneralMediator : Mediator
     private GeneralProxy generalProxy;
     private GeneralVO assignGeneralVO;
     /// <summary>
-    /// The last slot clicked. The assign and dismiss callbacks read this field when they run, not
-    /// when the request was sent.
+    /// The last slot clicked. The assign and dismiss callbacks use the slot captured when the
+    /// request was sent.
     /// </summary>
     private AssignGeneralItem clickItem;
 
@@ -154,13 +154,17 @@ public class AssignGeneralMediator : Mediator
     {
         clickItem = (sender as AssignGeneralItem);
         Debuger.LogWarning("name is" + clickItem.SLOT_ID);
+        AssignGeneralItem requestItem = clickItem;
         // Reads GVO.id, so the slot must hold a general. UpdateAssignItem shows the dismiss button
         // only on filled slots.
         generalProxy.UnassignGeneral(clickItem.SLOT_ID, clickItem.GVO.id, new Action<Boolean>(delegate(Boolean success) 
         {
             if (success)
             {
-                UpdateAssignItem(clickItem, null);               
+                if (this.generalDialog != null)
+                {
+                    UpdateAssignItem(requestItem, null);
+                }
                 //刷新面板数字
                 if (this.generalDialog != null)
                 {
@@ -181,12 +185,17 @@ public class AssignGeneralMediator : Mediator
             if (generalList!=null&&generalList.Count > 0)
             {
                 assignGeneralVO = generalList[0];
+                AssignGeneralItem requestItem = clickItem;
+                GeneralVO requestVO = assignGeneralVO;
                 generalProxy.AssignGeneral(clickItem.SLOT_ID, assignGeneralVO.id, new Action<Boolean>(delegate(Boolean success) 
                 {
                     //向服务端发送装配、卸下将领请求成功后，界面显示
                     if (success)
                     {
-                        UpdateAssignItem(clickItem,assignGeneralVO);
+                        if (this.generalDialog != null)
+                        {
+                            UpdateAssignItem(requestItem, requestVO);
+                        }
                         //刷新面板数字
                         if (this.generalDialog != null)
                         {
