@@ -178,9 +178,10 @@ public partial class AssistantGeneralPage : MonoBehaviour, IUIPage
                     else {
                         // An id that no longer resolves to a commander is removed from that slot,
                         // and the slot is cleared once the remove completes.
-                        onAssistantGeneralSlotRemove(mainSlot.GeneralVO.id, i, () =>
+                        int removeIndex = i;
+                        onAssistantGeneralSlotRemove(mainSlot.GeneralVO.id, removeIndex, () =>
                         {
-                            subSlots[i].ClearData();
+                            subSlots[removeIndex].ClearData();
                         });
                     }
                     break;
@@ -209,12 +210,13 @@ public partial class AssistantGeneralPage : MonoBehaviour, IUIPage
     {
         if (index == -1)
         {
-            onAssistantGeneralSlotSwap(mainSlot.GeneralVO.id, currnetSlot.Index, selectGeneral.id, () =>
+            int swapIndex = currnetSlot.Index;
+            onAssistantGeneralSlotSwap(mainSlot.GeneralVO.id, swapIndex, selectGeneral.id, () =>
             {
-                subSlots[currnetSlot.Index].SetData(selectGeneral, false);
+                subSlots[swapIndex].SetData(selectGeneral, false);
 				// The placed assistant takes the lead commander's arena and defence flags.
-				subSlots[currnetSlot.Index].GeneralVO.is_arena = mainSlot.GeneralVO.is_arena;
-				subSlots[currnetSlot.Index].GeneralVO.is_defense = mainSlot.GeneralVO.is_defense;                
+				subSlots[swapIndex].GeneralVO.is_arena = mainSlot.GeneralVO.is_arena;
+				subSlots[swapIndex].GeneralVO.is_defense = mainSlot.GeneralVO.is_defense;                
             });
 			
 			
