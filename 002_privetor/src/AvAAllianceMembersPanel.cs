@@ -145,9 +145,8 @@ public class AvAAllianceMembersPanel : BasicUIPage
 	
 	public void SortByJoinDate()
 	{
-		// Goes through SetSortState, unlike the other dropdown sorts, so choosing join date twice
-		// in a row flips its direction.
-		this.SetSortState("joinDate");
+		// Like the other dropdown sorts, only switches the field; the direction comes from OnSort.
+		this.currentField = "joinDate";
 		this.OnSearchAllianceHandler(this, EventArgs.Empty);
 	}
 	
