@@ -274,9 +274,9 @@ public class AvAAllianceReportsMediator : Mediator
 			return  0;
 		}
 		
-		// The extra "load more" row is shown only when more pages may exist and at least one
-		// report is displayed; 12 reports with more pending gives 13 rows.
-		if (!has_more_reports || displayReports.Count == 0)
+		// The extra "load more" row is shown whenever more pages may exist, even if no report
+		// is displayed; 12 reports with more pending gives 13 rows.
+		if (!has_more_reports)
 		{
 			return displayReports.Count;
 		}
