@@ -601,9 +601,9 @@ public class AvABattleDelegate
 
         int currentMarches = AvAMarches2.Count;
 
-        // The check here uses a literal 100, while the refill amount below uses
+        // The check here and the refill amount below both use
         // Max_marches_quantity. With a limit of 80 and 70 visible marches, need = 10.
-        if (currentMarches < 100)
+        if (currentMarches < Max_marches_quantity)
         {
             int need = Max_marches_quantity - currentMarches;
             int overflowLen = overFlowMarches2.Count;
@@ -1022,15 +1022,18 @@ public class AvABattleDelegate
                 break;
             }
         }
-        if (i == AvAMarches.Count)
+        bool isNewMarch = i == AvAMarches.Count;
+        if (isNewMarch)
             AvAMarches.Add(march);
+        int marchIndex = i;
 
         Marches = AvAMarchToMarchAdapt(AvAMarches);
         MarchJobs = AvAMarchToJobAdapt(AvAMarches, true);
 
         // Each unit count sent is subtracted from TroopPool and the result is clamped at 0. With
         // 50 in the pool and 80 sent, the pool holds 0. Unit types not in the pool are ignored.
-        // The same subtraction runs when a recalled march comes back through here.
+        // A march already in the list, such as a recalled one, is not subtracted again.
+        if (isNewMarch)
         foreach (KeyValuePair<string, int> entry in march.units)
         {
             string unitType = entry.Key;
@@ -1041,20 +1044,20 @@ public class AvABattleDelegate
             }
         }
 
-        // Dragons are only added to m_dragonsInUse here and never reserved on the city object.
+        // Dragons are added to m_dragonsInUse here and reserved on the city object.
         // Release happens when the march returns to the city.
         for (i = 0; i < AvAMarches.Count; ++i)
         {
             if (AvAMarches[i].dragon_id != 0)
             {
+                reserveDragon(AvAMarches[i].dragon_id);
                 m_dragonsInUse.Add(AvAMarches[i].dragon_id);
             }
         }
 
         AvAProxy ava = ApplicationFacade.Instance.RetrieveProxy("AvAProxy") as AvAProxy;
-        // The last job is sent as the one just added. When an existing march was replaced, its job
-        // may not be the last one in the list.
-        ava.SendNotification("JOB_ADDED", MarchJobs[MarchJobs.Count - 1]);
+        // The job of the march just added or replaced is sent.
+        ava.SendNotification("JOB_ADDED", MarchJobs[marchIndex]);
         ava.SendNotification("updatemapview", false);
     }
 
