@@ -154,12 +154,14 @@ public class AvAChatPanelMediator : DialogMediator<ChatPanel>
 			break;
 				
 			case "allianceAccept":
+			case "allianceCreated":
 			{
 				UpdateAllianceStatus();
 			}
 			break;
 				
 			case "allianceDismiss":
+			case "allianceRemove":
 			{
 				// The alliance feed cannot stay open after leaving the alliance, so the panel
 				// reopens the stored selected view before the room inputs are disabled.
