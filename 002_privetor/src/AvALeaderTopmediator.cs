@@ -21,6 +21,7 @@ public class AvALeaderTopmediator : DialogMediator<AvALeaderTop>
     /// -1 means no tab loaded yet, so the first ChangeCurrentIndex call always requests data.
     /// </summary>
     int currentIndex = -1;
+    int requestedIndex = -1;
     private AvALeaderTopProxy expBackActivityProxy
     {
         get
@@ -162,11 +163,12 @@ public class AvALeaderTopmediator : DialogMediator<AvALeaderTop>
                 if (tableViewItemMore == null)
                 {
                     tableViewItemMore = tableView.CreatNewItem(avaLeaderTop.LeaderBoardListItemMoreTemplate) as TableViewItemMore;
-                    // The click handler is attached only when the cell is created, so a reused
-                    // "more" cell keeps its first handler. Tab 0 and the ranked tab attach
-                    // different ones.
-                    tableViewItemMore.clickItemHandler += RequestLeaderTopData;
                 }
+                // The click handler is rebound on every use, since a reused "more" cell may come
+                // from the other tab. Tab 0 and the ranked tab attach different ones.
+                tableViewItemMore.clickItemHandler -= RequestLeaderTopKingData;
+                tableViewItemMore.clickItemHandler -= RequestLeaderTopData;
+                tableViewItemMore.clickItemHandler += RequestLeaderTopData;
                
                 // Reset state so a recycled cell does not keep a loading look.
                 tableViewItemMore.state = TableViewItemMore.State.Normal;
@@ -221,8 +223,10 @@ public class AvALeaderTopmediator : DialogMediator<AvALeaderTop>
                 if (tableViewItemMore == null)
                 {
                     tableViewItemMore = tableView.CreatNewItem(avaLeaderTop.LeaderBoardListItemMoreTemplate) as TableViewItemMore;
-                    tableViewItemMore.clickItemHandler += RequestLeaderTopKingData;
                 }
+                tableViewItemMore.clickItemHandler -= RequestLeaderTopData;
+                tableViewItemMore.clickItemHandler -= RequestLeaderTopKingData;
+                tableViewItemMore.clickItemHandler += RequestLeaderTopKingData;
             
                 tableViewItemMore.state = TableViewItemMore.State.Normal;
                 return tableViewItemMore;
@@ -262,11 +266,13 @@ public class AvALeaderTopmediator : DialogMediator<AvALeaderTop>
   
     private void ChangeCurrentIndex(int index, bool showLoadingScreen = true)
     {
-        // Selecting the tab already shown does nothing, so no repeat request is made.
-        if (currentIndex == index)
+        // Selecting the tab already shown, with no other tab pending, does nothing, so no repeat
+        // request is made.
+        if (currentIndex == index && requestedIndex == index)
         {
             return;
         }
+        requestedIndex = index;
         
         AvAProxy avaProxy = Facade.RetrieveProxy("AvAProxy") as AvAProxy;
         if (index == 0)
@@ -276,8 +282,8 @@ public class AvALeaderTopmediator : DialogMediator<AvALeaderTop>
                 DialogsProxy dialogsProxy = Facade.RetrieveProxy("dialogs") as DialogsProxy;
 
                 // The reply may arrive after the dialog closed; the data is applied only while it
-                // is still open.
-                if (dialogsProxy.IsDialogOpened("AvA_LeaderboardTop"))
+                // is still open and this tab is still the one requested.
+                if (dialogsProxy.IsDialogOpened("AvA_LeaderboardTop") && requestedIndex == index)
                 {
                     contents = avaProxy.LeaderTopData;
                     avaLeaderTop.tableView.ResetPosition();
@@ -294,7 +300,7 @@ public class AvALeaderTopmediator : DialogMediator<AvALeaderTop>
             {
                 DialogsProxy dialogsProxy = Facade.RetrieveProxy("dialogs") as DialogsProxy;
 
-                if (dialogsProxy.IsDialogOpened("AvA_LeaderboardTop"))
+                if (dialogsProxy.IsDialogOpened("AvA_LeaderboardTop") && requestedIndex == index)
                 {
                     contentsK = avaProxy.LeaderTopKingData;
                     avaLeaderTop.tableView.ResetPosition();
