@@ -188,18 +188,20 @@ public class AvALeaderboardDialogMediator : DialogMediator<AvALeaderboardDialog>
 		
 		listItem1.state = TableViewItemMore.State.Normal;
 		
-		// The handler is added each time the row is reused, so a recycled row can send several
-		// requests per click.
-		listItem1.clickItemHandler += delegate(object target, ListItem.ItemEventArgs eventArgs)
-		{
-			AvAProxy avaProxy = Facade.RetrieveProxy("AvAProxy") as AvAProxy;
-		    // The current list count is passed as the offset, so the next batch is appended after
-		    // the items already loaded.
-		    avaProxy.RequestLeaderboardData(currentIndex, contents.list.Count, delegate {
-				leaderboardDlg.tableView.ReloadData();
-		    });
-		};
+		// The handler is removed before it is added, so a reused row keeps a single handler.
+		listItem1.clickItemHandler -= HandleMoreItemClick;
+		listItem1.clickItemHandler += HandleMoreItemClick;
 		return listItem1;
+	}
+
+	private void HandleMoreItemClick(object target, ListItem.ItemEventArgs eventArgs)
+	{
+		AvAProxy avaProxy = Facade.RetrieveProxy("AvAProxy") as AvAProxy;
+	    // The current list count is passed as the offset, so the next batch is appended after
+	    // the items already loaded.
+	    avaProxy.RequestLeaderboardData(currentIndex, contents.list.Count, delegate {
+			leaderboardDlg.tableView.ReloadData();
+	    });
 	}
 
 	void HandleItemFoldHandler(object sender, ListItem.ItemEventArgs e)
