@@ -52,9 +52,8 @@ public class AvALeaderboardListItem : DListItem
 
 		LABEL_INDEX.text =l_item.m_id;
 		LABEL_NAME.text = l_item.m_name;
-        // The parenthesised form is only used when the realm name is null, which makes the label
-        // "()".
-        if (l_item.m_realmName == null)
+        // The parenthesised form is only used when a realm name is present.
+        if (l_item.m_realmName != null)
         {
 		    LABEL_DIFFICULTY.text = "("+l_item.m_realmName+")";
         }
