@@ -125,6 +125,7 @@ public class AvAMailDetail : UIPanel
             Subject.text = DI18n.T("common.subject") + " : " + avaMailDetailVo.title.ToString();
 
             SenderName.gameObject.SetActive(true);
+            ToName.gameObject.SetActive(true);
             SendTime.text = DI18n.T("common.date") + " : " + mailVo.LongSendTimeString();
             // Sent and received messages swap the from/to lines. Any other category leaves both
             // labels with their previous text.
