@@ -365,8 +365,9 @@ public class AvAMailListDialog : MonoBehaviour
         {
             this.objectList.Clear();
         }
-        // Rows come from the contents field, not from the hash returned by GenerateContents.
-        this.objectList.AddRange(new List<object>(this.contents.ToArray()));
+        // Rows come from the hash returned by GenerateContents.
+        ArrayList temList = (ArrayList)hash["contentList"];
+        this.objectList.AddRange(new List<object>(temList.ToArray()));
         if (this.objectList.Count <= 0)
         {
             lblNoMessage.gameObject.SetActive(true);
