@@ -210,11 +210,11 @@ public class AvAOverviewDialogMediator : DialogMediator<AvAOverviewDialog>
 			item = tableView.CreatNewItem(overviewDlg.itemTemplate2) as AvAOverviewListItemTile;
 		}
 		AvAProxy proxy = Facade.RetrieveProxy("AvAProxy") as AvAProxy;
-		// Bounds are checked against proxy.TileData, but the row count comes from the filtered
-		// contents2, so the two lists can differ in length.
-		if (index >= 0 && index < proxy.TileData.Count)
+		// Bounds are checked against the filtered contents2, the same list the row count comes
+		// from.
+		if (index >= 0 && index < contents2.Count)
 		{
-			item.m_data = proxy.TileData[index];
+			item.m_data = contents2[index];
 			item.UpdateContent();
 		}
 		else
