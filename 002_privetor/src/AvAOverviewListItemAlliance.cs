@@ -141,8 +141,8 @@ public class AvAOverviewListItemAlliance : DListItem
 			FlagView.SetFlag(m_data.m_alliance.flag);
 		}
 
-		// The first buff reuses the template widgets; buff i > 0 uses cached clone i - 1, so the
-		// caches always hold Count - 1 entries at most.
+		// The first buff reuses the template widgets; buff i > 0 uses cached clone i - 1. Widgets
+		// left over from a refresh with more buffs are hidden below.
 		for (int i = 0; i < m_data.m_buffs.Count; ++i)
 		{
 			UISprite tileBuffSprite = PlayerBuffSprite;
@@ -234,6 +234,20 @@ public class AvAOverviewListItemAlliance : DListItem
 				tileBuffTime.text = DI18n.T("dialogs.alliance.alliancebase");
 			}
 		}
+		PlayerBuffSprite.gameObject.SetActive(m_data.m_buffs.Count > 0);
+		PlayerBuffName.gameObject.SetActive(m_data.m_buffs.Count > 0);
+		PlayerBuffPoints.gameObject.SetActive(m_data.m_buffs.Count > 0);
+		PlayerBuffResource.gameObject.SetActive(m_data.m_buffs.Count > 0);
+		PlayerBuffTimeleft.gameObject.SetActive(m_data.m_buffs.Count > 0);
+		for (int j = 0; j < playerBuffSpriteItems.Count; ++j)
+		{
+			bool used = j < m_data.m_buffs.Count - 1;
+			playerBuffSpriteItems[j].SetActive(used);
+			playerBuffNameItems[j].SetActive(used);
+			playerBuffPointsItems[j].SetActive(used);
+			playerBuffResItems[j].SetActive(used);
+			playerBuffTimeItems[j].SetActive(used);
+		}
 		InitFold();
 
 		AvAProxy proxy = ApplicationFacade.Instance.RetrieveProxy("AvAProxy") as AvAProxy;
@@ -241,7 +255,7 @@ public class AvAOverviewListItemAlliance : DListItem
 		int currentScore = Convert.ToInt32(m_data.m_score);
 		// Bar width is score's share of the round total times the full width, e.g. 50 of 200 on
 		// width 400 gives 100; capped at full width below.
-		float fillWidth = (float)(currentScore * m_scrollFillWidth/totalScore);
+		float fillWidth = totalScore != 0 ? (float)(currentScore * m_scrollFillWidth/totalScore) : 0f;
 		fillWidth = Mathf.Min(fillWidth, m_scrollFillWidth);
 		// Widths at or below 0.001 hide the bar rather than drawing a sliver.
 		if (fillWidth > 0.001f)
