@@ -215,6 +215,7 @@ public class AvAProxy : MapProxy
 		{
 			Action afterRequest = () =>
 			{
+				DServerConnection.instance.showScreenLoading(false, true);
 				SendNotification("AvAcommand",targetPos);
 				DialogsProxy dlgProxy = (DialogsProxy)(Facade.RetrieveProxy("dialogs"));
 				dlgProxy.CloseDialogByID("AvA_Leaderboard");
@@ -715,6 +716,11 @@ public class AvAProxy : MapProxy
 	public string GetTileType(int x,int y)
 	{
 		CSV_Map_Data vo = CSVReader.DT_AVA_MAP_DATA.GetItem <CSV_Map_Data>(new string[] { x.ToString(), y.ToString() });
+		// Cells absent from the map table are plain, as in LoadBasicData.
+		if (vo == null)
+		{
+			return "Plain";
+		}
 		foreach (var item in AVA_TYPE_MAP)
 		{
 			// Returns the canonical cased name when the CSV value matches one, otherwise the raw
