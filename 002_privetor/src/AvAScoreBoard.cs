@@ -71,7 +71,7 @@ public class AvAScoreBoard : MonoBehaviour {
 					boards[i].transform.FindChild("FlagView").GetComponent<AllianceFlagViewForAva>().SetFlag(scores[i].flag);
 					// The bar is this alliance's share of the round total; for example 250 of 1000
 					// fills it a quarter. A total of zero does not give a usable fraction.
-					boards[i].transform.FindChild("progress").GetComponent<UISlider>().sliderValue = (float)scores[i].score/(float)totalScore;
+					boards[i].transform.FindChild("progress").GetComponent<UISlider>().sliderValue = totalScore==0 ? 0f : (float)scores[i].score/(float)totalScore;
 					boards[i].transform.FindChild("score").GetComponent<UILabel>().text = scores[i].score.ToString();
 					
 				}else{
