@@ -49,9 +49,10 @@ public class BeginnerOfferBonusDialogMediator : DialogMediator<BeginnerOfferBonu
         {
             // The displayed price comes from the store product whose identifier matches the
             // payout's itunes_productid.
-            StoreKitProduct product = ApplicationVO.allProducts.Find(p => p.productIdentifier == payout.itunes_productid);
-            DialogContentComponent.offerHeader.lblDollar.text = product.formattedPrice;
-            DialogContentComponent.lblPrice.text = product.formattedPrice;
+            StoreKitProduct product = ApplicationVO.allProducts == null ? null : ApplicationVO.allProducts.Find(p => p.productIdentifier == payout.itunes_productid);
+            string price = product != null ? product.formattedPrice : string.Empty;
+            DialogContentComponent.offerHeader.lblDollar.text = price;
+            DialogContentComponent.lblPrice.text = price;
         }
         else
         {
