@@ -97,7 +97,8 @@ public class BlueLightDialogMediator : DialogMediator<BlueLightDialog>
 	
 	private void CheckAppRate ()
 	{
-		if (ManifestProxy.manifestVO.blue_light) {
+		if (isReach && ManifestProxy.manifestVO.blue_light) {
+			isReach = false;
 			SendNotification ("showAppRater", "blue_light");
 		}
 	}
