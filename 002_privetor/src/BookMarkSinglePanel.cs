@@ -37,7 +37,7 @@ public class BookMarkSinglePanel : MonoBehaviour{
 
     /// <summary>
     /// With no saved bookmark, the name falls back to the tile's type name and the tags are
-    /// cleared; the comment is left as it was.
+    /// cleared, and so is the comment.
     /// </summary>
     public void SetContent(MapTerrainVO terrainVo,BookmarksVO.CustomBookmarkVO bookmark) {
         mapTerrainVo = terrainVo;
@@ -47,6 +47,7 @@ public class BookMarkSinglePanel : MonoBehaviour{
             cbxBird.isChecked = false;
             cbxStar.isChecked = false;
             cbxSword.isChecked = false;
+            txtComment.text = "";
         } else {
             cbxBird.isChecked = bookmark.tag_pigeon;
             cbxStar.isChecked = bookmark.tag_star;
@@ -61,11 +62,11 @@ public class BookMarkSinglePanel : MonoBehaviour{
     string GetTitleName() {
         string type = mapTerrainVo.type;
         // "Reserved" tiles show the Bog name, and Bog shows the Plain name when the
-        // wild-production flag is on, so a Reserved tile can also end up as Plain.
+        // wild-production flag is on, so a Reserved tile also ends up as Plain.
         if (mapTerrainVo.type == "Reserved") {
             type = "Bog";
         }
-        if (mapTerrainVo.type == "Bog" && ApplicationVO.CheckFeatureFlag(ApplicationVO.EFeatureID.WILD_PRODUCTION_CHANGE)) {
+        if (type == "Bog" && ApplicationVO.CheckFeatureFlag(ApplicationVO.EFeatureID.WILD_PRODUCTION_CHANGE)) {
             type = "Plain";
         }
         string umapType = PrivetorUtilities.DI18n.T("map." + type + ".name");
