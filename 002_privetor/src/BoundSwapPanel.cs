@@ -49,6 +49,7 @@ public class BoundSwapPanel : SwapPanel
 
             p.delay = 0;
             p.duration = 0.2f;
+            p.callWhenFinished = null;
             p.Play(false);
         }
 
