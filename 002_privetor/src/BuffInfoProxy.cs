@@ -205,9 +205,9 @@ public class BuffInfoProxy : Proxy
 
 			Dictionary<string , string> buffDic = BuffConstants.DRAGON_BUFFS;
 			DragonProxy dragonProxy = base.Facade.RetrieveProxy ("DragonProxy") as DragonProxy;
-			// Drops dragon buffs whose dragon is locked. The filtered list replaces the field, so
-			// dropped entries stay out on later calls.
-			this.resourceBoostOrder = this.resourceBoostOrder.FindAll(
+			// Drops dragon buffs whose dragon is locked. The filtered list is kept local, so the
+			// field keeps every entry for later calls.
+			List<string> boostOrder = this.resourceBoostOrder.FindAll(
 				(string vo) => {
 					if (buffDic.ContainsKey(vo)){
 					string dragon = buffDic[vo];
@@ -220,8 +220,8 @@ public class BuffInfoProxy : Proxy
 			// Starts at 2 to skip troop_train and build_queue, which are built separately. This
 			// relies on both staying at positions 0 and 1. With index 5, "attack" at i=2 gets 5
 			// and "defense" gets 6.
-			for (int i = 2; i < this.resourceBoostOrder.Count; i++) {
-				string boostItem = this.resourceBoostOrder [i];
+			for (int i = 2; i < boostOrder.Count; i++) {
+				string boostItem = boostOrder [i];
 				List<string> itemTitles = new List<string> ();
 
 				Dictionary<string, ItemManifestVO> boosts = ItemsManifestProxy.itemsManifestVO.GetItemsByTypeAndTarget ("Items::Types::ResourceBoost", boostItem);
@@ -326,6 +326,7 @@ public class BuffInfoProxy : Proxy
 					if (this.buffs [i].duration > 0 && this.buffs [i].type == "safety") {
 						SendNotification ("hide_fe_beginner");
 						PlayerProxy.Instance.PlayerVO.boosts.Remove(this.buffs[i].type);
+						this.buffs [i].duration = 0;
 					}
 				}
 			}
