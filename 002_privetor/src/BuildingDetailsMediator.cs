@@ -767,9 +767,9 @@ public class BuildingDetailsMediator : DialogMediator<BuildingDetails>
 			string currentBuildingDemolishType = buildingData.type;
 			JobVO job = city.GetJobByType(currentBuildingDemolishType);
 			
-			// Whether the speed-up is free is read from currentBuildingJob. The job passed on is
-			// looked up by this building's type.
-			if(currentBuildingJob.IsFreeJob())
+			// Whether the speed-up is free is read from the job looked up by this building's
+			// type, the same job that is passed on.
+			if(job.IsFreeJob())
 			{
 				playerProxy.FreeSpeedUp(job);
 			}
