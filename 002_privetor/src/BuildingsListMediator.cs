@@ -89,7 +89,7 @@ public class BuildingsListMediator : DialogMediator<BuildingsList>
 			    bool validLocation = !buildingManifest.locations.Contains(buildingRequestLocation);
 			    // A per_city of zero or less means no per-city cap.
 			    return (!buildingManifest.buildable ||
-                        ((maxPerCity > 0) && city.GetBuildingsByType(buildingManifest.type, true).Count == maxPerCity) ||
+                        ((maxPerCity > 0) && city.GetBuildingsByType(buildingManifest.type, true).Count >= maxPerCity) ||
                         locationMaxedHome || validLocation || !buildingTypeBlockedByParameters);
 			}
 		);
