@@ -44,7 +44,7 @@ public class CSVReader
         {   "relic_production" , "Data/Other/relic_production" },
         {   "alliance_sign_in_realm", "Data/Other/alliance_sign_in_realm" },			
         {   "alliance_sign_in_reward", "Data/Other/alliance_sign_in_reward" },   
-        {   "activities",  "Data/Ohter/activities" },
+        {   "activities",  "Data/Other/activities" },
         {   "daily_sale_item", "Data/Other/daily_sale_item" },
 
         {   "altar",  "Data/Sanctuary/altar" },
