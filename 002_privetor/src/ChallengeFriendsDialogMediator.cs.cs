@@ -83,10 +83,12 @@ public class ChallengeFriendsDialogMediator : DialogMediator<ChallengeFriendsDia
 				myScore = PlayerProxy.Instance.PlayerVO.might;
 				DialogContentComponent.UpdatePower(myScore);
 				challengeFriendsList.Clear();
+				selectPlayerIds.Clear();
 				foreach (ChallengeVO item in friendsProxy.friends)
 				{
 					if(item.playerScore < myScore)
 					{
+						item.playerSelected = false;
 						challengeFriendsList.Add(item);
 					}
 				}
