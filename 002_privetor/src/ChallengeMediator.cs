@@ -38,6 +38,7 @@ public class ChallengeMediator : DialogMediator<PlayerInfoDialog>
 	public override IList<string> ListNotificationInterests() {
 		IList<string> retVal = base.ListNotificationInterests();
 		retVal.Add("update_challenge");
+		retVal.Add("update_challenge_photo");
 		return retVal;
 	}
 
@@ -48,8 +49,8 @@ public class ChallengeMediator : DialogMediator<PlayerInfoDialog>
 		case "update_challenge":
 			challengeSwapPanel.SetData(challengeProxy.result);
 			break;
-		// This case never runs: "update_challenge_photo" is not added to this mediator's
-		// interests.
+		// Runs when a challenger portrait finishes loading: "update_challenge_photo" is one of
+		// this mediator's interests.
 		case "update_challenge_photo":		
 			UpdateSelectedDetail ();
 			break;
