@@ -105,9 +105,13 @@ public class ChatBarMediator : Mediator
 		
 		ChatBar.MessagesContainerClicked += OnMessagesContainerClickedHandler;
 		
-		ChatBar.ExpandButtonClicked += delegate(object sender, System.EventArgs e) {
-			Facade.SendNotification("chatExpandButtonClicked");
-		};
+		ChatBar.ExpandButtonClicked -= OnExpandButtonClicked;
+		ChatBar.ExpandButtonClicked += OnExpandButtonClicked;
+	}
+	
+	private void OnExpandButtonClicked(object sender, System.EventArgs e)
+	{
+		Facade.SendNotification("chatExpandButtonClicked");
 	}
 	
 	public override IList<string> ListNotificationInterests ()
@@ -247,7 +251,7 @@ public class ChatBarMediator : Mediator
 				var hasAlliance = PlayerProxy.PlayerVO.alliance != null;
 				// If the saved view was the alliance room and the player no longer has an
 				// alliance, the current settings are kept instead.
-				if(preAllianceDiagSelectedViewSettings.Room == ChatRoomType.RoomType.ALLIANCE && !hasAlliance)
+				if(preAllianceDiagSelectedViewSettings == null || (preAllianceDiagSelectedViewSettings.Room == ChatRoomType.RoomType.ALLIANCE && !hasAlliance))
 					preAllianceDiagSelectedViewSettings = ChatProxy.SelectedViewSettings;
 				SelectedViewSettings = preAllianceDiagSelectedViewSettings;
 				// Cleared so the next alliance open saves afresh.
