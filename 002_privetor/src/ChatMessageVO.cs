@@ -45,7 +45,9 @@ public class ChatMessageVO
     /// </summary>
     public virtual ChatMessageVO Clone()
     {
-        return new ChatMessageVO(Type, Text, Room, Time, HasBeenRead);
+        ChatMessageVO copy = new ChatMessageVO(Type, Text, Room, Time, HasBeenRead);
+        copy.type = type;
+        return copy;
     }
 
     public override string ToString()
