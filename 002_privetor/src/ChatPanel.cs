@@ -116,6 +116,9 @@ public class ChatPanel : DialogContent
 		base.Close();
 
 		MessageInput.Close();
+		MainSwapPanel.PageOpened -= OnMainSwapPanelPageOpened;
+		MessageInput.MessageSent -= OnMessageInputMessageSent;
+		MessageInput.KeyboardMoveComplete -= OnMessageInputKeyboardMoveComplete;
 
 		// The button is created again on every Open, so it is destroyed here rather than kept.
 		MainDialog.MenuB.RemoveButton(blockListButton, /*destroyButton:*/ true);
@@ -171,10 +174,12 @@ public class ChatPanel : DialogContent
 
 	private void InitMainSwapPanel()
 	{
-		MainSwapPanel.PageOpened += (object sender, UIPageDataContainer.PageOpenedEventArgs e) =>
-		{
-			Dialog.Title = (e.PageID == COMPOSE_PRIVATE_MESSAGE_PAGE_ID) ? DI18n.T("chat.compose-private-message.title") : DI18n.T("chat.title");
-		};
+		MainSwapPanel.PageOpened += OnMainSwapPanelPageOpened;
+	}
+
+	private void OnMainSwapPanelPageOpened(object sender, UIPageDataContainer.PageOpenedEventArgs e)
+	{
+		Dialog.Title = (e.PageID == COMPOSE_PRIVATE_MESSAGE_PAGE_ID) ? DI18n.T("chat.compose-private-message.title") : DI18n.T("chat.title");
 	}
 
 	private void InitMainPage()
@@ -262,40 +267,44 @@ public class ChatPanel : DialogContent
 	private void InitMessageInput()
 	{
 		//Event forwarding
-		MessageInput.MessageSent += (object sender, ChatMessageSentEventArgs args) =>
-		{
-			if (MessageSent != null)
-			{
-				string recipient = null;
-				bool overridePage = false;
-
-				// While composing, the recipient comes from the compose page and overridePage
-				// tells listeners the send came from there.
-				if (MainSwapPanel.CurrentPageID == COMPOSE_PRIVATE_MESSAGE_PAGE_ID)
-				{
-					recipient = composePrivateMessagePage.Recipient;
-					overridePage = true;
-				}
-				else
-				{
-					// Auto-scroll is forced on so the sender sees their own message.
-					MessagesFeeds.SetRoomAutoScroll(CurrentRoom, true);
-					
-					if (CurrentRoom == ChatRoomType.RoomType.PRIVATE)
-						recipient = PrivateDiscussionPage.SelectedRecipient;
-				}
-
-				// The args are rebuilt, so the room is always the panel's current room.
-				args = new ChatMessageSentEventArgs(args.Text, CurrentRoom, recipient, overridePage);
-				MessageSent(this, args);
-			}
-		};
+		MessageInput.MessageSent += OnMessageInputMessageSent;
 
 		// The keyboard moves the input bar, which changes the space left for the feeds.
-		MessageInput.KeyboardMoveComplete += (object sender, EventArgs e) =>
+		MessageInput.KeyboardMoveComplete += OnMessageInputKeyboardMoveComplete;
+	}
+
+	private void OnMessageInputKeyboardMoveComplete(object sender, EventArgs e)
+	{
+		UpdateMessagesFeedsLayout();
+	}
+
+	private void OnMessageInputMessageSent(object sender, ChatMessageSentEventArgs args)
+	{
+		if (MessageSent != null)
 		{
-			UpdateMessagesFeedsLayout();
-		};
+			string recipient = null;
+			bool overridePage = false;
+
+			// While composing, the recipient comes from the compose page and overridePage
+			// tells listeners the send came from there.
+			if (MainSwapPanel.CurrentPageID == COMPOSE_PRIVATE_MESSAGE_PAGE_ID)
+			{
+				recipient = composePrivateMessagePage.Recipient;
+				overridePage = true;
+			}
+			else
+			{
+				// Auto-scroll is forced on so the sender sees their own message.
+				MessagesFeeds.SetRoomAutoScroll(CurrentRoom, true);
+				
+				if (CurrentRoom == ChatRoomType.RoomType.PRIVATE)
+					recipient = PrivateDiscussionPage.SelectedRecipient;
+			}
+
+			// The args are rebuilt, so the room is always the panel's current room.
+			args = new ChatMessageSentEventArgs(args.Text, CurrentRoom, recipient, overridePage);
+			MessageSent(this, args);
+		}
 	}
 
 	private void ChangeMessageInputVisibility(bool visible)
