@@ -164,8 +164,6 @@ public class ChatPlayerDetails : BasicUIPage
 			allianceName.transform.localPosition = new Vector3(alliancePosition.transform.localPosition.x, allianceName.transform.localPosition.y, allianceName.transform.localPosition.z);
 		}
 
-		allianceName.transform.localPosition = new Vector3(alliancePosition.transform.localPosition.x, allianceName.transform.localPosition.y, allianceName.transform.localPosition.z);
-
 		// This updates the button label and also writes back to the player data.
 		MuteOn = playerData.ChatMuted;
 	}
