@@ -64,7 +64,7 @@ public class ChatRotatorProxy : Proxy
                     }
                     chatRotatorVO.chatRotators.Sort((ChatRotatorItemVO x, ChatRotatorItemVO y) =>
                     {
-                        return x.sort >= y.sort ? 1 : -1;
+                        return x.sort > y.sort ? 1 : (x.sort < y.sort ? -1 : 0);
                     });
 
                     SendNotification ("CHAT_ROTATOR_UPDATED");
