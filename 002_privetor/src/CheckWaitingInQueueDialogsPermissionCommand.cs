@@ -32,7 +32,7 @@ public class CheckWaitingInQueueDialogsPermissionCommand : SimpleCommand
             if (null != openPromotionList)
             {
                 //巅峰秒杀，如果抢过了就不弹
-                if (openPromotionList.Exists(po => po.id == vo.id) == false || openPromotionList.Exists((po) => { bool promotionHavebuy = true; return po.havePay == promotionHavebuy; }))
+                if (openPromotionList.Exists(po => po.id == vo.id) == false || openPromotionList.Exists((po) => { bool promotionHavebuy = true; return po.id == vo.id && po.havePay == promotionHavebuy; }))
                 {
                     dialogsProxy.OpenDialogRequestQueue.Dequeue();
                 }
