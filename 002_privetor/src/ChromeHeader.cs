@@ -155,7 +155,7 @@ public class ChromeHeader : MonoBehaviour
 					light.localScale = new Vector3(
 						light.localScale.x * scaleToPlayerInfoBg,
 						light.localScale.y * scaleToPlayerInfoBg,
-						playerInfoBg.localScale.z);
+						light.localScale.z);
 					
 					// Shifts the light by the icon's half width plus its x, times (1 - scale)
 					// times scale. The y shift uses only (1 - scale).
