@@ -107,7 +107,7 @@ public class ChromeQuestMediator : Mediator
 				// Fields are copied into a new QuestVO because FirstUnclaimedQuest returns and
 				// mutates the shared manifest instance. A kept reference would always equal the
 				// fresh result, and changes would go unseen.
-				if (quest != null && m_currQuest != null && (quest.name != m_currQuest.name || quest.completed != m_currQuest.completed))
+				if (quest != null && (m_currQuest == null || quest.name != m_currQuest.name || quest.completed != m_currQuest.completed))
 				{
 					m_currQuest = new QuestVO();
 					m_currQuest.name = quest.name;
