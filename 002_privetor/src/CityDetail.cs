@@ -429,25 +429,33 @@ public class CityDetail
 	
 	public void IncrementResources()
 	{
-		// This is long integer division, so a rate of 7200 adds 2 per call and a rate below 3600
-		// adds none. Gold has no capacity cap.
-		_resources["gold"] += resource_rates["gold"]["rate"]/3600*100/100;
+		// The fraction of rate/3600 carries over between calls in the double copy, so a rate of
+		// 1800 adds 1 every second call. Gold has no capacity cap.
+		double goldReal = _resources["gold"] + (_realResources["gold"] - Math.Floor(_realResources["gold"])) + resource_rates["gold"]["rate"]/3600.0;
+		_resources["gold"] = (long)Math.Floor(goldReal);
 		_resources["gold"] = Math.Max(0L, _resources["gold"]);
+		_realResources["gold"] = _resources["gold"] == (long)Math.Floor(goldReal) ? goldReal : _resources["gold"];
 		
 		// Net hourly rate: production minus unit and stationed consumption.
 		float rate = resource_rates["food"]["rate"] - (resource_rates["food"]["unit_consumption"] + resource_rates["food"]["stationed_consumption"]);
-		long newOwned = _resources["food"] + (long)(resource_rates["food"]["rate"]/3600.0f);
-		long newCal = _resources["food"] + (long)(rate/3600.0f);
+		double foodReal = _resources["food"] + (_realResources["food"] - Math.Floor(_realResources["food"]));
+		double realOwned = foodReal + resource_rates["food"]["rate"]/3600.0;
+		double calReal = foodReal + rate/3600.0;
+		long newOwned = (long)Math.Floor(realOwned);
+		long newCal = (long)Math.Floor(calReal);
 		
 		// Consumption never pulls food below food_protection. With protection 1000, food 990,
 		// gross +20 and net -5 per tick, the result is 1000. Below protection with a non-negative
 		// net rate, the gross gain applies. With a negative net rate, the food stays as it is.
 		if (newOwned > food_protection && newCal  < food_protection) {
 			newOwned = food_protection;
+			realOwned = food_protection;
 		} else if (newCal >= food_protection) {
 			newOwned = newCal;
+			realOwned = calReal;
 		} else if (rate < 0) {
 			newOwned = _resources["food"];
+			realOwned = foodReal;
 		}
 		
 		// With a non-negative net rate, food already over capacity is held as is; otherwise it is
@@ -457,6 +465,7 @@ public class CityDetail
 		} else {
 			_resources["food"] = Math.Max(0L, newOwned);
 		}
+		_realResources["food"] = _resources["food"] == newOwned ? realOwned : _resources["food"];
 		
 		// Types missing from _resources are skipped. Each one present needs rate and capacity
 		// entries in resource_rates.
