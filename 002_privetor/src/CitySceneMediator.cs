@@ -999,7 +999,7 @@ public class CitySceneMediator : GuidanceDependantSlotsViewMediator, ISceneMedia
 				
 				BuildingManifestVO buildingMani = GetBuildingManifest(buildingType);
 				
-				if (!buildingMani.CanBuildOnLocation(buildingType)) {
+				if (!buildingMani.CanBuildOnLocation(GetCityView().location)) {
 						return false;
 				}
 				
