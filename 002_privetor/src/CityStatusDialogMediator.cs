@@ -213,6 +213,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
 
     List<ResourceItem.ResourceInfo> ResourceInfolist = new List<ResourceItem.ResourceInfo>();
     private List<ShopListItem> shopListItems = new List<ShopListItem>();
+    private Dictionary<ShopListItem, int> shopListSlots = new Dictionary<ShopListItem, int>();
     /// <summary>
     /// NGUI reads the bracketed hex as a color tag, so the number after the label text is drawn in
     /// that color.
@@ -428,6 +429,8 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
         if (buffInfo.canClick == false)
             return;
         this.buffInfoItems.Clear();
+        shopListItems.Clear();
+        shopListSlots.Clear();
         // clickIndex must be set before the reload, because GetDetailTotalNum and CellOfDetailList
         // read it.
         clickIndex = buffInfo.index;
@@ -480,6 +483,9 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
         // Cells are recycled, so the timer is hidden first and each queue branch turns it back on
         // where needed.
         item.TimerGroup.SetActive(false);
+        item.BuyItemHandler -= GoToRubyMinePanel;
+        shopListItems.Remove(item);
+        shopListSlots.Remove(item);
 
         // A null level list is replaced by an empty one, and the current mine cleared, so the
         // Count checks below cannot throw.
@@ -491,19 +497,21 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
         // clickIndex is the index of the clicked boost. 1 lays out the extra rows as build queue
         // slots, 0 as training queue slots, and any other value adds no slot rows (see
         // GetDetailTotalNum).
-        if (clickIndex == 1)
+        if (clickIndex == 1 && index >= buffInfoItems.Count)
         {
+            index -= buffInfoItems.Count;
             if (rubymineProxy.CurrentMineLevels.Count > 0 && rubymineProxy.CurrentMineLevels != null)
             {
                 for (int i = 0; i < rubymineProxy.CurrentMineLevels.Count; i++)
                 {
-                    // For build queue rows the slot number is the row index itself, not offset by
-                    // the shop item count. Slot 0 reads the items.buildingqueue1.name title.
+                    // For build queue rows index has been rebased past the shop items, so it is
+                    // the slot number. Slot 0 reads the items.buildingqueue1.name title.
                     if(index == rubymineProxy.CurrentMineLevels[i])
                     {
                         // Rows added here are the ones the heartbeat refreshes in updateTimeD.
                         shopListItems.Add(item);
                         this.currentIndexX = index;
+                        shopListSlots[item] = this.currentIndexX;
                         item.buyAndUseButton.transform.gameObject.SetActive(false);
                         item.gemGroup.transform.gameObject.SetActive(false);
                         item.saleIco.transform.gameObject.SetActive(false);
@@ -515,6 +523,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                         item.image.spriteName = "buildqueue";
                         item.title.text = PrivetorUtilities.DI18n.T("items.buildingqueue" + (index + 1) + ".name");
                         item.description.text = PrivetorUtilities.DI18n.T("items.buildingqueue_open.desc");
+                        item.BuyItemHandler -= GoToRubyMinePanel;
                         item.BuyItemHandler += GoToRubyMinePanel;
                         if (index > 0)
                         {
@@ -571,6 +580,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                                 item.image.spriteName = "buildqueue";
                                 item.title.text = PrivetorUtilities.DI18n.T("items.buildingqueue" + (index + 1) + ".name");
                                 item.description.text = PrivetorUtilities.DI18n.T("items.buildingqueue_close.desc");
+                                item.BuyItemHandler -= GoToRubyMinePanel;
                                 item.BuyItemHandler += GoToRubyMinePanel;
                             }
 
@@ -593,6 +603,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                     item.image.spriteName = "buildqueue";
                     item.title.text = PrivetorUtilities.DI18n.T("items.buildingqueue" + (index + 1) + ".name");
                     item.description.text = PrivetorUtilities.DI18n.T("buff-build_queue_desc");
+                    item.BuyItemHandler -= GoToRubyMinePanel;
                     item.BuyItemHandler += GoToRubyMinePanel;
 
                     if (index== 0 && rubymineProxy.TimeLeft(index) < 0)
@@ -651,6 +662,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                         {
                             shopListItems.Add(item);
                             this.currentIndexX = index - buffInfoItems.Count;
+                            shopListSlots[item] = this.currentIndexX;
                             item.buyAndUseButton.transform.gameObject.SetActive(false);
                             item.gemGroup.transform.gameObject.SetActive(false);
                             item.saleIco.transform.gameObject.SetActive(false);
@@ -662,8 +674,9 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                             item.image.spriteName = "trainningqueue";
                             item.title.text = PrivetorUtilities.DI18n.T("items.trainingqueue" + (this.currentIndexX + 1) + ".name");
                             item.description.text = PrivetorUtilities.DI18n.T("items.trainingqueue_open.desc");
+                            item.BuyItemHandler -= GoToRubyMinePanel;
                             item.BuyItemHandler += GoToRubyMinePanel;
-                            if (this.currentIndexX > buffInfoItems.Count)
+                            if (this.currentIndexX > 0)
                             {
                                 item.TimerGroup.SetActive(true);
                             }
@@ -713,6 +726,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                                     item.image.spriteName = "trainningqueue";
                                     item.title.text = PrivetorUtilities.DI18n.T("items.trainingqueue" + (index - buffInfoItems.Count + 1) + ".name");
                                     item.description.text = PrivetorUtilities.DI18n.T("items.trainingqueue_close.desc");
+                                    item.BuyItemHandler -= GoToRubyMinePanel;
                                     item.BuyItemHandler += GoToRubyMinePanel;
                                 }
                                     
@@ -736,6 +750,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                             item.image.spriteName = "trainningqueue";
                             item.title.text = PrivetorUtilities.DI18n.T("items.trainingqueue" + (index - buffInfoItems.Count + 1) + ".name");
                             item.description.text = PrivetorUtilities.DI18n.T("items.trainingqueue_close.desc");
+                            item.BuyItemHandler -= GoToRubyMinePanel;
                             item.BuyItemHandler += GoToRubyMinePanel;
                             if ((index == buffInfoItems.Count && rubymineProxy.TimeLeft(0) < 0))
                             {
@@ -752,6 +767,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                         {
                             shopListItems.Add(item);
                             this.currentIndexX = index;
+                            shopListSlots[item] = this.currentIndexX;
                             item.buyAndUseButton.transform.gameObject.SetActive(false);
                             item.gemGroup.transform.gameObject.SetActive(false);
                             item.saleIco.transform.gameObject.SetActive(false);
@@ -763,6 +779,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                             item.image.spriteName = "trainningqueue";
                             item.title.text = PrivetorUtilities.DI18n.T("items.trainingqueue" + (index + 1) + ".name");
                             item.description.text = PrivetorUtilities.DI18n.T("items.trainingqueue_open.desc");
+                            item.BuyItemHandler -= GoToRubyMinePanel;
                             item.BuyItemHandler += GoToRubyMinePanel;
                             if (index > 0)
                             {
@@ -818,6 +835,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                                     item.image.spriteName = "trainningqueue";
                                     item.title.text = PrivetorUtilities.DI18n.T("items.trainingqueue" + (index + 1) + ".name");
                                     item.description.text = PrivetorUtilities.DI18n.T("items.trainingqueue_close.desc");
+                                    item.BuyItemHandler -= GoToRubyMinePanel;
                                     item.BuyItemHandler += GoToRubyMinePanel;
                                 }
 
@@ -841,6 +859,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                         item.image.spriteName = "trainningqueue";
                         item.title.text = PrivetorUtilities.DI18n.T("items.trainingqueue" + (index + 1) + ".name");
                         item.description.text = PrivetorUtilities.DI18n.T("items.trainingqueue_close.desc");
+                        item.BuyItemHandler -= GoToRubyMinePanel;
                         item.BuyItemHandler += GoToRubyMinePanel;
 
                         if (index == 0 && rubymineProxy.TimeLeft(index) < 0)
@@ -924,17 +943,19 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                 if (shopListItems[i].TimerGroup.activeSelf)
                 {
 
-                   // Every active timer label counts down the slot held in currentIndexX, the one
-                   // last matched in CellOfDetailList, not the slot of its own row.
-                   shopListItems[i].TimerLabel.text = StringFormatter.FormatTime(rubymineProxy.TimeLeft(this.currentIndexX) - ApplicationVO.CurrentServerTime+3);
+                   // Every active timer label counts down the slot of its own row, recorded when
+                   // CellOfDetailList matched it.
+                   int slot = shopListSlots[shopListItems[i]];
+                   shopListItems[i].TimerLabel.text = StringFormatter.FormatTime(rubymineProxy.TimeLeft(slot) - ApplicationVO.CurrentServerTime+3);
 
                     // When that countdown reaches zero (within the 3 second pad), the dialog
                     // closes and reopens by name so the queue rows are rebuilt in their expired
                     // state.
-                    if (rubymineProxy.TimeLeft(this.currentIndexX)- ApplicationVO.CurrentServerTime+ 3 <= 0)
+                    if (rubymineProxy.TimeLeft(slot)- ApplicationVO.CurrentServerTime+ 3 <= 0)
                     {
                         this.CloseCurrentDialog();
                         ((DialogsProxy)this.DialogsProxy).OpenDialog("cityStatusDialog");
+                        return;
                     }     
                 }
 
