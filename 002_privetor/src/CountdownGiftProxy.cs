@@ -27,6 +27,7 @@ public class CountdownGiftProxy : Proxy
 				{
 					currentChestID = res.result.id;
 					lastClaimTime = res.result.time;
+					_nextClaimTime = -1;
                     AddNotifer();
                     SendNotification("countDownGiftCurrentInfoResponse");
                 }
