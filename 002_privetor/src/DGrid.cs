@@ -59,6 +59,7 @@ public class DGrid : MonoBehaviour {
 
 			if (transform.FindChild ("Cells") == null) {
 				cellsGameObject = NGUITools.AddChild(gameObject);
+				cellsGameObject.name = "Cells";
 			} else {
 				cellsGameObject = transform.FindChild("Cells").gameObject;
 			}
@@ -258,6 +259,7 @@ public class DGrid : MonoBehaviour {
 						line = transform.Find ("GridR_" + index).gameObject.GetComponent("UISlicedSprite") as UISlicedSprite;
 					}
 					line.name = "GridR_" + index;
+					line.gameObject.SetActive(true);
 					vlines.Add(line);
 				}
 
@@ -303,6 +305,7 @@ public class DGrid : MonoBehaviour {
 						line = transform.Find ("GridC_" + index).gameObject.GetComponent("UISlicedSprite") as UISlicedSprite;
 					}
 					line.name = "GridC_" + index;
+					line.gameObject.SetActive(true);
 					hlines.Add(line);
 				}
 
@@ -338,7 +341,7 @@ public class DGrid : MonoBehaviour {
 		}
 
 		rowsHeight = includedHeaderRow ? new float[rows + 1] : new float[rows];
-		for (int i = 0;  i < rows; i++) {
+		for (int i = 0;  i < rowsHeight.Length; i++) {
 			rowsHeight[i] = default_height;
 		}
 
@@ -367,10 +370,10 @@ public class DGrid : MonoBehaviour {
 		rowsHeight = null;
 	
 		foreach(var line in vlines) {
-			NGUITools.DestroyImmediate(line);
+			NGUITools.DestroyImmediate(line.gameObject);
 		}
 		foreach(var line in hlines) {
-			NGUITools.DestroyImmediate(line);
+			NGUITools.DestroyImmediate(line.gameObject);
 		}
 		
 		vlines = new List<UISlicedSprite>();
@@ -397,7 +400,7 @@ public class DGrid : MonoBehaviour {
 	}
 
 	public void SetCellAt (int row, int column, GameObject cell) {
-		int index = row * column - 1;
+		int index = row * columnCount + column;
 		this.cells[index] = cell;
 	}
 
