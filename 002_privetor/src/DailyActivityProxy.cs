@@ -124,6 +124,10 @@ public class DailyActivityProxy : PureMVC.Patterns.Proxy {
 
 			if (FileSystem.CacheFileExists(cachePath)) {
 				var bytes = File.ReadAllBytes(cachePath);
+				if (bytes.Length == 0) {
+					this.RequestManifest ();
+					return;
+				}
 				bool isJson = false;
 				// A trailing zero byte marks the cache file as BSON, which is read through
 				// BsonReader. Any other file is parsed as JSON text.
