@@ -8,7 +8,7 @@ public class DailyLoginMediator : DialogMediator<DailyLoginPanel>
 	public const string NAME = "dailyLogin";
 
 	/// <summary>
-	/// Makes the backdrop switch on at most once, even though the coroutine is started both on
+	/// Makes the backdrop switch on at most once per opened dialog, even though the coroutine is started both on
 	/// creation and on notification.
 	/// </summary>
 	private bool enjoyedFestival = false;
@@ -33,6 +33,7 @@ public class DailyLoginMediator : DialogMediator<DailyLoginPanel>
 		base.OnDialogCreated(request);
 		Refresh();
 		(Dialog as PopupDialog).UpdateSize();
+		enjoyedFestival = false;
 		DialogContentComponent.StartCoroutine(AddFestivalEffect());
 
 		// Data must not be null here, or ToString throws.
@@ -59,7 +60,7 @@ public class DailyLoginMediator : DialogMediator<DailyLoginPanel>
 		switch(notification.Name) 
 		{
 		case "new_christmas_enjoying":
-			DialogContentComponent.StartCoroutine(AddFestivalEffect());
+			if(DialogContentComponent != null) DialogContentComponent.StartCoroutine(AddFestivalEffect());
 			break;
 		default:
 			break;
