@@ -161,7 +161,7 @@ public class DailyTreasureMediator : DialogMediator<DailyTreasurePanel>
 
 		TimeSpan leftTime;
 		// Counts down to the next window start. With bt1 08:00, bt2 20:00 and now 21:00, leftTime
-		// is 23:59:59 - 21:00 + 08:00 = 10:59:59.
+		// is 24:00 - 21:00 + 08:00 = 11:00.
 		if (now <= bt1)
 		{
 			leftTime = bt1 - now;
@@ -172,7 +172,7 @@ public class DailyTreasureMediator : DialogMediator<DailyTreasurePanel>
 		}
 		else
 		{
-			TimeSpan day = new TimeSpan(23, 59, 59);
+			TimeSpan day = new TimeSpan(24, 0, 0);
 			leftTime = day - now + bt1;
 		}
 
