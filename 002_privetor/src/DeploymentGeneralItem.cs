@@ -9,6 +9,7 @@ public class DeploymentGeneralItem : MonoBehaviour {
 	public LoadTexture image;
 	public UILabel name;
 	public UILabel level;
+	private Color? defaultNameColor;
 	
 	public UILabel status;
 	public UILabel type;
@@ -19,6 +20,7 @@ public class DeploymentGeneralItem : MonoBehaviour {
 	
 	protected virtual void UpdateGeneralContent(March vo)
 	{
+		if(defaultNameColor == null) defaultNameColor = name.color;
 		if(vo.generalVO != null)
 		{
 			image.spriteName = vo.generalVO.icon;
@@ -31,6 +33,7 @@ public class DeploymentGeneralItem : MonoBehaviour {
 		{
 			image.spriteName = "empty_general";
 			name.text = PrivetorUtilities.DI18n.T("common.generalshow") + ": -";
+			name.color = defaultNameColor.Value;
 			level.text = string.Empty;
 		}
 	}
