@@ -148,8 +148,8 @@ using UnityEngine;
 		{
 			// Dictionary.Add throws ArgumentException if mediator types are already stored for
 			// this id.
-			dialogMediatorsTemplates.Add(id, mediatorTypes);
 			RegisterDialog(contentPath, id, type, contentPrefab, title, hasCloseButton, dialogParams, alwaysOnTop, waitInQueue);
+			dialogMediatorsTemplates.Add(id, mediatorTypes);
 		}
 		
 
@@ -199,6 +199,7 @@ using UnityEngine;
 				throw new System.InvalidOperationException(ExceptionMessage.CANNOT_UNREGISTER_OPENED_DIALOG);
 			
 			registredDialogs.Remove(id);
+			dialogMediatorsTemplates.Remove(id);
 		}
 		
 		public bool IsDialogRegistred(string dialogID)
@@ -499,8 +500,8 @@ using UnityEngine;
 		/// </exception>
 		public void OpenDialog(string id, object data, bool goBack, object dialogParams, bool alwaysOnTop, bool waitInQueue)
 		{
-			// Call order matters: queue check, new DialogVO, add to the list, register mediators,
-			// replace an exclusive dialog, reorder, store the request, notify.
+			// Call order matters: queue check, new DialogVO, add to the list, replace an exclusive
+			// dialog, register mediators, reorder, store the request, notify.
 			if(!IsDialogRegistred(id))
 				throw new System.ArgumentException(ExceptionMessage.NOT_REGISTRED, "id");
 			
@@ -539,17 +540,6 @@ using UnityEngine;
 			
 			openedDialogs.Add(dialogTemplate);
 			
-			if(dialogMediatorsTemplates.ContainsKey(id))
-			{
-				// Mediators are created through their parameterless constructors and registered
-				// before the open notification is sent.
-				foreach(System.Type mediatorType in dialogMediatorsTemplates[id])
-				{
-					Mediator mediator = (Mediator)System.Activator.CreateInstance(mediatorType);
-					Facade.RegisterMediator(mediator);
-				}
-			}	
-			
 			if(currentDialogID != null)
 			{
 				var currentDialogType = GetDialog(currentDialogID).Type;
@@ -568,6 +558,17 @@ using UnityEngine;
 					
 					SendNotification("dialogSystem_closeCurrentDialog", dialog, currentDialogID);
 					RemoveDialogMediators(currentDialogID);
+				}
+			}
+			
+			if(dialogMediatorsTemplates.ContainsKey(id))
+			{
+				// Mediators are created through their parameterless constructors and registered
+				// before the open notification is sent.
+				foreach(System.Type mediatorType in dialogMediatorsTemplates[id])
+				{
+					Mediator mediator = (Mediator)System.Activator.CreateInstance(mediatorType);
+					Facade.RegisterMediator(mediator);
 				}
 			}
 			
