@@ -30,8 +30,10 @@ public class DismissTroopsDialog : MonoBehaviour
 
     private void Dismiss()
     {
-        // Convert.ToInt32 throws on non-numeric text and returns zero for null; the callback must
+        // Empty or non-numeric text is passed on as zero; the callback must
         // be assigned before this runs.
-        dismissTroops(Convert.ToInt32(this.item.inputTroopNum.text), type);
+        int num;
+        int.TryParse(this.item.inputTroopNum.text, out num);
+        dismissTroops(num, type);
     }
 }
