@@ -76,8 +76,9 @@ public class DragListener
         }
         else if (_touchWrap.touchCount > 1)
         {
-            // Runs every frame with two or more touches, whether or not a drag has begun.
-            _dragEndHandler(_originTouchPos, _touchWrap.position);
+            // Ends a drag in progress when two or more touches appear.
+            if (_movestate == 2)
+                _dragEndHandler(_originTouchPos, _touchWrap.position);
             _movestate = 0;
         }
     }
