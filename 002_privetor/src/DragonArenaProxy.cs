@@ -406,7 +406,8 @@ public class DragonArenaProxy : Proxy
 		{
             string msg = string.Format("win = {0}, w = {1}, l = {2}, match_left = {3}, win_streak = {4}, (replay_log == null) = {5}, battle_result_pts = {6}, win_streak_pts = {7}, domination_reward_pts = {8}, chain = {9}, total_pts = {10}, is_robot = {11}, dragon_bonus = {12}, max_winning_streak = {13} replay_log:\n", 
                         win, w, l, match_left, winning_streak, replay_log == null, battle_result_pts, win_streak_pts, domination_reward_pts, chain, total_pts, is_robot, dragon_bonus, max_winning_streak);
-            msg += replay_log.ToString();
+            if (replay_log != null)
+                msg += replay_log.ToString();
 			return msg;
 		}
 	}
