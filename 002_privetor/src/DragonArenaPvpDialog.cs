@@ -205,21 +205,24 @@ public class DragonArenaPvpDialog : DialogContent, IUIPage
 
     /// <summary>
     /// Maps screen pixels onto a 640-wide layout, keeping the aspect ratio; e.g. on a 1280 screen
-    /// (100, 50) becomes (50, 25). If x is 0, y divides zero by zero and comes out NaN.
+    /// (100, 50) becomes (50, 25). Both axes use the same scale, so x of 0 is handled too.
     /// </summary>
     private Vector2 ScreenToLogicPos(Vector2 screenPos)
     {
         Vector2 vector2 = new Vector2();
         vector2.x = 640f / (float)Screen.width * screenPos.x;
-        vector2.y = vector2.x / screenPos.x * screenPos.y;
+        vector2.y = 640f / (float)Screen.width * screenPos.y;
         return vector2;
     }
 
     public DamageNumber GetDamageNumberTemplate(int type)
     {
-        // FindChild returns null for a missing child, so .gameObject throws before the null test
-        // below.
-        GameObject gameObject = this.damageNumberTemplates.transform.FindChild("temp" + type).gameObject;
+        // FindChild returns null for a missing child, so that case returns null before
+        // .gameObject is read.
+        Transform child = this.damageNumberTemplates.transform.FindChild("temp" + type);
+        if (child == null)
+            return null;
+        GameObject gameObject = child.gameObject;
         if (gameObject == null)
             return null;
         else
