@@ -61,9 +61,9 @@ public class DragonArmorRequest
         // A newer request always drops any half-loaded one.
         UnWearNewArmor();
 	
-		// Matching either name counts as already worn and the load is skipped; complete is given
+		// Matching both names counts as already worn and the load is skipped; complete is given
 		// the worn renderer.
-		if (modelName == _currModelName || textureName == _currTextureName)
+		if (modelName == _currModelName && textureName == _currTextureName)
 		{
             if( CurrModel != null ){
                 SkinnedMeshRenderer skinnedMeshRenderer = CurrModel.GetComponentInChildren<SkinnedMeshRenderer>();
@@ -196,12 +196,13 @@ public class DragonArmorRequest
 			}
 			skin.castShadows = false;
 			skin.receiveShadows = false;
-			// The old piece is removed only now, so the dragon is never left bare while loading.
-			UnWearCurrArmor();
-
             if(dragonRoot == null){
                 Debuger.LogWarning("error dragon root null");
+                return;
             }
+
+			// The old piece is removed only now, so the dragon is never left bare while loading.
+			UnWearCurrArmor();
 
 			_newModel.transform.parent = dragonRoot;
 			skin.gameObject.layer = dragonRoot.gameObject.layer;
