@@ -161,13 +161,18 @@ public class DragonBattleFormationMediator : DialogMediator<DragonBattleFormatio
 		// (10,20) and scale 0.5 give (105,10).
 		Vector3 texPos = dragonNode.transform.parent.localPosition + tex.transform.localPosition * dragonNode.transform.parent.localScale.x;
 
+		// The animation gets its own row, so the map keeps pointing at the visible one.
+		Dictionary<string, FormationSlotItem> shownItems = new Dictionary<string, FormationSlotItem>(_dragonItems);
+		FormationSlotItem fteRow = BattleFormation.dragonList.itemForRowAtIndexPath(BattleFormation.dragonList, 0) as FormationSlotItem;
+		_dragonItems = shownItems;
+
 		_fteAnim.Play(
 			tex, 
 			texScale,
 			texPos,
 			BattleFormation.dragonList.transform.localPosition,
 			dragonNode.transform.parent.localPosition,
-			BattleFormation.dragonList.itemForRowAtIndexPath(BattleFormation.dragonList, 0) as FormationSlotItem,
+			fteRow,
 			dragonNode.transform.parent.localScale,
 			FteAnimComplete);
 	}
@@ -178,7 +183,10 @@ public class DragonBattleFormationMediator : DialogMediator<DragonBattleFormatio
 		UpdateSlots();
 		
 		if(_fteAnim != null)
-			GameObject.Destroy(_fteAnim);
+		{
+			GameObject.Destroy(_fteAnim.gameObject);
+			_fteAnim = null;
+		}
 		
 		ApplicationFacade.Instance.SendNotification(DragonArenaNotificationConstants.DRAGON_ARENA_BATTLE_FTE_COMPLETE);
 	}
@@ -241,6 +249,8 @@ public class DragonBattleFormationMediator : DialogMediator<DragonBattleFormatio
 			item.dragonType = dragon.type;
 			item.InUse = IsDragonInUse(dragon.type);
 			
+			item.OnDragHandler -= DragItem;
+			item.OnDropHandler -= DropItem;
 			item.OnDragHandler += DragItem;
 			item.OnDropHandler += DropItem;
 			
