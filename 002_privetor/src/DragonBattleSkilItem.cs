@@ -38,6 +38,7 @@ public class DragonBattleSkilItem : DragonSkillItemBase {
             this.btnBuy.gameObject.SetActive(true);
             this.lName.gameObject.SetActive(false);
             this.icon.spriteName = "alp0";
+            this.canClickButton = false;
         }
         else {
             // The level label stays hidden in both states even though its text is set here.
@@ -46,8 +47,7 @@ public class DragonBattleSkilItem : DragonSkillItemBase {
             this.locked.gameObject.SetActive(false);
             this.lName.text = PrivetorUtilities.DI18n.T("common.level-abbreviation") + dragonSkillLevelsVo.level;
             this.icon.spriteName = dragonSkillLevelsVo.name.ToLower();
-            // Only an unlocked skill enables clicks. The flag is never reset to false, so reusing
-            // this row for a locked skill keeps it clickable.
+            // Only an unlocked skill enables clicks; the locked branch turns them off again.
             this.canClickButton = true;
         }
     }
