@@ -105,10 +105,13 @@ public class DragonBattleSkills : MonoBehaviour
                 mapVo = curDragonSkillMapList[i],
                 levelVo = curDragonSkillLevelList[i] 
             };
-            // Slots beyond the count are neither hidden nor reset, so they keep whatever state
-            // they had before.
+            // Slots beyond the count are hidden after this loop.
             battleSkillItemList[i].gameObject.SetActive(true);
             battleSkillItemList[i].SetData(dragonType, skillMapLvl);
+        }
+        for (int i = curDragonSkillLevelList.Count; i < battleSkillItemList.Count; i++)
+        {
+            battleSkillItemList[i].gameObject.SetActive(false);
         }
     }
 
