@@ -204,6 +204,7 @@ public class DragonFeed : MonoBehaviour {
 	{
 		if (this.isEnabled == false)
 		{
+			feedList.dragPanel.enabled = true;
 			this.isEnabled = true;
 			feedList.ReloadData();
 		}
