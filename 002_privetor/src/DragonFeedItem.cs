@@ -139,7 +139,7 @@ public class DragonFeedItem : ListItem {
 			}
 			
 			// begin drag table view
-			if (!_bDrag && delta.y <= dragFactor*delta.x)
+			if (!_bDrag && delta.y <= Mathf.Abs(dragFactor*delta.x))
 			{
 				_bTableViewDrag = true;
 			}
