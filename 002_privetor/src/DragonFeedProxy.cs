@@ -113,7 +113,6 @@ public class DragonFeedProxy : Proxy
 			if (DragonExtVO.DragonSkillLevels.ContainsKey(kv.Key))
 			{
 				DragonExtVO.DragonSkillLevels[kv.Key] = kv.Value;
-				break;
 			}
 		}
 	}
