@@ -86,7 +86,7 @@ public class DragonWalking : DragonFeedingAction
 		// The model faces along negative z, so it looks at the point mirrored through its own
 		// position (2p - to); y is flattened to keep it upright.
 		Vector3 dir = mDragon.position * 2 - to;
-		dir.y = 0;
+		dir.y = mDragon.position.y;
 		mDragon.LookAt(dir);
 	}
 
@@ -214,7 +214,7 @@ public class DragonTurning : DragonFeedingAction
 			retVal = false;
 			//成功对准
 			Vector3 LookPoint = mDragon.position - mDir;
-			LookPoint.y = 0;
+			LookPoint.y = mDragon.position.y;
 			mDragon.LookAt(LookPoint, Vector3.up);
 			Exit();
 		}
