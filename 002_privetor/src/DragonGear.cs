@@ -77,17 +77,21 @@ public class DragonGear : UIPageMediator
 		
 	}
 
+	private static string WithColon(string s)
+	{
+		return (s != null && s.EndsWith(":")) ? s : s + ":";
+	}
+
 	public void Show(string dragonType)
 	{		
-		// A ":" is appended on every call, so calling Show twice on the same labels gives
-		// "Life::".
-		this.lLifeTitle.text   = this.lLifeTitle.text + ":";
-		this.lRangeTitle.text  = this.lRangeTitle.text + ":";
-		this.lDefenseTitle.text= this.lDefenseTitle.text + ":";
-		this.lMeleeAttackTitle.text= this.lMeleeAttackTitle.text + ":";
-		this.lRangedAttackTitle.text= this.lRangedAttackTitle.text + ":";
-		this.lSpeedTitle.text  = this.lSpeedTitle.text + ":";
-		this.lLoadTitle.text   = this.lLoadTitle.text + ":";
+		// A ":" is appended only when the title does not already end with one.
+		this.lLifeTitle.text   = WithColon(this.lLifeTitle.text);
+		this.lRangeTitle.text  = WithColon(this.lRangeTitle.text);
+		this.lDefenseTitle.text= WithColon(this.lDefenseTitle.text);
+		this.lMeleeAttackTitle.text= WithColon(this.lMeleeAttackTitle.text);
+		this.lRangedAttackTitle.text= WithColon(this.lRangedAttackTitle.text);
+		this.lSpeedTitle.text  = WithColon(this.lSpeedTitle.text);
+		this.lLoadTitle.text   = WithColon(this.lLoadTitle.text);
 
 		
 		this.dragonType = dragonType;
