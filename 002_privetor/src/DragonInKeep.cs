@@ -233,7 +233,7 @@ public class DragonInKeep : MonoBehaviour
         }
 
         // Leaving swallow ends a feed; FeedEndDelay is the 18 s fallback, and OnFeedEnd cancels it
-        // so that eatCount drops only once per path.
+        // once no feed remains pending.
         if (oldStateHash == kSwallowHash)
         {
             //再一次cancelinovk
@@ -265,9 +265,10 @@ public class DragonInKeep : MonoBehaviour
     /// </summary>
     private void OnFeedEnd()
     {
-        CancelInvoke("FeedEndDelay");
         ApplicationFacade.Instance.SendNotification("dragon_feed_end", new Vector2(400, 300));
         eatCount -= 1;
+        if (eatCount <= 0)
+            CancelInvoke("FeedEndDelay");
     }
 
     public void WalkTo(Vector3 pos, bool withClickEffect = true)
@@ -323,6 +324,7 @@ public class DragonInKeep : MonoBehaviour
                 pos.y += 0.05f;
                 mClickEffect.transform.position = pos;
 
+                CancelInvoke("HideClickEffect");
                 Invoke("HideClickEffect", 1.5f);
             }
         }
@@ -393,6 +395,7 @@ public class DragonInKeep : MonoBehaviour
 
     private void FeedEndDelay()
     {
+        eatCount = 1;
         OnFeedEnd();
     }
 
