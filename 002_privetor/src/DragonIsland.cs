@@ -284,6 +284,7 @@ public class DragonIsland : SlotBuildComponent
 			if (currentBuildingList != null)
 			{
 				
+				bool animated = false;
 				for (int j=0; j<currentBuildingList.Count; j++)
 				{
 					
@@ -292,10 +293,12 @@ public class DragonIsland : SlotBuildComponent
 					if (currentBuildingList[j] != null && currentBuildingList[j].location == IslandLocation && currentBuildingList[j].slot == i)
 					{
 						AddBuildingAnimation(currentBuildingList[j].slot, currentBuildingList[j].location, currentBuildingList[j].type);
+						animated = true;
 						break;
 					}
-					RefreshSlot(i, IslandLocation, city);
 				}
+				if (!animated)
+					RefreshSlot(i, IslandLocation, city);
 			}
 			else
 			{
