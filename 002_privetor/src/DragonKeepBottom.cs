@@ -406,11 +406,11 @@ public class DragonKeepBottom : UIPageMediator
             }
             else if (index == 2)
             {
-                MainContainer.Instance.dragonKeepBg.bg.gameObject.SetActive(false);
                 // A locked quest closes the tabs again straight away; IsDragonQuestLock has
                 // already shown the warning.
                 if (!IsDragonQuestLock())
                 {
+                    MainContainer.Instance.dragonKeepBg.bg.gameObject.SetActive(false);
                     // The current dragon is cleared before leaving the screen. The arena branch
                     // does the same.
                     ClearDragon();
@@ -427,6 +427,7 @@ public class DragonKeepBottom : UIPageMediator
                     MainContainer.Instance.UnLoadDragonKeepChrome();
                 }
                 else {
+                    CloseTabPanelHandler(index);
                     closeAll = true;
                     dragDropContainer.gameObject.SetActive(false);
                     tabPanel.CloseAll(null);
