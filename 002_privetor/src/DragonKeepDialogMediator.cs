@@ -109,7 +109,9 @@ public class DragonKeepDialogMediator : Mediator
 		dragonDialog = ViewComponent as DragonDialog;
 				
 		dragonDialog.Title = DI18n.T("dialogs.title.dragon-egg-keep", new Dictionary<string, object> { { "dragon", DI18n.T("common.dragon-name." + dragonType.ToLower()) } });
+		dragonDialog.OnClose -= CloseDialog;
 		dragonDialog.OnClose += CloseDialog;
+		dragonDialog.BackCustomizeListHandler -= HandleBackCustomizeListHandler;
 		dragonDialog.BackCustomizeListHandler += HandleBackCustomizeListHandler;
 		dragonDialog.HasCloseButton = true;
 		dragonDialog.HasBackHomeButton = false;
@@ -118,6 +120,7 @@ public class DragonKeepDialogMediator : Mediator
 				
 		// Recovery
 		UpdateRecovery();
+		DragonKeepDialog.OnSpeedUp -= HandleDragonRecoverySpeedupButtonClicked;
 		DragonKeepDialog.OnSpeedUp += HandleDragonRecoverySpeedupButtonClicked;
 		// Right stays hidden while a recovery job exists, matching UpdateRecovery.
 		DragonKeepDialog.Right.gameObject.SetActive(RecoveryJob == null);
