@@ -77,7 +77,7 @@ public class DragonKeepDialogXMediator : DialogMediator<DragonKeepDialogX>
 
 	protected override void OnDialogClosed (DialogVO dialog)
 	{
-		// Shows every city dragon's container again after HideDragon hid all but the selected one.
+		// Shows every city dragon again after HideDragon hid all but the selected one.
 		RecoveryDragonStatus();
 		
 		CityMeditor cityMeditor = Facade.RetrieveMediator("cityview") as CityMeditor;
@@ -589,8 +589,9 @@ public class DragonKeepDialogXMediator : DialogMediator<DragonKeepDialogX>
 			var cdm = ApplicationFacade.Instance.RetrieveMediator(gd.type) as DragonMediator;
 			if(cdm != null)
 			{
-				// ShowDragon turns on the DragonContainer only, while HideDragon switched the
-				// dragon's whole game object.
+				// ShowDragon turns on the dragon's whole game object, which HideDragon switched,
+				// and its DragonContainer.
+				cdm.Dragon.gameObject.SetActive(true);
 				cdm.Dragon.DragonContainer.SetActive(true);
 			}
 		}
