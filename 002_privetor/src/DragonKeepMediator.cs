@@ -146,7 +146,7 @@ public class DragonKeepFeedMediator : Mediator
         {
 
             // The first template level above the current one that names an item is the break
-            // point; with no such level, maxLevel stays 0 and the exp sum below is empty.
+            // point; with no such level, maxLevel stays 0 and the requested quantity is fed whole.
             if (!string.IsNullOrEmpty(level.item) &&
                 level.level > curLevel)
             {
@@ -155,6 +155,9 @@ public class DragonKeepFeedMediator : Mediator
             }
 
         }
+
+        if (maxLevel == 0)
+            return quantity;
 
         int exps = 0;
         for (int i = curLevel + 1; i <= maxLevel; i++)
