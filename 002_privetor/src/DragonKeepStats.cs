@@ -80,14 +80,16 @@ public class DragonKeepStats : MonoBehaviour
     }
 
 	/// <summary>
-	/// A null dragon is stored before the early return, so a later UpdateBtnUpgrade or arrow click
-	/// will dereference null.
+	/// A null dragon is stored before the early return and the level arrows are hidden, so a later
+	/// UpdateBtnUpgrade will dereference null.
 	/// </summary>
 	public void SetData(DragonDetailsVO dragonDetails, bool isNewRealm)
     {
 		this.dragonDetails = dragonDetails;
 
 		if (dragonDetails == null) {
+			btnLeft.gameObject.SetActive(false);
+			btnRight.gameObject.SetActive(false);
 			return;
 		}
 
