@@ -102,6 +102,8 @@ public class DragonMediator : Mediator
 			"dragon_quest_closed",
 			"OPEN_DRAGON_KEEP_DIALOG",
 			"HIDE_DRAGON_KEEP_DIALOG",
+			"SWITCH_DRAGON_KEEP_DRAGON",
+			"buffjobupdate",
 			"dragon_quest_dragon_level_up"
 		};
 	}
