@@ -68,7 +68,7 @@ public class DragonModel : MonoBehaviour {
 
         // gutouAnim is assigned only by Init, so Init must run before Act or SetInjured for an
         // adult VoidDragon.
-        if (DragonType == "VoidDragon" && Age == "Adult")
+        if ((DragonType == "VoidDragon" || DragonType == "VoidDragon".ToLower()) && Age == "Adult")
         {
             gutouAnim.SetTrigger(sAnim);
         }
@@ -82,7 +82,7 @@ public class DragonModel : MonoBehaviour {
         if (injured && state != -1)
         {
             animator.SetInteger("state", -1);
-            if (DragonType == "VoidDragon" && Age == "Adult")
+            if ((DragonType == "VoidDragon" || DragonType == "VoidDragon".ToLower()) && Age == "Adult")
             {
                 gutouAnim.SetInteger("state", -1);
             }
@@ -90,7 +90,7 @@ public class DragonModel : MonoBehaviour {
         else if (!injured && state == -1)
         {
             animator.SetInteger("state", 0);
-            if (DragonType == "VoidDragon" && Age == "Adult")
+            if ((DragonType == "VoidDragon" || DragonType == "VoidDragon".ToLower()) && Age == "Adult")
             {
                 gutouAnim.SetInteger("state", 0);
             }
