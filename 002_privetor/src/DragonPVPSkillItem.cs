@@ -36,12 +36,12 @@ public class DragonPVPSkillItem:DragonSkillItemBase{
 
 	private void RefreshUIData(){
         // Throws if dragonType has no entry in the dictionary.
-        lCount.text = dataDic[dragonType].pvpItemName;
+        lName.text = dataDic[dragonType].pvpItemName;
 
         icon.spriteName = ((ApplicationFacade.Instance.RetrieveProxy("DragonFeedProxy") as DragonFeedProxy).CurrentDragon.dragonVO.type.ToLower() + "_skill_icon");
         DragonDetailsVO dragon = (ApplicationFacade.Instance.RetrieveProxy("DragonFeedProxy") as DragonFeedProxy).CurrentDragon;
         // Position 0 here is the first skill, unlike the Pop which stores pos+1.
-        lName.text = DI18n.T("common.level-abbreviation") + dragon.getSkilllLevelByPos(0);
+        lCount.text = DI18n.T("common.level-abbreviation") + dragon.getSkilllLevelByPos(0);
         
 	}
 
