@@ -304,6 +304,10 @@ public class DragonProfile : UIPageMediator
         // The asset key and path share one name, lowercase type + "_icon_lv" + suffix. Type
         // "Water" with suffix 2 gives "water_icon_lv2".
         AssetManager.Instance.LoadTexture(currentDragon.dragonType.ToLower() + "_icon_lv" + img_suffix, (tex)=>{
+            Texture oldTex = dragonImage.mainTexture;
+            if (oldTex != null && oldTex != tex) {
+                AssetManager.Instance.UnloadAsset<Texture2D>(oldTex.name, this);
+            }
             // On a failed load the image is disabled, but its GameObject keeps its current active
             // state.
             if (tex!=null) {
@@ -377,7 +381,7 @@ public class DragonProfile : UIPageMediator
             speedItem.HideTotalAndArmor();
             loadItem.HideTotalAndArmor();
             powerItem.HideTotalAndArmor();
-            powerItem.gameObject.SetActive(false);
+            powerItem.gameObject.SetActive(true);
 
             advPropGroup.HideTotalAndArmor();
         }
