@@ -318,11 +318,13 @@ public class DragonProxy : Proxy
     public SetArmorConfig GetSetArmorById(int id,bool isRefresh = false)
     {
         string sql = "SELECT * FROM messages WHERE id = "+ id;
-        SqliteDataReader reader = DbInstance().ExecuteQuery(sql);
-        int ordId = reader.GetOrdinal("id");
-        string setArmorJson = reader.GetValue(ordId) as string;
-        SetArmorConfig setArmorConfig = JsonConvert.DeserializeObject<SetArmorConfig>(setArmorJson);
-        return setArmorConfig;
+        using (SqliteDataReader reader = DbInstance().ExecuteQuery(sql))
+        {
+            int ordId = reader.GetOrdinal("id");
+            string setArmorJson = reader.GetValue(ordId) as string;
+            SetArmorConfig setArmorConfig = JsonConvert.DeserializeObject<SetArmorConfig>(setArmorJson);
+            return setArmorConfig;
+        }
     }
 
     /// <summary>
