@@ -134,10 +134,6 @@ public class DragonQuestDialog : BasicDialog
                 itemName = GetResourceSpriteName(itemName);
                 lutCostItem.spriteName = itemName;
             }
-            else
-            {
-                lutCostItem.gameObject.SetActive(false);
-            }
             
             lblCost.text = itemCost.ToString();
             lblTime.text = StringFormatter.FormatTime(time);
@@ -214,10 +210,12 @@ public class DragonQuestDialog : BasicDialog
     {
         base.Open();
 
-        // Assigned rather than added, so reopening keeps one state handler, while the select and
-        // deselect handlers are added again on each Open.
+        // Assigned rather than added, so reopening keeps one state handler, and the select and
+        // deselect handlers are removed before being added so each stays registered once.
         this.coverTable.CoverTableStateHandler = HandleDragonSelectionChanged;
+        this.coverTable.OnSelectHandler -= this.HandleSelectDragon;
         this.coverTable.OnSelectHandler += this.HandleSelectDragon;
+        this.coverTable.OnUnSelectHandler -= this.HandleDeselectDragon;
         this.coverTable.OnUnSelectHandler += this.HandleDeselectDragon;
     }
 
