@@ -74,7 +74,8 @@ public class DragonQuestDialogItem : CoverItem
 		this.border.enabled = enabled;
         // The in-training label and the gray look both follow vo.available and do not depend on
         // selection.
-        lblInTraining.gameObject.SetActive(!vo.available);
+        if (lblInTraining != null)
+            lblInTraining.gameObject.SetActive(!vo.available);
         Gray(!vo.available);
     }
 
