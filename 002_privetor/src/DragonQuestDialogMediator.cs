@@ -112,7 +112,12 @@ public class DragonQuestDialogMediator : DialogMediator<DragonQuestDialog> {
 		// Returns null when no row matches the dragon's level. When rows share a level, the first
 		// one wins.
 		DragonTrainConsumeVO retValue = null;
-		int level = GetProxyImpl().dragon_level[DragonConstants.DRAGON_IDS[_dragon_type]];
+		int dragonID = DragonConstants.DRAGON_IDS[_dragon_type];
+		int level = 1;
+		if ((GetProxyImpl().dragon_level != null) && GetProxyImpl().dragon_level.ContainsKey(dragonID))
+		{
+			level = GetProxyImpl().dragon_level[dragonID];
+		}
 		foreach(DragonTrainConsumeVO vo in voList)
 		{
 			if(vo.level == level)
@@ -758,7 +763,7 @@ public class DragonQuestDialogMediator : DialogMediator<DragonQuestDialog> {
 	{
 
 		ResourcesVO v = CityProxy.GetInstance().CityResources;
-		if (v.resources[resourceName] > neededResource)
+		if (v.resources[resourceName] >= neededResource)
 		{
 			//enough resource to train
 			return true;
@@ -870,7 +875,8 @@ public class DragonQuestDialogMediator : DialogMediator<DragonQuestDialog> {
         SetUnlockCaveEnable(false);
 
         // The cave only redraws after the break animation finishes, not when the server replies.
-        DialogContentComponent.GetComponentInChildren<DragonQuestUnlockCaveAnim>().UnlockAnimFinishedHandler += 
+        // Each attempt replaces the one listener, so a retry after a failure does not add another.
+        DialogContentComponent.GetComponentInChildren<DragonQuestUnlockCaveAnim>().UnlockAnimFinishedHandler = 
             (object e, System.EventArgs args)=>{
                 SendNotification(Constants.Notification_dragon_quest_refresh);
             };
