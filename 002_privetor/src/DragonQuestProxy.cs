@@ -160,7 +160,14 @@ public class DragonQuestProxy : Proxy
             {
                 callback(null, false);
             }
-        }, null,
+        }, delegate (ErrorVO error)
+        {
+            isUnlockingCave = false;
+            if (callback != null)
+            {
+                callback(null, false);
+            }
+        },
         true, true, false, true);
     }
 
@@ -180,10 +187,10 @@ public class DragonQuestProxy : Proxy
             {
                 // The old level is read before dragon_level is overwritten, so CheckDragonLevelUp
                 // can compare the two. dragonType must be in DRAGON_IDS and have a level entry.
+                int dragonId = DragonConstants.DRAGON_IDS[dragonType];
+                int oldLevel = this.dragon_level[dragonId];
                 ClaimeHandler handler = () =>
                 {
-                    int dragonId = DragonConstants.DRAGON_IDS[dragonType];
-                    int oldLevel = this.dragon_level[dragonId];
                     this.dragon_exp = response.result.dragon_exp;
                     this.dragon_level = response.result.dragon_level;
 
@@ -513,15 +520,15 @@ public class DragonQuestProxy : Proxy
 
     /// <summary>
     /// With 10 templates, level 10 or more is max. NeedEnhance needs exp at the next level's
-    /// totalExp and that level to list an item. dragon_level must have the id and templates must
-    /// exist.
+    /// totalExp and that level to list an item. A dragon missing from dragon_level counts as level
+    /// 1; templates must exist.
     /// </summary>
     public DragonLevelState CheckDragonLevelAvailable(int dragonId)
     {
         DragonLevelState result = DragonLevelState.dragonLevelAvailable;
         List<DragonLevelTemplateVO> list = GetDragonLevelTemplate(dragonId);
 
-        int curLv = dragon_level[dragonId];
+        int curLv = dragon_level.ContainsKey(dragonId) ? dragon_level[dragonId] : 1;
     
         int exp = dragon_exp.ContainsKey(dragonId) ? dragon_exp[dragonId] : 0;
 
