@@ -53,9 +53,8 @@ public class DragonSkill : UIPageMediator
 		// A type without "dragon" makes IndexOf return -1, and Substring then throws.
 		this.buffPrefix = dragonType.ToLower().Substring(0, dragonType.ToLower().IndexOf("dragon")) + "_";
 		int count = ((ApplicationFacade)Facade).ItemProxy.GetDragonSkills(this.dragonType).Length;
-		// Each call to Show adds new rows without clearing the old ones, so a second Show adds a
-		// second set.
-		for (int i = 0; i < count;i++)
+		// Rows made by an earlier Show are kept and reused; only the missing rows are added.
+		for (int i = skillItems.Count; i < count;i++)
 		{
 			skillItems.Add( UnityEngine.Object.Instantiate(itemTemplate) as DragonSkillItem);
             skillList.AddItem(skillItems[i].gameObject);
