@@ -36,9 +36,8 @@ public class DragonSkillItem : DragonSkillItemBase
             // -1 means the skill has no level requirement for this dragon type.
             int require = DragonSkillInfo.requirements.dragon_levels.ContainsKey(dragonType) ? DragonSkillInfo.requirements.dragon_levels[dragonType] : -1;
             
-            // require must be positive, so a skill with no entry for this dragon, or a requirement
-            // of 0, stays locked even though the player's level is high enough.
-            if (nPlayer >= require && require > 0)
+            // A skill with no entry for this dragon, or a requirement of 0, is unlocked.
+            if (require <= 0 || nPlayer >= require)
             {
                 locked.gameObject.SetActive(false);
                 lName.gameObject.SetActive(true);
