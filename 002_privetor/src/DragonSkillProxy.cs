@@ -135,6 +135,7 @@ public class DragonSkillProxy:Proxy
 		int minDragonLevel = 100;
 		for(int i = 0; i<mapVo.Count; i++) //choose cur skill list
 		{
+			minDragonLevel = 100;
 			for(int j = 0; j<DragonSkillLevelList.Count; j++)
 			{
 				if(DragonSkillLevelList[j].name == mapVo[i].name)
@@ -144,7 +145,7 @@ public class DragonSkillProxy:Proxy
 						if(DragonSkillLevelList[j].dragonLevel < minDragonLevel)
 						{
 							minDragonLevel = DragonSkillLevelList[j].dragonLevel;
-							if(curDragonSkillLevelList.Count > 1)
+							if(curDragonSkillLevelList.Count > i)
 							{
 								curDragonSkillLevelList[i] = DragonSkillLevelList[j];
 							}
