@@ -223,7 +223,8 @@ public class DragonStage : MonoBehaviour
         }
 
         cityCamera.GetComponent<UICamera>().enabled = false;
-        _UICameraFading(0);
+        SetUIAlpha(this.transform, 0f);
+        SetUIAlpha(GetDialogWrapperFromMainContainer(MainContainer.Instance.transform), 1f);
         DragonFadeAway();
     }
 
