@@ -133,6 +133,9 @@ public class DragonUIMediator : DialogMediator<DragonUI>
 		
 		DragonUI.OnClickEgg += ClickEgg;
 		
+		// Cached label text used by UpdateRecovery on every job update.
+		sHealDragon = PrivetorUtilities.DI18n.T( "dialogs.dragon.healdragon" );
+		
 		UpdateRecovery();
 		
 		DragonUI.Level = DragonVO.level;
@@ -144,9 +147,6 @@ public class DragonUIMediator : DialogMediator<DragonUI>
 		HideAllPanel( null, null );
 		DragonUI.AlignTitle();
 		DragonUI.acitonsRoot.gameObject.SetActive(!IsEgg && RecoveryJob == null);
-		
-		// Cached label text used by UpdateRecovery on every job update.
-		sHealDragon = PrivetorUtilities.DI18n.T( "dialogs.dragon.healdragon" );
 		
 		DragonUI.dragonSkill.Show(dragonType);
 		DragonUI.acitonsRoot.Show(dragonType);
@@ -174,7 +174,9 @@ public class DragonUIMediator : DialogMediator<DragonUI>
 		dragonController.target = dragon.DagonTransform;
 		dragonController.Init();
 		UpdateDragonCamera( dragon.Transformat );
-		// The handlers are added again each time this runs, including after every transform.
+		// Any earlier subscription is removed first, so each handler is attached only once.
+		dragonController.OnClickHandler -= OnTouchBG;
+		dragonController.OnScaleHandler -= OnScale;
 		dragonController.OnClickHandler += OnTouchBG;
 		dragonController.OnScaleHandler += OnScale;
 	}
