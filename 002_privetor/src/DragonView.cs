@@ -204,6 +204,7 @@ public class DragonView : AbstractActorView
         if (effectObject != null)
         {
             effectObject.SetActive(true);
+            effectObject.name = effect;
             effectObject.transform.parent = dummyObject.transform;
             effectObject.transform.localPosition = new Vector3();
             // The effect scale divides out the dragon's and the dummy's x scale so the effect
