@@ -22,7 +22,7 @@ public class DropArmorItem : ListItem {
 
 	public override object Data {
 		get {
-			return base.Data;
+			return vo;
 		}
 		set {
 			vo = value as DragonArmor;
