@@ -127,9 +127,8 @@ public class DropListItem : MonoBehaviour {
 			return;
 		}
 		
-		// The key joins x and y with no separator, so (1,23) and (12,3) both give "123" and share
-		// one cached entry.
-		string mapCD = vo.x.ToString() + vo.y.ToString();
+		// The key joins x and y with a separator, so (1,23) and (12,3) give distinct cached entries.
+		string mapCD = vo.x.ToString() + "_" + vo.y.ToString();
 		if (MapProxy.Instance.mapCD.ContainsKey(mapCD))
 		{
 			// A cached expiry still in the future is shown without a request; a past one is
@@ -154,7 +153,7 @@ public class DropListItem : MonoBehaviour {
 		dic.Add("x", vo.x.ToString());
 		dic.Add("y", vo.y.ToString());
 		
-		string positionMap = vo.x.ToString() + vo.y.ToString();
+		string positionMap = vo.x.ToString() + "_" + vo.y.ToString();
 
 		DServerConnection.instance.Get<TimeColdCD>(url, dic, (response) =>
 		                                                   {
