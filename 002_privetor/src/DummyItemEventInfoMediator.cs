@@ -51,7 +51,7 @@ public class DummyItemEventInfoMediator : PureMVC.Patterns.Mediator {
                 JobVO jobVO = notification.Body as JobVO;
                 // Completions from other queues are ignored; only this event's queue refreshes the
                 // page.
-                if(jobVO != null && jobVO.queue == "dummy_items") {
+                if(jobVO != null && jobVO.queue == "dummy_items" && _eventInfoPage != null) {
                     IList<JobVO> jobList2 = cityProxy.City.GetJobs("dummy_items");
                     _eventInfoPage.SetJobList(jobList2);
                     _eventInfoPage.UpdateContent();
@@ -61,11 +61,15 @@ public class DummyItemEventInfoMediator : PureMVC.Patterns.Mediator {
                 break;
             case "JOB_UPDATED":
                 IList<JobVO> jobList3 = cityProxy.City.GetJobs("dummy_items");
-                if(jobList3.Count > 0) {
+                if(jobList3.Count > 0 && _eventInfoPage != null) {
                     _eventInfoPage.SetJobList(jobList3);
                 }
                 break;
             case "dummyitemtradein":
+                // A dummy items job that completes while the dialog is closed sends this too.
+                if(_eventInfoPage == null) {
+                    break;
+                }
                 IList<JobVO> dummyItemJobList1 = cityProxy.City.GetJobs("dummy_items");
                 _eventInfoPage.SetJobList(dummyItemJobList1);
                 _eventInfoPage.UpdateContent();
