@@ -42,7 +42,9 @@ public class DummyItemEventsMediator : PureMVC.Patterns.Mediator {
             case "dummyitemeventlist":
                 // The page is filled only here, from dummyItemProxy.EventList, not from the
                 // request call.
-                _eventsPage.SetDummyItemList(dummyItemProxy.EventList);
+                if(_eventsPage != null) {
+                    _eventsPage.SetDummyItemList(dummyItemProxy.EventList);
+                }
                 break;
             case "dummyItemDialogClosed":
                 _dummyItemDialog = null;
