@@ -46,7 +46,7 @@ public class DummyItemJobsMediator : PureMVC.Patterns.Mediator {
 
             case "dummyitemtradein":
                 IList<JobVO> jobList8 = CityProxy.City.GetJobs("dummy_items");
-                if (jobList8 != null)
+                if (_jobsPage != null && jobList8 != null)
                 {
                     _jobsPage.inTrainingList.CreateContent(jobList8, true);
                 }
@@ -57,7 +57,7 @@ public class DummyItemJobsMediator : PureMVC.Patterns.Mediator {
                     IList<JobVO> jobList2 = CityProxy.City.GetJobs("dummy_items");
                     // Skipped when the queue is empty. The cases that can change which jobs exist
                     // rebuild the list with CreateContent instead.
-                    if (jobList2 != null && jobList2.Count > 0){
+                    if (_jobsPage != null && jobList2 != null && jobList2.Count > 0){
                         _jobsPage.inTrainingList.UpdateProgress(jobList2);
                     }
                 }
@@ -72,7 +72,7 @@ public class DummyItemJobsMediator : PureMVC.Patterns.Mediator {
                     }
 
                     IList<JobVO> jobList3 = CityProxy.City.GetJobs("dummy_items");
-                    if (jobList3 != null)
+                    if (_jobsPage != null && jobList3 != null)
                     {
                         _jobsPage.inTrainingList.CreateContent(jobList3, true);
                     }
@@ -80,14 +80,14 @@ public class DummyItemJobsMediator : PureMVC.Patterns.Mediator {
                 break;
             case "CITY_UPDATED":
                 IList<JobVO> jobList4 = CityProxy.City.GetJobs("dummy_items");
-                if (jobList4 != null)
+                if (_jobsPage != null && jobList4 != null)
                 {
                     _jobsPage.inTrainingList.CreateContent(jobList4, true);
                 }
                 break;
             case "dummyitemeventlist":
                 IList<JobVO> jobList1 = CityProxy.City.GetJobs("dummy_items");
-                if (jobList1 != null)
+                if (_jobsPage != null && jobList1 != null)
                 {
                     _jobsPage.inTrainingList.CreateContent(jobList1, true);
                 }
