@@ -50,6 +50,10 @@ public class DummyItemRankMediator : PureMVC.Patterns.Mediator {
                 break;
             case "dummyitemranklist":
                 DummyItemProxy.RankResponseVO.Result rankResult = notification.Body as DummyItemProxy.RankResponseVO.Result;
+                if (_dummyItemDialog == null)
+                {
+                    break;
+                }
                 
                 // An empty rank list hides the table and shows the no-data label. It returns
                 // before _ranks, _playerInfo, the prize slots or the self-rank row are touched.
@@ -184,7 +188,7 @@ public class DummyItemRankMediator : PureMVC.Patterns.Mediator {
                     }
                     else
                     {
-                        dummyItem.IsEmpty = true;
+                        continue;
                     }
                 }
             }
