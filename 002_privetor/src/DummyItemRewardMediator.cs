@@ -70,8 +70,8 @@ public class DummyItemRewardMediator : Mediator
                 this._dummyItemDialog = null;
                 break;
 
-            // Needs the dialog to be open: the field is null before DUMMY_ITEM_DIALOG_OPENED and
-            // after DUMMY_ITEM_DIALOG_CLOSED.
+            // Rewards that arrive before DUMMY_ITEM_DIALOG_OPENED or after DUMMY_ITEM_DIALOG_CLOSED,
+            // while the field is null, are not shown.
             case NotificationConstants.DUMMY_ITEM_EVENT_REWARDS:
                 List<TournamentRewardVO> vos = new List<TournamentRewardVO>();
                 List<DummyItemProxy.RewardResponseVO.RewardVO> result =
@@ -85,7 +85,10 @@ public class DummyItemRewardMediator : Mediator
                 {
                     vos.Add(new TournamentRewardVO(reward));
                 }
-                this._dummyItemDialog.rankPage.dummyItemRewardPage.SetData(vos);
+                if (this._dummyItemDialog != null)
+                {
+                    this._dummyItemDialog.rankPage.dummyItemRewardPage.SetData(vos);
+                }
                 break;
         }
     }
