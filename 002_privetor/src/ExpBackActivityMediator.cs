@@ -37,6 +37,7 @@ public class ExpBackActivityMediator : DialogMediator<ExpBackActivityPanel>
 
     private void InitData()
     {
+        now = ApplicationVO.CurrentServerTime;
         UpdateLeftTime();
     }
 
@@ -56,7 +57,7 @@ public class ExpBackActivityMediator : DialogMediator<ExpBackActivityPanel>
             case "heartBeatCmd":
                 if (null != _panel)
                 {
-                    // now is only set here, so the first countdown drawn at creation uses now = 0.
+                    // now is refreshed here on every heartbeat.
                     now = ApplicationVO.CurrentServerTime;
                     // Closes as soon as end_at is reached; with end_at = 1000 and now = 1000 the
                     // difference is 0 and the dialog closes.
