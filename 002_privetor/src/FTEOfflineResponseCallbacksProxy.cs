@@ -207,7 +207,10 @@ public class FTEOfflineResponseCallbacksProxy : Proxy
         string result = @"""result"":{""success"":true,""city_id"":5946,""city_building"":" + formatJSON(newLevel - 1) + ", " + jobObjectData + "}";
         // Later city responses list the building at its finished level right away, without waiting
         // for the job to run.
-        buildingsJSON = buildingsJSON + "," + formatJSON(newLevel);
+        string slotEntryPattern = @"\{[^{}]*""location""\s*:\s*""" + Regex.Escape(location) + @"""\s*,\s*""slot""\s*:\s*" + Regex.Escape(slotIndex) + @"\s*\}";
+        buildingsJSON = Regex.IsMatch(buildingsJSON, slotEntryPattern)
+            ? Regex.Replace(buildingsJSON, slotEntryPattern, formatJSON(newLevel))
+            : buildingsJSON + "," + formatJSON(newLevel);
 
         switch(buildingType) {
             case "Farm":
