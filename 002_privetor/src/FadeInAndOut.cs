@@ -27,11 +27,11 @@ public class FadeInAndOut
 
         g_specularFactor = 0f;
         // With the defaults, frames 1-9 raise the factor by 0.1 each and frames 10-19 lower it by
-        // 1/9 each, then at frame 20 materials are restored.
+        // 0.09 each back to zero, then at frame 20 materials are restored.
         g_fadeInTime = 10;
         g_fadeOutTime = 20;
         g_fadeInSpeed = 1f / g_fadeInTime;
-        g_fadeOutSpeed = 1f / (g_fadeOutTime - g_fadeInTime - 1);
+        g_fadeOutSpeed = g_fadeInSpeed * (g_fadeInTime - 1) / (g_fadeOutTime - g_fadeInTime);
         g_count = 0;
         m_material = new Material(Shader.Find("Mobile/FadeState"));
     }
@@ -114,7 +114,10 @@ public class FadeInAndOut
         if (g_gameObject)
         {
             g_specularFactor = 0f;
-            g_gameObject.renderer.material = oldMaterial;//复原材质   
+            if (g_gameObject.renderer != null)
+            {
+                g_gameObject.renderer.material = oldMaterial;//复原材质   
+            }
             g_gameObject = null;
             g_count = 0;
         }
@@ -173,6 +176,7 @@ public class FadeInAndOut
                 {
                     if (g_renderers[i] != null)
                     {
+                        Object.Destroy(g_renderers[i].sharedMaterial);
                         g_renderers[i].material = oldMaterials[i];
                     }
                     else
