@@ -87,6 +87,10 @@ public class FestivalProxy : Proxy
     {
         // Each entry is looked up again by name so callers get current shop data, and the list is
         // replaced in place.
+        if (_festivalVO == null)
+        {
+            return new List<ShopItemVO>();
+        }
         for (int i = 0; i < _festivalVO.items.Count; i++)
         {
             _festivalVO.items[i] = ItemProxy.getInstance().GetShopItemByName(_festivalVO.items[i].name);
