@@ -24,7 +24,7 @@ public class FieldBossMediator : DialogMediator<FieldBossPanel>
     {
         base.OnDialogCreated(request);
         _panel = DialogContentComponent;
-        // The VO is read from the proxy singleton once; heartbeat checks depend on that same
+        // The VO is read from the proxy singleton once it exists; heartbeat checks depend on that same
         // instance being updated in place.
         _panel.fieldBossVO = FieldBossProxy.Instance.fieldBossVO;
         _panel.OnSwitchToCity += SwitchToCity;
@@ -51,6 +51,10 @@ public class FieldBossMediator : DialogMediator<FieldBossPanel>
             case "heartBeatCmd":
                 if (null != _panel)
                 {
+                    if (null == _panel.fieldBossVO)
+                        _panel.fieldBossVO = FieldBossProxy.Instance.fieldBossVO;
+                    if (null == _panel.fieldBossVO)
+                        break;
                     // Re-evaluated every heartbeat so the button follows round start and end
                     // without reopening the dialog.
                     if (!_panel.fieldBossVO.result.in_round)
