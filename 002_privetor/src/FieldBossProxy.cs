@@ -40,7 +40,15 @@ public class FieldBossProxy : Proxy
         // pushes.
         DServerConnection.instance.Get<FieldBossVO>(key, (response) =>
         {
-            this.fieldBossVO = response;
+            if (this.fieldBossVO == null || response == null)
+            {
+                this.fieldBossVO = response;
+            }
+            else
+            {
+                this.fieldBossVO.status = response.status;
+                this.fieldBossVO.result = response.result;
+            }
 
         },null,
             false, retry, autoRetry);
