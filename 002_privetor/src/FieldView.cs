@@ -172,6 +172,7 @@ public class FieldView : SlotBuildComponent
                 if (castle.mainBuilding != null)
                 {
                     Destroy(castle.mainBuilding);
+                    AssetManager.Instance.UnloadBuilding(castle.buildingName, castle);
                 }
                 var mainBuilding = Instantiate(obj) as GameObject;
                 mainBuilding.transform.parent = castle.transform;
@@ -180,6 +181,7 @@ public class FieldView : SlotBuildComponent
                 mainBuilding.transform.localRotation = Quaternion.identity;
                 NGUITools.SetLayer(mainBuilding.gameObject, castle.gameObject.layer);
                 castle.mainBuilding = mainBuilding;
+                castle.buildingName = obj.name;
             }
         }, castle);
     }
