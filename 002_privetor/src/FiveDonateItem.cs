@@ -82,7 +82,7 @@ public class FiveDonateItem : MonoBehaviour
             if (int.TryParse(prevstr, out n))
                 input.text = prevstr;
             else if (string.IsNullOrEmpty(prevstr))
-                input.text = prevstr;
+                input.text = "0";
             else
                 input.text = "0";
         }
