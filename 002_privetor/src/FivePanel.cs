@@ -51,6 +51,9 @@ public class FivePanel : DialogContent
         this.yourRewardGroup.InitData(vo.player_prize_datas, vo.player_score,false);
         // The last argument marks the realm group, as opposed to the player's own.
         this.totaiRewardGroup.InitData(vo.realm_prize_datas, vo.realm_score,true);
+        UpdateCake(vo.realm_prize_datas, vo.realm_score, vo.picture);
+        this.playerScore.text = DI18n.T("pointevent.mypoint.common") + "("+DI18n.T("pointevent.reset.common")+"):" + vo.player_score;
+        this.realmScore.text = DI18n.T("pointevent.totalpoint.common") + ":" + vo.realm_score;
     }
 
     public void UpdateList(FivePointVo vo)
@@ -73,10 +76,10 @@ public class FivePanel : DialogContent
 
         timeLabel.text = DI18n.T("pointevent.eventtime.common")+":" + StringFormatter.FormatTime6(timeLeft,2);
 
-        // Parsing a bare time gives today's date at 23:59:59 in local time, so the daily countdown
-        // measures to local end of day while the server time comes from a Unix value.
-        DateTime dt_end = System.DateTime.Parse("23:59:59");
-        DateTime dt = Utils.FromUnixTime(ApplicationVO.CurrentServerTime);
+        // The daily countdown measures from the server time to 23:59:59 of its UTC date, the game's
+        // day (see MainContainer's ServerDay), whatever the client's time zone.
+        DateTime dt = Utils.FromUnixTime(ApplicationVO.CurrentServerTime).ToUniversalTime();
+        DateTime dt_end = dt.Date.AddHours(23).AddMinutes(59).AddSeconds(59);
         TimeSpan _TimeSpan = dt_end - dt;
         RemainLabel.text = DI18n.T("pointevent.lefttime.common") + ":" + _TimeSpan.Hours.ToString() + "H" + _TimeSpan.Minutes.ToString() + "M" + _TimeSpan.Seconds + "S";
     }
