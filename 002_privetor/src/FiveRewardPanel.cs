@@ -8,12 +8,21 @@ public class FiveRewardPanel:MonoBehaviour {
 	public UISprite RealmRewards;
 	float startY;
 	float posY;
+	List<FiveRewardDetail> createdItems=new List<FiveRewardDetail>();
+	Vector3? realmBasePos;
 
 	public FiveRewardPanel ()
 	{
 	}
 
 	public void UpdateContent(FivePointVo vo){
+		for (int i = 0; i < createdItems.Count; i++) {
+			if(createdItems[i]!=null){
+				createdItems[i].transform.parent=null;
+				Object.Destroy(createdItems[i].gameObject);
+			}
+		}
+		createdItems.Clear();
 		UpdateDetails(vo.player_prize_datas,vo.player_score);
 		UpdateDetails(vo.realm_prize_datas,0,true);
 		// Reset after both sections so a later call lays out from the top again.
@@ -31,6 +40,7 @@ public class FiveRewardPanel:MonoBehaviour {
 		startY += -20;
 		for (int j = 0; j < vo.Count; j++) {
 			FiveRewardDetail item = Object.Instantiate(itemTemplate) as FiveRewardDetail;
+			createdItems.Add(item);
 			// Only the first item in each section shows the section title.
 			item.lbltargetTitle.gameObject.SetActive(j==0);
 
@@ -75,7 +85,10 @@ public class FiveRewardPanel:MonoBehaviour {
 		}
 
 		if(isRealm){
-			Vector3 local=RealmRewards.transform.localPosition;
+			if(realmBasePos==null){
+				realmBasePos=RealmRewards.transform.localPosition;
+			}
+			Vector3 local=realmBasePos.Value;
 			RealmRewards.transform.localPosition=new Vector3(local.x,(local.y+posY),local.z);
 
 			// The realm background is scaled to this section's height only, from posY (the end of
