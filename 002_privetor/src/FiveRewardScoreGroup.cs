@@ -81,9 +81,8 @@ public class FiveRewardScoreGroup:MonoBehaviour {
 			if(score>=long.Parse(sscore)){
 				closed=i+1;
 				rewardScore.UpdateTexStatus(true);
-				// Parses with int, so a milestone score above int range throws here, unlike
-				// InitData which uses long.
-				curr=score-int.Parse(sscore);
+				// Parses with long, as InitData does.
+				curr=score-long.Parse(sscore);
 			}
 		}
 		if(closed>2){
