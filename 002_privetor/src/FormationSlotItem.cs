@@ -81,10 +81,9 @@ public class FormationSlotItem : ListItem
 	            }
 	        }
 
-	        // While not dragging, a delta with y at most 0.75 times x marks the gesture as a table
-	        // scroll. A leftward or downward move never sets it, because the bound uses the signed
-	        // x.
-	        if (!_bDrag && delta.y <= dragFactor * delta.x)
+	        // While not dragging, a delta with y at most 0.75 times the size of x marks the gesture
+	        // as a table scroll, whether x points left or right.
+	        if (!_bDrag && delta.y <= Mathf.Abs(dragFactor * delta.x))
 	        {
 	            _bTableViewDrag = true;
 	        }
