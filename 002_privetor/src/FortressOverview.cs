@@ -21,7 +21,7 @@ public class FortressOverview: MonoBehaviour {
     public UISlider sliderTax;
     public UIImageButton btnChangeTaxRate;
     /// <summary>
-    /// This is the rate loaded by SetCityPanelData, and it is restored whenever the input does not
+    /// This is the rate loaded by SetCityPanelData or last accepted by the server, and it is restored whenever the input does not
     /// parse.
     /// </summary>
     private int currentRate;
@@ -58,7 +58,8 @@ public class FortressOverview: MonoBehaviour {
             proxy.ChangeCityTaxRate(proxy.City.id.ToString(), inputTax.text, (string cityId, CityDetail cityVo)=> {
                 ToasterProxy toastProxy = (ApplicationFacade.Instance.RetrieveProxy("toaster") as ToasterProxy);
                 Dictionary<string, object> param = new Dictionary<string, object>();
-                param["taxrate"] = inputTax.text;
+                currentRate = val;
+                param["taxrate"] = val.ToString();
                 toastProxy.ShowMessage(PrivetorUtilities.DI18n.T("toaster.taxchanged", param), "toaster_i", false);
             });
         } else {
