@@ -145,16 +145,16 @@ namespace GIGDragonKeep
             if (mainCamera != null)
             {
                 Camera cameraComponent = mainCamera.GetComponent<Camera>();
-                // Every layer except UI is drawn, so the NGUI layer is left to the UI camera.
-                cameraComponent.cullingMask = int.MaxValue ^ (1 << LayerMask.NameToLayer("UI"));
                 if (cameraComponent != null)
                 {
+                    // Every layer except UI is drawn, so the NGUI layer is left to the UI camera.
+                    cameraComponent.cullingMask = int.MaxValue ^ (1 << LayerMask.NameToLayer("UI"));
                     mCamera = cameraComponent.GetComponent<DragonKeepCamera>();
                 }
 
                 if (mCamera == null)
                 {
-                    mCamera = cameraComponent.gameObject.AddComponent<DragonKeepCamera>();
+                    mCamera = mainCamera.AddComponent<DragonKeepCamera>();
                 }
             }
 
