@@ -139,9 +139,9 @@ public class GachaDetail : MonoBehaviour, IUIPage
             generalSlots.Add(slot.gameObject);
             i++;
         }
-        // The row scrolls only when there are more than two generals, even though up to three are
+        // The row scrolls only when there are more than three generals, the most that are
         // centred.
-        tabGanerals.Scrollable = count > 2;
+        tabGanerals.Scrollable = count > 3;
         generalSlotTemplate.gameObject.SetActive(false);
 
         Bounds bounds = draggablePanel.bounds;
@@ -304,7 +304,7 @@ public class GachaDetail : MonoBehaviour, IUIPage
 
     private void RequestGachaListCallBack(GeneralProxy.GachaListVO gachaList)
     {
-        if (gachaList.jackpot_events != null && gachaList.jackpot_events.Count > 0)
+        if (data != null && gachaList.jackpot_events != null && gachaList.jackpot_events.Count > 0)
         {
 
             // The label is redrawn only when the server value differs from the one passed in.
