@@ -125,7 +125,7 @@ public class GachaFreeListItem : GachaListItem {
             {
                 // Integer division happens before Convert and Floor, so those calls do not change
                 // the result.
-                count2.text = GetTokenFormat((int)Math.Floor(Convert.ToDecimal((quantity + GeneralProxy.Instance.free_times) / (vo.tokens == 0 ? 10 : vo.tokens * 10))));
+                count2.text = GetTokenFormat((int)Math.Floor(Convert.ToDecimal((quantity / (vo.tokens == 0 ? 1 : vo.tokens) + GeneralProxy.Instance.free_times) / 10)));
                 itemTenGroup.gameObject.SetActive(true);
                 btnTenCenterLabel.gameObject.SetActive(false);
                 btnTenLabel.gameObject.SetActive(true);
