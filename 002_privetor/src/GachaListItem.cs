@@ -87,6 +87,8 @@ public class GachaListItem : DListItem
 				// Shows the number of draws the tokens cover. For example, 250 tokens at 10 per
 				// draw shows 25, and 1500 at 10 shows "99+".
 				count.text = this.GetTokenFormat ((int)Math.Floor( Convert.ToDecimal (itemQuantity / vo.tokens) ));
+				countImage.gameObject.SetActive (true);
+				count.gameObject.SetActive (true);
 
 				if(saleGroup != null) {
 					saleGroup.gameObject.SetActive(false);
