@@ -30,7 +30,9 @@ namespace GameAsset
 			if (versionPreloadVO == null) {
 				return;
 			}
-			cacheMap.Clear ();
+			lock (cacheMap) {
+				cacheMap.Clear ();
+			}
 
             //remove local bundles whose md5 differs from the one in current asset list
             //如果本地的bundle的md5与当前assetlist里的不一致，则本地删除
@@ -77,13 +79,15 @@ namespace GameAsset
 						continue;
 					}
 
-					if (cacheMap.ContainsKey (filename)) {
-						if (cacheMap [filename] != bundle.md5) {
-							cacheMap.Remove (filename);
-						}
-					} else {
-						if (md5 == bundle.md5) {
-							cacheMap.Add (filename, md5);
+					lock (cacheMap) {
+						if (cacheMap.ContainsKey (filename)) {
+							if (cacheMap [filename] != bundle.md5) {
+								cacheMap.Remove (filename);
+							}
+						} else {
+							if (md5 == bundle.md5) {
+								cacheMap.Add (filename, md5);
+							}
 						}
 					}
 				}
@@ -101,9 +105,8 @@ namespace GameAsset
 			string cacheFilename = md5 + SEPARATOR + filename;
 			string cachePath = cacheDir + cacheFilename;
 			AsyncCallback callback = new AsyncCallback (WriteCallback);
-			// The buffer size equals the content length, so an empty byte array makes the
-			// FileStream constructor throw.
-			FileStream fs = new FileStream (cachePath, FileMode.Create, FileAccess.Write, FileShare.None, bytes.Length, true);
+			// The buffer size equals the content length, with a floor of one byte.
+			FileStream fs = new FileStream (cachePath, FileMode.Create, FileAccess.Write, FileShare.None, Math.Max (1, bytes.Length), true);
 			States states = new States ();
 			states.fs = fs;
 			states.content = bytes;
@@ -121,13 +124,21 @@ namespace GameAsset
 		{
 			States states = (States)asyncResult.AsyncState;
 			FileStream fs = states.fs;
-			fs.EndWrite (asyncResult);
-			fs.Close ();
+			try {
+				fs.EndWrite (asyncResult);
+			} catch (Exception e) {
+				Debuger.LogWarning ("CacheManager: save file error " + e.ToString ());
+				return;
+			} finally {
+				fs.Close ();
+			}
 			fs = null;
-			if (cacheMap.ContainsKey (states.filename)) {
-				cacheMap [states.filename] = states.md5;
-			} else {
-				cacheMap.Add (states.filename, states.md5);
+			lock (cacheMap) {
+				if (cacheMap.ContainsKey (states.filename)) {
+					cacheMap [states.filename] = states.md5;
+				} else {
+					cacheMap.Add (states.filename, states.md5);
+				}
 			}
 		}
 		
@@ -142,10 +153,12 @@ namespace GameAsset
 			} catch (Exception e) {
 				Debuger.LogWarning ("CacheManager: save file error " + e.ToString ());
 			}
-			if (cacheMap.ContainsKey (states.filename)) {
-				cacheMap [states.filename] = states.md5;
-			} else {
-				cacheMap.Add (states.filename, states.md5);
+			lock (cacheMap) {
+				if (cacheMap.ContainsKey (states.filename)) {
+					cacheMap [states.filename] = states.md5;
+				} else {
+					cacheMap.Add (states.filename, states.md5);
+				}
 			}
 		}
 		
@@ -153,8 +166,10 @@ namespace GameAsset
 		{
 			string filename = url.Substring (url.LastIndexOf ('/') + 1);
 			bool exist = false;
-			if (cacheMap.ContainsKey (filename)) {
-				exist = cacheMap [filename] == md5;
+			lock (cacheMap) {
+				if (cacheMap.ContainsKey (filename)) {
+					exist = cacheMap [filename] == md5;
+				}
 			}
 			return exist;
 		}
@@ -172,16 +187,20 @@ namespace GameAsset
 		
 		
 		/// <summary>
-		/// Deletes the directory and every file but leaves cacheMap as it is. Any exception yields
-		/// false.
+		/// Deletes the directory and every file, clears cacheMap and recreates the empty directory.
+		/// Any exception yields false.
 		/// </summary>
 		public bool CleanCache ()
 		{
 			try {
+				lock (cacheMap) {
+					cacheMap.Clear ();
+				}
 				DirectoryInfo dir = new DirectoryInfo (cacheDir);
 				if (dir.Exists) {
 					dir.Delete (true);
 				}
+				Directory.CreateDirectory (cacheDir);
 				return true;
 			} catch {
 				return false;
