@@ -132,6 +132,10 @@ namespace GameAsset
         {
             // waitingList is not cleared, so requests queued before Clear are merged once
             // initialized is set again.
+            foreach (LoadProcessor processor in processorRunningList)
+            {
+                processor.Terminate();
+            }
             mergeLoadList.Clear();
             processorRunningList.Clear();
             processorIdleList.Clear();
@@ -282,6 +286,7 @@ namespace GameAsset
                             {
                                 case LoadType.StreamingAssets:
                                 case LoadType.Load:
+                                case LoadType.LoadCache:
                                     Singleton<PostProcessor>.Instance.Process(processor.www, processor.set);
                                     break;
                             }
@@ -485,7 +490,7 @@ namespace GameAsset
         {
             // Only the head is checked. Cached sets further down stay queued, and Download later
             // reads them from the cache.
-            if (mergeLoadList.Count > 0 && IsCached(mergeLoadList[0].loadType, mergeLoadList[0].cdn_url, mergeLoadList[0].md5))
+            if (mergeLoadList.Count > 0 && mergeLoadList[0].loadType == LoadType.Cache && IsCached(mergeLoadList[0].loadType, mergeLoadList[0].cdn_url, mergeLoadList[0].md5))
             {
                 mergeLoadList.RemoveAt(0);
             }
