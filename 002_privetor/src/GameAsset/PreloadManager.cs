@@ -227,16 +227,20 @@ namespace GameAsset
                 }
             }
 
-            // Any executor for the current group left in the queue closes the mask, whether or not
-            // its assets are loaded.
+            // The mask closes once no executor for the current group is left in the queue.
+            bool found = false;
             for (int i = 0, count = preloadQueue.Count; i < count; ++i)
             {
                 Executor executor = preloadQueue[i];
                 if (executor != null && executor.config == currConfig)
                 {
-                    CloseMask();
+                    found = true;
                     break;
                 }
+            }
+            if (!found)
+            {
+                CloseMask();
             }
         }
 
