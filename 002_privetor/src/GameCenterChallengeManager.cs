@@ -317,7 +317,7 @@ public class GameCenterChallengeManager : MonoBehaviour
 			if(kp.Key == p ) {
 				t = kp.Value;
 			} else if(kp.Value != null) {
-				Resources.UnloadAsset(kp.Value);
+				UnityEngine.Object.Destroy(kp.Value);
 			}
 		}
 		// Cleared before re-adding, so the local portrait survives while all other entries go.
