@@ -185,11 +185,14 @@ public class GameSettings
         var simpleLang = NativeCaller.GetSystemLanguage();
         if (languageMapping.ContainsKey(simpleLang))
             return languageMapping[simpleLang];
+        string bestKey = null;
         foreach (var item in languageMapping)
         {
-            if (simpleLang.StartsWith(item.Key))
-                return item.Value;
+            if (simpleLang.StartsWith(item.Key) && (bestKey == null || item.Key.Length > bestKey.Length))
+                bestKey = item.Key;
         }
+        if (bestKey != null)
+            return languageMapping[bestKey];
         return "en";
     }
 
