@@ -203,7 +203,7 @@ public class GeneralDetail : MonoBehaviour, IUIPage
             SetInfo(false, 10f, maxLevel, PrivetorUtilities.DI18n.T("dialogs.general.com.maxlv"), general.max_level.ToString());
             long needToNextLv = general.next_levelup_xp - general.curr_levelup_xp;
             expProgress.sliderValue = (needToNextLv) == 0 ? 1 : (float)(general.xp - general.curr_levelup_xp) / needToNextLv;
-            SetInfo(true, 10f, nextLevelup, PrivetorUtilities.DI18n.T("dialogs.general.com.nextlvexp") + ":", ((int)(needToNextLv * (1f - expProgress.sliderValue))).ToString());
+            SetInfo(true, 10f, nextLevelup, PrivetorUtilities.DI18n.T("dialogs.general.com.nextlvexp") + ":", (general.next_levelup_xp - general.xp).ToString());
         }
         else // reach max level
         {
@@ -233,6 +233,7 @@ public class GeneralDetail : MonoBehaviour, IUIPage
         if (general.life != 0)
         {
             couples.Add(life);
+            life.gameObject.SetActive(true);
             // Stats are in 1/10000 units, so 1250 becomes 0.125 and is shown as 12.5 percent with
             // one decimal.
             SetInfo(true, 10f, life, PrivetorUtilities.DI18n.T("dialogs.general.com.life") + ":", "+" + ((float)general.life / 10000.0f).ToString("P1"));
@@ -245,6 +246,7 @@ public class GeneralDetail : MonoBehaviour, IUIPage
         if (general.attack != 0)
         {
             couples.Add(attack);
+            attack.gameObject.SetActive(true);
             SetInfo(true, 10f, attack, PrivetorUtilities.DI18n.T("common.attack") + ":", "+" + ((float)general.attack / 10000.0f).ToString("P1"));
         }
         else
@@ -255,6 +257,7 @@ public class GeneralDetail : MonoBehaviour, IUIPage
         if (general.defense != 0)
         {
             couples.Add(defense);
+            defense.gameObject.SetActive(true);
             SetInfo(true, 10f, defense, PrivetorUtilities.DI18n.T("dialogs.general.com.defense") + ":", "+" + ((float)general.defense / 10000.0f).ToString("P1"));
         }
         else
@@ -264,6 +267,7 @@ public class GeneralDetail : MonoBehaviour, IUIPage
         if (general.leadership != 0)
         {
             couples.Add(leadership);
+            leadership.gameObject.SetActive(true);
             SetInfo(true, 10f, leadership, PrivetorUtilities.DI18n.T("dialogs.general.com.leadership") + ":", general.leadership.ToString());
         }
         else
@@ -273,6 +277,7 @@ public class GeneralDetail : MonoBehaviour, IUIPage
         if (general.power != 0)
         {
             couples.Add(powerup);
+            powerup.gameObject.SetActive(true);
 
             SetInfo(true, 10f, powerup, PrivetorUtilities.DI18n.T("dialogs.general.com.power") + ":", general.power.ToString());
         }
