@@ -141,6 +141,7 @@ public class GeneralFilterDialog : MonoBehaviour, IUIPage
 		for (int i = 0; i < ui_races.Length; i++)
         {
             ui_races[i].gameObject.SetActive(true);
+            ui_races[i].isEnabled = true;
             ActiveRace(i, false);
         }
 		//技能
