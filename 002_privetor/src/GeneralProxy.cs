@@ -358,6 +358,10 @@ public class GeneralProxy : Proxy
 		DServerConnection.instance.Get<RequestGeneralsResponse>(url, delegate(RequestGeneralsResponse response) {
             SeedGenerals(response.generals);
             GeneralProxy.Instance.RefreshGenrals();
+            if (callback != null)
+            {
+                callback(new List<GeneralVO>(generals.Values));
+            }
 		});
     }
 
@@ -1050,6 +1054,10 @@ public class GeneralProxy : Proxy
                 }
                 else
                 {
+                    if (slots[i] != null)
+                    {
+                        slots[i].is_assigned = false;
+                    }
                     slots[i] = null;
                 }
             }
