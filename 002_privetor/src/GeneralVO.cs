@@ -184,21 +184,21 @@ public class GeneralVO
 	public string life_string {
 		get {
 			// The "P" format already multiplies by 100 and adds a percent sign, so with life 5000
-			// this reads "50.0 %%", depending on culture.
-			return (life / 10000f).ToString("P1") + "%";
+			// this reads "50.0 %", depending on culture.
+			return (life / 10000f).ToString("P1");
 			}
 	}
 	
 			
 	public string attack_string {
 		get  {
-			return (attack / 10000f).ToString("P1") + "%";
+			return (attack / 10000f).ToString("P1");
 			}
 	}
 	
 	public string defense_string {
 		get  {
-			return (defense / 10000f).ToString("P1") + "%";
+			return (defense / 10000f).ToString("P1");
 			}
 	}
 
