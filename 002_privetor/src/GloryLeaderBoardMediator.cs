@@ -31,12 +31,12 @@ public class GloryLeaderBoardMediator : DialogMediator<GloryLeaderBoardDialog>
 	{
 		base.OnDialogCreated (request);
 				
-		// Cleared before opening page 0, which raises PageOpened and sets it again through
-		// changeTabHandler.
+		// Cleared before page 0 is set up, which sets it again through changeTabHandler. The tab
+		// already stands on its only page, so opening it raises no PageOpened: the handler is called.
 		currentTab = null;
 		DialogContentComponent.tab.PageOpened += new EventHandler<UIPageDataContainer.PageOpenedEventArgs>(changeTabHandler);
 		
-		DialogContentComponent.tab.OpenPageAt(0, null);
+		changeTabHandler(DialogContentComponent.tab, new UIPageDataContainer.PageOpenedEventArgs(GloryLeaderBoardDialog.LEADERBOARD_TAB, 0));
 		
 		List<string> listItems = new List<string>();
 		// Players without an alliance get only the player filter.
@@ -92,7 +92,7 @@ public class GloryLeaderBoardMediator : DialogMediator<GloryLeaderBoardDialog>
 	{
 		switch (e.PageID)
 		{
-		case "Leaderboards":
+		case "GloryLeaderboards":
 			currentTab = "Leaderboards";
 			DialogContentComponent.leaderBoardTypeSwapPanel.mightPage.Init();
 			// Opening the tab always loads page one of the might board for this week with the
