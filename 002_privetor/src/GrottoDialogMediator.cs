@@ -96,8 +96,8 @@ public class GrottoDialogMediator : DialogMediator<GrottoDialog> {
             int totalAward = (int)obj;
 
             // The help-all reply comes back later and can arrive after the dialog is gone, so the
-            // panel is checked before it is touched.
-            if (HelpPanel == null) {
+            // dialog is checked before the panel is touched.
+            if (!DialogOpened) {
                 return;
             }
 
@@ -113,6 +113,11 @@ public class GrottoDialogMediator : DialogMediator<GrottoDialog> {
         GrottoProxy.Instance.HelpOne(allyId, (obj) =>
         {
             bool getAward = (bool)obj;
+
+            if (!DialogOpened) {
+                return;
+            }
+
             this.HelpPanel.RefreshGrottoHelpItemByAllyId(allyId, getAward);
             this.HelpPanel.UpdateHelpedTimes(GrottoProxy.Instance.LeftHelpCount);
             this.HelpPanel.UpdateHelpAllBtnState(GrottoProxy.Instance.AllyExploreList);
