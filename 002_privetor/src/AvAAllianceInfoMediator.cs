@@ -82,7 +82,7 @@ public class AvAAllianceInfoMediator : PureMVC.Patterns.Mediator {
             case "dialogClosingComplete":
                 // After the sign-in dialog closes, the sign-in marker is shown only if a reward
                 // can still be claimed.
-                if (notification.Type == "alliancesignindialog") {
+                if (notification.Type == "alliancesignindialog" && infoSwapPanel != null) {
                     if (AllianceSignInProxy.Instance.IsHaveRewardCanClaim()) {
                         infoSwapPanel.infoContent.allianceSignMaskBox.gameObject.SetActive(true);
                     } else {
