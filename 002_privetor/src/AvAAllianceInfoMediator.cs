@@ -329,10 +329,9 @@ public class AvAAllianceInfoMediator : PureMVC.Patterns.Mediator {
         dialogProxy.CloseCurrentDialog();
         var body = new Dictionary<string, object>();
         body.Add("role", "overlord");
-        List<AllianceMemberVO> memberList = PlayerProxy.Instance.PlayerVO.alliance.alliance_memberships;
-        // RemoveAll works on the alliance's own membership list, not a copy, so the player's entry
-        // is taken out of PlayerVO.alliance.alliance_memberships itself before the list is offered
-        // as leader candidates.
+        List<AllianceMemberVO> memberList = new List<AllianceMemberVO>(PlayerProxy.Instance.PlayerVO.alliance.alliance_memberships);
+        // RemoveAll works on a copy, so the player's entry is left in the alliance's own
+        // membership list while it is kept out of the leader candidates.
         memberList.RemoveAll(vo => vo.player_id == PlayerProxy.Instance.PlayerVO.id);
         body.Add("list", memberList);
         // "close" is "1" here and "0" in AddOfficersMember. This is the only difference between
