@@ -810,6 +810,8 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => Chrome.jobView.encampedAvAMarchTabs.Count == 1, 900), "the march holds no tile");
 		Chrome.jobView.encampedAvAMarchTabs.First().Value.transform.FindChild("SpeedupButton").SendMessage("OnClick");
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches[0].status == 3, 120), "not recalled");
+		// The recalled march's 40 Conscripts are taken from the 60 given once, not again.
+		Assert.Equal(20, ava.BattleDelegate.TroopPool["Conscript"]);
 		Assert.Contains(requests, r => r.EndsWith(" api/ava/march/recall 200"));
 		// Once his general is home, Porters take the tile again; it is the player's, and its
 		// popup abandons it (confirmed).
