@@ -194,8 +194,8 @@ public class PaymentMediator : DialogMediator<PaymentDialog>
                 {
                     // Store prices are matched by the payout's itunes_productid against
                     // ApplicationVO.allProducts.
-                    StoreKitProduct product = ApplicationVO.allProducts.Find(pro => pro.productIdentifier == p.itunes_productid);
-                    v.formattedPrice = product.formattedPrice;
+                    StoreKitProduct product = ApplicationVO.allProducts == null ? null : ApplicationVO.allProducts.Find(pro => pro.productIdentifier == p.itunes_productid);
+                    v.formattedPrice = product != null ? product.formattedPrice : string.Empty;
                 }
                 else
                 {
