@@ -745,6 +745,14 @@ public class AllianceTests : GameTest
 		PressClose("GNEERAL_DETAIL");
 		Until(() => !IsOpen("GNEERAL_DETAIL"), "the general stays");
 		PressClose("chat");
+		// The alliance dialog opened over the chat replaces it; closed, the chrome's bar is back.
+		Host.Tap(MainContainer.BackgroundButton);
+		Open<ChatPanel>("chat");
+		Chrome.SendMessage("OpenAlliance");
+		Open<AllianceDialog>("allianceDialog");
+		PressClose("allianceDialog");
+		Until(() => !IsOpen("allianceDialog") && !IsOpen("chat"), "the alliance dialog stays");
+		Assert.Empty(Host.Exceptions);
 
 		Chrome.SendMessage("OpenAlliance");
 		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
