@@ -155,7 +155,7 @@ public class InfoBarProxy : Proxy {
         if (Convert.ToInt32(ApplicationVO.realmId) > 0)
         {
             string eventinfo_path = FileSystem.CacheFilePath("event_info_manifest", ApplicationVO.event_info_cachebreakId);
-            if (FileSystem.CacheFileExists(eventinfo_path))
+            if (FileSystem.CacheFileExists(eventinfo_path) && new FileInfo(eventinfo_path).Length > 0)
             {
                 byte[] data = File.ReadAllBytes(eventinfo_path);
 
@@ -209,7 +209,7 @@ public class InfoBarProxy : Proxy {
         if (Convert.ToInt32(ApplicationVO.realmId) > 0)
         {
             string eventinfo_path = FileSystem.CacheFilePath("event_info_manifest", ApplicationVO.event_info_cachebreakId);
-            if (FileSystem.CacheFileExists(eventinfo_path))
+            if (FileSystem.CacheFileExists(eventinfo_path) && new FileInfo(eventinfo_path).Length > 0)
             {
                 EventInfoResponse response = null;
 
@@ -261,7 +261,7 @@ public class InfoBarProxy : Proxy {
         if (Convert.ToInt32(ApplicationVO.realmId) > 0)
         {
             string eventinfo_path = FileSystem.CacheFilePath("version_info_manifest", ApplicationVO.version_info_cachebreakId);
-            if (FileSystem.CacheFileExists(eventinfo_path))
+            if (FileSystem.CacheFileExists(eventinfo_path) && new FileInfo(eventinfo_path).Length > 0)
             {
 				byte[] data = File.ReadAllBytes(eventinfo_path);
 
