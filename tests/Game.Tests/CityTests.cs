@@ -228,6 +228,10 @@ public class CityTests : GameTest
 	{
 		Chrome.SendMessage("OnResource");
 		CityStatusDialog status = Opened<CityStatusDialog>("cityStatusDialog");
+		// #125: opened again over itself, the city status keeps its mediator.
+		Chrome.SendMessage("OnResource");
+		Assert.True(Facade.HasMediator(CityStatusDialogMediator.NAME), "the city status opened again has no mediator");
+		status = Opened<CityStatusDialog>("cityStatusDialog");
 		Press(status.TopTabPanel.Navigation.GetButtonAt(1));
 		Assert.Equal("10", status.Taxes.inputTax.text);
 		status.Taxes.inputTax.text = "25";
