@@ -476,7 +476,7 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
             // The reply carries no ally id, so the target is read from the original request
             // parameter.
             relic.HelpOneReq helpOneReq = (relic.HelpOneReq)request.param;
-            for (int i = 0; i < allyExploreList.Count; i++)
+            for (int i = 0; allyExploreList != null && i < allyExploreList.Count; i++)
             {
                 if (allyExploreList[i].allyId == helpOneReq.ally_id)
                 {
