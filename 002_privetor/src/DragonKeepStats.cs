@@ -209,8 +209,8 @@ public class DragonKeepStats : MonoBehaviour
 			loadItem.HideTotalAndArmor();
 			powerItem.HideTotalAndArmor();
 
-            // Power is hidden in new realm even though SetData moved it into the load slot.
-            powerItem.gameObject.SetActive(false);
+            // Power shows in the load row's place, where SetData moved it.
+            powerItem.gameObject.SetActive(true);
             propertiesAdvGroup.HideTotalAndArmor();
 		}
 
