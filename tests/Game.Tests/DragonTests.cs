@@ -267,6 +267,8 @@ public class DragonTests : GameTest
 			row.SendMessage("OnPress", false);
 			// A feed ends when the dragon has eaten (at the latest in 18 s).
 			RunUntil(() => rows() == left[i] && tabs.dragonFeed.isEnabled && row.proxyItem == null);
+			// The list scrolls again once the feed has ended.
+			Assert.True(tabs.dragonFeed.feedList.dragPanel.enabled);
 			if (i == 3) Assert.Equal(PrivetorUtilities.DI18n.T("toaster.dragongatinglevel"), MainContainer.Instance.Toaster.LabelField.text);
 		}
 		Assert.True(server.DragonFeed[1] == 6 && server.DragonFeed[2] == 0 && server.DragonExp[1] == GameServer.LevelNeed(12) && Dragon("GreatDragon").level == 11);
