@@ -756,7 +756,7 @@ public class CommerceTests : GameTest
 		Chrome.SendMessage("OpenGloryEntry");
 		Wait("glory_leaderboard_dialog");
 		Until(() => Open<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Length > 0, "no glory leaderboards");
-		// The glory tab's opening loads the might board, the player on it.
+		// The glory tab's opening loads the might board.
 		Until(() => Open<GloryLeaderBoardDialog>().leaderBoardTypeSwapPanel.mightPage.tableView.DataCount > 0, "no glory might board");
 		Assert.Single(Open<GloryLeaderBoardDialog>().GetComponentsInChildren<LeaderBoardTypeList>(true));
 		PressClose("glory_leaderboard_dialog");
