@@ -14,9 +14,15 @@ public class GrottoExploreReady : MonoBehaviour {
     public Action<uint> onExploreRelic;
     public Action onRefresh;
 
+    Coroutine relicListRoutine;
+
     public void SetData (GrottoVO.RelicList relicLists, uint quantity, bool manuRefresh = false)
     {
-        StartCoroutine(SetRelicList(relicLists, manuRefresh));
+        if( relicListRoutine != null )
+        {
+            StopCoroutine(relicListRoutine);
+        }
+        relicListRoutine = StartCoroutine(SetRelicList(relicLists, manuRefresh));
         UpdateOwnedQuantity(quantity);
         UpdateFreshBtnLabel(relicLists.freeTimes);
     }

@@ -29,6 +29,8 @@ namespace UnityEngine {
 		}
 		// Unity matches the enumerator object: a new one from the same method stops nothing.
 		public void StopCoroutine(IEnumerator routine) { Loop.StopCoroutines(this, c => c.m_Root == routine); }
+		public void StopCoroutine(Coroutine routine) { Loop.StopCoroutines(this, c => c == routine); }
+		public void StopAllCoroutines() { Loop.StopCoroutines(this, c => true); }
 
 		// ---- Invoke ----
 		public void Invoke(string methodName, float time) { Loop.AddInvoke(this, methodName, time, -1f); }

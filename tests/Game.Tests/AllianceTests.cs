@@ -1465,6 +1465,22 @@ public class AllianceTests : GameTest
 		Press(grotto.explorePanel.exploreReady.freshBtn.xlblFresh.transform.parent);
 		Press(Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().confirmButton);
 		Until(() => GrottoProxy.Instance.RelicList.freeTimes == 0 && relics().Length == 3 && relics().All(r => r.exploreBtn.isEnabled), "not refreshed");
+		// #127: a refresh (by the ticket) and, while its relics still appear, another (by rubies)
+		// list the last relics once, beside the explored one.
+		Until(() => relics().Length == 4, "no relics on offer");
+		Action refresh = () =>
+		{
+			bool rare = GrottoProxy.Instance.IsHaveHighUnExploredRelic();
+			Press(grotto.explorePanel.exploreReady.freshBtn.xlblFresh.transform.parent);
+			if (rare) Press(Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().confirmButton);
+		};
+		refresh();
+		Until(() => relics().Length == 1, "not refreshed by the ticket");
+		int rubies = server.City.Rubies;
+		refresh();
+		Until(() => server.City.Rubies < rubies, "not refreshed by rubies");
+		Host.Run(100);
+		Assert.Equal(4, relics().Length);
 
 		Action<Component> instruction = page =>
 		{
