@@ -20,6 +20,8 @@ public class GrottoHelpPanel : DialogContent
 
 	public Action onClickAllHelp;
 
+	private Coroutine initPanelCoroutine;
+
 	public void SetData(System.Collections.Generic.List<GrottoVO.AllyExplore> allies, uint quanlity, int helpedTimes)
 	{		
 		UpdateHelpedTimes(helpedTimes);
@@ -28,7 +30,11 @@ public class GrottoHelpPanel : DialogContent
 
 		// Rows are built in a coroutine over several frames, so they are not present when SetData
 		// returns.
-		StartCoroutine(InitCurrentPanel(allies));
+		if (initPanelCoroutine != null)
+		{
+			StopCoroutine(initPanelCoroutine);
+		}
+		initPanelCoroutine = StartCoroutine(InitCurrentPanel(allies));
 	}
 
 	public void UpdateOwnSoulPieceNum(uint quanlity)
