@@ -65,12 +65,9 @@ public class GuidanceFrame : UIPanel {
             if (Avatar.TextAnimComplete) {
                 if (!hasCompleteStepTrigger && NextButtonClicked != null) {
                     NextButtonClicked(this, EventArgs.Empty);
-                }
-                if (currentStep != null) {
+                } else if (currentStep != null && NextButtonClicked != null) {
                     if (currentHighlightedObject != null){
-                        // ANY highlights advance on every tap. If the first check has already
-                        // fired, this raises NextButtonClicked a second time. It also has no null
-                        // check on the handler.
+                        // ANY highlights advance on every tap when the first check has not fired.
                         if(currentHighlightedObject.Type == GuidanceHighlightedObjectVO.HighlightType.ANY) {
                             NextButtonClicked(this, EventArgs.Empty);
                         }
@@ -221,6 +218,7 @@ public class GuidanceFrame : UIPanel {
 
         if (hasHighlightedObject && currentHighlightedObjectTarget == null) {
             Debuger.LogError("currentHighlightedObjectTarget is null");
+            DoTriggerNextStep = false;
             return;
         }
 
