@@ -465,6 +465,7 @@ public class GuidanceTaskMeditor
 	public void ViewSlotField()
 	{
 		CityMeditor cityMeditor = (CityMeditor)Facade.Instance.RetrieveMediator("cityview");
+		buildsEmpty = false;
 		for (int i = 100; i < 135; i++)
 		{
 			GameObject slot = cityMeditor.GetCityView().GetSlot(i);
@@ -1838,7 +1839,8 @@ public class GuidanceTaskMeditor
 			Utils.WhesherTaskGuidance = false;
 			// Requires GetDragonByType to return a dragon for requireType.
 			GreatDragon dragonByType = CityProxy.instance.City.GetDragonByType(resourceVO.requireType);
-			SetArmorTypeVO(dragonByType.type);
+			SetDragonFeedFlag();
+			dragonType = dragonByType.type;
 			DragonKeepType();
 			break;
 		}
