@@ -45,10 +45,8 @@ public class GuidanceTaskVO
     {
         GuidanceStepVO step = new GuidanceStepVO (text, highlightedObject, readyNotificationName, completeNotificationName, 
             initNotificationName, avatarSettings, biID, finishNotificationName, -1);
-        // The returned step is the pre-copy one with index -1, and it is not the instance stored
-        // in the list.
-        AddStep (step);
-        return step;
+        // The returned step is the copy stored in the list, carrying its index.
+        return AddStep (step);
     }
 
 	/***
@@ -57,7 +55,7 @@ public class GuidanceTaskVO
     public GuidanceStepVO RemoveStep (GuidanceStepVO step) 
     {
         // Because of the copy in AddStep, a step that was passed in is never found here; only the
-        // instances returned by the first AddStep overload are.
+        // instances returned by AddStep are.
         if (!this.ContainsStep (step)) {
             throw new System.ArgumentException ("Step not found", "step");
         }
