@@ -77,6 +77,10 @@ public class HandleStartupGuidanceCommand : HandleSlotBuildComponentGuidanceComm
     private void ForceHideChromeBar()
     {
         InitExpandableStatus();
+        if (ExpandableStatus == null)
+        {
+            return;
+        }
         foreach (var iExpandable in ExpandableStatus.Keys)
         {
             iExpandable.SetExpanded(false);
