@@ -225,6 +225,7 @@ public class InTrainingListItem : DListItem {
 			progressBar.gameObject.SetActive(true);
 			trainTime.gameObject.SetActive(true);
 			speedButton.gameObject.SetActive(true);
+			openQueueButton.gameObject.SetActive(false);
 			
 			timer.gameObject.SetActive(false);
 			tip.gameObject.SetActive(false);
