@@ -80,13 +80,14 @@ public class InfoBarEventItem : ListItem
 		{
 			// While the event runs no countdown is shown here, unlike the detail dialog.
 			NotReady.SetActive(false);
+			lblReady.text = DI18n.T("infobar.name.inprogress");
 			lblReady.gameObject.SetActive(true);
 			btnGoTo.gameObject.SetActive(true);
 		}
 		else
 		{
 			lblReady.gameObject.SetActive(true);
-			// Replaces the in-progress text set in Awake; this method does not set it back.
+			// Replaces the in-progress text; the running branch above sets it back.
 			lblReady.text = DI18n.T("infobar.name.ood");
 			NotReady.SetActive(false);
 			btnGoTo.gameObject.SetActive(false);
