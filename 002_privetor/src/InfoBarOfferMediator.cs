@@ -86,7 +86,9 @@ public class InfoBarOfferMediator : Mediator
 			// Each bound row sets the proxy's current promotion, so after a reload it points at
 			// the last offer bound.
 			promotionsProxy.SetPromotion(offer);
+            gumpItem.OpenDetailsHandler -= HandleOpenDetails;
             gumpItem.OpenDetailsHandler += HandleOpenDetails;
+            gumpItem.PaymentHandler -= HandlePayment;
             gumpItem.PaymentHandler += HandlePayment;
 			gumpItem.Data = offer;
         }
