@@ -133,6 +133,7 @@ public class InfoBarProxy : Proxy {
     }
 
     private bool CheckNewOffer( ) {
+        bool hasNew = false;
 
         foreach ( PromotionVO offer in this.Offerlist ) {
 
@@ -143,10 +144,11 @@ public class InfoBarProxy : Proxy {
 				// Only offers without a stored key get one, so an offer is marked the first time
 				// it is seen, and later calls leave it as it is.
 				PlayerPrefs.SetInt(savestring, 1);
+				hasNew = true;
             }
         }
 
-        return true;
+        return hasNew;
     }
 
     public void LoadEventInfoList()
