@@ -93,6 +93,7 @@ public class InfoBarVersionMediator : Mediator
 		if (index >= 0 && index < history.Count) {
 			var nInfo = history[index];
 			gumpItem.Data = nInfo;
+			gumpItem.OpenDetailsHandler -= HandleOpenDetails;
 			gumpItem.OpenDetailsHandler += HandleOpenDetails;
 		}
 		
