@@ -268,7 +268,7 @@ public class ItemProxy : Proxy
 	public ArrayList GetSpeedUpsFor(JobVO job)
 	{
 		bool speedupBoost = false;
-		if(job.queue != "avamarch"){
+		if(job != null && job.queue != "avamarch"){
 			March marchJob = job.GetMarch(CityProxy.GetInstance().City);
 			if(marchJob != null && ApplicationVO.CheckFeatureFlag(ApplicationVO.EFeatureID.MARCH_SPEED_UP)){
 				speedupBoost = true;
