@@ -184,7 +184,7 @@ public class ItemsManifestVO
 		{
 			if (items[featuredKey] != null) 
 			{
-				if(items[ItemType.featured] != null)
+				if(items.ContainsKey(ItemType.featured) && items[ItemType.featured] != null)
 				{
 					items[featuredKey].AddRange(items[ItemType.featured]);
 				}
