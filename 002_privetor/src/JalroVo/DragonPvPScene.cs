@@ -159,7 +159,10 @@ namespace JalroVo
 			{
 				_dragons[tileId].ViewCompleteEvent -= OnActorViewComplete;
 
-				Builder.RemoveActor(_dragons[tileId].BaseView);
+				if(_dragons[tileId].BaseView != null)
+				{
+					Builder.RemoveActor(_dragons[tileId].BaseView);
+				}
                 DestoryActor(_dragons[tileId]);
                 _dragons[tileId] = null;
 			}
