@@ -121,7 +121,7 @@ public class JobSpeedupDialog : MonoBehaviour {
 		highLightFbg.transform.localScale = newscale;
 		// Alpha grows with the share of the tween covered so far. With rawX 100 and finalX 300, a
 		// scale of 200 gives alpha 0.5.
-		highLightFbg.alpha = 1 * ((newscale.x - rawX) / (finalX - rawX));
+		highLightFbg.alpha = (finalX == rawX) ? 1f : 1 * ((newscale.x - rawX) / (finalX - rawX));
 	}
 
 	void OnTweenComplete (float input) {
