@@ -129,7 +129,7 @@ public class JobVO {
                 return DI18n.T("common.notification.building", new Dictionary<string, object>()
                 {
                     {"level", level},
-                    {"buildingname", DI18n.T(String.Format("buildings.alliance{0}.name", building_type))},
+                    {"buildingname", DI18n.T(String.Format("buildings.alliance{0}.name", AllianceBaseProxy.buildingType2string(building_type)))},
                 });
             case "alliance_upgrade_research":
                 var args = new Dictionary<string, object>()
