@@ -1567,7 +1567,10 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
         string text = isFree ? "common.freespeedup".T() : "common.speedup".T();
         if (buildjobTemplate == null)
             return;
-        buildjobTemplate.transform.FindChild("SpeedupButton/SpeedupButtonLabel").GetComponent<UILabel>().text = text;
+        Transform speedupLabel = buildjobTemplate.transform.FindChild("SpeedupButton/SpeedupButtonLabel");
+        if (speedupLabel == null)
+            return;
+        speedupLabel.GetComponent<UILabel>().text = text;
         UIImageButton button = buildjobTemplate.transform.FindChild("SpeedupButton").GetComponent<UIImageButton>();
         
         if (isFree) {
