@@ -202,6 +202,7 @@ public class LeaderBoardMightGainedPage : BasicUIPage
 		justInitComboxLabel = false;
 
 		selectTime = LeaderBoardResponse.THIS_WEEK;
+		SetFilterEnable(true);
 	}
 	
 	public override void Open()
