@@ -11,8 +11,8 @@ public class LightPaticleController : MonoBehaviour {
 		{
 			Vector3 tem = particle[i].velocity;
 			// Aligns each particle with its velocity, offset by r degrees. Atan2 is in radians, so
-			// multiplying by 360/π gives twice the degree angle.
-			particle[i].rotation = Mathf.Atan2(tem.y,tem.x) * 360 / Mathf.PI + r;
+			// multiplying by 180/π gives the degree angle.
+			particle[i].rotation = Mathf.Atan2(tem.y,tem.x) * 180 / Mathf.PI + r;
 		}
 		
 		
