@@ -788,10 +788,10 @@ public class LinkGameDialog : DialogContent
             {
                 var param = new Dictionary<string, object>();
                 int tokens = hideCount * data.tokens_cost;
-                // data.rubies_cost / data.tokens_cost is integer division, so the rate is
-                // truncated before CeilToInt. Example: 12 hidden boxes at 2 tokens and 5 rubies
-                // with 10 tokens owned gives (24-10)*2 = 28.
-                param.Add("rubies", Mathf.CeilToInt((tokens - currentTokens) * (data.rubies_cost / data.tokens_cost)).ToString());
+                // data.rubies_cost / data.tokens_cost is taken as a fractional rate, and the total
+                // is rounded up by CeilToInt. Example: 12 hidden boxes at 2 tokens and 5 rubies
+                // with 10 tokens owned gives (24-10)*2.5 = 35.
+                param.Add("rubies", Mathf.CeilToInt((tokens - currentTokens) * ((float)data.rubies_cost / data.tokens_cost)).ToString());
                 param.Add("tokens", currentTokens.ToString());
                 confirmInfo = PrivetorUtilities.DI18n.T("linkgame.get-all.confirm_2", param);
             }
@@ -828,7 +828,7 @@ public class LinkGameDialog : DialogContent
                     }
                     else if (currentTokens < hideCount * data.tokens_cost)
                     {
-                        if (IsHaveEnough(Mathf.CeilToInt((data.tokens_cost * hideCount - currentTokens) * (data.rubies_cost / data.tokens_cost)), true))  //  次数不够
+                        if (IsHaveEnough(Mathf.CeilToInt((data.tokens_cost * hideCount - currentTokens) * ((float)data.rubies_cost / data.tokens_cost)), true))  //  次数不够
                         {
                             if (onClickAllChest != null)
                             {
@@ -1082,6 +1082,10 @@ public class LinkGameDialog : DialogContent
                 currentTokens = dataOpen.tokens;
             }
         }
+        else
+        {
+            return;
+        }
         // Setting isOnclick before ShowLinkGameState stops the "Close" animation replaying on
         // boxes that are still hidden after a single open.
         isOnclick = true;
@@ -1120,6 +1124,11 @@ public class LinkGameDialog : DialogContent
             {
                 currentTokens = DataState.tokens;
             }
+        }
+        else
+        {
+            maskDialogSprite.SetActive(false);
+            return;
         }
         PlayerProxy.Instance.PlayerVO.items = openAllLinkGameChest.items;
         InitDataInfo();
