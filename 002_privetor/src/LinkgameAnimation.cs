@@ -144,6 +144,10 @@ public class LinkgameAnimation : MonoBehaviour
         PlayMaskAnim(false);
 
         itemTransform.localPosition = itemOriginalPosition;
+        while (Mask.animation.isPlaying)
+        {
+            yield return null;
+        }
         Mask.SetActive(false);
         
         // Raised once per clicked item, after the mask is hidden and the item is back in place.
