@@ -195,10 +195,10 @@ public class LoadingPanel : MonoBehaviour
         TweenScale.Begin(bar.gameObject, 0.5f, newScale);
         progressTween.callWhenFinished = "ConfirmFinish";
         progressTween.eventReceiver = this.gameObject;
-        // flag is set only once the first animation tick runs, so calls before that tick may start
-        // extra repeating invokes.
+        // flag is set when the repeating invoke starts, so only the first call starts it.
         if (!flag)
         {
+            flag = true;
             InvokeRepeating("LoadingTextFieldAnimation", 0f, 0.4f);
         }
     }
