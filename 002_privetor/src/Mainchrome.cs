@@ -570,7 +570,7 @@ public class Mainchrome : MonoBehaviour
 
 	public void AddBeginnerProtectionIcon()
 	{
-		beginnerProtectionGroup.SetActive(false);
+		beginnerProtectionGroup.SetActive(true);
 		IconsMenuB.UpdateLayout ();
 	}
 
@@ -908,7 +908,7 @@ public class Mainchrome : MonoBehaviour
 	{
 		SwitchTo(MainchromeMediator.ViewState.MAP);
 		OnSwitchToMapFromWorldBoss(this, EventArgs.Empty);
-		ShowSwitchViewToasterMessage( DI18n.T("toaster.switch2city"));
+		ShowSwitchViewToasterMessage( DI18n.T("toaster.switch2map"));
 	}
 
 	public void SwitchToCityFromIsland()

@@ -194,7 +194,7 @@ public class CommerceTests : GameTest
 
 	// Job 50: the payment dialog lists the packages and pops the spend reward (and the beginner
 	// protection's offer, its product's price known, once a start; the chrome's icon for it stays
-	// hidden with its group); then the chrome
+	// hidden with its group, as no safety boost runs); then the chrome
 	// shows the current offer, the beginner offer, which opens with its promotion at the store's
 	// price; buying it stays unpaid. The payment dialog's live-ops offer opens the offer tool with
 	// its own promotion (no protection offer over it), a row for each of its items; its persistent

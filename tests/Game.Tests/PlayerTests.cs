@@ -638,7 +638,7 @@ public class PlayerTests : PlayerPartTest
 
 	// #68: the store's packages listed (by the ruby button's payment dialog) bring the beginner
 	// protection's check: its dialog offers the extension at the store's price (the chrome's icon
-	// stays hidden, as the chrome's addBeginnerProtectionIcon leaves it); the payment dialog and its
+	// stays hidden, as no safety boost runs); the payment dialog and its
 	// spend reward closed, its purchase goes to the store with the protection's product and stays
 	// unpaid (the store cancels it).
 	[Fact]
