@@ -555,7 +555,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 			var playerPrefsKey = e.ExpandStatusPlayerPrefsKey;
 			// Stored as 0 or 1. With no saved value a panel starts expanded, unless
 			// "chrome_expanded" is in feature_turn_off.
-			var isExpanded = PlayerPrefs.HasKey(playerPrefsKey) ? Convert.ToBoolean(PlayerPrefs.GetInt(playerPrefsKey)) : !ApplicationVO.feature_turn_off.Contains("chrome_expanded");
+			var isExpanded = PlayerPrefs.HasKey(playerPrefsKey) ? Convert.ToBoolean(PlayerPrefs.GetInt(playerPrefsKey)) : (ApplicationVO.feature_turn_off == null || !ApplicationVO.feature_turn_off.Contains("chrome_expanded"));
 
 			e.SetExpanded(isExpanded);
 			// The key is captured per panel, and each click stores the sender's IsExpanded as it
