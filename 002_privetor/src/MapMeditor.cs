@@ -74,8 +74,8 @@ public class MapMeditor : Mediator, ISceneMediator {
     #endregion
     protected virtual void handleMapMove(int x, int y)
     {
-        x = MapVO.LimitTerrainCoord(Convert.ToInt32(x), 0, proxyFactoryMethod().mapHeight);
-        y = MapVO.LimitTerrainCoord(Convert.ToInt32(y), 0, proxyFactoryMethod().mapWidth);
+        x = MapVO.LimitTerrainCoord(Convert.ToInt32(x), 0, proxyFactoryMethod().mapWidth);
+        y = MapVO.LimitTerrainCoord(Convert.ToInt32(y), 0, proxyFactoryMethod().mapHeight);
         SetMainChromeXY(x, y);
     }
     void HandlemoveHandler(object sender, EventArgs e) {
