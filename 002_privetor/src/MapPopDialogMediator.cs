@@ -423,6 +423,10 @@ public class MapPopDialogMediator : DialogMediator<MapPop>
 
 	private void UpdateCurrentAlliance(int allianceId, int status)
 	{
+		if (vo == null)
+		{
+			return;
+		}
 		// Status 0 records a friend, 1 neutral and 2 enemy; any other value, or another alliance's
 		// id, changes nothing, but the popup is still redrawn.
 		if (vo.HasAlliance && vo.allianceId == allianceId)
