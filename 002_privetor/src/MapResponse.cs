@@ -34,6 +34,7 @@ public class MapResponse : BaseVO
             mapPlayerVO.might = this.might;
             mapPlayerVO.level = this.level;
             mapPlayerVO.protected_until = this.protected_until;
+            mapPlayerVO.has_christ = this.has_christ;
             if(this.alliance != null)
                 mapPlayerVO.alliance = (MapAllianceVO)this.alliance.DeepCopy();
             return mapPlayerVO;
