@@ -138,10 +138,11 @@ public class MapTile : MonoBehaviour
             string typeAndLevel = item.Key;
             Material mat = item.Value;
 
-            // Only keys with exactly one underscore and a numeric second part are unloaded through
-            // AssetManager; AvA keys and names with extra underscores are just dropped from the
-            // cache.
-            string[] typeAndLevelSplit = typeAndLevel.Split('_');
+            // Only keys whose part after the last underscore is numeric are unloaded through
+            // AssetManager, with everything before it as the type; AvA keys are just dropped from
+            // the cache.
+            int sep = typeAndLevel.LastIndexOf('_');
+            string[] typeAndLevelSplit = sep < 0 ? new string[] { typeAndLevel } : new string[] { typeAndLevel.Substring(0, sep), typeAndLevel.Substring(sep + 1) };
             if (typeAndLevelSplit.Length == 2)
             {
                 int level = 0;
