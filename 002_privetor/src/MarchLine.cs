@@ -121,6 +121,7 @@ public class MarchLine : MonoBehaviour {
 					Material mat = new Material(Shader.Find("Unlit/Transparent Colored"));
 					mat.renderQueue = RenderQueueOffset + IconRenderQueue;//103;
 					mat.mainTexture = obj;
+					Destroy(imageGeneral.renderer.material);
 					imageGeneral.renderer.material = mat;
 				}
 			}, this);
@@ -154,7 +155,6 @@ public class MarchLine : MonoBehaviour {
  
 				System.Action<Texture2D> loadTextureCallback1 = delegate(Texture2D obj) {
 					SetDragonSkinTexture( myRenderer, obj, "_ID02Tex");
-					dragon.SetActive( true ); 
 					isWingOk = true;
 					if (isBodyOk && isWingOk) {
 						dragon.SetActive( true ); 
@@ -422,6 +422,12 @@ public class MarchLine : MonoBehaviour {
 		}
 		if (attackEffect != null) {
 			Destroy( attackEffect );
+		}
+	}
+
+	void OnDestroy() {
+		if (imageGeneral != null) {
+			Destroy(imageGeneral.renderer.material);
 		}
 	}
 }
