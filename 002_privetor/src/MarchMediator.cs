@@ -393,6 +393,11 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 		// is then sent only after the player confirms.
 		String occupiedGeneral = GeneralIsOccupied(generalVO);
 
+		if (occupiedGeneral == string.Empty)
+		{
+			return;
+		}
+
 		if(String.IsNullOrEmpty(occupiedGeneral))
 		{
 			ArenaProxy.Instance.RequestSetTroops(ArenaProxy.Instance.GetBaseInfoVO().troop_index
@@ -433,6 +438,11 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 		GeneralVO generalVO = this.DialogContentComponent.selectGeneralList.General;
 
 		String occupiedGeneral = GeneralIsOccupied(generalVO);
+
+		if (occupiedGeneral == string.Empty)
+		{
+			return;
+		}
 
 		if(String.IsNullOrEmpty(occupiedGeneral))
 		{
@@ -478,8 +488,8 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 
 			if (null != generalVO && !generalVO.IsNotCapacitateAssistant)
 			{
-				// If any assistant is on a march or busy in AvA, a warning is shown and null is
-				// returned here.
+				// If any assistant is on a march or busy in AvA, a warning is shown and an empty
+				// string is returned here.
 				for (int i = 0; i < generalVO.assistantSnap_List.Count; i++)
 				{
 					GeneralVO assistant = GeneralProxy.Instance.GetGeneralById(generalVO.assistantSnap_List[i]);
@@ -496,7 +506,7 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 						ConfirmationVO vo = new ConfirmationVO(DI18n.T("dialogs.notmeettheconditions.popupnotic", dic), DI18n.T("common.warning"), true, 2u, string.Empty);
 
 						PopupWarning(DialogContentComponent, new MarchSwapPanel.MarchEventArgs(vo));
-						return null;
+						return string.Empty;
 					}
 				}
 			}
@@ -851,9 +861,14 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 
 	private void OpenGeneralDialog()
 	{
+		var building = CityProxy.GetInstance().City.GetBuildingByType("OfficerQuarter");
+		if (building == null)
+		{
+			return;
+		}
+
 		dialogProxy.CloseAllDialogs();
 
-		var building = CityProxy.GetInstance().City.GetBuildingByType("OfficerQuarter");
 		// jumpTab is set on the building before the general dialog opens with it.
 		building.jumpTab = true;
 		dialogProxy.OpenDialog("generalDlg", CityProxy.GetInstance().City.GetBuildingByType("OfficerQuarter"));
@@ -995,6 +1010,7 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 		{
 			flag = true;
 			dicNotice["notice"] = DI18n.T("common.troops");
+			return DI18n.T("dialogs.notmeettheconditions.popupnotic", dicNotice);
 		}
 
 		Dictionary<int, GeneralVO> generals = generalProxy.generals;
@@ -1029,7 +1045,6 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 				// result, which the player may confirm past.
 				if (generalVO.assistantSnap_List.Contains(0))
 				{
-                    flag = true;
                     dicNotice["prompt"] = "prompt";
 				}
 
@@ -1040,7 +1055,7 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 					continue;
 				}
 
-				if(!flag && assistant.is_marched || IsGeneralBusyInAvA(assistant.id))
+				if(!flag && (assistant.is_marched || IsGeneralBusyInAvA(assistant.id)))
 				{
 					flag = true;
 					dicNotice["notice"] = DI18n.T("dialogs.general.assistant.button");
@@ -1260,6 +1275,7 @@ public class MarchMediator : DialogMediator<MarchSwapPanel>
 	private void ForwardToAdjustTroop()
 	{
 		//temp add for troop setting special back
+		DialogContentComponent.backFromTroopSettingHandler -= BackFromTroopSettingHandler;
 		DialogContentComponent.backFromTroopSettingHandler += BackFromTroopSettingHandler;
 		
 		DialogContentComponent.OpenPageAt(DialogContentComponent.CurrentPageIndex + 1);

@@ -691,6 +691,43 @@ public class WorldTests : GameTest
 		pop = TapTile(GameServer.FIELD_BOSS_X, GameServer.FIELD_BOSS_Y);
 		Assert.True(Host.RunUntil(() => pop.AttTimesLbl.text == "2", 120), "the attack was not counted");
 		Assert.Contains("GET api/wild_bosses/boss 200", requests);
+
+		// Issue 127: a saved troop led by a paid draw's general (an assistant slot open) with all 20
+		// Spies, 5 of whom then go scouting, is refused for its Spies, not offered to march past
+		// the open slot.
+		PressClose("mapPopDialog");
+		Chrome.SwitchToCity();
+		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 300), "no city");
+		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("OfficerQuarter").slot);
+		Assert.True(Host.RunUntil(() => IsOpen("generalDlg") && Shown<GeneralDialog>().recruitGeneralPage.free_item != null, 300), "no recruit page");
+		GeneralDialog generalDialog = Shown<GeneralDialog>();
+		Press(UnityEngine.Object.FindObjectsOfType<GachaListItem>().First(i => i.vo != null && i.vo.id == GameServer.GACHA_TIME_1).buyButton);
+		Assert.True(Host.RunUntil(() => generalDialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID && generalDialog.recruitGeneralResultPage.BackButton.activeInHierarchy, 300), "no general drawn");
+		Press(generalDialog.recruitGeneralResultPage.BackButton.transform);
+		PressClose("generalDlg");
+		Chrome.SwitchToMap();
+		Search(103, 101);
+		march = MarchFrom(103, 101, p => p.btnAttack);
+		SelectCustomTroopsListItem second = march.selectCustomTroopsList.GetComponentsInChildren<SelectCustomTroopsListItem>().First(r => r.TroopIdx == 1);
+		Press(second.btnNew.transform);
+		Assert.Equal(3, march.selectGeneralList.General.quality);
+		Press(march.nextButton);
+		Assert.Equal(PrivetorUtilities.DI18n.T("assistantgeneral.empty.tips"), ShownConfirmation().description.text);
+		Press(ShownConfirmation().confirmButton);
+		ChooseTroops(march, "Spy", 20);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => march.CurrentPageID == "selectCustomTroopsList" && second.btnSelect.activeSelf, 120), "no troop saved");
+		PressClose("marchDialog");
+		Assert.True(Host.RunUntil(() => !IsOpen("marchDialog"), 120), "the march dialog stayed");
+		march = MarchFrom(103, 101, p => p.btnSpy);
+		ChooseTroops(march, "Spy", 5);
+		Press(march.marchButton);
+		Assert.True(Host.RunUntil(() => LastMarch() == "SpyMarch 103,101 Spy=5" && !IsOpen("marchDialog"), 120), "no scouts sent");
+		march = MarchFrom(103, 101, p => p.btnAttack);
+		Press(march.selectCustomTroopsList.GetComponentsInChildren<SelectCustomTroopsListItem>().First(r => r.TroopIdx == 1).btnSelect.transform);
+		Assert.True(Host.RunUntil(() => ShownConfirmation() != null, 120), "no warning");
+		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.notmeettheconditions.popupnotic", new Dictionary<string, object> { { "notice", PrivetorUtilities.DI18n.T("troops.Spy.name") } }),
+			ShownConfirmation().description.text);
 		Assert.Empty(Host.Exceptions);
 	}
 
