@@ -100,7 +100,10 @@ public class SendResourcesContent : DScrollList
 	private void CalculateRequest ()
 	{
 		// This runs only for a request whose resource type this city holds. Otherwise the
-		// transport counts and donateRequestNum keep their previous values.
+		// transport counts and donateRequestNum stay at zero.
+		need_armored_transport_num = 0;
+		need_ported_num = 0;
+		donateRequestNum = 0;
 		if (requestVO != null && city.resources.ContainsKey (requestVO.sub_type)) {
 			// Min stops the shortfall from going negative when donations exceed the request.
 			// Example: quantity 500, donated 800 gives lack 0.
@@ -135,9 +138,9 @@ public class SendResourcesContent : DScrollList
 				need_ported_num = num_transport_2;
 			}
 			// The amount is recomputed from the load the chosen transports can carry. It is then
-			// capped at lack, because rounding up can carry more than is missing.
+			// capped at lack and at the city's stock, because rounding up can carry more than is missing.
 			donateRequestNum = need_armored_transport_num * load_transport_1 + need_ported_num * load_transport_2;
-			donateRequestNum = Mathf.Min(donateRequestNum,(int)lack);
+			donateRequestNum = Mathf.Min(donateRequestNum,Mathf.Min(has, (int)lack));
 			Debuger.Log ("haha" + load_transport_1);
 			Debuger.Log ("oool" + load_transport_2);
 		}
