@@ -327,7 +327,8 @@ public class MarchSwapPanel : SliderSwapPanel
         else if (SelectMarchTypeContent.selected != MarchType.SPY
             && SelectMarchTypeContent.selected != MarchType.PVP
             && SelectMarchTypeContent.selected != MarchType.WALL_DEFENSE
-            && CurrentPageID == "selectTroopList")
+            && CurrentPageID == "selectTroopList"
+            && currentPageIndex + 1 < pages.Count)
         {
             OpenPageAt(currentPageIndex + 1);
         }
@@ -501,7 +502,7 @@ public class MarchSwapPanel : SliderSwapPanel
     protected virtual void CheckTip_Attack()
     {
         nextButtonLabel.text = DI18n.T("common.next");
-        backButton.gameObject.SetActive(true);
+        backButton.gameObject.SetActive(currentPageIndex > 0);
     }
 
     /// <summary>
@@ -515,7 +516,7 @@ public class MarchSwapPanel : SliderSwapPanel
         nextButton.isEnabled = true;
         marchButton.isEnabled = true;
 
-        if (CurrentPageID == "selectMarchTypeList")
+        if (CurrentPageID == "selectMarchType")
         {
             backButton.gameObject.SetActive(false);
             nextButtonLabel.text = DI18n.T("common.next");
