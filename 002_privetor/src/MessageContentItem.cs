@@ -68,6 +68,7 @@ public class MessageContentItem : DListItem{
 			// below this value.
 			messageHeight = description.transform.localPosition.y + description.relativeSize.y * description.transform.localScale.y;	
 			
+			linkHeight = 0;
 			if (ShowLinkButton)
 			{
 				linkButton.gameObject.SetActive(true);
@@ -157,14 +158,14 @@ public class MessageContentItem : DListItem{
 			item.rightItem.gameObject.SetActive(bshow);
 			
 		}
-		// Adds 130 for each item, not for each row, so 5 items add 650 while only 3 rows are
-		// drawn.
-		linkHeight += items.Count * 130f;
+		// Adds 130 for each row, so 5 items in 3 rows add 390.
+		linkHeight += itemCount * 130f;
 	}
 	
 	void CheckAndShowArenaRank()
 	{
 		int cashCount = rankCaches.Count;
+		float itemRowsHeight = (items != null) ? Mathf.CeilToInt(items.Count / 2f) * 130f : 0f;
 		// Always two rows: the arena title, then the medal points.
 		int itemCount = 2;
 		for (int i = 0; i < itemCount; i++) 
@@ -183,9 +184,9 @@ public class MessageContentItem : DListItem{
 			}
 			
 			item.transform.parent = itemGroup.transform;
-			// These rows use the same top offset as the item rows, so they overlap when both items
+			// These rows start below any item rows, so they do not overlap when both items
 			// and an arena title are present.
-			item.transform.localPosition = new Vector3(25f, -(messageHeight + itemOffset + 130f * i), 0f);
+			item.transform.localPosition = new Vector3(25f, -(messageHeight + itemOffset + itemRowsHeight + 130f * i), 0f);
 			item.transform.localScale = new Vector3(1f, 1f, 1f);
 			
 			if (i == 0)
