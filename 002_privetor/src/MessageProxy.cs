@@ -148,13 +148,15 @@ public class MessageProxy : Proxy
 					}
 				}
 				// Stored ids only ever rise; a smaller or missing server value leaves them as they
-				// are.
+				// are. After a full batch they are left to InsertMessages, so the rest is fetched
+				// by a later download.
+				bool batchComplete = response.result.report_notifications.Count < Convert.ToInt32(dictionary["count"]);
 				int newMaxMessageId = 0;
 				int storedMaxMessageId = PlayerPrefs.GetInt(this.MessageIdNameInPlayerPrefs(MessageProxy.maxMessageIdName));
 				if (response.result.message_ids.ContainsKey(MessageProxy.maxMessageIdName))
 				{
 					newMaxMessageId = Convert.ToInt32(response.result.message_ids[MessageProxy.maxMessageIdName]);
-					if (newMaxMessageId > storedMaxMessageId)
+					if (batchComplete && newMaxMessageId > storedMaxMessageId)
 					{
 						PlayerPrefs.SetInt(this.MessageIdNameInPlayerPrefs(MessageProxy.maxMessageIdName), newMaxMessageId);
 					}
@@ -164,7 +166,7 @@ public class MessageProxy : Proxy
 				if (response.result.message_ids.ContainsKey(MessageProxy.maxSystemMessageIdName))
 				{
 					newMaxSystemMessageId = Convert.ToInt32(response.result.message_ids[MessageProxy.maxSystemMessageIdName]);
-					if (newMaxSystemMessageId > storedMaxSystemMessageId)
+					if (batchComplete && newMaxSystemMessageId > storedMaxSystemMessageId)
 					{
 						PlayerPrefs.SetInt(this.MessageIdNameInPlayerPrefs(MessageProxy.maxSystemMessageIdName), newMaxSystemMessageId);
 					}
@@ -226,9 +228,12 @@ public class MessageProxy : Proxy
 		int ordinal = result.GetOrdinal("more_detail");
 		if (ordinal == -1)
 		{
+			result.Close();
+			this.DbInstance().CloseSqlConnection();
 			return false;
 		}
 		string text = result.GetValue(ordinal) as string;
+		result.Close();
 		this.DbInstance().CloseSqlConnection();
 		if (string.IsNullOrEmpty(text))
 		{
