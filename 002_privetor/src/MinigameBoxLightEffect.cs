@@ -50,7 +50,12 @@ public class MinigameBoxLightEffect : MonoBehaviour
 		iTween.Stop(gameObject);
 		foreach (KeyValuePair<UITexture, Material> pair in uiTextureOriginalMaterials)
 		{
+			Material created = pair.Key.material;
 			pair.Key.material = pair.Value;
+			if (created != null && created != pair.Value)
+			{
+				Destroy(created);
+			}
 		}
 		uiTextureOriginalMaterials.Clear();
 	}
