@@ -229,6 +229,7 @@ public class MinigameDialog : DialogContent
 	{
 		this.PlayButtonVisible = false;
 		MinigameAnimation gameAnim = base.GetComponent<MinigameAnimation>();
+		List<KeyValuePair<MinigameItem, EventHandler>> subscribedHandlers = new List<KeyValuePair<MinigameItem, EventHandler>>();
 		foreach (MinigameItem minigameItem in this.ItemSlots)
 		{
 			MinigameItem clickItem = minigameItem;
@@ -249,12 +250,16 @@ public class MinigameDialog : DialogContent
 					}
 				}
 				this.ItemSlots[num].SetManifestLite(clickItem.Manifest);
-				// Only the clicked slot's handler is removed; the other slots keep theirs.
-				clickItem.Clicked -= onItemClicked;
+				// Every slot's handler from this gameplay is removed.
+				foreach (KeyValuePair<MinigameItem, EventHandler> subscribed in subscribedHandlers)
+				{
+					subscribed.Key.Clicked -= subscribed.Value;
+				}
 				clickItem.Manifest = this.ItemsData[wonItemIndex];
 				gameAnim.OnItemClicked(clickItem);
 			};
 			minigameItem.Clicked += onItemClicked;
+			subscribedHandlers.Add(new KeyValuePair<MinigameItem, EventHandler>(minigameItem, onItemClicked));
 		}
 		EventHandler onGameplayComplete = null;
 		onGameplayComplete = delegate(object sender, EventArgs e)
@@ -293,11 +298,11 @@ public class MinigameDialog : DialogContent
 	protected virtual void RefreshItems()
 	{
 		IList<MinigameItemVO> list = new List<MinigameItemVO>(this.ItemsData);
-		// Random keys can repeat, and OrderBy is stable, so tied items keep their list order.
+		// Random keys are floats, so ties between items are negligible.
 		// Shuffling a copy keeps EventData.Items in its own order, which wonItemIndex indexes
 		// into.
 		list = (from arg in list
-		orderby UnityEngine.Random.Range(0, this.NumItems)
+		orderby UnityEngine.Random.value
 		select arg).ToList<MinigameItemVO>();
 		// Needs at least NumItems slots, or this indexes past the end of ItemSlots.
 		for (int i = 0; i < this.NumItems; i++)
