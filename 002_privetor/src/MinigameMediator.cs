@@ -236,7 +236,7 @@ public class MinigameMediator : DialogMediator<MinigameDialog>
 		case "minigameEventUpdated":
 			// If a game is running, the flag makes the next Reset close the dialog after the play
 			// ends.
-			eventHasBeenUpdated = true;
+			eventHasBeenUpdated = gameStarted;
 			if (!gameStarted)
 			{
 				DialogsProxy.CloseCurrentDialog();
