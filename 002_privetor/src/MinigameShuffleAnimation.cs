@@ -160,7 +160,7 @@ public class MinigameShuffleAnimation
         {
             tweenPositionB.enabled = false;
             otherItemGO.transform.localPosition = tweenPositionB.to;
-            if (shuffleCount <= NUM_ITEMS_TO_SHUFFLE)
+            if (shuffleCount < NUM_ITEMS_TO_SHUFFLE)
             {
                 ShuffleABox();
             }
