@@ -79,7 +79,7 @@ namespace MiteTo
         {
             // Makes room before adding, so the queue holds at most MaxMessageCount entries; the
             // Count check stops the loop when MaxMessageCount is zero or negative.
-            while (this._messageQueue.Count >= this.GuiLoggerConfigure.MaxMessageCount && _messageQueue.Count > 0)
+            while (this._messageQueue.Count + (msg != this._lastMessage && _lastMessageNumber > 1 ? 1 : 0) >= this.GuiLoggerConfigure.MaxMessageCount && _messageQueue.Count > 0)
             {
                 this._messageQueue.Dequeue();
             }
