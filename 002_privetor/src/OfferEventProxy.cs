@@ -48,7 +48,7 @@ public class OfferEventProxy : Proxy
 		// The claim route uses the event id, so offerEventVO must be set before calling. A
 		// response without claim_state is ignored and sends no toast.
 		DServerConnection.instance.Post<OfferEventClaim>("purchase_events/"+ offerEventVO.id +"/claim", dict,delegate(OfferEventClaim response) {
-			if(response.claim_state == null)
+			if(response.claim_state == null || offerEventVO == null)
 				return;
 			offerEventVO.claim_state = response.claim_state;
 			ToasterProxy.ShowToaster("alliancesignin.toaster.getrewards".T (), "toaster_i");
@@ -75,8 +75,9 @@ public class OfferEventProxy : Proxy
 				break;
 			case EVENT_SYNC_CLAIM:
 				OfferEventSyncClaimData o = JsonFx.Json.JsonReader.CoerceType<OfferEventSyncClaimData>(data.data);
-				// A sync message needs an event already loaded, because offerEventVO is
-				// dereferenced without a check.
+				// A sync message is ignored unless an event is already loaded.
+				if(offerEventVO == null)
+					break;
 				offerEventVO.claim_state = o.claim_state;
 				offerEventVO.today_joined = o.today_joined;
 				offerEventVO.all_joined = o.all_joined;
