@@ -194,7 +194,7 @@ public class PlayerVO : BaseVO
 			return false;
 		else
 		{
-			return boosts.ContainsKey("safety");
+			return boosts.ContainsKey(buff);
 		}
 	}
 
@@ -950,7 +950,7 @@ public class ProtoItemsManifestVO
 		foreach (KeyValuePair<string, object> kvp  in dic)
 		{
 			ItemManifestVO itemManifest = GetItemManifestByName(kvp.Key);
-			if (itemManifest != null)
+			if (itemManifest != null && itemManifest != defaultItem)
 			{
 				// Only a Dictionary<string, object>[] passes this cast; any other shape, or null,
 				// is logged and skipped.
