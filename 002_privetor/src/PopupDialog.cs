@@ -161,8 +161,8 @@ public class PopupDialog : DynamicSizeDialog
         if( HasDialogParams && DialogParametersTransitionType == TransitionTypeValue.POINT_POP )
         {
             // Turns a screen pixel point into an offset from the screen centre; on 1920x1080 the
-            // point (1160, 740) gives (200, 200).
-            var localPointPosition = DialogParamsAsPopupParams.OpeningPosition - new Vector2(Screen.width/2, Screen.height/2);
+            // point (1160, 740) gives (200, 200) pixels, then scaled into adapted UI units.
+            var localPointPosition = (DialogParamsAsPopupParams.OpeningPosition - new Vector2(Screen.width/2, Screen.height/2)) * (ScreenAdapter.AdaptedScreenHeight / (float)Screen.height);
             transform.localPosition = new Vector3( localPointPosition.x, localPointPosition.y, OriginalZ );
 
             // Counter-shift the content so it ends centred once the dialog itself sits at the tap
