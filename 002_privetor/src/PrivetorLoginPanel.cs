@@ -70,9 +70,8 @@ public class PrivetorLoginPanel : MonoBehaviour
 			ShowError(error);
 			return;
 		}
-		// The empty-password check runs only while the login button is disabled and the field is
-		// visible.
-		if (!this.btnLogin.isEnabled && this.txtPwd.gameObject.activeInHierarchy && this.txtPwd.text == string.Empty)
+		// The empty-password check runs only while the field is visible.
+		if (this.txtPwd.gameObject.activeInHierarchy && this.txtPwd.text == string.Empty)
 		{
 			error = DI18n.T("dialogs.settings.warning-pwd-empty");
 			ShowError(error);
