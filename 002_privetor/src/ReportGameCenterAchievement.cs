@@ -117,7 +117,7 @@ public class ReportGameCenterAchievement : SimpleCommand
 			}
 			BuildingVO dragonKeep = CityProxy.GetInstance ().City.GetBuildingByType ("DragonKeep");
 			if (!GameSocial.Instance.IsAchievementCompleted (DRAGON_KEEP_IMPROVE)
-				&& dragonKeep.level == ManifestProxy.manifestVO.buildings ["DragonKeep"].levels.Length - 1) {
+				&& dragonKeep != null && dragonKeep.level == ManifestProxy.manifestVO.buildings ["DragonKeep"].levels.Length - 1) {
 				GameSocial.Instance.ReportAchievementProgress (DRAGON_KEEP_IMPROVE, 100.0);
 			}
 		} else if (notification.Body != null && notification.Body is string && (notification.Body as string) == "research") {
