@@ -344,6 +344,7 @@ public class ReportView : MonoBehaviour
 	{
 		Release();
 		if(arenaReportVO != null) {
+			Title.gameObject.SetActive(true);
 			Title.SetData(arenaReportVO);
 			Head.gameObject.SetActive(false);
 			battleHead.gameObject.SetActive(false);
@@ -399,7 +400,8 @@ public class ReportView : MonoBehaviour
 		DropItemAndArmor.ItemArmors dropItemVO = new DropItemAndArmor.ItemArmors();
 		foreach(var one in reportVo.dropped_items)
 		{
-			item = one.Key;
+			if(item == null || !PrivetorUtilities.Validations.ValidStringByRegexp(item , "chest" , RegexOptions.IgnoreCase))
+				item = one.Key;
 			ShopItemVO shopVo = ItemProxy.getInstance().GetShopItemByName(one.Key , string.Empty ,false);
 
 			DropItemAndArmor.Item vo = new DropItemAndArmor.Item();
@@ -410,7 +412,7 @@ public class ReportView : MonoBehaviour
 
 			dropItemVO.items.Add(vo);
 		}
-		// The chest test uses only the key of the last entry enumerated.
+		// The chest test uses the first chest key found, or else the key of the last entry enumerated.
 		bool validChest = PrivetorUtilities.Validations.ValidStringByRegexp(item , "chest" , RegexOptions.IgnoreCase);
 		
 		// Non-chest drops on a win are shown directly. Otherwise a chest is opened through the
