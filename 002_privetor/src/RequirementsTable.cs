@@ -53,6 +53,7 @@ public class RequirementsTable : MonoBehaviour
     /// only rewrites existing rows.
     /// </summary>
     private bool m_clear = true;
+    private bool m_resourceOnly = false;
 
 	public float GetHeight() {
 		return this.curHeight;
@@ -124,7 +125,7 @@ public class RequirementsTable : MonoBehaviour
 
     /// <summary>
     /// Similar requirement sets produce the same rows, so the rows can be reused. Dragon levels and
-    /// alliance power are not compared.
+    /// alliance power are compared as well.
     /// </summary>
     bool IsRequirmentSimilar(RequirementsVO req0, RequirementsVO req1)
     {
@@ -136,7 +137,9 @@ public class RequirementsTable : MonoBehaviour
             && IsDictionarySimilar(req0.research, req1.research)
             && IsDictionarySimilar(req0.buildings, req1.buildings)
             && IsDictionarySimilar(req0.items, req1.items)
-            && IsDictionarySimilar(req0.population, req1.population);
+            && IsDictionarySimilar(req0.population, req1.population)
+            && (req0.dragon_levels == req1.dragon_levels || IsDictionarySimilar(req0.dragon_levels, req1.dragon_levels))
+            && ((req0.alliancepower > 0) == (req1.alliancepower > 0));
     }
 
     public RequirementsVO Requirements {
@@ -215,14 +218,13 @@ public class RequirementsTable : MonoBehaviour
     }
 
     /// <summary>
-    /// Throws unless all four references are set, including the alliance base even on the player
-    /// path.
+    /// Throws unless the requirements and the references needed by the current own origin are set.
     /// </summary>
     private void valid() {
-        if (this.PlayerInstance == null
-            || this.CityInstance == null
-            || this.Requirements == null
-            || this.allianceBaseInfoVO == null) {
+        if (this.Requirements == null
+            || (this.ownOrigin == OWNORIGIN.PALYERVO
+                ? (this.PlayerInstance == null || this.CityInstance == null)
+                : this.allianceBaseInfoVO == null)) {
             throw new MissingReferenceException("You need a PlayerVO instance or CityVO instance or RequirementVO instance");
         }
     }
@@ -239,6 +241,8 @@ public class RequirementsTable : MonoBehaviour
     public void ResetTable(bool showResourceOnTableOnly = false){
         
         
+        m_clear = m_clear || showResourceOnTableOnly != m_resourceOnly;
+        m_resourceOnly = showResourceOnTableOnly;
         if(m_clear)
         {
             Scroll.RemoveAll(true);
@@ -310,9 +314,9 @@ public class RequirementsTable : MonoBehaviour
 		Dictionary<string, int> dragonLevels = this.requirements.dragon_levels;
 		if (dragonLevels != null && dragonLevels.Count > 0) {			
 			foreach(KeyValuePair<string, int> kvp in dragonLevels) {
-				// A missing dragon counts as level 0. This row always reads from the city,
-				// whatever the own origin is.
-				GreatDragon dragon = this.CityInstance.GetDragonByType(kvp.Key);
+				// A missing dragon counts as level 0. This row reads from the city when one is
+				// set, whatever the own origin is.
+				GreatDragon dragon = this.CityInstance == null ? null : this.CityInstance.GetDragonByType(kvp.Key);
 				int level = dragon == null ? 0 : dragon.level;
 				bool isOwned = level >= kvp.Value;
 
@@ -406,7 +410,7 @@ public class RequirementsTable : MonoBehaviour
     private void FillPopulation() {
         if(this.Requirements.population > 0) {
             
-            int cPopulation = this.CityInstance.idlePopulation;
+            int cPopulation = this.CityInstance == null ? 0 : this.CityInstance.idlePopulation;
 
             bool isOwEd = cPopulation >= this.Requirements.population;
 
