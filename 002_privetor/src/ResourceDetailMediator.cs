@@ -61,7 +61,7 @@ public class ResourceDetailMediator : DialogMediator<ResourceDetail>
 			}
 			break;
 		case "ITEM_UPDATED":
-			if (this.info != null)
+			if (this.info != null && this.ResourceDetail.swapPanel.CurrentPageIndex == 1)
 			{
 				UpdateItems(info);
 			}
