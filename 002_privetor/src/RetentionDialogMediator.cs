@@ -82,7 +82,9 @@ public class RetentionDialogMediator : DialogMediator<RetentionDialog>
 
             if (!isReady)
             {
-                DialogContentComponent.lblTime.text = DI18n.T("common.timeremaining") + ": [B31E00]" + StringFormatter.FormatTime6(startTime - serverTime);
+                DialogContentComponent.lblTime.text = serverTime < startTime
+                    ? DI18n.T("common.timeremaining") + ": [B31E00]" + StringFormatter.FormatTime6(startTime - serverTime)
+                    : String.Empty;
                 DialogContentComponent.btnClaim.isEnabled = false;
             }
             else
