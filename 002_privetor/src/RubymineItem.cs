@@ -277,12 +277,12 @@ public class RubymineItem : MonoBehaviour {
             {
                 timeLabel.gameObject.SetActive(false);
 
-                if (MineNum == 0)
+                if (MineNum >= 0)
                 {
 
                     // When mine 0's first pack expires, the row switches to the daily offer and
                     // writes the new state back to the proxy.
-                    if (r == ManifestProxy.manifestVO.rubymineProperty.mine[0].pack)
+                    if (MineNum == 0 && r == ManifestProxy.manifestVO.rubymineProperty.mine[0].pack)
                     {
                         Dictionary<string, object> dic2 = new Dictionary<string, object>();
                         dic2["color"] = "[108004]";
