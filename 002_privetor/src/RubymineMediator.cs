@@ -191,6 +191,7 @@ public class RubymineMediator : DialogMediator<RubymineDialog>
 		{
 			needToBuy=rubymineProxy.NeedBuy(1);
 			isClaimed= rubymineProxy.IsClaimed(1);
+			description = string.Empty;
 			if(!isClaimed&&!needToBuy) 
 			{
 				int rubynum=rubymineProxy.rubys[1];
@@ -214,6 +215,7 @@ public class RubymineMediator : DialogMediator<RubymineDialog>
 		{
 			needToBuy=rubymineProxy.NeedBuy(2);
 			isClaimed= rubymineProxy.IsClaimed(2);
+			description = string.Empty;
 			if(!isClaimed&&!needToBuy) 
 			{
 				int rubynum=rubymineProxy.rubys[2];
