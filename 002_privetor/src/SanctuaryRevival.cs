@@ -19,6 +19,7 @@ public class SanctuaryRevival : MonoBehaviour
 
 	public void UpdateData(List<Job> jobList)
 	{
+		StopAllCoroutines();
 		StartCoroutine(SetData(jobList));
 	}
 	
