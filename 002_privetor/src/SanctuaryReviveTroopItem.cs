@@ -115,8 +115,8 @@ public class SanctuaryReviveTroopItem : ListItem
     }
 
     /// <summary>
-    /// Fills the row to its cap. The VO gets max_limit, while the text box shows maxNum, which is
-    /// the smaller of max_limit and reviveLimit.
+    /// Fills the row to its cap. The VO and the text box both get maxNum, which is the smaller of
+    /// max_limit and reviveLimit.
     /// </summary>
     protected virtual void OnMaxButtonPressed()
     {
@@ -130,7 +130,7 @@ public class SanctuaryReviveTroopItem : ListItem
 
         if(troopVO != null)
         {
-            troopVO.you_want = troopVO.max_limit;
+            troopVO.you_want = (int)maxNum;
         }
         gameObject.SendMessageUpwards("ReCalcRubies",SendMessageOptions.DontRequireReceiver);
     }
@@ -161,9 +161,8 @@ public class SanctuaryReviveTroopItem : ListItem
     private void SetData(SelectedSanctuaryTroopsVO unit)
     {
         long train_amount = unit.you_want;
-        // A max_limit of 0 makes this a float division by zero, giving NaN or Infinity rather than
-        // throwing.
-        sliderAdjuster.sliderValue = (float)unit.you_want / unit.max_limit;
+        // The slider is scaled by maxNum; a cap of 0 divides by 1 instead, so the slider never gets NaN.
+        sliderAdjuster.sliderValue = (float)unit.you_want / (maxNum == 0 ? 1 : (float)maxNum);
         if (SelectMarchTypeContent.selected == MarchType.TROOP_UPDATING)
         {
             inputTroopNum.text = train_amount.ToString() + string.Empty;
