@@ -119,8 +119,8 @@ public class SanctuarySpeedDialog : MonoBehaviour
         fbg0.transform.localPosition = v1;
         highLightFbg.transform.localScale = v;
         // Highlight opacity follows how far the tween has run, from 0 at rawX to 1 at finalX. If
-        // rawX equals finalX, the division is by zero.
-        highLightFbg.alpha = 1 * ((v.x - rawX) / (finalX - rawX));
+        // rawX equals finalX, the opacity is 1.
+        highLightFbg.alpha = (finalX == rawX) ? 1 : 1 * ((v.x - rawX) / (finalX - rawX));
     }
     
     void OnTweenComplete(float input)
