@@ -56,7 +56,7 @@ public class SanctuarySpeedMediator : DialogMediator<SanctuarySpeedDialog>
         switch (notification.Name)
         {
             case "heartBeatCmd":
-                if (currentJobVo != null && DialogContentComponent != null)
+                if (currentJobVo != null && DialogContentComponent != null && IsTweenComplete())
                 {
                     // Heartbeat refreshes never animate. Only a completed speed-up plays the
                     // highlight tween.
