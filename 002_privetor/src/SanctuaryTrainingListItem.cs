@@ -46,15 +46,16 @@ public class SanctuaryTrainingListItem : DListItem
         float progressValue = (float) RustJob.Progress (sanctuaryTrainingvo);
         progressBar.sliderValue = progressValue / 100;
         trainTime.text = DI18n.T("common.timeleft")+":"+ RustJob.FormattedRemainningTime(sanctuaryTrainingvo);
-        // A job queued to start later has its bar and speed-up hidden by UpdateTrainingContent;
-        // they are shown here once ticking begins.
+        // A job queued to start later has its bar, time left and speed-up hidden by
+        // UpdateTrainingContent; they are shown here once ticking begins.
         if (!progressBar.gameObject.activeSelf) 
         {
             progressBar.gameObject.SetActive (true);
             speedButton.gameObject.SetActive (true);
+            trainTime.gameObject.SetActive (true);
         }
         // In the last minute the cancel button is disabled and the cancelMessage object shown in
-        // its place, and nothing here switches them back.
+        // its place; UpdateTrainingContent switches them back when the row is bound again.
         if (RustJob.IsLastOneMin (sanctuaryTrainingvo)) 
         {
             cancelMessage.gameObject.SetActive (true);
@@ -91,7 +92,9 @@ public class SanctuaryTrainingListItem : DListItem
         troopLevelStar.gameObject.SetActive (true);
         troopsCount.gameObject.SetActive (true);
         level.gameObject.SetActive (true);
+        cancelMessage.gameObject.SetActive (false);
         cancelButton.gameObject.SetActive (true);
+        cancelButton.isEnabled = true;
         image.spriteName = sanctuaryTrainingvo.revive_job.job_troop.troop .ToLower();
         image.gameObject.SetActive (true);
         title.text = DI18n.T ("troops." + sanctuaryTrainingvo.revive_job.job_troop.troop .ToLower()+".name");
