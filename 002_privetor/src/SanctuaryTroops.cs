@@ -83,9 +83,9 @@ public class SanctuaryTroops : SliderSwapPanel , IUIPage
 		set { data = value; }
 	}
 	public void Open(){
-		// The page was registered as "troopsList", so this test always passes and the first page
-		// is always reopened.
-		if (CurrentPageID != "troopList") {
+		// The page was registered as "troopsList"; the first page is reopened only when another
+		// page is current.
+		if (CurrentPageID != "troopsList") {
 			this.OpenPageAt(0);
 		}
 		// The list is rebuilt only when flagged as changed, then the flag is cleared.
