@@ -102,10 +102,12 @@ public class SceneSwitch : MonoBehaviour
 								RemoveOldScene ();
 								if (IsDragonIsland (curSceneName)) {
 										Action<UnityEngine.Object> callback = (UnityEngine.Object obj) => {
-												// A failed load hides the curtain, but scene stays
-												// null and the switch stays in Loading.
+												// A failed load hides the curtain and returns the
+												// switch to Idle without registering a mediator.
 												if (!obj) {
 														curtain.gameObject.SetActive (false);
+														state = Status.Idle;
+														return;
 												}
 												scene = obj as GameObject;
 												ApplicationFacade.Instance.RegisterMediator (new DragonIslandMediator (curSceneName, scene));
@@ -115,6 +117,8 @@ public class SceneSwitch : MonoBehaviour
 										Action<UnityEngine.Object> callback = (UnityEngine.Object obj) => {
 												if (!obj) {
 														curtain.gameObject.SetActive (false);
+														state = Status.Idle;
+														return;
 												}
 												scene = obj as GameObject;
 												ApplicationFacade.Instance.RegisterMediator (new AllianceBaseSceneMediator (curSceneName, scene));
@@ -124,6 +128,8 @@ public class SceneSwitch : MonoBehaviour
 										Action<UnityEngine.Object> callback = (UnityEngine.Object obj) => {
 												if (!obj) {
 														curtain.gameObject.SetActive (false);
+														state = Status.Idle;
+														return;
 												}
 												scene = obj as GameObject;
 												ApplicationFacade.Instance.RegisterMediator (new WorldBossSceneMediator (curSceneName, scene));
