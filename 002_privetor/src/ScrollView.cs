@@ -278,6 +278,7 @@ public class ScrollView : UIPanel
 			content.transform.localPosition = contentPosition;
 		} else {
 			dragPanel.scale.x = 1;
+			dragPanel.scale.y = 0;
 			UIPanel panel = dragPanel.GetComponent<UIPanel> ();
 			// Keeps the content pinned to the left edge of the clip region.
 			contentPosition.x = panel.clipRange.x - panel.clipRange.z / 2f;
