@@ -80,7 +80,7 @@ public class SelectDragonList : DScrollList , ISwapPanelSubPage
 		
 		SelectDragonListItem select = null;
 		foreach(SelectDragonListItem item in dragonList) {
-			if(item.checkBox.isChecked) {
+			if(item.checkBox.isChecked && dragonType != item.vo.type) {
 				select = item;
 			}
 			if(dragonType == item.vo.type) {
