@@ -91,9 +91,9 @@ public class SelectGeneralAndDragonList : DScrollList, IUIPage {
         SelectTitleBar titlebar = (SelectTitleBar)Instantiate(titleBar);
         titlebar.Label = "select boosts";
         AddItem(titlebar.gameObject);
-        // Only attack and reinforce marches set items; any other march type leaves it null and the
-        // loop below throws.
-        List<string> items = null;
+        // Only attack and reinforce marches set items; any other march type leaves it empty and no
+        // boosts are listed.
+        List<string> items = new List<string>();
         if (SelectMarchTypeContent.selected == MarchType.ATTACK) {
             items = new List<string>(ItemConstants.REINFORCE_BOOSTS);
         } else if (SelectMarchTypeContent.selected == MarchType.REINFORCE) {
