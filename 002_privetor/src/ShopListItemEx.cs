@@ -107,8 +107,9 @@ public class ShopListItemEx : ShopListItem
                 this.saleLeftNumber.text = format.Replace("%{number}", saleLeft + string.Empty);
             }
         } 
-        else if(requestingSaleEvent)
+        else if(requestingSaleEvent && lastSaleEventCountdownFrame != Time.frameCount)
         {
+            lastSaleEventCountdownFrame = Time.frameCount;
             // The request flag and its timer are static, so all rows share one pending request and
             // expiring rows collapse into a single call.
             countdownToRequestSaleEvent -= Time.deltaTime;
@@ -495,6 +496,7 @@ public class ShopListItemEx : ShopListItem
     int m_itemSaleDiscountPivotTime = 0; // current time
     static float countdownToRequestSaleEvent = 0f;
     static bool requestingSaleEvent = false;
+    static int lastSaleEventCountdownFrame = -1;
     
 	public override void UpdateData(ShopItemVO shopVO)
 	{
@@ -502,6 +504,10 @@ public class ShopListItemEx : ShopListItem
 		if(shopVO != null)
 		{
 			InitFold();
+		}
+		else
+		{
+			return;
 		}
 		
 		SetPriceLabel();

@@ -55,6 +55,7 @@ namespace UnityEngine {
 		public static float unscaledTime { get { return s_Time; } }
 		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 		public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
+		public static int frameCount { get { return Loop.s_Frame; } }
 
 		internal static void Advance(float step) {
 			s_DeltaTime = step;
