@@ -136,6 +136,7 @@ public override void HandleNotification(INotification notification)
         case "ITEM_UPDATED":
             ItemProxy itemProxy = Facade.RetrieveProxy("itemsProxy") as ItemProxy;
             Item = itemProxy.GetShopItemByName(Item.name, String.Empty, false);
+            UpdateState();
             break;
     }
 }
