@@ -192,6 +192,7 @@ public class SkillDetailItem : ListItem {
 			// The draggable panel is only used when the details sub-item is first created, so
 			// later calls ignore it.
 			if (detailsSubItem == null) InitDetailsSubItem(generalDetailDraggablePnl);
+			detailsSubItem.SetActive(true);
 			detailsSubItemController.UpdateDetails(generalSkill);
 		}
 		// The height is measured before and after the new text, and the difference moves the block
@@ -206,13 +207,14 @@ public class SkillDetailItem : ListItem {
 	
 		if (!locked) {
 			if(generalSkill.level < generalSkill.maxlevel){
+				detailsBelowDesc.SetActive(true);
 				nextLvlVal.text = "+" + SkillDetails.GetSkillValueDesc(generalSkill.next);
 				maxLvVal.text = "+" + SkillDetails.GetSkillValueDesc(generalSkill.max);
 				AdjustUIToLeftAnchor();
 				return (detailDesc.relativeSize.y * detailDesc.transform.localScale.y) + 128;
 			}else{
-				// At max level there is no next-level row. Nothing here re-activates
-				// detailsBelowDesc when the row is reused.
+				// At max level there is no next-level row. detailsBelowDesc is re-activated
+				// when the row is reused for a skill below max level.
 				detailsBelowDesc.SetActive(false);
 				AdjustUIToLeftAnchor();
 				return (detailDesc.relativeSize.y * detailDesc.transform.localScale.y) + 108;
