@@ -54,6 +54,10 @@ public class SkillDetails : MonoBehaviour {
 
 	private float itemInterval = 5f;
 
+	private bool scrollScaleSaved = false;
+	private Vector3 scrollBgBaseScale;
+	private Vector3 scrollFgBaseScale;
+
 	/// <summary>
 	/// Skill values are stored in units of 1/10000, so 1234 becomes 0.123 and is shown as "12.3%".
 	/// </summary>
@@ -152,11 +156,17 @@ public class SkillDetails : MonoBehaviour {
 		clipRange.y = -uiHeight / 2;
 		clipRange.w = uiHeight;
 		panel.clipRange = clipRange;
-		Vector3 temp = scrollBar.background.transform.localScale;
+		if(!scrollScaleSaved)
+		{
+			scrollBgBaseScale = scrollBar.background.transform.localScale;
+			scrollFgBaseScale = scrollBar.foreground.transform.localScale;
+			scrollScaleSaved = true;
+		}
+		Vector3 temp = scrollBgBaseScale;
 		temp.y += headerHeight;
 		scrollBar.background.transform.localScale = temp;
 
-		temp = scrollBar.foreground.transform.localScale;
+		temp = scrollFgBaseScale;
 		temp.y += headerHeight;
 		scrollBar.foreground.transform.localScale = temp;
 	}
