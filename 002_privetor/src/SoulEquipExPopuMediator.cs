@@ -52,7 +52,7 @@ public class SoulEquipExPopuMediator : DialogMediator<SoulEquipExPopu>
 		bool isEmpty = SoulProxy.Instance.IsSlotEmpty (slot);
 
 		// The state is captured before the swap so the toast can compare old with new. isEmpty is
-		// read once and used for both states.
+		// read here for the old state only.
 		SoulProxy.SoulState oldState = new SoulProxy.SoulState (slot, SoulProxy.Instance.GetSoul (slot), isEmpty?false:true);
 
 		SoulProxy.Instance.SwapSlotSoul (slot, soul, (data)=>{
@@ -60,7 +60,7 @@ public class SoulEquipExPopuMediator : DialogMediator<SoulEquipExPopu>
 			// notification tells the main dialog to redraw.
 			OnClose ();
 
-			SoulProxy.SoulState newState = new SoulProxy.SoulState (slot, SoulProxy.Instance.GetSoul (slot), isEmpty?false:true);
+			SoulProxy.SoulState newState = new SoulProxy.SoulState (slot, SoulProxy.Instance.GetSoul (slot), SoulProxy.Instance.IsSlotEmpty (slot)?false:true);
 			SoulProxy.Instance.HandleToast (oldState, newState);
 			SendNotification("soul_update_slot_soul", (int)data);
 		});
