@@ -20,8 +20,10 @@ public class SoulWareDialog : MonoBehaviour
         // cases.
         emptyTxt.gameObject.SetActive(soulWare.Count == 0 && soulPieceQuantity == 0);
         gridBg.gameObject.SetActive((soulWare.Count > 0) || (soulPieceQuantity != 0));
+        StopAllCoroutines();
         if (soulWare.Count == 0 && soulPieceQuantity == 0)
         {
+            instantiating = false;
             HideAllItems();
             return;
         }
@@ -38,7 +40,8 @@ public class SoulWareDialog : MonoBehaviour
 		instantiating = true;
         // Rows of four, rounded up and at least five: 9 essences give 3 rows, raised to 5, height
         // 5*140+60 = 760.
-        int bgHeightCell = soulWare.Count % 4 == 0 ? soulWare.Count / 4 : soulWare.Count / 4 + 1;
+        int itemCount = soulWare.Count + (soulPieceQuantity != 0 ? 1 : 0);
+        int bgHeightCell = itemCount % 4 == 0 ? itemCount / 4 : itemCount / 4 + 1;
         bgHeightCell = Mathf.Max(5, bgHeightCell);
         gridBg.transform.localScale = new Vector3(gridBg.transform.localScale.x, bgHeightCell * 140 + 60, 1);
         List<uint> keys = new List<uint>(soulWare.Keys);
