@@ -98,7 +98,7 @@ public class SpinWithMouse : MonoBehaviour
 
         // The camera starts 15 units behind the look-at point on the z axis and is then swung by
         // hAngle around up and by vAngle around left.
-        flyCamera.transform.position = new Vector3(lookAtPos.x, lookAtPos.y, -15f);
+        flyCamera.transform.position = new Vector3(lookAtPos.x, lookAtPos.y, lookAtPos.z - 15f);
         // An all-zero quaternion is not a valid rotation; LookAt below overwrites the orientation
         // anyway.
         flyCamera.transform.localRotation = new Quaternion(0, 0, 0, 0);
