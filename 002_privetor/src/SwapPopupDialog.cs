@@ -17,7 +17,7 @@ public class SwapPopupDialog : PopupDialog
             return;
         }
         base.Awake();
-        ContentSwapPanel.OpeningComplete += HandleContentSwapPanelOpeningComplete;
+        ContentSwapPanel.OpeningComplete += OnContentSwapPanelOpeningComplete;
 
         InitGoBackButton();
 
