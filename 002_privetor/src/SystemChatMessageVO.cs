@@ -39,7 +39,9 @@ public class SystemChatMessageVO : ChatMessageVO
 
 	public override ChatMessageVO Clone()
 	{
-		// Copies through the full overload, so dataTime is not carried over to the clone.
-		return new SystemChatMessageVO(this.Text, this.Room, this.Time, this.HasBeenRead, this.HasIcon, this.type, this.general_template_id);
+		// Copies through the full overload, then carries dataTime over to the clone.
+		SystemChatMessageVO clone = new SystemChatMessageVO(this.Text, this.Room, this.Time, this.HasBeenRead, this.HasIcon, this.type, this.general_template_id);
+		clone.dataTime = this.dataTime;
+		return clone;
 	}
 }
