@@ -111,6 +111,9 @@ namespace SyveNia
 
         protected virtual void OnSceneBuildError(string message)
         {
+            BaseBuilder.LoadCompleteHandler -= OnSceneBuildComplete;
+            BaseBuilder.LoadErrorHandler -= OnSceneBuildError;
+            BaseBuilder.LoadProgressHandler -= OnSceneBuildProgressUpdate;
         }
 
         protected virtual void OnSceneBuildProgressUpdate(float percent)
