@@ -30,6 +30,11 @@ public class TabButtonList : MonoBehaviour
 		TabImageButton tempButton = null;
 		Vector3 localScale;
 		float x = 0;
+		for (int i = 0; i < buttonList.Count; i++) {
+			if (buttonList [i] != null) {
+				Destroy (buttonList [i].gameObject);
+			}
+		}
 		buttonList.Clear();
 		for (int i = 0; i < tabList.Count; i++) {
 			tempButton = Instantiate (tabButtonTemplate) as TabImageButton;
@@ -76,6 +81,9 @@ public class TabButtonList : MonoBehaviour
 	{
 		if (buttonList.Count > 0) {
 			buttonList [0].SetNormalSkin ();
+			if (currentSelected != null) {
+				currentSelected.SetNormalSkin ();
+			}
 			currentSelected = buttonList [1];
 			currentSelected.SetPressSkin ();
 		}
