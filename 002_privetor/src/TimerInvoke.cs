@@ -22,17 +22,18 @@ public class TimerInvoke : MonoBehaviour
 
     void Start()
     {
-        timer_events.Clear();
     }
 
     void Update()
     {
         int temp;
-        // The count is read once at the start. A timer added by a handler during this loop waits
+        // The list is copied once at the start. A timer added by a handler during this loop waits
         // until the next frame.
-        for (int i = 0, tl = this.timer_events.Count; i < tl; i++)
+        List<TimerEvent> snapshot = new List<TimerEvent>(this.timer_events);
+        for (int i = 0, tl = snapshot.Count; i < tl; i++)
         {
-            TimerEvent e = timer_events[i];
+            TimerEvent e = snapshot[i];
+            if (!timer_events.Contains(e)) continue;
             // Elapsed server seconds since AddTimer. The event first fires once this goes over the
             // delay, counting as fire number 1.
             int x = ApplicationVO.CurrentServerTime - e.register_time;
