@@ -58,8 +58,8 @@ public class TournamentRewardDetail : MonoBehaviour
 
 		bool hasScore = tournament.progress_enable && tournament.self != null && tournament.progress_prize != null && tournament.progress_prize.Count > 0;
 		scoreGroup.gameObject.SetActive(hasScore);
-		// The bar and its markers are filled once an opening (each fill adds the markers' handlers);
-		// a marker tapped shows its milestone's prize.
+		// The bar and its markers are filled once an opening; a marker tapped shows its milestone's
+		// prize.
 		if (hasScore && scoreGroup.OpenDetailsHandler == null)
 		{
 			scoreGroup.OpenDetailsHandler = ShowScorePrize;

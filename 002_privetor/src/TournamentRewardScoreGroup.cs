@@ -34,6 +34,7 @@ public class TournamentRewardScoreGroup : MonoBehaviour {
             TournamentRewardScore item = rewardScores[i];
             int needPoint = vo.tournament.progress_prize[i].need_point;
             item.index = needPoint;
+            item.OpenDetailsHandler -= this.HandleOpenDetailsHandler;
             item.OpenDetailsHandler += this.HandleOpenDetailsHandler;
             item.UpdateTexStatus(false);
             item.lblScore.text = needPoint.ToString();
