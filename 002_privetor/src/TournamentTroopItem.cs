@@ -52,11 +52,15 @@ public class TournamentTroopItem : MonoBehaviour
 		// the same product.
 		scroeLabel.text = DI18n.T("common.score")+": [0B9654]"+ vo.trained * might*vo.bonus_point;
 		Score = vo.trained * might*vo.bonus_point;
-		// The bonus object is only ever hidden here, never re-shown, so a reused row keeps it
-		// hidden after a multiplier of 1 or less.
+		// The bonus object is hidden for a multiplier of 1 or less and shown otherwise, so a
+		// reused row reflects the current multiplier.
 		if(vo.bonus_point<=1)
 		{
 			obj.SetActive(false);
+		}
+		else
+		{
+			obj.SetActive(true);
 		}
 	}
 	public int Score
