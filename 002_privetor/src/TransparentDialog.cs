@@ -21,7 +21,8 @@ public class TransparentDialog : BasicDialog
             return;
         Transform grandParent = transform.parent.parent;
         Transform mask = grandParent.FindChild("DialogsManagerMask(Clone)");
-        mask.gameObject.SetActive(false);
+        if (mask != null)
+            mask.gameObject.SetActive(false);
     }
 
 }
