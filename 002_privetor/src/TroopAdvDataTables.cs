@@ -61,21 +61,27 @@ public class TroopAdvDataTables {
 		};
 
 		// AdvTroopテーブルの読込
+		if (AdvTroopTables == null) {
 		CSVReader.ReadCSV<Adv_Troop>("adv_troop", gdsPostfix, (t) => {
 			AdvTroopTables = t;
 			_action();
      }, failCallBack, true, new int[] { 0 });
+		}
 
      // AdvItemテーブルの読込
+     if (AdvItemTables == null) {
      CSVReader.ReadCSV<Adv_Item>("adv_item",gdsPostfix, (t) => {
        AdvItemTables = t;
        _action();
      }, failCallBack, true, new int[] { 0, 1 });
+     }
 
+     if (AdvItemQtyTables == null) {
      CSVReader.ReadCSV<Adv_ItemQty>("adv_item_qty",gdsPostfix, (t) => {
        AdvItemQtyTables= t;
        _action();
      }, failCallBack, true, new int[] { 0, 1 });
+     }
 
      // The related-item table lives in CSVReader and is loaded only when absent.
      if (CSVReader.DT_ItemRelatedTables == null) {
