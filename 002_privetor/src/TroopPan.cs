@@ -57,7 +57,7 @@ public class TroopPan : MonoBehaviour
         }
         // The trail grows by one per step until it reaches tails_count, so the first step draws
         // one sprite and the fourth draws four.
-        int canDraw = steps_count < tails_count ? (steps_count + 1) : tails_count;
+        int canDraw = steps_count < tails_count ? steps_count : tails_count;
         if (!infinite)
         {
             int stepDiff = steps_count - final_count;

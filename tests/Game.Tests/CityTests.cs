@@ -916,6 +916,10 @@ public class CityTests : GameTest
 		Press(page.detailContainer.btnLeft);
 		Assert.True(Host.RunUntil(() => page.detailContainer.tableView.FocusedItemIndex() == level, 300), "no level back");
 		Press(dialog.upgradeDialog.troopUnLock.UpgradeButton);
+		// The wheel's first step lights one slot of its ring, the one it is on.
+		UISprite[] ring = dialog.upgradeDialog.troopUnLock.troopPan.pans;
+		Assert.True(Host.RunUntil(() => ring.Any(s => s.alpha > 0), 300), "the wheel doesn't turn");
+		Assert.Equal(1, ring.Take(ring.Length - 1).Count(s => s.alpha > 0));
 		Served("POST " + CityPath("/units/upgrade") + " 200");
 		Assert.True(Host.RunUntil(() => City.unit_levels["Conscript"] == 2, 300), "not upgraded");
 		// The upgrade's wheel spins and stops, the level-up shows and the button takes presses again.
