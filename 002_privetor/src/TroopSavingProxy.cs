@@ -73,7 +73,7 @@ public class TroopSavingProxy : Proxy
         }
         set
         {
-            if(value && _troops.ContainsKey(-1))
+            if(!value && _troops.ContainsKey(-1))
                 RmvTroop(-1);
         }
     }
