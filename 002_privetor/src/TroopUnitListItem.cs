@@ -221,7 +221,7 @@ public class TroopUnitListItem : ListItem
 		
 		//update data count
 		if (troopVO != null) {
-			troopVO.you_want = troopVO.max_limit;
+			troopVO.you_want = CurrentNum;
 		}
 		
 		//dealing with resource remain
@@ -259,7 +259,7 @@ public class TroopUnitListItem : ListItem
 	private void SetData(SelectedTroopsVO unit)
     {
 		int tempNum= unit.you_want;
-		sliderAdjuster.sliderValue = (float)unit.you_want / (float)unit.max_limit;
+		sliderAdjuster.sliderValue = unit.max_limit == 0 ? 0f : (float)unit.you_want / (float)unit.max_limit;
         if (SelectMarchTypeContent.selected == MarchType.TROOP_UPDATING)
         {
             this.inputTroopNum.text = tempNum + string.Empty;
