@@ -93,9 +93,9 @@ public class TroopUpgradeBuyItem : ShopListItem {
     {
         if (vo == null)
             return;
-        for (int i = 0; i < popupUse.items.Count; i++)
+        for (int i = 0; i < popupBuy.items.Count; i++)
         {
-            if (popupUse.items[i] == item)
+            if (popupBuy.items[i] == item)
             {
                 vo.use_selection = i;
                 break;
