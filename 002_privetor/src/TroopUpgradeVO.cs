@@ -284,8 +284,7 @@ public class TroopUpgradeVO
   /// </summary>
   public void UpdateUpgradeUnitHit()
   {
-    // Only one object is reused and changed on every match, so _hitItem always ends up holding the
-    // last values written into it.
+    // Each match gets its own object, so _hitItem keeps the values of the match it was set from.
     UpdateUpgradeUnitHitItem hitItem = new UpdateUpgradeUnitHitItem();
     Dictionary<string, ItemManifestVO> items = ItemsManifestProxy.itemsManifestVO.GetItemsByType("Items::Types::UpgradeUnitHit", false);
     bool first = false;
@@ -302,6 +301,7 @@ public class TroopUpgradeVO
         luck_level = upgradeManifest.troopSwitchStat.level;
       if (luck_level >= floor && luck_level <= ceil)
       {
+        hitItem = new UpdateUpgradeUnitHitItem();
         hitItem.vo = this;
         hitItem.item = item.Value;
         hitItem.floor = floor;
