@@ -38,7 +38,7 @@ public class UpgradeUnitItem: BaseItem
         get {
             // Stays 0 without counts or an entry for this item.
             int left = 0;
-            if (null != TroopUpgradeVO.item_drop_counts && TroopUpgradeVO.item_drop_counts.ContainsKey(item.name)) {
+            if (null != item && null != TroopUpgradeVO.item_drop_counts && TroopUpgradeVO.item_drop_counts.ContainsKey(item.name)) {
                 left = TroopUpgradeVO.item_drop_counts[item.name];
             }
             return left;
