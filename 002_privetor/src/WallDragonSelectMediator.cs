@@ -96,8 +96,10 @@ public class WallDragonSelectMediator : DialogMediator<WallDragonSelectDetail>
                     if (i < dragonCount && i < dragons.Count)
                     {
                         item.IsValid = true;
-                        // Handlers are added on every completed request, so repeated requests
-                        // attach the same handler more than once.
+                        // Handlers are removed before being added, so repeated requests
+                        // leave each handler attached once.
+                        item.OnDragHandler -= DragItem;
+                        item.OnDropHandler -= DropItem;
                         item.OnDragHandler += DragItem;
                         item.OnDropHandler += DropItem;
 
