@@ -292,6 +292,7 @@ public class WheelGameWheel : MonoBehaviour
         dragSpeed *= isCCW ? -1 : 1;
         
         isDrag = true;
+        canRot = false;
         btnPlay.collider.enabled = false;
         startTime = Time.time;
         startSlowRot = ((.5f * (isDrag ? dragSpeed : MAXSPEED) * slowdownTime) % 360 + tarPrize * 45 + 360) % 360;
