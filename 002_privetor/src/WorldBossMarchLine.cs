@@ -145,7 +145,6 @@ public class WorldBossMarchLine : MonoBehaviour
                 System.Action<Texture2D> showWing = (Texture2D obj) =>
                 {
                     SetDragonSkinTexture(myRenderer, obj, "_ID02Tex");
-                    dragon.SetActive(true);
                     isWingOk = true;
                     if (isBodyOk && isWingOk)
                         dragon.SetActive(true);
