@@ -105,9 +105,8 @@ public class WorldBossWasteTimeGamePanel : MonoBehaviour
 
 			if (clickTimersTotal == 8)
 			{
-				// StopCoroutine is given a new enumerator, which does not stop the running one;
-				// the panel can still close itself after CLOSE_DELAY.
-				StopCoroutine(CheckClose());
+				// Stop the running close check so the panel stays open while the request completes.
+				StopAllCoroutines();
 				mainPanel.SetActive(false);
 
 				WorldBossProxy.Instance.RustSpeedUp(
