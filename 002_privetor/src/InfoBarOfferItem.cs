@@ -56,6 +56,7 @@ public class InfoBarOfferItem : ListItem
 			else
 			{
 				lblSubTitle.text = value.description;
+				lblSubTitle.gameObject.SetActive(true);
 			}
 
 			if(!String.IsNullOrEmpty(value.npc))
