@@ -394,10 +394,9 @@ public class MapView : MonoBehaviour
         {
             shouldRequestJson = false;
             var center = layout.Center();
-            // The centre is limited using getMapRows for x and getMapCols for y. Both are 750
-            // here.
-            int cx = MapVO.LimitTerrainCoord(center.x, 0, getMapRows());
-            int cy = MapVO.LimitTerrainCoord(center.y, 0, getMapCols());
+            // The centre is limited using getMapCols for x and getMapRows for y.
+            int cx = MapVO.LimitTerrainCoord(center.x, 0, getMapCols());
+            int cy = MapVO.LimitTerrainCoord(center.y, 0, getMapRows());
             requestJsonHandler.Invoke(this, new UpdateMapEvent(cx, cy));
         }
         gesture.Update();
