@@ -78,12 +78,12 @@ public class RequirementsTable : MonoBehaviour
 	}
 
     /// <summary>
-    /// The int overload always reports a match. The population requirement therefore never forces a
-    /// rebuild.
+    /// The int overload matches when both amounts agree on being above zero, so a population
+    /// requirement that appears or goes away forces a rebuild.
     /// </summary>
     bool IsDictionarySimilar(int first, int second)
     {
-        return true;
+        return (first > 0) == (second > 0);
     }
 
     /// <summary>
