@@ -108,6 +108,7 @@ public class WorldBossMarchLine : MonoBehaviour
                     Material mat = new Material(Shader.Find("Unlit/Transparent Colored"));
                     mat.renderQueue = WorldBossMarchLine.RenderQueueOffset + IconRenderQueue;
                     mat.mainTexture = obj;
+                    Destroy(imageGeneral.renderer.material);
                     imageGeneral.renderer.material = mat;
                 }
             }, this);
@@ -409,6 +410,14 @@ public class WorldBossMarchLine : MonoBehaviour
         if(attackEffect != null)
         {
             Destroy(attackEffect);
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (imageGeneral != null)
+        {
+            Destroy(imageGeneral.renderer.material);
         }
     }
     #endregion
