@@ -618,6 +618,7 @@ public class GuidanceTaskMeditor
 	public void CommonBuildEmptySlotAni(string viewType)
 	{
 		CityMeditor cityMeditor = (CityMeditor)Facade.Instance.RetrieveMediator("cityview");
+		buildsEmpty = false;
 		switch (viewType.ToLower())
 		{
 		case "city":
