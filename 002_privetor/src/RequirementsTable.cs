@@ -139,7 +139,7 @@ public class RequirementsTable : MonoBehaviour
             && IsDictionarySimilar(req0.items, req1.items)
             && IsDictionarySimilar(req0.population, req1.population)
             && (req0.dragon_levels == req1.dragon_levels || IsDictionarySimilar(req0.dragon_levels, req1.dragon_levels))
-            && ((req0.alliancepower > 0) == (req1.alliancepower > 0));
+            && IsDictionarySimilar(req0.alliancepower, req1.alliancepower);
     }
 
     public RequirementsVO Requirements {
