@@ -313,7 +313,7 @@ namespace UnityEngine {
 		public static float Range(float min, float max) { lock (s_Rng) return min + (float)s_Rng.NextDouble() * (max - min); }
 		// int range: max exclusive (min when max <= min)
 		public static int Range(int min, int max) { lock (s_Rng) return max <= min ? min : s_Rng.Next(min, max); }
-		// 0 to 1 inclusive
+		// 0 up to, not including, 1
 		public static float value { get { return Range(0f, 1f); } }
 	}
 }
