@@ -164,7 +164,7 @@ public class AllianceTests : GameTest
 
 	static PlayerVO Player { get { return PlayerProxy.Instance.PlayerVO; } }
 
-	// Job 29: the chrome's alliance button, with no alliance, offers to found one; a nameless one is
+	// The chrome's alliance button, with no alliance, offers to found one; a nameless one is
 	// refused with the server's reason; the named one is founded with the player its overlord.
 	[Fact]
 	public void FoundingAnAllianceMakesThePlayerItsOverlord()
@@ -205,7 +205,7 @@ public class AllianceTests : GameTest
 		UICamera.lastTouchPosition = UICamera.currentCamera.WorldToScreenPoint(ask.table.covers[0].transform.position);
 		Press(ask.table);
 		Until(() => ask.sub_type == troops[0].type, "no troop picked");
-		// #98: the overlord alone leaves at the plain question, which disbands the alliance.
+		// The overlord alone leaves at the plain question, which disbands the alliance.
 		Press(ask.transform.Find("back"));
 		Assert.Equal("dialogs.alliance.leave-alliance-tip", Leave(dialog));
 		Until(() => Player.alliance == null, "not left");
@@ -215,13 +215,13 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 29: the player finds Alliance One by name in the alliance list (a name no alliance holds
+	// The player finds Alliance One by name in the alliance list (a name no alliance holds
 	// finds none); open to all, its details' button reads "join now" and makes the player a member
 	// at once: the alliance dialog opens on Alliance One, which counts one member more.
 	[Fact]
 	public void FindingAnAllianceAndJoiningIt()
 	{
-		// #61: a recommended alliance's row opens its details; closed once shown, the join lists them again.
+		// A recommended alliance's row opens its details; closed once shown, the join lists them again.
 		Chrome.SendMessage("OpenAlliance");
 		Press(Open<NoAlliancePanel>("noAlliancePanel").btnJoinAlliance);
 		SearchResultAlliancePanel recommended = Open<SearchResultAlliancePanel>("searchAllianceResultPanel");
@@ -229,7 +229,7 @@ public class AllianceTests : GameTest
 		Press(((SearchAllianceResultItem)recommended.tableView.CellForRowAtIndexPath(0)).bgButton);
 		Until(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>().Any(d => d.ID == "allianceDetailsInfo" && d.TransitionComplete), "no details");
 		PressClose("allianceDetailsInfo");
-		// #76, #77: the list's filter page (newbie checked at first) searches by the interests and
+		// The list's filter page (newbie checked at first) searches by the interests and
 		// times checked, which it keeps: raiding alone finds the Raiders; newbie with the night and
 		// the evening finds Alliance One (two of three) before the Raiders (one).
 		Until(() => !IsOpen("allianceDetailsInfo"), "the details stay open");
@@ -263,7 +263,7 @@ public class AllianceTests : GameTest
 		Find(list, "nothing");
 		Assert.Equal(0, list.tableView.DataCount);
 
-		// #36: the Raiders take players by application only: their details' button opens the
+		// The Raiders take players by application only: their details' button opens the
 		// application form, whose comment goes to them; they count one player asking more.
 		Find(list, "Raid");
 		Press((BrowseAllianceItem)list.tableView.CellForRowAtIndexPath(0));
@@ -314,7 +314,7 @@ public class AllianceTests : GameTest
 		Until(() => Count("GET api/alliances 200") > searches && list.btnSearch.isEnabled, "no search");
 	}
 
-	// Job 28: the overlord of a new alliance sees the two players asking to join on the requests
+	// The overlord of a new alliance sees the two players asking to join on the requests
 	// page, approves the first from their card and denies the second in the page's edit mode (not
 	// before one is checked); the first is a member.
 	[Fact]
@@ -339,14 +339,14 @@ public class AllianceTests : GameTest
 		string strongest = first();
 		Press(dialog.allianceMember.btnSort);
 		Until(() => first() != strongest, "the sort is not turned");
-		// #72: the name column sorts them by name (in the order turned), its second press the other way.
+		// The name column sorts them by name (in the order turned), its second press the other way.
 		foreach (string top in new[] { GameServer.APPLICANT_NAME, "Player" })
 		{
 			Press(dialog.allianceMember.btnName);
 			Until(() => first() == top && dialog.allianceMember.bg0.gameObject.activeSelf, "not sorted by name");
 		}
 
-		// #41: from the new member's page he is promoted (not demoted below a vassal), demoted
+		// From the new member's page he is promoted (not demoted below a vassal), demoted
 		// again from his page, and removed.
 		Func<string, AllianceMemberDetailsInfo> page = role =>
 		{
@@ -369,7 +369,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 28: the overlord makes an approved applicant a lord from the officers page (the lords'
+	// The overlord makes an approved applicant a lord from the officers page (the lords'
 	// add button, the assign list), then dismisses him from the lords' edit mode; the lords' back
 	// and the officers' back lead to the info page. Then he hands the alliance over and leaves.
 	[Fact]
@@ -402,7 +402,7 @@ public class AllianceTests : GameTest
 		Press(dialog.infoSwapPanel.officers.backButton);
 		Until(() => dialog.infoSwapPanel.CurrentPageID == "info" && InfoRow(dialog, AllianceInfoListItemType.OFFICER).gameObject.activeInHierarchy, "not back on the info page");
 
-		// #98: the overlord's leave (the info page's last row) asks him to hand over first: the
+		// The overlord's leave (the info page's last row) asks him to hand over first: the
 		// assign list holds the other member, not him; the one picked is the overlord, the player a
 		// lord; his next leave asks the plain question and he leaves, the alliance keeping its new
 		// overlord.
@@ -440,7 +440,7 @@ public class AllianceTests : GameTest
 		return wall;
 	}
 
-	// Job 28: a member writes two messages on the alliance wall from the reports tab, each shown
+	// A member writes two messages on the alliance wall from the reports tab, each shown
 	// with its time; with nothing written the send button stays off. The tab's reports list the
 	// alliance's battle with its time and result, by category, and a row opens its report.
 	[Fact]
@@ -485,7 +485,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 28: the overlord deletes one of two messages from the wall: its edit button (its label
+	// The overlord deletes one of two messages from the wall: its edit button (its label
 	// turns to cancel) shows the rows' check boxes, a ticked row its delete button; the other
 	// message stays, also when the wall is listed again; the edit button again leaves edit mode.
 	[Fact]
@@ -513,7 +513,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 28: the overlord writes the message of the day from the info page, then the alliance's
+	// The overlord writes the message of the day from the info page, then the alliance's
 	// description from its details (shown there at once); the details' ok button closes them.
 	// He renames the alliance there.
 	[Fact]
@@ -538,12 +538,12 @@ public class AllianceTests : GameTest
 		Press(details.transform.Find("ok"));
 		Until(() => !IsOpen(AllianceInfoEditorMediator.DIALOG_ID), "the details stay open");
 
-		// #68: the overlord renames the alliance from the info page, for rubies: a one-letter name is
+		// The overlord renames the alliance from the info page, for rubies: a one-letter name is
 		// refused; the new one shows there at once, and is still the stand-in's after the recruitment's save.
 		int rubies = Player.rubies;
 		Press(info.btnEditAllianceName.transform);
 		GeneralRenameDialog rename = Open<GeneralRenameDialog>("generalRenameDialog");
-		// #72: its field tells the name's limit and keeps to it: a 23-letter name is cut to 16.
+		// Its field tells the name's limit and keeps to it: a 23-letter name is cut to 16.
 		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.general.newname") + ": " + PrivetorUtilities.DI18n.T("common.inputlimit-2-16"), rename.inputName.label.text);
 		Type(rename.inputName, "NorthmenOfTheColdCoasts");
 		Assert.Equal("NorthmenOfTheCol", rename.inputName.text);
@@ -556,7 +556,7 @@ public class AllianceTests : GameTest
 		Until(() => !rename.gameObject.activeInHierarchy && info.allianceName.text.EndsWith(": Northmen"), "not renamed");
 		Assert.Equal(rubies - GameServer.ALLIANCE_RENAME_PRICE, Player.rubies);
 
-		// #36: from the info list's recruitment page the overlord closes the alliance to all and
+		// From the info list's recruitment page the overlord closes the alliance to all and
 		// marks the evening as its time; a level that is no number is refused; saved, the page
 		// shows the settings again in the alliance dialog opened anew.
 		Func<AllianceRecruitment> recruitment = () =>
@@ -586,7 +586,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 28: the overlord designs the alliance's flag from the info page: picks a shape (not a
+	// The overlord designs the alliance's flag from the info page: picks a shape (not a
 	// locked one) and its colour, and saves it; the info page shows it.
 	[Fact]
 	public void TheOverlordDesignsTheAllianceFlag()
@@ -612,7 +612,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 28: the overlord finds Alliance One in the alliances tab (whose name column sorts the
+	// The overlord finds Alliance One in the alliances tab (whose name column sorts the
 	// alliances by name, and its sort button turns the order) and calls it hostile from its
 	// details; its details say so after.
 	[Fact]
@@ -628,7 +628,7 @@ public class AllianceTests : GameTest
 		Until(() => listed() == "Second, Raiders, Alliance One", "not listed by name");
 		Press(tab.btnSort);
 		Until(() => listed() == "Raiders, Alliance One, Second", "not listed by might, the weakest first");
-		// #101: its drop-down's creator sorts them by their overlords' names.
+		// Its drop-down's creator sorts them by their overlords' names.
 		Press(tab.cbxSearch);
 		Press(tab.cbxSearch.transform.parent.Find("Drop-down List").GetComponentsInChildren<UILabel>().First(l => l.text == PrivetorUtilities.DI18n.T("sort.alliance.creator")));
 		Until(() => listed() == "Alliance One, Second, Raiders", "not listed by creator");
@@ -661,7 +661,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 30: a member opens the two gifts the alliance's purchases gave them, each showing its
+	// A member opens the two gifts the alliance's purchases gave them, each showing its
 	// chest and adding its points to the alliance, and clears the two expired ones (which show no
 	// open button).
 	[Fact]
@@ -687,13 +687,13 @@ public class AllianceTests : GameTest
 			Press(gift(0).btnClear);
 			Until(() => gifts.tableView.VisibleItems.OfType<AllianceGiftItem>().Count() == left, "not cleared");
 		}
-		// #72: the info tab, where it stands, brings the info page back.
+		// The info tab, where it stands, brings the info page back.
 		Press(dialog.tabPanel.Navigation.GetButtonAt(0));
 		Until(() => dialog.infoSwapPanel.CurrentPageID == "info", "the info page did not come back");
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 31: a member signs in for the day from the alliance's info page and claims the first
+	// A member signs in for the day from the alliance's info page and claims the first
 	// chest their sign-in opened; the second, not yet opened, gives nothing.
 	[Fact]
 	public void AMemberSignsInAndClaimsTheOpenedChest()
@@ -716,7 +716,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 34: once in Alliance One the player is in its chat room; the chrome's chat bar opens the
+	// Once in Alliance One the player is in its chat room; the chrome's chat bar opens the
 	// chat in the realm's room and the alliance dialog's chat bar in the alliance's; two messages
 	// go to each, a blank one nowhere; the realm's system line of a general drawn opens the general;
 	// the alliance room shows the leader's help requests, no blank row (one is reinforced from there).
@@ -772,7 +772,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #41: a member of Alliance One sends the leader resources from the leader's page (not before
+	// A member of Alliance One sends the leader resources from the leader's page (not before
 	// choosing any): they leave the city, and once the march is sped to its end they are the
 	// leader's and the porters come home. The leader's help request for food is answered from the
 	// reports tab (the request counts the food sent), his request for troops is reinforced from it,
@@ -814,7 +814,7 @@ public class AllianceTests : GameTest
 		FinishTheMarch();
 		Until(() => CityProxy.GetInstance().City.units["Porter"] == 10, "the porters are not home");
 
-		// #36: the leader asks for conscripts: his row offers reinforce, not donate; the
+		// The leader asks for conscripts: his row offers reinforce, not donate; the
 		// conscripts march to his city, count toward the request and, arrived, stay there.
 		AllianceDonateItem conscripts = TheLeadersHelpRequest("Conscripts, please.");
 		Assert.False(conscripts.btnDonate.gameObject.activeSelf);
@@ -885,9 +885,9 @@ public class AllianceTests : GameTest
 			send.GetComponentsInChildren<TroopUnitListItem>().First(r => r.type == (string)typesAndCounts[i]).inputTroopNum.text = typesAndCounts[i + 1].ToString();
 	}
 
-	// Job 35: the chat's rotator lists the realm's news; the alliances' banner takes the
+	// The chat's rotator lists the realm's news; the alliances' banner takes the
 	// player, outside any alliance, to the no-alliance panel. The sign-up banner opens the pop-up
-	// login (job 2): from its account page, a wrong password's login is refused by the server; the
+	// login: from its account page, a wrong password's login is refused by the server; the
 	// login page's forgot-password has the server mail the account's password; back to the account
 	// page, a sign-up whose passwords differ is refused before anything is sent, the right one binds
 	// the e-mail at the server and closes the pop-up; opened again, signed in, it offers no
@@ -951,7 +951,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 34: from the card of a realm player (the newcomer, in no alliance) the player opens a
+	// From the card of a realm player (the newcomer, in no alliance) the player opens a
 	// private message to them (to a name no player has it is refused) and says two things in the
 	// discussion it starts.
 	[Fact]
@@ -979,8 +979,8 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 36: in the realm's chat the player mutes two players from their cards; the block list
-	// lists both and unblocks one; the other is unmuted from its card, and reported (job 34).
+	// In the realm's chat the player mutes two players from their cards; the block list
+	// lists both and unblocks one; the other is unmuted from its card, and reported.
 	[Fact]
 	public void PlayersAreMutedUnmutedAndReportedFromTheirCardsAndTheBlockList()
 	{
@@ -1024,7 +1024,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 37: the chrome's mail button lists the leader's mail; the player reads it and replies
+	// The chrome's mail button lists the leader's mail; the player reads it and replies
 	// (refused while the reply names no one), finds the reply in the sent tab (and deletes it), and opens the battle
 	// report, whose lost troops the built sanctuary revives (the report offers no recovery); the
 	// go-back leads from the mail and from the report back to their tab's list.
@@ -1061,14 +1061,14 @@ public class AllianceTests : GameTest
 		mail = Open<MessageDialog>("messageDialog");
 		Press(mail.Messages.Navigation.GetButtonAt(2));
 		Until(() => rows().Length == 1 && rows()[0].messageVo.message_subject == "Re: Hello", "no sent mail");
-		// #72: checked in the edit mode, the reply is deleted.
+		// Checked in the edit mode, the reply is deleted.
 		Press(mail.Messages.EditButton);
 		float cancelAt = mail.Messages.QuitEditButton.transform.localPosition.x;
 		Until(() => rows()[0].checkDelete.gameObject.activeInHierarchy, "no check box");
 		Press(rows()[0].checkDelete);
 		Press(mail.Messages.DeleteButton);
 		Until(() => mail.Messages.lblNoMessage.gameObject.activeInHierarchy && !mail.Messages.DeleteButton.gameObject.activeInHierarchy, "not deleted");
-		// #122: after the block list's go-back, Edit shows Cancel where it stood before (not off to the left), and Cancel leaves edit mode.
+		// After the block list's go-back, Edit shows Cancel where it stood before (not off to the left), and Cancel leaves edit mode.
 		Press(mail.blockListButton.transform);
 		Open<BlockListDialog>("blockListDialog");
 		Press(UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "blockListDialog").GoBackButton.transform);
@@ -1084,12 +1084,12 @@ public class AllianceTests : GameTest
 		ReportArmy mine = null;
 		Until(() => (mine = mail.ReportView.attackerArmy) != null, "the report is not shown");
 		Assert.True(mine.RecoverTemplate.activeSelf && !mine.RecoverTemplate.transform.Find("BtnRecover").gameObject.activeSelf);
-		// #76: no blank spy part stands beside it.
+		// No blank spy part stands beside it.
 		Assert.Empty(mail.ReportView.GetComponentsInChildren<ReportSpy>(true));
 		GoBack(mail, 1);
 
-		// #60: the report's own and enemy places link to the map, which shows with no dialog over it;
-		// #72: so do the raider's coordinates in his army, the map going to them.
+		// The report's own and enemy places link to the map, which shows with no dialog over it;
+		// So do the raider's coordinates in his army, the map going to them.
 		foreach (Func<ReportView, Component> place in new Func<ReportView, Component>[] { v => v.Title.myInfo.link, v => v.defenderArmy.btnAttackerCoord, v => v.Title.enemyInfo.link })
 		{
 			Until(() => rows().Length == 1, "no report");
@@ -1175,7 +1175,7 @@ public class AllianceTests : GameTest
 		return home();
 	}
 
-	// Job 32: the overlord founds the alliance base on a plain tile of the map and enters it;
+	// The overlord founds the alliance base on a plain tile of the map and enters it;
 	// upgrades its fortress (a second upgrade while one runs is refused) and donates two
 	// resources to it (not a chest the player does not hold); the warehouse logs them.
 	[Fact]
@@ -1223,7 +1223,7 @@ public class AllianceTests : GameTest
 		Wait("allianceHospitalDialog");
 		PressClose("allianceHospitalDialog");
 
-		// #61: back on the map, the base's tile opens its pop-up, whose enter leads into the base.
+		// Back on the map, the base's tile opens its pop-up, whose enter leads into the base.
 		Chrome.SwitchToMap();
 		Func<MapTile> tile = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == BASE_X && t.coord.y == BASE_Y);
 		Until(() => tile() != null && MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.MAP, "no map");
@@ -1249,14 +1249,14 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 32: in the base, the overlord researches from the job bar's start (the bar names it, the
+	// In the base, the overlord researches from the job bar's start (the bar names it, the
 	// science center's row shows it running, it ends by itself), stocks the shop with a chest
 	// from the base's resources, and buys it with the token a donation earned (not before),
 	// kept after an item bought from the chrome's shop.
 	[Fact]
 	public void TheBaseResearchesAndSells()
 	{
-		// #65: on the new realm the descriptions take their other form: a building's next level and
+		// On the new realm the descriptions take their other form: a building's next level and
 		// its more information, the base shop's, a research's (row and page; its tutorial starts).
 		MoveToNewRealm();
 		TapSlot(CityProxy.GetInstance().City.GetBuildingByType("Home").slot);
@@ -1275,7 +1275,7 @@ public class AllianceTests : GameTest
 		Press(research.tabPanel.Navigation.GetButtonAt(1));
 		AllianceResearchSwappanel pages = research.researchSwapPanel.GetComponent<AllianceResearchSwappanel>();
 		AllianceResearchListPanel list = pages.researchList.GetComponent<AllianceResearchListPanel>();
-		// #65: each category's tab lists its research.
+		// Each category's tab lists its research.
 		foreach (KeyValuePair<UICheckbox, string> tab in new Dictionary<UICheckbox, string> { { list.DragonCheckBox, "AllianceDragonMight" },
 			{ list.TroopCheckBox, "AllianceConscriptDrill" }, { list.WofReCheckBox, "AllianceAvAMarch" }, { list.GeneralCheckBox, "AllianceFarming" } })
 		{
@@ -1356,7 +1356,7 @@ public class AllianceTests : GameTest
 		Press(store.objlist[0].GetComponent<AllianceShopListItem>().buyButton.transform);
 		Until(() => Player.GetItemQuantity(GameServer.GIFT_ITEM) == 1, "not bought");
 		Assert.True(Requested("POST api/alliance_bases/shop_buy 200"));
-		// #72: an exchange's detail offers the donations, in the shop's place.
+		// An exchange's detail offers the donations, in the shop's place.
 		Press(shop.TopTabPanel.Navigation.GetButtonAt(2));
 		exchange = shop.TopTabPanel.GetPageAt(2).Content.GetComponent<AllianceShopSwapPanel>();
 		Until(() => chest(exchange.AllianceShopList.tableView) != null, "nothing to stock");
@@ -1367,7 +1367,7 @@ public class AllianceTests : GameTest
 		PressClose("allianceDonatePanel");
 		Until(() => Dialogs.OpenedDialogIdentifiers.Count == 0, "the donations stay open");
 
-		// #65: the player's attack on a wild, led by a general: its report shows the general, whose
+		// The player's attack on a wild, led by a general: its report shows the general, whose
 		// part folds, and its details the battle's round.
 		Chrome.SwitchToMapFromAllianceBase();
 		Func<MapTile> forest = () => UnityEngine.Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == 100 && t.coord.y == 99);
@@ -1393,7 +1393,7 @@ public class AllianceTests : GameTest
 		ReportArmy mine = null;
 		Until(() => (mine = mail.ReportView.attackerArmy) != null && mine.generalDetail.gameObject.activeInHierarchy, "no general");
 		Assert.False(mine.generalDetail.fold);
-		// #76: its general's icon shows the general.
+		// Its general's icon shows the general.
 		Press(mine.generalDetail.generalIcon);
 		Wait("GNEERAL_DETAIL");
 		PressClose("GNEERAL_DETAIL");
@@ -1419,7 +1419,7 @@ public class AllianceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 33: with the base founded the chrome shows the grotto; the overlord explores a relic
+	// With the base founded the chrome shows the grotto; the overlord explores a relic
 	// (confirming the reminder), shares the exploration, claims its soul pieces and relic ticket
 	// once it ends, and helps the member exploring (once); he buys two level-1 souls with the pieces
 	// (more than the pieces buy is not taken). Each page's instruction shows the grotto's help.
@@ -1465,7 +1465,7 @@ public class AllianceTests : GameTest
 		Press(grotto.explorePanel.exploreReady.freshBtn.xlblFresh.transform.parent);
 		Press(Open<Transform>(ConfirmationMediator.DIALOG_ID).GetComponentInChildren<LoadingSceneConfirmationDialog>().confirmButton);
 		Until(() => GrottoProxy.Instance.RelicList.freeTimes == 0 && relics().Length == 3 && relics().All(r => r.exploreBtn.isEnabled), "not refreshed");
-		// #127: a refresh (by the ticket) and, while its relics still appear, another (by rubies)
+		// A refresh (by the ticket) and, while its relics still appear, another (by rubies)
 		// list the last relics once, beside the explored one.
 		Until(() => relics().Length == 4, "no relics on offer");
 		Action refresh = () =>
@@ -1496,7 +1496,7 @@ public class AllianceTests : GameTest
 		GrottoExchangePanel exchange = grotto.exchangePanel;
 		instruction(exchange);
 		Until(() => GrottoProxy.Instance.SoulLv1List != null && exchange.grid.GetComponentsInChildren<GrottoExchangePanelItem>().Length == 6, "no souls on offer");
-		// #76: the rows' boxes are one group: one row ticked, the first, then the second alone.
+		// The rows' boxes are one group: one row ticked, the first, then the second alone.
 		Func<GrottoExchangePanelItem[]> souls = () => exchange.grid.GetComponentsInChildren<GrottoExchangePanelItem>();
 		Assert.Equal(new[] { 0 }, Enumerable.Range(0, 6).Where(i => souls()[i].checkSprite.gameObject.activeSelf));
 		Press(souls()[1]);

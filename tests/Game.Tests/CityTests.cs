@@ -5,7 +5,7 @@ using StandInServer;
 using UnityEngine;
 using Xunit;
 
-// The city's jobs (#5-#17) as the player does them: the game started as player/ starts it, a
+// The city's jobs as the player does them: the game started as player/ starts it, a
 // building tapped in the city view, the dialog's buttons pressed, and what the dialog shows and
 // the stand-in server (CityRoutes) got read back. The stand-in's capital: Fortress (slot 0), Wall
 // (1), Garrison (3, level 2), ScienceCenter (4), Hospital (5, 40 wounded Conscripts, 12 Porters), OfficerQuarter
@@ -76,7 +76,7 @@ public class CityTests : GameTest
 		return "api/cities/" + GameServer.CAPITAL_ID + rest;
 	}
 
-	// Job #5 on a city building: the home's more information lists its levels; its upgrade is
+	// On a city building: the home's more information lists its levels; its upgrade is
 	// queued for its cost (no upgrade at once offered meanwhile), cancelled (the confirmation
 	// answered) for its cost back, then finished at once for rubies.
 	[Fact]
@@ -110,7 +110,7 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Jobs #5 and #7 on the fields (view slots from 100): the farm's details queue its upgrade; the
+	// On the fields (view slots from 100): the farm's details queue its upgrade; the
 	// lumbermill's next level costs more food than the city holds, so its upgrade opens the quick
 	// shop with the food pack instead and nothing goes to the server; the quick shop's packs (the
 	// held one used, another bought and used) bring their food to the city.
@@ -143,7 +143,7 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #6: an empty city slot and an empty field slot list what can be built there; the
+	// An empty city slot and an empty field slot list what can be built there; the
 	// player chooses a building and builds it (it stands at level 0 while its job runs).
 	[Theory]
 	[InlineData(20, "Rookery", "city")]
@@ -170,7 +170,7 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #101: the destroy button of the building of this type opens the mass nullifier's offer.
+	// The destroy button of the building of this type opens the mass nullifier's offer.
 	static SingleItemUsage DestroyOffer(string type)
 	{
 		Tap(type);
@@ -185,7 +185,7 @@ public class CityTests : GameTest
 		lock (server.City.Lock) Assert.Null(server.City.Building(slot, location));
 	}
 
-	// #101: the home's destroy button offers the mass nullifier at its price; bought and used at once,
+	// The home's destroy button offers the mass nullifier at its price; bought and used at once,
 	// it demolishes the home, whose empty slot takes a new home; one bought in the shop and held
 	// demolishes the farm; with too few rubies for a third, the payment list opens, nothing asked.
 	[Fact]
@@ -219,7 +219,7 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #8: the resource bar opens the city status; its taxes tab changes the tax rate at the
+	// The resource bar opens the city status; its taxes tab changes the tax rate at the
 	// server (the rate typed in); its boosts tab lists the boosts; the food boost, bought, is
 	// added to the food rates shown, and so are, once researched, Agriculture and the alliance
 	// base's AllianceFarming.
@@ -228,7 +228,7 @@ public class CityTests : GameTest
 	{
 		Chrome.SendMessage("OnResource");
 		CityStatusDialog status = Opened<CityStatusDialog>("cityStatusDialog");
-		// #125: opened again over itself, the city status keeps its mediator.
+		// Opened again over itself, the city status keeps its mediator.
 		Chrome.SendMessage("OnResource");
 		Assert.True(Facade.HasMediator(CityStatusDialogMediator.NAME), "the city status opened again has no mediator");
 		status = Opened<CityStatusDialog>("cityStatusDialog");
@@ -258,7 +258,7 @@ public class CityTests : GameTest
 		// the wild's 400 (a level-4 grassland) too (as on a new realm).
 		Assert.Equal(new[] { "7,200", "0", "400", "1,800", "0", "9,400" }, FoodRates(status, true));
 		PressClose("cityStatusDialog");
-		// #69: the alliance base's AllianceFarming (the player's new alliance founds a base and
+		// The alliance base's AllianceFarming (the player's new alliance founds a base and
 		// researches it there) adds a twentieth of the base's food, as its table's 5 a level says;
 		// Agriculture researched (at once, for rubies: its answer brings the city's rates) a tenth.
 		AllianceTests.FoundAndEnterTheBase();
@@ -338,7 +338,7 @@ public class CityTests : GameTest
 		Assert.Equal(1, server.City.Research[GameServer.MINOTAUR_RESEARCH]);
 	}
 
-	// Job #10: the science center's researches tab (opened by the job bar's research start) lists
+	// The science center's researches tab (opened by the job bar's research start) lists
 	// the researches; agriculture is researched over time (its job: the job bar's research speed-up
 	// and the research's row open its speed-up, once; a held minute's speed-up ends it, its level the
 	// client's as the server's; its next level's unmet requirement leaves no research at once), then
@@ -412,7 +412,7 @@ public class CityTests : GameTest
 	// The food a troop page shows for the count chosen.
 	static long ShownFood(TroopDetail page) => page.reqTable.GetComponent<RequirementsTable>().Requirements.resources["food"];
 
-	// Job #11: the locked Minotaur's page trains none at once; the Conscripts' page tells of their
+	// The locked Minotaur's page trains none at once; the Conscripts' page tells of their
 	// troop type; the garrison trains Conscripts (none asked first: a warning, nothing sent), then
 	// Porters in the queue after them, each for the food its page shows; with the queue
 	// full it offers the training boost, bought and used, and a Porter trains at once beside the
@@ -527,7 +527,7 @@ public class CityTests : GameTest
 		return City.GetJob("recover_units", false).duration;
 	}
 
-	// Job #13: the hospital lists the 40 wounded Conscripts; ten are dismissed (the confirmation
+	// The hospital lists the 40 wounded Conscripts; ten are dismissed (the confirmation
 	// answered), then ten are healed in a recovery job (of the time shown) and five at once for rubies, and four of
 	// its 12 Porters at once. Its details show the time and button of its next level, which needs
 	// a fortress the player lacks; on a new realm they show that the requirements are not met in
@@ -548,7 +548,7 @@ public class CityTests : GameTest
 		Press(Wounded(dialog, "Conscript", 10).DismissButton);
 		Confirm();
 		Assert.True(Host.RunUntil(() => server.City.HospitalUnits["Conscript"] == 30, 300), "not dismissed");
-		// #69: ten Conscripts' recovery takes a twentieth of their training's 20 seconds each (the
+		// Ten Conscripts' recovery takes a twentieth of their training's 20 seconds each (the
 		// level-1 hospital's pace), shown before and taken by the job.
 		Assert.Equal(10, Healing(Wounded(dialog, "Conscript", 10), "00:00:10"));
 		Assert.Equal(20, server.City.HospitalUnits["Conscript"]);
@@ -618,7 +618,7 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #14: at the player's level the altar opens (its tables read, its base info asked over the
+	// At the player's level the altar opens (its tables read, its base info asked over the
 	// socket); five of its 20 Conscripts are brought back for blue stones (a revive job), ten blue
 	// stones are bought for rubies and two thousand food exchanged for two more; the revive opens
 	// the revival tab, whose row (the altar reopened) is sped up from there with the altar's
@@ -699,7 +699,7 @@ public class CityTests : GameTest
 		return Opened<WallDefensePanel>("wallDialog");
 	}
 
-	// Job #15: the wall's defence tab sets the troops to hide in the sanctuary: the confirmation is
+	// The wall's defence tab sets the troops to hide in the sanctuary: the confirmation is
 	// answered, the mode goes over the socket and the city takes the server's answer. Then the
 	// custom mode: its troop (a general and 20 Conscripts) is chosen in the march dialog and set at
 	// the server, and dismissed again (the warning answered).
@@ -731,7 +731,7 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #16: the fortress's conquests tab lists the player's wild; its abandon button lets it go
+	// The fortress's conquests tab lists the player's wild; its abandon button lets it go
 	// at the server, and off the list (the reopened fortress lists it no more); the march that held
 	// it turns home (the map, shown before, draws its line), and its 15 Conscripts are back in the
 	// city when it arrives. Its details tab upgrades it (refused first, short of stone), which
@@ -765,7 +765,7 @@ public class CityTests : GameTest
 		FinishTheMarch();
 		Assert.Equal(115, server.City.Units["Conscript"]);
 		Assert.True(Host.RunUntil(() => City.GetMarchById(9) == null && City.units["Conscript"] == 115, 300), "the troops are not home");
-		// #68: the fortress's details tab upgrades it. Its stone spent meanwhile (at the server),
+		// The fortress's details tab upgrades it. Its stone spent meanwhile (at the server),
 		// the server refuses and the refusal shows; then it goes up (its job finished at once for
 		// rubies) to level 2, which the hospital's second level needs: bought at once, the
 		// hospital heals twice as fast.
@@ -800,7 +800,7 @@ public class CityTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job #17: the muster point lists the two marches out (spies, each on its way by its march job);
+	// The muster point lists the two marches out (spies, each on its way by its march job);
 	// each is pressed and recalled, and turns home in a march job in place of its way out's
 	// (retreating: its recall is off); the last one home brings its spies back.
 	[Fact]
@@ -811,7 +811,7 @@ public class CityTests : GameTest
 			long way = City.GetJobs("march").Single(j => j.march_id == march).id;
 			Tap("MusterPoint");
 			MusterPointDialog dialog = Opened<MusterPointDialog>("musterPointDialog");
-			// #68: its details tab alone stands, filled (the upgrade offered).
+			// Its details tab alone stands, filled (the upgrade offered).
 			Assert.True(Assert.Single(dialog.GetComponentsInChildren<BuildingDetails>(true)).ConstructButton.activeInHierarchy, "no upgrade offered");
 			Press(dialog.tabPanel.Navigation.GetButtonAt(1));
 			DeploymentListItem row = null;
@@ -856,7 +856,7 @@ public class CityTests : GameTest
 		return view.GetSpecialBuilding(type).gameObject;
 	}
 
-	// Job #12: the stand-in's manifest turns the troop upgrade on (the Minotaur's switch): the
+	// The stand-in's manifest turns the troop upgrade on (the Minotaur's switch): the
 	// closed building, tapped, tells that the Minotaur's requirement is unmet; once Metallurgy is
 	// researched it congratulates, and the open one opens the troop dialog; a
 	// Conscript's free upgrade takes it up a level, the next one (no manual held) offers the manual

@@ -93,7 +93,7 @@ public class CommerceTests : GameTest
 		return row;
 	}
 
-	// Job 47: the chrome's shop: a food pack bought on the resources tab and a speed-up on its tab
+	// The chrome's shop: a food pack bought on the resources tab and a speed-up on its tab
 	// (the owned box then shows only the speed-ups held, and still does when the shop reopens; the
 	// all box all again),
 	// the food pack used (its food reaches the city), a chest's contents shown, ten chests bought
@@ -174,7 +174,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 49: the header's ruby button opens the payment dialog, which lists the store's packages
+	// The header's ruby button opens the payment dialog, which lists the store's packages
 	// (as their offers) at the store's price; a package chosen stays unpaid: the store cancels it,
 	// the server is asked to verify nothing and no rubies come.
 	[Fact]
@@ -192,7 +192,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 50: the payment dialog lists the packages and pops the spend reward (and the beginner
+	// The payment dialog lists the packages and pops the spend reward (and the beginner
 	// protection's offer, its product's price known, once a start; the chrome's icon for it stays
 	// hidden with its group, as no safety boost runs); then the chrome
 	// shows the current offer, the beginner offer, which opens with its promotion at the store's
@@ -246,7 +246,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 51: the purchase event: its banner leads to the ruby packages; the first day's reward (a
+	// The purchase event: its banner leads to the ruby packages; the first day's reward (a
 	// day the player bought rubies) is claimed, its button then off; the second day, not joined,
 	// leads to the ruby packages.
 	[Fact]
@@ -269,7 +269,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 52: the chrome's daily sale lists the food pack at its sale price; bought twice, the day's
+	// The chrome's daily sale lists the food pack at its sale price; bought twice, the day's
 	// purchases are used up and its buy button goes off.
 	[Fact]
 	public void DailySaleIsBoughtUntilTheDaysPurchasesAreUsedUp()
@@ -291,7 +291,7 @@ public class CommerceTests : GameTest
 
 
 
-	// Job 53: the chrome's daily login: the two days logged in are claimed in turn (a food pack,
+	// The chrome's daily login: the two days logged in are claimed in turn (a food pack,
 	// then two), then the claim button goes off.
 	[Fact]
 	public void DailyLoginRewardsAreClaimedDayByDay()
@@ -306,7 +306,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 54: the chrome's seven-day sign-in lists the week's rewards from its table; today's (the
+	// The chrome's seven-day sign-in lists the week's rewards from its table; today's (the
 	// third day's three food packs) is claimed, a later day's can't be yet. The first two days'
 	// claimed too, it shows on closing the rewards to come, closed by their button. The seventh
 	// day's chest shows its contents.
@@ -338,7 +338,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 55: the chrome's daily activity claims the finished task's reward (the unfinished one
+	// The chrome's daily activity claims the finished task's reward (the unfinished one
 	// has no claim button); the daily treasure is claimed in its open window, then its claim
 	// button is off.
 	[Fact]
@@ -364,7 +364,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 56: the chrome's countdown chests: the next chest, its countdown over, is opened; the one
+	// The chrome's countdown chests: the next chest, its countdown over, is opened; the one
 	// after it waits for its own countdown (its open button off).
 	[Fact]
 	public void CountdownChestOpensAndTheNextWaits()
@@ -381,7 +381,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 58: the chrome's prize draw: a play (the player holds no ticket: for its rubies) turns
+	// The chrome's prize draw: a play (the player holds no ticket: for its rubies) turns
 	// the prizes over; the slot picked shows the prize won (a food pack), which the player gets, and
 	// the header shows the rubies left. A multiplay's ten prizes come in the reward chest (it has
 	// no close button), claimed by its button. The draw then closes by its close button, shown
@@ -426,7 +426,7 @@ public class CommerceTests : GameTest
 		return picked;
 	}
 
-	// Job 58: the chrome's wheel: each play gives the prize its turn stops at, shown in the reward
+	// The chrome's wheel: each play gives the prize its turn stops at, shown in the reward
 	// pop-up (the first claimed by its claim button); the fourth, a key, opens the chest's first key
 	// slot. A multiplay that the rubies left don't pay for leads to the payment list instead, whose
 	// blue-light chest shows the tier's reward (a chest: its details) and its claim closes it.
@@ -474,7 +474,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 58: the chrome's link game: its board first shows face up (with the first-time panel);
+	// The chrome's link game: its board first shows face up (with the first-time panel);
 	// played, the boxes close; two boxes of a pair opened with tokens give the pair's prize (a
 	// chest; the second box asks by the first-play tip, cancelled once, then confirmed with its box
 	// ticked, so it asks no more). A box already open is refused with the server's reason. On a new board, open-all
@@ -581,7 +581,7 @@ public class CommerceTests : GameTest
 		Press(shop.Navigation.GetButtonAt(2));
 		foreach (string speedUp in new[] { "Blink", "Hop", "Skip" })
 			Assert.EndsWith(": 1", Row<ShopListItemEx>(shop.tableView, r => ((ShopItemVO)r.Data).name == speedUp).ownedLabel.text);
-		// #81: Blink, used on the home's upgrade, takes its half minute off it.
+		// Blink, used on the home's upgrade, takes its half minute off it.
 		PressClose("shopDialog");
 		JobSpeedupDialog upgrade = CoreTests.OpenSpeedUpDialogOfAnUpgrade("Home");
 		JobVO job = CityProxy.GetInstance().City.GetJob("building", false);
@@ -592,7 +592,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 59: the chrome's point event: its donation offers the food pack; nothing chosen, it can't
+	// The chrome's point event: its donation offers the food pack; nothing chosen, it can't
 	// be donated; the player's pack donated gives its points, which reach the first tier (its
 	// chest opens and its speed-up comes, to the player's items too).
 	[Fact]
@@ -625,7 +625,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 60: the festival the login brings stands in the city; tapped, its sale lists its items
+	// The festival the login brings stands in the city; tapped, its sale lists its items
 	// (the food pack and the speed-up), and the food pack is bought there.
 	[Fact]
 	public void FestivalSaleOpensFromTheCityAndSells()
@@ -643,7 +643,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 61: the chrome's dummy-item event: its trade-in takes the player's food pack for points
+	// The chrome's dummy-item event: its trade-in takes the player's food pack for points
 	// and a speed-up, made over time (then, no pack left, it can't be claimed); its ranking shows
 	// the member's rank with the points and its alliance.
 	[Fact]
@@ -653,7 +653,7 @@ public class CommerceTests : GameTest
 		Chrome.SendMessage("OnDummyItemClicked");
 		Wait("DUMMY_ITEM_DIALOG");
 		DummyItemDialog dummy = Open<DummyItemDialog>();
-		// #64: its event and ranking pages stand once.
+		// Its event and ranking pages stand once.
 		Assert.Equal(new[] { 1, 1 }, new[] { dummy.GetComponentsInChildren<DummyItemEventInfoPage>(true).Length, dummy.GetComponentsInChildren<DummyItemRankSwapPanel>(true).Length });
 		Press(dummy.eventsPage.btnCheckProduce);
 		Assert.True(dummy.jobsPage.gameObject.activeInHierarchy && !dummy.eventsPage.gameObject.activeSelf, "no trade-ins under way shown");
@@ -664,7 +664,7 @@ public class CommerceTests : GameTest
 		Until(() => Player.GetItemQuantity(GameServer.FOOD_ITEM) == 0 && Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true).jobGO.activeInHierarchy, "the trade-in did not start");
 		// Its claim button hidden, the produce caption goes with it.
 		Assert.False(Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true).lblProduce.gameObject.activeInHierarchy);
-		// #65: the trade-in takes time: the production page lists it; its speed-up (for rubies) makes it.
+		// The trade-in takes time: the production page lists it; its speed-up (for rubies) makes it.
 		MainDialog frame = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "DUMMY_ITEM_DIALOG");
 		Press(frame.GoBackButton);
 		Press(dummy.eventsPage.btnCheckProduce);
@@ -677,7 +677,7 @@ public class CommerceTests : GameTest
 		Press(frame.GoBackButton);
 		Press(Row<DummyItemEventEntry>(dummy.eventsPage.tableView, e => true));
 		Until(() => !Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true).btnClaim.isEnabled, "a trade-in without its pack can be claimed");
-		// #68: its job ended, the row's speed-up, progress, time and price are hidden.
+		// Its job ended, the row's speed-up, progress, time and price are hidden.
 		tradeIn = Row<DummyItemEventCom>(dummy.eventInfoPage.tableView, r => true);
 		Assert.DoesNotContain(new Component[] { tradeIn.speedButton, tradeIn.progressBar, tradeIn.remiantime, tradeIn.lblSpeedRuby }, c => c.gameObject.activeInHierarchy);
 
@@ -687,7 +687,7 @@ public class CommerceTests : GameTest
 		Assert.Equal((40 + GameServer.DUMMY_TRADE_IN_POINTS).ToString(), self.lblPoint.text);
 		Until(() => ranks.selfRankItem != null && ranks.selfRankItem.lblPoint.text == self.lblPoint.text, "no own rank");
 		Assert.Equal("2", ranks.selfRankItem.lblRank.text);
-		// #65: a member's row names its alliance, as its own row does.
+		// A member's row names its alliance, as its own row does.
 		Assert.Equal(GameServer.ALLIANCE_NAME, self.lblAlliance.text);
 		Assert.Equal(self.lblAlliance.text, ranks.selfRankItem.lblAlliance.text);
 		Assert.Equal(GameServer.ALLIANCE_NAME, Row<DummyItemRankItem>(ranks.tvRanks, r => r.lblName.text == GameServer.LEADER_NAME).lblAlliance.text);
@@ -696,14 +696,14 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 62: the chrome's leaderboards open on the running tournament's ranking; the might
+	// The chrome's leaderboards open on the running tournament's ranking; the might
 	// leaderboard is chosen from the types (each row a type) and ranks the player by its might; back
 	// on the types, the troops killed leaderboard ranks the player first. A past tournament is chosen
 	// from the results and shows its ranking. The glory entry shows its leaderboard types. Only a
 	// member is offered the might leaderboard's alliance filter, which ranks the alliance's players;
 	// the past tournament's filter does the same, and names the member's alliance; reopened, the
 	// past tournament ranks the realm again, its filter back on the players, and filters once more.
-	// #76, #77: the rewards' score bar shows the player's might gained against the milestones, and a
+	// The rewards' score bar shows the player's might gained against the milestones, and a
 	// marker tapped its prize; the player trains troops at once and in time, and the bar has gone on.
 	[Fact]
 	public void LeaderboardsTournamentsAndGlory()
@@ -724,7 +724,7 @@ public class CommerceTests : GameTest
 		Assert.EndsWith(PrivetorUtilities.Utils.FormattedNumber(1200), rewards.scoreGroup.lblScore.text);
 		ScorePrize(rewards, 1);
 		ScorePrize(rewards, 2);
-		// #72: the Tournament tab, where it stands, brings the standings back.
+		// The Tournament tab, where it stands, brings the standings back.
 		Press(boards.tab.Navigation.GetButtonAt(boards.tab.GetPageIndex(LeaderBoardDialog.TOURNAMENT_TAB)));
 		Until(() => boards.tournamentSwapPanel.CurrentPageIndex == 0, "the standings did not come back");
 		Row<LeaderBoardListItem>(boards.tournamentSwapPanel.tournamentPanel.tableView, r => r.nameLabel.text == GameServer.LEADER_NAME);
@@ -733,11 +733,11 @@ public class CommerceTests : GameTest
 		LeaderBoardTypeSwapPanel types = boards.leaderBoardTypeSwapPanel;
 		Press(TypeRow(types, LeaderBoardResponse.MIGHT_TYPE));
 		Assert.All(types.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>(true), i => Assert.NotNull(i.type));
-		// #64: each type is listed once.
+		// Each type is listed once.
 		Assert.Equal(3, types.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>(true).Length);
 		Assert.Equal(PrivetorUtilities.Utils.FormattedNumber(Player.might), Row<LeaderBoardListItem>(types.mightPage.tableView, r => r.nameLabel.text == "Player").gainLabel.text);
 		Assert.Equal(new[] { PrivetorUtilities.DI18n.T("common.player") }, types.mightPage.combox.items);
-		// #61: the page's own row stands once beside the table; #60: its help shows and closes.
+		// The page's own row stands once beside the table; its help shows and closes.
 		Assert.Single(types.mightPage.GetComponentsInChildren<LeaderBoardListItem>(), i => i.transform.parent == types.mightPage.transform);
 		Press(types.mightPage.GetComponentInChildren<HelpButton>());
 		PlayerTests.AssertHelpShownAndClosed("info.leaderboard.might.desc");
@@ -772,7 +772,7 @@ public class CommerceTests : GameTest
 		garrison.troopSwapPanel.troopDetail.inputText.text = "50";
 		Press(garrison.troopSwapPanel.troopDetail.instantTroopButton);
 		Until(() => server.City.Units["Conscript"] == conscripts + 50, "no Conscripts trained");
-		// #81: five more trained in time count once their time has passed.
+		// Five more trained in time count once their time has passed.
 		garrison.troopSwapPanel.troopDetail.inputText.text = "5";
 		Press(garrison.troopSwapPanel.troopDetail.trainButton);
 		JobVO training = null;
@@ -845,7 +845,7 @@ public class CommerceTests : GameTest
 		return row;
 	}
 
-	// Job 63: the chrome's info bar lists the running events: an event's details open, and its
+	// The chrome's info bar lists the running events: an event's details open, and its
 	// "go to" opens the event itself (the prize draw), as the details' "go to" does; the versions
 	// tab lists the version's notes. Its pages are the ones made from their prefabs (no offer page).
 	[Fact]
@@ -883,7 +883,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 69: the info bar's server merge leads to the merge dialog (its help button shows its
+	// The info bar's server merge leads to the merge dialog (its help button shows its
 	// help); the player agrees (and confirms), and the game starts again, with the merge's bonus
 	// pop-up: it shows the merge's reward (the food packs, which the player holds), and its button
 	// claims it. The server keeps the answer: disagreeing afterwards is refused.
@@ -945,7 +945,7 @@ public class CommerceTests : GameTest
 		return arena;
 	}
 
-	// Job 26: the chrome's troop arena lists the rival to fight; a battle without a general set
+	// The chrome's troop arena lists the rival to fight; a battle without a general set
 	// is refused with the arena's warning, which leads to the troop: a general and 95 Conscripts
 	// (the march takes the arena's place). The fight is won (the rank counts up) and its report
 	// opens, then again from the history. A troop row leads to the troop's setting again, and the
@@ -1014,7 +1014,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 18: the ruby mine in the city opens the mines: the first, bought, gives its rubies once a
+	// The ruby mine in the city opens the mines: the first, bought, gives its rubies once a
 	// day (then its button is off and the city's mine closed), and, its term near its end, offers
 	// its renewal (unpaid, by the packages); the second, not bought, leads to the packages; back
 	// from them, the later button closes the mines.
@@ -1047,7 +1047,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 48: the chrome's resource bar opens the city status; on its boosts tab the training
+	// The chrome's resource bar opens the city status; on its boosts tab the training
 	// queue's row lists the training boost. The food boost's row lists the food boost, which the
 	// player buys and uses: it runs a day, on its row (the list is back at once) and on the
 	// chrome's bar. The wood's row lists the wood boost, which runs on its row and raises the
@@ -1089,7 +1089,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 57: the chrome's growth event shows the experience the player's levels gained and its
+	// The chrome's growth event shows the experience the player's levels gained and its
 	// reward (half of it, past the first tier, up to the most); the retention reward, open from
 	// the day after the install, is claimed from the chrome (two food packs) and leaves it.
 	[Fact]
@@ -1108,7 +1108,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 58: the chrome's flappy dragon (its games left today come with the login): a player in
+	// The chrome's flappy dragon (its games left today come with the login): a player in
 	// no alliance is asked to join one, and the prompt's button leads to the alliances. The game's
 	// own dialog, FLAPPY_DRAGON_DIALOG, has no mediator or content in the tree (README).
 	[Fact]
@@ -1122,7 +1122,7 @@ public class CommerceTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// Job 70: the altar's exchange page lists where its stones are won (the jump-to pop-up); the
+	// The altar's exchange page lists where its stones are won (the jump-to pop-up); the
 	// world boss's card leads to the running world boss.
 	[Fact]
 	public void AltarStonesJumpToTheWorldBoss()

@@ -31,8 +31,8 @@ public class CoreTests : GameTest
 	}
 
 	// The start of a process: no proxy of an earlier test's game.
-	// #1: get_server -> login -> loading data -> "Main" -> the city view (the constructor): the
-	// Loading scene is gone and the common gameplay init asked for the post-login data. #68: the
+	// get_server -> login -> loading data -> "Main" -> the city view (the constructor): the
+	// Loading scene is gone and the common gameplay init asked for the post-login data. The
 	// returning player's sign-in asked for no terms of service; the item info pop-up waits hidden.
 	[Fact]
 	public void TheStartReachesTheCityViewWithTheChrome()
@@ -45,7 +45,7 @@ public class CoreTests : GameTest
 		Assert.Empty(thrownAtStart);
 	}
 
-	// #1: the player restarts the game (the settings' refresh) while the server refuses
+	// The player restarts the game (the settings' refresh) while the server refuses
 	// connections: after the automatic retries the loading scene's retry dialog tells why; once the
 	// server is back, its confirm button starts the requests again, to the city view.
 	[Fact]
@@ -65,7 +65,7 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #4: the chrome's map button shows the map (its tiles and the first visit's guidance), its
+	// The chrome's map button shows the map (its tiles and the first visit's guidance), its
 	// city button the city again; each second's heart beat adds the city's production.
 	[Fact]
 	public void TheChromeSwitchesToTheMapAndBackAndTheHeartBeats()
@@ -80,7 +80,7 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #122: back from the background after a short pause, the game is brought up to date with no
+	// Back from the background after a short pause, the game is brought up to date with no
 	// reload; after a pause longer than MAX_PAUSED_TIME, the player and the city are loaded again.
 	[Fact]
 	public void AReturnFromTheBackgroundReloadsTheDataOnlyAfterALongPause()
@@ -118,7 +118,7 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #2: the device's account given an e-mail (the account page's sign-up; a password repeated
+	// The device's account given an e-mail (the account page's sign-up; a password repeated
 	// wrong is refused before anything is sent), signing in with another player's e-mail account (the
 	// change account page) switches the game to that player: it starts again and comes back to the
 	// city view as them, with their id, name, city, e-mail and session id (the profile's ID line).
@@ -256,7 +256,7 @@ public class CoreTests : GameTest
 		return account;
 	}
 
-	// #9: a building job longer than the free speed-up: the job bar's speed-up opens the speed-up
+	// A building job longer than the free speed-up: the job bar's speed-up opens the speed-up
 	// dialog with the free speed-up and the speed-up items; a held one-minute item takes its minute
 	// off the job at the server, which leaves it short enough for the free speed-up to end it.
 	[Fact]
@@ -284,7 +284,7 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #9: the speed-up dialog's instant finish ends the job for the rubies it shows, a long one too
+	// The speed-up dialog's instant finish ends the job for the rubies it shows, a long one too
 	// (the spy march 7, over 15 minutes out, from its job bar's speed-up): it turns home at the server.
 	[Fact]
 	public void TheSpeedUpDialogsInstantFinishEndsTheJobForRubies()
@@ -314,7 +314,7 @@ public class CoreTests : GameTest
 		Press(System.Array.FindLast(Object.FindObjectsOfType<JobSpeedupDialog>(), d => d.gameObject.activeInHierarchy).btnInstant);
 		RunUntil(() => CityProxy.GetInstance().City.GetJob(march.id) == null && !IsOpen(JobSpeedupDialogMediator.NAME));
 		Assert.Equal("retreating", server.City.Marches.Single(m => (long)m["id"] == 7)["status"]);
-		// #60: with no training, the train tab's bar's speed-up opens the garrison's training.
+		// With no training, the train tab's bar's speed-up opens the garrison's training.
 		Press(bar.btnTrain);
 		Press(bar.trainTab.GetComponentsInChildren<Transform>().Single(t => t.name == "SpeedupButton"));
 		RunUntil(() => IsOpen(TroopDialog.NAME));
@@ -345,7 +345,7 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #66: the settings' gift code page sends the typed code: WELCOME gives its item once; used
+	// The settings' gift code page sends the typed code: WELCOME gives its item once; used
 	// again, and a wrong code, the page shows the server's refusal.
 	[Fact]
 	public void AGiftCodeIsClaimedOnceAndAWrongOneRefused()
@@ -362,7 +362,7 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #66: the settings' account page shows the go-back button in place of the close button; back
+	// The settings' account page shows the go-back button in place of the close button; back
 	// on the settings, the close button shows again and closes them. The settings' sound effects
 	// and music boxes turned off mute them; a language chosen in the settings' language list and
 	// confirmed with Done is saved, and the game starts again in it (the sound manager's timer
@@ -382,9 +382,9 @@ public class CoreTests : GameTest
 		SettingsDialog settings = OpenSettings();
 		TapSoundBoxes(settings.SettingsPanel.list.GeneralSettings, false);
 		SettingsList list = settings.SettingsPanel.list;
-		// #61: its four sections, no blank one beside them.
+		// Its four sections, no blank one beside them.
 		Assert.Equal(4, list.GetComponentsInChildren<MonoBehaviour>().Count(m => m is GeneralSettings || m is ServicesSettings || m is AboutSettings || m is HelpSettings));
-		// #60: the push notifications' page (its city box turns them off), the device's and the
+		// The push notifications' page (its city box turns them off), the device's and the
 		// Facebook's (its login refused here), each back; the help's and about's links.
 		Press(list.ServicesSettings.btnPushNotification);
 		Host.Run(10);
@@ -446,7 +446,7 @@ public class CoreTests : GameTest
 		ChooseRealm("3");
 		LoadingSceneConfirmationDialog ask = null;
 		RunUntil(() => (ask = ShownConfirmation()) != null);
-		// #68: the realm rows show no edit-mode check box.
+		// The realm rows show no edit-mode check box.
 		RealmItem[] rows = Object.FindObjectsOfType<RealmItem>().Where(r => r.gameObject.activeInHierarchy).ToArray();
 		Assert.NotEmpty(rows);
 		Assert.All(rows, r => Assert.False(r.checkBox.gameObject.activeSelf));

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Part P2-data: the game manifest loaded from the stand-in server through ManifestProxy, the
+	/// The game manifest loaded from the stand-in server through ManifestProxy, the
 	/// shipped soul tables read into their rows, protobuf replies read the way the proxies read them
 	/// (ProtoBuf.Serializer on the reply's bytes), and the requirement rules the troop manifest
 	/// builds on.

@@ -63,7 +63,7 @@ public class DragonTests : GameTest
 		return CityProxy.GetInstance().City.GetDragonByType(type);
 	}
 
-	// ---- the keep (#21) ----
+	// ---- the keep ----
 
 	// The row of a food in the keep's feed tab.
 	static DragonKeepShopListItemEx FoodRow(DragonKeepDialogX keep, string food)
@@ -407,7 +407,7 @@ public class DragonTests : GameTest
 		return (Facade.RetrieveMediator("GreatDragon") as DragonMediator).Dragon;
 	}
 
-	// ---- a new realm: the battle skills (#21) and the wall's dragon formation (#15) ----
+	// ---- a new realm: the battle skills and the wall's dragon formation ----
 
 	[Fact]
 	public void OnANewRealmBattleSkillsUnlockAndRiseAndTheWallPlacesTheDragon()
@@ -523,7 +523,7 @@ public class DragonTests : GameTest
 		Assert.True(server.DragonSkills[1][0] == 3 && server.DragonSkillExp[1][0] == 2 * GameServer.ARENA_SKILL_EXP - GameServer.SKILL_BOOK_EXP);
 	}
 
-	// ---- eggs (#22) and the island (#23) ----
+	// ---- eggs and the island ----
 
 	// The player hatches the egg held from an egg page (by default the water dragon keep's dialog,
 	// opened by its tap); the hatch's guidance shows, its steps gone through by their next button,
@@ -592,7 +592,7 @@ public class DragonTests : GameTest
 		Until(PlayerHost.CityViewUp, "no city again");
 	}
 
-	// ---- training caves (#24) ----
+	// ---- training caves ----
 
 	[Fact]
 	public void CavesTrainTheDragonOpenACaveForRubiesAndKeepOneLockedByLevel()
@@ -659,7 +659,7 @@ public class DragonTests : GameTest
 		Host.Run(60);
 	}
 
-	// ---- the dragon arena (#25) ----
+	// ---- the dragon arena ----
 
 	[Fact]
 	public void ArenaIsEnteredItsFormationChangedAFightReplayedAnotherFoughtWithoutItAndItsRanksAndRewardsShown()
@@ -788,7 +788,7 @@ public class DragonTests : GameTest
 		Assert.Equal(100 - GameServer.ARENA_FIGHT_PRICE, server.City.Rubies);
 	}
 
-	// ---- souls (#27) ----
+	// ---- souls ----
 
 	[Fact]
 	public void SoulOfTheBasilicaIsShownUpgradedExchangedAndRemoved()

@@ -35,7 +35,7 @@ public class PlayerTests : PlayerPartTest
 
 	static void Press(Component button) { AssertPressable(button.gameObject); button.SendMessage("OnClick"); Host.Run(10); }
 
-	// #64: the chrome's avatar opens the profile (the player's level and might); its rename
+	// The chrome's avatar opens the profile (the player's level and might); its rename
 	// buttons rename the player (a one-letter name refused by the server, the item kept) and the
 	// capital, each with a held rename item, and, with none left, the player again with one bought
 	// for rubies; its rewards box lists the level chests.
@@ -49,13 +49,13 @@ public class PlayerTests : PlayerPartTest
 		Assert.Contains(GameServer.PLAYER_LEVEL.ToString(), profile.lblLevel.text);
 		// The player has a chest to claim from the start: the header's and the profile's chest marks are on.
 		Assert.True(Chrome.header.LevelUpChestAnimation.activeSelf && profile.chestIconAnimation.activeSelf);
-		// #60: the Google sign-in, tried, finds no platform here: it stays shown.
+		// The Google sign-in, tried, finds no platform here: it stays shown.
 		Press(profile.gsSignInLabel.transform.parent);
 		Assert.True(profile.gsSignInRoot.activeInHierarchy);
 		Assert.False(Shown<PlayerInfoDialog>().goChallengeSwapPanel.activeInHierarchy);
-		// #64: unsigned, neither the Game Center's challenge nor the Google player's labels show.
+		// Unsigned, neither the Game Center's challenge nor the Google player's labels show.
 		Assert.False(profile.btnChallenge.gameObject.activeInHierarchy || profile.lblLeaderboard.gameObject.activeInHierarchy || profile.gsAchievements.gameObject.activeInHierarchy);
-		// #80: realm 1 counts neither experience nor glory apart: no empty label of theirs shows.
+		// Realm 1 counts neither experience nor glory apart: no empty label of theirs shows.
 		Assert.DoesNotContain(profile.GetComponentsInChildren<UILabel>(), l => l.text.EndsWith(": ") || l == profile.lblExp);
 
 		Press(profile.renamePlayer);
@@ -111,7 +111,7 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #3: the profile's realms tab lists the realms (the player's marked); choosing another moves
+	// The profile's realms tab lists the realms (the player's marked); choosing another moves
 	// the player there and the game starts again on it, its map's wild drops those of realm 2.
 	[Fact]
 	public void MovingRealmRestartsTheGameThere()
@@ -122,7 +122,7 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => UnityEngine.Object.FindObjectsOfType<RealmItem>().Count(r => r.Realm != null) == 3);
 		RealmItem[] rows = UnityEngine.Object.FindObjectsOfType<RealmItem>().Where(r => r.Realm != null).OrderBy(r => r.Realm.ID).ToArray();
 		Assert.Equal(new[] { true, false, false }, rows.Select(r => r.currentMark.activeSelf));
-		// #60: the exclusive realm's description shows its help, one row; its OK closes it.
+		// The exclusive realm's description shows its help, one row; its OK closes it.
 		Press(rows[2].descriptionButton.transform);
 		AssertHelpShownAndClosed("exclusive.description");
 		// The type list shows only the PvP realm, the language list (French) none, then all again.
@@ -132,7 +132,7 @@ public class PlayerTests : PlayerPartTest
 		Assert.Equal(new[] { "2" }, realms.tableView.VisibleItems.Cast<RealmItem>().Select(r => r.Realm.ID));
 		choose(realms.cbxLocale, PrivetorUtilities.HardCodeString.instance().GetLanguageList("fr"));
 		Assert.Empty(realms.tableView.VisibleItems);
-		// #64: English shows the (English) PvP realm.
+		// English shows the (English) PvP realm.
 		choose(realms.cbxLocale, PrivetorUtilities.HardCodeString.instance().GetLanguageList("en"));
 		Assert.Equal(new[] { "2" }, realms.tableView.VisibleItems.Cast<RealmItem>().Select(r => r.Realm.ID));
 		choose(realms.cbxPVP, realms.cbxPVP.items[0]);
@@ -143,21 +143,21 @@ public class PlayerTests : PlayerPartTest
 		Assert.Equal("Realm 2", PlayerProxy.Instance.PlayerVO.realm_name);
 		RunUntil(() => Requested("GET api/wildness_drops/2 200"));
 
-		// #60: there the profile shows the experience apart from might, and a battle report offers
+		// There the profile shows the experience apart from might, and a battle report offers
 		// its details, the battle's rounds.
 		RunUntil(() => requests.Count(r => r == "GET api/activities 200") == 2);
-		// #76: the PvP realm's first start shows its PvP notice: its OK (its label on it) alone.
+		// The PvP realm's first start shows its PvP notice: its OK (its label on it) alone.
 		RunUntil(() => IsOpen("PVPInfoPanel"));
 		AssertPvPNoticeShowsItsOK();
 		CloseStartDialogs();
 		Chrome.SendMessage("OnPlayerInfo");
 		RunUntil(() => IsOpen("playerInfo") && Shown<PlayerInfoDialog>().playerInfoDetail.ExpGO.activeSelf);
-		// #65: and the player's glory; its entry opens the glory leaderboards, whose glory type
+		// And the player's glory; its entry opens the glory leaderboards, whose glory type
 		// ranks the player by this week's glory.
 		PlayerInfoDetail profile = Shown<PlayerInfoDialog>().playerInfoDetail;
 		Assert.Equal("150", profile.gloryCount.text);
 		Assert.True(profile.lblExp.gameObject.activeInHierarchy && profile.lblExp.text.Contains("/") && profile.powerCount.gameObject.activeInHierarchy && profile.powerCount.text != "");
-		// #72: the PvP realm's profile shows its PvP info button: the info's OK closes it.
+		// The PvP realm's profile shows its PvP info button: the info's OK closes it.
 		Press(profile.pvoInfoBtn);
 		RunUntil(() => IsOpen("PVPInfoPanel"));
 		Assert.Equal(PrivetorUtilities.DI18n.T("dialogs.pvp.desc"), Shown<PvPInfoPanel>().lblDesc.text);
@@ -170,7 +170,7 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => glory.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().Any(i => i.type == LeaderBoardResponse.GLORY_TYPE));
 		Press(glory.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().First(i => i.type == LeaderBoardResponse.GLORY_TYPE));
 		RunUntil(() => glory.mightPage.tableView.VisibleItems.OfType<LeaderBoardListItem>().Any(r => r.nameLabel.text == "Player" && r.gainLabel.text == "100"));
-		// #68: its back returns to the types, where another is picked.
+		// Its back returns to the types, where another is picked.
 		Press(glory.mightPage.GoBackButton.transform);
 		RunUntil(() => glory.CurrentPageIndex == 0);
 		Press(glory.typeList.GetComponentsInChildren<LeaderBoardTypeListItem>().First(i => i.type == LeaderBoardResponse.TROOP_KILLED_TYPE));
@@ -179,7 +179,7 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => !IsOpen("glory_leaderboard_dialog"));
 		PressClose("playerInfo");
 		// The leaderboards open on the running tournament (no types page), its standings listed
-		// once, reopened too (#68).
+		// once, reopened too.
 		for (int open = 0; open < 2; open++)
 		{
 			Chrome.SendMessage("OpenLeaderBoard");
@@ -205,7 +205,7 @@ public class PlayerTests : PlayerPartTest
 	}
 
 	// The PvP notice shows its OK, labelled on it, and not the join, create and go-back buttons of
-	// the group its mediator hides (#76).
+	// the group its mediator hides.
 	static void AssertPvPNoticeShowsItsOK()
 	{
 		PvPInfoPanel notice = Shown<PvPInfoPanel>();
@@ -214,7 +214,7 @@ public class PlayerTests : PlayerPartTest
 	}
 
 	// The help dialog shows one row, its text (from this key) and closes by its OK (its label on
-	// it, #76).
+	// it).
 	public static void AssertHelpShownAndClosed(string key)
 	{
 		RunUntil(() => IsOpen("helpContentDialog"));
@@ -236,7 +236,7 @@ public class PlayerTests : PlayerPartTest
 		return dialog;
 	}
 
-	// #20: the officer quarter's recruit page lists the draws; the free one brings a general, shown
+	// The officer quarter's recruit page lists the draws; the free one brings a general, shown
 	// on the result page; the ten-draw the player's rubies don't reach asks for the store instead.
 	[Fact]
 	public void TheFreeDrawRecruitsAGeneral()
@@ -253,7 +253,7 @@ public class PlayerTests : PlayerPartTest
 		Assert.All(dialog.recruitGeneralPage.GetComponentsInChildren<GachaListItem>(), i => NoBlankPrice(i.itemLabel, i.itemImage));
 		NoBlankPrice(free.itemTenLabel, free.itemTenImage);
 		Assert.DoesNotContain(free.GetComponentsInChildren<SaleGroup>(true), g => g.gameObject.activeInHierarchy);
-		// #61: the dialog holds each of its pages once (made from their prefabs, no blank one beside).
+		// The dialog holds each of its pages once (made from their prefabs, no blank one beside).
 		Assert.All(new Component[] { dialog.recruitGeneralPage, dialog.recruitGeneralResultPage, dialog.gachaDetail, dialog.generalList, dialog.generalDetail,
 			dialog.upgradeAndMergeBasicPage, dialog.upgradeGeneralPage, dialog.mergeGeneralPage, dialog.assignGeneralPage, dialog.assistantGeneralPage },
 			p => Assert.Single(dialog.GetComponentsInChildren<MonoBehaviour>(true), c => c.GetType() == p.GetType()));
@@ -269,13 +269,13 @@ public class PlayerTests : PlayerPartTest
 		Assert.DoesNotContain(dialog.recruitGeneralResultPage.resultOne.generalIcon.AssistantCircleList, c => c.gameObject.activeInHierarchy);
 
 		BackFromDraw(dialog);
-		// #57: a draw row's picture opens the single draw's detail, with its general; its draw draws
+		// A draw row's picture opens the single draw's detail, with its general; its draw draws
 		// as the row's buy does (back to the detail), a general's icon shows that general, its back
 		// returns to the recruit page. The ads carousel's picture opens the ten draw's detail.
 		GachaDetail detail = OpenGachaDetail(dialog, () => Press(Draw(GameServer.GACHA_TIME_1).bgTexture), GameServer.GACHA_TIME_1);
 		Press(detail.btnGacha);
 		RunUntil(() => GeneralProxy.Instance.generals.Count == generals + 2 && dialog.CurrentPageID == GeneralDialog.RECRUIT_GENERAL_RESULT_ID);
-		// #60: the result page's draw button draws the same again; its mask, shown while the draw's
+		// The result page's draw button draws the same again; its mask, shown while the draw's
 		// effect plays, takes the player's click and does nothing.
 		RecruitGeneralResultPage result = dialog.recruitGeneralResultPage;
 		RunUntil(() => result.GachaButton.gameObject.activeInHierarchy);
@@ -325,7 +325,7 @@ public class PlayerTests : PlayerPartTest
 		return detail;
 	}
 
-	// #19: in the officer quarter's general dialog, the assign tab's defense slot takes the player's
+	// In the officer quarter's general dialog, the assign tab's defense slot takes the player's
 	// general from the general list, and its dismiss button takes it off again.
 	[Fact]
 	public void AGeneralIsAssignedToASlotAndDismissedFromIt()
@@ -334,9 +334,9 @@ public class PlayerTests : PlayerPartTest
 		GeneralDialog dialog = OpenOfficerQuarter();
 		PaidDraw(dialog);
 		OpenAssignTab(dialog);
-		// #64: each row holds its one slot (made from the slot prefab), no blank one beside it.
+		// Each row holds its one slot (made from the slot prefab), no blank one beside it.
 		Assert.All(dialog.assignGeneralPage.assignItem, r => Assert.Same(r.mainSlot, r.GetComponentsInChildren<UpgradeGeneralSlot>(true).Single()));
-		// #60: the info button shows the assign info (its four rows, the one info), its close hides it.
+		// The info button shows the assign info (its four rows, the one info), its close hides it.
 		Press(dialog.assignGeneralPage.transform.Find("InfoButton"));
 		AssignGeneralInfo info = dialog.assignGeneralPage.GetComponentsInChildren<AssignGeneralInfo>(true).Single();
 		Assert.True(info.gameObject.activeInHierarchy && info.infoItem.Length == 4 && info.infoItem.All(r => r != null));
@@ -345,7 +345,7 @@ public class PlayerTests : PlayerPartTest
 		AssignGeneralItem slot = dialog.assignGeneralPage.assignItem[1];
 		Press(slot.mainSlot);
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.GENERAL_LIST_ID && dialog.generalList.tableView.CellForRowAtIndexPath(0) != null);
-		// #60: a returning player's general list row opens its general (no tutorial).
+		// A returning player's general list row opens its general (no tutorial).
 		Press(((GeneralListItem)dialog.generalList.tableView.CellForRowAtIndexPath(0)).ui_icon);
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
 		PressClose("GNEERAL_DETAIL");
@@ -358,7 +358,7 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => slot.GVO == null && Requested("POST api/player/unassign_general 200"));
 		Assert.Equal(0, PlayerProxy.Instance.PlayerVO.assigned_generals[1]);
 
-		// #68: the paid draw's general, of four skills, takes the slot: his four skills show, a row
+		// The paid draw's general, of four skills, takes the slot: his four skills show, a row
 		// each; the page opened again shows them still, and his dismiss takes him off.
 		GeneralVO paid = GeneralProxy.Instance.generals.Values.Single(g => g.template.id == GameServer.GENERAL_TEMPLATE_RARE);
 		Assert.Equal(4, paid.skills.Count);
@@ -447,7 +447,7 @@ public class PlayerTests : PlayerPartTest
 		return Enumerable.Range(0, GeneralProxy.Instance.generals.Count).Select(r => Row(dialog, r)).First(r => r.ui_name.text.EndsWith(general.name));
 	}
 
-	// #19: the upgrade tab enhances the general list's first general with the two others, chosen
+	// The upgrade tab enhances the general list's first general with the two others, chosen
 	// from the list (the preview shows the exp they give; the marching general is no choice); they
 	// leave the roster, the enhanced general has that exp and its details show.
 	[Fact]
@@ -459,7 +459,7 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_GENERAL_ID);
 		UpgradeGeneralPage page = dialog.upgradeGeneralPage;
 		Press(page.mainSlotGroup.GetComponentInChildren<UpgradeGeneralSlot>());
-		// #60: the list's filter: all races but the generals' (the second) off and the time sort,
+		// The list's filter: all races but the generals' (the second) off and the time sort,
 		// the list keeps them; that race off too, it shows none; on again, with the rarity sort.
 		GeneralFilterDialog filter = Filter(dialog);
 		foreach (int race in new[] { 0, 2, 3 }) Press(filter.ui_races[race]);
@@ -480,7 +480,7 @@ public class PlayerTests : PlayerPartTest
 		int main = page.SelectMainGeneral.id;
 
 		Press(page.subSlotGroups[0].GetComponentInChildren<UpgradeGeneralSlot>());
-		// #65: the list counts the generals against the officer quarter's capacity, in white.
+		// The list counts the generals against the officer quarter's capacity, in white.
 		Row(dialog, 0);
 		Assert.Matches(@"\[ffffff\]\d+/10$", dialog.generalList.ui_card.text);
 		// The feeders' filter shows the lead general's four skills, which keep its race; no
@@ -507,7 +507,7 @@ public class PlayerTests : PlayerPartTest
 		// Its details list its four skills, each open.
 		GeneralDetail detail = UnityEngine.Object.FindObjectsOfType<GeneralDetail>().Single(d => d.gameObject.activeInHierarchy && d.Data != null);
 		Assert.Equal(new[] { "+", "+", "+", "+" }, detail.GetComponentsInChildren<SkillDetailItem>().Select(r => r.skillValue.text.Substring(0, 1)));
-		// #68: a skill row shows its expand button, not its fold; the expand unfolds the row (its
+		// A skill row shows its expand button, not its fold; the expand unfolds the row (its
 		// skill's description, next and max level show, the fold in the expand's place), the fold
 		// folds it again.
 		SkillDetailItem row = detail.GetComponentsInChildren<SkillDetailItem>().First();
@@ -527,7 +527,7 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #19: the upgrade tab's evolve page merges a general into the general list's first one (the
+	// The upgrade tab's evolve page merges a general into the general list's first one (the
 	// list offers only a general of its name and merges); the merged one leaves the roster, the
 	// other's merges go up and its details show.
 	[Fact]
@@ -548,7 +548,7 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => IsOpen("GNEERAL_DETAIL"));
 		Assert.True(Requested("POST api/cities/" + GameServer.CAPITAL_ID + "/generals/evolve 200"));
 		Assert.Equal(new[] { 0, 0, 1 }, GeneralProxy.Instance.generals.Values.Select(g => g.merged_times).OrderBy(t => t));
-		// #60: the list tab's row opens its general's details, whose help shows and hides, and
+		// The list tab's row opens its general's details, whose help shows and hides, and
 		// whose merge opens the evolve page on that general.
 		PressClose("GNEERAL_DETAIL");
 		Press(dialog.buttonList.buttonList[(int)GeneralConsts.GeneralDialogButtonStatus.GENERALLIST].target);
@@ -566,7 +566,7 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #19: two single draws (paid in rubies) bring two generals of quality 3; the upgrade tab's
+	// Two single draws (paid in rubies) bring two generals of quality 3; the upgrade tab's
 	// assistant page takes one as the lead general, whose open slot takes the other as assistant
 	// (the slot behind it stays locked).
 	[Fact]
@@ -592,7 +592,7 @@ public class PlayerTests : PlayerPartTest
 		int assistant = GeneralProxy.Instance.generals.Values.Single(g => g.quality == 3 && g.id != lead.id).id;
 		Assert.Equal(new[] { assistant, -1 }, lead.assistantGeneralList);
 		Assert.False(page.subSlotGroups[1].GetComponentInChildren<UpgradeGeneralSlot>().canClick);
-		// #72: its back returns to the upgrade tab.
+		// Its back returns to the upgrade tab.
 		Press(page.transform.Find("BackButton"));
 		RunUntil(() => dialog.CurrentPageID == GeneralDialog.UPGRADE_AND_MERGE_ID);
 		Assert.Empty(Host.Exceptions);
@@ -611,7 +611,7 @@ public class PlayerTests : PlayerPartTest
 		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the game did not start again");
 	}
 
-	// #64: the recommended quest's claim pays the exp of a level; the settings' refresh starts the
+	// The recommended quest's claim pays the exp of a level; the settings' refresh starts the
 	// game again, which shows the level-up with the level reached; its claim pays the level's
 	// rewards into the capital.
 	[Fact]
@@ -636,7 +636,7 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #68: the store's packages listed (by the ruby button's payment dialog) bring the beginner
+	// The store's packages listed (by the ruby button's payment dialog) bring the beginner
 	// protection's check: its dialog offers the extension at the store's price (the chrome's icon
 	// stays hidden, as no safety boost runs); the payment dialog and its
 	// spend reward closed, its purchase goes to the store with the protection's product and stays
@@ -679,7 +679,7 @@ public class PlayerTests : PlayerPartTest
 		return UnityEngine.Object.FindObjectsOfType<CampaignMapTile>().FirstOrDefault(t => t.npcid == stage);
 	}
 
-	// #39: the quests dialog's campaign tab shows the campaign map; the player's stage opens its
+	// The quests dialog's campaign tab shows the campaign map; the player's stage opens its
 	// dialog, whose attack opens the march dialog, and the march with the troops the stage
 	// recommends attacks the stage. Once the march has arrived, the chrome's mail lists the
 	// stage's report (the battle fought there); a quest's claim brings the player (his stage and
@@ -793,7 +793,7 @@ public class PlayerTests : PlayerPartTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #38: the chrome's quests button lists the manifest's quests; the player claims the two the
+	// The chrome's quests button lists the manifest's quests; the player claims the two the
 	// capital's buildings complete (the recommended one each time), which then leave the list,
 	// then the next one's go-to closes the dialog and shows an empty slot, whose tap offers the
 	// buildings to build.
@@ -805,7 +805,7 @@ public class PlayerTests : PlayerPartTest
 		RunUntil(() => IsOpen("quests"));
 		QuestsSummary summary = Shown<QuestsSummary>();
 		Assert.Equal("home_build_1", summary.RecommendedQuestID);
-		// #61: the dialog shows its one quests page (no blank one beside it).
+		// The dialog shows its one quests page (no blank one beside it).
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<QuestsPanel>());
 
 		Press(summary.RecommendedQuestItem.ClaimButton);
@@ -817,7 +817,7 @@ public class PlayerTests : PlayerPartTest
 		Assert.DoesNotContain(summary.Quests, q => server.ClaimedQuests.Contains(q.name));
 
 		Listen("opendialog_guidance_task");
-		// #60: the go-to of the recommended quest's details.
+		// The go-to of the recommended quest's details.
 		Press(summary.RecommendedQuestItem.BackgroundButton.transform);
 		Press(Shown<QuestDetails>().GotoButton.transform);
 		RunUntil(() => listener.HasHeard("opendialog_guidance_task"));
@@ -873,9 +873,9 @@ public class TutorialTests : PlayerPartTest
 		}
 	}
 
-	// #68: a new device's account's first sign-in shows the terms of service over the Loading
+	// A new device's account's first sign-in shows the terms of service over the Loading
 	// scene, and the start waits for them; their accept button hides them and the start goes on to
-	// the city. #67: the account starts with the tutorial: its storyboards, then the guidance's
+	// the city. The account starts with the tutorial: its storyboards, then the guidance's
 	// steps, each done as the player does (a tap through its text, a press or a tap on what it
 	// highlights), the home built and its quest claimed by the offline answers, to its end
 	// (fteComplete), when the server ends the account's tutorial.
@@ -902,7 +902,7 @@ public class TutorialTests : PlayerPartTest
 		Assert.DoesNotContain(requests, r => r.Contains("/buildings") || r.Contains("player_quests/claim"));
 		Assert.True(Requested("POST api/player/fte_complete 200") && ApplicationVO.fte_complete);
 
-		// #60: the officer quarter's general dialog starts its tutorial (two draws, an enhance),
+		// The officer quarter's general dialog starts its tutorial (two draws, an enhance),
 		// followed to its end; then a general list row opens its general, and the dialog opened
 		// again tells the stand-in, which keeps it for the player.
 		Assert.False(server.GeneralFteComplete);
@@ -914,7 +914,7 @@ public class TutorialTests : PlayerPartTest
 		List<string> pages = new List<string>();
 		dialog.PageOpened += (s, e) => pages.Add(e.PageID);
 		FollowGuidance(() => PlayerProxy.Instance.PlayerVO.general_fte_complete, storyboards, highlights);
-		// #64: the highlighted upgrade tab opens the upgrade tab, whose upgrade button the next
+		// The highlighted upgrade tab opens the upgrade tab, whose upgrade button the next
 		// highlight stands on.
 		Assert.Equal(GeneralDialog.UPGRADE_AND_MERGE_ID, pages[pages.IndexOf(GeneralDialog.UPGRADE_GENERAL_ID) - 1]);
 		Assert.Equal(new[] { "generalGetFree", "generalGetFreeBackButton", "generalGetTime1", "generalGetFreeBackButton", "generalUpgradeTabButton", "generalUpgradeButton",

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3 (game state and services): the data tables' rules, the translations read from the
+/// Game state and services: the data tables' rules, the translations read from the
 /// shipped Resources folder, the session state's rules, the player's quests and requirements, the local
 /// caches (the heart beat is CoreTests' map job's).
 /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Issue 4, UI bases: the table view filled by its data source (rows made, reused and laid out
+	/// UI bases: the table view filled by its data source (rows made, reused and laid out
 	/// by height, a "load more" row), the page containers and the small widgets with rules.
 	/// </summary>
 	[Collection("Game")]

@@ -6,7 +6,7 @@ using StandInServer;
 using UnityEngine;
 using Xunit;
 
-// The world part's jobs (#40-#46), each started as the player starts the game and worked through
+// The world part's jobs, each started as the player starts the game and worked through
 // the chrome's buttons, the map's tiles and the dialogs' buttons against the stand-in server.
 [Collection("Game")]
 public class WorldTests : GameTest
@@ -70,7 +70,7 @@ public class WorldTests : GameTest
 		Host.Run(2);
 	}
 
-	// #40: the search takes the map to typed coordinates; two tiles tapped there are bookmarked
+	// The search takes the map to typed coordinates; two tiles tapped there are bookmarked
 	// from their popups; the bookmarks dialog lists both and deletes one. On a new realm (wild
 	// production changed), a bog shows as a plain, without a level, on the map, its pop-up and its bookmark.
 	[Fact]
@@ -220,9 +220,9 @@ public class WorldTests : GameTest
 		return march["march_type"] + " " + march["x"] + "," + march["y"] + " " + string.Join(",", ((Dictionary<string, int>)march["units"]).Select(u => u.Key + "=" + u.Value));
 	}
 
-	// #41: an attack without troops is refused; an attack on a wild with two troop types goes
+	// An attack without troops is refused; an attack on a wild with two troop types goes
 	// once its weak attack's warning is answered, and its line is drawn on the map; it occupies the
-	// wild, and (#70) its report's dropped items show in the generic pop-up: those the tile's pop-up
+	// wild, and its report's dropped items show in the generic pop-up: those the tile's pop-up
 	// listed for the Forest of level 10, not those of a Mountain of level 5.
 	[Fact]
 	public void AnAttackOnAWildMarchesTwoTroopTypesAndDrawsItsLine()
@@ -231,7 +231,7 @@ public class WorldTests : GameTest
 		Func<MapPop, string[]> dropsListed = pop => { Assert.Single(pop.GetComponentsInChildren<DropListItem>()); return pop.droplistitem.grid.GetComponentsInChildren<DropItempanel>().Select(d => d.itemspr.spriteName).ToArray(); };
 		MapPop mountain = TapTile(103, 101);
 		Assert.Equal(new[] { GameServer.FOOD_BOOST, GameServer.SPEEDUP_5M }, dropsListed(mountain));
-		// A drop's icon shows the item in the item info pop-up (#68: hidden until then).
+		// A drop's icon shows the item in the item info pop-up (hidden until then).
 		Assert.False(MainContainer.Instance.itemPopuFrame.gameObject.activeSelf);
 		Press(mountain.droplistitem.grid.GetComponentInChildren<DropItempanel>());
 		Assert.True(MainContainer.Instance.itemPopuFrame.gameObject.activeInHierarchy);
@@ -300,7 +300,7 @@ public class WorldTests : GameTest
 		Assert.Equal(forest.Select(item => "items." + item + ".name"), drops.VisibleItems.Cast<DropItem>().Select(i => i.ItemName.text));
 
 		// The box closes by its confirm button. Abandoned from its popup (confirmed), the wild is
-		// offered to attack or spy on again, and (#98) the fortress no longer lists it.
+		// offered to attack or spy on again, and the fortress no longer lists it.
 		Press(Shown<DropItemAndArmor>().btnConfirm);
 		Assert.True(Host.RunUntil(() => !IsOpen("GENERIC_POP_DIALOG"), 120), "the drops' confirm did not close them");
 		PressClose("messageDialog");
@@ -314,7 +314,7 @@ public class WorldTests : GameTest
 		Assert.Equal(new[] { "[101, 102]" }, FortressWilds());
 		ShowMap();
 
-		// #69: the wild's march home, the raider's city is attacked from its tile: 30 troops beat his
+		// The wild's march home, the raider's city is attacked from its tile: 30 troops beat his
 		// 20, losing 10, and come home; the report names him, and the bookmarks' targets list him.
 		FinishTheMarch();
 		march = MarchFrom(104, 100, pop => pop.btnAttack);
@@ -372,7 +372,7 @@ public class WorldTests : GameTest
 		return mail;
 	}
 
-	// #98: the player taps a bog tile (a plain opens nothing on this realm) and presses its warp: the
+	// The player taps a bog tile (a plain opens nothing on this realm) and presses its warp: the
 	// warp device's dialog opens.
 	static SingleItemUsage WarpDialog(int x, int y)
 	{
@@ -397,9 +397,9 @@ public class WorldTests : GameTest
 		lock (server.City.Lock) Assert.All(server.City.Marches, m => Assert.Equal(x + "," + y, m["start_x"] + "," + m["start_y"]));
 	}
 
-	// #41: spies scout a wild: sped to its end, their report (#45) opens from the mail on the wild
+	// Spies scout a wild: sped to its end, their report opens from the mail on the wild
 	// they saw, at the time they saw it; the general and troops reinforce the player's own wild.
-	// #98: first a warp device bought and used at once (its price shown) takes the city to the bog
+	// First a warp device bought and used at once (its price shown) takes the city to the bog
 	// at (99, 101), from where the spies set out; then one bought in the shop and held takes it on to
 	// the bog at (101, 99), where the marches out come home; a third, with too few rubies, is
 	// refused at once (the payment list opens).
@@ -425,7 +425,7 @@ public class WorldTests : GameTest
 		Assert.Equal("[103,101]", report.reportSpy.lblTargetCoord.text);
 		Assert.Equal("5", report.reportSpy.SpyHead.lblFought.text);
 		Assert.InRange(DateTime.ParseExact(report.Head.lblTime.text, "MMM d, HH:mm", null), DateTime.UtcNow.AddMinutes(-10), DateTime.UtcNow);
-		// #72: the target's coordinates take the map there.
+		// The target's coordinates take the map there.
 		Press(report.reportSpy.btnTargetCoord);
 		Assert.True(Host.RunUntil(() => !IsOpen("messageDialog") && Chrome.mapheader.inputX.text == "103" && Chrome.mapheader.inputY.text == "101", 300), "the map is not at the target");
 		Chrome.SendMessage("OpenShopItem");
@@ -461,7 +461,7 @@ public class WorldTests : GameTest
 		Press(march.marchButton);
 		Assert.True(Host.RunUntil(() => LastMarch().StartsWith("AttackMarch 101,102"), 120), "no reinforcement sent");
 		Assert.Equal(80, CityProxy.GetInstance().City.units["Conscript"]);
-		// #76: spies go again, with no general.
+		// Spies go again, with no general.
 		march = MarchFrom(103, 101, pop => pop.btnSpy);
 		ChooseTroops(march, "Spy", 5);
 		Press(march.marchButton);
@@ -487,7 +487,7 @@ public class WorldTests : GameTest
 		DeploymentGeneralItem general = muster.deploymentSwapPanel.deploymentDetail.generalItem;
 		Assert.StartsWith(" common.level-abbreviation", general.level.text);
 		Press(muster.deploymentSwapPanel.deploymentDetail.backButton);
-		// #76: the spies' details show no general, nor the previous one's level.
+		// The spies' details show no general, nor the previous one's level.
 		Press(muster.GetComponentsInChildren<DeploymentListItem>().First(r => r.march?.x == 103 && r.march.generalVO == null).bgButton);
 		Assert.Equal(new[] { "empty_general", "" }, new[] { general.image.spriteName, general.level.text });
 		Press(muster.deploymentSwapPanel.deploymentDetail.backButton);
@@ -498,7 +498,7 @@ public class WorldTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #104: the campaign dialog's spy button sends spies to the player's stage: their report, from
+	// The campaign dialog's spy button sends spies to the player's stage: their report, from
 	// the mail, holds the stage's troops, and the player's stage stays.
 	[Fact]
 	public void SpiesScoutTheCampaignsStage()
@@ -523,7 +523,7 @@ public class WorldTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #101: the muster point's march troops, an attack on a typed place: Next leads on to the troop
+	// The muster point's march troops, an attack on a typed place: Next leads on to the troop
 	// page, and the troops march there.
 	[Fact]
 	public void TheMusterPointAttacksATypedPlace()
@@ -547,7 +547,7 @@ public class WorldTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #42: the chrome's world boss button shows the event's ranks; the first buff is free; the
+	// The chrome's world boss button shows the event's ranks; the first buff is free; the
 	// player enters, attacks with his troops, finishes the march at once (its confirmation
 	// answered) and the last hit's result shows his damage and rank.
 	[Fact]
@@ -560,7 +560,7 @@ public class WorldTests : GameTest
 		Press(info.btnBuyBuff);
 		Assert.True(Host.RunUntil(() => info.lblFinalBuff.text == "5%", 120), "no buff");
 		Assert.Equal(100, PlayerProxy.Instance.PlayerVO.rubies);
-		// #60: a chest shows the four rewards, the instruction its help.
+		// A chest shows the four rewards, the instruction its help.
 		Press(info.chest2);
 		Assert.True(Host.RunUntil(() => IsOpen("WorldBossRewardDialog"), 120), "no rewards");
 		Assert.Equal(4, Shown<WorldBossRewardPanel>().GetComponentsInChildren<WorldBossRewardDetail>().Length);
@@ -569,7 +569,7 @@ public class WorldTests : GameTest
 		PlayerTests.AssertHelpShownAndClosed("worldboss.introduce");
 		Press(info.imageBtnEnter);
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WorldBossMainDialog>().Length > 0 && !MainContainer.Instance.sceneSwitch.gameObject.activeSelf, 300), "not in the world boss");
-		// #65: an attack that leaves the boss alive (finished at once, for rubies): the chrome's mail
+		// An attack that leaves the boss alive (finished at once, for rubies): the chrome's mail
 		// downloads its report, which pops up in the boss scene; the attack's general shows, his
 		// part folds by its button, and OK closes the pop-up.
 		Attack("Conscript", 10);
@@ -606,7 +606,7 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => !Shown<WorldBossMainDialog>().lblCoolDown.gameObject.activeSelf && WorldBossProxy.Instance.bAbleAttack, 900), "no end to the cool-down");
 		long altar = server.City.AltarTroops["Conscript"];
 		Attack("Porter", 10, "Conscript", 90);
-		// #60: the speed-up's game: eight taps on its clock, a third of a second apart, speed the march up.
+		// The speed-up's game: eight taps on its clock, a third of a second apart, speed the march up.
 		job.Job boss = WorldBossProxy.Instance.rustJobs.Single();
 		long runAt = boss.run_at;
 		Press(Shown<WorldBossMainDialog>().btnSpeedUp.transform);
@@ -654,7 +654,7 @@ public class WorldTests : GameTest
 		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
 	}
 
-	// #43: the chrome's field boss panel goes to the map; the boss's tile there shows the attacks
+	// The chrome's field boss panel goes to the map; the boss's tile there shows the attacks
 	// left, and the player's attack on it takes one (the server tells his socket).
 	[Fact]
 	public void TheFieldBossIsFoundOnTheMapAndAttacked()
@@ -692,7 +692,7 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => pop.AttTimesLbl.text == "2", 120), "the attack was not counted");
 		Assert.Contains("GET api/wild_bosses/boss 200", requests);
 
-		// Issue 127: a saved troop led by a paid draw's general (an assistant slot open) with all 20
+		// A saved troop led by a paid draw's general (an assistant slot open) with all 20
 		// Spies, 5 of whom then go scouting, is refused for its Spies, not offered to march past
 		// the open slot.
 		PressClose("mapPopDialog");
@@ -780,13 +780,13 @@ public class WorldTests : GameTest
 		return board.LABEL_GO2AVA.transform.parent.GetComponent<UIImageButton>();
 	}
 
-	// #44: with an alliance, the chrome's AvA entry signs the player up; when the battle begins he
+	// With an alliance, the chrome's AvA entry signs the player up; when the battle begins he
 	// enters its map, gives troops of three types of his city to the AvA (back on the troops' list
 	// for each), scouts a tile with his spies, sends troops against it from its popup (the march's
 	// line drawn) and, once they hold it, recalls them from the job bar; his second troops take it
 	// again and he abandons it from its popup. The tile was the rival alliance's: the battle's and
 	// the spies' reports are opened from his AvA mailbox (their links go to the map), the battle's
-	// from the AvA alliance's reports. #76: the troops' page trains troops in the city. #98: a
+	// from the AvA alliance's reports. The troops' page trains troops in the city. A
 	// plain tile's warp warns while a march is out; the warp device, held or bought, moves his camp.
 	[Fact]
 	public void AvASignUpTroopsAMarchAndItsRecall()
@@ -813,7 +813,7 @@ public class WorldTests : GameTest
 			Press(troops.troopDetail.GoBackButton.transform);
 			Host.Run(10);
 		}
-		// #76: the page trains in the city: none asked is warned of; ten Conscripts train, two
+		// The page trains in the city: none asked is warned of; ten Conscripts train, two
 		// Porters at once.
 		AvATroopDetail page = AvATroopPage(troops, "Conscript");
 		page.inputText.text = "0";
@@ -838,7 +838,7 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches.Count == 0, 900), "the spies are not home");
 		Assert.Equal("Conscript=60 Porter=5 Spy=5", AvAMarchTo("Conscript", 40));
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MarchLine>().Length == 1, 120), "no march line");
-		// #98: with a march out, a plain tile's warp warns and the camp stays.
+		// With a march out, a plain tile's warp warns and the camp stays.
 		Press(TapTile(3, 7, "AvA_Tile").btnAttack);
 		Assert.Equal(PrivetorUtilities.DI18n.T("activerecord.errors.models.city.attributes.base.currently-marching"), ShownConfirmation().description.text);
 		Press(ShownConfirmation().confirmButton);
@@ -853,7 +853,7 @@ public class WorldTests : GameTest
 		// Once his general is home, Porters take the tile again; it is the player's, and its
 		// popup abandons it (confirmed).
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AvAMarches.Count == 0, 900), "not home");
-		// #98: the warp device, bought in the AvA shop and held, moves the camp to 3, 7; another,
+		// The warp device, bought in the AvA shop and held, moves the camp to 3, 7; another,
 		// bought and used, to 2, 7, as the stand-in's player list (read again by the overview) says.
 		int rubies = server.City.Rubies;
 		AvAShopDialog shop = OpenFromChrome<AvAShopDialog>("OpenAvAShop", "AvA_shop");
@@ -898,7 +898,7 @@ public class WorldTests : GameTest
 			Press(MailRows(box).First(r => r.mailVo.report_type == "Ava::Report::" + type).bgButton);
 			Assert.True(Host.RunUntil(() => type == "Spy" ? view.reportSpy != null && view.reportSpy.gameObject.activeInHierarchy : view.attackerArmy != null, 120), "the mailbox's report is not shown");
 			Assert.StartsWith("Raider", type == "Spy" ? view.reportSpy.lblTargetName.text : view.defenderArmy.lblPlayerName.text);
-			// #76: no blank spy part beside the battle, no blank armies beside the spies.
+			// No blank spy part beside the battle, no blank armies beside the spies.
 			Assert.Equal(type == "Spy" ? new[] { 0, 1 } : new[] { 2, 0 }, new[] { view.GetComponentsInChildren<AvAReportArmy>().Length, view.GetComponentsInChildren<AvAReportSpy>().Length });
 			Press(link(view));
 			Assert.True(Host.RunUntil(() => !IsOpen("AvAMailDialog"), 120), "the mailbox stays open");
@@ -908,7 +908,7 @@ public class WorldTests : GameTest
 		Press(alliance.tabPanel.Navigation.GetButtonAt(2));
 		TableView reports = alliance.reportswapPanel.allianceReportsTab.tableView;
 		Assert.True(Host.RunUntil(() => reports.DataCount == 2, 120), "no reports");
-		// #76: the incoming box lists the rival's attack on the alliance, outgoing its own, whose
+		// The incoming box lists the rival's attack on the alliance, outgoing its own, whose
 		// report shows the player's side and the rival's and no blank spy part.
 		foreach ((UICheckbox box, string from) in new[] { (alliance.reportswapPanel.allianceReportsTab.cbxIncoming, "Raider"), (alliance.reportswapPanel.allianceReportsTab.cbxOutGoing, "Player") })
 		{
@@ -976,7 +976,7 @@ public class WorldTests : GameTest
 		return Shown<T>();
 	}
 
-	// #45: in the AvA battle, the leaderboard's rows and its season rewards, the AvA alliance's
+	// In the AvA battle, the leaderboard's rows and its season rewards, the AvA alliance's
 	// info and members, the overview's rival's score (from the battle's start) and tiles, the
 	// round's rewards and the AvA shop's items.
 	[Fact]
@@ -1063,7 +1063,7 @@ public class WorldTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// #46: the herald's mail, waiting as the battle begins, is pushed to the player's chat socket;
+	// The herald's mail, waiting as the battle begins, is pushed to the player's chat socket;
 	// his client downloads it into the AvA mailbox (the mail count on the chrome). The chat bar
 	// opens the battle's chat, where the player speaks and, from the herald's card, writes to him
 	// (a mail without text is refused); the chrome's AvA mail button opens the mailbox, where he
@@ -1105,7 +1105,7 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => read.Subject.text.EndsWith(": The battle begins"), 120), "the mail is not shown");
 		Assert.EndsWith(": Herald", read.SenderName.text);
 		Assert.True(Host.RunUntil(() => !Chrome.footer.lblMailCnt_AvA.gameObject.activeSelf, 120), "the mail is not read");
-		// #80: the mail's go-back (in place of the close button) shows the list again.
+		// The mail's go-back (in place of the close button) shows the list again.
 		MainDialog frame = UnityEngine.Object.FindObjectsOfType<MainDialog>().Last(d => d.ID == "AvAMailDialog");
 		Press(frame.GoBackButton.transform);
 		Assert.True(Host.RunUntil(() => box.swapPanel.CurrentPageIndex == 0 && frame.CloseButton.activeInHierarchy && MailRows(box).Length == 1, 120), "the list is not shown");
@@ -1113,7 +1113,7 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => box.swapPanel.CurrentPageIndex == 1, 120), "the mail is not shown again");
 		Press(read.DeleteButton);
 		Assert.True(Host.RunUntil(() => (int)AvAMailProxy.GetInstance().QueryMailsByType("Mail")["totalCount"] == 0 && box.swapPanel.mailListDialog.lblNoMessage.gameObject.activeInHierarchy, 120), "the mail is not deleted");
-		// #122: after the block list's go-back, Edit shows Cancel where it stood before (not off to the left), and Cancel leaves edit mode.
+		// After the block list's go-back, Edit shows Cancel where it stood before (not off to the left), and Cancel leaves edit mode.
 		Press(box.swapPanel.mailListDialog.EditButton);
 		float cancelAt = box.swapPanel.mailListDialog.QuitEditButton.transform.localPosition.x;
 		Press(box.swapPanel.mailListDialog.QuitEditButton);
