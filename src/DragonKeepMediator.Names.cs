@@ -1,5 +1,5 @@
 /// <summary>
-/// The notifications the pages of the dragon keep dialog (DragonKeepMediator.cs) send to the
+/// The notifications the pages of the dragon keep dialog (DragonKeepPageMediators.cs) send to the
 /// dialog's mediator, DragonKeepDialogXMediator, which listens to them under these names.
 /// </summary>
 public static class DragonKeepMediator
