@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityLabel = UILabel;
 
 /// <summary>
 /// Builds the list page and the detail page from prefabs at run time; nothing is built in edit
@@ -16,9 +15,9 @@ public class LeaderBoardMightGainedSwapPanel : SliderSwapPanel
     
 	public LeaderBoardMightGainedDetail mightGainedDetail;
 	
-	public UnityLabel endTime;
+	public UILabel endTime;
 	
-	public UnityLabel lastUpdateTime;
+	public UILabel lastUpdateTime;
 	
 	/**Method called by system to intialize the class**/
     public override void Awake ()
