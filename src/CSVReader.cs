@@ -348,7 +348,7 @@ public class CSVReader
                 GrottoDataTables.TProduction = t;
             }, null, true, 0);
 
-            JsonReaderFromOut.ReadJosn<GrottoConfig>("relic_config", gdsPostfix, delegate (GrottoConfig config)
+            JsonReaderFromOut.ReadJson<GrottoConfig>("relic_config", gdsPostfix, delegate (GrottoConfig config)
             {
                 GrottoDataTables.Config = config;
             }, null, true);

@@ -55,7 +55,7 @@ public class GrottoDataTables
 		});
 		// Unlike the CSV tables, this is read from JSON, but it still counts toward the same total
 		// of three.
-		global::JsonReaderFromOut.ReadJosn<global::GrottoConfig>("relic_config", gdsPostfix, delegate(global::GrottoConfig config)
+		global::JsonReaderFromOut.ReadJson<global::GrottoConfig>("relic_config", gdsPostfix, delegate(global::GrottoConfig config)
 		{
 			global::GrottoDataTables.Config = config;
 			loadSuc.Invoke();

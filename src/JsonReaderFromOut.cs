@@ -10,7 +10,7 @@ public class JsonReaderFromOut
 {
 	private const string LOCAL_FOLDER = "Data/Other/";
 
-	public static void ReadJosn<T>(string assetName, string gdsPostfix, Action<T> callback, Action failCallBack, bool ota)
+	public static void ReadJson<T>(string assetName, string gdsPostfix, Action<T> callback, Action failCallBack, bool ota)
 	{
 		if (ota)
 		{
