@@ -255,8 +255,8 @@ public class ManifestVO : BaseVO
 				List<QuestVO> list;
 				this.quests[item.type] = list = new List<QuestVO>();
 
-					foreach(var item2 in item.list) {
-						QuestVO vo = new QuestVO(item2);
+					foreach(var questProto in item.list) {
+						QuestVO vo = new QuestVO(questProto);
 		
 						list.Add(vo);
 					}
@@ -360,20 +360,20 @@ public class ManifestVO : BaseVO
 				this.city_trooptiers_list.Sort (delegate(int x, int y) {
 					return y - x;
 				});
-				foreach (int current2 in this.city_trooptiers_list) {
+				foreach (int tierNumber in this.city_trooptiers_list) {
 					List<TroopManifestVO> list = new List<TroopManifestVO>();
-					bool flag2 = false;
-					foreach (TroopManifestVO current3 in troopsList) {
-						if (current3.tier == current2) {
-							list.Add(current3);
-							if (PlayerProxy.Instance.CheckInstantTrainRequirement(current3.requirementVO)) {
-								flag2 = true;
+					bool anyInstantTrainable = false;
+					foreach (TroopManifestVO tierTroop in troopsList) {
+						if (tierTroop.tier == tierNumber) {
+							list.Add(tierTroop);
+							if (PlayerProxy.Instance.CheckInstantTrainRequirement(tierTroop.requirementVO)) {
+								anyInstantTrainable = true;
 							}
 						}
 					}
 					// The third argument is true only when no troop in the tier meets the instant
 					// train requirement.
-					this.city_trooptiers.Add(current2, new TroopTierVO(current2, list, !flag2));
+					this.city_trooptiers.Add(tierNumber, new TroopTierVO(tierNumber, list, !anyInstantTrainable));
 				}
 			}
 		}
@@ -511,9 +511,9 @@ public class ManifestVO : BaseVO
 			foreach (var item in protoVO)
 			{
                 dl = new List<DragonManifestVO>();
-				foreach (var item2 in item.level_value)
+				foreach (var levelValue in item.level_value)
 				{
-					dv = new DragonManifestVO(item2);
+					dv = new DragonManifestVO(levelValue);
 					dl.Add(dv);
 				}
 
@@ -651,12 +651,12 @@ public class ManifestVO : BaseVO
 	        foreach (var item in protoVO)
 	        {
 	            troopVOList = new List<IList<TroopVO>>();
-	            foreach (var item2 in item.recommended_troops)
+	            foreach (var troopSet in item.recommended_troops)
 	            {
 	                list = new List<TroopVO>();
-	                foreach (var item3 in item2.recommended_troop)
+	                foreach (var troopEntry in troopSet.recommended_troop)
 	                {
-	                    troopVO = new TroopVO(item3.key, item3.value_int);
+	                    troopVO = new TroopVO(troopEntry.key, troopEntry.value_int);
 	                    list.Add(troopVO);
 	                }
 	                troopVOList.Add(list);

@@ -302,8 +302,8 @@ public class MapMeditor : Mediator, ISceneMediator {
                 onHideMapView();
                 break;
             case "abandon_wild":
-                MapTerrainVO vo2 = notification.Body as MapTerrainVO;
-                mapview.AbandonTerrain(vo2);
+                MapTerrainVO abandonedTerrain = notification.Body as MapTerrainVO;
+                mapview.AbandonTerrain(abandonedTerrain);
                 break;
             case "update_terrain_data":
                 MapTerrainVO vo = notification.Body as MapTerrainVO;
@@ -316,8 +316,8 @@ public class MapMeditor : Mediator, ISceneMediator {
 
                 break;
             case "JOB_UPDATED":
-                var marches0 = cityProxy.City.GetJobs("march");
-                mapview.UpdateMarchLine(marches0);
+                var updatedMarches = cityProxy.City.GetJobs("march");
+                mapview.UpdateMarchLine(updatedMarches);
                 break;
             case "JOB_COMPLETED":
                 var jvo = notification.Body as JobVO;

@@ -65,10 +65,10 @@ public class MapPopDialogMediator : DialogMediator<MapPop>
 		}
 		else if (FieldBossProxy.Instance.JudgeFieldBossForCurrentMap(vo.x, vo.y))
 		{
-			ManifestVO.PVEType type2 = ManifestVO.PVEType.WILDBOSS;
-			int level2 = 0;
-			IList<PVERecommendedTroopVO> pVERecommendedTroops2 = manifestProxy.GetPVERecommendedTroops(type2, level2);
-			DialogContentComponent.RecommendedTroops = pVERecommendedTroops2;
+			ManifestVO.PVEType type = ManifestVO.PVEType.WILDBOSS;
+			int level = 0;
+			IList<PVERecommendedTroopVO> pVERecommendedTroops = manifestProxy.GetPVERecommendedTroops(type, level);
+			DialogContentComponent.RecommendedTroops = pVERecommendedTroops;
 		}
 	}
 
@@ -270,11 +270,11 @@ public class MapPopDialogMediator : DialogMediator<MapPop>
 		};
 		itemDialogArgs.buyAndUseHandler = delegate
 		{
-			Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-			dictionary2["x"] = args.vo.x.ToString();
-			dictionary2["y"] = args.vo.y.ToString();
-			dictionary2["city_id"] = CityProxy.GetInstance().City.id.ToString();
-			playerProxy.BuyAndUse(item.name, dictionary2, "WarpDialog", StoreKitManager.TYPE_QUICK_SHOP, delegate
+			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			dictionary["x"] = args.vo.x.ToString();
+			dictionary["y"] = args.vo.y.ToString();
+			dictionary["city_id"] = CityProxy.GetInstance().City.id.ToString();
+			playerProxy.BuyAndUse(item.name, dictionary, "WarpDialog", StoreKitManager.TYPE_QUICK_SHOP, delegate
 			{
 				UpdateTerrain(args.vo);
 			});

@@ -104,16 +104,16 @@ public class MarchLine : MonoBehaviour {
 					NGUITools.SetLayer(tempObj.gameObject, item.gameObject.layer);
 				}
 			}
-			GeneralVO vo2 = GeneralProxy.Instance.GetGeneralById(marchVO.general_id);
-			if (vo2 == null) {
+			GeneralVO generalVO = GeneralProxy.Instance.GetGeneralById(marchVO.general_id);
+			if (generalVO == null) {
 				// Falls back to a template general when the commander is not among the player's
 				// own generals.
-				vo2 = GeneralProxy.Instance.CreateInitializeGeneral(marchVO.avaGeneralTemplateId);
+				generalVO = GeneralProxy.Instance.CreateInitializeGeneral(marchVO.avaGeneralTemplateId);
 			}
 			
-			string avatarPath = vo2.icon;
+			string avatarPath = generalVO.icon;
 			ulbLevel.gameObject.SetActive(true);
-			ulbLevel.text = vo2.level + "";
+			ulbLevel.text = generalVO.level + "";
 			AssetManager.Instance.LoadIcon(avatarPath, (Texture2D obj) => {
 				// The icon loads asynchronously, so the object may already be destroyed when the
 				// callback fires.

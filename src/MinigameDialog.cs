@@ -239,17 +239,17 @@ public class MinigameDialog : DialogContent
 			// If no slot matches by name, slot 0 receives the swap.
 			onItemClicked = delegate(object clickSender, EventArgs clickE)
 			{
-				int num = 0;
+				int matchedSlot = 0;
 				for (int i = 0; i < this.ItemSlots.Length; i++)
 				{
-					MinigameItem minigameItem2 = this.ItemSlots[i];
-					if (minigameItem2.Manifest.item.name == this.ItemsData[wonItemIndex].item.name)
+					MinigameItem slotItem = this.ItemSlots[i];
+					if (slotItem.Manifest.item.name == this.ItemsData[wonItemIndex].item.name)
 					{
-						num = i;
+						matchedSlot = i;
 						break;
 					}
 				}
-				this.ItemSlots[num].SetManifestLite(clickItem.Manifest);
+				this.ItemSlots[matchedSlot].SetManifestLite(clickItem.Manifest);
 				// Every slot's handler from this gameplay is removed.
 				foreach (KeyValuePair<MinigameItem, EventHandler> subscribed in subscribedHandlers)
 				{
@@ -473,13 +473,13 @@ public class MinigameDialog : DialogContent
 		// Places the container below the menu, pushed down by 30% of the spare height. For
 		// example, menu 90 + 10 = 100 and screen 700 gives 600 free. A 400-high container leaves
 		// 200 spare, so it sits 60 below the menu's bottom edge.
-		float num = bounds.size.y + DIALOG_HEADER_Y_CORRECTION;
-		float num2 = ScreenAdapter.AdaptedScreenHeight - num;
+		float menuHeight = bounds.size.y + DIALOG_HEADER_Y_CORRECTION;
+		float freeHeight = ScreenAdapter.AdaptedScreenHeight - menuHeight;
 		float size_y = NGUIMath.CalculateRelativeWidgetBounds(base.transform, this.MainContainer.transform, false).size.y;
-		float num3 = bounds.min.y - DIALOG_HEADER_Y_CORRECTION - mainDialog.ContentSwapPanel.transform.localPosition.y;
-		float num4 = num3 - (num2 - size_y) * MAIN_CONTAINER_MARGIN_RATIO;
+		float menuBottomY = bounds.min.y - DIALOG_HEADER_Y_CORRECTION - mainDialog.ContentSwapPanel.transform.localPosition.y;
+		float containerY = menuBottomY - (freeHeight - size_y) * MAIN_CONTAINER_MARGIN_RATIO;
 		Vector3 localPosition = this.MainContainer.transform.localPosition;
-		localPosition.y = num4;
+		localPosition.y = containerY;
 		this.MainContainer.transform.localPosition = localPosition;
 	}
 

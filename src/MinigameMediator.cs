@@ -151,7 +151,7 @@ public class MinigameMediator : DialogMediator<MinigameDialog>
 	{
 		if (wonItemList.Count == 1)
 		{
-			SingleItemRewardArgs value = new SingleItemRewardArgs
+			SingleItemRewardArgs rewardArgs = new SingleItemRewardArgs
 			{
 				title = currentMinigameEvent.Title,
 				item = wonItemList[0].item,
@@ -160,7 +160,7 @@ public class MinigameMediator : DialogMediator<MinigameDialog>
 			// Stored so that HandleDialogNotification can match the close event of this reward
 			// dialog.
 			openedRewardDialogID = (showChestAnim ? "single_item_reward_dialog_with_chest_anim" : "single_item_reward_dialog");
-			DialogsProxy.OpenDialog(openedRewardDialogID, value, false);
+			DialogsProxy.OpenDialog(openedRewardDialogID, rewardArgs, false);
 		}
 		else
 		{
@@ -178,16 +178,16 @@ public class MinigameMediator : DialogMediator<MinigameDialog>
 					dictionary[wonItem.item.name] = Convert.ToInt32(dictionary[wonItem.item.name]) + wonItem.quantity;
 				}
 			}
-			ShopItemVO value2 = new ShopItemVO
+			ShopItemVO rewardBox = new ShopItemVO
 			{
 				haveChestButton = true,
 				contained_items = dictionary,
 				dialogTitle = DI18n.T("minigame.multiplay-reward-dialog-title")
 			};
-			value2.isShowHeader = false;
-			value2.hasCloseButton = false;
+			rewardBox.isShowHeader = false;
+			rewardBox.hasCloseButton = false;
 			openedRewardDialogID = "shopItemDetailsBoxAnim";
-			DialogsProxy.OpenDialog(openedRewardDialogID, value2, false);
+			DialogsProxy.OpenDialog(openedRewardDialogID, rewardBox, false);
 		}
 	}
 

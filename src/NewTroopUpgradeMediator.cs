@@ -63,9 +63,9 @@ public class NewTroopUpgradeMediator
 		{
 			tuProxy.RequestTroopAdv(troopAdv.troopType, (obj) =>
 			{
-				GetTroopAdvRes troopRes1 = obj as GetTroopAdvRes;
+				GetTroopAdvRes requestedTroopRes = obj as GetTroopAdvRes;
 				DialogContentComponent.evolutionSwapPanel.OpenPageAt(1);
-				DialogContentComponent.evolutionSwapPanel.evolutionPanel.Init(troopAdv, attrAdv, troopRes1, true, true);
+				DialogContentComponent.evolutionSwapPanel.evolutionPanel.Init(troopAdv, attrAdv, requestedTroopRes, true, true);
 			});
 		}
 	}

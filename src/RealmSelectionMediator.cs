@@ -78,7 +78,7 @@ public class RealmSelectionMediator : DialogMediator<PlayerInfoDialog>
 					{
 						// This notice has no callback, so the player cannot continue to the realm
 						// from it.
-						ConfirmationVO confirmationVO0 = new ConfirmationVO(
+						ConfirmationVO levelLimitNotice = new ConfirmationVO(
 							PrivetorUtilities.DI18n.T("exclusive.level.limit", data),
 							PrivetorUtilities.DI18n.T("dialogs.alliance.recommended-tiptitle"), 
 							true, 
@@ -86,7 +86,7 @@ public class RealmSelectionMediator : DialogMediator<PlayerInfoDialog>
 							string.Empty,
 							null,
 							null);
-						this.SendNotification("showConfirmation", confirmationVO0);
+						this.SendNotification("showConfirmation", levelLimitNotice);
 						return;
 					}
 					

@@ -221,13 +221,13 @@ public class RequirementsTableOta : MonoBehaviour
             item = gameObject.GetComponent<RequirementsTableItemOfOta>();
         } else {
             for (int intI = 0; intI < Scroll.NumItems; intI++) {
-                GameObject gameObject1 = Scroll.GetItem(intI);
+                GameObject rowObject = Scroll.GetItem(intI);
 
-                RequirementsTableItemOfOta item1 = gameObject1.GetComponent<RequirementsTableItemOfOta>();
+                RequirementsTableItemOfOta rowItem = rowObject.GetComponent<RequirementsTableItemOfOta>();
                 // Rows are matched by their displayed localized name, so two stones sharing a name
                 // would update the same row.
-                if (item1.TypeNameLabel.text == typelabel) {
-                    item = item1;
+                if (rowItem.TypeNameLabel.text == typelabel) {
+                    item = rowItem;
                     break;
                 }
             }

@@ -191,25 +191,25 @@ public class SettingsDialogMediator : DialogMediator<SettingsDialog>
 		// at 0. The map is cleared only when the Facebook button starts a new login.
 		if (callDic[fbId] <= 0)
 		{
-			Dictionary<string, IDictionary<string, string>> dictionary2 = new Dictionary<string, IDictionary<string, string>>();
-			// The assignment expression yields the new inner dictionary, so dictionary3 and
-			// dictionary2["info"] are the same object. Fields written below land in the posted
+			Dictionary<string, IDictionary<string, string>> postBody = new Dictionary<string, IDictionary<string, string>>();
+			// The assignment expression yields the new inner dictionary, so fbInfo and
+			// postBody["info"] are the same object. Fields written below land in the posted
 			// body.
-			Dictionary<string, string> dictionary3 = (Dictionary<string, string>)(dictionary2["info"] = new Dictionary<string, string>());
-			dictionary3["user_facebook_id"] = fbId;
-			dictionary3["user_name"] = ((!dictionary.ContainsKey("username")) ? string.Empty : dictionary["username"].ToString());
-			dictionary3["first_name"] = ((!dictionary.ContainsKey("first_name")) ? string.Empty : dictionary["first_name"].ToString());
-			dictionary3["middle_name"] = ((!dictionary.ContainsKey("middle_name")) ? string.Empty : dictionary["middle_name"].ToString());
-			dictionary3["last_name"] = ((!dictionary.ContainsKey("last_name")) ? string.Empty : dictionary["last_name"].ToString());
-			dictionary3["gender"] = ((!dictionary.ContainsKey("gender")) ? string.Empty : dictionary["gender"].ToString());
-			dictionary3["email"] = ((!dictionary.ContainsKey("email")) ? string.Empty : dictionary["email"].ToString());
-			dictionary3["locale"] = ((!dictionary.ContainsKey("locale")) ? string.Empty : dictionary["locale"].ToString());
-			dictionary3["birthday"] = ((!dictionary.ContainsKey("birthday")) ? string.Empty : dictionary["birthday"].ToString());
-			dictionary3["link"] = ((!dictionary.ContainsKey("link")) ? string.Empty : dictionary["link"].ToString());
+			Dictionary<string, string> fbInfo = (Dictionary<string, string>)(postBody["info"] = new Dictionary<string, string>());
+			fbInfo["user_facebook_id"] = fbId;
+			fbInfo["user_name"] = ((!dictionary.ContainsKey("username")) ? string.Empty : dictionary["username"].ToString());
+			fbInfo["first_name"] = ((!dictionary.ContainsKey("first_name")) ? string.Empty : dictionary["first_name"].ToString());
+			fbInfo["middle_name"] = ((!dictionary.ContainsKey("middle_name")) ? string.Empty : dictionary["middle_name"].ToString());
+			fbInfo["last_name"] = ((!dictionary.ContainsKey("last_name")) ? string.Empty : dictionary["last_name"].ToString());
+			fbInfo["gender"] = ((!dictionary.ContainsKey("gender")) ? string.Empty : dictionary["gender"].ToString());
+			fbInfo["email"] = ((!dictionary.ContainsKey("email")) ? string.Empty : dictionary["email"].ToString());
+			fbInfo["locale"] = ((!dictionary.ContainsKey("locale")) ? string.Empty : dictionary["locale"].ToString());
+			fbInfo["birthday"] = ((!dictionary.ContainsKey("birthday")) ? string.Empty : dictionary["birthday"].ToString());
+			fbInfo["link"] = ((!dictionary.ContainsKey("link")) ? string.Empty : dictionary["link"].ToString());
 			// The Facebook "hometown" value is reported as country and "location" as city.
-			dictionary3["country"] = ((!dictionary.ContainsKey("hometown")) ? string.Empty : dictionary["hometown"].ToString());
-			dictionary3["city"] = ((!dictionary.ContainsKey("location")) ? string.Empty : dictionary["location"].ToString());
-			DServerConnection.instance.Post<FacebookResponse>("player/save_facebook_info", dictionary2, delegate(FacebookResponse response)
+			fbInfo["country"] = ((!dictionary.ContainsKey("hometown")) ? string.Empty : dictionary["hometown"].ToString());
+			fbInfo["city"] = ((!dictionary.ContainsKey("location")) ? string.Empty : dictionary["location"].ToString());
+			DServerConnection.instance.Post<FacebookResponse>("player/save_facebook_info", postBody, delegate(FacebookResponse response)
 			{
 				ApplicationVO.facebook_connected = true;
 				PlayerProxy.Instance.PlayerVO.UpdateItems(response.result.items);
@@ -410,11 +410,11 @@ public class SettingsDialogMediator : DialogMediator<SettingsDialog>
 	{
 		// Both passwords are encrypted before posting. On success the account page opens and the
 		// result is shown through the confirmation dialog used for errors.
-		string s = XXTea.EncryptToString(oldPwd);
-		string s2 = XXTea.EncryptToString(newPwd);
+		string encryptedOldPwd = XXTea.EncryptToString(oldPwd);
+		string encryptedNewPwd = XXTea.EncryptToString(newPwd);
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("password", s);
-		dictionary.Add("new_password", s2);
+		dictionary.Add("password", encryptedOldPwd);
+		dictionary.Add("new_password", encryptedNewPwd);
 		DServerConnection.instance.Post<BaseVO>("users/change_password", dictionary, delegate(BaseVO vo)
 		{
 			DialogContentComponent.OpenPage("privetorAccountPanel");
@@ -529,20 +529,20 @@ public class SettingsDialogMediator : DialogMediator<SettingsDialog>
 		string text = "https://helpcenter.publisher.example/index.php/help/index?data=";
 		// The release field repeats the version literal shown in the About label in
 		// OnDialogCreated, so the two must change together.
-		string text2 = "game_id=40089&gameshort=DHD&" + string.Format("naid={0}&", ApplicationVO.naid) + string.Format("user_id={0}&", ApplicationVO.playerId) + string.Format("player_id={0}&", ApplicationVO.sessionId) + string.Format("os_system={0}&", PrivetorUtilities.Utils.GetOSSystem()) + string.Format("os_version={0}&", PrivetorUtilities.Utils.GetOSVersion()) + string.Format("device_model={0}&", SystemInfo.deviceModel) + string.Format("device_id={0}&", ApplicationVO.mobileID) + string.Format("carrier={0}&", NativeCaller.Carrier()) + string.Format("language={0}&", GetMappedLanguageString(GameSettings.getGameLanguage())) + string.Format("player_name={0}&", PlayerProxy.Instance.PlayerVO.name) + "game_network_name=android&game_network_id=4&" + string.Format("shard={0}&", PlayerProxy.Instance.PlayerVO.realm_name) + string.Format("date_joined={0}&", PlayerProxy.Instance.PlayerVO.installed_at) + string.Format("lifetime_spend={0}&", PlayerProxy.Instance.PlayerVO.cents_spent) + string.Format("release={0}", "8.3.0");
+		string helpQuery = "game_id=40089&gameshort=DHD&" + string.Format("naid={0}&", ApplicationVO.naid) + string.Format("user_id={0}&", ApplicationVO.playerId) + string.Format("player_id={0}&", ApplicationVO.sessionId) + string.Format("os_system={0}&", PrivetorUtilities.Utils.GetOSSystem()) + string.Format("os_version={0}&", PrivetorUtilities.Utils.GetOSVersion()) + string.Format("device_model={0}&", SystemInfo.deviceModel) + string.Format("device_id={0}&", ApplicationVO.mobileID) + string.Format("carrier={0}&", NativeCaller.Carrier()) + string.Format("language={0}&", GetMappedLanguageString(GameSettings.getGameLanguage())) + string.Format("player_name={0}&", PlayerProxy.Instance.PlayerVO.name) + "game_network_name=android&game_network_id=4&" + string.Format("shard={0}&", PlayerProxy.Instance.PlayerVO.realm_name) + string.Format("date_joined={0}&", PlayerProxy.Instance.PlayerVO.installed_at) + string.Format("lifetime_spend={0}&", PlayerProxy.Instance.PlayerVO.cents_spent) + string.Format("release={0}", "8.3.0");
 		// The sign is the lowercase MD5 of the whole query plus a token suffix. The token itself
 		// is never added to the sent query, only the "&sign=" part. The query values are not
 		// escaped, so any field order or value change alters the signature.
-		string mD5Hash = PrivetorLab.Util.KUtil.getMD5Hash(text2 + "&token=YOUR_HELPCENTER_TOKEN");
+		string mD5Hash = PrivetorLab.Util.KUtil.getMD5Hash(helpQuery + "&token=YOUR_HELPCENTER_TOKEN");
 		mD5Hash = mD5Hash.ToLower();
-		text2 += string.Format("&sign={0}", mD5Hash);
-		byte[] bytes = Encoding.Default.GetBytes(text2);
-		string text3 = Convert.ToBase64String(bytes);
+		helpQuery += string.Format("&sign={0}", mD5Hash);
+		byte[] bytes = Encoding.Default.GetBytes(helpQuery);
+		string encodedQuery = Convert.ToBase64String(bytes);
 		// This makes the Base64 URL-safe: '+' becomes '-', '/' becomes '_' and the padding is
 		// dropped. For example, 5 input bytes encode to 8 characters ending in one '=', and 7
 		// characters are sent.
-		text3 = text3.Replace("+", "-").Replace("/", "_").Replace("=", string.Empty);
-		Application.OpenURL(text + text3);
+		encodedQuery = encodedQuery.Replace("+", "-").Replace("/", "_").Replace("=", string.Empty);
+		Application.OpenURL(text + encodedQuery);
 	}
 
 	private void HandleDialogContentComponentSettingsPanellistAboutSettingsServiceHandler(object sender, EventArgs e)
@@ -583,12 +583,12 @@ public class SettingsDialogMediator : DialogMediator<SettingsDialog>
 		}
 		SetSoundChannelMuteStatus(SoundChannel.SFX, !isChecked);
 		Dictionary<string, IDictionary<string, string>> dictionary = new Dictionary<string, IDictionary<string, string>>();
-		Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-		dictionary2.Add("naid", GameSettings.GetNaID());
-		dictionary2.Add("mobile_id", ApplicationVO.mobileID);
-		dictionary2.Add("sound", (!isChecked) ? "0" : "1");
-		dictionary2.Add("type", "setting");
-		dictionary.Add("log", dictionary2);
+		Dictionary<string, string> logEntry = new Dictionary<string, string>();
+		logEntry.Add("naid", GameSettings.GetNaID());
+		logEntry.Add("mobile_id", ApplicationVO.mobileID);
+		logEntry.Add("sound", (!isChecked) ? "0" : "1");
+		logEntry.Add("type", "setting");
+		dictionary.Add("log", logEntry);
 		((DefaultServerConnection)DServerConnection.instance).Post<BaseVO>("log?naid=" + GameSettings.GetNaID(), dictionary, delegate
 		{
 		}, null, false, false, false);
@@ -625,12 +625,12 @@ public class SettingsDialogMediator : DialogMediator<SettingsDialog>
 	private void RefreshGame()
 	{
 		Dictionary<string, IDictionary<string, string>> dictionary = new Dictionary<string, IDictionary<string, string>>();
-		Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-		dictionary2.Add("naid", GameSettings.GetNaID());
-		dictionary2.Add("mobile_id", ApplicationVO.mobileID);
-		dictionary2.Add("hd_sd", (!deviceHd) ? "sd" : "hd");
-		dictionary2.Add("type", "setting");
-		dictionary.Add("log", dictionary2);
+		Dictionary<string, string> logEntry = new Dictionary<string, string>();
+		logEntry.Add("naid", GameSettings.GetNaID());
+		logEntry.Add("mobile_id", ApplicationVO.mobileID);
+		logEntry.Add("hd_sd", (!deviceHd) ? "sd" : "hd");
+		logEntry.Add("type", "setting");
+		dictionary.Add("log", logEntry);
 		((DefaultServerConnection)DServerConnection.instance).Post<BaseVO>("log?naid=" + GameSettings.GetNaID(), dictionary, delegate
 		{
 		}, null, false, false, false);
@@ -658,12 +658,12 @@ public class SettingsDialogMediator : DialogMediator<SettingsDialog>
 		}
 		SetSoundChannelMuteStatus(SoundChannel.BGM, !isChecked);
 		Dictionary<string, IDictionary<string, string>> dictionary = new Dictionary<string, IDictionary<string, string>>();
-		Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-		dictionary2.Add("naid", GameSettings.GetNaID());
-		dictionary2.Add("mobile_id", ApplicationVO.mobileID);
-		dictionary2.Add("music", (!isChecked) ? "0" : "1");
-		dictionary2.Add("type", "setting");
-		dictionary.Add("log", dictionary2);
+		Dictionary<string, string> logEntry = new Dictionary<string, string>();
+		logEntry.Add("naid", GameSettings.GetNaID());
+		logEntry.Add("mobile_id", ApplicationVO.mobileID);
+		logEntry.Add("music", (!isChecked) ? "0" : "1");
+		logEntry.Add("type", "setting");
+		dictionary.Add("log", logEntry);
 		((DefaultServerConnection)DServerConnection.instance).Post<BaseVO>("log?naid=" + GameSettings.GetNaID(), dictionary, delegate
 		{
 		}, null, false, false, false);

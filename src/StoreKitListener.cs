@@ -264,9 +264,9 @@ public class StoreKitListener : MonoBehaviour {
 
                     info += item.Key + " : ";
 
-                    foreach (KeyValuePair<string, string> item1 in item.Value)
+                    foreach (KeyValuePair<string, string> field in item.Value)
                     {
-                        info += "[" + item1.Key + ", " + item1.Value + "]";
+                        info += "[" + field.Key + ", " + field.Value + "]";
                     }
                 }
 

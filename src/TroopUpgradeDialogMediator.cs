@@ -274,14 +274,14 @@ public class TroopUpgradeDialogMediator : DialogMediator<TroopUpgradeDialog>
 		
 		TableView mytable = this.DialogContentComponent.troopList.tableView;
 		// Row 0 is the guidance target. This method runs only after troops has been loaded.
-		GameObject go1 = (mytable.CellForRowAtIndexPath(0) as TroopUpgradeItem).btnBG.gameObject;
-		guidanceProxy.RegisterDisplayObject(go1 , "troopUpgradeTroopListItem");
+		GameObject troopListItemButton = (mytable.CellForRowAtIndexPath(0) as TroopUpgradeItem).btnBG.gameObject;
+		guidanceProxy.RegisterDisplayObject(troopListItemButton , "troopUpgradeTroopListItem");
 		
-		GameObject go2 = this.DialogContentComponent.troopLock.btnLock.gameObject;
-		guidanceProxy.RegisterDisplayObject(go2 , "troopUpgradeUnlockButton");
+		GameObject unlockButton = this.DialogContentComponent.troopLock.btnLock.gameObject;
+		guidanceProxy.RegisterDisplayObject(unlockButton , "troopUpgradeUnlockButton");
 		
-		GameObject go3 = this.DialogContentComponent.troopUnLock.UpgradeButton.gameObject;
-		guidanceProxy.RegisterDisplayObject(go3 , "troopUpgradeUpgradeButton");
+		GameObject upgradeButton = this.DialogContentComponent.troopUnLock.UpgradeButton.gameObject;
+		guidanceProxy.RegisterDisplayObject(upgradeButton , "troopUpgradeUpgradeButton");
 		
 		this.DialogContentComponent.swap.OpeningComplete += (sender, e) =>
 		{

@@ -19,11 +19,11 @@ public class WorldBossInfoMediator : DialogMediator<WorldBossInfoPanel>
 		// error message instead.
 		if(!WorldBossProxy.Instance.WorldBossActivityVo.status || WorldBossProxy.Instance.WorldBossActivityVo.state == "none")
 		{
-			DialogsProxy proxy2 = ApplicationFacade.Instance.RetrieveProxy("dialogs") as DialogsProxy;
-			proxy2.CloseCurrentDialog();
+			DialogsProxy dialogsProxy = ApplicationFacade.Instance.RetrieveProxy("dialogs") as DialogsProxy;
+			dialogsProxy.CloseCurrentDialog();
 			
-			ConfirmationVO vo3= new ConfirmationVO(WorldBossProxy.Instance.WorldBossActivityVo.error_msg, string.Empty, false, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
-			ApplicationFacade.Instance.PopupConfirmDialog(vo3);
+			ConfirmationVO errorConfirmation= new ConfirmationVO(WorldBossProxy.Instance.WorldBossActivityVo.error_msg, string.Empty, false, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
+			ApplicationFacade.Instance.PopupConfirmDialog(errorConfirmation);
 			return;
 		}
 		
@@ -107,8 +107,8 @@ public class WorldBossInfoMediator : DialogMediator<WorldBossInfoPanel>
 		// Dialogs close and the scene switches only after the server accepts the enter request.
 		WorldBossProxy.Instance.RustEnter(new SocketRequestVO.OnSucCallBack( delegate(object enterInfo)
 		{
-			DialogsProxy proxy2 = ApplicationFacade.Instance.RetrieveProxy("dialogs") as DialogsProxy;
-			proxy2.CloseAllDialogs();
+			DialogsProxy dialogsProxy = ApplicationFacade.Instance.RetrieveProxy("dialogs") as DialogsProxy;
+			dialogsProxy.CloseAllDialogs();
 			MainContainer.Instance.sceneSwitch.EnterScene("world_boss");
 			MainContainer.Instance.mainchrome.SetInWorldBoss();
 			ApplicationFacade.Instance.SendNotification("switchView", SceneSwitch.ViewType.WORLDBOSS);

@@ -27,11 +27,11 @@ public class WorldBossMainSwapPanel : MonoBehaviour
 
 		tapPanel = swapPanel.transform.parent;
 
-		GameObject go = Instantiate( leaderBoardPanelPrefab ) as GameObject;
-		GameObject go1 = Instantiate(historyPanelPrefab) as GameObject;
+		GameObject leaderBoardPanelObject = Instantiate( leaderBoardPanelPrefab ) as GameObject;
+		GameObject historyPanelObject = Instantiate(historyPanelPrefab) as GameObject;
 
-		leaderBoardPanel = go.GetComponent<WorldBossMainBoardsPanel>();
-		historyPanel =  go1.GetComponent<WorldBossMainHistoryPanel>();
+		leaderBoardPanel = leaderBoardPanelObject.GetComponent<WorldBossMainBoardsPanel>();
+		historyPanel =  historyPanelObject.GetComponent<WorldBossMainHistoryPanel>();
 
 		// Page order sets the indices: 0 is leaderboards and 1 is history, matching OnClickBoards
 		// and OnClickHistory.

@@ -205,7 +205,7 @@ public class WorldBossMarchContainer : MonoBehaviour
     /// </summary>
     public void RemoveMarchWhenApplicationActive(IList<job.Job> list)
     {
-        List<long> list2 = new List<long>();
+        List<long> staleJobIds = new List<long>();
         foreach (KeyValuePair<long, WorldBossMarchLine> pair in marchLineDic)
         {
             bool isSame = false;
@@ -218,14 +218,14 @@ public class WorldBossMarchContainer : MonoBehaviour
             }
 
             if (!isSame)
-                list2.Add(pair.Key);
+                staleJobIds.Add(pair.Key);
         }
-        for (int i = 0; i < list2.Count; i++)
+        for (int i = 0; i < staleJobIds.Count; i++)
         {
-            marchLineDic[list2[i]].unloadDragon();
-            Destroy(marchLineDic[list2[i]].gameObject);
-            Debuger.LogWarning("marchLineDic.Remove:" + list2[i]);
-            marchLineDic.Remove(list2[i]);
+            marchLineDic[staleJobIds[i]].unloadDragon();
+            Destroy(marchLineDic[staleJobIds[i]].gameObject);
+            Debuger.LogWarning("marchLineDic.Remove:" + staleJobIds[i]);
+            marchLineDic.Remove(staleJobIds[i]);
         }
     }
 

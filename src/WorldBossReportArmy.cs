@@ -120,9 +120,9 @@ public class WorldBossReportArmy : ReportTable
         Dictionary<string, object> dictionary = new Dictionary<string, object>();
         dictionary.Add("damage", PrivetorUtilities.Utils.NumSimlify(report.world_boss_data.world_boss_lose_hp));
         lblBossDamaged.text = PrivetorUtilities.DI18n.T("worldboss.battle_report_damage", dictionary);
-        Dictionary<string, object> dictionary2 = new Dictionary<string, object>();
-        dictionary2.Add("rank", report.world_boss_data.current_world_boss_rank.ToString());
-        lblBossRankChanged.text = PrivetorUtilities.DI18n.T("worldboss.battle_report_rank", dictionary2) + " " + PrivetorUtilities.DI18n.T("worldboss.battle_report_leaderboard");
+        Dictionary<string, object> rankParams = new Dictionary<string, object>();
+        rankParams.Add("rank", report.world_boss_data.current_world_boss_rank.ToString());
+        lblBossRankChanged.text = PrivetorUtilities.DI18n.T("worldboss.battle_report_rank", rankParams) + " " + PrivetorUtilities.DI18n.T("worldboss.battle_report_leaderboard");
         lblBossRankChanged.color = Color.red;
         Vector3 localScale = sprBackground.transform.localScale;
         localScale.y = TotalHeight() - Mathf.Abs(sprBackground.transform.localPosition.y) - LayoutYInit;
@@ -310,16 +310,16 @@ public class WorldBossReportArmy : ReportTable
                 Transform transform = gameObject.transform.Find("adv");
                 if (unit.Value.Length >= 5)
                 {
-                    int num2 = unit.Value[4];
+                    int troopAdvance = unit.Value[4];
                     // An advance of -1 means none. Otherwise the shown level is one-based, and
                     // each block of five picks the quality sprite. For example, an advance of 7
                     // shows level 8 with sprite troop_quanlity_2.
-                    if (num2 != -1)
+                    if (troopAdvance != -1)
                     {
                         transform.gameObject.SetActive(true);
-                        int num3 = num2 / 5 + 1;
-                        transform.Find("troop_adv_lv").GetComponent<UILabel>().text = (num2 + 1).ToString();
-                        transform.Find("troop_adv").GetComponent<UISprite>().spriteName = "troop_quanlity_" + num3;
+                        int qualityIndex = troopAdvance / 5 + 1;
+                        transform.Find("troop_adv_lv").GetComponent<UILabel>().text = (troopAdvance + 1).ToString();
+                        transform.Find("troop_adv").GetComponent<UISprite>().spriteName = "troop_quanlity_" + qualityIndex;
                     }
                     else
                     {
@@ -356,9 +356,9 @@ public class WorldBossReportArmy : ReportTable
         }
 
         TroopRecoverPanel.TroopRecoverPanelVO tPanelVO = new TroopRecoverPanel.TroopRecoverPanelVO(message.id, list);
-        Dictionary<string, Action<object>> dictionary2 = new Dictionary<string, Action<object>>();
-        dictionary2.Add("recover", OnPressTroopRecoverButton);
-        GenericPopData data = new GenericPopData(TroopRecoverPanelPrefab, tPanelVO, typeof(TroopRecoverPanel), dictionary2, PrivetorUtilities.DI18n.T("dialogs.report.recover-title"));
+        Dictionary<string, Action<object>> actionList = new Dictionary<string, Action<object>>();
+        actionList.Add("recover", OnPressTroopRecoverButton);
+        GenericPopData data = new GenericPopData(TroopRecoverPanelPrefab, tPanelVO, typeof(TroopRecoverPanel), actionList, PrivetorUtilities.DI18n.T("dialogs.report.recover-title"));
         (ApplicationFacade.Instance.RetrieveProxy("dialogs") as DialogsProxy).OpenDialog("GENERIC_POP_DIALOG", data);
     }
 
