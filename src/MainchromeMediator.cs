@@ -663,7 +663,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 			// claim_after and claim_before.
 			int claim_after = cur.claim_after + PlayerProxy.Instance.PlayerVO.installed_timestamp;
 			int claim_before = cur.claim_before + PlayerProxy.Instance.PlayerVO.installed_timestamp;
-			int c = (int)ApplicationVO.CurrentServerTime;
+			int c = ApplicationVO.CurrentServerTime;
 			bool val = c > claim_after && c < claim_before;
 			// Whenever claimability flips either way, the icon is shown again even if the player
 			// hid it by clicking.
@@ -674,7 +674,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 
 			// After the window opens this goes negative, for example 87500 - 87400 gives -100;
 			// SetRetention receives it unclamped.
-			int remainTime = claim_after - (int)ApplicationVO.CurrentServerTime;
+			int remainTime = claim_after - ApplicationVO.CurrentServerTime;
 			this.Mainchrome.SetRetention(RetentionShow, remainTime);
 		} else {
 			this.Mainchrome.SetRetention(false, 0);
@@ -695,7 +695,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 		if(Mainchrome.HasLinkGameIcon && curLinkGameEventVO != null) {
 			// When the event has ended, the label keeps its last text instead of being cleared.
 			// The cast truncates, so 59.9 seconds shows as 59.
-			TimeSpan temp = (TimeSpan)(curLinkGameEventVO.end - Utils.FromUnixTime(ApplicationVO.CurrentServerTime));
+			TimeSpan temp = curLinkGameEventVO.end - Utils.FromUnixTime(ApplicationVO.CurrentServerTime);
 			double seconds = temp.TotalSeconds;
 			UILabel label = this.Mainchrome.btnLinkGame.transform.Find("lblTime").GetComponent<UILabel>();
 			if (seconds > 0) {
@@ -711,7 +711,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 			if (val) {
 				// The time is clamped to 0, and the icon is dropped as soon as the proxy reports
 				// the event inactive.
-				var left_sec = Math.Max(0, proxy.EventVO.end_at - (int)ApplicationVO.CurrentServerTime);
+				var left_sec = Math.Max(0, proxy.EventVO.end_at - ApplicationVO.CurrentServerTime);
 				UILabel label = this.Mainchrome.btnOfferEvent.transform.Find("lblTime").GetComponent<UILabel>();
 				label.text = StringFormatter.FormatTime6(left_sec);
 			}
@@ -778,7 +778,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 	
 	private void UpdateMiniGameTime() {
 		if(Mainchrome.HasMiniGameIcon && curMinigameEventVO != null) {
-			TimeSpan temp = (TimeSpan)(curMinigameEventVO.EndTime - Utils.FromUnixTime(ApplicationVO.CurrentServerTime));
+			TimeSpan temp = curMinigameEventVO.EndTime - Utils.FromUnixTime(ApplicationVO.CurrentServerTime);
 			double seconds = temp.TotalSeconds;
 			UILabel label = this.Mainchrome.btnMinigame.transform.Find("lblTime").GetComponent<UILabel>();
 			if (seconds > 0) {
@@ -789,7 +789,7 @@ public class MainchromeMediator : GuidanceDependantMediator {
 	
 	private void UpdateWheelGameTime() {
 		if(Mainchrome.HasWheelGameIcon && curWheelgameEventVO != null) {
-			TimeSpan temp = (TimeSpan)(curWheelgameEventVO.EndTime - Utils.FromUnixTime(ApplicationVO.CurrentServerTime));
+			TimeSpan temp = curWheelgameEventVO.EndTime - Utils.FromUnixTime(ApplicationVO.CurrentServerTime);
 			double seconds = temp.TotalSeconds;
 			UILabel label = this.Mainchrome.btnWheelGame.transform.Find("lblTime").GetComponent<UILabel>();
 			if (seconds > 0) {

@@ -232,9 +232,9 @@ public class ManifestVO : BaseVO
             
             InitWildnessProduction(protoVO.wildness_production);
 			
-			item_blacklist = (List<string>)protoVO.item_blacklist;
+			item_blacklist = protoVO.item_blacklist;
 
-			garrison_limit = (List<int>)protoVO.garrison_limit;
+			garrison_limit = protoVO.garrison_limit;
 			
 			InitDragonSkillMap(protoVO.dragon_skills_map);
 
@@ -347,7 +347,7 @@ public class ManifestVO : BaseVO
 			}
 
 			// All troops are filed under the capital city type only.
-			this.city_troops_list.Add(CityTypeConstants.CAPITAL.ToLower(), troopsList as List<TroopManifestVO>);
+			this.city_troops_list.Add(CityTypeConstants.CAPITAL.ToLower(), troopsList);
 			this.city_trooptiers_list = new List<int>();
 			this.city_trooptiers = new Dictionary<int, TroopTierVO>();
 			if (ApplicationVO.CheckFeatureFlag(ApplicationVO.EFeatureID.TROOP_TIER)) {

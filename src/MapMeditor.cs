@@ -623,8 +623,8 @@ public class MapMeditor : Mediator, ISceneMediator {
         Vector2 index;
         // Integer division truncates toward zero, so a negative coordinate is moved one chunk
         // lower; with CHUNK_LEN 10, x = 25 gives chunk 2 and x = -5 gives 0 - 1 = -1.
-        index.x = (int)pos.x / (int)CHUNK_LEN;
-        index.y = (int)pos.y / (int)CHUNK_LEN;
+        index.x = (int)pos.x / CHUNK_LEN;
+        index.y = (int)pos.y / CHUNK_LEN;
         if (pos.x < 0) {
             index.x -= 1;
         }
@@ -658,15 +658,15 @@ public class MapMeditor : Mediator, ISceneMediator {
     // 根据chunk的索引获取chunk的范围
     public Vector4 GetChunkBound(Vector2 chunkIndex) {
         Vector2 chunkPosition;
-        chunkPosition.x = chunkIndex.x * (int)CHUNK_LEN;
-        chunkPosition.y = chunkIndex.y * (int)CHUNK_LEN;
+        chunkPosition.x = chunkIndex.x * CHUNK_LEN;
+        chunkPosition.y = chunkIndex.y * CHUNK_LEN;
         // Returns (minX, minY, maxX, maxY), where the max edge equals the next chunk's min edge;
         // chunk (2, 3) gives (20, 30, 30, 40).
         return new Vector4(
-            chunkIndex.x * (int)CHUNK_LEN,
-            chunkIndex.y * (int)CHUNK_LEN,
-            chunkPosition.x + (int)CHUNK_LEN,
-            chunkPosition.y + (int)CHUNK_LEN);
+            chunkIndex.x * CHUNK_LEN,
+            chunkIndex.y * CHUNK_LEN,
+            chunkPosition.x + CHUNK_LEN,
+            chunkPosition.y + CHUNK_LEN);
     }
 
 

@@ -36,7 +36,7 @@ public class MapResponse : BaseVO
             mapPlayerVO.protected_until = this.protected_until;
             mapPlayerVO.has_christ = this.has_christ;
             if(this.alliance != null)
-                mapPlayerVO.alliance = (MapAllianceVO)this.alliance.DeepCopy();
+                mapPlayerVO.alliance = this.alliance.DeepCopy();
             return mapPlayerVO;
         }
     }

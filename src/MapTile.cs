@@ -83,7 +83,7 @@ public class MapTile : MonoBehaviour
         if (!sharedMaterials.ContainsKey(tmpName))
         {
             Material mat = new Material(Shader.Find("Unlit/Transparent Colored"));
-            mat.mainTexture = (Texture2D)TEMPTEXURE;
+            mat.mainTexture = TEMPTEXURE;
 
             if (isAvA)
             {
@@ -99,7 +99,7 @@ public class MapTile : MonoBehaviour
                 // A missing AvA texture returns null without caching, so each later call retries
                 // the load and callers must treat null as "hide the tile".
                 if (texture == null) { return null; }
-                mat.mainTexture = (Texture2D)texture;
+                mat.mainTexture = texture;
             }
             else
             {
@@ -110,7 +110,7 @@ public class MapTile : MonoBehaviour
                 {
                     if (texture)
                     {
-                        mat.mainTexture = (Texture2D)texture;
+                        mat.mainTexture = texture;
                         if (callBack != null)
                         {
                             callBack();

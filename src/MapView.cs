@@ -574,7 +574,7 @@ public class MapView : MonoBehaviour
         var vo = GetTerrainVO(x, y);
         if (vo != null)
         {
-            MapTerrainVO terrainVO = vo as MapTerrainVO;
+            MapTerrainVO terrainVO = vo;
             SetSelectedTileRender(true);
             SetSelectTile(terrainVO.x, terrainVO.y);
             // The highlight still moves to a tile that cannot be selected. lastTime is pushed back

@@ -216,7 +216,7 @@ public class MergeGeneralMediator : Mediator
         {
             // Null while the general dialog is closed, so the slot setters may only run while it
             // is open.
-            return generalDialog != null ? generalDialog.mergeGeneralPage as MergeGeneralPage : null;
+            return generalDialog != null ? generalDialog.mergeGeneralPage : null;
         }
     }
 

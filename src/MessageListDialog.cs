@@ -145,7 +145,7 @@ public class MessageListDialog : MonoBehaviour
 			cell = tableView.CreatNewItem (messageListItemTemplate) as MessageListItem;
 			cell.SetHandlers (tableView.eventHandlers);
 			}
-			cell.Data = objectList [index] as System.Object;
+			cell.Data = objectList [index];
 
 			return cell;
 		

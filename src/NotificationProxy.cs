@@ -46,7 +46,7 @@ public class NotificationProxy : Proxy{
 		CancelNofity("install",0);
 		// Days 1 to 7 use ids 1 to 7, each i days ahead; day 3 is 3*86400 = 259200 seconds.
 		for(int i=1;i<=7;i++) {
-			Notify("install",(int)i, PrivetorUtilities.DI18n.T("common.notification.day-"+i),i*24*60*60);
+			Notify("install",i, PrivetorUtilities.DI18n.T("common.notification.day-"+i),i*24*60*60);
 		}
 	}
 

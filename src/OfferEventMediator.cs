@@ -73,7 +73,7 @@ public class OfferEventMediator : DialogMediator<OfferEventDialog>
                 EventDialog.UpdateRemainTime();
                 break;
             case "offer_event_end":
-                (DialogsProxy as DialogsProxy).CloseDialogByID("offer_event_dialog");
+                DialogsProxy.CloseDialogByID("offer_event_dialog");
                 break;
             // At day change only today_joined is reset locally; row buttons keep their state until
             // offer_event_update.

@@ -457,7 +457,7 @@ public class PromotionsProxy : Proxy
         logDict.Add("show_chrome", Promotion.show_chrome.ToString());
         logDict.Add("offer_type", offerType);
         postData.Add("log", logDict);
-        ((DefaultServerConnection)DServerConnection.instance).Post<BaseVO>("log", postData, delegate(BaseVO response)
+        DServerConnection.instance.Post<BaseVO>("log", postData, delegate(BaseVO response)
         {
         }, null, false, false, false);
     }

@@ -61,7 +61,7 @@ public class QuickShopDialogMediator : DialogMediator<QuickShopDialog>
                 {
                     // Owned counts are refreshed before UpdateData so the list shows them.
                     UpdateQuickShopList();
-                    DialogContentComponent.UpdateData(requireVO, (ArrayList)list);
+                    DialogContentComponent.UpdateData(requireVO, list);
 
                     DialogContentComponent.lblGemNum.text = Utils.FormattedNumber(PlayerProxy.Instance.PlayerVO.rubies);
                     if (!string.IsNullOrEmpty(noti))
@@ -138,7 +138,7 @@ public class QuickShopDialogMediator : DialogMediator<QuickShopDialog>
         DialogContentComponent.UseItemHandler += HandleShopDlgshopListUseItemHandler;
         DialogContentComponent.OpenDetailsHandler += HandleDialogContentComponentlistOpenDetailsHandler;
 
-        DialogContentComponent.UpdateData(requireVO, (ArrayList)list);
+        DialogContentComponent.UpdateData(requireVO, list);
     }
 
     #region 处理窗体元素消息

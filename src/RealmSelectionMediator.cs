@@ -169,7 +169,7 @@ public class RealmSelectionMediator : DialogMediator<PlayerInfoDialog>
 		
 		ep.desc		=	desc;
 		
-		dialogsProxy.OpenDialog("helpContentDialog", ep as object);
+		dialogsProxy.OpenDialog("helpContentDialog", ep);
 	}
 	
 	

@@ -99,7 +99,7 @@ public class ReportDetails : ReportTable
         Vector3 newScale = Background.transform.localScale;
         // The background's y scale is set straight to the table height, so the sprite is assumed
         // to be one unit tall at scale 1.
-        newScale.y = (float)TotalHeight();
+        newScale.y = TotalHeight();
         Background.transform.localScale = newScale;
     }
 }

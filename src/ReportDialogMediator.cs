@@ -160,7 +160,7 @@ public class ReportDialogMediator : DialogMediator<ReportDialog>
                     {
                         var dialog_proxy = ApplicationFacade.Instance.RetrieveProxy("dialogs") as DialogsProxy;
                         dialog_proxy.OpenDialog("battlereportrounddetailsDialog",
-                                            detail_report as MoreDetailReportVO,
+                                            detail_report,
                                             false);
                     }
                     else

@@ -203,7 +203,7 @@ public class ResearchDetail : BasicUIPage
 	  private int rubyNeededForInstant()
         {
             int level = playerVO.GetResearchLevel(vo.type) + 1;
-			RequirementsVO requirementVO = (RequirementsVO)vo.levels[level];
+			RequirementsVO requirementVO = vo.levels[level];
             return Convert.ToInt32(requirementVO.ruby);
         }
 }

@@ -75,7 +75,7 @@ public class ResearchListItem : DListItem
 		if(PlayerProxy.Instance.PlayerVO.GetResearchLevel(vo.type) < vo.max_level){
 			// levels is indexed by target level; this is only read below max level, where the key
 			// exists.
-			RequirementsVO requirementVO = (RequirementsVO)vo.levels[PlayerProxy.Instance.PlayerVO.GetResearchLevel(vo.type)+1];
+			RequirementsVO requirementVO = vo.levels[PlayerProxy.Instance.PlayerVO.GetResearchLevel(vo.type)+1];
 			// Locked when the next level's instant-research requirements are not met.
 			lockImage.gameObject.SetActive(!PlayerProxy.Instance.CheckInstantResearchRequirement(requirementVO));
 		}

@@ -77,7 +77,7 @@ public class ScrollView : UIPanel
 		if (content == null) {
 			GameObject contentObj = new GameObject ();
 			content = contentObj.AddComponent<UIDragPanelContents> ();
-			BoxCollider box = (BoxCollider)contentObj.AddComponent<BoxCollider> ();
+			BoxCollider box = contentObj.AddComponent<BoxCollider> ();
 			contentObj.transform.parent = panel.gameObject.transform;
 			contentObj.transform.localPosition = new Vector3 (0f, 0f, 0f);
 			contentObj.transform.localScale = new Vector3 (1f, 1f, 1f);

@@ -116,10 +116,10 @@ public class SendResourcesContent : DScrollList
 			int num_transport_2 = 0;
 			int load_transport_2 = ManifestProxy.manifestVO.GetTroopManifestVO (TroopConstants.PORTER).load;
 			if (city.units.ContainsKey (TroopConstants.ARMORED_TRANSPORT)) {
-				num_transport_1 = (int)city.units [TroopConstants.ARMORED_TRANSPORT];
+				num_transport_1 = city.units [TroopConstants.ARMORED_TRANSPORT];
 			}
 			if (city.units.ContainsKey (TroopConstants.PORTER)) {
-				num_transport_2 = (int)city.units [TroopConstants.PORTER];
+				num_transport_2 = city.units [TroopConstants.PORTER];
 			}
 			// Armored transports are filled first. Example: 2500 to send with load 1000 needs 3
 			// transports.
@@ -140,7 +140,7 @@ public class SendResourcesContent : DScrollList
 			// The amount is recomputed from the load the chosen transports can carry. It is then
 			// capped at lack and at the city's stock, because rounding up can carry more than is missing.
 			donateRequestNum = need_armored_transport_num * load_transport_1 + need_ported_num * load_transport_2;
-			donateRequestNum = Mathf.Min(donateRequestNum,Mathf.Min(has, (int)lack));
+			donateRequestNum = Mathf.Min(donateRequestNum,Mathf.Min(has, lack));
 			Debuger.Log ("haha" + load_transport_1);
 			Debuger.Log ("oool" + load_transport_2);
 		}
@@ -219,7 +219,7 @@ public class SendResourcesContent : DScrollList
 			resourcesList.Add (itemTE);
 		}
 		if (requestVO != null) {
-			TroopUnitListItem itemTE = (TroopUnitListItem)resourcesList [0];
+			TroopUnitListItem itemTE = resourcesList [0];
 			if (itemTE.maxNum > 0) {
 				// Presetting the slider to the capped donation amount covers the request gap as
 				// far as the city's stock and transports allow.

@@ -67,9 +67,9 @@ public class SettingsDialog : SliderSwapPanel
 		PrivetorLoginPanel = Instantiate(PrivetorLoginPanelPrefab) as PrivetorLoginPanel;
 		LanguagePanel = Instantiate(LanguagePanelPrefab) as SettingsLanguagePanel;
 		GiftGodePanel = Instantiate(GiftGodePanelPrefab) as GiftGodePanel;
-		AccountForgotPanel = (Instantiate(accountForgotPanel) as PrivetorAccountForgotPanel) as PrivetorAccountForgotPanel;
-		PrivetorChangePwdPanel = (Instantiate(PrivetorChangePwdPanelPrefab) as PrivetorChangePasswordPanel) as PrivetorChangePasswordPanel;
-		PrivetorChangeAccountPanel= (Instantiate(PrivetorChangeAccountPrefab) as PrivetorChangeAccountPanel) as PrivetorChangeAccountPanel;
+		AccountForgotPanel = Instantiate(accountForgotPanel) as PrivetorAccountForgotPanel;
+		PrivetorChangePwdPanel = Instantiate(PrivetorChangePwdPanelPrefab) as PrivetorChangePasswordPanel;
+		PrivetorChangeAccountPanel= Instantiate(PrivetorChangeAccountPrefab) as PrivetorChangeAccountPanel;
 
 		// The order of AddPage calls sets the page index that OpenPageAt switches on. For example,
 		// index 2 is the account panel, 3 the login panel and 5 Facebook. Reordering these calls

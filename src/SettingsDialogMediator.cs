@@ -589,7 +589,7 @@ public class SettingsDialogMediator : DialogMediator<SettingsDialog>
 		logEntry.Add("sound", (!isChecked) ? "0" : "1");
 		logEntry.Add("type", "setting");
 		dictionary.Add("log", logEntry);
-		((DefaultServerConnection)DServerConnection.instance).Post<BaseVO>("log?naid=" + GameSettings.GetNaID(), dictionary, delegate
+		DServerConnection.instance.Post<BaseVO>("log?naid=" + GameSettings.GetNaID(), dictionary, delegate
 		{
 		}, null, false, false, false);
 	}
@@ -631,7 +631,7 @@ public class SettingsDialogMediator : DialogMediator<SettingsDialog>
 		logEntry.Add("hd_sd", (!deviceHd) ? "sd" : "hd");
 		logEntry.Add("type", "setting");
 		dictionary.Add("log", logEntry);
-		((DefaultServerConnection)DServerConnection.instance).Post<BaseVO>("log?naid=" + GameSettings.GetNaID(), dictionary, delegate
+		DServerConnection.instance.Post<BaseVO>("log?naid=" + GameSettings.GetNaID(), dictionary, delegate
 		{
 		}, null, false, false, false);
 		// The log post is issued before the refresh notification.
@@ -664,7 +664,7 @@ public class SettingsDialogMediator : DialogMediator<SettingsDialog>
 		logEntry.Add("music", (!isChecked) ? "0" : "1");
 		logEntry.Add("type", "setting");
 		dictionary.Add("log", logEntry);
-		((DefaultServerConnection)DServerConnection.instance).Post<BaseVO>("log?naid=" + GameSettings.GetNaID(), dictionary, delegate
+		DServerConnection.instance.Post<BaseVO>("log?naid=" + GameSettings.GetNaID(), dictionary, delegate
 		{
 		}, null, false, false, false);
 	}

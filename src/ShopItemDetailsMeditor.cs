@@ -139,7 +139,7 @@ using UnityEngine;
                     tmpVO.ownedNum = val;
                 }
 
-                items.Add(tmpVO as object);
+                items.Add(tmpVO);
             }
         }
 

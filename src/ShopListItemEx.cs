@@ -532,7 +532,7 @@ public class ShopListItemEx : ShopListItem
                         saleEventLeft = System.Convert.ToInt32( ItemsManifestProxy.itemsManifestVO.itemsLeftCount[saleEventID] );;
                     }
                     saleEventtimerelapse = saleEventList[i].end_at - ApplicationVO.CurrentServerTime;
-                    saleEventTotal = (int)saleEventList[i].max_count;
+                    saleEventTotal = saleEventList[i].max_count;
                     break;
                 }
             }

@@ -74,17 +74,17 @@ public class SocketMessageDispacher
 
 		// Function code 0 is registered for these features, so an empty reply with fpc 0 counts as
 		// valid.
-		RegisterEmptyMessage ((int)fc.ALLIANCE_SIGN, (int)0);
+		RegisterEmptyMessage ((int)fc.ALLIANCE_SIGN, 0);
 		RegisterEmptyMessage ((int)fc.SEVEN_LOGIN, (int)0);
 		RegisterEmptyMessage ((int)fc.SOUL, (int)0);
         RegisterEmptyMessage((int)fc.ALLIANCE_BASE_GROTTO, (int)alliance_base_grotto_fun_code.CLAIM_REWARD);
-		RegisterEmptyMessage ((int)fc.ALTAR, (int)0);
+		RegisterEmptyMessage ((int)fc.ALTAR, 0);
 		RegisterEmptyMessage ((int)fc.LOGIN, (int)login_fun_code.HEART_BEAT);
 		RegisterEmptyMessage ((int)fc.WORLD_BOSS,(int)world_boss_fun_code.OPEN);
 		RegisterEmptyMessage ((int)fc.WORLD_BOSS,(int)world_boss_fun_code.JOIN_TASK);
 		RegisterEmptyMessage ((int)fc.WORLD_BOSS,(int)world_boss_fun_code.QUIT_TASK);
 		RegisterEmptyMessage ((int)fc.WORLD_BOSS,(int)world_boss_fun_code.INSPIRE);
-		RegisterEmptyMessage ((int)fc.TROOP_ADV,(int)0);
+		RegisterEmptyMessage ((int)fc.TROOP_ADV,0);
 	}
 
 	private void RegisterEmptyMessage(int fp, int fpc)

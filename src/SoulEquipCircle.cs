@@ -39,7 +39,7 @@ public class SoulEquipCircle : MonoBehaviour
 		// fades between alpha 1 and 0.25 over one second, back and forth.
 		if (circleMinLv > 0)
 		{
-			TweenAlpha whiteCell = TweenAlpha.Begin(starEffect.gameObject, 1.0f, 0.25f) as TweenAlpha;
+			TweenAlpha whiteCell = TweenAlpha.Begin(starEffect.gameObject, 1.0f, 0.25f);
 			whiteCell.style = UITweener.Style.PingPong;
 			whiteCell.from  = 1.0f;
 			whiteCell.to    = 0.25f;

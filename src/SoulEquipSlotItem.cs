@@ -94,7 +94,7 @@ public class SoulEquipSlotItem : MonoBehaviour
 			line.spriteName = spriteName;
 			
 			// Pulses between alpha 1 and 0.25 in step with the ring's star effect.
-			TweenAlpha lightCell = TweenAlpha.Begin(line.gameObject, 1.0f, 0.25f) as TweenAlpha;
+			TweenAlpha lightCell = TweenAlpha.Begin(line.gameObject, 1.0f, 0.25f);
 			lightCell.style = UITweener.Style.PingPong;
 			lightCell.from  = 1.0f;
 			lightCell.to    = 0.25f;

@@ -53,7 +53,7 @@ public class SoulWareDialog : MonoBehaviour
             var soulPieceItem = GetUnActiveItem();
             soulPieceItem.onClickItem = OnClickSoulPiece;
             soulPieceItem.gameObject.SetActive(true);
-            soulPieceItem.SetSoulPiece((uint)soulPieceQuantity);
+            soulPieceItem.SetSoulPiece(soulPieceQuantity);
             grid.repositionNow = true;
         }
         for (int i = 0; i < keys.Count && instantiating; i++)

@@ -38,7 +38,7 @@ public class SpyReportVO : BaseReportVO
           foreach (KeyValuePair<string, int> var in defenders)
           {
             if (var.Value > 0)
-              list.Add((object) var);
+              list.Add(var);
           }
           return list;
         }
@@ -59,7 +59,7 @@ public class SpyReportVO : BaseReportVO
           foreach (KeyValuePair<string, int> var in this.research)
           {
             if (var.Value > 0)
-              list.Add((object) var);
+              list.Add(var);
           }
           return list;
         }
@@ -80,7 +80,7 @@ public class SpyReportVO : BaseReportVO
           foreach (KeyValuePair<string, int> var in this.unit_levels)
           {
             if (var.Value > 0)
-              list.Add((object) var);
+              list.Add(var);
           }
           return list;
         }

@@ -9,8 +9,8 @@ public class TransportReportVO : BaseReportVO
     get
     {
       if (this.IsAttacker)
-        return string.Format("To {0} Level {1} ({2}, {3})", (object) this.defender.name, (object) this.defender.player_level, (object) this.defender.location.x, (object) this.defender.location.y);
-      return string.Format("From {0} Level {1} ({2}, {3})", (object) this.attacker.name, (object) this.attacker.player_level, (object) this.attacker.location.x, (object) this.attacker.location.y);
+        return string.Format("To {0} Level {1} ({2}, {3})", this.defender.name, this.defender.player_level, this.defender.location.x, this.defender.location.y);
+      return string.Format("From {0} Level {1} ({2}, {3})", this.attacker.name, this.attacker.player_level, this.attacker.location.x, this.attacker.location.y);
     }
   }
 }

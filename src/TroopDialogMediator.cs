@@ -192,7 +192,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 		if(e.num < 1)
 		{
 			// A count below one never reaches the server.
-			ConfirmationVO confirmationVO = new ConfirmationVO("confirm.train-troops-zero.tip".T(),"common.warning".T(), true, (uint)ConfirmationVO.CONFIRM_BIT);
+			ConfirmationVO confirmationVO = new ConfirmationVO("confirm.train-troops-zero.tip".T(),"common.warning".T(), true, ConfirmationVO.CONFIRM_BIT);
 			SendNotification(NotificationConstants.SHOW_CONFIRMATION, confirmationVO);
 		}
 		else
@@ -277,7 +277,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 		}
 		else
 		{
-			ConfirmationVO confirmationVO = new ConfirmationVO("confirm.train-queue.tip".T(),"common.warning".T(), true, (uint)ConfirmationVO.CONFIRM_BIT);
+			ConfirmationVO confirmationVO = new ConfirmationVO("confirm.train-queue.tip".T(),"common.warning".T(), true, ConfirmationVO.CONFIRM_BIT);
 			SendNotification(NotificationConstants.SHOW_CONFIRMATION, confirmationVO);
 		}
 	}
@@ -299,7 +299,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 			{
 				Dictionary<string,object> param = new Dictionary<string, object>();
 				param["num"] = response.result.job.quantity.ToString();
-				ConfirmationVO confirmationVO = new ConfirmationVO("common.train-less-description".T(param),"common.warning".T(), true, (uint)ConfirmationVO.CONFIRM_BIT);
+				ConfirmationVO confirmationVO = new ConfirmationVO("common.train-less-description".T(param),"common.warning".T(), true, ConfirmationVO.CONFIRM_BIT);
 				
 				SendNotification(NotificationConstants.SHOW_CONFIRMATION, confirmationVO);
 			}
@@ -316,7 +316,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 		
 		if(e.num < 1)
 		{
-			ConfirmationVO confirmationVO = new ConfirmationVO("confirm.train-troops-zero.tip".T(),"common.warning".T(), true, (uint)ConfirmationVO.CONFIRM_BIT);
+			ConfirmationVO confirmationVO = new ConfirmationVO("confirm.train-troops-zero.tip".T(),"common.warning".T(), true, ConfirmationVO.CONFIRM_BIT);
 			SendNotification(NotificationConstants.SHOW_CONFIRMATION, confirmationVO);
 		}
 		else
@@ -344,7 +344,7 @@ public class TroopDialogMediator : DialogMediator<TroopDialog>
 		// replaces it.
 		vo = e.body as JobVO;
 		
-		ConfirmationVO confirmationVO = new ConfirmationVO("confirm.intraining.cancel.description".T(),"common.warning".T(), true, (uint)(ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT),"common.confirm".T(), CancelTrainConfirm);
+		ConfirmationVO confirmationVO = new ConfirmationVO("confirm.intraining.cancel.description".T(),"common.warning".T(), true, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT,"common.confirm".T(), CancelTrainConfirm);
 		SendNotification(NotificationConstants.SHOW_CONFIRMATION, confirmationVO);
 	}
 	

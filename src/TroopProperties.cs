@@ -38,7 +38,7 @@ public class TroopProperties : MonoBehaviour {
 		else {
 			// For levels above 0 the stats come from the upgrade manifest entry for that exact
 			// level, so every reachable level must exist in troopInfo.
-			TroopUpgradeManifestVO TroopUpgradeManifestVO= (TroopUpgradeManifestVO)ManifestProxy.manifestVO.city_troopupgrades[vo.type];
+			TroopUpgradeManifestVO TroopUpgradeManifestVO= ManifestProxy.manifestVO.city_troopupgrades[vo.type];
 			privetor.StatsVO upTroopStatsVO = TroopUpgradeManifestVO.troopInfo[troop_level].stats;
 			
 			// Only the listed fields are copied into a new TroopStatsVO. Upkeep is read straight
@@ -87,7 +87,7 @@ public class TroopProperties : MonoBehaviour {
 			upkeep.text = DI18n.T("common.upkeep") + ": [fde2ac]"+ Utils.FormattedNumber(vo.upkeep);
 		}
 		else {
-			TroopUpgradeManifestVO TroopUpgradeManifestVO= (TroopUpgradeManifestVO)ManifestProxy.manifestVO.city_troopupgrades[vo.type];
+			TroopUpgradeManifestVO TroopUpgradeManifestVO= ManifestProxy.manifestVO.city_troopupgrades[vo.type];
 			privetor.StatsVO upTroopStatsVO = TroopUpgradeManifestVO.troopInfo[troop_level].stats;
 			
 			stats = new privetor.TroopStatsVO();

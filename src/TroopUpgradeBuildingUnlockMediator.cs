@@ -31,7 +31,7 @@ public class TroopUpgradeBuildingUnlockMediator : DialogMediator<TroopUngradeBui
 		DialogContentComponent.OkHandler += UnlockBuilding;
 		// The OK button is registered under this key so the guide can point at it, so the key has
 		// to stay in step with the guide data.
-		this.GuidanceProxy.RegisterDisplayObject(((Component)this.DialogContentComponent.btnOK).gameObject, "troopUpgradeRepairBuildingButton"); // for guide note	
+		this.GuidanceProxy.RegisterDisplayObject(this.DialogContentComponent.btnOK.gameObject, "troopUpgradeRepairBuildingButton"); // for guide note	
 	}
 	private void UnlockBuilding(object sender, EventArgs e){
 		//setting for user end

@@ -229,7 +229,7 @@ public class WallDefensePanelMediator : DialogMediator<WallDefensePanel> {
 	}
 
 	private void SetTroop() {
-		ApplicationFacade.Instance.SendNotification("openWallDefenseTroopDialog", (object) this.City.defense_troop);
+		ApplicationFacade.Instance.SendNotification("openWallDefenseTroopDialog", this.City.defense_troop);
 	}
 
 	private void DismissTroop() {
@@ -237,7 +237,7 @@ public class WallDefensePanelMediator : DialogMediator<WallDefensePanel> {
 		if (this.City.defense_troop.general != 0) {
 			// Troops are dismissed only if the player confirms this warning.
 			ConfirmationVO DismissTroopConfirmation = new ConfirmationVO(PrivetorUtilities.DI18n.T("dialogs.walldefence.fightlist.dismisstroop.tip"), PrivetorUtilities.DI18n.T("common.warning"), false, ConfirmationVO.CONFIRM_BIT | ConfirmationVO.CANCEL_BIT, PrivetorUtilities.DI18n.T("common.ok"), new ConfirmationVO.ConfirmCallback(DismissTroopHandler), null, false, false, string.Empty, null, string.Empty);
-			this.SendNotification("showConfirmation", (object) DismissTroopConfirmation);
+			this.SendNotification("showConfirmation", DismissTroopConfirmation);
 		}
 	}
 

@@ -25,7 +25,7 @@ public class WorldBossBattleReportPanel : MonoBehaviour
 	private void Start()
 	{
 		float scrollViewHeight = ScrollViewHeight();
-		UIDraggablePanel scrollView = this.gameObject.GetComponentInChildren<UIDraggablePanel>() as UIDraggablePanel;
+		UIDraggablePanel scrollView = this.gameObject.GetComponentInChildren<UIDraggablePanel>();
 		// The clip region is centred at x 320, 640 wide, and extends downward from the top by the
 		// computed height.
 		scrollView.panel.clipRange = new Vector4(320, -scrollViewHeight/2, 640, scrollViewHeight);

@@ -96,11 +96,11 @@ public class WorldBossSceneMediator : CitySceneMediator
             {
                 // The socket body is read as a bool array of at least two entries; only the case
                 // index 1 true and index 0 false goes on to refresh.
-                if (!(bool)(notification.Body as bool [])[1])
+                if (!(notification.Body as bool [])[1])
                 {
                     break;
                 }
-                if((bool)(notification.Body as bool [])[1] && (bool)(notification.Body as bool [])[0])
+                if((notification.Body as bool [])[1] && (notification.Body as bool [])[0])
                 {
                     break;
                 }
