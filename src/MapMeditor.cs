@@ -276,8 +276,8 @@ public class MapMeditor : Mediator, ISceneMediator {
         HideView();
         // The hidden-map size is restored here; onShowMapView replaces it with the proxy's size on
         // the next show.
-        MapConstants.CURRENT_MAP_COLS = 750;
-        MapConstants.CURRENT_MAP_ROWS = 750;
+        MapConstants.CURRENT_MAP_COLS = MapConstants.COLS;
+        MapConstants.CURRENT_MAP_ROWS = MapConstants.ROWS;
 
         if (ApplicationFacade.Instance.MainContainer != null) {
             ApplicationFacade.Instance.MainContainer.screenLoading.Visible = false;

@@ -106,12 +106,12 @@ public class MapView : MonoBehaviour
 
     protected virtual int getMapCols()
     {
-        return 750;
+        return MapConstants.COLS;
     }
 
     protected virtual int getMapRows()
     {
-        return 750;
+        return MapConstants.ROWS;
     }
 
     public void Init()
@@ -507,7 +507,7 @@ public class MapView : MonoBehaviour
         // panning. Integer division truncates first, so centre 10 gives 8.
         center.x = Mathf.CeilToInt(center.x / 4) * 4;
         center.y = Mathf.CeilToInt(center.y / 4) * 4;
-        ground.transform.localPosition = layout.TileWorldPosition(center.x, center.y, 750, 750);
+        ground.transform.localPosition = layout.TileWorldPosition(center.x, center.y, MapConstants.COLS, MapConstants.ROWS);
         mapGrid.transform.localPosition = layout.CenterPosition();
     }
 
@@ -592,7 +592,7 @@ public class MapView : MonoBehaviour
 
     private void SetSelectTile(int worldCoordx, int worldCoordy)
     {
-        selected.transform.localPosition = layout.TileWorldPosition(worldCoordx, worldCoordy, 750, 750);
+        selected.transform.localPosition = layout.TileWorldPosition(worldCoordx, worldCoordy, MapConstants.COLS, MapConstants.ROWS);
     }
 
     public void UpdateMarchLine(IList<JobVO> list)

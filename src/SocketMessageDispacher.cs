@@ -75,8 +75,8 @@ public class SocketMessageDispacher
 		// Function code 0 is registered for these features, so an empty reply with fpc 0 counts as
 		// valid.
 		RegisterEmptyMessage ((int)fc.ALLIANCE_SIGN, 0);
-		RegisterEmptyMessage ((int)fc.SEVEN_LOGIN, (int)0);
-		RegisterEmptyMessage ((int)fc.SOUL, (int)0);
+		RegisterEmptyMessage ((int)fc.SEVEN_LOGIN, (int)ServiceDefine.FModSevenDay.INFO_FEATURE);
+		RegisterEmptyMessage ((int)fc.SOUL, (int)proto_df.GAME_SOUL_FUNC_DF.SOUL_INFO_REQ);
         RegisterEmptyMessage((int)fc.ALLIANCE_BASE_GROTTO, (int)alliance_base_grotto_fun_code.CLAIM_REWARD);
 		RegisterEmptyMessage ((int)fc.ALTAR, 0);
 		RegisterEmptyMessage ((int)fc.LOGIN, (int)login_fun_code.HEART_BEAT);

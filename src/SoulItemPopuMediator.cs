@@ -65,7 +65,7 @@ public class SoulItemPopuMediator : DialogMediator<SoulItemPopu>
 		int ceilLv  = SoulProxy.Instance.GetCurrentSoulCeilLv ();
 		string tip  = string.Empty;
 		
-		if (lv == 10)
+		if (lv == SoulProxy.MAXLEVEL)
 		{
 			tip     = DI18n.T ("dragonessence.combine_get_max");
 		}
@@ -127,7 +127,7 @@ public class SoulItemPopuMediator : DialogMediator<SoulItemPopu>
 		int lv      = (int)SoulProxy.GetSoulLevel(soul);
 		int ceilLv  = SoulProxy.Instance.GetCurrentSoulCeilLv ();
 		string tip  = string.Empty;
-		if (lv == 10)
+		if (lv == SoulProxy.MAXLEVEL)
 		{
 			tip     = DI18n.T ("dragonessence.combine_get_max");
 		}

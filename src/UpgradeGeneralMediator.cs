@@ -337,7 +337,7 @@ public class UpgradeGeneralMediator : Mediator
 
 		// At most 6 sub generals in total. For example, 4 already selected with 10 candidates
 		// takes 2.
-		int needGetCount = 6 - UpgradeGeneralPage.SelectSubList.Count;
+		int needGetCount = UpgradeGeneralPage.SLOT_COUNT - UpgradeGeneralPage.SelectSubList.Count;
 		int getCount = needGetCount >= maxGetCount ? maxGetCount : needGetCount;
 
 		// Only the first auto-select count is kept, and it is sent with the upgrade request.
