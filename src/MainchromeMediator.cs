@@ -1431,19 +1431,16 @@ public class MainchromeMediator : GuidanceDependantMediator {
 			// event and hides its icon.
 			if(notification.Type == "wheelGame"){
 					curWheelgameEventVO = notification.Body as MinigameEventVO;
-				var val = curWheelgameEventVO != null;
-				Mainchrome.HasWheelGameIcon = val;
+				Mainchrome.HasWheelGameIcon = curWheelgameEventVO != null;
 			}
 			if(notification.Type == "minigame"){
 					curMinigameEventVO = notification.Body as MinigameEventVO;
-				var val = curMinigameEventVO != null;
-				Mainchrome.HasMiniGameIcon = val;
+				Mainchrome.HasMiniGameIcon = curMinigameEventVO != null;
 			}
 			break;
 		case "linkgameEventUpdated":
 				curLinkGameEventVO = notification.Body as LinkGameEventVO;
-			var val1 = curLinkGameEventVO != null;
-				Mainchrome.HasLinkGameIcon = val1;
+				Mainchrome.HasLinkGameIcon = curLinkGameEventVO != null;
 			break;
 		case "world_boss_statechanged":
 				Mainchrome.HasWorldBossIcon = WorldBossProxy.Instance.HasShowIcon();

@@ -468,8 +468,7 @@ public class ManifestVO : BaseVO
 		{
 			BuildingManifestVO buildingMV = this.buildings[type];
 			// The level indexes levels directly, so it must be within the array bounds.
-			RequirementsVO requrements = buildingMV.levels[level];
-			return requrements;
+			return buildingMV.levels[level];
 		}
 		
 		private void InitResearch(IEnumerable<privetor.ResearchVO> protoVO)
@@ -499,8 +498,7 @@ public class ManifestVO : BaseVO
 		public RequirementsVO getResearchLevelRequirement(string type,int level)
 		{
 			ResearchManifestVO researchMV = this.researchesDic[type];
-			RequirementsVO requrements  = researchMV.levels[level];
-			return requrements;
+			return researchMV.levels[level];
 		}
         
 	   	private void InitDragons(IEnumerable<privetor.DragonVO> protoVO)

@@ -93,8 +93,7 @@ public class MinigameDialog : DialogContent
 		// Negative once EndTime has passed; fractional seconds are truncated.
 		int totalSeconds = (int)(this.EventData.EndTime - currentTime).TotalSeconds;
 		uint parts = 3U;
-		string result = StringFormatter.FormatTime4(totalSeconds, parts);
-		return result;
+		return StringFormatter.FormatTime4(totalSeconds, parts);
 	}
 
 	protected bool DialogHasCloseButton

@@ -222,8 +222,7 @@ public class ServerMergeDialogMediator : DialogMediator<ServerMergeDialog>
             return 0;
         }
 
-        int count = SMProxy.SMVO.players.Count;
-        return count;
+        return SMProxy.SMVO.players.Count;
     }
 
     #endregion

@@ -112,8 +112,7 @@ public class ServerMergeProxy : Proxy
         public string last_login_date;
         public override string ToString()
         {
-            string str = "user info is " + name + " " + realm + " " + level + " " + might + " " + last_login_date + "\n";
-            return str;
+            return "user info is " + name + " " + realm + " " + level + " " + might + " " + last_login_date + "\n";
         }
     }
 
@@ -123,8 +122,7 @@ public class ServerMergeProxy : Proxy
         public int count;
         public override string ToString()
         {
-            string str = "items is " + item + " " + count + "\n";
-            return str;
+            return "items is " + item + " " + count + "\n";
         }
     }
 

@@ -58,8 +58,7 @@ public class ServerMergedPopupMediator : DialogMediator<ServerMergedPopup>
 
     public override IList<string> ListNotificationInterests()
     {
-        IList<string> notificationInterests = base.ListNotificationInterests();
-        return notificationInterests;
+        return base.ListNotificationInterests();
     }
 
     public override void HandleDialogNotification(INotification notification)

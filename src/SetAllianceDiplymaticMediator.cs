@@ -75,8 +75,7 @@ public class SetAllianceDiplymaticMediator : DialogMediator<SetDiplomaticPanel>
 
     public override IList<string> ListNotificationInterests()
     {
-        IList<string> notificationInterests = base.ListNotificationInterests();
-        return notificationInterests;
+        return base.ListNotificationInterests();
     }
 
     public override void HandleDialogNotification(INotification notification)

@@ -249,8 +249,7 @@ using UnityEngine;
         {
             // Two items per row, rounded up. For example, 5 items give 3 rows, and the last row
             // has only a left item.
-            var cnt = (int)Math.Ceiling(this.itemsNormal.Count / 2f);
-            return cnt;
+            return (int)Math.Ceiling(this.itemsNormal.Count / 2f);
         }
 
         private ListItem CellOfList(TableView tableView, int index)

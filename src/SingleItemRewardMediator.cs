@@ -38,8 +38,7 @@ public class SingleItemRewardMediator : DialogMediator<SingleItemReward>
 
     public override IList<string> ListNotificationInterests()
     {
-        IList<string> ret = base.ListNotificationInterests();
-        return ret;
+        return base.ListNotificationInterests();
     }
 
     public override void HandleDialogNotification(INotification notification)

@@ -23,8 +23,7 @@ public class SoulBuffPopuMediator : DialogMediator<SoulBuffPopuPanel>
 
     public override IList<string> ListNotificationInterests()
     {
-        IList<string> ret = base.ListNotificationInterests();
-        return ret;
+        return base.ListNotificationInterests();
     }
 
     public override void HandleNotification(INotification notification)

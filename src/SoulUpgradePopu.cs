@@ -107,8 +107,7 @@ public class SoulUpgradePopu : MonoBehaviour
         image2.textureSize = 40;
 		image2.textureName = nextLvSoulSpritName;
 		
-		var list = new List<XUIContent>() {text1, image1, text2, image2};
-		return list;
+		return new List<XUIContent>() {text1, image1, text2, image2};
 	}
 
     /// <summary>

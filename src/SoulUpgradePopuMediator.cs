@@ -47,8 +47,7 @@ public class SoulUpgradePopuMediator : DialogMediator<SoulUpgradePopu>
 
     public override IList<string> ListNotificationInterests()
     {
-        var list = base.ListNotificationInterests();
-        return list;
+        return base.ListNotificationInterests();
     }
 
     public override void HandleNotification(INotification notification)

@@ -28,8 +28,7 @@ public class SystemMessageVO
 			if (details == null) {
 				details = new object();
 			}
-			T result = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(details.ToString());
-			return result;
+			return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(details.ToString());
 		}
 		catch (Exception) {
 			return default(T);

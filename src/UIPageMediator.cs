@@ -104,8 +104,7 @@ public class UIPageMediator : MonoBehaviour, IUIPage, IMediator
 	}
 	public virtual IList<string> ListNotificationInterests ()
 	{
-		var result = new List<string>();
-		return result;
+		return new List<string>();
 	}
 	public virtual void HandleNotification(INotification notification)
 	{

@@ -97,8 +97,7 @@ public class WorldBossInfoMediator : DialogMediator<WorldBossInfoPanel>
 	{
 		get
 		{
-			WorldBossInfoPanel panel = DialogContentComponent;
-			return panel;
+			return DialogContentComponent;
 		}
 	}
 	

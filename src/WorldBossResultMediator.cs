@@ -29,8 +29,7 @@ public class WorldBossResultMediator : DialogMediator<WorldBossResultPanel>
 
     override public IList<string> ListNotificationInterests()
     {
-        IList<string> t = base.ListNotificationInterests();
-        return t;
+        return base.ListNotificationInterests();
     }
 
     override public void HandleNotification(INotification notification)

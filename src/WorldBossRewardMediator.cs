@@ -25,8 +25,7 @@ public class WorldBossRewardMediator : DialogMediator<WorldBossRewardPanel>
 
     public override IList<string> ListNotificationInterests ()
     {
-        IList<string> notifications = base.ListNotificationInterests ();
-        return notifications;
+        return base.ListNotificationInterests ();
     }
     
     public override void HandleNotification (INotification notification)
