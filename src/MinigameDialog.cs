@@ -192,25 +192,25 @@ public class MinigameDialog : DialogContent
 	{
 		// The dialog cannot be closed while a play is in progress.
 		this.DialogHasCloseButton = false;
-		int num;
-		bool flag;
+		int tokenCost;
+		bool deductCost;
 		if (!isMultiplay)
 		{
-			num = this.EventData.TokenCost;
+			tokenCost = this.EventData.TokenCost;
 			// The displayed balance drops only when the snapshot covers the cost. A free single
 			// play never deducts, but multiplay ignores IsFreePlay. For example, a snapshot of 5
 			// and a cost of 3 shows 2, while a snapshot of 2 leaves 2 shown. Only the label
 			// changes; player data is not touched.
-			flag = (this.playerTokensBalanceBeforeReward >= num && !this.IsFreePlay);
+			deductCost = (this.playerTokensBalanceBeforeReward >= tokenCost && !this.IsFreePlay);
 		}
 		else
 		{
-			num = this.EventData.MultiplayTokenCost;
-			flag = (this.playerTokensBalanceBeforeReward >= num);
+			tokenCost = this.EventData.MultiplayTokenCost;
+			deductCost = (this.playerTokensBalanceBeforeReward >= tokenCost);
 		}
-		if (flag)
+		if (deductCost)
 		{
-			this.DisplayedTokensBalance -= num;
+			this.DisplayedTokensBalance -= tokenCost;
 		}
 		this.CostBlockVisible = false;
 		if (!isMultiplay)

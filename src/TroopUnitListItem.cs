@@ -321,8 +321,8 @@ public class TroopUnitListItem : ListItem
 
 			// Five advancement levels share one quality sprite. adv_lv 0 to 4 gives 1, 5 to 9
 			// gives 2, and 12 gives 3.
-			int num = adv.adv_lv / 5 + 1;
-			troopAdvSprite.spriteName = "troop_quanlity_" + num.ToString ();
+			int qualityIndex = adv.adv_lv / 5 + 1;
+			troopAdvSprite.spriteName = "troop_quanlity_" + qualityIndex.ToString ();
 			
 			float x1 = PrivetorUtilities.Utils.Size (lblTroopNameText).x;
 			float x2 = lblTroopNameText.transform.localPosition.x;

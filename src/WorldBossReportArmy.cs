@@ -164,17 +164,17 @@ public class WorldBossReportArmy : ReportTable
     {
         if (army.dragons != null && army.dragons.Count > 0)
         {
-            bool flag = false;
-            int num = 1;
+            bool headerAdded = false;
+            int dragonNumber = 1;
             foreach (BaseReportVO.DragonStatus dragon in army.dragons)
             {
                 if (dragon == null)
                 {
                     continue;
                 }
-                if (!flag)
+                if (!headerAdded)
                 {
-                    flag = true;
+                    headerAdded = true;
                     AddItemTitleInTable(PrivetorUtilities.DI18n.T("dialog.battlereport.dragon"));
                     StartBG();
                     GameObject obj = troopDetailTable.Create(dragonDetailHeadbar);
@@ -183,11 +183,11 @@ public class WorldBossReportArmy : ReportTable
                 }
 
                 // The number counts every non-null dragon, even ones that AddDragon later skips.
-                AddDragon(dragon, num.ToString());
-                num++;
+                AddDragon(dragon, dragonNumber.ToString());
+                dragonNumber++;
             }
 
-            if (flag)
+            if (headerAdded)
             {
                 EndBG();
             }
@@ -283,11 +283,11 @@ public class WorldBossReportArmy : ReportTable
                 PrivetorUtilities.Utils.Trunk(gameObject.transform.Find("name").GetComponent<UILabel>(), 120f);
                 if (unit_levels != null && unit_levels.ContainsKey(unit.Key))
                 {
-                    int num = unit_levels[unit.Key];
+                    int troopLevel = unit_levels[unit.Key];
                     gameObject.transform.Find("level").GetComponent<UILabel>().gameObject.SetActive(true);
                     // A level of zero or less shows no text, but the label stays active.
-                    gameObject.transform.Find("level").GetComponent<UILabel>().text = ((num <= 0) ? string.Empty : (PrivetorUtilities.DI18n.T("common.level-abbreviation") + num));
-                    gameObject.transform.Find("level").GetComponent<UILabel>().color = NGUITools.ParseColor(TroopConstants.ColorByLv(num));
+                    gameObject.transform.Find("level").GetComponent<UILabel>().text = ((troopLevel <= 0) ? string.Empty : (PrivetorUtilities.DI18n.T("common.level-abbreviation") + troopLevel));
+                    gameObject.transform.Find("level").GetComponent<UILabel>().color = NGUITools.ParseColor(TroopConstants.ColorByLv(troopLevel));
                 }
                 else
                 {

@@ -19,12 +19,12 @@ public class UpdateUpgradeUnitHitItem : BaseItem
     {
         get
         {
-            int num = this.vo.upgradeManifest.troopSwitchStat.level;
+            int capLevel = this.vo.upgradeManifest.troopSwitchStat.level;
             // Costs are read for the next level, capped at the switch-stat level, so a troop
             // already at that cap keeps reporting the cost of its own level instead of indexing
             // past it. For example, with a cap of 5, level 3 reads troopInfo[4] and level 5 reads
             // troopInfo[5].
-            int level = (this.vo.level + 1 <= num) ? (this.vo.level + 1) : this.vo.level;
+            int level = (this.vo.level + 1 <= capLevel) ? (this.vo.level + 1) : this.vo.level;
             // troopInfo is indexed by level, so it must hold an entry for every level up to the
             // cap.
             return this.vo.upgradeManifest.troopInfo[level].upgrade.hit_item_quantity;
@@ -37,8 +37,8 @@ public class UpdateUpgradeUnitHitItem : BaseItem
         {
             // Items whose name is not in itemNames fall back to the last colour, so the three
             // lists must stay the same length and in matching order.
-            int num = itemNames.IndexOf(this.item.name);
-            return colors[(num != -1) ? num : colors.Count - 1];
+            int index = itemNames.IndexOf(this.item.name);
+            return colors[(index != -1) ? index : colors.Count - 1];
         }
     }
 
@@ -46,8 +46,8 @@ public class UpdateUpgradeUnitHitItem : BaseItem
     {
         get
         {
-            int num = itemNames.IndexOf(this.item.name);
-            return outlines[(num != -1) ? num : outlines.Count - 1];
+            int index = itemNames.IndexOf(this.item.name);
+            return outlines[(index != -1) ? index : outlines.Count - 1];
         }
     }
 }
@@ -81,11 +81,11 @@ public class WildnessProductionVO
 
     public int GetWildnessProduction(int level)
     {
-        int num = _wildnessProductionVO.level_production.Count;
+        int levelCount = _wildnessProductionVO.level_production.Count;
         // Levels are 1-based: level 1 reads the first entry, and level 0, negative levels or
         // levels past the list yield 0 production instead of throwing. For example, with 3 entries
         // only levels 1 to 3 return data.
-        if (level > 0 && level < num + 1)
+        if (level > 0 && level < levelCount + 1)
         {
             return _wildnessProductionVO.level_production[level - 1].production;
         }
