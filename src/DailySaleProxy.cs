@@ -123,13 +123,13 @@ public class DailySaleProxy : Proxy {
         req.event_type = daily_sale.EventType.DEFAULT;
         // Feature 10, function 0 is the "my" query. Its reply is routed to HandleDailySaleRespone
         // case 0 and split by event_type.
-        MainContainer.Instance.socket.SendProtobufRequest(10, 0, req, sucCallBack, failCallBack, popuDisconnected, showLoading, false);
+        MainContainer.Instance.socket.SendProtobufRequest((int)fc.DAILY_SALE, 0, req, sucCallBack, failCallBack, popuDisconnected, showLoading, false);
     }
 
     public void GetMySpecial(SocketRequestVO.OnSucCallBack sucCallBack, SocketRequestVO.OnFailCallBack failCallBack, bool popuDisconnected, bool showLoading) {
         daily_sale.MyReq req = new daily_sale.MyReq();
         req.event_type = daily_sale.EventType.SPECIAL;
-        MainContainer.Instance.socket.SendProtobufRequest(10, 0, req, sucCallBack, failCallBack, popuDisconnected, showLoading, false);
+        MainContainer.Instance.socket.SendProtobufRequest((int)fc.DAILY_SALE, 0, req, sucCallBack, failCallBack, popuDisconnected, showLoading, false);
     }
 
     public void BuyDefault(daily_sale.EventType type, string item, uint salePrice, SocketRequestVO.OnSucCallBack sucCallBack, bool popuDisconnected = true, bool showLoading = true) {
@@ -139,7 +139,7 @@ public class DailySaleProxy : Proxy {
         req.sale_price = salePrice;
         // Feature 10, function 2 is a purchase. No fail callback is passed, and the reply is
         // handled in case 2.
-        MainContainer.Instance.socket.SendProtobufRequest(10, 2, req, sucCallBack, null, popuDisconnected, showLoading, false);
+        MainContainer.Instance.socket.SendProtobufRequest((int)fc.DAILY_SALE, 2, req, sucCallBack, null, popuDisconnected, showLoading, false);
     }
 
     public void BuySpecial(daily_sale.EventType type, string item, uint salePrice, SocketRequestVO.OnSucCallBack sucCallBack, bool popuDisconnected = true, bool showLoading = true) {
@@ -147,7 +147,7 @@ public class DailySaleProxy : Proxy {
         req.event_type = type;
         req.item = item;
         req.sale_price = salePrice;
-        MainContainer.Instance.socket.SendProtobufRequest(10, 2, req, sucCallBack, null, popuDisconnected, showLoading, false);
+        MainContainer.Instance.socket.SendProtobufRequest((int)fc.DAILY_SALE, 2, req, sucCallBack, null, popuDisconnected, showLoading, false);
     }
 
     /// <summary>

@@ -232,14 +232,14 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
 	{
 		relic.RefreshRelic3Req refreshRelic3Req = new relic.RefreshRelic3Req();
 		refreshRelic3Req.refresh_method = method;
-		MainContainer.Instance.socket.SendProtobufRequest<relic.RefreshRelic3Req>(9, 3, refreshRelic3Req, callBack, null, popuDisconnected, showLoading, false);
+		MainContainer.Instance.socket.SendProtobufRequest<relic.RefreshRelic3Req>((int)fc.ALLIANCE_BASE_GROTTO, 3, refreshRelic3Req, callBack, null, popuDisconnected, showLoading, false);
 	}
 
 	public void StartExplor(uint relic, SocketRequestVO.OnSucCallBack callBack, bool popuDisconnected = true, bool showLoading = true)
 	{
 		global::relic.StartExplorReq startExplorReq = new global::relic.StartExplorReq();
 		startExplorReq.relic = relic;
-		MainContainer.Instance.socket.SendProtobufRequest<global::relic.StartExplorReq>(9, 4, startExplorReq, callBack, null, popuDisconnected, showLoading, false);
+		MainContainer.Instance.socket.SendProtobufRequest<global::relic.StartExplorReq>((int)fc.ALLIANCE_BASE_GROTTO, 4, startExplorReq, callBack, null, popuDisconnected, showLoading, false);
 	}
 
 	public void ShareExplor(SocketRequestVO.OnSucCallBack callBack, bool popuDisconnected = true, bool showLoading = true)
@@ -261,7 +261,7 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
 	{
 		relic.HelpOneReq helpOneReq = new relic.HelpOneReq();
 		helpOneReq.ally_id = allyId;
-		MainContainer.Instance.socket.SendProtobufRequest<relic.HelpOneReq>(9, 12, helpOneReq, callBack, null, popuDisconnected, showLoading, false);
+		MainContainer.Instance.socket.SendProtobufRequest<relic.HelpOneReq>((int)fc.ALLIANCE_BASE_GROTTO, 12, helpOneReq, callBack, null, popuDisconnected, showLoading, false);
 	}
 
 	public void HelpAll(SocketRequestVO.OnSucCallBack callBack, bool popuDisconnected = true, bool showLoading = true)
@@ -279,7 +279,7 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
 		relic.ExchangeReq exchangeReq = new relic.ExchangeReq();
 		exchangeReq.soul_type = soulType;
 		exchangeReq.soul_qty = quantity;
-		MainContainer.Instance.socket.SendProtobufRequest<relic.ExchangeReq>(9, 18, exchangeReq, callBack, null, popuDisconnected, showLoading, false);
+		MainContainer.Instance.socket.SendProtobufRequest<relic.ExchangeReq>((int)fc.ALLIANCE_BASE_GROTTO, 18, exchangeReq, callBack, null, popuDisconnected, showLoading, false);
 	}
 
 	/// <summary>

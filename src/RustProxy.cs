@@ -115,7 +115,7 @@ public class RustProxy : Proxy
 	{
 		job.CancelJobReq req = new job.CancelJobReq();
 		req.id = id;
-		MainContainer.Instance.socket.SendProtobufRequest<job.CancelJobReq>(12, 2, req, callBack, null);
+		MainContainer.Instance.socket.SendProtobufRequest<job.CancelJobReq>((int)fc.RUST, 2, req, callBack, null);
 	}
 
 	public void SpeedupJob(long id,string item,SocketRequestVO.OnSucCallBack callBack)
@@ -123,7 +123,7 @@ public class RustProxy : Proxy
 		job.SpeedupJobReq req = new job.SpeedupJobReq();
 		req.id = id;
 		req.item_name = item;
-		MainContainer.Instance.socket.SendProtobufRequest<job.SpeedupJobReq>(12, 4, req, callBack, null);
+		MainContainer.Instance.socket.SendProtobufRequest<job.SpeedupJobReq>((int)fc.RUST, 4, req, callBack, null);
 	}
 	
 	public void BuyAndSpeedupJob(long id,string item,long ruby,SocketRequestVO.OnSucCallBack callBack)
@@ -132,7 +132,7 @@ public class RustProxy : Proxy
 		req.id = id;
 		req.item_name = item;
 		req.ruby = ruby;
-		MainContainer.Instance.socket.SendProtobufRequest<job.BuyAndSpeedupJobReq>(12, 6, req, callBack, null);
+		MainContainer.Instance.socket.SendProtobufRequest<job.BuyAndSpeedupJobReq>((int)fc.RUST, 6, req, callBack, null);
 	}
 
     /// <summary>

@@ -98,7 +98,7 @@ public class SanctuaryProxy : Proxy {
         tq.qty = num;
         var req = new altar.ReviveTroopReq();
 		req.altar_troop = tq;
-        MainContainer.Instance.socket.SendProtobufRequest<altar.ReviveTroopReq>(11, 2, req, callBack, null);	
+        MainContainer.Instance.socket.SendProtobufRequest<altar.ReviveTroopReq>((int)fc.ALTAR, 2, req, callBack, null);	
 	}
 
     public void BuyStone(long id, int chunk, SocketRequestVO.OnSucCallBack callBack)
@@ -106,14 +106,14 @@ public class SanctuaryProxy : Proxy {
         var req = new BuyStoneReq();
         req.buy_id = id;
         req.qty = chunk;
-        MainContainer.Instance.socket.SendProtobufRequest<altar.BuyStoneReq>(11, 6, req, callBack, null);
+        MainContainer.Instance.socket.SendProtobufRequest<altar.BuyStoneReq>((int)fc.ALTAR, 6, req, callBack, null);
     }
 
 	public void ExchangeStone(List<ResQty> resList, SocketRequestVO.OnSucCallBack callBack)
 	{
 		var req = new ExchangeStoneReq();
 		req.resources.AddRange(resList);
-		MainContainer.Instance.socket.SendProtobufRequest<altar.ExchangeStoneReq>(11, 8, req, callBack, null);
+		MainContainer.Instance.socket.SendProtobufRequest<altar.ExchangeStoneReq>((int)fc.ALTAR, 8, req, callBack, null);
 	}
 
     /// <summary>

@@ -1,7 +1,6 @@
 /// <summary>
 /// Feature codes of the game socket: the first number of every protobuf frame, naming the module a
-/// request goes to and a reply comes from. The numbers used literally by the proxies (9 grotto,
-/// 10 daily sale, 11 altar, 12 rust, 14 world boss, 16 troop advance) are kept.
+/// request goes to and a reply comes from.
 /// </summary>
 public enum fc
 {

@@ -559,7 +559,7 @@ public class TroopUpgradeProxy : Proxy
     {
         var request = new adv.GetTroopAdvReq();
         request.troop_type = troopType;
-        MainContainer.Instance.socket.SendProtobufRequest(16, 
+        MainContainer.Instance.socket.SendProtobufRequest((int)fc.TROOP_ADV, 
             2,
             request,
             onSucCall);
@@ -570,7 +570,7 @@ public class TroopUpgradeProxy : Proxy
         var request = new adv.RefreshTroopAdvReq();
         request.troop_type = troopType;
         request.use_guarantee_item = bUseItem;
-        MainContainer.Instance.socket.SendProtobufRequest(16,
+        MainContainer.Instance.socket.SendProtobufRequest((int)fc.TROOP_ADV,
             4,
             request,
             onSucCall);
@@ -580,7 +580,7 @@ public class TroopUpgradeProxy : Proxy
     {
         var request = new adv.SaveTroopAdvReq();
         request.troop_type = troopType;
-        MainContainer.Instance.socket.SendProtobufRequest(16,
+        MainContainer.Instance.socket.SendProtobufRequest((int)fc.TROOP_ADV,
             6,
             request,
             onSucCall);
@@ -590,7 +590,7 @@ public class TroopUpgradeProxy : Proxy
     {
         var request = new adv.UpgradeTroopAdvReq();
         request.troop_type = troopType;
-        MainContainer.Instance.socket.SendProtobufRequest(16,
+        MainContainer.Instance.socket.SendProtobufRequest((int)fc.TROOP_ADV,
             8,
             request,
             onSucCall);

@@ -284,7 +284,7 @@ public class WorldBossProxy : Proxy {
             qty.qty = pair.Value;
             req.troops.Add(qty);
         }
-        MainContainer.Instance.socket.SendProtobufRequest<AttackWorldBossReq>(14,
+        MainContainer.Instance.socket.SendProtobufRequest<AttackWorldBossReq>((int)fc.WORLD_BOSS,
             2, req, null, null, true, true);
     }
 
@@ -772,7 +772,7 @@ public class WorldBossProxy : Proxy {
         req.tpl_id = this.worldBossAcitivityVO.tplId;
         req.world_boss_lv = this.worldBossAcitivityVO.bossLevel;
         req.world_boss_realm_id = this.worldBossAcitivityVO.world_boss_realm_id;
-        MainContainer.Instance.socket.SendProtobufRequest<MyRewardReq>(14,
+        MainContainer.Instance.socket.SendProtobufRequest<MyRewardReq>((int)fc.WORLD_BOSS,
             8, req, sucCallBack, failCallBack);
     }
 
@@ -788,7 +788,7 @@ public class WorldBossProxy : Proxy {
         req.my_rank = new job.WorldBossMyRank();
         req.my_rank.rank = this.worldBossAcitivityVO.self_rank_info.rank;
         req.my_rank.damage = this.worldBossAcitivityVO.self_rank_info.damage;
-        MainContainer.Instance.socket.SendProtobufRequest(14,
+        MainContainer.Instance.socket.SendProtobufRequest((int)fc.WORLD_BOSS,
             10, req, sucCallBack, failCallBack, false, false);
     }
     #endregion
