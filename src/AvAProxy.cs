@@ -447,13 +447,13 @@ public class AvAProxy : MapProxy
 
 	public void RequestRealmNames(Action<IList<RealmContext>> callback)
 	{
-		var success = new Action<_Inua>((obj) => {
+		var success = new Action<LeaderboardRealmsResponse>((obj) => {
 			callback(obj.realms);
 		});
 		var failed = new ErrorCallBack((vo) => {
 			// noop
 		});
-		DServerConnection.instance.Get<_Inua>("ava/leaderboard/realms", success, failed, true, true, false);
+		DServerConnection.instance.Get<LeaderboardRealmsResponse>("ava/leaderboard/realms", success, failed, true, true, false);
 	}
 
 	public void RequestCurrentStatus()
@@ -1256,7 +1256,7 @@ public class AvAProxy : MapProxy
 		public string name;
 	}
 
-	public class _Inua
+	public class LeaderboardRealmsResponse
 	{
 		public IList<RealmContext> realms;
 	}
