@@ -215,7 +215,7 @@ public class AllianceSignInProxy : Proxy
 	}
 
 	//配置表里是以服列表，得将各个服务的数据放在一个dictionary里
-	Dictionary<string, int> GetAllianceSigninVODictionary(CSV_ALLIANCE_SIGNIN_REWARD.s2 tableData)
+	Dictionary<string, int> GetAllianceSigninVODictionary(CSV_ALLIANCE_SIGNIN_REWARD.AttrValueList tableData)
 	{
 		Dictionary<string, int> signinVoAttribute = new Dictionary<string, int>();
 

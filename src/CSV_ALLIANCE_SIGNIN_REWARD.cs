@@ -8,21 +8,21 @@ public class CSV_ALLIANCE_SIGNIN_REWARD : IDataItemParseHelper, IDataItem
 {
     public int group;
     public int month;
-    public s2 sign_in_reward;
+    public AttrValueList sign_in_reward;
     public int step1_count;
-    public s2 step1_player_reward;
-    public s2 step1_alliance_reward;
+    public AttrValueList step1_player_reward;
+    public AttrValueList step1_alliance_reward;
     public int step2_count;
-    public s2 step2_player_reward;
-    public s2 step2_alliance_reward;
+    public AttrValueList step2_player_reward;
+    public AttrValueList step2_alliance_reward;
     public int step3_count;
-    public s2 step3_player_reward;
-    public s2 step3_alliance_reward;
+    public AttrValueList step3_player_reward;
+    public AttrValueList step3_alliance_reward;
 
     /// <summary>
     /// An empty cell gives an empty array, never null. Each entry needs a '*', or ss[1] throws.
     /// </summary>
-    public class s2
+    public class AttrValueList
     {
         public class dataInfo
         {
@@ -38,7 +38,7 @@ public class CSV_ALLIANCE_SIGNIN_REWARD : IDataItemParseHelper, IDataItem
             }
         }
         public dataInfo[] data;
-        public s2(string text)
+        public AttrValueList(string text)
         {
             if (text == string.Empty)
             {
@@ -63,15 +63,15 @@ public class CSV_ALLIANCE_SIGNIN_REWARD : IDataItemParseHelper, IDataItem
 
         this.group = int.Parse(csvArr[index++]);
         this.month = int.Parse(csvArr[index++]);
-        this.sign_in_reward = new s2(csvArr[index++]);
+        this.sign_in_reward = new AttrValueList(csvArr[index++]);
         this.step1_count = int.Parse(csvArr[index++]);
-        this.step1_player_reward = new s2(csvArr[index++]);
-        this.step1_alliance_reward = new s2(csvArr[index++]);
+        this.step1_player_reward = new AttrValueList(csvArr[index++]);
+        this.step1_alliance_reward = new AttrValueList(csvArr[index++]);
         this.step2_count = int.Parse(csvArr[index++]);
-        this.step2_player_reward = new s2(csvArr[index++]);
-        this.step2_alliance_reward = new s2(csvArr[index++]);
+        this.step2_player_reward = new AttrValueList(csvArr[index++]);
+        this.step2_alliance_reward = new AttrValueList(csvArr[index++]);
         this.step3_count = int.Parse(csvArr[index++]);
-        this.step3_player_reward = new s2(csvArr[index++]);
-        this.step3_alliance_reward = new s2(csvArr[index++]);
+        this.step3_player_reward = new AttrValueList(csvArr[index++]);
+        this.step3_alliance_reward = new AttrValueList(csvArr[index++]);
     }
 }

@@ -24,14 +24,14 @@ public class CSV_Research_List : IDataItem {
     public int nightshade; // 夜之草
     public int earth; // 地之魂
     public int fire; // 火之魂
-    public s2 req_researches; // 需求科技
-    public s2 req_buildings; // 需求建筑
-    public s2 req_items; // 需求道具
+    public AttrValueList req_researches; // 需求科技
+    public AttrValueList req_buildings; // 需求建筑
+    public AttrValueList req_items; // 需求道具
 
     /// <summary>
     /// Unlike the sign-in version, an empty cell leaves data null, so callers must check for null.
     /// </summary>
-    public class s2 {
+    public class AttrValueList {
         public class dataInfo {
 
             public string attr;
@@ -46,7 +46,7 @@ public class CSV_Research_List : IDataItem {
         }
         public dataInfo[] data;
 
-        public s2 (string text) {
+        public AttrValueList (string text) {
             if (text == string.Empty)
                 return;
             
@@ -93,8 +93,8 @@ public class CSV_Research_List : IDataItem {
         this.nightshade = int.Parse(csvArr[index++]);
         this.earth = int.Parse(csvArr[index++]);
         this.fire = int.Parse(csvArr[index++]);
-        this.req_researches = new s2(csvArr[index++]);
-        this.req_buildings = new s2(csvArr[index++]);
-        this.req_items = new s2(csvArr[index++]);
+        this.req_researches = new AttrValueList(csvArr[index++]);
+        this.req_buildings = new AttrValueList(csvArr[index++]);
+        this.req_items = new AttrValueList(csvArr[index++]);
     }
 }
