@@ -214,8 +214,8 @@ public class AlliaceDonateListItem : ListItem
 	/// </summary>
 	private int SetAddCurrentla(int rate)
 	{
-		int num = 0;
-		int num2 = 0;
+		int tokens = 0;
+		int tokenLimit = 0;
 		using (List<string>.Enumerator enumerator = new List<string>(ResourceType.RESOURCE_BASE_LIST).GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -223,9 +223,9 @@ public class AlliaceDonateListItem : ListItem
 				string current = enumerator.Current;
 				if (current == this.itemNam.ToLower())
 				{
-					num2 = PlayerProxy.Instance.PlayerVO.normal_resources_tokens_limit;
-					num = ((rate * this.currentToken >= num2) ? num2 : (rate * this.currentToken));
-					return num;
+					tokenLimit = PlayerProxy.Instance.PlayerVO.normal_resources_tokens_limit;
+					tokens = ((rate * this.currentToken >= tokenLimit) ? tokenLimit : (rate * this.currentToken));
+					return tokens;
 				}
 			}
 		}
@@ -236,19 +236,19 @@ public class AlliaceDonateListItem : ListItem
 				string current2 = enumerator2.Current;
 				if (current2 == this.itemNam.ToLower())
 				{
-					num2 = PlayerProxy.Instance.PlayerVO.dragon_resources_tokens_limit;
-					num = ((rate * this.currentToken >= num2) ? num2 : (rate * this.currentToken));
-					return num;
+					tokenLimit = PlayerProxy.Instance.PlayerVO.dragon_resources_tokens_limit;
+					tokens = ((rate * this.currentToken >= tokenLimit) ? tokenLimit : (rate * this.currentToken));
+					return tokens;
 				}
 			}
 		}
-		// num2 is still 0 here whenever neither list matched.
-		if (num2 == 0)
+		// tokenLimit is still 0 here whenever neither list matched.
+		if (tokenLimit == 0)
 		{
-			num2 = PlayerProxy.Instance.PlayerVO.items_tokens_limit;
-			num = ((rate * this.currentToken >= num2) ? num2 : (rate * this.currentToken));
+			tokenLimit = PlayerProxy.Instance.PlayerVO.items_tokens_limit;
+			tokens = ((rate * this.currentToken >= tokenLimit) ? tokenLimit : (rate * this.currentToken));
 		}
-		return num;
+		return tokens;
 	}
 
 	/// <summary>

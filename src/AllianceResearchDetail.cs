@@ -137,77 +137,77 @@ public class AllianceResearchDetail : BasicUIPage
 			{
 				dictionary = new Dictionary<string, object>();
 				dictionary.Add(item.name.ToLower() + "_level", item.level);
-				string text = string.Empty;
-				foreach (string text2 in item.target)
+				string targetNames = string.Empty;
+				foreach (string target in item.target)
 				{
-					if (!string.IsNullOrEmpty(text))
+					if (!string.IsNullOrEmpty(targetNames))
 					{
-						text += ",";
+						targetNames += ",";
 					}
-					text += ("troops." + text2.ToLower() + ".name").T();
+					targetNames += ("troops." + target.ToLower() + ".name").T();
 				}
-				dictionary.Add(item.name.ToLower() + "_target", text);
+				dictionary.Add(item.name.ToLower() + "_target", targetNames);
 				// The troop effect takes the first nonzero stat in this order. Values below 1 are
 				// fractions shown as percent. Example: 0.15 shows 15, while 2 stays 2.
-				float num2 = 0f;
+				float effectValue = 0f;
 				if (item.melee != 0f)
 				{
-					num2 = item.melee;
+					effectValue = item.melee;
 				}
 				else if (item.ranged != 0f)
 				{
-					num2 = item.ranged;
+					effectValue = item.ranged;
 				}
 				else if (item.life != 0f)
 				{
-					num2 = item.life;
+					effectValue = item.life;
 				}
 				else if (item.defense != 0f)
 				{
-					num2 = item.defense;
+					effectValue = item.defense;
 				}
 				else if (item.speed != 0f)
 				{
-					num2 = item.speed;
+					effectValue = item.speed;
 				}
 				else if (item.range != 0f)
 				{
-					num2 = item.range;
+					effectValue = item.range;
 				}
-				num2 = ((num2 >= 1f) ? num2 : (num2 * 100f));
-				dictionary.Add(item.name.ToLower() + "_value", num2.ToString());
+				effectValue = ((effectValue >= 1f) ? effectValue : (effectValue * 100f));
+				dictionary.Add(item.name.ToLower() + "_value", effectValue.ToString());
 			}
 			else if (category == "ava")
 			{
 				dictionary = new Dictionary<string, object>();
 				dictionary.Add(item.name.ToLower() + "_level", item.level);
 				// The AvA effect checks value first and always scales by 100, so 0.1 shows 10.
-				float num3 = 0f;
+				float effectValue = 0f;
 				if (item.value != 0f)
 				{
-					num3 = item.value;
+					effectValue = item.value;
 				}
 				else if (item.melee != 0f)
 				{
-					num3 = item.melee;
+					effectValue = item.melee;
 				}
 				else if (item.ranged != 0f)
 				{
-					num3 = item.ranged;
+					effectValue = item.ranged;
 				}
 				else if (item.life != 0f)
 				{
-					num3 = item.life;
+					effectValue = item.life;
 				}
 				else if (item.defense != 0f)
 				{
-					num3 = item.defense;
+					effectValue = item.defense;
 				}
 				else if (item.speed != 0f)
 				{
-					num3 = item.speed;
+					effectValue = item.speed;
 				}
-				dictionary.Add(item.name.ToLower() + "_value", (num3 * 100f).ToString());
+				dictionary.Add(item.name.ToLower() + "_value", (effectValue * 100f).ToString());
 			}
 		}
 		this.description.text = ("allianceresearch." + item.name.ToLower() + ".description").T(dictionary);

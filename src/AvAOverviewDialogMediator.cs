@@ -192,13 +192,13 @@ public class AvAOverviewDialogMediator : DialogMediator<AvAOverviewDialog>
 		}
 		else
 		{
-			TableViewItemMore item1 = tableView.DequeueReusableItem(TableViewItemMore.TypeName) as TableViewItemMore;
-			if (item1 == null)
+			TableViewItemMore moreItem = tableView.DequeueReusableItem(TableViewItemMore.TypeName) as TableViewItemMore;
+			if (moreItem == null)
 			{
-				item1 = tableView.CreatNewItem(overviewDlg.LeaderBoardListItemMoreTemplate) as TableViewItemMore;
+				moreItem = tableView.CreatNewItem(overviewDlg.LeaderBoardListItemMoreTemplate) as TableViewItemMore;
 			}
-			item1.state = TableViewItemMore.State.Normal;
-			return item1;
+			moreItem.state = TableViewItemMore.State.Normal;
+			return moreItem;
 		}
 		return item;
 	}
@@ -219,13 +219,13 @@ public class AvAOverviewDialogMediator : DialogMediator<AvAOverviewDialog>
 		}
 		else
 		{
-			TableViewItemMore item1 = tableView.DequeueReusableItem(TableViewItemMore.TypeName) as TableViewItemMore;
-			if (item1 == null)
+			TableViewItemMore moreItem = tableView.DequeueReusableItem(TableViewItemMore.TypeName) as TableViewItemMore;
+			if (moreItem == null)
 			{
-				item1 = tableView.CreatNewItem(overviewDlg.LeaderBoardListItemMoreTemplate) as TableViewItemMore;
+				moreItem = tableView.CreatNewItem(overviewDlg.LeaderBoardListItemMoreTemplate) as TableViewItemMore;
 			}
-			item1.state = TableViewItemMore.State.Normal;
-			return item1;
+			moreItem.state = TableViewItemMore.State.Normal;
+			return moreItem;
 		}
 		return item;
 	}
@@ -244,13 +244,13 @@ public class AvAOverviewDialogMediator : DialogMediator<AvAOverviewDialog>
 		}
 		else
 		{
-			TableViewItemMore item1 = tableView.DequeueReusableItem(TableViewItemMore.TypeName) as TableViewItemMore;
-			if (item1 == null)
+			TableViewItemMore moreItem = tableView.DequeueReusableItem(TableViewItemMore.TypeName) as TableViewItemMore;
+			if (moreItem == null)
 			{
-				item1 = tableView.CreatNewItem(overviewDlg.LeaderBoardListItemMoreTemplate) as TableViewItemMore;
+				moreItem = tableView.CreatNewItem(overviewDlg.LeaderBoardListItemMoreTemplate) as TableViewItemMore;
 			}
-			item1.state = TableViewItemMore.State.Normal;
-			return item1;
+			moreItem.state = TableViewItemMore.State.Normal;
+			return moreItem;
 		}
 		return item;
 	}

@@ -691,20 +691,20 @@ public class AvAScoreDelegate
 	/// </summary>
 	private int getTileOccupationScore(int playerId, List<AvABattleDelegate.Tile> wilds)
 	{
-		int num = 0;
+		int score = 0;
 		int currentServerTime = ApplicationVO.CurrentServerTime;
 		foreach (AvABattleDelegate.Tile current in wilds)
 		{
 			if (current.ava_player_id == playerId)
 			{
-				int num2 = current.y + current.x * MapConstants.AVA_COLS;
-				byte b = this.m_owner.MapData[num2];
+				int tileIndex = current.y + current.x * MapConstants.AVA_COLS;
+				byte b = this.m_owner.MapData[tileIndex];
 				int type = (b >> 4) % 16;
 				int level = b % 16;
-				num += this.tileScoreIncrement(type, level) * (currentServerTime - current.last_update_at);
+				score += this.tileScoreIncrement(type, level) * (currentServerTime - current.last_update_at);
 			}
 		}
-		return num;
+		return score;
 	}
 
 	/// <summary>
@@ -796,32 +796,32 @@ public class AvAScoreDelegate
 			{
 				if (current2.ava_alliance_id == allianceId)
 				{
-					int num = current2.y + current2.x * MapConstants.AVA_COLS;
-					byte b = this.m_owner.MapData[num];
-					int num2 = (b >> 4) % 16;
-					if (this.m_owner.isBuffTile(num2))
+					int tileIndex = current2.y + current2.x * MapConstants.AVA_COLS;
+					byte b = this.m_owner.MapData[tileIndex];
+					int type = (b >> 4) % 16;
+					if (this.m_owner.isBuffTile(type))
 					{
 						int level = b % 16;
-						string text = this.typeOffset(this.m_owner.getTileType2(num2));
+						string buffLabel = this.typeOffset(this.m_owner.getTileType2(type));
 						int i;
 						// A tile buff merges into the first entry with the same label, which can
 						// be a research entry. Otherwise a new entry is added with source 0 and no
 						// time left.
 						for (i = 0; i < list.Count; i++)
 						{
-							if (list[i].m_type == text)
+							if (list[i].m_type == buffLabel)
 							{
-								list[i].m_buff += this.buffTilePerc(num2, level);
+								list[i].m_buff += this.buffTilePerc(type, level);
 								break;
 							}
 						}
 						if (i == list.Count)
 						{
-							string tileType = this.m_owner.getTileType2(num2);
+							string tileType = this.m_owner.getTileType2(type);
 							list.Add(new AvAProxy.OverviewAllianceInfo.Buff
 							{
 								m_type = this.typeOffset(tileType),
-								m_buff = this.buffTilePerc(num2, level),
+								m_buff = this.buffTilePerc(type, level),
 								m_source = 0,
 								m_timeLeft = 0
 							});

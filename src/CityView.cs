@@ -492,21 +492,21 @@ public class CityView : SlotBuildComponent
                         string dragonPromptEffectPath = "DragonPromptEffect";
                         AssetManager.Instance.LoadDragonEffect(dragonPromptEffectPath, delegate (GameObject go)
                         {
-                            GameObject go1 = GameObject.Instantiate(go) as GameObject;
-                            go1.transform.parent = drakgonBuilding.transform;
+                            GameObject promptEffect = GameObject.Instantiate(go) as GameObject;
+                            promptEffect.transform.parent = drakgonBuilding.transform;
                             Vector3 p = Vector3.zero;
                             // TryGetValue leaves p at Vector3.zero when the dragon type has no
                             // entry, so the effect then sits at the keep's origin.
                             DragonConstants.dragonPromptPos.TryGetValue(drakgonBuilding.DragonType, out p);
-                            go1.transform.localPosition = p;
-                            go1.transform.localRotation = Quaternion.identity;
-                            go1.transform.localScale = Vector3.one;
-                            NGUITools.SetLayer(go1, drakgonBuilding.gameObject.layer);
+                            promptEffect.transform.localPosition = p;
+                            promptEffect.transform.localRotation = Quaternion.identity;
+                            promptEffect.transform.localScale = Vector3.one;
+                            NGUITools.SetLayer(promptEffect, drakgonBuilding.gameObject.layer);
 
-                            SetDragonFxColor(go1.transform.FindChild("Particle System1"),
+                            SetDragonFxColor(promptEffect.transform.FindChild("Particle System1"),
                                 DragonConstants.dragonPromptColor1, drakgonBuilding.DragonType);
 
-                            SetDragonFxColor(go1.transform.FindChild("Particle System2"),
+                            SetDragonFxColor(promptEffect.transform.FindChild("Particle System2"),
                                 DragonConstants.dragonPromptColor2, drakgonBuilding.DragonType);
 
 

@@ -286,53 +286,52 @@ public class DragonBattleSkillItemPop : UIPageMediator
 		{
 			privetor.DragonSkillValueVO dragonSkillValueVO = ManifestProxy.manifestVO.dragonSkillValueVO;
 			DragonDetailsVO currentDragon = (ApplicationFacade.Instance.RetrieveProxy("DragonFeedProxy") as DragonFeedProxy).CurrentDragon;
-			float num = (currentDragon.Melee(currentDragon.CurrentLevel).total + currentDragon.Ranged(currentDragon.CurrentLevel).total) / 2f;
-			float num2 = (float)currentDragon.Life(currentDragon.CurrentLevel).total;
-			int num3 = (int)dragonSkillValueVO.dragon_skill_values[currentDragon.ID - 1].dragon[levelVo.level - 1].base_value;
-			float num4 = num;
+			float attackAverage = (currentDragon.Melee(currentDragon.CurrentLevel).total + currentDragon.Ranged(currentDragon.CurrentLevel).total) / 2f;
+			float life = (float)currentDragon.Life(currentDragon.CurrentLevel).total;
+			int baseValue = (int)dragonSkillValueVO.dragon_skill_values[currentDragon.ID - 1].dragon[levelVo.level - 1].base_value;
 			int value = 0;
-			string text = currentDragon.dragonType;
-			switch (text)
+			string dragonType = currentDragon.dragonType;
+			switch (dragonType)
 			{
 			case "GreatDragon":
-				value = (int)((float)num3 + num2 * 0.15f);
+				value = (int)((float)baseValue + life * 0.15f);
 				break;
 			case "WaterDragon":
-				value = (int)((float)num3 + num4 * 0.4f);
+				value = (int)((float)baseValue + attackAverage * 0.4f);
 				break;
 			case "NightshadeDragon":
-				value = (int)((float)num3 + num * 1.5f);
+				value = (int)((float)baseValue + attackAverage * 1.5f);
 				break;
 			case "EarthDragon":
-				value = (int)((float)num3 + num2 * 0.067f);
+				value = (int)((float)baseValue + life * 0.067f);
 				break;
 			case "FireDragon":
-				value = (int)((float)num3 + num * 1f);
+				value = (int)((float)baseValue + attackAverage * 1f);
 				break;
 			case "ToxicDragon":
-				value = (int)((float)num3 + num * 1f);
+				value = (int)((float)baseValue + attackAverage * 1f);
 				break;
 			case "FrostDragon":
-				value = (int)((float)num3 + num * 1f);
+				value = (int)((float)baseValue + attackAverage * 1f);
 				break;
 			case "DarkDragon":
-				value = (int)((float)num3 + num * 1f);
+				value = (int)((float)baseValue + attackAverage * 1f);
 				break;
 			case "SilverDragon":
-				value = (int)((float)num3 + num * 1f);
+				value = (int)((float)baseValue + attackAverage * 1f);
 				break;
 			case "VoidDragon":
-				value = (int)((float)num3 + num * 1f);
+				value = (int)((float)baseValue + attackAverage * 1f);
 				break;
 			}
 			Dictionary<string, object> dictionary = new Dictionary<string, object>();
 			dictionary["value"] = value;
-			string text2 = levelVo.name.ToLower();
-			if (text2 != null && (text2 == "freeze" || text2 == "toxicrain" || text2 == "nighthaze" || text2 == "highvoltage"))
+			string skillName = levelVo.name.ToLower();
+			if (skillName != null && (skillName == "freeze" || skillName == "toxicrain" || skillName == "nighthaze" || skillName == "highvoltage"))
 			{
-				return PrivetorUtilities.DI18n.T("dragonskill.battleground." + text2 + ".description1", dictionary);
+				return PrivetorUtilities.DI18n.T("dragonskill.battleground." + skillName + ".description1", dictionary);
 			}
-			return PrivetorUtilities.DI18n.T("dragonskill.battleground." + text2 + ".description", dictionary);
+			return PrivetorUtilities.DI18n.T("dragonskill.battleground." + skillName + ".description", dictionary);
 		}
 
 		private void InitEffectDesc(DragonSkillLevelsVO curLevelDetail, DragonSkillLevelsVO nextLevelDetail)
