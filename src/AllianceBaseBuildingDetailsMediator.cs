@@ -37,12 +37,12 @@ public class AllianceBaseBuildingDetailsMediator : DialogMediator<BuildingDetail
 		get
 		{
 			List<BuildingVO> list = new List<BuildingVO>();
-			IList<JobVO> list2 = currentBuildingJobs;
-			if (list2 != null)
+			IList<JobVO> jobs = currentBuildingJobs;
+			if (jobs != null)
 			{
-				for (int i = 0; i < list2.Count; i++)
+				for (int i = 0; i < jobs.Count; i++)
 				{
-					list.Add(AllianceBaseProxy.Instance.GetBuildingVO(list2[i].slot));
+					list.Add(AllianceBaseProxy.Instance.GetBuildingVO(jobs[i].slot));
 				}
 			}
 			list.RemoveAll((BuildingVO build) => build == null);
@@ -315,52 +315,52 @@ public class AllianceBaseBuildingDetailsMediator : DialogMediator<BuildingDetail
 		{
 			DialogContentComponent.Description = GetTranslation(buildingTranslationPrefix + "description");
 		}
-		string text;
-		string text2;
+		string nextLevelText;
+		string nextLevelDescription;
 		if (!hasReachedMaxLevel)
 		{
 			// The first level uses the "level" key and later ones "next-level".
-			text = GetTranslation("common." + ((buildingNextLevel == 1) ? "level" : "next-level")) + " " + buildingNextLevel;
-			int num = buildingNextLevel;
+			nextLevelText = GetTranslation("common." + ((buildingNextLevel == 1) ? "level" : "next-level")) + " " + buildingNextLevel;
+			int nextLevel = buildingNextLevel;
 			if (buildingType == "Hospital")
 			{
-				string text3 = string.Empty;
+				string textVariant = string.Empty;
 				bool sanctuaryEnabled = SanctuaryProxy.Enabled();
 				// Levels 3 and 7 use the "03" text variant and all others "01"; the "f" prefix is
 				// used when the sanctuary is enabled, and only then is the exchange quantity
 				// added.
-				text3 = ((num == 3 || num == 7) ? (sanctuaryEnabled ? "f03" : "03") : (sanctuaryEnabled ? "f01" : "01"));
+				textVariant = ((nextLevel == 3 || nextLevel == 7) ? (sanctuaryEnabled ? "f03" : "03") : (sanctuaryEnabled ? "f01" : "01"));
 				Dictionary<string, object> dictionary = new Dictionary<string, object>();
-				CSV_AllianceBase_HospitalBonus item = AllianceBaseCSV.DT_ALLIANCEBASE_HOSPITAL_BONUS.GetItem<CSV_AllianceBase_HospitalBonus>(num.ToString());
+				CSV_AllianceBase_HospitalBonus item = AllianceBaseCSV.DT_ALLIANCEBASE_HOSPITAL_BONUS.GetItem<CSV_AllianceBase_HospitalBonus>(nextLevel.ToString());
 				// The rate is a fraction; e.g. 0.25 becomes 25. Values of 10 or more are formatted
 				// with two digits, lower ones with one.
-				int num2 = (int)(item.resource_rate * 100f);
-				dictionary.Add("percent", (num2 >= 10) ? num2.ToString("00") : num2.ToString("0"));
+				int percent = (int)(item.resource_rate * 100f);
+				dictionary.Add("percent", (percent >= 10) ? percent.ToString("00") : percent.ToString("0"));
 				dictionary.Add("number", item.capacity.ToString());
 				if (sanctuaryEnabled)
 				{
 					dictionary.Add("quntity", item.altar_stone_exchange_qty.ToString());
 				}
-				text2 = DI18n.T(buildingTranslationPrefix + "level-" + text3, dictionary);
+				nextLevelDescription = DI18n.T(buildingTranslationPrefix + "level-" + textVariant, dictionary);
 			}
 			else if (buildingType == "Grotto")
 			{
 				// The buff is shown as a percentage of 1 plus the buff; e.g. a buff of 0.2 shows
 				// 120.
-				float num3 = (GrottoDataTables.TBuff.GetItem<CSV_GROTTO_BUFF>(num.ToString()).buff + 1f) * 100f;
-				text2 = DI18n.T(buildingTranslationPrefix + "level", new Dictionary<string, object>
+				float buffPercent = (GrottoDataTables.TBuff.GetItem<CSV_GROTTO_BUFF>(nextLevel.ToString()).buff + 1f) * 100f;
+				nextLevelDescription = DI18n.T(buildingTranslationPrefix + "level", new Dictionary<string, object>
 				{
 					{
 						"value",
-						num3 + string.Empty
+						buffPercent + string.Empty
 					}
 				});
 			}
 			else
 			{
 				// Other buildings use zero-padded level keys, e.g. level 3 reads "level-03".
-				string key2 = buildingTranslationPrefix + "level-" + num.ToString("00");
-				text2 = GetTranslation(key2);
+				string key2 = buildingTranslationPrefix + "level-" + nextLevel.ToString("00");
+				nextLevelDescription = GetTranslation(key2);
 			}
 			DialogContentComponent.ExpShow = false;
 			// Minutes plus one; e.g. a 150-second build gives 150/60 + 1 = 3.
@@ -368,13 +368,13 @@ public class AllianceBaseBuildingDetailsMediator : DialogMediator<BuildingDetail
 		}
 		else
 		{
-			text = GetTranslation("common.max") + " " + GetTranslation("common.level");
-			text2 = GetTranslation("common.max-level-tip");
+			nextLevelText = GetTranslation("common.max") + " " + GetTranslation("common.level");
+			nextLevelDescription = GetTranslation("common.max-level-tip");
 			DialogContentComponent.ExpShow = false;
 		}
 		DialogContentComponent.ThumbnailName = ThumbnailName;
-		DialogContentComponent.NextLevel = text;
-		DialogContentComponent.NextLevelDescription = text2;
+		DialogContentComponent.NextLevel = nextLevelText;
+		DialogContentComponent.NextLevelDescription = nextLevelDescription;
 		DialogContentComponent.HasDestroyButton = false;
 	}
 

@@ -732,24 +732,24 @@ public class AllianceProxy : Proxy
 		else
 		{
 			
-			AllianceMemberVO vo2 = cachedPendingRequestList.Find((AllianceMemberVO m) => { return m.id == vo.result.alliance_membership.id; } );
+			AllianceMemberVO pendingMember = cachedPendingRequestList.Find((AllianceMemberVO m) => { return m.id == vo.result.alliance_membership.id; } );
 			
-			if(!removeFlag && vo2 != null)
+			if(!removeFlag && pendingMember != null)
 			{
-				vo2.approved = vo.result.alliance_membership.approved;
+				pendingMember.approved = vo.result.alliance_membership.approved;
 				// An approved value of -1 keeps the entry in the list. Any other value removes it.
-				if(vo2.approved != -1)
+				if(pendingMember.approved != -1)
 				{
-					cachedPendingRequestList.Remove(vo2);
+					cachedPendingRequestList.Remove(pendingMember);
 					toasterProxy.ShowMessage(DI18n.T("toaster.alliance.approve-member"), "toaster_i");
 				}
 			}
 			else
 			{
 				// The remove path tolerates entries that are not in the cached list.
-				if(vo2 != null)
+				if(pendingMember != null)
 				{
-					cachedPendingRequestList.Remove(vo2);
+					cachedPendingRequestList.Remove(pendingMember);
 					toasterProxy.ShowMessage(DI18n.T("toaster.alliance.remove-member"), "toaster_i");
 				}
 			}

@@ -105,13 +105,13 @@ public class AllianceResearchListPanel : DScrollList, IUIPage
                         case "troop":
                             b = new Dictionary<string, object>();
                             b.Add(researchInfo.name.ToLower() + "_level", researchInfo.level);
-                            string str2 = string.Empty;
+                            string targetNames = string.Empty;
                             // Names are joined with commas, so two targets give "A,B".
-                            foreach (string str3 in researchInfo.target)
+                            foreach (string target in researchInfo.target)
                             {
-                                str2 = str2 + (str2.Length > 0 ? "," : "") + DI18n.T("troops." + str3.ToLower() + ".name");
+                                targetNames = targetNames + (targetNames.Length > 0 ? "," : "") + DI18n.T("troops." + target.ToLower() + ".name");
                             }
-                            b.Add(researchInfo.name.ToLower() + "_target", str2);
+                            b.Add(researchInfo.name.ToLower() + "_target", targetNames);
                             float num = 0;
                             // The first nonzero stat wins, in the order melee, ranged, life,
                             // defense, speed, range. If all of them are zero, num stays 0.

@@ -94,19 +94,19 @@ public class ArenaFightListTroopSetting : MonoBehaviour
 
 	private void AdjustUIToAnchor()
 	{
-		List<UIWidget> list = new List<UIWidget>();
-		List<float> list2 = new List<float>();
-		list.Add(lblCurTeam);
-		list.Add(lblPower);
-		list.Add(lblPowerValue);
-		list.Add(lblMaxPower);
+		List<UIWidget> widgets = new List<UIWidget>();
+		List<float> offsets = new List<float>();
+		widgets.Add(lblCurTeam);
+		widgets.Add(lblPower);
+		widgets.Add(lblPowerValue);
+		widgets.Add(lblMaxPower);
 		// Offsets pair by index with the widgets above, so both lists must keep the same order and
 		// length.
-		list2.Add(117f);
-		list2.Add(5f);
-		list2.Add(0f);
-		list2.Add(0f);
-		UIAnchorAdjustor.AdjustUIToAnchor(false, list, list2);
+		offsets.Add(117f);
+		offsets.Add(5f);
+		offsets.Add(0f);
+		offsets.Add(0f);
+		UIAnchorAdjustor.AdjustUIToAnchor(false, widgets, offsets);
 	}
 
 	private void OnSetTroop()

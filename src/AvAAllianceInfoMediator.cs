@@ -539,19 +539,19 @@ public class AvAAllianceInfoMediator : PureMVC.Patterns.Mediator {
             // is the tip. For example, 5 of 12 gifts loaded gives 7 rows: 0–4 are gifts, 5 is more
             // and 6 is the tip.
             if (giftTableCount == giftList.Count + 1 || index == giftList.Count + 1) {
-                var item2 = tableView.DequeueReusableItem(AllianceGiftTipItem.TypeName) as AllianceGiftTipItem;
-                if (item2 == null) {
-                    item2 = tableView.CreatNewItem(infoSwapPanel.allianceGift.TipItemTemplate) as AllianceGiftTipItem;
+                var tipItem = tableView.DequeueReusableItem(AllianceGiftTipItem.TypeName) as AllianceGiftTipItem;
+                if (tipItem == null) {
+                    tipItem = tableView.CreatNewItem(infoSwapPanel.allianceGift.TipItemTemplate) as AllianceGiftTipItem;
                 }
-                return item2;
+                return tipItem;
             }
-            var item3 = tableView.DequeueReusableItem(TableViewItemMore.TypeName) as TableViewItemMore;
-            if (item3 == null) {
-                item3 = tableView.CreatNewItem(infoSwapPanel.allianceGift.ItemMoreTemplate) as TableViewItemMore;
-                item3.clickItemHandler += LoadMoreAllianceGiftHandler;
+            var moreItem = tableView.DequeueReusableItem(TableViewItemMore.TypeName) as TableViewItemMore;
+            if (moreItem == null) {
+                moreItem = tableView.CreatNewItem(infoSwapPanel.allianceGift.ItemMoreTemplate) as TableViewItemMore;
+                moreItem.clickItemHandler += LoadMoreAllianceGiftHandler;
             }
-            item3.state = TableViewItemMore.State.Normal;
-            return item3;
+            moreItem.state = TableViewItemMore.State.Normal;
+            return moreItem;
         }
     }
 

@@ -18,21 +18,21 @@ public class CheckBoxUtils : MonoBehaviour
 		this.checkmark.spriteName = "button_switch_small_L_android";
 		// Assumes this object has a parent. The labels are moved only when both lblOn and lblOff
 		// exist.
-		Transform transform = base.transform.parent.FindChild("lblOn");
-		Transform transform2 = base.transform.parent.FindChild("lblOff");
-		if (transform != null && transform2 != null)
+		Transform onLabelTransform = base.transform.parent.FindChild("lblOn");
+		Transform offLabelTransform = base.transform.parent.FindChild("lblOff");
+		if (onLabelTransform != null && offLabelTransform != null)
 		{
-			UILabel component = transform.GetComponent<UILabel>();
-			UILabel component2 = transform2.GetComponent<UILabel>();
-			component.pivot = UIWidget.Pivot.Center;
-			component2.pivot = UIWidget.Pivot.Center;
-			Vector3 localPosition = base.transform.localPosition;
-			Vector3 localPosition2 = transform.localPosition;
-			Vector3 localPosition3 = transform2.localPosition;
+			UILabel onLabel = onLabelTransform.GetComponent<UILabel>();
+			UILabel offLabel = offLabelTransform.GetComponent<UILabel>();
+			onLabel.pivot = UIWidget.Pivot.Center;
+			offLabel.pivot = UIWidget.Pivot.Center;
+			Vector3 switchPosition = base.transform.localPosition;
+			Vector3 onLabelPosition = onLabelTransform.localPosition;
+			Vector3 offLabelPosition = offLabelTransform.localPosition;
 			// Label x is offset from the switch's own x. A switch at x=20 puts lblOn at 129 and
 			// lblOff at 70.
-			transform.localPosition = new Vector3(localPosition.x + 109f, localPosition2.y, localPosition2.z);
-			transform2.localPosition = new Vector3(localPosition.x + 50f, localPosition3.y, localPosition3.z);
+			onLabelTransform.localPosition = new Vector3(switchPosition.x + 109f, onLabelPosition.y, onLabelPosition.z);
+			offLabelTransform.localPosition = new Vector3(switchPosition.x + 50f, offLabelPosition.y, offLabelPosition.z);
 		}
 		this.UpdateState();
 		this.cbxbox.onStateChange += delegate(bool state)

@@ -144,7 +144,7 @@ public class DragonEggKeepMediator : DialogMediator<DragonEggKeep>
 	}
 	private void UpdateUI()
 	{
-		string text = string.Empty;
+		string eggTitle = string.Empty;
 		System.Collections.Generic.List<ItemManifestVO> itemFromTypeAndSpecialType = this.GetItemFromTypeAndSpecialType("Items::Types::DragonEgg", this.dragonType);
 		bool flag = false;
 		ItemManifestVO itemManifestVO = null;
@@ -157,28 +157,28 @@ public class DragonEggKeepMediator : DialogMediator<DragonEggKeep>
 				flag = true;
 			}
 			itemManifestVO = current;
-			text = itemManifestVO.title;
+			eggTitle = itemManifestVO.title;
 			break;
 		}
 		this.DialogContentComponent.UpdateEggStatus(flag);
 		DragonProxy dragonProxy = base.Facade.RetrieveProxy("DragonProxy") as DragonProxy;
 		// Summoning is enabled when the egg is owned or obtaining it is unlocked.
 		this.DialogContentComponent.UpdateSummonStatus(dragonProxy.IsObtainDragonEggUnlocked(this.dragonType) || flag);
-		string text2 = string.Empty;
+		string crestTitle = string.Empty;
 		System.Collections.Generic.List<ItemManifestVO> itemFromTypeAndSpecialType2 = this.GetItemFromTypeAndSpecialType("Items::Types::DragonFragment", this.dragonType);
 		// The first fragment's title fills the crest placeholder; it stays empty when none
 		// matches.
 		if (itemFromTypeAndSpecialType2.Count != 0)
 		{
 			ItemManifestVO itemManifestVO2 = itemFromTypeAndSpecialType2[0];
-			text2 = itemManifestVO2.title;
+			crestTitle = itemManifestVO2.title;
 		}
 		this.DialogContentComponent.lblSummon.text = (flag ? PrivetorUtilities.DI18n.T("dialogs.dragon-egg-keep.summon") : PrivetorUtilities.DI18n.T("dialogs.dragon-egg-keep.obtain"));
-		string text3 = PrivetorUtilities.DI18n.T("common.dragon-name." + this.dragonType.ToLower());
+		string dragonName = PrivetorUtilities.DI18n.T("common.dragon-name." + this.dragonType.ToLower());
 		System.Collections.Generic.Dictionary<string, object> dictionary = new System.Collections.Generic.Dictionary<string, object>();
-		dictionary["dragon"] = text3;
-		dictionary["dragon-egg"] = text;
-		dictionary["dragon-egg-crest"] = text2;
+		dictionary["dragon"] = dragonName;
+		dictionary["dragon-egg"] = eggTitle;
+		dictionary["dragon-egg-crest"] = crestTitle;
 		this.Dialog.Title = PrivetorUtilities.DI18n.T("dialogs.title.dragon-egg-keep", dictionary);
 		this.DialogContentComponent.lblOwned1.text = PrivetorUtilities.DI18n.T("dialogs.dragon-egg-keep.has-egg-good");
 		this.DialogContentComponent.lblOwned2.text = PrivetorUtilities.DI18n.T("dialogs.dragon-egg-keep.has-egg", dictionary);
@@ -264,7 +264,7 @@ public class DragonEggKeepMediator : DialogMediator<DragonEggKeep>
 	}
 	private void PlayDragonBorn()
 	{
-		string text = this.dragonType.ToLower() + "born";
+		string bornAssetName = this.dragonType.ToLower() + "born";
 		System.Action a = delegate
 		{
 			ToasterProxy toasterProxy = base.Facade.RetrieveProxy("toaster") as ToasterProxy;
@@ -274,19 +274,19 @@ public class DragonEggKeepMediator : DialogMediator<DragonEggKeep>
 			this.dialogsProxy.CloseDialogByID("dragon_keep_dialog");
 			if (!string.IsNullOrEmpty(this.dragonType))
 			{
-				string text2 = this.dragonType;
+				string bornDragonType = this.dragonType;
 				GuidanceProxy guidanceProxy = base.Facade.RetrieveProxy("guidance") as GuidanceProxy;
 				// While a guidance task runs, the keep building is told to show the egg. Otherwise
 				// only the "gotNewDragon" notification announces the dragon.
 				bool flag = guidanceProxy.HasTaskRunning;
 				if (flag)
 				{
-					DragonMediator dragonMediator = ApplicationFacade.Instance.RetrieveMediator(text2) as DragonMediator;
+					DragonMediator dragonMediator = ApplicationFacade.Instance.RetrieveMediator(bornDragonType) as DragonMediator;
 					if (dragonMediator != null)
 					{
 						dragonMediator.disableUpdate = false;
 					}
-					string type = DragonConstants.DragonType2DragonKeep(text2);
+					string type = DragonConstants.DragonType2DragonKeep(bornDragonType);
 					BuildingVO buildingByType = CityProxy.GetInstance().City.GetBuildingByType(type);
 					CityMeditor cityMeditor = base.Facade.RetrieveMediator("cityview") as CityMeditor;
 					cityMeditor.gotNewDragon_DragonType = this.dragonType;
@@ -312,13 +312,13 @@ public class DragonEggKeepMediator : DialogMediator<DragonEggKeep>
 					GreatDragon dragonByType2 = CityProxy.instance.City.GetDragonByType("GreatDragon");
 					dragonByType2.level = 2;
 					cityMeditor2.GetDragonFromType("GreatDragon").DragonTransform(0, true);
-					this.SendNotification("gotNewDragon", text2);
+					this.SendNotification("gotNewDragon", bornDragonType);
 				}
 			}
 		};
-		if (Singleton<GameAsset.PreloadManager>.Instance.IsInPreload(text))
+		if (Singleton<GameAsset.PreloadManager>.Instance.IsInPreload(bornAssetName))
 		{
-			Singleton<GameAsset.PreloadManager>.Instance.Load(text, a);
+			Singleton<GameAsset.PreloadManager>.Instance.Load(bornAssetName, a);
 		}
 		else
 		{

@@ -547,17 +547,17 @@ public class GuidanceTaskMeditor
 				break;
 			case "earthdragon":
 			{
-				bool flag2 = false;
+				bool foundEmptySlot = false;
 				for (int m = 0; m < 4; m++)
 				{
 					if (dragonIslandMediator.IsEmptySlotByLocation(m, "EarthDragon"))
 					{
 						ShowWaterGuidanceMask(m, dragonIslandMediator);
-						flag2 = true;
+						foundEmptySlot = true;
 						break;
 					}
 				}
-				if (!flag2)
+				if (!foundEmptySlot)
 				{
 					for (int k = 10; k < 14; k++)
 					{
@@ -622,11 +622,11 @@ public class GuidanceTaskMeditor
 		switch (viewType.ToLower())
 		{
 		case "city":
-			for (int num3 = 6; num3 <= 36; num3++)
+			for (int slot = 6; slot <= 36; slot++)
 			{
-				if (cityMeditor.IsEmptySlot(num3))
+				if (cityMeditor.IsEmptySlot(slot))
 				{
-					ShowGuidanceMask(num3);
+					ShowGuidanceMask(slot);
 					buildsEmpty = true;
 					break;
 				}
@@ -677,18 +677,18 @@ public class GuidanceTaskMeditor
 		case "nightshadedragon":
 		{
 			DragonIslandMediator dragonIslandMediator2 = (DragonIslandMediator)ApplicationFacade.Instance.RetrieveMediator(GetViewNameByBuildVO(viewType) + "_island");
-			bool flag3 = false;
+			bool foundEmptySlot = false;
 			for (int l = 4; l < 10; l++)
 			{
 				if (dragonIslandMediator2.IsEmptySlotByLocation(l, "NightshadeDragon"))
 				{
 					ShowWaterGuidanceMask(l, dragonIslandMediator2);
-					flag3 = true;
+					foundEmptySlot = true;
 					buildsEmpty = true;
 					break;
 				}
 			}
-			if (!DragonProxy.Instance.IsDragonIslandSlotLocked("NightshadeDragon") && !flag3)
+			if (!DragonProxy.Instance.IsDragonIslandSlotLocked("NightshadeDragon") && !foundEmptySlot)
 			{
 				for (int m = 14; m < 20; m++)
 				{
