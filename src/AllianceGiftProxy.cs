@@ -80,8 +80,8 @@ public class AllianceGiftProxy : Proxy
 		get
 		{
 			AllianceVO alliance = PlayerProxy.Instance.PlayerVO.alliance;
-			int num = ((alliance != null) ? alliance.gift_level : 0);
-			int num2 = ((alliance != null) ? alliance.gift_points : 0);
+			int giftLevel = ((alliance != null) ? alliance.gift_level : 0);
+			int giftPoints = ((alliance != null) ? alliance.gift_points : 0);
 			// The view object is created once. Title and description strings are fixed at first
 			// access. Level and points are refreshed by SeedAllianceGift, and the point cap is
 			// recomputed on every read.
@@ -89,9 +89,9 @@ public class AllianceGiftProxy : Proxy
 			{
 				_allianceGiftVO = new AllianceGiftVO();
 				_allianceGiftVO.title = PrivetorUtilities.DI18n.T("dialogs.alliance-gift.title");
-				_allianceGiftVO.level = new StringBuilder().Append(PrivetorUtilities.DI18n.T("common.level-abbreviation")).Append(num).ToString();
-				_allianceGiftVO.currentLevel = num;
-				_allianceGiftVO.currentLevelGiftPoint = num2;
+				_allianceGiftVO.level = new StringBuilder().Append(PrivetorUtilities.DI18n.T("common.level-abbreviation")).Append(giftLevel).ToString();
+				_allianceGiftVO.currentLevel = giftLevel;
+				_allianceGiftVO.currentLevelGiftPoint = giftPoints;
 				_allianceGiftVO.pointDesc = PrivetorUtilities.DI18n.T("dialogs.alliance-gift.giftdesc");
 				_allianceGiftVO.desc = PrivetorUtilities.DI18n.T("dialogs.alliance-gift.helpdesc");
 				_allianceGiftVO.noGiftDesc = string.Empty;
@@ -101,7 +101,7 @@ public class AllianceGiftProxy : Proxy
 			{
 				// The manifest must hold an entry for this level, or the dictionary indexer
 				// throws.
-				_allianceGiftVO.totalLevelTotalGiftPoint = ((num > 0) ? giftManifest.gift_level[num] : giftManifest.gift_level[1]);
+				_allianceGiftVO.totalLevelTotalGiftPoint = ((giftLevel > 0) ? giftManifest.gift_level[giftLevel] : giftManifest.gift_level[1]);
 			}
 			else
 			{
@@ -168,30 +168,30 @@ public class AllianceGiftProxy : Proxy
 		// Each call replaces the whole manifest. Null input keeps the previous one.
 		if (alliance_gifts != null)
 		{
-			int num = Convert.ToInt32(alliance_gifts["gift_expire_duration"]);
-			Dictionary<string, object> dictionary = alliance_gifts["gifts"] as Dictionary<string, object>;
-			Dictionary<string, object> dictionary2 = alliance_gifts["gift_level"] as Dictionary<string, object>;
+			int expireDuration = Convert.ToInt32(alliance_gifts["gift_expire_duration"]);
+			Dictionary<string, object> gifts = alliance_gifts["gifts"] as Dictionary<string, object>;
+			Dictionary<string, object> giftLevels = alliance_gifts["gift_level"] as Dictionary<string, object>;
 			giftManifest = new AllianceGiftManifestVO();
-			giftManifest.gift_expire_duration = num;
+			giftManifest.gift_expire_duration = expireDuration;
 			giftManifest.gifts = new Dictionary<int, AllianceGiftManifestVO.GiftVO>();
 			giftManifest.gift_level = new Dictionary<int, int>();
-			foreach (KeyValuePair<string, object> item in dictionary)
+			foreach (KeyValuePair<string, object> item in gifts)
 			{
 				// Server keys arrive as strings. Two keys that convert to the same int make Add
 				// throw.
 				int key = Convert.ToInt32(item.Key);
-				Dictionary<string, object> dictionary3 = item.Value as Dictionary<string, object>;
+				Dictionary<string, object> giftData = item.Value as Dictionary<string, object>;
 				AllianceGiftManifestVO.GiftVO giftVO = new AllianceGiftManifestVO.GiftVO();
-				giftVO.points = Convert.ToInt32(dictionary3["points"]);
-				giftVO.rubies = Convert.ToInt32(dictionary3["rubies"]);
-				giftVO.desc = (dictionary3["desc"] as string);
+				giftVO.points = Convert.ToInt32(giftData["points"]);
+				giftVO.rubies = Convert.ToInt32(giftData["rubies"]);
+				giftVO.desc = (giftData["desc"] as string);
 				giftManifest.gifts.Add(key, giftVO);
 			}
-			foreach (KeyValuePair<string, object> item2 in dictionary2)
+			foreach (KeyValuePair<string, object> levelEntry in giftLevels)
 			{
-				int key2 = Convert.ToInt32(item2.Key);
-				int value = Convert.ToInt32(item2.Value);
-				giftManifest.gift_level.Add(key2, value);
+				int level = Convert.ToInt32(levelEntry.Key);
+				int levelPoints = Convert.ToInt32(levelEntry.Value);
+				giftManifest.gift_level.Add(level, levelPoints);
 			}
 		}
 	}

@@ -170,10 +170,10 @@ public partial class AssistantGeneralPage : MonoBehaviour, IUIPage
                     subSlots[i].ClearData();
                     break;
                 default:
-                    GeneralVO vo1 = GeneralProxy.Instance.GetGeneralById(mainSlot.vo.assistantGeneralList[i]);
-                    if (vo1 != null)
+                    GeneralVO assistant = GeneralProxy.Instance.GetGeneralById(mainSlot.vo.assistantGeneralList[i]);
+                    if (assistant != null)
                     {
-                        AddSubGenerals(vo1, i);
+                        AddSubGenerals(assistant, i);
                     }
                     else {
                         // An id that no longer resolves to a commander is removed from that slot,

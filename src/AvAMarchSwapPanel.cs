@@ -43,12 +43,12 @@ public class AvAMarchSwapPanel : MarchSwapPanel
 			if (selectGeneralList.General != null && !selectGeneralList.General.IsNotCapacitateAssistant) {
 				Dictionary<string, object> dic = new Dictionary<string, object> ();
 				for (int i = 0; i < selectGeneralList.General.assistantSnap_List.Count; i++) {
-					GeneralVO vo2 = GeneralProxy.Instance.GetGeneralById (selectGeneralList.General.assistantSnap_List [i]);
-					if (vo2 == null)
+					GeneralVO assistant = GeneralProxy.Instance.GetGeneralById (selectGeneralList.General.assistantSnap_List [i]);
+					if (assistant == null)
 						continue;
 					// Any assistant of the chosen general that is already marching or busy in this
 					// battle blocks the whole march; unknown assistant ids are skipped.
-					if (vo2.is_marched ||this.IsGeneralBusyInAvA(vo2.id)) {
+					if (assistant.is_marched ||this.IsGeneralBusyInAvA(assistant.id)) {
 						dic["notice"] = PrivetorUtilities.DI18n.T("dialogs.general.assistant.button");
 						ConfirmationVO vo = new ConfirmationVO (PrivetorUtilities.DI18n.T ("dialogs.notmeettheconditions.popupnotic",dic), PrivetorUtilities.DI18n.T ("common.warning"), true, 2u);
 						popupWarningWrapper (vo);

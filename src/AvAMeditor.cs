@@ -398,8 +398,8 @@ public class AvAMeditor : MapMeditor
 
 				break;
 			case "avasearchmapview":
-				Vector2 v2 = (Vector2)notification.Body;
-				LoadNewMap((int)v2.x, (int)v2.y, true, true);
+				Vector2 mapPosition = (Vector2)notification.Body;
+				LoadNewMap((int)mapPosition.x, (int)mapPosition.y, true, true);
 				break;
 			case "open_ava_score_board":
 				mainChrome.scoreboard_AvA.Toggle();

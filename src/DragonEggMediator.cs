@@ -85,16 +85,16 @@ public class DragonEggMediator : DialogMediator<DragonEgg>
             break;
         }
 
-        string title2 = string.Empty;
-        List<ItemManifestVO> list2 = GetItemFromTypeAndSpecialType("Items::Types::DragonFragment", dragonType);
+        string crestTitle = string.Empty;
+        List<ItemManifestVO> fragments = GetItemFromTypeAndSpecialType("Items::Types::DragonFragment", dragonType);
         int count = 0;
         DragonProxy dragonProxy = Facade.RetrieveProxy("DragonProxy") as DragonProxy;
-        if (list2.Count != 0)
+        if (fragments.Count != 0)
         {
             // Only the first fragment manifest of this dragon type is used, both here and when
             // combining.
-            ItemManifestVO item = list2[0];
-            title2 = item.title;
+            ItemManifestVO item = fragments[0];
+            crestTitle = item.title;
             int itemQuantity = PlayerProxy.Instance.PlayerVO.GetItemQuantity(item.name);
             count = dragonProxy.GetDragonEggFragmentCountLimit(dragonType);
             // A limit of zero or less never enables combining, even when the player owns
@@ -125,7 +125,7 @@ public class DragonEggMediator : DialogMediator<DragonEgg>
         Dictionary<string, object> parmaters = new Dictionary<string, object>();
         parmaters["dragon"] = langDragon;
         parmaters["dragon-egg"] = title;
-        parmaters["dragon-egg-crest"] = title2;
+        parmaters["dragon-egg-crest"] = crestTitle;
         parmaters["dragon-egg-count-limit"] = count.ToString();
         // The text parameters are filled even when no fragment manifest exists; then the crest
         // title is empty and the limit is "0".

@@ -427,15 +427,15 @@ public class DragonKeepDialogX : UIPageMediator
     /// </summary>
     public void SetSelectionMask(bool mask)
     {
-        Vector3 v3 = dragonSelectionMask.localPosition;
+        Vector3 maskPosition = dragonSelectionMask.localPosition;
         if (mask)
         {
-            v3.z = -20;
+            maskPosition.z = -20;
         }
         else
         {
-            v3.z = 2.55f;
+            maskPosition.z = 2.55f;
         }
-        dragonSelectionMask.localPosition = v3;
+        dragonSelectionMask.localPosition = maskPosition;
     }
 }

@@ -245,8 +245,8 @@ public class DragonPVPSkillItemPop : UIPageMediator
         // notice wins.
         if (DragonFeedProxy.CurrentDragon.getSkilllLevelByPos(pos) >= DragonFeedProxy.CurrentDragon.CurrentLevel)
         {
-            ConfirmationVO vo2 = new ConfirmationVO(DI18n.T("dialogs.dragonskill.noticeupgradedragon"), DI18n.T("common.warning"), true, 2, string.Empty, null, null, false, false, "", null, string.Empty);
-            SendNotification("showConfirmation", vo2);
+            ConfirmationVO confirmation = new ConfirmationVO(DI18n.T("dialogs.dragonskill.noticeupgradedragon"), DI18n.T("common.warning"), true, 2, string.Empty, null, null, false, false, "", null, string.Empty);
+            SendNotification("showConfirmation", confirmation);
         }
         else if (itemNum < qty)
         {

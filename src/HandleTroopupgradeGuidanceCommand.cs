@@ -14,10 +14,10 @@ public class HandleTroopupgradeGuidanceCommand : HandleSlotBuildComponentGuidanc
         // The building must be unlocked and not yet clicked, as recorded in GameSettings.
         var isTroopupgradeBuildingOK = (troopUpgradeProxy.IsTroopBuildingUnLock && !GameSettings.GetTroopUpgradeClickStatus());
 		var cityView = (Facade.RetrieveMediator("cityview") as CityMeditor).GetCityView() as CityView;
-        var b2 = false;
+        var isTroopUpgradeBuildingShown = false;
         if (cityView != null)
         {
-            b2 = cityView.isTroopupgradeBuildingOK;
+            isTroopUpgradeBuildingShown = cityView.isTroopupgradeBuildingOK;
             var troopUpgradeBuilding = cityView.GetSpecialBuilding(CityView.SpecialBuildingType.TROOPUPGRADE_CLOSE);
             // Null is registered when the building is absent, so the "troopUpgradeBuilding" entry
             // is replaced on every run.
@@ -32,7 +32,7 @@ public class HandleTroopupgradeGuidanceCommand : HandleSlotBuildComponentGuidanc
 			screenLoadingVisible = ApplicationFacade.Instance.MainContainer.screenLoading.Visible;
 		}
         // Sends the request only when every check holds and no touch or loading screen is active.
-        if (!isAnythingInProgress && isTroopupgradeBuildingOK && b2 && isTroopUpgradeGuidanceCanFTE && !screenLoadingVisible &&
+        if (!isAnythingInProgress && isTroopupgradeBuildingOK && isTroopUpgradeBuildingShown && isTroopUpgradeGuidanceCanFTE && !screenLoadingVisible &&
 				MainContainer.Instance.HasTouchDown == false && MainContainer.Instance.otaScreenLoading.IsRunning() == false)
         {
             SendNotification("startRepairTroopUpgradeBuildingGuidance");
