@@ -139,9 +139,7 @@ public class ArenaStorePage : MonoBehaviour, IUIPage
 			}
 			else
 			{
-				uint num2 = 3u;
-				string text = StringFormatter.FormatTime4(num, num2);
-				lblTimeLeftValue.text = text;
+				lblTimeLeftValue.text = StringFormatter.FormatTime4(num, 3u);
 			}
 		}
 		else
@@ -164,9 +162,7 @@ public class ArenaStorePage : MonoBehaviour, IUIPage
 				}
 				return;
 			}
-			uint num4 = 3u;
-			string text2 = StringFormatter.FormatTime4(num3, num4);
-			lblLeftRefreshTime.text = "[000000]" + DI18n.T("dialogs.arena.store.storelefttime") + "[d41111]" + text2;
+			lblLeftRefreshTime.text = "[000000]" + DI18n.T("dialogs.arena.store.storelefttime") + "[d41111]" + StringFormatter.FormatTime4(num3, 3u);
 		}
 		else
 		{
