@@ -228,11 +228,11 @@ public class AvAScoreDelegate
 				overviewPlayerRank.m_score = current.score + this.getTileOccupationScore(current.id, tilesTiles.wilds);
 				if (this.m_owner.PeerGroupAlliances != null && this.m_owner.PeerGroupAlliances.alliances != null)
 				{
-					foreach (AvAProxy.Alliance current2 in this.m_owner.PeerGroupAlliances.alliances)
+					foreach (AvAProxy.Alliance alliance in this.m_owner.PeerGroupAlliances.alliances)
 					{
-						if (current2.id == current.ava_alliance_id)
+						if (alliance.id == current.ava_alliance_id)
 						{
-							overviewPlayerRank.m_flag = current2.flag;
+							overviewPlayerRank.m_flag = alliance.flag;
 							break;
 						}
 					}
@@ -344,30 +344,30 @@ public class AvAScoreDelegate
 			// Alliances in the peer group with no players on the board still get a zero entry, so
 			// every alliance appears. This loop does not null-check PeerGroupAlliances, unlike the
 			// lookup below.
-			foreach (AvAProxy.Alliance current2 in peerGroupAlliances.alliances)
+			foreach (AvAProxy.Alliance alliance in peerGroupAlliances.alliances)
 			{
-				if (!dictionary.ContainsKey(current2.id))
+				if (!dictionary.ContainsKey(alliance.id))
 				{
-					dictionary[current2.id] = 0;
+					dictionary[alliance.id] = 0;
 				}
 			}
-			foreach (KeyValuePair<int, int> current3 in dictionary)
+			foreach (KeyValuePair<int, int> allianceTotal in dictionary)
 			{
 				AvAProxy.AllianceScore allianceScore = new AvAProxy.AllianceScore();
-				allianceScore.allianceId = current3.Key;
+				allianceScore.allianceId = allianceTotal.Key;
 				allianceScore.allianceName = string.Empty;
 				if (this.m_owner.PeerGroupAlliances != null && this.m_owner.PeerGroupAlliances.alliances != null)
 				{
-					foreach (AvAProxy.Alliance current4 in this.m_owner.PeerGroupAlliances.alliances)
+					foreach (AvAProxy.Alliance alliance in this.m_owner.PeerGroupAlliances.alliances)
 					{
-						if (current4.id == allianceScore.allianceId)
+						if (alliance.id == allianceScore.allianceId)
 						{
-							allianceScore.allianceName = current4.name;
-							allianceScore.flag = current4.flag;
+							allianceScore.allianceName = alliance.name;
+							allianceScore.flag = alliance.flag;
 							// The score starts from the alliance's init_score, and the summed
 							// player contribution is added after it. An alliance not found here
 							// starts from 0.
-							allianceScore.score = current4.init_score;
+							allianceScore.score = alliance.init_score;
 							break;
 						}
 					}
@@ -378,7 +378,7 @@ public class AvAScoreDelegate
 					// empty.
 					allianceScore.allianceName = "Unknown Id " + allianceScore.allianceId;
 				}
-				allianceScore.score += current3.Value;
+				allianceScore.score += allianceTotal.Value;
 				this.m_scores.Add(allianceScore);
 			}
 		}
@@ -528,15 +528,15 @@ public class AvAScoreDelegate
 		// alliance id.
 		if (PlayerProxy.Instance.PlayerVO.alliance.has_alliance_base && AllianceBaseProxy.Instance.AllianceBaseInstanceVO != null)
 		{
-			foreach (string current2 in AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches.Keys)
+			foreach (string researchName in AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches.Keys)
 			{
-				if (AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches[current2] != 0)
+				if (AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches[researchName] != 0)
 				{
 					KBN.DataTable.DataTable dT_ALLIANCE_RESEARCH_LIST = AllianceBaseCSV.DT_ALLIANCE_RESEARCH_LIST;
 					string[] keys = new string[]
 					{
-						current2,
-						AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches[current2].ToString()
+						researchName,
+						AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches[researchName].ToString()
 					};
 					CSV_Research_List item = dT_ALLIANCE_RESEARCH_LIST.GetItem<CSV_Research_List>(keys);
 					// Only research rows in the "ava" category count toward these buffs.
@@ -792,11 +792,11 @@ public class AvAScoreDelegate
 		AvABattleDelegate.Tiles tilesTiles = this.m_owner.BattleDelegate.TilesTiles;
 		if (tilesTiles != null)
 		{
-			foreach (AvABattleDelegate.Tile current2 in tilesTiles.wilds)
+			foreach (AvABattleDelegate.Tile tile in tilesTiles.wilds)
 			{
-				if (current2.ava_alliance_id == allianceId)
+				if (tile.ava_alliance_id == allianceId)
 				{
-					int tileIndex = current2.y + current2.x * MapConstants.AVA_COLS;
+					int tileIndex = tile.y + tile.x * MapConstants.AVA_COLS;
 					byte b = this.m_owner.MapData[tileIndex];
 					int type = (b >> 4) % 16;
 					if (this.m_owner.isBuffTile(type))

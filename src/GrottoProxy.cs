@@ -488,7 +488,7 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
             {
                 uint reward_soul_piece_qty = helpOneRes.reward_soul_piece_qty;
                 // A single help, so the member count is fixed at "1".
-                string text = PrivetorUtilities.DI18n.T("alliancerelic.get_rewards.toaster", new Dictionary<string, object>
+                string helpOneToast = PrivetorUtilities.DI18n.T("alliancerelic.get_rewards.toaster", new Dictionary<string, object>
                 {
                     {
                         "member",
@@ -499,12 +499,12 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
                         reward_soul_piece_qty.ToString()
                     }
                 });
-                ToasterProxy.Instance.ShowMessage(text, "toaster_i", false);
+                ToasterProxy.Instance.ShowMessage(helpOneToast, "toaster_i", false);
             }
             if (!success)
             {
-                string text2 = PrivetorUtilities.DI18n.T("alliancerelic.errormessage.full", null);
-                ToasterProxy.Instance.ShowMessage(text2, "toaster_i", false);
+                string fullToast = PrivetorUtilities.DI18n.T("alliancerelic.errormessage.full", null);
+                ToasterProxy.Instance.ShowMessage(fullToast, "toaster_i", false);
             }
             if (null != request.onSucCallBack)
             {
@@ -541,7 +541,7 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
             if (helpAllRes.reward_soul_piece_qtySpecified)
             {
                 uint reward_soul_piece_qty2 = helpAllRes.reward_soul_piece_qty;
-                string text3 = PrivetorUtilities.DI18n.T("alliancerelic.get_rewards.toaster", new Dictionary<string, object>
+                string helpAllToast = PrivetorUtilities.DI18n.T("alliancerelic.get_rewards.toaster", new Dictionary<string, object>
                 {
                     {
                         "member",
@@ -552,7 +552,7 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
                         reward_soul_piece_qty2.ToString()
                     }
                 });
-                ToasterProxy.Instance.ShowMessage(text3, "toaster_i", false);
+                ToasterProxy.Instance.ShowMessage(helpAllToast, "toaster_i", false);
             }
             if (null != request.onSucCallBack)
             {
@@ -617,14 +617,14 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
             soul.SoulTypePair lv1_soul_qty = exchangeRes.lv1_soul_qty;
             // Requires a prior code 16 reply; the old quantity is kept so the toaster can show the
             // gain.
-            ulong num = soulLv1List[(int)lv1_soul_qty.soul_type];
+            ulong oldQuantity = soulLv1List[(int)lv1_soul_qty.soul_type];
             soulLv1List[(int)lv1_soul_qty.soul_type] = lv1_soul_qty.quantity;
             if (null != request.onSucCallBack)
             {
                 request.onSucCallBack(null);
             }
             string key = global::SoulProxy.GetSoulTranslationPrefix((int)lv1_soul_qty.soul_type) + "name";
-            string text4 = PrivetorUtilities.DI18n.T(key, new Dictionary<string, object>
+            string soulName = PrivetorUtilities.DI18n.T(key, new Dictionary<string, object>
             {
                 {
                     "level",
@@ -633,19 +633,19 @@ public class GrottoProxy : global::PureMVC.Patterns.Proxy
             });
             // Unsigned subtraction: if the new quantity is below the old one, this wraps to a huge
             // number.
-            ulong num2 = lv1_soul_qty.quantity - num;
-            string text5 = PrivetorUtilities.DI18n.T("alliancerelic.exchange_successful.toaster", new Dictionary<string, object>
+            ulong gainedQuantity = lv1_soul_qty.quantity - oldQuantity;
+            string exchangeToast = PrivetorUtilities.DI18n.T("alliancerelic.exchange_successful.toaster", new Dictionary<string, object>
             {
                 {
                     "item",
-                    text4
+                    soulName
                 },
                 {
                     "number",
-                    num2.ToString()
+                    gainedQuantity.ToString()
                 }
             });
-            ToasterProxy.ShowToaster(text5, "toaster_i");
+            ToasterProxy.ShowToaster(exchangeToast, "toaster_i");
 			break;
 		}
 		}

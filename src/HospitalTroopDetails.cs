@@ -145,9 +145,9 @@ public class HospitalTroopDetails : BasicUIPage
         {
             foreach (string key in requirement.resources.Keys)
             {
-                int num = requirement.resources[key];
-                long num2 = CityProxy.GetInstance().City.resources[key];
-                if (num > num2)
+                int required = requirement.resources[key];
+                long owned = CityProxy.GetInstance().City.resources[key];
+                if (required > owned)
                 {
                     List<ItemManifestVO> recoverItemList = ItemsManifestProxy.itemsManifestVO.GetItemByShopTabKey(ItemType.resource);
                     recoverItemList = recoverItemList.FindAll(item => item.type == "Items::Types::ResourceBundle" && item.ext_args.target != null && item.ext_args.target == key && ItemsManifestProxy.itemsManifestVO.CheckVisible(item));
