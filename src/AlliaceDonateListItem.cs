@@ -141,13 +141,13 @@ public class AlliaceDonateListItem : ListItem
 	{
 		get
 		{
-			return this.ceu;
+			return this.rowData;
 		}
 		set
 		{
 			// Setting Data rebinds the row at once.
-			this.ceu = value;
-			this.SetData(this.ceu as AllianceBaseManifestResponse.AllianceBaseDonation);
+			this.rowData = value;
+			this.SetData(this.rowData as AllianceBaseManifestResponse.AllianceBaseDonation);
 		}
 	}
 

@@ -31,7 +31,7 @@ public class AllianceMembersItem : DListItem {
   /// </summary>
   public override void UpdateContent()  
   {
-    memberVO = ceu as AllianceMemberVO;
+    memberVO = rowData as AllianceMemberVO;
 		
     lblSigned.gameObject.SetActive(false);
     lblName.transform.localPosition = new Vector3(70f, -32f, -1.5f);

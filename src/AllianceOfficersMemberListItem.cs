@@ -29,11 +29,11 @@ public class AllianceOfficersMemberListItem : ListItem {
 
   public override object Data {
     set {
-      ceu = value;
-      SetData(ceu as AllianceMemberVO);
+      rowData = value;
+      SetData(rowData as AllianceMemberVO);
     }
     get {
-      return ceu;
+      return rowData;
     }
   }
 
@@ -52,13 +52,13 @@ public class AllianceOfficersMemberListItem : ListItem {
 
   public AllianceMemberVO vo {
     get {
-      return ceu as AllianceMemberVO;
+      return rowData as AllianceMemberVO;
     }
   }
 
   public override void EnterEditMod(bool needAnimation = true) {
     checkBox.gameObject.SetActive(true);
-    (ceu as AllianceMemberVO).haveRemoved = false;
+    (rowData as AllianceMemberVO).haveRemoved = false;
     removeButton.gameObject.SetActive(false);
   }
 
@@ -74,11 +74,11 @@ public class AllianceOfficersMemberListItem : ListItem {
       removeButton.gameObject.SetActive(true);
       // The dismiss button replaces the power label while the entry is marked.
       power.gameObject.SetActive(false);
-      (ceu as AllianceMemberVO).haveRemoved = true;
+      (rowData as AllianceMemberVO).haveRemoved = true;
     } else {
       removeButton.gameObject.SetActive(false);
       power.gameObject.SetActive(true);
-      (ceu as AllianceMemberVO).haveRemoved = false;
+      (rowData as AllianceMemberVO).haveRemoved = false;
     }
   }
 
@@ -105,7 +105,7 @@ public class AllianceOfficersMemberListItem : ListItem {
       }
       // Rebuilds the dismiss button from the VO's mark when a recycled row is shown again. The
       // checkbox always starts hidden.
-      if(value && ceu != null && (ceu as AllianceMemberVO).haveRemoved) {
+      if(value && rowData != null && (rowData as AllianceMemberVO).haveRemoved) {
         removeButton.gameObject.SetActive(true);
       }
       else {

@@ -21,17 +21,17 @@ public class AlliancePendingRequestListItem : ListItem
 
 	public override object Data
 	{
-		get { return ceu; }
+		get { return rowData; }
 		set
 		{
-			ceu = value;
+			rowData = value;
 			UpdateContent();
 		}
 	}
 
 	public override void UpdateContent()
 	{
-		AllianceMemberVO member = ceu as AllianceMemberVO;
+		AllianceMemberVO member = rowData as AllianceMemberVO;
 		StringFormatter.FormatTextFieldString(nameLabel, member.name);
 		powerLabel.text = Utils.FormattedNumber(member.might);
 	}
@@ -40,7 +40,7 @@ public class AlliancePendingRequestListItem : ListItem
 	{
 		if (clickItemHandler != null)
 		{
-			clickItemHandler(this, new ItemEventArgs(ceu, ItemType.CLICK));
+			clickItemHandler(this, new ItemEventArgs(rowData, ItemType.CLICK));
 		}
 	}
 

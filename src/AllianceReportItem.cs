@@ -40,7 +40,7 @@ public class AllianceReportItem : ListItem
 
     public override void UpdateContent()
     {
-        reportItem = ceu as AllianceReportsResponse.ReportItem;
+        reportItem = rowData as AllianceReportsResponse.ReportItem;
         long time = System.Convert.ToInt64(reportItem.created_at);
         // created_at is read as seconds and only the time of day is kept, zero-padded, for example
         // 3725 gives "01 : 02 : 05". The date part is dropped.
@@ -89,6 +89,6 @@ public class AllianceReportItem : ListItem
     /// </summary>
     public void ClickItem()
     {
-        clickItemHandler(this, new ListItem.ItemEventArgs(ceu, (int)ItemState.CLICKED_ITEM));
+        clickItemHandler(this, new ListItem.ItemEventArgs(rowData, (int)ItemState.CLICKED_ITEM));
     }
 }

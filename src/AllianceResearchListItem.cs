@@ -139,7 +139,7 @@ public class AllianceResearchListItem : DListItem
 	{
 		get
 		{
-			return (AllianceResearchManifestVO)this.ceu;
+			return (AllianceResearchManifestVO)this.rowData;
 		}
 	}
 }

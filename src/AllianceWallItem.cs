@@ -40,7 +40,7 @@ public class AllianceWallItem : ErasableItem
 
 	public void SetData(AllianceWallResponse.AllianceMessage vo) 
 	{ 
-		allianceMsg = ceu as AllianceWallResponse.AllianceMessage;
+		allianceMsg = rowData as AllianceWallResponse.AllianceMessage;
 
 		Vector3 orgLblPos = lblName.transform.localPosition;
 		Vector3 initPos = new Vector3(orgLblPos.x,orgLblPos.y,orgLblPos.z);
@@ -79,11 +79,11 @@ public class AllianceWallItem : ErasableItem
 
 	public override object Data
 	{
-		get { return ceu; }
+		get { return rowData; }
 		set 
 		{ 
-			ceu = value;
-			SetData(ceu as AllianceWallResponse.AllianceMessage);
+			rowData = value;
+			SetData(rowData as AllianceWallResponse.AllianceMessage);
 		}
 	}
 
@@ -91,7 +91,7 @@ public class AllianceWallItem : ErasableItem
 	{
 		get
 		{
-			return ceu as AllianceWallResponse.AllianceMessage;
+			return rowData as AllianceWallResponse.AllianceMessage;
 		}
 	}
 
@@ -108,7 +108,7 @@ public class AllianceWallItem : ErasableItem
 	public void DeleteWall()
 	{
 		// The handler comes from SetHandlers under "DeleteItem"; a missing key throws there.
-		DeleteHandler(this, new ItemEventArgs(ceu, 1));
+		DeleteHandler(this, new ItemEventArgs(rowData, 1));
 	}
 
 	public override void SetHandlers(System.Collections.Generic.Dictionary<string, EventHandler<ListItem.ItemEventArgs>> handlers)

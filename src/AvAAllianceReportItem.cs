@@ -38,7 +38,7 @@ public class AvAAllianceReportItem : ListItem
 	public override void UpdateContent()
 	{
 		// Each item's data is expected to be a ReportItem; any other type leaves reportItem null.
-		this.reportItem = this.ceu as AvAAllianceReportsResponse.ReportItem;
+		this.reportItem = this.rowData as AvAAllianceReportsResponse.ReportItem;
 		
 		// created_at is read as seconds since the Unix epoch, and only the time of day is kept as
 		// zero-padded hours, minutes and seconds in UTC; e.g. 3725 shows as "01 : 02 : 05".
@@ -80,6 +80,6 @@ public class AvAAllianceReportItem : ListItem
 	public event EventHandler<ListItem.ItemEventArgs> clickItemHandler;
 	public void ClickItem()
 	{
-        this.clickItemHandler(this, new ListItem.ItemEventArgs(this.ceu, ListItem.ItemType.CLICK));
+        this.clickItemHandler(this, new ListItem.ItemEventArgs(this.rowData, ListItem.ItemType.CLICK));
 	}
 }

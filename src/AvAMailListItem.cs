@@ -95,15 +95,15 @@ public class AvAMailListItem : ErasableItem
     {
         get
         { 
-            return this.ceu;
+            return this.rowData;
         }
         set
         {
             // Stored before SetData so the Data getter returns the new value even while handlers
             // run.
-            this.ceu = null;
-            this.ceu = value;
-            SetData(this.ceu as AvAMailVO);
+            this.rowData = null;
+            this.rowData = value;
+            SetData(this.rowData as AvAMailVO);
         }
     }
 
@@ -218,7 +218,7 @@ public class AvAMailListItem : ErasableItem
         {
             // Outside edit mode a tap opens the item. Inside edit mode it hides the checkbox
             // instead.
-            this.clickHandler(this, new ListItem.ItemEventArgs(ceu));
+            this.clickHandler(this, new ListItem.ItemEventArgs(rowData));
         }
         else
         {

@@ -74,7 +74,7 @@ public class BlockListItem : ErasableItem
 	/// </summary>
 	private void OnActive()
 	{
-		(ceu as BlockVO).Selected = checkDelete.isChecked;
+		(rowData as BlockVO).Selected = checkDelete.isChecked;
 		OnCheck(checkDelete.isChecked);
 		checkHandler(this, new ListItem.ItemEventArgs(blockVO, 1));
 	}
@@ -83,15 +83,15 @@ public class BlockListItem : ErasableItem
 	{
 		get
 		{
-			return ceu;
+			return rowData;
 		}
 		set
 		{
 			// Binding runs SetData, which raises updateDataHandler; that handler must be
 			// subscribed through SetHandlers first.
-			ceu = null;
-			ceu = value;
-			SetData(ceu as BlockVO);
+			rowData = null;
+			rowData = value;
+			SetData(rowData as BlockVO);
 		}
 	}
 
@@ -166,7 +166,7 @@ public class BlockListItem : ErasableItem
 		// A tap opens the item normally; while deleting, it slides the row back instead.
 		if (!checkDelete.gameObject.activeInHierarchy)
 		{
-			clickHandler(this, new ListItem.ItemEventArgs(ceu, 1));
+			clickHandler(this, new ListItem.ItemEventArgs(rowData, 1));
 		}
 		else
 		{

@@ -32,17 +32,17 @@ public class BlueLightItem : ListItem
 
 	public override object Data
 	{
-		get { return ceu; }
+		get { return rowData; }
 		set
 		{
-			ceu = value;
+			rowData = value;
 			UpdateContent();
 		}
 	}
 
 	public override void UpdateContent()
 	{
-		BlueLightVO vo = ceu as BlueLightVO;
+		BlueLightVO vo = rowData as BlueLightVO;
 		if (vo != null)
 		{
 			bar.UpdateBar(vo);

@@ -26,7 +26,7 @@ public class BlueLightListItem : DListItem
 
 	public override void UpdateContent()
 	{
-		UpdateData(ceu as ShopItemVO);
+		UpdateData(rowData as ShopItemVO);
 	}
 
 	private void UpdateData(ShopItemVO vo)

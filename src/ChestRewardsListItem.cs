@@ -20,11 +20,11 @@ public class ChestRewardsListItem : DListItem
 
 	public override object Data
 	{
-		get { return ceu; }
+		get { return rowData; }
 		set
 		{
-			ceu = value;
-			LevelUpChestResponse.LevelUpChestItemVO chest = ceu as LevelUpChestResponse.LevelUpChestItemVO;
+			rowData = value;
+			LevelUpChestResponse.LevelUpChestItemVO chest = rowData as LevelUpChestResponse.LevelUpChestItemVO;
 			image.spriteName = chest.display_icon;
 			title.text = chest.title;
 			description.text = chest.summary;

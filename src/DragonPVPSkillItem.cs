@@ -27,9 +27,9 @@ public class DragonPVPSkillItem:DragonSkillItemBase{
 			return base.Data;
 		}
 		set{
-			ceu = value;
+			rowData = value;
             // Data must be a dictionary keyed by dragon type; the cast throws on anything else.
-            dataDic = (Dictionary<string, DragonStringData>)ceu;
+            dataDic = (Dictionary<string, DragonStringData>)rowData;
 			RefreshUIData();
 		}
 	}

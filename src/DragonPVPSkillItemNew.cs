@@ -26,8 +26,8 @@ public class DragonPVPSkillItemNew:DragonSkillItemBase{
 			return base.Data;
 		}
 		set{
-			ceu = value;
-			DragonSkillPos pos = (DragonSkillPos)ceu;
+			rowData = value;
+			DragonSkillPos pos = (DragonSkillPos)rowData;
 			// Stored position is one more than the incoming one, so the first entry here is 1; the
 			// name key then adds another one.
 			this.pos = pos.pos+1;
@@ -67,7 +67,7 @@ public class DragonPVPSkillItemNew:DragonSkillItemBase{
 	}
 
 	void OnClickPvpSkill(){
-		(ApplicationFacade.Instance.RetrieveProxy("dialogs") as DialogsProxy).OpenDialog("dragon_pvp_skill_pop", ceu, false);
+		(ApplicationFacade.Instance.RetrieveProxy("dialogs") as DialogsProxy).OpenDialog("dragon_pvp_skill_pop", rowData, false);
 	}
 
 }

@@ -19,15 +19,15 @@ public class DragonSkillItem : DragonSkillItemBase
 	{
 		get
 		{
-			return ceu;
+			return rowData;
 		}
 		set
 		{
 			// Setting Data redraws the whole row, so rows that are reused stay in step with their
 			// item.
-			ceu = value;
+			rowData = value;
 
-			ShopItemVO DragonSkillInfo = ceu as ShopItemVO;
+			ShopItemVO DragonSkillInfo = rowData as ShopItemVO;
 
             lName.text = DragonSkillInfo.title;
             icon.spriteName = DragonSkillInfo.icon;
@@ -70,7 +70,7 @@ public class DragonSkillItem : DragonSkillItemBase
     {
         get
         {
-            return ceu as ShopItemVO;
+            return rowData as ShopItemVO;
         }
     }
 

@@ -60,10 +60,10 @@ public class ListItem : MonoBehaviour, IListItem
 	public UICheckbox checkBox;
 
 	/// <summary>
-	/// Where the rows keep their data: ceu backs Data; the others are kept by rows that hold their
+	/// Where the rows keep their data: rowData backs Data; the others are kept by rows that hold their
 	/// data under their own name.
 	/// </summary>
-	protected object ceu;
+	protected object rowData;
 	protected object data;
 	protected object _data;
 	protected object info;
@@ -75,8 +75,8 @@ public class ListItem : MonoBehaviour, IListItem
 
 	public virtual object Data
 	{
-		get { return ceu; }
-		set { ceu = value; }
+		get { return rowData; }
+		set { rowData = value; }
 	}
 
 	/// <summary>
@@ -84,8 +84,8 @@ public class ListItem : MonoBehaviour, IListItem
 	/// </summary>
 	public object vo
 	{
-		get { return ceu; }
-		set { ceu = value; }
+		get { return rowData; }
+		set { rowData = value; }
 	}
 
 	public virtual string Type

@@ -68,7 +68,7 @@ public class MessageListItem : ErasableItem
 	void OnActive()
 	{
 		/*这块代码专门为编辑状态而设*/
-		(ceu as MessageVO).Selected = checkDelete.isChecked;
+		(rowData as MessageVO).Selected = checkDelete.isChecked;
 		OnCheck(checkDelete.isChecked);          /*这里选中或退出编辑态时会调用*/
 		checkHandler (this, new ListItem.ItemEventArgs (messageVo, (int)MessageSwapPanel.Type.Open_Detail));
 	}
@@ -76,13 +76,13 @@ public class MessageListItem : ErasableItem
 	public override object Data
 	{
 		get {
-			return ceu;
+			return rowData;
 		}
 		set
 		{
-			ceu = null;
-			ceu = value;
-			SetData (ceu as MessageVO);
+			rowData = null;
+			rowData = value;
+			SetData (rowData as MessageVO);
 		}
 	}
 
@@ -171,7 +171,7 @@ public class MessageListItem : ErasableItem
 	protected void OnClick(GameObject go)
 	{
 		if (!checkDelete.gameObject.activeInHierarchy) {
-			clickHandler(this, new ListItem.ItemEventArgs(ceu, (int)MessageSwapPanel.Type.Open_Detail));
+			clickHandler(this, new ListItem.ItemEventArgs(rowData, (int)MessageSwapPanel.Type.Open_Detail));
 		}else{
 			PlayTween (false, "HideDeletingComplete");
 			bDrag = true;

@@ -27,7 +27,7 @@ public class MoreInfoItem : DListItem
 	{
 		// Data is a string dictionary that must hold "visible", "name" and "desc"; a missing key
 		// throws, and other data types are ignored.
-		Dictionary< string , string > infoItemData = ceu as Dictionary< string , string >;
+		Dictionary< string , string > infoItemData = rowData as Dictionary< string , string >;
 		if ( infoItemData != null )
 		{
 			// Only the exact string "true" highlights the row in white; any other value uses the

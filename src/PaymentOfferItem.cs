@@ -33,17 +33,17 @@ public class PaymentOfferItem : ListItem
 
 	public override object Data
 	{
-		get { return ceu; }
+		get { return rowData; }
 		set
 		{
-			ceu = value;
+			rowData = value;
 			UpdateContent();
 		}
 	}
 
 	protected PromotionVO Promotion
 	{
-		get { return ceu as PromotionVO; }
+		get { return rowData as PromotionVO; }
 	}
 
 	public override void SetHandlers(Dictionary<string, EventHandler<ItemEventArgs>> handlers)

@@ -33,12 +33,12 @@ public class PresetBookmarkItem : ListItem
 	
 	public override object Data {
 		get {
-			return ceu;
+			return rowData;
 		}
 		set {
-			ceu = value;
+			rowData = value;
 			// Data must be a SimpleBookmarkVO; the labels are filled straight from it.
-			BookmarksVO.SimpleBookmarkVO bookmarksVO = ceu as BookmarksVO.SimpleBookmarkVO;
+			BookmarksVO.SimpleBookmarkVO bookmarksVO = rowData as BookmarksVO.SimpleBookmarkVO;
 			title.text = bookmarksVO.name;
 			// Example: x 120, y 45, type "Wild" shows "[120, 45] Wild".
 			coordinate.text = "[" + bookmarksVO.x + ", " + (bookmarksVO.y) + "] " + bookmarksVO.type;
@@ -65,7 +65,7 @@ public class PresetBookmarkItem : ListItem
 	protected void ItemPressed()
 	{
 		if(clickHandler != null){
-			BookmarksVO.SimpleBookmarkVO bookmarksVO = ceu as BookmarksVO.SimpleBookmarkVO;
+			BookmarksVO.SimpleBookmarkVO bookmarksVO = rowData as BookmarksVO.SimpleBookmarkVO;
 			// The click passes the map coordinates as a Vector2 rather than the bookmark itself.
 			clickHandler(this, new ItemEventArgs(new Vector2(bookmarksVO.x, bookmarksVO.y), 1));
 		}

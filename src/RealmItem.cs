@@ -51,7 +51,7 @@ public class RealmItem : ListItem
 		set
 		{
 			realm = value;
-			ceu = value;
+			rowData = value;
 			lblServerName.text = realm.SeverName;
 			lblLanguage.text = realm.Language;
 			lblFullness.text = realm.Fullness;

@@ -205,12 +205,12 @@ public class ResourceItem : DListItem
 
     public override void UpdateContent()
     {
-        recInfo = (ResourceInfo)ceu;
+        recInfo = (ResourceInfo)rowData;
     }
 
     public void Boost()
     {
-        OnBoost(this, new ListItem.ItemEventArgs(ceu, 1));
+        OnBoost(this, new ListItem.ItemEventArgs(rowData, 1));
     }
     
     public override string Type

@@ -13,11 +13,11 @@ public class RewardItem : DListItem
 
 	public override object Data
 	{
-		get { return ceu; }
+		get { return rowData; }
 		set
 		{
-			ceu = value;
-			SetData(ceu as RewardVO);
+			rowData = value;
+			SetData(rowData as RewardVO);
 		}
 
 	}

@@ -12,11 +12,11 @@ public class SearchAllianceResultItem : DListItem
     private AllianceVO allianceVO;
 
     /// <summary>
-    /// Fills one search result row from the AllianceVO held in ceu.
+    /// Fills one search result row from the AllianceVO held in rowData.
     /// </summary>
     public override void UpdateContent()
     {
-        this.allianceVO = this.ceu as AllianceVO;
+        this.allianceVO = this.rowData as AllianceVO;
         // An alliance with open enrollment gets its name drawn in blue. Otherwise the name is
         // black.
         if (allianceVO.open_enrollment)

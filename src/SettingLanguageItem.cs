@@ -19,9 +19,9 @@ public class SettingLanguageItem:ListItem
 	
 	public override object Data
 	{
-		get { return ceu; }
+		get { return rowData; }
 		set {
-			ceu = value;
+			rowData = value;
 			lblSettings.text = HardCodeString.instance().GetLanguageList(value.ToString());
 		}
 	}

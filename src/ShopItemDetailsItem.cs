@@ -27,13 +27,13 @@ using System;
 	
 	public override object Data
 	{
-		get { return ceu; }
+		get { return rowData; }
 		set {
-			ceu = value;
+			rowData = value;
 			
 			// The value must be a ShopItemVO. Any other type leaves itemvo null, and UpdateData
 			// then fails.
-			ShopItemVO itemvo = ceu as ShopItemVO;
+			ShopItemVO itemvo = rowData as ShopItemVO;
 			if(sprIcon != null) {
 				sprIcon.gameObject.SetActive(false);
 			}

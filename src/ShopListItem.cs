@@ -72,7 +72,7 @@ public class ShopListItem : DListItem
 	
 	public override void UpdateContent ()
 	{
-		ShopItemVO cvo = this.ceu as ShopItemVO;
+		ShopItemVO cvo = this.rowData as ShopItemVO;
 		// The free speed-up entry hides every buy, use, price and owned control.
 		this.buyAndUseButton.gameObject.SetActive (!cvo.isFreeItem);
 		this.gemGroup.SetActive (!cvo.isFreeItem);

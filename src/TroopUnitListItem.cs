@@ -36,16 +36,16 @@ public class TroopUnitListItem : ListItem
     {
         set
         {
-            ceu = value;
-            troopVO = ceu as SelectedTroopsVO;
+            rowData = value;
+            troopVO = rowData as SelectedTroopsVO;
             // maxNum must be set before SetData, because the input and slider handlers clamp
             // against it.
             maxNum = troopVO.max_limit;
-            SetData(ceu as SelectedTroopsVO);
+            SetData(rowData as SelectedTroopsVO);
         }
         get
         {
-            return ceu;
+            return rowData;
         }
     }
     public event EventHandler<EventArgs> sliderChange;

@@ -56,7 +56,7 @@ public class TroopUpgradeItem : ListItem
 
     public override void UpdateContent()
     {
-        vo = ceu as TroopUpgradeVO;
+        vo = rowData as TroopUpgradeVO;
         lblTitle.text = vo.troopName;
         // Level 0 shows no level text.
         lblLevel.text = vo.level == 0 ? string.Empty : "[" + TroopConstants.ColorByLv(vo.level) + "]" + DI18n.T("common.level-abbreviation") + vo.level.ToString();
