@@ -8,7 +8,7 @@ public class AllianceSignButtonAni : MonoBehaviour
 
 	private int index;
 
-	private bool ist = false;
+	private bool isFadingOut = false;
 
 	void Update()
 	{
@@ -19,13 +19,13 @@ public class AllianceSignButtonAni : MonoBehaviour
 			return;
 		}
 
-		if (!ist)
+		if (!isFadingOut)
 		{
 			// Alpha bounces between about 0.3 and 1 in steps of 0.1.
 			alphaSprite += 0.1f;
 			if (alphaSprite >= 1f)
 			{
-				ist = true;
+				isFadingOut = true;
 			}
 		}
 		else
@@ -33,7 +33,7 @@ public class AllianceSignButtonAni : MonoBehaviour
 			alphaSprite -= 0.1f;
 			if (alphaSprite <= 0.3f)
 			{
-				ist = false;
+				isFadingOut = false;
 			}
 		}
 		maskSprite.alpha = alphaSprite;

@@ -20,7 +20,7 @@ public class AvAProxy : MapProxy
 
 	public const int LEADERBOARD_ITEMS_PER_DOWNLOAD = 20;
 
-	public int ist;
+	public int lastFromIndex;
 
 	public static string MAPTYPE;
 
@@ -546,7 +546,7 @@ public class AvAProxy : MapProxy
 	public void RequestLeaderTopData(int type, int fromIndex, Action onComplete)
 	{
 		// Keeps the page that was last requested.
-		ist = fromIndex;
+		lastFromIndex = fromIndex;
 		
 		Dictionary<string, string> dictType = new Dictionary<string, string> () { {"0","dominate"}, {"1","king"} };
 		
@@ -640,7 +640,7 @@ public class AvAProxy : MapProxy
 
 	public void RequestLeaderTopKingData(int type, int fromIndex, Action onComplete)
 	{
-		ist = fromIndex;
+		lastFromIndex = fromIndex;
 
 		Dictionary<string, string> dictType = new Dictionary<string, string> () { {"0","dominate"}, {"1","king"} };
 		
