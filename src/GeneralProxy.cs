@@ -235,12 +235,12 @@ public class GeneralProxy : Proxy
         DServerConnection.instance.Post<GachaResponse>(url, dic, delegate (GachaResponse response)
         {
             // Drawn generals are parsed here so the callback can read them from response.generals.
-            List<GeneralVO> gnrs = new List<GeneralVO>();
-            foreach (List<List<int>> ggggg in response.result.general_list)
+            List<GeneralVO> drawnGenerals = new List<GeneralVO>();
+            foreach (List<List<int>> generalData in response.result.general_list)
             {
-                GeneralVO gggg = new GeneralVO();
-                gggg.LoadFromJson(ggggg);
-                gnrs.Add(gggg);
+                GeneralVO general = new GeneralVO();
+                general.LoadFromJson(generalData);
+                drawnGenerals.Add(general);
             }
 
             if (response.result.player != null)
@@ -258,7 +258,7 @@ public class GeneralProxy : Proxy
             // Generals are added before the slot data is applied. SeedAssistantGenerals skips ids
             // that are not yet in the roster, so new draws would lose their assistant lists
             // otherwise.
-            AddGenerals(gnrs);
+            AddGenerals(drawnGenerals);
 
             if (response.result.general_slot != null)
             {
@@ -267,7 +267,7 @@ public class GeneralProxy : Proxy
             free_times = response.result.free_times;
             SendNotification("show_gacha_free_times");
 
-			response.generals = gnrs;
+			response.generals = drawnGenerals;
 			
             if (callback != null)
             {
@@ -365,14 +365,14 @@ public class GeneralProxy : Proxy
 		});
     }
 
-    public void SeedGenerals(List<List<List<int>>> gnrs)
+    public void SeedGenerals(List<List<List<int>>> generalList)
     {
         List<GeneralVO> generals = new List<GeneralVO>();
-        foreach (List<List<int>> ggggg in gnrs)
+        foreach (List<List<int>> generalData in generalList)
         {
-            GeneralVO gggg = new GeneralVO();
-            gggg.LoadFromJson(ggggg);
-            generals.Add(gggg);
+            GeneralVO general = new GeneralVO();
+            general.LoadFromJson(generalData);
+            generals.Add(general);
         }
         RefreshGenerals(generals);
     }
@@ -389,31 +389,31 @@ public class GeneralProxy : Proxy
 
         foreach (CityDetail.AssistantVO re in general_slot)
         {
-            GeneralVO gg = GetGeneralById(re.id);
-            if (gg != null)
+            GeneralVO general = GetGeneralById(re.id);
+            if (general != null)
             {
-                gg.assistantGeneralList = re.slot;
+                general.assistantGeneralList = re.slot;
             }
         }
     }
 
     public void SeedAssistantGeneral(CityDetail.AssistantVO general_slot)
     {
-        GeneralVO gg = GetGeneralById(general_slot.id);
-        if (gg != null)
+        GeneralVO general = GetGeneralById(general_slot.id);
+        if (general != null)
         {
-            gg.assistantGeneralList = general_slot.slot;
+            general.assistantGeneralList = general_slot.slot;
         }
     }
 
-    public void AddGenerals(List<List<List<int>>> gnrs)
+    public void AddGenerals(List<List<List<int>>> generalList)
     {
         List<GeneralVO> generals = new List<GeneralVO>();
-        foreach (List<List<int>> ggggg in gnrs)
+        foreach (List<List<int>> generalData in generalList)
         {
-            GeneralVO gggg = new GeneralVO();
-            gggg.LoadFromJson(ggggg);
-            generals.Add(gggg);
+            GeneralVO general = new GeneralVO();
+            general.LoadFromJson(generalData);
+            generals.Add(general);
         }
         AddGenerals(generals);
     }
@@ -424,24 +424,24 @@ public class GeneralProxy : Proxy
     /// </summary>
     public void UpdateGeneralByMarch(List<March> marches)
     {
-        GeneralVO gg = null;
+        GeneralVO general = null;
         foreach (March march in marches)
         {
-            gg = GetGeneralById(march.general_id);
-            if (gg != null)
+            general = GetGeneralById(march.general_id);
+            if (general != null)
             {
-                gg.is_marched = true;
-                if (gg.IsNotCapacitateAssistant)
+                general.is_marched = true;
+                if (general.IsNotCapacitateAssistant)
                 {
                     continue;
                 }
 
-                foreach (int sst in gg.assistantGeneralList)
+                foreach (int assistantId in general.assistantGeneralList)
                 {
-                    GeneralVO ggg = GetGeneralById(sst);
-                    if (ggg != null)
+                    GeneralVO assistant = GetGeneralById(assistantId);
+                    if (assistant != null)
                     {
-                        ggg.is_marched = true;
+                        assistant.is_marched = true;
                     }
                 }
             }
@@ -450,22 +450,22 @@ public class GeneralProxy : Proxy
 
     public void UpdateGeneralByRustMarch(march.March march)
     {
-        GeneralVO gg = null;
-        gg = GetGeneralById((int)march.general_id);
-        if (gg != null)
+        GeneralVO general = null;
+        general = GetGeneralById((int)march.general_id);
+        if (general != null)
         {
-            gg.is_marched = true;
-            if (gg.IsNotCapacitateAssistant)
+            general.is_marched = true;
+            if (general.IsNotCapacitateAssistant)
             {
                 return;
             }
 
-            foreach (int sst in gg.assistantGeneralList)
+            foreach (int assistantId in general.assistantGeneralList)
             {
-                GeneralVO ggg = GetGeneralById(sst);
-                if (ggg != null)
+                GeneralVO assistant = GetGeneralById(assistantId);
+                if (assistant != null)
                 {
-                    ggg.is_marched = true;
+                    assistant.is_marched = true;
                 }
             }
         }
@@ -474,21 +474,21 @@ public class GeneralProxy : Proxy
 
     public void ResetGeneralMarchState(int generalId)
     {
-        GeneralVO gg = GetGeneralById(generalId);
-        if (gg != null)
+        GeneralVO general = GetGeneralById(generalId);
+        if (general != null)
         {
-            gg.is_marched = false;
-            if (gg.IsNotCapacitateAssistant)
+            general.is_marched = false;
+            if (general.IsNotCapacitateAssistant)
             {
                 return;
             }
 
-            foreach (int sst in gg.assistantGeneralList)
+            foreach (int assistantId in general.assistantGeneralList)
             {
-                GeneralVO ggg = GetGeneralById(sst);
-                if (ggg != null)
+                GeneralVO assistant = GetGeneralById(assistantId);
+                if (assistant != null)
                 {
-                    ggg.is_marched = false;
+                    assistant.is_marched = false;
                 }
             }
         }
@@ -502,21 +502,21 @@ public class GeneralProxy : Proxy
     {
         if (generalId != 0)
         {
-            GeneralVO gg = GetGeneralById(generalId);
-            if (gg != null)
+            GeneralVO general = GetGeneralById(generalId);
+            if (general != null)
             {
-                gg.is_defense = is_defense;
-                if (gg.IsNotCapacitateAssistant)
+                general.is_defense = is_defense;
+                if (general.IsNotCapacitateAssistant)
                 {
                     return;
                 }
 
-                foreach (int sst in gg.assistantGeneralList)
+                foreach (int assistantId in general.assistantGeneralList)
                 {
-                    GeneralVO ggg = GetGeneralById(sst);
-                    if (ggg != null)
+                    GeneralVO assistant = GetGeneralById(assistantId);
+                    if (assistant != null)
                     {
-                        ggg.is_defense = is_defense;
+                        assistant.is_defense = is_defense;
                     }
                 }
             }
@@ -537,24 +537,24 @@ public class GeneralProxy : Proxy
     public void UpdateGeneralByArena(Dictionary<string, ArenaProxy.ArenaTroopVO> troops)
     {
         ClearAllGeneralsByArena();
-        GeneralVO gg = null;
+        GeneralVO general = null;
         foreach (KeyValuePair<string, ArenaProxy.ArenaTroopVO> pair in troops)
         {
-            gg = GetGeneralById(pair.Value.general);
-            if (gg != null)
+            general = GetGeneralById(pair.Value.general);
+            if (general != null)
             {
-                gg.is_arena = true;
-                if (gg.IsNotCapacitateAssistant)
+                general.is_arena = true;
+                if (general.IsNotCapacitateAssistant)
                 {
                     continue;
                 }
 
-                foreach (int sst in gg.assistantGeneralList)
+                foreach (int assistantId in general.assistantGeneralList)
                 {
-                    GeneralVO ggg = GetGeneralById(sst);
-                    if (ggg != null)
+                    GeneralVO assistant = GetGeneralById(assistantId);
+                    if (assistant != null)
                     {
-                        ggg.is_arena = true;
+                        assistant.is_arena = true;
                     }
                 }
             }
@@ -566,17 +566,17 @@ public class GeneralProxy : Proxy
     /// </summary>
     public void UpdateGeneralByArena(int generalId)
     {
-        GeneralVO gg = GetGeneralById(generalId);
-        if (gg != null)
+        GeneralVO general = GetGeneralById(generalId);
+        if (general != null)
         {
-            gg.is_arena = true;
+            general.is_arena = true;
 
-            foreach (int sst in gg.assistantGeneralList)
+            foreach (int assistantId in general.assistantGeneralList)
             {
-                GeneralVO ggg = GetGeneralById(sst);
-                if (ggg != null)
+                GeneralVO assistant = GetGeneralById(assistantId);
+                if (assistant != null)
                 {
-                    ggg.is_arena = true;
+                    assistant.is_arena = true;
                 }
             }
         }
@@ -640,15 +640,15 @@ public class GeneralProxy : Proxy
         string url = "cities/" + CityProxy.GetInstance().City.id + "/generals/enhance";
         DServerConnection.instance.Post<UpdateGeneralResponse>(url, dic, delegate(UpdateGeneralResponse response) {
 
-            GeneralVO gg = new GeneralVO();
-			gg.LoadFromJson(response.result.target);
-			UpdateGeneral(gg);
+            GeneralVO general = new GeneralVO();
+			general.LoadFromJson(response.result.target);
+			UpdateGeneral(general);
 			// Feeders consumed by the server are removed from the roster.
 			RemoveGenerals(response.result.feeder_removed);
 			SeedAssistantGenerals(response.result.general_slot);
             // callback must be non-null. It runs before the player data is reseeded, so it still
             // sees the old player state.
-            callback(gg.id);
+            callback(general.id);
 
             if (response.result.player != null)
             {
@@ -668,9 +668,9 @@ public class GeneralProxy : Proxy
         string url = "cities/" + CityProxy.GetInstance().City.id + "/generals/evolve";
         DServerConnection.instance.Post<UpdateGeneralResponse>(url, dic, delegate(UpdateGeneralResponse response) {
 
-            GeneralVO gg = new GeneralVO();
-			gg.LoadFromJson(response.result.target);
-			UpdateGeneral(gg);
+            GeneralVO general = new GeneralVO();
+			general.LoadFromJson(response.result.target);
+			UpdateGeneral(general);
 			RemoveGenerals(response.result.feeder_removed);
 			SeedAssistantGenerals(response.result.general_slot);
             callback(true);
