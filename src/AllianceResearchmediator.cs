@@ -183,10 +183,10 @@ public class AllianceResearchmediator : DialogMediator<AllianceResearchPanel>
              // A null response shows the popup with an empty message.
              if (response == null||!response.status)
              {
-				ConfirmationVO vo1 = new ConfirmationVO(response!=null?response.error_msg:string.Empty, string.Empty, true,
+				ConfirmationVO confirmation = new ConfirmationVO(response!=null?response.error_msg:string.Empty, string.Empty, true,
 					ConfirmationVO.CONFIRM_BIT, DI18n.T("common.confirm"),
 					null, null);
-				ApplicationFacade.Instance.PopupConfirmDialog(vo1);
+				ApplicationFacade.Instance.PopupConfirmDialog(confirmation);
 
                  return;
              }

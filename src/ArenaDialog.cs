@@ -108,8 +108,8 @@ public class ArenaDialog : MonoBehaviour, IUIPage
 		}
 		else if (PlayerProxy.Instance.PlayerVO.level < 10)
 		{
-			ConfirmationVO data2 = new ConfirmationVO(DI18n.T("errors.arena.level-too-low"), DI18n.T("common.warning"), true);
-			ApplicationFacade.Instance.SendNotification("showConfirmation", data2);
+			ConfirmationVO confirmation = new ConfirmationVO(DI18n.T("errors.arena.level-too-low"), DI18n.T("common.warning"), true);
+			ApplicationFacade.Instance.SendNotification("showConfirmation", confirmation);
 		}
 		else
 		{

@@ -740,7 +740,7 @@ public class AvAProxy : MapProxy
 
 	public void RequestPlayerRankData(Action onComplete = null)
 	{
-		Action rTR = () =>
+		Action updateScores = () =>
 		{
 			m_scoreDelegate.updateCurrentScoresOfPlayers();
 			
@@ -750,7 +750,7 @@ public class AvAProxy : MapProxy
 			}
 		};
 		// Tiles are reloaded first so player scores are computed from current ownership.
-		BattleDelegate.RequestTiles(rTR, true);
+		BattleDelegate.RequestTiles(updateScores, true);
 	}
 
 	protected override void PostOnSocketData()

@@ -105,9 +105,9 @@ public class ItemsManifestVO
 		foreach(KeyValuePair<string, object> item in dic["sorted_items"] as Dictionary<string, object>) {
 			string shopTab = item.Key;
 			items[shopTab] = new List<ItemManifestVO>();
-			foreach(string item2 in item.Value as System.Array) {
+			foreach(string itemName in item.Value as System.Array) {
 				// A name missing from "store" adds a null entry to the tab list.
-				items[shopTab].Add(GetItemManifestByName(item2));
+				items[shopTab].Add(GetItemManifestByName(itemName));
 			}
 		}
 		AdjustItems();
