@@ -148,7 +148,7 @@ public class ArenaReportArmy : ReportTable
 
         if (vm.general != null)
         {
-            generalDetail = Create<ReportGeneralDetail>(pfbReportGeneral.gameObject) as ReportGeneralDetail;
+            generalDetail = Create<ReportGeneralDetail>(pfbReportGeneral.gameObject);
             var localPos = generalDetail.transform.localPosition;
             // z of -5 keeps the general and dragon panels in front of the table background.
             localPos.z = -5;
@@ -163,7 +163,7 @@ public class ArenaReportArmy : ReportTable
 
         if (vm.dragon != null)
         {
-            var dragonDetail = Create<ReportDragonDetail>(pfbReportDragon.gameObject) as ReportDragonDetail;
+            var dragonDetail = Create<ReportDragonDetail>(pfbReportDragon.gameObject);
             var localPos = dragonDetail.transform.localPosition;
             localPos.z = -5;
             dragonDetail.transform.localPosition = localPos;
@@ -180,7 +180,7 @@ public class ArenaReportArmy : ReportTable
             _goTroopTemplate.gameObject.SetActive(true);
             foreach (var unit in vm.units)
             {
-                var unitGo = tbTroops.Create<ReportTroopDetail>(_goTroopTemplate.gameObject) as ReportTroopDetail;
+                var unitGo = tbTroops.Create<ReportTroopDetail>(_goTroopTemplate.gameObject);
                 // Unit arrays are read by index: 0 is fought, 1 survived, 3 level, shown only when
                 // above 0; a fifth entry, when present, is passed to SetAdvInfo. The injured
                 // column is left blank.

@@ -445,7 +445,7 @@ public class AvAChatPanelMediator : DialogMediator<ChatPanel>
 			
 			foreach (ChatMessageVO message in messagesQueue)
 			{
-				DialogContentComponent.PushMessage(message as ChatMessageVO);
+				DialogContentComponent.PushMessage(message);
 			}
 		}
 		

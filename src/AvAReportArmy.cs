@@ -111,7 +111,7 @@ public class AvAReportArmy : ReportTable
             lblAttackerCoordnation.text = string.Format("[{0}, {1}]", army.location.x, army.location.y);
             // The link is only clickable on the attacker's block.
             ReportView.SetLinkButtonData(attacker ? true : false, btnAttackerCoord, army.location.x, army.location.y);
-            (btnAttackerCoord.GetComponent<UIButtonLink>() as UIButtonLink).view = "AVA";
+            btnAttackerCoord.GetComponent<UIButtonLink>().view = "AVA";
         }
         lblAllianceName.text = army.alliance != null ? army.alliance : string.Empty;
 

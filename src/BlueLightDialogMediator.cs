@@ -82,9 +82,9 @@ public class BlueLightDialogMediator : DialogMediator<BlueLightDialog>
 		}
 
 		if (index >= 0 && index < reward_items.Count) {
-			( itemView as BlueLightListItem ).Data = reward_items[index];
-			( itemView as BlueLightListItem ).UpdateContent ();
-			( itemView as BlueLightListItem ).line.gameObject.SetActive (index < reward_items.Count - 1);
+			itemView.Data = reward_items[index];
+			itemView.UpdateContent ();
+			itemView.line.gameObject.SetActive (index < reward_items.Count - 1);
 		}
 		return itemView;
 	}

@@ -333,7 +333,7 @@ public class BookmarksMediator : DialogMediator<BookmarkContent>
         BookmarkContent.emptyCustomizeListMark.SetActive(BookmarkContent.customizeList.IsEmpty);
 	}
 
-    public BookmarkContent BookmarkContent { get { return ((BookmarkContent)DialogContentComponent); } }
+    public BookmarkContent BookmarkContent { get { return DialogContentComponent; } }
 
 	private ListItem CellOfPresetList(TableView tableView, int index)
 	{

@@ -43,7 +43,7 @@ public class ChatBar : MonoBehaviour, MainchromeMediator.IExpandable
 			return;
 
 		// Handle expander button click
-		UIButtonMessage msg = ExpanderButtonBg.gameObject.GetComponent<UIButtonMessage>() as UIButtonMessage;
+		UIButtonMessage msg = ExpanderButtonBg.gameObject.GetComponent<UIButtonMessage>();
 		
 		if ( msg == null)
 			msg = ExpanderButtonBg.gameObject.AddComponent<UIButtonMessage>();

@@ -28,7 +28,7 @@ public class ChatBarMainContainer : MonoBehaviour
 	// Makes the whole container clickable
 	private void InitBackgroundButton()	
 	{
-		UIButtonMessage msg = BackgroundButton.GetComponent<UIButtonMessage>() as UIButtonMessage;
+		UIButtonMessage msg = BackgroundButton.GetComponent<UIButtonMessage>();
 		
 		if (msg == null)
 			msg = BackgroundButton.gameObject.AddComponent<UIButtonMessage>();

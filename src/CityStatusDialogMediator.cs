@@ -954,7 +954,7 @@ public class CityStatusDialogMediator : DialogMediator<CityStatusDialog>
                     if (rubymineProxy.TimeLeft(slot)- ApplicationVO.CurrentServerTime+ 3 <= 0)
                     {
                         this.CloseCurrentDialog();
-                        ((DialogsProxy)this.DialogsProxy).OpenDialog("cityStatusDialog");
+                        this.DialogsProxy.OpenDialog("cityStatusDialog");
                         return;
                     }     
                 }

@@ -100,7 +100,7 @@ public class CountdownGiftProxy : Proxy
 		{
 			if(global::DailyActivityProxy.Instance.treasureQuestVO != null)
 			{
-				return (global::DailyActivityProxy.Instance.treasureQuestVO.countdown_treasure as CountdownGiftVO);
+				return global::DailyActivityProxy.Instance.treasureQuestVO.countdown_treasure;
 			} 
 			else 
 			{

@@ -221,7 +221,7 @@ using UnityEngine;
 			if(!IsDialogRegistred(id))
 				throw new System.ArgumentException(ExceptionMessage.NOT_REGISTRED, "id");
 			
-			return (DialogVO)registredDialogs[id];
+			return registredDialogs[id];
 		}
 		
 		/// <summary>
@@ -714,7 +714,7 @@ using UnityEngine;
 			if(!IsDialogTypeTemplateRegistred(type))
 				throw new System.ArgumentException(ExceptionMessage.NOT_REGISTRED, "type");
 			
-			return (DialogTypeTemplateVO)dialogTypeTemplates[type];
+			return dialogTypeTemplates[type];
 		}
 		
 		public bool IsDialogTypeTemplateRegistred(string type)

@@ -82,7 +82,7 @@ public class DragonBattleFormationMediator : DialogMediator<DragonBattleFormatio
 		MainDialog dialog = Dialog as MainDialog;
 		dialog.HasGoBackButton = true;
 		dialog.ClearGoBackHandlers();
-		(dialog as MainDialog).GoBack += (System.Object sender, System.EventArgs e) => {
+		dialog.GoBack += (System.Object sender, System.EventArgs e) => {
 			CloseCurrentDialog();
 		};
 		

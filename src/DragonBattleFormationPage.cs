@@ -58,7 +58,7 @@ public class DragonBattleFormationPage : DialogContent, IUIPage
             PrivetorUtilities.Utils.AddChild(slots[i].transform, pre);
             pre.GetComponent<FormationSlotItem>().ItemIndex = i;
             
-            LoadTexture tex = slots[i].GetComponentInChildren<LoadTexture>() as LoadTexture;
+            LoadTexture tex = slots[i].GetComponentInChildren<LoadTexture>();
     
             // Sprite names follow "formationslot" + index + suffix, e.g. slot 2 empty is
             // "formationslot2empty".

@@ -31,7 +31,7 @@ public class DragonKeepDialogXMediator : DialogMediator<DragonKeepDialogX>
 		base.OnDialogCreated (request);
 
 		// Modify Dialog Title Position
-		dragonKeepDialogX = this.DialogContentComponent as DragonKeepDialogX;
+		dragonKeepDialogX = this.DialogContentComponent;
 		// The title is shifted left to x = -40 while this dialog is open.
 		Vector3 pos = (Dialog as MainDialog).TitleLabel.transform.localPosition;
 		pos.x = -40f;

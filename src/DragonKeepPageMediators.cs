@@ -35,7 +35,7 @@ public class DragonKeepFeedMediator : Mediator
 
     void UseItemHandler(object sender, ListItem.ItemEventArgs e)
     {
-        ListItem.ItemEventArgs parm = (ListItem.ItemEventArgs)e;
+        ListItem.ItemEventArgs parm = e;
 
         DragonFoodVO dragonFoodVO = parm.body as DragonFoodVO;
         // Bundles and extended items go through the player's item inventory instead of feeding, so

@@ -47,11 +47,11 @@ public class DummyItemEventCom : ListItem
 	/// </summary>
 	void BannerReLine(int n)
 	{
-		int star = (int)360;
-		int width = (int)120;
-		int posX = (int)( 40 + 226);
+		int star = 360;
+		int width = 120;
+		int posX = 40 + 226;
 		
-		int extra = (int)(star - width * n) / 2;
+		int extra = (star - width * n) / 2;
 		for(int i = 0;i<n;i++)
 		{
 			var vec = materials[i].transform.localPosition;

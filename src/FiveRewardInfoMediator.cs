@@ -28,7 +28,7 @@ public class FiveRewardInfoMediator : DialogMediator<FiveRewardInfoPanel>
         var needPointStr = dataDic["needPoint"] as string;
         var needPoint = long.Parse(needPointStr);
         var prizeItemList = dataDic["prizeItemList"] as List<PrizeItem>;
-        (DialogContentComponent as FiveRewardInfoPanel).UpdateContent(prizeItemList, needPoint);
+        DialogContentComponent.UpdateContent(prizeItemList, needPoint);
         DialogContentComponent.OkButtonPressed += new System.EventHandler(OnOkClick);
     }
     #endregion

@@ -24,7 +24,7 @@ public class FiveRewardMediator : DialogMediator<FiveRewardPanel>
         base.OnDialogCreated(request);
 
         Dialog.Title = PrivetorUtilities.DI18n.T("common.reward");
-        (DialogContentComponent as FiveRewardPanel).UpdateContent(FivePointEventProxy.Instance.fivePointVo);
+        DialogContentComponent.UpdateContent(FivePointEventProxy.Instance.fivePointVo);
         (Dialog as PopupDialog).UpdateSize();
     }
 

@@ -50,7 +50,7 @@ public class GameCenterChallengeManager : MonoBehaviour
 						long.TryParse(strings[i+1], out score);
 						// Friends scoring at or above the player's might are dropped, so only
 						// lower scores are offered.
-						if(score >= (PlayerProxy.Instance as PlayerProxy).PlayerVO.might) {
+						if(score >= PlayerProxy.Instance.PlayerVO.might) {
 							continue;
 						}
 						ChallengeVO vo = new ChallengeVO(strings[i],score, String.Empty, strings[i+2]);
@@ -135,7 +135,7 @@ public class GameCenterChallengeManager : MonoBehaviour
 			long.TryParse(strings[1], out score);
 			// Only challenges with a score at or above the player's might are shown; lower ones
 			// are ignored.
-			if(score < (PlayerProxy.Instance as PlayerProxy).PlayerVO.might) {
+			if(score < PlayerProxy.Instance.PlayerVO.might) {
 				return;
 			}
 			ChallengeVO vo = new ChallengeVO(strings[0],score, String.Empty, strings[2]);

@@ -80,7 +80,7 @@ public class GeneralDetailMediator : DialogMediator<GeneralDetail>
 	void UpdateSize(bool isSmall)
 	{
 		if (isSmall) {
-			(this.DialogContentComponent as GeneralDetail).UpdateSize(isSmall);
+			this.DialogContentComponent.UpdateSize(isSmall);
 			(this.Dialog as PopupDialog).UpdateSize();	
 		}
 	}

@@ -16,7 +16,7 @@ public class ItemPopuDialog : BasicDialog
         // Puts the frame's origin at the left edge and half the adapted height, so the content is
         // positioned from the top-left of the UI root.
         ContentFrame.transform.localPosition 
-            = (Vector2)new Vector2(-uiRoot.manualWidth / 2, ScreenAdapter.AdaptedScreenHeight / 2);
+            = new Vector2(-uiRoot.manualWidth / 2, ScreenAdapter.AdaptedScreenHeight / 2);
 
     }
     public void HideMask()

@@ -1174,8 +1174,8 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
             RefreshRustEviveBar(job, tab);
         }
 
-        UISprite noc = (UISprite)btnTrain.transform.FindChild("noc").GetComponent<UISprite>();
-        UILabel jobCount = (UILabel)btnTrain.transform.FindChild("jobCount").GetComponent<UILabel>();
+        UISprite noc = btnTrain.transform.FindChild("noc").GetComponent<UISprite>();
+        UILabel jobCount = btnTrain.transform.FindChild("jobCount").GetComponent<UILabel>();
         // The badge counts train and revive bars together.
         if (trainTabs.Count > 0 || rustEviveTabs.Count > 0) {
             noc.gameObject.SetActive(true);
@@ -1199,8 +1199,8 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
             UpdateBuidlingSpeedUp(job.IsFreeJob(), item.Value);
         }
 
-        UISprite noc = (UISprite)btnBuild.transform.FindChild("noc").GetComponent<UISprite>();
-        UILabel jobCount = (UILabel)btnBuild.transform.FindChild("jobCount").GetComponent<UILabel>();
+        UISprite noc = btnBuild.transform.FindChild("noc").GetComponent<UISprite>();
+        UILabel jobCount = btnBuild.transform.FindChild("jobCount").GetComponent<UILabel>();
         if (buildTabs.Count > 0) {
             noc.gameObject.SetActive(true);
             jobCount.gameObject.SetActive(true);
@@ -1218,8 +1218,8 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
             RefreshAlliancebaseBar(job, tab);
         }
 
-        UISprite noc = (UISprite)btnAlliancebaseBuild.transform.FindChild("noc").GetComponent<UISprite>();
-        UILabel jobCount = (UILabel)btnAlliancebaseBuild.transform.FindChild("jobCount").GetComponent<UILabel>();
+        UISprite noc = btnAlliancebaseBuild.transform.FindChild("noc").GetComponent<UISprite>();
+        UILabel jobCount = btnAlliancebaseBuild.transform.FindChild("jobCount").GetComponent<UILabel>();
         if (alliancebaseBuildTabs.Count > 0) {
             noc.gameObject.SetActive(true);
             jobCount.gameObject.SetActive(true);
@@ -1236,8 +1236,8 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
         UILabel info = tab.transform.FindChild("info").GetComponent<UILabel>();
         UIImageButton speedupBtn = tab.transform.FindChild("SpeedupButton").GetComponent<UIImageButton>();
 
-        UISprite noc = (UISprite)btn.transform.FindChild("noc").GetComponent<UISprite>();
-        UILabel jobCount = (UILabel)btn.transform.FindChild("jobCount").GetComponent<UILabel>();
+        UISprite noc = btn.transform.FindChild("noc").GetComponent<UISprite>();
+        UILabel jobCount = btn.transform.FindChild("jobCount").GetComponent<UILabel>();
         if (job != null) {
             info.text = job.DisplayName(CityProxy.GetInstance().City) + " "+job.FormattedRemainningTime();
             // Progress() is on a 0–100 scale: 45 becomes a slider value of 0.45.
@@ -1277,8 +1277,8 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
         UILabel info = tab.transform.FindChild("info").GetComponent<UILabel>();
         UIImageButton speedupBtn = tab.transform.FindChild("SpeedupButton").GetComponent<UIImageButton>();
 
-        UISprite noc = (UISprite)btn.transform.FindChild("noc").GetComponent<UISprite>();
-        UILabel jobCount = (UILabel)btn.transform.FindChild("jobCount").GetComponent<UILabel>();
+        UISprite noc = btn.transform.FindChild("noc").GetComponent<UISprite>();
+        UILabel jobCount = btn.transform.FindChild("jobCount").GetComponent<UILabel>();
         if (job != null) {
             info.text = job.DisplayName(null) + " " + job.FormattedRemainningTime();
             progress.sliderValue = job.Progress() / 100f;
@@ -1436,8 +1436,8 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
             }
         }
 
-        UISprite noc = (UISprite)btnMarch.transform.FindChild("noc").GetComponent<UISprite>();
-        UILabel jobCount = (UILabel)btnMarch.transform.FindChild("jobCount").GetComponent<UILabel>();
+        UISprite noc = btnMarch.transform.FindChild("noc").GetComponent<UISprite>();
+        UILabel jobCount = btnMarch.transform.FindChild("jobCount").GetComponent<UILabel>();
         // The badge counts encamped marches read fresh from the city, not encampedMarchTabs, so it
         // can change before the tab is rebuilt.
         if ((marchJobTabs.Count + CityProxy.GetInstance().City.EncampedMarches().Count) > 0) {
@@ -1462,20 +1462,20 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
             }
             
         }
-        UISprite noc = (UISprite)btnWorldBossMarch.transform.FindChild("noc").GetComponent<UISprite>();
-        UILabel jobCount = (UILabel)btnWorldBossMarch.transform.FindChild("jobCount").GetComponent<UILabel>();
+        UISprite noc = btnWorldBossMarch.transform.FindChild("noc").GetComponent<UISprite>();
+        UILabel jobCount = btnWorldBossMarch.transform.FindChild("jobCount").GetComponent<UILabel>();
         // The world-boss count badge is always hidden, however many jobs exist.
         noc.gameObject.SetActive(false);
         jobCount.gameObject.SetActive(false);
 
     }
     private void SetGeneralIcon(GameObject tab, GeneralVO general){
-        LoadTexture gv = (LoadTexture)tab.transform.FindChild("icon").GetComponent<LoadTexture>();
+        LoadTexture gv = tab.transform.FindChild("icon").GetComponent<LoadTexture>();
         // A null general falls back to the "empty_general" icon.
         gv.spriteName = general != null ? general.icon : "empty_general";
     }
     private void setGeneralIcon(GameObject tab, March march) {
-        LoadTexture gv = (LoadTexture)tab.transform.FindChild("icon").GetComponent<LoadTexture>();
+        LoadTexture gv = tab.transform.FindChild("icon").GetComponent<LoadTexture>();
         GeneralVO general = march.generalVO;
         if(general != null ) {
            gv.spriteName = general.icon;
@@ -1496,8 +1496,8 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
             }
         }
 
-        UISprite noc = (UISprite)btnTroopAvA.transform.FindChild("noc").GetComponent<UISprite>();
-        UILabel jobCount = (UILabel)btnTroopAvA.transform.FindChild("jobCount").GetComponent<UILabel>();
+        UISprite noc = btnTroopAvA.transform.FindChild("noc").GetComponent<UISprite>();
+        UILabel jobCount = btnTroopAvA.transform.FindChild("jobCount").GetComponent<UILabel>();
 
         // The AvA badge counts the battle delegate's march jobs, which can differ from the number
         // of bars drawn in the tab.
@@ -1520,8 +1520,8 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
             RefreshBar(job, tab);
         }
         
-        UISprite noc = (UISprite)btnDragon.transform.FindChild("noc").GetComponent<UISprite>();
-        UILabel jobCount = (UILabel)btnDragon.transform.FindChild("jobCount").GetComponent<UILabel>();
+        UISprite noc = btnDragon.transform.FindChild("noc").GetComponent<UISprite>();
+        UILabel jobCount = btnDragon.transform.FindChild("jobCount").GetComponent<UILabel>();
         // With no recovery jobs the dragon button itself is hidden, not just its badge.
         if (dragonTabs.Count > 0) {
             btnDragon.gameObject.SetActive(true);
@@ -1544,8 +1544,8 @@ public class JobView : MonoBehaviour, MainchromeMediator.IExpandable
             RefreshBar(job, tab);
         }
         
-        UISprite noc = (UISprite)avabtnDragon.transform.FindChild("noc").GetComponent<UISprite>();
-        UILabel jobCount = (UILabel)avabtnDragon.transform.FindChild("jobCount").GetComponent<UILabel>();
+        UISprite noc = avabtnDragon.transform.FindChild("noc").GetComponent<UISprite>();
+        UILabel jobCount = avabtnDragon.transform.FindChild("jobCount").GetComponent<UILabel>();
         if (avadragonTabs.Count > 0) {
             avabtnDragon.gameObject.SetActive(true);
             noc.gameObject.SetActive(true);

@@ -684,7 +684,7 @@ public class LinkGameDialog : DialogContent
         for (int i = 0; i < rewardListItems.Count; i++)
         {
             var item = Instantiate(rewardItem) as GameObject;
-            LinkGameRewardItem rewardItemContainer = item.transform.GetComponent<LinkGameRewardItem>() as LinkGameRewardItem;
+            LinkGameRewardItem rewardItemContainer = item.transform.GetComponent<LinkGameRewardItem>();
             rewardItemContainer.Image.spriteName = GetItemManifestByName(rewardListItems[i].item_name).icon;
             rewardItemContainer.Num.text = "X " + rewardListItems[i].quantity;
             for (int j = 0; j < dataState.special_group_items.Count; j++)

@@ -40,7 +40,7 @@ public class LoginRewardGetDialog : MonoBehaviour
         {
             // One grid entry is built per normal item; entries already under the grid are not
             // cleared first.
-            GameObject tempItem = (GameObject)Instantiate(itemTemplate) as GameObject;
+            GameObject tempItem = (GameObject)Instantiate(itemTemplate);
             tempItem.transform.parent = grid.transform;
             tempItem.transform.localScale = Vector3.one;
             tempItem.transform.localPosition = Vector3.zero;
