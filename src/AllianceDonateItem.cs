@@ -75,7 +75,7 @@ public class AllianceDonateItem : ListItem {
 		// For example, 7 donated of 20 gives 35, slider 0.35 and label "35%".
 		var percent = ((RequestVO.donated_quantity * 100) / RequestVO.quantity);
 		slider.sliderValue = finished ? 1f : percent / 100f; // when donate_quantity = 0 and quantity = 0 
-		lblPercent.text = finished ? "100%" : (int)percent + "%";
+		lblPercent.text = finished ? "100%" : percent + "%";
 
 		// Own and finished requests show no action button, whatever the type.
 		if (RequestVO.isOwnRequest || finished)

@@ -65,7 +65,7 @@ public class ArenaFightListTroopDetail : MonoBehaviour
     public void Awake()
     {
         UIPanel[] componentsInChildren = base.GetComponentsInChildren<UIPanel>();
-        for (int i = 0; i < (int)componentsInChildren.Length; i++)
+        for (int i = 0; i < componentsInChildren.Length; i++)
         {
             componentsInChildren[i].NestScrollView = true;
         }

@@ -770,7 +770,7 @@ public class AvAProxy : MapProxy
 			// true.
 			this.m_avaStatus = data;
 			SendNotification("avaactivityupdated", this);
-			m_flowControlDelegate.SetRounds(m_avaStatus.rounds, (int)m_avaStatus.end_at);
+			m_flowControlDelegate.SetRounds(m_avaStatus.rounds, m_avaStatus.end_at);
 		}
 	}
 

@@ -108,7 +108,7 @@ public class AvATroopDialogMediator : DialogMediator<AvATroopDialog>
         if (e.num < 1 || cityProxy.City.GetJobs(CityProxy.WHERE_TRAIN_UNITS).Count >= cityProxy.City.queue_lengths[CityProxy.WHERE_TRAIN_UNITS])
         {
             string tip = e.num < 1 ? "confirm.train-troops-zero.tip" : "confirm.train-queue.tip";
-            SendNotification(NotificationConstants.SHOW_CONFIRMATION, new ConfirmationVO(tip.T(), "common.warning".T(), true, (uint)ConfirmationVO.CONFIRM_BIT));
+            SendNotification(NotificationConstants.SHOW_CONFIRMATION, new ConfirmationVO(tip.T(), "common.warning".T(), true, ConfirmationVO.CONFIRM_BIT));
         }
         else
         {
@@ -120,7 +120,7 @@ public class AvATroopDialogMediator : DialogMediator<AvATroopDialog>
     {
         if (e.num < 1)
         {
-            SendNotification(NotificationConstants.SHOW_CONFIRMATION, new ConfirmationVO("confirm.train-troops-zero.tip".T(), "common.warning".T(), true, (uint)ConfirmationVO.CONFIRM_BIT));
+            SendNotification(NotificationConstants.SHOW_CONFIRMATION, new ConfirmationVO("confirm.train-troops-zero.tip".T(), "common.warning".T(), true, ConfirmationVO.CONFIRM_BIT));
         }
         else if (PlayerProxy.Instance.PlayerVO.rubies < e.ruby)
         {

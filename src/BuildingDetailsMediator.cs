@@ -793,7 +793,7 @@ public class BuildingDetailsMediator : DialogMediator<BuildingDetails>
 					SendNotification("requestPaymentList",StoreKitManager.TYPE_QUICK_SHOP);
 					return ;
 				}
-				RubyWarn.CheckAndExecute( RubyWarn.WarnPoint.InstantUpgrade, (int)nextLevelRequirements.ruby , delegate(){
+				RubyWarn.CheckAndExecute( RubyWarn.WarnPoint.InstantUpgrade, nextLevelRequirements.ruby , delegate(){
 					CityProxy.InstantUpgradeBuilding (cityID.ToString (), slot, buildingData.location,buildingData.type);
 				});
 			}

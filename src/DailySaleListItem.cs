@@ -114,7 +114,7 @@ public class DailySaleListItem : ListItem
     {
         // The price cached by Init is checked locally first. Without enough rubies, the payment
         // list opens and nothing is bought.
-        bool hasEnoughRubies = PlayerProxy.Instance.PlayerVO.rubies >= ( int )salePrice;
+        bool hasEnoughRubies = PlayerProxy.Instance.PlayerVO.rubies >= salePrice;
         if( !hasEnoughRubies )
         {
             ApplicationFacade.Instance.SendNotification( ApplicationFacade.requestPaymentList );

@@ -160,7 +160,7 @@ public class DailySaleProxy : Proxy {
                 daily_sale.MyRes res = ProtoBuf.Serializer.Deserialize<daily_sale.MyRes>(stream);
                 if (res.event_type == daily_sale.EventType.DEFAULT) {
                     defaultItemTimesList.Clear();
-                    defaultReqAt = (long)res.req_at;
+                    defaultReqAt = res.req_at;
                     // This is seconds until midnight of the server time, e.g. 22:30:00 gives 1800.
                     // Only the default sale tracks this value.
                     waitToFreshSeconds = GetWaitToFreshRemainSeconds((int)res.req_at);
@@ -182,7 +182,7 @@ public class DailySaleProxy : Proxy {
                     }
                 } else if (res.event_type == daily_sale.EventType.SPECIAL) {
                     specialItemTimesList.Clear();
-                    specialReqAt = (long)res.req_at;
+                    specialReqAt = res.req_at;
                     if (res.daily_sale != null) {
                         specialDailySaleId = res.daily_sale.daily_sale_id;
                     } else {

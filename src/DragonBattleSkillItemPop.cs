@@ -288,7 +288,7 @@ public class DragonBattleSkillItemPop : UIPageMediator
 			DragonDetailsVO currentDragon = (ApplicationFacade.Instance.RetrieveProxy("DragonFeedProxy") as DragonFeedProxy).CurrentDragon;
 			float attackAverage = (currentDragon.Melee(currentDragon.CurrentLevel).total + currentDragon.Ranged(currentDragon.CurrentLevel).total) / 2f;
 			float life = (float)currentDragon.Life(currentDragon.CurrentLevel).total;
-			int baseValue = (int)dragonSkillValueVO.dragon_skill_values[currentDragon.ID - 1].dragon[levelVo.level - 1].base_value;
+			int baseValue = dragonSkillValueVO.dragon_skill_values[currentDragon.ID - 1].dragon[levelVo.level - 1].base_value;
 			int value = 0;
 			string dragonType = currentDragon.dragonType;
 			switch (dragonType)

@@ -229,7 +229,7 @@ public class DragonDetailsVO
 	{
 		DragonDetailsVO.DragonAttribute attribute = new DragonDetailsVO.DragonAttribute();
 		attribute.dragon = (float)this.template.Find((DragonLevelTemplateVO vo) => vo.level == level).melee;
-		attribute.gear = (float)this.dragonVO.melee_attack_setarmor;
+		attribute.gear = this.dragonVO.melee_attack_setarmor;
 		attribute.total = attribute.dragon + attribute.gear;
 		return attribute;
 	}
@@ -237,7 +237,7 @@ public class DragonDetailsVO
 	{
 		DragonDetailsVO.DragonAttribute attribute = new DragonDetailsVO.DragonAttribute();
 		attribute.dragon = (float)this.template.Find((DragonLevelTemplateVO vo) => vo.level == level).ranged;
-		attribute.gear = (float)this.dragonVO.ranged_attack_setarmor;
+		attribute.gear = this.dragonVO.ranged_attack_setarmor;
 		attribute.total = attribute.dragon + attribute.gear;
 		return attribute;
 	}

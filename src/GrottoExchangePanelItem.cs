@@ -44,7 +44,7 @@ public class GrottoExchangePanelItem:MonoBehaviour
         checkSprite.gameObject.SetActive(true);
         // Reads the live owned count from the proxy, not the quantity passed to SetData.
         int ownCount = (int) GrottoProxy.Instance.SoulPieceQuantity;
-        int boundCount = (int)GrottoDataTables.Config.pieces_to_soul;
+        int boundCount = GrottoDataTables.Config.pieces_to_soul;
         // Reports how many whole souls the owned pieces can buy, e.g. 25 pieces at 10 per soul
         // gives 2. Integer division drops the remainder, and a zero config value would throw.
         OnSelectItem.Invoke(type, ownCount / boundCount);

@@ -290,7 +290,7 @@ public class JobSpeedupDialogMediator : DialogMediator<JobSpeedupDialog>
 			// taken as seconds: 3600 moves run_at back by 3600.
 			if (speedEffect < 1.0f) {
 				// 1 = 100% speed which means it's time will be set to now, number less than 1 is percentage
-				int remainTime = (int)jobVo.RemainingTime();
+				int remainTime = jobVo.RemainingTime();
 				runAt = jobVo.run_at - Convert.ToInt32(Math.Floor(remainTime * (1-speedEffect)));				
 			} else {
 				runAt = jobVo.run_at - Convert.ToInt32((float)ItemsManifestProxy.itemsManifestVO.SpeedUpEffects[itemType]);
