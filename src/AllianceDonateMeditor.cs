@@ -118,7 +118,7 @@ public class AllianceDonateMeditor : DialogMediator<AllianceDonatePanel>
 			{
 				// On failure the server's error message is shown in a dialog and no local state
 				// changes.
-				ConfirmationVO msg = new ConfirmationVO(response.error_msg, "confirm.error.title".T(), true, 2u, string.Empty, null, null, true, false, string.Empty, null, string.Empty);
+				ConfirmationVO msg = new ConfirmationVO(response.error_msg, "confirm.error.title".T(), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, true, false, string.Empty, null, string.Empty);
 				ApplicationFacade.Instance.PopupConfirmDialog(msg);
 			}
 		});

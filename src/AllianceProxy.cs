@@ -196,7 +196,7 @@ public class AllianceProxy : Proxy
 				}
 				else
 				{
-					ConfirmationVO vo = new ConfirmationVO(DI18n.T("alliance.flag.invalid"), DI18n.T("confirm.error.title"), true, 2);
+					ConfirmationVO vo = new ConfirmationVO(DI18n.T("alliance.flag.invalid"), DI18n.T("confirm.error.title"), true, ConfirmationVO.CONFIRM_BIT);
 					SendNotification("showConfirmation", vo);
 				}
 			},

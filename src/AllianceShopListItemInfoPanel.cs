@@ -191,7 +191,7 @@ private void setButton()
                 
             {
                 // Server failures are shown to the user as an error confirmation popup.
-                ConfirmationVO data = new ConfirmationVO(response.error_msg, DI18n.T("confirm.error.title"), true, 2u);
+                ConfirmationVO data = new ConfirmationVO(response.error_msg, DI18n.T("confirm.error.title"), true, ConfirmationVO.CONFIRM_BIT);
                 ApplicationFacade.Instance.PopupConfirmDialog(data);
             }
             

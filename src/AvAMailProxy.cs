@@ -309,7 +309,7 @@ public class AvAMailProxy : Proxy
 		DServerConnection.instance.Post<AvAComposeMailResponse>("ava/notifications/send_mail", param, delegate(AvAComposeMailResponse response) {
 			if(!response.success)
 			{
-				ConfirmationVO confirmation = new ConfirmationVO(response.err_msg, DI18n.T("confirm.error.title"), true, 2);
+				ConfirmationVO confirmation = new ConfirmationVO(response.err_msg, DI18n.T("confirm.error.title"), true, ConfirmationVO.CONFIRM_BIT);
 				SendNotification( "showConfirmation", confirmation);
 			}
 			else{

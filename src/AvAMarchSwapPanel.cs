@@ -32,10 +32,10 @@ public class AvAMarchSwapPanel : MarchSwapPanel
 		if (UsingCustomTroop) {
 			marchHandlerWrapper ();
 		} else if (selectTroopsList.TroopsTotal == 0) {
-			ConfirmationVO vo = new ConfirmationVO (PrivetorUtilities.DI18n.T ("confirm.no-selected-troops.description"), PrivetorUtilities.DI18n.T ("common.warning"), true, 2u);
+			ConfirmationVO vo = new ConfirmationVO (PrivetorUtilities.DI18n.T ("confirm.no-selected-troops.description"), PrivetorUtilities.DI18n.T ("common.warning"), true, ConfirmationVO.CONFIRM_BIT);
 			popupWarningWrapper (vo);
 		} else if (selectTroopsList.TroopsTotal > selectTroopsList.GetAVATroopLimit()) {
-			ConfirmationVO vo = new ConfirmationVO (PrivetorUtilities.DI18n.T ("confirm.attack-cannot-exceed-maximum.description"), PrivetorUtilities.DI18n.T ("common.warning"), true, 2u);
+			ConfirmationVO vo = new ConfirmationVO (PrivetorUtilities.DI18n.T ("confirm.attack-cannot-exceed-maximum.description"), PrivetorUtilities.DI18n.T ("common.warning"), true, ConfirmationVO.CONFIRM_BIT);
 			popupWarningWrapper (vo);
 		} else if (SelectMarchTypeContent.selected == MarchType.TROOP_SAVING || SelectMarchTypeContent.selected == MarchType.TROOP_UPDATING) {
 			troopSavingHandleWrapper ();
@@ -50,7 +50,7 @@ public class AvAMarchSwapPanel : MarchSwapPanel
 					// battle blocks the whole march; unknown assistant ids are skipped.
 					if (assistant.is_marched ||this.IsGeneralBusyInAvA(assistant.id)) {
 						dic["notice"] = PrivetorUtilities.DI18n.T("dialogs.general.assistant.button");
-						ConfirmationVO vo = new ConfirmationVO (PrivetorUtilities.DI18n.T ("dialogs.notmeettheconditions.popupnotic",dic), PrivetorUtilities.DI18n.T ("common.warning"), true, 2u);
+						ConfirmationVO vo = new ConfirmationVO (PrivetorUtilities.DI18n.T ("dialogs.notmeettheconditions.popupnotic",dic), PrivetorUtilities.DI18n.T ("common.warning"), true, ConfirmationVO.CONFIRM_BIT);
 						popupWarningWrapper (vo);
 						return;
 					}

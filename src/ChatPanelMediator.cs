@@ -266,7 +266,7 @@ public class ChatPanelMediator : DialogMediator<ChatPanel> {
 				// then warned. Private messages never raise this warning.
 				if(room!= ChatRoomType.RoomType.PRIVATE && !this.chatProxy.GetJoinedStatus(room))
 				{
-					SendNotification("showConfirmation", new ConfirmationVO(DI18n.T("chat.not-connected-alert.description"), DI18n.T("chat.not-connected-alert.title"), true, 2u, string.Empty, null, null, false, false, string.Empty, null, string.Empty));
+					SendNotification("showConfirmation", new ConfirmationVO(DI18n.T("chat.not-connected-alert.description"), DI18n.T("chat.not-connected-alert.title"), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, string.Empty, null, string.Empty));
 				}
 			}
 			else

@@ -38,7 +38,7 @@ public class ChoosePlayerNameMediator : DialogMediator<ChoosePlayerName>
             }
             else
             {
-                ConfirmationVO confirmation = new ConfirmationVO(PrivetorUtilities.DI18n.T("common.inputlimit-2-16"), PrivetorUtilities.DI18n.T("confirm.error.title"), true, 2, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
+                ConfirmationVO confirmation = new ConfirmationVO(PrivetorUtilities.DI18n.T("common.inputlimit-2-16"), PrivetorUtilities.DI18n.T("confirm.error.title"), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
                 SendNotification("showConfirmation", confirmation);
                 // The input is cleared after a length error.
                 Clear();

@@ -52,7 +52,7 @@ public class DismissTroopsMediator : DialogMediator<DismissTroopsDialog>
     {
         if (num < 1)
         {
-            ConfirmationVO confirmation = new ConfirmationVO(DI18n.T("dialogs.dismiss-troops-zero.tip"), DI18n.T("common.warning"), true, 2u, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
+            ConfirmationVO confirmation = new ConfirmationVO(DI18n.T("dialogs.dismiss-troops-zero.tip"), DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, string.Empty, null, string.Empty);
             this.SendNotification("showConfirmation", confirmation);
             return;
         }

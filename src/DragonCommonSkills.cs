@@ -73,7 +73,7 @@ public class DragonCommonSkills : MonoBehaviour
 			}
 			if (!hasreqLevel)
 			{
-				ConfirmationVO confirmationVO = new ConfirmationVO(PrivetorUtilities.DI18n.T("confirm.building-hospital.level.desc"), PrivetorUtilities.DI18n.T("common.warning"), true, (uint)2, string.Empty);
+				ConfirmationVO confirmationVO = new ConfirmationVO(PrivetorUtilities.DI18n.T("confirm.building-hospital.level.desc"), PrivetorUtilities.DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT, string.Empty);
 				ApplicationFacade.Instance.SendNotification("showConfirmation", confirmationVO);
 				return;
 			}

@@ -496,7 +496,7 @@ public class DragonKeepBottom : UIPageMediator
             {
                 return lock_dragonquest;
             }
-            var confirmVO = new ConfirmationVO(DI18n.T("confirm.dragon-quest.warning1"), DI18n.T("common.warning"), true, 2u)
+            var confirmVO = new ConfirmationVO(DI18n.T("confirm.dragon-quest.warning1"), DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT)
             {
                 sub_description = DI18n.T("confirm.dragon-quest.warning2"),
                 spriteName = string.Empty

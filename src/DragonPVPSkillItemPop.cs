@@ -245,14 +245,14 @@ public class DragonPVPSkillItemPop : UIPageMediator
         // notice wins.
         if (DragonFeedProxy.CurrentDragon.getSkilllLevelByPos(pos) >= DragonFeedProxy.CurrentDragon.CurrentLevel)
         {
-            ConfirmationVO confirmation = new ConfirmationVO(DI18n.T("dialogs.dragonskill.noticeupgradedragon"), DI18n.T("common.warning"), true, 2, string.Empty, null, null, false, false, "", null, string.Empty);
+            ConfirmationVO confirmation = new ConfirmationVO(DI18n.T("dialogs.dragonskill.noticeupgradedragon"), DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, "", null, string.Empty);
             SendNotification("showConfirmation", confirmation);
         }
         else if (itemNum < qty)
         {
             Dictionary<string, object> Param = new Dictionary<string, object>();
             Param["item_name"] = DI18n.T("items.DragonSkillUpgrade.name");
-            ConfirmationVO vo = new ConfirmationVO(DI18n.T("dialogs.dragonskill.notenoughitem", Param), DI18n.T("common.warning"), true, 2, string.Empty, null, null, false, false, "", null, string.Empty);
+            ConfirmationVO vo = new ConfirmationVO(DI18n.T("dialogs.dragonskill.notenoughitem", Param), DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT, string.Empty, null, null, false, false, "", null, string.Empty);
             SendNotification("showConfirmation", vo);
         }
         else

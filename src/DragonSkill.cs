@@ -175,7 +175,7 @@ public class DragonSkill : UIPageMediator
 					}
 				}
 				if(isUseHospital == false) {
-					ConfirmationVO data = new ConfirmationVO(DI18n.T("confirm.building-hospital.level.desc"), DI18n.T("common.warning"), true, 2,string.Empty,null,null,false,false);
+					ConfirmationVO data = new ConfirmationVO(DI18n.T("confirm.building-hospital.level.desc"), DI18n.T("common.warning"), true, ConfirmationVO.CONFIRM_BIT,string.Empty,null,null,false,false);
 			    	SendNotification("showConfirmation", data);
 					return;
 				}

@@ -41,7 +41,7 @@ public class GeneralSaveDialogMediator : DialogMediator<GeneralSaveDialog>
 		// Name must be 2 to 10 characters after trimming leading whitespace; an empty trim array
 		// means whitespace.
 		if(!Validations.ValidStringLength(this.dlg.inputName.text.TrimStart(new char[]{}), 2, 10)) {
-			ConfirmationVO confirmation = new ConfirmationVO(DI18n.T("confirm.namelen.general"), DI18n.T("confirm.error.title"), true, 2u);
+			ConfirmationVO confirmation = new ConfirmationVO(DI18n.T("confirm.namelen.general"), DI18n.T("confirm.error.title"), true, ConfirmationVO.CONFIRM_BIT);
 			SendNotification("showConfirmation", confirmation);
 			return;
 		}
