@@ -1681,7 +1681,7 @@ public class CityMeditor : CitySceneMediator
 		string value = String.Empty;
 
 		//cityview 在插槽6~36
-		for (int i = 6; i <= 36; i++)
+		for (int i = 6; i <= BuildingConstants.CITY_MAX_BUILDING_SLOT; i++)
 		{
 			if (IsEmptySlotByCityView(i, "city"))
 			{

@@ -495,7 +495,7 @@ public class GuidanceTaskMeditor
 	public void ViewSlotLocationNoIsland()
 	{
 		CityMeditor cityMeditor = (CityMeditor)Facade.Instance.RetrieveMediator("cityview");
-		for (int i = 6; i <= 36; i++)
+		for (int i = 6; i <= BuildingConstants.CITY_MAX_BUILDING_SLOT; i++)
 		{
 			GameObject slot = cityMeditor.GetCityView().GetSlot(i);
 			if (slot != null)
@@ -622,7 +622,7 @@ public class GuidanceTaskMeditor
 		switch (viewType.ToLower())
 		{
 		case "city":
-			for (int slot = 6; slot <= 36; slot++)
+			for (int slot = 6; slot <= BuildingConstants.CITY_MAX_BUILDING_SLOT; slot++)
 			{
 				if (cityMeditor.IsEmptySlot(slot))
 				{
