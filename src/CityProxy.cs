@@ -1488,7 +1488,7 @@ public class CityProxy : Proxy
        
 
         Vector2 startPoint = useAssignedStartPos ? new Vector2(startX, startY) : new Vector2(City.x, City.y);
-        double campDistance = MapProxy.CaculateDistance(750, 750, startPoint, endPoint);
+        double campDistance = MapProxy.CaculateDistance(MapConstants.COLS, MapConstants.ROWS, startPoint, endPoint);
 
         //所有部队中最低行军速度为部队速度值，开启加速时最高不能超过1000，超过1000的使用1000计算
         int minSpeed = 9999;
