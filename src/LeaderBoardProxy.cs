@@ -211,7 +211,7 @@ public class LeaderBoardProxy : Proxy {
 	/// passed straight on and never cached.
 	/// </summary>
 	public void LoadAlliancePowerTournament(){
-		if(tournamentLatestVO.tournament.tournament_type !=4){
+		if(tournamentLatestVO.tournament.tournament_type !=TournamentResponseVO.TOURNAMENT_TYPE_ALLIANCE_MIGHT_GROWTH){
 			return;
 		}
 		

@@ -155,7 +155,7 @@ public class LeaderBoardMightPage : BasicUIPage
 	{
 		GetComponent<HelpButtonManager>().HelpButton.gameObject.SetActive(false);
 		// Tournament types 4 and 6 hide the player/alliance selector.
-		if (vo.tournament.tournament_type == 4 || vo.tournament.tournament_type == 6) 
+		if (vo.tournament.tournament_type == TournamentResponseVO.TOURNAMENT_TYPE_ALLIANCE_MIGHT_GROWTH || vo.tournament.tournament_type == TournamentResponseVO.TOURNAMENT_TYPE_ALLIANCE_TROOP_TRAINING) 
 		{
 			combox.gameObject.SetActive(false); 
 		} 
@@ -195,7 +195,7 @@ public class LeaderBoardMightPage : BasicUIPage
 		}
 		
 		// Types 2, 3 and 6 label the column as score instead of gain.
-		if (vo.tournament.tournament_type == 2 || vo.tournament.tournament_type == 3 || vo.tournament.tournament_type == 6)
+		if (vo.tournament.tournament_type == TournamentResponseVO.TOURNAMENT_TYPE_TROOP_KILLS || vo.tournament.tournament_type == TournamentResponseVO.TOURNAMENT_TYPE_TROOP_TRAINING || vo.tournament.tournament_type == TournamentResponseVO.TOURNAMENT_TYPE_ALLIANCE_TROOP_TRAINING)
 		{
 			gainLabel.text = DI18n.T("common.score");
 		}
