@@ -35,9 +35,7 @@ public class DragonKeepFeedMediator : Mediator
 
     void UseItemHandler(object sender, ListItem.ItemEventArgs e)
     {
-        ListItem.ItemEventArgs parm = e;
-
-        DragonFoodVO dragonFoodVO = parm.body as DragonFoodVO;
+        DragonFoodVO dragonFoodVO = e.body as DragonFoodVO;
         // Bundles and extended items go through the player's item inventory instead of feeding, so
         // the level and gating checks below never apply to them.
         if (dragonFoodVO.IsFoodBundle || dragonFoodVO is DragonFoodExVO)
@@ -45,7 +43,7 @@ public class DragonKeepFeedMediator : Mediator
             PlayerProxy playerProxy = Facade.RetrieveProxy(PlayerProxy.NAME) as PlayerProxy;
             // This cast assumes a food bundle is always a DragonFoodExVO; a bundle of any other
             // type makes the cast yield null here.
-            playerProxy.UseItem((dragonFoodVO as DragonFoodExVO).itemTemplate.name, null, parm.quantity);
+            playerProxy.UseItem((dragonFoodVO as DragonFoodExVO).itemTemplate.name, null, e.quantity);
             return;
         }
 
@@ -72,7 +70,7 @@ public class DragonKeepFeedMediator : Mediator
 
         // The requested quantity is capped so the dragon does not overshoot the next level gated
         // by an item.
-        int foodQuantity = GetFeedQuantity(dragonFoodVO, parm.quantity);
+        int foodQuantity = GetFeedQuantity(dragonFoodVO, e.quantity);
 
         // The completion callback is empty; the refresh is driven by notifications.
         dragonFeedProxy.FeedDragon(dragonFeedProxy.CurrentDragon.ID, dragonFoodVO.template.id, foodQuantity,

@@ -71,31 +71,27 @@ public class FestivalDialogMeditator : DialogMediator<FestivalDialog>
 
     private void HandleOpenDetailsHandler(object sender, ListItem.ItemEventArgs e)
     {
-        var eventArgs = e;
-        dialogsProxy.OpenDialog("shopItemDetails", eventArgs.body as ShopItemVO, false);
+        dialogsProxy.OpenDialog("shopItemDetails", e.body as ShopItemVO, false);
     }
 
     private void HandleBuyItemHandler(object sender, ListItem.ItemEventArgs e)
     {
-        var eventArgs = e;
         var playerProxy = Facade.RetrieveProxy("PlayerProxy") as PlayerProxy;
-        var itemVo = eventArgs.body as ShopItemVO;
+        var itemVo = e.body as ShopItemVO;
         playerProxy.BuyItem(itemVo.name, itemVo.tabType, "EventSale", null, 1, null);
     }
 
     private void HandleUseItemHandler(object sender, ListItem.ItemEventArgs e)
     {
-        var eventArgs = e;
         var playerProxy = Facade.RetrieveProxy("PlayerProxy") as PlayerProxy;
-        var itemVo = eventArgs.body as ShopItemVO;
+        var itemVo = e.body as ShopItemVO;
         playerProxy.UseItem(itemVo.name, (System.Action)null, 1);
     }
 
     private void HandleBuyAndUseItemHandler(object sender, ListItem.ItemEventArgs e)
     {
-        var eventArgs = e;
         var playerProxy = Facade.RetrieveProxy("PlayerProxy") as PlayerProxy;
-        var itemVo = eventArgs.body as ShopItemVO;
+        var itemVo = e.body as ShopItemVO;
         playerProxy.BuyAndUse(itemVo.name, itemVo.tabType, "EventSale", (System.Action)null, 1, 1, (Dictionary<string, string>)null);
     }
 

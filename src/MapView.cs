@@ -574,17 +574,16 @@ public class MapView : MonoBehaviour
         var vo = GetTerrainVO(x, y);
         if (vo != null)
         {
-            MapTerrainVO terrainVO = vo;
             SetSelectedTileRender(true);
-            SetSelectTile(terrainVO.x, terrainVO.y);
+            SetSelectTile(vo.x, vo.y);
             // The highlight still moves to a tile that cannot be selected. lastTime is pushed back
             // so that the next tap is not throttled.
-            if (!CheckIfCanSelect(terrainVO))
+            if (!CheckIfCanSelect(vo))
             {
                 lastTime = now - 1.0f;
                 return;
             }
-            UpdateMapEvent data = new UpdateMapEvent(x, y, terrainVO);
+            UpdateMapEvent data = new UpdateMapEvent(x, y, vo);
             data.screenPos = curCamera.WorldToScreenPoint(obj.transform.position);
             clickTerrainHandler.Invoke(this, data);
         }
