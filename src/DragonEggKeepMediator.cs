@@ -150,13 +150,13 @@ public class DragonEggKeepMediator : DialogMediator<DragonEggKeep>
 		ItemManifestVO itemManifestVO = null;
 		// Only the first matching egg item is looked at; the loop always breaks after one pass. An
 		// empty list leaves ownership false, the egg title empty and the icon unchanged.
-		foreach (ItemManifestVO current in itemFromTypeAndSpecialType)
+		foreach (ItemManifestVO eggItem in itemFromTypeAndSpecialType)
 		{
-			if (PlayerProxy.Instance.PlayerVO.GetItemQuantity(current.name) > 0)
+			if (PlayerProxy.Instance.PlayerVO.GetItemQuantity(eggItem.name) > 0)
 			{
 				flag = true;
 			}
-			itemManifestVO = current;
+			itemManifestVO = eggItem;
 			eggTitle = itemManifestVO.title;
 			break;
 		}
@@ -207,14 +207,14 @@ public class DragonEggKeepMediator : DialogMediator<DragonEggKeep>
 		System.Collections.Generic.List<ItemManifestVO> itemFromTypeAndSpecialType = this.GetItemFromTypeAndSpecialType("Items::Types::DragonEgg", this.dragonType);
 		bool flag = false;
 		ItemManifestVO playerDragonEgg = null;
-		foreach (ItemManifestVO current in itemFromTypeAndSpecialType)
+		foreach (ItemManifestVO eggItem in itemFromTypeAndSpecialType)
 		{
 			// An egg counts only while the player does not already own this dragon, so a held egg
 			// cannot hatch a second one.
-			if (PlayerProxy.Instance.PlayerVO.GetItemQuantity(current.name) > 0 && !dragonProxy.IsHaveDragon(this.dragonType))
+			if (PlayerProxy.Instance.PlayerVO.GetItemQuantity(eggItem.name) > 0 && !dragonProxy.IsHaveDragon(this.dragonType))
 			{
 				flag = true;
-				playerDragonEgg = current;
+				playerDragonEgg = eggItem;
 				break;
 			}
 		}
@@ -361,12 +361,12 @@ public class DragonEggKeepMediator : DialogMediator<DragonEggKeep>
 	{
 		System.Collections.Generic.List<ItemManifestVO> list = new System.Collections.Generic.List<ItemManifestVO>();
 		System.Collections.Generic.Dictionary<string, ItemManifestVO> itemsByType = ItemsManifestProxy.itemsManifestVO.GetItemsByType(type, false);
-		foreach (ItemManifestVO current in itemsByType.Values)
+		foreach (ItemManifestVO item in itemsByType.Values)
 		{
 			// The match is an exact, case-sensitive comparison against the dragon type.
-			if (current.ext_args != null && current.ext_args.dragon_type != null && current.ext_args.dragon_type == specialType)
+			if (item.ext_args != null && item.ext_args.dragon_type != null && item.ext_args.dragon_type == specialType)
 			{
-				list.Add(current);
+				list.Add(item);
 			}
 		}
 		return list;

@@ -351,9 +351,9 @@ public class ManifestVO : BaseVO
 			this.city_trooptiers_list = new List<int>();
 			this.city_trooptiers = new Dictionary<int, TroopTierVO>();
 			if (ApplicationVO.CheckFeatureFlag(ApplicationVO.EFeatureID.TROOP_TIER)) {
-				foreach (TroopManifestVO current in troopsList) {
-					if (!this.city_trooptiers_list.Contains(current.tier)) {
-						this.city_trooptiers_list.Add(current.tier);
+				foreach (TroopManifestVO troop in troopsList) {
+					if (!this.city_trooptiers_list.Contains(troop.tier)) {
+						this.city_trooptiers_list.Add(troop.tier);
 					}
 				}
 				// Sorts tiers in descending order, e.g. [1, 3, 2] becomes [3, 2, 1].
@@ -409,9 +409,9 @@ public class ManifestVO : BaseVO
 				city_troopupgrades_list.Clear();
 			}
 
-			foreach (var current in this.city_troopupgrades)
+			foreach (var upgradeEntry in this.city_troopupgrades)
 			{
-				this.city_troopupgrades_list.Add(current.Value);
+				this.city_troopupgrades_list.Add(upgradeEntry.Value);
 			}
 		}
 		

@@ -294,7 +294,7 @@ public class MessageProxy : Proxy
 		{
 			int maxSystemId = 0;
 			int maxPlayerId = 0;
-			foreach (MessageVO current in messages)
+			foreach (MessageVO message in messages)
 			{
 				// Column names come from MessageVO's public fields, so every such field needs a
 				// matching column in the messages table.
@@ -307,7 +307,7 @@ public class MessageProxy : Proxy
 				{
 					FieldInfo fieldInfo = fields[i];
 					columns[index] = fieldInfo.Name.ToString();
-					object value = fieldInfo.GetValue(current);
+					object value = fieldInfo.GetValue(message);
 					// Null fields are written as empty strings, not SQL NULL.
 					if (value == null)
 					{
@@ -325,17 +325,17 @@ public class MessageProxy : Proxy
 				{
 					// SystemMessage ids feed max_sys_msg_id; every other type, reports included,
 					// feeds max_msg_id.
-					if (current.message_type == "SystemMessage")
+					if (message.message_type == "SystemMessage")
 					{
-						if (current.id > (long)maxSystemId)
+						if (message.id > (long)maxSystemId)
 						{
 							// Convert.ToInt32 throws OverflowException for ids above int.MaxValue.
-							maxSystemId = Convert.ToInt32(current.id);
+							maxSystemId = Convert.ToInt32(message.id);
 						}
 					}
-					else if (current.id > (long)maxPlayerId)
+					else if (message.id > (long)maxPlayerId)
 					{
-						maxPlayerId = Convert.ToInt32(current.id);
+						maxPlayerId = Convert.ToInt32(message.id);
 					}
 				}
 				else
@@ -344,9 +344,9 @@ public class MessageProxy : Proxy
 				}
 				this.DbInstance().CloseSqlConnection();
 				// Runs for every BattleReport in the batch, whether or not its insert succeeded.
-				if (current.message_type == "BattleReport")
+				if (message.message_type == "BattleReport")
 				{
-					BattleReportVO battleReportVO = current.MessageDetailVo<BattleReportVO>();
+					BattleReportVO battleReportVO = message.MessageDetailVo<BattleReportVO>();
 					bool isBarbarian = battleReportVO.Enemy.location.x < 0 || battleReportVO.Enemy.location.y < 0;
 					bool isLevelTenBarbarian = isBarbarian && battleReportVO.Enemy.player_level == 10;
 					if (battleReportVO.IsWinner && isBarbarian && isLevelTenBarbarian && !GameSocial.Instance.IsAchievementCompleted("YOUR_ACHIEVEMENT_ID"))
@@ -673,10 +673,10 @@ public class MessageProxy : Proxy
 			}
 			idsByCategory[category].Add(item);
 		}
-		foreach (KeyValuePair<string, List<string>> current in idsByCategory)
+		foreach (KeyValuePair<string, List<string>> categoryIds in idsByCategory)
 		{
-			string categoryKey = current.Key.ToString();
-			string idList = string.Join(",", current.Value.ToArray());
+			string categoryKey = categoryIds.Key.ToString();
+			string idList = string.Join(",", categoryIds.Value.ToArray());
 			string query = "DELETE FROM messages WHERE message_category = " + categoryKey + " AND id IN (" + idList + ")";
 			this.DbInstance().ExecuteNonQuery(query, null);
 			this.DbInstance().CloseSqlConnection();
@@ -759,10 +759,10 @@ public class MessageProxy : Proxy
 			}
 			idsByCategory[category].Add(item);
 		}
-		foreach (KeyValuePair<string, List<string>> current in idsByCategory)
+		foreach (KeyValuePair<string, List<string>> categoryIds in idsByCategory)
 		{
-			string categoryKey = current.Key.ToString();
-			string idList = string.Join(",", current.Value.ToArray());
+			string categoryKey = categoryIds.Key.ToString();
+			string idList = string.Join(",", categoryIds.Value.ToArray());
 			string query = "UPDATE messages SET read_at = " + ApplicationVO.CurrentServerTime + " WHERE message_category = " + categoryKey + " AND id IN (" + idList + ")";
 			this.DbInstance().ExecuteNonQuery(query, null);
 			this.DbInstance().CloseSqlConnection();
@@ -1044,9 +1044,9 @@ public class MessageProxy : Proxy
 	public void RecoverTroop(long report_id, List<SelectedTroopsVO> units, int rubies, Action<TroopRecoverResponse> callback = null)
 	{
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		foreach (SelectedTroopsVO current in units)
+		foreach (SelectedTroopsVO troop in units)
 		{
-			dictionary.Add("troops[" + current.troop_name + "]", current.you_want.ToString());
+			dictionary.Add("troops[" + troop.troop_name + "]", troop.you_want.ToString());
 		}
 		dictionary.Add("rubies", rubies.ToString());
 		DServerConnection.instance.Post<TroopRecoverResponse>("reports/" + report_id.ToString() + "/recover_troops.json", dictionary, delegate(TroopRecoverResponse response)

@@ -63,9 +63,9 @@ public class PromotionsProxy : Proxy
         // The server may send no offer list, which leaves the list null.
         if (this.promotionList != null) 
         {
-            foreach (PromotionVO current in this.promotionList)
+            foreach (PromotionVO promotion in this.promotionList)
             {
-                this.SeedPromotionExtraData(current);
+                this.SeedPromotionExtraData(promotion);
             }
         }
     }
@@ -84,14 +84,14 @@ public class PromotionsProxy : Proxy
         // Clamped so an expired offer reads 0 rather than a negative time.
         promotion.RemainingTime = Math.Max(0, promotion.end_at - ApplicationVO.CurrentServerTime);
         
-        foreach (PromotionVO.ItemDataVO current2 in promotion.attr_bonus_items)
+        foreach (PromotionVO.ItemDataVO bonusItem in promotion.attr_bonus_items)
         {
             ItemManifestVO itemManifestVO = null;
-            if (current2.type != "ruby")
+            if (bonusItem.type != "ruby")
             {
-                if (ItemsManifestProxy.itemsManifestVO.protoItemsByName.ContainsKey(current2.item_name))
+                if (ItemsManifestProxy.itemsManifestVO.protoItemsByName.ContainsKey(bonusItem.item_name))
                 {
-                    itemManifestVO = ItemsManifestProxy.itemsManifestVO.protoItemsByName[current2.item_name];
+                    itemManifestVO = ItemsManifestProxy.itemsManifestVO.protoItemsByName[bonusItem.item_name];
                 }
                 else
                 {
@@ -99,7 +99,7 @@ public class PromotionsProxy : Proxy
                     // amount, so the offer still displays.
                     itemManifestVO = new ItemManifestVO();
                     itemManifestVO.name = "ruby_item";
-                    itemManifestVO.price = current2.amount;
+                    itemManifestVO.price = bonusItem.amount;
                     itemManifestVO.icon = "ruby_item";
                 }
             }
@@ -107,7 +107,7 @@ public class PromotionsProxy : Proxy
                 // Ruby-type bonus items never get a manifest.
                 continue;
             }
-            current2.manifest=itemManifestVO;
+            bonusItem.manifest=itemManifestVO;
 
         }
         if (string.IsNullOrEmpty(promotion.title_font_color))
