@@ -216,12 +216,12 @@ public class AlliaceDonateListItem : ListItem
 	{
 		int tokens = 0;
 		int tokenLimit = 0;
-		using (List<string>.Enumerator enumerator = new List<string>(ResourceType.RESOURCE_BASE_LIST).GetEnumerator())
+		using (List<string>.Enumerator baseResourceNames = new List<string>(ResourceType.RESOURCE_BASE_LIST).GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (baseResourceNames.MoveNext())
 			{
-				string current = enumerator.Current;
-				if (current == this.itemNam.ToLower())
+				string baseResourceName = baseResourceNames.Current;
+				if (baseResourceName == this.itemNam.ToLower())
 				{
 					tokenLimit = PlayerProxy.Instance.PlayerVO.normal_resources_tokens_limit;
 					tokens = ((rate * this.currentToken >= tokenLimit) ? tokenLimit : (rate * this.currentToken));
@@ -229,12 +229,12 @@ public class AlliaceDonateListItem : ListItem
 				}
 			}
 		}
-		using (List<string>.Enumerator enumerator2 = new List<string>(ResourceType.RESOURCE_DRAGON).GetEnumerator())
+		using (List<string>.Enumerator dragonResourceNames = new List<string>(ResourceType.RESOURCE_DRAGON).GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (dragonResourceNames.MoveNext())
 			{
-				string current2 = enumerator2.Current;
-				if (current2 == this.itemNam.ToLower())
+				string dragonResourceName = dragonResourceNames.Current;
+				if (dragonResourceName == this.itemNam.ToLower())
 				{
 					tokenLimit = PlayerProxy.Instance.PlayerVO.dragon_resources_tokens_limit;
 					tokens = ((rate * this.currentToken >= tokenLimit) ? tokenLimit : (rate * this.currentToken));

@@ -237,9 +237,9 @@ public class AllianceResearchDetail : BasicUIPage
 	private void SetState()
 	{
 		JobVO currentVO = new JobVO();
-		foreach (JobVO current in AllianceBaseProxy.Instance.GetResearchJobs())
+		foreach (JobVO researchJob in AllianceBaseProxy.Instance.GetResearchJobs())
 		{
-			currentVO = current;
+			currentVO = researchJob;
 		}
 		if (AllianceBaseProxy.Instance.GetResearchJobs().Count == 0)
 		{

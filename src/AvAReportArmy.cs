@@ -404,17 +404,17 @@ public class AvAReportArmy : ReportTable
 
             var row = troopDetailTable.Create(troopDetailHeadbar);
             row.transform.Find("lblInjuredTitle").GetComponent<UILabel>().gameObject.SetActive(false);
-            foreach (BaseReportVO.StationedUnits current in army.stationed_march_casualties)
+            foreach (BaseReportVO.StationedUnits participant in army.stationed_march_casualties)
             {
                 var row2 = troopDetailTable.Create(ParticipantsPlayerTemplate);
                 var lblParticipantsPlayerName = row2.transform.Find("name").GetComponent<UILabel>();
-                lblParticipantsPlayerName.text = current.player_name;
+                lblParticipantsPlayerName.text = participant.player_name;
                 var icon = row2.transform.Find("icon").GetComponent<UISprite>();
 
-                ArenaConstants.SetRank(icon, current.arena_title, null, Vector3.zero); 
+                ArenaConstants.SetRank(icon, participant.arena_title, null, Vector3.zero); 
 
                 // self is passed as false for reinforcement rows.
-                AddTroops(current.casualties, false, current.unit_levels);
+                AddTroops(participant.casualties, false, participant.unit_levels);
             }
 
             float height2 = troopDetailTable.TotalHeight();

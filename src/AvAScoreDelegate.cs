@@ -151,53 +151,53 @@ public class AvAScoreDelegate
 		this.updateAllianceBuffs();
 		if (this.m_owner.PeerGroupAlliances != null && this.m_owner.PeerGroupAlliances.alliances != null)
 		{
-			foreach (AvAProxy.Alliance current in this.m_owner.PeerGroupAlliances.alliances)
+			foreach (AvAProxy.Alliance alliance in this.m_owner.PeerGroupAlliances.alliances)
 			{
-				bool flag = current.id == this.m_owner.BattleDelegate.PlayerPlayer.ava_alliance_id;
+				bool flag = alliance.id == this.m_owner.BattleDelegate.PlayerPlayer.ava_alliance_id;
 				AvAProxy.OverviewAllianceInfo overviewAllianceInfo = new AvAProxy.OverviewAllianceInfo(flag);
-				overviewAllianceInfo.m_alliance = current;
+				overviewAllianceInfo.m_alliance = alliance;
 				overviewAllianceInfo.m_score = "0";
 				for (int i = 0; i < this.m_scores.Count; i++)
 				{
-					if (this.m_scores[i].allianceId == current.id)
+					if (this.m_scores[i].allianceId == alliance.id)
 					{
 						overviewAllianceInfo.m_score = string.Empty + this.m_scores[i].score;
 						break;
 					}
 				}
 				overviewAllianceInfo.m_scoreIncrement = "0";
-				if (this.m_scoreIncrements.ContainsKey(current.id))
+				if (this.m_scoreIncrements.ContainsKey(alliance.id))
 				{
-					overviewAllianceInfo.m_scoreIncrement = string.Empty + this.m_scoreIncrements[current.id];
+					overviewAllianceInfo.m_scoreIncrement = string.Empty + this.m_scoreIncrements[alliance.id];
 				}
 				overviewAllianceInfo.m_attackBuff = "0";
-				if (this.m_allianceAttackBuff.ContainsKey(current.id))
+				if (this.m_allianceAttackBuff.ContainsKey(alliance.id))
 				{
 					// Buffs are stored as fractions and shown as truncated whole percents, so 0.25
 					// becomes "25" and 0.199 becomes "19".
-					overviewAllianceInfo.m_attackBuff = string.Empty + (int)(this.m_allianceAttackBuff[current.id] * 100f);
+					overviewAllianceInfo.m_attackBuff = string.Empty + (int)(this.m_allianceAttackBuff[alliance.id] * 100f);
 				}
 				overviewAllianceInfo.m_lifeBuff = "0";
-				if (this.m_allianceLifeBuff.ContainsKey(current.id))
+				if (this.m_allianceLifeBuff.ContainsKey(alliance.id))
 				{
-					overviewAllianceInfo.m_lifeBuff = string.Empty + (int)(this.m_allianceLifeBuff[current.id] * 100f);
+					overviewAllianceInfo.m_lifeBuff = string.Empty + (int)(this.m_allianceLifeBuff[alliance.id] * 100f);
 				}
 				overviewAllianceInfo.m_defenseBuff = "0";
-				if (this.m_allianceDefenseBuff.ContainsKey(current.id))
+				if (this.m_allianceDefenseBuff.ContainsKey(alliance.id))
 				{
-					overviewAllianceInfo.m_defenseBuff = string.Empty + (int)(this.m_allianceDefenseBuff[current.id] * 100f);
+					overviewAllianceInfo.m_defenseBuff = string.Empty + (int)(this.m_allianceDefenseBuff[alliance.id] * 100f);
 				}
 				overviewAllianceInfo.m_speedBuff = "0";
-				if (this.m_allianceSpeedBuff.ContainsKey(current.id))
+				if (this.m_allianceSpeedBuff.ContainsKey(alliance.id))
 				{
-					overviewAllianceInfo.m_speedBuff = string.Empty + (int)(this.m_allianceSpeedBuff[current.id] * 100f);
+					overviewAllianceInfo.m_speedBuff = string.Empty + (int)(this.m_allianceSpeedBuff[alliance.id] * 100f);
 				}
 				// Only the player's own alliance gets the itemised buff list. Other alliances keep
 				// an empty list.
 				overviewAllianceInfo.m_buffs = new List<AvAProxy.OverviewAllianceInfo.Buff>();
 				if (flag)
 				{
-					overviewAllianceInfo.m_buffs = this.getPlayerAllianceBuffs(current.id);
+					overviewAllianceInfo.m_buffs = this.getPlayerAllianceBuffs(alliance.id);
 				}
 				if (flag)
 				{
@@ -219,18 +219,18 @@ public class AvAScoreDelegate
 			// A new list is built on every call, so any reference taken from a previous call keeps
 			// the old ranking.
 			this.m_owner.PlayerRankData = new List<AvAProxy.OverviewPlayerRank>();
-			foreach (AvABattleDelegate.Player current in tilesTiles.players)
+			foreach (AvABattleDelegate.Player player in tilesTiles.players)
 			{
 				AvAProxy.OverviewPlayerRank overviewPlayerRank = new AvAProxy.OverviewPlayerRank();
-				overviewPlayerRank.m_name = current.name;
+				overviewPlayerRank.m_name = player.name;
 				// A player's score is the stored score plus what their held tiles have earned
 				// since each tile's last_update_at.
-				overviewPlayerRank.m_score = current.score + this.getTileOccupationScore(current.id, tilesTiles.wilds);
+				overviewPlayerRank.m_score = player.score + this.getTileOccupationScore(player.id, tilesTiles.wilds);
 				if (this.m_owner.PeerGroupAlliances != null && this.m_owner.PeerGroupAlliances.alliances != null)
 				{
 					foreach (AvAProxy.Alliance alliance in this.m_owner.PeerGroupAlliances.alliances)
 					{
-						if (alliance.id == current.ava_alliance_id)
+						if (alliance.id == player.ava_alliance_id)
 						{
 							overviewPlayerRank.m_flag = alliance.flag;
 							break;
@@ -238,7 +238,7 @@ public class AvAScoreDelegate
 					}
 				}
 				this.m_owner.PlayerRankData.Add(overviewPlayerRank);
-				if (current.id == this.m_owner.BattleDelegate.PlayerPlayer.id)
+				if (player.id == this.m_owner.BattleDelegate.PlayerPlayer.id)
 				{
 					this.m_owner.PlayerRank = overviewPlayerRank;
 				}
@@ -273,11 +273,11 @@ public class AvAScoreDelegate
 		AvAProxy.AllianceScore result = new AvAProxy.AllianceScore();
 		if (this.m_scores != null)
 		{
-			foreach (AvAProxy.AllianceScore current in this.m_scores)
+			foreach (AvAProxy.AllianceScore allianceScore in this.m_scores)
 			{
-				if (current.allianceId == this.m_owner.BattleDelegate.PlayerPlayer.ava_alliance_id)
+				if (allianceScore.allianceId == this.m_owner.BattleDelegate.PlayerPlayer.ava_alliance_id)
 				{
-					result = current;
+					result = allianceScore;
 					break;
 				}
 			}
@@ -332,14 +332,14 @@ public class AvAScoreDelegate
 		if (tilesTiles != null)
 		{
 			Dictionary<int, int> dictionary = new Dictionary<int, int>();
-			foreach (AvABattleDelegate.Player current in tilesTiles.players)
+			foreach (AvABattleDelegate.Player player in tilesTiles.players)
 			{
-				if (!dictionary.ContainsKey(current.ava_alliance_id))
+				if (!dictionary.ContainsKey(player.ava_alliance_id))
 				{
-					dictionary[current.ava_alliance_id] = 0;
+					dictionary[player.ava_alliance_id] = 0;
 				}
 				// Players are summed per alliance, including the live tile occupation score.
-				dictionary[current.ava_alliance_id] += current.score + this.getTileOccupationScore(current.id, tilesTiles.wilds);
+				dictionary[player.ava_alliance_id] += player.score + this.getTileOccupationScore(player.id, tilesTiles.wilds);
 			}
 			// Alliances in the peer group with no players on the board still get a zero entry, so
 			// every alliance appears. This loop does not null-check PeerGroupAlliances, unlike the
@@ -404,23 +404,23 @@ public class AvAScoreDelegate
 			{
 				this.m_scoreIncrements.Clear();
 			}
-			foreach (AvABattleDelegate.Tile current in tilesTiles.wilds)
+			foreach (AvABattleDelegate.Tile wild in tilesTiles.wilds)
 			{
 				// The map is stored row-major by x, so the index is y + x*AVA_COLS. For example,
 				// with 100 columns, (x=2, y=5) gives 205.
-				int num = current.y + current.x * MapConstants.AVA_COLS;
+				int num = wild.y + wild.x * MapConstants.AVA_COLS;
 				byte b = this.m_owner.MapData[num];
 				// The high nibble of the map byte is the tile type and the low nibble is the
 				// level. For example, 0x23 gives type 2 and level 3.
 				int type = (b >> 4) % 16;
 				int level = b % 16;
-				if (!this.m_scoreIncrements.ContainsKey(current.ava_alliance_id))
+				if (!this.m_scoreIncrements.ContainsKey(wild.ava_alliance_id))
 				{
-					this.m_scoreIncrements[current.ava_alliance_id] = 0;
+					this.m_scoreIncrements[wild.ava_alliance_id] = 0;
 				}
 				// Increments are summed per owning alliance. This is the per-second score gain
 				// from held tiles.
-				this.m_scoreIncrements[current.ava_alliance_id] += this.tileScoreIncrement(type, level);
+				this.m_scoreIncrements[wild.ava_alliance_id] += this.tileScoreIncrement(type, level);
 			}
 		}
 	}
@@ -441,9 +441,9 @@ public class AvAScoreDelegate
 		this.m_allianceSpeedBuff.Clear();
 		if (tilesTiles != null)
 		{
-			foreach (AvABattleDelegate.Tile current in tilesTiles.wilds)
+			foreach (AvABattleDelegate.Tile wild in tilesTiles.wilds)
 			{
-				int num = current.y + current.x * MapConstants.AVA_COLS;
+				int num = wild.y + wild.x * MapConstants.AVA_COLS;
 				byte b = this.m_owner.MapData[num];
 				int type = (b >> 4) % 16;
 				int level = b % 16;
@@ -451,35 +451,35 @@ public class AvAScoreDelegate
 				// 4. Type 5 adds to speed.
 				if (type == 2)
 				{
-					if (!this.m_allianceAttackBuff.ContainsKey(current.ava_alliance_id))
+					if (!this.m_allianceAttackBuff.ContainsKey(wild.ava_alliance_id))
 					{
-						this.m_allianceAttackBuff[current.ava_alliance_id] = 0f;
+						this.m_allianceAttackBuff[wild.ava_alliance_id] = 0f;
 					}
-					this.m_allianceAttackBuff[current.ava_alliance_id] += this.buffTilePerc(type, level);
+					this.m_allianceAttackBuff[wild.ava_alliance_id] += this.buffTilePerc(type, level);
 				}
 				else if (type == 3)
 				{
-					if (!this.m_allianceDefenseBuff.ContainsKey(current.ava_alliance_id))
+					if (!this.m_allianceDefenseBuff.ContainsKey(wild.ava_alliance_id))
 					{
-						this.m_allianceDefenseBuff[current.ava_alliance_id] = 0f;
+						this.m_allianceDefenseBuff[wild.ava_alliance_id] = 0f;
 					}
-					this.m_allianceDefenseBuff[current.ava_alliance_id] += this.buffTilePerc(type, level);
+					this.m_allianceDefenseBuff[wild.ava_alliance_id] += this.buffTilePerc(type, level);
 				}
 				else if (type == 4)
 				{
-					if (!this.m_allianceLifeBuff.ContainsKey(current.ava_alliance_id))
+					if (!this.m_allianceLifeBuff.ContainsKey(wild.ava_alliance_id))
 					{
-						this.m_allianceLifeBuff[current.ava_alliance_id] = 0f;
+						this.m_allianceLifeBuff[wild.ava_alliance_id] = 0f;
 					}
-					this.m_allianceLifeBuff[current.ava_alliance_id] += this.buffTilePerc(type, level);
+					this.m_allianceLifeBuff[wild.ava_alliance_id] += this.buffTilePerc(type, level);
 				}
 				else if (type == 5)
 				{
-					if (!this.m_allianceSpeedBuff.ContainsKey(current.ava_alliance_id))
+					if (!this.m_allianceSpeedBuff.ContainsKey(wild.ava_alliance_id))
 					{
-						this.m_allianceSpeedBuff[current.ava_alliance_id] = 0f;
+						this.m_allianceSpeedBuff[wild.ava_alliance_id] = 0f;
 					}
-					this.m_allianceSpeedBuff[current.ava_alliance_id] += this.buffTilePerc(type, level);
+					this.m_allianceSpeedBuff[wild.ava_alliance_id] += this.buffTilePerc(type, level);
 				}
 			}
 		}
@@ -670,16 +670,16 @@ public class AvAScoreDelegate
 	public int getTileOccupationScore(int x, int y, List<AvABattleDelegate.Tile> wilds)
 	{
 		int currentServerTime = ApplicationVO.CurrentServerTime;
-		foreach (AvABattleDelegate.Tile current in wilds)
+		foreach (AvABattleDelegate.Tile wild in wilds)
 		{
-			if (current.x == x && current.y == y)
+			if (wild.x == x && wild.y == y)
 			{
-				int num = current.y + current.x * MapConstants.AVA_COLS;
+				int num = wild.y + wild.x * MapConstants.AVA_COLS;
 				byte b = this.m_owner.MapData[num];
 				int type = (b >> 4) % 16;
 				int level = b % 16;
 				// For example, an increment of 5 held for 30 seconds gives 150.
-				return this.tileScoreIncrement(type, level) * (currentServerTime - current.last_update_at);
+				return this.tileScoreIncrement(type, level) * (currentServerTime - wild.last_update_at);
 			}
 		}
 		return 0;
@@ -693,15 +693,15 @@ public class AvAScoreDelegate
 	{
 		int score = 0;
 		int currentServerTime = ApplicationVO.CurrentServerTime;
-		foreach (AvABattleDelegate.Tile current in wilds)
+		foreach (AvABattleDelegate.Tile wild in wilds)
 		{
-			if (current.ava_player_id == playerId)
+			if (wild.ava_player_id == playerId)
 			{
-				int tileIndex = current.y + current.x * MapConstants.AVA_COLS;
+				int tileIndex = wild.y + wild.x * MapConstants.AVA_COLS;
 				byte b = this.m_owner.MapData[tileIndex];
 				int type = (b >> 4) % 16;
 				int level = b % 16;
-				score += this.tileScoreIncrement(type, level) * (currentServerTime - current.last_update_at);
+				score += this.tileScoreIncrement(type, level) * (currentServerTime - wild.last_update_at);
 			}
 		}
 		return score;
@@ -734,14 +734,14 @@ public class AvAScoreDelegate
 		List<AvAProxy.OverviewAllianceInfo.Buff> list = new List<AvAProxy.OverviewAllianceInfo.Buff>();
 		if (PlayerProxy.Instance.PlayerVO.alliance.has_alliance_base && AllianceBaseProxy.Instance.AllianceBaseInstanceVO != null)
 		{
-			foreach (string current in AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches.Keys)
+			foreach (string researchName in AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches.Keys)
 			{
-				if (AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches[current] != 0)
+				if (AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches[researchName] != 0)
 				{
 					CSV_Research_List item = AllianceBaseCSV.DT_ALLIANCE_RESEARCH_LIST.GetItem<CSV_Research_List>(new string[]
 					{
-						current,
-						AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches[current].ToString()
+						researchName,
+						AllianceBaseProxy.Instance.AllianceBaseInstanceVO.researches[researchName].ToString()
 					});
 					if (item.category == "ava")
 					{
