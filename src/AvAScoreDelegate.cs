@@ -404,23 +404,23 @@ public class AvAScoreDelegate
 			{
 				this.m_scoreIncrements.Clear();
 			}
-			foreach (AvABattleDelegate.Tile wild in tilesTiles.wilds)
+			foreach (AvABattleDelegate.Tile tile in tilesTiles.wilds)
 			{
 				// The map is stored row-major by x, so the index is y + x*AVA_COLS. For example,
 				// with 100 columns, (x=2, y=5) gives 205.
-				int num = wild.y + wild.x * MapConstants.AVA_COLS;
+				int num = tile.y + tile.x * MapConstants.AVA_COLS;
 				byte b = this.m_owner.MapData[num];
 				// The high nibble of the map byte is the tile type and the low nibble is the
 				// level. For example, 0x23 gives type 2 and level 3.
 				int type = (b >> 4) % 16;
 				int level = b % 16;
-				if (!this.m_scoreIncrements.ContainsKey(wild.ava_alliance_id))
+				if (!this.m_scoreIncrements.ContainsKey(tile.ava_alliance_id))
 				{
-					this.m_scoreIncrements[wild.ava_alliance_id] = 0;
+					this.m_scoreIncrements[tile.ava_alliance_id] = 0;
 				}
 				// Increments are summed per owning alliance. This is the per-second score gain
 				// from held tiles.
-				this.m_scoreIncrements[wild.ava_alliance_id] += this.tileScoreIncrement(type, level);
+				this.m_scoreIncrements[tile.ava_alliance_id] += this.tileScoreIncrement(type, level);
 			}
 		}
 	}
@@ -441,9 +441,9 @@ public class AvAScoreDelegate
 		this.m_allianceSpeedBuff.Clear();
 		if (tilesTiles != null)
 		{
-			foreach (AvABattleDelegate.Tile wild in tilesTiles.wilds)
+			foreach (AvABattleDelegate.Tile tile in tilesTiles.wilds)
 			{
-				int num = wild.y + wild.x * MapConstants.AVA_COLS;
+				int num = tile.y + tile.x * MapConstants.AVA_COLS;
 				byte b = this.m_owner.MapData[num];
 				int type = (b >> 4) % 16;
 				int level = b % 16;
@@ -451,35 +451,35 @@ public class AvAScoreDelegate
 				// 4. Type 5 adds to speed.
 				if (type == 2)
 				{
-					if (!this.m_allianceAttackBuff.ContainsKey(wild.ava_alliance_id))
+					if (!this.m_allianceAttackBuff.ContainsKey(tile.ava_alliance_id))
 					{
-						this.m_allianceAttackBuff[wild.ava_alliance_id] = 0f;
+						this.m_allianceAttackBuff[tile.ava_alliance_id] = 0f;
 					}
-					this.m_allianceAttackBuff[wild.ava_alliance_id] += this.buffTilePerc(type, level);
+					this.m_allianceAttackBuff[tile.ava_alliance_id] += this.buffTilePerc(type, level);
 				}
 				else if (type == 3)
 				{
-					if (!this.m_allianceDefenseBuff.ContainsKey(wild.ava_alliance_id))
+					if (!this.m_allianceDefenseBuff.ContainsKey(tile.ava_alliance_id))
 					{
-						this.m_allianceDefenseBuff[wild.ava_alliance_id] = 0f;
+						this.m_allianceDefenseBuff[tile.ava_alliance_id] = 0f;
 					}
-					this.m_allianceDefenseBuff[wild.ava_alliance_id] += this.buffTilePerc(type, level);
+					this.m_allianceDefenseBuff[tile.ava_alliance_id] += this.buffTilePerc(type, level);
 				}
 				else if (type == 4)
 				{
-					if (!this.m_allianceLifeBuff.ContainsKey(wild.ava_alliance_id))
+					if (!this.m_allianceLifeBuff.ContainsKey(tile.ava_alliance_id))
 					{
-						this.m_allianceLifeBuff[wild.ava_alliance_id] = 0f;
+						this.m_allianceLifeBuff[tile.ava_alliance_id] = 0f;
 					}
-					this.m_allianceLifeBuff[wild.ava_alliance_id] += this.buffTilePerc(type, level);
+					this.m_allianceLifeBuff[tile.ava_alliance_id] += this.buffTilePerc(type, level);
 				}
 				else if (type == 5)
 				{
-					if (!this.m_allianceSpeedBuff.ContainsKey(wild.ava_alliance_id))
+					if (!this.m_allianceSpeedBuff.ContainsKey(tile.ava_alliance_id))
 					{
-						this.m_allianceSpeedBuff[wild.ava_alliance_id] = 0f;
+						this.m_allianceSpeedBuff[tile.ava_alliance_id] = 0f;
 					}
-					this.m_allianceSpeedBuff[wild.ava_alliance_id] += this.buffTilePerc(type, level);
+					this.m_allianceSpeedBuff[tile.ava_alliance_id] += this.buffTilePerc(type, level);
 				}
 			}
 		}
@@ -670,16 +670,16 @@ public class AvAScoreDelegate
 	public int getTileOccupationScore(int x, int y, List<AvABattleDelegate.Tile> wilds)
 	{
 		int currentServerTime = ApplicationVO.CurrentServerTime;
-		foreach (AvABattleDelegate.Tile wild in wilds)
+		foreach (AvABattleDelegate.Tile tile in wilds)
 		{
-			if (wild.x == x && wild.y == y)
+			if (tile.x == x && tile.y == y)
 			{
-				int num = wild.y + wild.x * MapConstants.AVA_COLS;
+				int num = tile.y + tile.x * MapConstants.AVA_COLS;
 				byte b = this.m_owner.MapData[num];
 				int type = (b >> 4) % 16;
 				int level = b % 16;
 				// For example, an increment of 5 held for 30 seconds gives 150.
-				return this.tileScoreIncrement(type, level) * (currentServerTime - wild.last_update_at);
+				return this.tileScoreIncrement(type, level) * (currentServerTime - tile.last_update_at);
 			}
 		}
 		return 0;
@@ -693,15 +693,15 @@ public class AvAScoreDelegate
 	{
 		int score = 0;
 		int currentServerTime = ApplicationVO.CurrentServerTime;
-		foreach (AvABattleDelegate.Tile wild in wilds)
+		foreach (AvABattleDelegate.Tile tile in wilds)
 		{
-			if (wild.ava_player_id == playerId)
+			if (tile.ava_player_id == playerId)
 			{
-				int tileIndex = wild.y + wild.x * MapConstants.AVA_COLS;
+				int tileIndex = tile.y + tile.x * MapConstants.AVA_COLS;
 				byte b = this.m_owner.MapData[tileIndex];
 				int type = (b >> 4) % 16;
 				int level = b % 16;
-				score += this.tileScoreIncrement(type, level) * (currentServerTime - wild.last_update_at);
+				score += this.tileScoreIncrement(type, level) * (currentServerTime - tile.last_update_at);
 			}
 		}
 		return score;
