@@ -131,15 +131,15 @@ public class ArenaStorePage : MonoBehaviour, IUIPage
 	{
 		if (_endAt > 0)
 		{
-			int num = _endAt - ApplicationVO.CurrentServerTime;
+			int secondsToEnd = _endAt - ApplicationVO.CurrentServerTime;
 			// A past end time shows blank rather than a negative duration.
-			if (num < 0)
+			if (secondsToEnd < 0)
 			{
 				lblTimeLeftValue.text = string.Empty;
 			}
 			else
 			{
-				lblTimeLeftValue.text = StringFormatter.FormatTime4(num, 3u);
+				lblTimeLeftValue.text = StringFormatter.FormatTime4(secondsToEnd, 3u);
 			}
 		}
 		else
@@ -149,8 +149,8 @@ public class ArenaStorePage : MonoBehaviour, IUIPage
 		if (_limit && _refreshAt > 0)
 		{
 			goLeftRefresh.SetActive(true);
-			int num3 = _refreshAt - ApplicationVO.CurrentServerTime;
-			if (num3 <= 0)
+			int secondsToRefresh = _refreshAt - ApplicationVO.CurrentServerTime;
+			if (secondsToRefresh <= 0)
 			{
 				lblLeftRefreshTime.text = "[000000]" + DI18n.T("dialogs.arena.store.storelefttime");
 				// The _requesting latch keeps this once-a-second tick from sending repeated
@@ -162,7 +162,7 @@ public class ArenaStorePage : MonoBehaviour, IUIPage
 				}
 				return;
 			}
-			lblLeftRefreshTime.text = "[000000]" + DI18n.T("dialogs.arena.store.storelefttime") + "[d41111]" + StringFormatter.FormatTime4(num3, 3u);
+			lblLeftRefreshTime.text = "[000000]" + DI18n.T("dialogs.arena.store.storelefttime") + "[d41111]" + StringFormatter.FormatTime4(secondsToRefresh, 3u);
 		}
 		else
 		{
