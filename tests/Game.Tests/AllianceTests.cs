@@ -1089,7 +1089,7 @@ public class AllianceTests : GameTest
 		GoBack(mail, 1);
 
 		// The report's own and enemy places link to the map, which shows with no dialog over it;
-		// So do the raider's coordinates in his army, the map going to them.
+		// so do the raider's coordinates in his army, the map going to them.
 		foreach (Func<ReportView, Component> place in new Func<ReportView, Component>[] { v => v.Title.myInfo.link, v => v.defenderArmy.btnAttackerCoord, v => v.Title.enemyInfo.link })
 		{
 			Until(() => rows().Length == 1, "no report");
