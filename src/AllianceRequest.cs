@@ -56,11 +56,12 @@ public class AllianceRequest : MonoBehaviour
     }
 
     /// <summary>
-    /// maxRequestCount is assigned last, so handlers firing during the resets above still compare
-    /// against the previous limit.
+    /// maxRequestCount is assigned first, so handlers firing during the resets below compare
+    /// against the new limit.
     /// </summary>
     public void InitUI(AllianceInfoListItemType type, int maxRequest)
     {
+        maxRequestCount = maxRequest;
         List<object> dataList = new List<object>();
 
         slider.sliderValue = 0f;
@@ -118,7 +119,6 @@ public class AllianceRequest : MonoBehaviour
                 lblNote.text = string.Empty;
                 break;
         }
-        maxRequestCount = maxRequest;
     }
 
     private void SliderChangeHandler()

@@ -14,10 +14,10 @@ public class AllianceResearchListPanel : DScrollList, IUIPage
 	public event EventHandler ClosingComplete;
 	public event EventHandler GoBack;
 	/// <summary>
-	/// Row count for the current tab; zero means no tab picked yet, so CreateList falls back to the
-	/// "resource" count.
+	/// Row count for the current tab; below zero means no tab picked yet, so CreateList falls back to
+	/// the "resource" count.
 	/// </summary>
-	private int count = 0;
+	private int count = -1;
 	public TableView tableView;
     public ListItem itemTemplate;
 	public Dictionary<string, AllianceResearchListItem> itemsDic;
@@ -57,7 +57,7 @@ public class AllianceResearchListPanel : DScrollList, IUIPage
 			// A new dictionary each call, so the Count check below always passes and the list is
 			// always rebuilt.
 			itemsDic = new Dictionary<string, AllianceResearchListItem>();
-			if (count == 0)
+			if (count < 0)
 				count = CurrentTroopNumOfRowss ();
 			if (itemsDic.Count == 0) {
 				// Clears the old rows first so a rebuild never leaves duplicates behind.

@@ -547,9 +547,9 @@ public class ArenaProxy : Proxy
 	}
 
 	private static string ArenaStoreCachedId( int id ) {
-		// For example, id 12 in realm 3 gives "12_v8.3_3_" followed by naid. A new cache-break
+		// For example, id 12 in realm 3 gives "12_v8.4_3_" followed by naid. A new cache-break
 		// value therefore reads from a separate file.
-		return id + "_v8.3_" + ApplicationVO.realmId + "_" + ApplicationVO.naid;
+		return id + "_v8.4_" + ApplicationVO.realmId + "_" + ApplicationVO.naid;
 	}
 	
 	private void LoadStoreManifest (int id) {
@@ -557,9 +557,9 @@ public class ArenaProxy : Proxy
 		if (FileSystem.CacheFileExists(filepath))
 		{
 			string jsonString = FileSystem.ReadAllText(filepath);
-			// The cache file holds only the item array, so it is wrapped as {"reports": ...} to
-			// fit ReportJson. The file has no end_time, so that field keeps its default of 0 here.
-			ReportJson report = JsonConvert.DeserializeObject<ReportJson>("{\"reports\":" + jsonString + "}");
+			// The cache file holds the ReportJson written by RequestStoreManifest: the items and the
+			// store's end_time.
+			ReportJson report = JsonConvert.DeserializeObject<ReportJson>(jsonString);
 			Store_items = report.reports; 
 			Store_end_time = report.end_time; 
 			SendNotification("arenastorechanged");
@@ -586,8 +586,8 @@ public class ArenaProxy : Proxy
 				ReportJson report = new ReportJson();
 				report.end_time = Store_end_time;
 				report.reports = Store_items;
-				// Only the item list is written. Note that end_time is not part of the saved file.
-				FileSystem.WriteToCacheFile("arena_store_cache", FileSystem.CacheFilePath("arena_store_cache", ArenaStoreCachedId(Cache_break_arena_store)), JsonConvert.SerializeObject(Store_items) as string, true);
+				// The items and the end_time are written together.
+				FileSystem.WriteToCacheFile("arena_store_cache", FileSystem.CacheFilePath("arena_store_cache", ArenaStoreCachedId(Cache_break_arena_store)), JsonConvert.SerializeObject(report) as string, true);
 			}
 		);
 	}

@@ -451,7 +451,7 @@ public class AvAAllianceInfoMediator : PureMVC.Patterns.Mediator {
     private void SelectPendingRequestItemHandler(TableView view, int index) {
         // Contains keeps each applicant in the selection only once, even if the same row is
         // selected repeatedly.
-        if (!selectedPendingRequestlist.Contains(allianceProxy.cachedPendingRequestList[index])) {
+        if (index < allianceProxy.cachedPendingRequestList.Count && !selectedPendingRequestlist.Contains(allianceProxy.cachedPendingRequestList[index])) {
             Debuger.Log("&&&&&&&&&&&&&&&&&&   " + index);
             selectedPendingRequestlist.Add(allianceProxy.cachedPendingRequestList[index]);  
         }

@@ -342,13 +342,16 @@ public class AvAScoreDelegate
 				dictionary[player.ava_alliance_id] += player.score + this.getTileOccupationScore(player.id, tilesTiles.wilds);
 			}
 			// Alliances in the peer group with no players on the board still get a zero entry, so
-			// every alliance appears. This loop does not null-check PeerGroupAlliances, unlike the
-			// lookup below.
-			foreach (AvAProxy.Alliance alliance in peerGroupAlliances.alliances)
+			// every alliance appears. Until the peer group is loaded, only the players' alliances
+			// are listed.
+			if (peerGroupAlliances != null && peerGroupAlliances.alliances != null)
 			{
-				if (!dictionary.ContainsKey(alliance.id))
+				foreach (AvAProxy.Alliance alliance in peerGroupAlliances.alliances)
 				{
-					dictionary[alliance.id] = 0;
+					if (!dictionary.ContainsKey(alliance.id))
+					{
+						dictionary[alliance.id] = 0;
+					}
 				}
 			}
 			foreach (KeyValuePair<int, int> allianceTotal in dictionary)
@@ -447,8 +450,8 @@ public class AvAScoreDelegate
 				byte b = this.m_owner.MapData[num];
 				int type = (b >> 4) % 16;
 				int level = b % 16;
-				// Type 4 adds to life here, while buffTilePerc reads the "speedtile" row for type
-				// 4. Type 5 adds to speed.
+				// Type 4 (LifeTile) adds to life and type 5 (SpeedTile) to speed, as buffTilePerc
+				// reads their rows.
 				if (type == 2)
 				{
 					if (!this.m_allianceAttackBuff.ContainsKey(tile.ava_alliance_id))
@@ -484,8 +487,8 @@ public class AvAScoreDelegate
 			}
 		}
 		// Item boosts last until their *_at server time. Each active boost adds a fixed 0.2 for
-		// its alliance.
-		for (int i = 0; i < this.m_owner.PeerGroupAlliances.alliances.Count; i++)
+		// its alliance. None is counted until the peer group is loaded.
+		for (int i = 0; this.m_owner.PeerGroupAlliances != null && i < this.m_owner.PeerGroupAlliances.alliances.Count; i++)
 		{
 			AvAProxy.AllianceBoost boost = this.m_owner.PeerGroupAlliances.alliances[i].boost;
 			if (boost != null)
@@ -605,12 +608,12 @@ public class AvAScoreDelegate
 			{
 				return CSVReader.DT_AVA_Tile.GetItem<CSV_Tile>(new string[]
 				{
-					"speedtile"
+					"lifetile"
 				}).value;
 			}
 			return CSVReader.DT_AVA_Tile.GetItem<CSV_Tile>(new string[]
 			{
-				"lifetile"
+				"speedtile"
 			}).value;
 		}
 		return 0f;
@@ -618,7 +621,7 @@ public class AvAScoreDelegate
 
 	/// <summary>
 	/// Types 0 and 1 are the wonders, 2 to 4 map to named rows, and every other type falls back to
-	/// the "lifetile" row.
+	/// the "speedtile" row.
 	/// </summary>
 	private int tileScoreIncrement(int type, int level)
 	{
@@ -654,12 +657,12 @@ public class AvAScoreDelegate
 		{
 			return CSVReader.DT_AVA_Tile.GetItem<CSV_Tile>(new string[]
 			{
-				"speedtile"
+				"lifetile"
 			}).score;
 		}
 		return CSVReader.DT_AVA_Tile.GetItem<CSV_Tile>(new string[]
 		{
-			"lifetile"
+			"speedtile"
 		}).score;
 	}
 

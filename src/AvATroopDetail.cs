@@ -248,7 +248,9 @@ public class AvATroopDetail : BasicUIPage {
                     trainButton.isEnabled = true;
                 }
                 trainButton.gameObject.SetActive(true);
+                slider.gameObject.SetActive(true);
                 timer.gameObject.SetActive(true);
+                inputText.gameObject.SetActive(true);
                 maxToTrain = CityProxy.GetInstance().GetMaxToBuild(vo.requirementVO);
                 trainCount = 0;
                 inputText.text = "0";

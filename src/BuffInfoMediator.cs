@@ -14,8 +14,7 @@ public class BuffInfoMediator:DialogMediator<BuffInfoDialog> {
 	}
 
 	/// <summary>
-	/// The detail table gets its delegates here, before page 0 opens; the main table's are assigned
-	/// only at the end.
+	/// Both tables get their delegates here, before page 0 opens and the main table reloads.
 	/// </summary>
 	protected override void OnDialogCreated(DialogOpeningRequestVO request) {
 		base.OnDialogCreated(request);
@@ -24,6 +23,8 @@ public class BuffInfoMediator:DialogMediator<BuffInfoDialog> {
 		playerProxy = Facade.RetrieveProxy("PlayerProxy") as PlayerProxy;
 		DialogContentComponent.swapPanel.buffinfoDetails.tableView.itemForRowAtIndexPath = CellOfDetailList;
 		DialogContentComponent.swapPanel.buffinfoDetails.tableView.numOfRows = GetDetailTotalNum;
+		DialogContentComponent.swapPanel.tableView.itemForRowAtIndexPath = CellOfList;
+		DialogContentComponent.swapPanel.tableView.numOfRows = GetTotalNum;
 		// The isUpdate flag is reset each time the dialog is created.
 		buffInfoProxy.isUpdate = false;
 		List<BuffInfoVO> list = buffInfoProxy.GetBoosts ();
@@ -50,8 +51,6 @@ public class BuffInfoMediator:DialogMediator<BuffInfoDialog> {
 			DialogContentComponent.swapPanel.OpenPageAt(0, infos);
 			DialogContentComponent.swapPanel.tableView.ReloadData ();
 		};
-		DialogContentComponent.swapPanel.tableView.itemForRowAtIndexPath = CellOfList;
-		DialogContentComponent.swapPanel.tableView.numOfRows = GetTotalNum;
 	}
 	
 	void BuyAndUseItemHandler(object sender, System.EventArgs e) {

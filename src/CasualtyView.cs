@@ -46,10 +46,17 @@ public class CasualtyView : AGenericPopPanel
 			npcBossTroopName.gameObject.SetActive(true);
 			npcBossSlider.gameObject.SetActive(true);
 			npcBossTroopName.text = DI18n.T("dialogs.report.boss");
-			// The slider is only reset to zero on a wipe; otherwise it keeps whatever value it
-			// already had.
+			// The slider shows the boss's remaining strength: survivors over troops fought, zero on
+			// a wipe.
 			if(report.defender.Survived == 0) {
 				npcBossSlider.sliderValue = 0;
+			}
+			else {
+				int fought = 0;
+				foreach(int[] counts in report.defender.units.Values) {
+					fought += counts[0];
+				}
+				npcBossSlider.sliderValue = (float)report.defender.Survived / fought;
 			}
 			npcBossDefeated.gameObject.SetActive((report.defender.Survived == 0) ? true : false);
 			

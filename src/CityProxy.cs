@@ -472,14 +472,20 @@ public class CityProxy : Proxy
                 soundProxy.PlaySound("FEMALE/building_complete");
                 SendNotification("report_gamecenter_achievement", "building");
 
-                ToasterProxy toasterProxy = ApplicationFacade.Instance.RetrieveProxy("toaster") as ToasterProxy;
-                toasterProxy.ShowMessage(DI18n.T("toaster.instant-upgrade",
-                    new Dictionary<string, System.Object>{
-                        {"building",DI18n.T("buildings."+building.type+".name")},
-                        {"level",building.level}
-                        }), "toaster_i");
+                if (building != null)
+                {
+                    ToasterProxy toasterProxy = ApplicationFacade.Instance.RetrieveProxy("toaster") as ToasterProxy;
+                    toasterProxy.ShowMessage(DI18n.T("toaster.instant-upgrade",
+                        new Dictionary<string, System.Object>{
+                            {"building",DI18n.T("buildings."+building.type+".name")},
+                            {"level",building.level}
+                            }), "toaster_i");
+                }
 
-                SendNotification("PLAYER_EXP_GAIN", response.result.player.exp - curExp);
+                if (response.result.player != null)
+                {
+                    SendNotification("PLAYER_EXP_GAIN", response.result.player.exp - curExp);
+                }
             }, null);
     }
     
@@ -567,7 +573,10 @@ public class CityProxy : Proxy
                         {"research",DI18n.T("research."+vo.type+".name")}
                         }), "toaster_i");
 
-                SendNotification("PLAYER_EXP_GAIN", response.result.player.exp - curExp);
+                if (response.result.player != null)
+                {
+                    SendNotification("PLAYER_EXP_GAIN", response.result.player.exp - curExp);
+                }
             }, null);
     }
 
@@ -589,7 +598,10 @@ public class CityProxy : Proxy
                         {"level",PlayerProxy.Instance.PlayerVO.GetResearchLevel(vo.type)},
                         {"research",DI18n.T("research."+vo.type+".name")}
                         }), "toaster_i");
-                SendNotification("PLAYER_EXP_GAIN", response.result.player.exp - curExp);
+                if (response.result.player != null)
+                {
+                    SendNotification("PLAYER_EXP_GAIN", response.result.player.exp - curExp);
+                }
             }, null);
     }
 
@@ -740,7 +752,10 @@ public class CityProxy : Proxy
                         {"troop",DI18n.T("troops."+vo.type+".name")}
                         }), "toaster_i");
 
-                    SendNotification("PLAYER_EXP_GAIN", response.result.player.exp - curExp);
+                    if (response.result.player != null)
+                    {
+                        SendNotification("PLAYER_EXP_GAIN", response.result.player.exp - curExp);
+                    }
                 }, null);
         SendNotification("report_gamecenter_achievement", total);
     }

@@ -514,11 +514,12 @@ public class DragonProfile : UIPageMediator
     }
 
     /// <summary>
-    /// Releases the texture by its asset name with this page as owner, the same owner passed to
-    /// LoadTexture.
+    /// Removes the page's mediator as the base does, then releases the texture by its asset name
+    /// with this page as owner, the same owner passed to LoadTexture.
     /// </summary>
-    public void OnDestory()
+    public override void OnDestroy()
     {
+        base.OnDestroy();
         if (dragonImage.mainTexture != null) {
 
             AssetManager.Instance.UnloadAsset<Texture2D>(dragonImage.mainTexture.name, this);

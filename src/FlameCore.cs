@@ -37,6 +37,12 @@ public class FlameCore : MonoBehaviour
             flameLight.StartFire();
 
         }
+        if (flame != null)
+            flame.StartFire();
+        if (flameLocal != null)
+            flameLocal.StartFire();
+        if (flameSparks != null)
+            flameSparks.StartFire();
 		
 		// When a single particle system is set, the particlesystems array is ignored.
 		if (particles != null)
@@ -81,6 +87,12 @@ public class FlameCore : MonoBehaviour
         {
             flameLight.StopFire();
         }
+        if (flame != null)
+            flame.StopFire();
+        if (flameLocal != null)
+            flameLocal.StopFire();
+        if (flameSparks != null)
+            flameSparks.StopFire();
 		
 		if (particles != null)
 			particles.Stop(true);

@@ -36,7 +36,7 @@ public class SelectBoostList : DScrollList, IUIPage
         List<string> buffs = null;
         if (SelectMarchTypeContent.selected == MarchType.ATTACK)
         {
-            buffs = new List<string>(ItemConstants.REINFORCE_BOOSTS);
+            buffs = new List<string>(ItemConstants.ATTACK_BOOSTS);
         }
         else if (SelectMarchTypeContent.selected == MarchType.REINFORCE)
         {

@@ -95,7 +95,7 @@ public class SelectGeneralAndDragonList : DScrollList, IUIPage {
         // boosts are listed.
         List<string> items = new List<string>();
         if (SelectMarchTypeContent.selected == MarchType.ATTACK) {
-            items = new List<string>(ItemConstants.REINFORCE_BOOSTS);
+            items = new List<string>(ItemConstants.ATTACK_BOOSTS);
         } else if (SelectMarchTypeContent.selected == MarchType.REINFORCE) {
             items = new List<string>(ItemConstants.REINFORCE_BOOSTS);
         }

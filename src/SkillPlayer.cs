@@ -110,15 +110,15 @@ public class SkillPlayer : Singleton<SkillPlayer>
 
         // 播放的技能.
         SkillVO skill = null;
-        // The lookup yields null for an unknown ID, and the next condition reads skill fields
-        // before the null check below.
+        // The lookup yields null for an unknown ID; such a skill plays no behaviour and ends at
+        // once.
         GetSkillByID(skillID, out skill);
 
         bool hasValidAction = false;
 
         // A skill with only a pre behaviour and no attack or back behaviour is flagged on the
         // caster.
-        if (skill.prebhID != 0 && skill.atkbhID == 0 && skill.bkbhID == 0)
+        if (skill != null && skill.prebhID != 0 && skill.atkbhID == 0 && skill.bkbhID == 0)
         {
             mSkillSource.SetOnlyPre(true);
         }
@@ -905,12 +905,12 @@ public class SkillPlayer : Singleton<SkillPlayer>
     }
 
     /// <summary>
-    /// Reads the skill without a null check, so the ID must exist in the skill table.
+    /// A skill ID absent from the skill table does not move.
     /// </summary>
     private bool AnimNeedTransform(int skillID)
     {
         SkillVO skill = null;
         GetSkillByID(skillID, out skill);
-        return skill.moveAnim > 0;
+        return skill != null && skill.moveAnim > 0;
     }
 }

@@ -62,10 +62,10 @@ public class WorldBossInfoPanel : MonoBehaviour
 		{
 			if(vo.bossDead)
 			{
-				tag = PrivetorUtilities.DI18n.T("worldboss.next_event_lose");
+				tag = PrivetorUtilities.DI18n.T("worldboss.next_event_win");
 			}else
 			{
-				tag = PrivetorUtilities.DI18n.T("worldboss.next_event_win");
+				tag = PrivetorUtilities.DI18n.T("worldboss.next_event_lose");
 			}
 		}
 		

@@ -879,6 +879,10 @@ public class WorldBossProxy : Proxy {
             if (this.rustJobs[i].id == jobId)
             {   
                 long marchId = completeRes.world_boss_job_complete.march_id;
+                if (this.worldBossAcitivityVO.self_rank_info == null)
+                {
+                    this.worldBossAcitivityVO.self_rank_info = new WorldBossVO.RankInfo(0, PlayerProxy.Instance.PlayerVO.name, 0);
+                }
                 this.worldBossAcitivityVO.self_rank_info.damage = completeRes.world_boss_job_complete.my_rank.damage;
                 this.worldBossAcitivityVO.self_rank_info.rank = completeRes.world_boss_job_complete.my_rank.rank;
                 for (int j = 0; j < completeRes.world_boss_job_complete.city_troop.Count; j++)

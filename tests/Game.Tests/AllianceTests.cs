@@ -186,12 +186,13 @@ public class AllianceTests : GameTest
 		Chrome.SendMessage("OpenAlliance");
 		Wait("allianceDialog");
 		Until(() => Player.alliance_role == "overlord", "not the overlord");
-		// The info page's resources request: its covers are the resources, the third picked; a tap
-		// on the first picks it.
+		// The info page's resources request: it asks for 1, its covers are the resources, the third
+		// picked; a tap on the first picks it.
 		AllianceDialog dialog = Open<AllianceDialog>("allianceDialog");
 		Press(InfoRow(dialog, AllianceInfoListItemType.RESOURCES).btnBg);
 		AllianceRequest ask = dialog.infoSwapPanel.allianceRequest;
 		Until(() => ask.table.covers.Count == 5 && ask.table.covers[1].transform.position.x > ask.table.covers[0].transform.position.x, "no resources");
+		Assert.Equal(new object[] { "1", 1 }, new object[] { ask.txtNum.text, ask.requestCount });
 		Assert.Equal(ResourceType.RESOURCE_BASE_LIST[2], ask.sub_type);
 		UICamera.lastTouchPosition = UICamera.currentCamera.WorldToScreenPoint(ask.table.covers[0].transform.position);
 		Press(ask.table);

@@ -897,6 +897,8 @@ public class CommerceTests : GameTest
 		Press(Open<LoadingSceneConfirmationDialog>().confirmButton);
 		Until(() => Requested("POST api/merge_servers/agree.json 200") && (MainContainer.Instance == null || !PlayerHost.CityViewUp()), "the game did not start again");
 		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 900), "the city did not come again");
+		// The troop arena's store, read again from its cache, keeps its end time.
+		Until(() => ArenaProxy.Instance.Store_end_time > 0, "the arena store's end time was lost");
 		Until(() => Requested("GET api/merge_servers/rewards.json 200") && Requested("GET api/activities 200"), "the merge's bonus was not asked");
 		// The start's pop-ups under the bonus stay; those opened over it are closed.
 		Until(() => IsOpen("ServerMerged_POPUP"), "the merge's bonus did not pop up");

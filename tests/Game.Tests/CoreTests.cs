@@ -80,6 +80,24 @@ public class CoreTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A wild's attack button on the map opens the march dialog, which offers the attack boosts,
+	// not only the reinforcement's.
+	[Fact]
+	public void AnAttackMarchOffersTheAttackBoosts()
+	{
+		Chrome.SwitchToMap();
+		MapTile wild = null;
+		RunUntil(() => (wild = Object.FindObjectsOfType<MapTile>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.coord.x == 100 && t.coord.y == 99)) != null);
+		Host.Run(31);
+		Host.Tap(wild.bg);
+		RunUntil(() => IsOpen("mapPopDialog"));
+		Press(Object.FindObjectsOfType<MapPop>().First(p => p.gameObject.activeInHierarchy).btnAttack);
+		RunUntil(() => IsOpen("marchDialog"));
+		MarchSwapPanel march = Object.FindObjectsOfType<MarchSwapPanel>().First(m => m.gameObject.activeInHierarchy);
+		Assert.Equal(ItemConstants.ATTACK_BOOSTS, march.selectBoostList.buffList.Select(b => b.itemvo.name));
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// Back from the background after a short pause, the game is brought up to date with no
 	// reload; after a pause longer than MAX_PAUSED_TIME, the player and the city are loaded again.
 	[Fact]

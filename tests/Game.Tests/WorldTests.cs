@@ -621,6 +621,8 @@ public class WorldTests : GameTest
 		Assert.Equal(60, PlayerProxy.Instance.PlayerVO.rubies);
 		Press(result.transform.Find("okButton"));
 		Assert.True(Host.RunUntil(() => !SceneSwitch.IsInWorldBoss() && IsOpen("WorldBossInfoDialog"), 600), "not back in the city");
+		// The info tells of the next event after a win.
+		Assert.Equal("worldboss.next_event_win", Shown<WorldBossInfoPanel>().lblTimeTag.text);
 		// The attack's report, opened from the mail: its army's troops (a tenth fallen) and their
 		// recovery, which the city's altar offers (the row without its button): half the fallen
 		// wait there.
@@ -772,6 +774,11 @@ public class WorldTests : GameTest
 		Assert.True(Host.RunUntil(() => ava.BattleDelegate.AlreadySignUp, 120), "not signed up");
 		Assert.True(Host.RunUntil(() => ava.CanGotoAvAMap() && GoButton(board).isEnabled, 1500), "no battle");
 		Press(GoButton(board));
+		// The map's tiles come before the AvA alliances; meanwhile the scores are those of the
+		// tiles' players' alliances.
+		Assert.True(Host.RunUntil(() => ava.BattleDelegate.TilesTiles != null, 300), "no AvA tiles");
+		Assert.Null(ava.PeerGroupAlliances);
+		Assert.NotEmpty(ava.CurrentScores);
 		Assert.True(Host.RunUntil(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.AVA && Tile(5, 5) != null, 300), "not on the AvA map");
 	}
 
@@ -814,8 +821,13 @@ public class WorldTests : GameTest
 			Host.Run(10);
 		}
 		// The page trains in the city: none asked is warned of; ten Conscripts train, two
-		// Porters at once.
+		// Porters at once. The Minotaur's page (Metallurgy not researched) hides the count, the
+		// Conscripts' after it shows it.
+		AvATroopPage(troops, "Minotaur");
+		Press(troops.troopDetail.GoBackButton.transform);
+		Host.Run(10);
 		AvATroopDetail page = AvATroopPage(troops, "Conscript");
+		Assert.True(page.slider.gameObject.activeInHierarchy && page.inputText.gameObject.activeInHierarchy, "no count to choose");
 		page.inputText.text = "0";
 		Press(page.trainButton);
 		Press(Shown<LoadingSceneConfirmationDialog>().confirmButton);
