@@ -709,6 +709,11 @@ public class AvAProxy : MapProxy
 			onRequestComplete(obj);
 		});
 		var failed = new ErrorCallBack((vo) => {
+			// The alliances held stay; the caller still goes on, as after an empty reply.
+			if (onComplete != null)
+			{
+				onComplete();
+			}
 		});
 		DServerConnection.instance.Get<AllianceResult>("ava/alliances", success, failed, showLoadingScreen, true, false);
 	}

@@ -22,6 +22,14 @@ public class BehaviorVO :  KBN.DataTable.IDataItem
 	public BehaviorVO()
 	{
 	}
+
+	/// <summary>
+	/// A copy of the row, whose fields can be changed without changing the table's row.
+	/// </summary>
+	public BehaviorVO Clone()
+	{
+		return (BehaviorVO)MemberwiseClone();
+	}
 	
 	/// <summary>
 	/// List columns inside a row are split on ';'. An empty effect or dummy cell still yields one

@@ -31,6 +31,8 @@ public class BlockListDialog : DialogContent {
 	public List<int> selectIds;
 	public List<BlockVO> blockVOList;
 
+	private System.EventHandler onGoBackClick;
+
 	public event EventHandler EditButtonPressed;
 	public event EventHandler QuitEditButtonPressed;
 	public event EventHandler<System.EventArgs> DeleteSelectButtonPressed;
@@ -90,6 +92,7 @@ public class BlockListDialog : DialogContent {
 	{
 		base.Close();
 		var mDlg = Dialog as MainDialog;
+		mDlg.GoBack -= onGoBackClick;
 
 		mDlg.MenuB.RemoveButton(EditButton.gameObject, destroy: true);
 		mDlg.MenuB.RemoveButton(QuitEditButton.gameObject, destroy: true);
@@ -105,9 +108,8 @@ public class BlockListDialog : DialogContent {
 
 		// Data must be a DialogContentParams; anything else throws on unboxing.
 		var parameters = (DialogContentParams)Data;
-		System.EventHandler onGoBackClick = null;
-		// The handler removes itself before calling back, so each Open fires the go-back callback
-		// at most once.
+		// The handler removes itself before calling back, and Close removes it too, so each Open
+		// fires the go-back callback at most once.
 		onGoBackClick = (sender, e) =>
 		{
 			mDlg.GoBack -= onGoBackClick;	

@@ -8,7 +8,7 @@ using System.Linq;
 
 /// <summary>
 /// Dialog for the player's block list. Each tab index selects one inner list from the
-/// "update_block_list" body, and tab 0 unblocks as friends while any other tab unblocks as guild.
+/// "update_block_list" body, and tab 0 unblocks as chat while any other tab unblocks as mail.
 /// </summary>
 public class BlockListMediator : DialogMediator<BlockListDialog>{
 
@@ -112,7 +112,11 @@ public class BlockListMediator : DialogMediator<BlockListDialog>{
 	private void UpdateBlockListTab () {
 		BlockList.ClearSelectIds ();
 
-		// Relies on blockList and blockVOs from an earlier "update_block_list" reply.
+		// Before the first "update_block_list" reply there are no lists: the reply fills the tab.
+		if (blockList == null) {
+			HandleQuitEditButtonClickedHandler (this, EventArgs.Empty);
+			return;
+		}
 		List<BlockResponseVO.Block> subBlockList = blockList [currentIndex];
 		
 		blockVOs.Clear ();

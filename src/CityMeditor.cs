@@ -1846,14 +1846,14 @@ public class CityMeditor : CitySceneMediator
 		if (isShow)
 		{
 			(GetCityView() as CityView).AddSpecialBuilding(CityView.SpecialBuildingType.ALLIANCE_TOP);
-			var flagView = GameObject.Instantiate(view.allianflag) as AllianceFlagView;
-			var info = GameObject.Instantiate(view.tag) as BuildingTag;
-			// The flag and name tag are placed under the top-alliance object only when the
-			// response has an alliance name and that object is active.
+			// The flag and name tag are made and placed under the top-alliance object only when
+			// the response has an alliance name and that object is active.
 			if (AvALeaderTopProxy.Instance.flagResponse != null
 			    && AvALeaderTopProxy.Instance.flagResponse.result.flagpole.alliance_name != null
 			    && view.alliancetop.activeSelf)
 			{
+				var flagView = GameObject.Instantiate(view.allianflag) as AllianceFlagView;
+				var info = GameObject.Instantiate(view.tag) as BuildingTag;
 				flagView.SetFlag(AvALeaderTopProxy.Instance.flagResponse.result.flagpole.alliance_flag);
 				flagView.transform.localPosition = new Vector3(7.62f, 26, -10.37f);
 				info.lInfo.text = AvALeaderTopProxy.Instance.flagResponse.result.flagpole.alliance_name.ToString();

@@ -142,8 +142,8 @@ public class MapTerrainVO
 	{
 		get {
 			return (IsOccupied
-				&& !IsOccupiedByPlayer
 				&& currentPlayer != null
+				&& !IsOccupiedByPlayer
 				&& currentPlayer.alliance != null
 				&& allianceId != 0
 				&& allianceId > -1

@@ -197,9 +197,10 @@ public class PromotionsProxy : Proxy
                 else
                 {
                     i = 0;
-                    while (i < this.promotionList.Count - 1)
+                    while (i < this.promotionList.Count)
                     {
-                        if (promotion.priority > this.promotionList[i].priority && promotion.priority < this.promotionList[i + 1].priority)
+                        // An offer goes after the last entry whose priority is not above its own.
+                        if (promotion.priority >= this.promotionList[i].priority && (i == this.promotionList.Count - 1 || promotion.priority < this.promotionList[i + 1].priority))
                         {
                             this.promotionList.Insert(i + 1, promotion);
                             break;

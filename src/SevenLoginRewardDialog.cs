@@ -51,16 +51,16 @@ public class SevenLoginRewardDialog : DialogContent
         SevenLoginRewardProxy.Instance.SetLabelPivot(desLabel);
 
         // This hides the loading screen that UpdateState showed. If the grid is inactive,
-        // UpdateState returns early and the screen stays visible.
+        // UpdateState returns early, before it shows the screen.
         MainContainer.Instance.screenLoading.Visible = false ; 
     }
     #endregion
     #region IMPLEMENTATIONS    
     public void UpdateState(Dictionary<string,SevenloginRewardTable> infoSeven)
     {
-        MainContainer.Instance.screenLoading.Visible = true;
         if(!grid.gameObject.activeSelf  )
             return ; 
+        MainContainer.Instance.screenLoading.Visible = true;
         // Destroy is deferred to the end of the frame. The coroutine waits one frame so old
         // children are gone before new ones are added.
         foreach (Transform  child  in  grid.transform )

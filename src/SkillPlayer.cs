@@ -278,7 +278,8 @@ public class SkillPlayer : Singleton<SkillPlayer>
         // 播放的技能.
         SkillVO skill = null;
         GetSkillByID(skillID, out skill);
-        if (skill == null)
+        // An empty target slot has no effects to release.
+        if (skill == null || source == null)
         {
             return;
         }
@@ -337,8 +338,8 @@ public class SkillPlayer : Singleton<SkillPlayer>
                 // GetDragonByID yields null for a dragon ID missing from the dragon table, and the
                 // next lines read that result.
                 GetDragonByID((int)target.mDragonID, out dragonBehavior);
-                // These writes change the shared table row, so the dead or hurt animation and
-                // sound stay on that behaviour for every later use.
+                // A copy is changed, so the table's row keeps its own animation and sound.
+                behavior = behavior.Clone();
                 behavior.anikey = dragonBehavior.deadani;
                 behavior.aniplaytimes = 1;
                 behavior.sdkey = dragonBehavior.deadsd;
@@ -375,6 +376,7 @@ public class SkillPlayer : Singleton<SkillPlayer>
             {
                 DragonBehaviorVO dragonBehavior = null;
                 GetDragonByID((int)target.mDragonID, out dragonBehavior);
+                behavior = behavior.Clone();
                 behavior.anikey = dragonBehavior.hurtani;
                 behavior.aniplaytimes = 1;
                 behavior.sdkey = dragonBehavior.hurtsd;
@@ -444,7 +446,7 @@ public class SkillPlayer : Singleton<SkillPlayer>
             // 释放当前使用的技能特效资源.
             ReleaseSkillEffect(mSkillSource, mCurrentSkillID);
             // Reads mTargets, which Stop sets to null, so this must run before Stop.
-            for (int i = 0; i < mTargets.Length; i++)
+            for (int i = 0; mTargets != null && i < mTargets.Length; i++)
             {
                 ReleaseSkillEffect(mTargets[i], mCurrentSkillID);
             }
@@ -653,6 +655,12 @@ public class SkillPlayer : Singleton<SkillPlayer>
         // The keys are copied first because the load callbacks write into the same dictionary.
         string[] keys = new string[mSkillEffectResCache.Count];
         mSkillEffectResCache.Keys.CopyTo(keys, 0);
+
+        // With no effect to load, the cache is complete at once.
+        if (keys.Length == 0 && mEffectCacheComplete != null)
+        {
+            mEffectCacheComplete();
+        }
 
         foreach (string key in keys)
         {

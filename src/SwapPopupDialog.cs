@@ -21,8 +21,7 @@ public class SwapPopupDialog : PopupDialog
 
         InitGoBackButton();
 
-        // HasCloseButton and HasGoBackButton both drive GoBackButton, so the order matters: the
-        // last assignment leaves it hidden.
+        // The close button shows and the go-back button stays hidden until a page needs it.
         HasCloseButton = true;
         HasGoBackButton = false;
     }
@@ -79,8 +78,8 @@ public class SwapPopupDialog : PopupDialog
 
     public override bool HasCloseButton
     {
-        get { return GoBackButton.activeInHierarchy; }
-        set { GoBackButton.SetActive( value ); }
+        get { return base.HasCloseButton; }
+        set { base.HasCloseButton = value; }
     }
 
     void Start()
