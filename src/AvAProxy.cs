@@ -216,6 +216,11 @@ public class AvAProxy : MapProxy
 			Action afterRequest = () =>
 			{
 				DServerConnection.instance.showScreenLoading(false, true);
+				// With no alliances held (their request failed) the player stays out and can try again.
+				if (m_alliances == null)
+				{
+					return;
+				}
 				SendNotification("AvAcommand",targetPos);
 				DialogsProxy dlgProxy = (DialogsProxy)(Facade.RetrieveProxy("dialogs"));
 				dlgProxy.CloseDialogByID("AvA_Leaderboard");
@@ -709,7 +714,7 @@ public class AvAProxy : MapProxy
 			onRequestComplete(obj);
 		});
 		var failed = new ErrorCallBack((vo) => {
-			// The alliances held stay; the caller still goes on, as after an empty reply.
+			// The alliances held stay; the caller still goes on.
 			if (onComplete != null)
 			{
 				onComplete();

@@ -84,11 +84,12 @@ public class MapTerrainVO
 	}
 
 	/// <summary>
-	/// Virtual so a subclass can supply the player ids without reading currentPlayer.
+	/// Virtual so a subclass can supply the player ids without reading currentPlayer. With no
+	/// current player yet it is 0, which no occupied tile's player has.
 	/// </summary>
 	protected virtual int PlayerIdFactoryMethod()
 	{
-		return currentPlayer.id;
+		return currentPlayer != null ? currentPlayer.id : 0;
 	}
 
 	protected virtual int PlayerAllianceIdFactoryMethod()
@@ -142,8 +143,8 @@ public class MapTerrainVO
 	{
 		get {
 			return (IsOccupied
-				&& currentPlayer != null
 				&& !IsOccupiedByPlayer
+				&& currentPlayer != null
 				&& currentPlayer.alliance != null
 				&& allianceId != 0
 				&& allianceId > -1

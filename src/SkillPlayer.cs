@@ -278,7 +278,7 @@ public class SkillPlayer : Singleton<SkillPlayer>
         // 播放的技能.
         SkillVO skill = null;
         GetSkillByID(skillID, out skill);
-        // An empty target slot has no effects to release.
+        // With no view there are no effects to release.
         if (skill == null || source == null)
         {
             return;
