@@ -31,8 +31,6 @@ public class BlockListDialog : DialogContent {
 	public List<int> selectIds;
 	public List<BlockVO> blockVOList;
 
-	private System.EventHandler onGoBackClick;
-
 	public event EventHandler EditButtonPressed;
 	public event EventHandler QuitEditButtonPressed;
 	public event EventHandler<System.EventArgs> DeleteSelectButtonPressed;
@@ -92,7 +90,6 @@ public class BlockListDialog : DialogContent {
 	{
 		base.Close();
 		var mDlg = Dialog as MainDialog;
-		mDlg.GoBack -= onGoBackClick;
 
 		mDlg.MenuB.RemoveButton(EditButton.gameObject, destroy: true);
 		mDlg.MenuB.RemoveButton(QuitEditButton.gameObject, destroy: true);
@@ -108,8 +105,9 @@ public class BlockListDialog : DialogContent {
 
 		// Data must be a DialogContentParams; anything else throws on unboxing.
 		var parameters = (DialogContentParams)Data;
-		// The handler removes itself before calling back, and Close removes it too, so each Open
-		// fires the go-back callback at most once.
+		System.EventHandler onGoBackClick = null;
+		// The handler removes itself before calling back, so each Open fires the go-back callback
+		// at most once.
 		onGoBackClick = (sender, e) =>
 		{
 			mDlg.GoBack -= onGoBackClick;	
