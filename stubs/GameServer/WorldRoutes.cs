@@ -42,6 +42,8 @@ namespace StandInServer
 		// begin, end): its sign-up is open a short while, then the troops are readied and the
 		// battle lasts an hour. The round's times stay fixed from then on.
 		public int[] AvARound = new int[] { -60, 20, 25, 3625 };
+		// The round's id, which the sign-up's state tells.
+		public int AvARoundId = 1;
 		long m_AvAEventAt;
 		// When the stand-in started.
 		readonly long m_StartedAt = Now();
@@ -1073,7 +1075,7 @@ namespace StandInServer
 		{
 			List<Dictionary<string, object>> season = AvASeason();
 			int rank = season.FindIndex(row => (int)row["ava_aid"] == 1);
-			return new { sign_up = signedUp, event_round_id = 1, tier = 2, err_msg = signedUp ? null : refusal,
+			return new { sign_up = signedUp, event_round_id = AvARoundId, tier = 2, err_msg = signedUp ? null : refusal,
 				my_alliance_rank = rank < 0 ? null : new { rank, score = season[rank]["score"], realm_id = season[rank]["rid"], ava_alliance = new { id = 1, name = season[rank]["name"], flag = season[rank]["flag"] } } };
 		}
 

@@ -1144,8 +1144,7 @@ public class WorldTests : GameTest
 		// request fails: the loading screen goes and the alliances held stay.
 		Chrome.SwitchToCity();
 		Assert.True(Host.RunUntil(PlayerHost.CityViewUp, 300), "no city");
-		HttpHandler me = server.Routes["api/ava/me"];
-		server.Routes["api/ava/me"] = request => { Reply reply = me(request); reply.Body = System.Text.Encoding.UTF8.GetBytes(System.Text.Encoding.UTF8.GetString(reply.Body).Replace("\"event_round_id\":1", "\"event_round_id\":2")); return reply; };
+		server.AvARoundId = 2;
 		server.Routes["api/ava/alliances"] = request => Reply.Error(500, "The alliances are away.");
 		Press(GoButton(OpenFromChrome<AvALeaderboardDialog>("ClickAvAEntry", "AvA_Leaderboard")));
 		Assert.True(Host.RunUntil(() => MainContainer.Instance.sceneSwitch.CurrentViewType == SceneSwitch.ViewType.AVA && !IsOpen("AvA_Leaderboard") && !MainContainer.Instance.screenLoading.Visible, 300), "not on the AvA map again");
